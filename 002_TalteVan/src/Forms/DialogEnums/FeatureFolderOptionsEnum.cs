@@ -1,0 +1,12 @@
+namespace TalteVan.Forms.DialogEnums
+{
+    /// <summary>
+    /// Folder choices offered in the dialog.
+    /// </summary>
+    public enum FeatureFolderOptionsEnum
+    {
+        None,
+        ControlFeatureFolderSuppression,
+        SetAsLibraryFeaturePosition
+    }
+}

@@ -1,0 +1,19 @@
+using System.ComponentModel;
+using System.Diagnostics;
+
+namespace Fenmetia.XDIF.My
+{
+	[global::System.Runtime.CompilerServices.CompilerGeneratedAttribute(), global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "11.0.0.0"), global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+	internal class MyApplication : global::Microsoft.VisualBasic.ApplicationServices.ApplicationBase
+	{
+	}
+
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "11.0.0.0"), global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+	internal class MyComputer : global::Microsoft.VisualBasic.Devices.Computer
+	{
+		[global::System.Diagnostics.DebuggerHiddenAttribute(), global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+		public MyComputer() : base()
+		{
+		}
+	}
+}

@@ -1,0 +1,101 @@
+using System;
+using SpreadsheetGear.Shapes;
+using SpreadsheetGear.Charts;
+
+/// <summary>
+/// Chart element that hands sizing, painting and layout invalidation to its ChartController.
+/// </summary>
+internal class ChartShape : ShapeBase, IChartHolder
+{
+	private ChartController controller;
+
+	internal ChartShape (ShapeBase.ShapeCommand owner) : base(owner)
+	{
+		this.controller = new ChartController (this);
+	}
+
+	internal IChart Layout {get {return Shape.Chart;}}
+	internal ChartController Controller {get {return this.controller;}}
+
+	internal AxisSettings.ChartLayout ChartData
+	{
+		get
+		{
+			SelectionModel context = Context;
+			// A layout is returned only when the current selection holds this same chart.
+			if (context != null && context.MatchesChart (this.Layout))
+				return context.Chart.GetLayout();
+			return null;
+		}
+	}
+
+	internal override void Release()
+	{
+		this.controller.Release();
+	}
+
+	internal override void Describe (BrushStyle style)
+	{
+		ToolMetrics metrics = this.Controller.GetMetrics();
+		// With custom metrics, only the plot area is described, shifted from chart-relative to
+		// sheet coordinates. Without a plot area, no location is added.
+		if (metrics.IsCustom)
+		{
+			style.SetSuppressed (this.IsFillSuppressed);
+			if (metrics.HasPlotArea)
+			{
+				CellBounds plotBounds = this.controller.GetPlotBounds();
+				plotBounds.Offset (this.Left, this.Top);
+				style.AddLocation (plotBounds, UpdateFlags2.Rectangle);
+			}
+		}
+		else
+		{
+			base.Describe (style);
+		}
+	}
+
+	internal override bool HitTest (int x, int y)
+	{
+		return this.Bounds.Contains (x, y);
+	}
+
+	internal override void AttachShape (IShape shape)
+	{
+		base.AttachShape (shape);
+		// A newly attached chart has its whole layout invalidated.
+		this.ControllerLayout.Invalidate (ViewOptions.AllOptions);
+	}
+
+	internal override void NotifyChange (ViewOptions options)
+	{
+		this.ControllerLayout.Invalidate (options);
+	}
+
+	internal override void DrawContent (ShapeRenderer renderer)
+	{
+		this.controller.Paint (renderer);
+	}
+
+	internal override void SetRect (CellBounds location)
+	{
+		base.SetRect (location);
+		// Keeps the controller's size in step with the element's rectangle.
+		this.controller.SetSize (location.Width, location.Height);
+	}
+
+	private ChartLayout ControllerLayout
+	{
+		get {return this.controller.GetLayout();}
+	}
+
+	IChart IChartHolder.Chart
+	{
+		get {return this.Layout;}
+	}
+
+	AxisSettings.ChartLayout IChartHolder.Layout
+	{
+		get {return this.ChartData;}
+	}
+}

@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+using SpreadsheetGear.Drawing;
+using SpreadsheetGear.Rendering;
+
+/// <summary>
+/// Adds no behaviour of its own; all handling comes from the base.
+/// </summary>
+internal class ChartTool : ChartToolBase
+{
+    internal ChartTool(WindowInteractionBase A_0, ShapeOwner A_1)
+        : base(A_0, A_1)
+    {
+    }
+}

@@ -1,0 +1,57 @@
+internal class ClipboardHost : IHostOperations
+{
+	bool IHostOperations.AllowExportUrlPropertySet
+	{
+		get { return true; }
+	}
+
+	SpreadsheetGear.Commands.Command IHostOperations.Create(SpreadsheetGear.ISheet sheet, SpreadsheetGear.Printing.PrintWhat printWhat, bool printExactSheetScale, bool suppressAutoPageBreaks)
+	{
+		return new SpreadsheetGear.Windows.Forms.CommandPrint(sheet, printWhat, printExactSheetScale, suppressAutoPageBreaks);
+	}
+
+	SpreadsheetGear.Commands.Command IHostOperations.Create(System.Collections.Generic.ICollection<SpreadsheetGear.IPrintable> printables, bool printExactScale, bool suppressAutoPageBreaks)
+	{
+		return new SpreadsheetGear.Windows.Forms.CommandPrint(printables, printExactScale, suppressAutoPageBreaks);
+	}
+
+	object IHostOperations.GetData(string format)
+	{
+		return System.Windows.Forms.Clipboard.GetData(format);
+	}
+
+	/// <summary>
+	/// On false, text is null; only text formats count.
+	/// </summary>
+	bool IHostOperations.GetText(out string text)
+	{
+        if (System.Windows.Forms.Clipboard.ContainsText())
+        {
+            text = System.Windows.Forms.Clipboard.GetText();
+            return true;
+        }
+        else
+        {
+            text = null;
+            return false;
+        }
+    }
+
+	/// <summary>
+	/// plainText must not be null, since its Length is read. Empty text adds no text format to the
+	/// clipboard.
+	/// </summary>
+	void IHostOperations.SetData(object data, string plainText, int rowCount)
+	{
+        System.Windows.Forms.DataObject clipholder = new System.Windows.Forms.DataObject();
+        clipholder.SetData(ClipboardFormats.UriList, data);
+        if (plainText.Length != 0)
+        {
+            clipholder.SetText(plainText);
+        }
+        // The row count is stored under its own format next to the data, and the DataObject
+        // replaces the whole clipboard content.
+        clipholder.SetData(ClipboardFormats.RowCount, rowCount);
+        System.Windows.Forms.Clipboard.SetDataObject(clipholder);
+	}
+}

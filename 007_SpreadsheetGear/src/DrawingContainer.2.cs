@@ -1,0 +1,1082 @@
+using System;
+
+internal partial class DrawingContainer : IScopeApplier
+{
+    internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, IShapeDialog.IShapeHost, IShapeFormat
+    {
+        internal partial class ShapeCollection : SpreadsheetGear.Shapes.IShapes, System.Collections.IEnumerable
+        {
+            /// <summary>
+            /// Creates a shape under the group root, creating the root on first use, and appends it
+            /// last in the child list. When extendSheet is true, the sheet is first extended to
+            /// cover top + height, so the anchor fits inside the used area.
+            /// </summary>
+            internal DrawingContainer.ShapeImpl AddShape2(DrawingObject.ObjType objType, DrawingContainer.ᜋ shapeType, DrawingObject.ObjectOptionType options, double left, double top, double width, double height, bool extendSheet)
+            {
+                if (extendSheet)
+                {
+                    this.SheetContext().ᜂ(top + height);
+                }
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.GetChildList();
+                DrawingContainer.ShapeImpl shape = new DrawingContainer.ShapeImpl(this.SheetContext(), this, this.groupShape);
+                shape._type = shapeType;
+                // Ids come from AllocateShapeId, which reserves them in blocks from the owning
+                // drawing. Assigning _id directly would risk a duplicate id.
+                shape._id = this.AllocateShapeId();
+                shape._flags = (DrawingContainer.ShapeFlags.ᜉ | DrawingContainer.ShapeFlags.ᜋ);
+                this.SheetContext().fkw();
+                shape._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(DrawingContainer.ShapeImpl.AnchorKind.TwoCell, shape, top, left, width, height);
+                shape._obj = new DrawingObject(shape, objType, this.SheetContext().ᜪ(), options);
+                shape._shapeID = this.SheetContext().ᜬ();
+                // Starts with an empty client-data record, so a later binary write always has one
+                // to emit.
+                shape._clientData = new BiffRecords.ᜁ(0, BiffRecords.RecordId.ᜐ, new byte[0], 0);
+                childShapes.AppendShape(shape);
+                return shape;
+            }
+
+            internal void CommitChanges()
+            {
+                this.SheetContext().ᜭ();
+            }
+
+            /// <summary>
+            /// This and the methods that follow only forward to the root's child list. Each is a
+            /// no-op, or returns false or null, when no group root exists yet. None of them creates
+            /// the root.
+            /// </summary>
+            internal void SetBounds(int firstRow, int firstColumn, int lastRow, int lastColumn)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                if (childShapes != null)
+                {
+                    childShapes.DeleteInRange(firstRow, firstColumn, lastRow, lastColumn);
+                }
+            }
+
+            internal void ReadBounds(int firstRow, int firstColumn, int lastRow, int lastColumn, ref bool first, ref bool second)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                if (childShapes != null)
+                {
+                    childShapes.ᜀ(firstRow, firstColumn, lastRow, lastColumn, ref first, ref second);
+                }
+            }
+
+            internal void ApplyStyles(ref CellRange range, ref System.Collections.Generic.Dictionary<ShapeKey, CommentText> comments, bool flag)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                if (childShapes != null)
+                {
+                    childShapes.ᜀ(ref range, ref comments, flag);
+                }
+            }
+
+            internal void SetBoundsFlag(int firstRow, int firstColumn, int lastRow, int lastColumn, bool flag)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                if (childShapes != null)
+                {
+                    childShapes.ApplyInRange(firstRow, firstColumn, lastRow, lastColumn, flag);
+                }
+            }
+
+            internal bool TestBounds(int firstRow, int firstColumn, int lastRow, int lastColumn)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                return (childShapes != null) && (childShapes.HasShapeInRange(firstRow, firstColumn, lastRow, lastColumn));
+            }
+
+            internal SpreadsheetGear.IComment GetComment(int row, int column)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                if (childShapes != null)
+                {
+                    return childShapes.FindComment(row, column);
+                }
+                return null;
+            }
+
+            internal void SetRange(ShapeCoords coords, TextMetrics metrics, bool flag, ref CellRange source, ref CellRange target)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                if (childShapes != null)
+                {
+                    childShapes.ᜀ(coords, metrics, flag, ref source, ref target);
+                }
+            }
+
+            internal void Resolve(ref CellRange range)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                if (childShapes != null)
+                {
+                    childShapes.ᜀ(ref range);
+                }
+            }
+
+            internal void GetBounds(ref int firstRow, ref int firstColumn, ref int lastRow, ref int lastColumn)
+            {
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
+                if (childShapes != null)
+                {
+                    childShapes.ᜀ(ref firstRow, ref firstColumn, ref lastRow, ref lastColumn);
+                }
+            }
+
+            /// <summary>
+            /// Tests the signatures in a fixed order: PNG, then JPEG, then EMF. Data matching none
+            /// of them is converted, and the converted bytes are tagged with the same kind as the
+            /// PNG branch. imageData is passed by ref because that conversion replaces the caller's
+            /// array.
+            /// </summary>
+            private void ClassifyImage(ref byte[] imageData, out DrawingContainer.ImageKind imageKind)
+            {
+                imageKind = DrawingContainer.ImageKind.ᜀ;
+                if (IsPng(imageData))
+                {
+                    imageKind = DrawingContainer.ImageKind.ᜆ;
+                }
+                else if (IsJpeg(imageData))
+                {
+                    imageKind = DrawingContainer.ImageKind.ᜅ;
+                }
+                else if (IsEmf(imageData))
+                {
+                    imageKind = DrawingContainer.ImageKind.ᜂ;
+                }
+                else
+                {
+                    imageData = this.SheetContext().ᜦ().TransformImageBytes(imageData);
+                    imageKind = DrawingContainer.ImageKind.ᜆ;
+                }
+                // Runs on every path, so the converted branch is formatted the same way as the
+                // detected ones.
+                this.SheetContext().ᜦ().ApplyFormatting(imageKind);
+            }
+
+            /// <summary>
+            /// Requires all eight PNG signature bytes. An array shorter than 8 bytes is rejected
+            /// before any index is read, so empty input falls through to conversion rather than
+            /// throwing here.
+            /// </summary>
+            private static bool IsPng(byte[] data)
+            {
+                return (data.Length >= 8)
+                    && (data[0] == 137)
+                    && (data[1] == 80)
+                    && (data[2] == 78)
+                    && (data[3] == 71)
+                    && (data[4] == 13)
+                    && (data[5] == 10)
+                    && (data[6] == 26)
+                    && (data[7] == 10);
+            }
+
+            /// <summary>
+            /// Only the first three bytes are checked, so any data starting with them is treated as
+            /// JPEG whatever follows.
+            /// </summary>
+            private static bool IsJpeg(byte[] data)
+            {
+                return (data.Length >= 3)
+                    && (data[0] == 255)
+                    && (data[1] == 216)
+                    && (data[2] == 255);
+            }
+
+            private static bool IsWmf(byte[] data)
+            {
+                return (data.Length >= 4)
+                    && (data[0] == 215)
+                    && (data[1] == 205)
+                    && (data[2] == 198)
+                    && (data[3] == 154);
+            }
+
+            /// <summary>
+            /// Checks only a 4-byte leading value. Any data that begins with these bytes and is not
+            /// PNG or JPEG is classified as EMF.
+            /// </summary>
+            private static bool IsEmf(byte[] data)
+            {
+                return (data.Length >= 4)
+                    && (data[0] == 1)
+                    && (data[1] == 0)
+                    && (data[2] == 0)
+                    && (data[3] == 0);
+            }
+
+            /// <summary>
+            /// Calls CommitChanges first, so the sheet's pending state is settled before a new
+            /// shape id is allocated and the shape is appended. The image is classified, and
+            /// possibly converted, before the shape exists. A conversion failure therefore leaves
+            /// the child list untouched, though the group root may already have been created.
+            /// </summary>
+            public SpreadsheetGear.Shapes.IShape AddPicture2(string fileName, byte[] imageData, double left, double top, double width, double height)
+            {
+                // Must stay ahead of AllocateShapeId and AppendShape.
+                this.CommitChanges();
+                DrawingContainer.ImageKind imageKind;
+                this.ClassifyImage(ref imageData, out imageKind);
+                DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.GetChildList();
+                DrawingContainer.ShapeImpl shape = new DrawingContainer.ShapeImpl(this.SheetContext(), this, this.groupShape);
+                shape._type = DrawingContainer.ᜋ.ᝋ;
+                shape._id = this.AllocateShapeId();
+                shape._flags = (DrawingContainer.ShapeFlags.ᜉ | DrawingContainer.ShapeFlags.ᜋ);
+                this.SheetContext().fkw();
+                // Pictures use a one-cell anchor. AddShape2 uses a two-cell anchor for other
+                // shapes.
+                shape._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(DrawingContainer.ShapeImpl.AnchorKind.OneCell, shape, top, left, width, height);
+                shape._obj = new DrawingObject(shape, DrawingObject.ObjType.Picture, this.SheetContext().ᜪ(), DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoFill | DrawingObject.ObjectOptionType.AutoLine);
+                shape._shapeID = this.SheetContext().ᜬ();
+                shape._obj.ᜀ(DrawingObject.avc.ᜄ, 65535);
+                shape._obj.ᜀ(DrawingObject.avc.ᜅ, 1);
+                DrawingContainer.aou.aov blipStore = this.OwnerDrawing().ᜏ;
+                // The blip is built, then passed through the store's ᜄ, and the returned instance
+                // is used from here on. The store may return a different instance than the one it
+                // was given, so the Pib property must reference the result, not the local that was
+                // filled in.
+                DrawingContainer.aou blip = blipStore.ᜐ();
+                blip.ᜀ(this.SheetContext(), imageData, imageKind);
+                blip = blipStore.ᜄ(blip);
+                blip.ᝧ();
+                // The property table is reset before the picture properties are added, so none of
+                // the defaults from construction remain.
+                shape._properties.ᜭ();
+                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.ProtectionBooleans, 8388608U));
+                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.TextBooleans, 524296U));
+                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.Pib, blip));
+                // Keeps only the text after the last '/', ':' or '\\' as the picture name. The
+                // extension is kept because nameEnd stays at the full length. Example:
+                // "C:\\img\\a.png" gives nameStart 7 and the name "a.png".
+                if (fileName != null)
+                {
+                    int nameStart = 0;
+                    int nameEnd = fileName.Length;
+                    for (int i = 0; i < fileName.Length; i++)
+                    {
+                        // The break in the separator case leaves only the switch, not the loop.
+                        // Scanning therefore continues, and nameStart ends up after the last
+                        // separator. The '.' case does nothing more than the default case.
+                        switch (fileName[i])
+                        {
+                            case '.':
+                                continue;
+                            default:
+                                continue;
+                            case '/':
+                            case ':':
+                            case '\\':
+                                nameStart = i + 1;
+                                break;
+                        }
+                    }
+                    // A name that ends in a separator, or an empty name, gives nameStart ==
+                    // nameEnd, and no PibName property is written.
+                    if (nameStart < nameEnd)
+                    {
+                        byte[] nameBytes = ToUnicodeBytes(fileName.Substring(nameStart, nameEnd - nameStart));
+                        shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.PibName, nameBytes));
+                    }
+                }
+                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.PibFlags, 2U));
+                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillColor, 134217793U));
+                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillStyleBooleans, 1048576U));
+                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.LineColor, 134217792U));
+                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.LineStyleBooleans, 524288U));
+                shape._clientData = new BiffRecords.ᜁ(0, BiffRecords.RecordId.ᜐ, new byte[0], 0);
+                childShapes.AppendShape(shape);
+                return shape;
+            }
+
+            /// <summary>
+            /// Writes each char as little-endian UTF-16 (low byte first). It adds two extra zero
+            /// bytes as a terminator. Example: "ab" gives 6 bytes: 61 00 62 00 00 00.
+            /// </summary>
+            internal static byte[] ToUnicodeBytes(string text)
+            {
+                byte[] bytes = new byte[(text.Length + 1) * 2];
+                for (int i = 0; i < text.Length; i++)
+                {
+                    char character = text[i];
+                    bytes[(i * 2)] = ((byte)character);
+                    bytes[(i * 2 + 1)] = ((byte)(character >> 8));
+                }
+                return bytes;
+            }
+
+            internal DrawingContainer OwnerDrawing()
+            {
+                return this.sheet.flo.ᜀ(true);
+            }
+
+            internal DrawingContainer.ShapeImpl GroupRoot()
+            {
+                return this.groupShape;
+            }
+
+            /// <summary>
+            /// Returns null until EnsureGroupRoot or a binary or XML read has set groupShape.
+            /// Callers must handle null.
+            /// </summary>
+            internal DrawingContainer.ShapeImpl.ChildShapeList ShapeList()
+            {
+                if (this.groupShape == null)
+                {
+                    return null;
+                }
+                return this.groupShape.ChildShapes;
+            }
+
+            internal int NestingLevel()
+            {
+                return this.cachedTotal;
+            }
+
+            internal BiffSheet SheetContext()
+            {
+                return this.sheet;
+            }
+
+            internal ShapeCollection(BiffSheet sheet)
+            {
+                this.sheet = sheet;
+            }
+
+            /// <summary>
+            /// Copies nothing when the source has no shapes. Otherwise it clones the source tree,
+            /// then calls AllocateShapeId repeatedly so this collection's id counter has been
+            /// advanced past the copied ids.
+            /// </summary>
+            internal void CopyFrom(DrawingContainer.ShapeImpl.ShapeCollection source)
+            {
+                if (source.cachedTotal != 0)
+                {
+                    this.groupShape = source.groupShape.ᜀ(this.SheetContext(), this, null, false);
+                    for (int i = this.SheetContext().ᜩ() - this.cachedTotal + 1; i > 0; i--)
+                    {
+                        this.AllocateShapeId();
+                    }
+                }
+            }
+
+            internal void CollectShapes(int firstRow, int firstColumn, int lastRow, int lastColumn, ref System.Collections.Generic.List<DrawingContainer.ShapeImpl.ShapeMatch> matches)
+            {
+                if (this.cachedTotal != 0)
+                {
+                    this.groupShape.ᜀ(firstRow, firstColumn, lastRow, lastColumn, ref matches);
+                }
+            }
+
+            internal void CopyShapeTree(DrawingContainer.ShapeImpl.ShapeCollection source, int sourceFirstRow, int sourceFirstColumn, int sourceLastRow, int sourceLastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, bool flag)
+            {
+                // GetChildList is called only for its side effect of creating this collection's
+                // group root, so that groupShape is non-null as the copy target.
+                if (source.cachedTotal != 0)
+                {
+                    this.GetChildList();
+                    source.groupShape.ᜀ(this, this.groupShape, sourceFirstRow, sourceFirstColumn, sourceLastRow, sourceLastColumn, targetFirstRow, targetFirstColumn, targetLastRow, targetLastColumn, flag);
+                }
+            }
+
+            internal void SetVisible(bool visible)
+            {
+                if (this.groupShape != null)
+                {
+                    this.groupShape.ᜆ(visible);
+                }
+            }
+
+            internal void Invalidate()
+            {
+                if (this.groupShape != null)
+                {
+                    this.groupShape.ᜏ();
+                }
+            }
+
+            internal DrawingContainer.ShapeImpl FindShape(int index)
+            {
+                if (this.groupShape != null)
+                {
+                    return this.groupShape.ᜃ(index);
+                }
+                return null;
+            }
+
+            internal DrawingContainer.ShapeImpl FindShapeById(int id)
+            {
+                if (this.groupShape != null)
+                {
+                    return this.groupShape.ᜄ(id);
+                }
+                return null;
+            }
+
+            internal void ApplyFilter(BondFunctions.FormulaBinder binder)
+            {
+                if (this.groupShape != null)
+                {
+                    this.groupShape.ᜀ(binder);
+                }
+            }
+
+            internal void ForEachShape(System.Action<DrawingContainer.ShapeImpl> action)
+            {
+                if (this.groupShape != null)
+                {
+                    this.groupShape.ᜀ(action);
+                }
+            }
+
+            internal bool HasRoot()
+            {
+                return (this.groupShape != null) && (this.groupShape.isf());
+            }
+
+            internal void UpdateFlags(int firstRow, int firstColumn, int lastRow, int lastColumn, bool first, bool second, bool third)
+            {
+                if (this.groupShape != null)
+                {
+                    this.groupShape.ᜀ(firstRow, firstColumn, lastRow, lastColumn, first, second, third);
+                }
+            }
+
+            /// <summary>
+            /// Ids are handed out in blocks. cachedIndex names a block obtained from the owning
+            /// drawing on first use. cachedVersion is incremented for each new id. When its low 10
+            /// bits wrap to zero, or it has never been set, a fresh base id is requested. Example:
+            /// 1023 becomes 1024, and 1024 &amp; 0x3FF == 0, so a new base is fetched instead of
+            /// using 1024. The drawing is told of every id that is issued.
+            /// </summary>
+            internal int AllocateShapeId()
+            {
+                if (this.cachedIndex == 0)
+                {
+                    this.cachedIndex = this.OwnerDrawing().ᜁ();
+                }
+                if ((this.cachedVersion == 0) || ((++this.cachedVersion & 0x3FF) == 0))
+                {
+                    this.cachedVersion = this.OwnerDrawing().ᜁ(this.cachedIndex);
+                }
+                this.OwnerDrawing().ᜀ(this.cachedVersion, this.cachedIndex);
+                return this.cachedVersion;
+            }
+
+            /// <summary>
+            /// The root is created lazily with its own id. It therefore consumes the first id of a
+            /// new block before any child is added.
+            /// </summary>
+            internal DrawingContainer.ShapeImpl EnsureGroupRoot()
+            {
+                if (this.groupShape == null)
+                {
+                    this.groupShape = new DrawingContainer.ShapeImpl(this.SheetContext(), this, null);
+                    this.groupShape._type = DrawingContainer.ᜋ.ᜀ;
+                    this.groupShape._id = this.AllocateShapeId();
+                    this.groupShape._flags = (DrawingContainer.ShapeFlags.ᜀ | DrawingContainer.ShapeFlags.ᜂ);
+                    this.groupShape.GetOrCreateGroupAnchor();
+                }
+                return this.groupShape;
+            }
+
+            internal DrawingContainer.ShapeImpl.ChildShapeList GetChildList()
+            {
+                return this.EnsureGroupRoot().ᜀ((DrawingContainer.ShapeImpl.ChildShapeList)null);
+            }
+
+            /// <summary>
+            /// Maintains the shape count. The block index is obtained before the first change. When
+            /// the count returns to exactly zero, the root is dropped and the block is released,
+            /// with the index and id counter reset to 0, so the next AllocateShapeId starts a new
+            /// block. The drawing's total is always adjusted by the same delta.
+            /// </summary>
+            internal void AdjustNesting(int delta)
+            {
+                if (this.cachedIndex == 0)
+                {
+                    this.cachedIndex = this.OwnerDrawing().ᜁ();
+                }
+                if (this.cachedTotal == 0)
+                {
+                    this.OwnerDrawing().ᜄ();
+                }
+                // A delta that would move the count below zero is not guarded here.
+                this.cachedTotal += delta;
+                if (this.cachedTotal == 0)
+                {
+                    this.groupShape = null;
+                    this.OwnerDrawing().ᜀ(this.cachedIndex);
+                    this.cachedIndex = 0;
+                    this.cachedVersion = 0;
+                }
+                this.OwnerDrawing().ᜂ(delta);
+            }
+
+            internal bool TryHandleEvent(BiffWriter writer)
+            {
+                DrawingContainer.ShapeImpl shape = writer.ᜁ().ipo;
+                if ((shape != null) && (!shape.IsUnsupported))
+                {
+                    shape.ᜟ().ᜄ(writer);
+                    return true;
+                }
+                return false;
+            }
+
+            internal void ForwardEvent(BiffWriter writer)
+            {
+                if (this.ShapeList() != null)
+                {
+                    this.ShapeList().LoadNote(writer);
+                }
+            }
+
+            /// <summary>
+            /// Only the first object record for a shape is kept. A duplicate, or one arriving with
+            /// no current shape, is skipped by its length.
+            /// </summary>
+            internal void HandleNewObject(BiffWriter writer)
+            {
+                DrawingContainer.ShapeImpl shape = writer.ᜁ().ipo;
+                if ((shape != null) && (shape._obj == null))
+                {
+                    shape._obj = new DrawingObject(writer, shape);
+                }
+                else
+                {
+                    writer.gvb(writer.ᜍ());
+                }
+            }
+
+            internal void HandleUpdate(BiffWriter writer)
+            {
+                DrawingContainer.ShapeImpl shape = writer.ᜁ().ipo;
+                if (shape != null)
+                {
+                    shape.GetOrCreateText().ᜃ(writer);
+                }
+            }
+
+            internal class ShapeSerializer2
+            {
+
+                /// <summary>
+                /// Reads records into a tree. ipn is the current parent group and ipm is the
+                /// container just opened. The first container becomes groupShape, and later
+                /// containers are appended to the current child list. Nested groups rely on this
+                /// order.
+                /// </summary>
+                internal static void Read(DrawingContainer.ShapeImpl.ShapeCollection shapes, BiffRecords.RecordReader reader)
+                {
+                    while (reader.ᜃ())
+                    {
+                        reader.ᜎ();
+                        BiffRecords.RecordId recordId = reader.ᜆ();
+                        switch (recordId)
+                        {
+                            case BiffRecords.RecordId.ᜂ:
+                                reader.ᜑ();
+                                break;
+                            case BiffRecords.RecordId.ᜈ:
+                                shapes.cachedIndex = reader.ᜂ();
+                                shapes.cachedCount = reader.ᜍ();
+                                shapes.cachedVersion = reader.ᜍ();
+                                break;
+                            case BiffRecords.RecordId.ᜃ:
+                                reader.ᜑ();
+                                reader.ipm = new DrawingContainer.ShapeImpl(shapes.SheetContext(), shapes, reader.ipn);
+                                reader.ipn = reader.ipm;
+                                if (shapes.groupShape == null)
+                                {
+                                    shapes.groupShape = reader.ipm;
+                                    reader.ipq(reader.ipm.ᜀ((DrawingContainer.ShapeImpl.ChildShapeList)null));
+                                }
+                                else
+                                {
+                                    DrawingContainer.ShapeImpl.ChildShapeList childShapes = reader.ipm.ᜀ(reader.ips());
+                                    reader.ips().AppendShape(reader.ipm);
+                                    reader.ipq(childShapes);
+                                }
+                                break;
+                            // A shape record with no pending container creates a plain child shape
+                            // under the current parent. Either way, ipm is cleared so the next
+                            // shape starts fresh.
+                            case BiffRecords.RecordId.ᜄ:
+                                reader.ipo = reader.ipm;
+                                reader.ipm = null;
+                                if (reader.ipo == null)
+                                {
+                                    reader.ips().AppendShape(reader.ipo = new DrawingContainer.ShapeImpl(shapes.SheetContext(), shapes, reader.ipn));
+                                }
+                                reader.ᜑ();
+                                break;
+                            // The record stores left, top, right and bottom. Width and height are
+                            // derived as right - left and bottom - top. Example: left 10 and right
+                            // 30 give width 20.
+                            case BiffRecords.RecordId.ᜉ:
+                                {
+                                    int left = reader.ᜍ();
+                                    int top = reader.ᜍ();
+                                    int width = reader.ᜍ() - left;
+                                    int height = reader.ᜍ() - top;
+                                    reader.ipo.GetOrCreateGroupAnchor().ᜁ(left, top, width, height);
+                                    break;
+                                }
+                            case BiffRecords.RecordId.ᜊ:
+                                DrawingContainer.ShapeImpl.ShapeSerializer.ReadRecord(reader.ipo, reader);
+                                break;
+                            case BiffRecords.RecordId.ᜋ:
+                            case BiffRecords.RecordId.ᜠ:
+                            case BiffRecords.RecordId.ᜡ:
+                                {
+                                    GradientStopHelpers.PropertyTable.PropertyTableReader.ᜀ(reader.ipo._properties, reader, (IScopeApplier)reader.ipo, false);
+                                    break;
+                                }
+                            case BiffRecords.RecordId.ᜍ:
+                            case BiffRecords.RecordId.ᜎ:
+                                {
+                                    int left = reader.ᜍ();
+                                    int top = reader.ᜍ();
+                                    int width = reader.ᜍ() - left;
+                                    int height = reader.ᜍ() - top;
+                                    reader.ipo.GetOrCreateGroupAnchor().ᜀ(left, top, width, height);
+                                    break;
+                                }
+                            case BiffRecords.RecordId.ᜏ:
+                                reader.ipo._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(reader, reader.ipo);
+                                break;
+                            case BiffRecords.RecordId.ᜐ:
+                                reader.ipo._clientData = new BiffRecords.ᜁ(reader);
+                                break;
+                            case BiffRecords.RecordId.ᜌ:
+                                IShapeDialog text = reader.ipo.GetOrCreateText();
+                                IShapeDialog.aqv.ᜁ(text, reader);
+                                CommentText comment = text as CommentText;
+                                if (comment != null)
+                                {
+                                    comment.ᜀ(false);
+                                }
+                                break;
+                            case BiffRecords.RecordId.ᜅ:
+                            case BiffRecords.RecordId.ᜆ:
+                            case BiffRecords.RecordId.ᜇ:
+                            // Unknown and listed-but-unhandled ids are skipped by their length, so
+                            // unfamiliar records do not stop the read.
+                            default:
+                                reader.ᜆ(reader.ᜁ());
+                                break;
+                        }
+                        // Closes every container whose end has been reached before the next record
+                        // is read.
+                        while (reader.ᜅ())
+                        {
+                            reader.ᜉ();
+                        }
+                    }
+                }
+
+                /// <summary>
+                /// Writes nothing when the collection is empty. Otherwise the header records carry
+                /// cachedIndex, cachedTotal and cachedVersion, in the same order that Read restores
+                /// them.
+                /// </summary>
+                internal static void Write(DrawingContainer.ShapeImpl.ShapeCollection shapes, BiffRecords.RecordReader reader)
+                {
+                    if (shapes.Count != 0)
+                    {
+                        reader.ipq().ᜀ(BiffWriter.RecordTag.ᝐ);
+                        reader.ipq(BiffRecords.RecordId.ᜂ, 0);
+                        reader.ipq(BiffRecords.RecordId.ᜈ, 0, shapes.cachedIndex);
+                        reader.ᜃ(shapes.cachedTotal);
+                        reader.ᜃ(shapes.cachedVersion);
+                        reader.ᜋ();
+                        DrawingContainer.ShapeImpl.ShapeSerializer.WriteRecord(shapes.groupShape, reader);
+                        // Chooses between two ways of finishing the record depending on whether
+                        // anything was buffered.
+                        if (reader.ipq().ᜏ() == 0)
+                        {
+                            reader.ipq().gvd();
+                        }
+                        else
+                        {
+                            reader.ipq().ᜊ();
+                        }
+                        reader.ᜊ();
+                        shapes.groupShape.WriteRecords(reader.ipq());
+                    }
+                }
+            }
+
+            internal class DrawingXmlReader
+            {
+                internal static void ReadDrawing(DrawingContainer.ShapeImpl.ShapeCollection shapes, IAnchorValue reader)
+                {
+                    DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.AnchorTypeDispatcher dispatcher = new DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.AnchorTypeDispatcher();
+                    dispatcher.reader = reader;
+                    dispatcher.shapes = shapes;
+                    dispatcher.reader.ᜀ("wsDr", ᡓ.etv, new ActionHandler(dispatcher.Dispatch));
+                }
+
+                internal static void WriteDrawing(DrawingContainer.ShapeImpl.ShapeCollection shapes, XmlWriter writer)
+                {
+                    DrawingContainer.ShapeImpl.ShapeXmlWriter.ᜈ(shapes.groupShape, writer);
+                }
+
+                /// <summary>
+                /// The shape is appended to the child list before its attributes and elements are
+                /// read. The anchor kind from the element name can be overridden by an editAs
+                /// attribute. ivt is called last, after from/to/pos/ext have all been seen.
+                /// </summary>
+                internal static void ReadAnchor(DrawingContainer.ShapeImpl.ShapeCollection shapes, IAnchorValue reader, DrawingContainer.ShapeImpl.AnchorKind kind)
+                {
+                    DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.AnchorElementDispatcher dispatcher = new DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.AnchorElementDispatcher();
+                    dispatcher.reader = reader;
+                    DrawingContainer.ShapeImpl.ChildShapeList childShapes = shapes.GetChildList();
+                    dispatcher.shape = new DrawingContainer.ShapeImpl(shapes.SheetContext(), shapes, shapes.groupShape);
+                    dispatcher.shape._id = shapes.AllocateShapeId();
+                    dispatcher.anchor = new DrawingContainer.ShapeImpl.ClientAnchor(dispatcher.shape);
+                    dispatcher.shape._clientAnchor = dispatcher.anchor;
+                    dispatcher.shape._flags |= (DrawingContainer.ShapeFlags.ᜉ | DrawingContainer.ShapeFlags.ᜋ);
+                    dispatcher.anchor.ᜀ(kind);
+                    childShapes.AppendShape(dispatcher.shape);
+                    dispatcher.reader.bit(new ActionHandler(dispatcher.ReadAttribute));
+                    dispatcher.reader.ᜃ(new ActionHandler(dispatcher.ReadElement));
+                    dispatcher.anchor.ivt();
+                }
+
+                private sealed class AnchorTypeDispatcher
+                {
+                    public IAnchorValue reader;
+                    public DrawingContainer.ShapeImpl.ShapeCollection shapes;
+
+                    internal void Dispatch()
+                    {
+                        switch (this.reader.bio())
+                        {
+                            case "absoluteAnchor":
+                                DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.ReadAnchor(this.shapes, this.reader, DrawingContainer.ShapeImpl.AnchorKind.Absolute);
+                                break;
+                            case "oneCellAnchor":
+                                DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.ReadAnchor(this.shapes, this.reader, DrawingContainer.ShapeImpl.AnchorKind.OneCell);
+                                break;
+                            case "twoCellAnchor":
+                                DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.ReadAnchor(this.shapes, this.reader, DrawingContainer.ShapeImpl.AnchorKind.TwoCell);
+                                break;
+                            // Elements other than the three anchor kinds are skipped.
+                            default:
+                                this.reader.ᡎ();
+                                break;
+                        }
+                    }
+                }
+
+                private sealed class AnchorElementDispatcher
+                {
+
+                    public IAnchorValue reader;
+                    public DrawingContainer.ShapeImpl.ClientAnchor anchor;
+                    public DrawingContainer.ShapeImpl shape;
+
+                    internal void ReadAttribute()
+                    {
+                        string str = this.reader.bin();
+                        // An editAs value other than the three listed leaves the kind that came
+                        // from the element name.
+                        if (str == "editAs")
+                        {
+                            str = this.reader.bjd();
+                            switch (str)
+                            {
+                                case "absolute":
+                                    this.anchor.ᜀ(DrawingContainer.ShapeImpl.AnchorKind.Absolute);
+                                    break;
+                                case "oneCell":
+                                    this.anchor.ᜀ(DrawingContainer.ShapeImpl.AnchorKind.OneCell);
+                                    break;
+                                case "twoCell":
+                                    this.anchor.ᜀ(DrawingContainer.ShapeImpl.AnchorKind.TwoCell);
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            this.reader.ᜬ();
+                        }
+                    }
+
+                    internal void ReadElement()
+                    {
+                        switch (this.reader.bio())
+                        {
+                            case "from":
+                                this.anchor.ᜀ(this.reader, true);
+                                break;
+                            case "to":
+                                this.anchor.ᜀ(this.reader, false);
+                                break;
+                            case "pos":
+                                this.anchor.ᜀ(this.reader);
+                                break;
+                            case "ext":
+                                this.anchor.ᜁ(this.reader);
+                                break;
+                            case "sp":
+                            case "grpSp":
+                            case "graphicFrame":
+                            case "cxnSp":
+                            case "pic":
+                                DrawingContainer.ShapeImpl.ShapeXmlWriter.ReadShape(this.shape, this.reader);
+                                break;
+                            case "clientData":
+                                this.anchor.ᜂ(this.reader);
+                                break;
+                            default:
+                                this.reader.ᜰ();
+                                break;
+                        }
+                    }
+                }
+            }
+
+            [Serializable]
+            internal sealed class CallbackCache
+            {
+                public static readonly DrawingContainer.ShapeImpl.ShapeCollection.CallbackCache Instance = new ShapeImpl.ShapeCollection.CallbackCache();
+                public static Action<ShapeImpl> Callback;
+
+                internal void Invoke(DrawingContainer.ShapeImpl shape)
+                {
+                    shape.isc();
+                }
+            }
+        }
+
+        internal partial class ShapeXmlWriter
+        {
+
+            /// <summary>
+            /// One point is 1/72 inch and one inch is 914400 EMU, so 914400 / 72 = 25400.
+            /// </summary>
+            internal const int EmuPerPoint = 25400;
+
+            internal static void ReadSpShape(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
+            {
+                DrawingContainer.ShapeImpl.ShapeXmlWriter.SpShapeHandler handler = new DrawingContainer.ShapeImpl.ShapeXmlWriter.SpShapeHandler();
+                handler.itf = reader;
+                handler.itg = shape;
+                handler.itf.bit(new ActionHandler(handler.ᜀ));
+                handler.itf.ᜃ(new ActionHandler(handler.ᜁ));
+            }
+
+
+
+            internal static void WriteShape(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            {
+                writer.ᜄ("xdr", "sp");
+                writer.ᜁ("macro", "");
+                writer.ᜁ("textlink", "");
+                WriteNonVisualSp(shape, writer);
+                ᜊ(shape, writer);
+                if (shape._style != null)
+                {
+                    shape._style.ᜀ(writer);
+                }
+                shape.GetOrCreateText().ᜀ(writer, "xdr", "txBody");
+                writer.ᜄ();
+            }
+
+            internal static void ReadGroupShape(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
+            {
+                DrawingContainer.ShapeImpl.ShapeXmlWriter.GroupShapeHandler handler = new DrawingContainer.ShapeImpl.ShapeXmlWriter.GroupShapeHandler();
+                handler.ith = reader;
+                handler.ᜁ = shape;
+                handler.ᜂ = handler.ᜁ.Worksheet;
+                handler.ᜃ = handler.ᜁ._shapes;
+                DrawingContainer.ShapeImpl parentGroup = handler.ᜁ._parentGroup;
+                DrawingContainer.ShapeImpl.ChildShapeList parentChildren;
+                // A group directly under the root gets no parent list. After reading, a nested
+                // group that has leaves reduces its parent's count by one.
+                if (parentGroup.IsPatriarch)
+                {
+                    parentChildren = null;
+                }
+                else
+                {
+                    parentChildren = parentGroup.ChildShapes;
+                }
+                handler.ᜄ = handler.ᜁ.ᜀ(parentChildren);
+                handler.ᜁ._flags |= DrawingContainer.ShapeFlags.ᜀ;
+                handler.ᜁ.GetOrCreateGroupAnchor();
+                handler.ith.ᜂ(new ActionHandler(handler.ᜀ));
+                if ((parentChildren != null) && (handler.ᜄ.GetLeafCount() > 0))
+                {
+                    parentChildren.AdjustCount(-1);
+                }
+                // The object type is forced to Group after the children are read, whatever the
+                // element's content set.
+                handler.ᜁ._obj.ᜀ(DrawingObject.ObjType.Group);
+            }
+
+
+            internal static void WriteGroupShape(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            {
+                writer.ᜄ("xdr", "grpSp");
+                WriteNonVisualGroup(shape, writer);
+                ᜉ(shape, writer);
+                int count = shape._childShapes.GetCount();
+                for (int i = 0; i < count; i++)
+                {
+                    DrawingContainer.ShapeImpl child = shape._childShapes.GetShapeAt(i);
+                    // Children that fail this check are left out of the written group.
+                    if (ᜀ(child))
+                    {
+                        WriteAnyShape(child, writer);
+                    }
+                }
+                writer.ᜄ();
+            }
+
+            internal static void ReadShape(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
+            {
+                switch (reader.bio())
+                {
+                    case "sp":
+                        ReadSpShape(shape, reader);
+                        break;
+                    case "grpSp":
+                        ReadGroupShape(shape, reader);
+                        break;
+                    case "graphicFrame":
+                        ᜇ(shape, reader);
+                        break;
+                    case "cxnSp":
+                        shape.Commit();
+                        reader.ᜣ();
+                        break;
+                    case "pic":
+                        ᜆ(shape, reader);
+                        break;
+                    default:
+                        reader.ᡎ();
+                        break;
+                }
+            }
+
+            internal static void WriteAnyShape(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            {
+                // The object record's type wins over _type when it is present.
+                switch (shape._obj != null ? DrawingContainer.ᜀ(shape._obj.jsm()) : DrawingContainer.ᜀ(shape._type))
+                {
+                    case SpreadsheetGear.Shapes.ShapeType.Chart:
+                        ᜇ(shape, writer);
+                        break;
+                    case SpreadsheetGear.Shapes.ShapeType.Group:
+                        WriteGroupShape(shape, writer);
+                        break;
+                    case SpreadsheetGear.Shapes.ShapeType.Picture:
+                        ᜆ(shape, writer);
+                        break;
+                    default:
+                        WriteShape(shape, writer);
+                        break;
+                }
+            }
+
+            internal static void ReadChartFrame(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
+            {
+                DrawingContainer.ShapeImpl.ShapeXmlWriter.GraphicFrameHandler handler = new DrawingContainer.ShapeImpl.ShapeXmlWriter.GraphicFrameHandler();
+                handler.iti = reader;
+                handler.ᜁ = shape;
+                handler.iti.ᜂ(new ActionHandler(handler.ᜀ));
+            }
+
+            internal static void WriteNonVisualSp(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            {
+                writer.ᜄ("xdr", "nvSpPr");
+                WriteShapeProperties(shape, writer);
+                WriteShapeFlags(shape, writer);
+                writer.ᜄ();
+            }
+
+            internal static void ReadPictureProps(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
+            {
+                DrawingContainer.ShapeImpl.ShapeXmlWriter.PictureHandler handler = new DrawingContainer.ShapeImpl.ShapeXmlWriter.PictureHandler();
+                handler.itj = reader;
+                handler.ᜁ = shape;
+                handler.itj.ᜂ(new ActionHandler(handler.ᜀ));
+            }
+
+            internal static void WriteNonVisualGroup(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            {
+                writer.ᜄ("xdr", "nvGrpSpPr");
+                WriteShapeProperties(shape, writer);
+                WriteGroupNonVisualProps(shape, writer);
+                writer.ᜄ();
+            }
+
+            internal static void ReadNonVisualSp(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
+            {
+                DrawingContainer.ShapeImpl.ShapeXmlWriter.ShapeNvHandler handler = new DrawingContainer.ShapeImpl.ShapeXmlWriter.ShapeNvHandler();
+                handler.itk = reader;
+                handler.itl = shape;
+                handler.itk.bit(new ActionHandler(handler.ᜀ));
+                handler.itk.bit(ᡓ.ett, new ActionHandler(handler.ᜁ));
+            }
+
+
+            internal static void WriteShapeProperties(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            {
+                writer.ᜄ("xdr", "cNvPr");
+                writer.ᜀ("id", shape._shapeID);
+                writer.ᜁ("name", shape.Name);
+                GradientStopHelpers property = shape._properties.ᜃ(GradientStopHelpers.PropertyId.PibName);
+                if (property != null)
+                {
+                    string description = property.ᜇ();
+                    // An empty name is not written as descr.
+                    if (description.Length != 0)
+                    {
+                        writer.ᜁ("descr", description);
+                    }
+                }
+                // hidden is written only for invisible shapes. Visible shapes omit the attribute.
+                if (!shape.Visible)
+                {
+                    writer.ᜀ("hidden", true);
+                }
+                writer.ᜄ();
+            }
+
+            internal static void ReadGroupNonVisual(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
+            {
+                DrawingContainer.ShapeImpl.ShapeXmlWriter.GroupNvHandler handler = new DrawingContainer.ShapeImpl.ShapeXmlWriter.GroupNvHandler();
+                handler.itm = reader;
+                handler.itn = shape;
+                handler.itm.bit(new ActionHandler(handler.ᜀ));
+                handler.itm.bit(ᡓ.ett, new ActionHandler(handler.ᜁ));
+            }
+
+            internal static void WriteShapeFlags(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            {
+                writer.ᜄ("xdr", "cNvSpPr");
+                writer.ᜂ("txBox", shape._type == DrawingContainer.ᜋ.TextBox);
+                writer.ᜄ();
+            }
+
+            internal static void ReadGroupProps(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
+            {
+                DrawingContainer.ShapeImpl.ShapeXmlWriter.GroupPropsHandler handler = new DrawingContainer.ShapeImpl.ShapeXmlWriter.GroupPropsHandler();
+                handler.ito = reader;
+                handler.ito.bit(ᡓ.ett, new ActionHandler(handler.ᜀ));
+            }
+
+            internal static void WriteGroupNonVisualProps(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            {
+                writer.ᜄ("xdr", "cNvGrpSpPr");
+                writer.ᜄ();
+            }
+        }
+    }
+}

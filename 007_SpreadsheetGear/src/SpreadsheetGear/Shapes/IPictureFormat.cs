@@ -1,0 +1,5 @@
+namespace SpreadsheetGear.Shapes {
+	///<summary>IPictureFormat</summary>
+	public interface IPictureFormat {
+	};
+}

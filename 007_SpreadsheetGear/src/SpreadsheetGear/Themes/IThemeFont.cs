@@ -1,0 +1,7 @@
+namespace SpreadsheetGear.Themes {
+	///<summary>IThemeFont</summary>
+	public interface IThemeFont {
+		///<summary>string Name</summary>
+		string Name { get; }
+	};
+}

@@ -1,0 +1,4 @@
+namespace SpreadsheetGear.Windows.Forms {
+	///<summary>ActiveTabChangedEventHandler.</summary>
+	public delegate void ActiveTabChangedEventHandler(object sender, ActiveTabChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace SpreadsheetGear.Windows.Forms {
+	///<summary>CalculateEventHandler.</summary>
+	public delegate void CalculateEventHandler(object sender, CalculateEventArgs e);
+}

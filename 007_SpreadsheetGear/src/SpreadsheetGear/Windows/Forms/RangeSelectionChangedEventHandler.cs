@@ -1,0 +1,4 @@
+namespace SpreadsheetGear.Windows.Forms {
+	///<summary>RangeSelectionChangedEventHandler.</summary>
+	public delegate void RangeSelectionChangedEventHandler(object sender, RangeSelectionChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace SpreadsheetGear.Windows.Forms {
+	///<summary>ScrollPositionChangedEventHandler.</summary>
+	public delegate void ScrollPositionChangedEventHandler(object sender, ScrollPositionChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace SpreadsheetGear.Windows.Forms {
+	///<summary>ShapeSelectionChangedEventHandler.</summary>
+	public delegate void ShapeSelectionChangedEventHandler(object sender, ShapeSelectionChangedEventArgs e);
+}

@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+using SpreadsheetGear.Drawing;
+
+/// <summary>
+/// Adds no behaviour of its own; all handling comes from the base.
+/// </summary>
+internal class TextTool : TextToolBase
+{
+    internal TextTool(WindowInteractionBase A_0, ShapeOwner A_1)
+        : base(A_0, A_1)
+    {
+    }
+}

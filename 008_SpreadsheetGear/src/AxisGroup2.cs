@@ -1,0 +1,689 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using SpreadsheetGear.Charts;
+
+[DefaultMember("Item")]
+internal class AxisGroup2
+{
+	internal class AxisGroupCollection : IAxes, IHasAxis
+	{
+		bool SpreadsheetGear.Charts.IHasAxis.this[AxisType axisType]
+		{
+			get
+			{
+				return ((SpreadsheetGear.Charts.IHasAxis)this)[axisType, AxisGroup.Primary];
+			}
+			set
+			{
+				((SpreadsheetGear.Charts.IHasAxis)this)[axisType, AxisGroup.Primary] = value;
+			}
+		}
+
+		/// <summary>
+		/// Reports true only when the chart says the axis exists and the axis itself answers true
+		/// to ᜎ.
+		/// </summary>
+		bool SpreadsheetGear.Charts.IHasAxis.this[AxisType axisType, AxisGroup group]
+		{
+			get
+			{
+				bool exists;
+				Axis axis = FindAxis(axisType, group, out exists);
+				if (!exists || axis == null || !axis.ᜎ())
+				{
+					return false;
+				}
+				return true;
+			}
+			set
+			{
+				bool exists;
+				Axis axis = FindAxis(axisType, group, out exists);
+				// A missing axis makes the setter do nothing; no command runs.
+				if (axis != null)
+				{
+					bool b;
+					axis.ᜂ(b = value);
+					// Showing the secondary axis of type 0 also sets its crossing to Maximum.
+					if (b && (int)axisType == 0 && group == AxisGroup.Secondary)
+					{
+						axis.ᜋ().ᢪ().ᣇ(AxisCrosses.Maximum);
+					}
+					ExecuteCommand(CommandKind.Command1, ᤚ.ᜁ);
+				}
+			}
+		}
+
+        private ChartObject chart;
+
+		private List<AxisGroup2> groups;
+
+		/// <summary>
+		/// One-argument forms always target the primary group.
+		/// </summary>
+		public IAxis this[AxisType type]
+		{
+			get
+			{
+				return this[type, AxisGroup.Primary];
+			}
+		}
+
+		/// <summary>
+		/// Returns null rather than throwing when the axis is absent or fails ᜎ.
+		/// </summary>
+		public IAxis this[AxisType type, AxisGroup group]
+		{
+			get
+			{
+				bool exists;
+				Axis axis = FindAxis(type, group, out exists);
+				if (!exists || axis == null || !axis.ᜎ())
+				{
+					return null;
+				}
+				return axis;
+			}
+		}
+
+        internal AxisGroup2 GetGroup(int index)
+		{
+			return groups[index];
+		}
+
+        internal ChartObject Chart()
+		{
+			return chart;
+		}
+
+        internal int Count()
+		{
+			return groups.Count;
+		}
+
+        internal bool IsFrozen()
+		{
+			return chart.ᜏ();
+		}
+
+        internal List<AxisGroup2> Groups()
+		{
+			return groups;
+		}
+
+        internal void ApplyTextFormat(CellFormat format)
+		{
+			for (int i = 0; i < groups.Count; i++)
+			{
+				groups[i].ApplyOptions(format);
+			}
+		}
+
+        internal void ResetGroups()
+		{
+			for (int i = 0; i < groups.Count; i++)
+			{
+				groups[i].ResetLayout();
+			}
+		}
+
+        internal void ClearGroups()
+		{
+			for (int i = 0; i < groups.Count; i++)
+			{
+				groups[i].ClearCache();
+			}
+		}
+
+        internal void Release(Worksheet2 worksheet)
+		{
+			ReleaseGroups(worksheet);
+			groups = null;
+			chart = null;
+		}
+
+        internal void ApplyStyle(BondFunctions.NodeVisitor visitor)
+		{
+			for (int i = 0; i < groups.Count; i++)
+			{
+				groups[i].ApplyStyle(visitor);
+			}
+		}
+
+        internal void RefreshGroups()
+		{
+			for (int i = 0; i < groups.Count; i++)
+			{
+				groups[i].Refresh();
+			}
+		}
+
+        internal Axis GetAxis(AxisType axisType, int groupIndex)
+		{
+			if (groupIndex < Count())
+			{
+				return groups[groupIndex].GetAxis(axisType);
+			}
+			return null;
+		}
+
+        /// <summary>
+        /// Builds fresh groups owned by this collection instead of sharing the source's, so
+        /// releasing one chart leaves the other intact.
+        /// </summary>
+        internal void CopyFrom(AxisGroup2.AxisGroupCollection source, BondFunctions.ឳ context)
+		{
+			groups.Clear();
+			List<AxisGroup2> list = source.groups;
+			int count = list.Count;
+			groups.Capacity = count;
+			for (int i = 0; i < count; i++)
+			{
+				AxisGroup2 obj = list[i];
+				AxisGroup2 obj2 = new AxisGroup2(this);
+				obj2.CopyFrom(obj, context);
+				groups.Add(obj2);
+			}
+		}
+
+        /// <summary>
+        /// Grows by appending at the end and shrinks by removing from the end, so surviving groups
+        /// keep their indices.
+        /// </summary>
+        internal void SetCount(int count)
+		{
+			while (Count() < count)
+			{
+				EnsureGroup(Count());
+			}
+			while (count < Count())
+			{
+				RemoveGroup(groups[count]);
+			}
+		}
+
+        /// <summary>
+        /// After a reset exactly one group, index 0, exists.
+        /// </summary>
+        internal void Reset()
+		{
+			ReleaseGroups(chart.kde());
+			EnsureGroup(0);
+		}
+
+        /// <summary>
+        /// The category scale flag is set on every group before the chart type is applied to the
+        /// chosen group.
+        /// </summary>
+        internal void SetChartType(ChartType chartType, int groupIndex)
+		{
+			bool hasCategoryScale = false;
+			Series2.SeriesCollection seriesCollection = Chart().ᜆ();
+			for (int i = 0; i < seriesCollection.Count; i++)
+			{
+				switch (seriesCollection.ᜄ()[i].ᜌ())
+				{
+				case SeriesKind.ᜁ:
+				case SeriesKind.ᜃ:
+				case SeriesKind.ᜅ:
+				case SeriesKind.ᜆ:
+					hasCategoryScale = true;
+					break;
+				}
+			}
+			int count = groups.Count;
+			for (int j = 0; j < count; j++)
+			{
+				groups[j].GetAxis(AxisType.Category).ᢪ().ᣠ(hasCategoryScale);
+			}
+			GetGroup(groupIndex).SetChartType(chartType);
+		}
+
+        /// <summary>
+        /// Nothing changes unless at least one series has kind ᜂ or ᜄ.
+        /// </summary>
+        internal void UpdateAxisPositions()
+		{
+			bool flag = false;
+			Series2.SeriesCollection seriesCollection = Chart().ᜆ();
+			int count = seriesCollection.Count;
+			for (int i = 0; i < count; i++)
+			{
+				SeriesKind kind = seriesCollection.ᜄ()[i].ᜌ();
+				if (kind == SeriesKind.ᜂ || kind == SeriesKind.ᜄ)
+				{
+					flag = true;
+				}
+			}
+			if (!flag)
+				return;
+			int count2 = groups.Count;
+			for (int j = 0; j < count2; j++)
+			{
+				AxisGroup2 obj = groups[j];
+				obj.ApplyState(AxisState.ᜁ);
+				obj.ApplyState(AxisState.ᜂ);
+			}
+		}
+
+        /// <summary>
+        /// Creates every missing group up to groupIndex, each numbered by its position; asking for
+        /// 1 with none present creates groups 0 and 1.
+        /// </summary>
+        internal AxisGroup2 EnsureGroup(int groupIndex)
+		{
+			while (Count() < groupIndex + 1)
+			{
+				AxisGroup2 obj = new AxisGroup2(this);
+				obj.SetIndex(Count());
+				groups.Add(obj);
+			}
+			return groups[groupIndex];
+		}
+
+        /// <summary>
+        /// Picks the axis type and scale from the converter's axis kind, chooses a group, creates
+        /// it if needed, then configures the axis.
+        /// </summary>
+        internal void ConfigureAxis(IPointConverter converter)
+		{
+			converter.ᜭ();
+			ChartObject chartObject = Chart();
+			AxisType type;
+			ayi scaleKind;
+			axa axisKind = Axis.ᜀ(converter.bbg());
+			switch (axisKind)
+			{
+			case axa.ᜀ:
+				type = AxisType.Category;
+				scaleKind = ayi.ᜀ;
+				break;
+			case axa.ᜁ:
+				type = AxisType.Category;
+				scaleKind = ayi.ᜂ;
+				break;
+			case axa.ᜂ:
+				type = AxisType.Series;
+				scaleKind = ayi.ᜀ;
+				break;
+			default:
+				type = AxisType.Value;
+				scaleKind = ayi.ᜁ;
+				break;
+			}
+			int groupIndex;
+			// When ᜏ is true everything goes to group 0; otherwise the last group is used, or
+			// group 1 when the info lists more than one entry.
+			if (chartObject.ᜏ())
+			{
+				groupIndex = 0;
+			}
+			else
+			{
+				// With no groups yet this is -1, which EnsureGroup cannot serve unless the count
+				// check below raises it to 1.
+				groupIndex = Count() - 1;
+				ᡙ info = converter.ᜂ();
+				int count = info.ᜀ().Count;
+				if (count > 1)
+				{
+					groupIndex = 1;
+				}
+				switch (axisKind)
+				{
+				case axa.ᜂ:
+					converter.ᡌ();
+					break;
+				default:
+					// For axis kind ᜃ a value axis turns into a category axis when the count is 0
+					// and ᜄ holds, or when it is 3 and ᜁ is below 2.
+					if (axisKind == axa.ᜃ)
+					{
+						switch (count)
+						{
+						case 0:
+							if (info.ᜄ())
+							{
+								type = AxisType.Category;
+							}
+							break;
+						case 3:
+							if (info.ᜁ() < 2)
+							{
+								type = AxisType.Category;
+							}
+							break;
+						}
+					}
+					break;
+				}
+			}
+			Axis axis = EnsureGroup(groupIndex).GetAxis(type);
+			axis.ᜍ().ᜀ(TickMark.Outside);
+			switch (scaleKind)
+			{
+			case ayi.ᜀ:
+				axis.ᢪ().ᢽ(CategoryType.CategoryScale);
+				break;
+			case ayi.ᜂ:
+				axis.ᢪ().ᢽ(CategoryType.TimeScale);
+				break;
+			case ayi.ᜁ:
+				axis.jsl(true);
+				break;
+			}
+			axis.ᜀ(converter, axisKind);
+		}
+
+        internal void RenderAxes(PartWriter writer)
+		{
+			int count = groups.Count;
+			for (int i = 0; i < count; i++)
+			{
+				groups[i].RenderAxes(writer);
+			}
+		}
+
+        /// <summary>
+        /// Synchronizes the chart first, so the existence check and lookup see current state.
+        /// </summary>
+        private Axis FindAxis(AxisType axisType, AxisGroup group, out bool exists)
+		{
+			Synchronize();
+			ayt.ᜀ(group);
+			ayt.ᜀ(axisType);
+			int id = (int)group;
+			// The group enum value doubles as the group list index.
+			exists = chart.ᜀ(id).ᜀ(axisType);
+			if (!exists)
+			{
+				return null;
+			}
+			return GetAxis(axisType, id);
+		}
+
+        private void Synchronize()
+		{
+			chart.ᜤ();
+		}
+
+        /// <summary>
+        /// Releases each group's axes before emptying the list.
+        /// </summary>
+        private void ReleaseGroups(Worksheet2 worksheet)
+		{
+			for (int i = 0; i < groups.Count; i++)
+			{
+				groups[i].Release(worksheet);
+			}
+			groups.Clear();
+		}
+
+        private void RemoveGroup(AxisGroup2 group)
+		{
+			group.Release(chart.kde());
+			groups.Remove(group);
+		}
+
+        private void ExecuteCommand(CommandKind command, ᤚ kind)
+		{
+			chart.ᜀ(command, kind);
+		}
+
+        internal AxisGroupCollection(ChartObject chart)
+		{
+			this.chart = chart;
+			groups = new List<AxisGroup2>();
+		}
+	}
+
+	private AxisGroupCollection owner;
+
+	private Axis.CategoryAxis categoryAxis;
+
+	private Axis.ValueAxis valueAxis;
+
+	private Axis.SeriesAxis seriesAxis;
+
+	private int index;
+
+    internal ChartObject Chart()
+	{
+		return owner.Chart();
+	}
+
+    internal int Index()
+	{
+		return index;
+	}
+
+    /// <summary>
+    /// The series is looked up by this group's index.
+    /// </summary>
+    internal Series2 Series()
+	{
+		return SeriesCollection().ᜁ(Index());
+	}
+
+    internal ChartObject.awd.AxisVisibility Visibility()
+	{
+		return Chart().ᜀ(Index());
+	}
+
+    internal ᥒ.bab GetFormat(bool create)
+	{
+		return Chart().ᜀ(Index(), create);
+	}
+
+    internal Axis GetAxis(AxisType axisType)
+	{
+		switch (axisType)
+		{
+		case AxisType.Category:
+			return categoryAxis;
+		case AxisType.Value:
+			return valueAxis;
+		case AxisType.Series:
+			return seriesAxis;
+		default:
+			return null;
+		}
+	}
+
+    internal Series2.SeriesCollection SeriesCollection()
+	{
+		return Chart().ᜆ();
+	}
+
+    internal void Release(Worksheet2 worksheet)
+	{
+		categoryAxis.jsj(worksheet);
+		valueAxis.jsj(worksheet);
+		seriesAxis.jsj(worksheet);
+		categoryAxis = null;
+		valueAxis = null;
+		seriesAxis = null;
+		owner = null;
+	}
+
+    internal void ApplyState(AxisState state)
+	{
+		categoryAxis.ᜀ(state);
+		valueAxis.ᜀ(state);
+		seriesAxis.ᜀ(state);
+	}
+
+    internal void ApplyStyle(BondFunctions.NodeVisitor visitor)
+	{
+		categoryAxis.ᜀ(visitor);
+		valueAxis.ᜀ(visitor);
+		seriesAxis.ᜀ(visitor);
+	}
+
+    internal void Refresh()
+	{
+		categoryAxis.ᜑ();
+		valueAxis.ᜑ();
+		seriesAxis.ᜑ();
+	}
+
+    /// <summary>
+    /// The index is copied too, so a copied group keeps its source position.
+    /// </summary>
+    internal void CopyFrom(AxisGroup2 source, BondFunctions.ឳ context)
+	{
+		index = source.index;
+		categoryAxis.ᜀ(source.categoryAxis, context);
+		valueAxis.ᜀ(source.valueAxis, context);
+		seriesAxis.ᜀ(source.seriesAxis, context);
+	}
+
+    /// <summary>
+    /// Each axis is told after the index changes so it can update anything that depends on it.
+    /// </summary>
+    internal void SetIndex(int value)
+	{
+		index = value;
+		categoryAxis.jsm();
+		valueAxis.jsm();
+		seriesAxis.jsm();
+	}
+
+    internal void SetChartType(ChartType chartType)
+	{
+		categoryAxis.jsn(chartType);
+		valueAxis.jsn(chartType);
+		seriesAxis.jsn(chartType);
+	}
+
+    internal void ApplyOptions(CellFormat format)
+	{
+		categoryAxis.ᜀ(format);
+		valueAxis.ᜀ(format);
+		seriesAxis.ᜀ(format);
+	}
+
+    internal void ResetLayout()
+	{
+		categoryAxis.ᜏ();
+		valueAxis.ᜏ();
+		seriesAxis.ᜏ();
+	}
+
+    internal void ClearCache()
+	{
+		categoryAxis.ᜐ();
+		valueAxis.ᜐ();
+		seriesAxis.ᜐ();
+	}
+
+    internal void LinkSeries()
+	{
+		Series2 series = Series();
+		if (series != null)
+		{
+			categoryAxis.ᢪ().ᢺ(series);
+			valueAxis.ᢪ().ᢺ(series);
+			seriesAxis.ᢪ().ᢺ(series);
+			// Series kind ᜅ also switches on state ᜁ for the category axis.
+			if (series.ᜌ() == SeriesKind.ᜅ)
+			{
+				categoryAxis.ᜀ(AxisState.ᜁ, true);
+			}
+		}
+	}
+
+    /// <summary>
+    /// Group 0 writes category, value, then series; group 1 writes value before category and never
+    /// writes a series axis. Any other index writes nothing.
+    /// </summary>
+    internal void RenderAxes(PartWriter writer)
+	{
+		ChartObject.awd.AxisVisibility visibility = Visibility();
+		bool hasCategory = visibility.ᜀ(AxisType.Category);
+		bool hasValue = visibility.ᜀ(AxisType.Value);
+		bool hasSeries = visibility.ᜀ(AxisType.Series);
+		bool forceCategory = visibility.ᜆ();
+		// The category axis is written when it exists or when ᜆ forces it.
+		bool showCategory = hasCategory || forceCategory;
+		switch (Index())
+		{
+		case 0:
+			if (showCategory)
+			{
+				categoryAxis.ᜁ(writer);
+			}
+			if (hasValue)
+			{
+				valueAxis.ᜁ(writer);
+			}
+			if (hasSeries)
+			{
+				seriesAxis.ᜁ(writer);
+			}
+			break;
+		case 1:
+			if (hasValue)
+			{
+				valueAxis.ᜁ(writer);
+			}
+			if (showCategory)
+			{
+				categoryAxis.ᜁ(writer);
+			}
+			break;
+		}
+	}
+
+    /// <summary>
+    /// First pass covers every shown axis; the second pass runs only when the category is not
+    /// forced.
+    /// </summary>
+    internal void RenderGridlines(RecordWriter writer)
+	{
+		ChartObject.awd.AxisVisibility visibility = Visibility();
+		bool hasCategory = visibility.ᜀ(AxisType.Category);
+		bool hasValue = visibility.ᜀ(AxisType.Value);
+		bool hasSeries = visibility.ᜀ(AxisType.Series);
+		bool forceCategory = visibility.ᜆ();
+		if (hasCategory || forceCategory)
+		{
+			categoryAxis.ᜀ(writer);
+		}
+		if (hasValue)
+		{
+			valueAxis.ᜀ(writer);
+		}
+		if (hasSeries)
+		{
+			seriesAxis.ᜀ(writer);
+		}
+		if (!forceCategory)
+		{
+			if (hasCategory)
+			{
+				categoryAxis.ᜁ(writer);
+			}
+			if (hasValue)
+			{
+				valueAxis.ᜁ(writer);
+			}
+			if (hasSeries)
+			{
+				seriesAxis.ᜁ(writer);
+			}
+		}
+	}
+
+    /// <summary>
+    /// Each group always owns its three axes, created here with the group as their parent.
+    /// </summary>
+    internal AxisGroup2(AxisGroupCollection owner)
+	{
+		this.owner = owner;
+		categoryAxis = new Axis.CategoryAxis(this);
+		valueAxis = new Axis.ValueAxis(this);
+		seriesAxis = new Axis.SeriesAxis(this);
+	}
+}

@@ -1,0 +1,161 @@
+using System;
+
+internal sealed partial class CalculationEngine : gm
+{
+	internal void FlushQueues(global::EvaluationContext context)
+	{
+		mainQueue.ᜀ(context);
+		deferredQueue.ᜀ(context);
+		ddb.ᜀ(context);
+		ddc.ᜀ(context);
+		ddd.ᜀ(context);
+	}
+
+	internal void NotifySubscriber(BondFunctions.Expression expression)
+	{
+		BondFunctions.tr target = expression as BondFunctions.tr;
+		if (target != null)
+		{
+			target.ᜂ();
+		}
+	}
+
+	internal void NotifyAllCells()
+	{
+		this.cellSubscribers.ForEachUnordered(new Action<BondFunctions.Expression>(this.NotifySubscriber));
+	}
+
+	internal void CalculatePending()
+	{
+		// The isCalculated flag makes repeated calls do nothing until it is cleared elsewhere.
+		if (!isCalculated)
+		{
+			CellContext.yl[] cells = Book.ᜭ();
+			int index = mainQueue.ᜇ();
+			// An index of zero ends the chain; each cell returns the index of the next one.
+			while (index != 0)
+			{
+				cells[index].ᜆ();
+				index = cells[index].ᜊ();
+			}
+			// The deferred queue is walked only after the main queue has finished.
+			deferredQueue.ᜀ(false);
+			int deferredIndex = deferredQueue.ᜇ();
+			while (deferredIndex != 0)
+			{
+				cells[deferredIndex].ᜆ();
+				deferredIndex = cells[deferredIndex].ᜊ();
+			}
+			deferredQueue.ᜫ();
+			isCalculated = true;
+		}
+	}
+
+	internal void MergeQueues()
+	{
+		deferredQueue.ᜀ(mainQueue);
+	}
+
+	internal override void ResetState()
+	{
+		base.ResetState();
+		ddd.ᜫ();
+		this.ᜟ();
+	}
+
+	internal void MarkRefreshPending()
+	{
+		this.hasPendingRefresh = true;
+	}
+
+	internal void MarkInvalidated()
+	{
+		this.isInvalidated = true;
+	}
+
+	internal void MarkSuspended()
+	{
+		this.isSuspended = true;
+	}
+
+	internal void FormatReference(ref EvalState state, CellContext.yk cell, BondFunctions.Expression expression, SpreadsheetGear.ReferenceStyle referenceStyle, ref CharBuffer buffer)
+	{
+		// The cell is set on the state before formatting and released by the closing call
+		// afterwards.
+		state.ᜂ(cell);
+		state.fpn = referenceStyle;
+		expression.eeb(ref state, null, ref buffer);
+		state.ᜰ();
+	}
+
+	internal void FormatRangeReference(ref EvalState state, Worksheet2 sheet, int row, int column, BondFunctions.Expression expression, SpreadsheetGear.ReferenceStyle referenceStyle, ref CharBuffer buffer)
+	{
+		state.ᜀ(sheet);
+		state.ᜂ(row);
+		state.ᜄ(row);
+		state.ᜁ(column);
+		state.ᜃ(column);
+		state.fpn = referenceStyle;
+		expression.eeb(ref state, null, ref buffer);
+		// Clears the sheet again so the state does not keep it after formatting.
+		state.ᜀ((Worksheet2)null);
+	}
+
+	internal void ComputeCellStyles(CellContext.yk cell, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	{
+		Context.fnc.ᜂ(cell);
+		this.ComputeStylesCore(cell.feg(), false, secondaryFlag, false, out criteria, out alternate);
+		Context.fnc.ᜰ();
+	}
+
+	internal void ComputeRangeStyles(int row, int column, BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	{
+		Context.fnc.ᜄ(row);
+		Context.fnc.ᜃ(column);
+		this.ComputeStylesCore(expression, primaryFlag, secondaryFlag, false, out criteria, out alternate);
+	}
+
+	internal void ComputeStyles(BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	{
+		// Row and column are reset to zero here, and this is the only path that uses the legacy
+		// limits.
+		Context.fnc.ᜃ(0);
+		Context.fnc.ᜄ(0);
+		this.ComputeStylesCore(expression, primaryFlag, secondaryFlag, true, out criteria, out alternate);
+	}
+
+	/// <summary>
+	/// Sets up the shared evaluation context and runs the expression against it. The limits come
+	/// from legacyLimits: 1048575 and 16383 are the last zero-based row and column indexes of a
+	/// 1048576 by 16384 sheet, and 65535 and 255 those of a 65536 by 256 sheet.
+	/// </summary>
+	private void ComputeStylesCore(BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, bool legacyLimits, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	{
+		Context.fnc.fps = secondaryFlag;
+		Context.fnc.fpr.ᜀ(primaryFlag);
+		if (!legacyLimits)
+		{
+			Context.fnc.fpr.eln = 1048575;
+			Context.fnc.fpr.elo = 16383;
+		}
+		else
+		{
+			Context.fnc.fpr.eln = 65535;
+			Context.fnc.fpr.elo = 255;
+		}
+		Context.fnc.fpa.ᜀ(false);
+		Context.fnc.fpo.ᜅ(0);
+		// When this check passes, the criteria are switched to the array operator before
+		// evaluation.
+		if (expression.ᜤ())
+		{
+			Context.fnc.fpr.ᜀ(BondFunctions.Criteria.CriteriaOperator.ArrayOperator);
+			Context.fnc.fpr.ᜁ(1);
+			Context.fnc.fpr.ᜄ(2);
+		}
+		expression.eec(ref Context.fnc);
+		// Both outputs are read from the shared context, so a later call overwrites its fields.
+		criteria = Context.fnc.fpr;
+		alternate = Context.fnc.fpa;
+	}
+}

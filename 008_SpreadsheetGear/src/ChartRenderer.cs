@@ -1,0 +1,731 @@
+internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartElement
+{
+	private readonly IChartHost host;
+	private readonly RefreshContext refreshContext;
+	private ChartElement2 plotRenderer;
+	private LegendRenderer legendRenderer;
+	private ChartRenderer.TitleRenderer titleRenderer;
+	private ChartLayout layout;
+	private bool layoutEnabled;
+	internal ChartRenderer(IChartHost A_0)
+	{
+		this.host = A_0;
+		this.refreshContext = new RefreshContext(this);
+		this.layout = new ChartLayout();
+		this.layoutEnabled = true;
+	}
+	internal int GetPlotBottom()
+	{
+		return this.layout.GetBottom();
+	}
+	internal SpreadsheetGear.Charts.IChart GetChart()
+	{
+		return this.GetChartHost().Chart();
+	}
+	internal SpreadsheetGear.Charts.IChartArea GetChartArea()
+	{
+		return this.GetChart().ChartArea;
+	}
+	internal ChartObject.ChartAreaWrapper GetChartAreaWrapper()
+	{
+		return (ChartObject.ChartAreaWrapper)(object)this.GetChartArea();
+	}
+	internal ChartObject GetChartWrapper()
+	{
+		return (ChartObject)(object)this.GetChart();
+	}
+	internal IChartHost GetChartHost()
+	{
+		return this.host;
+	}
+	internal SpreadsheetGear.Charts.IChartTitle GetChartTitle()
+	{
+		return this.GetChart().ChartTitle;
+	}
+	internal ChartObject.ChartTitleView GetTitleWrapper()
+	{
+		return (ChartObject.ChartTitleView)(object)this.GetChartTitle();
+	}
+	internal bool IsLayoutEnabled()
+	{
+		return this.layoutEnabled;
+	}
+	internal void SetLayoutEnabled(bool A_0)
+	{
+		this.layoutEnabled = A_0;
+	}
+	internal bool HasLegendRenderer()
+	{
+		return this.GetLegendRenderer() != null;
+	}
+	internal bool HasTitleRenderer()
+	{
+		return this.GetTitleRenderer() != null;
+	}
+	internal int GetPlotHeight()
+	{
+		return this.layout.GetHeight();
+	}
+	internal ChangeTracker GetChangeTracker()
+	{
+		return this.refreshContext.GetChangeTracker();
+	}
+	internal int GetPlotLeft()
+	{
+		return this.layout.GetLeft();
+	}
+	internal SpreadsheetGear.Charts.ILegend GetLegend()
+	{
+		return this.GetChart().Legend;
+	}
+	internal LegendWrapper GetLegendWrapper()
+	{
+		return (LegendWrapper)(object)this.GetLegend();
+	}
+	internal LegendRenderer GetLegendRenderer()
+	{
+		return this.legendRenderer;
+	}
+	internal RefreshContext GetRefreshContext()
+	{
+		return this.refreshContext;
+	}
+	internal SpreadsheetGear.Charts.IPlotArea GetPlotArea()
+	{
+		return this.GetChart().PlotArea;
+	}
+	internal ChartObject.PlotAreaWrapper GetPlotAreaWrapper()
+	{
+		return (ChartObject.PlotAreaWrapper)(object)this.GetPlotArea();
+	}
+	internal ChartElement2 GetPlotRenderer()
+	{
+		return this.plotRenderer;
+	}
+	internal BorderStyle GetPlotBounds()
+	{
+		return this.layout.GetBounds();
+	}
+	internal int GetPlotRight()
+	{
+		return this.layout.GetRight();
+	}
+	internal StateMachine GetAxisContext()
+	{
+		return this.refreshContext.GetStateMachine();
+	}
+	internal BorderStyle GetPaddedPlotBounds()
+	{
+		BorderStyle bounds = this.GetPlotBounds();
+		bounds.Inflate(-4, -4);
+		return bounds;
+	}
+	internal ChartRenderer.TitleRenderer GetTitleRenderer()
+	{
+		return this.titleRenderer;
+	}
+	internal int GetPlotTop()
+	{
+		return this.layout.GetTop();
+	}
+	internal override ElementKind2 GetElementKind()
+	{
+		return ElementKind2.Chart;
+	}
+	internal int GetPlotWidth()
+	{
+		return this.layout.GetWidth();
+	}
+	internal void RenderElement(ChartElement A_0)
+	{
+		BorderStyle bounds = A_0.GetBounds();
+		this.ClampToPlot(ref bounds);
+		((ChartLayout)A_0).SetBounds(bounds);
+	}
+	internal void ClampToPlot(ref BorderStyle A_0)
+	{
+		int left = A_0.Left();
+		int top = A_0.Top();
+		int right = A_0.Right();
+		int bottom = A_0.Bottom();
+		if (right > this.GetPlotRight())
+		{
+			A_0.SetX(A_0.X() - (right - this.GetPlotRight()));
+		}
+		if (left < this.GetPlotLeft())
+		{
+			A_0.SetX(this.GetPlotLeft());
+		}
+		if (bottom > this.GetPlotBottom())
+		{
+			A_0.SetY(A_0.Y() - (bottom - this.GetPlotBottom()));
+		}
+		if (top < this.GetPlotTop())
+		{
+			A_0.SetY(this.GetPlotTop());
+		}
+	}
+	/// <summary>
+	/// Float version of ClampToPlot. The comparisons use edges truncated to int, so fractional
+	/// overlaps of less than one unit are not corrected.
+	/// </summary>
+	internal void ClampFloatToPlot(ref RectF A_0)
+	{
+		int left = (int)A_0.Left();
+		int top = (int)A_0.Top();
+		int right = (int)A_0.Right();
+		int bottom = (int)A_0.Bottom();
+		int width = (int)A_0.Width();
+		int height = (int)A_0.Height();
+		// A rectangle wider than the plot cannot be shifted to fit, so it is moved to x = 0 and
+		// narrowed to the plot width. It is not moved to the plot's left edge, so this matches the
+		// plot only when the plot starts at zero, as it does after SetPlotSize.
+		if (width > this.GetPlotWidth())
+		{
+			A_0.SetX(0f);
+			A_0.SetWidth((float)this.GetPlotWidth());
+		}
+		else
+		{
+			if (right > this.GetPlotRight())
+			{
+				A_0.SetX(A_0.X() - (right - this.GetPlotRight()));
+			}
+			if (left < this.GetPlotLeft())
+			{
+				A_0.SetX((float)this.GetPlotLeft());
+			}
+		}
+		// Same rule for height: an oversized rectangle is moved to y = 0 and shortened to the plot
+		// height.
+		if (height > this.GetPlotHeight())
+		{
+			A_0.SetY(0f);
+			A_0.SetHeight((float)this.GetPlotHeight());
+		}
+		else
+		{
+			if (bottom > this.GetPlotBottom())
+			{
+				A_0.SetY(A_0.Y() - (bottom - this.GetPlotBottom()));
+			}
+			if (top < this.GetPlotTop())
+			{
+				A_0.SetY((float)this.GetPlotTop());
+			}
+		}
+	}
+	internal void Draw(ShapeStyle2 A_0)
+	{
+		this.refreshContext.Begin(A_0);
+		this.UpdateLayout(this.refreshContext);
+		this.refreshContext.Finish();
+	}
+	internal void ResetState()
+	{
+	}
+	internal bool ContainsPoint(int A_0, int A_1)
+	{
+		return this.layout.Contains(A_0, A_1);
+	}
+	internal override void RenderFrame(ShapeStyle2 A_0)
+	{
+		this.refreshContext.Begin(A_0);
+		this.Render(this.refreshContext);
+		this.refreshContext.Finish();
+	}
+	internal void RefreshChartGroup(ShapeStyle2 A_0)
+	{
+		StateMachine state = this.GetAxisContext();
+		if (this.IsLayoutEnabled())
+		{
+			ChartObject.ChartGroupWrapper group = this.GetChartHost().ChartOptions();
+			if (group != null)
+			{
+				// A change of chart group kind triggers an interaction refresh for the new kind.
+				// When there is no group, the axis state is retired.
+				if (group.GetItemKind() != state.CurrentKind())
+				{
+					this.HandleInteraction(RefreshKind.ChartGroup, group.GetItemKind(), 0, 0);
+					return;
+				}
+			}
+			else
+			{
+				state.Retire();
+			}
+		}
+	}
+	internal bool HandleInteraction(RefreshKind A_0, ItemKind A_1, int A_2, int A_3)
+	{
+		this.refreshContext.Begin(A_0, A_1, A_2, A_3);
+		this.Render(this.refreshContext);
+		return this.refreshContext.FinishInteraction();
+	}
+	internal void SetPlotBounds(BorderStyle A_0)
+	{
+		// The bounds are replaced only when they actually differ, so setting the same size again
+		// does not force a new title, legend and axis layout.
+		if (!this.GetPlotBounds().Equals((object)A_0))
+		{
+			this.layout.SetBounds(A_0);
+			this.GetChangeTracker().MarkDirty(DirtyFlags.AxisLayout | DirtyFlags.Layout | DirtyFlags.Title | DirtyFlags.Legend);
+		}
+	}
+	internal void SetPlotSize(int A_0, int A_1)
+	{
+		this.SetPlotBounds(new BorderStyle(0, 0, A_0, A_1));
+	}
+	private void UpdateLayout(RefreshContext A_0)
+	{
+		ShapeStyle2 style = A_0.Style();
+		TextMetricsBase metrics = A_0.Metrics();
+		// The calculation setting is saved here and restored at the end, because the layout steps
+		// below may change it on the shared metrics context.
+		SpreadsheetGear.Calculation savedCalculation = metrics.Context().GetCalculation();
+		ChangeTracker tracker = A_0.GetChangeTracker();
+		ChartObject chart = this.GetChartWrapper();
+		chart.BeginLayout();
+		// The dirty steps run in order, and each one can mark later steps dirty. A new plot
+		// renderer, a legend change, a title change or an axis change each set Layout, so the
+		// layout block further down runs in the same pass. Moving a step below the layout block
+		// would leave its effect for the next refresh.
+		if (tracker.IsPlotDirty())
+		{
+			if (chart.UsesFlexibleBounds())
+			{
+				this.plotRenderer = new ChartElement2.FlexBoundsPlot(this);
+			}
+			else
+			{
+				this.plotRenderer = new ChartElement2.FixedBoundsPlot(this);
+			}
+			this.plotRenderer.Invalidate();
+			tracker.MarkDirty(DirtyFlags.Layout);
+			tracker.ClearDirty(DirtyFlags.Plot);
+		}
+		if (tracker.IsAxesDirty())
+		{
+			// This assumes plotRenderer already exists, which means Plot must have been dirty on
+			// the first pass, or this throws a null reference.
+			this.plotRenderer.LayerRenderer().Update(chart.Axes);
+			tracker.ClearDirty(DirtyFlags.Axes);
+		}
+		if (tracker.IsChartGroupsDirty())
+		{
+			this.plotRenderer.PointStyler().Update(chart.ChartGroups);
+			tracker.ClearDirty(DirtyFlags.ChartGroups);
+		}
+		if (tracker.IsSeriesFormatsDirty())
+		{
+			this.plotRenderer.PointStyler().Refresh();
+			tracker.ClearDirty(DirtyFlags.SeriesFormats);
+		}
+		if (tracker.IsLegendEntriesDirty())
+		{
+			this.EnsureLegend(A_0);
+			if (this.HasLegendRenderer())
+			{
+				this.GetLegendRenderer().Update(this.GetChart().Legend);
+			}
+			tracker.ClearDirty(DirtyFlags.LegendEntries);
+		}
+		if (tracker.IsLegendDirty())
+		{
+			this.EnsureLegend(A_0);
+			if (this.HasLegendRenderer())
+			{
+				this.GetLegendRenderer().Layout(A_0, ChartPass.Full);
+			}
+			tracker.MarkDirty(DirtyFlags.Layout);
+			tracker.ClearDirty(DirtyFlags.Legend);
+		}
+		// The transform applied here is undone by RestoreTransform near the end, so everything
+		// measured between the two calls is measured under it.
+		this.ApplyTransform(style, false);
+		if (tracker.IsTitleDirty())
+		{
+			this.EnsureTitle();
+			if (this.HasTitleRenderer())
+			{
+				this.GetTitleRenderer().PaintTitle(A_0);
+			}
+			tracker.MarkDirty(DirtyFlags.Layout);
+			tracker.ClearDirty(DirtyFlags.Title);
+		}
+		if (tracker.IsAxisLayoutDirty())
+		{
+			this.plotRenderer.LayerRenderer().Arrange(A_0, ChartLayer.Axes);
+			tracker.MarkDirty(DirtyFlags.Layout);
+			tracker.ClearDirty(DirtyFlags.AxisLayout);
+		}
+		if (tracker.IsLayoutDirty())
+		{
+			// The title is placed first. If it reserves space, plotTop is moved below it, and the
+			// Top and Corner legend positions add titleBottom so the legend does not overlap the
+			// title.
+			int width = this.GetPlotWidth();
+			int height = this.GetPlotHeight();
+			this.GetChartAreaWrapper().SetSize(metrics.ChainedPoints(width), metrics.ChainedPointsAlt(height));
+			bool titleReservesSpace = false;
+			bool legendReservesSpace = false;
+			int spacing = A_0.Spacing();
+			int margin = A_0.Margin();
+			int titleMargin = A_0.Margin();
+			int plotTop = spacing;
+			int plotLeft = spacing;
+			int plotRight = width - spacing;
+			int plotBottom = height - spacing;
+			int titleBottom = 0;
+			RectF plotBounds;
+			ShapeWrapper plotShape;
+			bool innerLayout;
+			RectF plotRect;
+			if (this.HasTitleRenderer())
+			{
+				ShapeWrapper titleShape = this.GetTitleWrapper().GetShape();
+				titleShape.Refresh();
+				titleReservesSpace = titleShape.ReservesSpace();
+				int titleWidth = this.GetTitleRenderer().GetWidth();
+				int titleHeight = this.GetTitleRenderer().GetHeight();
+				int titleTop = titleMargin;
+				// Centres the title horizontally. For example, width 400 and titleWidth 100 give
+				// titleLeft 150 and titleRight 250.
+				int titleLeft = (width - titleWidth) / 2;
+				int titleRight = titleLeft + titleWidth;
+				titleBottom = titleTop + titleHeight;
+				RectF titleBounds;
+				if (titleShape.IsAutoPositioned())
+				{
+					titleBounds = RectF.FromLTRB((float)titleLeft, (float)titleTop, (float)titleRight, (float)titleBottom);
+					this.SetShapeBounds(titleShape, titleBounds);
+				}
+				else
+				{
+					// A manually positioned title keeps its stored fractional position, but its
+					// size always comes from the measured title text.
+					titleBounds = this.GetShapeBounds(titleShape);
+					titleBounds.SetWidth((float)titleWidth);
+					titleBounds.SetHeight((float)titleHeight);
+				}
+				this.ClampFloatToPlot(ref titleBounds);
+				((ChartLayout)this.GetTitleRenderer()).SetBounds(titleBounds);
+				if (titleReservesSpace)
+				{
+					plotTop = titleBottom + spacing;
+				}
+			}
+			if (this.HasLegendRenderer())
+			{
+				LegendWrapper legend = this.GetLegendWrapper();
+				ShapeWrapper key = legend.GetShape();
+				key.Refresh();
+				legendReservesSpace = key.ReservesSpace();
+				this.GetLegendRenderer().Layout(A_0, ChartPass.Measure);
+				int legendWidth = this.GetLegendRenderer().GetPreferredWidth();
+				int legendHeight = this.GetLegendRenderer().GetPreferredHeight();
+				int legendLeft;
+				int legendTop;
+				// A legend that measures empty on either axis gets a zero rectangle at the origin
+				// and reserves no space.
+				if (legendWidth > 0 && legendHeight > 0)
+				{
+					switch (legend.GetPosition())
+					{
+					case SpreadsheetGear.Charts.LegendPosition.Bottom:
+						legendLeft = (width - legendWidth) / 2;
+						// For example, height 300, margin 5 and legendHeight 40 give legendTop
+						// 255. If the legend reserves space, plotBottom becomes 255 minus spacing.
+						legendTop = height - margin - legendHeight;
+						if (legendReservesSpace)
+						{
+							plotBottom = legendTop - spacing;
+						}
+						break;
+					case SpreadsheetGear.Charts.LegendPosition.Corner:
+						legendLeft = width - margin - legendWidth;
+						legendTop = margin;
+						if (titleReservesSpace)
+						{
+							legendTop += titleBottom;
+						}
+						if (legendReservesSpace)
+						{
+							plotRight = legendLeft - spacing;
+						}
+						break;
+					case SpreadsheetGear.Charts.LegendPosition.Left:
+						legendLeft = margin;
+						legendTop = (height - legendHeight) / 2;
+						if (legendReservesSpace)
+						{
+							plotLeft = legendLeft + legendWidth + spacing;
+						}
+						break;
+					case SpreadsheetGear.Charts.LegendPosition.Top:
+						legendLeft = (width - legendWidth) / 2;
+						legendTop = margin;
+						if (titleReservesSpace)
+						{
+							legendTop += titleBottom;
+						}
+						if (legendReservesSpace)
+						{
+							plotTop = legendTop + legendHeight + spacing;
+						}
+						break;
+					default:
+						legendLeft = width - margin - legendWidth;
+						legendTop = (height - legendHeight) / 2;
+						if (legendReservesSpace)
+						{
+							plotRight = legendLeft - spacing;
+						}
+						break;
+					}
+				}
+				else
+				{
+					legendLeft = (legendTop = 0);
+				}
+				int legendRight = legendLeft + legendWidth;
+				int legendBottom = legendTop + legendHeight;
+				RectF legendBounds;
+				if (key.IsAutoPositioned())
+				{
+					legendBounds = RectF.FromLTRB((float)legendLeft, (float)legendTop, (float)legendRight, (float)legendBottom);
+				}
+				else
+				{
+					legendBounds = this.GetShapeBounds(key);
+					if (key.IsAutoSized())
+					{
+						legendBounds.SetWidth((float)legendWidth);
+						legendBounds.SetHeight((float)legendHeight);
+					}
+				}
+				// The legend fractions are written back before clamping, so the stored position
+				// can lie partly outside the plot while the renderer receives the clamped
+				// rectangle.
+				this.SetShapeBounds(key, legendBounds);
+				this.ClampFloatToPlot(ref legendBounds);
+				this.GetLegendRenderer().SetBounds(legendBounds);
+				this.GetLegendRenderer().Layout(A_0, ChartPass.Arrange);
+			}
+			plotBounds = RectF.FromLTRB((float)plotLeft, (float)plotTop, (float)plotRight, (float)plotBottom);
+			A_0.SetInnerBounds(plotBounds);
+			plotShape = this.GetPlotAreaWrapper().GetShape();
+			plotShape.Refresh();
+			bool autoPositioned = plotShape.IsAutoPositioned();
+			innerLayout = plotShape.IsInnerLayout();
+			// An auto-positioned plot area has the axes arranged first, and the inner bounds are
+			// then adjusted so axis labels fit inside the space left by the title and legend.
+			if (autoPositioned)
+			{
+				A_0.BeginAxisLayout();
+				this.plotRenderer.LayerRenderer().Arrange(A_0, ArrowPass.Arrange);
+				A_0.AdjustInnerBounds(ref plotBounds, true);
+			}
+			if (autoPositioned || innerLayout)
+			{
+				plotRect = plotBounds;
+			}
+			else
+			{
+				plotRect = this.GetShapeBounds(plotShape);
+			}
+			this.SetShapeBounds(plotShape, plotRect);
+			this.ClampFloatToPlot(ref plotRect);
+			this.plotRenderer.UpdateBounds(plotRect);
+			tracker.ClearDirty(DirtyFlags.Layout);
+		}
+		// The plot content is arranged on every pass, even when no layout flag was set.
+		this.plotRenderer.Arrange(A_0);
+		tracker.ClearDirty(DirtyFlags.PlotContent);
+		chart.EndLayout();
+		this.RestoreTransform(style, false);
+		metrics.Context().SetCalculation(savedCalculation);
+	}
+	/// <summary>
+	/// Converts the stored fractions of the plot size into pixels. For example, LeftFraction 0.25
+	/// on a plot 400 wide gives x = 100.
+	/// </summary>
+	internal RectF GetShapeBounds(ShapeWrapper A_0)
+	{
+		A_0.Refresh();
+		double width = (double)this.GetPlotWidth();
+		double height = (double)this.GetPlotHeight();
+		float x = (float)((double)A_0.LeftFraction() * width);
+		float y = (float)((double)A_0.TopFraction() * height);
+		float shapeWidth = (float)((double)A_0.WidthFraction() * width);
+		float shapeHeight = (float)((double)A_0.HeightFraction() * height);
+		RectF bounds;
+		return bounds = new RectF(x, y, shapeWidth, shapeHeight);
+	}
+	internal void SetShapeBounds(ShapeWrapper A_0, RectF A_1)
+	{
+		double width = (double)this.GetPlotWidth();
+		double height = (double)this.GetPlotHeight();
+		// Skipped when the plot has zero size, which avoids dividing by zero. In that case the
+		// shape keeps its previous fractions.
+		if (width > 0 && height > 0)
+		{
+			A_0.SetLeftFraction((double)A_1.Left() / width);
+			A_0.SetWidthFraction((double)A_1.Width() / width);
+			A_0.SetTopFraction((double)A_1.Top() / height);
+			A_0.SetHeightFraction((double)A_1.Height() / height);
+			A_0.Commit();
+		}
+	}
+	/// <summary>
+	/// Keeps the legend renderer in step with HasLegend. A renderer is created only when one is
+	/// missing. On removal, the old renderer is detached from the style before it is dropped.
+	/// </summary>
+	private void EnsureLegend(RefreshContext A_0)
+	{
+		if (this.GetChart().HasLegend)
+		{
+			if (this.HasLegendRenderer())
+			{
+				return;
+			}
+			this.legendRenderer = new LegendRenderer(this);
+			return;
+		}
+		else
+		{
+			if (this.HasLegendRenderer())
+			{
+				this.GetLegendRenderer().Detach(A_0.Style(), DetachMode.Remove);
+			}
+			this.legendRenderer = null;
+		}
+	}
+	private void EnsureTitle()
+	{
+		if (this.GetChart().HasTitle)
+		{
+			if (this.HasTitleRenderer())
+			{
+				return;
+			}
+			this.titleRenderer = new ChartRenderer.TitleRenderer(this);
+			return;
+		}
+		else
+		{
+			this.titleRenderer = null;
+		}
+	}
+	private void Render(RefreshContext A_0)
+	{
+		ShapeStyle2 style = null;
+		SpreadsheetGear.Charts.IChartFormat format = null;
+		bool rendering = A_0.IsRendering();
+		if (rendering)
+		{
+			style = A_0.Style();
+			// This is captured before UpdateLayout, because UpdateLayout clears the dirty flags.
+			// When nothing changed and the refresh is not full, the layout still runs but nothing
+			// is painted.
+			bool changed = A_0.IsFullRefresh() || this.GetChangeTracker().HasChanges();
+			this.UpdateLayout(A_0);
+			if (!changed)
+			{
+				return;
+			}
+			this.PrepareStyle(style);
+			if (this.HasLegendRenderer())
+			{
+				this.GetLegendRenderer().PrepareStyle(style);
+			}
+			this.ApplyTransform(style, true);
+			// The chart area is filled before the text, title and legend are drawn, and the border
+			// is stroked last so it stays on top.
+			style.Reset();
+			format = this.GetChartArea().Format;
+			Canvas canvas = A_0.CreateFillCanvas(format, this.GetPlotBounds());
+			style.FillCellArea(canvas, this.GetPlotBounds());
+			A_0.EndFill();
+		}
+		else
+		{
+			// When not rendering, for example during an interaction or hit-test pass, the chart
+			// registers itself so the context can report it.
+			A_0.Register((IChartElement)this);
+		}
+		// style and format are set only on the rendering path, and this check keeps the
+		// non-rendering path from using them while they are still null.
+		if (rendering)
+		{
+			this.plotRenderer.RenderText(A_0);
+		}
+		if (this.HasTitleRenderer())
+		{
+			this.GetTitleRenderer().Render(A_0);
+		}
+		if (this.HasLegendRenderer())
+		{
+			this.GetLegendRenderer().Render(A_0);
+		}
+		if (rendering)
+		{
+			A_0.BeginBorder();
+			Pen pen = A_0.CreateBorderPen(format);
+			style.StrokeCellArea(pen, this.GetPlotBounds());
+			this.RestoreTransform(style, true);
+		}
+	}
+	ItemKind IChartElement.GetItemKind()
+	{
+		return ItemKind.Item3;
+	}
+	void IChartElement.Draw(IDrawTarget A_0)
+	{
+		// The outline is drawn 4 units inside the chart bounds on every side, so a 100 by 80 chart
+		// gets a 92 by 72 outline.
+		A_0.AddRegion(this.GetPaddedPlotBounds(), DrawMode.Outline);
+	}
+	bool IChartElement.HitTest(int A_0, int A_1)
+	{
+		return this.layout.Contains(A_0, A_1);
+	}
+	internal class TitleRenderer : ChartElement
+	{
+		private readonly ChartRenderer owner;
+		internal TitleRenderer(ChartRenderer A_0)
+		{
+			this.owner = A_0;
+		}
+		internal override ElementKind2 GetElementKind()
+		{
+			return ElementKind2.ChartTitle;
+		}
+		internal void PaintTitle(RefreshContext A_0)
+		{
+			ShapeStyle2 style = A_0.Style();
+			ChartObject.ChartTitleView title = this.GetTitleView();
+			int orientation = title.Orientation;
+			int resolutionX = A_0.ResolutionX();
+			int resolutionY = A_0.ResolutionY();
+			SpreadsheetGear.Shapes.ITextFrame textFrame = title.GetTextFrame();
+			this.DrawText(style, textFrame, orientation, (double)resolutionX, (double)resolutionY, TextPass.Title);
+		}
+		protected override SpreadsheetGear.Charts.IChartFormat GetChartFormat()
+		{
+			return this.GetTitle().Format;
+		}
+		protected override ItemKind GetTitlePartKind()
+		{
+			return ItemKind.Item4;
+		}
+		private SpreadsheetGear.Charts.IChartTitle GetTitle()
+		{
+			return this.owner.GetChartTitle();
+		}
+		private ChartObject.ChartTitleView GetTitleView()
+		{
+			return this.owner.GetTitleWrapper();
+		}
+	}
+}

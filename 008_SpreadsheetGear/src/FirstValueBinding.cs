@@ -1,0 +1,73 @@
+/// <summary>
+/// Reads from the first shape only but writes to every shape; ContainsValue tells whether the first
+/// shape's color is shared by all of them.
+/// </summary>
+internal class FirstValueBinding : ColorSource {
+    #region Private Fields
+    private readonly IShapeCollection shapes;
+    private readonly bool useAlternateFill;
+    private readonly bool useDirectColor;
+    #endregion
+
+    #region Construction
+    internal FirstValueBinding(IShapeCollection shapes, bool useAlternateFill, bool useDirectColor) {
+        this.shapes = shapes;
+        this.useAlternateFill = useAlternateFill;
+        this.useDirectColor = useDirectColor;
+    }
+    #endregion
+
+    #region Private Methods
+    /// <summary>
+    /// The alternate fill needs an extra step to reach its stop list; the primary fill is returned
+    /// directly.
+    /// </summary>
+    private FillStopList GetFillStops(PropertyBag.Item item) {
+        if (!this.useAlternateFill) {
+            return item.ᜫ();
+        }
+        return item.ᜬ().ᜂ();
+    }
+
+    private FillStopList GetFillStopsAt(int index) {
+        var flag = this.shapes.GetShapeAt(index);
+        return this.GetFillStops(flag);
+    }
+
+    private bool TestAll(System.Predicate<FillStopList> predicate) {
+        return PropertyBag.Item.ᜀ(this.shapes, this.useAlternateFill, predicate);
+    }
+
+    private void ForEach(System.Action<FillStopList> action) {
+        PropertyBag.Item.ᜀ(this.shapes, this.useAlternateFill, action);
+    }
+    #endregion
+
+    #region ColorSource Interface Properties
+    public ColorData Value {
+        get {
+            // Index 0 is read without a count check, so the collection must hold at least one
+            // shape.
+            var flag = this.useDirectColor ? this.GetFillStopsAt(0).ᜉ() : this.GetFillStopsAt(0).ᜈ();
+            return flag;
+        }
+        set {
+            if (this.useDirectColor) {
+                this.ForEach(stops => stops.ᜂ(value));
+                return;
+            }
+            this.ForEach(stops => stops.ᜁ(value));
+        }
+    }
+
+    public bool ContainsValue {
+        get {
+            var flag = this.Value;
+            // Compares against the same color slot the getter reads, so the answer matches what
+            // Value reports.
+            var flag2 = !this.useDirectColor ? this.TestAll(stops => flag.Equals(stops.ᜈ())) : this.TestAll(stops => flag.Equals(stops.ᜉ()));
+            return flag2;
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,231 @@
+using System.Collections.Generic;
+using SpreadsheetGear.Shapes;
+
+#region internal interface ISessionState
+
+internal interface ISessionState
+{
+	bool IsBusy();
+	void Reset();
+	/// <summary>
+	/// Returns false when nothing was applied; result is the new tracker, and force asks for it to
+	/// be applied even when it otherwise would not be.
+	/// </summary>
+	bool TryApply(out SelectionTracker result, SelectionTracker current, bool force);
+	bool IsComplete();
+	void Apply(ProtectionFlags flags);
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface IWindow
+
+internal interface IWindow
+{
+	dt Placement { get; set; }
+	string Caption { get; }
+	void Close();
+	/// <summary>
+	/// All seven bounds values are returned in one call so a caller reads a consistent snapshot
+	/// instead of several property reads.
+	/// </summary>
+	void GetBounds(out int x, out int y, out int width, out int height, out int clientWidth, out int clientHeight, out bool isMaximized);
+	void LoadSettings();
+	void Hide();
+	void Refresh();
+	void SaveSettings();
+	/// <summary>
+	/// Right and Bottom have no setters; they follow from Left, Top, Width and Height.
+	/// </summary>
+	void SetBounds(int x, int y, int width, int height);
+	void Show();
+	void Activate(object owner);
+	void Attach(object owner, ឬ args);
+	void Detach(object owner, ឯ args);
+	int Bottom { get; }
+	int Height { get; set; }
+	int Left { get; set; }
+	int Right { get; }
+	int Top { get; set; }
+	int Width { get; set; }
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface ICaptionedWindow : IWindow
+
+internal interface ICaptionedWindow : IWindow
+{
+	int Level { get; }
+	string Title { get; }
+	string Subtitle { get; }
+	/// <summary>
+	/// Level is read-only, so this is the only way to change it.
+	/// </summary>
+	void SetLevel(int index);
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface IRunnable
+
+internal interface IRunnable
+{
+	void Start();
+	void Stop();
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface IFormControlHost
+
+internal interface IFormControlHost
+{
+	/// <summary>
+	/// Both widths come back together for the given control type; callers need both to size the
+	/// raised and sunken borders.
+	/// </summary>
+	void GetControlSize(SpreadsheetGear.Shapes.FormControlType formControlType, out double raisedBorderWidth, out double sunkenBorderWidth);
+	BorderStyle GetSelection();
+	ConfirmationResult FindControl(co control);
+	void Clear();
+	ConfirmationResult AddControl(string name, ConfirmationEvent confirmation);
+	void RemoveControl(string name);
+	ConfirmationResult GetControlByKind(ᜍ kind);
+	/// <summary>
+	/// On failure the out message carries the text to report; overwrite decides whether an existing
+	/// file at path may be replaced.
+	/// </summary>
+	ConfirmationResult ExportControl(cr control, string path, bool overwrite, out string message);
+	IApplicationWindow CreateBinding(object source);
+	IApplicationWindow CreateLink(object source, object target);
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface IDocumentView
+
+internal interface IDocumentView
+{
+	EditableCell GetContext();
+	ᝢ GetSettings();
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface INodeCollection
+
+internal interface INodeCollection
+{
+	System.Collections.Generic.List<ᝣ> Children { get; set; }
+	string Name { get; set; }
+	ᝣ Parent { get; }
+	void SetParent(ᝣ parent);
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface IMenuItem
+
+internal interface IMenuItem
+{
+	object Icon { get; set; }
+	bool IsChecked { get; set; }
+	bool IsEnabled { get; set; }
+	/// <summary>
+	/// IsVisible has no setter; visibility is changed through Hidden, whose argument is the
+	/// opposite of the resulting IsVisible.
+	/// </summary>
+	bool IsVisible { get; }
+	void Hidden(bool hidden);
+	string Name { get; set; }
+	object Tag { get; set; }
+	string Text { get; set; }
+	void AddSubItems(IMenuItem[] children);
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface ITextEditor
+
+internal interface ITextEditor : IUiThreadTarget
+{
+	bool HasSelection { get; }
+	SpreadsheetGear.IFont Font { get; }
+	int SelectionLength { get; }
+	int SelectionStart { get; }
+	void Undo();
+	void Cut();
+	void Copy();
+	void Paste();
+	void Delete();
+	/// <summary>
+	/// The selection is given as a start and a length, matching SelectionStart and SelectionLength.
+	/// </summary>
+	void Select(int start, int length);
+	void Insert(CellValue value);
+}
+
+#endregion
+
+//****************************************************************
+#region internal interface IEditorControl
+
+internal interface IEditorControl
+{
+	string Label { get; }
+	ITextEditor Editor { get; }
+	object Context { get; }
+	string Value { get; set; }
+	bool IsDisposed { get; }
+	CommandHost Bounds { get; set; }
+	void Focus();
+	void Resize();
+	void Bind(object sender, ឯ args);
+	void Release();
+	void Insert(CellValue value);
+}
+#endregion
+
+//****************************************************************
+#region internal interface IShapeSelector
+
+internal interface IShapeSelector
+{
+	void ClearSelection();
+	void SelectAt(int buttonIndex, int commandIndex);
+	void MoveBy(int x, int y);
+	ShapeLocator2 GetShapeInfo(SpreadsheetGear.Shapes.IShape shape);
+	void Deselect();
+	TextMetricsBase GetShapeBounds();
+	/// <summary>
+	/// The second coordinate is an out parameter, so only x is an input to the hit test.
+	/// </summary>
+	BorderStyle HitTest(SpreadsheetGear.Shapes.IShape shape, int x, out int y);
+	List<ᣝ> ListShapes(SpreadsheetGear.Shapes.IShapeRange shapeRange);
+	/// <summary>
+	/// Both lock states are reported for the shape in one call.
+	/// </summary>
+	void GetLockState(SpreadsheetGear.Shapes.IShape shape, out bool isInRibbon, out bool isInDocument);
+	SpreadsheetGear.Shapes.IShapes Shapes();
+	SpreadsheetGear.Shapes.IShapeRange Selection();
+	void Group();
+	void SetSelected(SpreadsheetGear.Shapes.IShapeRange shapeRange, bool updateLayout);
+	void Remove(SpreadsheetGear.Shapes.IShape shape);
+	void Attach(ProtectionFlags flags);
+	/// <summary>
+	/// Returns false when the move does not happen; button and clicks carry the mouse state that
+	/// started the move.
+	/// </summary>
+	bool TryMove(SpreadsheetGear.Shapes.IShapeRange shapeRange, List<ᣝ> items, int x, int y, int button, int clicks, MoveMode moveMode);
+}
+
+#endregion

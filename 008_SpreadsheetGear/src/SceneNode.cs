@@ -1,0 +1,9 @@
+/// <summary>
+/// Empty node. All of its behaviour comes from ChartObjectBase.
+/// </summary>
+internal class SceneNode : UIElement.PrintElement.ChartObjectBase
+{
+    public SceneNode() 
+	{
+	}
+}

@@ -1,0 +1,71 @@
+/// <summary>
+/// Base for sheet interaction. It reaches the view, the scroll model and the key handler through
+/// the owning context.
+/// </summary>
+internal abstract class SheetInteractionBase
+{
+    private HyperlinkContext context;
+
+    internal abstract bool IsRowFrozen();
+    internal abstract bool IsColumnFrozen();
+    internal abstract bool HasSplitRows();
+    internal abstract bool HasSplitColumns();
+
+    internal SheetInteractionBase(HyperlinkContext context)
+    {
+        this.context = context;
+    }
+
+    internal MouseInteractionBase GetSheetView()
+    {
+        return this.GetOwner().GetMouseHandler();
+    }
+
+    internal SheetAccessor GetScrollModel()
+    {
+        return this.GetOwner().GetScrollModel();
+    }
+
+    internal ItemInfo GetViewport()
+    {
+        return this.GetPaneLayout().GetItemInfo();
+    }
+
+    internal AxisSet GetPaneLayout()
+    {
+        return this.GetOwner().GetAxisSet();
+    }
+
+    internal HyperlinkContext GetOwner()
+    {
+        return context;
+    }
+
+    internal virtual void OnReset()
+    {
+    }
+
+    internal void ForwardKeyDown(KeyEvent key)
+    {
+        // The key handler sees the key before the view is updated for it.
+        this.GetKeyHandler().OnKeyDown(key);
+        this.GetSheetView().HandleUpdate(key);
+    }
+
+    internal void ForwardCommand(CommandBase command)
+    {
+        this.GetKeyHandler().OnCommand(command);
+    }
+
+    internal void ForwardKeyUp(KeyEvent key)
+    {
+        this.GetKeyHandler().OnKeyUp(key);
+        this.GetSheetView().HandleUpdate(key);
+    }
+
+    private KeyHandlerBase GetKeyHandler()
+    {
+        // The key handler is looked up through the viewport on every call instead of being cached.
+        return this.GetViewport().GetKeyHandler();
+    }
+}

@@ -1,0 +1,1361 @@
+using SpreadsheetGear.Shapes;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Text;
+
+/// <summary>
+/// Draws sheet objects onto a GDI+ Graphics. While a DrawState is attached and the output is not
+/// printing, theme brushes stand in for the base renderer's colours. A null Fill or pen passed to
+/// any drawing method means that part is not drawn.
+/// </summary>
+internal class GdiRenderer2 : IRenderTarget
+{
+	private DrawState drawState;
+
+	private Graphics graphics;
+
+	private Stack clipStack;
+
+	private Stack transformStack;
+
+	private ShapeRenderer2 shapeRenderer;
+
+	private GraphicsCache cache;
+
+	private Rectangle clipBounds;
+
+	private bool clipping;
+
+	private bool ownsGraphics;
+
+	private System.Drawing.Brush fillBrush;
+
+	private System.Drawing.Brush lineBrush;
+
+	private System.Drawing.Brush textBrush;
+
+	private System.Drawing.Brush shadowBrush;
+
+	private SolidBrush solidFillBrush;
+
+	private System.Drawing.Brush patternBrush;
+
+	private System.Drawing.Brush gradientBrush;
+
+	private System.Drawing.Brush hatchBrush;
+
+	private System.Drawing.Brush borderBrush;
+
+	private System.Drawing.Brush backgroundBrush;
+
+	private System.Drawing.Brush highlightBrush;
+
+	private System.Drawing.Brush accentBrush;
+
+	private System.Drawing.Brush gridBrush;
+
+	private System.Drawing.Brush windowBrush;
+
+	private SolidBrush solidLineBrush;
+
+	private SolidBrush solidTextBrush;
+
+	internal System.Drawing.Brush FillBrush
+	{
+		get
+		{
+			return this.fillBrush;
+		}
+		set
+		{
+			this.fillBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush LineBrush
+	{
+		get
+		{
+			return this.lineBrush;
+		}
+		set
+		{
+			this.lineBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush TextBrush
+	{
+		get
+		{
+			return this.textBrush;
+		}
+		set
+		{
+			this.textBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush ShadowBrush
+	{
+		get
+		{
+			return this.shadowBrush;
+		}
+		set
+		{
+			this.shadowBrush = value;
+		}
+	}
+
+	internal SolidBrush SolidFillBrush
+	{
+		get
+		{
+			return this.solidFillBrush;
+		}
+		set
+		{
+			this.solidFillBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush PatternBrush
+	{
+		get
+		{
+			return this.patternBrush;
+		}
+		set
+		{
+			this.patternBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush GradientBrush
+	{
+		get
+		{
+			return this.gradientBrush;
+		}
+		set
+		{
+			this.gradientBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush HatchBrush
+	{
+		get
+		{
+			return this.hatchBrush;
+		}
+		set
+		{
+			this.hatchBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush BorderBrush
+	{
+		get
+		{
+			return this.borderBrush;
+		}
+		set
+		{
+			this.borderBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush BackgroundBrush
+	{
+		get
+		{
+			return this.backgroundBrush;
+		}
+		set
+		{
+			this.backgroundBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush HighlightBrush
+	{
+		get
+		{
+			return this.highlightBrush;
+		}
+		set
+		{
+			this.highlightBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush AccentBrush
+	{
+		get
+		{
+			return this.accentBrush;
+		}
+		set
+		{
+			this.accentBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush GridBrush
+	{
+		get
+		{
+			return this.gridBrush;
+		}
+		set
+		{
+			this.gridBrush = value;
+		}
+	}
+
+	internal System.Drawing.Brush WindowBrush
+	{
+		get
+		{
+			return this.windowBrush;
+		}
+		set
+		{
+			this.windowBrush = value;
+		}
+	}
+
+	internal SolidBrush SolidLineBrush
+	{
+		get
+		{
+			return this.solidLineBrush;
+		}
+		set
+		{
+			this.solidLineBrush = value;
+		}
+	}
+
+	internal SpreadsheetGear.Color LineColor
+	{
+		get
+		{
+			if (this.SolidLineBrush != null)
+			{
+				return SpreadsheetGear.Drawing.Color.GetSpreadsheetGearColor(this.SolidLineBrush.Color);
+			}
+			return SpreadsheetGear.Colors.Empty;
+		}
+	}
+
+	internal SolidBrush SolidTextBrush
+	{
+		get
+		{
+			return this.solidTextBrush;
+		}
+		set
+		{
+			this.solidTextBrush = value;
+		}
+	}
+
+	internal SpreadsheetGear.Color TextColor
+	{
+		get
+		{
+			if (this.SolidTextBrush != null)
+			{
+				return SpreadsheetGear.Drawing.Color.GetSpreadsheetGearColor(this.SolidTextBrush.Color);
+			}
+			return SpreadsheetGear.Colors.Empty;
+		}
+	}
+
+	internal GdiRenderer BaseRendererAccess
+	{
+		get
+		{
+			return (GdiRenderer)base.GetRenderer();
+		}
+	}
+
+	internal bool HasDrawState => this.DrawStateHolder != null;
+
+	internal bool IsClipping
+	{
+		get
+		{
+			return this.clipping;
+		}
+	}
+
+	internal Graphics Graphics
+	{
+		get
+		{
+			return this.graphics;
+		}
+	}
+
+	internal DrawState DrawStateHolder
+	{
+		get
+		{
+			return this.drawState;
+		}
+	}
+
+	internal GdiRenderer2()
+	{
+		this.clipping = false;
+		this.cache = new GraphicsCache(this);
+		this.shapeRenderer = new ShapeRenderer2(this);
+		this.clipStack = new Stack();
+		this.transformStack = new Stack();
+	}
+
+	/// <summary>
+	/// Turning clipping on reads Graphics.ClipBounds, so SetGraphics must have been called first.
+	/// </summary>
+	internal void SetClipping(bool value)
+	{
+		this.clipping = value;
+		this.UpdateClipBounds();
+	}
+
+	internal void SetGraphics(Graphics value)
+	{
+		this.graphics = value;
+		// Anti-aliased text is forced on every Graphics handed in, and the resolution is taken
+		// from that surface's DPI.
+		this.graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
+		base.SetResolution(this.graphics.DpiX, this.graphics.DpiY);
+		this.UpdateClipBounds();
+	}
+
+	internal void SetDrawState(DrawState value)
+	{
+		this.drawState = value;
+	}
+
+	/// <summary>
+	/// The Graphics is disposed only when BeginDrawing was told this renderer owns it. A caller's
+	/// Graphics is just released.
+	/// </summary>
+	public override void Dispose()
+	{
+		base.Dispose();
+		this.cache.Dispose();
+		if (this.graphics != null)
+		{
+			if (this.ownsGraphics)
+			{
+				this.graphics.Dispose();
+			}
+			this.graphics = null;
+		}
+		this.drawState = null;
+	}
+
+	/// <summary>
+	/// System colours are swapped only when theme brushes are in use. Window maps to the line brush
+	/// colour and WindowText to the text brush colour. If that brush is not a SolidBrush, the
+	/// result is Colors.Empty.
+	/// </summary>
+	internal override SpreadsheetGear.Color ResolveColor(SpreadsheetGear.Color color, bool forOutline)
+	{
+		color = base.ResolveColor(color, forOutline);
+		SpreadsheetGear.Color.KnownColor knownColorValue;
+		if (color.IsSystemColor && this.UseThemeBrushes())
+		{
+			knownColorValue = color.KnownColorValue;
+			if (knownColorValue == SpreadsheetGear.Color.KnownColor.Window)
+			{
+				color = this.LineColor;
+			}
+			else if (knownColorValue == SpreadsheetGear.Color.KnownColor.WindowText)
+			{
+				color = this.TextColor;
+			}
+		}
+		return color;
+	}
+
+	/// <summary>
+	/// ownsGraphics is set after SetGraphics, and Dispose uses it later to decide whether to
+	/// dispose the Graphics.
+	/// </summary>
+	internal void BeginDrawing(Graphics graphics, GeometryContext context, bool firstFlag, bool secondFlag, bool ownsGraphics)
+	{
+		base.Initialize(context, firstFlag, secondFlag);
+		this.SetGraphics(graphics);
+		this.ownsGraphics = ownsGraphics;
+	}
+
+	protected override void ApplySmoothingMode(SmoothingModeSource mode)
+	{
+		this.Graphics.SmoothingMode = GraphicsConverter.ToSmoothingMode(mode);
+	}
+
+	internal override void BeginLayer(IDrawable drawable)
+	{
+	}
+
+	internal override void DrawShape(IDrawable drawable, Fill fill, IPenHandle pen)
+	{
+		ObjectKind kind = drawable.Kind();
+		switch (kind)
+		{
+		case ObjectKind.Arrow:
+		{
+			ArrowLineShape arrow = drawable as ArrowLineShape;
+			this.DrawArrowLine(pen, ((LineShape)arrow).Segment(), arrow.ArrowSize());
+			break;
+		}
+		case ObjectKind.Picture:
+		{
+			PictureShape picture = drawable as PictureShape;
+			ClipRegion bounds = ((IShapeBounds)picture).Bounds();
+			this.FillRect(fill, bounds);
+			// The image is skipped for an empty or zero-size box. The outline is drawn last so it
+			// stays on top of the picture.
+			if (picture.HasImage() && bounds.Width() > 0 && bounds.Height() > 0)
+			{
+				this.Graphics.DrawImage(GraphicsConverter.ToImageAdapter(picture.ImageData()).Image(), GraphicsConverter.ToRectangle(bounds));
+			}
+			this.OutlineRect(pen, bounds);
+			break;
+		}
+		case ObjectKind.Line:
+		{
+			LineShape line = drawable as LineShape;
+			this.DrawTextBlock(pen, line.Segment());
+			break;
+		}
+		case ObjectKind.Polygon:
+		{
+			PolygonShape polygon = drawable as PolygonShape;
+			this.FillAndOutlinePointList(fill, pen, polygon.Points());
+			break;
+		}
+		case ObjectKind.Rectangle:
+		case ObjectKind.Frame:
+		{
+			IShapeBounds boundsShape = drawable as IShapeBounds;
+			this.FillAndOutlineRect(fill, pen, boundsShape.Bounds());
+			break;
+		}
+		case ObjectKind.TextBox:
+		case ObjectKind.Label:
+		case ObjectKind.Button:
+		case ObjectKind.CheckBox:
+		case ObjectKind.OptionButton:
+		case ObjectKind.ListBox:
+		case ObjectKind.ComboBox:
+		case ObjectKind.GroupBox:
+		case ObjectKind.Spinner:
+		{
+			ICellData cell = drawable as ICellData;
+			this.GetShapeRenderer().RenderCell(cell, fill, pen);
+			break;
+		}
+		case ObjectKind.SheetTab:
+		{
+			ControlShapes.SheetTab tab = drawable as ControlShapes.SheetTab;
+			// At least four corners are expected. Only three edges are stroked, so the side from
+			// the last corner back to the first stays open. The tab text is drawn afterwards with
+			// no fill or outline.
+			PointSource[] corners = tab.Corners();
+			this.FillPolygon(fill, corners);
+			int x0 = corners[0].X();
+			int y0 = corners[0].Y();
+			int x1 = corners[1].X();
+			int y1 = corners[1].Y();
+			int x2 = corners[2].X();
+			int y2 = corners[2].Y();
+			int x3 = corners[3].X();
+			int y3 = corners[3].Y();
+			this.DrawLineSegment(pen, x0, y0, x1, y1);
+			this.DrawLineSegment(pen, x1, y1, x2, y2);
+			this.DrawLineSegment(pen, x2, y2, x3, y3);
+			this.GetShapeRenderer().RenderCell((ICellData)tab, null, null);
+			break;
+		}
+		case ObjectKind.TabScrollButton:
+		{
+			ControlShapes.TabScrollButton button = drawable as ControlShapes.TabScrollButton;
+			ClipRegion bounds = ((IShapeBounds)button).Bounds();
+			bool active = ((IDrawable)button).IsPressed() || ((IDrawable)button).IsHovered();
+			bool hasBar = button.HasBar();
+			Fill background;
+			Fill arrowFill;
+			IPenHandle barPen;
+			// A pressed or hovered button uses the grid and window theme brushes. Otherwise it
+			// uses the accent brush with WindowText for the arrow and bar.
+			if (active)
+			{
+				background = this.GetPredefinedBrush(ColorRole.Grid);
+				arrowFill = this.GetPredefinedBrush(ColorRole.Window);
+				barPen = this.CreateBrushPen(this.WindowBrush);
+			}
+			else
+			{
+				background = this.GetPredefinedBrush(ColorRole.Accent);
+				arrowFill = this.CreateSolidBrush(SpreadsheetGear.SystemColors.WindowText);
+				barPen = this.CreateSolidPen(SpreadsheetGear.SystemColors.WindowText);
+			}
+			this.FillRect(background, bounds);
+			if (active)
+			{
+				IPenHandle borderPen = this.CreateStyleBrush(LineRole.ButtonBorder);
+				// GDI+ outlines cover width + 1 pixels, so one is taken off each size to keep the
+				// border inside the bounds.
+				this.OutlineRectAt(borderPen, bounds.X(), bounds.Y(), bounds.Width() - 1, bounds.Height() - 1);
+			}
+			this.FillPolygon(arrowFill, button.ArrowPoints());
+			if (hasBar)
+			{
+				this.DrawTextBlock(barPen, button.BarSegment());
+			}
+			break;
+		}
+		}
+	}
+
+	internal override DrawMode GetDrawMode(IDrawable drawable)
+	{
+		return DrawMode.Normal;
+	}
+
+	internal override int GetNestingLevel()
+	{
+		return 0;
+	}
+
+	internal override void EndLayer(IDrawable drawable)
+	{
+	}
+
+	internal override void OffsetOrigin()
+	{
+	}
+
+	internal override void SetOffset(int x, int y)
+	{
+	}
+
+	internal override void ResetState()
+	{
+	}
+
+	internal override void BeginMask(IDrawable drawable)
+	{
+	}
+
+	internal override void EndMask(IDrawable drawable)
+	{
+	}
+
+	internal override void SetTag(object tag)
+	{
+	}
+
+	internal override void TrackShape(ICellData cell)
+	{
+		this.GetShapeRenderer().MeasureCell(cell);
+	}
+
+	internal override void ConvertToDevice(float factor, ref double x, ref double y)
+	{
+		DashPatternHelper.ConvertToDevice(factor, ref x, ref y);
+	}
+
+	internal override double ScaleValue(float factor, double x, double y)
+	{
+		return DashPatternHelper.ScaleValue(factor, x, y);
+	}
+
+	/// <summary>
+	/// The line spacing comes from the zoom-scaled font, so it grows with zoom.
+	/// </summary>
+	internal override double MeasureShape(ICellData cell)
+	{
+		return this.CreateFontForShape(cell).LineSpacing();
+	}
+
+	/// <summary>
+	/// Roles that are not listed, or any role when theme brushes are off, go to the base renderer.
+	/// A listed role whose brush is null gives a null fill, so nothing is painted.
+	/// </summary>
+	internal override Fill GetPredefinedBrush(ColorRole role)
+	{
+		if (this.UseThemeBrushes())
+		{
+			switch (role)
+			{
+			case ColorRole.Hatch:
+				return this.CreateBrushFill(this.HatchBrush);
+			case ColorRole.DiagonalDown:
+			case ColorRole.DiagonalDownAlternate:
+				// Both diagonal roles use the text colour on the line colour, with the alternate
+				// variants sharing the same pattern.
+				return this.CreateGradientBrush(GradientKind.LightDownwardDiagonal, this.TextColor, this.LineColor);
+			case ColorRole.DiagonalUp:
+			case ColorRole.DiagonalUpAlternate:
+				return this.CreateGradientBrush(GradientKind.LightUpwardDiagonal, this.TextColor, this.LineColor);
+			case ColorRole.Fill:
+				return this.CreateBrushFill(this.FillBrush);
+			case ColorRole.Line:
+				return this.CreateBrushFill(this.LineBrush);
+			case ColorRole.Text:
+				return this.CreateBrushFill(this.TextBrush);
+			case ColorRole.Pattern:
+				return this.CreateBrushFill(this.PatternBrush);
+			case ColorRole.SolidFill:
+				return this.CreateBrushFill(this.SolidFillBrush);
+			case ColorRole.Gradient:
+				return this.CreateBrushFill(this.GradientBrush);
+			case ColorRole.Border:
+				return this.CreateBrushFill(this.BorderBrush);
+			case ColorRole.Background:
+				return this.CreateBrushFill(this.BackgroundBrush);
+			case ColorRole.Highlight:
+				return this.CreateBrushFill(this.HighlightBrush);
+			case ColorRole.Accent:
+				return this.CreateBrushFill(this.AccentBrush);
+			case ColorRole.Grid:
+				return this.CreateBrushFill(this.GridBrush);
+			case ColorRole.Window:
+				return this.CreateBrushFill(this.WindowBrush);
+			case ColorRole.SolidLine:
+				return this.CreateBrushFill(this.SolidLineBrush);
+			}
+		}
+		return base.GetPredefinedBrush(role);
+	}
+
+	internal override Fill CreatePathFill(IFillFormat fillFormat, IPath path)
+	{
+		return this.CreateFormatFill(fillFormat, new FillFormatHost.FillContext(path, true, false));
+	}
+
+	internal override Fill CreateFill(IFillFormat fillFormat, FillFormatHost host)
+	{
+		return this.CreateFormatFill(fillFormat, new FillFormatHost.FillContext(host));
+	}
+
+	internal override Fill CreatePolygonFill(IFillFormat fillFormat, PointSource[] points, bool closed)
+	{
+		return this.CreateFormatFill(fillFormat, new FillFormatHost.FillContext(points, closed));
+	}
+
+	internal override Fill CreateRectFill(IFillFormat fillFormat, ClipRegion bounds, bool firstFlag, bool secondFlag, bool useAlternateColor)
+	{
+		return this.CreateFormatFill(fillFormat, useAlternateColor, new FillFormatHost.FillContext(new BoundsF(bounds), firstFlag, secondFlag));
+	}
+
+	internal override Fill CreateGradientBrush(GradientKind kind, SpreadsheetGear.Color foreColor, SpreadsheetGear.Color backColor)
+	{
+		foreColor = this.ResolveColor(foreColor, false);
+		backColor = this.ResolveColor(backColor, false);
+		// Null is returned only when both colours are empty or transparent. If just one is, a
+		// hatch brush is still built with it.
+		if (foreColor.IsEmptyOrTransparent && backColor.IsEmptyOrTransparent)
+		{
+			return null;
+		}
+		return this.GetCache().GetHatchBrush(GraphicsConverter.ToHatchStyleFromCode(kind), SpreadsheetGear.Drawing.Color.GetDrawingColor(foreColor), SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
+	}
+
+	internal override Fill CreateReverseGradient(GradientKind kind, SpreadsheetGear.Color foreColor, SpreadsheetGear.Color backColor)
+	{
+		foreColor = this.ResolveColor(foreColor, false);
+		// The back colour is resolved as an outline colour here, unlike CreateGradientBrush.
+		backColor = this.ResolveColor(backColor, true);
+		if (foreColor.IsEmptyOrTransparent && backColor.IsEmptyOrTransparent)
+		{
+			return null;
+		}
+		return this.GetCache().GetHatchBrush(GraphicsConverter.ToHatchStyleFromCode(kind), SpreadsheetGear.Drawing.Color.GetDrawingColor(foreColor), SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
+	}
+
+	internal override Fill CreateSolidBrush(SpreadsheetGear.Color color)
+	{
+		// The transparency test runs on the colour before resolving. A system colour that resolves
+		// to Empty is still handed to the cache.
+		if (color.IsEmptyOrTransparent)
+		{
+			return null;
+		}
+		return this.GetCache().GetSolidBrush(SpreadsheetGear.Drawing.Color.GetDrawingColor(this.ResolveColor(color, false)));
+	}
+
+	internal override Fill CreateSolidOutlineBrush(SpreadsheetGear.Color color)
+	{
+		if (color.IsEmptyOrTransparent)
+		{
+			return null;
+		}
+		return this.GetCache().GetSolidBrush(SpreadsheetGear.Drawing.Color.GetDrawingColor(this.ResolveColor(color, true)));
+	}
+
+	internal override ITransform CreateRotation(double angle, BoundsF bounds)
+	{
+		return base.GetRenderer().CreateRotationTransform(angle, bounds);
+	}
+
+	internal override IPath CreateDefaultFormat()
+	{
+		return base.GetRenderer().CreatePath();
+	}
+
+	/// <summary>
+	/// LineRole.None returns null, so no line is drawn. Thick lines are 2 px and selection lines
+	/// are 3 px, drawn with the hatch brush.
+	/// </summary>
+	internal override IPenHandle CreateStyleBrush(LineRole role)
+	{
+		if (this.UseThemeBrushes())
+		{
+			switch (role)
+			{
+			case LineRole.Default:
+			case LineRole.Separator:
+			case LineRole.Divider:
+			case LineRole.Grid:
+			case LineRole.ButtonBorder:
+				return this.CreateBrushPen(this.ShadowBrush);
+			case LineRole.Thick:
+				return this.CreateBrushPen(this.ShadowBrush, 2f);
+			case LineRole.Selection:
+				return this.CreateBrushPen(this.HatchBrush, 3f);
+			case LineRole.None:
+				return null;
+			case LineRole.Line:
+				return this.CreateBrushPen(this.SolidLineBrush);
+			case LineRole.Text:
+				return this.CreateBrushPen(this.SolidTextBrush);
+			}
+		}
+		return base.CreateStyleBrush(role);
+	}
+
+	internal override IPenHandle CreateSolidPen(SpreadsheetGear.Color color)
+	{
+		return this.CreatePenHandle(this.GetColorPen(color));
+	}
+
+	internal override IPenHandle CreateWeightedPen(SpreadsheetGear.Color color, float width)
+	{
+		return this.CreatePenHandle(this.GetColorPen(color, width));
+	}
+
+	internal override IPenHandle CreateLinePen(ILineFormat lineFormat)
+	{
+		return this.CreatePenHandle(this.GetLinePen(lineFormat));
+	}
+
+	internal override IPenHandle CreateStyledLinePen(ILineFormat lineFormat, float maxWeight, LineCapCode lineCap, LineJoinCode lineJoin)
+	{
+		return this.CreatePenHandle(this.GetLinePen(lineFormat, maxWeight, GraphicsConverter.ToLineCap(lineCap), GraphicsConverter.ToLineJoin(lineJoin)));
+	}
+
+	internal override bool CanUseNativeBrushes()
+	{
+		return GraphicsConverter.IsWindowColorBlack();
+	}
+
+	internal override void DrawCurve2(IPenHandle pen, PointSource[] points, int offset, int segments, float tension)
+	{
+		if (pen != null)
+		{
+			Pen gdiPen = GraphicsConverter.GetPen(pen);
+			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
+			this.Graphics.DrawCurve(gdiPen, gdiPoints, offset, segments, tension);
+		}
+	}
+
+	internal override void FillRectangle(Fill fill, ClipRegion region)
+	{
+		if (fill != null)
+		{
+			Rectangle rect = GraphicsConverter.ToRectangle(region);
+			GraphicsConverter.ToShapeFormatAdapter(fill).DrawRectangle(this, rect);
+		}
+	}
+
+	internal override void FillRectangleAt(Fill fill, int x, int y, int width, int height)
+	{
+		if (fill != null)
+		{
+			GraphicsConverter.ToShapeFormatAdapter(fill).FillEllipse2(this, x, y, width, height);
+		}
+	}
+
+	internal override void FillAndOutlineEllipse(Fill fill, IPenHandle pen, ClipRegion region)
+	{
+		this.FillRectangle(fill, region);
+		this.OutlineEllipse(pen, region);
+	}
+
+	internal override void FillAndOutlineEllipseAt(Fill fill, IPenHandle pen, int x, int y, int width, int height)
+	{
+		this.FillRectangleAt(fill, x, y, width, height);
+		this.OutlineEllipseAt(pen, x, y, width, height);
+	}
+
+	internal override void OutlineEllipse(IPenHandle pen, ClipRegion region)
+	{
+		if (pen != null)
+		{
+			Pen gdiPen = GraphicsConverter.GetPen(pen);
+			Rectangle rect = GraphicsConverter.ToRectangle(region);
+			this.Graphics.DrawEllipse(gdiPen, rect);
+		}
+	}
+
+	internal override void OutlineEllipseAt(IPenHandle pen, int x, int y, int width, int height)
+	{
+		if (pen != null)
+		{
+			Pen gdiPen = GraphicsConverter.GetPen(pen);
+			this.Graphics.DrawEllipse(gdiPen, x, y, width, height);
+		}
+	}
+
+	internal override void DrawLineSegment(IPenHandle pen, int x1, int y1, int x2, int y2)
+	{
+		if (pen != null)
+		{
+			GraphicsConverter.ToLineStyleAdapter(pen).DrawLine2(this, x1, y1, x2, y2);
+		}
+	}
+
+	internal override void OutlineRect(IPenHandle pen, ClipRegion region)
+	{
+		if (pen != null)
+		{
+			Rectangle r = GraphicsConverter.ToRectangle(region);
+			GraphicsConverter.ToLineStyleAdapter(pen).DrawRectangleOutline(this, r);
+		}
+	}
+
+	internal override void DrawTextBlock(IPenHandle pen, LineSegment segment)
+	{
+		if (pen != null)
+		{
+			GraphicsConverter.ToLineStyleAdapter(pen).DrawLineSegment(this, segment);
+		}
+	}
+
+	internal override void OutlinePolyline(IPenHandle pen, PointSource[] points)
+	{
+		if (pen != null)
+		{
+			Pen gdiPen = GraphicsConverter.GetPen(pen);
+			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
+			this.Graphics.DrawLines(gdiPen, gdiPoints);
+		}
+	}
+
+	internal override void FillPath(Fill fill, IPath path)
+	{
+		if (fill != null)
+		{
+			GraphicsPath graphicsPath = GraphicsConverter.GetGraphicsPath(path);
+			GraphicsConverter.ToShapeFormatAdapter(fill).FillPath2(this, graphicsPath);
+		}
+	}
+
+	internal override void FillAndOutlinePath(Fill fill, IPenHandle pen, IPath path)
+	{
+		this.FillPath(fill, path);
+		this.OutlinePath(pen, path);
+	}
+
+	internal override void OutlinePath(IPenHandle pen, IPath path)
+	{
+		if (pen != null)
+		{
+			GraphicsPath graphicsPath = GraphicsConverter.GetGraphicsPath(path);
+			GraphicsConverter.ToLineStyleAdapter(pen).DrawPathOutline(this, graphicsPath);
+		}
+	}
+
+	internal override void FillPolygon(Fill fill, PointSource[] points)
+	{
+		if (fill != null)
+		{
+			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
+			GraphicsConverter.ToShapeFormatAdapter(fill).FillPolygon2(this, gdiPoints);
+		}
+	}
+
+	internal override void FillAndOutlinePolygon(Fill fill, IPenHandle pen, PointSource[] points)
+	{
+		this.FillPolygon(fill, points);
+		this.OutlinePolygon(pen, points);
+	}
+
+	internal override void OutlinePolygon(IPenHandle pen, PointSource[] points)
+	{
+		if (pen != null)
+		{
+			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
+			Pen gdiPen = GraphicsConverter.GetPen(pen);
+			this.Graphics.DrawPolygon(gdiPen, gdiPoints);
+		}
+	}
+
+	internal override void FillRect(Fill fill, ClipRegion region)
+	{
+		if (fill != null)
+		{
+			Rectangle rect = GraphicsConverter.ToRectangle(region);
+			GraphicsConverter.ToShapeFormatAdapter(fill).FillRectangle2(this, rect);
+		}
+	}
+
+	internal override void FillEllipseAt(Fill fill, int x, int y, int width, int height)
+	{
+		if (fill != null)
+		{
+			GraphicsConverter.ToShapeFormatAdapter(fill).DrawEllipse(this, x, y, width, height);
+		}
+	}
+
+	internal override void FillAndOutlineRect(Fill fill, IPenHandle pen, ClipRegion region)
+	{
+		// The fill goes first so the outline is not painted over.
+		this.FillRect(fill, region);
+		this.OutlineRect(pen, region);
+	}
+
+	internal override void FillAndOutlineRectAt(Fill fill, IPenHandle pen, int x, int y, int width, int height)
+	{
+		this.FillEllipseAt(fill, x, y, width, height);
+		this.OutlineRectAt(pen, x, y, width, height);
+	}
+
+	internal override void OutlineRectAt(IPenHandle pen, int x, int y, int width, int height)
+	{
+		if (pen != null)
+		{
+			GraphicsConverter.ToLineStyleAdapter(pen).DrawRectangleCoords(this, x, y, width, height);
+		}
+	}
+
+	internal override bool IsRegionVisible(ClipRegion region)
+	{
+		return this.Graphics.IsVisible(GraphicsConverter.ToRectangle(region));
+	}
+
+	internal override void ClipToRect(ClipRegion region)
+	{
+		// The current clip is pushed before it is narrowed, so each ClipToRect or ClipRegion call
+		// must be matched by exactly one RestoreClip. Popping an empty Stack throws
+		// InvalidOperationException.
+		this.SaveClip();
+		this.Graphics.IntersectClip(GraphicsConverter.ToRectangle(region));
+		this.UpdateClipBounds();
+	}
+
+	/// <summary>
+	/// At least one region is required, because an empty list reaches regions[0] and throws
+	/// ArgumentOutOfRangeException. Two or more regions are merged into one union, so the clip
+	/// becomes their combined area instead of their overlap.
+	/// </summary>
+	internal override void ClipToRects(List<ClipRegion> regions)
+	{
+		int count = regions.Count;
+		if (count > 1)
+		{
+			using (Region region = new Region())
+			{
+				// A new Region starts out infinite, so it has to be emptied before the unions or
+				// the clip would not shrink.
+				region.MakeEmpty();
+				for (int i = 0; i < count; i++)
+				{
+					region.Union(GraphicsConverter.ToRectangle(regions[i]));
+				}
+				this.IntersectClipRegion(region);
+			}
+		}
+		else
+		{
+			this.ClipToRect(regions[0]);
+		}
+	}
+
+	internal override void RestoreClip()
+	{
+		Region clip = (Region)this.clipStack.Pop();
+		this.Graphics.Clip = clip;
+		this.UpdateClipBounds();
+	}
+
+	internal override void ClipRegion(ClipRegion region)
+	{
+		this.ClipToRect(region);
+	}
+
+	/// <summary>
+	/// The clip bounds are refreshed because a translation moves the world-space clip rectangle.
+	/// </summary>
+	internal override void Translate(float dx, float dy, bool append)
+	{
+		if (append)
+		{
+			this.Graphics.TranslateTransform(dx, dy, MatrixOrder.Append);
+		}
+		else
+		{
+			this.Graphics.TranslateTransform(dx, dy);
+		}
+		this.UpdateClipBounds();
+	}
+
+	/// <summary>
+	/// When clipping is on, this replaces the clip with the region cut to the cached clipBounds and
+	/// pushes nothing. Pair it with RestoreClipState under the same IsClipping value, since that
+	/// method either resets to clipBounds or pops the stack.
+	/// </summary>
+	internal void ClipRectangle(ClipRegion region)
+	{
+		if (this.IsClipping)
+		{
+			Rectangle rect = new Rectangle(region.X(), region.Y(), region.Width(), region.Height());
+			rect.Intersect(this.clipBounds);
+			this.Graphics.SetClip(rect);
+		}
+		else
+		{
+			this.ClipToRect(region);
+		}
+	}
+
+	internal void RestoreClipState()
+	{
+		if (this.IsClipping)
+		{
+			this.Graphics.SetClip(this.clipBounds);
+		}
+		else
+		{
+			this.RestoreClip();
+		}
+	}
+
+	internal void PushTransform(Matrix matrix)
+	{
+		this.transformStack.Push(matrix);
+	}
+
+	/// <summary>
+	/// When the stack is empty this does nothing, so an unmatched pop leaves the transform
+	/// unchanged.
+	/// </summary>
+	internal void PopTransform()
+	{
+		if (this.transformStack.Count > 0)
+		{
+			Matrix transform = (Matrix)this.transformStack.Pop();
+			this.Graphics.Transform = transform;
+		}
+	}
+
+	/// <summary>
+	/// The caller's matrix replaces the current transform, but the current translation is appended
+	/// after it. For example, with the old offset at (50, 20), a rotation still lands at that page
+	/// position. The old transform is pushed so that PopTransform can bring it back.
+	/// </summary>
+	internal void ApplyTransformWithOffset(Matrix matrix)
+	{
+		Matrix transform = this.Graphics.Transform;
+		float offsetX = transform.OffsetX;
+		float offsetY = transform.OffsetY;
+		this.PushTransform(transform);
+		this.Graphics.Transform = matrix;
+		this.Graphics.TranslateTransform(offsetX, offsetY, MatrixOrder.Append);
+	}
+
+	internal void ApplyTransform(ITransform transform)
+	{
+		this.ApplyTransformWithOffset(GraphicsConverter.ToLineFormatAdapter(transform).GetMatrix());
+	}
+
+	/// <summary>
+	/// Unlike CreateSolidBrush, the colour here is resolved as an outline colour.
+	/// </summary>
+	internal Fill CreateSolidFill(SpreadsheetGear.Color color)
+	{
+		if (color.IsEmptyOrTransparent)
+		{
+			return null;
+		}
+		return this.GetCache().GetSolidBrush(SpreadsheetGear.Drawing.Color.GetDrawingColor(this.ResolveColor(color, true)));
+	}
+
+	internal StringFormat CreateStringFormat(StringAlignment alignment, StringAlignment lineAlignment, StringFormatFlags flags, StringTrimming trimming)
+	{
+		return this.GetCache().GetStringFormat(alignment, lineAlignment, flags, trimming);
+	}
+
+	internal FontMetrics CreateFont(SpreadsheetGear.IFont font)
+	{
+		FontStyle2 fontStyle = DashPatternHelper.GetFontStyle(font);
+		return this.CreateFontFromName(font.Name, (float)font.Size, fontStyle);
+	}
+
+	internal FontMetrics CreateFontFromName(string name, float size, FontStyle2 style)
+	{
+		// Font sizes are in points at 100% zoom and get scaled here. For example, 11 pt at a
+		// ZoomPercent of 150 gives 11 * 150 * 0.01 = 16.5.
+		size = (float)((double)size * base.ZoomPercent() * 0.01);
+		return this.GetCache().GetFont(name, size, style);
+	}
+
+	internal FontMetrics CreateFontForShape(ICellData cell)
+	{
+		return this.CreateFontFromName(cell.FontName(), cell.FontSize(), cell.FontStyle());
+	}
+
+	private GraphicsCache GetCache()
+	{
+		return this.cache;
+	}
+
+	private ShapeRenderer2 GetShapeRenderer()
+	{
+		return this.shapeRenderer;
+	}
+
+	/// <summary>
+	/// Printing always uses the base colours, and theme brushes need an attached DrawState.
+	/// </summary>
+	private bool UseThemeBrushes()
+	{
+		if (!base.IsPrinting())
+		{
+			return this.HasDrawState;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// ClipBounds is in world coordinates, which is why every clip or transform change calls this.
+	/// The float bounds are truncated to ints, so an X of 10.7 is stored as 10. Nothing is updated
+	/// while clipping is off, so clipBounds may be stale then.
+	/// </summary>
+	private void UpdateClipBounds()
+	{
+		if (this.IsClipping)
+		{
+			RectangleF bounds = this.Graphics.ClipBounds;
+			this.clipBounds.X = (int)bounds.X;
+			this.clipBounds.Y = (int)bounds.Y;
+			this.clipBounds.Width = (int)bounds.Width;
+			this.clipBounds.Height = (int)bounds.Height;
+		}
+	}
+
+	private Fill CreateFormatFill(IFillFormat fillFormat, FillFormatHost.FillContext context)
+	{
+		return this.CreateFormatFill(fillFormat, false, context);
+	}
+
+	private Fill CreateFormatFill(IFillFormat fillFormat, bool useAlternateColor, FillFormatHost.FillContext context)
+	{
+		if (fillFormat.Visible)
+		{
+			switch (fillFormat.Type)
+			{
+			case FillType.Gradient:
+				switch (((IGradientFormat)fillFormat).GradientStyle())
+				{
+				case FillTiling.GradientMode.Linear:
+					return this.GetCache().GetFill(new GradientBrushCanvas.LinearGradientFill(fillFormat, useAlternateColor, context));
+				case FillTiling.GradientMode.Rectangular:
+					return this.GetCache().GetFill(new PathGradientCanvas.PathGradientFill(fillFormat, useAlternateColor, context));
+				case FillTiling.GradientMode.Radial:
+					return this.GetCache().GetFill(new PathGradientFill.EllipsePathFill(fillFormat, useAlternateColor, context));
+				case FillTiling.GradientMode.Path:
+					// The shape path is released in finally, so it is freed even if building the
+					// fill throws. Without a shape path, the fill falls back to an elliptical path
+					// gradient.
+					if (context.HasShapePath())
+					{
+						try
+						{
+							return this.GetCache().GetFill(new ShapePathGradientCanvas.ShapePathGradientFill(base.GetRenderer(), fillFormat, useAlternateColor, context));
+						}
+						finally
+						{
+							context.ReleaseShapePath();
+						}
+					}
+					return this.GetCache().GetFill(new PathGradientFill.EllipsePathFill(fillFormat, useAlternateColor, context));
+				}
+				// A gradient style not listed above is drawn as a plain colour fill.
+				return this.CreateColorFill(fillFormat, useAlternateColor);
+			case FillType.Solid:
+			case FillType.Patterned:
+			case FillType.Textured:
+			case FillType.Picture:
+			case FillType.Background:
+				return this.CreateColorFill(fillFormat, useAlternateColor);
+			}
+		}
+		return null;
+	}
+
+	private Fill CreateColorFill(IFillFormat fillFormat, bool useAlternateColor)
+	{
+		SpreadsheetGear.Color color = (useAlternateColor ? AutoShapeCatalog.GetSecondaryFillColor(fillFormat) : AutoShapeCatalog.GetFillColor(fillFormat));
+		// Any nonzero alpha gives a solid fill. Alpha 0 means no fill.
+		if (color.A > 0)
+		{
+			return this.CreateSolidBrush(color);
+		}
+		return null;
+	}
+
+	private Fill CreateBrushFill(System.Drawing.Brush brush)
+	{
+		if (brush != null)
+		{
+			return new BrushFill(brush);
+		}
+		return null;
+	}
+
+	private IPenHandle CreateBrushPen(System.Drawing.Brush brush)
+	{
+		return this.CreateBrushPen(brush, 1f);
+	}
+
+	private IPenHandle CreateBrushPen(System.Drawing.Brush brush, float width)
+	{
+		if (brush != null)
+		{
+			return new PenStroke(brush, width);
+		}
+		return null;
+	}
+
+	private IPenHandle CreatePenHandle(Pen pen)
+	{
+		if (pen != null)
+		{
+			return new PenStroke(pen);
+		}
+		return null;
+	}
+
+	private Pen GetColorPen(SpreadsheetGear.Color color)
+	{
+		return this.GetColorPen(color, 1f);
+	}
+
+	private Pen GetColorPen(SpreadsheetGear.Color color, float width)
+	{
+		return this.GetColorPen(color, width, LineCap.Flat, LineJoin.Miter, LineDashStyle.Solid);
+	}
+
+	private Pen GetColorPen(SpreadsheetGear.Color color, float width, LineCap lineCap, LineJoin lineJoin, LineDashStyle dashStyle)
+	{
+		if (color.IsEmptyOrTransparent)
+		{
+			return null;
+		}
+		return this.GetCache().GetPen(SpreadsheetGear.Drawing.Color.GetDrawingColor(this.ResolveColor(color, true)), width, lineCap, lineJoin, dashStyle);
+	}
+
+	private Pen GetLinePen(ILineFormat lineFormat)
+	{
+		// Without a caller limit, line weights are capped at 1584 points.
+		return this.GetLinePen(lineFormat, 1584f, LineCap.Flat, LineJoin.Miter);
+	}
+
+	private Pen GetLinePen(ILineFormat lineFormat, float maxWeight, LineCap lineCap, LineJoin lineJoin)
+	{
+		if (lineFormat.Visible)
+		{
+			SpreadsheetGear.Color color = AutoShapeCatalog.GetLineColor(lineFormat, false);
+			// Invisible lines and lines with alpha 0 yield no pen, so nothing is drawn for them.
+			if (color.A > 0)
+			{
+				// The weight is clamped in points before conversion, so maxWeight is also in
+				// points.
+				double weight = Math.Min(maxWeight, lineFormat.Weight);
+				float width = base.GetRenderer().PointsToPixels(weight);
+				LineDashStyle dashStyle = lineFormat.DashStyle;
+				return this.GetColorPen(color, width, lineCap, lineJoin, dashStyle);
+			}
+		}
+		return null;
+	}
+
+	private void IntersectClipRegion(Region region)
+	{
+		this.SaveClip();
+		this.Graphics.IntersectClip(region);
+		this.UpdateClipBounds();
+	}
+
+	private void SaveClip()
+	{
+		this.clipStack.Push(this.Graphics.Clip);
+	}
+
+	private void DrawArrowLine(IPenHandle pen, LineSegment segment, float arrowSize)
+	{
+		if (pen != null)
+		{
+			GraphicsConverter.ToLineStyleAdapter(pen).DrawArrow(this, segment, arrowSize);
+		}
+	}
+
+	private void FillAndOutlinePointList(Fill fill, IPenHandle pen, List<PointSource> points)
+	{
+		// The points are converted once and used for both the fill and the outline.
+		if (fill != null || pen != null)
+		{
+			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
+			if (fill != null)
+			{
+				GraphicsConverter.ToShapeFormatAdapter(fill).FillPolygon2(this, gdiPoints);
+			}
+			if (pen != null)
+			{
+				Pen gdiPen = GraphicsConverter.GetPen(pen);
+				this.Graphics.DrawPolygon(gdiPen, gdiPoints);
+			}
+		}
+	}
+
+	internal void DrawTextRect(string text, Font font, Fill fill, RectangleF layout, StringFormat format)
+	{
+		if (fill != null)
+		{
+			GraphicsConverter.ToShapeFormatAdapter(fill).DrawString2(text, font, this, layout, format);
+		}
+	}
+
+	internal void DrawTextAt(string text, Font font, Fill fill, float x, float y, StringFormat format)
+	{
+		if (fill != null)
+		{
+			GraphicsConverter.ToShapeFormatAdapter(fill).DrawStringAt(text, font, this, x, y, format);
+		}
+	}
+}

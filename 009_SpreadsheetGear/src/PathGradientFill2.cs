@@ -1,0 +1,117 @@
+using SpreadsheetGear.Shapes;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+/// <summary>
+/// Fill renderer that paints every shape with one PathGradientBrush fitted to each shape's bounds
+/// through DrawWithTransform.
+/// </summary>
+internal abstract class PathGradientFill2 : TransformedFillBase
+{
+	#region Instance Fields
+
+	private readonly PathGradientBrush brush;
+
+	#endregion
+
+	#region Constructors
+
+	/// <summary>
+	/// This renderer disposes the brush it is given in Dispose.
+	/// </summary>
+	protected PathGradientFill2(PathGradientBrush gradientBrush, IFillContext context) : base(context) { brush = gradientBrush; }
+
+	#endregion
+
+	#region Methods
+
+	[System.Runtime.CompilerServices.SpecialName]
+	protected override Matrix Transform() { return brush.Transform; }
+
+	[System.Runtime.CompilerServices.SpecialName]
+	protected override void Transform(Matrix matrix) { brush.Transform = matrix; }
+
+	protected override void ResetTransform() { brush.ResetTransform(); }
+
+	internal override void Dispose() { brush.Dispose(); }
+
+	/// <summary>
+	/// Each call passes the bounds of the exact shape it paints, so the gradient transform is
+	/// refitted per shape.
+	/// </summary>
+	internal override void DrawRectangle(GdiRenderer2 target, Rectangle bounds) { DrawWithTransform(bounds, () => target.Graphics().FillEllipse(this.brush, bounds)); }
+
+	internal override void FillPath2(GdiRenderer2 target, GraphicsPath path) { DrawWithTransform(path.GetBounds(), () => target.Graphics().FillPath(this.brush, path)); }
+
+	internal override void DrawArc(GdiRenderer2 target, int left, int top, int width, int height, float startAngle, float sweepAngle) { DrawWithTransform(new BoundsF(left, top, width, height), () => target.Graphics().FillPie(this.brush, left, top, width, height, startAngle, sweepAngle)); }
+
+	internal override void FillPolygon2(GdiRenderer2 target, Point[] points) { DrawWithTransform(GraphicsConverter.GetBounds(points), () => target.Graphics().FillPolygon(this.brush, points)); }
+
+	internal override void DrawPolygon(GdiRenderer2 target, PointF[] points) { DrawWithTransform(GraphicsConverter.GetBounds(points), () => target.Graphics().FillPolygon(this.brush, points)); }
+
+	internal override void FillRectangle2(GdiRenderer2 target, Rectangle bounds) { DrawWithTransform(bounds, () => target.Graphics().FillRectangle(this.brush, bounds)); }
+
+	internal override void FillRectangleF(GdiRenderer2 target, RectangleF bounds) { DrawWithTransform(bounds, () => target.Graphics().FillRectangle(this.brush, bounds)); }
+
+	internal override void DrawEllipse(GdiRenderer2 target, int left, int top, int width, int height) { DrawWithTransform(new BoundsF(left, top, width, height), () => target.Graphics().FillRectangle(this.brush, left, top, width, height)); }
+
+	internal override void FillEllipse2(GdiRenderer2 target, int left, int top, int width, int height) { DrawWithTransform(new BoundsF(left, top, width, height), () => target.Graphics().FillEllipse(this.brush, left, top, width, height)); }
+
+	#endregion
+
+	#region Types
+
+	internal abstract class GradientBrushFactory : GradientFill
+	{
+		#region Constructors
+
+		/// <summary>
+		/// flip maps to FillFlipMode.Flip or NoFlip.
+		/// </summary>
+		internal GradientBrushFactory(IFillFormat fillFormat, bool flip, FillFormatHost.FillContext context) 
+			: base(fillFormat, flip ? FillFlipMode.Flip : FillFlipMode.NoFlip, context) { }
+
+		#endregion
+
+		#region Methods
+
+		[System.Runtime.CompilerServices.SpecialName]
+		protected abstract GraphicsPath Path();
+
+		protected override FillRenderer CreateFromColorBlend(ColorBlend colorBlend, WrapMode wrapMode)
+		{
+			var gdiPlusBrush = new PathGradientBrush(GetPreparedPath()) { InterpolationColors = colorBlend, WrapMode = wrapMode };
+			return this.CreateFill(gdiPlusBrush);
+		}
+
+		protected override FillRenderer CreateFromColors(System.Drawing.Color surroundColor, System.Drawing.Color centerColor, Blend blend, WrapMode wrapMode)
+		{
+			var gdiPlusBrush = new PathGradientBrush(GetPreparedPath()) 
+			{ 
+				SurroundColors = new System.Drawing.Color[] { surroundColor }, 
+				CenterColor = centerColor, 
+				Blend = blend, 
+				WrapMode = wrapMode 
+			};
+			return this.CreateFill(gdiPlusBrush);
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		private GraphicsPath GetPreparedPath()
+		{
+			var path = Path();
+			RectangleF bounds = path.GetBounds();
+			// A path with zero width or height gets a unit rectangle added so that the
+			// PathGradientBrush built from it has a non-empty area.
+			if (bounds.Width == 0 || bounds.Height == 0)
+				path.AddRectangle(new RectangleF(0, 0, 1, 1));
+			return path; 
+		}
+
+		protected abstract FillRenderer CreateFill(System.Drawing.Drawing2D.PathGradientBrush gradientBrush);
+
+		#endregion
+	}
+
+	#endregion
+}

@@ -1,0 +1,208 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace RENNOTIA.Drawing.Gdi
+{
+    class FactoryImpl : RendererFactory
+    {
+        internal override GeometryContext ᡏ()
+        {
+            return new GdiRenderer();
+
+        }
+
+        /// <summary>
+        /// This is true only for an exact GdiRenderer, not a subclass, and only when that context
+        /// reports support for these arguments. A null context gives false.
+        /// </summary>
+        internal override bool ᡐ(GeometryContext context, bool flag, int index, FillMode2 fillMode)
+        {
+            return context != null && context.GetType()==typeof(GdiRenderer) && context.ᜀ(flag, index, fillMode);
+        }
+    }
+}
+
+/// <summary>
+/// This fill uses a LinearGradientBrush. DrawWithTransform maps the unit-square brush onto the
+/// bounds of each shape before filling.
+/// </summary>
+internal class GradientBrushCanvas : TransformedFillBase
+{
+    private readonly LinearGradientBrush brush;
+
+    private GradientBrushCanvas(LinearGradientBrush brush, IFillContext fillContext)
+        : base(fillContext)
+    {
+        this.brush = brush;
+    }
+
+    /// <summary>
+    /// The base class adjusts and resets the brush's own transform, so a shared brush must not be
+    /// drawn concurrently.
+    /// </summary>
+    protected override Matrix Transform
+    {
+        get { return brush.Transform; }
+        set { brush.Transform = value; }
+    }
+
+    protected override void ResetTransform()
+    {
+        brush.ResetTransform();
+    }
+
+    internal override void DisposeBrush()
+    {
+        brush.Dispose();
+    }
+
+    /// <summary>
+    /// In the shown code, DrawRectangle fills an ellipse and DrawEllipse fills a rectangle. Each
+    /// uses a closed fill, never an outline.
+    /// </summary>
+    internal override void DrawRectangle(GdiRenderer2 target, Rectangle bounds)
+    {
+        DrawWithTransform(bounds, () => target.Graphics.FillEllipse(brush, bounds));
+    }
+
+    internal override void FillPath2(GdiRenderer2 target, GraphicsPath path)
+    {
+        DrawWithTransform(path.GetBounds(), () => target.Graphics.FillPath(brush, path));
+    }
+
+    /// <summary>
+    /// The arc is filled as a pie segment, and the unit gradient is fitted to the full ellipse
+    /// bounds, not the swept part.
+    /// </summary>
+    internal override void DrawArc(GdiRenderer2 target, int x, int y, int width, int height, float startAngle, float sweepAngle)
+    {
+        DrawWithTransform(new BoundsF(x, y, width, height), () => target.Graphics.FillPie(brush, (float)x, (float)y, (float)width, (float)height, startAngle, sweepAngle));
+    }
+
+    internal override void FillPolygon2(GdiRenderer2 target, Point[] points)
+    {
+        DrawWithTransform(GraphicsConverter.GetBounds(points), () => target.Graphics.FillPolygon(brush, points));
+    }
+
+    /// <summary>
+    /// The outline call fills the polygon as well, so a gradient brush always produces solid area
+    /// coverage here.
+    /// </summary>
+    internal override void DrawPolygon(GdiRenderer2 target, PointF[] points)
+    {
+        DrawWithTransform(GraphicsConverter.GetBounds(points), () => target.Graphics.FillPolygon(brush, points));
+    }
+
+    internal override void FillRectangle2(GdiRenderer2 target, Rectangle bounds)
+    {
+        DrawWithTransform(bounds, () => target.Graphics.FillRectangle(brush, bounds));
+    }
+
+    internal override void FillRectangleF(GdiRenderer2 target, RectangleF bounds)
+    {
+        DrawWithTransform(bounds, () => target.Graphics.FillRectangle(brush, bounds));
+    }
+
+    internal override void DrawEllipse(GdiRenderer2 target, int x, int y, int width, int height)
+    {
+        DrawWithTransform(new BoundsF(x, y, width, height), () => target.Graphics.FillRectangle(brush, x, y, width, height));
+    }
+
+    internal override void FillEllipse2(GdiRenderer2 target, int x, int y, int width, int height)
+    {
+        DrawWithTransform(new BoundsF(x, y, width, height), () => target.Graphics.FillEllipse(brush, x, y, width, height));
+    }
+
+    internal class LinearGradientFill : TransformedFillBase.GradientFill {
+        internal LinearGradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, FillFormatHost.FillContext fillContext) : base(fillFormat, flip ? FillFlipMode.Vertical : FillFlipMode.None, fillContext) {
+        }
+
+        /// <summary>
+        /// The start and end colours only seed the constructor. InterpolationColors then replaces
+        /// them with the full blend, which needs at least one colour.
+        /// </summary>
+        protected override FillRenderer CreateFromColorBlend(ColorBlend colorBlend, WrapMode wrapMode) {
+            var colors = colorBlend.Colors;
+            var firstColor = colors[0];
+            var lastColor = colors[colors.Length-1];
+            // The brush is built over a unit square centred on the origin, from -0.5 to 0.5. Shape
+            // transforms scale and translate it onto each target.
+            var unitBounds = new RectangleF(-0.5f,-0.5f,1f,1f);
+            var gradientBrush = new LinearGradientBrush(unitBounds, firstColor, lastColor, 0f);
+            gradientBrush.InterpolationColors = colorBlend;
+            gradientBrush.WrapMode = wrapMode;
+            return new GradientBrushCanvas(gradientBrush, ᜅ());
+        }
+
+        protected override FillRenderer CreateFromColors(Color startColor, Color endColor, Blend blend, WrapMode wrapMode) {
+            var unitBounds = new RectangleF(-0.5f,-0.5f,1f,1f);
+            var gradientBrush = new LinearGradientBrush(unitBounds, startColor, endColor, 0f);
+            gradientBrush.Blend = blend;
+            gradientBrush.WrapMode = wrapMode;
+            return new GradientBrushCanvas(gradientBrush, ᜅ());
+        }
+    }
+}
+
+internal class ShapePathGradientCanvas : PathGradientFill2
+{
+    private ShapePathGradientCanvas(PathGradientBrush brush, IFillContext fillContext)
+        : base(brush, fillContext)
+    {
+    }
+
+    /// <summary>
+    /// The gradient follows the shape's own outline, converted once when the fill is created, in
+    /// place of the unit rectangle.
+    /// </summary>
+    internal class ShapePathGradientFill : PathGradientFill2.GradientBrushFactory {
+        private readonly GraphicsPath shapePath;
+        internal ShapePathGradientFill(GeometryContext geometry, SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, FillFormatHost.FillContext fillContext) : base(fillFormat, flip, fillContext) {
+            IPath path = fillContext.ᜀ(geometry);
+            shapePath = GraphicsConverter.GetGraphicsPath(path);
+        }
+        /// <summary>
+        /// IsGradient is always false for this fill.
+        /// </summary>
+        internal override bool IsGradient {
+            get { return false; }
+        }
+        protected override GraphicsPath Path {
+            get { return shapePath; }
+        }
+        protected override FillRenderer CreateFill(PathGradientBrush brush) {
+            // The static IFillContext.ᜆ is passed, not ᜅ() as the other fills use.
+            return new ShapePathGradientCanvas(brush, IFillContext.ᜆ);
+        }
+
+    }
+}
+
+internal class PathGradientCanvas : PathGradientFill2
+{
+    private PathGradientCanvas(PathGradientBrush brush, IFillContext fillContext)
+        : base(brush, fillContext)
+    {
+    }
+
+    internal class PathGradientFill : PathGradientFill2.GradientBrushFactory {
+        /// <summary>
+        /// This single static unit-square path is shared by every PathGradientFill, so callers must
+        /// not modify or dispose it.
+        /// </summary>
+        private static readonly GraphicsPath RectanglePath;
+
+        static PathGradientFill() {
+            RectanglePath = new GraphicsPath();
+            RectanglePath.AddRectangle(new RectangleF(-.5f, -.5f, 1f, 1f));
+        }
+        internal PathGradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, FillFormatHost.FillContext fillContext) : base(fillFormat, flip, fillContext) {
+        }
+        protected override GraphicsPath Path {
+            get { return RectanglePath; }
+        }
+        protected override FillRenderer CreateFill(PathGradientBrush brush) {
+            return new PathGradientCanvas(brush, ᜅ());
+        }
+    }
+}

@@ -1,0 +1,318 @@
+using System;
+using System.Windows.Forms;
+using SpreadsheetGear;
+using SpreadsheetGear.Drawing;
+using SpreadsheetGear.Commands;
+
+internal abstract partial class BindingBase
+{
+	// BorderCommandBinding - Edit Range Border
+	// ----------------------------------------
+
+	internal partial class BorderCommandBinding : BindingBase
+	{
+		// BorderCommandBinding()
+		internal BorderCommandBinding(PanelHost A_1, Control A_2, BorderStylePicker A_3, ColorPaletteList A_4)
+			: base(A_1, A_2)
+		{
+			borderState = new BorderState();
+			colorButton = A_3;
+			((ChangeNotifier<ᦂ>)colorButton).ᜀ(new EventHandler(OnControlChanged));
+			lineStyleControl = A_4;
+			lineStyleControl.PaletteColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColumnNames.ᜊ));
+			lineStyleControl.ᜁ(false);
+			lineStyleControl.SetEnabledFlag(true);
+			((ChangeNotifier<ColorItem>)lineStyleControl).ᜀ(new EventHandler(OnControlChanged));
+			borderFlags = BorderEdges.All;
+		}
+
+		// UpdateEnabledState()
+		internal override void UpdateEnabledState()
+		{
+			if(GetBoundControl() != null)
+				GetBoundControl().Enabled = borderFormat.__n69c78427b02d2df401a01d7b();
+		}
+
+		// Bind()
+		internal void Bind
+			(ᝥ.BorderFormat A_1, 
+			 BorderEdges A_2)
+		{
+			borderFormat = A_1;
+			borderFlags = A_2;
+
+			// Update the UI.
+			lineStyleControl.SetColorMode(GetWorkbookView(), true);
+			RefreshFromModel();
+		}
+
+		// ApplyModel()
+		internal override void ApplyModel()
+		{
+			if(borderFormat.__n19d038114b8b41930381dd60())
+			{
+				IBorders borders = borderFormat.__nc88af6188d74664f0fe4e959();
+				// Inside edges are dropped when the range has no interior in that direction, for
+				// example a single row has no inside horizontal edge.
+				BorderEdges @defined = GetEffectiveFlags(true);
+				borderState.LoadFromBorders(borders, @defined);
+			}
+			else
+				borderState.LoadFromBorders(null, 0);
+			
+			if(borderState.colorDefined)
+			{
+				if(borderState.color.ᜉ())
+					lineStyleControl.ᜀ(ColorSpec.ᜀ);
+				else
+					lineStyleControl.ᜀ(borderState.color);
+			}
+			else
+			{
+				lineStyleControl.ᜊ();
+			}
+			
+			if(borderState.lineStyleDefined)
+				colorButton.ᜀ(borderState.lineStyle);
+			else
+				colorButton.ᜊ();
+			
+			RefreshEnabled();
+		}
+
+		// WriteValue()
+		internal override void WriteValue
+			(object A_1)
+		{
+			if(borderFormat.__n19d038114b8b41930381dd60())
+			{
+				borderState.color = lineStyleControl.ColorSpec();
+				borderState.lineStyle = colorButton.ᜂ();
+				// Picking a colour while the border has no line style gives it a Continuous line,
+				// so the colour becomes visible.
+				if(A_1 == (object)lineStyleControl)
+				{
+					borderState.colorDefined = true;
+					if(borderState.lineStyleDefined && borderState.lineStyle == __n655ce1df40d5a811119ee812.None)
+						borderState.lineStyle = __n655ce1df40d5a811119ee812.Continuous;
+				}
+				else if(A_1 == (object)colorButton)
+				{
+					borderState.lineStyleDefined = true;	 
+				}
+
+				SpreadsheetGear.Commands.Command command;
+				borderFormat.ᝀ(out command, 
+					 out ᝥ.ᜁ edit);
+				edit.ᜀ(GetEffectiveFlags(true));
+				if(borderState.colorDefined)
+					edit.ᜀ(borderState.color);
+				if(borderState.lineStyleDefined)
+				{
+					edit.ᜀ(__n751bbac5556fdc1cdc5e32bb.ᜁ(borderState.lineStyle));
+					edit.ᜀ(__n751bbac5556fdc1cdc5e32bb.ᜀ(borderState.lineStyle));
+				}
+
+				// When the command is refused, the controls are reloaded from the model so they do
+				// not show a value that was not applied.
+				if(!base.ExecuteCommand(command))
+					RefreshFromModel();
+			}							 
+		}
+
+		// OnControlChanged()
+		private void OnControlChanged
+			(object A_1, 
+			 EventArgs A_2)
+		{
+			WriteValue(A_1);
+		}
+
+		// RefreshEnabled()
+		private void RefreshEnabled()
+		{
+			SpreadsheetGear.Color backColor = (GetWorkbook() != null)
+				? lineStyleControl.ColorSpec().ᜀ(GetWorkbookView(), true)
+				: SpreadsheetGear.Colors.Transparent;
+			// An empty or transparent colour is replaced by a fallback so the line-style preview
+			// stays visible.
+			if(backColor.IsEmptyOrTransparent)
+				backColor = ColumnNames.ᜊ;
+			colorButton.ᜀ(SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
+			bool enabled = borderFormat.__n69c78427b02d2df401a01d7b();
+
+			BorderEdges visible = GetEffectiveFlags(false);
+			// For inside-only selections, the controls are enabled only if the range has that
+			// interior. For both inside edges, either direction is enough.
+			if(visible != BorderEdges.All)
+			{
+				if(visible == (BorderEdges.InsideHorizontal | BorderEdges.InsideVertical))
+				{
+					if(!borderFormat.ᝁ() && !borderFormat.ᝂ())
+						enabled = false;
+				}
+				else if(visible == BorderEdges.InsideHorizontal)
+				{
+					if(!borderFormat.ᝂ())
+						enabled = false;
+				}
+				else if(visible == BorderEdges.InsideVertical)
+				{
+					if(!borderFormat.ᝁ())
+						enabled = false;
+				}
+			}
+
+			lineStyleControl.Enabled = enabled;
+			colorButton.Enabled = enabled;
+		}
+		
+		// GetEffectiveFlags()
+		private BorderEdges GetEffectiveFlags
+			(bool A_1)
+		{
+			BorderEdges visible = borderFlags;
+			if(A_1)
+			{
+				if(!borderFormat.ᝁ())
+					visible &= ~BorderEdges.InsideVertical;
+				if(!borderFormat.ᝂ())
+					visible &= ~BorderEdges.InsideHorizontal;
+			}
+			return visible;
+		}
+
+		// BorderState
+		private class BorderState
+		{
+			internal void LoadFromBorders(SpreadsheetGear.IBorders A_1, BorderEdges A_2)
+			{
+				color = ColorSpec.ᜀ;
+				lineStyle = __n655ce1df40d5a811119ee812.None;
+				// With no edges selected, both colour and line style are undefined, so the
+				// controls show no value.
+				colorDefined = lineStyleDefined = ((int)A_2 != 0);
+				isFirst = true;
+				if((A_2 & BorderEdges.Top)!=0)
+					LoadBorder(A_1[BordersIndex.EdgeTop]);
+				if((A_2 & BorderEdges.Right)!=0)
+					LoadBorder(A_1[BordersIndex.EdgeRight]);
+				if((A_2 & BorderEdges.Left)!=0)
+					LoadBorder(A_1[BordersIndex.EdgeLeft]);
+				if((A_2 & BorderEdges.Bottom)!=0)
+					LoadBorder(A_1[BordersIndex.EdgeBottom]);
+				if((A_2 & BorderEdges.InsideHorizontal)!=0)
+					LoadBorder(A_1[BordersIndex.InsideHorizontal]);
+				if((A_2 & BorderEdges.InsideVertical)!=0)
+					LoadBorder(A_1[BordersIndex.InsideVertical]);
+			}
+
+			// LoadBorder()
+			private void LoadBorder(SpreadsheetGear.IBorder A_1)
+			{
+				LoadBorderItem((__n607adf750c85afacc69d3926)A_1);
+			}
+
+			// LoadBorderItem()
+			private void LoadBorderItem(__n607adf750c85afacc69d3926 A_1)
+			{
+				if(colorDefined)
+				{
+					// Color.
+
+					ColorSpec border_color = A_1.ណ();
+					colorDefined = ((IBorder)A_1).ColorDefined;
+					// A value stays defined only while every edge agrees with the first one; one
+					// mismatch makes it undefined, for example a red top edge and a blue left
+					// edge.
+					if(!isFirst && colorDefined)
+						colorDefined = ColorSpec.ᜁ(color, border_color);
+					color = border_color;
+				}
+				else
+					color = ColorSpec.ᜀ;
+
+				if(lineStyleDefined)
+				{
+					// Line Style.
+					// -----------
+
+					__n655ce1df40d5a811119ee812 border_ls = __n751bbac5556fdc1cdc5e32bb.ᜀ(((IBorder)A_1).LineStyle, ((IBorder)A_1).Weight);
+
+					// Look for a line weight that is undefined.
+					lineStyleDefined = (((IBorder)A_1).LineStyleDefined && ((IBorder)A_1).WeightDefined);
+					if(!isFirst && lineStyleDefined)
+						lineStyleDefined = (lineStyle == border_ls);
+					lineStyle = border_ls;
+				}
+				else
+					lineStyle = __n655ce1df40d5a811119ee812.None;
+
+				isFirst = false;
+			}
+
+			#region Data
+
+			internal ColorSpec color;
+			internal __n655ce1df40d5a811119ee812 lineStyle;
+			internal bool colorDefined;
+			internal bool lineStyleDefined;
+
+			// isFirst is set while the first border is being read, so that
+			// its values are taken as they are; later borders keep a value
+			// defined only when it matches.
+			internal bool isFirst;
+
+			#endregion
+		}		
+	}
+
+	// ListBinding
+	// -----------
+
+	internal partial class ListBinding : BindingBase
+	{
+		private partial class EnumListItem : RENNOTIA.Windows.Forms.EnumDetail<NumberFormatItem.NumberFormatCategory> 
+		{
+			internal EnumListItem(string A_1, NumberFormatItem.NumberFormatCategory A_2) 
+				: base(A_1, A_2)
+			{
+				items = new System.Collections.Generic.List<string>();
+			}
+
+			internal void AddIfMatches
+				(string name, 
+			 	 NumberFormatItem.NumberFormatCategory targets)
+			{
+				bool okay;
+				// All accepts every format. Custom needs an exact match. The other categories
+				// accept any format that shares one of their flag bits.
+				if(Value == NumberFormatItem.NumberFormatCategory.All)
+					okay = true;
+				else if(Value == NumberFormatItem.NumberFormatCategory.Custom)
+					okay = targets == Value;
+				else
+					okay = ((targets & Value) != 0);
+
+				if(okay)
+					Items().Add(name);
+			}
+
+			internal void ClearItems()
+			{
+				Items().Clear();
+			}
+
+			internal bool ContainsItem(string A_1)
+			{
+				return Items().Contains(A_1);
+			}
+
+			// Items()
+			internal System.Collections.Generic.List<string> Items()
+			{
+				return items;
+			}
+		}
+	}
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Windows.Shapes;
+using System.Windows.Media;
+using System.Windows;
+
+class PathShape : IGeometrySource
+{
+  readonly System.Windows.Shapes.Path m_path;
+  Geometry m_geometry;
+
+  internal PathShape(Path path)
+  {
+    this.m_path = path;
+    // Starts from whatever geometry the path already holds, which may be null.
+    this.m_geometry = GetPathData();
+  }
+
+  internal Geometry GetGeometry()
+  {
+    return this.m_geometry;
+  }
+
+  internal bool HasGeometry()
+  {
+    return GetGeometry() != null;
+  }
+
+  internal bool HasPath()
+  {
+    return this.GetPath() != null;
+  }
+
+  internal bool HasPathData()
+  {
+    return GetPathData() != null;
+  }
+
+  internal Path GetPath()
+  {
+    return this.m_path;
+  }
+
+  internal Geometry GetPathData()
+  {
+    if (!this.HasPath())
+      return null;
+
+    return this.GetPath().Data;
+  }
+
+  internal void SetPathData(Geometry geometry)
+  {
+    if (this.HasPath())
+      this.GetPath().Data = geometry;
+  }
+
+  internal override void AddPie(int x, int y, int width, int height, float startAngle, float sweepAngle)
+  {
+    double num_1 = startAngle + sweepAngle;
+    double num_2 = width / 2;
+    double x_1 = (double)x + num_2;
+    double y_1 = (double)y + num_2;
+    PathGeometry pathGeometry = new PathGeometry();
+    PathFigure pathFigure = new PathFigure();
+    // A full sweep is drawn as an ellipse because an arc whose start and end points coincide
+    // renders nothing.
+    if ((double)sweepAngle == 360.0)
+    {
+      EllipseGeometry ellipseGeometry = new EllipseGeometry();
+      ellipseGeometry.Center = new Point(x_1, y_1);
+      ellipseGeometry.RadiusX = num_2;
+      ellipseGeometry.RadiusY = num_2;
+      this.m_geometry = (Geometry)ellipseGeometry;
+      this.SetPathData((Geometry)ellipseGeometry);
+    }
+    else
+    {
+      PathSegmentCollection segmentCollection = ((PathFigure)pathFigure).Segments;
+      Point startPoint = new Point(x_1, y_1);
+      ((PathFigure)pathFigure).StartPoint = startPoint;
+      LineSegment lineSegment = new LineSegment();
+      lineSegment.Point = this.GetArcPoint(x_1, y_1, (double)startAngle, num_2);
+      ((PathSegmentCollection)segmentCollection).Add((PathSegment)lineSegment);
+      ArcSegment arcSegment = new ArcSegment();
+      // Sweeps of 180 degrees or more need the large arc flag, or WPF picks the short way between
+      // the two end points.
+      arcSegment.IsLargeArc = (double)sweepAngle >= 180.0;
+      ((ArcSegment)arcSegment).Point = this.GetArcPoint(x_1, y_1, num_1, num_2);
+      ((ArcSegment)arcSegment).Size = new System.Windows.Size(num_2, num_2);
+      ((ArcSegment)arcSegment).SweepDirection = SweepDirection.Clockwise;
+      ((PathSegmentCollection)segmentCollection).Add((PathSegment)arcSegment);
+      // A closing line back to the centre makes the wedge's outline complete.
+      lineSegment = new LineSegment();
+      lineSegment.Point = startPoint;
+      ((PathSegmentCollection)segmentCollection).Add((PathSegment)lineSegment);
+      ((PathGeometry)pathGeometry).Figures.Add(pathFigure);
+      this.SetPathData((Geometry)pathGeometry);
+      this.m_geometry = (Geometry)pathGeometry;
+    }
+  }
+
+  private Point GetArcPoint(double x, double y, double theta, double r)
+  {
+    // Degrees are converted to radians. WPF's y axis points down, so angles grow clockwise: 90
+    // gives the point r below the centre.
+    return new Point(x + Math.Cos(theta * 3.1415926535897931 / 180.0) * r, y + Math.Sin(theta * 3.1415926535897931 / 180.0) * r);
+  }
+
+  internal override void AddRectangle(CanvasClip rectangle)
+  {
+    // Rectangles pile up in the existing group across calls, and Nonzero keeps overlapping areas
+    // filled rather than cancelling them.
+    GeometryGroup geometryGroup = GetPathData() as GeometryGroup;
+    if (geometryGroup == null)
+    {
+      geometryGroup = new GeometryGroup();
+      geometryGroup.FillRule = FillRule.Nonzero;
+    }
+    RectangleGeometry rectangleGeometry = new RectangleGeometry();
+    rectangleGeometry.Rect = SpreadsheetWpfConverter.ToWpfRectFromInt(rectangle);
+    geometryGroup.Children.Add((Geometry)rectangleGeometry);
+    this.SetPathData((Geometry)geometryGroup);
+    this.m_geometry = (Geometry)geometryGroup;
+  }
+
+  /// <summary>
+  /// Unlike AddRectangle, this replaces any earlier geometry.
+  /// </summary>
+  internal override void SetRectangle(FloatRect rect)
+  {
+    RectangleGeometry rectangleGeometry = new RectangleGeometry();
+    rectangleGeometry.Rect = SpreadsheetWpfConverter.ToWpfRectFromFloat(rect);
+    this.SetPathData((Geometry)rectangleGeometry);
+    this.m_geometry = (Geometry)rectangleGeometry;
+  }
+
+  internal override void CloseFigure()
+  {
+  }
+
+  /// <summary>
+  /// Needs a geometry. After Reset, or with none set, this and the hit tests below have nothing to
+  /// read.
+  /// </summary>
+  internal override FloatRect GetBounds()
+  {
+    System.Windows.Rect bounds = this.GetGeometry().Bounds;
+    return SpreadsheetWpfConverter.ToFloatRect(bounds);
+  }
+
+  internal override bool IsVisible(int x, int y)
+  {
+    return this.GetGeometry().FillContains(new Point((double)x, (double)y));
+  }
+
+  internal override bool IsOutlineVisible(int x, int y, int width)
+  {
+    // The stroke is centred on the outline, so a point hits within width/2 on either side. The
+    // brush colour does not affect the test.
+    Pen pen = new Pen((Brush)Brushes.Black, (double)width);
+    Point point = new Point((double)x, (double)y);
+    return this.GetGeometry().StrokeContains(pen, point);
+  }
+
+  internal override void Reset()
+  {
+    // Clears both the cached geometry and the path, keeping them in step.
+    this.m_geometry = (Geometry)null;
+    this.SetPathData((Geometry)null);
+  }
+}

@@ -1,0 +1,1592 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using Color = SpreadsheetGear.Color;
+using Pen = System.Windows.Media.Pen;
+using DrawingContext = System.Windows.Media.DrawingContext;
+
+internal class ShapeRenderer : IChartView
+{
+  private SpreadsheetGear.Windows.Controls.WorkbookView workbookView;
+  private BrushFactory brushFactory;
+  private ShapeDecorator decorator;
+  private FrameworkElement currentElement;
+  private Panel currentPanel;
+  private UIElementCollection children;
+  private Stack<FrameworkElement> elementStack;
+  private FontInfo.FontInfoList fontInfoList;
+  private BrushHandle.BrushList brushList;
+  private SheetCanvas currentSheet;
+  private DrawingContext drawingContext;
+
+  internal ShapeRenderer()
+  {
+    brushFactory = new BrushFactory(this);
+    decorator = new ShapeDecorator(this);
+    elementStack = new Stack<FrameworkElement>();
+    fontInfoList = new FontInfo.FontInfoList();
+    brushList = new BrushHandle.BrushList();
+  }
+
+  /// <summary>
+  /// Releases any resources used by the renderer.
+  /// </summary>
+  public override void Dispose()
+  {
+    base.Dispose();
+    currentSheet = null;
+    drawingContext = null;
+    brushFactory.Clear();
+    brushFactory = null;
+    workbookView = null;
+    decorator = null;
+    elementStack = null;
+    currentElement = null;
+    currentPanel = null;
+    children = null;
+    fontInfoList = null;
+    brushList = null;
+  }
+
+  internal WpfRenderer Host()
+  {
+    return (WpfRenderer)base.Renderer();
+  }
+
+  internal DrawingContext ActiveContext()
+  {
+    return drawingContext;
+  }
+
+  internal bool HasDrawingContext()
+  {
+    return drawingContext != null;
+  }
+
+  internal bool HasCurrentSheet()
+  {
+    return currentSheet != null;
+  }
+
+  internal bool HasChildren()
+  {
+    return Children() != null;
+  }
+
+  internal bool HasWorkbookView()
+  {
+    return WorkbookView() != null;
+  }
+
+  internal SheetStyle CurrentStyleInfo()
+  {
+    // Style info is only available while the renderer is tied to a WorkbookView and is not
+    // printing. Otherwise this is null.
+    SheetStyle styleInfo = (MethodIsProcessingWorkbookView() ? WorkbookView().StyleInfo : null);
+    return styleInfo;
+  }
+
+  internal UIElementCollection Children()
+  {
+    return children;
+  }
+
+  internal SpreadsheetGear.Windows.Controls.WorkbookView WorkbookView()
+  {
+    return workbookView;
+  }
+
+  internal void SetWorkbookView(SpreadsheetGear.Windows.Controls.WorkbookView value)
+  {
+    workbookView = value;
+    // Text options are copied from the WorkbookView only when auto text options are in use.
+    if (base.UsesAutoTextOptions())
+    {
+      Host().SetTextHinting(TextOptions.GetTextHintingMode(workbookView));
+      Host().SetTextFormatting(TextOptions.GetTextFormattingMode(workbookView));
+      Host().SetTextRendering(TextOptions.GetTextRenderingMode(workbookView));
+    }
+  }
+
+  internal void AddChild(UIElement element)
+  {
+    Children().Add(element);
+  }
+
+  internal override Color ResolveColor(Color color, bool apply_tint_and_shade)
+  {
+    color = base.ResolveColor(color, apply_tint_and_shade);
+    // Only system colours are remapped, and only for on-screen WorkbookView rendering. Printing
+    // keeps the base colour.
+    if (color.IsSystemColor && MethodIsProcessingWorkbookView())
+    {
+      switch (color.KnownColorValue)
+      {
+        case Color.KnownColor.Window: color = BrushConverter.ToColor(WorkbookView().WindowBrush); break;
+        case Color.KnownColor.WindowText: color = BrushConverter.ToColor(WorkbookView().WindowTextBrush); break;
+        case Color.KnownColor.ControlLightLight: color = BrushConverter.ToColor(WorkbookView().ControlBrush); break;
+      }
+    }
+
+    return color;
+  }
+
+  internal void RenderShape(ShapeNode node)
+  {
+    // An element is created only once per node. Later calls reuse the existing element.
+    if (!node.HasElement())
+    {
+      ElementKind kind = GetElementKind(node);
+      switch (kind)
+      {
+        case ElementKind.Arrow: { node.SetElement(new Path()); return; }
+        case ElementKind.Picture:
+          {
+            Rectangle rectangle = new Rectangle();
+
+            PictureNode picture = node as PictureNode;
+            // A picture without an image gets a plain Rectangle. DrawNode then fills it with the
+            // node brush instead.
+            if (picture.HasImage())
+            {
+              ImageBrush ib = new ImageBrush();
+
+              ib.ImageSource = BrushConverter.ToBitmap(picture.Image()).Source();
+              ib.Stretch = System.Windows.Media.Stretch.Fill;
+              rectangle.Fill = ib;
+            }
+
+            node.SetElement(rectangle);
+            return;
+          }
+        case ElementKind.Line: { node.SetElement(new Line()); return; }
+        case ElementKind.Polygon: { node.SetElement(new Polygon()); return; }
+        case ElementKind.Rectangle:
+        case ElementKind.Group: { node.SetElement(new Rectangle()); return; }
+        case ElementKind.Chart:
+          {
+            ChartHost chart = new ChartHost();
+            chart.Attach(WorkbookView());
+            node.SetElement(chart);
+            return;
+          }
+        case ElementKind.ColumnHeader:
+        case ElementKind.FrozenColumnHeader:
+          {
+            var columnHeader = new SpreadsheetGear.Windows.Controls.ColumnHeader();
+            columnHeader.Init(WorkbookView());
+            node.SetElement(columnHeader);
+            return;
+          }
+        case ElementKind.RowHeader:
+          {
+            var rowHeader = new SpreadsheetGear.Windows.Controls.RowHeader();
+            rowHeader.Init(WorkbookView());
+            node.SetElement(rowHeader);
+            return;
+          }
+        case ElementKind.SheetTab:
+          {
+            var sheetTab = new SpreadsheetGear.Windows.Controls.SheetTab();
+            sheetTab.Init(WorkbookView());
+            node.SetElement(sheetTab);
+            return;
+          }
+        case ElementKind.SheetTabScrollButton:
+          {
+            var buttonNode = node as TabStripNode.ScrollButtonNode;
+            var scrollButton = new SpreadsheetGear.Windows.Controls.SheetTabScrollButton();
+            scrollButton.Init(WorkbookView(), buttonNode.Direction());
+            node.SetElement(scrollButton);
+            return;
+          }
+        case ElementKind.ColumnDividerTop:
+        case ElementKind.ColumnDividerBottom:
+        case ElementKind.ColumnDividerMiddle:
+        case ElementKind.RowDividerLeft:
+        case ElementKind.RowDividerRight:
+        case ElementKind.RowDividerMiddle:
+          {
+            // With a sheet drawing context active, dividers get a bare LayoutCache instead of a
+            // TextBlockHolder control, since their text is drawn into the context.
+            if (HasCurrentSheet())
+            {
+              node.SetElement(new LayoutCache());
+              return;
+            }
+            TextBlockHolder holder = new TextBlockHolder();
+            holder.Init(WorkbookView(), kind);
+            node.SetElement(holder);
+            return;
+          }
+        case ElementKind.Panes:
+          {
+            PaneHost host = new PaneHost();
+            host.Initialize();
+            host.SnapsToDevicePixels = true;
+            node.SetElement(host);
+            return;
+          }
+        case ElementKind.Region:
+        case ElementKind.TabStrip:
+        case ElementKind.Overlay:
+          {
+            Canvas canvas = new Canvas();
+            canvas.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+            canvas.VerticalAlignment = System.Windows.VerticalAlignment.Top;
+            canvas.SnapsToDevicePixels = true;
+            node.SetElement(canvas);
+            return;
+          }
+        case ElementKind.Worksheet:
+        case ElementKind.Cursor:
+        case ElementKind.Band:
+        case ElementKind.Page:
+          {
+            SheetCanvas sheet = new SheetCanvas();
+            sheet.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+            sheet.VerticalAlignment = System.Windows.VerticalAlignment.Top;
+            node.SetElement(sheet);
+            return;
+          }
+        default:
+          return;
+      }
+    }
+  }
+
+  internal ElementKind GetElementKind(ShapeNode node)
+  {
+    ElementKind kind = node.Kind();
+    switch (kind)
+    {
+      case ElementKind.ColumnHeader:
+      case ElementKind.RowHeader:
+      case ElementKind.SheetTab:
+      case ElementKind.SheetTabScrollButton:
+      case ElementKind.FrozenColumnHeader:
+        // When printing, or when there is no WorkbookView, interactive header and tab kinds are
+        // rendered as ColumnDividerTop. This means they use the text-holder path instead of
+        // controls that need a WorkbookView.
+        if (!MethodIsProcessingWorkbookView())
+          kind = ElementKind.ColumnDividerTop;
+        break;
+    }
+    return kind;
+  }
+
+  internal void ApplyFill(BrushHandle brush, Shape shape)
+  {
+    BrushWrapper wrapper = BrushConverter.ToBrushWrapper(brush);
+    if (wrapper != null)
+    {
+      // The fill is reassigned only when it differs, for the same reason. A null brush clears any
+      // fill left from an earlier draw.
+      if (!wrapper.MatchesBrush(shape.Fill))
+        shape.Fill = wrapper.Brush();
+    }
+    else if (shape.Fill != null)
+    {
+      shape.Fill = null;
+    }
+  }
+
+  internal void ApplyStroke(PenHandle pen, Shape shape)
+  {
+    PenWrapper wrapper = BrushConverter.ToPenWrapper(pen);
+    if (wrapper != null)
+    {
+      // The stroke properties are written only when the shape does not already match the pen. This
+      // avoids re-setting dependency properties on every redraw of an element that is kept.
+      if (!wrapper.MatchesShape(shape))
+      {
+        PenSettings settings = wrapper.Settings();
+        DoubleCollection dashes = settings.DashArray();
+        shape.Stroke = settings.Brush();
+        if (dashes != null && dashes.Count > 0)
+        {
+          // The dash array is cloned so each shape owns its collection. A frozen or shared
+          // collection from the pen settings is never attached directly.
+          shape.StrokeDashArray = BrushConverter.CloneDashes(dashes);
+          shape.StrokeDashCap = settings.DashCap();
+          shape.StrokeDashOffset = settings.DashOffset();
+        }
+        else
+        {
+          // When the pen has no dashes, a dash array left from an earlier solid-versus-dashed pen
+          // is removed. Without this, a reused shape would stay dashed.
+          dashes = shape.StrokeDashArray;
+          if (dashes != null && dashes.Count > 0)
+            shape.StrokeDashArray = null;
+        }
+        shape.StrokeEndLineCap = settings.EndLineCap();
+        shape.StrokeLineJoin = settings.LineJoin();
+        shape.StrokeMiterLimit = settings.MiterLimit();
+        shape.StrokeStartLineCap = settings.StartLineCap();
+        shape.StrokeThickness = settings.Thickness();
+      }
+    }
+    else if (shape.Stroke != null)
+    {
+      shape.Stroke = null;
+    }
+  }
+
+  internal FontInfo.FontInfoList BuildFontInfoList(TextRunFormat.List runs)
+  {
+    var count = runs.Count();
+    // The same list object is reset and returned on every call. Callers must use it before the
+    // next BuildFontInfoList.
+    fontInfoList.Reset(count);
+    for (var idx = 0; idx < count; ++idx)
+    {
+      var run = runs.Item(idx);
+      fontInfoList.Add(BuildFontInfo(run));
+    }
+    return fontInfoList;
+  }
+
+  internal FontInfo BuildFontInfo(TextRunFormat run)
+  {
+    var name = run.FontName();
+    // Font size is scaled by the zoom percentage, so a size of 10 at zoom 150 becomes 15.
+    var size = run.FontSize() * base.Zoom() * 0.01;
+    var style = run.Style();
+    return Factory().CreateFontInfo(name, size, style);
+  }
+
+  internal BrushWrapper ToBrush(Color color, bool apply_tint_and_shade)
+  {
+    color = ResolveColor(color, apply_tint_and_shade);
+    return Factory().CreateBrush(color);
+  }
+
+  internal BrushWrapper ToBrushDefault(Color color)
+  {
+    return ToBrush(color, true);
+  }
+
+  internal BrushHandle.BrushList BuildBrushList(TextRunFormat.List runs)
+  {
+    var count = runs.Count();
+    // The same shared-list rule as BuildFontInfoList applies to this brush list.
+    brushList.Reset(count);
+    for (var idx = 0; idx < count; ++idx)
+    {
+      var run = runs.Item(idx);
+      brushList.Add(ToBrushFromNode(run));
+    }
+    return brushList;
+  }
+
+  internal BrushWrapper ToBrushFromNode(TextRunFormat run)
+  {
+    return ToBrushDefault(run.TextColor());
+  }
+
+  internal override void ApplyDpi(ChartDataSource source, bool applyZoom, bool applyScale)
+  {
+    base.ApplyDpi(source, applyZoom, applyScale);
+    // After the base DPI handling, the resolution is forced to 96x96, the WPF device-independent
+    // unit.
+    base.SetResolution(96f, 96f);
+  }
+
+  internal void RemoveChild(UIElement element)
+  {
+    Children().Remove(element);
+  }
+
+  internal override void OpenNode(ShapeNode node)
+  {
+    RenderShape(node);
+    // This attaches the element to the current panel the first time only, so repeated draws do not
+    // add duplicates. CloseNode reverses this.
+    if (!node.IsAttached())
+    {
+      AddChild(node.Element() as UIElement);
+      node.SetAttached(true);
+    }
+  }
+
+  internal override void DrawNode(ShapeNode node, BrushHandle brush, PenHandle pen)
+  {
+    switch (node.Kind())
+    {
+      case ElementKind.Arrow:
+        {
+          if (pen == null)
+            return;
+          OpenNode(node);
+          ArrowNode arrow = node as ArrowNode;
+          LineNode line = node as LineNode;
+          Path path = node.Element() as Path;
+          float headSize = arrow.HeadSize();
+          // The head length is one more than HeadSize and the half-width is one less. A HeadSize
+          // of 1 therefore gives a zero-width head made only of the tip segment.
+          float headLength = headSize + 1f;
+          float headWidth = headSize - 1f;
+          int offsetX = arrow.OffsetX();
+          int offsetY = arrow.OffsetY();
+          int endX = line.X2() + offsetX;
+          int endY = line.Y2() + offsetY;
+          int tipX = line.X1() + offsetX;
+          int tipY = line.Y1() + offsetY;
+          // The angle runs from the tip (X1,Y1) toward the far end (X2,Y2). Because of this, the
+          // head opens back along the shaft and the arrow points at X1,Y1.
+          double angle = Math.Atan2(endY - tipY, endX - tipX);
+          double sin = Math.Sin(angle);
+          double cos = Math.Cos(angle);
+          Point end = new Point(endX, endY);
+          Point tip = new Point(tipX, tipY);
+          // The two wings sit headLength along the shaft from the tip, one on each side at
+          // distance headWidth. The formulas rotate the local offsets (headLength, ±headWidth) by
+          // the shaft angle. For a horizontal shaft with headSize 5, the wings land at (tip+6,
+          // tip±4).
+          Point wing1 = new Point(tipX + (headLength * cos - headWidth * sin), tipY + (headLength * sin + headWidth * cos));
+          Point wing2 = new Point(tipX + (headLength * cos + headWidth * sin), tipY - (headWidth * cos - headLength * sin));
+
+          PathGeometry geometry = new PathGeometry();
+          PathFigure shaft = new PathFigure();
+          shaft.StartPoint = end;
+          LineSegment segment = new LineSegment();
+          segment.Point = tip;
+          shaft.Segments.Add(segment);
+          geometry.Figures.Add(shaft);
+
+          PathFigure head = new PathFigure();
+          head.StartPoint = tip;
+          segment = new LineSegment();
+          segment.Point = wing1;
+          head.Segments.Add(segment);
+          segment = new LineSegment();
+          segment.Point = wing2;
+          head.Segments.Add(segment);
+          segment = new LineSegment();
+          segment.Point = tip;
+          head.Segments.Add(segment);
+          geometry.Figures.Add(head);
+          // The geometry is frozen so WPF can share it without tracking changes. It is rebuilt on
+          // every draw.
+          geometry.Freeze();
+
+          path.Data = geometry;
+          // The head is filled in the pen colour, replacing whatever brush was passed in. This
+          // makes the arrowhead solid even when the node had no fill.
+          brush = CreateSolidBrush(pen.GetColor());
+          ApplyFill(brush, path);
+          ApplyStroke(pen, path);
+          return;
+        }
+      case ElementKind.Picture:
+        {
+          OpenNode(node);
+          PictureNode picture = node as PictureNode;
+          BoxNode box = node as BoxNode;
+          Rectangle rectangle = node.Element() as Rectangle;
+          BrushConverter.SetBounds(rectangle, box.Bounds());
+          if (!picture.HasImage())
+            ApplyFill(brush, rectangle);
+          ApplyStroke(pen, rectangle);
+          return;
+        }
+      case ElementKind.Line:
+        {
+          if (pen == null)
+            return;
+          OpenNode(node);
+          LineNode lineNode = node as LineNode;
+          Line line = node.Element() as Line;
+          BrushConverter.SetLine(line, lineNode.X1(), lineNode.Y1(), lineNode.X2(), lineNode.Y2());
+          ApplyStroke(pen, line);
+          return;
+        }
+      case ElementKind.Polygon:
+        {
+          if (brush == null && pen == null)
+            return;
+          OpenNode(node);
+          PolygonNode polygonNode = node as PolygonNode;
+          Polygon polygon = node.Element() as Polygon;
+          BrushConverter.SetPoints(polygon, polygonNode.Points());
+          ApplyFill(brush, polygon);
+          ApplyStroke(pen, polygon);
+          return;
+        }
+      case ElementKind.Rectangle:
+      case ElementKind.Group:
+        {
+          if (brush == null && pen == null)
+            return;
+          BoxNode box = node as BoxNode;
+          int left = box.Left();
+          int top = box.Top();
+          int width = box.Width();
+          int height = box.Height();
+          // When a SheetCanvas drawing context is open, the rectangle is drawn straight into it.
+          // No Rectangle element is created or attached, so the node stays without an element.
+          if (HasDrawingContext())
+          {
+            StrokeFillRect(brush, pen, left, top, width, height);
+            return;
+          }
+          OpenNode(node);
+          Rectangle rectangle = node.Element() as Rectangle;
+          // Only stroked rectangles are widened by one pixel. A fill on its own keeps the exact
+          // bounds, which matches the extra pixel StrokeFillRect adds for a pen.
+          if (pen != null)
+          {
+            width++;
+            height++;
+          }
+          BrushConverter.SetBounds(rectangle, left, top, width, height);
+          ApplyFill(brush, rectangle);
+          ApplyStroke(pen, rectangle);
+          return;
+        }
+      case ElementKind.ColumnHeader:
+      case ElementKind.Chart:
+      case ElementKind.RowHeader:
+      case ElementKind.SheetTab:
+      case ElementKind.ColumnDividerTop:
+      case ElementKind.ColumnDividerBottom:
+      case ElementKind.ColumnDividerMiddle:
+      case ElementKind.RowDividerLeft:
+      case ElementKind.RowDividerRight:
+      case ElementKind.RowDividerMiddle:
+      case ElementKind.FrozenColumnHeader:
+        {
+          RunLayoutTarget target = node as RunLayoutTarget;
+          Decorator().Draw(target, brush, pen);
+          return;
+        }
+      case ElementKind.SheetTabScrollButton:
+        {
+          OpenNode(node);
+          BoxNode box = node as BoxNode;
+          var scrollButton = node.Element() as SpreadsheetGear.Windows.Controls.SheetTabScrollButton;
+          scrollButton.IsPressed = node.IsPressed();
+          // Both sizes get one extra pixel, the same as stroked rectangles, so neighbouring
+          // buttons share their border pixel.
+          BrushConverter.SetBounds(scrollButton, box.Left(), box.Top(), box.Width() + 1, box.Height() + 1);
+          return;
+        }
+      case ElementKind.Band:
+        {
+          OpenNode(node);
+          BandNode band = node as BandNode;
+          double top = band.Top();
+          // A band spans the full width of the current element and takes its vertical extent from
+          // the node.
+          double width = currentElement.Width;
+          double height = band.Height();
+          SheetCanvas sheet = node.Element() as SheetCanvas;
+          BrushConverter.SetBounds(sheet, 0d, top, width, height);
+          return;
+        }
+      case ElementKind.Panes:
+        {
+          PaneNode pane = node as PaneNode;
+          PaneHost host = node.Element() as PaneHost;
+          Canvas canvas = host.MainCanvas();
+          BrushConverter.SetOffset(canvas, pane.ScrollX(), pane.ScrollY());
+          return;
+        }
+      default:
+        return;
+    }
+  }
+
+  internal override NodeClass ClassifyNode(ShapeNode node)
+  {
+    switch (node.Kind())
+    {
+      case ElementKind.Worksheet:
+      case ElementKind.Cursor:
+      case ElementKind.Band:
+      case ElementKind.Page:
+        return NodeClass.Canvas;
+    }
+    return NodeClass.Element;
+  }
+
+  internal override int ChildCount()
+  {
+    return HasChildren() ? Children().Count : 0;
+  }
+
+  internal override void CloseNode(ShapeNode node)
+  {
+    if (node.IsAttached())
+    {
+      RemoveChild(node.Element() as UIElement);
+      node.SetAttached(false);
+    }
+  }
+
+  internal override void ClearChildren()
+  {
+    if (HasChildren())
+      Children().Clear();
+  }
+
+  internal override void NotifyRange(int first, int last)
+  {
+  }
+
+  internal override void PopElement()
+  {
+    if (elementStack.Count > 0)
+    {
+      currentElement = elementStack.Pop();
+      currentPanel = currentElement as Panel;
+      children = currentPanel != null ? currentPanel.Children : null;
+      // The context of the sheet being left is closed before the parent is made current. The
+      // parent sheet's context is then opened again with OpenContext, not AppendContext.
+      if (currentSheet != null && drawingContext != null)
+        currentSheet.CloseContext();
+
+      currentSheet = currentElement as SheetCanvas;
+      drawingContext = currentSheet != null ? currentSheet.OpenContext() : null;
+    }
+  }
+
+  internal override void InvalidateNode(ShapeNode node)
+  {
+    switch (node.Kind())
+    {
+      case ElementKind.Worksheet:
+      case ElementKind.Cursor:
+      case ElementKind.Band:
+      case ElementKind.Region:
+      case ElementKind.TabStrip:
+      case ElementKind.Overlay:
+      case ElementKind.Page:
+        // Only container kinds measure their panel again. The panel here is still the one pushed
+        // for this node, because the pop comes afterwards.
+        if (currentPanel != null)
+          currentPanel.InvalidateMeasure();
+        break;
+    }
+
+    // Every invalidated node pops one element. This pairs with the push made in LayoutNode for
+    // container kinds.
+    PopElement();
+  }
+
+  internal override void LayoutNode(ShapeNode node)
+  {
+    RenderShape(node);
+    switch (node.Kind())
+    {
+      case ElementKind.Worksheet:
+        {
+          SheetNode sheetNode = node as SheetNode;
+          RectangleSpec bounds = sheetNode.Bounds();
+          SheetCanvas sheet = node.Element() as SheetCanvas;
+          BrushConverter.SetBounds(sheet, bounds);
+          PushElement(sheet, node.AppendsContent());
+          return;
+        }
+      case ElementKind.Cursor:
+        {
+          CursorNode cursorNode = node as CursorNode;
+          RectangleSpec bounds = cursorNode.Bounds();
+          SheetCanvas sheet = node.Element() as SheetCanvas;
+          BrushConverter.SetBounds(sheet, bounds);
+          PushElement(sheet, node.AppendsContent());
+          return;
+        }
+      case ElementKind.Panes:
+        {
+          PaneNode pane = node as PaneNode;
+          PaneHost host = node.Element() as PaneHost;
+          PaneLayer layer = pane.Layer();
+          RectangleSpec bounds = pane.Bounds();
+          RectangleSpec clip = pane.ClipBounds();
+          switch (layer)
+          {
+            case PaneLayer.Main:
+              {
+                Canvas canvas = host.MainCanvas();
+                BrushConverter.SetBounds(canvas, bounds);
+                // Only frozen main panes are clipped. Other main panes rely on the host's clip.
+                if (node is PaneNode.FrozenPane)
+                  BrushConverter.SetClip(canvas, clip);
+                PushElement(canvas);
+                return;
+              }
+            case PaneLayer.Left:
+              {
+                Canvas canvas = host.LeftCanvas();
+                BrushConverter.SetBounds(canvas, bounds);
+                PushElement(canvas);
+                return;
+              }
+            case PaneLayer.Top:
+              {
+                Canvas canvas = host.TopCanvas();
+                BrushConverter.SetBounds(canvas, bounds);
+                PushElement(canvas);
+                return;
+              }
+            case PaneLayer.Whole:
+              {
+                BrushConverter.SetBounds(host, bounds);
+                BrushConverter.SetClip(host, bounds);
+                PushElement(host);
+                return;
+              }
+          }
+          return;
+        }
+      case ElementKind.Band:
+        {
+          SheetCanvas sheet = node.Element() as SheetCanvas;
+          PushElement(sheet, node.AppendsContent());
+          return;
+        }
+      case ElementKind.Region:
+        {
+          RegionNode region = node as RegionNode;
+          Panel panel = node.Element() as Panel;
+          RectangleSpec bounds = region.Bounds();
+          BrushConverter.SetBounds(panel, bounds);
+          PushElement(panel);
+          return;
+        }
+      case ElementKind.Overlay:
+        {
+          Panel panel = node.Element() as Panel;
+          BrushConverter.SetBounds(panel, 0d, 0d, currentElement.Width, currentElement.Height);
+          PushElement(panel);
+          return;
+        }
+      case ElementKind.Page:
+        {
+          SheetCanvas sheet = node.Element() as SheetCanvas;
+          BrushConverter.SetBounds(sheet, 0d, 0d, currentElement.Width, currentElement.Height);
+          PushElement(sheet, node.AppendsContent());
+          return;
+        }
+      case ElementKind.TabStrip:
+        {
+          TabStripNode strip = node as TabStripNode;
+          Panel panel = node.Element() as Panel;
+          BrushConverter.SetBounds(panel, strip.Bounds());
+          BrushConverter.SetClip(panel, strip.Bounds());
+          PushElement(panel);
+          return;
+        }
+    }
+  }
+
+  internal override void PushElement(object element)
+  {
+    PushElement(element, false);
+  }
+
+  private void PushElement(object element, bool appendContent)
+  {
+    // The previous element is saved first so PopElement can restore it. The first push therefore
+    // stores a null current element.
+    elementStack.Push(currentElement);
+    currentElement = element as FrameworkElement;
+    currentPanel = currentElement as Panel;
+    children = currentPanel != null ? currentPanel.Children : null;
+
+    currentSheet = currentElement as SheetCanvas;
+    if (currentSheet != null)
+      drawingContext = appendContent ? currentSheet.AppendContext() : currentSheet.OpenContext();
+    else
+      drawingContext = null;
+  }
+
+  internal override void AddPending(RunLayoutTarget target)
+  {
+    Decorator().Add(target);
+  }
+
+  internal override void ConvertPoint(float angle, ref double x, ref double y)
+  {
+    GradientMath.Rotate(angle, ref x, ref y);
+  }
+
+  internal override double ConvertLength(float angle, double width, double height)
+  {
+    return GradientMath.Scale(angle, width, height);
+  }
+
+  internal override double MeasureText(RunLayoutTarget target)
+  {
+    FontInfo.FontInfoList fonts = BuildFontInfoList(target.Runs());
+    FontInfo font = BrushConverter.PrimaryFont(fonts);
+    return font.LineHeight();
+  }
+
+  internal override BrushHandle ResolveDefaultBrush(ViewBrushKind kind)
+  {
+    if (MethodIsProcessingWorkbookView())
+    {
+      switch (kind)
+      {
+        case ViewBrushKind.SelectionBorder:
+        case ViewBrushKind.SelectionBorderInner:
+        case ViewBrushKind.SelectionBorderOuter:
+        case ViewBrushKind.CopyBorder:
+        case ViewBrushKind.FillHandle:
+          return MethodWPFBrush(SelectionBorderBrush());
+        case ViewBrushKind.Control:
+          return MethodWPFBrush(WorkbookView().ControlBrush);
+        case ViewBrushKind.None:
+        case ViewBrushKind.Background:
+        case ViewBrushKind.Cell:
+        case ViewBrushKind.Shadow:
+        case ViewBrushKind.Highlight:
+        case ViewBrushKind.Frozen:
+        case ViewBrushKind.Header:
+        case ViewBrushKind.HeaderHighlight:
+          // For these kinds, null makes the base implementation decide nothing further. The caller
+          // treats it as no brush.
+          return null;
+        case ViewBrushKind.Gridline:
+          return MethodWPFBrush(WorkbookView().GridlineBrush);
+        case ViewBrushKind.Selection:
+          return MethodWPFBrush(SelectionBrush());
+        case ViewBrushKind.SheetExtra:
+          return MethodWPFBrush(WorkbookView().SheetExtraBrush);
+        case ViewBrushKind.Window:
+          return MethodWPFBrush(WorkbookView().WindowBrush);
+      }
+    }
+    return base.ResolveDefaultBrush(kind);
+  }
+
+  internal override BrushHandle CreateFillFromPattern(SpreadsheetGear.Shapes.IFillFormat fill, ShapeElement shape)
+  {
+    return CreateFill(fill, new FillOptions.Context(shape, true, false));
+  }
+
+  internal override BrushHandle CreateFillFromSpec(SpreadsheetGear.Shapes.IFillFormat fill, FillOptions options)
+  {
+    return CreateFill(fill, new FillOptions.Context(options));
+  }
+
+  internal override BrushHandle CreateFillFromGradient(SpreadsheetGear.Shapes.IFillFormat fill, DevicePoint[] points, bool stretch)
+  {
+    return CreateFill(fill, new FillOptions.Context(points, stretch));
+  }
+
+  internal override BrushHandle CreateFillFromRect(SpreadsheetGear.Shapes.IFillFormat fill, RectangleSpec rectangle, bool grayScale, bool blackAndWhite, bool color_tint_and_shade)
+  {
+    return CreateFill(fill, color_tint_and_shade, new FillOptions.Context(new BoundingBox(rectangle), grayScale, blackAndWhite));
+  }
+
+  internal override BrushHandle CreateGradientBrush(GradientStyleInfo style, Color foreColor, Color backColor)
+  {
+    // Gradient styles are drawn as a solid fill in the back colour, and the fore colour is
+    // ignored.
+    return CreateSolidBrush(backColor);
+  }
+
+  internal override BrushHandle CreateAltGradientBrush(GradientStyleInfo style, Color foreColor, Color backColor)
+  {
+    return CreateSolidBrushOpaque(backColor);
+  }
+
+  internal override BrushHandle CreateSolidBrush(Color color)
+  {
+    return ToBrush(color, false);
+  }
+
+  internal override BrushHandle CreateSolidBrushOpaque(Color color)
+  {
+    return ToBrush(color, true);
+  }
+
+  internal override TextFormat CreateTextFormat(double size, BoundingBox bounds)
+  {
+    return base.Renderer().CreateTextFormat(size, bounds);
+  }
+
+  internal override ShapeElement CreateTextContext()
+  {
+    // When drawing into a context, text gets a path adapter. Otherwise it gets a real path shape
+    // from the renderer.
+    if (HasDrawingContext())
+      return new PathShapeAdapter(null);
+
+    return base.Renderer().CreatePathShape();
+  }
+
+  internal override PenHandle ResolveBorderPen(ViewPenKind kind)
+  {
+    if (MethodIsProcessingWorkbookView())
+    {
+      switch (kind)
+      {
+        case ViewPenKind.Control:
+          return MethodWPFPen(WorkbookView().ControlBorderBrush);
+        case ViewPenKind.None:
+        case ViewPenKind.Hidden:
+        case ViewPenKind.Outline:
+        case ViewPenKind.Inner:
+          return null;
+        case ViewPenKind.ControlThick:
+          return MethodWPFPen(WorkbookView().ControlBorderBrush, 2d);
+        case ViewPenKind.Selection:
+          return MethodWPFPen(SelectionBorderBrush(), 3d);
+        case ViewPenKind.Resizer:
+          return MethodWPFPen(ResizerBrush(), 2d);
+        case ViewPenKind.Window:
+          return MethodWPFPen(WorkbookView().WindowBrush);
+        case ViewPenKind.WindowText:
+          return MethodWPFPen(WorkbookView().WindowTextBrush);
+      }
+    }
+    return base.ResolveBorderPen(kind);
+  }
+
+  internal override PenHandle CreateDefaultPen(Color color)
+  {
+    return CreatePen(color, 1f);
+  }
+
+  internal override PenHandle CreatePen(Color color, float width)
+  {
+    return MethodWPFPen(color, width, PenLineCap.Flat, PenLineJoin.Miter, SpreadsheetGear.Shapes.LineDashStyle.Solid);
+  }
+
+  internal override PenHandle CreateLinePen(SpreadsheetGear.Shapes.ILineFormat lineFormat)
+  {
+    return MethodWPFPen(lineFormat);
+  }
+
+  internal override PenHandle CreateStyledPen(SpreadsheetGear.Shapes.ILineFormat lineFormat, float maximumWeight, LineCapStyle lineCap, LineJoinStyle lineJoin)
+  {
+    return MethodWPFPen(lineFormat, maximumWeight, BrushConverter.ToLineCap(lineCap), BrushConverter.ToLineJoin(lineJoin));
+  }
+
+  internal override bool IsAntialiased()
+  {
+    return BrushConverter.IsAntialiased();
+  }
+
+  internal override void DrawPolyline(PenHandle pen, DevicePoint[] points, int startIndex, int numPoints, float tension)
+  {
+    if (pen != null)
+    {
+      if (HasDrawingContext())
+      {
+        Pen wpfPen = BrushConverter.ToPen(pen);
+        PathGeometry geometry = BrushConverter.ToPathGeometry(points, startIndex, numPoints, false);
+        MethodWPFDrawGeometry(null, wpfPen, geometry);
+        return;
+      }
+      Polyline polyline = MethodWPFPolyline(points, startIndex, numPoints);
+      ApplyStroke(pen, polyline);
+    }
+  }
+
+  internal override void FillEllipseRect(BrushHandle brush, RectangleSpec rectangle)
+  {
+    FillEllipse(brush, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+  }
+
+  internal override void FillEllipse(BrushHandle brush, int left, int top, int width, int height)
+  {
+    if (brush != null)
+    {
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawEllipse(BrushConverter.ToBrush(brush), null, left, top, width, height);
+        return;
+      }
+      Ellipse ellipse = MethodWPFEllipse(left, top, width, height);
+      ApplyFill(brush, ellipse);
+    }
+  }
+
+  internal override void StrokeFillEllipseRect(BrushHandle brush, PenHandle pen, RectangleSpec rectangle)
+  {
+    StrokeFillEllipse(brush, pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+  }
+
+  internal override void StrokeFillEllipse(BrushHandle brush, PenHandle pen, int left, int top, int width, int height)
+  {
+    if (brush != null && pen != null)
+    {
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawEllipse(BrushConverter.ToBrush(brush), BrushConverter.ToPen(pen), left, top, width, height);
+        return;
+      }
+      Ellipse ellipse = MethodWPFEllipse(left, top, width, height);
+      ApplyFill(brush, ellipse);
+      ApplyStroke(pen, ellipse);
+      return;
+    }
+    // When brush and pen are not both set, each part is drawn on its own. Either one may be null
+    // and is skipped.
+    FillEllipse(brush, left, top, width, height);
+    StrokeEllipse(pen, left, top, width, height);
+  }
+
+  internal override void StrokeEllipseRect(PenHandle pen, RectangleSpec rectangle)
+  {
+    StrokeEllipse(pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+  }
+
+  internal override void StrokeEllipse(PenHandle pen, int left, int top, int width, int height)
+  {
+    if (pen != null)
+    {
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawEllipse(null, BrushConverter.ToPen(pen), left, top, width, height);
+        return;
+      }
+      Ellipse ellipse = MethodWPFEllipse(left, top, width, height);
+      ApplyStroke(pen, ellipse);
+    }
+  }
+
+  internal override void DrawLineSegment(PenHandle pen, LineSegmentSpec segment)
+  {
+    DrawLine2(pen, segment.X1(), segment.Y1(), segment.X2(), segment.Y2());
+  }
+
+  internal override void DrawLine2(PenHandle pen, int x1, int y1, int x2, int y2)
+  {
+    if (pen != null)
+    {
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawLine(BrushConverter.ToPen(pen), x1, y1, x2, y2);
+        return;
+      }
+      PenSettings settings = BrushConverter.ToPenWrapper(pen).Settings();
+      Line line = new Line();
+      DoubleCollection dashes = settings.DashArray();
+      line.X1 = x1;
+      line.Y1 = y1;
+      line.X2 = x2;
+      line.Y2 = y2;
+      line.Stroke = settings.Brush();
+      if (dashes != null && dashes.Count > 0)
+      {
+        line.StrokeDashArray = BrushConverter.CloneDashes(dashes);
+        line.StrokeDashCap = settings.DashCap();
+        line.StrokeDashOffset = settings.DashOffset();
+      }
+      // Only properties that differ from the WPF Shape defaults (Flat caps, Miter join, miter
+      // limit 10, thickness 1) are assigned. Default-valued dependency properties are therefore
+      // never set on the many line elements this creates.
+      if (settings.EndLineCap() != PenLineCap.Flat)
+        line.StrokeEndLineCap = settings.EndLineCap();
+      if (settings.StartLineCap() != PenLineCap.Flat)
+        line.StrokeStartLineCap = settings.StartLineCap();
+      // The miter limit only matters for a Miter join. It is assigned only when the join is left
+      // at Miter and the limit differs from 10.
+      if (settings.LineJoin() != PenLineJoin.Miter)
+        line.StrokeLineJoin = settings.LineJoin();
+      else if (settings.MiterLimit() != 10d)
+        line.StrokeMiterLimit = settings.MiterLimit();
+      if (settings.Thickness() != 1d)
+        line.StrokeThickness = settings.Thickness();
+      AddChild(line);
+    }
+  }
+
+  internal override void StrokePolyline(PenHandle pen, DevicePoint[] points)
+  {
+    if (pen != null)
+    {
+      if (HasDrawingContext())
+      {
+        Pen wpfPen = BrushConverter.ToPen(pen);
+        PathGeometry geometry = BrushConverter.ToPathGeometry(points, false);
+        MethodWPFDrawGeometry(null, wpfPen, geometry);
+        return;
+      }
+      Polyline polyline = MethodWPFPolyline(points);
+      ApplyStroke(pen, polyline);
+    }
+  }
+
+  internal override void FillPath(BrushHandle brush, ShapeElement path)
+  {
+    if (HasDrawingContext())
+    {
+      MethodWPFDrawGeometry(BrushConverter.ToBrush(brush), null, BrushConverter.ToGeometry(path));
+      return;
+    }
+    Path wpfPath = BrushConverter.ToPath(path);
+    AddChild(wpfPath);
+    ApplyFill(brush, wpfPath);
+  }
+
+  internal override void StrokeFillPath(BrushHandle brush, PenHandle pen, ShapeElement path)
+  {
+    if (HasDrawingContext())
+    {
+      MethodWPFDrawGeometry(BrushConverter.ToBrush(brush), BrushConverter.ToPen(pen), BrushConverter.ToGeometry(path));
+      return;
+    }
+    Path wpfPath = BrushConverter.ToPath(path);
+    AddChild(wpfPath);
+    ApplyFill(brush, wpfPath);
+    ApplyStroke(pen, wpfPath);
+  }
+
+  internal override void StrokePath(PenHandle pen, ShapeElement path)
+  {
+    if (HasDrawingContext())
+    {
+      MethodWPFDrawGeometry(null, BrushConverter.ToPen(pen), BrushConverter.ToGeometry(path));
+      return;
+    }
+    Path wpfPath = BrushConverter.ToPath(path);
+    AddChild(wpfPath);
+    ApplyStroke(pen, wpfPath);
+  }
+
+  internal override void FillPolygon(BrushHandle brush, DevicePoint[] points)
+  {
+    if (brush != null)
+    {
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawGeometry(BrushConverter.ToBrush(brush), null, BrushConverter.ToPathGeometry(points, true));
+        return;
+      }
+      Polygon polygon = MethodWPFPolygon(points);
+      ApplyFill(brush, polygon);
+    }
+  }
+
+  internal override void StrokeFillPolygon(BrushHandle brush, PenHandle pen, DevicePoint[] points)
+  {
+    if (brush != null && pen != null)
+    {
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawGeometry(BrushConverter.ToBrush(brush), BrushConverter.ToPen(pen), BrushConverter.ToPathGeometry(points, true));
+        return;
+      }
+      Polygon polygon = MethodWPFPolygon(points);
+      ApplyFill(brush, polygon);
+      ApplyStroke(pen, polygon);
+      return;
+    }
+    FillPolygon(brush, points);
+    StrokePolygon(pen, points);
+  }
+
+  internal override void StrokePolygon(PenHandle pen, DevicePoint[] points)
+  {
+    if (pen != null)
+    {
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawGeometry(null, BrushConverter.ToPen(pen), BrushConverter.ToPathGeometry(points, true));
+        return;
+      }
+      Polygon polygon = MethodWPFPolygon(points);
+      ApplyStroke(pen, polygon);
+    }
+  }
+
+  internal override void FillRectBounds(BrushHandle brush, RectangleSpec rectangle)
+  {
+    FillRect(brush, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+  }
+
+  internal override void FillRect(BrushHandle brush, int left, int top, int width, int height)
+  {
+    if (brush != null)
+    {
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawRectangle(BrushConverter.ToBrush(brush), null, left, top, width, height);
+        return;
+      }
+      Rectangle rectangle = MethodWPFRectangle(left, top, width, height);
+      ApplyFill(brush, rectangle);
+    }
+  }
+
+  internal override void StrokeFillRectBounds(BrushHandle brush, PenHandle pen, RectangleSpec rectangle)
+  {
+    StrokeFillRect(brush, pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+  }
+
+  internal override void StrokeFillRect(BrushHandle brush, PenHandle pen, int left, int top, int width, int height)
+  {
+    if (brush != null && pen != null)
+    {
+      // Both dimensions are widened by one so the stroke covers the last row and column of the
+      // given bounds. Because the increment happens before the fallback, FillRect and StrokeRect
+      // also receive the enlarged size when only one of brush or pen is set. StrokeRect then adds
+      // one more.
+      width++;
+      height++;
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawRectangle(BrushConverter.ToBrush(brush), BrushConverter.ToPen(pen), left, top, width, height);
+        return;
+      }
+      Rectangle rectangle = MethodWPFRectangle(left, top, width, height);
+      ApplyFill(brush, rectangle);
+      ApplyStroke(pen, rectangle);
+      return;
+    }
+    FillRect(brush, left, top, width, height);
+    StrokeRect(pen, left, top, width, height);
+  }
+
+  internal override void StrokeRectBounds(PenHandle pen, RectangleSpec rectangle)
+  {
+    StrokeRect(pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+  }
+
+  internal override void StrokeRect(PenHandle pen, int left, int top, int width, int height)
+  {
+    if (pen != null)
+    {
+      width++;
+      height++;
+      if (HasDrawingContext())
+      {
+        MethodWPFDrawRectangle(null, BrushConverter.ToPen(pen), left, top, width, height);
+        return;
+      }
+      Rectangle rectangle = MethodWPFRectangle(left, top, width, height);
+      ApplyStroke(pen, rectangle);
+    }
+  }
+
+  internal override bool CanClip(RectangleSpec rectangle)
+  {
+    return true;
+  }
+
+  internal override void PushClip2(RectangleSpec rectangle)
+  {
+    // Clips apply only to an open drawing context. Each PushClip2 must be matched by PopClip on
+    // that same context.
+    if (HasDrawingContext())
+    {
+      RectangleGeometry clip = new RectangleGeometry();
+      clip.Rect = BrushConverter.ToRect(rectangle);
+      clip.Freeze();
+      ActiveContext().PushClip(clip);
+    }
+  }
+
+  internal override void SetClipRegions(List<RectangleSpec> regions)
+  {
+  }
+
+  internal override void PopClip()
+  {
+    if (HasDrawingContext())
+      ActiveContext().Pop();
+  }
+
+  internal override void ClipToRect(RectangleSpec rectangle)
+  {
+    if (HasDrawingContext())
+    {
+      PushClip2(rectangle);
+      return;
+    }
+    // Without a drawing context, clipping is applied to the current element itself.
+    if (currentElement != null)
+      BrushConverter.SetClip(currentElement, rectangle);
+  }
+
+  internal override void SetOffset(float x, float y, bool relative)
+  {
+  }
+
+  private BrushFactory Factory()
+  {
+    return brushFactory;
+  }
+
+  private Brush SelectionBrush()
+  {
+    return MethodWPFHatchBrush(WorkbookView().RangeSelectionBrush, SystemColors.HighlightColor, 0.375);
+  }
+
+  private Brush SelectionBorderBrush()
+  {
+    return MethodWPFHatchBrush(WorkbookView().RangeSelectionBorderBrush, SystemColors.WindowTextColor, 0.65);
+  }
+
+  private Brush ResizerBrush()
+  {
+    return MethodWPFHatchBrush(WorkbookView().RowColumnResizerBrush, SystemColors.WindowTextColor, 0.65);
+  }
+
+  private ShapeDecorator Decorator()
+  {
+    return decorator;
+  }
+
+  private bool MethodIsProcessingWorkbookView()
+  {
+    return !base.IsPrinting() && HasWorkbookView();
+  }
+
+  private System.Windows.Shapes.Ellipse MethodWPFEllipse(int left, int top, int width, int height)
+  {
+    var ellipse = new System.Windows.Shapes.Ellipse();
+    BrushConverter.SetBounds(ellipse, left, top, width, height);
+    AddChild(ellipse);
+    return ellipse;
+  }
+
+  System.Windows.Shapes.Polyline MethodWPFPolyline(DevicePoint[] points)
+  {
+    var polyline = new System.Windows.Shapes.Polyline();
+    BrushConverter.SetPoints(polyline, points);
+    AddChild(polyline);
+    return polyline;
+  }
+
+  System.Windows.Shapes.Polyline MethodWPFPolyline(DevicePoint[] points, int startIndex, int numPoints)
+  {
+    var polyline = new System.Windows.Shapes.Polyline();
+    polyline.Points = BrushConverter.ToPointCollection(points, startIndex, numPoints);
+    AddChild(polyline);
+    return polyline;
+  }
+
+  System.Windows.Shapes.Polygon MethodWPFPolygon(DevicePoint[] points)
+  {
+    var polygon = new System.Windows.Shapes.Polygon();
+    BrushConverter.SetPoints(polygon, points);
+    AddChild(polygon);
+    return polygon;
+  }
+
+  private System.Windows.Shapes.Rectangle MethodWPFRectangle(int left, int top, int width, int height)
+  {
+    var rectangle = new System.Windows.Shapes.Rectangle();
+    BrushConverter.SetBounds(rectangle, left, top, width, height);
+    AddChild(rectangle);
+    return rectangle;
+  }
+
+  private void MethodWPFDrawEllipse(System.Windows.Media.Brush brush, System.Windows.Media.Pen pen, int left, int top, int width, int height)
+  {
+    // Integer halves truncate odd sizes, so a width of 5 gives a radius of 2 centred at left+2.
+    var halfWidth = width/2;
+    var halfHeight = height/2;
+    var center = new Point(left+halfWidth, top+halfHeight);
+    ActiveContext().DrawEllipse(brush, pen, center, halfWidth, halfHeight);
+  }
+
+  void MethodWPFDrawGeometry(System.Windows.Media.Brush brush, System.Windows.Media.Pen pen, System.Windows.Media.Geometry geometry)
+  {
+    ActiveContext().DrawGeometry(brush, pen, geometry);
+  }
+
+  void MethodWPFDrawLine(System.Windows.Media.Pen pen, int x1, int y1, int x2, int y2)
+  {
+    var start = new Point(x1, y1);
+    var end = new Point(x2, y2);
+
+    if (FirstPixelOfLine() == LinePixelMode.Centered)
+    {
+      // For an odd pen width (for example 1 or 3) this gives 0.5, and for an even width it gives
+      // 0. With a centred stroke, an odd width centred on a whole coordinate would straddle two
+      // device pixels. Shifting by half a pixel keeps the line on exact pixel boundaries.
+      double adjustment = pen.Thickness % 2d / 2d;
+      if (adjustment != 0) //pen is odd
+      {
+        // Only axis-aligned lines are shifted. A diagonal line has no pixel row or column to align
+        // to, so it is drawn unchanged.
+        if (x1 == x2) //vertical
+        {
+          start.X += adjustment;
+          end.X += adjustment;
+        }
+        if (y1 == y2) //horizontal
+        {
+          start.Y += adjustment;
+          end.Y += adjustment;
+        }
+      }
+    }
+    ActiveContext().DrawLine(pen, start, end);
+  }
+
+  void MethodWPFDrawRectangle(System.Windows.Media.Brush brush, System.Windows.Media.Pen pen, int left, int top, int width, int height)
+  {
+    var rect = BrushConverter.ToRect(left, top, width, height);
+    if (pen != null)
+    {
+      if (FirstPixelOfLine() == LinePixelMode.Centered)
+      {
+        // This uses the same half-pixel rule as MethodWPFDrawLine. The rectangle is moved in by
+        // the adjustment and shrunk by twice that amount, so a centred odd-width border stays
+        // inside the pixels it was given. For a 1-pixel pen, a 10x10 rect at (0,0) becomes 9x9 at
+        // (0.5,0.5).
+        double adjustment = pen.Thickness % 2d / 2d;
+        if (adjustment != 0) //pen is odd
+        {
+          rect.X += adjustment;
+          rect.Y += adjustment;
+          rect.Width -= (adjustment*2);
+          rect.Height -= (adjustment*2);
+        }
+      }
+    }
+    ActiveContext().DrawRectangle(brush, pen, rect);
+  }
+
+  private BrushHandle CreateFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, FillOptions.Context context)
+  {
+    return CreateFill(fillFormat, false, context);
+  }
+
+  private BrushHandle CreateFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool apply_tint_and_shade, FillOptions.Context context)
+  {
+    // An invisible fill, an unhandled fill type or a transparent colour all return null. Callers
+    // treat a null brush as "no fill".
+    if (fillFormat.Visible)
+    {
+      switch (fillFormat.Type)
+      {
+        case SpreadsheetGear.Shapes.FillType.Gradient:
+          {
+            var gradientFormat = fillFormat as GradientFillFormat;
+            var style = gradientFormat.GradientStyle();
+
+            // A rectangular gradient falls back to radial when the fill context does not allow
+            // rectangular gradients.
+            if (style == GradientSpec.Kind.Rectangular && !context.AllowsRectangular())
+            {
+              style = GradientSpec.Kind.Radial;
+            }
+
+            switch (style)
+            {
+              case GradientSpec.Kind.Rectangular: return Factory().CreateFill(new RadialFillVariantB.RadialFillBuilderB(fillFormat, apply_tint_and_shade, context));
+              case GradientSpec.Kind.Radial: return Factory().CreateFill(new RadialGradientFill.RadialGradientFillBuilder(fillFormat, apply_tint_and_shade, context));
+              case GradientSpec.Kind.Path: return Factory().CreateFill(new RadialFillVariantA.RadialFillBuilderA(fillFormat, apply_tint_and_shade, context));
+              default: return Factory().CreateFill(new LinearGradientFill.LinearGradientFillBuilder(fillFormat, apply_tint_and_shade, context));
+            }
+          }
+
+        case SpreadsheetGear.Shapes.FillType.Solid:
+        case SpreadsheetGear.Shapes.FillType.Patterned:
+        case SpreadsheetGear.Shapes.FillType.Textured:
+        case SpreadsheetGear.Shapes.FillType.Picture:
+        case SpreadsheetGear.Shapes.FillType.Background:
+          {
+            Color color;
+            if(apply_tint_and_shade)
+              color = ShapeColors.GetTintedColor(fillFormat);
+            else
+              color = ShapeColors.GetColor(fillFormat);
+            // A fully transparent colour (alpha 0) yields no brush, so the shape is left unfilled
+            // rather than painted with a clear brush.
+            if (color.A > 0)
+              return CreateSolidBrush(color);
+            break;
+          }
+      }
+    }
+
+    return null;
+  }
+
+  private BrushHandle MethodWPFBrush(System.Windows.Media.Brush brush)
+  {
+    if (brush != null)
+    {
+      var be = new BrushColorSource(brush);
+      be.FreezeBrush();
+      return be;
+    }
+    return null; 
+  }
+
+  private PenHandle MethodWPFPen(System.Windows.Media.Brush brush)
+  {
+    return MethodWPFPen(brush, 1.0);
+  }
+
+  private PenHandle MethodWPFPen(System.Windows.Media.Brush brush, double thickness)
+  {
+    if (brush != null)
+    {
+      var ape = new PenWrapper(brush, thickness);
+      ape.FreezePen();
+      return ape;
+    }
+    return null;
+  }
+
+  private PenHandle MethodWPFPen(Color color, double width, System.Windows.Media.PenLineCap lineCap, System.Windows.Media.PenLineJoin lineJoin, SpreadsheetGear.Shapes.LineDashStyle dashStyle)
+  {
+    color = ResolveColor(color, true);
+    return Factory().CreatePen(color, width, lineCap, lineJoin, dashStyle);
+  }
+
+  private PenHandle MethodWPFPen(SpreadsheetGear.Shapes.ILineFormat fill)
+  {      
+    return MethodWPFPen(fill, 1584f, PenLineCap.Flat, PenLineJoin.Miter);
+  }
+
+  private PenHandle MethodWPFPen(SpreadsheetGear.Shapes.ILineFormat lineFormat, float maximumWeight, PenLineCap startLineCap, PenLineJoin lineJoin)
+  {
+    if (lineFormat.Visible)
+    {
+      Color color = ShapeColors.GetColor(lineFormat, false);
+      if (color.A > 0)
+      {
+        // The line weight is capped at maximumWeight before it is converted to pixels. The
+        // one-argument overload passes 1584 as that cap.
+        double weight = lineFormat.Weight;
+        // Limit the maximum weight so we never draw something that's too unsightly.
+        double max = Math.Min(maximumWeight, weight);
+
+        // Make sure we don't floor to 0.
+        int thickness = base.Renderer().ToPixels(max);
+        // Any visible line with non-zero alpha is drawn at least one pixel wide, even when the
+        // weight rounds to zero pixels.
+        thickness = Math.Max(thickness, 1);
+
+        SpreadsheetGear.Shapes.LineDashStyle dashStyle = lineFormat.DashStyle;
+        return MethodWPFPen(color, thickness, startLineCap, lineJoin, dashStyle);
+      }
+    }
+    return null;
+  }
+
+  private System.Windows.Media.Brush MethodWPFHatchBrush(System.Windows.Media.Brush brush, System.Windows.Media.Color color, double opacity)
+  {
+    var scb = brush as System.Windows.Media.SolidColorBrush;
+
+    // The brush is replaced only when it is a fully opaque solid brush whose colour equals the
+    // system colour. In that case a new brush of that colour is made at the given opacity, for
+    // example 0.375 for selection. Any other brush, including a customised one, is returned as is.
+    if (scb != null && scb.Opacity == 1)
+    {
+      if (scb.Color.Equals(color))
+      {
+        brush = new System.Windows.Media.SolidColorBrush(color);
+        brush.Opacity = opacity;
+      }
+    }
+    return brush;
+  }
+}

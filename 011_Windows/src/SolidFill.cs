@@ -1,0 +1,37 @@
+using SpreadsheetGear;
+using SWM = System.Windows.Media;
+
+internal class SolidFill : BrushWrapper
+{
+	private Color color;
+
+	private SWM.SolidColorBrush brush;
+
+	internal override Color __n9f707ebaab8b519da904cdfe
+	{
+		get
+		{
+			return color;
+		}
+	}
+
+	internal override SWM.Brush Brush
+	{
+		get
+		{
+			return brush;
+		}
+	}
+
+	internal SolidFill(Color color)
+	{
+		this.color = color;
+		brush = new SWM.SolidColorBrush(SpreadsheetWpfConverter.ToArgb(color));
+	}
+
+	internal override bool Matches(SWM.Brush other)
+	{
+		// Only solid brushes whose colour matches the wrapped colour count as a match.
+		return other is SWM.SolidColorBrush solidColorBrush && SpreadsheetWpfConverter.ColorEqualsArgb(solidColorBrush.Color, __n9f707ebaab8b519da904cdfe);
+	}
+}
