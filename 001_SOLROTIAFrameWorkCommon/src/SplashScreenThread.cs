@@ -7,7 +7,7 @@ namespace SOLROTIA.FrameWork.Common
     /// Shows one splash form at a time on its own thread, so the caller's thread is not blocked
     /// while the form runs its message loop.
     /// </summary>
-    internal class SplashScreenThread
+    public class SplashScreenThread
     {
         private SolrotiaSplashScreen __frm;
         private Thread _thread;

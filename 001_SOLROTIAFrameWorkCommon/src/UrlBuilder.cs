@@ -9,7 +9,7 @@ namespace SOLROTIA.FrameWork.Common
         readonly string _authority, _host;
         int? _port;
 
-        public UrlBuilder(string authority, string host, int? port)
+        public UrlBuilder(string authority, string host, int? port = null)
         {
             _query = new Dictionary<string, object>();
 
