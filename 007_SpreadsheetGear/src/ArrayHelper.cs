@@ -235,7 +235,7 @@ internal class ArrayHelper
 	/// <summary>
 	/// Same null and length rules; the first pair comparer rejects ends the loop.
 	/// </summary>
-	internal static bool SequenceEqualsBy<T>(IList<T> first, IList<T> second, ᡛ<T, T, bool> comparer)
+	internal static bool SequenceEqualsBy<T>(IList<T> first, IList<T> second, Func<T, T, bool> comparer)
 	{
 		if (first == null || second == null)
 		{

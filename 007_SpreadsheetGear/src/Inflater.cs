@@ -185,7 +185,7 @@ class Inflater:IDisposable
             {
                 int chunk=Math.Min(AvailableBytes,count-total);
                 if(chunk>window.Length-readPosition){chunk=window.Length-readPosition;}
-                ArrayHelper.Copy(window,readPosition,buffer,offset+total,chunk);
+                ArrayHelper.CopyBytesRange(window,readPosition,buffer,offset+total,chunk);
                 readPosition+=chunk;
                 if(readPosition==window.Length){readPosition=0;}
                 AvailableBytes-=chunk;
@@ -240,7 +240,7 @@ class Inflater:IDisposable
                 int chunk=Math.Min(distance,length);
                 if(chunk>data.Length-writePosition){chunk=data.Length-writePosition;}
                 if(chunk>data.Length-source){chunk=data.Length-source;}
-                ArrayHelper.Copy(data,source,data,writePosition,chunk);
+                ArrayHelper.CopyBytesRange(data,source,data,writePosition,chunk);
                 AvailableBytes+=chunk;
                 if((writePosition+=chunk)==data.Length){writePosition=0;}
                 if((source+=chunk)==data.Length){source=0;}
@@ -261,7 +261,7 @@ class Inflater:IDisposable
             do
             {
                 int chunk=Math.Min(count,window.Length-writePosition);
-                ArrayHelper.Copy(buffer,offset+total,window,writePosition,chunk);
+                ArrayHelper.CopyBytesRange(buffer,offset+total,window,writePosition,chunk);
                 total+=chunk;
                 if((writePosition+=chunk)==window.Length){writePosition=0;}
                 AvailableBytes+=chunk;

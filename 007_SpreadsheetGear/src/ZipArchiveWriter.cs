@@ -16,9 +16,9 @@ internal class ZipArchiveWriter : ZipContainer
 
 	internal ZipContainer.ZipEntry CreateEntry(string name)
 	{
-		ZipContainer.ZipEntry entry = ZipContainer.ZipEntry.Create(this, this.stream, name);
-		entry.SetTimestamp(this.creationTime);
-		this.entries.Add(entry);
+		ZipContainer.ZipEntry entry = ZipContainer.ZipEntry.CreateEntry(this, this.stream, name);
+		entry.SetLastModified(this.creationTime);
+		this.Entries.Add(entry);
 		this.currentEntry = entry;
 		return entry;
 	}
@@ -33,9 +33,9 @@ internal class ZipArchiveWriter : ZipContainer
 		// The central directory starts where the last entry's data ended, so nothing may be
 		// written between them.
 		long start = this.stream.Position;
-		for (int i = 0; i < this.entries.Count; i++)
+		for (int i = 0; i < this.Entries.Count; i++)
 		{
-			this.entries[i].WriteCentralDirectoryEntry(this.stream);
+			this.Entries[i].WriteCentralHeader(this.stream);
 		}
 		long end = this.stream.Position;
 		this.WriteEndOfCentralDirectory(start, end);
@@ -44,19 +44,19 @@ internal class ZipArchiveWriter : ZipContainer
 	private void WriteZip64EndOfCentralDirectory(long start, long end)
 	{
 		byte[] array = new byte[76];
-		ArrayHelper.Write(array, 0, 101075792L);
-		ArrayHelper.Write(array, 4, 44L);
-		ArrayHelper.Write(array, 12, (short)45);
-		ArrayHelper.Write(array, 14, (short)45);
-		ArrayHelper.Write(array, 24, (long)this.entries.Count);
-		ArrayHelper.Write(array, 32, (long)this.entries.Count);
-		ArrayHelper.Write(array, 40, end - start);
-		ArrayHelper.Write(array, 48, start);
-		ArrayHelper.Write(array, 56, 117853008L);
-		ArrayHelper.Write(array, 60, 0);
+		ArrayHelper.WriteInt64(array, 0, 101075792L);
+		ArrayHelper.WriteInt64(array, 4, 44L);
+		ArrayHelper.WriteInt16(array, 12, (short)45);
+		ArrayHelper.WriteInt16(array, 14, (short)45);
+		ArrayHelper.WriteInt64(array, 24, (long)this.Entries.Count);
+		ArrayHelper.WriteInt64(array, 32, (long)this.Entries.Count);
+		ArrayHelper.WriteInt64(array, 40, end - start);
+		ArrayHelper.WriteInt64(array, 48, start);
+		ArrayHelper.WriteInt64(array, 56, 117853008L);
+		ArrayHelper.WriteInt32(array, 60, 0);
 		// Offset of the ZIP64 end record itself, which starts where the central directory ends.
-		ArrayHelper.Write(array, 64, end);
-		ArrayHelper.Write(array, 72, 1);
+		ArrayHelper.WriteInt64(array, 64, end);
+		ArrayHelper.WriteInt32(array, 72, 1);
 		this.stream.Write(array, 0, array.Length);
 	}
 
@@ -84,7 +84,7 @@ internal class ZipArchiveWriter : ZipContainer
 		record[pos++] = 0;
 
 		// entry counts
-		int count = this.entries.Count;
+		int count = this.Entries.Count;
 		// Only the low 16 bits of the count are stored, so 70000 entries is written as 4464.
 		record[pos++] = (byte)(count & 255);
 		record[pos++] = (byte)((count & 65280) >> 8);

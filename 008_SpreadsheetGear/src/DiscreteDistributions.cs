@@ -300,7 +300,7 @@ internal class DiscreteDistributions
         {
             // Starts from the normal approximation mean + z * sd, clamped to [0, trials], then
             // steps by one to the exact answer.
-            var guess = (int)Math.Floor(trials * probability + NormalDistributionMath.ᜆ(alpha) * Math.Sqrt(trials * probability * (1.0 - probability)));
+            var guess = (int)Math.Floor(trials * probability + NormalDistribution.NormalInverseCdf(alpha) * Math.Sqrt(trials * probability * (1.0 - probability)));
             if (guess < 0)
             {
                 guess = 0;
@@ -597,6 +597,6 @@ internal class DiscreteDistributions
     {
         // Log of the point probability from log-gamma of each factorial, used when the direct
         // value underflows.
-        return LogGamma.ᜂ((double)(populationSuccesses + 1)) - LogGamma.ᜂ((double)(sampleSuccesses + 1)) - LogGamma.ᜂ((double)(populationSuccesses - sampleSuccesses + 1)) + LogGamma.ᜂ((double)(populationSize - populationSuccesses + 1)) - LogGamma.ᜂ((double)(sampleSize - sampleSuccesses + 1)) - LogGamma.ᜂ((double)(populationSize - populationSuccesses - (sampleSize - sampleSuccesses) + 1)) - LogGamma.ᜂ((double)(populationSize + 1)) + LogGamma.ᜂ((double)(sampleSize + 1)) + LogGamma.ᜂ((double)(populationSize - sampleSize + 1));
+        return LogGamma.LogGamma2((double)(populationSuccesses + 1)) - LogGamma.LogGamma2((double)(sampleSuccesses + 1)) - LogGamma.LogGamma2((double)(populationSuccesses - sampleSuccesses + 1)) + LogGamma.LogGamma2((double)(populationSize - populationSuccesses + 1)) - LogGamma.LogGamma2((double)(sampleSize - sampleSuccesses + 1)) - LogGamma.LogGamma2((double)(populationSize - populationSuccesses - (sampleSize - sampleSuccesses) + 1)) - LogGamma.LogGamma2((double)(populationSize + 1)) + LogGamma.LogGamma2((double)(sampleSize + 1)) + LogGamma.LogGamma2((double)(populationSize - sampleSize + 1));
     }
 }

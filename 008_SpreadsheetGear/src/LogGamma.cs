@@ -274,7 +274,7 @@ internal class LogGamma
                 case 0:
                     // Starting point built as a times the cube of a linear expression in 1/(9a).
                     x = 1.0 / (a * 9.0);
-                    x = 1.0 - x - NormalDistributionMath.ᜆ(1.0 - p) * Math.Sqrt(x);
+                    x = 1.0 - x - NormalDistribution.NormalInverseCdf(1.0 - p) * Math.Sqrt(x);
                     x = a * x * x * x;
                     break;
                 case 1:
@@ -288,7 +288,7 @@ internal class LogGamma
                     }
                     else
                     {
-                        x = NormalDistributionMath.ᜆ(p);
+                        x = NormalDistribution.NormalInverseCdf(p);
                         double root = Math.Sqrt(a);
                         x = x < -root ? a : root * x + a;
                     }

@@ -366,6 +366,10 @@ namespace SpreadsheetGear
 	}
 	public interface IRange : System.Collections.IEnumerable, IPrintable
 	{
+		IRange this[string reference] {get;}
+		IRange this[int row, int column] {get;}
+		IRange this[int row1, int column1, int row2, int column2] {get;}
+		
 		bool AddIndent {get;set;}
 		bool AddIndentDefined {get;}
 		string Address {get;}
@@ -587,6 +591,9 @@ namespace SpreadsheetGear
 	
 	public interface ISheets : System.Collections.IEnumerable
 	{
+		ISheet this[int index] {get;}
+		ISheet this[string name] {get;}
+		
 		IWorkbookSet WorkbookSet {get;}
 		
 		int Count {get;}
@@ -788,6 +795,9 @@ namespace SpreadsheetGear
 	
 	public interface IWorkbooks : System.Collections.IEnumerable
 	{
+		IWorkbook this[int index] {get;}
+		IWorkbook this[string name] {get;}
+		
 		int Count {get;}
 		
 		IWorkbookSet WorkbookSet {get;}

@@ -21,6 +21,7 @@ namespace SpreadsheetGear
 	/// </summary>
 	public interface IWorksheets: IEnumerable
 	{
+		IWorksheet this[int index] { get; }
 		int Count { get; }
 		IWorkbookSet WorkbookSet { get; }
 		IWorksheet Add();
