@@ -668,7 +668,7 @@ namespace ZenmeTia
                 }
 
                 // The measure is sent as 0 for liters and 1 for any other value.
-                if (product.FuelMeasure == FuelMeasure.Liters)
+                if (product.FuelMeasure == FuelMeasure.Liter)
                     parametersList.Add(0);
                 else
                     parametersList.Add(1);

@@ -14,6 +14,7 @@ using ZenmeTia.Domain;
 using ZenmeTia.Domain.Request;
 using ZenmeTia.Domain.Response;
 using ZenmeTia.Enums;
+using ZenmeTia.Helpers;
 using ZenmeTia.Interfaces;
 using ZenmeTia.Packets;
 
@@ -821,10 +822,10 @@ namespace ZenmeTia
             // markers appear as bare control pairs.
             baList = PrepareBytesForSending(baList);
 
-            List<byte> BytesToSend = new List<byte>() { DLESymbols.DLE, DLESymbols.STX };
+            List<byte> BytesToSend = new List<byte>() { Constants.DLE, Constants.STX };
             BytesToSend.AddRange(baList);
-            BytesToSend.Add(DLESymbols.DLE);
-            BytesToSend.Add(DLESymbols.ETX);
+            BytesToSend.Add(Constants.DLE);
+            BytesToSend.Add(Constants.ETX);
             var fullDataToSend = BytesToSend.ToArray();
             bufferSendBytes.Clear();
             bufferSendBytes.AddRange(fullDataToSend);

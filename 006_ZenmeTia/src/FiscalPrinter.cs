@@ -181,7 +181,7 @@ namespace ZenmeTia
 					}
 
 
-					if (px.PrinterErrors != PrinterErrors.NoError)
+					if (px.PrinterErrors != PrinterErrors.None)
 					{
 						_IsConnected = true;
 					}

@@ -113,7 +113,7 @@ namespace ZenmeTia.Interfaces
         DayReport ReadDayReportNonTagOnlySaleCount();
 
         string ReadModemStatusText(ushort programmingPassword);
-        (string, PaperStatus) ReadPaperStatus();
+        (string error, PaperStatus status) ReadPaperStatus();
 
         ushort[] ReadPasswords();
 

@@ -1,0 +1,91 @@
+using System;
+using Xunit;
+using ZenmeTia.Domain;
+using ZenmeTia.Enums;
+
+namespace ZenmeTia.Tests
+{
+    public class ProtocolTests
+    {
+        [Fact]
+        public void Framing_StuffsDleBothWays()
+        {
+            using (var session = new PrinterSession())
+            {
+                // 0x1010 puts DLE bytes into the request and, read back, into the reply.
+                session.Printer.WriteProgrammingPassword(0, 0x1010);
+                session.Printer.WriteReportPassword(0, 0x1003);
+
+                var passwords = session.Printer.ReadPasswords();
+                Assert.Equal(0x1010, passwords[8]);
+                Assert.Equal(0x1003, passwords[9]);
+            }
+        }
+
+        [Fact]
+        public void Framing_ResendsAfterNak()
+        {
+            using (var session = new PrinterSession())
+            {
+                var frames = session.Device.FramesReceived;
+                session.Device.NakNextFrames = 2;
+
+                session.Printer.LineFeed();
+
+                Assert.Equal(frames + 3, session.Device.FramesReceived);
+            }
+        }
+
+        [Fact]
+        public void Framing_RejectsReplyWithWrongChecksum()
+        {
+            using (var session = new PrinterSession())
+            {
+                session.Device.CorruptNextChecksum = true;
+
+                var error = Assert.ThrowsAny<Exception>(() => session.Printer.Personalize(0, true));
+                Assert.Equal("The package is corrupted: checksum mismatch.", error.Message);
+            }
+        }
+
+        [Fact]
+        public void DeviceErrors_BecomePrinterExceptions()
+        {
+            using (var session = new PrinterSession())
+            {
+                var wrongPassword = Assert.Throws<PrinterException>(() => session.Printer.PrintZReport(1));
+                Assert.Equal(21, wrongPassword.ErrorCode);
+                Assert.Equal("Wrong password.", wrongPassword.Message);
+
+                var noReceipt = Assert.Throws<PrinterException>(() => session.Printer.Payment(PaymentType.CARD, 1m, false, true));
+                Assert.Equal(0x27, noReceipt.ErrorCode);
+            }
+        }
+
+        [Fact]
+        public void ArgumentChecks_RefuseBeforeSending()
+        {
+            // No port is opened: every call is refused before a byte is sent.
+            var printer = new FiscalPrinter("en-US");
+
+            Assert.Throws<ArgumentException>(() => printer.Sale(1, TaxRateGroup.A, false, "X", 0m, 1m, false));
+            Assert.Throws<ArgumentException>(() => printer.Sale(1, TaxRateGroup.A, false, new string('N', 76), 1m, 1m, false));
+            Assert.Throws<ArgumentException>(() => printer.Sale(1, TaxRateGroup.A, false, "X", 1m, 21474836.48m, false));
+            Assert.Throws<ArgumentException>(() => printer.Payment(PaymentType.CARD, -1m, false, true));
+            Assert.Throws<ArgumentException>(() => printer.Discount(DiscountType.PercentForReceipt, 101m, "", true));
+            Assert.Throws<ArgumentException>(() => printer.AddMoneyToCashDrawer(0m));
+            Assert.Throws<ArgumentException>(() => printer.WriteDate(new DateTime(2001, 12, 31)));
+            Assert.Throws<ArgumentException>(() => printer.PrintLongPeriodicReport(0, new DateTime(2001, 1, 1), DateTime.Today));
+            Assert.Throws<ArgumentException>(() => printer.PrintQrCode("short"));
+            Assert.Throws<ArgumentException>(() => printer.WriteBarcodeEan13("123"));
+            Assert.Throws<ArgumentException>(() => printer.WriteBarcodeCode128(new string('1', 16), Code128Types.A));
+            Assert.Throws<ArgumentException>(() => printer.WriteAdvertisingLine(10, "X", false, false));
+            Assert.Throws<ArgumentException>(() => printer.WriteFiscalNo(0, "123", null, null, null));
+            Assert.Throws<ArgumentException>(() => printer.WriteRegistrationNo(0, "123", "K", "000000", "111111", ""));
+            Assert.Throws<ArgumentException>(() => printer.ChangeBaudRate(1200));
+            Assert.Throws<ArgumentException>(() => printer.WriteCashier(9, 0, "ANNA"));
+            Assert.Throws<ArgumentException>(() => printer.ReadProduct(0));
+            Assert.Throws<ArgumentException>(() => printer.ChangeCustomerDisplayProtocol((CustomerDisplayProtocol)7));
+        }
+    }
+}
