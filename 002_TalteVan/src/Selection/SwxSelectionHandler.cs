@@ -15,6 +15,7 @@ using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 
 using SpreadsheetGear;
+using DialogEnums = TalteVan.Forms.DialogEnums;
 
 namespace TalteVan.Selection
 {
@@ -40,7 +41,7 @@ namespace TalteVan.Selection
         internal void GetSelectedObject()
         {
             MacroSheetDataRow swxAssemblyObjectDataSheetRow;
-            ReadOnlyCollection<SelectionInfo> selectionList;
+            IList<SelectionInfo> selectionList;
             ISwxObjectDataGetter swxDocumentObjectDataGetter;
 
             // Every document that is not an assembly uses the part getter.
@@ -337,7 +338,7 @@ namespace TalteVan.Selection
             // Returns the sheet row to continue from. When the range ends on the last data row,
             // that is its row number plus one. Otherwise it is the next row's number. With rows
             // numbered 5, 6 and 8, endIndex 1 gives 8 and endIndex 2 gives 9.
-            return (endIndex == dataRows.Count - 1) ? dataRows[endIndex].RowNumber + 1 : dataRows[endIndex + 1].RowNumber;
+            return endIndex < 0 ? 0 : (endIndex == dataRows.Count - 1) ? dataRows[endIndex].RowNumber + 1 : dataRows[endIndex + 1].RowNumber;
         }
 
         private static bool CheckComponentSuppression(MacroSheetDataRow dataRow)
@@ -362,7 +363,7 @@ namespace TalteVan.Selection
                     // when the component cannot be selected by its selection string.
                     if (swModelDocExtension.SelectByID2(dataRow.ComponentSelectionString, "COMPONENT", 0, 0, 0, false, 0, null, 0))
                     {
-                        ReadOnlyCollection<SelectionInfo> selectionList = SelectionInfo.GetSelectionInfos(swModel, SelectionInfo.GetPropertyFlag.SelectType | SelectionInfo.GetPropertyFlag.Object | SelectionInfo.GetPropertyFlag.Component);
+                        IList<SelectionInfo> selectionList = SelectionInfo.GetSelectionInfos(swModel, SelectionInfo.GetPropertyFlag.SelectType | SelectionInfo.GetPropertyFlag.Object | SelectionInfo.GetPropertyFlag.Component);
 
                         if (selectionList.Count > 0)
                         {

@@ -28,29 +28,29 @@ namespace TalteVan.SwxObjectDataGetters
 
             // Only the first value of the dimension is read, and the unit conversion depends on
             // its parameter type.
-            switch ((swDimensionParamType_e)stronglyTypedDimension.GetDimension2(1).GetType())
+            switch ((swDimensionParamType_e)stronglyTypedDimension.GetDimension2(0).GetType())
             {
+                case swDimensionParamType_e.swDimensionParamTypeUnknown:
+                    {
+                        objectValue = stronglyTypedDimension.GetDimension2(0).GetSystemValue2("");
+                        dataRow.ObjectValueType = Language.ObjectValueTypeQuantity;
+                        break;
+                    }
+
                 case swDimensionParamType_e.swDimensionParamTypeDoubleAngular:
                     {
-                        objectValue = stronglyTypedDimension.GetDimension2(1).GetSystemValue2("");
-                        dataRow.ObjectValueType = Language.ObjectValueTypeQuantity;
+                        // Multiplying by 180 / π converts radians to degrees, e.g. 1.5708 becomes
+                        // 90.
+                        objectValue = stronglyTypedDimension.GetDimension2(0).GetSystemValue2("") * 180 / Math.PI;
+                        dataRow.ObjectValueType = Language.ObjectValueTypeDegree;
                         break;
                     }
 
                 case swDimensionParamType_e.swDimensionParamTypeDoubleLinear:
                     {
-                        // Multiplying by 180 / π converts radians to degrees, e.g. 1.5708 becomes
-                        // 90.
-                        objectValue = stronglyTypedDimension.GetDimension2(1).GetSystemValue2("") * 180 / Math.PI;
-                        dataRow.ObjectValueType = Language.ObjectValueTypeDegree;
-                        break;
-                    }
-
-                case swDimensionParamType_e.swDimensionParamTypeUnknown:
-                    {
                         // Multiplying by 1000 converts metres to millimetres, e.g. 0.025 becomes
                         // 25.
-                        objectValue = stronglyTypedDimension.GetDimension2(1).GetSystemValue2("") * 1000;
+                        objectValue = stronglyTypedDimension.GetDimension2(0).GetSystemValue2("") * 1000;
                         dataRow.ObjectValueType = Language.ObjectValueTypeMillimeter;
                         break;
                     }
@@ -102,7 +102,7 @@ namespace TalteVan.SwxObjectDataGetters
 
             dataRow.ObjectType = typeOfSelection;
 
-            dataRow.ObjectName = stronglyTypedDimension.GetDimension2(1).FullName;
+            dataRow.ObjectName = stronglyTypedDimension.GetDimension2(0).FullName;
 
             if (dataRow.ObjectName.EndsWith("Assembly"))
             {

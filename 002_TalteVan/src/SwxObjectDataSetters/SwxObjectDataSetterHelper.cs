@@ -33,11 +33,11 @@ namespace TalteVan.SwxObjectDataSetters
 
             var dataObjectValueType = data.ObjectValueType.ToUpper();
             // Degrees become radians, since 4*atan(1) is pi; 90 gives about 1.5708.
-            if (dataObjectValueType == Language.ObjectValueTypeDegree)
+            if (dataObjectValueType == Language.ObjectValueTypeDegree.ToUpper())
             {
                 strValue = (double.Parse(data.ObjectValue) * ((4 * System.Math.Atan(1)) / 180)).ToString("R");
             }
-            else if (dataObjectValueType == Language.ObjectValueTypeQuantity)
+            else if (dataObjectValueType == Language.ObjectValueTypeQuantity.ToUpper())
             {
                 // Quantities are passed through unchanged.
                 strValue = data.ObjectValue;
@@ -89,12 +89,12 @@ namespace TalteVan.SwxObjectDataSetters
             // The branches are the inverse of those in SetSwxDimensionData; an unmatched type
             // leaves 0.
             var dataObjectValueType = data.ObjectValueType.ToUpper();
-            if (dataObjectValueType == Language.ObjectValueTypeDegree)
+            if (dataObjectValueType == Language.ObjectValueTypeDegree.ToUpper())
             {
                 // Radians become degrees; 1.5708 gives about 90.0002 before rounding.
                 dblValue = valueInMeter * 180 / System.Math.PI;
             }
-            else if (dataObjectValueType == Language.ObjectValueTypeQuantity)
+            else if (dataObjectValueType == Language.ObjectValueTypeQuantity.ToUpper())
             {
                 dblValue = valueInMeter;
             }

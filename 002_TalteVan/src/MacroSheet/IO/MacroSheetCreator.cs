@@ -90,7 +90,7 @@ internal static class MacroSheetCreator
                 baseFile.CopyTo(newSheetPath);
 
                 // set the access rights of the new file depending on its path
-                if (newSheetPath.StartsWith(Conversions.ToString(35), StringComparison.OrdinalIgnoreCase))
+                if (newSheetPath.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), StringComparison.OrdinalIgnoreCase))
                 {
                     AppConfig.SetFileAccess(newSheetPath);
                 }

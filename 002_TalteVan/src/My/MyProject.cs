@@ -1,0 +1,27 @@
+using System.Reflection;
+using Microsoft.VisualBasic.ApplicationServices;
+
+namespace TalteVan.My
+{
+    /// <summary>The My shortcuts the code uses: the application (its assembly info) and the computer.</summary>
+    internal static class MyProject
+    {
+        private static AddinApplication _application;
+        private static MyComputer _computer;
+
+        internal static AddinApplication Application => _application ?? (_application = new AddinApplication());
+
+        internal static MyComputer Computer => _computer ?? (_computer = new MyComputer());
+
+        /// <summary>
+        /// The add-in runs inside the host's process, so its Info describes this assembly (title,
+        /// version, folder with the config and templates), not the host's program.
+        /// </summary>
+        internal sealed class AddinApplication : MyApplication
+        {
+            private readonly AssemblyInfo _info = new AssemblyInfo(typeof(MyProject).Assembly);
+
+            public new AssemblyInfo Info => _info;
+        }
+    }
+}

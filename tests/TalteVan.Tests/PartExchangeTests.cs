@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevComponents.AdvTree;
+using TalteVan.EPDM;
+using TalteVan.MacroSheet;
+using Xunit;
+
+namespace TalteVan.Tests
+{
+    public class PartExchangeTests
+    {
+        /// <summary>A vault folder "EPDM_Tresor" with the bolt under its UIID B-200 and a serial number generator.</summary>
+        private static string MakeVault(TestHost host)
+        {
+            string vault = Path.Combine(host.Folder, "Vaults", "EPDM_Tresor");
+            Directory.CreateDirectory(Path.Combine(vault, "Parts"));
+            Directory.CreateDirectory(Path.Combine(vault, ".edm"));
+            File.Copy(Path.Combine(host.Folder, "Bolt.SLDPRT"), Path.Combine(vault, "Parts", "Bolt-M8.SLDPRT"));
+            File.WriteAllText(Path.Combine(vault, ".edm", "variables.tsv"), "Parts/Bolt-M8.SLDPRT\tUIID\tB-200\n");
+            File.WriteAllText(Path.Combine(vault, ".edm", "serials.tsv"), "EPDM_NummernGenerator\t1000\t6\n");
+            Environment.SetEnvironmentVariable("EDM_VAULTS", Path.GetDirectoryName(vault));
+            return vault;
+        }
+
+        [Fact]
+        public void WalksTheAssemblyExchangesVaultPartsAndSavesTheOthersUnderASerialNumber()
+        {
+            using (var host = new TestHost("Frame.SLDASM"))
+            {
+                string vault = MakeVault(host);
+                MacroSheetMain.GetInstance().Settings.GlobalSettings.EpdmVaultName = "EPDM_Tresor";
+                string[] rows = null;
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is PartExchangeDialog);
+                    if (dialog == null) return;
+                    timer.Stop();
+                    var tree = (AdvTree)dialog.Controls.Find("atPartExchanger", true)[0];
+                    rows = Flatten(tree.Nodes).Select(n => n.Cells.GetByColumnName("colComponent").Text + ":" + ((EpdmExchangeData)n.DataKey).ActionIndex).ToArray();
+                    dialog.GetType().GetMethod("cmdExecute_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(dialog, new object[] { null, EventArgs.Empty });
+                };
+                timer.Start();
+                new EpdmPartExchanger(MacroSheetMain.GetInstance().Settings).RunExchangeDialog();
+                timer.Dispose();
+
+                // The root, then its children once per file: the plate (not in the vault) and the
+                // bolt (its UIID is in the vault), bound below the root by Parent.
+                Assert.Equal(new[] { "Frame.SLDASM:NoChanges", "Plate.SLDPRT:SaveAsGenerateNumber", "Bolt.SLDPRT:Exchange" }, rows);
+                string saved = Path.Combine(vault, "Parts", "001001.SLDPRT");
+                Assert.True(File.Exists(saved));
+                Assert.Equal(saved, host.Component("Plate-1").GetPathName());
+                // Both bolt instances now use the vault's file.
+                Assert.Equal(new[] { "Bolt-M8-1", "Bolt-M8-2" }, host.Active.Components.Skip(1).Select(c => c.Name2));
+                Assert.All(host.Active.Components.Skip(1), c => Assert.Equal(Path.Combine(vault, "Parts", "Bolt-M8.SLDPRT"), c.GetPathName()));
+            }
+        }
+
+        [Fact]
+        public void WithFingerprintsAPartIsKnownByItsContentAndTheFingerprintIsWrittenToIt()
+        {
+            using (var host = new TestHost("Frame.SLDASM"))
+            {
+                MakeVault(host);
+                var settings = MacroSheetMain.GetInstance().Settings.GlobalSettings;
+                settings.EpdmVaultName = "EPDM_Tresor";
+                settings.UseFingerprint = true;
+                string plateFile = Path.Combine(host.Folder, "Plate.SLDPRT");
+                string expected;
+                using (var sha = System.Security.Cryptography.SHA256.Create())
+                    expected = BitConverter.ToString(sha.ComputeHash(File.ReadAllBytes(plateFile))).Replace("-", "");
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is PartExchangeDialog);
+                    if (dialog == null) return;
+                    timer.Stop();
+                    dialog.Close();
+                };
+                timer.Start();
+                var exchanger = new EpdmPartExchanger(MacroSheetMain.GetInstance().Settings);
+                exchanger.RunExchangeDialog();
+                timer.Dispose();
+                settings.Cancel();
+
+                EpdmExchangeData plate = exchanger.SwxAssembly.ExchangeDataList.Single(d => d.ComponentName == "Plate.SLDPRT");
+                Assert.Equal(expected, plate.Uiid);
+                host.Doc("Plate.SLDPRT").Properties.Get4("DOKID", false, out string written, out _);
+                Assert.Equal(expected, written);
+            }
+        }
+
+        [Fact]
+        public void WithoutTheVaultNothingIsWalked()
+        {
+            using (var host = new TestHost("Frame.SLDASM"))
+            {
+                Environment.SetEnvironmentVariable("EDM_VAULTS", host.Folder);
+                MacroSheetMain.GetInstance().Settings.GlobalSettings.EpdmVaultName = "NoSuchVault";
+                string message = null;
+                var timer = new Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().LastOrDefault();
+                    if (box == null) return;
+                    timer.Stop();
+                    message = box.Text;
+                    box.Close();
+                };
+                timer.Start();
+                var exchanger = new EpdmPartExchanger(MacroSheetMain.GetInstance().Settings);
+                exchanger.RunExchangeDialog();
+                timer.Dispose();
+                Assert.Null(exchanger.SwxAssembly);
+                Assert.False(string.IsNullOrEmpty(message));
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Node> Flatten(System.Collections.Generic.IEnumerable<Node> nodes)
+        {
+            foreach (Node node in nodes)
+            {
+                yield return node;
+                foreach (Node child in Flatten(node.Nodes)) yield return child;
+            }
+        }
+    }
+}
