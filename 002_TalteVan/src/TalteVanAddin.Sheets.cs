@@ -9,7 +9,6 @@ namespace TalteVan
         /// <summary>The admin form: edit the macro sheet and test it on the model.</summary>
         public void OnAdmin()
         {
-            if (!Licensed()) return;
             MacroSheetMain.GetInstance().ClickedAdminMode = true;
             MacroSheetMain.GetInstance().ShowAdminUi();
         }
@@ -17,7 +16,6 @@ namespace TalteVan
         /// <summary>The user form: fill the input cells and refresh the model.</summary>
         public void OnUser()
         {
-            if (!Licensed()) return;
             MacroSheetMain.GetInstance().ClickedAdminMode = false;
             using (var form = new ExcelUser())
             {

@@ -13,8 +13,8 @@ namespace TalteVan
 {
     /// <summary>
     /// The add-in class the host calls on connect and disconnect. It sets up MacroSheetMain and
-    /// adds the commands to the host's menu; every command except Info runs only with a valid
-    /// licence, otherwise the splash screen with its Register button is shown.
+    /// adds the commands to the host's menu; without a valid licence it shows the splash screen
+    /// with its Register button on connect.
     /// </summary>
     [ComVisible(true)]
     [ProgId("TalteVan.TalteVanAddin")]
@@ -71,21 +71,9 @@ namespace TalteVan
             _swApp.AddMenuItem5((int)docType, _cookie, item + "@" + MenuName, -1, callback, "", item, null);
         }
 
-        /// <summary>The licence check in front of each command: without a licence the splash screen offers Register.</summary>
-        private static bool Licensed()
-        {
-            if (MacroSheetMain.GetInstance().CheckLicense())
-            {
-                return true;
-            }
-            MacroSheetMain.GetInstance().ShowSplashScreen();
-            return false;
-        }
-
         /// <summary>Local and global settings in the settings editor.</summary>
         public void OnSettings()
         {
-            if (!Licensed()) return;
             using (var editor = new SettingsEditor())
             {
                 editor.ShowDialog();
@@ -95,7 +83,6 @@ namespace TalteVan
         /// <summary>Exchanges or saves the assembly's parts against the vault.</summary>
         public void OnPartExchange()
         {
-            if (!Licensed()) return;
             new EpdmPartExchanger(MacroSheetMain.GetInstance().Settings).RunExchangeDialog();
         }
 
