@@ -60,21 +60,21 @@ namespace Fenmetia.XDIF
             if (_application == null)
             {
 
-                // go look for the Excel Application object via its ProgId in the Registry:
-                var xltyp = Type.GetTypeFromProgID("Excel.Application");
+                // go look for the Excel Application object via its ProgId and create it (COM on
+                // Windows; a class with that [ProgId] beside the program under Mono):
+                var xlApp = Interaction.CreateObject("Excel.Application");
 
-                if (xltyp is null)
+                if (xlApp is null)
                 {
                     throw new InvalidOperationException("Unable to find Excel.");
                 }
 
-                // found it; now create it.
                 try
                 {
                     // Excel is started only to read StartupPath. It is hidden and its alerts are
                     // turned off first, and the finally block quits it even if a property call
                     // throws.
-                    _application = Activator.CreateInstance(xltyp);
+                    _application = xlApp;
                     // Set the Visible to False, to make sure the application hides when the 
                     //internal methods quit. Set DisplayAlerts to False, to make sure no popups 
                     //show up when stuff happens.
@@ -201,7 +201,7 @@ namespace Fenmetia.XDIF
         /// <remarks></remarks>
         private void CleanUpComObject(object comObject)
         {
-            if (comObject != null)
+            if (comObject != null && Marshal.IsComObject(comObject))
             {
                 // Setting the parameter to null clears only this local copy. The caller's
                 // reference is unchanged.

@@ -92,8 +92,9 @@ namespace Fenmetia.XDIF
             private static Process[] GetExcelProcesses(int sessionId)
             {
                 // Session 0 is the Windows services session. When this tool runs there, the
-                // current-session check throws instead of returning false.
-                if (sessionId < 1)
+                // current-session check throws instead of returning false. Off Windows every
+                // process reports session 0.
+                if (sessionId < 1 && Environment.OSVersion.Platform == PlatformID.Win32NT)
                 {
                     throw new ArgumentException("Invalid sessionId. Must be greater than zero.");
                 }

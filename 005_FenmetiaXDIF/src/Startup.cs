@@ -24,7 +24,7 @@ namespace Fenmetia.XDIF
         public static void Main(string[] CmdArgs)
         {
             // Code below must be included to disable DPI scaling in Windows 7.
-            if (Environment.OSVersion.Version.Major >= 6)
+            if (Environment.OSVersion.Version.Major >= 6 && Environment.OSVersion.Platform == PlatformID.Win32NT)
                 SetProcessDPIAware();
 
             // Both calls must come before any window is created, or
