@@ -6,7 +6,7 @@ internal class BiffRecords
 	}
 	internal class RecordReader
 	{
-		private BiffWriter writer;
+		private RecordWriter writer;
 
 		private int remaining;
 
@@ -36,13 +36,13 @@ internal class BiffRecords
 
 		private DrawingContainer.ShapeImpl.ChildShapeList shapeList;
 
-		internal RecordReader(BiffWriter writer)
+		internal RecordReader(RecordWriter writer)
 		{
 			this.writer = writer;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal BiffWriter Stream()
+		internal RecordWriter Stream()
 		{
 			return this.writer;
 		}
@@ -62,7 +62,7 @@ internal class BiffRecords
 		[System.Runtime.CompilerServices.SpecialName]
 		internal bool HasPayload()
 		{
-			return this.writer.ᜍ() != 0u;
+			return this.writer.Remaining() != 0u;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -157,7 +157,7 @@ internal class BiffRecords
 				if (this.remaining >= count)
 				{
 					this.remaining -= count;
-					result = this.writer.ᜇ(count);
+					result = this.writer.ReadBytes(count);
 				}
 				else
 				{
@@ -174,7 +174,7 @@ internal class BiffRecords
 			if (this.remaining >= 1)
 			{
 				this.remaining--;
-				result = this.writer.gvg();
+				result = this.writer.ReadByte();
 			}
 			else
 			{
@@ -267,7 +267,7 @@ internal class BiffRecords
 
 		internal void WriteByte(int value)
 		{
-			this.writer.gvd(value);
+			this.writer.WriteByte(value);
 			this.remaining++;
 		}
 
@@ -282,7 +282,7 @@ internal class BiffRecords
 
 		internal void WriteInt16(int value)
 		{
-			this.writer.gvh(value);
+			this.writer.WriteUInt16(value);
 			checked
 			{
 				this.remaining += 2;
@@ -300,7 +300,7 @@ internal class BiffRecords
 
 		internal void WritePadding(int count)
 		{
-			this.writer.gvi(count);
+			this.writer.WriteZeros(count);
 			checked
 			{
 				this.remaining += count;
@@ -312,7 +312,7 @@ internal class BiffRecords
 			if (this.remaining >= count)
 			{
 				this.remaining -= count;
-				this.writer.gvb(count);
+				this.writer.Skip(count);
 			}
 			else
 			{

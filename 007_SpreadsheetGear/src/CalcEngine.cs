@@ -25,17 +25,17 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     private List<IRunnable> deferredActions = new List<IRunnable>();
     private bool deferredPending;
     internal long changeSequence;
-    private BiffSheet.RangeTarget.RangeFormatter changeListener;
+    private Worksheet2.RangeImpl.PendingChange changeListener;
     internal GoalSeekerBase recalcScheduler;
-    internal static EvalState licenseMessage;
-    internal CellFormat.EvalStack iterationState;
-    internal readonly FormulaDecoder calcEngine;
+    internal static CharBuffer licenseMessage;
+    internal NumberFormat2.EvalStack iterationState;
+    internal readonly CalculationEngine calcEngine;
     internal Calculation2.CellNode.CellBlockManager cellTable;
-    private readonly CharWeights locale;
+    private readonly CodeMap locale;
     internal readonly int localeId;
-    internal EvalState formulaBuffer;
-    internal EvalState.BufferMark bufferMark;
-    internal EvalState refBuffer;
+    internal CharBuffer formulaBuffer;
+    internal CharBuffer.BufferMark bufferMark;
+    internal CharBuffer refBuffer;
     private CellStyleInfo calcOptions;
     private static int buildNumber;
     private static bool licenseChecked;
@@ -49,7 +49,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     internal static int evaluationDaysLeft;
     private static CellStyleInfo defaultCalcOptions;
     private static WaitCallback backgroundCallback;
-    private static ChangeEvent[] emptyWorkbooks;
+    private static EvaluationContext[] emptyWorkbooks;
     internal bool suppressEvents;
     private string altStartupPath;
     private bool backgroundCalculation;
@@ -85,7 +85,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     private string startupPath;
     private int updateCount;
     private int workbookCount;
-    private ChangeEvent[] workbooks;
+    private EvaluationContext[] workbooks;
     private WorkbookCollection workbookCollection;
     internal bool hasPendingNotification;
     internal bool isEnabled = true;
@@ -214,7 +214,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         if (customListCache == null)
         {
             customListCache = new List<List<string>>(4);
-            GetLocale().ᜀ(this);
+            GetLocale().WriteFormatCode(this);
             AddCustomListItems(customLists);
         }
         return customListCache;
@@ -225,7 +225,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// matching entry wins, giving its list and its index within that list. The finally block
     /// resets the buffer to its original length on every path, including the early return.
     /// </summary>
-    internal void MatchCustomList(ref EvalState text, out List<string> matchedList, out int matchedIndex)
+    internal void MatchCustomList(ref CharBuffer text, out List<string> matchedList, out int matchedIndex)
     {
         List<List<string>> list = GetCustomListCache();
         int originalSbLength = text.ᜆ();
@@ -247,7 +247,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                 for (int j = 0; j < formulaNames.Count; j++)
                 {
                     string formulaName = formulaNames[j];
-                    if (GetLocale().ᜀ(ref text, formulaName))
+                    if (GetLocale().WriteFormatCode(ref text, formulaName))
                     {
                         matchedList = formulaNames;
                         matchedIndex = j;
@@ -435,14 +435,14 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                 {
                     EnsureCalcOptions();
                     GetCalcOptions().maxChange = value;
-                    calcEngine.Scope.ᜀ.ᜀ(value);
+                    calcEngine.Context.evalContext.ᜀ(value);
                     NotifyCalcEvent(ApplicationEvent.ᜀ);
                 }
                 else if (value <= Double.MaxValue && value >= 0.0)
                 {
                     EnsureCalcOptions();
                     GetCalcOptions().maxChange = 0.0;
-                    calcEngine.Scope.ᜀ.ᜀ(value);
+                    calcEngine.Context.evalContext.ᜀ(value);
                     NotifyCalcEvent(ApplicationEvent.ᜀ);
                 }
                 else
@@ -488,12 +488,12 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         get
         {
             RequireLock();
-            return calcEngine.Scope.ᜀ.hoh;
+            return calcEngine.Context.evalContext.hoh;
         }
         set
         {
             RequireLock();
-            calcEngine.Scope.ᜀ.hoh = value;
+            calcEngine.Context.evalContext.hoh = value;
         }
     }
 
@@ -613,7 +613,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     public void Add(Function customFunction)
     {
         RequireLock();
-        calcEngine.ᜀ(customFunction);
+        calcEngine.CreateNumber(customFunction);
     }
     [Conditional("DEBUG")]
     internal void DebugCheckpointA()
@@ -639,7 +639,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     public void Calculate()
     {
         RequireLock();
-        calcEngine.ᜀ(HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, false);
+        calcEngine.CreateEmptyOrValueNode(HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, false);
     }
     public void CalculateFull()
     {
@@ -697,16 +697,16 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     }
     internal void Notify(UpdateHandler handler)
     {
-        calcEngine.Scope.ᜀ.ᜀ(calcEngine, handler);
+        calcEngine.Context.evalContext.ᜀ(calcEngine, handler);
     }
     internal void ForEachCell(Action<Calculation2> action)
     {
         for (int i = 0; i < workbookCount; i++)
         {
-            ChangeEvent workbook = workbooks[i];
+            EvaluationContext workbook = workbooks[i];
             for (int j = 0; j < workbook.ᜣ(); j++)
             {
-                BiffSheet worksheet = workbook.ᜁ(j);
+                Worksheet2 worksheet = workbook.ᜁ(j);
                 for (int k = 0; k < worksheet.ᝐ(); k++)
                 {
                     Calculation2 cells = worksheet.flu(k);
@@ -798,7 +798,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         RequireLock();
         refBuffer.ᜅ(0);
         RangeUtil.ᜅ(row, col);
-        AppendReference(new ShapeKey(row, col),
+        AppendReference(new Cell(row, col),
               0, 0, false, false, false, false, ReferenceStyle.A1, ref refBuffer);
         return refBuffer.ToString();
     }
@@ -823,7 +823,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// result. Whole-row and whole-column detection is off, so both corners are always written in
     /// full.
     /// </summary>
-    internal EvalState FormatRange(
+    internal CharBuffer FormatRange(
             int firstRow, int firstColumn, int lastRow, int lastColumn)
     {
         refBuffer.ᜅ(0);
@@ -831,7 +831,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                 false, false, false, false, false, true, ReferenceStyle.A1, ref refBuffer);
         return refBuffer;
     }
-    internal string FormatSheetName(BiffSheet worksheet, bool includeWorkbook)
+    internal string FormatSheetName(Worksheet2 worksheet, bool includeWorkbook)
     {
         refBuffer.ᜅ(0);
         AppendSheetName(worksheet, includeWorkbook, ref refBuffer);
@@ -843,7 +843,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// last, outside the quotes. With includeWorkbook false, the workbook check runs on an empty
     /// span.
     /// </summary>
-    internal void AppendSheetName(BiffSheet worksheet, bool includeWorkbook, ref EvalState text)
+    internal void AppendSheetName(Worksheet2 worksheet, bool includeWorkbook, ref CharBuffer text)
     {
         int bracketStart = 0, bracketLength = 0;
         int startingLength = text.ᜆ();
@@ -859,8 +859,8 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         text.ᜄ(worksheet.Name);
         int worksheetLength = text.ᜆ() - worksheetStart;
         // If either name needs escaping, quote the whole thing.
-        if (BondFunctions.ᜀ(GetLocale(), ref text, bracketStart, bracketLength, true) ||
-                BondFunctions.ᜀ(GetLocale(), ref text, worksheetStart, worksheetLength, false))
+        if (BondFunctions.IsCellReference(GetLocale(), ref text, bracketStart, bracketLength, true) ||
+                BondFunctions.IsCellReference(GetLocale(), ref text, worksheetStart, worksheetLength, false))
         {
             text.ᜀ(startingLength, text.ᜆ() - startingLength, '\'');
         }
@@ -1015,17 +1015,17 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         return 0;
     }
 
-    internal CalcEngine() : this(CharWeights.hzx)
+    internal CalcEngine() : this(CodeMap.hzx)
     {
     }
-    internal CalcEngine(CultureInfo culture) : this(CharWeights.ᜀ(culture))
+    internal CalcEngine(CultureInfo culture) : this(CodeMap.WriteFormatCode(culture))
     {
     }
     /// <summary>
     /// Three locale ids get their own default font and size. Every other locale gets Calibri at 11
     /// pt with the minor theme font, while fontFamily stays Tahoma.
     /// </summary>
-    internal CalcEngine(CharWeights locale)
+    internal CalcEngine(CodeMap locale)
     {
         cellTable = new Calculation2.CellNode.CellBlockManager(this);
         this.locale = locale;
@@ -1062,16 +1062,16 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                 defaultThemeFont = ThemeFont.Minor;
                 break;
         }
-        calcEngine = new FormulaDecoder(this);
+        calcEngine = new CalculationEngine(this);
         workbookCollection = new WorkbookCollection(this);
         altStartupPath = libraryPath = startupPath = "";
         calculationOnDemand = false;
-        formulaBuffer = new EvalState(29);
+        formulaBuffer = new CharBuffer(29);
         sheetsInNewWorkbook = 1;
-        bufferMark = default(EvalState.BufferMark);
+        bufferMark = default(CharBuffer.BufferMark);
         bufferMark.ᜁ(25);
-        refBuffer = new EvalState(127);
-        iterationState = default(CellFormat.EvalStack);
+        refBuffer = new CharBuffer(127);
+        iterationState = default(NumberFormat2.EvalStack);
         iterationState.ᜇ();
         backgroundCalculation = true;
         readObjects = defaultReadObjects;
@@ -1084,7 +1084,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         workbooks = emptyWorkbooks;
         UpdateLockRequirement();
     }
-    internal ChangeEvent GetWorkbookAt(int index)
+    internal EvaluationContext GetWorkbookAt(int index)
     {
         return workbooks[index];
     }
@@ -1092,49 +1092,49 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// Two passes: a match with the flag true beats any match with it false, whatever their
     /// positions. The two lookups below work the same way.
     /// </summary>
-    internal ChangeEvent FindWorkbook(EvalState name)
+    internal EvaluationContext FindWorkbook(CharBuffer name)
     {
         for (int i = 0; i < workbookCount; i++)
         {
-            ChangeEvent workbook = workbooks[i];
+            EvaluationContext workbook = workbooks[i];
             if (workbook.ᜀ(name, true))
                 return workbook;
         }
         for (int i = 0; i < workbookCount; i++)
         {
-            ChangeEvent workbook = workbooks[i];
+            EvaluationContext workbook = workbooks[i];
             if (workbook.ᜀ(name, false))
                 return workbook;
         }
         return null;
     }
-    internal ChangeEvent FindWorkbookByName(string name)
+    internal EvaluationContext FindWorkbookByName(string name)
     {
         for (int i = 0; i < workbookCount; i++)
         {
-            ChangeEvent workbook = workbooks[i];
+            EvaluationContext workbook = workbooks[i];
             if (workbook.ᜁ(name, true))
                 return workbook;
         }
         for (int i = 0; i < workbookCount; i++)
         {
-            ChangeEvent workbook = workbooks[i];
+            EvaluationContext workbook = workbooks[i];
             if (workbook.ᜁ(name, false))
                 return workbook;
         }
         return null;
     }
-    internal ChangeEvent FindWorkbookByKey(ComparisonKey key)
+    internal EvaluationContext FindWorkbookByKey(FormatCursor key)
     {
         for (int i = 0; i < workbookCount; i++)
         {
-            ChangeEvent workbook = workbooks[i];
+            EvaluationContext workbook = workbooks[i];
             if (workbook.ᜀ(key, true))
                 return workbook;
         }
         for (int i = 0; i < workbookCount; i++)
         {
-            ChangeEvent workbook = workbooks[i];
+            EvaluationContext workbook = workbooks[i];
             if (workbook.ᜀ(key, false))
                 return workbook;
         }
@@ -1193,38 +1193,38 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     {
         return GetCalcOptions() == defaultCalcOptions;
     }
-    internal BiffSheet.RangeTarget.RangeFormatter GetChangeListener()
+    internal Worksheet2.RangeImpl.PendingChange GetChangeListener()
     {
         return changeListener;
     }
-    internal void SetChangeListener(BiffSheet.RangeTarget.RangeFormatter listener)
+    internal void SetChangeListener(Worksheet2.RangeImpl.PendingChange listener)
     {
         changeListener = listener;
     }
-    internal void NotifyCellChange(BiffSheet sheet, int row, int column, int count, BondFunctions.ArgumentDescriptor descriptor)
+    internal void NotifyCellChange(Worksheet2 sheet, int row, int column, int count, BondFunctions.Expression descriptor)
     {
         if (changeListener != null)
-            changeListener.QueueStyleRun(sheet, row, column, count, descriptor);
+            changeListener.AddLayout(sheet, row, column, count, descriptor);
     }
-    internal void NotifyChange(BondFunctions.RangeChange change, BondFunctions.ArgumentDescriptor descriptor)
+    internal void NotifyChange(BondFunctions.RangeChange change, BondFunctions.Expression descriptor)
     {
         if (changeListener != null)
-            changeListener.QueueFormulaApply(this, change, descriptor);
+            changeListener.AddDrawing(this, change, descriptor);
     }
-    internal void NotifyCellEdit(BiffSheet sheet, int row, int column)
+    internal void NotifyCellEdit(Worksheet2 sheet, int row, int column)
     {
         if (changeListener != null)
         {
-            Calculation2.CellRef cell = default(Calculation2.CellRef);
-            ((CellRef)sheet).ᜀ(ref cell, row, column);
-            changeListener.QueueCellAssign(sheet, row, column, ref cell);
+            Calculation2.CellFormula cell = default(Calculation2.CellFormula);
+            ((WorksheetBase)sheet).ᜀ(ref cell, row, column);
+            changeListener.AddFormat(sheet, row, column, ref cell);
         }
     }
     internal string GetStatusText()
     {
         return calcEngine.ᜆ() ? "Calculate" : "Ready";
     }
-    internal ChangeEvent[] GetWorkbooksArray()
+    internal EvaluationContext[] GetWorkbooksArray()
     {
         return workbooks;
     }
@@ -1236,33 +1236,33 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// The array grows by 1.75 times, at least one slot: 0 → 1 → 2 → 3 → 5 → 8. Every add hands the
     /// array to the engine and requests a full recalculation.
     /// </summary>
-    internal void AddWorkbook(ChangeEvent workbook)
+    internal void AddWorkbook(EvaluationContext workbook)
     {
         if (workbookCount == workbooks.Length)
         {
-            ChangeEvent[] newWorkbooks = new ChangeEvent[Math.Max((int)(workbooks.Length * 1.75), workbookCount + 1)];
+            EvaluationContext[] newWorkbooks = new EvaluationContext[Math.Max((int)(workbooks.Length * 1.75), workbookCount + 1)];
             ArrayHelper.CopyArrayRange(workbooks, 0, newWorkbooks, 0, workbookCount);
             workbooks = newWorkbooks;
         }
 
         workbooks[workbookCount++] = workbook;
 
-        FormulaDecoder manager = calcEngine;
+        CalculationEngine manager = calcEngine;
         manager.SetChildren((LayoutNode[])workbooks, workbookCount);
-        manager.RequestFullRecalc();
+        manager.MarkRefreshPending();
         manager.ᜋ();
     }
-    internal void PropagateWorkbookChange(ChangeEvent workbook, int index)
+    internal void PropagateWorkbookChange(EvaluationContext workbook, int index)
     {
         for (int i = 0; i < workbookCount; i++)
             workbooks[i].ᜀ(workbook, index);
     }
-    internal void PropagateRangeChange(ChangeEvent workbook, int first, int count)
+    internal void PropagateRangeChange(EvaluationContext workbook, int first, int count)
     {
         for (int i = 0; i < workbookCount; i++)
             workbooks[i].ᜀ(workbook, first, count);
     }
-    internal void PropagateRangeRemove(ChangeEvent workbook, int first, int count)
+    internal void PropagateRangeRemove(EvaluationContext workbook, int first, int count)
     {
         for (int i = 0; i < workbookCount; i++)
             workbooks[i].ᜁ(workbook, first, count);
@@ -1290,13 +1290,13 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         for (int i = 0; i < workbookCount; i++)
             workbooks[i].ᜀ(binder);
     }
-    internal void AppendReference(ShapeKey cell, int baseRow, int baseColumn,
+    internal void AppendReference(Cell cell, int baseRow, int baseColumn,
             bool rowAbsolute, bool columnAbsolute, bool entireColumn, bool entireRow,
-            ReferenceStyle referenceStyle, ref EvalState text)
+            ReferenceStyle referenceStyle, ref CharBuffer text)
     {
         if (cell.ᜅ())
         {
-            text.ᜄ(GetLocale().ᜀ(ValueError.Ref));
+            text.ᜄ(GetLocale().WriteFormatCode(ValueError.Ref));
             return;
         }
 
@@ -1311,7 +1311,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// </summary>
     internal void AppendCellReference(int row, int column, int baseRow, int baseColumn,
             bool rowAbsolute, bool columnAbsolute, bool omitRow, bool omitColumn,
-            ReferenceStyle referenceStyle, ref EvalState text)
+            ReferenceStyle referenceStyle, ref CharBuffer text)
     {
         if (referenceStyle == ReferenceStyle.A1)
         {
@@ -1366,15 +1366,15 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
             }
         }
     }
-    internal void AppendRangeReference(CellRange range, int baseRow, int baseColumn,
+    internal void AppendRangeReference(Range2 range, int baseRow, int baseColumn,
             bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute,
-            bool forceRange, ReferenceStyle referenceStyle, ref EvalState text)
+            bool forceRange, ReferenceStyle referenceStyle, ref CharBuffer text)
     {
         // Same rules as AppendAreaReference, using the range's own whole-row and whole-column
         // tests. Here the width or height test is a count above 1 rather than a difference above
         // 0.
-        bool isEntireRow = range.ᜊ() && firstColumnAbsolute == lastColumnAbsolute;
-        bool isEntireColumn = !isEntireRow && range.ᜉ() && firstRowAbsolute == lastRowAbsolute;
+        bool isEntireRow = range.IsFullRow() && firstColumnAbsolute == lastColumnAbsolute;
+        bool isEntireColumn = !isEntireRow && range.IsFullColumn() && firstRowAbsolute == lastRowAbsolute;
         AppendReference(range.ifb, baseRow, baseColumn, firstRowAbsolute, firstColumnAbsolute,
                 isEntireColumn, isEntireRow, referenceStyle, ref text);
         if ((forceRange && (referenceStyle == ReferenceStyle.A1 || (!isEntireColumn && !isEntireRow))) ||
@@ -1392,7 +1392,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// </summary>
     internal void AppendAreaReference(int firstRow, int firstColumn, int lastRow, int lastColumn, int baseRow, int baseColumn,
             bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute,
-            bool forceRange, bool noEntireDetection, ReferenceStyle referenceStyle, ref EvalState text)
+            bool forceRange, bool noEntireDetection, ReferenceStyle referenceStyle, ref CharBuffer text)
     {
         bool isEntireRow = false;
         bool isEntireColumn = false;
@@ -1425,7 +1425,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// Turns a zero-based column into letters: 0 → A, 25 → Z, 26 → AA, 701 → ZZ, 702 → AAA, 16383 →
     /// XFD. At most three letters are produced, enough for MaxColumns.
     /// </summary>
-    internal static void AppendColumnLetters(int column, ref EvalState text)
+    internal static void AppendColumnLetters(int column, ref CharBuffer text)
     {
         // Caller must be sure column is in bounds.
         bool wroteFirst = false;
@@ -1448,7 +1448,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
             text.ᜃ((char)('A'));
         text.ᜃ((char)(column + 'A'));
     }
-    internal TextMetrics FindOrCreateSelection(TextMetrics current, ChangeEvent workbook, bool flag, int option)
+    internal TextMetrics FindOrCreateSelection(TextMetrics current, EvaluationContext workbook, bool flag, int option)
     {
         ShapeView manager = ShapeView.ᜀ(GetExtensionHost(), GetCommandManager());
         FontSpec font = workbook.ᜑ();
@@ -1463,13 +1463,13 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// <summary>
     /// Falls back to the set's own locale when no locale can be built for the id.
     /// </summary>
-    internal CharWeights GetLocaleForId(int id)
+    internal CodeMap GetLocaleForId(int id)
     {
         if (id == localeId)
             return GetLocale();
         try
         {
-            return new CharWeights(id);
+            return new CodeMap(id);
         }
         catch (Exception) { }
         return GetLocale();
@@ -1501,7 +1501,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// Searches from the end and shifts later workbooks down one place, so the workbook must be in
     /// the set. Closing the last one puts the set back on the shared default calculation options.
     /// </summary>
-    internal void RemoveWorkbook(ChangeEvent workbook)
+    internal void RemoveWorkbook(EvaluationContext workbook)
     {
         int i = workbookCount - 1;
         while (workbooks[i] != workbook) i--;
@@ -1552,7 +1552,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         }
         return ret;
     }
-    internal void NotifyWorkbookAdded(ChangeEvent workbook)
+    internal void NotifyWorkbookAdded(EvaluationContext workbook)
     {
         for (int i = 0; i < GetWorkbookCount(); i++)
             GetWorkbooksArray()[i].ᜀ(workbook);
@@ -1645,7 +1645,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                             else
                             {
                                 string valueName = new string(new char[] { '7', '.', '4', '.', '5' });
-                                double startDate = DateConverter.ᜀ(now.Ticks, false);
+                                double startDate = DateValue.ᜀ(now.Ticks, false);
                                 object stored = DoubleBits.ᜈ(startDate * 1.2345678e+07).ToString();
                                 // The start value is written to the key on first use and read back
                                 // on later runs, so elapsed days count from that first use. Any
@@ -1671,7 +1671,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                                         startDate = DoubleBits.ᜀ(long.Parse(stored.ToString())) / 1.2345678e+07;
                                     }
                                     catch { }
-                                    double elapsed = DateConverter.ᜀ(now.Ticks, false) - startDate;
+                                    double elapsed = DateValue.ᜀ(now.Ticks, false) - startDate;
                                     // The cast truncates toward zero: 12.6 days elapsed gives 30 -
                                     // 12 = 18.
                                     evaluationDaysLeft = -(int)elapsed + 30;
@@ -1796,13 +1796,13 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     {
         calcOptions = options;
         UpdateLockRequirement();
-        calcEngine.Scope.ᜀ.ᜀ(options.maxChange);
+        calcEngine.Context.evalContext.ᜀ(options.maxChange);
     }
     internal Calculation2.CellNode[] GetCellBlocks()
     {
         return cellTable.hfz;
     }
-    internal CharWeights GetLocale()
+    internal CodeMap GetLocale()
     {
         return locale;
     }
@@ -1873,12 +1873,12 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         StaticReady = true;
         SupportsCustomLists = true;
         lockRequiredMessage = "SpreadsheetGear.IWorkbookSet.GetLock must be called to acquire a lock on the workbook set. See the SpreadsheetGear.IWorkbookSet.GetLock Help Remarks for more information.";
-        licenseMessage = new EvalState("SpreadsheetGear");
+        licenseMessage = new CharBuffer("SpreadsheetGear");
         evaluationBlocked = false;
         licenseLoaded = false;
         evaluationExpiredMessage = "The 30-Day SpreadsheetGear 2012 Evaluation period has expired.\r\n\r\nTo continue using SpreadsheetGear 2012, the license agreement\r\nrequires purchasing one developer license for each developer working on\r\nany application which utilizes SpreadsheetGear 2012. You may purchase\r\ndeveloper licenses now and immediately download SpreadsheetGear 2012\r\nat www.vendor.example.\r\n\r\nSpreadsheetGear LLC\r\n(555) 010-0100 (Toll free in the United States)\r\n(555) 010-0199 (Phone)\r\nsales@vendor.example\r\n";
         evaluationDaysLeft = 30;
-        emptyWorkbooks = new ChangeEvent[0];
+        emptyWorkbooks = new EvaluationContext[0];
         defaultReadObjects = true;
         defaultReadVba = true;
         // If the delegate cannot be created, the failure is only logged and backgroundCallback
@@ -1919,7 +1919,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     {
         for (int i = 0; i < workbookCount; i++)
         {
-            ChangeEvent workbook = workbooks[i];
+            EvaluationContext workbook = workbooks[i];
             for (int j = 0; j < workbook.ᜣ(); j++)
                 workbook.ᜁ(j).ᜀ(action);
         }
@@ -2004,8 +2004,8 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         public IWorkbook Add()
         {
             RequireSetLock();
-            ChangeEvent workbook = new
-                ChangeEvent(workbookSet, GenerateBookName(), false);
+            EvaluationContext workbook = new
+                EvaluationContext(workbookSet, GenerateBookName(), false);
             workbookSet.AddWorkbook(workbook);
             workbook.ᜱ();
             return workbook;
@@ -2031,7 +2031,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
             //
             if (workbookSet.workbooks.Length != workbookSet.workbookCount)
             {
-                ChangeEvent[] en = new ChangeEvent[workbookSet.workbookCount];
+                EvaluationContext[] en = new EvaluationContext[workbookSet.workbookCount];
                 ArrayHelper.CopyArray(workbookSet.workbooks, en, workbookSet.workbookCount);
                 workbookSet.workbooks = en;
             }
@@ -2224,7 +2224,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                         StorageEntry workbookDir = compoundFile.ᜁ("Workbook", 0);
                         if (workbookDir != null)
                         {
-                            ChangeEvent workbook = new ChangeEvent(workbookSet, name, fromFile, compoundFile, workbookDir);
+                            EvaluationContext workbook = new EvaluationContext(workbookSet, name, fromFile, compoundFile, workbookDir);
                             workbookSet.AddWorkbook(workbook);
                             workbook.ᜱ();
                             return workbook;
@@ -2233,7 +2233,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                         var encInfoDir = compoundFile.ᜁ("EncryptionInfo", 0);
                         if (encInfoDir != null)
                         {
-                            ChangeEvent wb = OpenFromBinding(Binding.ᜀ(compoundFile, encInfoDir, workbookSet), name, fromFile);
+                            EvaluationContext wb = OpenFromBinding(Binding.ᜀ(compoundFile, encInfoDir, workbookSet), name, fromFile);
                             if (wb != null)
                             {
                                 // The password context is kept on the workbook, because the caller
@@ -2258,7 +2258,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                 {
                     if (Binding.ᜀ(signature))
                     {
-                        ChangeEvent newWorkbook =
+                        EvaluationContext newWorkbook =
                                 OpenFromBinding(Binding.ᜀ(
                                          stream, workbookSet), name, fromFile);
                         if (newWorkbook != null)
@@ -2266,8 +2266,8 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                     }
                     else
                     {
-                        ChangeEvent newWorkbook =
-                                ChangeEvent.WorkbookLoader.ᜀ(workbookSet, name, fromFile, stream);
+                        EvaluationContext newWorkbook =
+                                EvaluationContext.WorkbookLoader.ᜀ(workbookSet, name, fromFile, stream);
                         if (newWorkbook != null)
                         {
                             workbookSet.AddWorkbook(newWorkbook);
@@ -2291,14 +2291,14 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
             throw new IOException("Unrecognized file type.");
         }
 
-        ChangeEvent OpenFromBinding(Binding binding, string name, bool fromFile)
+        EvaluationContext OpenFromBinding(Binding binding, string name, bool fromFile)
         {
             if (binding == null)
                 return null;
 
             using (binding)
             {
-                ChangeEvent storage = binding.ᜀ(workbookSet, name, fromFile);
+                EvaluationContext storage = binding.ᜀ(workbookSet, name, fromFile);
                 workbookSet.AddWorkbook(storage);
                 storage.ᜱ();
 

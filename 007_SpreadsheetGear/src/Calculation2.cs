@@ -10,7 +10,7 @@ internal partial class Calculation2 : StoreBase
 	/// range's target, or -1. Shared runs are checked only for an empty target. Kinds not listed
 	/// are compared as int codes, and only in the Any, Boolean and Error states.
 	/// </summary>
-	internal int FindMatch(ref FormulaDecoder.ReferenceBuilder builder, BondFunctions.ArgumentRange range)
+	internal int FindMatch(ref CalculationEngine.EvalState builder, BondFunctions.ArgumentRange range)
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{
@@ -66,9 +66,9 @@ internal partial class Calculation2 : StoreBase
 			default:
 				switch (range.GetState())
 				{
-				case BondFunctions.RangeState.Any:
-				case BondFunctions.RangeState.Boolean:
-				case BondFunctions.RangeState.Error:
+				case BondFunctions.OperandKind.Any:
+				case BondFunctions.OperandKind.Boolean:
+				case BondFunctions.OperandKind.Error:
 				{
 					for (int i = 0; i < count; i++)
 					{
@@ -85,7 +85,7 @@ internal partial class Calculation2 : StoreBase
 			// Runs are walked in row order. Stopping past lastRow keeps later segments from being
 			// read.
 			builder.CellAddress.Row += count;
-			if (builder.CellAddress.Row > builder.lastRow)
+			if (builder.CellAddress.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -96,7 +96,7 @@ internal partial class Calculation2 : StoreBase
 	/// Uses exact ==, so NaN never matches and -0.0 matches 0.0. Shared runs and code runs are
 	/// never checked.
 	/// </summary>
-	internal int FindDoubleMatch(ref FormulaDecoder.ReferenceBuilder builder, double value)
+	internal int FindDoubleMatch(ref CalculationEngine.EvalState builder, double value)
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{
@@ -137,7 +137,7 @@ internal partial class Calculation2 : StoreBase
 				break;
 			}
 			builder.CellAddress.Row += count;
-			if (builder.CellAddress.Row > builder.lastRow)
+			if (builder.CellAddress.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -147,7 +147,7 @@ internal partial class Calculation2 : StoreBase
 	/// <summary>
 	/// Appends values in row order. Shared and empty runs add nothing.
 	/// </summary>
-	internal void ReadValues(ref FormulaDecoder.ReferenceBuilder builder)
+	internal void ReadValues(ref CalculationEngine.EvalState builder)
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{
@@ -156,7 +156,7 @@ internal partial class Calculation2 : StoreBase
 			{
 			case Calculation2.BlockKind.Number:
 			{
-				builder.evaluatedValue.AddRange(this.doubles.values, builder.CellAddress.Offset, count);
+				builder.FormulaResult.AddRange(this.doubles.values, builder.CellAddress.Offset, count);
 				break;
 			}
 			case Calculation2.BlockKind.Cell:
@@ -179,7 +179,7 @@ internal partial class Calculation2 : StoreBase
 			}
 			}
 			builder.CellAddress.Row += count;
-			if (builder.CellAddress.Row > builder.lastRow)
+			if (builder.CellAddress.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -272,7 +272,7 @@ internal partial class Calculation2 : StoreBase
 					int i = 0;
 					while (i < count)
 					{
-						this.cells.values[cursor.Offset + i].Calculate(this.GetNodeStore(), cursor.Row + i);
+						this.cells.values[cursor.Offset + i].eax(this.GetNodeStore(), cursor.Row + i);
 						i++;
 					}
 				}
@@ -341,7 +341,7 @@ internal partial class Calculation2 : StoreBase
 	internal void ApplyFormat(int startRow, int endRow)
 	{
 		Calculation2.Cursor2 cursor;
-		BiffSheet sheet = this.context;
+		Worksheet2 sheet = this.context;
 		bool flag = sheet.HasFormats();
 		int column = this.contextId;
 		int count = this.BeginRun(out cursor, startRow, endRow);
@@ -379,7 +379,7 @@ internal partial class Calculation2 : StoreBase
 	/// per pass. Occupied rows are skipped unless overwrite is set. The cell at excludeRow in
 	/// excludeColumn is never replaced.
 	/// </summary>
-	internal void FillRange(BondFunctions.ArgumentDescriptor descriptor, int excludeRow, int excludeColumn, bool overwrite, int startRow, int endRow)
+	internal void FillRange(BondFunctions.Expression descriptor, int excludeRow, int excludeColumn, bool overwrite, int startRow, int endRow)
 	{
 		int column = this.contextId;
 		while (startRow <= endRow)
@@ -417,10 +417,10 @@ internal partial class Calculation2 : StoreBase
 			{
 				lastRow = this.segments.items[next].FirstRow - 1;
 			}
-			int offset = this.Allocate<BiffSheet.CellResult, Calculation2.Chunk>(ref this.cells, startRow, lastRow - startRow + 1, Calculation2.BlockKind.Cell, true, true);
+			int offset = this.Allocate<Worksheet2.ValueSink, Calculation2.Chunk>(ref this.cells, startRow, lastRow - startRow + 1, Calculation2.BlockKind.Cell, true, true);
 			int nodeIndex = this.CreateNodes(startRow, descriptor);
 			// Read after Allocate, which takes this.cells by ref and can replace its array.
-			BiffSheet.CellResult[] values = this.cells.values;
+			Worksheet2.ValueSink[] values = this.cells.values;
 			Calculation2.CellNode[] nodes = this.GetNodeStore().GetNodes();
 			for (;;)
 			{
@@ -462,25 +462,25 @@ internal partial class Calculation2 : StoreBase
 	/// lastRow. For example, rowOffset 4, a segment ending at 9 and lastRow 20 give 6. A result of
 	/// 0 means no segments remain and ends the callers' loops.
 	/// </summary>
-	internal int CountRun(ref FormulaDecoder.ReferenceBuilder builder)
+	internal int CountRun(ref CalculationEngine.EvalState builder)
 	{
-		builder.CellAddress.Row = builder.rowOffset;
+		builder.CellAddress.Row = builder.EvalDepth;
 		if (this.LocateCursor(ref builder.CellAddress) != Calculation2.BlockKind.Empty)
 		{
-			return Math.Min(this.segments.items[builder.CellAddress.SegmentIndex].LastRow(), builder.lastRow) - builder.CellAddress.Row + 1;
+			return Math.Min(this.segments.items[builder.CellAddress.SegmentIndex].LastRow(), builder.RecursionLevel) - builder.CellAddress.Row + 1;
 		}
 		return this.NextRun(ref builder);
 	}
-	internal int CountSpan(ref FormulaDecoder.ReferenceBuilder builder)
+	internal int CountSpan(ref CalculationEngine.EvalState builder)
 	{
-		builder.CellAddress.Row = builder.rowOffset;
+		builder.CellAddress.Row = builder.EvalDepth;
 		if (this.LocateCursor(ref builder.CellAddress) != Calculation2.BlockKind.Empty)
 		{
-			return Math.Min(this.segments.items[builder.CellAddress.SegmentIndex].LastRow(), builder.lastRow) - builder.CellAddress.Row + 1;
+			return Math.Min(this.segments.items[builder.CellAddress.SegmentIndex].LastRow(), builder.RecursionLevel) - builder.CellAddress.Row + 1;
 		}
 		return this.NextRun(ref builder);
 	}
-	internal int NextRun(ref FormulaDecoder.ReferenceBuilder builder)
+	internal int NextRun(ref CalculationEngine.EvalState builder)
 	{
 		int index = this.segments.GetNextIndex(builder.CellAddress.SegmentIndex);
 		if (index < this.segments.items.Length)
@@ -517,9 +517,9 @@ internal partial class Calculation2 : StoreBase
 	/// Gaps count as well: a gap runs to the row before the next segment, or to 1048575 when none
 	/// follows. For example, rowOffset 12, next segment at 20 and lastRow 30 give 8.
 	/// </summary>
-	internal int CountRemaining(ref FormulaDecoder.ReferenceBuilder builder)
+	internal int CountRemaining(ref CalculationEngine.EvalState builder)
 	{
-		builder.CellAddress.Row = builder.rowOffset;
+		builder.CellAddress.Row = builder.EvalDepth;
 		int lastRow;
 		int end;
 		if (this.LocateCursor(ref builder.CellAddress) != Calculation2.BlockKind.Empty)
@@ -538,14 +538,14 @@ internal partial class Calculation2 : StoreBase
 				lastRow = 1048575;
 			}
 		}
-		end = Math.Min(builder.lastRow, lastRow);
+		end = Math.Min(builder.RecursionLevel, lastRow);
 		return end - builder.CellAddress.Row + 1;
 	}
 	/// <summary>
 	/// Past the last segment, the cursor is marked Empty and the rest through lastRow counts as one
 	/// run.
 	/// </summary>
-	internal int SkipRun(ref FormulaDecoder.ReferenceBuilder builder)
+	internal int SkipRun(ref CalculationEngine.EvalState builder)
 	{
 		int index = this.segments.GetNextIndex(builder.CellAddress.SegmentIndex);
 		if (index < this.segments.items.Length)
@@ -553,7 +553,7 @@ internal partial class Calculation2 : StoreBase
 			return this.segments.items[index].Skip(ref builder, index);
 		}
 		builder.CellAddress.Kind = Calculation2.BlockKind.Empty;
-		return builder.lastRow - builder.CellAddress.Row + 1;
+		return builder.RecursionLevel - builder.CellAddress.Row + 1;
 	}
 	/// <summary>
 	/// Unlike BeginRun, an empty start is returned as a run of its own, so callers see gaps with
@@ -596,7 +596,7 @@ internal partial class Calculation2 : StoreBase
 		cursor.Kind = Calculation2.BlockKind.Empty;
 		return endRow - cursor.Row + 1;
 	}
-	internal void CopyValues(ref FormulaDecoder.ReferenceBuilder builder)
+	internal void CopyValues(ref CalculationEngine.EvalState builder)
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{
@@ -605,7 +605,7 @@ internal partial class Calculation2 : StoreBase
 			{
 			case Calculation2.BlockKind.Number:
 			{
-				builder.Cursor.AddRange(this.doubles.values, builder.CellAddress.Offset, count);
+				builder.RangeState.AddRange(this.doubles.values, builder.CellAddress.Offset, count);
 				break;
 			}
 			case Calculation2.BlockKind.Cell:
@@ -615,7 +615,7 @@ internal partial class Calculation2 : StoreBase
 				int calculated = this.CountCalculated(ref builder, count, true);
 				if (calculated != 0)
 				{
-					builder.Cursor.AddRange(this.cells.values, builder.CellAddress.Offset, calculated);
+					builder.RangeState.AddRange(this.cells.values, builder.CellAddress.Offset, calculated);
 				}
 				int i = calculated;
 				while (i < count)
@@ -635,7 +635,7 @@ internal partial class Calculation2 : StoreBase
 			}
 			}
 			builder.CellAddress.Row += count;
-			if (builder.CellAddress.Row > builder.lastRow)
+			if (builder.CellAddress.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -644,11 +644,11 @@ internal partial class Calculation2 : StoreBase
 	/// <summary>
 	/// Boolean codes are not errors and add nothing.
 	/// </summary>
-	private static void ReportError(ref FormulaDecoder.ReferenceBuilder builder, int code)
+	private static void ReportError(ref CalculationEngine.EvalState builder, int code)
 	{
 		if (!Calculation2.IsBooleanCode(code))
 		{
-			builder.Error(Calculation2.ToError(code));
+			builder.GetError(Calculation2.ToError(code));
 		}
 	}
 	/// <summary>
@@ -656,13 +656,13 @@ internal partial class Calculation2 : StoreBase
 	/// absolute. Once an empty run matches the filter, the flag switches the loop to ContinueRun,
 	/// which moves straight to the next segment, because gaps then need no exclusion.
 	/// </summary>
-	internal void VisitMatches(ref FormulaDecoder.ReferenceBuilder builder, ref FormulaDecoder.ValueVisitor visitor)
+	internal void VisitMatches(ref CalculationEngine.EvalState builder, ref CalculationEngine.ValueVisitor visitor)
 	{
 		visitor.Selection.Begin(visitor.Key);
 		Calculation2.Cursor2 cursor;
 		bool flag = true;
 		int count;
-		for (count = this.BeginBoundedRun(out cursor, builder.rowOffset, builder.lastRow); count != 0; count = flag ? this.ContinueBoundedRun(ref cursor, builder.lastRow) : this.ContinueRun(ref cursor, builder.lastRow))
+		for (count = this.BeginBoundedRun(out cursor, builder.EvalDepth, builder.RecursionLevel); count != 0; count = flag ? this.ContinueBoundedRun(ref cursor, builder.RecursionLevel) : this.ContinueRun(ref cursor, builder.RecursionLevel))
 		{
 			switch (cursor.Kind)
 			{
@@ -671,11 +671,11 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.rowOffset, ref index, count); index < end; index = index + 1)
+					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
 					{
 						if (!visitor.Filter.Matches(ref builder, this.doubles.values[cursor.Offset + index]))
 						{
-							visitor.Selection.Exclude(cursor.Row + index - builder.rowOffset);
+							visitor.Selection.Exclude(cursor.Row + index - builder.EvalDepth);
 						}
 					}
 				}
@@ -687,22 +687,22 @@ internal partial class Calculation2 : StoreBase
 				int calculated = this.CountCalculated(ref builder, count, true);
 				for (int index = 0; index < calculated; index++)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.rowOffset, ref index, calculated); index < end; index = index + 1)
+					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, calculated); index < end; index = index + 1)
 					{
 						if (!visitor.Filter.Matches(ref builder, this.cells.values[cursor.Offset + index].GetValue()))
 						{
-							visitor.Selection.Exclude(cursor.Row + index - builder.rowOffset);
+							visitor.Selection.Exclude(cursor.Row + index - builder.EvalDepth);
 						}
 					}
 				}
 				int rest = calculated;
 				while (rest < count)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.rowOffset, ref rest, count); rest < end; rest = rest + 1)
+					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref rest, count); rest < end; rest = rest + 1)
 					{
 						if (!this.cells.values[cursor.Offset + rest].Matches(ref builder, this.context, ref visitor.Filter))
 						{
-							visitor.Selection.Exclude(cursor.Row + rest - builder.rowOffset);
+							visitor.Selection.Exclude(cursor.Row + rest - builder.EvalDepth);
 						}
 					}
 				}
@@ -713,11 +713,11 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.rowOffset, ref index, count); index < end; index = index + 1)
+					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
 					{
 						if (!this.GetSharedValues()[this.ints.values[cursor.Offset + index]].Matches(this.GetOwner(), ref builder, ref visitor.Filter))
 						{
-							visitor.Selection.Exclude(cursor.Row + index - builder.rowOffset);
+							visitor.Selection.Exclude(cursor.Row + index - builder.EvalDepth);
 						}
 					}
 				}
@@ -728,11 +728,11 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.rowOffset, ref index, count); index < end; index = index + 1)
+					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
 					{
 						if (!Calculation2.MatchesCode(ref builder, ref visitor.Filter, this.ints.values[cursor.Offset + index]))
 						{
-							visitor.Selection.Exclude(cursor.Row + index - builder.rowOffset);
+							visitor.Selection.Exclude(cursor.Row + index - builder.EvalDepth);
 						}
 					}
 				}
@@ -744,7 +744,7 @@ internal partial class Calculation2 : StoreBase
 			{
 				if (!visitor.Filter.MatchesEmpty)
 				{
-					visitor.Selection.Exclude(cursor.Row - builder.rowOffset, count);
+					visitor.Selection.Exclude(cursor.Row - builder.EvalDepth, count);
 				}
 				else
 				{
@@ -754,17 +754,17 @@ internal partial class Calculation2 : StoreBase
 			}
 			}
 			cursor.Row = cursor.Row + count;
-			if (cursor.Row > builder.lastRow)
+			if (cursor.Row > builder.RecursionLevel)
 			{
 				break;
 			}
 		}
 		visitor.Selection.End(visitor.Key);
 	}
-	internal void VisitValues(ref FormulaDecoder.ReferenceBuilder builder, ref FormulaDecoder.ValueVisitor visitor)
+	internal void VisitValues(ref CalculationEngine.EvalState builder, ref CalculationEngine.ValueVisitor visitor)
 	{
 		int first = 0;
-		int last = builder.lastRow - builder.rowOffset;
+		int last = builder.RecursionLevel - builder.EvalDepth;
 		// GetBounds narrows the relative span to the selected rows. An empty selection returns
 		// before any run is read.
 		visitor.Selection.GetBounds(visitor.Key, ref first, ref last);
@@ -772,8 +772,8 @@ internal partial class Calculation2 : StoreBase
 		{
 			return;
 		}
-		first += builder.rowOffset;
-		last += builder.rowOffset;
+		first += builder.EvalDepth;
+		last += builder.EvalDepth;
 		Calculation2.Cursor2 cursor;
 		int count = this.BeginRun(out cursor, first, last);
 		while (count != 0)
@@ -785,11 +785,11 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					int end = visitor.Selection.NextSpan(cursor.Row - builder.rowOffset, ref index, count);
+					int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count);
 					if (index < end)
 					{
 						visitor.Count += end - index;
-						builder.Cursor.AddRange(this.doubles.values, cursor.Offset + index, end - index);
+						builder.RangeState.AddRange(this.doubles.values, cursor.Offset + index, end - index);
 						index = end;
 					}
 				}
@@ -800,7 +800,7 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					int end = visitor.Selection.NextSpan(cursor.Row - builder.rowOffset, ref index, count);
+					int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count);
 					if (index < end)
 					{
 						builder.CellAddress = cursor;
@@ -811,7 +811,7 @@ internal partial class Calculation2 : StoreBase
 						if (calculated != 0)
 						{
 							visitor.Count += calculated;
-							builder.Cursor.AddRange(this.cells.values, builder.CellAddress.Offset, calculated);
+							builder.RangeState.AddRange(this.cells.values, builder.CellAddress.Offset, calculated);
 							index += calculated;
 						}
 						while (index < end)
@@ -827,13 +827,13 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					int end = visitor.Selection.NextSpan(cursor.Row - builder.rowOffset, ref index, count);
+					int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count);
 					while (index < end)
 					{
 						int code = this.ints.values[cursor.Offset + index];
 						if (!Calculation2.IsBooleanCode(code))
 						{
-							builder.Error(Calculation2.ToError(code));
+							builder.GetError(Calculation2.ToError(code));
 							// The first error ends the whole run. Setting index to count leaves
 							// both loops, and later codes in that run are not read.
 							index = count;
@@ -857,12 +857,12 @@ internal partial class Calculation2 : StoreBase
 	/// The flag works as in VisitMatches, with the opposite test: once empty cells are known not to
 	/// match, gaps add nothing, so later gaps are skipped by ContinueRun.
 	/// </summary>
-	internal void VisitFiltered(ref FormulaDecoder.ReferenceBuilder builder, ref FormulaDecoder.ValueFilter filter)
+	internal void VisitFiltered(ref CalculationEngine.EvalState builder, ref CalculationEngine.ValueFilter filter)
 	{
 		Calculation2.Cursor2 cursor;
 		bool flag = true;
 		int count;
-		for (count = this.BeginBoundedRun(out cursor, builder.rowOffset, builder.lastRow); count != 0; count = flag ? this.ContinueBoundedRun(ref cursor, builder.lastRow) : this.ContinueRun(ref cursor, builder.lastRow))
+		for (count = this.BeginBoundedRun(out cursor, builder.EvalDepth, builder.RecursionLevel); count != 0; count = flag ? this.ContinueBoundedRun(ref cursor, builder.RecursionLevel) : this.ContinueRun(ref cursor, builder.RecursionLevel))
 		{
 			switch (cursor.Kind)
 			{
@@ -876,7 +876,7 @@ internal partial class Calculation2 : StoreBase
 					{
 						if (filter.Filter.Matches(ref builder, this.doubles.values[cursor.Offset + i]))
 						{
-							filter.Mark(ref builder, cursor.Row + i - builder.rowOffset);
+							filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
 						}
 					}
 				}
@@ -884,9 +884,9 @@ internal partial class Calculation2 : StoreBase
 				{
 					for (int i = 0; i < count; i++)
 					{
-						if (filter.Filter.Matches(ref builder, this.doubles.values[cursor.Offset + i]) && filter.Accept(ref builder, cursor.Row + i - builder.rowOffset))
+						if (filter.Filter.Matches(ref builder, this.doubles.values[cursor.Offset + i]) && filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
 						{
-							builder.Cursor.Add(this.doubles.values[cursor.Offset + i]);
+							builder.RangeState.Add(this.doubles.values[cursor.Offset + i]);
 						}
 					}
 				}
@@ -902,14 +902,14 @@ internal partial class Calculation2 : StoreBase
 					{
 						if (filter.Filter.Matches(ref builder, this.cells.values[cursor.Offset + i].GetValue()))
 						{
-							filter.Mark(ref builder, cursor.Row + i - builder.rowOffset);
+							filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
 						}
 					}
 					for (int i = calculated; i < count; i++)
 					{
 						if (this.cells.values[cursor.Offset + i].Matches(ref builder, this.context, ref filter.Filter))
 						{
-							filter.Mark(ref builder, cursor.Row + i - builder.rowOffset);
+							filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
 						}
 					}
 				}
@@ -917,14 +917,14 @@ internal partial class Calculation2 : StoreBase
 				{
 					for (int i = 0; i < calculated; i++)
 					{
-						if (filter.Filter.Matches(ref builder, this.cells.values[cursor.Offset + i].GetValue()) && filter.Accept(ref builder, cursor.Row + i - builder.rowOffset))
+						if (filter.Filter.Matches(ref builder, this.cells.values[cursor.Offset + i].GetValue()) && filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
 						{
-							builder.Cursor.Add(this.cells.values[cursor.Offset + i].GetValue());
+							builder.RangeState.Add(this.cells.values[cursor.Offset + i].GetValue());
 						}
 					}
 					for (int i = calculated; i < count; i++)
 					{
-						if (this.cells.values[cursor.Offset + i].Matches(ref builder, this.context, ref filter.Filter) && filter.Accept(ref builder, cursor.Row + i - builder.rowOffset))
+						if (this.cells.values[cursor.Offset + i].Matches(ref builder, this.context, ref filter.Filter) && filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
 						{
 							this.cells.values[cursor.Offset + i].Push(ref builder);
 						}
@@ -942,7 +942,7 @@ internal partial class Calculation2 : StoreBase
 						{
 							if (this.GetSharedValues()[this.ints.values[cursor.Offset + i]].Matches(this.GetOwner(), ref builder, ref filter.Filter))
 							{
-								filter.Mark(ref builder, cursor.Row + i - builder.rowOffset);
+								filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
 							}
 						}
 					}
@@ -952,7 +952,7 @@ internal partial class Calculation2 : StoreBase
 						{
 							if (this.GetSharedValues()[this.ints.values[cursor.Offset + i]].Matches(this.GetOwner(), ref builder, ref filter.Filter))
 							{
-								filter.Accept(ref builder, cursor.Row + i - builder.rowOffset);
+								filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth);
 							}
 						}
 					}
@@ -969,7 +969,7 @@ internal partial class Calculation2 : StoreBase
 					for (int i = 0; i < count; i++)
 					{
 						int code = this.ints.values[cursor.Offset + i];
-						if (Calculation2.MatchesCode(ref builder, ref filter.Filter, code) && filter.Accept(ref builder, cursor.Row + i - builder.rowOffset))
+						if (Calculation2.MatchesCode(ref builder, ref filter.Filter, code) && filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
 						{
 							Calculation2.ReportError(ref builder, code);
 						}
@@ -986,14 +986,14 @@ internal partial class Calculation2 : StoreBase
 							{
 								if (filter.BooleanMarks != null)
 								{
-									filter.Mark(ref builder, cursor.Row + i - builder.rowOffset);
+									filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
 								}
 							}
 							else if (filter.Marks != null)
 							{
-								filter.Mark(ref builder, cursor.Row + i - builder.rowOffset);
+								filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
 							}
-							else if (filter.Accept(ref builder, cursor.Row + i - builder.rowOffset))
+							else if (filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
 							{
 								Calculation2.ReportError(ref builder, code);
 							}
@@ -1012,18 +1012,18 @@ internal partial class Calculation2 : StoreBase
 				{
 					for (int i = 0; i < count; i++)
 					{
-						filter.Mark(ref builder, cursor.Row + i - builder.rowOffset);
+						filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
 					}
 				}
 				else
 				{
-					filter.AcceptRange(ref builder, cursor.Row - builder.rowOffset, count);
+					filter.AcceptRange(ref builder, cursor.Row - builder.EvalDepth, count);
 				}
 				break;
 			}
 			}
 			cursor.Row = cursor.Row + count;
-			if (cursor.Row > builder.lastRow)
+			if (cursor.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -1032,14 +1032,14 @@ internal partial class Calculation2 : StoreBase
 	/// <summary>
 	/// Shared and empty cells add nothing. Boolean codes report nothing.
 	/// </summary>
-	internal void Resolve(ref FormulaDecoder.ReferenceBuilder builder)
+	internal void Resolve(ref CalculationEngine.EvalState builder)
 	{
 		switch (this.LocateCursor(ref builder.CellAddress))
 		{
 		default:
 			return;
 		case Calculation2.BlockKind.Number:
-			builder.Cursor.Add(this.doubles.values[builder.CellAddress.Offset]);
+			builder.RangeState.Add(this.doubles.values[builder.CellAddress.Offset]);
 			return;
 		case Calculation2.BlockKind.Cell:
 			this.cells.values[builder.CellAddress.Offset].Resolve(ref builder);
@@ -1054,12 +1054,12 @@ internal partial class Calculation2 : StoreBase
 	/// <summary>
 	/// A code cell returns false after any error has been reported.
 	/// </summary>
-	internal bool TryResolve(ref FormulaDecoder.ReferenceBuilder builder)
+	internal bool TryResolve(ref CalculationEngine.EvalState builder)
 	{
 		switch (this.LocateCursor(ref builder.CellAddress))
 		{
 		case Calculation2.BlockKind.Number:
-			builder.Cursor.Add(this.doubles.values[builder.CellAddress.Offset]);
+			builder.RangeState.Add(this.doubles.values[builder.CellAddress.Offset]);
 			return true;
 		case Calculation2.BlockKind.Cell:
 			return this.cells.values[builder.CellAddress.Offset].TryResolve(ref builder);
@@ -1072,16 +1072,16 @@ internal partial class Calculation2 : StoreBase
 	/// <summary>
 	/// Empty cells classify as 0.
 	/// </summary>
-	internal int ToNumber(ref FormulaDecoder.ReferenceBuilder builder)
+	internal int ToNumber(ref CalculationEngine.EvalState builder)
 	{
 		switch (this.LocateCursor(ref builder.CellAddress))
 		{
 		case Calculation2.BlockKind.Number:
 			return BondFunctions.ArgumentRange.Classify(ref this.doubles.values[builder.CellAddress.Offset]);
 		case Calculation2.BlockKind.Cell:
-			return this.cells.values[builder.CellAddress.Offset].ToNumber(ref builder);
+			return this.cells.values[builder.CellAddress.Offset].EvaluateCriteriaDouble(ref builder);
 		case Calculation2.BlockKind.Shared:
-			return this.GetSharedValues()[this.ints.values[builder.CellAddress.Offset]].ToNumber(ref builder);
+			return this.GetSharedValues()[this.ints.values[builder.CellAddress.Offset]].EvaluateCriteriaDouble(ref builder);
 		case Calculation2.BlockKind.Code:
 		{
 			int code = this.ints.values[builder.CellAddress.Offset];
@@ -1090,7 +1090,7 @@ internal partial class Calculation2 : StoreBase
 				return BondFunctions.ArgumentRange.Classify(Calculation2.ToBoolean(code));
 			}
 			ValueError valueError = Calculation2.ToError(code);
-			builder.Error(valueError);
+			builder.GetError(valueError);
 			return BondFunctions.ArgumentRange.Classify(valueError);
 		}
 		default:
@@ -1101,7 +1101,7 @@ internal partial class Calculation2 : StoreBase
 	/// A number compared with a boolean gives -2. Boolean codes give the difference, so true
 	/// against false is 1 and false against true is -1. Errors are reported and give 1.
 	/// </summary>
-	internal int CompareTo(ref FormulaDecoder.ReferenceBuilder builder, bool value)
+	internal int CompareTo(ref CalculationEngine.EvalState builder, bool value)
 	{
 		switch (this.LocateCursor(ref builder.CellAddress))
 		{
@@ -1118,7 +1118,7 @@ internal partial class Calculation2 : StoreBase
 			{
 				return (Calculation2.ToBoolean(code) ? 1 : 0) - (value ? 1 : 0);
 			}
-			builder.Error(Calculation2.ToError(code));
+			builder.GetError(Calculation2.ToError(code));
 			return 1;
 		}
 		// An empty cell compares as false: 0 against false, -1 against true.
@@ -1130,7 +1130,7 @@ internal partial class Calculation2 : StoreBase
 			return -1;
 		}
 	}
-	internal int CompareDouble(ref FormulaDecoder.ReferenceBuilder builder, ref double value)
+	internal int CompareDouble(ref CalculationEngine.EvalState builder, ref double value)
 	{
 		switch (this.LocateCursor(ref builder.CellAddress))
 		{
@@ -1148,7 +1148,7 @@ internal partial class Calculation2 : StoreBase
 			{
 				return 2;
 			}
-			builder.Error(Calculation2.ToError(code));
+			builder.GetError(Calculation2.ToError(code));
 			return 3;
 		}
 		// An empty cell compares as 0. A value of 5 gives -1, -3 gives 1, and NaN gives 0, because

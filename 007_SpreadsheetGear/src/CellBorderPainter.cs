@@ -34,7 +34,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
         CellLayout layout = context.GetCellLayout();
         ListMetrics.Bounds2 rows = layout.Rows();
         ListMetrics.Bounds2 columns = layout.Columns();
-        BiffSheet sheet = context.GetSheet();
+        Worksheet2 sheet = context.GetSheet();
         // One more than the visible count, matching the extra row and column stored in the border
         // grid.
         int rowCount = rows.Count() + 1;
@@ -77,7 +77,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
             if (row + 1 < rowCount)
                 y += rows.ItemAt(row).Size();
             else
-                y += sheet.GetRowHeight(metrics, sheet.NextVisibleRow(rows.ItemAt(row - 1).Index(), 1048575));
+                y += sheet.RowHeight(metrics, sheet.NextVisibleRow(rows.ItemAt(row - 1).Index(), 1048575));
             // Rows below the clip keep their edges; the loop leaves once the running bottom passes
             // the clip.
             if (y >= clip.Bottom())
@@ -91,7 +91,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
     internal void BuildBorders(LayoutContext context)
     {
         ShapeRenderer renderer = context.GetRenderer();
-        BiffSheet sheet = context.GetSheet();
+        Worksheet2 sheet = context.GetSheet();
         CellLayout layout = context.GetCellLayout();
         ListMetrics.Bounds2 rows = layout.Rows();
         ListMetrics.Bounds2 columns = layout.Columns();
@@ -526,13 +526,13 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
     {
         // The row stride is the current column count + 1, so the layout must not change between
         // BuildBorders and Paint.
-        int index = row * (paneModel.GetCellLayout().Columns().Count() + 1) + column;
+        int index = row * (paneModel.GetCellLayout().Columns().ᜄ() + 1) + column;
         edge = borders[index].Leading;
     }
 
     private void GetTrailing(int row, int column, out CellBorderPainter.BorderEdge edge)
     {
-        int index = row * (paneModel.GetCellLayout().Columns().Count() + 1) + column;
+        int index = row * (paneModel.GetCellLayout().Columns().ᜄ() + 1) + column;
         edge = borders[index].Trailing;
     }
 

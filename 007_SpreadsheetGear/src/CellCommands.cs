@@ -9,9 +9,9 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
   /// <summary>
   /// Range.Worksheet must be a BiffSheet; any other type makes the cast throw InvalidCastException.
   /// </summary>
-  internal BiffSheet Sheet()
+  internal Worksheet2 Sheet()
   {
-    return (BiffSheet)Range.Worksheet;
+    return (Worksheet2)Range.Worksheet;
   }
 
   /// <summary>
@@ -23,7 +23,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
   {
     if (!Range.FormatConditionsDefined)
     {
-      if (ShowConfirmationWithEvent("The selection contains more than one type of conditional format.\r\n\r\nAll conditional formats will be replaced.", PanDirection.Left) != SheetState.Value1)
+      if (ShowConfirmationWithEvent("The selection contains more than one type of conditional format.\r\n\r\nAll conditional formats will be replaced.", ConfirmationEvent.Left) != SheetState.Value1)
         return false;
       Sheet().ReplaceFormatConditions(caller, Range);
     }
@@ -37,8 +37,8 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
   /// </summary>
   protected bool TryGetFormatCondition(global::SpreadsheetGear.IFormatCondition source, out global::SpreadsheetGear.IFormatCondition cond)
   {
-    BiffSheet.RangeTarget.FormatCondition condition = source as BiffSheet.RangeTarget.FormatCondition;
-    if (!ConfirmFormatReplace(condition.Range()))
+    Worksheet2.RangeImpl.FormatCondition condition = source as Worksheet2.RangeImpl.FormatCondition;
+    if (!ConfirmFormatReplace(condition.Range2()))
     {
       cond = null;
       return false;
@@ -529,8 +529,8 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     private readonly string entryText;
     private global::SpreadsheetGear.IRange activeCell;
     private PanelKind2 entryKind;
-    private BiffSheet.RangeTarget.RangeFormatter pendingState;
-    private global::DialogBase.ValidationDialog validationDialog;
+    private Worksheet2.RangeImpl.PendingChange pendingState;
+    private global::ᜍ.ValidationDialog validationDialog;
     /// <summary>
     /// Starts true. When cleared, a value that fails validation is rejected without showing the
     /// dialog.
@@ -609,7 +609,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
       // (length 1) and any cell formatted as Text are never prefixed.
       if (formula.Length > 1 && (formula[0] == '+' || formula[0] == '-') && Range.NumberFormatType != global::SpreadsheetGear.NumberFormatType.Text)
       {
-        ComparisonKey parser = new ComparisonKey(((CalcEngine)WorkbookSet).GetLocale(), new EvalState(formula));
+        FormatCursor parser = new FormatCursor(((CalcEngine)WorkbookSet).GetLocale(), new CharBuffer(formula));
         double num1 = 0.0;
         int startIndex = 0;
         if (!parser.TryParseNumber(ref num1, ref startIndex, true, false))
@@ -714,7 +714,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
       return GetValidationDialog() != null;
     }
 
-    internal global::DialogBase.ValidationDialog GetValidationDialog()
+    internal global::ᜍ.ValidationDialog GetValidationDialog()
     {
       return validationDialog;
     }
@@ -726,16 +726,16 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     /// </summary>
     private void CaptureRangeState(global::SpreadsheetGear.IRange target)
     {
-      BiffSheet.RangeTarget rangeTarget = (BiffSheet.RangeTarget)target;
+      Worksheet2.RangeImpl rangeTarget = (Worksheet2.RangeImpl)target;
       bool flag;
-      if (rangeTarget.GetSheet().GetValidations().FindValidation((BiffSheet.RangeTarget)activeCell, out flag) == null)
+      if (rangeTarget.ᜡ().GetValidations().FindValidation((Worksheet2.RangeImpl)activeCell, out flag) == null)
         return;
       // Reuses the base snapshot when it already covers target, so the same cells are not captured
       // twice.
-      if (_rangeState != null && rangeTarget.IsSameRange(_rangeState.GetWorksheetRange()))
+      if (_rangeState != null && rangeTarget.IsSameRange(_rangeState.GetRange()))
         pendingState = _rangeState;
       else
-        pendingState = new BiffSheet.RangeTarget.RangeFormatter(rangeTarget, UndoFlagsToRangeStateFlags);
+        pendingState = new Worksheet2.RangeImpl.PendingChange(rangeTarget, UndoFlagsToRangeStateFlags);
     }
 
     /// <summary>
@@ -766,7 +766,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
             {
               // validationDialog stays set after the dialog closes, so HasValidationDialog reports
               // that a dialog was shown.
-              validationDialog = new global::DialogBase.ValidationDialog(validation);
+              validationDialog = new global::ᜍ.ValidationDialog(validation);
               UIManager.ShowDialog(validationDialog);
               // Results Value1 and Value6 keep the entry. Value7 and any other result leave flag
               // false and count as a rejection.
@@ -789,12 +789,12 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
               pendingState.Dispose();
             pendingState = null;
           }
-          else if (pendingState.GetWorksheetRange() != null)
+          else if (pendingState.GetRange() != null)
           {
             // Puts the captured cells back before returning false. When the snapshot was the
             // shared _rangeState, that field is cleared too, so both references are dropped
             // together.
-            pendingState.Apply();
+            pendingState.ApplyAll();
             if (pendingState == _rangeState)
               _rangeState = null;
             pendingState = null;
@@ -815,11 +815,11 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     /// </summary>
     private void ApplyRichText()
     {
-      if (((BiffSheet.RangeTarget)activeCell).GetOwner().IsSuspended())
+      if (((Worksheet2.RangeImpl)activeCell).GetOwner().HasHistory())
         return;
-      BiffSheet sheet = (BiffSheet)activeCell.Worksheet;
+      Worksheet2 sheet = (Worksheet2)activeCell.Worksheet;
       Calculation2.CellInfo cellInfo = default(Calculation2.CellInfo);
-      if (!((CellRef)sheet).TryGetCell(activeCell.Row, activeCell.Column, ref cellInfo))
+      if (!((WorksheetBase)sheet).ᜀ(activeCell.Row, activeCell.Column, ref cellInfo))
         return;
       if (GetRichText() == null || !GetRichText().HasItems())
         return;
@@ -1023,7 +1023,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
       {
         // Confirmation is asked only when merging, not unmerging, and only for more than one cell.
         // Any answer other than Value1 cancels.
-        if (GetFormatState().GetMergeCells() && HyperlinkLookup.GetCellCount(Range) > 1 && ShowConfirmationWithEvent("Merging cells will cause all data to be lost except for the upper-left most cell.", PanDirection.Left) != SheetState.Value1)
+        if (GetFormatState().GetMergeCells() && HyperlinkLookup.GetCellCount(Range) > 1 && ShowConfirmationWithEvent("Merging cells will cause all data to be lost except for the upper-left most cell.", ConfirmationEvent.Left) != SheetState.Value1)
           return false;
         Range.MergeCells = GetFormatState().GetMergeCells();
       }
@@ -1079,7 +1079,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     {
       GetBorderState().ApplyBorders(Range.Borders);
       BorderSelection edges = GetBorderState().GetEdges();
-      if ((edges & BorderSelection.Outline) != 0)
+      if ((edges & ᜣ.Outline) != 0)
       {
         global::SpreadsheetGear.IRange cells = Range.Worksheet.Cells;
         int index2 = 0;
@@ -1094,15 +1094,15 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
           int column2 = column1 + range.ColumnCount - 1;
           // For an area in rows 2–4 and columns 1–3, Top clears the bottom edge of row 1, columns
           // 1–3. Row 0 and column 0 have nothing above or to the left, so they are skipped.
-          if ((edges & BorderSelection.Top) != 0 && row1 > 0)
+          if ((edges & ᜣ.Top) != 0 && row1 > 0)
             ClearBorder(cells[row1 - 1, column1, row1 - 1, column2].Borders[global::SpreadsheetGear.BordersIndex.EdgeBottom]);
-          if ((edges & BorderSelection.Left) != 0 && column1 > 0)
+          if ((edges & ᜣ.Left) != 0 && column1 > 0)
             ClearBorder(cells[row1, column1 - 1, row2, column1 - 1].Borders[global::SpreadsheetGear.BordersIndex.EdgeRight]);
           // 16383 and 1048575 are the last zero-based column and row, with no neighbour beyond
           // them.
-          if ((edges & BorderSelection.Right) != 0 && column2 < 16383)
+          if ((edges & ᜣ.Right) != 0 && column2 < 16383)
             ClearBorder(cells[row1, column2 + 1, row2, column2 + 1].Borders[global::SpreadsheetGear.BordersIndex.EdgeLeft]);
-          if ((edges & BorderSelection.Bottom) != 0 && row2 < 1048575)
+          if ((edges & ᜣ.Bottom) != 0 && row2 < 1048575)
             ClearBorder(cells[row2 + 1, column1, row2 + 1, column2].Borders[global::SpreadsheetGear.BordersIndex.EdgeTop]);
         }
       }
@@ -1629,7 +1629,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     {
       // Mixed validation in the selection needs confirmation; any answer other than Value1 cancels
       // before ApplyTo runs.
-      if (!Range.ValidationDefined && ShowConfirmationWithEvent("The selection contains more than one type of validation.\r\n\r\nAll validation will be replaced.", PanDirection.Left) != SheetState.Value1)
+      if (!Range.ValidationDefined && ShowConfirmationWithEvent("The selection contains more than one type of validation.\r\n\r\nAll validation will be replaced.", ConfirmationEvent.Left) != SheetState.Value1)
         return false;
       GetValidationState().ApplyTo(Range);
       return true;
@@ -1666,7 +1666,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
 
     protected override bool Execute()
     {
-      Sheet().SetControlEvents(false);
+      Sheet().ᜃ(false);
       controlFormat.ListIndex = listIndex;
       return true;
     }

@@ -144,7 +144,7 @@ class CellEditor : CellEditorBase
 	{
 		// Nothing happens when the session already matches the incoming state, which stops echo
 		// loops between the editors.
-		if (!Session.State.Matches(state))
+		if (!Session.State.ᜃ(state))
 		{
 			Session.SetState(state);
 
@@ -276,7 +276,7 @@ class CellEditor : CellEditorBase
 				IRange range = context.ActiveCell.MergeArea;
 				WorksheetPane pane = sheetOwner.SheetView.GetPane(range.Row, range.Column, ListKind.Value2, true);
 				CellLayout maxRect = pane.GetVisibleRange();
-				CellRange rectInterior = HyperlinkLookup.ToCellRange(range);
+				Range2 rectInterior = HyperlinkLookup.ToCellRange(range);
 				
 				// Only the top-left cell of the range is tested; if it lies outside the visible
 				// pane, the editor collapses to zero size.
@@ -410,7 +410,7 @@ class CellEditor : CellEditorBase
 					{
 						// Unwrapped text starting above the cell extends the range upward to the
 						// row under the text's top, and the offset is rebased onto the new top.
-						ShapeKey topKey = maxRect.HitTest(left, textTopInView);
+						Cell topKey = maxRect.HitTest(left, textTopInView);
 						rectInterior.SetTopRow(topKey.Row);
 						CellBounds newBounds = maxRect.Intersect(rectInterior, true);
 						int shift = top - newBounds.Top;
@@ -425,7 +425,7 @@ class CellEditor : CellEditorBase
 				int neededBottom = top + textTop + preferredHeight;
 				if (bottom < neededBottom)
 				{
-					ShapeKey bottomKey = maxRect.HitTest(left, neededBottom);
+					Cell bottomKey = maxRect.HitTest(left, neededBottom);
 					rectInterior.SetBottomRow(bottomKey.Row);
 					CellBounds newBounds = maxRect.Intersect(rectInterior, true);
 					top = newBounds.Top;
@@ -446,8 +446,8 @@ class CellEditor : CellEditorBase
 							int textRightInView = objWidth + halfWidth;
 							if (left > textLeftInView || right < textRightInView)
 							{
-								ShapeKey leftKey = maxRect.HitTest(textLeftInView, top);
-								ShapeKey rightKey = maxRect.HitTest(textRightInView, top);
+								Cell leftKey = maxRect.HitTest(textLeftInView, top);
+								Cell rightKey = maxRect.HitTest(textRightInView, top);
 								rectInterior.SetLeftColumn(leftKey.Column);
 								rectInterior.SetRightColumn(rightKey.Column);
 								CellBounds newBounds = maxRect.Intersect(rectInterior, true);
@@ -480,7 +480,7 @@ class CellEditor : CellEditorBase
 							int textRightInView = left + preferredWidth;
 							if (right < textRightInView)
 							{
-								ShapeKey rightKey = maxRect.HitTest(textRightInView, top);
+								Cell rightKey = maxRect.HitTest(textRightInView, top);
 								rectInterior.SetRightColumn(rightKey.Column);
 								CellBounds newBounds = maxRect.Intersect(rectInterior, true);
 								left = newBounds.Left;

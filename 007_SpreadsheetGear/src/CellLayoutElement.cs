@@ -56,7 +56,7 @@ internal class CellLayoutElement : UIElement.RendererBase.SurfaceElement
 		internal bool RefreshRange(LayoutContext context)
 		{
 			CellLayout layout = this.Layout();
-			SheetLayer layer = context.Layer();
+			CellCache layer = context.Layer();
 			bool changed = context.IsFullRefresh();
 			if (!changed)
 			{
@@ -87,7 +87,7 @@ internal class CellLayoutElement : UIElement.RendererBase.SurfaceElement
 		internal bool RefreshIntersecting(LayoutContext context)
 		{
 			CellLayout layout = this.Layout();
-			SheetLayer layer = context.Layer();
+			CellCache layer = context.Layer();
 			CellSpanList spans = layer.DirtySpans();
 			bool result = false;
 			for (int i = 0; i < base.Count; i++)

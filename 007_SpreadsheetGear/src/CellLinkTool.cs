@@ -22,13 +22,13 @@ internal abstract class CellLinkTool : SheetToolBase {
     internal override StateCommand ResolveHitType(InputEventArgs A_0) {
         if (this.GetHyperlinkSet().ᜀ(A_0.ᜅ(), 
                 A_0.ᜆ())) {
-            return StateCommand.ᜑ;
+            return ChangeKind.ᜑ;
         }
         if (this.GetCellLinks().ᜂ(A_0.ᜅ(), 
                 A_0.ᜆ())) {
-            return StateCommand.ᜐ;
+            return ChangeKind.ᜐ;
         }
-        return StateCommand.Stop;
+        return ChangeKind.Stop;
     }
 
     internal override bool IsApplicable(InputEventArgs A_0) {

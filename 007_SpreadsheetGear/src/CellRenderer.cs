@@ -67,7 +67,7 @@ internal class CellRenderer : UIElement.RendererBase
 		return this.GetWorksheet().GetWindow();
 	}
 
-	internal CellBounds GetCellRange(CellRange range, bool expand)
+	internal CellBounds GetCellRange(Range2 range, bool expand)
 	{
 		CellBounds bounds = this.GetSheetInfo().GetPixelBounds(range, false);
 		// Only outlines are inflated for wide selection: 5 pixels on each side, so a
@@ -117,11 +117,11 @@ internal class CellRenderer : UIElement.RendererBase
 		// The loop counts with the group's count, not the span list's count, so both must agree.
 		for (int index = 0; index < ranges.GetCount(); index++)
 		{
-			CellRange range = spans.GetAt(index);
+			Range2 range = spans.GetAt(index);
 			CellBounds bounds = this.GetCellRange(range, outline);
 			if (outline)
 			{
-				renderer.DrawBoundedEdge(bounds, renderer.GetEdgePen(BorderEdge.Value4));
+				renderer.DrawBoundedEdge(bounds, renderer.GetEdgePen(BorderSide.Value4));
 				continue;
 			}
 			renderer.DrawCellBorders(bounds, renderer.GetRoleBrush(ValueKind.Option9), renderer.GetRoleBrush(ValueKind.Option10));
@@ -144,7 +144,7 @@ internal class CellRenderer : UIElement.RendererBase
 		// Spans are merged into one region set so overlapping ranges are tinted once rather than
 		// darkened twice.
 		CellSpanList spans = ranges.GetSpans();
-		CellRange activeRange = ranges.GetActiveRange();
+		Range2 activeRange = ranges.GetActiveRange();
 		bool hasSelectionPane = this.GetWorksheet().HasSelectionPane();
 		int count = spans.Count();
 		this.regions.Clear();
@@ -167,7 +167,7 @@ internal class CellRenderer : UIElement.RendererBase
 			ChartItem brush;
 			while (enumerator.MoveNext())
 			{
-				CellRange range;
+				Range2 range;
 				enumerator.GetCurrent(out range);
 				CellBounds bounds = this.GetCellRange(range, false);
 				if (!bounds.IsEmpty())

@@ -6,13 +6,13 @@ using System;
 /// </summary>
 internal class CellSpanList
 {
-	private CellRange[] items;
+	private Range2[] items;
 
 	private int count;
 
 	internal CellSpanList(int capacity)
 	{
-		this.items = new CellRange[capacity];
+		this.items = new Range2[capacity];
 	}
 
 	internal void Reset(int capacity)
@@ -21,12 +21,12 @@ internal class CellSpanList
 		this.count = 0;
 	}
 
-	internal CellRange Add(CellRange range)
+	internal Range2 Add(Range2 range)
 	{
 		return this.Add(range.FirstRow(), range.FirstColumn(), range.LastRow(), range.LastColumn());
 	}
 
-	internal CellRange Add(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal Range2 Add(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		// Count is bumped before the capacity check, so the slot at the old count is the one
 		// written.
@@ -40,7 +40,7 @@ internal class CellSpanList
 		return this.SetAt(index, firstRow, firstColumn, lastRow, lastColumn);
 	}
 
-	internal CellRange Insert(int index, CellRange range)
+	internal Range2 Insert(int index, Range2 range)
 	{
 		return this.SetAt(index, range.FirstRow(), range.FirstColumn(), range.LastRow(), range.LastColumn());
 	}
@@ -49,16 +49,16 @@ internal class CellSpanList
 	/// The existing object at the index is overwritten in place, so a pooled slot must already hold
 	/// a range; Normalize runs after every write.
 	/// </summary>
-	internal CellRange SetAt(int index, int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal Range2 SetAt(int index, int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		CellRange range = this[index];
-		range.Set(firstRow, firstColumn, lastRow, lastColumn);
+		Range2 range = this[index];
+		range.SetBounds(firstRow, firstColumn, lastRow, lastColumn);
 		range.Normalize();
 		this.items[index] = range;
 		return range;
 	}
 
-	internal CellRange this[int index]
+	internal Range2 this[int index]
 	{
 		get
 		{
@@ -90,7 +90,7 @@ internal class CellSpanList
 		return false;
 	}
 
-	internal bool Contains(CellRange range)
+	internal bool Contains(Range2 range)
 	{
 		for (int i = 0; i < this.count; i++)
 		{
@@ -137,12 +137,12 @@ internal class CellSpanList
 		return this.count == 1 && this.First().IsEntireRows() && this.First().IsEntireColumns();
 	}
 
-	internal CellRange First()
+	internal Range2 First()
 	{
 		return this[0];
 	}
 
-	internal CellRange Last()
+	internal Range2 Last()
 	{
 		return this[this.count - 1];
 	}
@@ -159,7 +159,7 @@ internal class CellSpanList
 		this.Reset(other.count);
 		for (int i = 0; i < other.count; i++)
 		{
-			CellRange range = other.items[i];
+			Range2 range = other.items[i];
 			this.Add(range.FirstRow(), range.FirstColumn(), range.LastRow(), range.LastColumn());
 		}
 	}
@@ -173,7 +173,7 @@ internal class CellSpanList
 	{
 		if (capacity > this.items.Length)
 		{
-			CellRange[] array = new CellRange[Math.Max(capacity, this.items.Length * 2)];
+			Range2[] array = new Range2[Math.Max(capacity, this.items.Length * 2)];
 			ArrayHelper.Copy(this.items, array, this.items.Length);
 			this.items = array;
 		}

@@ -468,7 +468,7 @@ class CellTextRenderer
             // empty prefix yields just "...".
             const int suffix_length = 3; //  "..."
             int length_total = length + suffix_length;
-            EvalState builder = new EvalState(length_total);
+            CharBuffer builder = new CharBuffer(length_total);
             builder.ᜁ(s, 0, length);
             builder.ifs();
             builder.ᜀ('.', suffix_length);

@@ -82,7 +82,7 @@ internal class ChartElementLayout
 			height = other.height;
 		}
 
-		internal void ReadFrom(BiffWriter reader)
+		internal void ReadFrom(RecordWriter reader)
 		{
 			xMode = (CoordinateMode)reader.ᜠ();
 			yMode = (CoordinateMode)reader.ᜠ();
@@ -92,11 +92,11 @@ internal class ChartElementLayout
 			height = reader.gvl();
 		}
 
-		internal void WriteTo(BiffWriter writer)
+		internal void WriteTo(RecordWriter writer)
 		{
 			writer.ᜀ(PosRecordTag);
-			writer.gvh((int)xMode);
-			writer.gvh((int)yMode);
+			writer.WriteUInt16((int)xMode);
+			writer.WriteUInt16((int)yMode);
 			writer.gvf(x);
 			writer.gvf(y);
 			writer.gvf(width);
@@ -107,7 +107,7 @@ internal class ChartElementLayout
 		/// <summary>
 		/// The compact form carries no modes, so both are set to ᜂ.
 		/// </summary>
-		internal void ReadValues(BiffWriter reader)
+		internal void ReadValues(RecordWriter reader)
 		{
 			xMode = CoordinateMode.ᜂ;
 			yMode = CoordinateMode.ᜂ;
@@ -117,7 +117,7 @@ internal class ChartElementLayout
 			height = reader.gvl();
 		}
 
-		internal void WriteValues(BiffWriter writer)
+		internal void WriteValues(RecordWriter writer)
 		{
 			writer.gvf(x);
 			writer.gvf(y);
@@ -131,7 +131,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	private const BiffWriter.RecordTag PosRecordTag = (BiffWriter.RecordTag)4175;
+	private const RecordWriter.RecordTag PosRecordTag = (RecordWriter.RecordTag)4175;
 
 	private IChartLayoutHost host;
 
@@ -661,17 +661,17 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadOwnRecord(BiffWriter reader)
+	internal void ReadOwnRecord(RecordWriter reader)
 	{
 		OwnCache().ReadFrom(reader);
 	}
 
-	internal void ReadRecordValues(BiffWriter reader)
+	internal void ReadRecordValues(RecordWriter reader)
 	{
 		OwnCache().ReadValues(reader);
 	}
 
-	internal void WriteCachedValues(BiffWriter writer)
+	internal void WriteCachedValues(RecordWriter writer)
 	{
 		if (HasOwnLayoutCache())
 		{
@@ -683,7 +683,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadAltRecord(BiffWriter reader)
+	internal void ReadAltRecord(RecordWriter reader)
 	{
 		AltCache().ReadValues(reader);
 	}
@@ -692,7 +692,7 @@ internal class ChartElementLayout
 	/// A cached record read from the file takes priority over values computed from the current
 	/// layout.
 	/// </summary>
-	internal void WriteLayoutOrCache(BiffWriter writer, bool empty)
+	internal void WriteLayoutOrCache(RecordWriter writer, bool empty)
 	{
 		if (HasAltLayoutCache())
 		{
@@ -700,7 +700,7 @@ internal class ChartElementLayout
 		}
 		else if (empty)
 		{
-			writer.gvi(16);
+			writer.WriteZeros(16);
 		}
 		else
 		{
@@ -708,7 +708,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteManualLayoutRecord(BiffWriter writer, bool empty)
+	internal void WriteManualLayoutRecord(RecordWriter writer, bool empty)
 	{
 		if (HasOwnLayoutCache())
 		{
@@ -726,7 +726,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteInnerLayoutRecord(BiffWriter writer, bool withValues)
+	internal void WriteInnerLayoutRecord(RecordWriter writer, bool withValues)
 	{
 		if (HasOwnLayoutCache())
 		{
@@ -742,12 +742,12 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void ReadAltValues(BiffWriter reader)
+	internal void ReadAltValues(RecordWriter reader)
 	{
 		AltCache().ReadValues(reader);
 	}
 
-	internal void WriteCompactLayoutRecord(BiffWriter writer, bool withValues)
+	internal void WriteCompactLayoutRecord(RecordWriter writer, bool withValues)
 	{
 		if (HasAltLayoutCache())
 		{
@@ -761,11 +761,11 @@ internal class ChartElementLayout
 		{
 			writer.gvf(-55);
 			writer.gvf(-79);
-			writer.gvi(8);
+			writer.WriteZeros(8);
 		}
 	}
 
-	internal void WriteInnerTargetRecord(BiffWriter writer, bool withValues)
+	internal void WriteInnerTargetRecord(RecordWriter writer, bool withValues)
 	{
 		if (HasOwnLayoutCache())
 		{
@@ -781,25 +781,25 @@ internal class ChartElementLayout
 		}
 	}
 
-	private void WritePosRecord(BiffWriter writer, CoordinateMode positionMode, CoordinateMode sizeMode, BoundsMode positionBounds, BoundsMode sizeBounds, bool skipAutoPosition, bool skipAutoSize)
+	private void WritePosRecord(RecordWriter writer, CoordinateMode positionMode, CoordinateMode sizeMode, BoundsMode positionBounds, BoundsMode sizeBounds, bool skipAutoPosition, bool skipAutoSize)
 	{
 		writer.ᜀ(PosRecordTag);
-		writer.gvh((int)positionMode);
-		writer.gvh((int)sizeMode);
+		writer.WriteUInt16((int)positionMode);
+		writer.WriteUInt16((int)sizeMode);
 		WriteValues(writer, positionBounds, sizeBounds, skipAutoPosition, skipAutoSize, checkHost: true);
 		writer.ᜊ();
 	}
 
-	private static void WriteEmptyPosRecord(BiffWriter writer, CoordinateMode positionMode, CoordinateMode sizeMode)
+	private static void WriteEmptyPosRecord(RecordWriter writer, CoordinateMode positionMode, CoordinateMode sizeMode)
 	{
 		writer.ᜀ(PosRecordTag);
-		writer.gvh((int)positionMode);
-		writer.gvh((int)sizeMode);
-		writer.gvi(16);
+		writer.WriteUInt16((int)positionMode);
+		writer.WriteUInt16((int)sizeMode);
+		writer.WriteZeros(16);
 		writer.ᜊ();
 	}
 
-	private void WriteDefaultValues(BiffWriter writer)
+	private void WriteDefaultValues(RecordWriter writer)
 	{
 		WriteValues(writer, BoundsMode.ᜂ, BoundsMode.ᜂ, skipAutoPosition: false, skipAutoSize: false, checkHost: false);
 	}
@@ -808,7 +808,7 @@ internal class ChartElementLayout
 	/// Converts the fractions to the integers of a binary position record. Whatever branches run,
 	/// exactly four values are written, so the record length never changes.
 	/// </summary>
-	private void WriteValues(BiffWriter writer, BoundsMode positionBounds, BoundsMode sizeBounds, bool skipAutoPosition, bool skipAutoSize, bool checkHost)
+	private void WriteValues(RecordWriter writer, BoundsMode positionBounds, BoundsMode sizeBounds, bool skipAutoPosition, bool skipAutoSize, bool checkHost)
 	{
 		int xValue = 0;
 		int yValue = 0;
@@ -889,7 +889,7 @@ internal class ChartElementLayout
 	/// <summary>
 	/// A fully automatic layout writes no layout element.
 	/// </summary>
-	internal void WriteLayoutElement(XmlWriter writer)
+	internal void WriteLayoutElement(PartWriter writer)
 	{
 		ApplyLayoutCache();
 		if (!IsAutoLayout())
@@ -900,7 +900,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	internal void WriteOverlayAttribute(XmlWriter writer)
+	internal void WriteOverlayAttribute(PartWriter writer)
 	{
 		writer.ᜁ("c", "overlay", !OverlayFlag());
 	}
@@ -975,7 +975,7 @@ internal class ChartElementLayout
 		target.ClampToChart();
 	}
 
-	private void WriteManualLayout(XmlWriter writer)
+	private void WriteManualLayout(PartWriter writer)
 	{
 		// An inner target writes the inner layout's values, but the auto flags come from this
 		// layout.
@@ -1018,7 +1018,7 @@ internal class ChartElementLayout
 		return result;
 	}
 
-	private void WriteLayoutMode(XmlWriter writer, Choice mode, string elementName)
+	private void WriteLayoutMode(PartWriter writer, Choice mode, string elementName)
 	{
 		// Factor is the default when read, so only edge is written.
 		if (mode != Choice.Option1)
@@ -1047,7 +1047,7 @@ internal class ChartElementLayout
 		return result;
 	}
 
-	private void WriteLayoutTarget(XmlWriter writer, LayoutTargetMode target)
+	private void WriteLayoutTarget(PartWriter writer, LayoutTargetMode target)
 	{
 		if (target != LayoutTargetMode.ᜁ)
 		{

@@ -247,20 +247,20 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         bubble.Smooth = smooth;
         marker.SetSymbolAndSize(symbol);
     }
-    internal void ReadFormatIndex(BiffWriter reader) {
+    internal void ReadFormatIndex(RecordWriter reader) {
         formatIndex = reader.ᜠ();
     }
-    internal void ReadPlacement(BiffWriter reader) {
+    internal void ReadPlacement(RecordWriter reader) {
         placement = (StyleFlags)reader.ᜠ();
     }
-    internal void Write(BiffWriter writer, int position, bool useDefaultShape) {
-        writer.ᜀ((BiffWriter.RecordTag)4102);
+    internal void Write(RecordWriter writer, int position, bool useDefaultShape) {
+        writer.ᜀ((RecordWriter.RecordTag)4102);
         // Field order is plotOrder, position, seriesIndex, formatIndex. The stored placement is
         // not part of this record.
-        writer.gvh(plotOrder);
-        writer.gvh(position);
-        writer.gvh(seriesIndex);
-        writer.gvh(formatIndex);
+        writer.WriteUInt16(plotOrder);
+        writer.WriteUInt16(position);
+        writer.WriteUInt16(seriesIndex);
+        writer.WriteUInt16(formatIndex);
         writer.ᜊ();
         writer.ᜋ();
         // With useDefaultShape, Box is written but the stored shape is kept.
@@ -326,7 +326,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
     private AxisSettings Settings {
         get { return host.StyleSource; }
     }
-    private ChangeEvent Changes {
+    private EvaluationContext Changes {
         get { return this.Settings.llx(); }
     }
     private void Refresh() {
@@ -457,7 +457,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             this.Shape = shape;
             return shape;
         }
-        internal void WriteShape(XmlWriter writer) {
+        internal void WriteShape(PartWriter writer) {
             string name;
             switch (this.Shape) {
             case SpreadsheetGear.Charts.BarShape.ConeToMax:
@@ -481,11 +481,11 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             }
             writer.ᜃ("c", "shape", name);
         }
-        internal void ReadFrom(BiffWriter reader) {
-            baseKind = (ToggleKind2)reader.gvg();
-            tip = (BarTip)reader.gvg();
+        internal void ReadFrom(RecordWriter reader) {
+            baseKind = (ToggleKind2)reader.ReadByte();
+            tip = (BarTip)reader.ReadByte();
         }
-        internal void WriteTo(BiffWriter writer, bool useDefault) {
+        internal void WriteTo(RecordWriter writer, bool useDefault) {
             ToggleKind2 kind;
             BarTip tipKind;
             if (useDefault) {
@@ -495,9 +495,9 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                 kind = baseKind;
                 tipKind = tip;
             }
-            writer.ᜀ((BiffWriter.RecordTag)4191);
-            writer.gvd((byte)kind);
-            writer.gvd((byte)tipKind);
+            writer.ᜀ((RecordWriter.RecordTag)4191);
+            writer.WriteByte((byte)kind);
+            writer.WriteByte((byte)tipKind);
             writer.ᜊ();
         }
     }
@@ -714,7 +714,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             state.Reader = reader;
             state.Reader.ᜂ(new ActionHandler(state.ReadElement));
         }
-        internal void WriteMarker(XmlWriter writer, bool force) {
+        internal void WriteMarker(PartWriter writer, bool force) {
             this.Prepare();
             // The symbol is written when forced or explicit. Otherwise an automatic marker writes
             // only its formatting, if any.
@@ -780,10 +780,10 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                 writer.ᜄ();
             }
         }
-        internal void ReadFrom(BiffWriter reader) {
+        internal void ReadFrom(RecordWriter reader) {
             // Skips the 8 bytes at the start of the record. Colours are taken from the fields read
             // below instead.
-            reader.gvb(8);
+            reader.Skip(8);
             symbol = (SpreadsheetGear.Charts.MarkerStyle)reader.ᜠ();
             // Option bits: 1 is automatic, 16 is no fill and 32 is no line.
             ushort options = reader.ᜠ();
@@ -795,7 +795,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                 format.lpb();
                 // An automatic marker skips the two colour fields. Its look comes from the
                 // defaults when Option2 is resolved.
-                reader.gvb(4);
+                reader.Skip(4);
             } else {
                 pending = Scale.Option0;
                 format.ᜅ(false);
@@ -806,12 +806,12 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                 SpreadsheetGear.Color fillColor = reader.ᜟ();
                 DirectionKind lineStyle = noLine ? DirectionKind.Value5 : DirectionKind.Value0;
                 Switch fillSwitch = noFill ? Switch.Off : Switch.On;
-                ((GradientStopHelpers.PropertyTable)format).ᜀ(lineColor, lineStyle, OffsetKind.ᜀ);
+                ((GradientStopHelpers.Item)format).ᜀ(lineColor, lineStyle, OffsetKind.ᜀ);
                 format.ᜀ(fillColor, fillSwitch);
             }
             size = (short)reader.ᜡ();
         }
-        internal void WriteTo(BiffWriter writer) {
+        internal void WriteTo(RecordWriter writer) {
             this.Prepare();
             SpreadsheetGear.Color lineColor = SpreadsheetGear.SystemColors.WindowText;
             SpreadsheetGear.Color fillColor = SpreadsheetGear.SystemColors.WindowText;
@@ -826,10 +826,10 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             bool noLine = lineStyle == DirectionKind.Value5;
             int lineArgb = lineColor.ToArgb();
             int fillArgb = fillColor.ToArgb();
-            writer.ᜀ((BiffWriter.RecordTag)4105);
+            writer.ᜀ((RecordWriter.RecordTag)4105);
             writer.gvf(lineArgb);
             writer.gvf(fillArgb);
-            writer.gvh((int)symbol);
+            writer.WriteUInt16((int)symbol);
             ushort options = 0;
             if (noFill) {
                 options |= 16;
@@ -837,9 +837,9 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             if (noLine) {
                 options |= 32;
             }
-            writer.gvh(options);
-            writer.gvh(lineIndex);
-            writer.gvh(fillIndex);
+            writer.WriteUInt16(options);
+            writer.WriteUInt16(lineIndex);
+            writer.WriteUInt16(fillIndex);
             writer.gvf(size);
             writer.ᜊ();
         }
@@ -1056,18 +1056,18 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         internal void ReadExplosion(IAnchorValue reader) {
             this.Amount = reader.ᜎ();
         }
-        internal void WriteExplosion(XmlWriter writer, bool force) {
+        internal void WriteExplosion(PartWriter writer, bool force) {
             // Zero is omitted unless forced.
             if (force || this.Amount != 0) {
                 writer.ᜂ("c", "explosion", this.Amount);
             }
         }
-        internal void ReadFrom(BiffWriter reader) {
+        internal void ReadFrom(RecordWriter reader) {
             amount = reader.ᜠ();
         }
-        internal void WriteTo(BiffWriter writer) {
-            writer.ᜀ((BiffWriter.RecordTag)4107);
-            writer.gvh(amount);
+        internal void WriteTo(RecordWriter writer) {
+            writer.ᜀ((RecordWriter.RecordTag)4107);
+            writer.WriteUInt16(amount);
             writer.ᜊ();
         }
     }
@@ -1105,7 +1105,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         internal void ReadBubble3D(IAnchorValue reader) {
             this.Bubble3D = reader.ᜌ();
         }
-        internal void WriteBubble3D(XmlWriter writer) {
+        internal void WriteBubble3D(PartWriter writer) {
             if (this.Bubble3D) {
                 writer.ᜁ("c", "bubble3D", true);
             }
@@ -1113,18 +1113,18 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         internal void ReadSmooth(IAnchorValue reader) {
             this.Smooth = reader.ᜌ();
         }
-        internal void WriteSmooth(XmlWriter writer) {
+        internal void WriteSmooth(PartWriter writer) {
             // Written even when false, unlike bubble3D.
             writer.ᜁ("c", "smooth", this.Smooth);
         }
-        internal void ReadFrom(BiffWriter reader) {
+        internal void ReadFrom(RecordWriter reader) {
             flags = (BubbleFlags)reader.ᜠ();
         }
-        internal void WriteTo(BiffWriter writer) {
+        internal void WriteTo(RecordWriter writer) {
             // Flags at their reset value write no record.
             if (flags != BubbleFlags.ᜀ) {
-                writer.ᜀ((BiffWriter.RecordTag)4189);
-                writer.gvh((int)flags);
+                writer.ᜀ((RecordWriter.RecordTag)4189);
+                writer.WriteUInt16((int)flags);
                 writer.ᜊ();
             }
         }

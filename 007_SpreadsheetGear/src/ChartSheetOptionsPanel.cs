@@ -47,7 +47,7 @@ partial class ChartSheetOptionsPanel : OptionsPanelBase
 	internal override void ApplyChangesCore()
 	{
 		checkBoxHidden.Checked = sheet.Visible == SheetVisibility.Hidden;
-		colorPickerDropDownTabs.SetColorSource((ChangeEvent)Workbook, false);
+		colorPickerDropDownTabs.SetColorSource((EvaluationContext)Workbook, false);
 		colorPickerDropDownTabs.SetShowAutomatic(false);
 		colorPickerDropDownTabs.SetSelectedColor(((ISheetLayout)sheet.Tab).SelectedTab());
 	}

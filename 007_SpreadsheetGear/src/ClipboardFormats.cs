@@ -60,11 +60,11 @@ internal class ClipboardFormats {
         }
     }
 
-    internal static bool CanCutRange(IHostOperations host, SpreadsheetGear.IRange range) {
+    internal static bool CanCutRange(IPrintCommands host, SpreadsheetGear.IRange range) {
         return host != null && range != null;
     }
 
-    internal static bool CanCopyRange(IHostOperations host, SpreadsheetGear.IRange range) {
+    internal static bool CanCopyRange(IPrintCommands host, SpreadsheetGear.IRange range) {
         return host != null && range != null;
     }
 
@@ -72,13 +72,13 @@ internal class ClipboardFormats {
     /// This check has a side effect. If the host clipboard no longer holds what this process put
     /// there, the held copy is disposed, so a later paste reads from the host clipboard instead.
     /// </summary>
-    internal static bool CanPasteRange(IHostOperations host, SpreadsheetGear.IRange range) {
+    internal static bool CanPasteRange(IPrintCommands host, SpreadsheetGear.IRange range) {
         if (host == null) {
             return false;
         }
 
         if (copiedRange != null) {
-            if (host.ᜀ()) {
+            if (host.IsPrintEnabled()) {
                 object clipboardId = host.ᜀ(ClipboardIdKey);
                 // The id must be a boxed int equal to ours. A missing id or one from another
                 // process counts as foreign data.
@@ -98,25 +98,25 @@ internal class ClipboardFormats {
         return range != null;
     }
 
-    internal static void CutRange(IHostOperations host, SpreadsheetGear.IRange range) {
+    internal static void CutRange(IPrintCommands host, SpreadsheetGear.IRange range) {
         if (!CanCutRange(host, range)) {
             throw new System.InvalidOperationException("Unable to cut.");
         }
 
-        ((BiffSheet.RangeTarget)range).ᜪ();
+        ((Worksheet2.RangeImpl)range).CheckSingleArea();
         CopyToClipboard(host, range, true);
     }
 
-    internal static void CopyRange(IHostOperations host, SpreadsheetGear.IRange range) {
+    internal static void CopyRange(IPrintCommands host, SpreadsheetGear.IRange range) {
         if (!CanCopyRange(host, range)) {
             throw new System.InvalidOperationException("Unable to copy.");
         }
 
-        ((BiffSheet.RangeTarget)range).ᜪ();
+        ((Worksheet2.RangeImpl)range).CheckSingleArea();
         CopyToClipboard(host, range, false);
     }
 
-    internal static void PasteRange(IHostOperations host, SpreadsheetGear.IRange destination, SpreadsheetGear.PasteType pasteType, SpreadsheetGear.PasteOperation pasteOperation, bool skipBlanks, bool transpose) {
+    internal static void PasteRange(IPrintCommands host, SpreadsheetGear.IRange destination, SpreadsheetGear.PasteType pasteType, SpreadsheetGear.PasteOperation pasteOperation, bool skipBlanks, bool transpose) {
         if (!CanPasteRange(host, destination)) {
             throw new System.InvalidOperationException("Unable to paste.");
         }
@@ -135,28 +135,28 @@ internal class ClipboardFormats {
             SpreadsheetGear.IWorkbook workbook = workbookSet.Workbooks.OpenFromStream(stream);
             workbook.FullName = "__biff8";
             using(workbook.WorkbookSet) {
-                BiffSheet sheet = (BiffSheet)workbook.Worksheets[0];
+                Worksheet2 sheet = (Worksheet2)workbook.Worksheets[0];
                 // The scratch workbook was saved with the copied block selected, so its selection
                 // marks what was copied.
                 SpreadsheetGear.IRange selection = sheet.fkw().RangeSelection;
                 sheet.ᝆ();
-                CellRange dataRange = sheet.ᝌ();
-                CellRange selectionRange = new CellRange(selection.Row, selection.Column, selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
-                PasteFrom(selectionRange.ᜀ(dataRange) ? selection : sheet.Cells[dataRange.ᜋ(), dataRange.ᜃ(), dataRange.ᜌ(), dataRange.ᜄ()], destination, pasteType,
+                Range2 dataRange = sheet.GetUsedBounds();
+                Range2 selectionRange = new Range2(selection.Row, selection.Column, selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
+                PasteFrom(selectionRange.ᜀ(dataRange) ? selection : sheet.Cells[dataRange.ᜋ(), dataRange.FirstColumn(), dataRange.ᜌ(), dataRange.LastColumn()], destination, pasteType,
                     pasteOperation, skipBlanks, transpose);
             }
         }
         else if (host.ᜀ(out text)) {
             // Text is placed from the top-left of the window's selection; only the worksheet is
             // taken from the destination.
-            BiffSheet.RangeTarget selection = (BiffSheet.RangeTarget)destination.Worksheet.WindowInfo.RangeSelection;
-            selection.ᜪ();
-            BiffSheet sheet = selection.fud();
+            Worksheet2.RangeImpl selection = (Worksheet2.RangeImpl)destination.Worksheet.WindowInfo.RangeSelection;
+            selection.CheckSingleArea();
+            Worksheet2 sheet = selection.GetWorksheet();
             int firstRow = selection.Row;
             int lastRow = firstRow;
             int firstColumn = selection.Column;
             int lastColumn = firstColumn;
-            BiffSheet.RangeTarget target = null;
+            Worksheet2.RangeImpl target = null;
             int row = firstRow;
             int column = firstColumn;
             int cellStart = 0;
@@ -180,7 +180,7 @@ internal class ClipboardFormats {
 
                     if (target != null) {
                         bool changed;
-                        sheet.TrySetText(row, column, text.Substring(cellStart, position - cellStart), SpreadsheetGear.ReferenceStyle.R1C1, out changed, false);
+                        sheet.ParseAndSetText(row, column, text.Substring(cellStart, position - cellStart), SpreadsheetGear.ReferenceStyle.R1C1, out changed, false);
                     }
                 }
                 else if (current != 0 && row > lastRow) {
@@ -207,12 +207,12 @@ internal class ClipboardFormats {
                     column = firstColumn;
                 }
                 else if (target == null) {
-                    if (!RangeUtil.ᜀ(firstRow, firstColumn, lastRow, lastColumn)) {
+                    if (!MetricsProvider.ᜀ(firstRow, firstColumn, lastRow, lastColumn)) {
                         throw new System.InvalidOperationException("Pasting would extend beyond worksheet bounds.");
                     }
-                    target = (BiffSheet.RangeTarget)sheet.Cells[firstRow, firstColumn, lastRow, lastColumn];
+                    target = (Worksheet2.RangeImpl)sheet.Cells[firstRow, firstColumn, lastRow, lastColumn];
                     SaveStateForPaste(target);
-                    target.fug();
+                    target.ClearValues();
                     target.Select();
                     // With empty text the target is just the first cell, and nothing is written to
                     // it.
@@ -221,7 +221,7 @@ internal class ClipboardFormats {
                     column = firstColumn;
                 }
                 else {
-                    target.ᜀ(PageState.Value1);
+                    target.RaiseChange(PageState.Value1);
                     return;
                 }
                 cellStart = position;
@@ -254,10 +254,10 @@ internal class ClipboardFormats {
             else {
                 // Areas are joined with the locale's list separator, so the whole pasted set can
                 // be selected afterwards.
-                address += ((CalcEngine)area.WorkbookSet).GetLocale().ᜃ().ToString() + area.Address;
+                address += ((CalcEngine)area.WorkbookSet).GetLocale().ListSeparator().ToString() + area.Address;
             }
             if (pasteType != SpreadsheetGear.PasteType.All || pasteOperation != SpreadsheetGear.PasteOperation.None || skipBlanks || transpose || cutSourceRange != null) {
-                ((BiffSheet.RangeTarget)source).ᜀ(area, pasteType, pasteOperation, skipBlanks, transpose, (BiffSheet.RangeTarget)cutSourceRange);
+                ((Worksheet2.RangeImpl)source).PasteFrom(area, pasteType, pasteOperation, skipBlanks, transpose, (Worksheet2.RangeImpl)cutSourceRange);
                 // A pending cut is applied to the first area only, and is then consumed.
                 cutSourceRange = null;
             }
@@ -271,7 +271,7 @@ internal class ClipboardFormats {
     }
 
     private static void SaveStateForPaste(SpreadsheetGear.IRange range) {
-        SpreadsheetGear.Commands.CommandRange.PasteSpecial pasteSpecial = PanelContext.ᜀ(range.WorkbookSet).ᜌ().ExecutingCommand as SpreadsheetGear.Commands.CommandRange.PasteSpecial;
+        SpreadsheetGear.Commands.CommandRange.PasteSpecial pasteSpecial = CommandHost.ᜀ(range.WorkbookSet).ᜌ().ExecutingCommand as SpreadsheetGear.Commands.CommandRange.PasteSpecial;
         if (pasteSpecial != null) {
             // Only a running PasteSpecial command records the range, and it must do so before the
             // cells change.
@@ -279,8 +279,8 @@ internal class ClipboardFormats {
         }
     }
 
-    private static void CopyToClipboard(IHostOperations host, SpreadsheetGear.IRange source, bool cut) {
-        BiffSheet.RangeTarget sourceTarget = (BiffSheet.RangeTarget)source;
+    private static void CopyToClipboard(IPrintCommands host, SpreadsheetGear.IRange source, bool cut) {
+        Worksheet2.RangeImpl sourceTarget = (Worksheet2.RangeImpl)source;
         SpreadsheetGear.IWorkbookSet workbookSet = SpreadsheetGear.Factory.GetWorkbookSet(source.WorkbookSet.Culture);
         workbookSet.NeverRecalc = true;
         SpreadsheetGear.IWorkbook workbook = workbookSet.Workbooks.Add();
@@ -291,10 +291,10 @@ internal class ClipboardFormats {
         int firstColumn = source.Column;
         int lastColumn = firstColumn + source.ColumnCount - 1;
         // The row span can be narrowed to rowCount rows, starting from the row that ᜈ returns.
-        if (sourceTarget.fud().ᜌ()) {
-            int rowCount = sourceTarget.fud().fks(firstRow, lastRow);
+        if (sourceTarget.GetWorksheet().ᜌ()) {
+            int rowCount = sourceTarget.GetWorksheet().CountVisibleColumns(firstRow, lastRow);
             if (rowCount != 0) {
-                firstRow = sourceTarget.fud().ᜈ(firstRow, lastRow);
+                firstRow = sourceTarget.GetWorksheet().ᜈ(firstRow, lastRow);
                 lastRow = firstRow + rowCount - 1;
             }
         }
@@ -306,28 +306,28 @@ internal class ClipboardFormats {
         }
         // The selection is saved with the workbook, and the binary paste path reads it back.
         copy.Select();
-        bool binary = host.ᜀ();
+        bool binary = host.IsPrintEnabled();
         System.IO.MemoryStream stream;
         if (binary) {
             stream = new System.IO.MemoryStream();
-            ChangeEvent workbookImpl = (ChangeEvent)workbook;
+            EvaluationContext workbookImpl = (EvaluationContext)workbook;
             // The flag is set only during the save and is reset even if the save throws.
-            workbookImpl.fcp = true;
+            workbookImpl.WriteBiffInClipboard = true;
             try {
                 workbook.SaveToStream(stream, SpreadsheetGear.FileFormat.Excel8);
             }
             finally {
-                workbookImpl.fcp = false;
+                workbookImpl.WriteBiffInClipboard = false;
             }
         }
         else {
             stream = null;
         }
         // The text is captured before a cut clears the source.
-        string text = ((BiffSheet.RangeTarget)source).ᜦ();
+        string text = ((Worksheet2.RangeImpl)source).ᜦ();
         if (cut) {
             source.Clear();
-            ((BiffSheet.RangeTarget)source).ᜥ();
+            ((Worksheet2.RangeImpl)source).ᜥ();
             // Clearing first also resets cutSourceRange, so the new cut source is assigned after
             // it.
             ClearClipboardState();
@@ -336,7 +336,7 @@ internal class ClipboardFormats {
         else {
             ClearClipboardState();
         }
-        host.ᜀ(stream, text, ProcessId);
+        host.WritePrintSetting(stream, text, ProcessId);
         copiedRange = copy;
         // The text is kept only when there is no binary format, the one case where CanPasteRange
         // compares it.

@@ -1,21 +1,21 @@
-internal class ClipboardHost : IHostOperations
+internal class ClipboardHost : IPrintCommands
 {
-	bool IHostOperations.AllowExportUrlPropertySet
+	bool IPrintCommands.AllowExportUrlPropertySet
 	{
 		get { return true; }
 	}
 
-	SpreadsheetGear.Commands.Command IHostOperations.Create(SpreadsheetGear.ISheet sheet, SpreadsheetGear.Printing.PrintWhat printWhat, bool printExactSheetScale, bool suppressAutoPageBreaks)
+	SpreadsheetGear.Commands.Command IPrintCommands.Create(SpreadsheetGear.ISheet sheet, SpreadsheetGear.Printing.PrintWhat printWhat, bool printExactSheetScale, bool suppressAutoPageBreaks)
 	{
 		return new SpreadsheetGear.Windows.Forms.CommandPrint(sheet, printWhat, printExactSheetScale, suppressAutoPageBreaks);
 	}
 
-	SpreadsheetGear.Commands.Command IHostOperations.Create(System.Collections.Generic.ICollection<SpreadsheetGear.IPrintable> printables, bool printExactScale, bool suppressAutoPageBreaks)
+	SpreadsheetGear.Commands.Command IPrintCommands.Create(System.Collections.Generic.ICollection<SpreadsheetGear.IPrintable> printables, bool printExactScale, bool suppressAutoPageBreaks)
 	{
 		return new SpreadsheetGear.Windows.Forms.CommandPrint(printables, printExactScale, suppressAutoPageBreaks);
 	}
 
-	object IHostOperations.GetData(string format)
+	object IPrintCommands.GetData(string format)
 	{
 		return System.Windows.Forms.Clipboard.GetData(format);
 	}
@@ -23,7 +23,7 @@ internal class ClipboardHost : IHostOperations
 	/// <summary>
 	/// On false, text is null; only text formats count.
 	/// </summary>
-	bool IHostOperations.GetText(out string text)
+	bool IPrintCommands.GetText(out string text)
 	{
         if (System.Windows.Forms.Clipboard.ContainsText())
         {
@@ -41,7 +41,7 @@ internal class ClipboardHost : IHostOperations
 	/// plainText must not be null, since its Length is read. Empty text adds no text format to the
 	/// clipboard.
 	/// </summary>
-	void IHostOperations.SetData(object data, string plainText, int rowCount)
+	void IPrintCommands.SetData(object data, string plainText, int rowCount)
 	{
         System.Windows.Forms.DataObject clipholder = new System.Windows.Forms.DataObject();
         clipholder.SetData(ClipboardFormats.UriList, data);

@@ -94,7 +94,7 @@ internal class Validator
 	{
 		IAutoFilter autoFilter = this.GetAutoFilter();
 		// Returns null when the worksheet has no autofilter.
-		return autoFilter != null ? ((BiffSheet.SharedFormula)autoFilter).GetFilterRange() : null;
+		return autoFilter != null ? ((Worksheet2.SharedFormula)autoFilter).GetFilterRange() : null;
 	}
 
 	internal bool HasAutoFilter
@@ -192,7 +192,7 @@ internal class Validator
 		}
 	}
 
-	internal IHostOperations GetSheetPermissions()
+	internal IPrintCommands GetSheetPermissions()
 	{
 		return this.CommandContext.HostOperations;
 	}
@@ -602,7 +602,7 @@ internal class Validator
 					_areaIsRows = _selection.IsEntireRows;
 					// True only when the selection is both entire rows and entire columns.
 					_areaIsTotal = _areaIsCols && _areaIsRows;
-					((BiffSheet.RangeTarget)_selection).GetSpans(out _spansRows, out _spansColumns);
+					((Worksheet2.RangeImpl)_selection).GetSpans(out _spansRows, out _spansColumns);
 				}
 				else
 				{

@@ -5,11 +5,11 @@ internal partial class BondFunctions
 {
 	internal sealed partial class CompareFormula : SingleArgFormula
 	{
-		internal override int Compare(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override int Compare(ref CalculationEngine.EvalState builder)
 		{
 			// The caller's frame is saved and restored around the operand's evaluation, so a
 			// nested evaluation cannot leave its stack contents behind for the enclosing formula.
-			FormulaDecoder.ReferenceBuilder.ContextFrame savedFrame = builder.Frame;
+			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
 			builder.Frame.Reset();
 			Operand.Apply(ref builder);
 			double value = builder.Frame.ReadNumber(ref builder);
@@ -27,18 +27,18 @@ internal partial class BondFunctions
 			return 1;
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			FormulaDecoder.ReferenceBuilder.ContextFrame savedFrame = builder.Frame;
+			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
 			builder.Frame.Reset();
 			Operand.Apply(ref builder);
 			builder.Frame.ReadResult(ref builder, ref retval);
 			builder.Frame = savedFrame;
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
-			FormulaDecoder.ReferenceBuilder.ContextFrame savedFrame = builder.Frame;
+			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
 			builder.Frame.Reset();
 			Operand.Apply(ref builder);
 			double result = builder.Frame.ReadNumber(ref builder);
@@ -46,9 +46,9 @@ internal partial class BondFunctions
 			return result;
 		}
 
-		internal override void Accumulate(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Accumulate(ref CalculationEngine.EvalState builder)
 		{
-			FormulaDecoder.ReferenceBuilder.ContextFrame savedFrame = builder.Frame;
+			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
 			// Only acts once the current slot reports its state is ready. Otherwise the slot stays
 			// untouched and the frame is not reset.
 			ArgumentRange range = builder.CurrentSlot();
@@ -57,21 +57,21 @@ internal partial class BondFunctions
 				builder.Frame.Reset();
 				builder.DropSlot();
 				range.WriteResult(ref builder);
-				((ResultSink)range).SetNumber(builder.Frame.ReadNumber(ref builder));
+				((NumericResult)range).SetNumber(builder.Frame.ReadNumber(ref builder));
 				builder.Frame = savedFrame;
 			}
 		}
 
-		internal override void Apply(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
 			Operand.Apply(ref builder);
 		}
 
-		internal override ArgumentDescriptor Bind(FormulaBinder binder)
+		internal override Expression Bind(FormulaBinder binder)
 		{
 			// When binding leaves the operand unchanged, this same instance is reused. A new node
 			// is built and interned only when the operand actually changed.
-			ArgumentDescriptor bound = Operand.Bind(binder);
+			Expression bound = Operand.Bind(binder);
 			if ((object)bound == Operand)
 			{
 				return this;
@@ -79,7 +79,7 @@ internal partial class BondFunctions
 			return binder.Intern(new CompareFormula(Definition(), bound));
 		}
 
-		protected override ArgumentDescriptor Resolve(ref FormulaDecoder.ParseState state, ArgumentContext.FunctionDef definition)
+		protected override Expression Resolve(ref CalculationEngine.CellRefContext state, ArgumentContext.CriteriaOperator definition)
 		{
 			return this;
 		}
@@ -91,12 +91,12 @@ internal partial class BondFunctions
 	/// </summary>
 	internal sealed class AggregateRangeFormula : FunctionBase2
 	{
-		internal AggregateRangeFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments)
+		internal AggregateRangeFormula(ArgumentContext.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, arguments, 228)
 		{
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			Arguments[0].Evaluate(ref builder, result);
 			int rows = 1;
@@ -105,7 +105,7 @@ internal partial class BondFunctions
 			// A 1x1 first argument is normalized as a single value. Larger ones keep their row and
 			// column layout.
 			result.Normalize(ref builder, rows == 1 && columns == 1);
-			if (!builder.IsOk())
+			if (!builder.HasNoError())
 			{
 				return;
 			}
@@ -116,39 +116,39 @@ internal partial class BondFunctions
 			ArgumentRange operand = builder.CurrentSlot();
 			// The loop stops as soon as any argument sets an error, so later arguments are never
 			// evaluated.
-			for (int i = 1; i < ArgumentCount() && builder.IsOk(); i++)
+			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
 			{
 				Arguments[i].Evaluate(ref builder, operand);
 				CollectValues(ref builder, values, operand);
 			}
 			builder.PopSlot();
-			((ResultSink)result).SetArray(ref builder, values.ToValues());
+			((NumericResult)result).SetArray(ref builder, values.ToValues());
 		}
 
-		internal override void EvaluateArray(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void EvaluateArray(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			Arguments[0].EvaluateArray(ref builder, result);
 			int rows = 1;
 			int columns = 1;
 			result.GetSize(ref rows, ref columns);
 			result.Normalize(ref builder, rows == 1 && columns == 1);
-			if (!builder.IsOk())
+			if (!builder.HasNoError())
 			{
 				return;
 			}
 			RangeShape values = result.CreateShape();
 			builder.PushSlot();
 			ArgumentRange operand = builder.CurrentSlot();
-			for (int i = 1; i < ArgumentCount() && builder.IsOk(); i++)
+			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
 			{
 				Arguments[i].EvaluateArray(ref builder, operand);
 				CollectValues(ref builder, values, operand);
 			}
 			builder.PopSlot();
-			((ResultSink)result).SetArray(ref builder, values.ToValues());
+			((NumericResult)result).SetArray(ref builder, values.ToValues());
 		}
 
-		internal override void Accumulate(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Accumulate(ref CalculationEngine.EvalState builder)
 		{
 			if (!TryPrepare(ref builder, true))
 			{
@@ -159,25 +159,25 @@ internal partial class BondFunctions
 			int columns = 1;
 			range.GetSize(ref rows, ref columns);
 			range.Normalize(ref builder, rows == 1 && columns == 1);
-			if (!builder.IsOk())
+			if (!builder.HasNoError())
 			{
 				return;
 			}
 			RangeShape values = range.CreateShape();
-			for (int i = 1; i < ArgumentCount() && builder.IsOk(); i++)
+			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
 			{
 				// In accumulate mode the later arguments are already in consecutive slots after
 				// the current one, at offsets 1 through ArgumentCount()-1.
 				CollectValues(ref builder, values, builder.Slots()[builder.SlotIndex() + i]);
 			}
-			((ResultSink)range).SetArray(ref builder, values.ToValues());
+			((NumericResult)range).SetArray(ref builder, values.ToValues());
 		}
 
 		/// <summary>
 		/// Merges one argument into the running shape. Any size mismatch gives a Value error, for
 		/// example a 2x3 range against a 3x2 range.
 		/// </summary>
-		private static void CollectValues(ref FormulaDecoder.ReferenceBuilder builder, RangeShape values, ArgumentRange source)
+		private static void CollectValues(ref CalculationEngine.EvalState builder, RangeShape values, ArgumentRange source)
 		{
 			int rows = 1;
 			int columns = 1;
@@ -241,12 +241,12 @@ internal partial class BondFunctions
 	/// </summary>
 	internal sealed class SumSquaresFormula : ArrayFormula
 	{
-		internal SumSquaresFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments)
+		internal SumSquaresFormula(ArgumentContext.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, arguments, 321)
 		{
 		}
 
-		internal override void AddValues(ref FormulaDecoder.ReferenceBuilder builder, double[] values, int start, int count)
+		internal override void AddValues(ref CalculationEngine.EvalState builder, double[] values, int start, int count)
 		{
 			// The running total lives in the shared accumulator, so each batch adds to whatever
 			// earlier arguments have already contributed.
@@ -259,7 +259,7 @@ internal partial class BondFunctions
 			builder.Accumulator.Total = total;
 		}
 
-		internal override void AddRefValues(ref FormulaDecoder.ReferenceBuilder builder, BiffSheet.CellResult[] values, int start, int count)
+		internal override void AddRefValues(ref CalculationEngine.EvalState builder, Worksheet2.ValueSink[] values, int start, int count)
 		{
 			double total = builder.Accumulator.Total;
 			for (int i = 0; i < count; i++)
@@ -270,50 +270,50 @@ internal partial class BondFunctions
 			builder.Accumulator.Total = total;
 		}
 
-		internal override void AddValue(ref FormulaDecoder.ReferenceBuilder builder, double value)
+		internal override void AddValue(ref CalculationEngine.EvalState builder, double value)
 		{
 			builder.Accumulator.Total += value * value;
 		}
 
-		internal override void Reset(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Reset(ref CalculationEngine.EvalState builder)
 		{
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			EvaluateWith(ref builder, false);
-			((ResultSink)result).SetNumber(builder.NumberResult);
+			((NumericResult)result).SetNumber(builder.NumberResult);
 		}
 
-		internal override void EvaluateArray(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void EvaluateArray(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			EvaluateWith(ref builder, true);
-			((ResultSink)result).SetNumber(builder.NumberResult);
+			((NumericResult)result).SetNumber(builder.NumberResult);
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			EvaluateWith(ref builder, false);
 			retval.SetFromNumberResult(ref builder);
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
 			EvaluateWith(ref builder, false);
 			return builder.NumberResult;
 		}
 
-		internal override void Accumulate(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Accumulate(ref CalculationEngine.EvalState builder)
 		{
 			// The owner, kind and total of the accumulator are saved and restored. This stops an
 			// inner aggregation from overwriting an outer one that is still in progress.
-			ArgumentDescriptor savedOwner = builder.Accumulator.Owner;
+			Expression savedOwner = builder.Accumulator.Owner;
 			FrameStack.FrameKind savedKind = builder.Accumulator.Kind;
 			double savedTotal = builder.Accumulator.Total;
 			if (TryPrepare(ref builder, true))
 			{
 				builder.Accumulator.Total = 0.0;
-				builder.Accumulator.Kind = FrameStack.FrameKind.Default;
+				builder.Accumulator.Kind = FrameStack.FrameKind.Normal;
 				builder.Accumulator.Owner = this;
 				AccumulateFrom(ref builder, 1);
 				// The total is collected into the current slot before the saved accumulator state
@@ -329,14 +329,14 @@ internal partial class BondFunctions
 		/// When requireConstSignature is true, arguments go through AccumulateArguments (array
 		/// evaluation). Otherwise each argument pushes its own values.
 		/// </summary>
-		private void EvaluateWith(ref FormulaDecoder.ReferenceBuilder builder, bool requireConstSignature)
+		private void EvaluateWith(ref CalculationEngine.EvalState builder, bool requireConstSignature)
 		{
-			ArgumentDescriptor savedOwner = builder.Accumulator.Owner;
+			Expression savedOwner = builder.Accumulator.Owner;
 			FrameStack.FrameKind savedKind = builder.Accumulator.Kind;
 			double savedTotal = builder.Accumulator.Total;
 			// The total starts at zero, so no arguments produce a result of 0.
 			builder.Accumulator.Total = 0.0;
-			builder.Accumulator.Kind = FrameStack.FrameKind.Default;
+			builder.Accumulator.Kind = FrameStack.FrameKind.Normal;
 			builder.Accumulator.Owner = this;
 			if (!requireConstSignature)
 			{
@@ -367,7 +367,7 @@ internal partial class BondFunctions
 	{
 		private short variant;
 
-		internal SumSquaredDifferenceFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor left, ArgumentDescriptor right, int code)
+		internal SumSquaredDifferenceFormula(ArgumentContext.CriteriaOperator definition, Expression left, Expression right, int code)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, left, right)
 		{
 			variant = (short)code;
@@ -378,32 +378,32 @@ internal partial class BondFunctions
 			return variant;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			Left.Evaluate(ref builder, result);
 			builder.PushSlot();
 			ArgumentRange right = builder.CurrentSlot();
 			Right.Evaluate(ref builder, right);
-			((ResultSink)result).SetNumber(ComputeDifference(ref builder, result, right));
+			((NumericResult)result).SetNumber(ComputeDifference(ref builder, result, right));
 			builder.PopSlot();
 		}
 
-		internal override void EvaluateArray(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void EvaluateArray(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			Left.EvaluateArray(ref builder, result);
 			builder.PushSlot();
 			ArgumentRange right = builder.CurrentSlot();
 			Right.EvaluateArray(ref builder, right);
-			((ResultSink)result).SetNumber(ComputeDifference(ref builder, result, right));
+			((NumericResult)result).SetNumber(ComputeDifference(ref builder, result, right));
 			builder.PopSlot();
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			retval.SetNumber(ref builder, EvaluateNumber(ref builder));
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
 			// Both operands get their own slots, and PopSlotPair releases the two together.
 			builder.PushSlot();
@@ -417,7 +417,7 @@ internal partial class BondFunctions
 			return result;
 		}
 
-		internal override void Accumulate(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Accumulate(ref CalculationEngine.EvalState builder)
 		{
 			// In accumulate mode the left operand is in the slot just below the current one, and
 			// the right operand is in the current slot.
@@ -426,12 +426,12 @@ internal partial class BondFunctions
 			if (left.GetState(ref builder) && right.GetState(ref builder))
 			{
 				builder.DropSlot();
-				((ResultSink)left).SetNumber(ComputeDifference(ref builder, left, right));
+				((NumericResult)left).SetNumber(ComputeDifference(ref builder, left, right));
 				builder.PopSlot();
 			}
 		}
 
-		internal override void Apply(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
 			builder.Frame.Push(EvaluateNumber(ref builder));
 		}
@@ -440,7 +440,7 @@ internal partial class BondFunctions
 		/// The ranges need only the same number of cells, not the same shape. For example, 1x6
 		/// against 2x3 is accepted, while 2x2 against 1x3 gives NA.
 		/// </summary>
-		private double ComputeDifference(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange left, ArgumentRange right)
+		private double ComputeDifference(ref CalculationEngine.EvalState builder, ArgumentRange left, ArgumentRange right)
 		{
 			int leftRows = 1;
 			int leftColumns = 1;
@@ -548,7 +548,7 @@ internal partial class BondFunctions
 
 	internal sealed class WeightedMomentFormula : QuaternaryFormula
 	{
-		internal WeightedMomentFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor first, ArgumentDescriptor second, ArgumentDescriptor third, ArgumentDescriptor fourth)
+		internal WeightedMomentFormula(ArgumentContext.CriteriaOperator definition, Expression first, Expression second, Expression third, Expression fourth)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third, fourth)
 		{
 		}
@@ -558,27 +558,27 @@ internal partial class BondFunctions
 			return 143;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
-			((ResultSink)result).SetNumber(ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder)));
+			((NumericResult)result).SetNumber(ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder)));
 		}
 
-		internal override void EvaluateAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink retval)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
 		{
-			retval.SetNumber(ComputeMoment(ref builder, builder.Slots()[index].ToNumber(ref builder), builder.Slots()[index + 1].ToNumber(ref builder), builder.Slots()[index + 2].ToNumber(ref builder), builder.Slots()[index + 3].ToNumber(ref builder)));
+			retval.SetNumber(ComputeMoment(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 2].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 3].EvaluateCriteriaDouble(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			retval.SetNumber(ref builder, ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
 			return ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder));
 		}
 
-		internal override void Apply(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
 			builder.Frame.Push(ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder)));
 		}
@@ -587,7 +587,7 @@ internal partial class BondFunctions
 		/// Sum-of-years depreciation. With cost 1000, salvage 100, life 5 and period 1, the result
 		/// is 900*5*2/(5*6) = 300.
 		/// </summary>
-		private static double ComputeMoment(ref FormulaDecoder.ReferenceBuilder builder, double cost, double salvage, double life, double period)
+		private static double ComputeMoment(ref CalculationEngine.EvalState builder, double cost, double salvage, double life, double period)
 		{
 			// Salvage must be non-negative, and period must satisfy 0 < period <= life. Any other
 			// input gives a Num error.
@@ -613,7 +613,7 @@ internal partial class BondFunctions
 
 	internal sealed class CopyReferenceFormula : SingleArgFormula
 	{
-		internal CopyReferenceFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor operand)
+		internal CopyReferenceFormula(ArgumentContext.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.TextResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -623,7 +623,7 @@ internal partial class BondFunctions
 			return 130;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			Operand.Evaluate(ref builder, result);
 			// Only the top-left element is considered. Anything that is not text, including
@@ -635,7 +635,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void EvaluateTo(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange value, ResultSink result)
+		internal override void EvaluateTo(ref CalculationEngine.EvalState builder, ArgumentRange value, NumericResult result)
 		{
 			value.Dereference(ref builder);
 			if (value.IsText())
@@ -653,7 +653,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void EvaluateArray(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void EvaluateArray(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			Operand.EvaluateArray(ref builder, result);
 			// An array operand is mapped element by element. Otherwise the operand is reduced to
@@ -672,7 +672,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void RegisterFunction(FormulaDecoder decoder)
+		internal override void RegisterFunction(CalculationEngine decoder)
 		{
 			RegisterArguments(decoder, FunctionFlags.TextResult | FunctionFlags.Standard, Operand);
 		}
@@ -680,7 +680,7 @@ internal partial class BondFunctions
 
 	internal sealed class TruncateFormula : SingleArgFormula
 	{
-		internal TruncateFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor operand)
+		internal TruncateFormula(ArgumentContext.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -690,27 +690,27 @@ internal partial class BondFunctions
 			return 17;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
-			((ResultSink)result).SetNumber(builder.Tan(Operand.EvaluateNumber(ref builder)));
+			((NumericResult)result).SetNumber(builder.Tan(Operand.EvaluateNumber(ref builder)));
 		}
 
-		internal override void EvaluateTo(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange value, ResultSink result)
+		internal override void EvaluateTo(ref CalculationEngine.EvalState builder, ArgumentRange value, NumericResult result)
 		{
 			result.SetNumber(builder.Tan(value.ToNumber(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			retval.SetNumber(ref builder, builder.Tan(Operand.EvaluateNumber(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
 			return builder.Tan(Operand.EvaluateNumber(ref builder));
 		}
 
-		internal override void Apply(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
 			builder.Frame.Push(builder.Tan(Operand.EvaluateNumber(ref builder)));
 		}
@@ -718,7 +718,7 @@ internal partial class BondFunctions
 
 	internal sealed class IntegerFormula : SingleArgFormula
 	{
-		internal IntegerFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor operand)
+		internal IntegerFormula(ArgumentContext.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -728,27 +728,27 @@ internal partial class BondFunctions
 			return 231;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
-			((ResultSink)result).SetNumber(builder.Tanh(Operand.EvaluateNumber(ref builder)));
+			((NumericResult)result).SetNumber(builder.Tanh(Operand.EvaluateNumber(ref builder)));
 		}
 
-		internal override void EvaluateTo(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange value, ResultSink result)
+		internal override void EvaluateTo(ref CalculationEngine.EvalState builder, ArgumentRange value, NumericResult result)
 		{
 			result.SetNumber(builder.Tanh(value.ToNumber(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			retval.SetNumber(ref builder, builder.Tanh(Operand.EvaluateNumber(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
 			return builder.Tanh(Operand.EvaluateNumber(ref builder));
 		}
 
-		internal override void Apply(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
 			builder.Frame.Push(builder.Tanh(Operand.EvaluateNumber(ref builder)));
 		}
@@ -756,7 +756,7 @@ internal partial class BondFunctions
 
 	internal sealed class CombinationFormula : TernaryFormula
 	{
-		internal CombinationFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor first, ArgumentDescriptor second, ArgumentDescriptor third)
+		internal CombinationFormula(ArgumentContext.CriteriaOperator definition, Expression first, Expression second, Expression third)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third)
 		{
 		}
@@ -766,27 +766,27 @@ internal partial class BondFunctions
 			return 301;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
-			((ResultSink)result).SetNumber(ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
+			((NumericResult)result).SetNumber(ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
 		}
 
-		internal override void EvaluateAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink retval)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
 		{
-			retval.SetNumber(ComputeCombinations(ref builder, builder.Slots()[index].ToNumber(ref builder), builder.Slots()[index + 1].ToInteger(ref builder), builder.Slots()[index + 2].ToInteger(ref builder)));
+			retval.SetNumber(ComputeCombinations(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].bzm(ref builder), builder.Slots()[index + 2].bzm(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			retval.SetNumber(ref builder, ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
 			return ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder));
 		}
 
-		internal override void Apply(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
 			builder.Frame.Push(ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
 		}
@@ -795,7 +795,7 @@ internal partial class BondFunctions
 		/// Student t distribution. It needs value &gt;= 0, degrees &gt;= 1 and tails equal to 1 or
 		/// 2, otherwise it gives a Num error.
 		/// </summary>
-		internal static double ComputeCombinations(ref FormulaDecoder.ReferenceBuilder builder, double value, int degrees, int tails)
+		internal static double ComputeCombinations(ref CalculationEngine.EvalState builder, double value, int degrees, int tails)
 		{
 			if (value >= 0.0 && degrees > 0)
 			{
@@ -822,7 +822,7 @@ internal partial class BondFunctions
 
 	internal sealed class CopyValuesFormula : BinaryFormula
 	{
-		internal CopyValuesFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor left, ArgumentDescriptor right)
+		internal CopyValuesFormula(ArgumentContext.CriteriaOperator definition, Expression left, Expression right)
 			: base(definition, FunctionFlags.CultureDependent | FunctionFlags.TextResult | FunctionFlags.Standard, left, right)
 		{
 		}
@@ -832,13 +832,13 @@ internal partial class BondFunctions
 			return 48;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			EvaluateRef(ref builder, ref result.State);
 			result.MarkText();
 		}
 
-		internal override void EvaluatePair(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange left, ArgumentRange right, ResultSink retval)
+		internal override void EvaluatePair(ref CalculationEngine.EvalState builder, ArgumentRange left, ArgumentRange right, NumericResult retval)
 		{
 			// The format operand is evaluated before the value is converted to text. CopyRange
 			// reads the format from right.State.
@@ -847,7 +847,7 @@ internal partial class BondFunctions
 			retval.MarkText();
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			builder.PushSlot();
 			ArgumentRange item = builder.CurrentSlot();
@@ -856,7 +856,7 @@ internal partial class BondFunctions
 			builder.PopSlot();
 		}
 
-		internal override void EvaluateRef(ref FormulaDecoder.ReferenceBuilder builder, ref EvalState retval)
+		internal override void EvaluateRef(ref CalculationEngine.EvalState builder, ref CharBuffer retval)
 		{
 			builder.PushSlot();
 			ArgumentRange value = builder.CurrentSlot();
@@ -866,7 +866,7 @@ internal partial class BondFunctions
 			builder.PopSlot();
 		}
 
-		internal override void RegisterFunction(FormulaDecoder decoder)
+		internal override void RegisterFunction(CalculationEngine decoder)
 		{
 			RegisterArguments(decoder, FunctionFlags.CultureDependent | FunctionFlags.TextResult | FunctionFlags.Standard, Left, Right);
 		}
@@ -875,10 +875,10 @@ internal partial class BondFunctions
 		/// The format text must parse before the value is touched. If parsing or formatting fails,
 		/// the target gets empty text and a Value error.
 		/// </summary>
-		private static void CopyRange(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange value, ref EvalState format, ref EvalState target)
+		private static void CopyRange(ref CalculationEngine.EvalState builder, ArgumentRange value, ref CharBuffer format, ref CharBuffer target)
 		{
-			CellFormat cellFormat = builder.GetCellFormat();
-			ComparisonKey key = new ComparisonKey(builder.GetContext(), format);
+			NumberFormat2 cellFormat = builder.GetCellFormat();
+			FormatCursor key = new FormatCursor(builder.GetContext(), format);
 			if (cellFormat.TryParse(builder.FormatSettings, ref key, ref builder.ParsedFormat, false))
 			{
 				value.Dereference(ref builder);
@@ -894,7 +894,7 @@ internal partial class BondFunctions
 						// error.
 						if (!builder.HasError())
 						{
-							((ResultSink)value).SetNumber(number);
+							((NumericResult)value).SetNumber(number);
 						}
 						else
 						{
@@ -917,7 +917,7 @@ internal partial class BondFunctions
 
 	internal sealed class PowerFormula : BinaryFormula
 	{
-		internal PowerFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor left, ArgumentDescriptor right)
+		internal PowerFormula(ArgumentContext.CriteriaOperator definition, Expression left, Expression right)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, left, right)
 		{
 		}
@@ -927,35 +927,35 @@ internal partial class BondFunctions
 			return 332;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
-			((ResultSink)result).SetNumber(builder.TInverse(Left.EvaluateNumber(ref builder), Right.EvaluateInteger(ref builder)));
+			((NumericResult)result).SetNumber(builder.ᜉ(epk.EvaluateNumber(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 
-		internal override void EvaluatePair(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange left, ArgumentRange right, ResultSink retval)
+		internal override void EvaluatePair(ref CalculationEngine.EvalState builder, ArgumentRange left, ArgumentRange right, NumericResult retval)
 		{
-			retval.SetNumber(builder.TInverse(left.ToNumber(ref builder), right.ToInteger(ref builder)));
+			retval.SetNumber(builder.ᜉ(left.ToNumber(ref builder), right.ToInteger(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, builder.TInverse(Left.EvaluateNumber(ref builder), Right.EvaluateInteger(ref builder)));
+			retval.SetNumber(ref builder, builder.ᜉ(epk.EvaluateNumber(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
-			return builder.TInverse(Left.EvaluateNumber(ref builder), Right.EvaluateInteger(ref builder));
+			return builder.ᜉ(epk.EvaluateNumber(ref builder), epl.EvaluateInteger(ref builder));
 		}
 
-		internal override void Apply(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(builder.TInverse(Left.EvaluateNumber(ref builder), Right.EvaluateInteger(ref builder)));
+			builder.Frame.Push(builder.ᜉ(epk.EvaluateNumber(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 	}
 
 	internal sealed class TimeFractionFormula : ExtendedFormula
 	{
-		internal TimeFractionFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor first, ArgumentDescriptor second, ArgumentDescriptor third, bool flag)
+		internal TimeFractionFormula(ArgumentContext.CriteriaOperator definition, Expression first, Expression second, Expression third, bool flag)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third, flag)
 		{
 		}
@@ -965,27 +965,27 @@ internal partial class BondFunctions
 			return 66;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
-			((ResultSink)result).SetNumber(ComputeFraction(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder)));
+			((NumericResult)result).SetNumber(ComputeFraction(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder)));
 		}
 
-		internal override void EvaluateAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink retval)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
 		{
-			retval.SetNumber(ComputeFraction(ref builder, builder.Slots()[index].ToNumber(ref builder), builder.Slots()[index + 1].ToNumber(ref builder), builder.Slots()[index + 2].ToNumber(ref builder)));
+			retval.SetNumber(ComputeFraction(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 2].EvaluateCriteriaDouble(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult retval)
+		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			retval.SetNumber(ref builder, ComputeFraction(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
 		{
 			return ComputeFraction(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder));
 		}
 
-		internal override void RegisterFunction(FormulaDecoder decoder)
+		internal override void RegisterFunction(CalculationEngine decoder)
 		{
 			RegisterArguments(decoder, FunctionFlags.NumericResult | FunctionFlags.Standard, First, Second, Third);
 		}
@@ -993,7 +993,7 @@ internal partial class BondFunctions
 		/// <summary>
 		/// Builds a time of day from its parts. For 1, 30 and 0, the result is 5400/86400 = 0.0625.
 		/// </summary>
-		private double ComputeFraction(ref FormulaDecoder.ReferenceBuilder builder, double hours, double minutes, double seconds)
+		private double ComputeFraction(ref CalculationEngine.EvalState builder, double hours, double minutes, double seconds)
 		{
 			// Each part must fit in a 16-bit signed range before the integer conversion. Values
 			// outside that range give a Num error.
@@ -1002,7 +1002,7 @@ internal partial class BondFunctions
 				// Parts may overflow into the next unit, so 0, 90 and 0 gives the same result as
 				// 1, 30 and 0.
 				double fraction = (builder.ToInteger(hours) * 3600 + builder.ToInteger(minutes) * 60 + builder.ToInteger(seconds)) / 86400.0;
-				if (DateConverter.IsValidTime(fraction, Uses1904DateSystem()))
+				if (DateValue.IsValidTime(fraction, Uses1904DateSystem()))
 				{
 					// Only the fractional day is kept. For 25, 0 and 0, the value 90000/86400 is
 					// about 1.0417, and the result is about 0.0417.
@@ -1016,7 +1016,7 @@ internal partial class BondFunctions
 
 	internal sealed partial class AssignFormula : SingleArgFormula
 	{
-		internal AssignFormula(ArgumentContext.FunctionDef definition, ArgumentDescriptor operand)
+		internal AssignFormula(ArgumentContext.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -1026,7 +1026,7 @@ internal partial class BondFunctions
 			return 141;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
 		{
 			Operand.Evaluate(ref builder, result);
 			ApplyScalar(ref builder, result);

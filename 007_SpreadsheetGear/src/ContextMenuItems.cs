@@ -855,7 +855,7 @@ internal class ContextMenuItems
         Gateway();
         try
         {
-            ((BiffSheet.RangeTarget)ActiveRange).SetLocked(locked);
+            ((Worksheet2.RangeImpl)ActiveRange).SetLocked(locked);
         }
         finally
         {

@@ -343,7 +343,7 @@ internal class DateAxisOptionsPanel : OptionsPanelBase
 			.IsCategory();
 	}
 
-	private ChangeEvent GetChangeEvent()
+	private EvaluationContext GetChangeEvent()
 	{
 		return GetSettings().GetChangeEvent();
 	}

@@ -2,7 +2,7 @@ using System;
 
 internal partial class DrawingContainer : IScopeApplier
 {
-    internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, IShapeDialog.IShapeHost, IShapeFormat
+    internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
     {
         internal partial class ShapeCollection : SpreadsheetGear.Shapes.IShapes, System.Collections.IEnumerable
         {
@@ -37,7 +37,7 @@ internal partial class DrawingContainer : IScopeApplier
 
             internal void CommitChanges()
             {
-                this.SheetContext().ᜭ();
+                this.SheetContext().CheckShapeAccess();
             }
 
             /// <summary>
@@ -63,7 +63,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void ApplyStyles(ref CellRange range, ref System.Collections.Generic.Dictionary<ShapeKey, CommentText> comments, bool flag)
+            internal void ApplyStyles(ref Range2 range, ref System.Collections.Generic.Dictionary<ShapeKey, CommentText> comments, bool flag)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -97,7 +97,7 @@ internal partial class DrawingContainer : IScopeApplier
                 return null;
             }
 
-            internal void SetRange(ShapeCoords coords, TextMetrics metrics, bool flag, ref CellRange source, ref CellRange target)
+            internal void SetRange(ShapeCoords coords, TextMetrics metrics, bool flag, ref Range2 source, ref Range2 target)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -106,7 +106,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void Resolve(ref CellRange range)
+            internal void Resolve(ref Range2 range)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -230,8 +230,8 @@ internal partial class DrawingContainer : IScopeApplier
                 shape._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(DrawingContainer.ShapeImpl.AnchorKind.OneCell, shape, top, left, width, height);
                 shape._obj = new DrawingObject(shape, DrawingObject.ObjType.Picture, this.SheetContext().ᜪ(), DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoFill | DrawingObject.ObjectOptionType.AutoLine);
                 shape._shapeID = this.SheetContext().ᜬ();
-                shape._obj.ᜀ(DrawingObject.avc.ᜄ, 65535);
-                shape._obj.ᜀ(DrawingObject.avc.ᜅ, 1);
+                shape._obj.ᜀ(DrawingObject.avc.Subtract, 65535);
+                shape._obj.ᜀ(DrawingObject.avc.range, 1);
                 DrawingContainer.aou.aov blipStore = this.OwnerDrawing().ᜏ;
                 // The blip is built, then passed through the store's ᜄ, and the returned instance
                 // is used from here on. The store may return a different instance than the one it
@@ -334,12 +334,12 @@ internal partial class DrawingContainer : IScopeApplier
                 return this.cachedTotal;
             }
 
-            internal BiffSheet SheetContext()
+            internal Worksheet2 SheetContext()
             {
                 return this.sheet;
             }
 
-            internal ShapeCollection(BiffSheet sheet)
+            internal ShapeCollection(Worksheet2 sheet)
             {
                 this.sheet = sheet;
             }
@@ -514,7 +514,7 @@ internal partial class DrawingContainer : IScopeApplier
                 this.OwnerDrawing().ᜂ(delta);
             }
 
-            internal bool TryHandleEvent(BiffWriter writer)
+            internal bool TryHandleEvent(RecordWriter writer)
             {
                 DrawingContainer.ShapeImpl shape = writer.ᜁ().ipo;
                 if ((shape != null) && (!shape.IsUnsupported))
@@ -525,7 +525,7 @@ internal partial class DrawingContainer : IScopeApplier
                 return false;
             }
 
-            internal void ForwardEvent(BiffWriter writer)
+            internal void ForwardEvent(RecordWriter writer)
             {
                 if (this.ShapeList() != null)
                 {
@@ -537,7 +537,7 @@ internal partial class DrawingContainer : IScopeApplier
             /// Only the first object record for a shape is kept. A duplicate, or one arriving with
             /// no current shape, is skipped by its length.
             /// </summary>
-            internal void HandleNewObject(BiffWriter writer)
+            internal void HandleNewObject(RecordWriter writer)
             {
                 DrawingContainer.ShapeImpl shape = writer.ᜁ().ipo;
                 if ((shape != null) && (shape._obj == null))
@@ -546,11 +546,11 @@ internal partial class DrawingContainer : IScopeApplier
                 }
                 else
                 {
-                    writer.gvb(writer.ᜍ());
+                    writer.Skip(writer.Remaining());
                 }
             }
 
-            internal void HandleUpdate(BiffWriter writer)
+            internal void HandleUpdate(RecordWriter writer)
             {
                 DrawingContainer.ShapeImpl shape = writer.ᜁ().ipo;
                 if (shape != null)
@@ -631,7 +631,7 @@ internal partial class DrawingContainer : IScopeApplier
                             case BiffRecords.RecordId.ᜠ:
                             case BiffRecords.RecordId.ᜡ:
                                 {
-                                    GradientStopHelpers.PropertyTable.PropertyTableReader.ᜀ(reader.ipo._properties, reader, (IScopeApplier)reader.ipo, false);
+                                    GradientStopHelpers.PropertyTable.PropertyWriter.ᜀ(reader.ipo._properties, reader, (IScopeApplier)reader.ipo, false);
                                     break;
                                 }
                             case BiffRecords.RecordId.ᜍ:
@@ -651,8 +651,8 @@ internal partial class DrawingContainer : IScopeApplier
                                 reader.ipo._clientData = new BiffRecords.ᜁ(reader);
                                 break;
                             case BiffRecords.RecordId.ᜌ:
-                                IShapeDialog text = reader.ipo.GetOrCreateText();
-                                IShapeDialog.aqv.ᜁ(text, reader);
+                                ITextBody text = reader.ipo.GetOrCreateText();
+                                ITextBody.aqv.ᜁ(text, reader);
                                 CommentText comment = text as CommentText;
                                 if (comment != null)
                                 {
@@ -686,7 +686,7 @@ internal partial class DrawingContainer : IScopeApplier
                 {
                     if (shapes.Count != 0)
                     {
-                        reader.ipq().ᜀ(BiffWriter.RecordTag.ᝐ);
+                        reader.ipq().ᜀ(RecordWriter.RecordWriterMode.ᝐ);
                         reader.ipq(BiffRecords.RecordId.ᜂ, 0);
                         reader.ipq(BiffRecords.RecordId.ᜈ, 0, shapes.cachedIndex);
                         reader.ᜃ(shapes.cachedTotal);
@@ -695,9 +695,9 @@ internal partial class DrawingContainer : IScopeApplier
                         DrawingContainer.ShapeImpl.ShapeSerializer.WriteRecord(shapes.groupShape, reader);
                         // Chooses between two ways of finishing the record depending on whether
                         // anything was buffered.
-                        if (reader.ipq().ᜏ() == 0)
+                        if (reader.ipq().TrySkipBracketed() == 0)
                         {
-                            reader.ipq().gvd();
+                            reader.ipq().flagByte3();
                         }
                         else
                         {
@@ -719,7 +719,7 @@ internal partial class DrawingContainer : IScopeApplier
                     dispatcher.reader.ᜀ("wsDr", ᡓ.etv, new ActionHandler(dispatcher.Dispatch));
                 }
 
-                internal static void WriteDrawing(DrawingContainer.ShapeImpl.ShapeCollection shapes, XmlWriter writer)
+                internal static void WriteDrawing(DrawingContainer.ShapeImpl.ShapeCollection shapes, PartWriter writer)
                 {
                     DrawingContainer.ShapeImpl.ShapeXmlWriter.ᜈ(shapes.groupShape, writer);
                 }
@@ -872,7 +872,7 @@ internal partial class DrawingContainer : IScopeApplier
 
 
 
-            internal static void WriteShape(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            internal static void WriteShape(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 writer.ᜄ("xdr", "sp");
                 writer.ᜁ("macro", "");
@@ -920,7 +920,7 @@ internal partial class DrawingContainer : IScopeApplier
             }
 
 
-            internal static void WriteGroupShape(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            internal static void WriteGroupShape(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 writer.ᜄ("xdr", "grpSp");
                 WriteNonVisualGroup(shape, writer);
@@ -928,7 +928,7 @@ internal partial class DrawingContainer : IScopeApplier
                 int count = shape._childShapes.GetCount();
                 for (int i = 0; i < count; i++)
                 {
-                    DrawingContainer.ShapeImpl child = shape._childShapes.GetShapeAt(i);
+                    DrawingContainer.ShapeImpl child = shape._childShapes.GetAt(i);
                     // Children that fail this check are left out of the written group.
                     if (ᜀ(child))
                     {
@@ -964,7 +964,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal static void WriteAnyShape(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            internal static void WriteAnyShape(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 // The object record's type wins over _type when it is present.
                 switch (shape._obj != null ? DrawingContainer.ᜀ(shape._obj.jsm()) : DrawingContainer.ᜀ(shape._type))
@@ -992,7 +992,7 @@ internal partial class DrawingContainer : IScopeApplier
                 handler.iti.ᜂ(new ActionHandler(handler.ᜀ));
             }
 
-            internal static void WriteNonVisualSp(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            internal static void WriteNonVisualSp(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 writer.ᜄ("xdr", "nvSpPr");
                 WriteShapeProperties(shape, writer);
@@ -1008,7 +1008,7 @@ internal partial class DrawingContainer : IScopeApplier
                 handler.itj.ᜂ(new ActionHandler(handler.ᜀ));
             }
 
-            internal static void WriteNonVisualGroup(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            internal static void WriteNonVisualGroup(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 writer.ᜄ("xdr", "nvGrpSpPr");
                 WriteShapeProperties(shape, writer);
@@ -1026,7 +1026,7 @@ internal partial class DrawingContainer : IScopeApplier
             }
 
 
-            internal static void WriteShapeProperties(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            internal static void WriteShapeProperties(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 writer.ᜄ("xdr", "cNvPr");
                 writer.ᜀ("id", shape._shapeID);
@@ -1058,7 +1058,7 @@ internal partial class DrawingContainer : IScopeApplier
                 handler.itm.bit(ᡓ.ett, new ActionHandler(handler.ᜁ));
             }
 
-            internal static void WriteShapeFlags(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            internal static void WriteShapeFlags(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 writer.ᜄ("xdr", "cNvSpPr");
                 writer.ᜂ("txBox", shape._type == DrawingContainer.ᜋ.TextBox);
@@ -1072,7 +1072,7 @@ internal partial class DrawingContainer : IScopeApplier
                 handler.ito.bit(ᡓ.ett, new ActionHandler(handler.ᜀ));
             }
 
-            internal static void WriteGroupNonVisualProps(DrawingContainer.ShapeImpl shape, XmlWriter writer)
+            internal static void WriteGroupNonVisualProps(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 writer.ᜄ("xdr", "cNvGrpSpPr");
                 writer.ᜄ();

@@ -5,7 +5,7 @@ using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Styles;
 internal partial class DrawingContainer : IScopeApplier
 {
-	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, IShapeDialog.IShapeHost, IShapeFormat
+	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
 	{
 		internal partial class PictureFormatImpl : SpreadsheetGear.Shapes.IPictureFormat
 		{
@@ -17,12 +17,12 @@ internal partial class DrawingContainer : IScopeApplier
 				get
 				{
 					VerifyShape();
-					return shape._properties.GetDouble(GradientStopHelpers.PropertyId.CropLeft);
+					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.ProtectionBooleans);
 				}
 				set
 				{
 					VerifyShape();
-					shape._properties.SetValue(GradientStopHelpers.PropertyId.CropLeft, value);
+					shape._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, value);
 				}
 			}
 			public double CropTop
@@ -30,12 +30,12 @@ internal partial class DrawingContainer : IScopeApplier
 				get
 				{
 					VerifyShape();
-					return shape._properties.GetDouble(GradientStopHelpers.PropertyId.CropTop);
+					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.Layer6);
 				}
 				set
 				{
 					VerifyShape();
-					shape._properties.SetValue(GradientStopHelpers.PropertyId.CropTop, value);
+					shape._properties.SetValue(GradientStopHelpers.PropertyId.Layer6, value);
 				}
 			}
 			public double CropRight
@@ -43,7 +43,7 @@ internal partial class DrawingContainer : IScopeApplier
 				get
 				{
 					VerifyShape();
-					return shape._properties.GetDouble(GradientStopHelpers.PropertyId.CropRight);
+					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.CropRight);
 				}
 				set
 				{
@@ -56,7 +56,7 @@ internal partial class DrawingContainer : IScopeApplier
 				get
 				{
 					VerifyShape();
-					return shape._properties.GetDouble(GradientStopHelpers.PropertyId.CropBottom);
+					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.CropBottom);
 				}
 				set
 				{
@@ -69,7 +69,7 @@ internal partial class DrawingContainer : IScopeApplier
 				get
 				{
 					VerifyShape();
-					return shape._properties.GetDouble(GradientStopHelpers.PropertyId.Brightness);
+					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.Brightness);
 				}
 				set
 				{
@@ -82,7 +82,7 @@ internal partial class DrawingContainer : IScopeApplier
 				get
 				{
 					VerifyShape();
-					return shape._properties.GetDouble(GradientStopHelpers.PropertyId.Contrast);
+					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.Contrast);
 				}
 				set
 				{

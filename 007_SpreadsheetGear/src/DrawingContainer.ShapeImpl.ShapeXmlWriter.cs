@@ -7,7 +7,7 @@ using SpreadsheetGear.IO.Packaging;
 
 internal partial class DrawingContainer : IScopeApplier
 {
-  internal partial class ShapeImpl : IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, IShapeDialog.IShapeHost, IShapeFormat
+  internal partial class ShapeImpl : IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
   {
     internal partial class ShapeXmlWriter
     {
@@ -464,7 +464,7 @@ internal partial class DrawingContainer : IScopeApplier
       /// full size. The clipped size stops at the far edge of the to-cell. Everything is zero when
       /// the covered columns or rows are hidden.
       /// </summary>
-      internal void GetClippedBounds(TextMetrics metrics, BiffSheet sheet, int originRow, int originColumn, out int x, out int y, out int cx, out int cy, out int clippedWidth, out int clippedHeight)
+      internal void GetClippedBounds(TextMetrics metrics, Worksheet2 sheet, int originRow, int originColumn, out int x, out int y, out int cx, out int cy, out int clippedWidth, out int clippedHeight)
       {
         int fromColumnPixels;
         x = ComputeFromOffset(metrics, sheet, originColumn, fromCol, GetFromColOffset(), out fromColumnPixels);
@@ -514,7 +514,7 @@ internal partial class DrawingContainer : IScopeApplier
       /// columns 2..4 are summed. With index before origin the sum is negative. span leaves out the
       /// offset.
       /// </summary>
-      internal static int ComputeFromOffset(TextMetrics metrics, BiffSheet sheet, int origin, int index, double offset, out int span)
+      internal static int ComputeFromOffset(TextMetrics metrics, Worksheet2 sheet, int origin, int index, double offset, out int span)
       {
         int pixels = 0;
 
@@ -527,7 +527,7 @@ internal partial class DrawingContainer : IScopeApplier
         return pixels + metrics.ToPixelSpacingFromValue(offset);
       }
 
-      internal static int ComputeToOffset(TextMetrics metrics, BiffSheet sheet, int origin, int index, double offset, out int span)
+      internal static int ComputeToOffset(TextMetrics metrics, Worksheet2 sheet, int origin, int index, double offset, out int span)
       {
         int pixels = 0;
 
@@ -569,7 +569,7 @@ internal partial class DrawingContainer : IScopeApplier
         reader.SkipElement();
       }
 
-      internal void WriteClientData(XmlWriter writer)
+      internal void WriteClientData(PartWriter writer)
       {
         writer.StartElement("xdr", "clientData");
         writer.EndElement();
@@ -583,7 +583,7 @@ internal partial class DrawingContainer : IScopeApplier
           ReadMarker(reader, ref toRow, ref toRowOffset, ref toRowValid, ref toCol, ref toColOffset, ref toColumnValid);
       }
 
-      internal void WriteAnchor(XmlWriter writer)
+      internal void WriteAnchor(PartWriter writer)
       {
         // Rebuilds any cells left stale by point edits before the markers are written.
         EnsureAllComputed();
@@ -592,7 +592,7 @@ internal partial class DrawingContainer : IScopeApplier
         WriteMarker(writer, "to", toRow, toRowOffset, toCol, toColOffset);
       }
 
-      internal void WriteBounds(XmlWriter writer)
+      internal void WriteBounds(PartWriter writer)
       {
         writer.StartElement("xdr", "pos");
         // Points go out as whole EMU: 72 points is 914400.
@@ -629,7 +629,7 @@ internal partial class DrawingContainer : IScopeApplier
         rowValid = columnValid = true;
       }
 
-      internal void WriteMarker(XmlWriter writer, string name, int row, double rowOffset, int column, double columnOffset)
+      internal void WriteMarker(PartWriter writer, string name, int row, double rowOffset, int column, double columnOffset)
       {
         writer.StartElement("xdr", name);
 
@@ -890,9 +890,9 @@ internal partial class DrawingContainer : IScopeApplier
         if (owner.IsInternalControl)
           return;
 
-        BiffSheet sheet = owner._worksheet;
-        bool wasSerializing = sheet.isSerializing;
-        sheet.isSerializing = true;
+        Worksheet2 sheet = owner._worksheet;
+        bool wasSerializing = sheet.isDrawingUpdating;
+        sheet.isDrawingUpdating = true;
         switch (kind)
         {
           case AnchorKind.None:
@@ -945,7 +945,7 @@ internal partial class DrawingContainer : IScopeApplier
             break;
         }
 
-        sheet.isSerializing = wasSerializing;
+        sheet.isDrawingUpdating = wasSerializing;
       }
 
       internal SpreadsheetGear.Shapes.Placement Placement()
@@ -1096,7 +1096,7 @@ internal partial class DrawingContainer : IScopeApplier
 
       internal void ApplyAdjuster(BondFunctions.FormulaBinder adjuster)
       {
-        CellRange range;
+        Range2 range;
 
         // A comment's from cell moves by the same amount as its note cell. Each axis moves only
         // when the result is still a valid row or column.
@@ -1108,7 +1108,7 @@ internal partial class DrawingContainer : IScopeApplier
           {
             int noteRow = note.Row();
             int noteColumn = note.Column();
-            range = new CellRange(noteRow, noteColumn);
+            range = new Range2(noteRow, noteColumn);
 
             if (adjuster.Adjust(GetWorksheet(), ref range))
             {
@@ -1133,7 +1133,7 @@ internal partial class DrawingContainer : IScopeApplier
         switch (kind)
         {
           case AnchorKind.None:
-            range = new CellRange(fromRow, fromCol, toRow, toCol);
+            range = new Range2(fromRow, fromCol, toRow, toCol);
 
             if (adjuster.Adjust(GetWorksheet(), ref range))
             {
@@ -1145,7 +1145,7 @@ internal partial class DrawingContainer : IScopeApplier
             break;
 
           case AnchorKind.Bit1:
-            range = new CellRange(fromRow, fromCol, fromRow, fromCol);
+            range = new Range2(fromRow, fromCol, fromRow, fromCol);
 
             if (adjuster.Adjust(GetWorksheet(), ref range))
             {

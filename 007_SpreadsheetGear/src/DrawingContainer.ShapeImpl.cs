@@ -1,6 +1,6 @@
 partial class DrawingContainer : IScopeApplier
 {
-	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, IShapeDialog.IShapeHost, IShapeFormat
+	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
 	{
 		internal class ShapeSerializer
 		{
@@ -21,7 +21,7 @@ partial class DrawingContainer : IScopeApplier
 			/// </summary>
 			internal static bool HasDefaultAnchor(DrawingContainer.ShapeImpl shape)
 			{
-				return shape._clientAnchor == null || shape._clientAnchor.IsValid();
+				return shape._clientAnchor == null || shape._clientAnchor.IsFreeFloating();
 			}
 
 			internal static void WriteRecord(DrawingContainer.ShapeImpl shape, BiffRecords.RecordReader writer)
@@ -62,7 +62,7 @@ partial class DrawingContainer : IScopeApplier
 					{
 						shape._properties.Prepare(false);
 					}
-					GradientStopHelpers.PropertyTable.PropertyTableReader.Write(shape._properties, writer);
+					GradientStopHelpers.PropertyTable.PropertyWriter.Write(shape._properties, writer);
 					if (shape._clientAnchor != null)
 					{
 						shape._clientAnchor.WriteTo(writer);
@@ -89,7 +89,7 @@ partial class DrawingContainer : IScopeApplier
 					{
 						// Drawing data is flushed before the object record, so the object, the
 						// optional chart and the end marker follow it in the stream.
-						writer.Writer().FlushDrawing();
+						writer.Writer().BeginObject();
 						shape._obj.Write(writer.Writer());
 						if (shape._chart != null)
 						{
@@ -97,11 +97,11 @@ partial class DrawingContainer : IScopeApplier
 						}
 						// The end marker is written whenever an object exists, whether or not a
 						// chart was written before it.
-						writer.Writer().WriteRecord(BiffWriter.RecordTag.ObjectEnd);
+						writer.Writer().Finish(RecordWriter.RecordWriterMode.ObjectEnd);
 					}
 					if (shape._text != null)
 					{
-						IShapeDialog.TextSerializer.Write(shape._text, writer);
+						ITextBody.TextSerializer.Write(shape._text, writer);
 					}
 					// This closes the shape container. For a group, the group container stays open
 					// until after the children are written.
@@ -113,7 +113,7 @@ partial class DrawingContainer : IScopeApplier
 						int count = shape._childShapes.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							DrawingContainer.ShapeImpl.ShapeSerializer.WriteRecord(shape._childShapes.GetShapeAt(i), writer);
+							DrawingContainer.ShapeImpl.ShapeSerializer.WriteRecord(shape._childShapes.GetAt(i), writer);
 						}
 						writer.EndContainer();
 					}
@@ -122,7 +122,7 @@ partial class DrawingContainer : IScopeApplier
 				{
 					// Skipping a group here also skips every child in it, because the children are
 					// written only inside the branch above.
-					writer.Writer().ShapesOmitted = true;
+					writer.Writer().HasSkippedShapes = true;
 				}
 			}
 		}
@@ -134,7 +134,7 @@ partial class DrawingContainer : IScopeApplier
 			private int cachedVersion;
 			private DrawingContainer.ShapeImpl groupShape;
 			private int cachedTotal;
-			private BiffSheet sheet;
+			private Worksheet2 sheet;
 			public int Count
 			{
 				get
@@ -235,7 +235,7 @@ partial class DrawingContainer : IScopeApplier
 			{
 				this.CommitChanges();
 				DrawingContainer.ShapeImpl shapeImpl = this.CreateChartObject(left, top, width, height);
-				this.SheetContext().NotifyShapeChanged(shapeImpl, ShapeAction.Option3);
+				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
 			}
 
@@ -245,14 +245,14 @@ partial class DrawingContainer : IScopeApplier
 				// loading a chart from records.
 				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingObject.ObjType.Chart, DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
 				shapeImpl._chart = new AxisSettings(this.SheetContext(), shapeImpl);
-				shapeImpl._chart.Initialize(AccessFlags.Value1);
+				shapeImpl._chart.ApplyStyle(AccessFlags.Value1);
 				// Defaults are applied after the chart exists. With loading set to false, the
 				// chart is given a name built from its object id.
 				shapeImpl.ApplyDefaultProperties(false);
 				return shapeImpl;
 			}
 
-			internal void WriteChart(BiffWriter records)
+			internal void WriteChart(RecordWriter records)
 			{
 				// The zero-size placeholder rectangle is used because the position comes from the
 				// loaded records.
@@ -268,10 +268,10 @@ partial class DrawingContainer : IScopeApplier
 				// Comments float free of cells, unlike form controls, which are set to move with
 				// cells.
 				shapeImpl._clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.FreeFloating);
-				shapeImpl._text = new CommentText(shapeImpl, text, row, column, IShapeDialog.TextOptions.HorizontalLeft | IShapeDialog.TextOptions.VerticalTop | IShapeDialog.TextOptions.LockText);
+				shapeImpl._text = new CommentText(shapeImpl, text, row, column, ITextBody.TextFlags.AlignLeft | ITextBody.TextFlags.AlignTop | ITextBody.TextFlags.LockText);
 				// Normalize runs before the fixed comment defaults are set, so these values are
 				// the ones left on the table.
-				shapeImpl._properties.Normalize();
+				shapeImpl._properties.Clear();
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextDirection, 2u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 524296u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ConnectionSiteType, 0u);
@@ -284,7 +284,7 @@ partial class DrawingContainer : IScopeApplier
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.GroupShapeBooleans, 131074u);
 				// The comment is returned rather than the shape. Callers reach the shape through
 				// it.
-				this.SheetContext().NotifyShapeChanged(shapeImpl, ShapeAction.Option3);
+				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl._text.GetComment();
 			}
 
@@ -303,7 +303,7 @@ partial class DrawingContainer : IScopeApplier
 					fileStream.Read(data, 0, length);
 				}
 				result = this.AddPicture2(filename, data, left, top, width, height);
-				this.SheetContext().NotifyShapeChanged((ISelectableShapeCollection)result, ShapeAction.Option3);
+				this.SheetContext().AddToLayer((ISelectableShapeCollection)result, ShapeAction.Option3);
 				return result;
 			}
 
@@ -312,7 +312,7 @@ partial class DrawingContainer : IScopeApplier
 				this.CommitChanges();
 				// Byte data has no file name, so an empty name is passed on.
 				SpreadsheetGear.Shapes.IShape shape = this.AddPicture2("", pictureData, left, top, width, height);
-				this.SheetContext().NotifyShapeChanged((ISelectableShapeCollection)shape, ShapeAction.Option3);
+				this.SheetContext().AddToLayer((ISelectableShapeCollection)shape, ShapeAction.Option3);
 				return shape;
 			}
 
@@ -321,7 +321,7 @@ partial class DrawingContainer : IScopeApplier
 				this.CommitChanges();
 				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingContainer.GetObjType(type), DrawingContainer.GetShapeKind(type), DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoFill | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
 				shapeImpl.ApplyAutoShapeProperties(type);
-				this.SheetContext().NotifyShapeChanged(shapeImpl, ShapeAction.Option3);
+				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
 			}
 
@@ -354,11 +354,11 @@ partial class DrawingContainer : IScopeApplier
 				shapeImpl._flags |= flags;
 				// Normalize runs before the line defaults are set, so these values are the ones
 				// left on the table.
-				shapeImpl.Properties.Normalize();
+				shapeImpl.Properties.Clear();
 				shapeImpl.Properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 524296u);
 				shapeImpl.Properties.SetValue(GradientStopHelpers.PropertyId.FillStyleBooleans, 1048576u);
 				shapeImpl.Properties.SetValue(GradientStopHelpers.PropertyId.LineColor, 134217792u);
-				this.SheetContext().NotifyShapeChanged(shapeImpl, ShapeAction.Option3);
+				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
 			}
 
@@ -371,8 +371,8 @@ partial class DrawingContainer : IScopeApplier
 				case SpreadsheetGear.Shapes.FormControlType.CheckBox:
 					shapeImpl = this.AddShape2(DrawingContainer.ShapeImpl.GetObjType(type), DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print, left, top, width, height, true);
 					shapeImpl._clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.Move);
-					shapeImpl._text = new IShapeDialog(shapeImpl, shapeImpl.Name);
-					shapeImpl._text.SetAlignment(SpreadsheetGear.VAlign.Center);
+					shapeImpl._text = new ITextBody(shapeImpl, shapeImpl.Name);
+					shapeImpl._text.SetVerticalAlignment(SpreadsheetGear.VAlign.Center);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 16777472u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.WrapText, 1u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextDirection, 2u);
@@ -405,9 +405,9 @@ partial class DrawingContainer : IScopeApplier
 				case SpreadsheetGear.Shapes.FormControlType.ButtonControl:
 					// A button is the only control here created without the Print option.
 					shapeImpl = this.AddShape2(DrawingContainer.ShapeImpl.GetObjType(type), DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
-					shapeImpl._text = new IShapeDialog(shapeImpl, shapeImpl.Name);
-					shapeImpl._text.SetAlignment(SpreadsheetGear.HAlign.Center);
-					shapeImpl._text.SetAlignment(SpreadsheetGear.VAlign.Center);
+					shapeImpl._text = new ITextBody(shapeImpl, shapeImpl.Name);
+					shapeImpl._text.SetVerticalAlignment(SpreadsheetGear.HAlign.Center);
+					shapeImpl._text.SetVerticalAlignment(SpreadsheetGear.VAlign.Center);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 16777472u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.WrapText, 1u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextDirection, 2u);
@@ -418,7 +418,7 @@ partial class DrawingContainer : IScopeApplier
 					break;
 				case SpreadsheetGear.Shapes.FormControlType.Label:
 					shapeImpl = this.AddShape2(DrawingContainer.ShapeImpl.GetObjType(type), DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
-					shapeImpl._text = new IShapeDialog(shapeImpl, shapeImpl.Name);
+					shapeImpl._text = new ITextBody(shapeImpl, shapeImpl.Name);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 16777472u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.WrapText, 1u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextDirection, 2u);
@@ -446,7 +446,7 @@ partial class DrawingContainer : IScopeApplier
 					// Form control types not listed above are rejected with an exception.
 					throw new System.InvalidOperationException("Adding FormControlType." + type + " not supported.");
 				}
-				this.SheetContext().NotifyShapeChanged(shapeImpl, ShapeAction.Option3);
+				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
 			}
 
@@ -462,8 +462,8 @@ partial class DrawingContainer : IScopeApplier
 				// The auto-filter combo box and the data-validation combo box below differ only in
 				// anchor placement and combo box kind.
 				shapeImpl._obj.SetComboBoxKind(DrawingObject.ComboBoxKind.AutoFilter);
-				shapeImpl._properties.Normalize();
-				this.SheetContext().NotifyShapeChanged(shapeImpl, ShapeAction.Option3);
+				shapeImpl._properties.Clear();
+				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
 			}
 
@@ -476,8 +476,8 @@ partial class DrawingContainer : IScopeApplier
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.LineStyleBooleans, 524288u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.GroupShapeBooleans, 131072u);
 				shapeImpl._obj.SetComboBoxKind(DrawingObject.ComboBoxKind.DataValidation);
-				shapeImpl._properties.Normalize();
-				this.SheetContext().NotifyShapeChanged(shapeImpl, ShapeAction.Option3);
+				shapeImpl._properties.Clear();
+				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
 			}
 
@@ -492,14 +492,14 @@ partial class DrawingContainer : IScopeApplier
 			{
 				this.CommitChanges();
 				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingObject.ObjType.Text, DrawingContainer.ShapeKind.TextBox, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoFill | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
-				shapeImpl._text = new IShapeDialog(shapeImpl, null);
+				shapeImpl._text = new ITextBody(shapeImpl, null);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.WrapText, 1u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextDirection, 2u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 655368u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.LineColor, 134217792u);
 				// Besides these values, the text box fill is set to the Background1 theme color.
 				shapeImpl._properties.GetFill(false).SetColor(new ThemeColor2(SpreadsheetGear.Themes.ColorSchemeIndex.Background1));
-				this.SheetContext().NotifyShapeChanged(shapeImpl, ShapeAction.Option3);
+				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
 			}
 		}
@@ -545,7 +545,7 @@ partial class DrawingContainer : IScopeApplier
 			}
 		}
 
-		internal void WriteClientAnchor(ref CellRange range)
+		internal void WriteClientAnchor(ref Range2 range)
 		{
 			// A comment counts as printed only when the page setup prints comments in place. Any
 			// other shape uses its own print flag.
@@ -560,7 +560,7 @@ partial class DrawingContainer : IScopeApplier
 					// them.
 					anchor.UpdateFrom();
 					anchor.UpdateTo();
-					range.Include(anchor.FirstRow(), anchor.FirstColumn(), anchor.LastRow(), anchor.LastColumn());
+					range.ExpandToRect(anchor.FirstRow(), anchor.FirstColumn(), anchor.LastRow(), anchor.LastColumn());
 				}
 			}
 		}
@@ -619,10 +619,10 @@ partial class DrawingContainer : IScopeApplier
 			}
 		}
 
-		internal IShapeDialog GetOrCreateText()
+		internal ITextBody GetOrCreateText()
 		{
 			bool hasText = this._text != null;
-			IShapeDialog result;
+			ITextBody result;
 			if (hasText)
 			{
 				result = this._text;
@@ -631,14 +631,14 @@ partial class DrawingContainer : IScopeApplier
 			{
 				// The text is created lazily. Comment shapes get comment text, and all other
 				// shapes get plain shape text.
-				result = (this._text = ((this.Type == SpreadsheetGear.Shapes.ShapeType.Comment) ? new CommentText(this, null) : new IShapeDialog(this, null)));
+				result = (this._text = ((this.Type == SpreadsheetGear.Shapes.ShapeType.Comment) ? new CommentText(this, null) : new ITextBody(this, null)));
 			}
 			return result;
 		}
 
 		internal void RemoveChildShape(DrawingContainer.ShapeImpl child, bool notify)
 		{
-			this._childShapes.RemoveShape(child);
+			this._childShapes.Remove(child);
 			// When the last child is removed, the group itself is deleted.
 			bool isEmpty = this._childShapes.GetCount() == 0;
 			if (isEmpty)
@@ -663,7 +663,7 @@ partial class DrawingContainer : IScopeApplier
 			this.Select2(ShapeAction.Option2);
 		}
 
-		internal void WriteRecords(BiffWriter writer)
+		internal void WriteRecords(RecordWriter writer)
 		{
 			// Notes are written before the children, so a group's notes come before those of its
 			// descendants.
@@ -671,21 +671,21 @@ partial class DrawingContainer : IScopeApplier
 			bool hasComment = this._text != null && this._text.GetComment() != null;
 			if (hasComment)
 			{
-				this._text.GetComment().WriteNote(writer, this.ObjID);
+				this._text.GetComment().Save(writer, this.ObjID);
 			}
 			if (isGroup)
 			{
 				int count = this._childShapes.GetCount();
 				for (int i = 0; i < count; i++)
 				{
-					this._childShapes.GetShapeAt(i).WriteRecords(writer);
+					this._childShapes.GetAt(i).SaveContent(writer);
 				}
 			}
 		}
 
 		private void ApplyDefaultProperties(bool loading)
 		{
-			GradientStopHelpers.PropertyTable properties = this._properties;
+			GradientStopHelpers.Item properties = this._properties;
 			switch (this.Type)
 			{
 			case SpreadsheetGear.Shapes.ShapeType.AutoShape:
@@ -708,7 +708,7 @@ partial class DrawingContainer : IScopeApplier
 
 		internal void ApplyAutoShapeProperties(SpreadsheetGear.Shapes.AutoShapeType type)
 		{
-			GradientStopHelpers.PropertyTable properties = this._properties;
+			GradientStopHelpers.Item properties = this._properties;
 			switch (type)
 			{
 			case SpreadsheetGear.Shapes.AutoShapeType.Arc:
@@ -780,7 +780,7 @@ partial class DrawingContainer : IScopeApplier
 				properties.SetValue(GradientStopHelpers.PropertyId.TextDirection, 2u);
 				properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 524296u);
 				this._style = new ShapeStyle();
-				this._style.InitializeDefaults();
+				this._style.SetDefaults();
 				this._style.ApplyTo(properties);
 				break;
 			}
@@ -788,7 +788,7 @@ partial class DrawingContainer : IScopeApplier
 
 		internal void SetClientAnchorOffset(int column, int row)
 		{
-			this._clientAnchor.SetOffset(column, row);
+			this._clientAnchor.SetPosition(column, row);
 		}
 
 		internal DrawingContainer.ShapeImpl.ClientAnchor GetClientAnchor()
@@ -803,7 +803,7 @@ partial class DrawingContainer : IScopeApplier
 			{
 				// A shape without its own client anchor uses its parent group's anchor, searching
 				// upward. This assumes a parent exists in that case.
-				result = this._parentGroup.GetClientAnchor();
+				result = this._parentGroup.CleanUp();
 			}
 			return result;
 		}

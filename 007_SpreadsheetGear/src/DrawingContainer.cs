@@ -26,10 +26,10 @@ internal partial class DrawingContainer : IScopeApplier {
 	private int entryCount;
 	private int changeCount;
 	private int maxId;
-	private readonly GradientStopHelpers.PropertyTable propertyTable;
+	private readonly GradientStopHelpers.Item propertyTable;
 	private int offset;
 	private BiffRecords.BlockRecord defaultBlock;
-	private readonly ChangeEvent workbook;
+	private readonly EvaluationContext workbook;
 	/// <summary>
 	/// Indexed by the ordinal of DrawingObject.ObjType, so the order must follow that enum. Every
 	/// ordinal passed to ToShapeType needs an entry here (0 to 30).
@@ -238,10 +238,10 @@ internal partial class DrawingContainer : IScopeApplier {
 
 		Register(201, AutoShapeType.Mixed);
 	}
-	internal DrawingContainer(ChangeEvent workbook, bool writable) {
+	internal DrawingContainer(EvaluationContext workbook, bool writable) {
 		this.workbook = workbook;
 		drawingWriter = new CachedImage.DrawingWriter(workbook, 0);
-		this.propertyTable = new GradientStopHelpers.PropertyTable(this);
+		this.propertyTable = new GradientStopHelpers.Item(this);
 		if (writable) {
 			// Defaults apply only to writable containers. defaultBlock stays null otherwise.
 			this.propertyTable.SetValue(GradientStopHelpers.PropertyId.TextBooleanProperties, 0x80008u);
@@ -302,7 +302,7 @@ internal partial class DrawingContainer : IScopeApplier {
 	internal void LayoutCharts() {
 		drawingWriter.Begin();
 		for (int sheetNum = 0; sheetNum < workbook.GetSheetCount(); ++sheetNum) {
-			BiffSheet sheet = workbook.GetSheet(sheetNum);
+			Worksheet2 sheet = workbook.GetSheet(sheetNum);
 			ShapeImpl.ShapeCollection shapeSheetDrawingData = sheet.GetShapes();
 			if (shapeSheetDrawingData != null) {
 				shapeSheetDrawingData.Invalidate();
@@ -475,7 +475,7 @@ internal partial class DrawingContainer : IScopeApplier {
 	ShapeStyle IScopeApplier.Style {
 		get { return null; }
 	}
-	ChangeEvent IScopeApplier.Workbook {
+	EvaluationContext IScopeApplier.Workbook {
 		get { return workbook; }
 	}
 	void IScopeApplier.Apply(ScopeKind scope) {

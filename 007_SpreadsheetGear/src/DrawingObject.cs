@@ -10,7 +10,7 @@ internal class DrawingObject
 	private List<DrawingObject.ControlRecord> records;
 	private ObjType objectType;
 	private DrawingContainer.ShapeImpl shape;
-	private BiffSheet worksheet;
+	private Worksheet2 worksheet;
 	private int changeStamp;
 	private bool refreshing;
 
@@ -377,14 +377,14 @@ internal class DrawingObject
 	internal void RefreshState(bool refreshItems, bool refreshLink)
 	{
 		var decoder = worksheet.fly();
-		if (decoder.hkk() != this.changeStamp)
+		if (decoder.Generation() != this.changeStamp)
 		{
 			if (!decoder.ᜆ() || (short)decoder.Engine.ᜇ() == 0 || this.changeStamp != -1)
 			{
 				AddUInt16Record(refreshItems, refreshLink);
 				this.changeStamp = -1;
 				if (!decoder.ᜆ() || (short)decoder.Engine.ᜇ() == 0)
-					this.changeStamp = decoder.hkm();
+					this.changeStamp = decoder.ConsumeGeneration();
 			}
 		}
 		return;
@@ -397,7 +397,7 @@ internal class DrawingObject
 
 	internal void WriteToCell()
 	{
-		BiffSheet sheet;
+		Worksheet2 sheet;
 		int row, column;
 
 		if (!this.TryGetCellRef(out sheet, out row, out column))
@@ -429,10 +429,10 @@ internal class DrawingObject
 					break;
 				if (this.IsInternal())
 				{
-					BondFunctions.ResultSink[] styles = this.ItemFormats();
+					BondFunctions.NumericResult[] styles = this.ItemFormats();
 					if (styles != null)
 					{
-						BondFunctions.ResultSink style = styles[value];
+						BondFunctions.NumericResult style = styles[value];
 						cellValue = style;
 						if (style != null)
 							break;
@@ -523,8 +523,8 @@ internal class DrawingObject
 			BondFunctions.ArgumentRange formula = this.GetValueFormula();
 			if (formula != null)
 			{
-				FormulaDecoder decoder = worksheet.fly();
-				formula.gpj(ref decoder.Scope.ᜀ);
+				CalculationEngine decoder = worksheet.fly();
+				formula.gpj(ref decoder.Context.evalContext);
 				// int.MinValue marks that no usable value was read. When it is still set below,
 				// the control is left as it is, for example when a check box's cell holds an error
 				// other than #N/A.
@@ -538,13 +538,13 @@ internal class DrawingObject
 					value = -1.0;
 					if (objectType == ObjType.ComboBox)
 					{
-						EvalState search;
+						CharBuffer search;
 						if (formula.ᜮ())
 							search = formula.gkc;
 						else
 						{
-							search = new EvalState(0);
-							formula.ᜁ(ref decoder.Scope.ᜀ, ref search);
+							search = new CharBuffer(0);
+							formula.ᜁ(ref decoder.Context.evalContext, ref search);
 						}
 						string[] items = this.ItemList();
 						if (items != null)
@@ -553,8 +553,8 @@ internal class DrawingObject
 							for (int i = 0; i < items.Length; i++)
 							{
 								if (
-									(styles != null && styles[i] != null && formula.ᜀ(ref decoder.Scope.ᜀ, styles[i]) == 0) ||
-									(items[i] != null && search.ᜇ(items[i])))
+									(styles != null && styles[i] != null && formula.ᜀ(ref decoder.Context.evalContext, styles[i]) == 0) ||
+									(items[i] != null && search.EqualsText(items[i])))
 								{
 									value = i;
 									break;
@@ -567,32 +567,32 @@ internal class DrawingObject
 				{
 					// The scope's sheet is set only for these evaluations and is cleared again
 					// after the switch.
-					decoder.Scope.ᜀ.ᜀ(worksheet);
+					decoder.Context.evalContext.ᜀ(worksheet);
 					switch (objectType)
 					{
 						case ObjType.CheckBox:
-							var check_value = formula.ᜋ(ref decoder.Scope.ᜀ);
-							if (!decoder.Scope.ᜀ.hpu())
+							var check_value = formula.ᜋ(ref decoder.Context.evalContext);
+							if (!decoder.Context.evalContext.HasError())
 								value = check_value ? 1 : 0;
-							else if (decoder.Scope.ᜀ.hpo() == SpreadsheetGear.ValueError.NA)
+							else if (decoder.Context.evalContext.Error() == SpreadsheetGear.ValueError.NA)
 								value = 2.0;
 							break;
 
 						case ObjType.ListBox:
 						case ObjType.ComboBox:
-							var list_value = formula.ᜎ(ref decoder.Scope.ᜀ);
-							if (!decoder.Scope.ᜀ.hpu())
+							var list_value = formula.ᜎ(ref decoder.Context.evalContext);
+							if (!decoder.Context.evalContext.HasError())
 								value = list_value - 1.0;
 							break;
 
 						case ObjType.Spinner:
 						case ObjType.ScrollBar:
-							var double_value = formula.ᜎ(ref decoder.Scope.ᜀ);
-							if (!decoder.Scope.ᜀ.hpu())
+							var double_value = formula.ᜎ(ref decoder.Context.evalContext);
+							if (!decoder.Context.evalContext.HasError())
 								value = double_value;
 							break;
 					}
-					decoder.Scope.ᜀ.ᜀ((BiffSheet)null);
+					decoder.Context.evalContext.ᜀ((Worksheet2)null);
 				}
 				// Writes with writeThrough false, so the cell value is clamped into the control's
 				// range and is not echoed back to the cell.
@@ -602,7 +602,7 @@ internal class DrawingObject
 		}
 	}
 
-	internal bool TryGetCellRef(out BiffSheet sheet, out int row, out int column)
+	internal bool TryGetCellRef(out Worksheet2 sheet, out int row, out int column)
 	{
 		BondFunctions.ArgumentRange link = this.GetFormulaLink();
 		if (link != null)
@@ -684,13 +684,13 @@ internal class DrawingObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BondFunctions.ResultSink[] ItemFormats()
+	internal BondFunctions.NumericResult[] ItemFormats()
 	{
 		return this.GetListRecord().Formats();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void ItemFormats(BondFunctions.ResultSink[] formats)
+	internal void ItemFormats(BondFunctions.NumericResult[] formats)
 	{
 		this.GetListRecord().Formats(formats);
 	}
@@ -734,14 +734,14 @@ internal class DrawingObject
 				ThrowUnsupported();
 				break;
 		}
-		BondFunctions.ArgumentDescriptor formula = this.ParseFormula(text);
+		BondFunctions.Expression formula = this.ParseFormula(text);
 		// Empty text yields no formula, and this removes any existing link record.
 		if (formula != null)
 		{
-			formula.ᢓ();
+			formula.Prepare();
 			var record = new DrawingObject.ControlRecord.CellLinkRecord(slot, formula, worksheet);
 			this.SetRecord(record, slot);
-			worksheet.flm.calcEngine.ᜎ();
+			worksheet.flm.calcEngine.EndSession();
 			if (writeThrough)
 				this.WriteToCell();
 			else
@@ -791,9 +791,9 @@ internal class DrawingObject
 		// Empty text passes a null formula, which clears the item source.
 		this.ClearPending();
 		DrawingObject.ControlRecord.ListRecord list_box = this.GetListRecord();
-		BondFunctions.ArgumentDescriptor formula = this.ParseFormula(text);
+		BondFunctions.Expression formula = this.ParseFormula(text);
 		list_box.SetItemsFormula(formula);
-		worksheet.flm.calcEngine.ᜎ();
+		worksheet.flm.calcEngine.EndSession();
 	}
 
 	/// <summary>
@@ -831,11 +831,11 @@ internal class DrawingObject
 		this.records.Insert(last_index, record);
 	}
 
-	internal DrawingObject(BiffWriter reader, DrawingContainer.ShapeImpl shape) : this(shape)
+	internal DrawingObject(RecordWriter reader, DrawingContainer.ShapeImpl shape) : this(shape)
 	{
 		// Reads subrecords until End or the data runs out. ListItems stops reading, because it is
 		// always the last subrecord written.
-		while (reader.ᜍ() > 0)
+		while (reader.Remaining() > 0)
 		{
 			DrawingObject.RecordKind code = (DrawingObject.RecordKind)reader.ᜠ();
 			int length = reader.ᜠ();
@@ -844,10 +844,10 @@ internal class DrawingObject
 				case DrawingObject.RecordKind.Shape:
 					this.objectType = (ObjType)reader.ᜠ();
 					this.shapeId = reader.ᜠ();
-					reader.guz().ᜆ(this.shapeId);
+					reader.Worksheet().ᜆ(this.shapeId);
 					this.options = (DrawingObject.ObjectOptionType)reader.ᜠ();
 					// Only 6 bytes of the Shape subrecord are used, and the rest are skipped.
-					reader.gvb(length - 6);
+					reader.Skip(length - 6);
 					break;
 
 
@@ -857,7 +857,7 @@ internal class DrawingObject
 
 				case DrawingObject.RecordKind.Padding:
 					shape.Commit();
-					reader.gvb(length);
+					reader.Skip(length);
 					break;
 
 				case DrawingObject.RecordKind.Anchor:
@@ -873,7 +873,7 @@ internal class DrawingObject
 				default:
 					// Kinds this class does not interpret are kept as raw bytes and written back
 					// unchanged.
-					byte[] data = reader.ᜇ(length);
+					byte[] data = reader.ReadBytes(length);
 					this.records.Add(new DrawingObject.ControlRecord(code, data));
 					break;
 			}
@@ -985,7 +985,7 @@ internal class DrawingObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BiffSheet Worksheet()
+	internal Worksheet2 Worksheet()
 	{
 		return this.worksheet;
 	}
@@ -1006,13 +1006,13 @@ internal class DrawingObject
 	/// </summary>
 	internal DrawingObject Clone(DrawingContainer.ShapeImpl target, int id)
 	{
-		BiffSheet sheet = target.Worksheet;
-		var ca = new BondFunctions.CloneContext(worksheet, sheet, false, default(CellRange), default(CellRange), true, false);
+		Worksheet2 sheet = target.Worksheet;
+		var ca = new BondFunctions.CloneContext(worksheet, sheet, false, default(Range2), default(Range2), true, false);
 		var result = new DrawingObject(target);
 
 		result.objectType = this.objectType;
 		result.shapeId = (id == 0 ? (ushort)this.shapeId : (ushort)id);
-		sheet.ᜆ(result.shapeId);
+		sheet.RemoveMergesInRange(result.shapeId);
 		result.options = this.options;
 		result.trailingKind = this.trailingKind;
 		if (this.trailingData != null)
@@ -1064,15 +1064,15 @@ internal class DrawingObject
 	/// <summary>
 	/// Get a formula from a string, return null for empty text.
 	/// </summary>
-	internal BondFunctions.ArgumentDescriptor ParseFormula(string text)
+	internal BondFunctions.Expression ParseFormula(string text)
 	{
 		if (text == null || text.Length == 0)
 			return null;
 		CalcEngine engine = worksheet.flm;
 		engine.formulaBuffer.ᜅ(text);
-		ComparisonKey parser = new ComparisonKey(engine.GetLocale(), engine.formulaBuffer);
-		parser.ᜁ('=');
-		BondFunctions.ArgumentDescriptor formula = engine.calcEngine.ᜀ(ref parser, worksheet, 0, 0, ItemState.Option1, engine.GetReferenceStyle(), null, 0, true, false, false, false);
+		FormatCursor parser = new FormatCursor(engine.GetLocale(), engine.formulaBuffer);
+		parser.TrySkip('=');
+		BondFunctions.Expression formula = engine.calcEngine.ParseTokens(ref parser, worksheet, 0, 0, ItemState.Option1, engine.GetReferenceStyle(), null, 0, true, false, false, false);
 		if (formula != null)
 			return formula;
 		throw new System.ArgumentException("Invalid formula.");
@@ -1084,9 +1084,9 @@ internal class DrawingObject
 		engine.refBuffer.ᜅ(0);
 		if (record != null)
 		{
-			BondFunctions.ArgumentDescriptor formula = record.GetFormula();
+			BondFunctions.Expression formula = record.GetFormula();
 			if (formula != null)
-				engine.calcEngine.EvaluateRange(ref engine.calcEngine.Scope.ᜀ, worksheet, 0, 0, formula, engine.GetReferenceStyle(), ref engine.refBuffer);
+				engine.calcEngine.FormatRangeReference(ref engine.calcEngine.Context.evalContext, worksheet, 0, 0, formula, engine.GetReferenceStyle(), ref engine.refBuffer);
 		}
 		// With no record or no formula this returns the empty string.
 		if (engine.refBuffer.ᜆ() == 0)
@@ -1094,19 +1094,19 @@ internal class DrawingObject
 		return engine.refBuffer.ToString();
 	}
 
-	internal void WriteTo(BiffWriter writer)
+	internal void WriteTo(RecordWriter writer)
 	{
 		// Refreshes items and the link value first, so the saved state matches the cells.
 		this.RefreshState(true, true);
 		// The Shape subrecord (kind 0x15) is 18 bytes: type, id and options, each 2 bytes, then 12
 		// zero bytes.
-		writer.ᜀ((BiffWriter.RecordTag)0x5d);
-		writer.gvh(0x15);
-		writer.gvh(0x12);
-		writer.gvh((int)this.objectType);
-		writer.gvh(this.shapeId);
-		writer.gvh((int)(ushort)this.options);
-		writer.gvi(12);
+		writer.ᜀ((RecordWriter.RecordTag)0x5d);
+		writer.WriteUInt16(0x15);
+		writer.WriteUInt16(0x12);
+		writer.WriteUInt16((int)this.objectType);
+		writer.WriteUInt16(this.shapeId);
+		writer.WriteUInt16((int)(ushort)this.options);
+		writer.WriteZeros(12);
 
 
 		bool flag = true;
@@ -1129,13 +1129,13 @@ internal class DrawingObject
 			// the file goes out in its place when present.
 			if (flag)
 			{
-				writer.gvh(0);
-				writer.gvi(2);
+				writer.WriteUInt16(0);
+				writer.WriteZeros(2);
 			}
 		}
 		else
 		{
-			writer.gvh((int)this.trailingKind);
+			writer.WriteUInt16((int)this.trailingKind);
 			((IFormulaReader)writer).ᜀ(this.trailingData);
 		}
 		writer.ᜊ();
@@ -1179,7 +1179,7 @@ internal class DrawingObject
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal virtual BondFunctions.ArgumentDescriptor GetFormula()
+		internal virtual BondFunctions.Expression GetFormula()
 		{
 			return null;
 		}
@@ -1295,7 +1295,7 @@ internal class DrawingObject
 			this.WriteWord(10, value);
 		}
 
-		internal virtual DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, BiffSheet sheet)
+		internal virtual DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, Worksheet2 sheet)
 		{
 			return new DrawingObject.ControlRecord(this.kind, (byte[])this.data.Clone());
 		}
@@ -1308,24 +1308,24 @@ internal class DrawingObject
 		{
 		}
 
-		internal virtual bool Write(BiffWriter writer, DrawingObject owner)
+		internal virtual bool Write(RecordWriter writer, DrawingObject owner)
 		{
-			writer.gvh((int)this.kind);
-			writer.gvh(this.data.Length);
+			writer.WriteUInt16((int)this.kind);
+			writer.WriteUInt16(this.data.Length);
 			((IFormulaReader)writer).ᜀ(this.data);
 			return false;
 		}
 
-		internal static int ReadFormula(BiffWriter reader, out BondFunctions.ArgumentDescriptor formula)
+		internal static int ReadFormula(RecordWriter reader, out BondFunctions.Expression formula)
 		{
 			// The top bit of the length word is masked off. The value returned counts the 2-byte
 			// length, 4 reserved bytes and the formula. For example, a 9-byte formula gives 15.
 			int length = (reader.ᜠ() & 0x7fff);
-			reader.gvb(4);
+			reader.Skip(4);
 			if (length != 0)
 			{
-				formula = reader.gvb().calcEngine.ParseFormula(length, reader, null, false, false, ItemState.Option1, reader.guz(), true, false, false, false);
-				formula.ᢓ();
+				formula = reader.GetBuildInfo().calcEngine.ReadFormula(length, reader, null, false, false, ItemState.Option1, reader.Worksheet(), true, false, false, false);
+				formula.Prepare();
 			}
 			else
 				formula = null;
@@ -1337,7 +1337,7 @@ internal class DrawingObject
 		/// </summary>
 		internal struct FormulaSlot
 		{
-			private System.Nullable<BondFunctions.ArgumentContext.ResultStore> store;
+			private System.Nullable<BondFunctions.Criteria.ResultStore> store;
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal ushort Length()
@@ -1353,38 +1353,38 @@ internal class DrawingObject
 				return 6 + this.Length();
 			}
 
-			internal FormulaSlot(BiffWriter writer, BondFunctions.ArgumentDescriptor formula)
+			internal FormulaSlot(RecordWriter writer, BondFunctions.Expression formula)
 			{
 				if (formula != null)
 				{
-					BondFunctions.ArgumentContext.ResultStore a;
-					BondFunctions.ArgumentContext.ResultStore data_writer;
-					writer.gvb().calcEngine.EvaluateFormula(formula, false, false, out a, out data_writer);
-					this.store = new System.Nullable<BondFunctions.ArgumentContext.ResultStore>(a);
+					BondFunctions.Criteria.ResultStore a;
+					BondFunctions.Criteria.ResultStore data_writer;
+					writer.GetBuildInfo().calcEngine.ComputeStyles(formula, false, false, out a, out data_writer);
+					this.store = new System.Nullable<BondFunctions.Criteria.ResultStore>(a);
 				}
 				else
-					this.store = new System.Nullable<BondFunctions.ArgumentContext.ResultStore>();
+					this.store = new System.Nullable<BondFunctions.Criteria.ResultStore>();
 			}
 
-			internal void Write(BiffWriter writer)
+			internal void Write(RecordWriter writer)
 			{
-				writer.gvh(this.Length() & 0x7fff);
-				writer.gvi(4);
+				writer.WriteUInt16(this.Length() & 0x7fff);
+				writer.WriteZeros(4);
 				if (this.store.HasValue)
-					writer.ᜁ(this.store.Value.ᜀ(), 0, this.store.Value.ᜁ());
+					writer.WriteBytes(this.store.Value.ᜀ(), 0, this.store.Value.ᜁ());
 			}
 		}
 
 		internal struct FormulaRef
 		{
-			internal BondFunctions.ArgumentDescriptor formula;
+			internal BondFunctions.Expression formula;
 
-			internal FormulaRef(BondFunctions.ArgumentDescriptor formula)
+			internal FormulaRef(BondFunctions.Expression formula)
 			{
 				this.formula = formula;
 			}
 
-			internal FormulaRef(BiffWriter reader)
+			internal FormulaRef(RecordWriter reader)
 			{
 				int length = reader.ᜠ();
 				int consumed = 0;
@@ -1394,42 +1394,42 @@ internal class DrawingObject
 					this.formula = null;
 				// Skips whatever the declared field length holds beyond the formula, so the reader
 				// stays aligned with the next field.
-				reader.gvb(length - consumed);
+				reader.Skip(length - consumed);
 			}
 
-			internal void Release(FormulaDecoder decoder)
+			internal void Release(CalculationEngine decoder)
 			{
 				if (this.formula != null)
 					this.formula.Release(decoder);
 				this.formula = null;
 			}
 
-			internal ControlRecord.FormulaRef Clone(BondFunctions.CloneContext context, BiffSheet sheet)
+			internal ControlRecord.FormulaRef Clone(BondFunctions.CloneContext context, Worksheet2 sheet)
 			{
-				BondFunctions.ArgumentDescriptor new_formula = null;
+				BondFunctions.Expression new_formula = null;
 				if (this.formula != null)
 				{
 					new_formula = context.ᜀ(this.formula, 0, 0, 0, 0, ItemState.Option1, sheet, false);
-					new_formula.ᢓ();
-					context.ᜁ().ᜎ();
+					new_formula.Prepare();
+					context.ᜁ().EndSession();
 				}
 				return new FormulaRef(new_formula);
 			}
 
-			internal void Rebind(BondFunctions.FormulaBinder binder, BiffSheet sheet)
+			internal void Rebind(BondFunctions.FormulaBinder binder, Worksheet2 sheet)
 			{
 				if (this.formula != null)
 					this.Assign(binder.ᢃ(sheet, 0, 0, 1, false, ItemState.Option1, this.formula), sheet.fly());
 			}
 
-			internal void Assign(BondFunctions.ArgumentDescriptor value, FormulaDecoder decoder)
+			internal void Assign(BondFunctions.Expression value, CalculationEngine decoder)
 			{
 				// A formula that is kept gets ᢓ() once and Release once when it is replaced or
 				// dropped. The new formula is taken before the old one is released.
 				if ((System.Object)this.formula != value)
 				{
 					if (value != null)
-						value.ᢓ();
+						value.Prepare();
 					if (this.formula != null)
 						this.formula.Release(decoder);
 					this.formula = value;
@@ -1454,19 +1454,19 @@ internal class DrawingObject
 					return 2 + this.PaddedLength();
 				}
 
-				internal FormulaSlotField(BiffWriter writer, DrawingObject.ControlRecord.FormulaRef field)
+				internal FormulaSlotField(RecordWriter writer, DrawingObject.ControlRecord.FormulaRef field)
 				{
 					this.slot = new DrawingObject.ControlRecord.FormulaSlot(writer, field.formula);
 				}
 
-				internal void Write(BiffWriter writer)
+				internal void Write(RecordWriter writer)
 				{
-					writer.gvh((int)this.PaddedLength());
+					writer.WriteUInt16((int)this.PaddedLength());
 					if (this.PaddedLength() != 0)
 					{
 						this.slot.Write(writer);
 						if ((this.slot.TotalLength() & 1) != 0)
-							writer.gvi(1);
+							writer.WriteZeros(1);
 					}
 				}
 			}
@@ -1477,33 +1477,33 @@ internal class DrawingObject
 		/// </summary>
 		internal class CellLinkRecord : DrawingObject.ControlRecord
 		{
-			private BondFunctions.ArgumentDescriptor formula;
-			private BiffSheet worksheet;
+			private BondFunctions.Expression formula;
+			private Worksheet2 worksheet;
 
-			internal CellLinkRecord(DrawingObject.RecordKind kind, int length, BiffWriter reader) : this(reader.guz(), kind)
+			internal CellLinkRecord(DrawingObject.RecordKind kind, int length, RecordWriter reader) : this(reader.Worksheet(), kind)
 			{
 				if (length != 0)
 				{
 					int bytesConsumed = reader.ᜠ();
-					reader.gvb(4);
+					reader.Skip(4);
 					// Mirrors the layout written by Write: formula length, 4 unused bytes, the
 					// formula, then one padding byte.
-					this.formula = reader.gvb().calcEngine.ParseFormula(bytesConsumed, reader, null, false, false, ItemState.Option1, reader.guz(), true, false, false, false);
-					this.formula.ᢓ();
-					reader.gvb(1); // Padding.
+					this.formula = reader.GetBuildInfo().calcEngine.ReadFormula(bytesConsumed, reader, null, false, false, ItemState.Option1, reader.Worksheet(), true, false, false, false);
+					this.formula.Prepare();
+					reader.Skip(1); // Padding.
 				}
 			}
 
 			/// <summary>
 			/// From a user assigned formula.
 			/// </summary>
-			internal CellLinkRecord(DrawingObject.RecordKind kind, BondFunctions.ArgumentDescriptor formula, BiffSheet sheet) : this(sheet, kind)
+			internal CellLinkRecord(DrawingObject.RecordKind kind, BondFunctions.Expression formula, Worksheet2 sheet) : this(sheet, kind)
 			{
 				this.formula = formula;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal override BondFunctions.ArgumentDescriptor GetFormula()
+			internal override BondFunctions.Expression GetFormula()
 			{
 				return this.formula;
 			}
@@ -1517,14 +1517,14 @@ internal class DrawingObject
 				}
 			}
 
-			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, BiffSheet sheet)
+			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, Worksheet2 sheet)
 			{
-				BondFunctions.ArgumentDescriptor new_formula = null;
+				BondFunctions.Expression new_formula = null;
 				if (this.formula != null)
 				{
 					new_formula = context.ᜀ(this.formula, 0, 0, 0, 0, ItemState.Option1, sheet, false);
-					new_formula.ᢓ();
-					context.ᜁ().ᜎ();
+					new_formula.Prepare();
+					context.ᜁ().EndSession();
 				}
 				return new CellLinkRecord(this.RecordKind(), new_formula, sheet);
 			}
@@ -1546,12 +1546,12 @@ internal class DrawingObject
 			/// Same hand-over as FormulaRef.Assign: the new formula gets ᢓ() before the old one is
 			/// released.
 			/// </summary>
-			internal void SetFormula(BondFunctions.ArgumentDescriptor value)
+			internal void SetFormula(BondFunctions.Expression value)
 			{
 				if ((System.Object)this.formula != value)
 				{
 					if (value != null)
-						value.ᢓ();
+						value.Prepare();
 					if (this.formula != null)
 						this.formula.Release(this.worksheet.fly());
 					this.formula = value;
@@ -1563,28 +1563,28 @@ internal class DrawingObject
 			/// </summary>
 			/// <param name="writer">binary stream</param>
 			/// <param name="owner">the associated object</param>
-			internal override bool Write(BiffWriter writer, DrawingObject owner)
+			internal override bool Write(RecordWriter writer, DrawingObject owner)
 			{
 				// Internal controls write no link subrecord, and neither does a record without a
 				// formula.
 				if (this.formula != null && !owner.IsInternal())
 				{
-					writer.gvh((int)this.RecordKind());
-					BondFunctions.ArgumentContext.ResultStore bytes = new BondFunctions.ArgumentContext.ResultStore();
-					BondFunctions.ArgumentContext.ResultStore fake_data = new BondFunctions.ArgumentContext.ResultStore();
-					writer.gvb().calcEngine.EvaluateFormula(this.formula, false, false, out bytes, out fake_data);
+					writer.WriteUInt16((int)this.RecordKind());
+					BondFunctions.Criteria.ResultStore bytes = new BondFunctions.Criteria.ResultStore();
+					BondFunctions.Criteria.ResultStore fake_data = new BondFunctions.Criteria.ResultStore();
+					writer.GetBuildInfo().calcEngine.ComputeStyles(this.formula, false, false, out bytes, out fake_data);
 					// The size covers the 2-byte formula length, 4 unused bytes, the formula and 1
 					// padding byte: formula + 7.
-					writer.gvh(bytes.ᜁ() + 7); // size
-					writer.gvh(bytes.ᜁ()); // formula size
-					writer.gvi(4); // unused.
-					writer.ᜁ(bytes.ᜀ(), 0, bytes.ᜁ()); // formula bytes
-					writer.gvi(1); // padding.
+					writer.WriteUInt16(bytes.ᜁ() + 7); // size
+					writer.WriteUInt16(bytes.ᜁ()); // formula size
+					writer.WriteZeros(4); // unused.
+					writer.WriteBytes(bytes.ᜀ(), 0, bytes.ᜁ()); // formula bytes
+					writer.WriteZeros(1); // padding.
 				}
 				return false;
 			}
 
-			private CellLinkRecord(BiffSheet sheet, DrawingObject.RecordKind kind) : base(kind)
+			private CellLinkRecord(Worksheet2 sheet, DrawingObject.RecordKind kind) : base(kind)
 			{
 				this.worksheet = sheet;
 			}
@@ -1597,18 +1597,18 @@ internal class DrawingObject
 		internal class ListRecord : DrawingObject.ControlRecord
 		{
 			private DrawingObject.ControlRecord.FormulaRef itemsFormula;
-			private BiffSheet worksheet;
+			private Worksheet2 worksheet;
 			private ushort dropLines;
 			private DrawingObject.ComboBoxKind valueKind;
 			private ushort selectedItem;
 			private int itemCount;
 			private string[] items;
-			private BondFunctions.ResultSink[] formats;
+			private BondFunctions.NumericResult[] formats;
 			private DrawingObject.ControlRecord.ListRecord.ListSelectionMode selectionMode;
 			private byte[] selectedFlags;
 			private bool displayFlag;
 
-			internal ListRecord(int length, BiffWriter reader, DrawingObject owner) : this(reader.guz())
+			internal ListRecord(int length, RecordWriter reader, DrawingObject owner) : this(reader.Worksheet())
 			{
 				this.itemsFormula = new DrawingObject.ControlRecord.FormulaRef(reader);
 				try
@@ -1635,19 +1635,19 @@ internal class DrawingObject
 					// an even length.
 					if (owner.ObjectType() == ObjType.ComboBox)
 					{
-						reader.gvb(2);
+						reader.Skip(2);
 						this.dropLines = reader.ᜠ();
-						reader.gvb(2);
-						if ((reader.ᜀ(ref reader.gud) & 1) != 0)
-							reader.gvb(1);
+						reader.Skip(2);
+						if ((reader.ᜀ(ref reader.textBuffer) & 1) != 0)
+							reader.Skip(1);
 					}
 
 					if (reading_strings)
 					{
 						for (var i = 0; i < count; i++)
 						{
-							reader.ᜀ(ref reader.gud);
-							this.Add(reader.gud.ToString());
+							reader.ᜀ(ref reader.textBuffer);
+							this.Add(reader.textBuffer.ToString());
 						}
 					}
 
@@ -1657,7 +1657,7 @@ internal class DrawingObject
 					{
 						this.selectedFlags = new byte[count];
 						for (var i = 0; i < count; i++)
-							this.selectedFlags[i] = reader.gvg();
+							this.selectedFlags[i] = reader.ReadByte();
 					}
 
 
@@ -1688,14 +1688,14 @@ internal class DrawingObject
 				}
 			}
 
-			internal ListRecord(BiffSheet sheet, DrawingObject.ControlRecord.FormulaRef formula, int dropLines, int count, int selected, string[] items, ListSelectionMode mode, byte[] flags, DrawingObject.ComboBoxKind kind) : this(sheet, formula, dropLines, count, selected, items)
+			internal ListRecord(Worksheet2 sheet, DrawingObject.ControlRecord.FormulaRef formula, int dropLines, int count, int selected, string[] items, ListSelectionMode mode, byte[] flags, DrawingObject.ComboBoxKind kind) : this(sheet, formula, dropLines, count, selected, items)
 			{
 				this.selectionMode = mode;
 				this.selectedFlags = (flags == null ? null : (byte[])flags.Clone());
 				this.valueKind = kind;
 			}
 
-			internal ListRecord(BiffSheet sheet, DrawingObject.ControlRecord.FormulaRef formula, int dropLines, int count, int selected, string[] items) : this(sheet)
+			internal ListRecord(Worksheet2 sheet, DrawingObject.ControlRecord.FormulaRef formula, int dropLines, int count, int selected, string[] items) : this(sheet)
 			{
 				this.itemsFormula = formula;
 				this.dropLines = (ushort)dropLines;
@@ -1722,7 +1722,7 @@ internal class DrawingObject
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal override BondFunctions.ArgumentDescriptor GetFormula()
+			internal override BondFunctions.Expression GetFormula()
 			{
 				return this.itemsFormula.formula;
 			}
@@ -1759,13 +1759,13 @@ internal class DrawingObject
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal BondFunctions.ResultSink[] Formats()
+			internal BondFunctions.NumericResult[] Formats()
 			{
 				return this.formats;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void Formats(BondFunctions.ResultSink[] formats)
+			internal void Formats(BondFunctions.NumericResult[] formats)
 			{
 				this.formats = formats;
 			}
@@ -1871,7 +1871,7 @@ internal class DrawingObject
 				this.itemsFormula.Release(this.worksheet.fly());
 			}
 
-			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, BiffSheet sheet)
+			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, Worksheet2 sheet)
 			{
 				return new DrawingObject.ControlRecord.ListRecord(sheet, this.itemsFormula.Clone(context, sheet), (int)this.dropLines, this.itemCount, (int)this.selectedItem, this.items, this.selectionMode, this.selectedFlags, this.valueKind);
 			}
@@ -1905,7 +1905,7 @@ internal class DrawingObject
 				var count = 0;
 				var column_count = 0;
 				BondFunctions.ArgumentRange value = null;
-				BondFunctions.ResultSink src = null;
+				BondFunctions.NumericResult src = null;
 
 				var engine = this.worksheet.flm;
 				var decoder = engine.calcEngine;
@@ -1913,7 +1913,7 @@ internal class DrawingObject
 				{
 					value = decoder.ᜀ(this.worksheet, this.itemsFormula.formula, 0, 0, false);
 					value.ᜀ(ref count, ref column_count);
-					src = new BondFunctions.ResultSink(false);
+					src = new BondFunctions.NumericResult(false);
 				}
 
 				// Recreate the list of items.
@@ -1929,11 +1929,11 @@ internal class DrawingObject
 						result = src.gkc.ToString();
 					else
 					{
-						src.ᜂ(ref decoder.Scope.ᜀ, ref engine.refBuffer);
-						if (!src.ᜩ())
+						src.FormatTo(ref decoder.Scope.ᜀ, ref engine.refBuffer);
+						if (!src.IsError())
 							result = engine.refBuffer.ToString();
 						else
-							result = engine.GetLocale().ᜀ(src.ᜦ());
+							result = engine.GetLocaleInfo().ᜀ(src.Error());
 					}
 					this.items[row] = result;
 				}
@@ -1957,25 +1957,25 @@ internal class DrawingObject
 				return this.items;
 			}
 
-			internal void SetItemsFormula(BondFunctions.ArgumentDescriptor formula)
+			internal void SetItemsFormula(BondFunctions.Expression formula)
 			{
 				this.itemsFormula.Assign(formula, this.worksheet.fly());
 			}
 
-			internal override bool Write(BiffWriter writer, DrawingObject owner)
+			internal override bool Write(RecordWriter writer, DrawingObject owner)
 			{
 				var source_formula = this.itemsFormula;
 				var items = this.items;
 
-				writer.gvh((int)this.RecordKind());
-				writer.gvh(0x2020 - writer.ᜏ() - 2);
+				writer.WriteUInt16((int)this.RecordKind());
+				writer.WriteUInt16(0x2020 - writer.RecordLength() - 2);
 				if (!owner.IsInternal())
 				{
 					new ControlRecord.FormulaRef.FormulaSlotField(writer, source_formula).Write(writer);
-					writer.gvh(this.itemCount);
+					writer.WriteUInt16(this.itemCount);
 					// The single selection is written only in None mode. The other modes carry one
 					// flag byte per item instead.
-					writer.gvh((this.selectionMode == ListSelectionMode.None ? System.Math.Min((int)this.selectedItem, this.itemCount) : 0));
+					writer.WriteUInt16((this.selectionMode == ListSelectionMode.None ? System.Math.Min((int)this.selectedItem, this.itemCount) : 0));
 					// Items are stored only when they do not come from a source formula. With a
 					// formula they are rebuilt from cells by RefreshItems.
 					bool write_items = source_formula.formula == null && this.itemCount != 0;
@@ -1989,23 +1989,23 @@ internal class DrawingObject
 					bitter.ᜇ(2);
 					bitter.ᜀ((uint)0x0, 8);
 
-					writer.gvh((int)BitFlags.ᜁ(bitter));
-					writer.gvh(0);// Unused
+					writer.WriteUInt16((int)BitFlags.ᜁ(bitter));
+					writer.WriteUInt16(0);// Unused
 					if (owner.ObjectType() == ObjType.ComboBox)
 					{
-						writer.gvi(2);
-						writer.gvh(this.dropLines);
-						writer.gvh(0);
-						writer.gud.ᜇ();
-						if ((writer.ᜁ(ref writer.gud) & 1) != 0)
-							writer.gvi(1);
+						writer.WriteZeros(2);
+						writer.WriteUInt16(this.dropLines);
+						writer.WriteUInt16(0);
+						writer.textBuffer.ᜇ();
+						if ((writer.WriteString(ref writer.textBuffer) & 1) != 0)
+							writer.WriteZeros(1);
 					}
 					if (write_items)
 					{
 						for (var i = 0; i < this.itemCount; i++)
 						{
-							writer.gud.ᜅ(items[i]);
-							writer.ᜁ(ref writer.gud);
+							writer.textBuffer.ᜅ(items[i]);
+							writer.WriteString(ref writer.textBuffer);
 						}
 					}
 					if (this.selectionMode != ListSelectionMode.None)
@@ -2013,12 +2013,12 @@ internal class DrawingObject
 						if (this.selectedFlags != null && this.selectedFlags.Length == this.itemCount)
 						{
 							for (var i = 0; i < this.itemCount; i++)
-								writer.gvd((int)this.selectedFlags[i]);
+								writer.WriteByte((int)this.selectedFlags[i]);
 						}
 						else
 						{
 							for (var i = 0; i < this.itemCount; i++)
-								writer.gvd((i == this.selectedItem - 1 ? 1 : 0));
+								writer.WriteByte((i == this.selectedItem - 1 ? 1 : 0));
 						}
 					}
 				}
@@ -2030,7 +2030,7 @@ internal class DrawingObject
 					if (this.valueKind == DrawingObject.ComboBoxKind.Range)
 					{
 						int anchor = owner.shape.GetClientAnchor().ᜇ();
-						BiffSheet.SharedFormula.CellInfo options = this.worksheet.ᜂ(anchor);
+						Worksheet2.SharedFormula.CellInfo options = this.worksheet.ᜂ(anchor);
 						str_data = 4;
 						item_count = 2;
 						if (options.On)
@@ -2044,25 +2044,25 @@ internal class DrawingObject
 						tail = 80;
 					}
 
-					writer.gvh(0);
-					writer.gvh(0);
-					writer.gvh(str_data);
+					writer.WriteUInt16(0);
+					writer.WriteUInt16(0);
+					writer.WriteUInt16(str_data);
 					int flags = 0;
 					flags |= 0x0001;
-					writer.gvd(flags);
-					writer.gvd((int)(byte)this.valueKind);
-					writer.gvh(0);
-					writer.gvh(item_count);
-					writer.gvh(8);
-					writer.gvh(tail);
-					writer.gud.ᜇ();
-					if ((writer.ᜁ(ref writer.gud) & 1) != 0)
-						writer.gvi(1);
+					writer.WriteByte(flags);
+					writer.WriteByte((int)(byte)this.valueKind);
+					writer.WriteUInt16(0);
+					writer.WriteUInt16(item_count);
+					writer.WriteUInt16(8);
+					writer.WriteUInt16(tail);
+					writer.textBuffer.ᜇ();
+					if ((writer.WriteString(ref writer.textBuffer) & 1) != 0)
+						writer.WriteZeros(1);
 				}
 				return true;
 			}
 
-			private ListRecord(BiffSheet sheet) : base(DrawingObject.RecordKind.ListItems)
+			private ListRecord(Worksheet2 sheet) : base(DrawingObject.RecordKind.ListItems)
 			{
 				this.worksheet = sheet;
 			}

@@ -216,21 +216,6 @@ internal enum ValueKind
   Option16 = 16,
   Option17 = 17,
 }
-
-/// <summary>
-/// Each member is a distinct power of two so they combine with bitwise OR; Read plus Write is 3.
-/// </summary>
-[Flags]
-internal enum Permissions
-{
-  None = 0,
-  Read = 1,
-  Write = 2,
-  Execute = 4,
-  Delete = 8,
-  Admin = 16,
-}
-
 [Flags]
 internal enum ObjectFlags
 {

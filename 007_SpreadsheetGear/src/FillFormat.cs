@@ -213,7 +213,7 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 	/// Tables with stored properties use their fill type code. Otherwise the fill kind decides.
 	/// NoFill and unknown codes both read as Solid.
 	/// </summary>
-	FillType __GetType(GradientStopHelpers.PropertyTable table)
+	FillType __GetType(GradientStopHelpers.Item table)
 	{
 		if (table.HasProperties())
 		{
@@ -273,7 +273,7 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 			Validate();
 			// Only the fill type is compared here, not the rest of the fill.
 			FillType type = __GetType(__shape.Item(0));
-			return __Matches(delegate(GradientStopHelpers.PropertyTable table) { return __GetType(table) == type; });
+			return __Matches(delegate(GradientStopHelpers.Item table) { return __GetType(table) == type; });
 		}
 	}
 
@@ -419,7 +419,7 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		get { return __shape.Item(0).GetFill(__isArt); }
 	}
 
-	bool __Matches(Predicate<GradientStopHelpers.PropertyTable> query)
+	bool __Matches(Predicate<GradientStopHelpers.Item> query)
 	{
 		return GradientStopHelpers.PropertyTable.AllMatch(__shape, query);
 	}

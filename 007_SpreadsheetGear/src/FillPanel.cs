@@ -517,7 +517,7 @@ internal class FillPanel : OptionsPanelBase
     {
         var dropDown = picker.GetDropDown();
         // Attach the drop-down to the panel's change event before setting or clearing its colour.
-        dropDown.Attach((ChangeEvent)this.GetValidator().GetChangeEvent(), true);
+        dropDown.Attach((EvaluationContext)this.GetValidator().GetChangeEvent(), true);
         if (hasColor)
             dropDown.SetColor(color);
         else

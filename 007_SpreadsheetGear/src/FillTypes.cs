@@ -96,7 +96,7 @@ internal partial class FillTypes
         return result;
     }
 
-    internal bool TryMatchColor(ChangeEvent e, ref SpreadsheetGear.Color color, ref int index, out bool noFill)
+    internal bool TryMatchColor(EvaluationContext e, ref SpreadsheetGear.Color color, ref int index, out bool noFill)
     {
         return fill.TryMatch(e, ref color, ref index, out noFill);
     }
@@ -329,7 +329,7 @@ internal partial class FillTypes
         }
     }
 
-    internal void WriteFill(XmlWriter writer)
+    internal void WriteFill(PartWriter writer)
     {
         fill.WriteXml(writer);
     }
@@ -339,7 +339,7 @@ internal partial class FillTypes
         fill = new GradientFill(this, reader);
     }
 
-    internal void WriteFillProperties(GradientStopHelpers.PropertyTable table, ThemeColor2 color)
+    internal void WriteFillProperties(GradientStopHelpers.Item table, ThemeColor2 color)
     {
         table.SetVersion(GradientStopHelpers.BiffVersion.Version6);
         // The Filled flag is always written. The fill details are written only for kinds other
@@ -349,7 +349,7 @@ internal partial class FillTypes
             fill.WriteXlsFill(table, color);
     }
 
-    internal void ReadFillProperties(GradientStopHelpers.PropertyTable table)
+    internal void ReadFillProperties(GradientStopHelpers.Item table)
     {
         // A cleared Filled flag means no fill, whatever else the table holds.
         if (!table.GetFlag(GradientStopHelpers.BiffFlag.Filled, table.FlagGroup()))
@@ -414,11 +414,11 @@ internal partial class FillTypes
 
         internal abstract FillBase WithColor(FillTypes owner, ThemeColor2 color);
 
-        internal abstract void WriteXml(XmlWriter writer);
+        internal abstract void WriteXml(PartWriter writer);
 
-        internal abstract void WriteXlsFill(GradientStopHelpers.PropertyTable table, ThemeColor2 color);
+        internal abstract void WriteXlsFill(GradientStopHelpers.Item table, ThemeColor2 color);
 
-        internal abstract bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.PropertyTable table);
+        internal abstract bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.Item table);
 
         private ThemeColor2 primary = DefaultPrimary;
         private ThemeColor2 secondary = DefaultSecondary;
@@ -497,7 +497,7 @@ internal partial class FillTypes
         /// NoFill always matches and sets noFill. Solid matches only when the palette entry at the
         /// index equals the colour exactly. Every other kind never matches.
         /// </summary>
-        internal bool TryMatch(ChangeEvent e, ref SpreadsheetGear.Color color, ref int index, out bool noFill)
+        internal bool TryMatch(EvaluationContext e, ref SpreadsheetGear.Color color, ref int index, out bool noFill)
         {
             noFill = false;
             ThemeColor2 primaryColor = Primary();
@@ -1005,7 +1005,7 @@ internal partial class FillTypes
             }
         }
 
-        internal override void WriteXlsFill(GradientStopHelpers.PropertyTable table, ThemeColor2 color)
+        internal override void WriteXlsFill(GradientStopHelpers.Item table, ThemeColor2 color)
         {
             DrawingContainer.ShapeTypeCode type = DrawingContainer.ShapeTypeCode.Value0;
             switch (style)
@@ -1064,7 +1064,7 @@ internal partial class FillTypes
             }
         }
 
-        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.PropertyTable table)
+        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.Item table)
         {
             scaled = false;
             switch (type)
@@ -1186,7 +1186,7 @@ internal partial class FillTypes
             return true;
         }
 
-        private static float ReadSingle(GradientStopHelpers.PropertyTable table, GradientStopHelpers.PropertyId id)
+        private static float ReadSingle(GradientStopHelpers.Item table, GradientStopHelpers.PropertyId id)
         {
             return GradientStopHelpers.StopPosition.ToSingle(GradientStopHelpers.StopPosition.FromRaw(table.GetProperty(id).RawValue()));
         }
@@ -1212,7 +1212,7 @@ internal partial class FillTypes
         /// The children follow the schema order gsLst, then lin or path, then tileRect, and
         /// rotWithShape is always written. Reordering them makes invalid markup.
         /// </summary>
-        internal void WriteGradient(XmlWriter writer)
+        internal void WriteGradient(PartWriter writer)
         {
             writer.WriteAttribute("rotWithShape", rotateWithShape);
             if (flip != FlipMode2.None)
@@ -1263,7 +1263,7 @@ internal partial class FillTypes
             reader.EndElement();
         }
 
-        internal void WriteLinear(XmlWriter writer)
+        internal void WriteLinear(PartWriter writer)
         {
             writer.WriteAngle("ang", (double)angle);
             writer.WriteAttribute("scaled", scaled);
@@ -1278,7 +1278,7 @@ internal partial class FillTypes
             reader.ReadChildren(new ActionHandler(handler.ReadFillRect));
         }
 
-        internal void WritePath(XmlWriter writer)
+        internal void WritePath(PartWriter writer)
         {
             writer.WriteAttribute("path", PathName(style));
             if (!fillToRect.IsEmpty())
@@ -1331,7 +1331,7 @@ internal partial class FillTypes
             return new GradientFill(owner, this, color);
         }
 
-        internal override void WriteXml(XmlWriter writer)
+        internal override void WriteXml(PartWriter writer)
         {
             writer.WriteStart("a", "gradFill");
             WriteGradient(writer);
@@ -1530,7 +1530,7 @@ internal partial class FillTypes
             return position;
         }
 
-        internal void WriteStop(XmlWriter writer)
+        internal void WriteStop(PartWriter writer)
         {
             writer.WriteStart("a", "gs");
             writer.WritePercent("pos", (double)position);
@@ -1591,7 +1591,7 @@ internal partial class FillTypes
             return new GroupFill(owner, this, color);
         }
 
-        internal override void WriteXml(XmlWriter writer)
+        internal override void WriteXml(PartWriter writer)
         {
             writer.WriteStart("a", "grpFill");
             writer.WriteEnd();
@@ -1600,7 +1600,7 @@ internal partial class FillTypes
         /// <summary>
         /// The binary format gets a solid fill built from the group fill's colours.
         /// </summary>
-        internal override void WriteXlsFill(GradientStopHelpers.PropertyTable table, ThemeColor2 color)
+        internal override void WriteXlsFill(GradientStopHelpers.Item table, ThemeColor2 color)
         {
             new SolidFill(owner, this).WriteXlsFill(table, color);
         }
@@ -1608,7 +1608,7 @@ internal partial class FillTypes
         /// <summary>
         /// Refusing here makes a binary read never produce a group fill.
         /// </summary>
-        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.PropertyTable table)
+        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.Item table)
         {
             return false;
         }
@@ -1654,18 +1654,18 @@ internal partial class FillTypes
             return new NoFill(owner, this, color);
         }
 
-        internal override void WriteXml(XmlWriter writer)
+        internal override void WriteXml(PartWriter writer)
         {
             writer.WriteStart("a", "noFill");
             writer.WriteEnd();
         }
 
-        internal override void WriteXlsFill(GradientStopHelpers.PropertyTable table, ThemeColor2 color)
+        internal override void WriteXlsFill(GradientStopHelpers.Item table, ThemeColor2 color)
         {
             table.SetFlag(GradientStopHelpers.BiffFlag.Filled, false);
         }
 
-        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.PropertyTable table)
+        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.Item table)
         {
             return true;
         }
@@ -1734,7 +1734,7 @@ internal partial class FillTypes
             return new PatternFill(owner, this, color);
         }
 
-        internal override void WriteXml(XmlWriter writer)
+        internal override void WriteXml(PartWriter writer)
         {
             writer.WriteStart("a", "pattFill");
             writer.WriteAttribute("prst", PatternName(pattern));
@@ -1751,7 +1751,7 @@ internal partial class FillTypes
             writer.WriteEnd();
         }
 
-        internal override void WriteXlsFill(GradientStopHelpers.PropertyTable table, ThemeColor2 color)
+        internal override void WriteXlsFill(GradientStopHelpers.Item table, ThemeColor2 color)
         {
             // The binary format gets a solid fill from the foreground colour, so the hatch and
             // background are not written.
@@ -1970,14 +1970,14 @@ internal partial class FillTypes
             return new SolidFill(owner, this, color);
         }
 
-        internal override void WriteXml(XmlWriter writer)
+        internal override void WriteXml(PartWriter writer)
         {
             writer.WriteStart("a", "solidFill");
             ThemeColor2.ColorXmlWriter.WriteColor(Primary(), writer);
             writer.WriteEnd();
         }
 
-        internal override void WriteXlsFill(GradientStopHelpers.PropertyTable table, ThemeColor2 color)
+        internal override void WriteXlsFill(GradientStopHelpers.Item table, ThemeColor2 color)
         {
             table.SetProperty(GradientStopHelpers.PropertyId.FillType, 0u);
             table.SetColor(table.Palette(), GradientStopHelpers.BiffColorRole.Fill, Primary(), color);
@@ -1988,7 +1988,7 @@ internal partial class FillTypes
                 table.SetProperty(GradientStopHelpers.PropertyId.FillOpacity, GradientStopHelpers.ToFixed(1d - transparency));
         }
 
-        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.PropertyTable table)
+        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.Item table)
         {
             ThemeColor2.ThemeColorBuilder builder = table.GetColorBuilder(table.Palette(), GradientStopHelpers.BiffColorRole.Fill);
             // Transparency is one minus opacity, so opacity 0.75 reads back as 0.25 transparency.

@@ -243,7 +243,7 @@ internal class GdiPainter : TextMetrics
 	internal override void ApplyPageSetup(IPageSetup pageSetup)
 	{
 		// Expects a BiffSheet.PageSetupRecord; the settings come from the default printer.
-		BiffSheet.PageSetupRecord psi = pageSetup as BiffSheet.PageSetupRecord;
+		Worksheet2.PageSetupRecord psi = pageSetup as Worksheet2.PageSetupRecord;
 		System.Drawing.Printing.PrintDocument pd = new System.Drawing.Printing.PrintDocument();
 		using(pd)
 		{
@@ -286,7 +286,7 @@ internal class GdiPainter : TextMetrics
 	/// <summary>
 	/// Creates a one pixel surface and configures the measurements for it.
 	/// </summary>
-	internal override void ApplyWorkbookItem(ChangeEvent st, bool min, int ft1)
+	internal override void ApplyWorkbookItem(EvaluationContext st, bool min, int ft1)
 	{
 		// A 1x1 bitmap is enough because the graphics object is used only for measuring, and it
 		// supplies the screen DPI.
@@ -295,7 +295,7 @@ internal class GdiPainter : TextMetrics
 		this.DrawWithGraphics(st, g, min, ft1);
 	}
 
-	internal void DrawWithGraphics(ChangeEvent st, Drawing.Graphics g, bool min, int ft1)
+	internal void DrawWithGraphics(EvaluationContext st, Drawing.Graphics g, bool min, int ft1)
 	{
 		hdc = g;
 		// Measuring uses the same rendering hint as drawing, so the measured sizes match what is
@@ -307,7 +307,7 @@ internal class GdiPainter : TextMetrics
 		this.Configure(st, min, ft1, g.DpiX, g.DpiY);
 	}
 
-	internal void DrawSheet(BiffSheet data, Drawing.Graphics g, bool min, int ft1)
+	internal void DrawSheet(Worksheet2 data, Drawing.Graphics g, bool min, int ft1)
 	{
 		// The surface must be set before the sheet reads metrics from this painter.
 		this.DrawWithGraphics(data.PendingChange, g, min, ft1);
@@ -363,7 +363,7 @@ internal class GdiPainter : TextMetrics
 	/// <param name="maxWidth">The maximum width.</param>
 	/// <returns>The <see cref="TextSize"/> that represents the width
 	/// and height of the rendered text.</returns>
-	internal override TextSize MeasureRichText(ElementKind item, EvalState.FormulaToken[] c, ref EvalState s, CellState f, double maxWidth)
+	internal override TextSize MeasureRichText(ElementKind item, CharBuffer.NumberSection[] c, ref CharBuffer s, CellRecord f, double maxWidth)
 	{
 		TextSize m
 			= TextSize.Empty;

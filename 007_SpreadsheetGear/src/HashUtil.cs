@@ -124,7 +124,7 @@ internal class HashUtil
 	{
 		int num = count + 12345;
 		int num2 = offset + count;
-		CharWeights weights = CharWeights.ᝠ;
+		CodeMap weights = CodeMap.ᝠ;
 		while (offset < num2)
 		{
 			num = Scramble(num + weights.ᜏ(chars[offset++]));
@@ -137,7 +137,7 @@ internal class HashUtil
 		// This seed is the bare length, without the 12345 the range hashes add, so results differ
 		// from HashCharsWeighted over the same characters.
 		int num = text.Length;
-		CharWeights weights = CharWeights.ᝠ;
+		CodeMap weights = CodeMap.ᝠ;
 		for (int i = 0; i < text.Length; i++)
 		{
 			num = Scramble(num + weights.ᜏ(text[i]));

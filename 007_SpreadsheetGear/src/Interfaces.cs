@@ -94,9 +94,9 @@ internal interface IWorkbookEventSink
 /// The cell result is passed by ref so the handler can change it in place without copying the
 /// struct.
 /// </summary>
-internal delegate T ComputeHandler<T>(CalcEngine engine, ref BiffSheet.CellResult result);
+internal delegate T ComputeHandler<T>(CalcEngine engine, ref Worksheet2.ValueSink result);
 
-internal delegate void UpdateHandler(CalcEngine engine, ref BiffSheet.CellResult result);
+internal delegate void UpdateHandler(CalcEngine engine, ref Worksheet2.ValueSink result);
 
 internal interface IShapeColorFormat : IColorFormat
 {
@@ -133,7 +133,7 @@ internal interface IGradientFillFormat : IFillFormat
 
 internal interface IShapeCollection
 {
-  GradientStopHelpers.PropertyTable this[int index] { get; }
+  GradientStopHelpers.Item this[int index] { get; }
 
   int Count { get; }
 

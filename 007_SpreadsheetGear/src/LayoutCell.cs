@@ -204,7 +204,7 @@ internal class LayoutCell : CenterableCell {
                 other.czs(this.ᝠ(), this.ᝡ(), this.dab(), this.czv());
                 other.ApplyCellFormat(A_0, cell, value);
                 other.RenderContent(A_0, cell);
-                if (((CenterableCell)this).ᜍ.ᜆ().ᜄ() && ((CenterableCell)other).ᜍ.ᜆ().ᜄ()) {
+                if (((CenterableCell)this).ᜍ.ᜆ().GetCodeMap() && ((CenterableCell)other).ᜍ.ᜆ().GetCodeMap()) {
                     result = !string.Equals(this.ᝍ(), other.ᝍ());
                 } else {
                     result = !((CenterableCell)this).ᜍ.ᜁ(ref ((CenterableCell)other).ᜍ);
@@ -262,7 +262,7 @@ internal class LayoutCell : CenterableCell {
                         hAlign = SpreadsheetGear.HAlign.Left;
                         break;
                     case 0:
-                        if (flag || ((BiffSheet.RangeTarget)A_1).ᜑ().ᜅ() == 49) {
+                        if (flag || ((Worksheet2.RangeImpl)A_1).ᜑ().ᜅ() == 49) {
                             hAlign = SpreadsheetGear.HAlign.Left;
                         } else {
                             hAlign = SpreadsheetGear.HAlign.Right;
@@ -360,7 +360,7 @@ internal class LayoutCell : CenterableCell {
     }
     internal void RenderContent(LayoutContext A_0, SpreadsheetGear.IRange A_1) {
         A_0.ᜃ();
-        BiffSheet sheet = A_0.kme();
+        Worksheet2 sheet = A_0.kme();
         this.ᜁ(A_1.Font);
         if (A_0.ᜉ()) {
             // The formula replaces the display text unless it is hidden on a sheet with protected
@@ -379,7 +379,7 @@ internal class LayoutCell : CenterableCell {
                 // When the cell runs leave ᜫ() above 1, the cell is sized and rendering ends here.
                 // This skips the fit steps and the "#" fallback.
                 if (this.IsFilled()) {
-                    EvalState.FormulaToken[] array;
+                    CharBuffer.NumberSection[] array;
                     ColorIndexes.GetCellRuns(sheet, this.Row(), this.Column(), out array);
                     if (array != null && array.Length != 0) {
                         this.ᜀ(ref ((CenterableCell)this).ᜍ.ᜉ, array);
@@ -390,8 +390,8 @@ internal class LayoutCell : CenterableCell {
                     }
                 }
                 SpreadsheetGear.Color rowColor = this.ᜧ();
-                if (((CenterableCell)this).ᜍ.ᜃ()) {
-                    rowColor = ((CenterableCell)this).ᜍ.ᜀ();
+                if (((CenterableCell)this).ᜍ.IsColumnRelative()) {
+                    rowColor = ((CenterableCell)this).ᜍ.IsResolved2();
                 }
                 FontStyle fontStyle = this.ᜯ();
                 // Mask 11 (binary 1011) selects the style bits that sheet.ᜀ may change. The result
@@ -415,25 +415,25 @@ internal class LayoutCell : CenterableCell {
                 // Newlines are stripped only from non-text values, and only while ᝅ() is false.
                 bool enforceBreaks = !flag4 && !this.ᝅ() && text.Contains("\n");
                 this.SetDisplayText(text, enforceBreaks);
-                if (((CenterableCell)this).ᜍ.ᜄ() > 0) {
+                if (((CenterableCell)this).ᜍ.GetCodeMap() > 0) {
                     this.cjo(false);
                 }
                 this.ApplySize(A_0);
                 int num = 0;
                 bool flag7 = this.ᜰ() == SpreadsheetGear.HAlign.Fill;
-                if (((CenterableCell)this).ᜍ.ᜄ() > 0) {
+                if (((CenterableCell)this).ᜍ.GetCodeMap() > 0) {
                     // If the text already exceeds dab() before any step, it is replaced by a
                     // single "#" and stepping starts from that.
                     if (this.ᜢ() > this.dab()) {
                         this.ᜁ(0.0);
                         ((CenterableCell)this).ᜍ.ᜇ();
                         text = "#";
-                        ((CenterableCell)this).ᜍ.ᜀ(new EvalState(text));
+                        ((CenterableCell)this).ᜍ.ᜀ(new CharBuffer(text));
                         ((CenterableCell)this).ᜍ.ᜀ(1, ((CenterableCell)this).ᜍ.ᜆ().ᜄ(0));
                         this.SetDisplayText(text, enforceBreaks);
                         this.ApplySize(A_0);
                     }
-                    int digitCount = ((CenterableCell)this).ᜍ.ᜄ();
+                    int digitCount = ((CenterableCell)this).ᜍ.GetCodeMap();
                     int num2 = 0;
                     double num3 = (double)this.dab();
                     // A hidden cell with Fill alignment is measured against A_0.ᜁ for its column
@@ -660,7 +660,7 @@ internal class LayoutCell : CenterableCell {
             this.SetDisplayText(((CenterableCell)this).ᜍ.ᜉ.ToString(), false);
             this.ApplySize(A_0);
             if ((A_2 && this.ᜡ() > this.czv()) || (!A_2 && this.ᜢ() > (double)this.dab())) {
-                ref EvalState state = ref ((CenterableCell)this).ᜍ.ᜉ;
+                ref CharBuffer state = ref ((CenterableCell)this).ᜍ.ᜉ;
                 state.ᜅ(state.ᜆ() - A_1.Length);
                 this.SetDisplayText(((CenterableCell)this).ᜍ.ᜉ.ToString(), false);
                 break;

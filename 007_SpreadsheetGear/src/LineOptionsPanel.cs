@@ -219,7 +219,7 @@ internal class LineOptionsPanel : OptionsPanelBase
     private void LoadColor(ColorPicker3 A_0, ThemeColor2 A_1, bool A_2)
     {
         ColorPicker2 picker = A_0.GetPicker();
-        picker.SetColorScheme((ChangeEvent)this.GetValidator().GetColorSource(), true);
+        picker.SetColorScheme((EvaluationContext)this.GetValidator().GetColorSource(), true);
         if (A_2)
         {
             picker.SetColor(A_1);
@@ -271,7 +271,7 @@ internal class LineOptionsPanel : OptionsPanelBase
     
     private void UpdateDashStyleColor()
     {
-        ChangeEvent colorSource = (ChangeEvent)this.GetValidator().GetColorSource();
+        EvaluationContext colorSource = (EvaluationContext)this.GetValidator().GetColorSource();
         // Without a color source there is nothing to resolve against, so the color stays empty.
         SpreadsheetGear.Drawing.Color color = (SpreadsheetGear.Drawing.Color)(colorSource == null ? SpreadsheetGear.Colors.Empty : this.colorPickerSolid.GetColors().Resolve(colorSource, true));
         // An empty color falls back to the window text color so that the dash preview stays

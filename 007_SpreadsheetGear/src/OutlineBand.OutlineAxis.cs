@@ -108,7 +108,7 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
     {
       PaneModel pane = this.GetOwner().GetPane();
       CellLayout cellLayout = pane.knc();
-      BiffSheet sheet = pane.knh();
+      Worksheet2 sheet = pane.knh();
       int levelCount;
       ListMetrics.Bounds2 metrics;
       bool summaryFirst;
@@ -213,7 +213,7 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
             else
             {
               limit = this.isRowAxis ? 1048575 : 16383;
-              current = sheet.ᜀ(start, limit, 1, true, this.isRowAxis);
+              current = sheet.ClearFormulas(start, limit, 1, true, this.isRowAxis);
             }
             if (current == -1)
             {
@@ -233,7 +233,7 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
           this.TryBeginButtons(currentLevel, previousLevel, position, previousPosition, current, this.isRowAxis, summaryFirst, collapsed, true);
           previousLevel = currentLevel;
           if (summaryFirst)
-            current = sheet.ᜀ(current, start - 1, currentLevel, false, this.isRowAxis);
+            current = sheet.ClearFormulas(current, start - 1, currentLevel, false, this.isRowAxis);
           else
             current = sheet.ᜁ(current, start + 1, currentLevel, false, this.isRowAxis);
           previousPosition = position;
@@ -293,7 +293,7 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
         if (summaryFirst)
         {
           int limit = this.isRowAxis ? 1048575 : 16383;
-          next = sheet.ᜀ(next, limit, nextLevel, false, this.isRowAxis);
+          next = sheet.ClearFormulas(next, limit, nextLevel, false, this.isRowAxis);
           position += step;
         }
         else
@@ -308,14 +308,14 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
       }
     }
 
-    private static int GetOutlineLevel(BiffSheet A_0, int A_1, bool A_2)
+    private static int GetOutlineLevel(Worksheet2 A_0, int A_1, bool A_2)
     {
       if (!A_2)
         return A_0.ᜈ(A_1);
       return A_0.ᜊ(A_1);
     }
 
-    private static bool IsCollapsed(BiffSheet A_0, int A_1, bool A_2)
+    private static bool IsCollapsed(Worksheet2 A_0, int A_1, bool A_2)
     {
       if (!A_2)
         return A_0.ᜑ(A_1);

@@ -106,7 +106,7 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
   /// </summary>
   internal void PaintOutline(ShapeRenderer A_0)
   {
-    if (!this.pane.ᜅ().ᜐ())
+    if (!this.pane.ᜅ().SkipSpaces())
       return;
     // Paint reads this flag right after this call and clears it when it finishes, so each paint
     // pass lays out again.

@@ -165,7 +165,7 @@ internal abstract class RangeEditorBase : ScrollHandler
         int visibleCount = vertical ? layout.GetRows().GetCount() : layout.GetColumns().GetCount();
         if (visibleCount <= 0)
             return;
-        IRange usedRange = Document.GetWorksheet().GetUsedRange();
+        IRange usedRange = Document.GetWorksheet().UsedRange();
         int first, last, minimum, maximum;
         int usedLast, defaultLast;
         if (vertical)

@@ -9,7 +9,7 @@ internal class RangeGroup
 		this.previousSelection = new CellSpanList(1);
 	}
 
-	internal CellRange CurrentArea()
+	internal Range2 CurrentArea()
 	{
 		return this.currentArea;
 	}
@@ -71,12 +71,12 @@ internal class RangeGroup
 		return this.selection.Count();
 	}
 
-	internal void ActiveArea(CellRange A_0)
+	internal void ActiveArea(Range2 A_0)
 	{
 		this.activeArea = A_0;
 	}
 
-	internal void PushArea(CellRange A_0)
+	internal void PushArea(Range2 A_0)
 	{
 		this.PushBounds(A_0.FirstRow(), A_0.FirstColumn(), A_0.LastRow(), A_0.LastColumn());
 	}
@@ -97,7 +97,7 @@ internal class RangeGroup
 		return result;
 	}
 
-	internal bool SetCurrentArea(CellRange A_0)
+	internal bool SetCurrentArea(Range2 A_0)
 	{
 		return this.SetCurrentBounds(A_0.FirstRow(), A_0.FirstColumn(), A_0.LastRow(), A_0.LastColumn());
 	}
@@ -116,7 +116,7 @@ internal class RangeGroup
 		return num;
 	}
 
-	internal bool ReplaceSelection(CellRange A_0)
+	internal bool ReplaceSelection(Range2 A_0)
 	{
 		return this.ReplaceSelectionBounds(A_0.FirstRow(), A_0.FirstColumn(), A_0.LastRow(), A_0.LastColumn());
 	}
@@ -154,14 +154,14 @@ internal class RangeGroup
 		int areaCount = rangeSelection.AreaCount;
 		for (int i = 0; i < areaCount; i++)
 		{
-			CellRange area = HyperlinkLookup.ToCellRange(rangeSelection.GetArea(i));
+			Range2 area = HyperlinkLookup.ToCellRange(rangeSelection.GetArea(i));
 			// Each push snapshots the list, so afterwards the previous selection holds every area
 			// but the last.
 			this.PushArea(area);
 		}
 		// The merge area makes the current area cover the whole merged cell around the active
 		// cell.
-		CellRange activeCellArea = HyperlinkLookup.ToCellRange(A_0.ActiveCell.MergeArea);
+		Range2 activeCellArea = HyperlinkLookup.ToCellRange(A_0.ActiveCell.MergeArea);
 		this.SetCurrentArea(activeCellArea);
 		this.ActiveCellAreaIndex(A_0.ActiveCellAreaIndex);
 		this.ActivePaneIndex(A_0.ActivePane.Index);
@@ -178,26 +178,26 @@ internal class RangeGroup
 		return num;
 	}
 
-	internal bool UpdateCurrentArea(CellRange A_0)
+	internal bool UpdateCurrentArea(Range2 A_0)
 	{
 		return this.UpdateArea(this.ActiveCellAreaIndex(), A_0.FirstRow(), A_0.FirstColumn(), A_0.LastRow(), A_0.LastColumn());
 	}
 
-	internal bool UpdateLastArea(CellRange A_0)
+	internal bool UpdateLastArea(Range2 A_0)
 	{
 		// Needs at least one area, or the index becomes -1.
 		return this.UpdateArea(this.AreaCount() - 1, A_0.FirstRow(), A_0.FirstColumn(), A_0.LastRow(), A_0.LastColumn());
 	}
 
-	private CellRange currentArea;
+	private Range2 currentArea;
 
-	private CellRange previousArea;
+	private Range2 previousArea;
 
 	private CellSpanList selection;
 
 	private CellSpanList previousSelection;
 
-	private CellRange activeArea;
+	private Range2 activeArea;
 
 	private int activeCellAreaIndex;
 

@@ -9,7 +9,7 @@ using SpreadsheetGear.Themes;
 /// </summary>
 internal class ShapeColorFormat : IShapeColorFormat, IColorFormat
 {
-    private readonly ChangeEvent changeEvent;
+    private readonly EvaluationContext changeEvent;
     private readonly IShapeFillColor fillColor;
 
     Color IColorFormat.RGB { 
@@ -35,7 +35,7 @@ internal class ShapeColorFormat : IShapeColorFormat, IColorFormat
             this.EnsureEditable();
             // Reports the palette index of the resolved opaque color, not a stored index, so a
             // theme color maps to whichever entry matches it.
-            return changeEvent.GetSchemeColorIndex(fillColor.BackColor.ToOpaqueColor(changeEvent.GetTheme()));
+            return changeEvent.FindSchemeColor(fillColor.BackColor.ToOpaqueColor(changeEvent.GetTheme()));
         } 
         set 
         {
@@ -84,7 +84,7 @@ internal class ShapeColorFormat : IShapeColorFormat, IColorFormat
     /// </summary>
     public double TintAndShade { get { this.EnsureEditable(); return fillColor.BackColor.LightnessShift; } set { this.EnsureEditable(); if (value >= -1 && value <= 1) this.Modify((ref ThemeColor2.ThemeColorBuilder bw) => bw.ApplyLightnessShift(value)); else throw new ArgumentOutOfRangeException("TintAndShade must be between -1.0 and 1.0."); } }
 
-    internal ShapeColorFormat(ChangeEvent changeEvent, IShapeFillColor fillColor)
+    internal ShapeColorFormat(EvaluationContext changeEvent, IShapeFillColor fillColor)
     {
         this.changeEvent = changeEvent;
         this.fillColor = fillColor;
@@ -103,7 +103,7 @@ internal class ShapeColorFormat : IShapeColorFormat, IColorFormat
 
     internal void EnsureEditable()
     {
-        changeEvent.CheckEditable();
+        changeEvent.EnsureValid();
     }
 
     public ThemeColor2 ForeColor

@@ -91,7 +91,7 @@ class ShapeEditor : ShapeEditorBase
 		// rewritten under the user.
 		if (OwnsSender(sender)) return;
 
-		if (!Context.State.Matches(state))
+		if (!Context.State.ᜃ(state))
 		{
 			Context.SetState(state);
 		}

@@ -54,9 +54,9 @@ internal class ShapeFillHelper
 		int count = shapes.Count;
 		for (int i = 0; i < count; i++)
 		{
-			GradientStopHelpers.PropertyTable are = shapes.Item(i);
+			GradientStopHelpers.Item are = shapes.Item(i);
 			are.ᜀ(propertyId, mask, value);
-			are.ᜂ(scope);
+			are.Notify(scope);
 		}
 	}
 
@@ -68,9 +68,9 @@ internal class ShapeFillHelper
 		int count = shapes.Count;
 		for (int i = 0; i < count; i++)
 		{
-			GradientStopHelpers.PropertyTable are = shapes.Item(i);
+			GradientStopHelpers.Item are = shapes.Item(i);
 			are.ᜀ(propertyId, value);
-			are.ᜂ(scope);
+			are.Notify(scope);
 		}
 	}
 }

@@ -54,7 +54,7 @@ class ShapeFormat : CellFormat2.IObserver
         {
             if (kind == FillKind.Value1)
             {
-                if (this.Sheet.ᜈ().ᜄ())
+                if (this.Sheet.ᜈ().GetCodeMap())
                 {
                     state = Switch.On;
                 }
@@ -235,7 +235,7 @@ class ShapeFormat : CellFormat2.IObserver
     /// <summary>
     /// This reads only visibility and access. The formatting is not read here.
     /// </summary>
-    internal void Load(BiffWriter stream)
+    internal void Load(RecordWriter stream)
     {
         this.visibility = (Visibility)stream.ᜠ();
         this.access = (Access)stream.ᜠ();
@@ -274,14 +274,14 @@ class ShapeFormat : CellFormat2.IObserver
     /// The write order is visibility, then access, then the formatting. Load reads the same first
     /// two values in that order, so the two methods must change together.
     /// </summary>
-    internal void Save(BiffWriter stream)
+    internal void Save(RecordWriter stream)
     {
         if (this.IsDirty())
         {
-            BiffWriter writer = stream;
-            writer.ᜀ(BiffWriter.RecordTag.Frame);
-            writer.gvh((int)this.visibility);
-            writer.gvh((int)this.access);
+            RecordWriter writer = stream;
+            writer.ᜀ(RecordWriter.RecordWriterMode.Frame);
+            writer.WriteUInt16((int)this.visibility);
+            writer.WriteUInt16((int)this.access);
             writer.ᜊ();
             writer.ᜋ();
             this.formatting.ᜇ(stream);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal partial class DrawingContainer : IScopeApplier
 {
-	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, IShapeDialog.IShapeHost, IShapeFormat
+	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
 	{
 		internal partial class ClientAnchor
 		{
@@ -26,16 +26,16 @@ internal partial class DrawingContainer : IScopeApplier
 				// lands on different positions when cell sizes change.
 				writer.ᜄ(ᜀ(fromColOffset, GetWorksheet().ᜂ(metrics, (int)fromCol), 1024));
 				writer.ᜄ(fromRow);
-				writer.ᜄ(ᜀ(fromRowOffset, GetWorksheet().ᜍ(fromRow), 256));
+				writer.ᜄ(ᜀ(fromRowOffset, GetWorksheet().RefreshAutoFilter(fromRow), 256));
 				writer.ᜄ((int)toCol);
 				writer.ᜄ(ᜀ(toColOffset, GetWorksheet().ᜂ(metrics, (int)toCol), 1024));
 				writer.ᜄ(toRow);
-				writer.ᜄ(ᜀ(toRowOffset, GetWorksheet().ᜍ(toRow), 256));
+				writer.ᜄ(ᜀ(toRowOffset, GetWorksheet().RefreshAutoFilter(toRow), 256));
 				writer.ᜋ();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal BiffSheet GetWorksheet()
+			internal Worksheet2 GetWorksheet()
 			{
 				return owner.Worksheet;
 			}
@@ -426,7 +426,7 @@ internal partial class DrawingContainer : IScopeApplier
 
 			internal SpreadsheetGear.IRange GetCellRange()
 			{
-				BiffSheet pWorksheet;
+				Worksheet2 pWorksheet;
 				int row;
 				int col;
 				// Returns null when the first control has no linked cell that resolves.
@@ -655,7 +655,7 @@ internal partial class DrawingContainer : IScopeApplier
 			private int leafCount;
 			private DrawingContainer.ShapeImpl lastShape;
 			private DrawingContainer.ShapeImpl.ChildShapeList parentCollection;
-			private BiffSheet sheet;
+			private Worksheet2 sheet;
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal int GetCount()
@@ -716,7 +716,7 @@ internal partial class DrawingContainer : IScopeApplier
 				return null;
 			}
 
-			internal ChildShapeList(BiffSheet pWorksheet, DrawingContainer.ShapeImpl.ChildShapeList parentShapes, ref DrawingContainer.ShapeImpl.ChildShapeList pNewChildShapes)
+			internal ChildShapeList(Worksheet2 pWorksheet, DrawingContainer.ShapeImpl.ChildShapeList parentShapes, ref DrawingContainer.ShapeImpl.ChildShapeList pNewChildShapes)
 			{
 				pNewChildShapes = this;
 				this.sheet = pWorksheet;
@@ -724,7 +724,7 @@ internal partial class DrawingContainer : IScopeApplier
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal BiffSheet GetSheet()
+			internal Worksheet2 GetSheet()
 			{
 				return this.sheet;
 			}
@@ -735,20 +735,20 @@ internal partial class DrawingContainer : IScopeApplier
 			/// the comment shape with that id. When no such shape exists, the record is dropped
 			/// without any error.
 			/// </summary>
-			internal void LoadNote(BiffWriter reader)
+			internal void LoadNote(RecordWriter reader)
 			{
 				int row = reader.ᜠ();
 				int col = reader.ᜠ();
 				CommentText.NoteAlignment flags = (CommentText.NoteAlignment)reader.ᜠ();
 				int id = reader.ᜠ();
-				reader.gud.ᜅ(0);
+				reader.textBuffer.ᜅ(0);
 				string text = "";
-				if (reader.ᜍ() != 0)
+				if (reader.Remaining() != 0)
 				{
 					int pStartChar = reader.ᜠ();
-					int charCount = reader.gvg();
-					reader.ᜀ(pStartChar, charCount, ref reader.gud);
-					text = reader.gud.ToString();
+					int charCount = reader.ReadByte();
+					reader.ᜀ(pStartChar, charCount, ref reader.textBuffer);
+					text = reader.textBuffer.ToString();
 				}
 				DrawingContainer.ShapeImpl pShape = this.lastShape;
 				// The search goes from the tail backward, so the most recently added shape with a
@@ -818,7 +818,7 @@ internal partial class DrawingContainer : IScopeApplier
 				{
 					return;
 				}
-				DrawingContainer.ShapeImpl pShape1 = pShape._next._next;
+				DrawingContainer.ShapeImpl pShape1 = pShape._next.Write;
 				this.Unlink(pShape);
 				this.LinkBefore(pShape, pShape1);
 			}
@@ -839,7 +839,7 @@ internal partial class DrawingContainer : IScopeApplier
 
 			internal void ClearAll()
 			{
-				this.GetSheet().ᜭ();
+				this.GetSheet().CheckShapeAccess();
 			}
 
 			internal void CollectMatching(ShapeFilter check, DrawingContainer.ShapeImpl[] pArray, ref int idx)
@@ -1146,7 +1146,7 @@ internal partial class DrawingContainer : IScopeApplier
 				}
 			}
 
-			internal void ApplyStyles(ref CellRange sharedValue, ref System.Collections.Generic.Dictionary<ShapeKey, CommentText> rangeReplaceDic, bool addShapesToCalcIDDic)
+			internal void ApplyStyles(ref Range2 sharedValue, ref System.Collections.Generic.Dictionary<ShapeKey, CommentText> rangeReplaceDic, bool addShapesToCalcIDDic)
 			{
 				for (DrawingContainer.ShapeImpl scan = this.firstShape; scan != null; scan = scan._next)
 				{
@@ -1154,7 +1154,7 @@ internal partial class DrawingContainer : IScopeApplier
 				}
 			}
 
-			internal void SetRange(ShapeCoords pWriter, TextMetrics pKeyDict, bool bInUITransaction, ref CellRange cFormulaInfo, ref CellRange cCalcWasInterrupted)
+			internal void SetRange(ShapeCoords pWriter, TextMetrics pKeyDict, bool bInUITransaction, ref Range2 cFormulaInfo, ref Range2 cCalcWasInterrupted)
 			{
 				for (DrawingContainer.ShapeImpl pShape = this.firstShape; pShape != null; pShape = pShape._next)
 				{
@@ -1170,7 +1170,7 @@ internal partial class DrawingContainer : IScopeApplier
 				}
 			}
 
-			internal void WriteClientAnchor(ref CellRange scanAttribs)
+			internal void WriteClientAnchor(ref Range2 scanAttribs)
 			{
 				for (DrawingContainer.ShapeImpl scan = this.firstShape; scan != null; scan = scan._next)
 				{
@@ -1386,7 +1386,7 @@ internal partial class DrawingContainer : IScopeApplier
 				}
 				else
 				{
-					pShape._prev._next = pShape._next;
+					pShape._prev.Write = pShape._next;
 				}
 				if (object.ReferenceEquals(this.lastShape, pShape))
 				{
@@ -1435,7 +1435,7 @@ internal partial class DrawingContainer : IScopeApplier
 					pInsertBefore._prev = pShape;
 					if (pShape._prev != null)
 					{
-						pShape._prev._next = pShape;
+						pShape._prev.Write = pShape;
 					}
 					else
 					{

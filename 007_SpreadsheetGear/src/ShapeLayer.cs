@@ -21,7 +21,7 @@ internal class ShapeLayer : UIElement.RendererBase
         return items.Last;
     }
 
-    internal void AddShape(IShape shape, CellRange range)
+    internal void AddShape(IShape shape, Range2 range)
     {
         // Range bounds are taken from the current layout when added; a layout change needs the
         // items rebuilt.

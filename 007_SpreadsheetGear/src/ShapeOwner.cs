@@ -12,8 +12,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	private RangeGroup selectionState;
 	private RangeGroup headerSelectionState;
 	private PasteOperationKind pasteOperation;
-	private SelectionFlags selectionFlags;
-	private StateProvider defaultViewport;
+	private SelectionOptions selectionFlags;
+	private KeyHandlerBase defaultViewport;
 	private SheetToolBase textTool;
 	private SheetToolBase rectangleTool;
 	private SheetToolBase ellipseTool;
@@ -27,7 +27,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	private int rowHeaderWidth;
 	private int headerRow;
 
-	internal abstract StateProvider CreateDefaultViewport();
+	internal abstract KeyHandlerBase CreateDefaultViewport();
 
 	internal abstract SheetToolBase CreateElementHandler(ShapeKind2 kind);
 
@@ -43,17 +43,17 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	{
 		viewModel = this.CreateViewModel();
 		defaultViewport = this.CreateDefaultViewport();
-		textTool = this.CreateElementHandler(ShapeKind2.ShapeText);
-		rectangleTool = this.CreateElementHandler(ShapeKind2.ShapeRectangle);
-		ellipseTool = this.CreateElementHandler(ShapeKind2.ShapeEllipse);
-		lineTool = this.CreateElementHandler(ShapeKind2.ShapeLine);
-		defaultTool = this.CreateElementHandler(ShapeKind2.ShapeNone);
+		textTool = this.CreateElementHandler(ComponentKind.ShapeText);
+		rectangleTool = this.CreateElementHandler(ComponentKind.ShapeRectangle);
+		ellipseTool = this.CreateElementHandler(ComponentKind.ShapeEllipse);
+		lineTool = this.CreateElementHandler(ComponentKind.ShapeLine);
+		defaultTool = this.CreateElementHandler(ComponentKind.ShapeNone);
 		panes = new WorksheetPane.PaneList(this);
 		uiElements = new UiElementManager(this);
 		selectionState = new RangeGroup();
 		headerSelectionState = new RangeGroup();
 		pasteOperation = PasteOperationKind.Value0;
-		selectionFlags = SelectionFlags.None;
+		selectionFlags = SelectionOptions.None;
 	}
 
 	internal IRange ActiveCell()
@@ -94,7 +94,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		return GetViewModel().GetSelection();
 	}
 
-	internal CellRange ActiveCellAddress()
+	internal Range2 ActiveCellAddress()
 	{
 		return this.CurrentSelection().CurrentArea();
 	}
@@ -153,7 +153,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	{
 		for (int i = 0; i < this.Panes().Count; i++)
 		{
-			if (this.Panes()[i].GetViewInfo().IsDirty())
+			if (this.Panes()[i].ViewOptions().IsDirty())
 			{
 				return true;
 			}
@@ -176,15 +176,15 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal bool IsActiveViewSelected()
 	{
 		bool selected = true;
-		if (FocusState().HasActive())
+		if (Host().IsModal())
 		{
-			if (FocusState().ActiveControl() == Host())
+			if (Host().ModalOwner() == Control())
 			{
-				selected = FocusState().ActiveView() == this.SheetView();
+				selected = Host().ModalView() == this.SheetView();
 			}
 			else
 			{
-				selected = !Host().IsFocused() || !FocusState().IsModal();
+				selected = !Control().IsInteractive() || !Host().IsCapturing();
 			}
 		}
 		return selected;
@@ -192,22 +192,22 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal bool HasMoveFlag()
 	{
-		return (selectionFlags & SelectionFlags.Move) != 0;
+		return (selectionFlags & SelectionOptions.ScrollIfChanged) != 0;
 	}
 
 	internal bool HasExtendFlag()
 	{
-		return (selectionFlags & SelectionFlags.Extend) != 0;
+		return (selectionFlags & SelectionOptions.Scroll) != 0;
 	}
 
 	internal bool HasAddFlag()
 	{
-		return (selectionFlags & SelectionFlags.Add) != 0;
+		return (selectionFlags & SelectionOptions.ScrollToArea) != 0;
 	}
 
 	internal bool HasRemoveFlag()
 	{
-		return (selectionFlags & SelectionFlags.Remove) != 0;
+		return (selectionFlags & SelectionOptions.ShowSize) != 0;
 	}
 
 	internal bool HasPendingAction()
@@ -314,9 +314,9 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		return panes;
 	}
 
-	internal SheetLayer DeferredUpdates()
+	internal CellCache DeferredUpdates()
 	{
-		return Tracker().Layer();
+		return State().GetHistory();
 	}
 
 	internal IRange SelectionRange()
@@ -340,7 +340,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		}
 		if (this.HasPendingAction())
 		{
-			ShapeKey anchor = ActiveCellAddress().Anchor;
+			Cell anchor = ActiveCellAddress().start;
 			return HyperlinkLookup.FormatAddress(Worksheet(), anchor.Row(), anchor.Column(), true);
 		}
 		return HyperlinkLookup.FormatAddress(this.ActiveCell(), true);
@@ -366,7 +366,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			{
 				// The size shown is that of the last area. Example: 3 whole rows give "3R", 5
 				// whole columns give "5C", and a block gives "3R x 5C".
-				CellRange area = SelectionAddresses().Last();
+				Range2 area = SelectionAddresses().Last();
 				int rows = area.RowCount();
 				int columns = area.ColumnCount();
 				bool entireColumns = area.IsEntireColumns();
@@ -381,7 +381,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				}
 				return rows + "R x " + columns + "C";
 			}
-			return HyperlinkLookup.FormatLabel(HyperlinkLookup.ToRange(Worksheet(), ActiveCellAddress().Anchor));
+			return HyperlinkLookup.FormatLabel(HyperlinkLookup.ToRange(Worksheet(), ActiveCellAddress().start));
 		}
 		if (this.HasShapeSelection())
 		{
@@ -439,9 +439,9 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		return this.SheetView().Worksheet();
 	}
 
-	internal BiffSheet WorksheetView()
+	internal Worksheet2 WorksheetView()
 	{
-		return (BiffSheet)Worksheet();
+		return (Worksheet2)Worksheet();
 	}
 
 	internal IWorksheetWindowInfo WindowInfo()
@@ -484,8 +484,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal void ScrollToRevealCell(int x, int y, bool horizontal, bool vertical)
 	{
 		bool scrolled = false;
-		bool wasTracking = Scroller().IsTrackingActive();
-		Scroller().SetTrackingActive(false);
+		bool wasTracking = Scroller().IsAnimated();
+		Scroller().SetAnimated(false);
 		try
 		{
 			if (horizontal && this.FindFrozenPane() != null)
@@ -493,11 +493,11 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				CellBounds bounds = this.FindFrozenPane().Viewport().VisibleBounds();
 				if (x < bounds.Left())
 				{
-					scrolled |= Scroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Decrement, false, 1);
+					scrolled |= Scroller().Scroll(false, ScrollHandler.ScrollDirection.Decrement, false, 1);
 				}
 				else if (x > bounds.Right())
 				{
-					scrolled |= Scroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Increment, false, 1);
+					scrolled |= Scroller().Scroll(false, ScrollHandler.ScrollDirection.Increment, false, 1);
 				}
 			}
 			if (vertical && this.FindSplitPane() != null)
@@ -505,17 +505,17 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				CellBounds bounds = this.FindSplitPane().Viewport().VisibleBounds();
 				if (y < bounds.Top())
 				{
-					scrolled |= Scroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Decrement, false, 1);
+					scrolled |= Scroller().Scroll(true, ScrollHandler.ScrollDirection.Decrement, false, 1);
 				}
 				else if (y > bounds.Bottom())
 				{
-					scrolled |= Scroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Increment, false, 1);
+					scrolled |= Scroller().Scroll(true, ScrollHandler.ScrollDirection.Increment, false, 1);
 				}
 			}
 		}
 		finally
 		{
-			Scroller().SetTrackingActive(wasTracking);
+			Scroller().SetAnimated(wasTracking);
 		}
 		if (scrolled)
 		{
@@ -537,12 +537,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal WorksheetPane.PaneList LayoutPanes()
 	{
-		if (Tracker().IsLayoutPending())
+		if (State().IsHovered())
 		{
 			TextMetrics metrics = this.AcquireMetrics();
 			try
 			{
-				BiffSheet sheet = WorksheetView();
+				Worksheet2 sheet = WorksheetView();
 				IWorksheetWindowInfo window = WindowInfo();
 				int paneCount = window.Panes.Count;
 				this.Panes().SetCount(paneCount);
@@ -580,7 +580,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 						// counted in the frozen width.
 						int startColumn = Math.Max(firstColumn, scrollColumn);
 						int endColumn = scrollColumn + splitColumns - 1;
-						frozenWidth = sheet.GetColumnsWidth(metrics, startColumn, endColumn);
+						frozenWidth = sheet.ColumnsWidth(metrics, startColumn, endColumn);
 					}
 					FrozenRowSplit = splitRows > 0;
 					if (FrozenRowSplit)
@@ -589,7 +589,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 						int scrollRow = firstPane.ScrollRow;
 						int startRow = Math.Max(firstRow, scrollRow);
 						int endRow = scrollRow + splitRows - 1;
-						frozenHeight = sheet.GetRowsHeight(metrics, startRow, endRow);
+						frozenHeight = sheet.RowsHeight(metrics, startRow, endRow);
 					}
 				}
 				else
@@ -761,7 +761,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				// The layout flag is cleared before SetMaxHeaderRow, because that call can set it
 				// again and re-enter LayoutPanes. That nested pass stops once the stored header
 				// row matches the widest visible row.
-				Tracker().Clear(CommandKind.Layout);
+				State().ClearViewFlags(CommandKind.Layout);
 				if (maxRow != headerRow)
 				{
 					this.SetMaxHeaderRow(maxRow);
@@ -784,7 +784,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	/// </summary>
 	internal WorksheetPane.PaneList GetLayoutPanes()
 	{
-		if (Tracker().IsLayoutPending())
+		if (State().IsHovered())
 		{
 			this.AcquireLock();
 			try
@@ -803,7 +803,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	{
 		if (!headerSelectionState.HasSelection())
 		{
-			CellRange cell = HyperlinkLookup.ToCellRange(this.ActiveCell());
+			Range2 cell = HyperlinkLookup.ToCellRange(this.ActiveCell());
 			headerSelectionState.SetCurrentArea(cell);
 			headerSelectionState.ReplaceSelection(cell);
 		}
@@ -818,15 +818,15 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal RangeGroup EnsureSelection()
 	{
 		bool captured = false;
-		if (Tracker().IsSelectionPending())
+		if (State().IsBordered())
 		{
 			if (!this.HasPendingAction())
 			{
 				captured = true;
-				selectionState.ActiveCellAreaIndex(this.SheetView().ActiveAreaIndex());
+				selectionState.ActiveCellAreaIndex(this.SheetView().SelectionSource());
 				selectionState.CaptureWindow(WindowInfo());
 			}
-			Tracker().Clear(CommandKind.Selection);
+			State().ClearViewFlags(CommandKind.Selection);
 		}
 		if (captured)
 		{
@@ -842,14 +842,14 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	/// </summary>
 	internal void UpdateValidationPopup(bool showPopup)
 	{
-		if (FocusState().HasActive())
+		if (Host().IsModal())
 		{
 			return;
 		}
 		bool shown = false;
-		if (showPopup && CanMoveSelection() && Host().IsFocused() && ((IControlHost)Host()).ShowsInputMessages())
+		if (showPopup && CanMoveSelection() && Control().IsInteractive() && ((IControlHost)Control()).ShowsInputMessages())
 		{
-			CellRange address = ActiveCellAddress();
+			Range2 address = ActiveCellAddress();
 			IRange cell = Worksheet().Cells[address.Row(), address.Column()];
 			if (cell.HasValidation)
 			{
@@ -865,7 +865,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 							string title = validation.InputTitle;
 							int x = (bounds.Left() + bounds.Right()) / 2;
 							int y = bounds.Bottom() + 5;
-							Host().ToolTips().Show(PriorityLevel.Value4, AnchorKind.Value0, title, message, x, y, 1000000, false);
+							Control().ToolTip().Show(PriorityLevel.Value4, AnchorKind.Value0, title, message, x, y, 1000000, false);
 							shown = true;
 						}
 					}
@@ -874,13 +874,13 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		}
 		if (!shown)
 		{
-			Host().ToolTips().Hide(PriorityLevel.Value4);
+			Control().ToolTip().Hide(PriorityLevel.Value4);
 		}
 	}
 
 	internal void ResetSelectionState()
 	{
-		selectionFlags = SelectionFlags.None;
+		selectionFlags = SelectionOptions.None;
 		pasteOperation = PasteOperationKind.Value0;
 	}
 
@@ -914,7 +914,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
-			BiffSheet sheet = WorksheetView();
+			Worksheet2 sheet = WorksheetView();
 			int start = index + 1;
 			int limit = this.SheetView().LastColumn();
 			int found, span;
@@ -935,7 +935,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
-			BiffSheet sheet = WorksheetView();
+			Worksheet2 sheet = WorksheetView();
 			int start = index + 1;
 			int limit = this.SheetView().LastRow();
 			int found, span;
@@ -956,7 +956,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
-			BiffSheet sheet = WorksheetView();
+			Worksheet2 sheet = WorksheetView();
 			int start = index - 1;
 			int limit = this.SheetView().FirstColumn();
 			int found, span;
@@ -977,7 +977,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
-			BiffSheet sheet = WorksheetView();
+			Worksheet2 sheet = WorksheetView();
 			int start = index - 1;
 			int limit = this.SheetView().FirstRow();
 			int found, span;
@@ -1007,9 +1007,9 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				this.CommitSelection(this.CurrentSelection(), true);
 			}
 			this.ResetSelectionState();
-			if (!hasOwner && !Editor().IsEditing())
+			if (!hasOwner && !Events().IsSuspended())
 			{
-				Commands().Update();
+				Notifier().SelectionChanged();
 			}
 		}
 	}
@@ -1024,7 +1024,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		IRange oldSelection = SelectionRange();
 		IRange newSelection = HyperlinkLookup.ToRange(Worksheet(), group.Selection());
 		IRange oldActiveCell = this.ActiveCell();
-		IRange newActiveCell = HyperlinkLookup.ToRange(Worksheet(), group.CurrentArea().Anchor);
+		IRange newActiveCell = HyperlinkLookup.ToRange(Worksheet(), group.CurrentArea().start);
 		int oldAreaIndex = this.ActiveCellAreaIndex();
 		int newAreaIndex = group.ActiveCellAreaIndex();
 		int oldPaneIndex = this.ActivePaneIndex();
@@ -1032,12 +1032,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		bool paneChanged = oldPaneIndex != newPaneIndex && !IsFreezePanes();
 		if (paneChanged)
 		{
-			Host().RaiseAction(ActionKind.Value21);
+			Control().Raise(ActionKind.Value21);
 			WindowInfo().Panes[newPaneIndex].Activate();
-			Host().RaiseAction(ActionKind.Value20);
+			Control().Raise(ActionKind.Value20);
 			if (notify)
 			{
-				Host().RaiseAction(ActionKind.Value16);
+				Control().Raise(ActionKind.Value16);
 			}
 			else
 			{
@@ -1050,33 +1050,33 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		if (selectionChanged | paneChanged)
 		{
 			bool raise = notify & selectionChanged;
-			if (!raise || Host().ConfirmSelection(newSelection))
+			if (!raise || Control().ConfirmSelection(newSelection))
 			{
-				Host().RaiseAction(ActionKind.Value21);
-				((BiffSheet.BoundsState)WindowInfo()).ApplySelection(newSelection, newActiveCell, newAreaIndex, false);
-				Host().RaiseAction(ActionKind.Value20);
+				Control().Raise(ActionKind.Value21);
+				((Worksheet2.RangeCache)WindowInfo()).ApplySelection(newSelection, newActiveCell, newAreaIndex, false);
+				Control().Raise(ActionKind.Value20);
 				if (raise)
 				{
-					Host().RaiseAction(ActionKind.Value28);
+					Control().Raise(ActionKind.Value28);
 				}
 			}
 			else
 			{
-				Host().RaiseAction(ActionKind.Value29);
+				Control().Raise(ActionKind.Value29);
 			}
 		}
 		else if (notify && this.HasShapeSelection())
 		{
-			Host().RaiseAction(ActionKind.Value21);
+			Control().Raise(ActionKind.Value21);
 			WindowInfo().SetSelection((IShapeRange)null, true);
-			Host().RaiseAction(ActionKind.Value20);
-			Host().RaiseAction(ActionKind.Value31);
+			Control().Raise(ActionKind.Value20);
+			Control().Raise(ActionKind.Value31);
 		}
 	}
 
-	internal override StateProvider GetViewport()
+	internal override KeyHandlerBase GetViewport()
 	{
-		StateProvider state = GetViewModel().ResolveDefaultState();
+		KeyHandlerBase state = GetViewModel().ResolveDefaultState();
 		if (state != null)
 		{
 			return state;
@@ -1123,10 +1123,10 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		return null;
 	}
 
-	internal CellRange ResolveCellAddress(CellRange range)
+	internal Range2 ResolveCellAddress(Range2 range)
 	{
-		bool entireColumns = this.SheetView().IsEntireColumns(range);
-		bool entireRows = this.SheetView().IsEntireRows(range);
+		bool entireColumns = this.SheetView().IsEntireRows(range);
+		bool entireRows = this.SheetView().IsEntireColumns(range);
 		if (!entireColumns && !entireRows)
 		{
 			range = HyperlinkLookup.ExpandMerged(Worksheet(), range);
@@ -1150,9 +1150,9 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			// kept at or after the window's scroll row and column.
 			int x = (layout.Left() + layout.Right()) / 2;
 			int y = (layout.Top() + layout.Bottom()) / 2;
-			ShapeKey center = layout.CellAt(x, y);
-			center.SetRow(Math.Max(WindowInfo().ScrollRow, center.Row()));
-			center.SetColumn(Math.Max(WindowInfo().ScrollColumn, center.Column()));
+			Cell center = layout.CellAt(x, y);
+			center.Row(Math.Max(WindowInfo().ScrollRow, center.Row()));
+			center.Column(Math.Max(WindowInfo().ScrollColumn, center.Column()));
 			cell = HyperlinkLookup.ToRange(Worksheet(), center);
 			entireRows = entireColumns = false;
 		}
@@ -1162,7 +1162,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal override IRange GetActiveCellRange()
 	{
 		CellLayout layout = this.ActivePane().ResetVisibleRange();
-		CellRange range = default(CellRange);
+		Range2 range = default(Range2);
 		layout.GetRange(ref range);
 		return HyperlinkLookup.ToRange(Worksheet(), range);
 	}
@@ -1180,12 +1180,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal override void RestoreViewState(SheetWindowMap map, CellBounds bounds)
 	{
 		base.RestoreViewState(map, bounds);
-		Tracker().Set(ColorMask.Value1);
+		State().Set(ColorMask.Value1);
 		ApplyRefreshFlags(CommandKind.Layout | CommandKind.Selection | CommandKind.Scroll);
 		this.RefreshPanes(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
-		DeferredUpdates().Clear();
 		DeferredUpdates().Reset();
-		FocusState().SetPending(false);
+		DeferredUpdates().ResetShapes();
+		Host().SetCaptured(false);
 		this.SyncWindowOwner(true);
 		this.Panes().InvalidateAll();
 		this.DataSource().Reset();
@@ -1197,7 +1197,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	/// </summary>
 	internal override void ApplyRefreshFlags(CommandKind kind)
 	{
-		RefreshTracker tracker = Tracker();
+		RefreshTracker tracker = State();
 		tracker.Set(kind);
 		if (tracker.IsLayoutPending())
 		{
@@ -1237,7 +1237,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal override void ClearPendingState()
 	{
-		Tracker().Reset();
+		State().Reset();
 		ApplyRefreshFlags(CommandKind.Layout | CommandKind.Headers);
 		this.RefreshPanes(DirtyFlags.All, DisplayFlags.Flag2, ViewOptions.Value0);
 	}
@@ -1263,12 +1263,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal override void ApplyWorksheetDefaults()
 	{
-		WorksheetView().SetRecalcPending(false);
+		WorksheetView().SetViewActive(false);
 	}
 
 	internal override void RefreshFormulaCells()
 	{
-		if (Tracker().IsSuspended())
+		if (State().HasHistory())
 		{
 			return;
 		}
@@ -1276,14 +1276,14 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		// Skipped while formulas are displayed. The renderer is disposed after all panes.
 		if (count > 0 && !WindowInfo().DisplayFormulas)
 		{
-			using (ShapeRenderer renderer = Renderers().CreateRenderer())
+			using (ShapeRenderer renderer = GraphicsProvider().CreateContext())
 			{
 				for (int i = 0; i < count; i++)
 				{
-					PaneModel model = panes[i].Viewport();
+					PaneModel model = panes[i].ViewScroller();
 					if (model.Refresh(renderer))
 					{
-						model.State().SetDirtyFlags(DirtyFlags.Content);
+						model.State().InvalidateRegion(DirtyFlags.Content);
 						ApplyRefreshFlags(CommandKind.Cells);
 					}
 				}
@@ -1293,41 +1293,41 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal override void UpdateDirtyCells()
 	{
-		if (Tracker().IsSuspended())
+		if (State().HasHistory())
 		{
 			return;
 		}
-		SheetLayer layer = DeferredUpdates();
-		layer.BeginUpdate();
+		CellCache layer = DeferredUpdates();
+		layer.BeginBatch();
 		for (int i = 0; i < panes.Count; i++)
 		{
-			PaneModel model = panes[i].Viewport();
+			PaneModel model = panes[i].ViewScroller();
 			if (model.HasDirtyCells())
 			{
-				model.State().SetDirtyFlags(DirtyFlags.Content);
+				model.State().InvalidateRegion(DirtyFlags.Content);
 				ApplyRefreshFlags(CommandKind.Cells);
 			}
 		}
-		layer.EndUpdate();
+		layer.EndBatch();
 	}
 
 	internal override void UpdateRegion(int row, int column, int lastRow, int lastColumn, bool force, bool updateRows)
 	{
-		if (Tracker().IsSuspended())
+		if (State().HasHistory())
 		{
 			return;
 		}
-		SheetLayer layer = DeferredUpdates();
+		CellCache layer = DeferredUpdates();
 		for (int i = 0; i < panes.Count; i++)
 		{
 			// A fresh range is built for each pane because Clip narrows it in place.
-			CellRange range = new CellRange(row, column, lastRow, lastColumn);
-			PaneModel model = panes[i].Viewport();
-			model.Clipping().Clip(ref range);
+			Range2 range = new Range2(row, column, lastRow, lastColumn);
+			PaneModel model = panes[i].ViewScroller();
+			model.Clipping().Adjust(ref range);
 			CellLayout layout = model.Layout();
 			if (layout.InvalidateRange(layer, range.Row(), range.Column(), range.LastRow(), range.LastColumn(), force))
 			{
-				model.State().SetDirtyFlags(DirtyFlags.Content);
+				model.State().InvalidateRegion(DirtyFlags.Content);
 				ApplyRefreshFlags(CommandKind.Cells);
 			}
 			else if (updateRows)
@@ -1346,8 +1346,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		// rows.
 		for (int i = 0; i < panes.Count; i++)
 		{
-			PaneModel model = panes[i].Viewport();
-			if (!model.State().HasColumnAnchor())
+			PaneModel model = panes[i].ViewScroller();
+			if (!model.State().IsInvalid())
 			{
 				CellLayout layout = model.Layout();
 				if (layout.HitTest(x, y))
@@ -1373,11 +1373,11 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		{
 			for (int i = 0; i < panes.Count; i++)
 			{
-				PaneModel model = panes[i].Viewport();
+				PaneModel model = panes[i].ViewScroller();
 				DirtyFlags dirty = DirtyFlags.All;
 				DisplayFlags display = DisplayFlags.Flag2;
 				ViewOptions options = ViewOptions.Value0;
-				model.State().SetAllFlags(dirty, display, options);
+				model.State().Invalidate(dirty, display, options);
 			}
 			ApplyRefreshFlags(CommandKind.FullRepaint);
 		}
@@ -1386,7 +1386,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal override void RefreshOnActivate()
 	{
-		if (!FocusState().IsActive())
+		if (!Host().HasFocus())
 		{
 			return;
 		}
@@ -1418,8 +1418,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		WorksheetPane pane = LayoutPanes().FindPaneAt(x, y, true, true);
 		if (pane != null)
 		{
-			ShapeKey cell = pane.GetVisibleRange().CellAt(x, y);
-			CellRange range = new CellRange(cell.Row(), cell.Column());
+			Cell cell = pane.GetVisibleRange().CellAt(x, y);
+			Range2 range = new Range2(cell.Row(), cell.Column());
 			pane.SyncScrollPosition(ref range, x, y);
 			return HyperlinkLookup.ToRange(Worksheet(), range);
 		}
@@ -1440,7 +1440,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		{
 			int pointX = (int)x;
 			int pointY = (int)y;
-			BiffSheet sheet = WorksheetView();
+			Worksheet2 sheet = WorksheetView();
 			CellLayout layout = pane.GetVisibleRange();
 			int topRow = layout.TopRow();
 			int leftColumn = layout.LeftColumn();
@@ -1503,16 +1503,16 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		bool columnInOutline = includeOutline && column == -2d;
 		if (!rowInHeader && !rowInOutline)
 		{
-			RangeUtil.ValidateRow((int)row);
+			MetricsProvider.ValidateRow((int)row);
 		}
 		if (!columnInHeader && !columnInOutline)
 		{
-			RangeUtil.ValidateColumn((int)column);
+			MetricsProvider.ValidateColumn((int)column);
 		}
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
-			BiffSheet sheet = WorksheetView();
+			Worksheet2 sheet = WorksheetView();
 			CellLayout layout = pane.GetVisibleRange();
 			PageLayout headers = pane.GetScrollInfo();
 			OutlineBand outline = pane.GetLayoutInfo();
@@ -1569,14 +1569,14 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	/// makes last the current one. Value1 and unknown kinds replace the selection. Value3 stretches
 	/// from the active cell. Value4 stretches the last area. Value5 changes only the current area.
 	/// </summary>
-	internal bool ApplySelectionRange(CellRange first, CellRange last, PasteOperationKind kind, SelectionFlags flags, UpdateFlags update)
+	internal bool ApplySelectionRange(Range2 first, Range2 last, PasteOperationKind kind, SelectionOptions flags, UpdateFlags update)
 	{
 		pasteOperation = kind;
 		selectionFlags = flags;
 		first.Normalize();
 		last.Normalize();
-		first = this.SheetView().ClampRange(first);
-		last = this.SheetView().ClampRange(last);
+		first = this.SheetView().Clamp(first);
+		last = this.SheetView().Clamp(last);
 		bool changed;
 		switch (kind)
 		{
@@ -1597,12 +1597,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			this.CurrentSelection().ActiveCellAreaIndex(0);
 			break;
 		case PasteOperationKind.Value3:
-			first.ExtendFrom(ActiveCellAddress());
+			first.ExpandToInclude(ActiveCellAddress());
 			first = this.ResolveCellAddress(first);
 			changed = this.CurrentSelection().UpdateCurrentArea(first);
 			break;
 		case PasteOperationKind.Value4:
-			first.ExtendFrom(SelectionAddresses().Last());
+			first.ExpandToInclude(SelectionAddresses().Last());
 			first = this.ResolveCellAddress(first);
 			changed = this.CurrentSelection().UpdateLastArea(first);
 			break;
@@ -1624,8 +1624,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			// rows or columns turn this off.
 			if (kind == PasteOperationKind.Value3 || kind == PasteOperationKind.Value4)
 			{
-				bool keepRow = !this.SheetView().RowsLocked() && this.SheetView().IsEntireColumns(first);
-				bool keepColumn = !this.SheetView().ColumnsLocked() && this.SheetView().IsEntireRows(first);
+				bool keepRow = !this.SheetView().AnchorsRows() && this.SheetView().IsEntireRows(first);
+				bool keepColumn = !this.SheetView().AnchorsColumns() && this.SheetView().IsEntireColumns(first);
 				if (keepRow)
 				{
 					row = this.CurrentSelection().CurrentArea().Row();
@@ -1670,30 +1670,30 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		{
 			for (int i = 0; i < count; i++)
 			{
-				CellRange area = spans.ItemAt(i);
+				Range2 area = spans.ItemAt(i);
 				bool isFirst = i == 0;
 				bool isLast = i == count - 1;
 				if (additive && !isFirst)
 				{
 					kind = PasteOperationKind.Value2;
 				}
-				SelectionFlags flags;
+				SelectionOptions flags;
 				UpdateFlags update;
 				if (isLast)
 				{
 					if (kind == PasteOperationKind.Value1 || kind == PasteOperationKind.Value2)
 					{
-						flags = SelectionFlags.Add;
+						flags = SelectionOptions.ScrollToArea;
 					}
 					else
 					{
-						flags = SelectionFlags.Extend;
+						flags = SelectionOptions.Scroll;
 					}
 					update = UpdateFlags.Invalidate | UpdateFlags.Notify;
 				}
 				else
 				{
-					flags = SelectionFlags.None;
+					flags = SelectionOptions.None;
 					update = UpdateFlags.None;
 				}
 				this.SelectAddress(area, kind, flags, update);
@@ -1702,15 +1702,15 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		}
 	}
 
-	internal bool SelectAddress(CellRange area, PasteOperationKind kind, SelectionFlags flags, UpdateFlags update)
+	internal bool SelectAddress(Range2 area, PasteOperationKind kind, SelectionOptions flags, UpdateFlags update)
 	{
 		// The active cell is the area's top-left cell, clamped together with the area.
-		CellRange activeCell = new CellRange(area.Row(), area.Column());
-		this.SheetView().ClampActiveCell(ref area, ref activeCell);
+		Range2 activeCell = new Range2(area.Row(), area.Column());
+		this.SheetView().Clamp(ref area, ref activeCell);
 		return this.ApplySelectionRange(area, activeCell, kind, flags, update);
 	}
 
-	internal bool SelectAddressWithLock(CellRange area, PasteOperationKind kind, SelectionFlags flags, UpdateFlags update)
+	internal bool SelectAddressWithLock(Range2 area, PasteOperationKind kind, SelectionOptions flags, UpdateFlags update)
 	{
 		this.AcquireLock();
 		try
@@ -1735,15 +1735,15 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal void ScrollToCellAt(int row, int column, UpdateFlags update)
 	{
-		if (Host().IsSuspended())
+		if (Control().HasHistory())
 		{
 			return;
 		}
 		bool scrolled = false;
 		// Scroll tracking is turned off while stepping and restored in finally, even if a step
 		// throws.
-		bool wasTracking = Scroller().IsTrackingActive();
-		Scroller().SetTrackingActive(false);
+		bool wasTracking = Scroller().IsAnimated();
+		Scroller().SetAnimated(false);
 		try
 		{
 			WorksheetPane pane = LayoutPanes().FindPaneForKind(row, column, ListKind.Value1, true);
@@ -1752,7 +1752,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			// -1 means no row is fully visible. One step back gives a full row to measure from.
 			if (firstRow == -1)
 			{
-				scrolled = ScrollCommands().Scroll(true, ScrollHandler.ScrollDirection.Decrement, true, 1);
+				scrolled = PageScroller().Scroll(true, ScrollHandler.ScrollDirection.Decrement, true, 1);
 				layout = pane.GetVisibleRange();
 				firstRow = layout.FirstFullRow();
 			}
@@ -1760,7 +1760,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			{
 				// Example: first full row 10 and target row 4 scroll up six steps.
 				int steps = firstRow - row;
-				scrolled |= Scroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Decrement, false, steps);
+				scrolled |= Scroller().Scroll(true, ScrollHandler.ScrollDirection.Decrement, false, steps);
 			}
 			else
 			{
@@ -1775,7 +1775,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 						int steps = layout.TopRowFor(metrics, row) - firstRow;
 						if (steps > 0)
 						{
-							scrolled |= Scroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Increment, false, steps);
+							scrolled |= Scroller().Scroll(true, ScrollHandler.ScrollDirection.Increment, false, steps);
 						}
 					}
 					finally
@@ -1787,14 +1787,14 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			int firstColumn = layout.FirstFullColumn();
 			if (firstColumn == -1)
 			{
-				scrolled = ScrollCommands().Scroll(false, ScrollHandler.ScrollDirection.Decrement, true, 1);
+				scrolled = PageScroller().Scroll(false, ScrollHandler.ScrollDirection.Decrement, true, 1);
 				layout = pane.GetVisibleRange();
 				firstColumn = layout.FirstFullColumn();
 			}
 			if (column < firstColumn)
 			{
 				int steps = firstColumn - column;
-				scrolled |= Scroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Decrement, false, steps);
+				scrolled |= Scroller().Scroll(false, ScrollHandler.ScrollDirection.Decrement, false, steps);
 			}
 			else
 			{
@@ -1807,7 +1807,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 						int steps = layout.LeftColumnFor(metrics, column) - firstColumn;
 						if (steps > 0)
 						{
-							scrolled |= Scroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Increment, false, steps);
+							scrolled |= Scroller().Scroll(false, ScrollHandler.ScrollDirection.Increment, false, steps);
 						}
 					}
 					finally
@@ -1819,7 +1819,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		}
 		finally
 		{
-			Scroller().SetTrackingActive(wasTracking);
+			Scroller().SetAnimated(wasTracking);
 		}
 		if (scrolled)
 		{
@@ -1836,7 +1836,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal void RefreshViewport(UpdateFlags update)
 	{
 		this.SyncWindowOwner(pasteOperation == PasteOperationKind.Value1);
-		Commands().Update();
+		Notifier().SelectionChanged();
 		base.Invalidate(update, CommandKind.SelectionVisual | CommandKind.ScrollVisual);
 		this.UpdateValidationPopup(true);
 	}
@@ -1904,14 +1904,14 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	private void SetMaxHeaderRow(int row)
 	{
 		headerRow = row;
-		((BiffSheet.BoundsState)WindowInfo()).SetSplitAnchorRow(row);
+		((Worksheet2.RangeCache)WindowInfo()).SetColumnSpanHint(row);
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
 			if (rowHeaderWidth != metrics.GetNumberWidth(row))
 			{
-				Tracker().Set(CommandKind.Layout);
-				Tracker().Reset();
+				State().Set(CommandKind.Layout);
+				State().Reset();
 				for (int i = 0; i < panes.Count; i++)
 				{
 					WorksheetPane pane = panes[i];
@@ -1941,8 +1941,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		}
 		pane = list[index];
 		pane.ResetVisibleRange();
-		includeHeaders = (region & PaneRegion.IncludeHeaders) != 0;
-		includeOutline = (region & PaneRegion.IncludeOutline) != 0;
+		includeHeaders = (region & PaneFlags.IncludeHeaders) != 0;
+		includeOutline = (region & PaneFlags.IncludeOutline) != 0;
 	}
 
 	/// <summary>
@@ -1953,8 +1953,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	{
 		if (this.HasWindowOwner())
 		{
-			bool focused = OwnerControl() == FocusState().FocusedControl();
-			bool inactive = OwnerWindow() != FocusState().ActiveWindow();
+			bool focused = OwnerControl() == Host().FocusedItem();
+			bool inactive = OwnerWindow() != Host().ActiveItem();
 			GetWindowOwner().SetInactive(inactive);
 			// The owner is highlighted only when its window is active but its control lacks focus.
 			if (!inactive && !focused)
@@ -1970,13 +1970,13 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			CellSpanList areas = new CellSpanList(source.Count());
 			for (int i = 0; i < source.Count(); i++)
 			{
-				CellRange area = source.ItemAt(i);
+				Range2 area = source.ItemAt(i);
 				if (!area.IsEmpty())
 				{
 					IRange range = HyperlinkLookup.ToRange(Worksheet(), area);
 					if (range.MergeCells && range.MergeCellsDefined)
 					{
-						area.Set(area.Row(), area.Column(), area.Row(), area.Column());
+						area.SetBounds(area.Row(), area.Column(), area.Row(), area.Column());
 					}
 				}
 				areas.Add(area);
@@ -2057,7 +2057,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
-			BiffSheet sheet = WorksheetView();
+			Worksheet2 sheet = WorksheetView();
 			WorksheetPane pane;
 			// A pane index of -1 means the active pane.
 			if (paneIndex != -1)
@@ -2078,12 +2078,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			{
 				IRange activeCell = this.ActiveCell();
 				cells = activeCell.MergeArea;
-				cellIndex = sheet.ResolveCellIndex(metrics, activeCell.Row, activeCell.Column, true);
+				cellIndex = sheet.GetAnchorPane(metrics, activeCell.Row, activeCell.Column, true);
 			}
 			else
 			{
 				cells = shape.TopLeftCell;
-				cellIndex = sheet.ResolveCellIndex(metrics, cells.Row, cells.Column, false);
+				cellIndex = sheet.GetAnchorPane(metrics, cells.Row, cells.Column, false);
 			}
 			int row = cells.Row;
 			int column = cells.Column;
@@ -2091,9 +2091,9 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			int topRow = layout.TopRow();
 			int leftColumn = layout.LeftColumn();
 			double left = metrics.GetVerticalOffset(sheet, leftColumn, (double)column) + layout.Left();
-			double right = left + sheet.GetColumnsWidth(metrics, column, lastColumn);
+			double right = left + sheet.ColumnsWidth(metrics, column, lastColumn);
 			double top = metrics.GetHorizontalOffset(sheet, topRow, (double)row) + layout.Top();
-			double bottom = top + sheet.GetRowHeight(metrics, row);
+			double bottom = top + sheet.RowHeight(metrics, row);
 			return new CellBounds((int)left, (int)top, (int)(right - left), (int)(bottom - top));
 		}
 		finally
@@ -2108,8 +2108,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
-			BiffSheet sheet = WorksheetView();
-			BiffSheet.BoundsState window = (BiffSheet.BoundsState)WindowInfo();
+			Worksheet2 sheet = WorksheetView();
+			Worksheet2.RangeCache window = (Worksheet2.RangeCache)WindowInfo();
 			WorksheetPane pane = this.ActivePane();
 			CellLayout layout = pane.GetVisibleRange();
 			ShapeBase.ShapeCommand target = pane.GetRenderTarget();
@@ -2168,8 +2168,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		TextMetrics metrics = this.AcquireMetrics();
 		try
 		{
-			BiffSheet sheet = WorksheetView();
-			BiffSheet.BoundsState window = (BiffSheet.BoundsState)WindowInfo();
+			Worksheet2 sheet = WorksheetView();
+			Worksheet2.RangeCache window = (Worksheet2.RangeCache)WindowInfo();
 			WorksheetPane pane = this.ActivePane();
 			CellLayout layout = pane.GetVisibleRange();
 			ShapeBase.ShapeCommand target = pane.GetRenderTarget();
@@ -2186,14 +2186,14 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				if (topRow > 0)
 				{
 					int firstRow = this.SheetView().FirstRow();
-					int hiddenHeight = sheet.GetRowsHeight(metrics, firstRow, topRow - 1);
+					int hiddenHeight = sheet.RowsHeight(metrics, firstRow, topRow - 1);
 					minTop -= hiddenHeight;
 				}
 				int minLeft = target.RectLeft();
 				if (leftColumn > 0)
 				{
 					int firstColumn = this.SheetView().FirstColumn();
-					int hiddenWidth = sheet.GetColumnsWidth(metrics, firstColumn, leftColumn - 1);
+					int hiddenWidth = sheet.ColumnsWidth(metrics, firstColumn, leftColumn - 1);
 					minLeft -= hiddenWidth;
 				}
 				for (int i = 0; i < shapes.Count; i++)

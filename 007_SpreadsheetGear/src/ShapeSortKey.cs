@@ -7,10 +7,10 @@ using SpreadsheetGear;
 /// </summary>
 internal struct ShapeSortKey : IComparable<ShapeSortKey>
 {
-	private BiffSheet worksheet;
-	private BiffSheet.ShapeItem shape;
+	private Worksheet2 worksheet;
+	private Worksheet2.ShapeItem shape;
 
-	internal ShapeSortKey(BiffSheet worksheet)
+	internal ShapeSortKey(Worksheet2 worksheet)
 	{
 		this.worksheet = worksheet;
 		this.shape = null;
@@ -19,7 +19,7 @@ internal struct ShapeSortKey : IComparable<ShapeSortKey>
 	/// <summary>
 	/// Must be called before any accessor other than Worksheet, which all read shape.
 	/// </summary>
-	internal void SetShape(BiffSheet.ShapeItem shape)
+	internal void SetShape(Worksheet2.ShapeItem shape)
 	{
 		this.shape = shape;
 	}

@@ -163,7 +163,7 @@ internal abstract class ShapeToolBase : IShapeTool
 		this.GetHost().Reset();
 	}
 
-	internal StateProvider ResolveDefaultState()
+	internal KeyHandlerBase ResolveDefaultState()
 	{
 		// Returns null with nothing selected; a single selected chart gets its layout-specific
 		// state, other selections the default state.
@@ -458,7 +458,7 @@ internal abstract class ShapeToolBase : IShapeTool
 
 	private LayoutProvider layout;
 
-	private StateProvider defaultState;
+	private KeyHandlerBase defaultState;
 
 	private SheetToolBase normalState;
 
@@ -478,7 +478,7 @@ internal abstract class ShapeToolBase : IShapeTool
 
 	internal abstract LayoutProvider CreateLayout();
 
-	internal abstract StateProvider CreateDefaultState();
+	internal abstract KeyHandlerBase CreateDefaultState();
 
 	internal abstract SheetToolBase CreateState(DockSide side);
 }

@@ -502,7 +502,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 		internal bool MoveCurrent(bool forward, bool toEnd, UpdateFlags flags)
 		{
 			int first = 0;
-			int last = this.owner.Context().GetSheetWindows().Count() - 1;
+			int last = this.owner.Context().GetSheetWindows().ᜄ() - 1;
 			int index = this.firstIndex;
 			if (forward)
 			{

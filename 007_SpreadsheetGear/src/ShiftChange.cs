@@ -109,7 +109,7 @@ internal class ShiftChange
 		return next;
 	}
 
-	internal bool TryApplyRegion(ref CellRange range, bool useStart, bool useSpeed)
+	internal bool TryApplyRegion(ref Range2 range, bool useStart, bool useSpeed)
 	{
 		int horizontalFirst;
 		int verticalFirst;

@@ -11,7 +11,7 @@ using SpreadsheetGear;
 		private object _tag;
 		private SortOrientation _orientation;
 		private List<SortKey> _keys;
-		private CellRange _bounds;
+		private Range2 _bounds;
 		private string _cachedRangeAddressLocal;
 		private bool _descending;
 
@@ -20,7 +20,7 @@ using SpreadsheetGear;
 			_orientation = SortOrientation.Rows;
 			_keys = new List<SortKey>();
 			_descending = false;
-			_bounds = default(CellRange);
+			_bounds = default(Range2);
 			_cachedRangeAddressLocal = null;
         }
 
@@ -66,7 +66,7 @@ using SpreadsheetGear;
 			_orientation = value;
 		}
 
-		public CellRange GetBounds()
+		public Range2 GetBounds()
         {
 			return _bounds;
 		}

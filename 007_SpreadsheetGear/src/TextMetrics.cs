@@ -55,11 +55,11 @@ internal abstract class TextMetrics
     internal abstract void GetPictureCrop(IPictureFormat picture, out float left, out float top, out float right, out float bottom);
     internal abstract byte[] TransformImageBytes(byte[] data);
     internal abstract void ApplyPageSetup(SpreadsheetGear.IPageSetup pageSetup);
-    internal abstract void ApplyWorkbookItem(ChangeEvent item, bool wide, int zoom);
+    internal abstract void ApplyWorkbookItem(EvaluationContext item, bool wide, int zoom);
     internal abstract void ApplyChart(SpreadsheetGear.Charts.IChart chart);
     internal abstract void MeasureText(ElementKind kind, string text, FontSpec font, out double width, out double height);
     internal abstract void MeasureTextAtWidth(ElementKind kind, string text, FontSpec font, double maxWidth, out double width, out double height);
-    internal abstract TextSize MeasureRichText(ElementKind kind, EvalState.FormulaToken[] runs, ref EvalState state, CellState cell, double maxWidth);
+    internal abstract TextSize MeasureRichText(ElementKind kind, CharBuffer.NumberSection[] runs, ref CharBuffer state, CellRecord cell, double maxWidth);
     internal abstract void ApplyLineStyle(CenterableCell cell);
     internal abstract void MeasureTextExtent(ElementKind kind, string text, FontSpec font, out double width, out double height);
     internal abstract bool IsAutoSized();
@@ -92,9 +92,9 @@ internal abstract class TextMetrics
     /// be non-zero; a zero zoom yields infinite or NaN scales. With no item the font-based digit
     /// metrics keep their previous values and only the font fields fall back to defaults.
     /// </summary>
-    internal void Configure(ChangeEvent item, bool wide, int zoom, double horizontalResolution, double verticalResolution)
+    internal void Configure(EvaluationContext item, bool wide, int zoom, double horizontalResolution, double verticalResolution)
     {
-        if (item != null) this.engine = item.fco;
+        if (item != null) this.engine = item.czp;
         this.wideDigits = wide;
         this.zoomPercent = zoom;
         this.resolutionX = horizontalResolution;
@@ -159,9 +159,9 @@ internal abstract class TextMetrics
         }
     }
 
-    internal void ConfigureFrom(BiffSheet sheet, bool wide, int zoom)
+    internal void ConfigureFrom(Worksheet2 sheet, bool wide, int zoom)
     {
-        this.ApplyWorkbookItem(sheet.ᜟ(), wide, zoom);
+        this.ApplyWorkbookItem(sheet.dhy(), wide, zoom);
         sheet.ᜀ(this);
     }
 
@@ -239,47 +239,47 @@ internal abstract class TextMetrics
         return this.corners;
     }
 
-    internal void MeasureCell(Calculation2 calculation, ref Calculation2.aiw cell, CellState state, int width, out double measuredWidth, out double measuredHeight, bool refresh)
+    internal void MeasureCell(Calculation2 calculation, ref Calculation2.aiw cell, CellRecord state, int width, out double measuredWidth, out double measuredHeight, bool refresh)
     {
-        FormulaDecoder decoder = calculation.ᜅ();
+        CalculationEngine decoder = calculation.ᜅ();
         // The sink is taken between the two scope calls, and the second must run after measuring
         // to balance the first.
-        decoder.Scope.ᜀ.hql();
-        BondFunctions.ResultSink sink = decoder.Scope.ᜀ.ᜌ();
+        decoder.Context.evalContext.hql();
+        BondFunctions.NumericResult sink = decoder.Context.evalContext.ᜌ();
         this.MeasureCellContent(calculation, ref cell, state, sink, width, out measuredWidth, out measuredHeight, refresh);
-        decoder.Scope.ᜀ.hqh();
+        decoder.Context.evalContext.hqh();
     }
 
-    internal virtual void MeasureCellContent(Calculation2 calculation, ref Calculation2.aiw cell, CellState state, BondFunctions.ResultSink sink, int width, out double measuredWidth, out double measuredHeight, bool refresh)
+    internal virtual void MeasureCellContent(Calculation2 calculation, ref Calculation2.aiw cell, CellRecord state, BondFunctions.NumericResult sink, int width, out double measuredWidth, out double measuredHeight, bool refresh)
     {
         FontSpec fmtr = state.ᜂ();
         TextSize wh = TextSize.kcd;
-        BiffSheet rend = calculation.hda;
-        ChangeEvent book = rend.ᜟ();
-        CalcEngine rnd = book.fco;
+        Worksheet2 rend = calculation.hda;
+        EvaluationContext book = rend.dhy();
+        CalcEngine rnd = book.czp;
         // Clears the shared formatted-text buffer so a value from an earlier cell is not measured
         // again.
         rnd.iki.ᜉ.ᜅ(0);
 
-        EvalState.FormulaToken[] rtf = null;
+        CharBuffer.NumberSection[] rtf = null;
 
         int orientation = state.ᜌ();
-        calculation.hcv.ewv[cell.hdl].ᜀ(calculation, cell.hdj, sink, refresh);
+        calculation.hcv.ihd[cell.hdl].ᜀ(calculation, cell.hdj, sink, refresh);
         if (!sink.ᜨ())
         {
-            CellFormat.aks flags = 0;
-            if (book.Date1904) flags |= CellFormat.aks.ᜀ;
+            NumberFormat2.aks flags = 0;
+            if (book.Date1904) flags |= NumberFormat2.aks.ᜀ;
 
             // Orientation 255 selects a separate format flag and an unbounded, unrotated
             // measurement below.
-            if (orientation != 255) flags |= CellFormat.aks.ᜁ;
-            else flags |= CellFormat.aks.ᜂ;
+            if (orientation != 255) flags |= NumberFormat2.aks.ᜁ;
+            else flags |= NumberFormat2.aks.ᜂ;
 
             state.ᜃ().ᜀ(book, sink, ref rnd.iki, flags, 10, rend.fkw().DisplayZeros);
 
             if (sink.ᜮ())
             {
-                rtf = calculation.hcv.ewv[cell.hdl].ᜁ(calculation, cell.hdj);
+                rtf = calculation.hcv.ihd[cell.hdl].ᜁ(calculation, cell.hdj);
                 // Rich text runs are dropped unless the formatted text still matches the sink
                 // value, so measurement falls back to the plain string.
                 if (rtf != null && !rnd.iki.ᜉ.ᜆ(ref sink.gkc))
@@ -419,33 +419,33 @@ internal abstract class TextMetrics
         return (int)Math.Ceiling(width + this.digitPadding);
     }
 
-    internal void GetHorizontalOffsets(BiffSheet sheet, int column, double start, double end, out int startOffset, out int endOffset)
+    internal void GetHorizontalOffsets(Worksheet2 sheet, int column, double start, double end, out int startOffset, out int endOffset)
     {
         double origin = this.GetHorizontalSpan(sheet, column);
         startOffset = (int)(this.GetHorizontalPosition(sheet, start) - origin);
         endOffset = (int)(this.GetHorizontalPosition(sheet, end) - origin);
     }
 
-    internal int GetHorizontalOffset(BiffSheet sheet, int column, double position)
+    internal int GetHorizontalOffset(Worksheet2 sheet, int column, double position)
     {
         double origin = this.GetHorizontalSpan(sheet, column);
         return (int)(this.GetHorizontalPosition(sheet, position) - origin);
     }
 
-    internal void GetVerticalOffsets(BiffSheet sheet, int row, double start, double end, out int startOffset, out int endOffset)
+    internal void GetVerticalOffsets(Worksheet2 sheet, int row, double start, double end, out int startOffset, out int endOffset)
     {
         double origin = this.GetVerticalSpan(sheet, row);
         startOffset = (int)(this.GetVerticalPosition(sheet, start) - origin);
         endOffset = (int)(this.GetVerticalPosition(sheet, end) - origin);
     }
 
-    internal int GetVerticalOffset(BiffSheet sheet, int row, double position)
+    internal int GetVerticalOffset(Worksheet2 sheet, int row, double position)
     {
         double origin = this.GetVerticalSpan(sheet, row);
         return (int)(this.GetVerticalPosition(sheet, position) - origin);
     }
 
-    internal double GetHorizontalPosition(BiffSheet sheet, double position)
+    internal double GetHorizontalPosition(Worksheet2 sheet, double position)
     {
         // The integer part is a column index and the fraction is a part of that column's width,
         // rounded to whole pixels.
@@ -455,13 +455,13 @@ internal abstract class TextMetrics
         // Column 0 starts at 0; otherwise the position is the total width of columns 0 through
         // column - 1.
         if (column != 0) {
-            RangeUtil.ᜇ(column - 1);
+            MetricsProvider.ᜇ(column - 1);
             result = sheet.ᜂ(this, 0, column - 1);
         }
 
         if (fraction != 0)
         {
-            RangeUtil.ᜇ(column);
+            MetricsProvider.ᜇ(column);
             result += Math.Round(sheet.ᜄ(this, column) * fraction);
         }
 
@@ -474,25 +474,25 @@ internal abstract class TextMetrics
     /// <param name="sheet">The sheet.</param>
     /// <param name="column">The left column.</param>
     /// <returns>The number of pixels.</returns>
-    internal double GetHorizontalSpan(BiffSheet sheet, int column)
+    internal double GetHorizontalSpan(Worksheet2 sheet, int column)
     {
         return (column != 0) ? sheet.ᜂ(this, 0, column - 1) : 0;
     }
 
-    internal double GetVerticalPosition(BiffSheet sheet, double position)
+    internal double GetVerticalPosition(Worksheet2 sheet, double position)
     {
         // Same as the horizontal case, with rows and row heights.
         int row = (int)position;
         double fraction = position - row;
         double result = 0;
         if (row != 0) {
-            RangeUtil.ᜊ(row - 1);
+            MetricsProvider.ᜊ(row - 1);
             result = sheet.ᜀ(this, 0, row - 1);
         }
 
         if (fraction != 0)
         {
-            RangeUtil.ᜊ(row);
+            MetricsProvider.ᜊ(row);
             result += Math.Round(sheet.ᜀ(this, row) * fraction);
         }
 
@@ -505,29 +505,29 @@ internal abstract class TextMetrics
     /// <param name="sheet">The sheet.</param>
     /// <param name="row">The top row</param>
     /// <returns>The number of pixels.</returns>
-    internal double GetVerticalSpan(BiffSheet sheet, int row)
+    internal double GetVerticalSpan(Worksheet2 sheet, int row)
     {
         return (row != 0) ? sheet.ᜀ(this, 0, row - 1) : 0;
     }
 
-    internal double GetRightEdge(BiffSheet sheet, double position)
+    internal double GetRightEdge(Worksheet2 sheet, double position)
     {
         return sheet.ᜀ(this, position);
     }
 
-    internal double GetRightEdgeOffset(BiffSheet sheet, int span, double position)
+    internal double GetRightEdgeOffset(Worksheet2 sheet, int span, double position)
     {
         // This adds the vertical span of a row to a position passed to the right-edge lookup, and
         // the bottom-edge variant below adds a horizontal span.
         return this.GetRightEdge(sheet, position + this.GetVerticalSpan(sheet, span));
     }
 
-    internal double GetBottomEdge(BiffSheet sheet, double position)
+    internal double GetBottomEdge(Worksheet2 sheet, double position)
     {
         return sheet.ᜂ(this, position);
     }
 
-    internal double GetBottomEdgeOffset(BiffSheet sheet, int span, double position)
+    internal double GetBottomEdgeOffset(Worksheet2 sheet, int span, double position)
     {
         return this.GetBottomEdge(sheet, position + this.GetHorizontalSpan(sheet, span));
     }

@@ -1611,7 +1611,7 @@ internal class ThemeColor2
       return ThemeColorBuilder.ThemeColorParser.ReadColor(reader, allowSystem).ToValue();
     }
 
-    internal static void WriteColor(ThemeColor2 value, XmlWriter writer)
+    internal static void WriteColor(ThemeColor2 value, PartWriter writer)
     {
       // Each kind is written under the element name its reader gives it. ReadScRgbColor produces
       // Hsl, so Hsl goes out as scrgbClr, and ReadHslColor produces ScRgb, so ScRgb goes out as
@@ -1639,19 +1639,19 @@ internal class ThemeColor2
       }
     }
 
-    internal static void WriteScRgb(ThemeColor2 value, XmlWriter writer)
+    internal static void WriteScRgb(ThemeColor2 value, PartWriter writer)
     {
-      writer.WriteStartElement("a", "scrgbClr");
+      writer.StartElement2("a", "scrgbClr");
       writer.WriteAttribute("r", (double) value.Red());
       writer.WriteAttribute("g", (double) value.Green());
       writer.WriteAttribute("b", (double) value.Blue());
       WriteTransforms(value, writer);
-      writer.WriteEndElement();
+      writer.EndElement();
     }
     /// <summary>
     /// Transforms are written in list order, which must match the order they are applied on read.
     /// </summary>
-    internal static void WriteTransforms(ThemeColor2 value, XmlWriter writer)
+    internal static void WriteTransforms(ThemeColor2 value, PartWriter writer)
     {
       if (value.transforms != null)
       {
@@ -1660,33 +1660,33 @@ internal class ThemeColor2
       }
     }
 
-    internal static void WriteSrgb(ThemeColor2 value, XmlWriter writer)
+    internal static void WriteSrgb(ThemeColor2 value, PartWriter writer)
     {
-      writer.WriteStartElement("a", "srgbClr");
+      writer.StartElement2("a", "srgbClr");
       // Channels are rounded back to 0..255 and packed as 0xRRGGBB with no alpha. Transparency is
       // carried only by the alpha transform written after it.
       int rgb = (int) Math.Round((double) (value.Red() * 255f)) << 16 | (int) Math.Round((double) (value.Green() * 255f)) << 8 | (int) Math.Round((double) (value.Blue() * 255f));
       writer.WriteAttribute("val", rgb);
       WriteTransforms(value, writer);
-      writer.WriteEndElement();
+      writer.EndElement();
     }
 
-    internal static void WriteHsl(ThemeColor2 value, XmlWriter writer)
+    internal static void WriteHsl(ThemeColor2 value, PartWriter writer)
     {
-      writer.WriteStartElement("a", "hslClr");
+      writer.StartElement2("a", "hslClr");
       writer.WriteAngleAttribute("hue", value.Hue() * 360.0);
       writer.WriteAttribute("sat", (double) value.Saturation());
       writer.WriteAttribute("lum", (double) value.Lightness());
       WriteTransforms(value, writer);
-      writer.WriteEndElement();
+      writer.EndElement();
     }
 
-    internal static void WriteSystem(ThemeColor2 value, XmlWriter writer)
+    internal static void WriteSystem(ThemeColor2 value, PartWriter writer)
     {
-      writer.WriteStartElement("a", "sysClr");
+      writer.StartElement2("a", "sysClr");
       writer.WriteAttribute("val", SystemColorName(value.SystemId()));
       WriteTransforms(value, writer);
-      writer.WriteEndElement();
+      writer.EndElement();
     }
 
     internal static string SystemColorName(SystemColorId2 systemId)
@@ -1739,12 +1739,12 @@ internal class ThemeColor2
       }
     }
 
-    internal static void WriteScheme(ThemeColor2 value, XmlWriter writer)
+    internal static void WriteScheme(ThemeColor2 value, PartWriter writer)
     {
-      writer.WriteStartElement("a", "schemeClr");
+      writer.StartElement2("a", "schemeClr");
       writer.WriteAttribute("val", SchemeName(value.RawSchemeIndex()));
       WriteTransforms(value, writer);
-      writer.WriteEndElement();
+      writer.EndElement();
     }
 
     /// <summary>
@@ -1755,12 +1755,12 @@ internal class ThemeColor2
       return ThemeColor2.presetNames[(int) ((byte) presetId)];
     }
 
-    internal static void WritePreset(ThemeColor2 value, XmlWriter writer)
+    internal static void WritePreset(ThemeColor2 value, PartWriter writer)
     {
-      writer.WriteStartElement("a", "prstClr");
+      writer.StartElement2("a", "prstClr");
       writer.WriteAttribute("val", PresetName(value.PresetId()));
       WriteTransforms(value, writer);
-      writer.WriteEndElement();
+      writer.EndElement();
     }
 
     #endregion Internal Methods
@@ -1933,16 +1933,16 @@ internal class ThemeColor2
     {
       #region Internal Methods
 
-      internal static void WriteNamedTransform(ColorTransform transform, XmlWriter writer, string name)
+      internal static void WriteNamedTransform(ColorTransform transform, PartWriter writer, string name)
       {
-        writer.WriteStartElement("a", name);
+        writer.StartElement2("a", name);
         writer.WriteAttribute("val", (double) transform.amount);
-        writer.WriteEndElement();
+        writer.EndElement();
       }
       /// <summary>
       /// Any kind not listed, including Tint, is written as "tint". ApplyTo treats it the same way.
       /// </summary>
-      internal static void WriteTransform(ColorTransform transform, XmlWriter writer)
+      internal static void WriteTransform(ColorTransform transform, PartWriter writer)
       {
         switch (transform.kind)
         {
@@ -1965,16 +1965,16 @@ internal class ThemeColor2
           WriteNamedTransform(transform, writer, "blueOff");
           break;
         case TransformKind.Comp:
-          writer.WriteStartElement("a", "comp");
-          writer.WriteEndElement();
+          writer.StartElement2("a", "comp");
+          writer.EndElement();
           break;
         case TransformKind.Gamma:
-          writer.WriteStartElement("a", "gamma");
-          writer.WriteEndElement();
+          writer.StartElement2("a", "gamma");
+          writer.EndElement();
           break;
         case TransformKind.Gray:
-          writer.WriteStartElement("a", "gray");
-          writer.WriteEndElement();
+          writer.StartElement2("a", "gray");
+          writer.EndElement();
           break;
         case TransformKind.Green:
           WriteNamedTransform(transform, writer, "green");
@@ -1986,11 +1986,11 @@ internal class ThemeColor2
           WriteNamedTransform(transform, writer, "greenOff");
           break;
         case TransformKind.Hue:
-          writer.WriteStartElement("a", "hue");
+          writer.StartElement2("a", "hue");
           // Hue is stored as a fraction of a turn, so it is written back in degrees: 0.25 becomes
           // 90.
           writer.WriteAngleAttribute("val", transform.amount * 360.0);
-          writer.WriteEndElement();
+          writer.EndElement();
           break;
         case TransformKind.HueMod:
           WriteNamedTransform(transform, writer, "hueMod");
@@ -1999,12 +1999,12 @@ internal class ThemeColor2
           WriteNamedTransform(transform, writer, "hueOff");
           break;
         case TransformKind.Inv:
-          writer.WriteStartElement("a", "inv");
-          writer.WriteEndElement();
+          writer.StartElement2("a", "inv");
+          writer.EndElement();
           break;
         case TransformKind.InvGamma:
-          writer.WriteStartElement("a", "invGamma");
-          writer.WriteEndElement();
+          writer.StartElement2("a", "invGamma");
+          writer.EndElement();
           break;
         case TransformKind.Lum:
           WriteNamedTransform(transform, writer, "lum");

@@ -33,7 +33,7 @@ internal abstract class WindowInteractionBase
 	{
 		get
 		{
-			return HasState && phase != InteractionPhase.Idle;
+			return HasState && phase != PointerState.Idle;
 		}
 	}
 
@@ -153,7 +153,7 @@ internal abstract class WindowInteractionBase
 	{
 		get
 		{
-			return phase == InteractionPhase.Started;
+			return phase == PointerState.Started;
 		}
 	}
 
@@ -176,7 +176,7 @@ internal abstract class WindowInteractionBase
 	{
 		get
 		{
-			return phase == InteractionPhase.Dragging;
+			return phase == PointerState.Dragging;
 		}
 	}
 
@@ -233,7 +233,7 @@ internal abstract class WindowInteractionBase
 		{
 			if (HasState)
 			{
-				ApplyTransition(null, TransitionKind.None2);
+				ApplyTransition(null, ActionKind.None2);
 			}
 		}
 	}
@@ -297,7 +297,7 @@ internal abstract class WindowInteractionBase
 					GetState().OnDeactivate();
 					tool = next;
 					args = GetState().TransformEvent(e);
-					ApplyTransition(args, TransitionKind.Enter2);
+					ApplyTransition(args, ActionKind.Enter2);
 					start_x = current_x = previous_x = args.X;
 					start_y = current_y = previous_y = args.Y;
 					GetState().FindTargetTool(args, out next);
@@ -344,11 +344,11 @@ internal abstract class WindowInteractionBase
 				if (IsEngaged)
 				{
 					GetState().OnPointerDown(e);
-					ApplyTransition(e, TransitionKind.Commit);
+					ApplyTransition(e, ActionKind.Commit);
 				}
 				else
 				{
-					ApplyTransition(e, TransitionKind.Cancel2);
+					ApplyTransition(e, ActionKind.Cancel2);
 					if (previous_x != current_x || previous_y != current_y)
 					{
 						OnLayoutChanged();
@@ -377,7 +377,7 @@ internal abstract class WindowInteractionBase
 					GetState().OnDeactivate();
 					tool = next;
 					args = GetState().TransformEvent(e);
-					ApplyTransition(args, TransitionKind.Enter2);
+					ApplyTransition(args, ActionKind.Enter2);
 					GetState().TryHandleClick(args, out next);
 				}
 				ResetPhase();
@@ -509,7 +509,7 @@ internal abstract class WindowInteractionBase
 
 	internal void ResetIfIdle(InputEventArgs e)
 	{
-		if (e.Phase == InteractionPhase.Idle || !IsReady)
+		if (e.Phase == PointerState.Idle || !IsReady)
 		{
 			ResetPhase();
 		}
@@ -521,7 +521,7 @@ internal abstract class WindowInteractionBase
 		// The pan tracker is the fallback when the provider finds none.
 		if (!HasState || !IsEngaged)
 		{
-			SheetToolBase found = GetHost().ToolProvider.FindTool(e);
+			SheetToolBase found = GetHost().ToolProvider.HitTest(e);
 			if (found == null)
 			{
 				found = GetPanTracker().FindTool(e);
@@ -546,7 +546,7 @@ internal abstract class WindowInteractionBase
 			ReleaseAnchor();
 			GetState().OnDeactivate();
 			tool = null;
-			ApplyCommand(StateCommand.Stop);
+			ApplyCommand(ChangeKind.Stop);
 		}
 		ResetPhase();
 		ResetTracking();
@@ -554,7 +554,7 @@ internal abstract class WindowInteractionBase
 
 	private void ResetPhase()
 	{
-		phase = InteractionPhase.Idle;
+		phase = PointerState.Idle;
 	}
 
 	private void ApplyTransition(InputEventArgs e, TransitionKind kind)

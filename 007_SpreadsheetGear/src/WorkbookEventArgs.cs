@@ -70,13 +70,13 @@ internal class WorkbookEventArgs : EventArgs
     /// values are stored separately and are not kept in sync.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    internal CellRange Print()
+    internal Range2 Print()
     {
         return this.print;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void Print(CellRange value)
+    internal void Print(Range2 value)
     {
         this.print = value;
     }
@@ -320,5 +320,5 @@ internal class WorkbookEventArgs : EventArgs
 
     private CommentInfo comment;
 
-    private CellRange print;
+    private Range2 print;
 }

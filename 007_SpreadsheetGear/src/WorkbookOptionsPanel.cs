@@ -203,13 +203,13 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
         }
     }
 
-    private ChangeEvent Workbook
+    private EvaluationContext Workbook
     {
         get
         {
             // Casts the workbook to ChangeEvent to reach the password members, which throws if the
             // workbook is some other type.
-            return (ChangeEvent)(object)_workbook;
+            return (EvaluationContext)(object)_workbook;
         }
     }
 

@@ -90,7 +90,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 		_gridlineColor.ᜀ(this.GetColors());
 		_gridlineColor.ᜁ(false);
 		_gridlineColor.ᜀ(this.GetWindowInfo().GridlineColorIndex);
-		_tabColor.ᜀ((ChangeEvent)this.GetWorkbook(), false);
+		_tabColor.ᜀ((EvaluationContext)this.GetWorkbook(), false);
 		_tabColor.ᜀ(false);
 		_tabColor.ᜀ(((ISheetLayout)_worksheet.Tab).ᜀ());
 		// Only 200, 100, 75 and 50 map to preset buttons. Any other value, for example 120,

@@ -146,7 +146,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
     /// Widens the range to the full scroll range along each axis the scroll change affects, rows,
     /// columns, or both.
     /// </summary>
-    internal void SyncScrollPosition(ref CellRange range, int row, int column) {
+    internal void SyncScrollPosition(ref Range2 range, int row, int column) {
         bool columnsChanged, rowsChanged, allChanged;
         this.GetDrawFlags(row, column, out columnsChanged, out rowsChanged, out allChanged);
         if (allChanged || rowsChanged) { range.SetFirstRow(GetScrollRange().MinRow()); range.SetLastRow(GetScrollRange().MaxRow()); }
@@ -236,8 +236,8 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         if (GetWindow().GetPanes().Count == 1) return true;
 
         switch (kind) {
-        case ListKind.Value1: return GetWindow().GetSelectionInfo().ActivePaneIndex() == this.GetPaneIndex();
-        case ListKind.Value2: return GetWindow().GetRangeGroup().ActivePaneIndex() == this.GetPaneIndex();
+        case ListKind.Value1: return GetWindow().GetSelectionInfo().PaneIndex() == this.GetPaneIndex();
+        case ListKind.Value2: return GetWindow().GetRangeGroup().PaneIndex() == this.GetPaneIndex();
         default: return GetWindowInfo().ActivePane == this.GetPane();
         }
     }
@@ -292,7 +292,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
                 if (this.IsLayoutReady()) this.GetRenderTarget().Paint(renderer);
                 break;
             case StepMode.Value4:
-                if (this.IsLayoutReady()) this.GetRenderTarget().GetOverlay().Paint(renderer);
+                if (this.IsLayoutReady()) this.GetRenderTarget().GetOverlay().Draw(renderer);
                 break;
         }
         this.ExitRender(renderer, true);
@@ -322,7 +322,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
                 }
             }
         }
-        extentRenderer.RemoveUIElements(renderer, LinePaintMode.Value1);
+        extentRenderer.RemoveUIElements(renderer, DetachMode.Value1);
     }
 
     private ShapeBase FindShape(ShapeRenderer renderer, IShape shape) {
@@ -352,7 +352,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         internal ShapeBase FindShapeOwner(IShape shape) {
             using (var renderer = this.GetSession().CreateRenderer()) {
                 renderer.BeginDraw(this.Surface);
-                renderer.SetTag(this.Surface.GetTag());
+                renderer.SetTag(this.Surface.BindingSource());
 
                 var activePane = this.GetPaneOfKind(ListKind.Value2);
                 var found = activePane.FindShape(renderer, shape);
@@ -374,11 +374,11 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         internal override UIElement CreateUIElement() { return owner.CreatePaneElement(); }
 
         internal void InvalidateAll() {
-            for (var index = 0; index < Count; index ++) this[index].Invalidate();
+            for (var index = 0; index < Count; index ++) this[index].ResetScroll();
         }
 
         internal void ClearAllPanes() {
-            for (var index = 0; index < Count; index ++) this[index].PaintBackground(null);
+            for (var index = 0; index < Count; index ++) this[index].PaintOverlay(null);
         }
 
         internal WorksheetPane GetPaneOfKind(ListKind kind) {
@@ -445,7 +445,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
             else {
                 for (var index = 0; index < Count; index ++) {
                     var pane = this[index];
-                    if (pane.IsPaneActive(scrollable, vertical)) panes.Add(pane);
+                    if (pane.IsPaneVisible(scrollable, vertical)) panes.Add(pane);
                 }
             }
         }
@@ -465,7 +465,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         internal WorksheetPane GetPaneForState(bool scrollable, bool vertical) {
             for (var index = 0; index < Count; index ++) {
                 var pane = this[index];
-                if (pane.IsPaneActive(scrollable, vertical)) return pane;
+                if (pane.IsPaneVisible(scrollable, vertical)) return pane;
             }
             return this.First;
         }
@@ -474,16 +474,16 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
             var renderer = request.GetRenderer();
             this.SetUIElementSurface(renderer, true);
             int index;
-            for (index = 0; index < Count; index ++) this[index].ProcessCommand(request);
+            for (index = 0; index < Count; index ++) this[index].Render(request);
 
             var mode = request.GetStepMode();
             // The shared UI elements are cleared only after the first step has run in every pane.
-            if (mode == StepMode.Value1) this.RemoveUIElements(renderer, LinePaintMode.Value2);
+            if (mode == StepMode.Value1) this.RemoveUIElements(renderer, DetachMode.Value2);
 
             this.ResetUIElementSurface(renderer, true);
         }
 
-        internal void SetPanesEnabled(bool value) { for (var index = 0; index < Count; index ++) this[index].SetLayoutReady(value); }
+        internal void SetPanesEnabled(bool value) { for (var index = 0; index < Count; index ++) this[index].SetActive(value); }
 
         private EditSession GetSession() { return owner.GetEditSession(); }
 
@@ -565,7 +565,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
 
     bool IPaneHost.IsActive() { return true; }
 
-    SheetLayer IPaneHost.GetSheetLayer() { return GetWindow().GetSheetLayer(); }
+    CellCache IPaneHost.GetSheetLayer() { return GetWindow().GetSheetLayer(); }
     SelectionModel IPaneHost.GetSelectionModel() { return GetWindow().GetSelectionModel(); }
     RangeGroup IPaneHost.GetRangeGroup() { return GetWindow().GetRangeGroup(); }
 

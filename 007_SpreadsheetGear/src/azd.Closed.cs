@@ -650,7 +650,7 @@ ShapeOwner ShapeOwner { get; }
 SpreadsheetGear.IWorksheetWindowInfo ActiveWorksheetWindowInfoCore { get; }
 SpreadsheetGear.IRange RangeSelectionCore { get; }
 SpreadsheetGear.Shapes.IShapeRange ShapeSelectionCore { get; }
-IHostOperations HostOperations { get; }
+IPrintCommands HostOperations { get; }
 ControlViewType ViewType { get; }
 bool StateFlag1 { get; }
 gn Selection { get; }
@@ -867,14 +867,14 @@ internal delegate void CancelEventHandler(object sender, System.ComponentModel.C
 
 internal interface IArchiveReader
 {
-ChangeEvent Entries { get; }
+EvaluationContext Entries { get; }
 long Size { get; }
 /// <summary>
 /// The read produces a state and a token array as out values. The write takes state by ref, so an
 /// implementation may update the caller's copy.
 /// </summary>
-void ReadEntry(out EvalState state, out EvalState.FormulaToken[] tokens);
-void WriteEntry(ref EvalState state, EvalState.FormulaToken[] tokens);
+void ReadEntry(out CharBuffer state, out CharBuffer.NumberSection[] tokens);
+void WriteEntry(ref CharBuffer state, CharBuffer.NumberSection[] tokens);
 }
 
 /// <summary>

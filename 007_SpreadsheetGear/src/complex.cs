@@ -327,17 +327,17 @@ partial class BondFunctions
     /// </summary>
     internal class RealPartFunction : FunctionBase
     {
-        internal RealPartFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal RealPartFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
-            ((ResultSink)target).ᜁ(ComputeValue(ref builder));
+            ((NumericResult)target).ᜁ(ComputeValue(ref builder));
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             // The body runs only when the argument-count check for 1 succeeds. Otherwise nothing
             // is written to the sink.
@@ -347,7 +347,7 @@ partial class BondFunctions
                 value.ᜀ(ref builder, builder.ᜧ()[index]);
                 // The sink is written only when ᜂ succeeds and builder.hpu() is false after the
                 // argument is parsed. Otherwise this path writes nothing.
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     sink.ᜁ(Project(ref builder, value));
                 }
@@ -358,13 +358,13 @@ partial class BondFunctions
         /// Every path either stores a value or calls builder.ᜃ(ref result). So the result is always
         /// written, whether the argument check fails or parsing reports through hpu().
         /// </summary>
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
-                if (!builder.hpu())
+                value.ᜀ(ref builder, epd[0]);
+                if (!builder.fra())
                 {
                     result.ᜀ(ref builder, Project(ref builder, value));
                 }
@@ -379,12 +379,12 @@ partial class BondFunctions
             }
         }
 
-        internal override double ComputeValue(ref FormulaDecoder.ReferenceBuilder builder)
+        internal override double ComputeValue(ref CalculationEngine.EvalState builder)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 return Project(ref builder, value);
             }
             // If the argument check fails, 0.0 is returned. Any error state is left to what ᜂ
@@ -392,43 +392,43 @@ partial class BondFunctions
             return 0.0;
         }
 
-        private double Project(ref FormulaDecoder.ReferenceBuilder builder, Complex value)
+        private double Project(ref CalculationEngine.EvalState builder, Complex value)
         {
             return builder.ᜇ(value.ᜂ());
         }
     }
     internal class ImaginaryPartFunction : FunctionBase
     {
-        internal ImaginaryPartFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal ImaginaryPartFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
-            ((ResultSink)target).ᜁ(ComputeValue(ref builder));
+            ((NumericResult)target).ᜁ(ComputeValue(ref builder));
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
                 value.ᜀ(ref builder, builder.ᜧ()[index]);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     sink.ᜁ(Project(ref builder, value));
                 }
             }
         }
 
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
                 value.ᜀ(ref builder, gmk[0]);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     result.ᜀ(ref builder, Project(ref builder, value));
                 }
@@ -443,7 +443,7 @@ partial class BondFunctions
             }
         }
 
-        internal override double ComputeValue(ref FormulaDecoder.ReferenceBuilder builder)
+        internal override double ComputeValue(ref CalculationEngine.EvalState builder)
         {
             if (ᜂ(ref builder, 1))
             {
@@ -454,43 +454,43 @@ partial class BondFunctions
             return 0.0;
         }
 
-        private double Project(ref FormulaDecoder.ReferenceBuilder builder, Complex value)
+        private double Project(ref CalculationEngine.EvalState builder, Complex value)
         {
             return builder.ᜇ(value.ᜁ());
         }
     }
     internal class ArgumentFunction : FunctionBase
     {
-        internal ArgumentFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal ArgumentFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
-            ((ResultSink)target).ᜁ(ComputeValue(ref builder));
+            ((NumericResult)target).ᜁ(ComputeValue(ref builder));
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 Complex value = default(Complex);
                 value.ᜀ(ref builder, builder.ᜧ()[index]);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     sink.ᜁ(Project(ref builder, value));
                 }
             }
         }
 
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 Complex value = default(Complex);
                 value.ᜀ(ref builder, gmk[0]);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     result.ᜀ(ref builder, Project(ref builder, value));
                 }
@@ -505,9 +505,9 @@ partial class BondFunctions
             }
         }
 
-        internal override double ComputeValue(ref FormulaDecoder.ReferenceBuilder builder)
+        internal override double ComputeValue(ref CalculationEngine.EvalState builder)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 Complex value = default(Complex);
                 value.ᜀ(ref builder, gmk[0]);
@@ -520,7 +520,7 @@ partial class BondFunctions
         /// An argument of exactly 0+0i has no defined angle, so a Div0 error is raised on the
         /// builder. A value is still returned after that call.
         /// </summary>
-        private double Project(ref FormulaDecoder.ReferenceBuilder builder, Complex value)
+        private double Project(ref CalculationEngine.EvalState builder, Complex value)
         {
             if (value.ᜀ() == 0.0 && value.ᜁ() == 0.0)
             {
@@ -535,17 +535,17 @@ partial class BondFunctions
     /// </summary>
     internal class ConjugateFunction : FunctionBase
     {
-        internal ConjugateFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal ConjugateFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 // target.gkk() is called before its gkc state is handed to Project. The same order
                 // is kept in every entry point.
                 target.gkk();
@@ -553,7 +553,7 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
@@ -564,22 +564,22 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 // builder.hql() and builder.hqh() bracket the temporary range obtained from
                 // builder.ᜌ(). The hqh call is reached on both the success and the error branch,
                 // so the pair stays balanced.
-                builder.hql();
-                ArgumentRange range = builder.ᜌ();
+                builder.ᝀ();
+                ArgumentRange range = builder.ᜍ();
                 range.gkk();
                 Project(ref builder, value, ref range.gkc);
                 // The result is copied from the temporary range only when hpu() is false.
                 // Otherwise the error path ᜃ is used.
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -587,7 +587,7 @@ partial class BondFunctions
                 {
                     builder.ᜃ(ref result);
                 }
-                builder.hqh();
+                builder.frn();
             }
             else
             {
@@ -595,12 +595,12 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref FormulaDecoder.ReferenceBuilder builder, ref EvalState state)
+        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 Project(ref builder, value, ref state);
             }
         }
@@ -609,7 +609,7 @@ partial class BondFunctions
         /// The operation mutates the local copy of `value` in place, then writes it out. The struct
         /// is passed by value, so the caller's copy is untouched.
         /// </summary>
-        private void Project(ref FormulaDecoder.ReferenceBuilder builder, Complex value, ref EvalState state)
+        private void Project(ref CalculationEngine.EvalState builder, Complex value, ref CharBuffer state)
         {
             value.ᜀ(value);
             value.ᜀ(ref builder, ref state);
@@ -617,23 +617,23 @@ partial class BondFunctions
     }
     internal class NegateFunction : FunctionBase
     {
-        internal NegateFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal NegateFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 target.gkk();
                 Project(ref builder, value, ref target.gkc);
             }
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
@@ -644,17 +644,17 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
-                builder.hql();
-                ArgumentRange range = builder.ᜌ();
+                value.ᜀ(ref builder, epd[0]);
+                builder.ᝀ();
+                ArgumentRange range = builder.ᜍ();
                 range.gkk();
                 Project(ref builder, value, ref range.gkc);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -662,7 +662,7 @@ partial class BondFunctions
                 {
                     builder.ᜃ(ref result);
                 }
-                builder.hqh();
+                builder.frn();
             }
             else
             {
@@ -670,17 +670,17 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref FormulaDecoder.ReferenceBuilder builder, ref EvalState state)
+        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 Project(ref builder, value, ref state);
             }
         }
 
-        private void Project(ref FormulaDecoder.ReferenceBuilder builder, Complex value, ref EvalState state)
+        private void Project(ref CalculationEngine.EvalState builder, Complex value, ref CharBuffer state)
         {
             value.ᜁ(value);
             value.ᜀ(ref builder, ref state);
@@ -691,25 +691,25 @@ partial class BondFunctions
     /// </summary>
     internal class DivideFunction : FunctionBase
     {
-        internal DivideFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal DivideFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
             if (ᜂ(ref builder, 2))
             {
                 Complex dividend = default(Complex);
-                dividend.ᜀ(ref builder, gmk[0]);
+                dividend.ᜀ(ref builder, epd[0]);
                 Complex divisor = default(Complex);
-                divisor.ᜀ(ref builder, gmk[1]);
+                divisor.ᜀ(ref builder, epd[1]);
                 target.gkk();
                 ProjectPair(ref builder, dividend, divisor, ref target.gkc);
             }
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 2))
             {
@@ -723,20 +723,20 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 2))
             {
                 Complex dividend = default(Complex);
-                dividend.ᜀ(ref builder, gmk[0]);
+                dividend.ᜀ(ref builder, epd[0]);
                 Complex divisor = default(Complex);
-                divisor.ᜀ(ref builder, gmk[1]);
-                builder.hql();
-                ArgumentRange range = builder.ᜌ();
+                divisor.ᜀ(ref builder, epd[1]);
+                builder.ᝀ();
+                ArgumentRange range = builder.ᜍ();
                 // Unlike the other complex functions, range.gkk() is not called here before the
                 // projection.
                 ProjectPair(ref builder, dividend, divisor, ref range.gkc);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -744,7 +744,7 @@ partial class BondFunctions
                 {
                     builder.ᜃ(ref result);
                 }
-                builder.hqh();
+                builder.frn();
             }
             else
             {
@@ -752,14 +752,14 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref FormulaDecoder.ReferenceBuilder builder, ref EvalState state)
+        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 2))
             {
                 Complex dividend = default(Complex);
-                dividend.ᜀ(ref builder, gmk[0]);
+                dividend.ᜀ(ref builder, epd[0]);
                 Complex divisor = default(Complex);
-                divisor.ᜀ(ref builder, gmk[1]);
+                divisor.ᜀ(ref builder, epd[1]);
                 ProjectPair(ref builder, dividend, divisor, ref state);
             }
         }
@@ -767,7 +767,7 @@ partial class BondFunctions
         /// <summary>
         /// The dividend parameter is reused to hold the quotient before it is written to state.
         /// </summary>
-        private void ProjectPair(ref FormulaDecoder.ReferenceBuilder builder, Complex dividend, Complex divisor, ref EvalState state)
+        private void ProjectPair(ref CalculationEngine.EvalState builder, Complex dividend, Complex divisor, ref CharBuffer state)
         {
             dividend = Complex.Divide(dividend, divisor);
             dividend.ᜀ(ref builder, ref state);
@@ -775,23 +775,23 @@ partial class BondFunctions
     }
     internal class SquareFunction : FunctionBase
     {
-        internal SquareFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal SquareFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 target.gkk();
                 Project(ref builder, value, ref target.gkc);
             }
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
@@ -802,17 +802,17 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
-                builder.hql();
-                ArgumentRange range = builder.ᜌ();
+                value.ᜀ(ref builder, epd[0]);
+                builder.ᝀ();
+                ArgumentRange range = builder.ᜍ();
                 range.gkk();
                 Project(ref builder, value, ref range.gkc);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -820,7 +820,7 @@ partial class BondFunctions
                 {
                     builder.ᜃ(ref result);
                 }
-                builder.hqh();
+                builder.frn();
             }
             else
             {
@@ -828,17 +828,17 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref FormulaDecoder.ReferenceBuilder builder, ref EvalState state)
+        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 Project(ref builder, value, ref state);
             }
         }
 
-        private void Project(ref FormulaDecoder.ReferenceBuilder builder, Complex value, ref EvalState state)
+        private void Project(ref CalculationEngine.EvalState builder, Complex value, ref CharBuffer state)
         {
             value.ᜂ(value);
             value.ᜀ(ref builder, ref state);
@@ -846,12 +846,12 @@ partial class BondFunctions
     }
     internal class ReciprocalFunction : FunctionBase
     {
-        internal ReciprocalFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal ReciprocalFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
             if (ᜂ(ref builder, 1))
             {
@@ -862,7 +862,7 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
@@ -873,17 +873,17 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
                 value.ᜀ(ref builder, gmk[0]);
-                builder.hql();
-                ArgumentRange range = builder.ᜌ();
+                builder.ᝀ();
+                ArgumentRange range = builder.ᜍ();
                 range.gkk();
                 Project(ref builder, value, ref range.gkc);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -891,7 +891,7 @@ partial class BondFunctions
                 {
                     builder.ᜃ(ref result);
                 }
-                builder.hqh();
+                builder.frn();
             }
             else
             {
@@ -899,7 +899,7 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref FormulaDecoder.ReferenceBuilder builder, ref EvalState state)
+        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 1))
             {
@@ -909,7 +909,7 @@ partial class BondFunctions
             }
         }
 
-        private void Project(ref FormulaDecoder.ReferenceBuilder builder, Complex value, ref EvalState state)
+        private void Project(ref CalculationEngine.EvalState builder, Complex value, ref CharBuffer state)
         {
             value.ᜃ(value);
             value.ᜀ(ref builder, ref state);
@@ -917,23 +917,23 @@ partial class BondFunctions
     }
     internal partial class PassThroughFunction : FunctionBase
     {
-        internal PassThroughFunction(FormulaDecoder decoder, ArgumentContext.FunctionDef definition, ArgumentDescriptor[] arguments, ArgumentDescriptor descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.ᜏ, arguments, descriptor)
+        internal PassThroughFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 target.gkk();
                 Store(ref builder, value, ref target.gkc);
             }
         }
 
-        internal override void ComputeAt(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
@@ -944,17 +944,17 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
-                builder.hql();
-                ArgumentRange range = builder.ᜌ();
+                value.ᜀ(ref builder, epd[0]);
+                builder.ᝀ();
+                ArgumentRange range = builder.ᜍ();
                 range.gkk();
                 Store(ref builder, value, ref range.gkc);
-                if (!builder.hpu())
+                if (!builder.fra())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -962,7 +962,7 @@ partial class BondFunctions
                 {
                     builder.ᜃ(ref result);
                 }
-                builder.hqh();
+                builder.frn();
             }
             else
             {
@@ -970,12 +970,12 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref FormulaDecoder.ReferenceBuilder builder, ref EvalState state)
+        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 1))
             {
                 Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
+                value.ᜀ(ref builder, epd[0]);
                 Store(ref builder, value, ref state);
             }
         }

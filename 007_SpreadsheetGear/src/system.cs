@@ -84,11 +84,11 @@ internal class ColorIndexes {
     /// Walks forward from row through runs reported by sheet.ᜃ until a row with positive size is
     /// found. On false, found holds the row where the walk stopped and size is 0.
     /// </summary>
-    internal static bool FindNextInRows(TextMetrics metrics, BiffSheet sheet, int row, int limit, out int found, out int size) {
+    internal static bool FindNextInRows(TextMetrics metrics, Worksheet2 sheet, int row, int limit, out int found, out int size) {
         while (true) {
             int first = row;
             int last = row;
-            if (!sheet.ᜃ(row, limit, ref first, ref last)) {
+            if (!sheet.RemoveShapesInRange(row, limit, ref first, ref last)) {
                 break;
             }
             size = sheet.ᜄ(metrics, first);
@@ -99,7 +99,7 @@ internal class ColorIndexes {
             // For a run of more than one row, rowFlags.ᜀ re-reads its bounds and overwrites size,
             // so the next step starts after the whole run.
             if (first != last) {
-                sheet.rowFlags.ᜀ(first, out first, out last, out size);
+                sheet.CellLevels.ᜀ(first, out first, out last, out size);
             }
             row = last + 1;
         }
@@ -112,7 +112,7 @@ internal class ColorIndexes {
     /// This mirrors FindNextInRows: it tests the last row of each run and steps back from first -
     /// 1.
     /// </summary>
-    internal static bool FindPreviousInRows(TextMetrics metrics, BiffSheet sheet, int row, int limit, out int found, out int size) {
+    internal static bool FindPreviousInRows(TextMetrics metrics, Worksheet2 sheet, int row, int limit, out int found, out int size) {
         while (true) {
             int first = row;
             int last = row;
@@ -125,7 +125,7 @@ internal class ColorIndexes {
                 return true;
             }
             if (first != last) {
-                sheet.rowFlags.ᜀ(last, out first, out last, out size);
+                sheet.CellLevels.ᜀ(last, out first, out last, out size);
             }
             row = first - 1;
         }
@@ -137,7 +137,7 @@ internal class ColorIndexes {
     /// <summary>
     /// This is the same walk as FindNextInRows, over columns, with run bounds from sheetIndex.
     /// </summary>
-    internal static bool FindNextInColumns(TextMetrics metrics, BiffSheet sheet, int column, int limit, out int found, out int size) {
+    internal static bool FindNextInColumns(TextMetrics metrics, Worksheet2 sheet, int column, int limit, out int found, out int size) {
         while (true) {
             int first = column;
             int last = column;
@@ -150,7 +150,7 @@ internal class ColorIndexes {
                 return true;
             }
             if (first != last) {
-                sheet.sheetIndex.ᜀ(first, out first, out last, out size);
+                sheet.ProtectionOptions.ᜀ(first, out first, out last, out size);
             }
             column = last + 1;
         }
@@ -162,7 +162,7 @@ internal class ColorIndexes {
     /// <summary>
     /// A backward column walk, following FindPreviousInRows.
     /// </summary>
-    internal static bool FindPreviousInColumns(TextMetrics metrics, BiffSheet sheet, int column, int limit, out int found, out int size) {
+    internal static bool FindPreviousInColumns(TextMetrics metrics, Worksheet2 sheet, int column, int limit, out int found, out int size) {
         while (true) {
             int first = column;
             int last = column;
@@ -175,7 +175,7 @@ internal class ColorIndexes {
                 return true;
             }
             if (first != last) {
-                sheet.sheetIndex.ᜀ(last, out first, out last, out size);
+                sheet.ProtectionOptions.ᜀ(last, out first, out last, out size);
             }
             column = first - 1;
         }
@@ -335,12 +335,12 @@ internal class ColorIndexes {
 
     internal static string GetWorkbookTitle(SpreadsheetGear.IWorkbook workbook) {
         // workbook must be a ChangeEvent, or the cast throws.
-        return ((ChangeEvent)workbook).ᜑ().hsf();
+        return ((EvaluationContext)workbook).ᜑ().hsf();
     }
 
     internal static float GetStandardHeightPoints(SpreadsheetGear.IWorkbook workbook) {
         // The stored value is divided by 20, so 300 becomes 15 points.
-        return (float)(((ChangeEvent)workbook).ᜑ().ᜐ() / 20d);
+        return (float)(((EvaluationContext)workbook).ᜑ().SkipSpaces() / 20d);
     }
 
     internal static string GetWorkbookSetKey(SpreadsheetGear.IWorkbookSet workbookSet) {
@@ -589,13 +589,13 @@ internal class ColorIndexes {
         return spacing;
     }
 
-    internal static void GetTextFrameRuns(SpreadsheetGear.Shapes.ITextFrame textFrame, out EvalState text, out EvalState.FormulaToken[] runs) {
+    internal static void GetTextFrameRuns(SpreadsheetGear.Shapes.ITextFrame textFrame, out CharBuffer text, out CharBuffer.NumberSection[] runs) {
         (textFrame as TextFrameImpl).ᜀ(0).ᜀ(out text, out runs);
     }
 
-    internal static void GetCellRuns(BiffSheet sheet, int row, int column, out EvalState.FormulaToken[] runs) {
+    internal static void GetCellRuns(Worksheet2 sheet, int row, int column, out CharBuffer.NumberSection[] runs) {
         Calculation2.CellInfo info = default(Calculation2.CellInfo);
-        if (((CellRef)sheet).ᜀ(row, column, ref info)) {
+        if (((WorksheetBase)sheet).ᜀ(row, column, ref info)) {
             runs = sheet.fln.ᜂ()[info.ᜃ()].ᜄ(sheet.fln, info.ᜃ());
             if (runs != null) {
                 int count = runs.Length;
@@ -603,9 +603,9 @@ internal class ColorIndexes {
                 // front. A new array is built, and the one read from the sheet is left as is.
                 if (count > 0 && runs[0].ᜁ() > 0) {
                     FontSpec font = sheet.bqn(row, column);
-                    EvalState.FormulaToken[] withCellRun = new EvalState.FormulaToken[count + 1];
+                    CharBuffer.NumberSection[] withCellRun = new CharBuffer.NumberSection[count + 1];
                     ArrayHelper.CopyArrayRange(runs, 0, withCellRun, 1, count);
-                    withCellRun[0] = new EvalState.FormulaToken(0, font);
+                    withCellRun[0] = new CharBuffer.NumberSection(0, font);
                     runs = withCellRun;
                 }
             }
@@ -618,13 +618,13 @@ internal class ColorIndexes {
     /// <summary>
     /// Applies the same rule as GetCellRuns. Null or empty runs are left unchanged.
     /// </summary>
-    internal static void PrependCellRun(ref EvalState.FormulaToken[] runs, FontSpec font) {
+    internal static void PrependCellRun(ref CharBuffer.NumberSection[] runs, FontSpec font) {
         if (runs != null) {
             int count = runs.Length;
             if (count > 0 && runs[0].ᜁ() > 0) {
-                EvalState.FormulaToken[] withCellRun = new EvalState.FormulaToken[count + 1];
+                CharBuffer.NumberSection[] withCellRun = new CharBuffer.NumberSection[count + 1];
                 ArrayHelper.CopyArrayRange(runs, 0, withCellRun, 1, count);
-                withCellRun[0] = new EvalState.FormulaToken(0, font);
+                withCellRun[0] = new CharBuffer.NumberSection(0, font);
                 runs = withCellRun;
             }
         }

@@ -170,7 +170,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
             // Scroll by a page up or down.
             bool shouldScrollIntoView = !this.ᜉ();
             bool down = keyEvent.ᜃ() == Key.PageDown;
-            this.ᜐ().ᜀ(shouldScrollIntoView, down ? ChartBase.Direction.Down : ChartBase.Direction.Up, true, 1);
+            this.ᜐ().ᜀ(shouldScrollIntoView, down ? ScrollHandler.Direction.Down : ScrollHandler.Direction.Up, true, 1);
 
             isHandled = true;
         }
@@ -312,7 +312,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
     }
 
     private void SelectShape(IShape shape, SelectionTarget target, SelectionFlag flag) {
-        this.GetController().ᜀ(shape, target, flag, ProtectionFlags.Objects | ProtectionFlags.Contents);
+        this.GetController().ᜀ(shape, target, flag, UpdateFlags.Objects | UpdateFlags.Contents);
         this.GetController().cow();
     }
 }

@@ -12,7 +12,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 
 	private GroupingMode groupingMode;
 
-	private BorderStyle bounds;
+	private CellBounds bounds;
 
 	internal LegendRenderer(ChartRenderer renderer)
 	{
@@ -55,14 +55,14 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 		return this.chartRenderer.GetLegendWrapper();
 	}
 
-	internal BorderStyle GetPlotBounds()
+	internal CellBounds GetPlotBounds()
 	{
 		return this.bounds;
 	}
 
-	internal override ElementKind2 GetKind()
+	internal override ElementKind GetKind()
 	{
-		return ElementKind2.ᜇ;
+		return ElementKind.ᜇ;
 	}
 
 	internal int GetPlotWidth()
@@ -87,7 +87,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 
 	internal void ApplyLayout(RefreshContext context, ChartPass pass)
 	{
-		ShapeStyle2 shapeStyle = context.ᜆ();
+		ShapeRenderer shapeStyle = context.ᜆ();
 		this.ᜂ(shapeStyle, false);
 		switch (pass)
 		{
@@ -110,7 +110,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 		case ChartPass.ᜂ:
 			// Reset before sizing, so an area with no positive width or height leaves the reset
 			// bounds and mode rather than last pass's size.
-			this.bounds = BorderStyle.isv;
+			this.bounds = CellBounds.isv;
 			this.groupingMode = GroupingMode.ᜀ;
 			int count = this.entries.GetCount();
 			int slotWidth = this.entries.GetSlotWidth();
@@ -178,17 +178,17 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 	{
 		if (this.GetPlotWidth() > 0 && this.GetPlotHeight() > 0)
 		{
-			ShapeStyle2 shapeStyle = null;
+			ShapeRenderer shapeStyle = null;
 			IChartFormat format = null;
 			bool drawFrame = context.ᜋ();
 			if (drawFrame)
 			{
 				shapeStyle = context.ᜆ();
 				format = this.GetLegend().Format;
-				Canvas canvas = context.ᜀ(format, this.bounds);
-				shapeStyle.FillCellArea(canvas, this.bounds);
+				ChartItem canvas = context.ᜀ(format, this.bounds);
+				shapeStyle.FillBounds(canvas, this.bounds);
 				this.ᜂ(shapeStyle, true);
-				shapeStyle.Reset();
+				shapeStyle.ResetDrawing();
 				context.ᜤ();
 			}
 			// Entry positions are relative to the legend's corner. The shift is undone after
@@ -201,15 +201,15 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 			{
 				context.ᜦ();
 				this.ᜁ(shapeStyle, true);
-				Pen pen = context.ᜀ(format);
-				shapeStyle.StrokeCellArea(pen, this.bounds);
+				LineFormat pen = context.ᜀ(format);
+				shapeStyle.DrawBounds(pen, this.bounds);
 			}
 		}
 	}
 
 	internal void SetPlotBounds(RectF rect)
 	{
-		this.bounds = BorderStyle.ᜀ(rect);
+		this.bounds = CellBounds.ᜀ(rect);
 	}
 
 	ItemKind IChartElement.ᜀ()
@@ -239,7 +239,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 
 		private ᤏ seriesType;
 
-		private BorderStyle bounds;
+		private CellBounds bounds;
 
 		internal SeriesRenderer(SeriesCollection2 owner)
 		{
@@ -263,7 +263,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 			return this.bounds.ᜃ();
 		}
 
-		internal BorderStyle GetBounds()
+		internal CellBounds GetBounds()
 		{
 			return this.bounds;
 		}
@@ -298,7 +298,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 			PlotMode mode = context.jpb();
 			if (mode == PlotMode.ᜁ)
 			{
-				ShapeStyle2 shapeStyle = context.ᜆ();
+				ShapeRenderer shapeStyle = context.ᜆ();
 				this.label.bxz(shapeStyle);
 				this.symbol.Draw(context);
 			}
@@ -312,7 +312,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 			this.bounds.ᜁ(top);
 		}
 
-		internal void SetBounds(BorderStyle value)
+		internal void SetBounds(CellBounds value)
 		{
 			this.bounds = value;
 		}
@@ -321,9 +321,9 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 		{
 			private readonly SeriesRenderer owner;
 
-			private BorderStyle areaBounds;
+			private CellBounds areaBounds;
 
-			private BorderStyle symbolBounds;
+			private CellBounds symbolBounds;
 
 			internal LineRenderer(SeriesRenderer owner)
 			{
@@ -348,7 +348,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 				{
 					return;
 				}
-				ShapeStyle2 shapeStyle = context.ᜆ();
+				ShapeRenderer shapeStyle = context.ᜆ();
 				ᤍ seriesView = this.GetSeries().kmc();
 				IChartFormat format = seriesView.ᜊ();
 				ᤏ seriesType = this.owner.GetSeriesType();
@@ -356,11 +356,11 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 				// marker rect. The coordinates are the two ends of that segment.
 				if (seriesType == ᤏ.ᜃ || seriesType == ᤏ.ᜅ)
 				{
-					Pen pen = context.ᜀ(format.Line, 1.5f, DashStyle.ᜂ, LineKind.Line0);
+					LineFormat pen = context.ᜀ(format.Line, 1.5f, DashStyle.ᜂ, LineKind.Line0);
 					int left = this.symbolBounds.ᜀ();
 					int right = this.symbolBounds.ᜅ();
 					int middle = (this.symbolBounds.ᜁ() + this.symbolBounds.ᜇ()) / 2;
-					shapeStyle.StrokeEllipse(pen, left, middle, right, middle);
+					shapeStyle.DrawArc(pen, left, middle, right, middle);
 					if (seriesType == ᤏ.ᜃ)
 					{
 						ᤍ.awv markerView = seriesView.ᜋ();
@@ -374,8 +374,8 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 							Marker marker = Marker.Empty;
 							marker.Set(center, middle, size, markerStyle, 0, MarkerFlags.ᜀ);
 							IChartFormat markerFormat = markerView.ᜍ();
-							Canvas canvas = context.ᜀ(markerFormat.Fill, marker.GetBounds(), false, false, false);
-							Pen markerPen = context.ᜀ(markerFormat.Line, 2f, DashStyle.ᜂ, LineKind.Line0);
+							ChartItem canvas = context.ᜀ(markerFormat.Fill, marker.GetBounds(), false, false, false);
+							LineFormat markerPen = context.ᜀ(markerFormat.Line, 2f, DashStyle.ᜂ, LineKind.Line0);
 							marker.Paint(shapeStyle, canvas, markerPen);
 						}
 					}
@@ -383,13 +383,13 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 				else
 				{
 					// Any other series type gets a filled, bordered rect as its sample.
-					Canvas canvas = context.ᜀ(format, this.symbolBounds);
-					Pen pen = context.ᜀ(format.Line, 2f, DashStyle.ᜂ, LineKind.Line0);
-					shapeStyle.FillBordered(canvas, pen, this.symbolBounds);
+					ChartItem canvas = context.ᜀ(format, this.symbolBounds);
+					LineFormat pen = context.ᜀ(format.Line, 2f, DashStyle.ᜂ, LineKind.Line0);
+					shapeStyle.FillOutlinedRect(canvas, pen, this.symbolBounds);
 				}
 			}
 
-			internal void SetRects(BorderStyle area, BorderStyle symbol)
+			internal void SetRects(CellBounds area, CellBounds symbol)
 			{
 				this.areaBounds = area;
 				this.symbolBounds = symbol;
@@ -398,9 +398,9 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 
 		internal class BodyRenderer : ChartElement
 		{
-			internal override ElementKind2 GetKind()
+			internal override ElementKind GetKind()
 			{
-				return (ElementKind2)23;
+				return (ElementKind)23;
 			}
 
 			protected override ItemKind GetPaintKind()
@@ -478,8 +478,8 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 				LegendWrapper legendWrapper = this.owner.GetChartOptions();
 				ShapeWrapper shape = legendWrapper.ᜏ();
 				ChartRenderer chartRenderer = this.owner.GetChartGroup();
-				ShapeStyle2 shapeStyle = context.ᜆ();
-				TextMetricsBase metrics = context.ᜅ();
+				ShapeRenderer shapeStyle = context.ᜆ();
+				TextMetrics metrics = context.ᜅ();
 				this.hasOverflow = false;
 				int padding = context.ᜎ();
 				int doublePadding = padding * 2;
@@ -494,14 +494,14 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 					BodyRenderer label = entry.label;
 					label.ᜀ(font, text, 0, TextPass.ᜂ | TextPass.ᜆ);
 					label.ᜀ(HAlign.Left);
-					int extent = (int)shapeStyle.GetExtent(label);
+					int extent = (int)shapeStyle.MeasureShape(label);
 					maxTextWidth = Math.Max(maxTextWidth, extent);
 					ᤏ seriesType = entry.GetSeriesType();
 					if (seriesType == ᤏ.ᜃ || seriesType == ᤏ.ᜅ)
 					{
 						// One line-style series for which this check fails is enough to switch
 						// every entry to the fixed-width symbol layout.
-						this.hasOverflow |= !series.kmc().ᜊ().juz();
+						this.hasOverflow |= !series.kmc().UpperCase().juz();
 					}
 				}
 				int symbolWidth;
@@ -509,7 +509,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 				{
 					// Fixed 20-point symbol. Otherwise it is 75% of the widest text, so 200 gives
 					// 150.
-					symbolWidth = metrics.PointsToMarginUnits(20.0);
+					symbolWidth = metrics.ToPixelSpacingFromValue(20.0);
 				}
 				else
 				{
@@ -577,7 +577,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 				int symbolTop = top + padding;
 				int symbolRight = symbolLeft + symbolWidth;
 				int symbolBottom = symbolTop + firstLineHeight;
-				BorderStyle symbolArea = BorderStyle.ᜀ(symbolLeft, symbolTop, symbolRight, symbolBottom);
+				CellBounds symbolArea = CellBounds.ᜀ(symbolLeft, symbolTop, symbolRight, symbolBottom);
 				int markerLeft;
 				int markerTop;
 				int markerWidth;
@@ -600,7 +600,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 					markerLeft = symbolLeft + (symbolWidth - markerWidth) / 2 + 1;
 					markerTop = symbolTop + (firstLineHeight - markerHeight) / 2 + 1;
 				}
-				BorderStyle markerArea = new BorderStyle(markerLeft, markerTop, markerWidth, markerHeight);
+				CellBounds markerArea = new CellBounds(markerLeft, markerTop, markerWidth, markerHeight);
 				// Text starts a gap to the left of the symbol's right edge, so it sits at padding
 				// + symbolWidth from the entry's left. With padding 5, gap 20 and symbol 150, the
 				// symbol runs from 25 to 175 and the text starts at 155.
@@ -619,7 +619,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 					int right = left + entryWidth;
 					// Every entry is measured at the origin; ArrangeSeries moves them into place
 					// later.
-					BorderStyle entryBounds = BorderStyle.ᜀ(left, top, right, bottom);
+					CellBounds entryBounds = CellBounds.ᜀ(left, top, right, bottom);
 					entry.SetBounds(entryBounds);
 					// Every entry gets the same symbol and marker rects, relative to its own
 					// top-left corner. LineRenderer keeps the second one as symbolBounds, so Draw
@@ -640,7 +640,7 @@ internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartEl
 
 			internal void RenderAll(RefreshContext context)
 			{
-				BorderStyle visibleArea = BorderStyle.isv;
+				CellBounds visibleArea = CellBounds.isv;
 				visibleArea.ᜂ(this.owner.GetPlotWidth());
 				visibleArea.ᜃ(this.owner.GetPlotHeight());
 				int count = this.GetCount();
@@ -776,11 +776,11 @@ internal struct Marker
 		return this.y;
 	}
 
-	internal BorderStyle GetBounds()
+	internal CellBounds GetBounds()
 	{
 		// Half is truncated, so an odd size stays centered: size 7 spans x-3 to x+3.
 		int half = this.size / 2;
-		return new BorderStyle(this.x - half, this.y - half, this.size, this.size);
+		return new CellBounds(this.x - half, this.y - half, this.size, this.size);
 	}
 
 	internal bool HasSize()
@@ -818,9 +818,9 @@ internal struct Marker
 		return this.HasSize() && this.HasStyle();
 	}
 
-	internal GridPoint GetCenter()
+	internal IntPoint GetCenter()
 	{
-		return new GridPoint(this.GetX(), this.GetY());
+		return new IntPoint(this.GetX(), this.GetY());
 	}
 
 	internal int GetIndex()
@@ -828,7 +828,7 @@ internal struct Marker
 		return this.index;
 	}
 
-	internal void Paint(ShapeStyle2 shapeStyle, Canvas canvas, Pen pen)
+	internal void Paint(ShapeRenderer shapeStyle, ChartItem canvas, LineFormat pen)
 	{
 		int half = this.size / 2;
 		MarkerStyle markerStyle = this.style;
@@ -838,7 +838,7 @@ internal struct Marker
 		{
 			int left = this.x - half;
 			int top = this.y - half;
-			shapeStyle.DrawFramedRect(canvas, pen, left, top, this.size, this.size);
+			shapeStyle.FillRoundedRect(canvas, pen, left, top, this.size, this.size);
 			return;
 		}
 		case MarkerStyle.Diamond:
@@ -847,7 +847,7 @@ internal struct Marker
 			int top = this.y - half;
 			int right = this.x + half;
 			int bottom = this.y + half;
-			GridPoint[] points = new GridPoint[4];
+			IntPoint[] points = new IntPoint[4];
 			points[0].ᜀ(left);
 			points[0].ᜁ(this.y);
 			points[1].ᜀ(this.x);
@@ -868,7 +868,7 @@ internal struct Marker
 			int top = this.y - half;
 			int right = this.x + half;
 			int bottom = this.y + half;
-			GridPoint[] points = new GridPoint[3];
+			IntPoint[] points = new IntPoint[3];
 			points[0].ᜀ(left);
 			points[0].ᜁ(bottom);
 			points[1].ᜀ(this.x);
@@ -890,9 +890,9 @@ internal struct Marker
 			// diagonals, Plus the two axes, Star all four strokes.
 			if (canvas != null)
 			{
-				BorderStyle area = BorderStyle.ᜀ(left, top, right, bottom);
+				CellBounds area = CellBounds.ᜀ(left, top, right, bottom);
 				area.ᜁ(2, 2);
-				shapeStyle.FillCellArea(canvas, area);
+				shapeStyle.FillBounds(canvas, area);
 			}
 			if (pen == null)
 			{
@@ -903,15 +903,15 @@ internal struct Marker
 			bool isStar = this.style == MarkerStyle.Star;
 			if (isX || isStar)
 			{
-				shapeStyle.StrokeEllipse(pen, left, top, right, bottom);
-				shapeStyle.StrokeEllipse(pen, left, bottom, right, top);
+				shapeStyle.DrawArc(pen, left, top, right, bottom);
+				shapeStyle.DrawArc(pen, left, bottom, right, top);
 			}
 			if (!isPlus && !isStar)
 			{
 				return;
 			}
-			shapeStyle.StrokeEllipse(pen, this.x, top, this.x, bottom);
-			shapeStyle.StrokeEllipse(pen, left, this.y, right, this.y);
+			shapeStyle.DrawArc(pen, this.x, top, this.x, bottom);
+			shapeStyle.DrawArc(pen, left, this.y, right, this.y);
 			return;
 		}
 		case MarkerStyle.Dash:
@@ -921,7 +921,7 @@ internal struct Marker
 			int height = Math.Max(2, this.size / 4);
 			int left = this.x - width / 2;
 			int top = this.y - height / 2;
-			shapeStyle.FillBorderedRect(canvas, pen, left, top, width, height);
+			shapeStyle.FillOutlinedRoundRect(canvas, pen, left, top, width, height);
 			return;
 		}
 		case MarkerStyle.Dot:
@@ -932,7 +932,7 @@ internal struct Marker
 			int height = Math.Max(2, this.size / 5);
 			int left = this.x;
 			int top = this.y - height / 2;
-			shapeStyle.FillBorderedRect(canvas, pen, left, top, width, height);
+			shapeStyle.FillOutlinedRoundRect(canvas, pen, left, top, width, height);
 			return;
 		}
 		// Square drops out of the switch to the shared rect code below; unknown styles draw
@@ -944,7 +944,7 @@ internal struct Marker
 		}
 		int squareLeft = this.x - half;
 		int squareTop = this.y - half;
-		shapeStyle.FillBorderedRect(canvas, pen, squareLeft, squareTop, this.size, this.size);
+		shapeStyle.FillOutlinedRoundRect(canvas, pen, squareLeft, squareTop, this.size, this.size);
 	}
 
 	internal void Set(int x, int y, int size, MarkerStyle style, int index, MarkerFlags flags)
@@ -1034,16 +1034,16 @@ internal struct Marker
 		internal void Paint(RefreshContext context)
 		{
 			bool isLineLayer = context.ᜡ() == LayerKind2.ᜃ;
-			ShapeStyle2 shapeStyle = context.ᜆ();
+			ShapeRenderer shapeStyle = context.ᜆ();
 			int count = this.GetCount();
 			ChartSeriesView.azj.azl.azm seriesView = this.owner.SeriesLayout().ᜏ();
 			ᤍ seriesFormat = seriesView.ᜯ();
 			IChartFormat format = seriesView.ᜮ();
 			ILineFormat line = format.Line;
-			Pen linePen = context.ᜀ(line, 1584f, DashStyle.ᜀ, LineKind.Line2);
+			LineFormat linePen = context.ᜀ(line, 1584f, DashStyle.ᜀ, LineKind.Line2);
 			if (this.IsFilledSpan() && isLineLayer && count > 1)
 			{
-				List<GridPoint> points = context.ᜁ(0, count);
+				List<IntPoint> points = context.ᜁ(0, count);
 				ᢰ.arh path = context.ᜪ();
 				// Half-unit offset when the collection was reset with a border.
 				float offset = (this.HasBorder() ? 0.5f : 0f);
@@ -1052,7 +1052,7 @@ internal struct Marker
 					Marker marker = this.markers[i];
 					if (marker.IsVisible())
 					{
-						Pen pen;
+						LineFormat pen;
 						// A per-point format overrides the series line for that segment.
 						IChartFormat pointFormat = seriesView.ᜁ(marker.GetIndex(), false, true, false);
 						if (pointFormat != null)
@@ -1106,8 +1106,8 @@ internal struct Marker
 								fillFormat = fill;
 								lineFormat = line;
 							}
-							Canvas canvas = context.ᜀ(fillFormat, marker.GetBounds(), false, false, marker.IsFilled());
-							Pen pen = context.ᜀ(lineFormat);
+							ChartItem canvas = context.ᜀ(fillFormat, marker.GetBounds(), false, false, marker.IsFilled());
+							LineFormat pen = context.ᜀ(lineFormat);
 							marker.Paint(shapeStyle, canvas, pen);
 						}
 					}
@@ -1142,8 +1142,8 @@ internal struct Marker
 							fillFormat = defaultFill;
 							lineFormat = defaultLine;
 						}
-						Canvas canvas = context.ᜀ(fillFormat, marker.GetBounds(), false, false, marker.IsFilled());
-						Pen pen = context.ᜀ(lineFormat);
+						ChartItem canvas = context.ᜀ(fillFormat, marker.GetBounds(), false, false, marker.IsFilled());
+						LineFormat pen = context.ᜀ(lineFormat);
 						marker.Paint(shapeStyle, canvas, pen);
 					}
 				}

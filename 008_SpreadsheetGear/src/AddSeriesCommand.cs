@@ -1800,13 +1800,13 @@ internal abstract class ChartCommand : Command
 	internal class FontFormatCommand : ChartCommand
 	{
 		IFont font;
-		FontFormats.FontFormatOptions options;
+		FormatOperations.FontFormat options;
 
 		internal FontFormatCommand(IChart chart, IFont font)
 			: base(chart)
 		{
 			this.font = font;
-			options = new FontFormats.FontFormatOptions();
+			options = new FormatOperations.FontFormat();
 		}
 
 		public override string DisplayText
@@ -1817,7 +1817,7 @@ internal abstract class ChartCommand : Command
 			}
 		}
 
-		internal FontFormats.FontFormatOptions Options
+		internal FormatOperations.FontFormat Options
 		{
 			get
 			{

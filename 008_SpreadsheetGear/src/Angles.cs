@@ -73,16 +73,16 @@ internal static class Angles
             this.radius = radius;
         }
 
-        internal PolarVector(FloatPoint point)
+        internal PolarVector(Offset point)
         {
             // The squares are summed before the widening to double, so very large coordinates can
             // overflow float.
-            this.radius = (float)Math.Sqrt((double)(point.Horizontal() * point.Horizontal() + point.Vertical() * point.Vertical()));
+            this.radius = (float)Math.Sqrt((double)(point.GetX() * point.GetX() + point.GetY() * point.GetY()));
             // Atan2 gives an angle in [-pi, pi]. The origin gives angle 0 and radius 0.
-            this.angle = (float)Math.Atan2((double)point.Vertical(), (double)point.Horizontal());
+            this.angle = (float)Math.Atan2((double)point.GetY(), (double)point.GetX());
         }
 
-        internal PolarVector(GridPoint point)
+        internal PolarVector(IntPoint point)
         {
             this.radius = (float)Math.Sqrt((double)(point.Horizontal() * point.Horizontal() + point.Vertical() * point.Vertical()));
             this.angle = (float)Math.Atan2((double)point.Vertical(), (double)point.Horizontal());
@@ -113,30 +113,30 @@ internal static class Angles
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal FloatPoint ToPointF()
+        internal Offset ToPointF()
         {
-            return new FloatPoint((float)(Math.Cos((double)this.angle) * (double)this.radius),
+            return new Offset((float)(Math.Cos((double)this.angle) * (double)this.radius),
 						 (float)(Math.Sin((double)this.angle) * (double)this.radius));
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal void FromPointF(FloatPoint point)
+        internal void FromPointF(Offset point)
         {
             // Replaces both fields with the values computed from the point.
             this = new PolarVector(point);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal GridPoint ToPoint()
+        internal IntPoint ToPoint()
         {
 			// Adding 0.5 and truncating rounds half up only for non-negative results. Example:
 			// -2.3 gives -1.
-			return new GridPoint((int)(Math.Cos((double)this.angle) * (double)this.radius + 0.5),
+			return new IntPoint((int)(Math.Cos((double)this.angle) * (double)this.radius + 0.5),
 						 (int)(Math.Sin((double)this.angle) * (double)this.radius + 0.5));
         }
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void FromPoint(GridPoint point)
+		internal void FromPoint(IntPoint point)
 		{
 			this = new PolarVector(point);
 		}

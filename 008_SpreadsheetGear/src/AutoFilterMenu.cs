@@ -23,14 +23,14 @@ internal class AutoFilterMenu
 		/// Receives the fixed top-level items once, from CreateMenuItems.
 		/// </summary>
 		void ᜀ(IMenuItem[] items);
-		void ᜀ(ITreeNode[] nodes);
+		void ᜀ(IMenuItem[] nodes);
 		IMenuItem ᜀ(MenuItemKind kind, MenuItemMode mode, string name, string text);
 		IMenuItem ᜀ();
 		/// <summary>
 		/// The tag becomes the node's Tag: a string for values and blanks, an
 		/// AutoFilterDateTimeGroupItem for dates.
 		/// </summary>
-		ITreeNode ᜀ(object tag, string text, bool isChecked);
+		IMenuItem ᜀ(object tag, string text, bool isChecked);
 		void ᜀ(IMenuItem moreItem, int count, out int maxItems, out INodeCollection picker);
 	}
 
@@ -97,9 +97,9 @@ internal class AutoFilterMenu
 	private IMenuItem sortCustomMenuItem;
 	private IMenuItem filtersMenuItem;
 	private IMenuItem filterByColorMenuItem;
-	private List<ITreeNode> valueNodes;
-	private ITreeNode rootNode;
-	private ITreeNode blanksNode;
+	private List<IMenuItem> valueNodes;
+	private IMenuItem rootNode;
+	private IMenuItem blanksNode;
 	private int yearCount;
 	private int monthCount;
 	private int dayCount;
@@ -386,7 +386,7 @@ internal class AutoFilterMenu
 			{
 				// When the root reports IsExpanded, the column filter is cleared rather than sent
 				// as a value list.
-				if (this.rootNode.IsExpanded())
+				if (this.rootNode.IsEnabled())
 				{
 					this.ClearFilter();
 					return;
@@ -394,7 +394,7 @@ internal class AutoFilterMenu
 				object criteria1 = null;
 				object criteria2 = null;
 				List<string> values = this.CollectSelectedValues();
-				if (this.ShowBlanks() && this.blanksNode.IsExpanded())
+				if (this.ShowBlanks() && this.blanksNode.IsEnabled())
 				{
 					// A "=" entry in the value list stands for the blanks node. It is added only
 					// when blanks are shown.
@@ -1216,7 +1216,7 @@ internal class AutoFilterMenu
 			List<ColorEntry> colors = new List<ColorEntry>(count);
 			for (int i = 0; i < count; i++)
 			{
-				ColorEntry entry = palette.ᜀ(i).ᜁ();
+				ColorEntry entry = palette.ᜀ(i).GetActiveSheetIndex();
 				colors.Add(entry);
 			}
 			picker.Name = pickerName;
@@ -1288,7 +1288,7 @@ internal class AutoFilterMenu
 		bool allDateTimeLevels = this.ValueCollector().ᜄ();
 
 		// Iterate through values and create tree.
-		this.valueNodes = new List<ITreeNode>(n);
+		this.valueNodes = new List<IMenuItem>(n);
 		// valueNodes collects only non-date nodes. Date nodes are reached through the tree.
 		for (int i = 0; i < n; i++)
 		{
@@ -1301,9 +1301,9 @@ internal class AutoFilterMenu
 					value.ᜁ(this.TempRange(), out year, out month, out day);
 
 					// Years
-					ITreeNode yearItem = this.GetOrAddDateNode(this.rootNode, year, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Year, all);
-					ITreeNode monthItem = this.GetOrAddDateNode(yearItem, month, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Month, all);
-					ITreeNode dayItem = this.GetOrAddDateNode(monthItem, day, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Day, all);
+					IMenuItem yearItem = this.GetOrAddDateNode(this.rootNode, year, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Year, all);
+					IMenuItem monthItem = this.GetOrAddDateNode(yearItem, month, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Month, all);
+					IMenuItem dayItem = this.GetOrAddDateNode(monthItem, day, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Day, all);
 
 					// Hour, minute and second levels are built only when the collector's ᜄ() is
 					// true.
@@ -1311,8 +1311,8 @@ internal class AutoFilterMenu
 					{
 						string hour, minute, second;
 						value.ᜀ(this.TempRange(), out hour, out minute, out second);
-						ITreeNode hourItem = this.GetOrAddDateNode(dayItem, hour, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Hour, all);
-						ITreeNode minuteItem = this.GetOrAddDateNode(hourItem, minute, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Minute, all);
+						IMenuItem hourItem = this.GetOrAddDateNode(dayItem, hour, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Hour, all);
+						IMenuItem minuteItem = this.GetOrAddDateNode(hourItem, minute, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Minute, all);
 						this.GetOrAddDateNode(minuteItem, second, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Second, all);
 					}
 					break;
@@ -1320,7 +1320,7 @@ internal class AutoFilterMenu
 				default:
 					string text = value.ᜃ();
 					bool isChecked = all || this.IsSelectedValue(text);
-					ITreeNode textItem = this.CreateNode(text, text, isChecked);
+					IMenuItem textItem = this.CreateNode(text, text, isChecked);
 
 					this.rootNode.AddChild(textItem);
 					this.valueNodes.Add(textItem);
@@ -1400,25 +1400,25 @@ internal class AutoFilterMenu
 		}
 		this.ExpandLevels(this.rootNode, expandYears, expandMonths, expandDays, expandHours, expandMinutes, expandSeconds);
 
-		this.Host().ᜀ(new ITreeNode[]
+		this.Host().ᜀ(new IMenuItem[]
 		 {
 			 this.rootNode
 		 });
 	}
 
-	private ITreeNode CreateNode(object tag, string text, bool isChecked)
+	private IMenuItem CreateNode(object tag, string text, bool isChecked)
 	{
 		return this.Host().ᜀ(tag, text, isChecked);
 	}
 
-	private ITreeNode GetOrAddDateNode(ITreeNode parent, string text, DateTime date, SpreadsheetGear.AutoFilterDateTimeGrouping grouping, bool isChecked)
+	private IMenuItem GetOrAddDateNode(IMenuItem parent, string text, DateTime date, SpreadsheetGear.AutoFilterDateTimeGrouping grouping, bool isChecked)
 	{
 		// Try to find an existing child with the same text.
-		ITreeNode node = null;
+		IMenuItem node = null;
 		int childCount = parent.Depth();
 		if (childCount > 0)
 		{
-			ITreeNode last = parent.ChildAt(childCount - 1);
+			IMenuItem last = parent.GetChildAt(childCount - 1);
 			// Only the last child is compared, so equal texts merge only when the collector yields
 			// them one after another. For texts A, B, A in that order, A gets two sibling nodes.
 			if (string.Equals(last.Text, text))
@@ -1433,7 +1433,7 @@ internal class AutoFilterMenu
 			{
 				// A new date node inherits the parent's IsExpanded state, or is checked when its
 				// group was among the selected date groups.
-				isChecked = parent.IsExpanded() || this.IsSelectedDateGroup(groupItem);
+				isChecked = parent.IsEnabled() || this.IsSelectedDateGroup(groupItem);
 			}
 			node = this.CreateNode(groupItem, text, isChecked);
 			parent.AddChild(node);
@@ -1465,14 +1465,14 @@ internal class AutoFilterMenu
 		return node;
 	}
 
-	private void ExpandLevels(ITreeNode node, bool expandYears, bool expandMonths, bool expandDays, bool expandHours, bool expandMinutes, bool expandSeconds)
+	private void ExpandLevels(IMenuItem node, bool expandYears, bool expandMonths, bool expandDays, bool expandHours, bool expandMinutes, bool expandSeconds)
 	{
 		int childCount = node.Depth();
 		if (childCount > 0)
 		{
 			// Only the first child's tag decides which level flag applies. String-tagged children,
 			// including blanks, fall back to expandYears.
-			SpreadsheetGear.AutoFilterDateTimeGroupItem firstItem = node.ChildAt(0).Tag as SpreadsheetGear.AutoFilterDateTimeGroupItem;
+			SpreadsheetGear.AutoFilterDateTimeGroupItem firstItem = node.GetChildAt(0).Tag as SpreadsheetGear.AutoFilterDateTimeGroupItem;
 
 			bool expand;
 			if (firstItem != null)
@@ -1514,7 +1514,7 @@ internal class AutoFilterMenu
 				node.Expand();
 				for (int i = 0; i < childCount; i++)
 				{
-					ITreeNode item = node.ChildAt(i);
+					IMenuItem item = node.GetChildAt(i);
 					this.ExpandLevels(item, expandYears, expandMonths, expandDays, expandHours, expandMinutes, expandSeconds);
 				}
 			}
@@ -1528,8 +1528,8 @@ internal class AutoFilterMenu
 		// Each tag is the value text used when the node was created.
 		for (int i = 0; i < n; i++)
 		{
-			ITreeNode node = this.valueNodes[i];
-			if (node.IsExpanded())
+			IMenuItem node = this.valueNodes[i];
+			if (node.IsEnabled())
 			{
 				string va = (string)node.Tag;
 				if (va.Length > 0)
@@ -1558,12 +1558,12 @@ internal class AutoFilterMenu
 		return s;
 	}
 
-	private void CollectSelectedDateGroups(ITreeNode parent, List<SpreadsheetGear.AutoFilterDateTimeGroupItem> result)
+	private void CollectSelectedDateGroups(IMenuItem parent, List<SpreadsheetGear.AutoFilterDateTimeGroupItem> result)
 	{
 		int n = parent.Depth();
 		for (int i = 0; i < n; i++)
 		{
-			ITreeNode node = parent.ChildAt(i);
+			IMenuItem node = parent.GetChildAt(i);
 			SpreadsheetGear.AutoFilterDateTimeGroupItem item = node.Tag as SpreadsheetGear.AutoFilterDateTimeGroupItem;
 			// Scanning stops at the first child that is not a date group. Date nodes must
 			// therefore come before text nodes and the blanks node under the same parent, or later
@@ -1574,7 +1574,7 @@ internal class AutoFilterMenu
 			}
 			// A node reporting IsExpanded contributes its own group, and its children are not
 			// visited. A fully selected year yields one Year item rather than one item per day.
-			if (node.IsExpanded())
+			if (node.IsEnabled())
 			{
 				result.Add(item);
 			}
@@ -1688,7 +1688,7 @@ internal class AutoFilterMenu
 	private void ApplyFilter(object criteria1, object criteria2, SpreadsheetGear.AutoFilterOperator filterOperator)
 	{
 		// Every filter change goes through the command manager. Its result is not checked.
-		this.Execute(new RangeCommand.Filter(
+		this.Execute(new CellCommands.FilterCommand(
 			this.FilterRange(),
 			this.ColumnOffset(),
 			criteria1,
@@ -1704,7 +1704,7 @@ internal class AutoFilterMenu
 		SortRequest request = SortRequest.ᜀ(range, SpreadsheetGear.SortOrientation.Rows, false, key);
 
 		this.Cache().ᜧ().ᜀ(request);
-		this.Execute(new RangeCommand.Sort2(range, request));
+		this.Execute(new CellCommands.SortCommand(range, request));
 	}
 
 	private void LoadFilterState()

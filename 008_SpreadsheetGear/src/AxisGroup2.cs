@@ -112,7 +112,7 @@ internal class AxisGroup2
 			return groups;
 		}
 
-        internal void ApplyTextFormat(CellFormat format)
+        internal void ApplyTextFormat(FontSpec format)
 		{
 			for (int i = 0; i < groups.Count; i++)
 			{
@@ -286,13 +286,13 @@ internal class AxisGroup2
         /// Picks the axis type and scale from the converter's axis kind, chooses a group, creates
         /// it if needed, then configures the axis.
         /// </summary>
-        internal void ConfigureAxis(IPointConverter converter)
+        internal void ConfigureAxis(IAnchorValue converter)
 		{
 			converter.ᜭ();
 			ChartObject chartObject = Chart();
 			AxisType type;
 			ayi scaleKind;
-			axa axisKind = Axis.ᜀ(converter.bbg());
+			axa axisKind = Axis.ᜀ(converter.ElementName());
 			switch (axisKind)
 			{
 			case axa.ᜀ:
@@ -324,7 +324,7 @@ internal class AxisGroup2
 				// With no groups yet this is -1, which EnsureGroup cannot serve unless the count
 				// check below raises it to 1.
 				groupIndex = Count() - 1;
-				ᡙ info = converter.ᜂ();
+				ᡙ info = converter.ReadElements();
 				int count = info.ᜀ().Count;
 				if (count > 1)
 				{
@@ -333,7 +333,7 @@ internal class AxisGroup2
 				switch (axisKind)
 				{
 				case axa.ᜂ:
-					converter.ᡌ();
+					converter.ThrowInvalid();
 					break;
 				default:
 					// For axis kind ᜃ a value axis turns into a category axis when the count is 0
@@ -557,7 +557,7 @@ internal class AxisGroup2
 		seriesAxis.jsn(chartType);
 	}
 
-    internal void ApplyOptions(CellFormat format)
+    internal void ApplyOptions(FontSpec format)
 	{
 		categoryAxis.ᜀ(format);
 		valueAxis.ᜀ(format);

@@ -23,7 +23,7 @@ internal partial class BondFunctions {
 	/// </summary>
 	internal sealed class NormInvFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal NormInvFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal NormInvFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 
@@ -171,7 +171,7 @@ internal partial class BondFunctions {
 	/// </summary>
 	internal sealed class NormSDistFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal NormSDistFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal NormSDistFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 
@@ -328,7 +328,7 @@ internal partial class BondFunctions {
 	/// </summary>
 	internal sealed class NormSInvFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal NormSInvFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal NormSInvFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 
@@ -442,7 +442,7 @@ internal partial class BondFunctions {
 	/// </summary>
 	internal sealed class PoissonDistFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal PoissonDistFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal PoissonDistFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 
@@ -556,7 +556,7 @@ internal partial class BondFunctions {
 	/// </summary>
 	internal sealed class TDistFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal TDistFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal TDistFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 
@@ -709,7 +709,7 @@ internal partial class BondFunctions {
 	/// </summary>
 	internal sealed class TDist2TFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal TDist2TFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal TDist2TFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 
@@ -849,7 +849,7 @@ internal partial class BondFunctions {
 	/// </summary>
 	internal sealed class TDistRtFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal TDistRtFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal TDistRtFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 
@@ -989,7 +989,7 @@ internal partial class BondFunctions {
 	/// </summary>
 	internal sealed class TInv2TFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal TInv2TFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal TInv2TFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 
@@ -1103,7 +1103,7 @@ internal partial class BondFunctions {
 		/// Inverse t function of two arguments, a double then an integer, computed through
 		/// InverseT.
 		/// </summary>
-		internal TInvFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
+		internal TInvFunction(CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3) : base(A_0, A_1, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, A_2, A_3)
 		{
 		}
 

@@ -321,7 +321,7 @@ internal partial class BondFunctions {
                 // Reset the sum and sum2.
                 eval.FormulaResult.egn = eval.FormulaResult.ego = 0;
                 eval.FormulaResult.ᜏ = 0;
-                eval.FormulaResult.ehc = ឯ.ErrorMode.ᜀ;
+                eval.FormulaResult.ehc = FrameStack.ErrorMode.ᜀ;
                 eval.FormulaResult.egz = this;
                 // Compute the value.
                 this.RunIterations(ref eval, 2);
@@ -350,7 +350,7 @@ internal partial class BondFunctions {
             // Reset the sum and sum2.
             eval.FormulaResult.egn = eval.FormulaResult.ego = 0;
             eval.FormulaResult.ᜏ = 0;
-            eval.FormulaResult.ehc = ឯ.ErrorMode.ᜀ;
+            eval.FormulaResult.ehc = FrameStack.ErrorMode.ᜀ;
             eval.FormulaResult.egz = this;
             // Compute the statistic for the domain.
             RunPasses(ref eval, evaluateEach, 2, false);
@@ -626,7 +626,7 @@ internal partial class BondFunctions {
                 epd[1].EvaluateInto(ref eval, arg2);
                 // The first argument is evaluated into result, which also receives the answer.
                 // Each compute path reads first_ref completely before it writes result.
-                ComputeTwoSample(ref eval, result, arg2, epd[2].EvaluateAsNumber(ref eval), epd[3].EvaluateAsNumber(ref eval), result);
+                ComputeTwoSample(ref eval, result, arg2, epd[2].GetIntResult(ref eval), epd[3].GetIntResult(ref eval), result);
                 eval.frn();
             }
             else
@@ -748,7 +748,7 @@ internal partial class BondFunctions {
                     // The statistic is sqrt(n-1)*|sum d| / sqrt(n*sum d^2 - (sum d)^2), with n-1
                     // degrees of freedom. Pairs (5,3),(7,4),(6,6) give d = 2,3,0, sum 5, sum of
                     // squares 13 and n = 3: sqrt(2)*5/sqrt(14) is about 1.890.
-                    result.ᜀ(ref eval, BetaDistributionMath.ᜀ(Math.Sqrt(nvalues - 1) * Math.Abs(sumx - sumy) / Math.Sqrt(nvalues * sumxy - (sumx - sumy) * (sumx - sumy)), nvalues - 1, f1));
+                    result.ᜀ(ref eval, Distributions.ᜀ(Math.Sqrt(nvalues - 1) * Math.Abs(sumx - sumy) / Math.Sqrt(nvalues * sumxy - (sumx - sumy) * (sumx - sumy)), nvalues - 1, f1));
                     return;
                 }
             }
@@ -762,7 +762,7 @@ internal partial class BondFunctions {
             double stashed_sum2 = eval.FormulaResult.ego;
             int stashed_nValues = eval.FormulaResult.ᜏ;
             int stashed_pass = eval.FormulaResult.eha;
-            eval.FormulaResult.ehc = ឯ.ErrorMode.ᜀ;
+            eval.FormulaResult.ehc = FrameStack.ErrorMode.ᜀ;
             eval.FormulaResult.egz = this;
             // Reset the sum and sum2.
             eval.FormulaResult.egn = eval.FormulaResult.ego = 0;
@@ -825,7 +825,7 @@ internal partial class BondFunctions {
                             }
                         }
                         if (computed)
-                            result.ᜀ(ref eval, BetaDistributionMath.ᜀ(num, denom, f1));
+                            result.ᜀ(ref eval, Distributions.ᜀ(num, denom, f1));
                         done = true;
                     }
                 }

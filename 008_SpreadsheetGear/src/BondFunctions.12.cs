@@ -81,7 +81,7 @@ internal partial class BondFunctions {
    int savedPass = state.FormulaResult.Pass;
    // Errors are suspended while this function owns the accumulator, and CurrentFunction is pointed
    // at this so collected values are routed through its overrides.
-   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.None;
+   state.FormulaResult.ErrorHandlingMode = FrameStack.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
    state.FormulaResult.Mean = (state.FormulaResult.SumOfSquares = 0.0);
    state.FormulaResult.Count = 0;
@@ -194,7 +194,7 @@ internal partial class BondFunctions {
      int countLength = state.FormulaResult.GetCountLength();
      int valueStart = state.FormulaResult.GetValueCount();
      int savedCount = state.FormulaResult.Count;
-     state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.None;
+     state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
      state.FormulaResult.CurrentFunction = this;
      state.FormulaResult.Count = 0;
      // Fills the same value and count tables as EvaluateCore before the mode is read from them.
@@ -220,7 +220,7 @@ internal partial class BondFunctions {
    int countLength = state.FormulaResult.GetCountLength();
    int valueStart = state.FormulaResult.GetValueCount();
    int savedCount = state.FormulaResult.Count;
-   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.None;
+   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
    state.FormulaResult.Count = 0;
    if (lazy) {
@@ -311,7 +311,7 @@ internal partial class BondFunctions {
      int countLength = state.FormulaResult.GetCountLength();
      int valueStart = state.FormulaResult.GetValueCount();
      int savedCount = state.FormulaResult.Count;
-     state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.None;
+     state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
      state.FormulaResult.CurrentFunction = this;
      state.FormulaResult.Count = 0;
      this.RunIterations(ref state, 1);
@@ -337,7 +337,7 @@ internal partial class BondFunctions {
    int countLength = state.FormulaResult.GetCountLength();
    int valueStart = state.FormulaResult.GetValueCount();
    int savedCount = state.FormulaResult.Count;
-   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.None;
+   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
    state.FormulaResult.Count = 0;
    if (lazy) {
@@ -501,7 +501,7 @@ internal partial class BondFunctions {
    Expression savedFunction = state.FormulaResult.CurrentFunction;
    ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
    int start = state.FormulaResult.GetValueCount();
-   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.None;
+   state.FormulaResult.ErrorHandlingMode = FrameStack.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
    data.CollectSorted(ref state);
    int count = state.FormulaResult.GetValueCount() - start;
@@ -683,7 +683,7 @@ internal partial class BondFunctions {
    Expression savedFunction = state.FormulaResult.CurrentFunction;
    ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
    int start = state.FormulaResult.GetValueCount();
-   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.None;
+   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
    data.CollectSorted(ref state);
    int count = state.FormulaResult.GetValueCount() - start;

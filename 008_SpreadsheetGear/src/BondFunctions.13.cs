@@ -5,7 +5,7 @@ internal partial class BondFunctions {
 	internal sealed partial class DefinedName : NodeCollection<BondFunctions.DefinedName, BondFunctions.DefinedName.DefinedNameCollection>, IEqualityKey<BondFunctions.DefinedName> {
 		internal sealed partial class DefinedNameCollection : NodeCollection<BondFunctions.DefinedName, BondFunctions.DefinedName.DefinedNameCollection>.NodeCollectionSlot {
 			[SpecialName]
-			internal BondFunctions.DefinedName GetEntryRelative(BiffCellWriter source, int offset) {
+			internal BondFunctions.DefinedName GetEntryRelative(IFormulaReader source, int offset) {
 				// Accepted offsets run from 0 up to, but not including, Count − baseIndex. For
 				// example, baseIndex 3 with 5 entries allows offsets 0 and 1. Anything else goes
 				// to euv().
@@ -28,7 +28,7 @@ internal partial class BondFunctions {
 					entry = this[key];
 				}
 				// The probe key is handed back to ᜃ whether or not the lookup found a match.
-				ᜃ(key);
+				Area(key);
 				return entry;
 			}
 
@@ -51,14 +51,14 @@ internal partial class BondFunctions {
 				BondFunctions.Expression expression = null;
 				BondFunctions.DefinedName entry = ᜐ();
 				record.ᜀ(start_row_index, start_col_index, ref entry.ehi);
-				ᜈ().ᜄ(ref entry.ehi);
+				ᜈ().SetRow(ref entry.ehi);
 				byte[] array = null;
 				if (record.ᜍ() > 0) {
 					if (Sheet.ᜅ()) {
 						int num2 = record.ᜠ();
 						if (num2 > 0) {
 							if (record.eui().SaveLinkValues || Sheet.ᜄ()) {
-								expression = record.euj().calcEngine.ᜀ(num2, record, entry, false, true, ModeTwo.Option1, null, true, false, false, false);
+								expression = record.euj().calcEngine.ᜀ(num2, record, entry, false, true, ItemState.Option1, null, true, false, false, false);
 							}
 							else {
 								// The num2 formula bytes are skipped when the expression is not
@@ -93,7 +93,7 @@ internal partial class BondFunctions {
 			}
 
 			internal void SetContext(EvaluationContext context) {
-				ForEachUnordered(delegate(BondFunctions.DefinedName entry) {
+				RegisterChildren(delegate(BondFunctions.DefinedName entry) {
 					entry.ᜀ(context);
 				});
 			}
@@ -112,31 +112,31 @@ internal partial class BondFunctions {
 			}
 
 			internal void MarkAllDirty() {
-				ForEachUnordered(delegate(BondFunctions.DefinedName entry) {
+				RegisterChildren(delegate(BondFunctions.DefinedName entry) {
 					entry.ᜁ(true);
 				});
 			}
 
-			internal void ReadDdeItems(global::IPointConverter reader) {
-				reader.ᜃ(delegate {
-					if (reader.bbg() == "ddeItems") {
-						reader.ᜂ(delegate {
-							if (reader.bbg() == "ddeItem") {
+			internal void ReadDdeItems(global::IAnchorValue reader) {
+				reader.ReadChildren(delegate {
+					if (reader.ElementName() == "ddeItems") {
+						reader.ReadElements(delegate {
+							if (reader.ElementName() == "ddeItem") {
 								BondFunctions.DefinedName entry = ᜐ();
 								entry.ᜀ(reader);
 								entry = ᜄ(entry);
 								// Each item is added to the reader's list and then EndSession is
 								// called, once per item. Other elements are passed to ᜰ().
-								reader.ᜄ().ieb.ᜄ.ᜀ(entry);
-								ᜇ().EndSession();
+								reader.GetContext().StyleSheet.ᜄ.ᜀ(entry);
+								ᜇ().ᜎ();
 							}
 							else {
-								reader.ᜰ();
+								reader.UnknownElement();
 							}
 						});
 					}
 					else {
-						reader.ᜰ();
+						reader.UnknownElement();
 					}
 				});
 			}
@@ -149,24 +149,24 @@ internal partial class BondFunctions {
 				writer.EndElement();
 			}
 
-			internal void ReadOleItems(global::IPointConverter reader) {
-				reader.ᜃ(delegate {
-					if (reader.bbg() == "oleItems") {
-						reader.ᜂ(delegate {
-							if (reader.bbg() == "oleItem") {
+			internal void ReadOleItems(global::IAnchorValue reader) {
+				reader.ReadChildren(delegate {
+					if (reader.ElementName() == "oleItems") {
+						reader.ReadElements(delegate {
+							if (reader.ElementName() == "oleItem") {
 								BondFunctions.DefinedName entry = ᜐ();
 								entry.ᜁ(reader);
 								entry = ᜄ(entry);
-								reader.ᜄ().ieb.ᜄ.ᜀ(entry);
-								ᜇ().EndSession();
+								reader.GetContext().StyleSheet.ᜄ.ᜀ(entry);
+								ᜇ().ᜎ();
 							}
 							else {
-								reader.ᜰ();
+								reader.UnknownElement();
 							}
 						});
 					}
 					else {
-						reader.ᜰ();
+						reader.UnknownElement();
 					}
 				});
 			}
@@ -179,20 +179,20 @@ internal partial class BondFunctions {
 				writer.EndElement();
 			}
 
-			internal void ReadDefinedNames(global::IPointConverter reader) {
+			internal void ReadDefinedNames(global::IAnchorValue reader) {
 				CalculationEngine engine = ᜇ();
 				// fnc holds Sheet only while the names are read. It is cleared again at the end.
 				engine.Context.fnc.ᜀ(Sheet);
-				reader.ᜂ(delegate {
-					if (reader.bbg() == "definedName") {
+				reader.ReadElements(delegate {
+					if (reader.ElementName() == "definedName") {
 						BondFunctions.DefinedName entry = ᜐ();
 						entry.ᜂ(reader);
 						entry = ᜄ(entry);
-						reader.ᜄ().ieb.ᜄ.ᜀ(entry);
+						reader.GetContext().StyleSheet.ᜄ.ᜀ(entry);
 						engine.EndSession();
 					}
 					else {
-						reader.ᜰ();
+						reader.UnknownElement();
 					}
 				});
 				engine.Context.fnc.ᜀ((BondFunctions.ResolvedRef)null);
@@ -214,14 +214,14 @@ internal partial class BondFunctions {
 		}
 
 		private sealed class NameFlagsReader {
-			public global::IPointConverter Reader;
+			public global::IAnchorValue Reader;
 
 			public BondFunctions.DefinedName Entry;
 
 			internal void ReadFlags() {
-				switch (Reader.bbf()) {
+				switch (Reader.AttributeName()) {
 				case "name":
-					Reader.ᜁ(ref Entry.ehi);
+					Reader.ReadAttributes(ref Entry.ehi);
 					break;
 				case "ole":
 					// Only a true value sets a flag. False leaves the flags as they were, and
@@ -241,30 +241,30 @@ internal partial class BondFunctions {
 					}
 					break;
 				default:
-					Reader.ᜬ();
+					Reader.UnknownAttribute();
 					break;
 				}
 			}
 
 			internal void ReadValues() {
-				if (Reader.bbg() == "values") {
-					Reader.ᜣ();
+				if (Reader.ElementName() == "values") {
+					Reader.SkipElement();
 				}
 				else {
-					Reader.ᜰ();
+					Reader.UnknownElement();
 				}
 			}
 		}
 
 		private sealed class NameAttributeReader {
-			public global::IPointConverter Reader;
+			public global::IAnchorValue Reader;
 
 			public BondFunctions.DefinedName Entry;
 
 			internal void ReadAttributes() {
-				switch (Reader.bbf()) {
+				switch (Reader.AttributeName()) {
 				case "name":
-					Reader.ᜁ(ref Entry.ehi);
+					Reader.ReadAttributes(ref Entry.ehi);
 					break;
 				case "icon":
 					// Unlike the flags, icon is assigned directly, so false also clears ehf.
@@ -281,35 +281,35 @@ internal partial class BondFunctions {
 					}
 					break;
 				default:
-					Reader.ᜬ();
+					Reader.UnknownAttribute();
 					break;
 				}
 			}
 		}
 
 		private sealed class NameScopeReader {
-			public global::IPointConverter Reader;
+			public global::IAnchorValue Reader;
 
 			public int SheetId;
 
-			public BuildInfo Reference;
+			public CalcEngine Reference;
 
 			public BondFunctions.DefinedName Entry;
 
 			internal void ReadScope() {
-				switch (Reader.bbf()) {
+				switch (Reader.AttributeName()) {
 				case "name":
-					Reader.ᜁ(ref Entry.ehi);
+					Reader.ReadAttributes(ref Entry.ehi);
 					break;
 				case "sheetId":
 					// The reader receives 0 and ᜌ() − 1 as the bounds for sheetId.
-					SheetId = Reader.ᜁ(0, Entry.ᜉ().ᜌ() - 1);
+					SheetId = Reader.ReadInt(0, Entry.ᜉ().ᜌ() - 1);
 					break;
 				case "refersTo":
 					Reference.formulaBuffer.ᜅ(Reader.ifz());
 					break;
 				default:
-					Reader.ᜬ();
+					Reader.UnknownAttribute();
 					break;
 				}
 			}
@@ -346,7 +346,7 @@ internal partial class BondFunctions {
 			/// afterwards first ≤ last.
 			/// </summary>
 			internal void ReorderSheetAreas(EvaluationContext context, int first, int last) {
-				if (Count != 0) {
+				if (CharWeights != 0) {
 					ForEachUnordered(delegate(BondFunctions.AreaReference area) {
 						BondFunctions.ResolvedRef.ResolvedRefPart re = area.GetFirstCell();
 						if (re != null && re.ᜈ().ᜍ() == context) {
@@ -464,9 +464,9 @@ internal partial class BondFunctions {
 			}
 
 			internal void WriteAreas(RecordWriter writer) {
-				if (Count != 0) {
+				if (CharWeights != 0) {
 					writer.ᜀ(RecordWriter.RecordWriterMode.ᜭ);
-					writer.euq(Count);
+					writer.euq(CharWeights);
 					int index = 0;
 					ᜀ(new Action<BondFunctions.AreaReference>(delegate(BondFunctions.AreaReference area) {
 						// Each area gets its position in write order, starting at 0.
@@ -525,7 +525,7 @@ internal partial class BondFunctions {
 			int a = (GetWholeSheet() ? 3 : 5);
 			int baseHashCode = Range.GetBaseHashCode();
 			int @int = ((GetFirstCell() == null) ? 7 : GetFirstCell().ᜃ());
-			return HashHelper.CombineFour(a, baseHashCode, @int, (GetLastCell() == null) ? 11 : GetLastCell().ᜃ());
+			return HashUtil.CombineFour(a, baseHashCode, @int, (GetLastCell() == null) ? 11 : GetLastCell().ᜃ());
 		}
 
 		private AreaReference(BondFunctions.AreaReference.AreaCollection owner)
@@ -638,7 +638,7 @@ internal partial class BondFunctions {
 			}
 		}
 
-		internal void FillValueWith(ref CalculationEngine.EvalState state, AreaSet areas) {
+		internal void FillValueWith(ref CalculationEngine.EvalState state, RangeShape areas) {
 			if (GetFirstCell() != null) {
 				if ((object)GetFirstCell() == (object)GetLastCell()) {
 					GetFirstCell().ᜀ(ref state, areas);

@@ -8,7 +8,7 @@ internal partial class BondFunctions
     {
         // Fields
         internal int RepeatCount;
-        protected ModeTwo ContextFormat;
+        protected ItemState ContextFormat;
         protected bool IsDeferred;
         private readonly CalculationEngine SourceSheet;
         private readonly EvaluationContext TargetSheet;
@@ -17,7 +17,7 @@ internal partial class BondFunctions
         protected byte WorkbookMode;
         protected bool IsInsideReference;
         protected bool IsInsideRange;
-        protected System.Collections.Generic.List<CellContext.CalcCell> PendingSteps;
+        protected System.Collections.Generic.List<Calculation2.CellCalculation> PendingSteps;
 
         // Constructors
         internal NodeVisitor(CalculationEngine engine, EvaluationContext context)
@@ -52,7 +52,7 @@ internal partial class BondFunctions
             return this.IsCrossSheet;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal ModeTwo GetContextFormat()
+        internal ItemState GetContextFormat()
         {
             return this.ContextFormat;
         }
@@ -61,10 +61,10 @@ internal partial class BondFunctions
         {
             return this.OriginalSheet;
         }
-        internal virtual void ApplyStep(ref CellContext.CalcCell cell)
+        internal virtual void ApplyStep(ref Calculation2.CellCalculation cell)
         {
         }
-        internal virtual Expression RewriteAfterMove(Worksheet2 sheet, int row, int column, int count, bool adjust, ModeTwo mode, Expression expression)
+        internal virtual Expression RewriteAfterMove(Worksheet2 sheet, int row, int column, int count, bool adjust, ItemState mode, Expression expression)
         {
             return null;
         }
@@ -213,18 +213,18 @@ internal partial class BondFunctions
                 // starts a new list.
                 for (int count = this.PendingSteps.Count, index = 0; index < count; ++index)
                 {
-                    CellContext.CalcCell step;
+                    Calculation2.CellCalculation step;
                     step = this.PendingSteps[index];
                     this.ApplyStep(ref step);
                 }
                 this.PendingSteps = null;
             }
         }
-        protected void AddPendingStep(CellContext.CalcCell step)
+        protected void AddPendingStep(Calculation2.CellCalculation step)
         {
             if (this.PendingSteps == null)
             {
-                this.PendingSteps = new System.Collections.Generic.List<CellContext.CalcCell>();
+                this.PendingSteps = new System.Collections.Generic.List<Calculation2.CellCalculation>();
             }
             this.PendingSteps.Add(step);
         }
@@ -264,7 +264,7 @@ internal partial class BondFunctions
         }
 
         // Methods
-        internal Expression Rebase(Expression expression, int startRow, int startColumn, int endRow, int endColumn, ModeTwo mode, Worksheet2 anchor, bool deferred)
+        internal Expression Rebase(Expression expression, int startRow, int startColumn, int endRow, int endColumn, ItemState mode, Worksheet2 anchor, bool deferred)
         {
             // Each call overwrites the per-expression state, so one visitor can serve many
             // expressions in turn.
@@ -408,7 +408,7 @@ internal partial class BondFunctions
                     // as long as it is in range. A sheet found in another workbook is dropped.
                     if ((sheet == null) && ((definedName.ᜈ() >= 0) && (definedName.ᜈ() < node.ᜂ().GetRange().ᜌ())))
                     {
-                        sheet = node.ᜂ().GetRange().ᜀ(definedName.ᜈ()).ᜉ();
+                        sheet = node.ᜂ().GetRange().ᜀ(definedName.ᜈ()).GetLength();
                         if (sheet.dir != this.TargetCell.dir)
                         {
                             sheet = null;
@@ -423,7 +423,7 @@ internal partial class BondFunctions
                     // A missing name is created in the target and registered with the session.
                     if (name == null)
                     {
-                        name = context.dcb().ᜁ(definedName.ᜇ(), sheet, true);
+                        name = context.dcb().ReadInlineString(definedName.ᜇ(), sheet, true);
                         this.GetSourceSheet().Session.ᜀ(name);
                     }
                     definedName = null;
@@ -579,7 +579,7 @@ internal partial class BondFunctions
         }
         internal NameReference CopyCellTo(NameReference name, Worksheet2 sheet)
         {
-            NameReference copy = this.TargetCell.dir.dcb().ᜐ();
+            NameReference copy = this.TargetCell.dir.dcb().WritesCodeNames();
             copy.ᜀ(name.eco(), sheet, null, name.get_Visible(), name.ᜍ());
             this.GetSourceSheet().Session.ᜀ(copy);
             return copy;
@@ -627,10 +627,10 @@ internal partial class BondFunctions
         {
             EvaluationContext context = this.TargetCell.dir;
             AreaReference.AreaCollection areas = this.IsVisiting2 ? context.dcd() : context.dcc();
-            BuildInfo info = context.czp;
+            CalcEngine info = context.czp;
             ResolvedRef range = area.GetRange();
-            ResolvedRef.ResolvedRefPart firstRef = area.GetFirstCellRef();
-            ResolvedRef.ResolvedRefPart lastRef = area.GetLastCellRef();
+            ResolvedRef.Binding firstRef = area.GetFirstCellRef();
+            ResolvedRef.Binding lastRef = area.GetLastCellRef();
             bool wholeSheet = area.HasWholeSheet();
             Worksheet2 firstSheet = null;
             Worksheet2 lastSheet = null;
@@ -966,7 +966,7 @@ internal partial class BondFunctions
             this.TargetSheetRef.Workbook.calcEngine.MergeQueues();
             this.TargetSheetRef.Workbook.calcEngine.deferredQueue.ᜀ(this);
             int index = 0;
-            CalcSequence[] sequences;
+            CellChain[] sequences;
             do
             {
                 sequences = this.TargetSheetRef.ddh();
@@ -984,19 +984,19 @@ internal partial class BondFunctions
             // Pending steps run last, after every sequence and the sheet have been visited.
             this.FlushPendingSteps();
         }
-        internal override void ApplyStep(ref CellContext.CalcCell cell)
+        internal override void ApplyStep(ref Calculation2.CellCalculation cell)
         {
             Worksheet2.ValueSink[] sinks = cell.ᜤ();
             int index = cell.ᜦ();
             this.SpanStartColumn = this.AdjustedStart = cell.ᜨ();
             this.SpanStartRow = this.ColumnOffset = cell.ᜪ();
             this.CurrentSheet = cell.fec();
-            CellContext.CellFormat[] formats = this.CurrentSheet.Styles();
+            Calculation2.CellFormat[] formats = this.CurrentSheet.Styles();
             int formatIndex = sinks[index].Index2();
             // The run length comes from the format's end value. Example: start 5 with end 20 gives
             // 16 cells.
             this.RepeatCount = (formats[formatIndex].fey - this.SpanStartColumn) + 1;
-            CellContext.CalcCell updated = cell;
+            Calculation2.CellCalculation updated = cell;
             bool changed = false;
             if ((this.CurrentSheet == this.TargetSheetRef) && this.DeletedArea.ContainsRow(this.SpanStartRow))
             {
@@ -1042,7 +1042,7 @@ internal partial class BondFunctions
             }
             if (changed)
             {
-                CalcSequence sequence = formats[formatIndex].ᜍ();
+                CellChain sequence = formats[formatIndex].ᜍ();
                 if (sequence.ᜋ())
                 {
                     for (int offset = 0; offset < this.RepeatCount; offset++)
@@ -1057,7 +1057,7 @@ internal partial class BondFunctions
             }
             cell.ᜀ(ref updated);
         }
-        internal override Expression RewriteAfterMove(Worksheet2 sheet, int row, int column, int count, bool adjust, ModeTwo mode, Expression expression)
+        internal override Expression RewriteAfterMove(Worksheet2 sheet, int row, int column, int count, bool adjust, ItemState mode, Expression expression)
         {
             this.CurrentSheet = sheet;
             this.SpanStartColumn = this.AdjustedStart = row;

@@ -78,7 +78,7 @@ internal partial class BondFunctions
 				Expression formula = this.TargetSheetRef.GetFormula(bounds.FirstRow() + rowDelta, bounds.FirstColumn() + columnDelta);
 				if (formula == node)
 				{
-					this.AddPendingStep(new CellContext.CalcCell(this.TargetSheetRef.Columns2[this.SpanStartRow], this.SpanStartColumn));
+					this.AddPendingStep(new Calculation2.CellCalculation(this.TargetSheetRef.Columns2[this.SpanStartRow], this.SpanStartColumn));
 				}
 				return formula;
 			}
@@ -479,7 +479,7 @@ internal partial class BondFunctions
 			if (this.targetSheet == this.sourceSheet)
 			{
 				int index = 0;
-				CalcSequence[] sequences;
+				CellChain[] sequences;
 				// Visiting a sequence can replace the sheet's sequence array, so the loop re-reads
 				// it until it is stable. The index is not reset, so earlier entries are never
 				// visited twice.
@@ -498,19 +498,19 @@ internal partial class BondFunctions
 			this.Engine().AddRelocator(this);
 		}
 
-		internal override void ApplyStep(ref CellContext.CalcCell cell)
+		internal override void ApplyStep(ref Calculation2.CellCalculation cell)
 		{
 			Worksheet2.ValueSink[] values = cell.Values();
 			int index = cell.Index();
 			this.originRow = this.currentRow = cell.Row();
 			this.originColumn = this.currentColumn = cell.Column();
 			this.currentSheet = cell.Sheet();
-			CellContext.CellFormat[] formats = this.currentSheet.Styles();
+			Calculation2.CellFormat[] formats = this.currentSheet.Styles();
 			int formatIndex = values[index].Index2();
 			// The run starts as the cells from this row to the end of the format block, and later
 			// clamps only shrink it.
 			RepeatCount = formats[formatIndex].EndRow - this.originRow + 1;
-			CellContext.CalcCell next = cell;
+			Calculation2.CellCalculation next = cell;
 			if (this.currentSheet == this.targetSheet && this.targetArea.Contains(this.originRow, this.originColumn) && this.targetArea.ContainsRow(this.originColumn))
 			{
 				// This cell lies in the target area, so its contents have already moved there.
@@ -550,7 +550,7 @@ internal partial class BondFunctions
 				// read again before use.
 				formats = this.currentSheet.Styles();
 				formatIndex = values[index].Index2();
-				CalcSequence sequence = formats[formatIndex].GetSequence();
+				CellChain sequence = formats[formatIndex].GetSequence();
 				// Each cell of a shared sequence is invalidated one by one for the whole run.
 				if (sequence.IsShared())
 				{
@@ -568,7 +568,7 @@ internal partial class BondFunctions
 			cell.AdvancePast(ref next);
 		}
 
-		internal override Expression RewriteAfterMove(Worksheet2 sheet, int row, int column, int count, bool moved, ModeTwo mode, Expression expression)
+		internal override Expression RewriteAfterMove(Worksheet2 sheet, int row, int column, int count, bool moved, ItemState mode, Expression expression)
 		{
 			this.currentSheet = sheet;
 			this.originRow = this.currentRow = row;
@@ -927,7 +927,7 @@ internal partial class BondFunctions
 		{
 			// The hash combines base hash codes, consistent with equality below, which compares
 			// sheet and expression by identity.
-			return HashHelper.CombineTwo(this.sheet.GetBaseHashCode(), this.expression.GetBaseHashCode());
+			return HashUtil.CombineTwo(this.sheet.GetBaseHashCode(), this.expression.GetBaseHashCode());
 		}
 
 		internal RefCountedReference(Worksheet2 sheet, Expression expression)
@@ -1043,7 +1043,7 @@ internal partial class BondFunctions
 				// encoded indexes, matching the wide form of FormulaWriter.WriteRef.
 				if (this.resolver == null)
 				{
-					return writer.State.Areas.GetArea(this.ReadUInt16());
+					return writer.State.Areas.ᜤ(this.ReadUInt16());
 				}
 				int first = this.ReadIndex();
 				int last = this.ReadIndex();
@@ -1094,7 +1094,7 @@ internal partial class BondFunctions
 				return value;
 			}
 
-			internal void ReadString(BuildInfo info, ref CharBuffer text)
+			internal void ReadString(CalcEngine info, ref CharBuffer text)
 			{
 				// The layout is a one-byte length, then a flag byte. A flag of 0 means one byte
 				// per character, otherwise two. "abc" compressed takes 5 bytes; uncompressed it

@@ -38,7 +38,7 @@ internal partial class BondFunctions
 		{
 			// Any of these flags settles it at once. Otherwise only array operands are looked
 			// into, and name and array nodes decide for themselves.
-			if ((this.GetFlags() & (BondFunctions.FunctionFlags.RangeOperand | BondFunctions.FunctionFlags.Volatile | BondFunctions.FunctionFlags.FunctionCall)) != 0)
+			if ((this.GetFlags() & (BondFunctions.FunctionFlags.RangeOperand | BondFunctions.FunctionFlags.Volatile | BondFunctions.FunctionFlags.HasSheetReference)) != 0)
 			{
 				return true;
 			}
@@ -56,7 +56,7 @@ internal partial class BondFunctions
 				}
 				for (int i = 0; i < this.ChildCount(); i++)
 				{
-					if (this.GetChild(i).ContainsVolatile())
+					if (this.GetChild(i).HasDefinedName())
 					{
 						return true;
 					}
@@ -134,7 +134,7 @@ internal partial class BondFunctions
 		[System.Runtime.CompilerServices.SpecialName]
 		internal bool IsNotBlank()
 		{
-			return (this.GetFlags() & BondFunctions.FunctionFlags.NotBlank) != 0 || !this.IsRangeNode();
+			return (this.GetFlags() & BondFunctions.FunctionFlags.HasExternalReference) != 0 || !this.IsRangeNode();
 		}
 		internal bool HasBlankArgument(int row, int column)
 		{
@@ -151,7 +151,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal static BondFunctions.Expression.ExpressionResult GetArgumentKind(BondFunctions.FunctionFlags functionFlags)
 		{
-			if ((functionFlags & (BondFunctions.FunctionFlags.Constant | BondFunctions.FunctionFlags.Extended)) != 0)
+			if ((functionFlags & (BondFunctions.FunctionFlags.Constant | BondFunctions.FunctionFlags.Volatile)) != 0)
 			{
 				return BondFunctions.Expression.ExpressionResult.Handled;
 			}
@@ -221,10 +221,10 @@ internal partial class BondFunctions
 			{
 				switch (BondFunctions.NormalizeOperator(node.GetToken()))
 				{
-				case BondFunctions.Criteria.CriteriaOperator.Name:
+				case BondFunctions.Criteria.CriteriaOperator.ᜍ:
 					return this.IsArrayName();
-				case BondFunctions.Criteria.CriteriaOperator.Array:
-				case BondFunctions.Criteria.CriteriaOperator.Function:
+				case BondFunctions.Criteria.CriteriaOperator.ᜀ:
+				case BondFunctions.Criteria.CriteriaOperator.ᜋ:
 				case BondFunctions.Criteria.CriteriaOperator.FunctionVar:
 				case BondFunctions.Criteria.CriteriaOperator.AreaError3D:
 					return true;
@@ -240,7 +240,7 @@ internal partial class BondFunctions
 		[System.Runtime.CompilerServices.SpecialName]
 		internal bool IsFunctionCall()
 		{
-			return (this.GetFlags() & BondFunctions.FunctionFlags.FunctionCall) != 0;
+			return (this.GetFlags() & BondFunctions.FunctionFlags.HasSheetReference) != 0;
 		}
 		/// <summary>
 		/// A Missing operand yields null, so callers must handle an absent argument.
@@ -267,10 +267,10 @@ internal partial class BondFunctions
 			return this.passCount;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		internal global::StepSize GetValueType()
+		internal global::ColorChannelStep GetValueType()
 		{
 			// 96 keeps only bits 5 and 6 of the kind. For example, kind 69 gives 64.
-			return (global::StepSize)((int)this.GetNodeKind() & 96);
+			return (global::ColorChannelStep)((int)this.GetNodeKind() & 96);
 		}
 		/// <summary>
 		/// passCount counts visits. Children are prepared only on the first visit, so a shared
@@ -304,7 +304,7 @@ internal partial class BondFunctions
 			}
 			for (int i = 0; i < this.childCount; i++)
 			{
-				if (this.GetChild(i).IsReleasable())
+				if (this.GetChild(i).HasNameReference())
 				{
 					this.GetChild(i).ReleaseChildren();
 				}
@@ -589,7 +589,7 @@ internal partial class BondFunctions
 						this.EvaluateOperandInto(ref state, element, array.ItemAt(position));
 						if (state.HasError())
 						{
-							array.ItemAt(position).StoreError(state.GetError());
+							array.ItemAt(position).SetError(state.GetError());
 						}
 						position++;
 					}
@@ -670,7 +670,7 @@ internal partial class BondFunctions
 						this.EvaluateOperandPairInto(ref state, firstElement, secondElement, array.ItemAt(position));
 						if (state.HasError())
 						{
-							array.ItemAt(position).StoreError(state.GetError());
+							array.ItemAt(position).SetError(state.GetError());
 						}
 						position++;
 					}
@@ -751,7 +751,7 @@ internal partial class BondFunctions
 						this.ReturnNotAvailable(ref state, elementIndex, array.ItemAt(position));
 						if (state.HasError())
 						{
-							array.ItemAt(position).StoreError(state.GetError());
+							array.ItemAt(position).SetError(state.GetError());
 						}
 						position++;
 					}
@@ -1086,7 +1086,7 @@ internal partial class BondFunctions
 				int count = node.ChildCount();
 				if (count == 1)
 				{
-					if (node.GetNodeKind() != BondFunctions.Criteria.CriteriaOperator.Parentheses && node is BondFunctions.UnaryNode)
+					if (node.GetNodeKind() != BondFunctions.Criteria.CriteriaOperator.Parenthesis && node is BondFunctions.UnaryNode)
 					{
 						node = node.GetChild(0);
 						continue;
@@ -1104,7 +1104,7 @@ internal partial class BondFunctions
 		/// The value-type bits are replaced only for kinds with a ClassMask bit set. Other kinds
 		/// are returned unchanged.
 		/// </summary>
-		internal static BondFunctions.Criteria.CriteriaOperator WithValueType(BondFunctions.Criteria.CriteriaOperator kind, global::StepSize valueType)
+		internal static BondFunctions.Criteria.CriteriaOperator WithValueType(BondFunctions.Criteria.CriteriaOperator kind, global::ColorChannelStep valueType)
 		{
 			if ((kind & BondFunctions.Criteria.CriteriaOperator.ClassMask) != 0)
 			{
@@ -1117,10 +1117,10 @@ internal partial class BondFunctions
 			// A node without value-type bits passes the conversion down through parentheses or an
 			// attribute wrapper. The converted child has to be stored back, because the conversion
 			// may replace the node.
-			global::StepSize valueType = node.GetValueType();
-			if (valueType != global::StepSize.Step0)
+			global::ColorChannelStep valueType = node.GetValueType();
+			if (valueType != global::ColorChannelStep.Option0)
 			{
-				global::StepSize result = context.UpdateStatus(valueType, node);
+				global::ColorChannelStep result = context.UpdateStatus(valueType, node);
 				if (result != valueType)
 				{
 					// WithToken may return a different node, and it is handed back through the ref
@@ -1131,7 +1131,7 @@ internal partial class BondFunctions
 			}
 			else
 			{
-				if (node.GetNodeKind() == BondFunctions.Criteria.CriteriaOperator.Parentheses || node.GetNodeKind() == BondFunctions.Criteria.CriteriaOperator.Attribute)
+				if (node.GetNodeKind() == BondFunctions.Criteria.CriteriaOperator.Parenthesis || node.GetNodeKind() == BondFunctions.Criteria.CriteriaOperator.Attribute)
 				{
 					BondFunctions.Expression child = node.GetChild(0);
 					BondFunctions.Expression.ConvertOperandType(ref context, ref child);
@@ -1143,7 +1143,7 @@ internal partial class BondFunctions
 		{
 			for (int i = 0; i < this.ChildCount(); i++)
 			{
-				this.GetChild(i).ApplyToChildren(ref state);
+				this.GetChild(i).VisitChildren(ref state);
 			}
 		}
 		internal virtual BondFunctions.AreaReference GetSubexpression()
@@ -1173,7 +1173,7 @@ internal partial class BondFunctions
 		{
 			if (BondFunctions.IsExtendedOperator(this.GetToken()))
 			{
-				functionFlags |= BondFunctions.FunctionFlags.Extended;
+				functionFlags |= BondFunctions.FunctionFlags.Volatile;
 			}
 			this.flags = functionFlags;
 		}
@@ -1185,11 +1185,11 @@ internal partial class BondFunctions
 		{
 			if (BondFunctions.IsExtendedOperator(this.GetToken()))
 			{
-				functionFlags |= BondFunctions.FunctionFlags.Extended;
+				functionFlags |= BondFunctions.FunctionFlags.Volatile;
 			}
-			if ((functionFlags & BondFunctions.FunctionFlags.Isolated) == 0)
+			if ((functionFlags & BondFunctions.FunctionFlags.NoInherit) == 0)
 			{
-				functionFlags |= (childFlags & (BondFunctions.FunctionFlags.ArrayOperand | BondFunctions.FunctionFlags.RangeOperand | BondFunctions.FunctionFlags.Volatile | BondFunctions.FunctionFlags.NotBlank | BondFunctions.FunctionFlags.ArrayReturn | BondFunctions.FunctionFlags.ReferenceReturn | BondFunctions.FunctionFlags.Extended | BondFunctions.FunctionFlags.FunctionCall | BondFunctions.FunctionFlags.Deferred | BondFunctions.FunctionFlags.RequiresArray));
+				functionFlags |= (childFlags & (BondFunctions.FunctionFlags.ArrayOperand | BondFunctions.FunctionFlags.RangeOperand | BondFunctions.FunctionFlags.Volatile | BondFunctions.FunctionFlags.HasExternalReference | BondFunctions.FunctionFlags.HasArray | BondFunctions.FunctionFlags.HasFunction | BondFunctions.FunctionFlags.Volatile | BondFunctions.FunctionFlags.HasSheetReference | BondFunctions.FunctionFlags.Deferred | BondFunctions.FunctionFlags.RequiresArray));
 			}
 			this.flags = functionFlags;
 		}

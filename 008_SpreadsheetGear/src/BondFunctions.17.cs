@@ -39,23 +39,23 @@ internal partial class BondFunctions
 
 			// Flags are copied to locals because the swaps below exchange them along with the
 			// ends.
-			bool firstRowRelative = FirstRowRelative();
-			bool firstColumnRelative = FirstColumnRelative();
-			bool lastRowRelative = LastRowRelative();
-			bool lastColumnRelative = LastColumnRelative();
+			bool firstRowRelative = IsRowStartRelative();
+			bool firstColumnRelative = IsColStartRelative();
+			bool lastRowRelative = IsRowEndRelative();
+			bool lastColumnRelative = IsColEndRelative();
 
 			// Adjust for current cell.
 			int currentCellRow = state.GetFirstIndex();
 			// A relative row is an offset added to the current row and wrapped to 0..1048575. With
 			// eoh = 1048575 and current row 5, (1048575 + 5) & 1048575 = 4, one row above.
-			int resultR1 = firstRowRelative ? (eoh + currentCellRow) & 1048575 : eoh;
-			int resultR2 = lastRowRelative ? (eoi + currentCellRow) & 1048575 : eoi;
+			int resultR1 = firstRowRelative ? (RowStart + currentCellRow) & 1048575 : RowStart;
+			int resultR2 = lastRowRelative ? (RowEnd + currentCellRow) & 1048575 : RowEnd;
 
 			int currentCellCol = state.GetLastIndex();
 			// Columns wrap the same way within 0..16383. With eok = 16383 and current column 3,
 			// the result is 2.
-			int resultC1 = firstColumnRelative ? (eok + currentCellCol) & 16383 : eok;
-			int resultC2 = lastColumnRelative ? (eol + currentCellCol) & 16383 : eol;
+			int resultC1 = firstColumnRelative ? (ColStart + currentCellCol) & 16383 : ColStart;
+			int resultC2 = lastColumnRelative ? (ColEnd + currentCellCol) & 16383 : ColEnd;
 
 			// Wrapping can leave the first row below the last. The ends are swapped so the text
 			// runs top to bottom. The swap is skipped only when the state is locked and a row end
@@ -67,7 +67,7 @@ internal partial class BondFunctions
 					firstRowRelative = lastRowRelative;
 					// The local was overwritten one line up, so the original first-row flag is
 					// read from the node again.
-					lastRowRelative = FirstRowRelative();
+					lastRowRelative = IsRowStartRelative();
 					int r = resultR1;
 					resultR1 = resultR2;
 					resultR2 = r;
@@ -80,7 +80,7 @@ internal partial class BondFunctions
 				if (!state.IsLocked || !(firstColumnRelative | lastColumnRelative))
 				{
 					firstColumnRelative = lastColumnRelative;
-					lastColumnRelative = FirstColumnRelative();
+					lastColumnRelative = IsColStartRelative();
 					int c = resultC1;
 					resultC1 = resultC2;
 					resultC2 = c;
@@ -103,19 +103,19 @@ internal partial class BondFunctions
 		internal override void WriteBinary(ref CalculationEngine.EvalState state)
 		{
 			Criteria.CriteriaOperator kind = GetNodeKind();
-			state.EvalDepth = eoh;
-			state.RecursionLevel = eoi;
-			state.Counter = eok;
-			state.FnNesting = eol;
+			state.EvalDepth = RowStart;
+			state.RecursionLevel = RowEnd;
+			state.Counter = ColStart;
+			state.FnNesting = ColEnd;
 			// FixAddress checks rows against 65535/1048575 and columns against 255/16383. If
 			// either call fails, a #REF! token is written in place of the area.
-			if (!FixAddress(ref state.EvalDepth, ref state.RecursionLevel, 65535, 1048575, state.PreviousToken.Tag, FirstRowRelative(), LastRowRelative(), state.GetFirstIndex(), state.UseRelativeTokens)
-				|| !FixAddress(ref state.Counter, ref state.FnNesting, 255, 16383, (int)state.PreviousToken.Code, FirstColumnRelative(), LastColumnRelative(), state.GetLastIndex(), state.UseRelativeTokens))
+			if (!FixAddress(ref state.EvalDepth, ref state.RecursionLevel, 65535, 1048575, state.PreviousToken.Tag, IsRowStartRelative(), IsRowEndRelative(), state.GetFirstIndex(), state.UseRelativeTokens)
+				|| !FixAddress(ref state.Counter, ref state.FnNesting, 255, 16383, (int)state.PreviousToken.Code, IsColStartRelative(), IsColEndRelative(), state.GetLastIndex(), state.UseRelativeTokens))
 			{
 				state.WriteRefError();
 				return;
 			}
-			if (state.UseRelativeTokens & IsRelativeReference())
+			if (state.UseRelativeTokens & HasRelativeRows())
 			{
 				// Relative references written as relative tokens use the kind shifted by 8.
 				kind = (Criteria.CriteriaOperator)((int)kind + 8);
@@ -124,21 +124,21 @@ internal partial class BondFunctions
 			state.PreviousToken.WriteWord(state.EvalDepth);
 			state.PreviousToken.WriteWord(state.RecursionLevel);
 			int tmp = state.Counter;
-			if (FirstRowRelative())
+			if (IsRowStartRelative())
 				tmp |= (1 << 15);
-			if (FirstColumnRelative())
+			if (IsColStartRelative())
 				tmp |= (1 << 14);
 			state.PreviousToken.WriteWord(tmp);
 			tmp = state.FnNesting;
-			if (LastRowRelative())
+			if (IsRowEndRelative())
 				tmp |= (1 << 15);
-			if (LastColumnRelative())
+			if (IsColEndRelative())
 				tmp |= (1 << 14);
 			state.PreviousToken.WriteWord(tmp);
 		}
 		#endregion
 
-		protected CellContext GetCellOnCurrentSheet(ref CalculationEngine.EvalState state)
+		protected Calculation2 GetCellOnCurrentSheet(ref CalculationEngine.EvalState state)
 		{
 			return GetCellFromSheet(ref state, state.GetSheet());
 		}
@@ -148,7 +148,7 @@ internal partial class BondFunctions
 		/// single-column area takes the current row, and a single-row area takes the current
 		/// column. A single cell is returned as is. Any other mismatch gives #VALUE!.
 		/// </summary>
-		protected CellContext GetCellFromSheet(ref CalculationEngine.EvalState state, WorksheetBase sheet)
+		protected Calculation2 GetCellFromSheet(ref CalculationEngine.EvalState state, WorksheetBase sheet)
 		{
 			ResolveBounds(ref state);
 			if (!state.HasPendingUpdate())
@@ -200,8 +200,8 @@ internal partial class BondFunctions
 		protected void ResolveBounds(ref CalculationEngine.EvalState state)
 		{
 			int offset = state.GetFirstIndex();
-			int first = FirstRowRelative() ? (eoh + offset) & 1048575 : eoh;
-			int last = LastRowRelative() ? (eoi + offset) & 1048575 : eoi;
+			int first = IsRowStartRelative() ? (RowStart + offset) & 1048575 : RowStart;
+			int last = IsRowEndRelative() ? (RowEnd + offset) & 1048575 : RowEnd;
 			if (first <= last)
 			{
 				state.EvalDepth = first;
@@ -213,8 +213,8 @@ internal partial class BondFunctions
 				state.RecursionLevel = first;
 			}
 			offset = state.GetLastIndex();
-			first = FirstColumnRelative() ? (eok + offset) & 16383 : eok;
-			last = LastColumnRelative() ? (eol + offset) & 16383 : eol;
+			first = IsColStartRelative() ? (ColStart + offset) & 16383 : ColStart;
+			last = IsColEndRelative() ? (ColEnd + offset) & 16383 : ColEnd;
 			if (first <= last)
 			{
 				state.Counter = first;
@@ -230,7 +230,7 @@ internal partial class BondFunctions
 			{
 				return;
 			}
-			if (!IsRelativeReference())
+			if (!HasRelativeRows())
 			{
 				return;
 			}
@@ -247,8 +247,8 @@ internal partial class BondFunctions
 			// Otherwise the rows are resolved again, relative to GetBaseIndex() - MinIndex instead
 			// of the current row. Columns keep the values set above.
 			offset = state.GetBaseIndex() - state.MinIndex;
-			first = FirstRowRelative() ? (eoh + offset) & 1048575 : eoh;
-			last = LastRowRelative() ? (eoi + offset) & 1048575 : eoi;
+			first = IsRowStartRelative() ? (RowStart + offset) & 1048575 : RowStart;
+			last = IsRowEndRelative() ? (RowEnd + offset) & 1048575 : RowEnd;
 			if (first <= last)
 			{
 				state.EvalDepth = first;
@@ -270,7 +270,7 @@ internal partial class BondFunctions
 		/// </summary>
 		protected override Expression CloneWithKind(ref CalculationEngine.CellRefContext context, Criteria.CriteriaOperator kind)
 		{
-			return context.Calculator().CreateRangeNode(kind, context.Target(), eoh, FirstRowRelative(), eok, FirstColumnRelative(), eoi, LastRowRelative(), eol, LastColumnRelative(), context.Reference());
+			return context.Calculator().CreateRangeNode(kind, context.Target(), RowStart, IsRowStartRelative(), ColStart, IsColStartRelative(), RowEnd, IsRowEndRelative(), ColEnd, IsColEndRelative(), context.Reference());
 		}
 	}
 
@@ -312,11 +312,11 @@ internal partial class BondFunctions
 		}
 		public override int GetHashCode()
 		{
-			return HashHelper.CombineTwo(sheet.GetBaseHashCode(), base.GetHashCode());
+			return HashUtil.CombineTwo(sheet.GetBaseHashCode(), base.GetHashCode());
 		}
 
 		#region Constructor
-		internal SheetAreaNode(Criteria.CriteriaOperator kind, Worksheet2 sheet, int r1, bool r1Relative, int c1, bool c1Relative, int r2, bool r2Relative, int c2, bool c2Relative, ModeTwo mode)
+		internal SheetAreaNode(Criteria.CriteriaOperator kind, Worksheet2 sheet, int r1, bool r1Relative, int c1, bool c1Relative, int r2, bool r2Relative, int c2, bool c2Relative, ItemState mode)
 			: base(kind, ComputeFlags(r1Relative, c1Relative, r2Relative, c2Relative, mode, kind), r1, r1Relative, c1, c1Relative, r2, r2Relative, c2, c2Relative)
 		{
 			this.sheet = sheet;
@@ -327,11 +327,11 @@ internal partial class BondFunctions
 		/// Flags depend only on relativity, mode and kind. Mixed relativity within rows or within
 		/// columns also marks the node Unshared; $A$1:A5 is one example.
 		/// </summary>
-		private static FunctionFlags ComputeFlags(bool firstRowRelative, bool firstColumnRelative, bool lastRowRelative, bool lastColumnRelative, ModeTwo mode, Criteria.CriteriaOperator kind)
+		private static FunctionFlags ComputeFlags(bool firstRowRelative, bool firstColumnRelative, bool lastRowRelative, bool lastColumnRelative, ItemState mode, Criteria.CriteriaOperator kind)
 		{
 			bool anyRelative = firstRowRelative | firstColumnRelative | lastRowRelative | lastColumnRelative;
 			bool allRelative = firstRowRelative & firstColumnRelative & lastRowRelative & lastColumnRelative;
-			FunctionFlags flags = (FunctionFlags)((anyRelative ? 32769 | (mode == ModeTwo.Option2 ? 32 : 16) : 0)
+			FunctionFlags flags = (FunctionFlags)((anyRelative ? 32769 | (mode == ItemState.Option2 ? 32 : 16) : 0)
 				| (!allRelative ? 32802 : 0)
 				| (int)(BondFunctions.IsSecondGroupRange(kind) ? FunctionFlags.ReturnsValue : FunctionFlags.Optional));
 			if (firstRowRelative ^ lastRowRelative | firstColumnRelative ^ lastColumnRelative)
@@ -357,7 +357,7 @@ internal partial class BondFunctions
 		}
 		internal override int EvaluateAsInt(ref CalculationEngine.EvalState state)
 		{
-			return GetCellOnSheet(ref state).ToInt(ref state);
+			return GetCellOnSheet(ref state).ᜎ(ref state);
 		}
 		internal override int EvaluateAsBoolean(ref CalculationEngine.EvalState state, bool value)
 		{
@@ -381,7 +381,7 @@ internal partial class BondFunctions
 		}
 		internal override int EvaluateAsErrorCode(ref CalculationEngine.EvalState state)
 		{
-			return GetCellOnSheet(ref state).ToErrorCode(ref state);
+			return GetCellOnSheet(ref state).ᜏ(ref state);
 		}
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
@@ -394,11 +394,11 @@ internal partial class BondFunctions
 		}
 		internal override bool EvaluateAsLogical(ref CalculationEngine.EvalState state)
 		{
-			return GetCellOnSheet(ref state).ToLogical(ref state);
+			return GetCellOnSheet(ref state).ᜐ(ref state);
 		}
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			return GetCellOnSheet(ref state).ToNumber(ref state);
+			return GetCellOnSheet(ref state).ᜑ(ref state);
 		}
 		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
@@ -407,13 +407,13 @@ internal partial class BondFunctions
 		}
 		internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer text)
 		{
-			GetCellOnSheet(ref state).AppendText(ref state, ref text);
+			GetCellOnSheet(ref state).ᜂ(ref state, ref text);
 		}
 		internal override Worksheet2 GetTargetSheet(ref CalculationEngine.EvalState state)
 		{
 			return sheet;
 		}
-		protected CellContext GetCellOnSheet(ref CalculationEngine.EvalState state)
+		protected Calculation2 GetCellOnSheet(ref CalculationEngine.EvalState state)
 		{
 			return GetCellFromSheet(ref state, sheet);
 		}
@@ -425,7 +425,7 @@ internal partial class BondFunctions
 
 	internal sealed class SheetAreaValueNode : SheetAreaNode
 	{
-		internal SheetAreaValueNode(Worksheet2 sheet, int r1, bool r1Relative, int c1, bool c1Relative, int r2, bool r2Relative, int c2, bool c2Relative, ModeTwo mode)
+		internal SheetAreaValueNode(Worksheet2 sheet, int r1, bool r1Relative, int c1, bool c1Relative, int r2, bool r2Relative, int c2, bool c2Relative, ItemState mode)
 			: base(Criteria.CriteriaOperator.AreaValue, sheet, r1, r1Relative, c1, c1Relative, r2, r2Relative, c2, c2Relative, mode)
 		{
 		}
@@ -454,12 +454,12 @@ internal partial class BondFunctions
 		}
 		public override int GetHashCode()
 		{
-			return HashHelper.CombineTwo(base.GetHashCode(), area.GetBaseHashCode());
+			return HashUtil.CombineTwo(base.GetHashCode(), area.GetBaseHashCode());
 		}
 
 		#region Constructor
-		internal SheetRef(Criteria.CriteriaOperator kind, AreaReference area, int r1, bool r1Relative, int c1, bool c1Relative, int r2, bool r2Relative, int c2, bool c2Relative, ModeTwo mode)
-			: base(kind, (FunctionFlags)((r1Relative | c1Relative | r2Relative | c2Relative ? 32777 | (mode == ModeTwo.Option2 ? 32 : 16) : 0)
+		internal SheetRef(Criteria.CriteriaOperator kind, AreaReference area, int r1, bool r1Relative, int c1, bool c1Relative, int r2, bool r2Relative, int c2, bool c2Relative, ItemState mode)
+			: base(kind, (FunctionFlags)((r1Relative | c1Relative | r2Relative | c2Relative ? 32777 | (mode == ItemState.Option2 ? 32 : 16) : 0)
 				| (!(r1Relative & c1Relative & r2Relative & c2Relative) ? 32810 : 0)
 				| (int)(BondFunctions.IsSecondGroupRange(kind) ? FunctionFlags.ReturnsValue : FunctionFlags.Optional)), r1, r1Relative, c1, c1Relative, r2, r2Relative, c2, c2Relative)
 		{
@@ -493,7 +493,7 @@ internal partial class BondFunctions
 		}
 		internal override int EvaluateAsInt(ref CalculationEngine.EvalState state)
 		{
-			return GetCellOnSheet(ref state).ToInt(ref state);
+			return GetCellOnSheet(ref state).ᜎ(ref state);
 		}
 		internal override int EvaluateAsBoolean(ref CalculationEngine.EvalState state, bool value)
 		{
@@ -517,7 +517,7 @@ internal partial class BondFunctions
 		}
 		internal override int EvaluateAsErrorCode(ref CalculationEngine.EvalState state)
 		{
-			return GetCellOnSheet(ref state).ToErrorCode(ref state);
+			return GetCellOnSheet(ref state).ᜏ(ref state);
 		}
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
@@ -530,11 +530,11 @@ internal partial class BondFunctions
 		}
 		internal override bool EvaluateAsLogical(ref CalculationEngine.EvalState state)
 		{
-			return GetCellOnSheet(ref state).ToLogical(ref state);
+			return GetCellOnSheet(ref state).ᜐ(ref state);
 		}
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			return GetCellOnSheet(ref state).ToNumber(ref state);
+			return GetCellOnSheet(ref state).ᜑ(ref state);
 		}
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state)
 		{
@@ -542,7 +542,7 @@ internal partial class BondFunctions
 			// assign the resolved area to it.
 			if (GetNodeKind() == Criteria.CriteriaOperator.Area3DValue)
 			{
-				GetCellOnSheet(ref state).PushRangeResult(ref state);
+				GetCellOnSheet(ref state).EvaluateValue(ref state);
 				return;
 			}
 			state.PrepareResultSlot();
@@ -557,7 +557,7 @@ internal partial class BondFunctions
 		}
 		internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer text)
 		{
-			GetCellOnSheet(ref state).AppendText(ref state, ref text);
+			GetCellOnSheet(ref state).ᜂ(ref state, ref text);
 		}
 		internal override Expression Visit(NodeVisitor visitor)
 		{
@@ -590,7 +590,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override Worksheet2 GetTargetSheet(ref CalculationEngine.EvalState state)
 		{
-			ResolvedRef.ResolvedRefPart part = area.GetFirstCellRef();
+			ResolvedRef.Binding part = area.GetFirstCellRef();
 			if (part != null && object.ReferenceEquals(part, area.GetLastCellRef()))
 			{
 				return part.GetSheet();
@@ -599,7 +599,7 @@ internal partial class BondFunctions
 		}
 		internal override Worksheet2 MapTargetSheet(Worksheet2 sheet)
 		{
-			ResolvedRef.ResolvedRefPart part = area.GetFirstCellRef();
+			ResolvedRef.Binding part = area.GetFirstCellRef();
 			if (part != null && object.ReferenceEquals(part, area.GetLastCellRef()))
 			{
 				return part.GetSheet();
@@ -618,14 +618,14 @@ internal partial class BondFunctions
 		#region ParseFormula
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
-			WritePrefix(parent, ref text);
+			BeginFormat(parent, ref text);
 			// The cell part is written only if the sheet prefix was. A null parent stops the base
 			// from adding a second prefix and suffix.
 			if (area.TryWriteTo(ref state, ref text))
 			{
 				base.Compare(ref state, null, ref text);
 			}
-			WriteSuffix(parent, ref text);
+			EndFormat(parent, ref text);
 		}
 		#endregion
 
@@ -637,12 +637,12 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void WriteBinary(ref CalculationEngine.EvalState state)
 		{
-			state.EvalDepth = eoh;
-			state.RecursionLevel = eoi;
-			state.Counter = eok;
-			state.FnNesting = eol;
-			if (!FixAddress(ref state.EvalDepth, ref state.RecursionLevel, 65535, 1048575, state.PreviousToken.Tag, FirstRowRelative(), LastRowRelative(), state.GetFirstIndex(), false)
-				|| !FixAddress(ref state.Counter, ref state.FnNesting, 255, 16383, (int)state.PreviousToken.Code, FirstColumnRelative(), LastColumnRelative(), state.GetLastIndex(), false))
+			state.EvalDepth = RowStart;
+			state.RecursionLevel = RowEnd;
+			state.Counter = ColStart;
+			state.FnNesting = ColEnd;
+			if (!TryAdjustBounds(ref state.EvalDepth, ref state.RecursionLevel, 65535, 1048575, state.PreviousToken.Tag, IsRowStartRelative(), IsRowEndRelative(), state.GetFirstIndex(), false)
+				|| !TryAdjustBounds(ref state.Counter, ref state.FnNesting, 255, 16383, (int)state.PreviousToken.Code, IsColStartRelative(), IsColEndRelative(), state.GetLastIndex(), false))
 			{
 				state.WriteAreaError(area);
 				return;
@@ -652,15 +652,15 @@ internal partial class BondFunctions
 			state.PreviousToken.WriteWord(state.EvalDepth);
 			state.PreviousToken.WriteWord(state.RecursionLevel);
 			int tmp = state.Counter;
-			if (FirstRowRelative())
+			if (IsRowStartRelative())
 				tmp |= (1 << 15);
-			if (FirstColumnRelative())
+			if (IsColStartRelative())
 				tmp |= (1 << 14);
 			state.PreviousToken.WriteWord(tmp);
 			tmp = state.FnNesting;
-			if (LastRowRelative())
+			if (IsRowEndRelative())
 				tmp |= (1 << 15);
-			if (LastColumnRelative())
+			if (IsColEndRelative())
 				tmp |= (1 << 14);
 			state.PreviousToken.WriteWord(tmp);
 		}
@@ -669,12 +669,12 @@ internal partial class BondFunctions
 		/// <summary>
 		/// A multi-sheet area, or one whose sheet is gone, gives #REF! as a single value.
 		/// </summary>
-		protected CellContext GetCellOnSheet(ref CalculationEngine.EvalState state)
+		protected Calculation2 GetCellOnSheet(ref CalculationEngine.EvalState state)
 		{
-			ResolvedRef.ResolvedRefPart part = area.GetFirstCellRef();
+			ResolvedRef.Binding part = area.GetFirstCellRef();
 			if (part != null && object.ReferenceEquals(part, area.GetLastCellRef()))
 			{
-				WorksheetBase sheet = part.GetSheetBase();
+				WorksheetBase sheet = part.GetCellRef();
 				if (sheet != null)
 				{
 					return GetCellFromSheet(ref state, sheet);
@@ -685,13 +685,13 @@ internal partial class BondFunctions
 
 		protected override Expression CloneWithKind(ref CalculationEngine.CellRefContext context, Criteria.CriteriaOperator kind)
 		{
-			return context.Calculator().CreateRangeNode(kind, area, FirstRow(), FirstRowRelative(), FirstColumn(), FirstColumnRelative(), LastRow(), LastRowRelative(), LastColumn(), LastColumnRelative(), context.Reference());
+			return context.Calculator().CreateRangeNode(kind, area, GetRowStart(), IsRowStartRelative(), GetColStart(), IsColStartRelative(), GetRowEnd(), IsRowEndRelative(), GetColEnd(), IsColEndRelative(), context.Reference());
 		}
 	}
 
 	internal sealed class SheetRefValueNode : SheetRef
 	{
-		internal SheetRefValueNode(AreaReference area, int r1, bool r1Relative, int c1, bool c1Relative, int r2, bool r2Relative, int c2, bool c2Relative, ModeTwo mode)
+		internal SheetRefValueNode(AreaReference area, int r1, bool r1Relative, int c1, bool c1Relative, int r2, bool r2Relative, int c2, bool c2Relative, ItemState mode)
 			: base(Criteria.CriteriaOperator.Area3DValue, area, r1, r1Relative, c1, c1Relative, r2, r2Relative, c2, c2Relative, mode)
 		{
 		}

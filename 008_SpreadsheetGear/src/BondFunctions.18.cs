@@ -21,7 +21,7 @@ internal partial class BondFunctions
 			if (state.HasNoError())
 			{
 				ValueError error;
-				OperandKind kind = argument.EvaluateWithError(ref state, out error, false);
+				RangeState kind = gmn.EvaluateKind(ref state, out error, false);
 				result.SetValue(MatchesCriterion(kind, error));
 				return;
 			}
@@ -33,7 +33,7 @@ internal partial class BondFunctions
 		{
 			if (state.HasNoError())
 			{
-				argument.Evaluate(ref state, result);
+				gmn.Evaluate(ref state, result);
 				if (state.HasError())
 				{
 					result.SetValue(state.GetError());
@@ -41,9 +41,9 @@ internal partial class BondFunctions
 
 				// Array arguments are applied element by element. A single value goes to
 				// EvaluateTo with result standing in as the operand too.
-				if (NeedsArrayEvaluation(ref state, argument, result, 0))
+				if (ApplyChildFlags(ref state, gmn, result, 0))
 				{
-					ApplyArrayFunction(ref state, result);
+					EmitArray(ref state, result);
 					return;
 				}
 
@@ -57,7 +57,7 @@ internal partial class BondFunctions
 		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			ValueError error;
-			OperandKind kind = operand.GetKind(ref state, out error, false);
+			RangeState kind = operand.GetKind(ref state, out error, false);
 			// The operand is read before it is popped, because its kind and error have to be
 			// captured first.
 			state.PopOperand();
@@ -74,7 +74,7 @@ internal partial class BondFunctions
 			if (state.HasNoError())
 			{
 				ValueError error;
-				OperandKind kind = argument.EvaluateWithError(ref state, out error, false);
+				RangeState kind = gmn.EvaluateKind(ref state, out error, false);
 				return MatchesCriterion(kind, error);
 			}
 
@@ -104,7 +104,7 @@ internal partial class BondFunctions
 
 		internal override void Emit(CalculationEngine engine)
 		{
-			SetFlagsFromChild(engine, FunctionFlags.AnyValue | FunctionFlags.Deferred, argument);
+			RegisterChildren(engine, FunctionFlags.AnyValue | FunctionFlags.Deferred, gmn);
 		}
 
 		/// <summary>
@@ -113,18 +113,18 @@ internal partial class BondFunctions
 		/// every error, and code 190 matches anything that is not text, including empty and error
 		/// operands.
 		/// </summary>
-		private bool MatchesCriterion(OperandKind kind, ValueError error)
+		private bool MatchesCriterion(RangeState kind, ValueError error)
 		{
 			switch (code)
 			{
-				case 129: return kind == OperandKind.Empty2;
-				case 126: return kind == OperandKind.Error2 && error != ValueError.NA;
-				case 3: return kind == OperandKind.Error2;
-				case 198: return kind == OperandKind.Invalid;
+				case 129: return kind == RangeState.Empty2;
+				case 126: return kind == RangeState.ᜄ && error != ValueError.NA;
+				case 3: return kind == RangeState.ᜄ;
+				case 198: return kind == RangeState.ᜁ;
 				case 2: return error == ValueError.NA;
-				case 190: return kind != OperandKind.Text2;
-				case 128: return kind == OperandKind.Number2;
-				default: return kind == OperandKind.Text2;
+				case 190: return kind != RangeState.ᜂ;
+				case 128: return kind == RangeState.Number2;
+				default: return kind == RangeState.ᜂ;
 			}
 		}
 	}
@@ -159,7 +159,7 @@ internal partial class BondFunctions
 
 			// Without a second argument one character is kept. The count is read as an integer
 			// from 0 to int.MaxValue.
-			int count = ArgumentCount() == 2 ? state.GetFrames()[index + 1].ReadIntInRange(ref state, 0, int.MaxValue) : 1;
+			int count = ᜍ() == 2 ? state.GetFrames()[index + 1].ReadIntInRange(ref state, 0, int.MaxValue) : 1;
 
 			TrimArguments(ref result.Text, count);
 		}
@@ -175,14 +175,14 @@ internal partial class BondFunctions
 
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
 		{
-			arguments[0].ApplyReferenceResult(ref state, ref buffer);
-			int count = ArgumentCount() == 2 ? arguments[1].EvaluateAtPosition(ref state, 0, int.MaxValue) : 1;
+			gmk[0].EvaluateReference(ref state, ref buffer);
+			int count = ᜍ() == 2 ? gmk[1].GetIntRange(ref state, 0, int.MaxValue) : 1;
 
 			TrimArguments(ref buffer, count);
 		}
 
 		internal override void Emit(CalculationEngine engine)
-			=> SetFlagsFromChildren(engine, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, arguments);
+			=> ᜀ(engine, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, gmk);
 
 		private void TrimArguments(ref CharBuffer buffer, int count)
 		{
@@ -221,7 +221,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			argument.ApplyReferenceResult(ref state, ref result.Text);
+			gmn.EvaluateReference(ref state, ref result.Text);
 			((NumericResult)result).SetNumber((double)result.Text.Length());
 		}
 
@@ -244,7 +244,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			Operand frame = state.GetCurrentFrame();
-			argument.ApplyReferenceResult(ref state, ref frame.Text);
+			gmn.EvaluateReference(ref state, ref frame.Text);
 			state.PopFrame();
 
 			return frame.Text.Length();
@@ -267,7 +267,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(state.SafeLn(argument.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetNumber(state.SafeLn(gmn.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -277,17 +277,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, state.SafeLn(argument.EvaluateAsDoubleValue(ref state)));
+			sink.SetNumber(ref state, state.SafeLn(gmn.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return state.SafeLn(argument.EvaluateAsDoubleValue(ref state));
+			return state.SafeLn(gmn.GetDouble(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(state.SafeLn(argument.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(state.SafeLn(gmn.GetDouble(ref state)));
 		}
 	}
 
@@ -303,33 +303,33 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ArgumentCount() == 1 ? state.SafeLog10(arguments[0].EvaluateAsDoubleValue(ref state)) : state.SafeLog(arguments[0].EvaluateAsDoubleValue(ref state), arguments[1].EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetNumber(ᜍ() == 1 ? state.SafeLog10(gmk[0].GetDouble(ref state)) : state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state)));
 		}
 
 		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			// The value is read from frame index and the base from index + 1.
-			result.SetNumber(ArgumentCount() == 1 ? state.SafeLog10(state.GetFrames()[index].ReadNumber(ref state)) : state.SafeLog(state.GetFrames()[index].ReadNumber(ref state), state.GetFrames()[index + 1].ReadNumber(ref state)));
+			result.SetNumber(ᜍ() == 1 ? state.SafeLog10(state.GetFrames()[index].ReadNumber(ref state)) : state.SafeLog(state.GetFrames()[index].ReadNumber(ref state), state.GetFrames()[index + 1].ReadNumber(ref state)));
 		}
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, ArgumentCount() == 1 ? state.SafeLog10(arguments[0].EvaluateAsDoubleValue(ref state)) : state.SafeLog(arguments[0].EvaluateAsDoubleValue(ref state), arguments[1].EvaluateAsDoubleValue(ref state)));
+			sink.SetNumber(ref state, ᜍ() == 1 ? state.SafeLog10(gmk[0].GetDouble(ref state)) : state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			if (ArgumentCount() != 1)
+			if (ᜍ() != 1)
 			{
-				return state.SafeLog(arguments[0].EvaluateAsDoubleValue(ref state), arguments[1].EvaluateAsDoubleValue(ref state));
+				return state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state));
 			}
 
-			return state.SafeLog10(arguments[0].EvaluateAsDoubleValue(ref state));
+			return state.SafeLog10(gmk[0].GetDouble(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(ArgumentCount() == 1 ? state.SafeLog10(arguments[0].EvaluateAsDoubleValue(ref state)) : state.SafeLog(arguments[0].EvaluateAsDoubleValue(ref state), arguments[1].EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(ᜍ() == 1 ? state.SafeLog10(gmk[0].GetDouble(ref state)) : state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state)));
 		}
 	}
 
@@ -349,7 +349,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(state.SafeLog10(argument.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetNumber(state.SafeLog10(Operand.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -359,17 +359,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, state.SafeLog10(argument.EvaluateAsDoubleValue(ref state)));
+			sink.SetNumber(ref state, state.SafeLog10(Operand.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return state.SafeLog10(argument.EvaluateAsDoubleValue(ref state));
+			return state.SafeLog10(Operand.GetDouble(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(state.SafeLog10(argument.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(state.SafeLog10(Operand.GetDouble(ref state)));
 		}
 	}
 
@@ -386,7 +386,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeExponential(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetNumber(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), ᜂ.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -396,17 +396,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, ComputeExponential(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			sink.SetNumber(ref state, ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), ᜂ.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return ComputeExponential(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state));
+			return ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), ᜂ.GetDouble(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(ComputeExponential(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), ᜂ.GetDouble(ref state)));
 		}
 
 		/// <summary>
@@ -454,7 +454,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeLogarithmic(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetNumber(ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -464,17 +464,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, ComputeLogarithmic(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			sink.SetNumber(ref state, ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return ComputeLogarithmic(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state));
+			return ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(ComputeLogarithmic(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
 		/// <summary>
@@ -512,16 +512,16 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			arguments[0].PushOperand(ref state, result);
+			Arguments[0].PushOperand(ref state, result);
 			state.PushFrame();
 			Operand lookupVector = state.GetCurrentFrame();
-			arguments[1].PushOperand(ref state, lookupVector);
+			Arguments[1].PushOperand(ref state, lookupVector);
 			Operand resultVector = null;
 
 			if (ArgumentCount() == 3)
 			{
 				state.PushFrame();
-				arguments[2].PushOperand(ref state, resultVector = state.GetCurrentFrame());
+				Arguments[2].PushOperand(ref state, resultVector = state.GetCurrentFrame());
 			}
 
 			ComputeLookup(ref state, result, lookupVector, resultVector, result);
@@ -538,7 +538,7 @@ internal partial class BondFunctions
 		}
 
 		internal override void Emit(CalculationEngine engine)
-			=> SetFlagsFromChildren(engine, FunctionFlags.Deferred, arguments);
+			=> RegisterChild(engine, FunctionFlags.Deferred, Arguments);
 
 		internal override bool IsFirstArgument(int index)
 			=> index == 0;
@@ -625,7 +625,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			argument.ApplyReferenceResult(ref state, ref result.Text);
+			gmn.EvaluateReference(ref state, ref result.Text);
 			result.Text.ToLower(state.GetBookContext());
 			result.MarkText();
 		}
@@ -650,7 +650,7 @@ internal partial class BondFunctions
 			// been stored in the sink.
 			state.PushFrame();
 			Operand frame = state.GetCurrentFrame();
-			argument.ApplyReferenceResult(ref state, ref frame.Text);
+			gmn.EvaluateReference(ref state, ref frame.Text);
 			frame.Text.ToLower(state.GetBookContext());
 			state.StoreText(ref sink, ref frame.Text);
 			state.PopFrame();
@@ -658,12 +658,12 @@ internal partial class BondFunctions
 
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
 		{
-			argument.ApplyReferenceResult(ref state, ref buffer);
+			gmn.EvaluateReference(ref state, ref buffer);
 			buffer.ToLower(state.GetBookContext());
 		}
 
 		internal override void Emit(CalculationEngine engine)
-			=> SetFlagsFromChild(engine, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, argument);
+			=> RegisterChild(engine, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, gmn);
 	}
 
 	internal sealed class ValueOrZeroFunction : UnaryFunction
@@ -683,7 +683,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			argument.PushOperand(ref state, result);
+			Argument.PushOperand(ref state, result);
 			result.CopyElementTo(ref state, 0, 0, (NumericResult)result);
 
 			if (!result.IsError())
@@ -708,11 +708,11 @@ internal partial class BondFunctions
 
 		internal override void EvaluateArray(ref CalculationEngine.EvalState state, Operand result)
 		{
-			argument.Evaluate(ref state, result);
+			Argument.Evaluate(ref state, result);
 
-			if (NeedsArrayEvaluation(ref state, argument, result, 0))
+			if (ApplyChildFlags(ref state, Argument, result, 0))
 			{
-				ApplyArrayFunction(ref state, result);
+				EmitArray(ref state, result);
 				return;
 			}
 
@@ -748,7 +748,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeBinomial(ref state, first.EvaluateAsNumber(ref state), second.EvaluateAsNumber(ref state), third.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetNumber(ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -758,17 +758,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, ComputeBinomial(ref state, first.EvaluateAsNumber(ref state), second.EvaluateAsNumber(ref state), third.EvaluateAsDoubleValue(ref state)));
+			sink.SetNumber(ref state, ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return ComputeBinomial(ref state, first.EvaluateAsNumber(ref state), second.EvaluateAsNumber(ref state), third.EvaluateAsDoubleValue(ref state));
+			return ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(ComputeBinomial(ref state, first.EvaluateAsNumber(ref state), second.EvaluateAsNumber(ref state), third.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state)));
 		}
 
 		/// <summary>
@@ -843,7 +843,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeCumulative(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state), fourth.EvaluateAsLogical(ref state)));
+			((NumericResult)result).SetNumber(ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state)));
 		}
 
 		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -853,17 +853,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, ComputeCumulative(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state), fourth.EvaluateAsLogical(ref state)));
+			sink.SetNumber(ref state, ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return ComputeCumulative(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state), fourth.EvaluateAsLogical(ref state));
+			return ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(ComputeCumulative(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state), fourth.EvaluateAsLogical(ref state)));
+			state.RangeState.Push(ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state)));
 		}
 
 		/// <summary>
@@ -906,7 +906,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeInverse(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetNumber(ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -916,17 +916,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, ComputeInverse(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			sink.SetNumber(ref state, ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return ComputeInverse(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state));
+			return ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(ComputeInverse(ref state, first.EvaluateAsDoubleValue(ref state), second.EvaluateAsDoubleValue(ref state), third.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state)));
 		}
 
 		/// <summary>
@@ -961,7 +961,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(argument.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -971,17 +971,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(argument.EvaluateAsDoubleValue(ref state)));
+			sink.SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return state.CheckNumber(BondFunctions.StandardNormalCdf(argument.EvaluateAsDoubleValue(ref state)));
+			return state.CheckNumber(BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(BondFunctions.StandardNormalCdf(argument.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
 	}
 
@@ -1001,7 +1001,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(argument.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -1011,17 +1011,17 @@ internal partial class BondFunctions
 
 		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(argument.EvaluateAsDoubleValue(ref state)));
+			sink.SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
 		{
-			return state.CheckNumber(BondFunctions.StandardNormalInverse(argument.EvaluateAsDoubleValue(ref state)));
+			return state.CheckNumber(BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(BondFunctions.StandardNormalInverse(argument.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.Push(BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}
 	}
 

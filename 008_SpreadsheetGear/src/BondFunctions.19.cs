@@ -109,12 +109,12 @@ internal partial class BondFunctions
             /// Every evaluation path below must use the same defaults: fv 0, type 0, guess 0.1 when
             /// the fourth, fifth or sixth argument is absent.
             /// </summary>
-            internal InverseBetaFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression[] arguments) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, 60)
+            internal InverseBetaFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression[] arguments) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, 60)
             {
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumberChecked(ref state, BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].EvaluateAsDoubleValue(ref state), this.Arguments[1].EvaluateAsDoubleValue(ref state), this.Arguments[2].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].EvaluateAsDoubleValue(ref state)));
+                ((BondFunctions.NumericResult)result).SetNumberChecked(ref state, BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].GetDouble(ref state), this.Arguments[1].GetDouble(ref state), this.Arguments[2].GetDouble(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].GetDouble(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].GetDouble(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].GetDouble(ref state)));
             }
             internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
             {
@@ -122,15 +122,15 @@ internal partial class BondFunctions
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
             {
-                sink.SetNumberChecked(ref state, BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].EvaluateAsDoubleValue(ref state), this.Arguments[1].EvaluateAsDoubleValue(ref state), this.Arguments[2].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].EvaluateAsDoubleValue(ref state)));
+                sink.SetNumberChecked(ref state, BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].GetDouble(ref state), this.Arguments[1].GetDouble(ref state), this.Arguments[2].GetDouble(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].GetDouble(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].GetDouble(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].GetDouble(ref state)));
             }
             internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
             {
-                return state.NormalizeResult(BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].EvaluateAsDoubleValue(ref state), this.Arguments[1].EvaluateAsDoubleValue(ref state), this.Arguments[2].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].EvaluateAsDoubleValue(ref state)));
+                return state.NormalizeResult(BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].GetDouble(ref state), this.Arguments[1].GetDouble(ref state), this.Arguments[2].GetDouble(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].GetDouble(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].GetDouble(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].GetDouble(ref state)));
             }
             internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
             {
-                state.RangeState.PushNumber(BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].EvaluateAsDoubleValue(ref state), this.Arguments[1].EvaluateAsDoubleValue(ref state), this.Arguments[2].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].EvaluateAsDoubleValue(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].EvaluateAsDoubleValue(ref state)));
+                state.RangeState.PushNumber(BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].GetDouble(ref state), this.Arguments[1].GetDouble(ref state), this.Arguments[2].GetDouble(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].GetDouble(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].GetDouble(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].GetDouble(ref state)));
             }
             /// <summary>
             /// Solves for the per-period rate r in pv*(1+r)^n + pmt*(1+r*type)*((1+r)^n - 1)/r + fv
@@ -302,17 +302,17 @@ internal partial class BondFunctions
             }
             internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer text)
             {
-                this.First.ApplyReferenceResult(ref state, ref text);
+                this.First.EvaluateReference(ref state, ref text);
                 // The first argument is written into the buffer before start and count are
                 // evaluated, so the order matches the operand order of the other paths.
-                int start = this.Second.EvaluateAsNumber(ref state);
-                int count = this.Third.EvaluateAsNumber(ref state);
+                int start = this.Second.GetIntResult(ref state);
+                int count = this.Third.GetIntResult(ref state);
                 // The replacement text is built in its own frame so that it does not overwrite the
                 // buffer already holding the first argument. The frame is popped only after the
                 // copy has read it.
                 state.PushFrame();
                 BondFunctions.Operand replacement = state.GetCurrentFrame();
-                this.Fourth.ApplyReferenceResult(ref state, ref replacement.Text);
+                this.Fourth.EvaluateReference(ref state, ref replacement.Text);
                 this.CopySubRange(ref state, ref text, start, count, ref replacement.Text);
                 state.PopFrame();
             }
@@ -351,7 +351,7 @@ internal partial class BondFunctions
         }
         internal sealed class PairOperationFunction : BondFunctions.BinaryFunction
         {
-            internal PairOperationFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression left, BondFunctions.Expression right) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, left, right)
+            internal PairOperationFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression left, BondFunctions.Expression right) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, left, right)
             {
             }
             [SpecialName]
@@ -361,9 +361,9 @@ internal partial class BondFunctions
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                this.Left.ApplyReferenceResult(ref state, ref result.Text);
+                this.Left.EvaluateReference(ref state, ref result.Text);
                 result.SetTextKind();
-                state.RepeatText(ref result.Text, this.Right.EvaluateAsDoubleValue(ref state));
+                state.RepeatText(ref result.Text, this.Right.GetDouble(ref state));
             }
             internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand text, BondFunctions.Operand times, BondFunctions.NumericResult result)
             {
@@ -378,15 +378,15 @@ internal partial class BondFunctions
             {
                 state.PushFrame();
                 BondFunctions.Operand frame = state.GetCurrentFrame();
-                this.Left.ApplyReferenceResult(ref state, ref frame.Text);
-                state.RepeatText(ref frame.Text, this.Right.EvaluateAsDoubleValue(ref state));
+                this.Left.EvaluateReference(ref state, ref frame.Text);
+                state.RepeatText(ref frame.Text, this.Right.GetDouble(ref state));
                 state.StoreText(ref sink, ref frame.Text);
                 state.PopFrame();
             }
             internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer text)
             {
-                this.Left.ApplyReferenceResult(ref state, ref text);
-                state.RepeatText(ref text, this.Right.EvaluateAsDoubleValue(ref state));
+                this.Left.EvaluateReference(ref state, ref text);
+                state.RepeatText(ref text, this.Right.GetDouble(ref state));
             }
         }
         internal sealed class RomanNumeralFunction : BondFunctions.ExpressionBase
@@ -422,7 +422,7 @@ internal partial class BondFunctions
             }
             internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer text)
             {
-                int number = this.Arguments[0].EvaluateAtPosition(ref state, 0, 3999);
+                int number = this.Arguments[0].GetIntRange(ref state, 0, 3999);
                 int form = 0;
                 if (this.ArgumentCount() == 2)
                 {
@@ -460,7 +460,7 @@ internal partial class BondFunctions
         }
         internal sealed class BinaryArithmeticFunction : BondFunctions.BinaryFunction
         {
-            internal BinaryArithmeticFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression left, BondFunctions.Expression right) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, left, right)
+            internal BinaryArithmeticFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression left, BondFunctions.Expression right) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, left, right)
             {
             }
             [SpecialName]
@@ -470,7 +470,7 @@ internal partial class BondFunctions
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.Round(this.Left.EvaluateAsDoubleValue(ref state), this.Right.EvaluateAsDoubleValue(ref state)));
+                ((BondFunctions.NumericResult)result).SetNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state)));
             }
             internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand left, BondFunctions.Operand right, BondFunctions.NumericResult result)
             {
@@ -478,15 +478,15 @@ internal partial class BondFunctions
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
             {
-                sink.SetNumber(ref state, state.Round(this.Left.EvaluateAsDoubleValue(ref state), this.Right.EvaluateAsDoubleValue(ref state)));
+                sink.SetNumber(ref state, state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state)));
             }
             internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
             {
-                return state.Round(this.Left.EvaluateAsDoubleValue(ref state), this.Right.EvaluateAsDoubleValue(ref state));
+                return state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state));
             }
             internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
             {
-                state.RangeState.PushNumber(state.Round(this.Left.EvaluateAsDoubleValue(ref state), this.Right.EvaluateAsDoubleValue(ref state)));
+                state.RangeState.PushNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state)));
             }
         }
         internal sealed class RoundFunction : BondFunctions.BinaryFunction
@@ -497,7 +497,7 @@ internal partial class BondFunctions
             /// Code 212 selects Up and code 213 selects Down. Any other code leaves roundingMode at
             /// its zero value.
             /// </summary>
-            internal RoundFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression left, BondFunctions.Expression right, int code) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, left, right)
+            internal RoundFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression left, BondFunctions.Expression right, int code) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, left, right)
             {
                 short value;
                 this.functionCode = value = (short)code;
@@ -520,7 +520,7 @@ internal partial class BondFunctions
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.Round(this.Left.EvaluateAsDoubleValue(ref state), this.Right.EvaluateAsDoubleValue(ref state), this.roundingMode));
+                ((BondFunctions.NumericResult)result).SetNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state), this.roundingMode));
             }
             internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand left, BondFunctions.Operand right, BondFunctions.NumericResult result)
             {
@@ -528,15 +528,15 @@ internal partial class BondFunctions
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
             {
-                sink.SetNumber(ref state, state.Round(this.Left.EvaluateAsDoubleValue(ref state), this.Right.EvaluateAsDoubleValue(ref state), this.roundingMode));
+                sink.SetNumber(ref state, state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state), this.roundingMode));
             }
             internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
             {
-                return state.Round(this.Left.EvaluateAsDoubleValue(ref state), this.Right.EvaluateAsDoubleValue(ref state), this.roundingMode);
+                return state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state), this.roundingMode);
             }
             internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
             {
-                state.RangeState.PushNumber(state.Round(this.Left.EvaluateAsDoubleValue(ref state), this.Right.EvaluateAsDoubleValue(ref state), this.roundingMode));
+                state.RangeState.PushNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state), this.roundingMode));
             }
         }
         internal sealed class CurrentPositionFunction : BondFunctions.ExpressionBase
@@ -545,7 +545,7 @@ internal partial class BondFunctions
             /// With no argument the node is value-only, and with one argument it is optional.
             /// Attach must compute the same flags.
             /// </summary>
-            internal CurrentPositionFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression[] arguments) : base(id, (BondFunctions.FunctionFlags)(16 | (int)((arguments.Length == 0) ? BondFunctions.FunctionFlags.ValueOnly : BondFunctions.FunctionFlags.Optional) | 16384), arguments, 8)
+            internal CurrentPositionFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression[] arguments) : base(id, (BondFunctions.FunctionFlags)(16 | (int)((arguments.Length == 0) ? BondFunctions.FunctionFlags.ᜈ : BondFunctions.FunctionFlags.Dynamic) | 16384), arguments, 8)
             {
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
@@ -561,7 +561,7 @@ internal partial class BondFunctions
                 {
                     if (this.IsBooleanResult())
                     {
-                        BondFunctions.MemAreaExpr area = state.Cursor.IsEmpty() ? null : (state.Cursor.GetCurrent() as BondFunctions.MemAreaExpr);
+                        BondFunctions.MemAreaExpr area = state.Cursor.IsEmpty() ? null : (state.Cursor.Holder() as BondFunctions.MemAreaExpr);
                         Range2 rows;
                         if (area != null)
                         {
@@ -572,7 +572,7 @@ internal partial class BondFunctions
                             rows = new Range2(state.GetBaseIndex(), 0);
                         }
                         int count = rows.RowCount();
-                        AreaSet positions = result.CreateArray(count, 1);
+                        RangeShape positions = result.CreateArray(count, 1);
                         for (int i = 0; i < count; i++)
                         {
                             // Row numbers are 1-based. For example, an area whose FirstRow is 4
@@ -618,12 +618,12 @@ internal partial class BondFunctions
             internal override void Attach(CalculationEngine engine)
             {
                 // These flags must match the ones computed in the constructor.
-                this.EmitFunction(engine, (BondFunctions.FunctionFlags)(16 | (int)((this.Arguments.Length == 0) ? BondFunctions.FunctionFlags.ValueOnly : BondFunctions.FunctionFlags.Optional) | 16384), this.Arguments);
+                this.EmitFunction(engine, (BondFunctions.FunctionFlags)(16 | (int)((this.Arguments.Length == 0) ? BondFunctions.FunctionFlags.ᜈ : BondFunctions.FunctionFlags.Dynamic) | 16384), this.Arguments);
             }
         }
         internal sealed class ValueCountFunction : BondFunctions.UnaryFunction
         {
-            internal ValueCountFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression argument) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, argument)
+            internal ValueCountFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression argument) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, argument)
             {
             }
             [SpecialName]
@@ -706,7 +706,7 @@ internal partial class BondFunctions
         }
         internal sealed class ReciprocalFunction : BondFunctions.UnaryFunction
         {
-            internal ReciprocalFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression argument) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, argument)
+            internal ReciprocalFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression argument) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, argument)
             {
             }
             [SpecialName]
@@ -716,7 +716,7 @@ internal partial class BondFunctions
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.Sign(this.Argument.EvaluateAsDoubleValue(ref state)));
+                ((BondFunctions.NumericResult)result).SetNumber(state.Sign(this.Argument.GetDouble(ref state)));
             }
             internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
             {
@@ -724,20 +724,20 @@ internal partial class BondFunctions
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
             {
-                sink.SetNumber(ref state, state.Sign(this.Argument.EvaluateAsDoubleValue(ref state)));
+                sink.SetNumber(ref state, state.Sign(this.Argument.GetDouble(ref state)));
             }
             internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
             {
-                return state.Sign(this.Argument.EvaluateAsDoubleValue(ref state));
+                return state.Sign(this.Argument.GetDouble(ref state));
             }
             internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
             {
-                state.RangeState.PushNumber(state.Sign(this.Argument.EvaluateAsDoubleValue(ref state)));
+                state.RangeState.PushNumber(state.Sign(this.Argument.GetDouble(ref state)));
             }
         }
         internal sealed class LogicalNegationFunction : BondFunctions.UnaryFunction
         {
-            internal LogicalNegationFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression argument) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, argument)
+            internal LogicalNegationFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression argument) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, argument)
             {
             }
             [SpecialName]
@@ -747,7 +747,7 @@ internal partial class BondFunctions
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.Sine(this.Argument.EvaluateAsDoubleValue(ref state)));
+                ((BondFunctions.NumericResult)result).SetNumber(state.Sine(this.Argument.GetDouble(ref state)));
             }
             internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
             {
@@ -755,20 +755,20 @@ internal partial class BondFunctions
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
             {
-                sink.SetNumber(ref state, state.Sine(this.Argument.EvaluateAsDoubleValue(ref state)));
+                sink.SetNumber(ref state, state.Sine(this.Argument.GetDouble(ref state)));
             }
             internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
             {
-                return state.Sine(this.Argument.EvaluateAsDoubleValue(ref state));
+                return state.Sine(this.Argument.GetDouble(ref state));
             }
             internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
             {
-                state.RangeState.PushNumber(state.Sine(this.Argument.EvaluateAsDoubleValue(ref state)));
+                state.RangeState.PushNumber(state.Sine(this.Argument.GetDouble(ref state)));
             }
         }
         internal sealed class ParityFunction : BondFunctions.UnaryFunction
         {
-            internal ParityFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression argument) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, argument)
+            internal ParityFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression argument) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, argument)
             {
             }
             [SpecialName]
@@ -778,7 +778,7 @@ internal partial class BondFunctions
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.HyperbolicSine(this.Argument.EvaluateAsDoubleValue(ref state)));
+                ((BondFunctions.NumericResult)result).SetNumber(state.HyperbolicSine(this.Argument.GetDouble(ref state)));
             }
             internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
             {
@@ -786,20 +786,20 @@ internal partial class BondFunctions
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
             {
-                sink.SetNumber(ref state, state.HyperbolicSine(this.Argument.EvaluateAsDoubleValue(ref state)));
+                sink.SetNumber(ref state, state.HyperbolicSine(this.Argument.GetDouble(ref state)));
             }
             internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
             {
-                return state.HyperbolicSine(this.Argument.EvaluateAsDoubleValue(ref state));
+                return state.HyperbolicSine(this.Argument.GetDouble(ref state));
             }
             internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
             {
-                state.RangeState.PushNumber(state.HyperbolicSine(this.Argument.EvaluateAsDoubleValue(ref state)));
+                state.RangeState.PushNumber(state.HyperbolicSine(this.Argument.GetDouble(ref state)));
             }
         }
         internal sealed class DifferenceQuotientFunction : BondFunctions.TernaryFunction
         {
-            internal DifferenceQuotientFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression first, BondFunctions.Expression second, BondFunctions.Expression third) : base(id, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, first, second, third)
+            internal DifferenceQuotientFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression first, BondFunctions.Expression second, BondFunctions.Expression third) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, first, second, third)
             {
             }
             [SpecialName]
@@ -809,7 +809,7 @@ internal partial class BondFunctions
             }
             internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.EvaluateAsDoubleValue(ref state), this.Second.EvaluateAsDoubleValue(ref state), this.Third.EvaluateAsDoubleValue(ref state)));
+                ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.GetDouble(ref state), this.Second.GetDouble(ref state), this.Third.GetDouble(ref state)));
             }
             internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
             {
@@ -817,15 +817,15 @@ internal partial class BondFunctions
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
             {
-                sink.SetNumber(ref state, BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.EvaluateAsDoubleValue(ref state), this.Second.EvaluateAsDoubleValue(ref state), this.Third.EvaluateAsDoubleValue(ref state)));
+                sink.SetNumber(ref state, BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.GetDouble(ref state), this.Second.GetDouble(ref state), this.Third.GetDouble(ref state)));
             }
             internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
             {
-                return BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.EvaluateAsDoubleValue(ref state), this.Second.EvaluateAsDoubleValue(ref state), this.Third.EvaluateAsDoubleValue(ref state));
+                return BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.GetDouble(ref state), this.Second.GetDouble(ref state), this.Third.GetDouble(ref state));
             }
             internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
             {
-                state.RangeState.PushNumber(BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.EvaluateAsDoubleValue(ref state), this.Second.EvaluateAsDoubleValue(ref state), this.Third.EvaluateAsDoubleValue(ref state)));
+                state.RangeState.PushNumber(BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.GetDouble(ref state), this.Second.GetDouble(ref state), this.Third.GetDouble(ref state)));
             }
             /// <summary>
             /// Returns (cost - salvage) / life. For example, cost 10000, salvage 1000 and life 9

@@ -55,10 +55,10 @@ internal partial class BondFunctions
 		}
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
-			WritePrefix(parent, ref text);
+			BeginFormat(parent, ref text);
 			text.AppendString(state.GetFormulaContext().ErrorText(ValueError.Ref));
-			WriteCollectionIndexer(ref state, ref text);
-			WriteSuffix(parent, ref text);
+			FormatSuffix(ref state, ref text);
+			EndFormat(parent, ref text);
 		}
 		internal override void WriteBinary(ref CalculationEngine.EvalState state)
 		{
@@ -80,7 +80,7 @@ internal partial class BondFunctions
 		}
 		public override int GetHashCode()
 		{
-			return HashHelper.ScrambleInt((int)GetNodeKind());
+			return HashUtil.Scramble((int)GetNodeKind());
 		}
 		internal ErrorNodeBase(Criteria.CriteriaOperator kind, FunctionFlags flags)
 			: base(kind, flags, 0)
@@ -101,7 +101,7 @@ internal partial class BondFunctions
 		}
 		public override int GetHashCode()
 		{
-			return HashHelper.CombineTwo(base.GetHashCode(), area.GetBaseHashCode());
+			return HashUtil.CombineTwo(base.GetHashCode(), area.GetBaseHashCode());
 		}
 		internal RefErrorSeedExpr(Criteria.CriteriaOperator kind, AreaReference area)
 			: base(kind, FunctionFlags.Unshared | FunctionFlags.ReferenceError | FunctionFlags.Constant)
@@ -174,15 +174,15 @@ internal partial class BondFunctions
 		}
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
-			WritePrefix(parent, ref text);
+			BeginFormat(parent, ref text);
 			// The error text follows only a prefix that was written. The indexer and suffix are
 			// always written.
 			if (area.TryWriteTo(ref state, ref text))
 			{
 				text.AppendString(state.GetFormulaContext().ErrorText(ValueError.Ref));
 			}
-			WriteCollectionIndexer(ref state, ref text);
-			WriteSuffix(parent, ref text);
+			FormatSuffix(ref state, ref text);
+			EndFormat(parent, ref text);
 		}
 		internal override void WriteBinary(ref CalculationEngine.EvalState state)
 		{
@@ -206,7 +206,7 @@ internal partial class BondFunctions
 		}
 		public override int GetHashCode()
 		{
-			return HashHelper.CombineTwo((int)GetNodeKind(), array.GetContentHash());
+			return HashUtil.CombineTwo((int)GetNodeKind(), array.GetContentHash());
 		}
 		internal ArrayConstantNode(Criteria.CriteriaOperator kind, ArrayResult array)
 			: base(kind, FlagsForKind(kind), 0)
@@ -306,7 +306,7 @@ internal partial class BondFunctions
 		}
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
-			WritePrefix(parent, ref text);
+			BeginFormat(parent, ref text);
 			text.Append('{');
 			// Items are written row by row, with column separators inside a row and row separators
 			// between rows. A 2x2 array reads {a,b;c,d} when the separators are "," and ";". Each
@@ -332,8 +332,8 @@ internal partial class BondFunctions
 				text.Append(state.GetFormulaContext().RowSeparator());
 			}
 			text.Append('}');
-			WriteCollectionIndexer(ref state, ref text);
-			WriteSuffix(parent, ref text);
+			FormatSuffix(ref state, ref text);
+			EndFormat(parent, ref text);
 		}
 		internal override void WriteBinary(ref CalculationEngine.EvalState state)
 		{
@@ -376,7 +376,7 @@ internal partial class BondFunctions
 		}
 		public override int GetHashCode()
 		{
-			return HashHelper.CombineTwo(inner.GetHashCode(), 29);
+			return HashUtil.CombineTwo(inner.GetHashCode(), 29);
 		}
 		internal ParenthesesNode(Expression inner)
 			: base(inner.GetNodeKind(), inner)

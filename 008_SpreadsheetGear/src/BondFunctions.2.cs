@@ -12,7 +12,7 @@ internal partial class BondFunctions {
     {
       CalculationEngine engine = context.dcg();
       // When this build flag is off, no function object is created, whatever the arguments are.
-      if (!BuildInfo.gkq)
+      if (!CalcEngine.gkq)
         return null;
       FormatCursor cursor;
       Expression current = expression;
@@ -505,15 +505,15 @@ internal partial class BondFunctions {
     {
       switch (criteriaOperator)
       {
-        case Criteria.CriteriaOperator.Equal:
+        case Criteria.CriteriaOperator.ᜋ:
           return left == right;
         case Criteria.CriteriaOperator.GreaterThan:
           return left > right;
         case Criteria.CriteriaOperator.GreaterThanOrEqual:
           return left >= right;
-        case Criteria.CriteriaOperator.LessThan:
+        case Criteria.CriteriaOperator.SheetRange:
           return left < right;
-        case Criteria.CriteriaOperator.LessThanOrEqual:
+        case Criteria.CriteriaOperator.ExternalRange:
           return left <= right;
         default:
           return left != right;

@@ -112,7 +112,7 @@ internal partial class BondFunctions
     return first < second ? second : first;
   }
 
-  private static Boolean IsHighCategory(OperandKind kind)
+  private static Boolean IsHighCategory(RangeState kind)
   {
     // Kinds numbered 11 and above count as the high category.
     return (int)kind >= 11;
@@ -151,7 +151,7 @@ internal partial class BondFunctions
     /// Code 255 is passed to the base class for every extended function. The real identity is kept
     /// in FuncId.
     /// </summary>
-    internal ExtendedFunction(ATFuncNum id, Int32 minArgs, Int32 maxArgs, Code16 returnClass, Code16 repeatArgClass, Code16[] argClasses)
+    internal ExtendedFunction(ATFuncNum id, Int32 minArgs, Int32 maxArgs, ChannelIndex returnClass, ChannelIndex repeatArgClass, ChannelIndex[] argClasses)
       : base(255, minArgs, maxArgs, returnClass, repeatArgClass, argClasses)
     {
       switch (id)
@@ -321,7 +321,7 @@ internal partial class BondFunctions
         }
       }
 
-      internal void Add(ATFuncNum id, Int32 minArgs, Int32 maxArgs, Code16 returnClass, Code16 repeatArgClass, Code16[] argClasses)
+      internal void Add(ATFuncNum id, Int32 minArgs, Int32 maxArgs, ChannelIndex returnClass, ChannelIndex repeatArgClass, ChannelIndex[] argClasses)
       {
         Add(new ExtendedFunction(id, minArgs, maxArgs, returnClass, repeatArgClass, argClasses));
       }
@@ -330,7 +330,7 @@ internal partial class BondFunctions
       {
         // Uses Code3 for the return class, Code12 for repeated arguments and CalculationEngine.fjn
         // for the argument classes.
-        Add(id, minArgs, maxArgs, Code16.Code3, Code16.Code12, CalculationEngine.fjn);
+        Add(id, minArgs, maxArgs, ChannelIndex.Option3, ChannelIndex.Option12, CalculationEngine.fjn);
       }
 
       internal void Add(ExtendedFunction function)
@@ -351,9 +351,9 @@ internal partial class BondFunctions
     internal readonly short Code;
     internal readonly byte MinArgs;
     internal readonly byte MaxArgs;
-    internal readonly Code16 ReturnClass;
-    internal readonly Code16 RepeatArgClass;
-    internal readonly Code16[] ArgClasses;
+    internal readonly ChannelIndex ReturnClass;
+    internal readonly ChannelIndex RepeatArgClass;
+    internal readonly ChannelIndex[] ArgClasses;
     internal FunctionEntry NextEntry;
     internal CharBuffer DisplayName;
 
@@ -361,7 +361,7 @@ internal partial class BondFunctions
     /// Code is narrowed to short, and the argument counts to byte, so values outside those ranges
     /// wrap.
     /// </summary>
-    internal FunctionEntry(Int32 code, Int32 minArgs, Int32 maxArgs, Code16 returnClass, Code16 repeatArgClass, Code16[] argClasses)
+    internal FunctionEntry(Int32 code, Int32 minArgs, Int32 maxArgs, ChannelIndex returnClass, ChannelIndex repeatArgClass, ChannelIndex[] argClasses)
     {
       this.Code = (short)code;
       this.MinArgs = (Byte)minArgs;
@@ -378,7 +378,7 @@ internal partial class BondFunctions
       get { return this.DisplayName; }
     }
 
-    internal Code16 GetArgClass(Int32 index)
+    internal ChannelIndex GetArgClass(Int32 index)
     {
       // Indexes past the fixed list take the repeat class, so variadic arguments share one class.
       if (index >= this.ArgClasses.Length)
@@ -584,16 +584,16 @@ internal partial class BondFunctions
       operand.ᜑ(ref state);
       switch (operand.esm())
       {
-        case OperandKind.Number2:
+        case RangeState.Number2:
           return operand.els;
-        case OperandKind.Text2:
+        case RangeState.ᜂ:
           ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
-          if (operand.elw() == OperandKind.Number2)
+          if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
-        case OperandKind.Empty2:
+        case RangeState.Empty2:
           return 0.0;
-        case OperandKind.ᜄ:
+        case RangeState.ᜄ:
           ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
           return 0.0;
       }
@@ -609,19 +609,19 @@ internal partial class BondFunctions
       operand.ᜑ(ref state);
       switch (operand.esm())
       {
-        case OperandKind.Number2:
+        case RangeState.Number2:
           return operand.els;
-        case OperandKind.Text2:
+        case RangeState.ᜂ:
           ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
-          if (operand.elw() == OperandKind.Number2)
+          if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
-        case OperandKind.Empty2:
+        case RangeState.Empty2:
           return 0.0;
-        case OperandKind.ᜄ:
+        case RangeState.ᜄ:
           ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
           return 0.0;
-        case OperandKind.ᜃ:
+        case RangeState.BooleanArray:
           ((NumericResult) operand).ᜁ(operand.ᜯ() ? 1.0 : 0.0);
           return operand.ᜰ();
       }
@@ -634,17 +634,17 @@ internal partial class BondFunctions
       operand.ᜑ(ref state);
       switch (operand.esm())
       {
-        case OperandKind.Number2:
+        case RangeState.Number2:
           return operand.els;
-        case OperandKind.Text2:
+        case RangeState.ᜂ:
           ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
-          if (operand.elw() == OperandKind.Number2)
+          if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
-        case OperandKind.Empty2:
+        case RangeState.Empty2:
           // Empty takes the caller's default instead of 0.
           return defaultValue;
-        case OperandKind.ᜄ:
+        case RangeState.ᜄ:
           ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
           return 0.0;
       }
@@ -657,19 +657,19 @@ internal partial class BondFunctions
       operand.ᜑ(ref state);
       switch (operand.esm())
       {
-        case OperandKind.Number2:
+        case RangeState.Number2:
           return operand.els;
-        case OperandKind.Text2:
+        case RangeState.ᜂ:
           ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
-          if (operand.elw() == OperandKind.Number2)
+          if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
-        case OperandKind.Empty2:
+        case RangeState.Empty2:
           return defaultValue;
-        case OperandKind.ᜄ:
+        case RangeState.ᜄ:
           ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
           return 0.0;
-        case OperandKind.ᜃ:
+        case RangeState.BooleanArray:
           ((NumericResult) operand).ᜁ(operand.ᜯ() ? 1.0 : 0.0);
           return operand.ᜰ();
       }
@@ -685,13 +685,13 @@ internal partial class BondFunctions
       operand.ᜑ(ref state);
       switch (operand.esm())
       {
-        case OperandKind.ᜃ:
+        case RangeState.BooleanArray:
           return operand.ᜯ();
-        case OperandKind.Number2:
+        case RangeState.Number2:
           return operand.els != 0.0;
-        case OperandKind.Empty2:
+        case RangeState.Empty2:
           return false;
-        case OperandKind.ᜄ:
+        case RangeState.ᜄ:
           ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
           return false;
         default:
@@ -709,16 +709,16 @@ internal partial class BondFunctions
       operand.ᜑ(ref state);
       switch (operand.esm())
       {
-        case OperandKind.Empty2:
-        case OperandKind.Number2:
+        case RangeState.Empty2:
+        case RangeState.Number2:
           state.ᜀ(SpreadsheetGear.ValueError.NA);
           break;
         default:
           state.ᜀ(SpreadsheetGear.ValueError.Value);
           break;
-        case OperandKind.Text2:
+        case RangeState.ᜂ:
           return true;
-        case OperandKind.ᜄ:
+        case RangeState.ᜄ:
           state.ᜀ(operand.emh());
           break;
       }
@@ -733,11 +733,11 @@ internal partial class BondFunctions
       operand.ᜑ(ref state);
       switch (operand.esm())
       {
-        case OperandKind.Number2:
+        case RangeState.Number2:
           return operand.els;
-        case OperandKind.Text2:
+        case RangeState.ᜂ:
           ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
-          if (operand.elw() == OperandKind.Number2)
+          if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
         default:

@@ -7,7 +7,7 @@ internal partial class BondFunctions
 	{
 		public override int GetHashCode()
 		{
-			return HashHelper.Combine(base.GetHashCode(), this.Reference.GetBaseHashCode());
+			return HashUtil.Combine(base.GetHashCode(), this.Reference.GetBaseHashCode());
 		}
 
 		internal ReferenceNode(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.FunctionFlags flags, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(op, flags, arguments, 255)
@@ -132,7 +132,7 @@ internal partial class BondFunctions
 		public override int GetHashCode()
 		{
 			// 1 and 3 are distinct salts so the flag changes the hash.
-			return HashHelper.Combine(base.GetHashCode(), this.FlagValue() ? 1 : 3);
+			return HashUtil.Combine(base.GetHashCode(), this.FlagValue() ? 1 : 3);
 		}
 
 		internal FunctionBase(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.FunctionFlags flags, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, flags, arguments, reference)
@@ -143,7 +143,7 @@ internal partial class BondFunctions
 
 	internal class ArgumentCountError : BondFunctions.ArgumentEvaluator
 	{
-		internal ArgumentCountError(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, BondFunctions.ExtendedFunction referenceSource) : base(engine, op, BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference)
+		internal ArgumentCountError(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, BondFunctions.ExtendedFunction referenceSource) : base(engine, op, BondFunctions.FunctionFlags.Financial, arguments, reference)
 		{
 			this.referenceSource = referenceSource;
 		}
@@ -165,7 +165,7 @@ internal partial class BondFunctions
 
 	internal class QuotientFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal QuotientFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference)
+		internal QuotientFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.Financial, arguments, reference)
 		{
 		}
 
@@ -233,7 +233,7 @@ internal partial class BondFunctions
 
 	internal class RandBetweenFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal RandBetweenFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.Volatile | BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.NoCache | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference)
+		internal RandBetweenFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.Volatile | BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.NoCache | BondFunctions.FunctionFlags.Financial, arguments, reference)
 		{
 		}
 
@@ -312,7 +312,7 @@ internal partial class BondFunctions
 
 	internal class SqrtPiFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal SqrtPiFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference)
+		internal SqrtPiFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.Financial, arguments, reference)
 		{
 		}
 
@@ -377,7 +377,7 @@ internal partial class BondFunctions
 
 	internal class FactDoubleFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal FactDoubleFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference)
+		internal FactDoubleFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.Financial, arguments, reference)
 		{
 		}
 
@@ -447,7 +447,7 @@ internal partial class BondFunctions
 
 	internal class MRoundFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal MRoundFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference)
+		internal MRoundFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.Financial, arguments, reference)
 		{
 		}
 
@@ -525,7 +525,7 @@ internal partial class BondFunctions
 
 	internal class IsEvenFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal IsEvenFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsBool | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference)
+		internal IsEvenFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsBool | BondFunctions.FunctionFlags.Financial, arguments, reference)
 		{
 		}
 
@@ -589,7 +589,7 @@ internal partial class BondFunctions
 
 	internal class IsOddFunction : BondFunctions.ArgumentEvaluator
 	{
-		internal IsOddFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsBool | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference)
+		internal IsOddFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(engine, op, BondFunctions.FunctionFlags.ReturnsBool | BondFunctions.FunctionFlags.Financial, arguments, reference)
 		{
 		}
 
@@ -650,7 +650,7 @@ internal partial class BondFunctions
 
 	internal class AddMonthsFunction : BondFunctions.FunctionBase
 	{
-		internal AddMonthsFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference, flagValue)
+		internal AddMonthsFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.Financial, arguments, reference, flagValue)
 		{
 		}
 
@@ -773,7 +773,7 @@ internal partial class BondFunctions
 
 	internal class EndOfMonthFunction : BondFunctions.FunctionBase
 	{
-		internal EndOfMonthFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference, flagValue)
+		internal EndOfMonthFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.Financial, arguments, reference, flagValue)
 		{
 		}
 
@@ -857,7 +857,7 @@ internal partial class BondFunctions
 
 	internal class WeekNumFunction : BondFunctions.FunctionBase
 	{
-		internal WeekNumFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference, flagValue)
+		internal WeekNumFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.Financial, arguments, reference, flagValue)
 		{
 		}
 
@@ -1033,7 +1033,7 @@ internal partial class BondFunctions
 
 	internal partial class YearFracFunction : BondFunctions.FunctionBase
 	{
-		internal YearFracFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.AnalysisToolPak, arguments, reference, flagValue)
+		internal YearFracFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, BondFunctions.FunctionFlags.ReturnsNumber | BondFunctions.FunctionFlags.Financial, arguments, reference, flagValue)
 		{
 		}
 

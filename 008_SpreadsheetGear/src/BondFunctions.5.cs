@@ -19,13 +19,13 @@ internal partial class BondFunctions {
                         case 0:
                             {
                                 /* 30/360 */
-                                state.dateValue.AssignDays((double)startDate, use1904);
+                                state.dateValue.SetSerial((double)startDate, use1904);
                                 int startMonth = state.dateValue.Month();
-                                int startDay = state.dateValue.DayOfMonth();
+                                int startDay = state.dateValue.Day();
                                 int startYear = state.dateValue.Year();
-                                state.dateValue.AssignDays((double)endDate, use1904);
+                                state.dateValue.SetSerial((double)endDate, use1904);
                                 int endMonth = state.dateValue.Month();
-                                int endDay = state.dateValue.DayOfMonth();
+                                int endDay = state.dateValue.Day();
                                 int endYear = state.dateValue.Year();
                                 // On 30/360, a start on the last day of February is treated as day
                                 // 30. If the end is the 31st, or is also the last day of February,
@@ -125,7 +125,7 @@ internal partial class BondFunctions {
                             break;
                         case 4:
                             /* European 30/360 */
-                            result = DayCounter.Days360(ref state, (double)startDate, (double)endDate, true, use1904) / 360.0;
+                            result = Days360Function.Days360(ref state, (double)startDate, (double)endDate, true, use1904) / 360.0;
                             break;
                     }
                     return state.CheckNumber(result);
@@ -272,7 +272,7 @@ internal partial class BondFunctions {
                 // Coupon periods are walked forward from the one containing settlement. Each pass
                 // adds the fraction of that period that counts and then steps both cursors to the
                 // next coupon date.
-                int numOfDaysPrevThanMaturity = (int)CouponPcdFunction.ComputePreviousCouponDate(ref state, settlement, maturity, frequency, basis, u1904);
+                int numOfDaysPrevThanMaturity = (int)DateCalculator.ComputePreviousCouponDate(ref state, settlement, maturity, frequency, basis, u1904);
                 while (numOfDaysPrevThanMaturity < issue) {
                     double bottom = 0;
                     double numOfDaysInCurrentCoupon = CouponDaysFunction.ComputeCouponDays(ref state, numOfDaysPrevThanMaturity, maturity, frequency, basis, u1904);
@@ -592,7 +592,7 @@ internal partial class BondFunctions {
                 if (!DateValue.IsInDateRange((double)settlementSerial, use1904) || !DateValue.IsInDateRange((double)maturitySerial, use1904) || settlementSerial >= maturitySerial || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4) {
                     state.SetError(SpreadsheetGear.ValueError.Num);
                 } else {
-                    int settlement = (int)CouponPcdFunction.ComputePreviousCouponDate(ref state, settlementSerial, maturitySerial, frequency, basis, use1904);
+                    int settlement = (int)DateCalculator.ComputePreviousCouponDate(ref state, settlementSerial, maturitySerial, frequency, basis, use1904);
                     int result = 0;
                     // On the 30/360 bases, the days run from the previous coupon to settlement on
                     // the 30-day calendar. European rules are chosen when the basis is 4.
@@ -600,7 +600,7 @@ internal partial class BondFunctions {
                         //30/360
                         DateValue serialDate1 = new DateValue();
                         serialDate1.AssignDays((double)settlementSerial, use1904);
-                        result = (int)DayCounter.Days360(ref state, (double)settlement, (double)settlementSerial, basis == 4, use1904);
+                        result = (int)Days360Function.Days360(ref state, (double)settlement, (double)settlementSerial, basis == 4, use1904);
                         DateValue serialDate2 = new DateValue();
                         serialDate2.AssignDays((double)maturitySerial, use1904);
                         // With annual coupons on basis 0, a maturity at the end of February and a

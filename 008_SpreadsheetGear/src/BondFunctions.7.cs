@@ -14,12 +14,12 @@ internal partial class BondFunctions
 				if (!state.fra())
 				{
 					sink.ᜀ(ref state, ComputeDiscountedDifference(ref state,
-						ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadInt(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ReadNumber(ref state, epd[4]),
-						ᜍ() == 6 ? ReadInt(ref state, epd[5]) : 0));
+						ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadInt(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ReadNumber(ref state, arguments[4]),
+						ArgumentCount() == 6 ? ReadInt(ref state, arguments[5]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -33,12 +33,12 @@ internal partial class BondFunctions
 			// Here a wrong argument count returns 0. The error is assumed to have been recorded by
 			// CheckCountRange, not reported through the return value.
 			if (CheckCountRange(ref state, 5, 6))
-				return ComputeDiscountedDifference(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadInt(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ReadNumber(ref state, epd[4]),
-						ᜍ() == 6 ? ReadInt(ref state, epd[5]) : 0);
+				return ComputeDiscountedDifference(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadInt(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ReadNumber(ref state, arguments[4]),
+						ArgumentCount() == 6 ? ReadInt(ref state, arguments[5]) : 0);
 			else
 				return 0.0;
 		}
@@ -89,7 +89,7 @@ internal partial class BondFunctions
 						ReadIntValue(ref state, state.ᜨ()[index + 2]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 3]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 4]),
-						ᜍ() == 6 ? ReadIntValue(ref state, state.ᜨ()[index + 5]) : 0));
+						ArgumentCount() == 6 ? ReadIntValue(ref state, state.ᜨ()[index + 5]) : 0));
 			}
 		}
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -98,12 +98,12 @@ internal partial class BondFunctions
 			{
 				if (!state.fra())
 				{
-					sink.ᜀ(ref state, ComputeRelativeReturn(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadInt(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ReadNumber(ref state, epd[4]),
-						ᜍ() == 6 ? ReadInt(ref state, epd[5]) : 0));
+					sink.ᜀ(ref state, ComputeRelativeReturn(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadInt(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ReadNumber(ref state, arguments[4]),
+						ArgumentCount() == 6 ? ReadInt(ref state, arguments[5]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -114,12 +114,12 @@ internal partial class BondFunctions
 		internal override double Evaluate(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 5, 6))
-				return ComputeRelativeReturn(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadInt(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ReadNumber(ref state, epd[4]),
-						ᜍ() == 6 ? ReadInt(ref state, epd[5]) : 0);
+				return ComputeRelativeReturn(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadInt(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ReadNumber(ref state, arguments[4]),
+						ArgumentCount() == 6 ? ReadInt(ref state, arguments[5]) : 0);
 			else
 				return 0.0;
 		}
@@ -166,7 +166,7 @@ internal partial class BondFunctions
 						ReadIntValue(ref state, state.ᜨ()[index + 1]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 2]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 3]),
-						ᜍ() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
+						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -175,11 +175,11 @@ internal partial class BondFunctions
 			{
 				if (!state.fra())
 				{
-					sink.ᜀ(ref state, ComputeRemainder(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0));
+					sink.ᜀ(ref state, ComputeRemainder(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -190,11 +190,11 @@ internal partial class BondFunctions
 		internal override double Evaluate(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
-				return ComputeRemainder(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0);
+				return ComputeRemainder(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0);
 			else
 				return 0.0;
 		}
@@ -235,7 +235,7 @@ internal partial class BondFunctions
 						ReadIntValue(ref state, state.ᜨ()[index + 1]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 2]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 3]),
-						ᜍ() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
+						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -244,11 +244,11 @@ internal partial class BondFunctions
 			{
 				if (!state.fra())
 				{
-					sink.ᜀ(ref state, ComputeGrowthRatio(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0));
+					sink.ᜀ(ref state, ComputeGrowthRatio(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -259,11 +259,11 @@ internal partial class BondFunctions
 		internal override double Evaluate(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
-				return ComputeGrowthRatio(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0);
+				return ComputeGrowthRatio(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0);
 			else
 				return 0.0;
 		}
@@ -304,7 +304,7 @@ internal partial class BondFunctions
 						ReadIntValue(ref state, state.ᜨ()[index + 1]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 2]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 3]),
-						ᜍ() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
+						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -313,11 +313,11 @@ internal partial class BondFunctions
 			{
 				if (!state.fra())
 				{
-					sink.ᜀ(ref state, ComputeRateOfChange(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0));
+					sink.ᜀ(ref state, ComputeRateOfChange(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -328,11 +328,11 @@ internal partial class BondFunctions
 		internal override double Evaluate(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
-				return ComputeRateOfChange(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0);
+				return ComputeRateOfChange(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0);
 			else
 				return 0.0;
 		}
@@ -373,7 +373,7 @@ internal partial class BondFunctions
 						ReadIntValue(ref state, state.ᜨ()[index + 1]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 2]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 3]),
-						ᜍ() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
+						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -382,11 +382,11 @@ internal partial class BondFunctions
 			{
 				if (!state.fra())
 				{
-					sink.ᜀ(ref state, ComputeDecayRatio(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0));
+					sink.ᜀ(ref state, ComputeDecayRatio(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -397,11 +397,11 @@ internal partial class BondFunctions
 		internal override double Evaluate(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
-				return ComputeDecayRatio(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0);
+				return ComputeDecayRatio(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0);
 			else
 				return 0.0;
 		}
@@ -443,7 +443,7 @@ internal partial class BondFunctions
 						ReadIntValue(ref state, state.ᜨ()[index + 1]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 2]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 3]),
-						ᜍ() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
+						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -452,11 +452,11 @@ internal partial class BondFunctions
 			{
 				if (! state.fra())
 				{
-					sink.ᜀ(ref state, ComputeDiscountFactor(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0));
+					sink.ᜀ(ref state, ComputeDiscountFactor(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -467,11 +467,11 @@ internal partial class BondFunctions
 		internal override double Evaluate(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
-				return ComputeDiscountFactor(ref state, ReadInt(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadNumber(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ᜍ() == 5 ? ReadInt(ref state, epd[4]) : 0);
+				return ComputeDiscountFactor(ref state, ReadInt(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadNumber(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ArgumentCount() == 5 ? ReadInt(ref state, arguments[4]) : 0);
 			else
 				return 0.0;
 		}
@@ -630,7 +630,7 @@ internal partial class BondFunctions
 						ReadNumberValue(ref state, state.ᜨ()[index + 2]),
 						ReadNumberValue(ref state, state.ᜨ()[index + 3]),
 						ReadIntValue(ref state, state.ᜨ()[index + 4]),
-						ᜍ() == 6 ? ReadIntValue(ref state, state.ᜨ()[index + 5]) : 0));
+						ArgumentCount() == 6 ? ReadIntValue(ref state, state.ᜨ()[index + 5]) : 0));
 			}
 		}
 		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -644,7 +644,7 @@ internal partial class BondFunctions
 						ReadNumber(ref state, epd[2]),
 						ReadNumber(ref state, epd[3]),
 						ReadInt(ref state, epd[4]),
-						ᜍ() == 6 ? ReadInt(ref state, epd[5]) : 0));
+						ArgumentCount() == 6 ? ReadInt(ref state, epd[5]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -660,7 +660,7 @@ internal partial class BondFunctions
 						ReadNumber(ref state, epd[2]),
 						ReadNumber(ref state, epd[3]),
 						ReadInt(ref state, epd[4]),
-						ᜍ() == 6 ? ReadInt(ref state, epd[5]) : 0);
+						ArgumentCount() == 6 ? ReadInt(ref state, epd[5]) : 0);
 			else
 				return 0.0;
 		}
@@ -714,13 +714,13 @@ internal partial class BondFunctions
 			{
 				if (!state.fra())
 				{
-					sink.ᜀ(ref state, ᜀ(ref state, ReadNumber(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadInt(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ReadInt(ref state, epd[4]),
-						ReadNumber(ref state, epd[5]),
-						ᜍ() == 7 ? ReadInt(ref state, epd[6]) : 0));
+					sink.ᜀ(ref state, ᜀ(ref state, ReadNumber(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadInt(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ReadInt(ref state, arguments[4]),
+						ReadNumber(ref state, arguments[5]),
+						ᜍ() == 7 ? ReadInt(ref state, arguments[6]) : 0));
 				}
 				else
 					state.ᜃ(ref sink);
@@ -731,13 +731,13 @@ internal partial class BondFunctions
 		internal override double Evaluate(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 6, 7))
-				return ᜀ(ref state, ReadNumber(ref state, epd[0]),
-						ReadInt(ref state, epd[1]),
-						ReadInt(ref state, epd[2]),
-						ReadNumber(ref state, epd[3]),
-						ReadInt(ref state, epd[4]),
-						ReadNumber(ref state, epd[5]),
-						ᜍ() == 7 ? ReadInt(ref state, epd[6]) : 0);
+				return ᜀ(ref state, ReadNumber(ref state, arguments[0]),
+						ReadInt(ref state, arguments[1]),
+						ReadInt(ref state, arguments[2]),
+						ReadNumber(ref state, arguments[3]),
+						ReadInt(ref state, arguments[4]),
+						ReadNumber(ref state, arguments[5]),
+						ᜍ() == 7 ? ReadInt(ref state, arguments[6]) : 0);
 			else
 				return 0.0;
 		}

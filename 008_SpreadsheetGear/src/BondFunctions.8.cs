@@ -33,7 +33,7 @@ internal partial class BondFunctions {
 			}
 			
 			private sealed class DefinedNameCheck {
-				public global::IPointConverter reader;
+				public global::IAnchorValue reader;
 				public bool found;
 				public BondFunctions.NameReference.DefinedNameCollection owner;
 				
@@ -44,7 +44,7 @@ internal partial class BondFunctions {
 						name = name.Read(reader);
 						// The name is registered before its expression is checked, so it is kept
 						// even when reading stops here.
-						reader.GetContext().Workbook.Names.Register(name);
+						reader.GetContext().ajb.Names.Register(name);
 						BondFunctions.Expression expression = name.GetExpression();
 						// An unresolved reference sets found and ends this element.
 						if (expression != null && expression.HasUnresolvedReference()) {
@@ -59,7 +59,7 @@ internal partial class BondFunctions {
 		}
 		
 		private sealed class DefinedNameAttributeReader {
-			public global::IPointConverter reader;
+			public global::IAnchorValue reader;
 			public BondFunctions.NameReference owner;
 			
 			internal void ReadAttribute() {
@@ -322,7 +322,7 @@ internal partial class BondFunctions {
 		}
 		
 		public override int GetHashCode() {
-			return HashHelper.CombineThree(this.GetBaseHashCode(), (int)this.GetNodeKind(), (int)this.error);
+			return HashUtil.CombineThree(this.GetBaseHashCode(), (int)this.GetNodeKind(), (int)this.error);
 		}
 		
 		internal ErrorToken(SpreadsheetGear.ValueError error): base(BondFunctions.Criteria.CriteriaOperator.Error, BondFunctions.FunctionFlags.ConstantValue, 0) {
@@ -445,7 +445,7 @@ internal partial class BondFunctions {
 	}
 	
 	internal class AggregateOperator: BondFunctions.ArgumentEvaluator {
-		internal AggregateOperator(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner) {
+		internal AggregateOperator(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner) {
 		}
 		
 		internal void AggregateArguments(ref CalculationEngine.EvalState state, BondFunctions.Operand result, BondFunctions.AggregateOperator.AggregateKind kind, bool lazy) {
@@ -815,7 +815,7 @@ internal partial class BondFunctions {
 	}
 	
 	internal sealed partial class AverageIfFunction: BondFunctions.ArgumentEvaluator {
-		internal AverageIfFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner) {
+		internal AverageIfFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner) {
 		}
 		
 		internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {

@@ -102,7 +102,7 @@ internal partial class BondFunctions
     internal class BetaDistFunction : BondFunctions.ArgumentEvaluator
     {
         internal BetaDistFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 
@@ -282,7 +282,7 @@ internal partial class BondFunctions
     internal class BinomDistFunction : BondFunctions.ArgumentEvaluator
     {
         internal BinomDistFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 
@@ -392,7 +392,7 @@ internal partial class BondFunctions
     internal class BinomInvFunction : BondFunctions.ArgumentEvaluator
     {
         internal BinomInvFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 
@@ -505,7 +505,7 @@ internal partial class BondFunctions
     internal class ChiSqDistFunction : BondFunctions.ArgumentEvaluator
     {
         internal ChiSqDistFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 
@@ -646,7 +646,7 @@ internal partial class BondFunctions
     internal class ChiSqDistRtFunction : BondFunctions.ArgumentEvaluator
     {
         internal ChiSqDistRtFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 
@@ -760,7 +760,7 @@ internal partial class BondFunctions
     internal class ChiSqInvFunction : BondFunctions.ArgumentEvaluator
     {
         internal ChiSqInvFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 
@@ -874,7 +874,7 @@ internal partial class BondFunctions
     internal class ChiSqInvRtFunction : BondFunctions.ArgumentEvaluator
     {
         internal ChiSqInvRtFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 
@@ -985,7 +985,7 @@ internal partial class BondFunctions
     internal partial class ChiSqTestFunction : BondFunctions.ArgumentEvaluator
     {
         internal ChiSqTestFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 
@@ -1002,7 +1002,7 @@ internal partial class BondFunctions
     internal class BetaInvFunction : BondFunctions.ArgumentEvaluator
     {
         internal BetaInvFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionOperator, BondFunctions.Expression[] arguments, BondFunctions.Expression owner)
-            : base(engine, functionOperator, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, owner)
+            : base(engine, functionOperator, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner)
         {
         }
 

@@ -8,12 +8,12 @@ internal partial class BondFunctions {
 		/// it.
 		/// </summary>
 		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
-			arguments[0].PushOperand(ref state, result);
+			Arguments[0].PushOperand(ref state, result);
 			state.PushFrame();
 			Operand lookupArray = state.GetCurrentFrame();
 			// With only two arguments, the match type defaults to 1.
-			arguments[1].PushOperand(ref state, lookupArray);
-			((NumericResult)result).SetNumber(ComputeRank(ref state, result, lookupArray, ArgumentCount() == 3 ? arguments[2].EvaluateAsDoubleValue(ref state) : 1d));
+			Arguments[1].PushOperand(ref state, lookupArray);
+			((NumericResult)result).SetNumber(ComputeRank(ref state, result, lookupArray, ArgumentCount() == 3 ? Arguments[2].GetDouble(ref state) : 1d));
 			state.PopFrame();
 		}
 
@@ -26,11 +26,11 @@ internal partial class BondFunctions {
 		}
 
 		internal override Expression.ExpressionResult EvaluateArguments(ref CalculationEngine.EvalState state, int index, OperandRank rank) {
-			return EvaluateArgumentRange(ref state, index, rank, 1, MaxOf(OperandRank.Value, rank));
+			return CollectReferences(ref state, index, rank, 1, MaxOf(CombineContext.Value, rank));
 		}
 
 		internal override void Attach(CalculationEngine engine) {
-			RegisterArguments(engine, FunctionFlags.ArrayOperand, arguments);
+			RegisterChildren(engine, FunctionFlags.ArrayOperand, Arguments);
 		}
 
 		internal override bool AcceptsArgumentCount(int index) {
@@ -157,15 +157,15 @@ internal partial class BondFunctions {
 		/// </summary>
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
 			Expression owner = state.FormulaResult.Owner;
-			EvaluationSettings.ErrorMode mode = state.FormulaResult.Mode;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
 			double maximum = state.FormulaResult.Value1;
 			int count = state.FormulaResult.Count;
-			if (TryEvaluateArguments(ref state, true)) {
+			if (BeginIteration(ref state, true)) {
 				state.FormulaResult.Value1 = 0d;
 				state.FormulaResult.Count = 0;
-				state.FormulaResult.Mode = functionId == 362 ? EvaluationSettings.ErrorMode.IncludeText : EvaluationSettings.ErrorMode.Normal;
+				state.FormulaResult.Mode = FunctionNumber == 362 ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 				state.FormulaResult.Owner = this;
-				RunIterations(ref state, 1);
+				IterateChildren(ref state, 1);
 				((NumericResult)state.GetCurrentFrame()).SetNumber(state.FormulaResult.Value1);
 				state.FormulaResult.Value1 = maximum;
 				state.FormulaResult.Count = count;
@@ -182,23 +182,23 @@ internal partial class BondFunctions {
 		/// </summary>
 		private void ComputeMaximum(ref CalculationEngine.EvalState state, bool ignoreBlanks) {
 			Expression owner = state.FormulaResult.Owner;
-			EvaluationSettings.ErrorMode mode = state.FormulaResult.Mode;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
 			double maximum = state.FormulaResult.Value1;
 			int count = state.FormulaResult.Count;
 			state.FormulaResult.Value1 = 0d;
 			state.FormulaResult.Count = 0;
 			// Function id 362 uses the text-including error mode; every other id uses the normal
 			// mode.
-			state.FormulaResult.Mode = functionId == 362 ? EvaluationSettings.ErrorMode.IncludeText : EvaluationSettings.ErrorMode.Normal;
+			state.FormulaResult.Mode = FunctionNumber == 362 ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 			state.FormulaResult.Owner = this;
 			// Only the Evaluate path goes through RunPasses. The other entry points evaluate and
 			// store each argument in order.
 			if (!ignoreBlanks) {
 				for (int i = 0; i < ArgumentCount(); i++) {
-					arguments[i].EvaluateAndStore(ref state);
+					Arguments[i].EvaluateAndStore(ref state);
 				}
 			} else {
-				RunPasses(ref state, true, 1, false);
+				EvaluateChildren(ref state, true, 1, false);
 			}
 			// The result leaves through Accumulator because Value1 is restored to the caller's
 			// value next.
@@ -265,12 +265,12 @@ internal partial class BondFunctions {
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
 			state.FormulaResult.BeginValues();
 			Expression owner = state.FormulaResult.Owner;
-			EvaluationSettings.ErrorMode mode = state.FormulaResult.Mode;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
 			int start = state.FormulaResult.ValueCount();
-			if (TryEvaluateArguments(ref state, true)) {
-				state.FormulaResult.Mode = EvaluationSettings.ErrorMode.Normal;
+			if (BeginIteration(ref state, true)) {
+				state.FormulaResult.Mode = FrameStack.FrameKind.Default;
 				state.FormulaResult.Owner = this;
-				RunIterations(ref state, 1);
+				IterateChildren(ref state, 1);
 				((NumericResult)state.GetCurrentFrame()).SetNumber(ComputeMedian(ref state, start));
 				state.FormulaResult.SetValueCount(start);
 				state.FormulaResult.Mode = mode;
@@ -287,15 +287,15 @@ internal partial class BondFunctions {
 		private void EvaluateMedian(ref CalculationEngine.EvalState state, bool ignoreBlanks) {
 			state.FormulaResult.BeginValues();
 			Expression owner = state.FormulaResult.Owner;
-			EvaluationSettings.ErrorMode mode = state.FormulaResult.Mode;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
 			int start = state.FormulaResult.ValueCount();
-			state.FormulaResult.Mode = EvaluationSettings.ErrorMode.Normal;
+			state.FormulaResult.Mode = FrameStack.FrameKind.Default;
 			state.FormulaResult.Owner = this;
 			if (ignoreBlanks) {
-				RunPasses(ref state, true, 1, false);
+				EvaluateChildren(ref state, true, 1, false);
 			} else {
 				for (int i = 0; i < ArgumentCount(); i++) {
-					arguments[i].EvaluateAndStore(ref state);
+					Arguments[i].EvaluateAndStore(ref state);
 				}
 			}
 			state.Accumulator = ComputeMedian(ref state, start);
@@ -350,9 +350,9 @@ internal partial class BondFunctions {
 		/// The first argument is written straight into result's text buffer and then cut in place.
 		/// </summary>
 		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
-			first.ApplyReferenceResult(ref state, ref result.Text);
+			First.EvaluateReference(ref state, ref result.Text);
 			result.MarkAsText();
-			ApplyMid(ref state, ref result.Text, second.EvaluateAsNumber(ref state), third.EvaluateAsNumber(ref state));
+			ApplyMid(ref state, ref result.Text, Second.GetIntResult(ref state), Third.GetIntResult(ref state));
 		}
 
 		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, NumericResult result) {
@@ -381,8 +381,8 @@ internal partial class BondFunctions {
 		}
 
 		internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer text) {
-			first.ApplyReferenceResult(ref state, ref text);
-			ApplyMid(ref state, ref text, second.EvaluateAsNumber(ref state), third.EvaluateAsNumber(ref state));
+			First.EvaluateReference(ref state, ref text);
+			ApplyMid(ref state, ref text, Second.GetIntResult(ref state), Third.GetIntResult(ref state));
 		}
 
 		/// <summary>
@@ -496,15 +496,15 @@ internal partial class BondFunctions {
 
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
 			Expression owner = state.FormulaResult.Owner;
-			EvaluationSettings.ErrorMode mode = state.FormulaResult.Mode;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
 			double minimum = state.FormulaResult.Value1;
 			int count = state.FormulaResult.Count;
-			if (TryEvaluateArguments(ref state, true)) {
+			if (PrepareArguments(ref state, true)) {
 				state.FormulaResult.Value1 = 0d;
 				state.FormulaResult.Count = 0;
-				state.FormulaResult.Mode = functionId == 363 ? EvaluationSettings.ErrorMode.IncludeText : EvaluationSettings.ErrorMode.Normal;
+				state.FormulaResult.Mode = functionId == 363 ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 				state.FormulaResult.Owner = this;
-				RunIterations(ref state, 1);
+				VisitArguments(ref state, 1);
 				((NumericResult)state.GetCurrentFrame()).SetNumber(state.FormulaResult.Value1);
 				state.FormulaResult.Value1 = minimum;
 				state.FormulaResult.Count = count;
@@ -519,19 +519,19 @@ internal partial class BondFunctions {
 		/// </summary>
 		private void ComputeMinimum(ref CalculationEngine.EvalState state, bool ignoreBlanks) {
 			Expression owner = state.FormulaResult.Owner;
-			EvaluationSettings.ErrorMode mode = state.FormulaResult.Mode;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
 			double minimum = state.FormulaResult.Value1;
 			int count = state.FormulaResult.Count;
 			state.FormulaResult.Value1 = 0d;
 			state.FormulaResult.Count = 0;
-			state.FormulaResult.Mode = functionId == 363 ? EvaluationSettings.ErrorMode.IncludeText : EvaluationSettings.ErrorMode.Normal;
+			state.FormulaResult.Mode = functionId == 363 ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 			state.FormulaResult.Owner = this;
 			if (!ignoreBlanks) {
-				for (int i = 0; i < ArgumentCount(); i++) {
-					arguments[i].EvaluateAndStore(ref state);
+				for (int i = 0; i < ᜍ(); i++) {
+					gmk[i].EvaluateAndStore(ref state);
 				}
 			} else {
-				RunPasses(ref state, true, 1, false);
+				ᜀ(ref state, true, 1, false);
 			}
 			state.Accumulator = state.FormulaResult.Value1;
 			state.FormulaResult.Value1 = minimum;
@@ -561,7 +561,7 @@ internal partial class BondFunctions {
 		}
 
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
-			if (TryEvaluateArguments(ref state, true)) {
+			if (ᜂ(ref state, true)) {
 				ApplyCriteria(ref state, state.GetCurrentFrame());
 			}
 		}
@@ -575,13 +575,13 @@ internal partial class BondFunctions {
 			if (state.HasNoError()) {
 				value.ConvertToArray(ref state);
 				if (state.HasNoError()) {
-					AreaSet matrix = value.GetArray();
-					if (matrix.RowCount() == matrix.ColumnCount()) {
+					RangeShape matrix = value.GetArray();
+					if (matrix.ᜈ() == matrix.ᜀ()) {
 						int sign;
 						// No cursor is passed, since only the sign and the decomposed matrix feed
 						// Determinant.
-						matrix.Decompose(null, out sign);
-						((NumericResult)value).SetCheckedNumber(ref state, matrix.Determinant(sign));
+						matrix.ᜀ(null, out sign);
+						((NumericResult)value).SetCheckedNumber(ref state, matrix.ᜅ(sign));
 						return;
 					}
 					((NumericResult)value).SetError(ref state, SpreadsheetGear.ValueError.Value);
@@ -610,13 +610,13 @@ internal partial class BondFunctions {
 		}
 
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
-			if (TryEvaluateArguments(ref state, true)) {
+			if (ᜂ(ref state, true)) {
 				ApplyCriteriaArray(ref state, state.GetCurrentFrame());
 			}
 		}
 
 		internal override void Attach(CalculationEngine engine) {
-			RegisterArguments(engine, FunctionFlags.ArrayOperand, operand);
+			RegisterChildren(engine, FunctionFlags.ArrayOperand, operand);
 		}
 
 		/// <summary>
@@ -627,13 +627,13 @@ internal partial class BondFunctions {
 			if (state.HasNoError()) {
 				value.ConvertToArray(ref state);
 				if (state.HasNoError()) {
-					AreaSet matrix = value.GetArray();
-					int size = matrix.ColumnCount();
-					if (matrix.RowCount() == size) {
+					RangeShape matrix = value.GetArray();
+					int size = matrix.ᜀ();
+					if (matrix.ᜈ() == size) {
 						int sign;
-						AreaSet.AreaCursor cursor = state.ResultBuffer.RentCursor(size);
-						matrix.Decompose(cursor, out sign);
-						AreaSet inverse = state.ResultBuffer.RentArray(size, size);
+						RangeShape.AreaCursor cursor = state.ResultBuffer.RentCursor(size);
+						matrix.ᜀ(cursor, out sign);
+						RangeShape inverse = state.ResultBuffer.RentArray(size, size);
 						matrix.Invert(cursor, inverse);
 						value.SetArray(ref state, inverse);
 						// The rented inverse and cursor go back to ResultBuffer only after
@@ -757,8 +757,8 @@ internal partial class BondFunctions {
 		private void ComputeRegression(ref CalculationEngine.EvalState state) {
 			state.PushFrame();
 			Operand values = state.GetCurrentFrame();
-			arguments[0].PushOperand(ref state, values);
-			ComputeRegressionCore(ref state, values, arguments[1].EvaluateAsDoubleValue(ref state), arguments[2].EvaluateAsDoubleValue(ref state));
+			gmk[0].PushOperand(ref state, values);
+			ComputeRegressionCore(ref state, values, gmk[1].GetDouble(ref state), gmk[2].GetDouble(ref state));
 			state.PopFrame();
 		}
 
@@ -769,7 +769,7 @@ internal partial class BondFunctions {
 		/// </summary>
 		private void ComputeRegressionCore(ref CalculationEngine.EvalState state, Operand values, double financeRate, double reinvestRate) {
 			Expression owner = state.FormulaResult.Owner;
-			EvaluationSettings.ErrorMode mode = state.FormulaResult.Mode;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
 			double value1 = state.FormulaResult.Value1;
 			double value2 = state.FormulaResult.Value2;
 			double value3 = state.FormulaResult.Value3;
@@ -777,7 +777,7 @@ internal partial class BondFunctions {
 			double value5 = state.FormulaResult.Value5;
 			double value6 = state.FormulaResult.Value6;
 			int count = state.FormulaResult.Count;
-			state.FormulaResult.Mode = EvaluationSettings.ErrorMode.Normal;
+			state.FormulaResult.Mode = FrameStack.FrameKind.Default;
 			state.FormulaResult.Owner = this;
 			state.FormulaResult.Value1 = reinvestRate + 1d;
 			state.FormulaResult.Value2 = financeRate + 1d;
@@ -872,13 +872,13 @@ internal partial class BondFunctions {
 		/// the first.
 		/// </summary>
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
-			if (TryEvaluateArguments(ref state, true)) {
+			if (ᜂ(ref state, true)) {
 				MultiplyOperands(ref state, state.GetCurrentFrame(), state.GetFrames()[state.GetFrameIndex() + 1]);
 			}
 		}
 
 		internal override void Attach(CalculationEngine engine) {
-			RegisterArguments(engine, FunctionFlags.ArrayOperand, left, right);
+			RegisterChildren(engine, FunctionFlags.ArrayOperand, left, right);
 		}
 
 		/// <summary>
@@ -891,23 +891,23 @@ internal partial class BondFunctions {
 				if (state.HasNoError()) {
 					second.ConvertToNumberArray(ref state);
 					if (state.HasNoError()) {
-						AreaSet leftMatrix = first.GetNumberArray();
-						AreaSet rightMatrix = second.GetNumberArray();
-						if (leftMatrix.ColumnCount() == rightMatrix.RowCount()) {
-							AreaSet product = state.ResultBuffer.RentArray(leftMatrix.RowCount(), rightMatrix.ColumnCount());
+						RangeShape leftMatrix = first.GetNumberArray();
+						RangeShape rightMatrix = second.GetNumberArray();
+						if (leftMatrix.ᜀ() == rightMatrix.ᜈ()) {
+							RangeShape product = state.ResultBuffer.RentArray(leftMatrix.ᜈ(), rightMatrix.ᜀ());
 							bool temporary = false;
 							// Transposing in place changes the left operand's array, which is then
 							// replaced by the product. Otherwise a rented copy is used and
 							// returned to ResultBuffer once the product is formed.
-							if (leftMatrix.CanTransposeInPlace()) {
-								leftMatrix.TransposeInPlace();
+							if (leftMatrix.ᜅ()) {
+								leftMatrix.icj();
 							} else {
-								AreaSet transposed = state.ResultBuffer.RentArray(leftMatrix.ColumnCount(), leftMatrix.RowCount());
-								transposed.TransposeFrom(leftMatrix);
+								RangeShape transposed = state.ResultBuffer.RentArray(leftMatrix.ᜀ(), leftMatrix.ᜈ());
+								transposed.ᜂ(leftMatrix);
 								leftMatrix = transposed;
 								temporary = true;
 							}
-							product.MultiplyTransposed(leftMatrix, rightMatrix);
+							product.ᜁ(leftMatrix, rightMatrix);
 							if (temporary) {
 								state.ResultBuffer.Release(leftMatrix);
 							}
@@ -938,7 +938,7 @@ internal partial class BondFunctions {
 		}
 
 		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
-			((NumericResult)result).SetNumber(state.SafeMod(left.EvaluateAsDoubleValue(ref state), right.EvaluateAsDoubleValue(ref state)));
+			((NumericResult)result).SetNumber(state.SafeMod(Left.GetDouble(ref state), Right.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, Operand first, Operand second, NumericResult result) {
@@ -946,15 +946,15 @@ internal partial class BondFunctions {
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink record) {
-			record.SetNumber(ref state, state.SafeMod(left.EvaluateAsDoubleValue(ref state), right.EvaluateAsDoubleValue(ref state)));
+			record.SetNumber(ref state, state.SafeMod(Left.GetDouble(ref state), Right.GetDouble(ref state)));
 		}
 
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
-			return state.SafeMod(left.EvaluateAsDoubleValue(ref state), right.EvaluateAsDoubleValue(ref state));
+			return state.SafeMod(Left.GetDouble(ref state), Right.GetDouble(ref state));
 		}
 
 		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state) {
-			state.RangeState.SetNumber(state.SafeMod(left.EvaluateAsDoubleValue(ref state), right.EvaluateAsDoubleValue(ref state)));
+			state.RangeState.SetNumber(state.SafeMod(Left.GetDouble(ref state), Right.GetDouble(ref state)));
 		}
 	}
 

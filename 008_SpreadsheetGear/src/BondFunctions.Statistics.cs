@@ -849,7 +849,7 @@ internal partial class BondFunctions
 				// below would divide by zero at that point.
 				if (probability != 1.0)
 				{
-					value = BetaDistributionMath.ᜂ(probability, (double)denominatorDegrees * 0.5, (double)numeratorDegrees * 0.5);
+					value = Distributions.ᜂ(probability, (double)denominatorDegrees * 0.5, (double)numeratorDegrees * 0.5);
 					// Solves t = d / (d + n F) for F, giving F = (d - d t) / (n t). For t = 0.5, d
 					// = 4 and n = 2 this is 2 / 1 = 2.
 					value = ((double)denominatorDegrees - (double)denominatorDegrees * value) / ((double)numeratorDegrees * value);

@@ -135,7 +135,7 @@ state.FormulaResult.ᜈ();
 internal sealed class PowerOperatorFunction : BondFunctions.BinaryFunction
 {
 internal PowerOperatorFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression left, BondFunctions.Expression right)
-:base(op, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, left, right)
+:base(op, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, left, right)
 {
 }
 
@@ -151,7 +151,7 @@ return 299;
 /// </summary>
 internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.ᜈ(this.epk.EvaluateAsDoubleValue(ref state), this.epl.EvaluateAsDoubleValue(ref state)));
+((BondFunctions.NumericResult)target).ᜁ(state.ᜈ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
 
 internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand left, BondFunctions.Operand right, BondFunctions.NumericResult result)
@@ -161,24 +161,24 @@ result.ᜁ(state.ᜈ(left.ᜎ(ref state), right.ᜎ(ref state)));
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 {
-sink.ᜀ(ref state, state.ᜈ(this.epk.EvaluateAsDoubleValue(ref state), this.epl.EvaluateAsDoubleValue(ref state)));
+sink.ᜀ(ref state, state.ᜈ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
 
 internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 {
-return state.ᜈ(this.epk.EvaluateAsDoubleValue(ref state), this.epl.EvaluateAsDoubleValue(ref state));
+return state.ᜈ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state));
 }
 
 internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 {
-state.RangeState.ᜀ(state.ᜈ(this.epk.EvaluateAsDoubleValue(ref state), this.epl.EvaluateAsDoubleValue(ref state)));
+state.RangeState.ᜀ(state.ᜈ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
 }
 
 internal sealed class PiFunction : BondFunctions.NullaryFunction
 {
 internal PiFunction(BondFunctions.Criteria.CriteriaOperator op)
-:base(op, BondFunctions.FunctionFlags.ᜇ | BondFunctions.FunctionFlags.ValueOnly)
+:base(op, BondFunctions.FunctionFlags.ᜇ | BondFunctions.FunctionFlags.ᜈ)
 {
 }
 
@@ -226,7 +226,7 @@ state.RangeState.ᜀ(3.141592653589793d);
 internal sealed class PaymentFunction : BondFunctions.ExpressionBase
 {
 internal PaymentFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments)
-:base(op, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, 59)
+:base(op, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, 59)
 {
 }
 
@@ -235,7 +235,7 @@ internal PaymentFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctio
 /// </summary>
 internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].EvaluateAsDoubleValue(ref state), this.epd[1].EvaluateAsDoubleValue(ref state), this.epd[2].EvaluateAsDoubleValue(ref state), (this.ᜍ() > 3) ? this.epd[3].EvaluateAsDoubleValue(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].EvaluateAsDoubleValue(ref state) : 0d));
+((BondFunctions.NumericResult)target).ᜁ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
 internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -246,17 +246,17 @@ result.ᜁ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, state.GetFram
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 {
-sink.ᜀ(ref state, BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].EvaluateAsDoubleValue(ref state), this.epd[1].EvaluateAsDoubleValue(ref state), this.epd[2].EvaluateAsDoubleValue(ref state), (this.ᜍ() > 3) ? this.epd[3].EvaluateAsDoubleValue(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].EvaluateAsDoubleValue(ref state) : 0d));
+sink.ᜀ(ref state, BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
 internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 {
-return BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].EvaluateAsDoubleValue(ref state), this.epd[1].EvaluateAsDoubleValue(ref state), this.epd[2].EvaluateAsDoubleValue(ref state), (this.ᜍ() > 3) ? this.epd[3].EvaluateAsDoubleValue(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].EvaluateAsDoubleValue(ref state) : 0d);
+return BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d);
 }
 
 internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 {
-state.RangeState.ᜀ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].EvaluateAsDoubleValue(ref state), this.epd[1].EvaluateAsDoubleValue(ref state), this.epd[2].EvaluateAsDoubleValue(ref state), (this.ᜍ() > 3) ? this.epd[3].EvaluateAsDoubleValue(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].EvaluateAsDoubleValue(ref state) : 0d));
+state.RangeState.ᜀ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
 /// <summary>
@@ -305,7 +305,7 @@ return 0d;
 internal sealed class DistributionFunction : BondFunctions.TernaryFunction
 {
 internal DistributionFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression first, BondFunctions.Expression second, BondFunctions.Expression third)
-:base(op, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, first, second, third)
+:base(op, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, first, second, third)
 {
 }
 
@@ -317,7 +317,7 @@ return 300;
 
 internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.EvaluateAsNumber(ref state), this.epp.EvaluateAsDoubleValue(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
+((BondFunctions.NumericResult)target).ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
 }
 
 internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -327,17 +327,17 @@ result.ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, sta
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 {
-sink.ᜀ(ref state, BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.EvaluateAsNumber(ref state), this.epp.EvaluateAsDoubleValue(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
+sink.ᜀ(ref state, BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
 }
 
 internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 {
-return BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.EvaluateAsNumber(ref state), this.epp.EvaluateAsDoubleValue(ref state), this.ᜂ.EvaluateAsLogical(ref state));
+return BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state));
 }
 
 internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 {
-state.RangeState.ᜀ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.EvaluateAsNumber(ref state), this.epp.EvaluateAsDoubleValue(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
+state.RangeState.ᜀ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
 }
 
 internal static double ComputeDistribution(ref CalculationEngine.EvalState state, int count, double mean, bool cumulative)
@@ -363,7 +363,7 @@ return 0d;
 internal sealed class ModuloOperatorFunction : BondFunctions.BinaryFunction
 {
 internal ModuloOperatorFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression left, BondFunctions.Expression right)
-:base(op, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, left, right)
+:base(op, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, left, right)
 {
 }
 
@@ -378,7 +378,7 @@ return 337;
 /// </summary>
 internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.ᜉ(this.epk.EvaluateAsDoubleValue(ref state), this.epl.EvaluateAsDoubleValue(ref state)));
+((BondFunctions.NumericResult)target).ᜁ(state.ᜉ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
 
 internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand left, BondFunctions.Operand right, BondFunctions.NumericResult result)
@@ -388,24 +388,24 @@ result.ᜁ(state.ᜉ(left.ᜎ(ref state), right.ᜎ(ref state)));
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 {
-sink.ᜀ(ref state, state.ᜉ(this.epk.EvaluateAsDoubleValue(ref state), this.epl.EvaluateAsDoubleValue(ref state)));
+sink.ᜀ(ref state, state.ᜉ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
 
 internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 {
-return state.ᜉ(this.epk.EvaluateAsDoubleValue(ref state), this.epl.EvaluateAsDoubleValue(ref state));
+return state.ᜉ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state));
 }
 
 internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 {
-state.RangeState.ᜀ(state.ᜉ(this.epk.EvaluateAsDoubleValue(ref state), this.epl.EvaluateAsDoubleValue(ref state)));
+state.RangeState.ᜀ(state.ᜉ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
 }
 
 internal sealed class ConditionalSumFunction : BondFunctions.ExpressionBase
 {
 internal ConditionalSumFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments)
-:base(op, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, 317)
+:base(op, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, 317)
 {
 }
 
@@ -417,8 +417,8 @@ this.epd[0].PushOperand(ref state, target);
 state.ᝀ();
 BondFunctions.Operand probabilities = state.GetCurrentFrame();
 this.epd[1].PushOperand(ref state, probabilities);
-double lower = this.epd[2].EvaluateAsDoubleValue(ref state);
-((BondFunctions.NumericResult)target).ᜁ(this.SumMatchingRange(ref state, target, probabilities, lower, (this.ᜍ() == 4) ? this.epd[3].EvaluateAsDoubleValue(ref state) : lower));
+double lower = this.epd[2].GetDouble(ref state);
+((BondFunctions.NumericResult)target).ᜁ(this.SumMatchingRange(ref state, target, probabilities, lower, (this.ᜍ() == 4) ? this.epd[3].GetDouble(ref state) : lower));
 state.frn();
 }
 
@@ -688,15 +688,15 @@ return 114;
 internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 // The child writes its reference into target.elt, which then receives the current book context.
-this.epg.ApplyReferenceResult(ref state, ref target.elt);
-target.elt.ᜁ(state.GetBookContext());
+this.epg.EvaluateReference(ref state, ref target.elt);
+target.elt.Attach(state.GetBookContext());
 target.emd();
 }
 
 internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
 {
 operand.esq(ref state);
-operand.elt.ᜁ(state.GetBookContext());
+operand.elt.Attach(state.GetBookContext());
 // The copy is skipped when result and operand are the same object.
 if ((object)result != (object)operand)
 	result.ᜂ(ref operand.elt);
@@ -707,15 +707,15 @@ internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, r
 // Uses a scratch frame, which frn() pops after the record is written.
 state.ᝀ();
 BondFunctions.Operand scratch = state.GetCurrentFrame();
-this.epg.ApplyReferenceResult(ref state, ref scratch.elt);
-scratch.elt.ᜁ(state.GetBookContext());
+this.epg.EvaluateReference(ref state, ref scratch.elt);
+scratch.elt.Attach(state.GetBookContext());
 state.ᜀ(ref sink, ref scratch.elt);
 state.frn();
 }
 
 internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer text)
 {
-this.epg.ApplyReferenceResult(ref state, ref text);
+this.epg.EvaluateReference(ref state, ref text);
 text.ᜁ(state.GetBookContext());
 }
 
@@ -728,13 +728,13 @@ this.SetFlagsFromChild(engine, (BondFunctions.FunctionFlags)16640, this.epg);
 internal sealed class RateFunction : BondFunctions.ExpressionBase
 {
 internal RateFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments)
-:base(op, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, arguments, 56)
+:base(op, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, 56)
 {
 }
 
 internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].EvaluateAsDoubleValue(ref state), this.epd[1].EvaluateAsDoubleValue(ref state), this.epd[2].EvaluateAsDoubleValue(ref state), (this.ᜍ() > 3) ? this.epd[3].EvaluateAsDoubleValue(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].EvaluateAsDoubleValue(ref state) : 0d));
+((BondFunctions.NumericResult)target).ᜁ(BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
 internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -744,17 +744,17 @@ result.ᜁ(BondFunctions.RateFunction.ComputeRate(ref state, state.GetFrames()[i
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 {
-sink.ᜀ(ref state, BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].EvaluateAsDoubleValue(ref state), this.epd[1].EvaluateAsDoubleValue(ref state), this.epd[2].EvaluateAsDoubleValue(ref state), (this.ᜍ() > 3) ? this.epd[3].EvaluateAsDoubleValue(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].EvaluateAsDoubleValue(ref state) : 0d));
+sink.ᜀ(ref state, BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
 internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 {
-return BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].EvaluateAsDoubleValue(ref state), this.epd[1].EvaluateAsDoubleValue(ref state), this.epd[2].EvaluateAsDoubleValue(ref state), (this.ᜍ() > 3) ? this.epd[3].EvaluateAsDoubleValue(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].EvaluateAsDoubleValue(ref state) : 0d);
+return BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d);
 }
 
 internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 {
-state.RangeState.ᜀ(BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].EvaluateAsDoubleValue(ref state), this.epd[1].EvaluateAsDoubleValue(ref state), this.epd[2].EvaluateAsDoubleValue(ref state), (this.ᜍ() > 3) ? this.epd[3].EvaluateAsDoubleValue(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].EvaluateAsDoubleValue(ref state) : 0d));
+state.RangeState.ᜀ(BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
 internal static double ComputeRate(ref CalculationEngine.EvalState state, double rate, double periods, double payment, double futureValue, double type)
@@ -793,7 +793,7 @@ return 0d;
 internal sealed class UnaryReferenceFunction : BondFunctions.UnaryFunction
 {
 internal UnaryReferenceFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression argument)
-:base(op, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.Deferred, argument)
+:base(op, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, argument)
 {
 }
 
@@ -808,7 +808,7 @@ return 342;
 /// </summary>
 internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.fqy(this.epg.EvaluateAsDoubleValue(ref state)));
+((BondFunctions.NumericResult)target).ᜁ(state.fqy(this.epg.GetDouble(ref state)));
 }
 
 internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
@@ -818,24 +818,24 @@ result.ᜁ(state.fqy(operand.ᜎ(ref state)));
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 {
-sink.ᜀ(ref state, state.fqy(this.epg.EvaluateAsDoubleValue(ref state)));
+sink.ᜀ(ref state, state.fqy(this.epg.GetDouble(ref state)));
 }
 
 internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 {
-return state.fqy(this.epg.EvaluateAsDoubleValue(ref state));
+return state.fqy(this.epg.GetDouble(ref state));
 }
 
 internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 {
-state.RangeState.ᜀ(state.fqy(this.epg.EvaluateAsDoubleValue(ref state)));
+state.RangeState.ᜀ(state.fqy(this.epg.GetDouble(ref state)));
 }
 }
 
 internal sealed class RandomFunction : BondFunctions.NullaryFunction
 {
 internal RandomFunction(BondFunctions.Criteria.CriteriaOperator op)
-:base(op, BondFunctions.FunctionFlags.ᜅ | BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜎ | BondFunctions.FunctionFlags.Deferred)
+:base(op, BondFunctions.FunctionFlags.ᜅ | BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.ᜎ | BondFunctions.FunctionFlags.Deferred)
 {
 }
 

@@ -251,8 +251,8 @@ internal partial class BondFunctions
 		{
 			if (CheckCountExact(ref state, 2))
 			{
-				double x = ReadNumber(ref state, epd[0]);
-				double order = ReadNumber(ref state, epd[1]);
+				double x = ReadNumber(ref state, gmk[0]);
+				double order = ReadNumber(ref state, gmk[1]);
 				if (!state.fra())
 				{
 					sink.ᜀ(ref state, ComputeYOrder(ref state, x, order));
@@ -272,7 +272,7 @@ internal partial class BondFunctions
 		{
 			if (CheckCountExact(ref state, 2))
 			{
-				return ComputeYOrder(ref state, ReadNumber(ref state, epd[0]), ReadNumber(ref state, epd[1]));
+				return ComputeYOrder(ref state, ReadNumber(ref state, gmk[0]), ReadNumber(ref state, gmk[1]));
 			}
 			return 0.0;
 		}

@@ -5,7 +5,7 @@ internal sealed partial class CalculationEngine : gm {
 
 	// process a formula from a reader
 	//
-	internal BondFunctions.Expression ReadFormula(int length, RecordWriter reader, BondFunctions.rm extra, bool nameFlag, bool shared, ModeTwo mode, Worksheet2 sheet, bool rewind, bool skipMemAreaData, bool relaxed, bool refFlag) {
+	internal BondFunctions.Expression ReadFormula(int length, RecordWriter reader, BondFunctions.rm extra, bool nameFlag, bool shared, ItemState mode, Worksheet2 sheet, bool rewind, bool skipMemAreaData, bool relaxed, bool refFlag) {
 		if(((xl)reader).ᜃ) this.ᜀ(reader);
 		BondFunctions.Expression[] stack = OperandStack;
 		int top = -1;
@@ -41,7 +41,7 @@ internal sealed partial class CalculationEngine : gm {
 					// it can fold constants. The final token always builds a plain node.
 					node= tokens.ᜀ()>0 ? this.CreateAddition(stack[top],stack[top+1],top): new BondFunctions.st(stack[top],stack[top+1]);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.Subtract: {
+				case BondFunctions.Criteria.CriteriaOperator.ᜄ: {
 					--top;
 					this.ᜀ(top, 2);
 					node= tokens.ᜀ()>0 ? this.ᜄ(stack[top],stack[top+1],top): new BondFunctions.ᣀ(stack[top],stack[top+1]);
@@ -63,17 +63,17 @@ internal sealed partial class CalculationEngine : gm {
 					this.ᜀ(top, 2);
 					node= new BondFunctions.tk(stack[top],stack[top+1]);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.LessThan: {
+				case BondFunctions.Criteria.CriteriaOperator.SheetRange: {
 					--top;
-					node= this.ᜀ<BondFunctions.ᢙ>(BondFunctions.Criteria.CriteriaOperator.LessThan,stack[top],stack[top+1],top);
+					node= this.ᜀ<BondFunctions.ᢙ>(BondFunctions.Criteria.CriteriaOperator.SheetRange,stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.LessEqual: {
 					--top;
 					node= this.ᜀ<BondFunctions.ᢚ>(BondFunctions.Criteria.CriteriaOperator.LessEqual,stack[top],stack[top+1],top);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.Equal: {
+				case BondFunctions.Criteria.CriteriaOperator.ᜋ: {
 					--top;
-					node= this.ᜀ<BondFunctions.ᢛ>(BondFunctions.Criteria.CriteriaOperator.Equal,stack[top],stack[top+1],top);
+					node= this.ᜀ<BondFunctions.ᢛ>(BondFunctions.Criteria.CriteriaOperator.ᜋ,stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.GreaterEqual: {
 					--top;
@@ -91,11 +91,11 @@ internal sealed partial class CalculationEngine : gm {
 					--top;
 					node= new BondFunctions.ᢗ(memFuncType,stack[top],stack[top+1]);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.Union: {
+				case BondFunctions.Criteria.CriteriaOperator.ᜐ: {
 					--top;
 					node= new BondFunctions.ᣆ(memFuncType,stack[top],stack[top+1]);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.Range: {
+				case BondFunctions.Criteria.CriteriaOperator.ᜑ: {
 					--top;
 					node= new BondFunctions.ᢳ(memFuncType,stack[top],stack[top+1]);
 					}break;
@@ -108,7 +108,7 @@ internal sealed partial class CalculationEngine : gm {
 					++top;
 					node= this.ᜀ(ref Book.gli,reader.eui());
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.Extended: {
+				case BondFunctions.Criteria.CriteriaOperator.Volatile: {
 					reader.etm = true;
 					++top;
 					int skip;
@@ -147,7 +147,7 @@ internal sealed partial class CalculationEngine : gm {
 					++top;
 					node= tokens.ᜀ( this);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.Array:
+				case BondFunctions.Criteria.CriteriaOperator.ᜀ:
 				case BondFunctions.Criteria.CriteriaOperator.ArrayV:
 				case BondFunctions.Criteria.CriteriaOperator.ArrayA: {
 					// The dimensions are stored minus one, so a stored 0 means one row or one
@@ -164,7 +164,7 @@ internal sealed partial class CalculationEngine : gm {
 					node= new BondFunctions.te(token,array);
 					tokens.ᜀ(7);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.Name:
+				case BondFunctions.Criteria.CriteriaOperator.ᜍ:
 				case BondFunctions.Criteria.CriteriaOperator.NameV:
 				case BondFunctions.Criteria.CriteriaOperator.NameA: {
 					++top;
@@ -353,7 +353,7 @@ internal sealed partial class CalculationEngine : gm {
 					// exists and is non-empty. Otherwise the index refers to a workbook-local
 					// name.
 					if(externalSheet != null && externalSheet.ᜅ().ᜂ() != null && externalSheet.ᜅ().ᜂ().Count != 0) {
-						if(externalSheet.ᜅ().ᜊ() && !externalSheet.ᜅ().ᜄ())
+						if(externalSheet.ᜅ().UpperCase() && !externalSheet.ᜅ().ᜄ())
 							reader.euv();
 						externalName = externalSheet.ᜅ().ᜂ().ᜀ((xl)reader, nameIndex);
 					} else {
@@ -570,10 +570,10 @@ internal sealed partial class CalculationEngine : gm {
 	/// applies only when both the caller's flag and the book's flag are set, then the tf wrapper
 	/// unless the mode is Option2. Each wrapper is interned so that equal formulas share it.
 	/// </summary>
-	internal BondFunctions.Expression FinishFormula(BondFunctions.Expression expression,ModeTwo mode,bool relaxed) {
-		if(relaxed & Book.ᝌ)
+	internal BondFunctions.Expression FinishFormula(BondFunctions.Expression expression,ItemState mode,bool relaxed) {
+		if(relaxed & Book.MarkRoots)
 			expression= this.Intern(new BondFunctions.ui(expression));
-		if(expression.ᜐ() && mode!=ModeTwo.Option2)
+		if(expression.ᜐ() && mode!=ItemState.Option2)
 			expression= this.Intern(new BondFunctions.tf(expression));
 		return expression;
 	}
@@ -626,7 +626,7 @@ internal sealed partial class CalculationEngine : gm {
 									 int firstrow,bool firstrow_rel,
 									 int firstcol,bool firstcol_rel,
 									 int lastrow,bool lastrow_rel,
-									 int lastcol,bool lastcol_rel,ModeTwo mode) {
+									 int lastcol,bool lastcol_rel,ItemState mode) {
 		if(sheet==null) {
 			if(token!=BondFunctions.Criteria.CriteriaOperator.AreaV)
 				return new BondFunctions.sw(token,firstrow,firstrow_rel,
@@ -653,7 +653,7 @@ internal sealed partial class CalculationEngine : gm {
 									 int firstrow,bool firstrow_rel,
 									 int firstcol,bool firstcol_rel,
 									 int lastrow,bool lastrow_rel,
-									 int lastcol,bool lastcol_rel,ModeTwo mode) {
+									 int lastcol,bool lastcol_rel,ItemState mode) {
 		if(token!=BondFunctions.Criteria.CriteriaOperator.Area3dV)
 			return new BondFunctions.ta(token,external_reference,firstrow,firstrow_rel,
 													 firstcol,firstcol_rel,
@@ -700,7 +700,7 @@ internal sealed partial class CalculationEngine : gm {
 		args[0] = args[1] = null;
 		return node;
 	}
-	internal BondFunctions.Expression CreateFunctionCall(BondFunctions.Criteria.CriteriaOperator type, int index, BondFunctions.Expression arg0, BondFunctions.Expression arg1, BondFunctions.Expression arg2, ModeTwo mode, global::EvaluationContext context) {
+	internal BondFunctions.Expression CreateFunctionCall(BondFunctions.Criteria.CriteriaOperator type, int index, BondFunctions.Expression arg0, BondFunctions.Expression arg1, BondFunctions.Expression arg2, ItemState mode, global::EvaluationContext context) {
 		BondFunctions.Expression[] args = OperandStack;
 		args[0] = arg0;
 		args[1] = arg1;

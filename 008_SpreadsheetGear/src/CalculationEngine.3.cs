@@ -454,7 +454,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		return node;
 	}
 
-	internal BondFunctions.Expression CreateFunctionNodeWithDate(BondFunctions.Criteria.CriteriaOperator op, int code, int start, int count, ModeTwo mode, global::EvaluationContext context)
+	internal BondFunctions.Expression CreateFunctionNodeWithDate(BondFunctions.Criteria.CriteriaOperator op, int code, int start, int count, ItemState mode, global::EvaluationContext context)
 	{
 		if (count > 1)
 		{
@@ -510,7 +510,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 	/// This is the variable-argument counterpart of CreateFunctionNode. Unknown codes still yield a
 	/// generic ᢍ node rather than failing.
 	/// </summary>
-	internal BondFunctions.Expression CreateNodeByCode(BondFunctions.Criteria.CriteriaOperator op, int code, BondFunctions.Expression[] args, ModeTwo mode, global::EvaluationContext context)
+	internal BondFunctions.Expression CreateNodeByCode(BondFunctions.Criteria.CriteriaOperator op, int code, BondFunctions.Expression[] args, ItemState mode, global::EvaluationContext context)
 	{
 		switch (code)
 		{
@@ -894,7 +894,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		this.Context.Context.ᜱ();
 	}
 
-	internal BondFunctions.Expression ParseFormula(CodeMap codeMap, string formula, Worksheet2 sheet, int row, int column, ModeTwo mode, SpreadsheetGear.ReferenceStyle referenceStyle, Worksheet2 baseSheet, CellRefContext.ParseState state, bool option1, bool option2, bool postProcess, bool option3)
+	internal BondFunctions.Expression ParseFormula(CodeMap codeMap, string formula, Worksheet2 sheet, int row, int column, ItemState mode, SpreadsheetGear.ReferenceStyle referenceStyle, Worksheet2 baseSheet, CellRefContext.ParseState state, bool option1, bool option2, bool postProcess, bool option3)
 	{
 		// The cursor reads the book-wide formulaBuffer, so the text loaded here must stay there
 		// until ParseTokens returns.
@@ -904,7 +904,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		return this.ParseTokens(ref cursor, sheet, row, column, mode, referenceStyle, baseSheet, state, option1, option2, postProcess, option3);
 	}
 
-	internal BondFunctions.Expression ParseTokens(ref FormatCursor cursor, Worksheet2 sheet, int row, int column, ModeTwo mode, SpreadsheetGear.ReferenceStyle referenceStyle, Worksheet2 baseSheet, CellRefContext.ParseState state, bool option1, bool option2, bool postProcess, bool option3)
+	internal BondFunctions.Expression ParseTokens(ref FormatCursor cursor, Worksheet2 sheet, int row, int column, ItemState mode, SpreadsheetGear.ReferenceStyle referenceStyle, Worksheet2 baseSheet, CellRefContext.ParseState state, bool option1, bool option2, bool postProcess, bool option3)
 	{
 		if (this.isSuspended)
 		{
@@ -977,7 +977,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 			this.pendingFunction = null;
 		}
 		// Invalidation runs only when the book reports at least one workbook.
-		if (this.Book.GetWorkbookCount() != 0)
+		if (this.Book.CalculationState() != 0)
 		{
 			this.MarkInvalidated();
 			this.ddn();

@@ -6,9 +6,9 @@ internal sealed partial class CalculationEngine : gm
 	{
 		mainQueue.ᜀ(context);
 		deferredQueue.ᜀ(context);
-		ddb.ᜀ(context);
-		ddc.ᜀ(context);
-		ddd.ᜀ(context);
+		Primary.ᜀ(context);
+		Lower.ᜀ(context);
+		Upper.ᜀ(context);
 	}
 
 	internal void NotifySubscriber(BondFunctions.Expression expression)
@@ -30,8 +30,8 @@ internal sealed partial class CalculationEngine : gm
 		// The isCalculated flag makes repeated calls do nothing until it is cleared elsewhere.
 		if (!isCalculated)
 		{
-			CellContext.yl[] cells = Book.ᜭ();
-			int index = mainQueue.ᜇ();
+			Calculation2.yl[] cells = Book.GetCellNodes();
+			int index = mainQueue.First();
 			// An index of zero ends the chain; each cell returns the index of the next one.
 			while (index != 0)
 			{
@@ -40,7 +40,7 @@ internal sealed partial class CalculationEngine : gm
 			}
 			// The deferred queue is walked only after the main queue has finished.
 			deferredQueue.ᜀ(false);
-			int deferredIndex = deferredQueue.ᜇ();
+			int deferredIndex = deferredQueue.First();
 			while (deferredIndex != 0)
 			{
 				cells[deferredIndex].ᜆ();
@@ -59,7 +59,7 @@ internal sealed partial class CalculationEngine : gm
 	internal override void ResetState()
 	{
 		base.ResetState();
-		ddd.ᜫ();
+		Upper.ᜫ();
 		this.ᜟ();
 	}
 
@@ -78,7 +78,7 @@ internal sealed partial class CalculationEngine : gm
 		this.isSuspended = true;
 	}
 
-	internal void FormatReference(ref EvalState state, CellContext.yk cell, BondFunctions.Expression expression, SpreadsheetGear.ReferenceStyle referenceStyle, ref CharBuffer buffer)
+	internal void FormatReference(ref EvalState state, Calculation2.yk cell, BondFunctions.Expression expression, SpreadsheetGear.ReferenceStyle referenceStyle, ref CharBuffer buffer)
 	{
 		// The cell is set on the state before formatting and released by the closing call
 		// afterwards.
@@ -101,17 +101,17 @@ internal sealed partial class CalculationEngine : gm
 		state.ᜀ((Worksheet2)null);
 	}
 
-	internal void ComputeCellStyles(CellContext.yk cell, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	internal void ComputeCellStyles(Calculation2.yk cell, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
 	{
 		Context.fnc.ᜂ(cell);
 		this.ComputeStylesCore(cell.feg(), false, secondaryFlag, false, out criteria, out alternate);
-		Context.fnc.ᜰ();
+		Context.fnc.ClearCell();
 	}
 
 	internal void ComputeRangeStyles(int row, int column, BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
 	{
-		Context.fnc.ᜄ(row);
-		Context.fnc.ᜃ(column);
+		Context.fnc.SetRow(row);
+		Context.fnc.Matches(column);
 		this.ComputeStylesCore(expression, primaryFlag, secondaryFlag, false, out criteria, out alternate);
 	}
 
@@ -119,8 +119,8 @@ internal sealed partial class CalculationEngine : gm
 	{
 		// Row and column are reset to zero here, and this is the only path that uses the legacy
 		// limits.
-		Context.fnc.ᜃ(0);
-		Context.fnc.ᜄ(0);
+		Context.fnc.Matches(0);
+		Context.fnc.SetRow(0);
 		this.ComputeStylesCore(expression, primaryFlag, secondaryFlag, true, out criteria, out alternate);
 	}
 
@@ -131,31 +131,31 @@ internal sealed partial class CalculationEngine : gm
 	/// </summary>
 	private void ComputeStylesCore(BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, bool legacyLimits, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
 	{
-		Context.fnc.fps = secondaryFlag;
-		Context.fnc.fpr.ᜀ(primaryFlag);
+		Context.fnc.IsArray = secondaryFlag;
+		Context.fnc.Result.ᜀ(primaryFlag);
 		if (!legacyLimits)
 		{
-			Context.fnc.fpr.eln = 1048575;
-			Context.fnc.fpr.elo = 16383;
+			Context.fnc.Result.MaxRow = 1048575;
+			Context.fnc.Result.MaxColumn = 16383;
 		}
 		else
 		{
-			Context.fnc.fpr.eln = 65535;
-			Context.fnc.fpr.elo = 255;
+			Context.fnc.Result.MaxRow = 65535;
+			Context.fnc.Result.MaxColumn = 255;
 		}
-		Context.fnc.fpa.ᜀ(false);
-		Context.fnc.fpo.ᜅ(0);
+		Context.fnc.Secondary.ᜀ(false);
+		Context.fnc.Operands.ᜅ(0);
 		// When this check passes, the criteria are switched to the array operator before
 		// evaluation.
 		if (expression.ᜤ())
 		{
-			Context.fnc.fpr.ᜀ(BondFunctions.Criteria.CriteriaOperator.ArrayOperator);
-			Context.fnc.fpr.ᜁ(1);
-			Context.fnc.fpr.ᜄ(2);
+			Context.fnc.Result.ᜀ(BondFunctions.Criteria.CriteriaOperator.ArrayResult);
+			Context.fnc.Result.Attach(1);
+			Context.fnc.Result.SetRow(2);
 		}
 		expression.eec(ref Context.fnc);
 		// Both outputs are read from the shared context, so a later call overwrites its fields.
-		criteria = Context.fnc.fpr;
-		alternate = Context.fnc.fpa;
+		criteria = Context.fnc.Result;
+		alternate = Context.fnc.Secondary;
 	}
 }

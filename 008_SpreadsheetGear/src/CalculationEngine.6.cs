@@ -76,16 +76,16 @@ internal sealed partial class CalculationEngine : CalcBase
     /// Registration overwrites any entry already stored under code in Functions, and also adds the
     /// entry to DefaultOperator.
     /// </summary>
-    private static void RegisterFormula(int code, int minArgs, int maxArgs, Code16 returnClass, Code16 repeatArgClass, Code16[] argClasses)
+    private static void RegisterFormula(int code, int minArgs, int maxArgs, ChannelIndex returnClass, ChannelIndex repeatArgClass, ChannelIndex[] argClasses)
     {
         BondFunctions.FunctionEntry entry = new BondFunctions.FunctionEntry(code, minArgs, maxArgs, returnClass, repeatArgClass, argClasses);
         Functions[code] = entry;
         DefaultOperator.Add(entry);
     }
 
-    internal CellContext.CellFormat[] Ranges
+    internal Calculation2.CellFormat[] Ranges
     {
-        get { return Book.GetCellStores(); }
+        get { return Book.GetCellBlocks(); }
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ internal sealed partial class CalculationEngine : CalcBase
     /// </summary>
     internal bool IsDone
     {
-        get { return Book.IsBackgroundPending(); }
+        get { return Book.IsBackgroundCalcRequested(); }
     }
 
     /// <summary>
@@ -210,11 +210,11 @@ internal sealed partial class CalculationEngine : CalcBase
     /// Doubles the pool when it is full, so chainPool must start with at least one slot; doubling a
     /// zero-length array leaves it empty.
     /// </summary>
-    private void AddDirtyCell(CalcSequence sequence)
+    private void AddDirtyCell(CellChain sequence)
     {
         if (cellCount == chainPool.Length)
         {
-            Array.Resize<CalcSequence>(ref chainPool, cellCount * 2);
+            Array.Resize<CellChain>(ref chainPool, cellCount * 2);
         }
         chainPool[cellCount++] = sequence;
     }
@@ -223,7 +223,7 @@ internal sealed partial class CalculationEngine : CalcBase
     /// lastStamp is the number of filled entries, and callers reset it to 0 before each collection
     /// pass. Growth doubles as in AddDirtyCell.
     /// </summary>
-    internal void AddDirtyRange(CalcSequence sequence, int index)
+    internal void AddDirtyRange(CellChain sequence, int index)
     {
         if (lastStamp == dirtyRanges.Length)
         {
@@ -240,7 +240,7 @@ internal sealed partial class CalculationEngine : CalcBase
     /// </summary>
     internal bool CalculateDependents(CalcBase node, ref EvalState state)
     {
-        CalcSequence[] chain = null;
+        CellChain[] chain = null;
         if (this.CalculateNode(ref state))
         {
             return true;
@@ -308,7 +308,7 @@ internal sealed partial class CalculationEngine : CalcBase
                                 lastStamp = 0;
                                 for (int i = 0; i < count; i++)
                                 {
-                                    CalcSequence sequence = chain[i];
+                                    CellChain sequence = chain[i];
                                     if (!sequence.CollectDirtyRanges(this, pass) && sequence.Count() == 0)
                                     {
                                         sequence.Complete();
@@ -361,7 +361,7 @@ internal sealed partial class CalculationEngine : CalcBase
                         state.EnterEvaluatePhase();
                         for (int i = 0; i < count; i++)
                         {
-                            CalcSequence sequence = chain[i];
+                            CellChain sequence = chain[i];
                             if (state.EvaluateDirect(sequence))
                             {
                                 return true;
@@ -426,10 +426,10 @@ internal sealed partial class CalculationEngine : CalcBase
                     }
                     return;
                 }
-                CalcSequence[] sequences = node.ChildSequences();
+                CellChain[] sequences = node.ChildSequences();
                 for (int i = 0; i < count; i++)
                 {
-                    CalcSequence sequence = sequences[i];
+                    CellChain sequence = sequences[i];
                     if (sequence.HasWork())
                     {
                         if (!sequence.IsEmpty())
@@ -488,7 +488,7 @@ internal sealed partial class CalculationEngine : CalcBase
     /// Returns true when EvaluateCells is interrupted, and the sequence is then left uncompleted.
     /// An empty sequence is completed at once.
     /// </summary>
-    private bool CalculateCellChain(CalcSequence sequence)
+    private bool CalculateCellChain(CellChain sequence)
     {
         int count = sequence.Count();
         if (count != 0)
@@ -547,14 +547,14 @@ internal sealed partial class CalculationEngine : CalcBase
     {
         while (true)
         {
-            LinkedListNode<CellContext.CalcCell> node = this.changeList.First;
+            LinkedListNode<Calculation2.CellCalculation> node = this.changeList.First;
             if (node == null)
             {
                 break;
             }
             this.changeList.RemoveFirst();
-            CellContext.CalcCell cell = node.Value;
-            if (cell.IsAttached() && cell.IsPending())
+            Calculation2.CellCalculation cell = node.Value;
+            if (cell.IsAttached() && cell.IsChanged())
             {
                 cell.ClearPending();
                 cell.GetContainer().MarkDirty(cell.GetIndex(), false);
@@ -568,7 +568,7 @@ internal sealed partial class CalculationEngine : CalcBase
     /// </summary>
     private bool CalculatePendingItems()
     {
-        LinkedListNode<CellContext.CalcCell> node = this.changeList.First;
+        LinkedListNode<Calculation2.CellCalculation> node = this.changeList.First;
         if (node == null)
         {
             return false;
@@ -578,7 +578,7 @@ internal sealed partial class CalculationEngine : CalcBase
         {
             do
             {
-                CellContext.CalcCell cell = node.Value;
+                Calculation2.CellCalculation cell = node.Value;
                 // Every cell on changeList must carry an Area3DToken formula, or the cast throws.
                 BondFunctions.Area3DToken token = (BondFunctions.Area3DToken)cell.GetFormula();
                 Context.Context.AttachCursor(cell);
@@ -1085,7 +1085,7 @@ internal sealed partial class CalculationEngine : CalcBase
             Criteria = criteria;
             this.strictEmpty = strictEmpty;
             this.options = options;
-            Operator = BondFunctions.Criteria.CriteriaOperator.Equal;
+            Operator = BondFunctions.Criteria.CriteriaOperator.ᜋ;
             this.isNumericCriteria = criteria.IsText();
             this.matchedReference = false;
             this.matchedEmpty = false;
@@ -1093,14 +1093,14 @@ internal sealed partial class CalculationEngine : CalcBase
             if (this.isNumericCriteria)
             {
                 this.matchedReference = BondFunctions.TryAdvanceCriteria(state.GetBookContext(), ref criteria.Buffer, ref Operator);
-                ((BondFunctions.NumericResult)criteria).Convert(ref state, BondFunctions.NumericResult.WriteMode.Criteria);
+                ((BondFunctions.NumericResult)criteria).Convert(ref state, BondFunctions.NumericResult.CoercionMode.Criteria);
                 // Convert may have turned the text into another kind, and only criteria still text
                 // afterwards get the empty-match and PrepareCriteria handling.
                 if (criteria.IsText())
                 {
                     // With strictEmpty and Equal, MatchEmpty is added when the criteria text is
                     // empty or TryAdvanceCriteria returned false.
-                    if (strictEmpty && Operator == BondFunctions.Criteria.CriteriaOperator.Equal)
+                    if (strictEmpty && Operator == BondFunctions.Criteria.CriteriaOperator.ᜋ)
                     {
                         if (Criteria.Buffer.Length() == 0 || !this.matchedReference)
                         {
@@ -1147,7 +1147,7 @@ internal sealed partial class CalculationEngine : CalcBase
         {
             if (this.compareAsText)
             {
-                if (Operator == BondFunctions.Criteria.CriteriaOperator.Equal)
+                if (Operator == BondFunctions.Criteria.CriteriaOperator.ᜋ)
                 {
                     if (Criteria.Buffer.Length() == 0)
                     {
@@ -1190,7 +1190,7 @@ internal sealed partial class CalculationEngine : CalcBase
                 {
                     return false;
                 }
-                if (Operator == BondFunctions.Criteria.CriteriaOperator.Equal)
+                if (Operator == BondFunctions.Criteria.CriteriaOperator.ᜋ)
                 {
                     // ScratchCell is allocated on first use and reused for every later cell, so
                     // one matcher must not evaluate two cells at once.
@@ -1204,7 +1204,7 @@ internal sealed partial class CalculationEngine : CalcBase
                     // Conversion and comparison may set an error on state. The saved error is
                     // restored so matching does not change the formula's error.
                     SpreadsheetGear.ValueError error = state.GetError();
-                    ((BondFunctions.NumericResult)this.ScratchCell).Convert(ref state, BondFunctions.NumericResult.WriteMode.Value);
+                    ((BondFunctions.NumericResult)this.ScratchCell).Convert(ref state, BondFunctions.NumericResult.CoercionMode.Value);
                     int comparison = this.ScratchCell.CompareTo(ref state, Criteria);
                     state.RestoreError(error);
                     return comparison == 0 && !this.matchedEmpty;
@@ -1223,7 +1223,7 @@ internal sealed partial class CalculationEngine : CalcBase
         {
             if (this.compareAsText)
             {
-                if (Operator == BondFunctions.Criteria.CriteriaOperator.Equal)
+                if (Operator == BondFunctions.Criteria.CriteriaOperator.ᜋ)
                 {
                     if (Criteria.Buffer.Length() == 0)
                     {
@@ -1262,7 +1262,7 @@ internal sealed partial class CalculationEngine : CalcBase
                 {
                     return false;
                 }
-                if (Operator == BondFunctions.Criteria.CriteriaOperator.Equal)
+                if (Operator == BondFunctions.Criteria.CriteriaOperator.ᜋ)
                 {
                     if (this.ScratchCell == null)
                     {
@@ -1271,7 +1271,7 @@ internal sealed partial class CalculationEngine : CalcBase
                     this.ScratchCell.Buffer = value;
                     this.ScratchCell.Reclassify();
                     SpreadsheetGear.ValueError error = state.GetError();
-                    ((BondFunctions.NumericResult)this.ScratchCell).Convert(ref state, BondFunctions.NumericResult.WriteMode.Value);
+                    ((BondFunctions.NumericResult)this.ScratchCell).Convert(ref state, BondFunctions.NumericResult.CoercionMode.Value);
                     int comparison = this.ScratchCell.CompareTo(ref state, Criteria);
                     state.RestoreError(error);
                     if (comparison != 0 || this.matchedEmpty)
@@ -1405,7 +1405,7 @@ internal sealed partial class CalculationEngine : CalcBase
                 {
                     switch (Operator)
                     {
-                        case BondFunctions.Criteria.CriteriaOperator.Equal:
+                        case BondFunctions.Criteria.CriteriaOperator.ᜋ:
                             return Criteria.Buffer.Length() == 0 && (!this.strictEmpty || this.matchedReference);
                         case BondFunctions.Criteria.CriteriaOperator.NotEqual:
                             return Criteria.Buffer.Length() != 0;
@@ -1434,13 +1434,13 @@ internal sealed partial class CalculationEngine : CalcBase
         {
             switch (Operator)
             {
-                case BondFunctions.Criteria.CriteriaOperator.LessThan:
+                case BondFunctions.Criteria.CriteriaOperator.SheetRange:
                     if (comparison >= 0)
                     {
                         return false;
                     }
                     break;
-                case BondFunctions.Criteria.CriteriaOperator.LessThanOrEqual:
+                case BondFunctions.Criteria.CriteriaOperator.ExternalRange:
                     if (comparison > 0)
                     {
                         return false;
@@ -1452,7 +1452,7 @@ internal sealed partial class CalculationEngine : CalcBase
                         return false;
                     }
                     break;
-                case BondFunctions.Criteria.CriteriaOperator.Equal:
+                case BondFunctions.Criteria.CriteriaOperator.ᜋ:
                     if (comparison != 0 || this.matchedEmpty)
                     {
                         return false;
@@ -1478,14 +1478,14 @@ internal sealed partial class CalculationEngine : CalcBase
     internal partial struct CellRefContext
     {
         private bool isNegated;
-        private Code16 parseState;
+        private ChannelIndex parseState;
         private bool inSpan;
         private int argIndex;
         private Worksheet2 sourceRef;
         private CalculationEngine calculator;
         private SpreadsheetGear.ValueError error;
         private bool hasError;
-        private ModeTwo contextKind;
+        private ItemState contextKind;
         private bool hasResult;
         private BondFunctions.FunctionEntry callInfo;
         private int nodeCount;
@@ -1514,12 +1514,12 @@ internal sealed partial class CalculationEngine : CalcBase
             this.calculator = calculator;
         }
 
-        internal BuildInfo HostBook
+        internal CalcEngine HostBook
         {
             get { return this.Calculator.Book; }
         }
 
-        internal Code16 ResultValue
+        internal ChannelIndex ResultValue
         {
             get { return parseState; }
         }
@@ -1529,7 +1529,7 @@ internal sealed partial class CalculationEngine : CalcBase
             get { return hasResult; }
         }
 
-        internal ModeTwo Reference
+        internal ItemState Reference
         {
             get { return contextKind; }
         }

@@ -22,7 +22,7 @@ internal partial struct CellRefContext
 			{
 				// AdjustFlags and ConvertOperandType may change parseState and hasError. Both are
 				// restored so the conversion does not leak into the surrounding parse.
-				Code16 savedState = parseState;
+				ChannelIndex savedState = parseState;
 				bool savedError = hasError;
 				AdjustFlags(op);
 				BondFunctions.Expression.ConvertOperandType(ref this, ref nodeStack[nodeCount]);
@@ -93,7 +93,7 @@ internal partial struct CellRefContext
 				{
 					return false;
 				}
-				Code16 savedState = parseState;
+				ChannelIndex savedState = parseState;
 				bool savedError = hasError;
 				AdjustFlags(op);
 				BondFunctions.Expression.ConvertOperandType(ref this, ref nodeStack[nodeCount]);
@@ -108,7 +108,7 @@ internal partial struct CellRefContext
 				case BondFunctions.Criteria.CriteriaOperator.Add:
 					nodeStack[nodeCount] = calculator.CreateAddNode(nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
 					break;
-				case BondFunctions.Criteria.CriteriaOperator.Subtract:
+				case BondFunctions.Criteria.CriteriaOperator.ᜄ:
 					nodeStack[nodeCount] = calculator.CreateArithmeticNode(nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
 					break;
 				case BondFunctions.Criteria.CriteriaOperator.Multiply:
@@ -130,14 +130,14 @@ internal partial struct CellRefContext
 				case BondFunctions.Criteria.CriteriaOperator.LessOrEqual:
 					nodeStack[nodeCount] = calculator.CreateComparisonNode<BondFunctions.LessOrEqualNode>(BondFunctions.Criteria.CriteriaOperator.LessOrEqual, nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
 					break;
-				case BondFunctions.Criteria.CriteriaOperator.Equal:
-					nodeStack[nodeCount] = calculator.CreateComparisonNode<BondFunctions.EqualNode>(BondFunctions.Criteria.CriteriaOperator.Equal, nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
+				case BondFunctions.Criteria.CriteriaOperator.ᜋ:
+					nodeStack[nodeCount] = calculator.CreateComparisonNode<BondFunctions.EqualNode>(BondFunctions.Criteria.CriteriaOperator.ᜋ, nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
 					break;
-				case BondFunctions.Criteria.CriteriaOperator.GreaterOrEqual:
-					nodeStack[nodeCount] = calculator.CreateComparisonNode<BondFunctions.GreaterOrEqualNode>(BondFunctions.Criteria.CriteriaOperator.GreaterOrEqual, nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
+				case BondFunctions.Criteria.CriteriaOperator.ᜌ:
+					nodeStack[nodeCount] = calculator.CreateComparisonNode<BondFunctions.GreaterOrEqualNode>(BondFunctions.Criteria.CriteriaOperator.ᜌ, nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
 					break;
-				case BondFunctions.Criteria.CriteriaOperator.Greater:
-					nodeStack[nodeCount] = calculator.CreateComparisonNode<BondFunctions.GreaterNode>(BondFunctions.Criteria.CriteriaOperator.Greater, nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
+				case BondFunctions.Criteria.CriteriaOperator.ᜍ:
+					nodeStack[nodeCount] = calculator.CreateComparisonNode<BondFunctions.GreaterNode>(BondFunctions.Criteria.CriteriaOperator.ᜍ, nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
 					break;
 				case BondFunctions.Criteria.CriteriaOperator.NotEqual:
 					nodeStack[nodeCount] = calculator.CreateComparisonNode<BondFunctions.NotEqualNode>(BondFunctions.Criteria.CriteriaOperator.NotEqual, nodeStack[nodeCount], nodeStack[nodeCount + 1], nodeCount);
@@ -149,21 +149,21 @@ internal partial struct CellRefContext
 					{
 						return false;
 					}
-					nodeStack[nodeCount] = new BondFunctions.IntersectionNode(BondFunctions.Criteria.CriteriaOperator.ReferenceOperand, nodeStack[nodeCount], nodeStack[nodeCount + 1]);
+					nodeStack[nodeCount] = new BondFunctions.IntersectionNode(BondFunctions.Criteria.CriteriaOperator.ᜧ, nodeStack[nodeCount], nodeStack[nodeCount + 1]);
 					break;
-				case BondFunctions.Criteria.CriteriaOperator.Union:
+				case BondFunctions.Criteria.CriteriaOperator.ᜐ:
 					if (!BothOperandsEmpty())
 					{
 						return false;
 					}
-					nodeStack[nodeCount] = new BondFunctions.ReferenceNode2(BondFunctions.Criteria.CriteriaOperator.ReferenceOperand, nodeStack[nodeCount], nodeStack[nodeCount + 1]);
+					nodeStack[nodeCount] = new BondFunctions.ReferenceNode2(BondFunctions.Criteria.CriteriaOperator.ᜧ, nodeStack[nodeCount], nodeStack[nodeCount + 1]);
 					break;
-				case BondFunctions.Criteria.CriteriaOperator.Range:
+				case BondFunctions.Criteria.CriteriaOperator.ᜑ:
 					if (!BothOperandsEmpty())
 					{
 						return false;
 					}
-					nodeStack[nodeCount] = new BondFunctions.RangeNode(BondFunctions.Criteria.CriteriaOperator.ReferenceOperand, nodeStack[nodeCount], nodeStack[nodeCount + 1]);
+					nodeStack[nodeCount] = new BondFunctions.RangeNode(BondFunctions.Criteria.CriteriaOperator.ᜧ, nodeStack[nodeCount], nodeStack[nodeCount + 1]);
 					break;
 				// An operator code with no case here ends the parse with failure instead of being
 				// skipped.
@@ -176,7 +176,7 @@ internal partial struct CellRefContext
 			{
 				// Percent is postfix, so it has no right operand. It wraps the top node and reads
 				// the next operator itself, which lets 5%% apply twice.
-				Code16 percentState = parseState;
+				ChannelIndex percentState = parseState;
 				bool percentError = hasError;
 				AdjustFlags(currentOp);
 				BondFunctions.Expression.ConvertOperandType(ref this, ref nodeStack[nodeCount]);
@@ -221,7 +221,7 @@ internal partial struct CellRefContext
 		BondFunctions.Expression[] stack = nodeStack;
 		// Pre-increment keeps nodeCount pointing at the top entry.
 		int index = ++nodeCount;
-		stack[index] = new BondFunctions.AreaReferenceNode(BondFunctions.Criteria.CriteriaOperator.ExternalName, area, name, null, null);
+		stack[index] = new BondFunctions.AreaReferenceNode(BondFunctions.Criteria.CriteriaOperator.ᜮ, area, name, null, null);
 	}
 
 	private bool TryLookupFunction()
@@ -232,7 +232,7 @@ internal partial struct CellRefContext
 		if (entry != null && entry.Code <= 379)
 		{
 			callInfo = entry;
-			currentOp = ((entry.MinArgs == entry.MaxArgs) ? BondFunctions.Criteria.CriteriaOperator.FixedArgsFunction : BondFunctions.Criteria.CriteriaOperator.VariableArgsFunction);
+			currentOp = ((entry.MinArgs == entry.MaxArgs) ? BondFunctions.Criteria.CriteriaOperator.ᜡ : BondFunctions.Criteria.CriteriaOperator.VariableArgsFunction);
 			return true;
 		}
 		return false;
@@ -248,16 +248,16 @@ internal partial struct CellRefContext
 			// In Option1 mode, a sheet-qualified reference that is still unresolved is resolved
 			// against baseCell, unless flagB is set. A cell stays a cell, and anything else
 			// becomes an area.
-			if (Reference() == ModeTwo.Option1 && refScanner.IsSheetSet() && !refScanner.IsResolved && !flagB)
+			if (Reference() == ItemState.Option1 && refScanner.IsSheetSet() && !refScanner.IsResolved && !flagB)
 			{
 				refScanner.ResolveFrom(baseCell);
 				if (currentOp == BondFunctions.Criteria.CriteriaOperator.CellReference)
 				{
-					currentOp = BondFunctions.Criteria.CriteriaOperator.ResolvedCell;
+					currentOp = BondFunctions.Criteria.CriteriaOperator.ᜯ;
 				}
 				else
 				{
-					currentOp = BondFunctions.Criteria.CriteriaOperator.ResolvedArea;
+					currentOp = BondFunctions.Criteria.CriteriaOperator.ᜰ;
 				}
 			}
 			return true;
@@ -347,20 +347,20 @@ internal partial struct CellRefContext
 			new OperatorInfo(null, OperatorKind.Operand, BondFunctions.Criteria.CriteriaOperator.Literal),
 			new OperatorInfo(null, OperatorKind.Operand, BondFunctions.Criteria.CriteriaOperator.Variable),
 			new OperatorInfo("+", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Add),
-			new OperatorInfo("-", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Subtract),
+			new OperatorInfo("-", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.ᜄ),
 			new OperatorInfo("*", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Multiply),
 			new OperatorInfo("/", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Divide),
 			new OperatorInfo("^", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Power),
 			new OperatorInfo("&", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Concat),
 			new OperatorInfo("<", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Less),
 			new OperatorInfo("<=", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.LessOrEqual),
-			new OperatorInfo("=", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Equal),
-			new OperatorInfo(">=", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.GreaterOrEqual),
-			new OperatorInfo(">", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Greater),
+			new OperatorInfo("=", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.ᜋ),
+			new OperatorInfo(">=", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.ᜌ),
+			new OperatorInfo(">", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.ᜍ),
 			new OperatorInfo("<>", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.NotEqual),
 			new OperatorInfo(" ", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Intersect),
 			null,
-			new OperatorInfo(":", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.Range),
+			new OperatorInfo(":", OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.ᜑ),
 			new OperatorInfo("+", OperatorKind.Prefix, BondFunctions.Criteria.CriteriaOperator.UnaryPlus),
 			new OperatorInfo("-", OperatorKind.Prefix, BondFunctions.Criteria.CriteriaOperator.Negate),
 			new OperatorInfo("%", OperatorKind.Postfix, BondFunctions.Criteria.CriteriaOperator.Percent)
@@ -396,7 +396,7 @@ internal partial struct CellRefContext
 		/// </summary>
 		internal static OperatorInfo ForOpCode(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator code)
 		{
-			if (code != BondFunctions.Criteria.CriteriaOperator.Union)
+			if (code != BondFunctions.Criteria.CriteriaOperator.ᜐ)
 			{
 				return operatorTable[(int)code];
 			}
@@ -448,9 +448,9 @@ internal class EvaluationContext
 
 internal partial struct EvalState
 {
-	internal CellContext.CalcCell Cursor;
+	internal Calculation2.CellCalculation Cursor;
 
-	internal CellContext.CellCursor CursorInfo;
+	internal Calculation2.Cursor2 CursorInfo;
 
 	private int baseIndex;
 
@@ -468,7 +468,7 @@ internal partial struct EvalState
 
 	private Worksheet2 sheetRef;
 
-	private CalcSequence currentNode;
+	private CellChain currentNode;
 
 	private List<object> visitStack;
 
@@ -506,7 +506,7 @@ internal partial struct EvalState
 
 	internal FrameMarker TokenFrame;
 
-	internal CalcSequence PendingNode;
+	internal CellChain PendingNode;
 
 	private bool hasRecalc;
 
@@ -520,9 +520,9 @@ internal partial struct EvalState
 
 	internal const int MaxStackDepth = 32767;
 
-	internal readonly BuildInfo Book;
+	internal readonly CalcEngine Book;
 
-	internal CellContext.CalcCell SavedCursor;
+	internal Calculation2.CellCalculation SavedCursor;
 
 	internal DateValue SavedPosition;
 
@@ -546,13 +546,13 @@ internal partial struct EvalState
 
 	internal bool NeedsUpdate;
 
-	internal readonly AreaSet.Buffer ResultBuffer;
+	internal readonly RangeShape.Buffer ResultBuffer;
 
 	internal bool IsCancelled;
 
 	internal int InitialBufferSize;
 
-	internal CellContext.CalcCell CursorCopy;
+	internal Calculation2.CellCalculation CursorCopy;
 
 	internal BondFunctions.ReferenceNode LastOperand;
 
@@ -657,9 +657,9 @@ internal partial struct EvalState
 		SaveDepth = 0;
 		PendingNode = null;
 		OperationCount = 0;
-		Cursor = default(CellContext.CalcCell);
-		CursorInfo = default(CellContext.CellCursor);
-		SavedCursor = CellContext.CalcCell.Create();
+		Cursor = default(Calculation2.CellCalculation);
+		CursorInfo = default(Calculation2.Cursor2);
+		SavedCursor = Calculation2.CellCalculation.Create();
 		Counter = FnNesting = 0;
 		nameCache = null;
 		IsDirty = false;
@@ -691,11 +691,11 @@ internal partial struct EvalState
 		hasRecalc = hasPendingUpdate = hasSpill = false;
 		ArrayDepth = 0;
 		NeedsUpdate = false;
-		ResultBuffer = new AreaSet.Buffer();
+		ResultBuffer = new RangeShape.Buffer();
 		IsCancelled = false;
 		lastResult = 0.0;
 		InitialBufferSize = 1024;
-		CursorCopy = CellContext.CalcCell.Create();
+		CursorCopy = Calculation2.CellCalculation.Create();
 		Accumulator = TempValue = LastValue = 0.0;
 		RangeState = default(RangeInfo);
 		LastOperand = null;
@@ -703,7 +703,7 @@ internal partial struct EvalState
 		hashState = new DoubleMath.HashAccumulator();
 		// Each new state takes the next instanceCounter value, so two states of one engine seed
 		// the hash differently.
-		hashState.Add(HashHelper.CombineThree(engine.GetBaseHashCode(), ArrayEquality.Seed(), ++instanceCounter));
+		hashState.Add(HashUtil.CombineThree(engine.GetBaseHashCode(), TickSource.Seed(), ++instanceCounter));
 		ValueArray = null;
 		RefStyle = SpreadsheetGear.ReferenceStyle.A1;
 		LastIndex = FirstIndex = 0;
@@ -769,9 +769,9 @@ internal partial struct EvalState
 		FormatCursor cursor = new FormatCursor(GetBookContext(), FormulaBuilder);
 		// The parse writes into a pushed frame, which is popped straight after. GetRowNames parses
 		// the same way but does not strip "_)".
-		PushFrame();
+		hql();
 		nameCache.Parse(Book, ref cursor, ref GetCurrentFrame().Text, false);
-		PopFrame();
+		hqh();
 		return nameCache;
 	}
 
@@ -788,44 +788,44 @@ internal partial struct EvalState
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal CellContext.CellFormat[] GetCellArray()
+	internal Calculation2.CellFormat[] GetCellArray()
 	{
-		return Book.GetCellStores();
+		return Book.GetCellBlocks();
 	}
 
-	internal void BindCell(CellContext context, int index)
+	internal void BindCell(Calculation2 context, int index)
 	{
-		Cursor.Bind(context, index);
-		sheetRef = context.Sheet;
-		currentNode = Cursor.GetNode();
+		Cursor.ᜀ(context, index);
+		sheetRef = context.context;
+		currentNode = Cursor.hek();
 		FirstIndex = baseIndex = index;
-		LastIndex = currentRow = context.Row;
+		LastIndex = currentRow = context.contextId;
 	}
 
 	internal void AdvanceCell()
 	{
-		Cursor.MoveNext();
+		Cursor.heo();
 		FirstIndex = baseIndex = Cursor.GetIndex();
-		currentNode = Cursor.GetNode();
+		currentNode = Cursor.hek();
 	}
 
-	internal void AttachCursor(CellContext.CalcCell cell)
+	internal void AttachCursor(Calculation2.CellCalculation cell)
 	{
 		Cursor = cell;
-		sheetRef = cell.GetSheet();
-		currentNode = cell.GetNode();
+		sheetRef = cell.hen();
+		currentNode = cell.hek();
 		FirstIndex = baseIndex = cell.GetIndex();
 		LastIndex = currentRow = cell.GetRow();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal CalcSequence GetCurrentNode()
+	internal CellChain GetCurrentNode()
 	{
 		return currentNode;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetCurrentNode(CalcSequence node)
+	internal void SetCurrentNode(CellChain node)
 	{
 		currentNode = node;
 	}
@@ -963,16 +963,16 @@ internal partial struct EvalState
 		rowNames = new NumberFormat2();
 		GetBookContext().WriteFormatCode(ref FormulaBuilder, 4);
 		FormatCursor cursor = new FormatCursor(GetBookContext(), FormulaBuilder);
-		PushFrame();
+		hql();
 		rowNames.Parse(Book, ref cursor, ref GetCurrentFrame().Text, false);
-		PopFrame();
+		hqh();
 		return rowNames;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsCalcSuspended()
 	{
-		return Book.IsBackgroundPending();
+		return Book.IsBackgroundCalcRequested();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1285,7 +1285,7 @@ internal partial struct EvalState
 		}
 		else
 		{
-			CalcSequence[] sequences = node.GetSequences();
+			CellChain[] sequences = node.GetSequences();
 			for (int index = 0; index < count; index++)
 			{
 				sequences[index].Apply(handler);
@@ -1297,15 +1297,15 @@ internal partial struct EvalState
 		node.Volatiles.Apply(handler);
 	}
 
-	internal void CalculateCell(CellContext.CalcCell cell)
+	internal void CalculateCell(Calculation2.CellCalculation cell)
 	{
 		// Parenthesized formulas are never evaluated here. They only request a full recalculation.
-		if (!cell.GetFormula().IsParenthesized())
+		if (!cell.GetFormula().Next())
 		{
 			if (cell.IsDirty())
 			{
-				SaveState();
-				if (Book.CalculationOnDemand && !cell.GetNode().IsPending())
+				IsCyclic();
+				if (Book.CalculationOnDemand && !cell.hek().Left())
 				{
 					// The error is cleared first, so after Evaluate the kept error belongs to this
 					// cell alone.
@@ -1313,23 +1313,23 @@ internal partial struct EvalState
 					cell.Prepare();
 					AttachCursor(cell);
 					GetCurrentNode().MarkClean();
-					cell.BeginEvaluate();
+					cell.Expression();
 					cell.Evaluate(ref this);
-					cell.EndEvaluate();
+					cell.Results();
 					RestoreState();
-					cell.GetFormats()[cell.GetStoreIndex()].Reset(cell.GetIndex());
+					cell.GetFormats()[cell.GetStoreIndex()].SetChar(cell.GetIndex());
 					// Returns early only when the node is no longer pending and the change list is
 					// empty.
-					if (!cell.GetNode().IsPending() && Engine.changeList.Count == 0)
+					if (!cell.hek().Left() && Engine.changeList.Count == 0)
 					{
 						return;
 					}
 				}
-				CalcSequence node = cell.GetNode();
+				CellChain node = cell.hek();
 				while (true)
 				{
 					Engine.CalculateDependents(node.GetOwner(), ref this);
-					CalcSequence next = cell.GetNode();
+					CellChain next = cell.hek();
 					if (!cell.IsDirty() && (node == next || !next.IsPending() || !next.IsActive()))
 					{
 						break;
@@ -1358,12 +1358,12 @@ internal partial struct EvalState
 		}
 	}
 
-	internal void CalculateDependents(CellContext.CalcCell cell)
+	internal void CalculateDependents(Calculation2.CellCalculation cell)
 	{
 		// Stops as soon as a background calculation is pending, even if the cell is still dirty.
 		while (!IsCalcSuspended() && cell.IsDirty())
 		{
-			CalcSequence node = cell.GetNode();
+			CellChain node = cell.hek();
 			Engine.CalculateDependents(node.GetOwner(), ref this);
 		}
 	}

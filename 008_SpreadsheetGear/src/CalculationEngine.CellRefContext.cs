@@ -20,25 +20,25 @@ internal sealed partial class CalculationEngine : CalcBase
 
 					if (!hasPlusSign)
 					{
-						if (currentOp != CriteriaOperator.AreaError3D)
+						if (currentOp != ArgumentContext.AreaError3D)
 						{
 							if (input.TryConsume('('))
 							{
-								if (currentOp == CriteriaOperator.Name)
+								if (currentOp == ArgumentContext.Name)
 								{
 									if (TryLookupFunction())
 										return true;
 									if (refScanner.IsResolved2() || !ParseReference(true))
 										return false;
 								}
-								else if (currentOp == CriteriaOperator.Ref)
+								else if (currentOp == ArgumentContext.Ref)
 								{
 									refScanner.sheetPrefix = new FormatCursor(ref input, posNumber, posAfterNumber);
 									if (TryLookupFunction())
 										return true;
 									return false;
 								}
-								else if (currentOp == CriteriaOperator.NameX)
+								else if (currentOp == ArgumentContext.NameX)
 								{
 									if (!ParseReference(true))
 										return false;
@@ -48,19 +48,19 @@ internal sealed partial class CalculationEngine : CalcBase
 								callInfo = Calculator().EvaluateExpression(ref refScanner.sheetPrefix);
 								if (callInfo == null)
 									callInfo = CalculationEngine.Functions[255];
-								currentOp = CriteriaOperator.FuncVar;
+								currentOp = ArgumentContext.FuncVar;
 							}
 							else if (refScanner.HasNoValidSheet())
 							{
 								if (refScanner.sheetPrefix.TryParseBoolean(out boolResult))
 								{
-									currentOp = CriteriaOperator.Bool;
+									currentOp = ArgumentContext.Bool;
 									return true;
 								}
 
 								if (HasValidationError() && input.TrySkipBracketed())
 								{
-									currentOp = CriteriaOperator.Error;
+									currentOp = ArgumentContext.Error;
 									error = SpreadsheetGear.ValueError.Ref;
 									return true;
 								}
@@ -71,9 +71,9 @@ internal sealed partial class CalculationEngine : CalcBase
 				}
 				else if (input.TryReadNumber(ref numberValue))
 				{
-					currentOp = CriteriaOperator.Number;
+					currentOp = ArgumentContext.Number;
 					if ((ushort)numberValue == numberValue)
-						currentOp = CriteriaOperator.Integer;
+						currentOp = ArgumentContext.Integer;
 					return true;
 				}
 			}
@@ -82,7 +82,7 @@ internal sealed partial class CalculationEngine : CalcBase
 			{
 				input.Seek(posFormula);
 				depth = 1;
-				currentOp = CriteriaOperator.UnaryPlus;
+				currentOp = ArgumentContext.UnaryPlus;
 				return true;
 			}
 
@@ -92,38 +92,38 @@ internal sealed partial class CalculationEngine : CalcBase
 				case '-':
 					input.Advance();
 					depth = 1;
-					currentOp = CriteriaOperator.UnaryMinus;
+					currentOp = ArgumentContext.UnaryMinus;
 					return true;
 				case '{':
 					// Maybe we have "{1,2" which would be an array.
 					input.Advance();
-					currentOp = CriteriaOperator.ArrayStart;
+					currentOp = ArgumentContext.ArrayStart;
 					return true;
 				case '}':
 					input.Advance();
-					currentOp = CriteriaOperator.ArrayEnd;
+					currentOp = ArgumentContext.ArrayEnd;
 					return true;
 				case '"':
 					return TryReadString();
 				case '#':
 					if (input.TryReadError(out error))
 					{
-						currentOp = CriteriaOperator.Error;
+						currentOp = ArgumentContext.Error;
 						return true;
 					}
 					return false;
 				case '(':
 					input.Advance();
-					currentOp = CriteriaOperator.OpenParen;
+					currentOp = ArgumentContext.OpenParen;
 					return true;
 				case ')':
 					input.Advance();
-					currentOp = CriteriaOperator.CloseParen;
+					currentOp = ArgumentContext.CloseParen;
 					return true;
 				case '[':
 					if (HasValidationError() && input.TrySkipBracketed())
 					{
-						currentOp = CriteriaOperator.Error;
+						currentOp = ArgumentContext.Error;
 						error = SpreadsheetGear.ValueError.Ref;
 						return true;
 					}
@@ -133,13 +133,13 @@ internal sealed partial class CalculationEngine : CalcBase
 					if (c == culture.ListSeparator())
 					{
 						input.Advance();
-						currentOp = CriteriaOperator.ListSeparator;
+						currentOp = ArgumentContext.ListSeparator;
 						return true;
 					}
 					else if (c == culture.SecondarySeparator())
 					{
 						input.Advance();
-						currentOp = CriteriaOperator.AltSeparator;
+						currentOp = ArgumentContext.AltSeparator;
 						return true;
 					}
 					return false;
@@ -150,7 +150,7 @@ internal sealed partial class CalculationEngine : CalcBase
 		{
 			argCount = input.SkipSpaces();
 			depth = -1;
-			currentOp = CriteriaOperator.End;
+			currentOp = ArgumentContext.End;
 
 			char c = input.Peek();
 
@@ -161,78 +161,78 @@ internal sealed partial class CalculationEngine : CalcBase
 			{
 				case '<':
 					depth = 7;
-					currentOp = CriteriaOperator.Less;
+					currentOp = ArgumentContext.Less;
 					input.Advance();
 					switch (input.Peek())
 					{
 						case '=':
-							currentOp = CriteriaOperator.LessEqual;
+							currentOp = ArgumentContext.LessEqual;
 							input.Advance();
 							break;
 						case '>':
-							currentOp = CriteriaOperator.NotEqual;
+							currentOp = ArgumentContext.NotEqual;
 							input.Advance();
 							break;
 					}
 					return true;
 				case '=':
 					depth = 7;
-					currentOp = CriteriaOperator.Equal;
+					currentOp = ArgumentContext.Equal;
 					input.Advance();
 					return true;
 				case '>':
 					depth = 7;
-					currentOp = CriteriaOperator.Greater;
+					currentOp = ArgumentContext.Greater;
 					input.Advance();
 					if (input.Peek() == '=')
 					{
-						currentOp = CriteriaOperator.GreaterEqual;
+						currentOp = ArgumentContext.GreaterEqual;
 						input.Advance();
 					}
 					return true;
 				case '&':
 					input.Advance();
 					depth = 6;
-					currentOp = CriteriaOperator.Concat;
+					currentOp = ArgumentContext.Concat;
 					return true;
 				case '+':
 					input.Advance();
 					depth = 5;
-					currentOp = CriteriaOperator.Add;
+					currentOp = ArgumentContext.Add;
 					return true;
 				case '-':
 					input.Advance();
 					depth = 5;
-					currentOp = CriteriaOperator.Subtract;
+					currentOp = ArgumentContext.Subtract;
 					return true;
 				case '*':
 					input.Advance();
 					depth = 4;
-					currentOp = CriteriaOperator.Multiply;
+					currentOp = ArgumentContext.Multiply;
 					return true;
 				case '/':
 					input.Advance();
 					depth = 4;
-					currentOp = CriteriaOperator.Divide;
+					currentOp = ArgumentContext.Divide;
 					return true;
 				case '^':
 					input.Advance();
 					depth = 3;
-					currentOp = CriteriaOperator.Power;
+					currentOp = ArgumentContext.Power;
 					return true;
 				case '%':
 					input.Advance();
 					depth = 1;
-					currentOp = CriteriaOperator.Percent;
+					currentOp = ArgumentContext.Percent;
 					return true;
 				case ':':
 					input.Advance();
 					depth = 0;
-					currentOp = CriteriaOperator.Range;
+					currentOp = ArgumentContext.Range;
 					return true;
 				case ')':
 					input.Advance();
-					currentOp = CriteriaOperator.CloseParen;
+					currentOp = ArgumentContext.CloseParen;
 					return true;
 				default:
 					char listSeparator = input.GetCodeMap().ListSeparator();
@@ -245,12 +245,12 @@ internal sealed partial class CalculationEngine : CalcBase
 							case ParseState.None:
 								return false;
 							case ParseState.ReadWrite:
-								currentOp = CriteriaOperator.ListSeparator;
+								currentOp = ArgumentContext.ListSeparator;
 								input.Advance();
 								return true;
 							default:
 								depth = 0;
-								currentOp = CriteriaOperator.Union;
+								currentOp = ArgumentContext.Union;
 								input.Advance();
 								return true;
 						}
@@ -259,7 +259,7 @@ internal sealed partial class CalculationEngine : CalcBase
 					{
 						--argCount;
 						depth = 0;
-						currentOp = CriteriaOperator.Intersect;
+						currentOp = ArgumentContext.Intersect;
 						return true;
 					}
 					return false;
@@ -292,81 +292,81 @@ internal sealed partial class CalculationEngine : CalcBase
 			return true;
 		}
 
-		internal StepSize UpdateStatus(StepSize last, BondFunctions.Expression postOp)
+		internal ColorChannelStep UpdateStatus(ColorChannelStep last, BondFunctions.Expression postOp)
 		{
 			switch (parseState)
 			{
-				case Code16.Code3:
-				case Code16.Code9:
-				case Code16.Code13:
+				case ChannelIndex.Option3:
+				case ChannelIndex.Option9:
+				case ChannelIndex.Option13:
 					if (hasError | inSpan)
-						last = StepSize.Step96;
+						last = ColorChannelStep.Option96;
 					else if (isNegated)
 					{
-						if (last != StepSize.Step96)
-							last = StepSize.Step64;
+						if (last != ColorChannelStep.Option96)
+							last = ColorChannelStep.Option64;
 					}
 					else
-						last = StepSize.Step64;
+						last = ColorChannelStep.Option64;
 					break;
-				case Code16.Code4:
-					if (last == StepSize.Step64 && (hasError | inSpan))
-						last = StepSize.Step96;
+				case ChannelIndex.Option4:
+					if (last == ColorChannelStep.Option64 && (hasError | inSpan))
+						last = ColorChannelStep.Option96;
 					break;
-				case Code16.Code12:
-					if (last == StepSize.Step64 && (hasError | inSpan))
-						last = StepSize.Step96;
+				case ChannelIndex.Option12:
+					if (last == ColorChannelStep.Option64 && (hasError | inSpan))
+						last = ColorChannelStep.Option96;
 					break;
-				case Code16.Code5:
-					last = StepSize.Step96;
+				case ChannelIndex.Option5:
+					last = ColorChannelStep.Option96;
 					break;
-				case Code16.Code11:
-					if (last != StepSize.Step32)
-						last = StepSize.Step96;
+				case ChannelIndex.Option11:
+					if (last != ColorChannelStep.Option32)
+						last = ColorChannelStep.Option96;
 					break;
-				case Code16.Code6:
-					if (last == StepSize.Step96)
-						last = StepSize.Step64;
+				case ChannelIndex.Option6:
+					if (last == ColorChannelStep.Option96)
+						last = ColorChannelStep.Option64;
 					break;
-				case Code16.Code0:
-				case Code16.Code2:
-					last = StepSize.Step64;
+				case ChannelIndex.Option0:
+				case ChannelIndex.Option2:
+					last = ColorChannelStep.Option64;
 					break;
-				case Code16.Code7:
+				case ChannelIndex.Option7:
 					if (hasError | inSpan)
-						last = StepSize.Step96;
-					else if (last == StepSize.Step32 || !postOp.ReturnsReference())
-						last = StepSize.Step64;
+						last = ColorChannelStep.Option96;
+					else if (last == ColorChannelStep.Option32 || !postOp.ReturnsReference())
+						last = ColorChannelStep.Option64;
 					break;
-				case Code16.Code8:
-					if (hasError | inSpan || contextKind == ModeTwo.Option2)
-						last = StepSize.Step96;
-					else if (last != StepSize.Step96)
-						last = StepSize.Step64;
+				case ChannelIndex.Option8:
+					if (hasError | inSpan || contextKind == ItemState.Option2)
+						last = ColorChannelStep.Option96;
+					else if (last != ColorChannelStep.Option96)
+						last = ColorChannelStep.Option64;
 					break;
-				case Code16.Code10:
-					if (last != StepSize.Step96)
+				case ChannelIndex.Option10:
+					if (last != ColorChannelStep.Option96)
 					{
-						if (contextKind == ModeTwo.Option0)
-							last = StepSize.Step64;
+						if (contextKind == ItemState.Option0)
+							last = ColorChannelStep.Option64;
 						else
-							last = StepSize.Step96;
+							last = ColorChannelStep.Option96;
 					}
 					break;
-				case Code16.Code15:
-					if (last != StepSize.Step32)
+				case ChannelIndex.Option15:
+					if (last != ColorChannelStep.Option32)
 					{
 						if (hasError | inSpan)
-							last = StepSize.Step96;
+							last = ColorChannelStep.Option96;
 						else if (!isNegated)
-							last = StepSize.Step64;
+							last = ColorChannelStep.Option64;
 					}
 					break;
 			}
 			return last;
 		}
 
-		internal BondFunctions.Expression ParseFormula(CalculationEngine engine, ref FormatCursor formula, Worksheet2 cell, int row, int column, ModeTwo mode, SpreadsheetGear.ReferenceStyle style, Worksheet2 source, ParseState state, bool flag, bool namesAllowed, bool resultAllowed)
+		internal BondFunctions.Expression ParseFormula(CalculationEngine engine, ref FormatCursor formula, Worksheet2 cell, int row, int column, ItemState mode, SpreadsheetGear.ReferenceStyle style, Worksheet2 source, ParseState state, bool flag, bool namesAllowed, bool resultAllowed)
 		{
 			calculator = engine;
 			input = formula;
@@ -383,21 +383,21 @@ internal sealed partial class CalculationEngine : CalcBase
 			flagB = flag;
 			engine.Context.Context.SetSheet(cell);
 			isCollapsed = false;
-			parseState = (Code16)mode;
+			parseState = (ChannelIndex)mode;
 			hasError = inSpan = isNegated = false;
 			nodeCount = -1;
 			nodeStack = engine.OperandStack;
 
 			BondFunctions.Expression root = null;
-			if (ParseOperand() && CanContinueParse() && currentOp == CriteriaOperator.End)
+			if (ParseOperand() && CanContinueParse() && currentOp == ArgumentContext.End)
 			{
 				root = nodeStack[0];
 				switch (root.GetNodeKind())
 				{
-					case CriteriaOperator.Add:
+					case ArgumentContext.Add:
 						nodeStack[0] = new BondFunctions.AddExpr(root.GetChild(0), root.GetChild(1));
 						break;
-					case CriteriaOperator.Subtract:
+					case ArgumentContext.Subtract:
 						nodeStack[0] = new BondFunctions.SubtractExpr(root.GetChild(0), root.GetChild(1));
 						break;
 					default:
@@ -442,26 +442,26 @@ internal sealed partial class CalculationEngine : CalcBase
 
 				switch (currentOp)
 				{
-					case CriteriaOperator.Integer:
-					case CriteriaOperator.Number:
+					case ArgumentContext.Integer:
+					case ArgumentContext.Number:
 						element.SetNumber(numberValue);
 						break;
-					case CriteriaOperator.String:
+					case ArgumentContext.String:
 						nextValue.CopyTo(ref element.Text);
 						element.MarkText();
 						break;
-					case CriteriaOperator.Bool:
+					case ArgumentContext.Bool:
 						element.SetBool(boolResult);
 						break;
-					case CriteriaOperator.Error:
+					case ArgumentContext.Error:
 						element.SetError(error);
 						break;
-					case CriteriaOperator.UnaryPlus:
+					case ArgumentContext.UnaryPlus:
 						if (!input.TryReadNumber(ref element.Number))
 							return false;
 						element.MarkNumber();
 						break;
-					case CriteriaOperator.UnaryMinus:
+					case ArgumentContext.UnaryMinus:
 						if (!input.TryReadNumber(ref element.Number))
 							return false;
 						element.Number = -element.Number;
@@ -506,7 +506,7 @@ internal sealed partial class CalculationEngine : CalcBase
 				BondFunctions.ArrayResult array = new BondFunctions.ArrayResult(row + 1, columns);
 				array.CopyFrom(scratch);
 				array.SetFixed(true);
-				nodeStack[++nodeCount] = new BondFunctions.ArrayExpr(CriteriaOperator.Array, array);
+				nodeStack[++nodeCount] = new BondFunctions.ArrayExpr(ArgumentContext.Array, array);
 				AppendShift(spaces);
 				return true;
 			}
@@ -519,9 +519,9 @@ internal sealed partial class CalculationEngine : CalcBase
 			BondFunctions.NameReference localDependant = null;
 			BondFunctions.DefinedName resolvedDependant = null;
 
-			bool asyncExists = Calculator().Context.Context.GetCacheFrame() != null;
+			bool asyncExists = Calculator().Context.Context.Binding() != null;
 
-			if (currentOp == CriteriaOperator.Name)
+			if (currentOp == ArgumentContext.Name)
 			{
 				Worksheet2 sdSubject = baseCell;
 				if (refScanner.IsResolved2())
@@ -531,7 +531,7 @@ internal sealed partial class CalculationEngine : CalcBase
 						return false;
 				}
 
-				BondFunctions.NameReference.DefinedNameCollection fromSheet = sdSubject.Workbook.GetNames();
+				BondFunctions.NameReference.DefinedNameCollection fromSheet = sdSubject.Workbook.ffa();
 				localDependant = fromSheet.Find(ref refScanner.sheetPrefix, sdSubject, true);
 				if (localDependant == null)
 				{
@@ -584,8 +584,8 @@ internal sealed partial class CalculationEngine : CalcBase
 				}
 				else if (allowNames && !asyncExists)
 				{
-					resolvedReferencesee = sdSubject.Workbook.GetAreaCache().Get(sdSubject);
-					currentOp = CriteriaOperator.NameX;
+					resolvedReferencesee = sdSubject.Workbook.GetAreaCache().GetByIndex(sdSubject);
+					currentOp = ArgumentContext.NameX;
 				}
 			}
 			else
@@ -695,7 +695,7 @@ internal sealed partial class CalculationEngine : CalcBase
 		private void CreateUndefinedName(ref BondFunctions.AreaReference resolvedReferencesee, ref BondFunctions.DefinedName referenceDependant, FormatCursor referenceName)
 		{
 			CalculationEngine localFormulaParser = Calculator();
-			resolvedReferencesee = book.GetAreaCache().Get(true);
+			resolvedReferencesee = book.GetAreaCache().GetByIndex(true);
 			localFormulaParser.Session.Track(resolvedReferencesee);
 			BondFunctions.DefinedName.DefinedNameCollection localDre = resolvedReferencesee.GetRange().GetDefinedNames();
 			referenceDependant = localDre.LookupEntry(-1, refScanner.sheetPrefix);
@@ -705,7 +705,7 @@ internal sealed partial class CalculationEngine : CalcBase
 				referenceDependant = localDre.AddEntry(-1, referenceName, ldDummy, null, BondFunctions.DefinedName.NameFlags.None);
 			}
 			localFormulaParser.Session.Track(referenceDependant);
-			currentOp = CriteriaOperator.NameX;
+			currentOp = ArgumentContext.NameX;
 		}
 
 		internal bool ParseFunctionCall()
@@ -722,9 +722,9 @@ internal sealed partial class CalculationEngine : CalcBase
 			isCollapsed = true;
 			parseMode = ParseState.ReadWrite;
 
-			if (lastFunc.ReturnClass == Code16.Code3)
+			if (lastFunc.ReturnClass == ChannelIndex.Option3)
 				postOp += 32;
-			else if (lastFunc.ReturnClass == Code16.Code5)
+			else if (lastFunc.ReturnClass == ChannelIndex.Option5)
 				postOp += 64;
 
 			BondFunctions.Expression function = null;
@@ -732,7 +732,7 @@ internal sealed partial class CalculationEngine : CalcBase
 
 			if (lastFunc.MaxArgs == 0)
 			{
-				if (ParseOperator() && currentOp == CriteriaOperator.CloseParen)
+				if (ParseOperator() && currentOp == ArgumentContext.CloseParen)
 				{
 					function = calculator.CreateFunctionNode(postOp, lastFunc.Code, ++nodeCount, 0, book);
 					parsed = true;
@@ -743,20 +743,20 @@ internal sealed partial class CalculationEngine : CalcBase
 				int args = 0;
 				while (!parsed)
 				{
-					if (currentOp == CriteriaOperator.CloseParen)
+					if (currentOp == ArgumentContext.CloseParen)
 					{
 						if (args < lastFunc.MinArgs)
 							return false;
 
 						nodeCount -= args - 1;
-						if ((postOp & CriteriaOperator.ClassMask) != 0)
+						if ((postOp & ArgumentContext.ClassMask) != 0)
 						{
 							function = calculator.CreateFunctionNode(postOp, lastFunc.Code, nodeCount, args, book);
 						}
 						else
 						{
 							if (lastFunc.Code == 1 || lastFunc.Code == 100 || lastFunc.Code == 255)
-								postOp = CriteriaOperator.FuncVar;
+								postOp = ArgumentContext.FuncVar;
 							function = calculator.CreateFunctionNodeWithDate(postOp, lastFunc.Code, nodeCount, args, contextKind, book);
 							if (lastFunc.Code == 255)
 								--nodeCount;
@@ -765,10 +765,10 @@ internal sealed partial class CalculationEngine : CalcBase
 						break;
 					}
 
-					Code16 ou2 = parseState;
+					ChannelIndex ou2 = parseState;
 					parseState = lastFunc.GetArgClass(args);
-					if (ou2 == Code16.Code13 && parseState == Code16.Code3)
-						parseState = Code16.Code13;
+					if (ou2 == ChannelIndex.Option13 && parseState == ChannelIndex.Option3)
+						parseState = ChannelIndex.Option13;
 
 					if (
 						lastFunc.Code == 101 ||
@@ -799,53 +799,53 @@ internal sealed partial class CalculationEngine : CalcBase
 					}
 					else if (lastFunc.Code == 78)
 					{
-						if (ou2 != Code16.Code7 && ou2 != Code16.Code8)
+						if (ou2 != ChannelIndex.Option7 && ou2 != ChannelIndex.Option8)
 							inSpan = false;
-						if (ou2 != Code16.Code11)
+						if (ou2 != ChannelIndex.Option11)
 							isNegated = false;
 					}
 					else if (lastFunc.Code == 83)
 					{
-						if (contextKind == ModeTwo.Option2)
-							parseState = Code16.Code5;
+						if (contextKind == ItemState.Option2)
+							parseState = ChannelIndex.Option5;
 					}
 					else if (lastFunc.Code == 148)
 					{
-						if (ou2 != Code16.Code7 && ou2 != Code16.Code8)
+						if (ou2 != ChannelIndex.Option7 && ou2 != ChannelIndex.Option8)
 							inSpan = false;
 						else if (inSpan)
 							hasError = true;
-						if (ou2 != Code16.Code8 && ou2 != Code16.Code10 && ou2 != Code16.Code7)
+						if (ou2 != ChannelIndex.Option8 && ou2 != ChannelIndex.Option10 && ou2 != ChannelIndex.Option7)
 							isNegated = false;
 					}
 
 					switch (contextKind)
 					{
-						case ModeTwo.Option0:
-							if (parseState == Code16.Code5)
+						case ItemState.Option0:
+							if (parseState == ChannelIndex.Option5)
 								hasError = true;
-							else if (parseState == Code16.Code11)
+							else if (parseState == ChannelIndex.Option11)
 								inSpan = true;
-							else if (parseState == Code16.Code10 || parseState == Code16.Code12 || parseState == Code16.Code7 || parseState == Code16.Code8)
+							else if (parseState == ChannelIndex.Option10 || parseState == ChannelIndex.Option12 || parseState == ChannelIndex.Option7 || parseState == ChannelIndex.Option8)
 								isNegated = true;
 							break;
-						case ModeTwo.Option2:
-							if (parseState == Code16.Code5)
+						case ItemState.Option2:
+							if (parseState == ChannelIndex.Option5)
 								hasError = true;
-							else if (parseState == Code16.Code4 || parseState == Code16.Code11 || parseState == Code16.Code12 || parseState == Code16.Code7 || parseState == Code16.Code8)
+							else if (parseState == ChannelIndex.Option4 || parseState == ChannelIndex.Option11 || parseState == ChannelIndex.Option12 || parseState == ChannelIndex.Option7 || parseState == ChannelIndex.Option8)
 								inSpan = true;
-							else if (parseState == Code16.Code10)
+							else if (parseState == ChannelIndex.Option10)
 								isNegated = true;
 							break;
 						default:
-							if (parseState == Code16.Code4 ||
-								parseState == Code16.Code5 ||
-								parseState == Code16.Code12 ||
-								parseState == Code16.Code11 ||
-								parseState == Code16.Code7 ||
-								parseState == Code16.Code8 ||
-								parseState == Code16.Code10 ||
-								(lastFunc.ReturnClass == Code16.Code3 && parseState != Code16.Code13 || lastFunc.ReturnClass == Code16.Code5))
+							if (parseState == ChannelIndex.Option4 ||
+								parseState == ChannelIndex.Option5 ||
+								parseState == ChannelIndex.Option12 ||
+								parseState == ChannelIndex.Option11 ||
+								parseState == ChannelIndex.Option7 ||
+								parseState == ChannelIndex.Option8 ||
+								parseState == ChannelIndex.Option10 ||
+								(lastFunc.ReturnClass == ChannelIndex.Option3 && parseState != ChannelIndex.Option13 || lastFunc.ReturnClass == ChannelIndex.Option5))
 							{
 								hasError = true;
 							}
@@ -863,18 +863,18 @@ internal sealed partial class CalculationEngine : CalcBase
 					isNegated = savedNegated;
 					args++;
 
-					if (currentOp == CriteriaOperator.ListSeparator)
+					if (currentOp == ArgumentContext.ListSeparator)
 					{
 						if (args == lastFunc.MaxArgs || !ParseOperand())
 							return false;
-						if (currentOp == CriteriaOperator.CloseParen)
+						if (currentOp == ArgumentContext.CloseParen)
 						{
 							// An empty last argument stands for a missing argument.
 							nodeStack[++nodeCount] = calculator.MissingArgument;
 							args++;
 						}
 					}
-					else if (currentOp != CriteriaOperator.CloseParen)
+					else if (currentOp != ArgumentContext.CloseParen)
 						return false;
 				}
 			}
@@ -899,61 +899,61 @@ internal sealed partial class CalculationEngine : CalcBase
 			CriteriaOperator post = currentOp;
 			switch (post)
 			{
-				case CriteriaOperator.ArrayStart:
+				case ArgumentContext.ArrayStart:
 					return ParseArray() && ParseOperator();
-				case CriteriaOperator.Bool:
+				case ArgumentContext.Bool:
 					nodeStack[++nodeCount] = calculator.CreateBoolNode(boolResult);
 					AppendShiftCurrent();
 					return ParseOperator();
-				case CriteriaOperator.Error:
+				case ArgumentContext.Error:
 					{
 						BondFunctions.Expression errorNode;
 						if (error != SpreadsheetGear.ValueError.Ref)
 							errorNode = calculator.CreateErrorNode(error);
 						else
-							errorNode = new BondFunctions.RefErrorExpr(CriteriaOperator.RefError);
+							errorNode = new BondFunctions.RefErrorExpr(ArgumentContext.RefError);
 						nodeStack[++nodeCount] = errorNode;
 						AppendShiftCurrent();
 						return ParseOperator();
 					}
-				case CriteriaOperator.Func:
-				case CriteriaOperator.FuncVar:
+				case ArgumentContext.Func:
+				case ArgumentContext.FuncVar:
 					return ParseFunctionCall();
-				case CriteriaOperator.Integer:
+				case ArgumentContext.Integer:
 					nodeStack[++nodeCount] = calculator.CreateIntNode((int)numberValue);
 					AppendShiftCurrent();
 					return ParseOperator();
-				case CriteriaOperator.Number:
+				case ArgumentContext.Number:
 					nodeStack[++nodeCount] = new BondFunctions.NumberExpr(numberValue);
 					AppendShiftCurrent();
 					return ParseOperator();
-				case CriteriaOperator.Ref:
-				case CriteriaOperator.Area:
-				case CriteriaOperator.Ref3D:
-				case CriteriaOperator.Area3D:
-				case CriteriaOperator.AreaError3D:
+				case ArgumentContext.Ref:
+				case ArgumentContext.Area:
+				case ArgumentContext.Ref3D:
+				case ArgumentContext.Area3D:
+				case ArgumentContext.AreaError3D:
 					if (!ParseRangeReference())
 						return false;
 					AppendShiftCurrent();
 					return ParseOperator();
-				case CriteriaOperator.Name:
-				case CriteriaOperator.NameX:
+				case ArgumentContext.Name:
+				case ArgumentContext.NameX:
 					if (!ParseReference(false))
 						return false;
 					AppendShiftCurrent();
 					return ParseOperator();
-				case CriteriaOperator.String:
+				case ArgumentContext.String:
 					nodeStack[++nodeCount] = calculator.CreateTokenNode(ref nextValue, book);
 					AppendShiftCurrent();
 					return ParseOperator();
-				case CriteriaOperator.OpenParen:
+				case ArgumentContext.OpenParen:
 					{
 						bool a2Old = isCollapsed;
 						ParseState auxOld = parseMode;
 						int stackDepthOld = argCount;
 						isCollapsed = false;
 						parseMode = ParseState.Write;
-						bool closed = ParseOperand() && CanContinueParse() && currentOp == CriteriaOperator.CloseParen;
+						bool closed = ParseOperand() && CanContinueParse() && currentOp == ArgumentContext.CloseParen;
 						isCollapsed = a2Old;
 						parseMode = auxOld;
 						if (closed)
@@ -968,8 +968,8 @@ internal sealed partial class CalculationEngine : CalcBase
 						}
 						return false;
 					}
-				case CriteriaOperator.CloseParen:
-				case CriteriaOperator.ListSeparator:
+				case ArgumentContext.CloseParen:
+				case ArgumentContext.ListSeparator:
 					if (isCollapsed)
 					{
 						nodeStack[++nodeCount] = calculator.MissingArgument;
@@ -977,7 +977,7 @@ internal sealed partial class CalculationEngine : CalcBase
 						return true;
 					}
 					return false;
-				case CriteriaOperator.EmbeddedReference:
+				case ArgumentContext.EmbeddedReference:
 					EmitReference();
 					AppendShiftCurrent();
 					return ParseOperator();
@@ -991,22 +991,22 @@ internal sealed partial class CalculationEngine : CalcBase
 			if (!BindReference(out referenceDependant))
 				return false;
 
-			if (currentOp != CriteriaOperator.AreaError3D)
+			if (currentOp != ArgumentContext.AreaError3D)
 			{
 				int nRow1 = refScanner.range.FirstRow();
 				int nCol1 = refScanner.range.FirstColumn();
 				if (refScanner.range.First.IsRowRelative())
 					nRow1 = (nRow1 - baseRow) & 1048575;
-				if (refScanner.range.First.IsColumnRelative())
+				if (refScanner.range.First.ᜃ())
 					nCol1 = (nCol1 - argIndex) & 16383;
 
-				if (currentOp == CriteriaOperator.Ref)
+				if (currentOp == ArgumentContext.Ref)
 				{
-					nodeStack[++nodeCount] = calculator.CreateReferenceNode(CriteriaOperator.Ref, baseCell, nRow1, refScanner.range.First.IsRowRelative(), nCol1, refScanner.range.First.IsColumnRelative(), hasResult);
+					nodeStack[++nodeCount] = calculator.CreateReferenceNode(ArgumentContext.Ref, baseCell, nRow1, refScanner.range.First.IsRowRelative(), nCol1, refScanner.range.First.ᜃ(), hasResult);
 				}
-				else if (currentOp == CriteriaOperator.Ref3D)
+				else if (currentOp == ArgumentContext.Ref3D)
 				{
-					nodeStack[++nodeCount] = calculator.CreateAreaNode(currentOp, referenceDependant, nRow1, refScanner.range.First.IsRowRelative(), nCol1, refScanner.range.First.IsColumnRelative(), hasResult);
+					nodeStack[++nodeCount] = calculator.CreateAreaNode(currentOp, referenceDependant, nRow1, refScanner.range.First.IsRowRelative(), nCol1, refScanner.range.First.ᜃ(), hasResult);
 				}
 				else
 				{
@@ -1014,16 +1014,16 @@ internal sealed partial class CalculationEngine : CalcBase
 					int nCol2 = refScanner.range.LastColumn();
 					if (refScanner.range.Last.IsRowRelative())
 						nRow2 = (nRow2 - baseRow) & 1048575;
-					if (refScanner.range.Last.IsColumnRelative())
+					if (refScanner.range.Last.ᜃ())
 						nCol2 = (nCol2 - argIndex) & 16383;
 
-					if (currentOp == CriteriaOperator.Area)
+					if (currentOp == ArgumentContext.Area)
 					{
 						nodeStack[++nodeCount] = calculator.CreateRangeNode(
 							currentOp,
 							baseCell,
-							nRow1, refScanner.range.First.IsRowRelative(), nCol1, refScanner.range.First.IsColumnRelative(),
-							nRow2, refScanner.range.Last.IsRowRelative(), nCol2, refScanner.range.Last.IsColumnRelative(),
+							nRow1, refScanner.range.First.IsRowRelative(), nCol1, refScanner.range.First.ᜃ(),
+							nRow2, refScanner.range.Last.IsRowRelative(), nCol2, refScanner.range.Last.ᜃ(),
 							contextKind);
 					}
 					else
@@ -1031,8 +1031,8 @@ internal sealed partial class CalculationEngine : CalcBase
 						nodeStack[++nodeCount] = calculator.CreateRangeNode(
 							currentOp,
 							referenceDependant,
-							nRow1, refScanner.range.First.IsRowRelative(), nCol1, refScanner.range.First.IsColumnRelative(),
-							nRow2, refScanner.range.Last.IsRowRelative(), nCol2, refScanner.range.Last.IsColumnRelative(),
+							nRow1, refScanner.range.First.IsRowRelative(), nCol1, refScanner.range.First.ᜃ(),
+							nRow2, refScanner.range.Last.IsRowRelative(), nCol2, refScanner.range.Last.ᜃ(),
 							contextKind);
 					}
 				}
@@ -1061,17 +1061,17 @@ internal sealed partial class CalculationEngine : CalcBase
 			switch (post)
 			{
 			default:
-				if (parseState != Code16.Code13)
+				if (parseState != ChannelIndex.Option13)
 				{
 					hasError |= allowNames;
-					parseState = Code16.Code9;
+					parseState = ChannelIndex.Option9;
 				}
 				break;
-			case CriteriaOperator.Intersect:
-			case CriteriaOperator.Union:
-			case CriteriaOperator.Range:
+			case ArgumentContext.Intersect:
+			case ArgumentContext.Union:
+			case ArgumentContext.Range:
 				hasError |= allowNames;
-				parseState = Code16.Code4;
+				parseState = ChannelIndex.Option4;
 				break;
 			}
 		}

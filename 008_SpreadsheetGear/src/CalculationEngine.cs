@@ -6,7 +6,7 @@ using SpreadsheetGear.CustomFunctions;
 
 internal sealed partial class CalculationEngine : CalcBase
 {
-    internal readonly BuildInfo Book;
+    internal readonly CalcEngine Book;
     internal readonly CellRefContext.OperatorInfo RefResolver;
     internal readonly BondFunctions.ArrayFormula NodeFactoryInstance = new BondFunctions.ArrayFormula.NodeFactoryImpl();
     internal readonly BondFunctions.ErrorToken[] ErrorValues = new BondFunctions.ErrorToken[]
@@ -23,15 +23,15 @@ internal sealed partial class CalculationEngine : CalcBase
     internal readonly BondFunctions.BoolNode TrueNode = new BondFunctions.BoolNode(true);
     internal readonly BondFunctions.IntNode ZeroNodeInstance = new BondFunctions.IntNode.ZeroNode();
     internal readonly BondFunctions.ArrayNodeCache MissingArgument = new BondFunctions.ArrayNodeCache();
-    internal CalcSequence mainQueue;
-    internal CalcSequence deferredQueue;
+    internal CellChain mainQueue;
+    internal CellChain deferredQueue;
     internal static BondFunctions.FunctionEntry[] Functions;
     internal static BondFunctions.FunctionEntry.FunctionEntryTable DefaultOperator;
     internal static BondFunctions.ExtendedFunction.ArgumentRegistry Dispatcher;
     internal CalcSlot Session;
     internal CellRefContext ReferenceContext;
     internal EvaluationContext Context;
-    internal static readonly Code16[] FunctionDefs;
+    internal static readonly ChannelIndex[] FunctionDefs;
     private const bool EnableFastPath = true;
     /// <summary>
     /// Being static, this applies to every engine. While it is true, NormalizeOperands and
@@ -58,7 +58,7 @@ internal sealed partial class CalculationEngine : CalcBase
     private bool hasPendingRefresh;
     private System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function> customFunctions;
     private SpreadsheetGear.CustomFunctions.Function pendingFunction;
-    private LinkedList<CellContext.CalcCell> changeList;
+    private LinkedList<Calculation2.CellCalculation> changeList;
     private double nowTicks;
     private int lastCount;
     private bool isGenerationMarked;
@@ -68,10 +68,10 @@ internal sealed partial class CalculationEngine : CalcBase
     private IndexedBase<BondFunctions.RefCountedReference>.IndexedCollection rangeSubscribers;
     private ArrayCache calcPhase;
     internal BondFunctions.Area3DToken.RangeCursor ExternalResolver, LocalResolver;
-    private CalcSequence[] chainPool = new CalcSequence[1];
+    private CellChain[] chainPool = new CellChain[1];
     private DirtyRange[] dirtyRanges = new DirtyRange[1];
 
-    internal CalculationEngine(BuildInfo book) : base(book, null, CalcMode.ᜈ)
+    internal CalculationEngine(CalcEngine book) : base(book, null, Flag.ᜈ)
     {
         this.Book = book;
         this.RefResolver = new CellRefContext.OperatorInfo(book.GetLocale().ᜌ(), CellRefContext.OperatorInfo.OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.ᜐ);
@@ -84,11 +84,11 @@ internal sealed partial class CalculationEngine : CalcBase
         this.OperandStack = new BondFunctions.Expression[320];
         this.cellSubscribers = new IndexedBase<BondFunctions.Expression>.IndexedCollection(7);
         this.rangeSubscribers = new IndexedBase<BondFunctions.RefCountedReference>.IndexedCollection(7);
-        this.mainQueue = new CalcSequence(book, this, CalcMode.ᜀ, ResizeFlags.Left, 0);
-        this.deferredQueue = new CalcSequence(book, this, CalcMode.ᜀ, ResizeFlags.Left, 0);
+        this.mainQueue = new CellChain(book, this, Flag.ᜀ, ResizeFlags.Left, 0);
+        this.deferredQueue = new CellChain(book, this, Flag.ᜀ, ResizeFlags.Left, 0);
         this.Session = default(CalcSlot);
         this.ReferenceContext = default(CellRefContext);
-        this.changeList = new LinkedList<CellContext.CalcCell>();
+        this.changeList = new LinkedList<Calculation2.CellCalculation>();
         this.CreateParallelDelegates();
     }
 
@@ -119,7 +119,7 @@ internal sealed partial class CalculationEngine : CalcBase
             this.pendingFunction = function;
 
         // Recalculation runs only when a workbook exists, so formulas pick up the new function.
-        if (this.Book.GetWorkbookCount() != 0)
+        if (this.Book.CalculationState() != 0)
         {
             this.CalculatePending();
             this.MarkInvalidated();
@@ -142,7 +142,7 @@ internal sealed partial class CalculationEngine : CalcBase
         return changeList;
     }
 
-    internal void AddChange(CellContext.CalcCell cell)
+    internal void AddChange(Calculation2.CellCalculation cell)
     {
         // When ᜫ() is true the cell is removed first, so adding it again moves it to the end of
         // the list.
@@ -152,7 +152,7 @@ internal sealed partial class CalculationEngine : CalcBase
         cell.ᜬ();
     }
 
-    internal void RemoveChange(CellContext.CalcCell cell)
+    internal void RemoveChange(Calculation2.CellCalculation cell)
     {
         // LinkedList.Remove does nothing when the cell is absent, but ᜭ() is still called.
         this.changeList.Remove(cell);
@@ -220,7 +220,7 @@ internal sealed partial class CalculationEngine : CalcBase
             this.Refresh();
     }
 
-    internal void CalculateCell(CellContext.CalcCell cell, bool nested)
+    internal void CalculateCell(Calculation2.CellCalculation cell, bool nested)
     {
         if (!this.Book.NeverRecalc)
         {
@@ -331,7 +331,7 @@ internal sealed partial class CalculationEngine : CalcBase
             this.Context.Context.fri();
             this.Context.Context.SetSheet(sheet);
             // Every row and index is set to 0 for this evaluation.
-            this.Context.Context.SetCurrentNode(ddd);
+            this.Context.Context.SetCurrentNode(Upper);
             this.Context.Context.SetCurrentRow(0);
             this.Context.Context.SetLastIndex(0);
             this.Context.Context.SetBaseIndex(0);
@@ -390,7 +390,7 @@ internal sealed partial class CalculationEngine : CalcBase
 
                     // If evaluation reports an error, the operand is left in place and may still
                     // be wrapped below.
-                    if ((i_Element.ᜎ() & BondFunctions.FunctionFlags.ValueOnly) != 0 && BondFunctions.IsStrictFlag(i_Element.ᜎ()))
+                    if ((i_Element.ᜎ() & BondFunctions.FunctionFlags.ᜈ) != 0 && BondFunctions.IsStrictFlag(i_Element.ᜎ()))
                     {
                         this.Context.Context.ᜯ();
                         double i_Value = i_Element.EvaluateAsDoubleValue(ref this.Context.Context);
@@ -430,14 +430,14 @@ internal sealed partial class CalculationEngine : CalcBase
         // after a completed calculation, only the deferred queue and ᝢ() run.
         if (this.isInvalidated)
         {
-            int i_WorkbookCount = this.Book.GetWorkbookCount();
+            int i_WorkbookCount = this.Book.CalculationState();
             this.Recalculating = true;
             for (int i = 0; i < i_WorkbookCount; i++)
                 this.Book.GetWorkbook(i).dcb().ᜅ();
             this.Recalculating = false;
             this.deferredQueue.ᜬ();
             this.ᝢ();
-            this.ddb.ᜁ(true);
+            this.ddb.Attach(true);
         }
         else if (isCalculated)
         {
@@ -459,7 +459,7 @@ internal sealed partial class CalculationEngine : CalcBase
     {
         if (this.hasPendingRefresh)
         {
-            int i_WorkbookCount = this.Book.GetWorkbookCount();
+            int i_WorkbookCount = this.Book.CalculationState();
             for (int i = 0; i < i_WorkbookCount; i++)
                 this.Book.GetWorkbook(i).ᜢ().ᜅ();
             // Cleared only after every workbook has been processed.
@@ -561,24 +561,24 @@ internal sealed partial class CalculationEngine : CalcBase
 
     internal BondFunctions.Expression CreateMemArea(int index, RecordWriter writer, Range2 range)
     {
-        BondFunctions.Expression i_SpRef = this.ᜀ(index, writer, null, false, false, ModeTwo.Option2, writer.euh(), false, false, true, !range.IsSingleCell());
+        BondFunctions.Expression i_SpRef = this.ᜀ(index, writer, null, false, false, ItemState.Option2, writer.euh(), false, false, true, !range.IsSingleCell());
 
         return new BondFunctions.MemAreaExpr(writer.euh(), range, i_SpRef);
     }
 
     internal BondFunctions.Expression CreateRecordReference(int index, RecordWriter writer, bool flag1, Worksheet2 sheet, bool flag2, bool flag3)
     {
-        return this.ᜀ(index, writer, null, flag1, false, ModeTwo.Option0, sheet, false, false, flag2, flag3);
+        return this.ᜀ(index, writer, null, flag1, false, ItemState.Option0, sheet, false, false, flag2, flag3);
     }
 
     internal BondFunctions.Expression ParseReference(ref FormatCursor cursor, Worksheet2 sheet, int row, int column, SpreadsheetGear.ReferenceStyle style, Worksheet2 targetSheet, bool flag1, bool flag2)
     {
-        return this.ParseTokens(ref cursor, sheet, row, column, ModeTwo.Option0, style, targetSheet, CellRefContext.ParseState.Write, false, false, flag1, flag2);
+        return this.ParseTokens(ref cursor, sheet, row, column, ItemState.Option0, style, targetSheet, CellRefContext.ParseState.Write, false, false, flag1, flag2);
     }
 
     internal BondFunctions.Expression ParseMemArea(ref FormatCursor cursor, Worksheet2 sheet, Range2 range, SpreadsheetGear.ReferenceStyle style)
     {
-        BondFunctions.Expression i_SpRef = this.ParseTokens(ref cursor, sheet, range.FirstRow(), range.FirstColumn(), ModeTwo.Option2, style, sheet, CellRefContext.ParseState.Write, false, false, true, !range.IsSingleCell());
+        BondFunctions.Expression i_SpRef = this.ParseTokens(ref cursor, sheet, range.FirstRow(), range.FirstColumn(), ItemState.Option2, style, sheet, CellRefContext.ParseState.Write, false, false, true, !range.IsSingleCell());
 
         // A failed parse gives null instead of a MemAreaExpr.
         return i_SpRef == null ? null : new BondFunctions.MemAreaExpr(sheet, range, i_SpRef);
@@ -623,7 +623,7 @@ internal sealed partial class CalculationEngine : CalcBase
                 }
             }
 
-            (writer as BiffCellWriter).ᜃ = this.Recalculating = false;
+            (writer as IFormulaReader).ᜃ = this.Recalculating = false;
         }
     }
 

@@ -7,8 +7,8 @@ internal abstract class ChartElement2 : IChartElement
     private readonly ChartRenderer host;
     private readonly PlotPointStyler pointStyler;
     private readonly PlotLayerRenderer layerRenderer;
-    private BorderStyle outerBounds;
-    private BorderStyle innerBounds;
+    private CellBounds outerBounds;
+    private CellBounds innerBounds;
     internal PlotLayerRenderer LayerRenderer()
     {
         return layerRenderer;
@@ -38,12 +38,12 @@ internal abstract class ChartElement2 : IChartElement
         return host.GetPlotAreaWrapper();
     }
     internal abstract bool IsReversed();
-    internal BorderStyle OuterBounds()
+    internal CellBounds OuterBounds()
     {
         return outerBounds;
     }
-    internal abstract BorderStyle ActiveBounds();
-    internal BorderStyle InnerBounds()
+    internal abstract CellBounds ActiveBounds();
+    internal CellBounds InnerBounds()
     {
         return innerBounds;
     }
@@ -121,8 +121,8 @@ internal abstract class ChartElement2 : IChartElement
             layerRenderer.Arrange(context, ChartLayer.Layer1);
             layerRenderer.Arrange(context, ChartLayer.Layer0);
             layerRenderer.Arrange(context, ChartLayer.Layer3);
-            outerBounds = BorderStyle.FromRect(outer);
-            innerBounds = BorderStyle.FromRect(inner);
+            outerBounds = CellBounds.FromRect(outer);
+            innerBounds = CellBounds.FromRect(inner);
             // The shape that was not taken as given is the one written back, so the stored layout
             // follows the computed bounds.
             if (innerFixed)
@@ -135,38 +135,38 @@ internal abstract class ChartElement2 : IChartElement
             }
             pointStyler.Arrange(context);
             // Only Flag8 is cleared here, matching the flag that UpdateBounds sets.
-            tracker.ClearDirty(DirtyFlags.Flag8);
+            tracker.ClearDirty(ViewOptions.Flag8);
         }
     }
     internal void Invalidate()
     {
-        this.Host().GetChangeTracker().MarkDirty(DirtyFlags.Flag1 | DirtyFlags.Flag4 | DirtyFlags.Flag8 | DirtyFlags.Flag10);
+        this.Host().GetChangeTracker().MarkDirty(ViewOptions.Flag1 | ViewOptions.Flag4 | ViewOptions.Flag8 | ViewOptions.Flag10);
     }
     /// <summary>
     /// Nothing is drawn when the active bounds have zero or negative width or height.
     /// </summary>
     internal void RenderText(RefreshContext context)
     {
-        BorderStyle bounds = this.ActiveBounds();
+        CellBounds bounds = this.ActiveBounds();
         if (bounds.Width() > 0 && bounds.Height() > 0)
         {
-            ShapeStyle2 style = null;
+            ShapeRenderer style = null;
             SpreadsheetGear.Charts.IChartFormat format = null;
             bool drawFormat = context.ShouldDrawFormat();
             if (drawFormat)
             {
                 style = context.ShapeStyle();
                 format = this.PlotArea().Format;
-                Canvas fill = context.CreateFill(format, bounds);
-                style.FillCellArea(fill, bounds);
+                ChartItem fill = context.CreateFill(format, bounds);
+                style.FillBounds(fill, bounds);
             }
             // Order sets stacking: fill first, then stage-one layers, the border, then points and
             // the other layers on top.
             layerRenderer.Render(context, RenderStage.Stage1);
             if (drawFormat)
             {
-                Pen pen = context.CreatePen(format);
-                style.StrokeCellArea(pen, bounds);
+                LineFormat pen = context.CreatePen(format);
+                style.DrawBounds(pen, bounds);
             }
             pointStyler.Render(context, PointPass.Pass2);
             pointStyler.Render(context, PointPass.Pass4);
@@ -180,12 +180,12 @@ internal abstract class ChartElement2 : IChartElement
     }
     internal void UpdateBounds(RectF rect)
     {
-        BorderStyle bounds = BorderStyle.FromRect(rect);
+        CellBounds bounds = CellBounds.FromRect(rect);
         // Only an actual change marks layout dirty, so setting equal bounds triggers no relayout.
         if (!outerBounds.Equals(bounds))
         {
             outerBounds = bounds;
-            this.Host().GetChangeTracker().MarkDirty(DirtyFlags.Flag8);
+            this.Host().GetChangeTracker().MarkDirty(ViewOptions.Flag8);
         }
     }
     ItemKind IChartElement.Kind()
@@ -212,7 +212,7 @@ internal abstract class ChartElement2 : IChartElement
         /// <summary>
         /// The fixed variant hit-tests and outlines against the inner bounds.
         /// </summary>
-        internal override BorderStyle ActiveBounds()
+        internal override CellBounds ActiveBounds()
         {
             return innerBounds;
         }
@@ -229,7 +229,7 @@ internal abstract class ChartElement2 : IChartElement
         /// <summary>
         /// The flex variant uses the outer bounds instead.
         /// </summary>
-        internal override BorderStyle ActiveBounds()
+        internal override CellBounds ActiveBounds()
         {
             return outerBounds;
         }

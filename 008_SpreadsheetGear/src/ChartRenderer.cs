@@ -102,7 +102,7 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 	{
 		return this.plotRenderer;
 	}
-	internal BorderStyle GetPlotBounds()
+	internal CellBounds GetPlotBounds()
 	{
 		return this.layout.GetBounds();
 	}
@@ -114,9 +114,9 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 	{
 		return this.refreshContext.GetStateMachine();
 	}
-	internal BorderStyle GetPaddedPlotBounds()
+	internal CellBounds GetPaddedPlotBounds()
 	{
-		BorderStyle bounds = this.GetPlotBounds();
+		CellBounds bounds = this.GetPlotBounds();
 		bounds.Inflate(-4, -4);
 		return bounds;
 	}
@@ -128,9 +128,9 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 	{
 		return this.layout.GetTop();
 	}
-	internal override ElementKind2 GetElementKind()
+	internal override ElementKind GetElementKind()
 	{
-		return ElementKind2.Chart;
+		return ElementKind.Chart;
 	}
 	internal int GetPlotWidth()
 	{
@@ -138,11 +138,11 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 	}
 	internal void RenderElement(ChartElement A_0)
 	{
-		BorderStyle bounds = A_0.GetBounds();
+		CellBounds bounds = A_0.GetBounds();
 		this.ClampToPlot(ref bounds);
 		((ChartLayout)A_0).SetBounds(bounds);
 	}
-	internal void ClampToPlot(ref BorderStyle A_0)
+	internal void ClampToPlot(ref CellBounds A_0)
 	{
 		int left = A_0.Left();
 		int top = A_0.Top();
@@ -215,7 +215,7 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 			}
 		}
 	}
-	internal void Draw(ShapeStyle2 A_0)
+	internal void Draw(ShapeRenderer A_0)
 	{
 		this.refreshContext.Begin(A_0);
 		this.UpdateLayout(this.refreshContext);
@@ -228,13 +228,13 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 	{
 		return this.layout.Contains(A_0, A_1);
 	}
-	internal override void RenderFrame(ShapeStyle2 A_0)
+	internal override void RenderFrame(ShapeRenderer A_0)
 	{
 		this.refreshContext.Begin(A_0);
 		this.Render(this.refreshContext);
 		this.refreshContext.Finish();
 	}
-	internal void RefreshChartGroup(ShapeStyle2 A_0)
+	internal void RefreshChartGroup(ShapeRenderer A_0)
 	{
 		StateMachine state = this.GetAxisContext();
 		if (this.IsLayoutEnabled())
@@ -262,27 +262,27 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 		this.Render(this.refreshContext);
 		return this.refreshContext.FinishInteraction();
 	}
-	internal void SetPlotBounds(BorderStyle A_0)
+	internal void SetPlotBounds(CellBounds A_0)
 	{
 		// The bounds are replaced only when they actually differ, so setting the same size again
 		// does not force a new title, legend and axis layout.
 		if (!this.GetPlotBounds().Equals((object)A_0))
 		{
 			this.layout.SetBounds(A_0);
-			this.GetChangeTracker().MarkDirty(DirtyFlags.AxisLayout | DirtyFlags.Layout | DirtyFlags.Title | DirtyFlags.Legend);
+			this.GetChangeTracker().MarkDirty(ViewOptions.AxisLayout | ViewOptions.Layout | ViewOptions.Title | ViewOptions.Legend);
 		}
 	}
 	internal void SetPlotSize(int A_0, int A_1)
 	{
-		this.SetPlotBounds(new BorderStyle(0, 0, A_0, A_1));
+		this.SetPlotBounds(new CellBounds(0, 0, A_0, A_1));
 	}
 	private void UpdateLayout(RefreshContext A_0)
 	{
-		ShapeStyle2 style = A_0.Style();
-		TextMetricsBase metrics = A_0.Metrics();
+		ShapeRenderer style = A_0.Style();
+		TextMetrics metrics = A_0.Metrics();
 		// The calculation setting is saved here and restored at the end, because the layout steps
 		// below may change it on the shared metrics context.
-		SpreadsheetGear.Calculation savedCalculation = metrics.Context().GetCalculation();
+		SpreadsheetGear.Calculation savedCalculation = metrics.Workbook().GetCalculation();
 		ChangeTracker tracker = A_0.GetChangeTracker();
 		ChartObject chart = this.GetChartWrapper();
 		chart.BeginLayout();
@@ -301,25 +301,25 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 				this.plotRenderer = new ChartElement2.FixedBoundsPlot(this);
 			}
 			this.plotRenderer.Invalidate();
-			tracker.MarkDirty(DirtyFlags.Layout);
-			tracker.ClearDirty(DirtyFlags.Plot);
+			tracker.MarkDirty(ViewOptions.Layout);
+			tracker.ClearDirty(ViewOptions.Plot);
 		}
 		if (tracker.IsAxesDirty())
 		{
 			// This assumes plotRenderer already exists, which means Plot must have been dirty on
 			// the first pass, or this throws a null reference.
 			this.plotRenderer.LayerRenderer().Update(chart.Axes);
-			tracker.ClearDirty(DirtyFlags.Axes);
+			tracker.ClearDirty(ViewOptions.Axes);
 		}
 		if (tracker.IsChartGroupsDirty())
 		{
 			this.plotRenderer.PointStyler().Update(chart.ChartGroups);
-			tracker.ClearDirty(DirtyFlags.ChartGroups);
+			tracker.ClearDirty(ViewOptions.ChartGroups);
 		}
 		if (tracker.IsSeriesFormatsDirty())
 		{
 			this.plotRenderer.PointStyler().Refresh();
-			tracker.ClearDirty(DirtyFlags.SeriesFormats);
+			tracker.ClearDirty(ViewOptions.SeriesFormats);
 		}
 		if (tracker.IsLegendEntriesDirty())
 		{
@@ -328,7 +328,7 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 			{
 				this.GetLegendRenderer().Update(this.GetChart().Legend);
 			}
-			tracker.ClearDirty(DirtyFlags.LegendEntries);
+			tracker.ClearDirty(ViewOptions.LegendEntries);
 		}
 		if (tracker.IsLegendDirty())
 		{
@@ -337,8 +337,8 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 			{
 				this.GetLegendRenderer().Layout(A_0, ChartPass.Full);
 			}
-			tracker.MarkDirty(DirtyFlags.Layout);
-			tracker.ClearDirty(DirtyFlags.Legend);
+			tracker.MarkDirty(ViewOptions.Layout);
+			tracker.ClearDirty(ViewOptions.Legend);
 		}
 		// The transform applied here is undone by RestoreTransform near the end, so everything
 		// measured between the two calls is measured under it.
@@ -350,14 +350,14 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 			{
 				this.GetTitleRenderer().PaintTitle(A_0);
 			}
-			tracker.MarkDirty(DirtyFlags.Layout);
-			tracker.ClearDirty(DirtyFlags.Title);
+			tracker.MarkDirty(ViewOptions.Layout);
+			tracker.ClearDirty(ViewOptions.Title);
 		}
 		if (tracker.IsAxisLayoutDirty())
 		{
 			this.plotRenderer.LayerRenderer().Arrange(A_0, ChartLayer.Axes);
-			tracker.MarkDirty(DirtyFlags.Layout);
-			tracker.ClearDirty(DirtyFlags.AxisLayout);
+			tracker.MarkDirty(ViewOptions.Layout);
+			tracker.ClearDirty(ViewOptions.AxisLayout);
 		}
 		if (tracker.IsLayoutDirty())
 		{
@@ -366,7 +366,7 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 			// title.
 			int width = this.GetPlotWidth();
 			int height = this.GetPlotHeight();
-			this.GetChartAreaWrapper().SetSize(metrics.ChainedPoints(width), metrics.ChainedPointsAlt(height));
+			this.GetChartAreaWrapper().SetSize(metrics.ToPointSize(width), metrics.ToPointGapFromTwips(height));
 			bool titleReservesSpace = false;
 			bool legendReservesSpace = false;
 			int spacing = A_0.Spacing();
@@ -537,14 +537,14 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 			this.SetShapeBounds(plotShape, plotRect);
 			this.ClampFloatToPlot(ref plotRect);
 			this.plotRenderer.UpdateBounds(plotRect);
-			tracker.ClearDirty(DirtyFlags.Layout);
+			tracker.ClearDirty(ViewOptions.Layout);
 		}
 		// The plot content is arranged on every pass, even when no layout flag was set.
 		this.plotRenderer.Arrange(A_0);
-		tracker.ClearDirty(DirtyFlags.PlotContent);
+		tracker.ClearDirty(ViewOptions.PlotContent);
 		chart.EndLayout();
 		this.RestoreTransform(style, false);
-		metrics.Context().SetCalculation(savedCalculation);
+		metrics.Workbook().SetCalculation(savedCalculation);
 	}
 	/// <summary>
 	/// Converts the stored fractions of the plot size into pixels. For example, LeftFraction 0.25
@@ -619,7 +619,7 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 	}
 	private void Render(RefreshContext A_0)
 	{
-		ShapeStyle2 style = null;
+		ShapeRenderer style = null;
 		SpreadsheetGear.Charts.IChartFormat format = null;
 		bool rendering = A_0.IsRendering();
 		if (rendering)
@@ -642,10 +642,10 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 			this.ApplyTransform(style, true);
 			// The chart area is filled before the text, title and legend are drawn, and the border
 			// is stroked last so it stays on top.
-			style.Reset();
+			style.ResetDrawing();
 			format = this.GetChartArea().Format;
-			Canvas canvas = A_0.CreateFillCanvas(format, this.GetPlotBounds());
-			style.FillCellArea(canvas, this.GetPlotBounds());
+			ChartItem canvas = A_0.CreateFillCanvas(format, this.GetPlotBounds());
+			style.FillBounds(canvas, this.GetPlotBounds());
 			A_0.EndFill();
 		}
 		else
@@ -671,8 +671,8 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 		if (rendering)
 		{
 			A_0.BeginBorder();
-			Pen pen = A_0.CreateBorderPen(format);
-			style.StrokeCellArea(pen, this.GetPlotBounds());
+			LineFormat pen = A_0.CreateBorderPen(format);
+			style.DrawBounds(pen, this.GetPlotBounds());
 			this.RestoreTransform(style, true);
 		}
 	}
@@ -697,13 +697,13 @@ internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartEle
 		{
 			this.owner = A_0;
 		}
-		internal override ElementKind2 GetElementKind()
+		internal override ElementKind GetElementKind()
 		{
-			return ElementKind2.ChartTitle;
+			return ElementKind.ChartTitle;
 		}
 		internal void PaintTitle(RefreshContext A_0)
 		{
-			ShapeStyle2 style = A_0.Style();
+			ShapeRenderer style = A_0.Style();
 			ChartObject.ChartTitleView title = this.GetTitleView();
 			int orientation = title.Orientation;
 			int resolutionX = A_0.ResolutionX();

@@ -297,7 +297,7 @@ internal class DateAxisScale
         axis = targetAxis;
         pointSource = source.Values;
         pointLimit = limit;
-        date1904 = axis.Chart.Workbook.Date1904;
+        date1904 = axis.Chart.ajb.Date1904;
         double low = PointSource.MinimumValue;
         double high = PointSource.MaximumValue;
         // With a point limit below the source count, the range comes only from numeric points

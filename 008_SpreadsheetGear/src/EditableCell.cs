@@ -42,7 +42,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
     {
         if (A_0.CanEdit())
         {
-            (A_0 as CellState).GetWorksheetHost().ᜀ(ProtectionFlags.ᜁ | ProtectionFlags.ᜂ);
+            (A_0 as CellState).GetWorksheetHost().ᜀ(UpdateFlags.ᜁ | UpdateFlags.ᜂ);
             string text = A_0.ᜏ();
             bool valid = A_0.bze().ᜀ(A_0.ᜋ(), ref text);
             if (!string.Equals(text, A_0.ᜏ()))
@@ -87,10 +87,10 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         // The false argument on the forced path keeps that commit from prompting.
         if (valid | force)
         {
-            this.ᜍ().ᜄ(!force);
+            this.ᜍ().SetRow(!force);
             if (!force)
             {
-                this.GetCell().GetWorksheetHost().ᜀ(ProtectionFlags.ᜁ);
+                this.GetCell().GetWorksheetHost().ᜀ(UpdateFlags.ᜁ);
             }
             this.SetEditMode(EditMode.ᜀ);
             return true;
@@ -98,12 +98,12 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         return false;
     }
 
-    internal override SizeLevel TryCommitEdit(ModeKind A_0, KeyFlags A_1)
+    internal override SizeLevel TryCommitEdit(PanelKind2 A_0, KeyFlags A_1)
     {
         bool force = (A_1 & KeyFlags.ᜂ) != 0;
         ITextEditor editor = this.ᥜ();
         string text = this.ᜐ();
-        bool valid = this.bym().ᜁ(this.GetCell().GetDisplayRange(), this.GetCell().GetCellRange(), ref text);
+        bool valid = this.bym().ReadInlineString(this.GetCell().GetDisplayRange(), this.GetCell().GetCellRange(), ref text);
         if (!this.byr())
         {
             return SizeLevel.Level0;
@@ -120,10 +120,10 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         SizeLevel result = SizeLevel.Level3;
         if (valid | force)
         {
-            RangeCommand.EnterFormula command = this.GetCell().CreateEditRequest(A_0, text);
+            CellCommands.EnterEntryCommand command = this.GetCell().CreateEditRequest(A_0, text);
             // Error display and the validation prompt are suppressed for forced commits.
             command.DisplayException = !force;
-            command.SetValidationPrompt(!force);
+            command.SetValidationPending(!force);
             if (this.ᜊ().Execute(command))
             {
                 result = SizeLevel.Level2;
@@ -132,7 +132,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             {
                 result = SizeLevel.Level1;
             }
-            else if (command.HasValidationAlert() && command.GetValidationAlert().ᜀ() == ConfirmationResult.ᜂ)
+            else if (command.HasValidationDialog() && command.GetValidationDialog().ᜀ() == ConfirmationResult.ᜂ)
             {
                 result = SizeLevel.Level1;
             }
@@ -141,7 +141,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         // whatever the result.
         if (this.byr())
         {
-            this.ᜍ().ᜄ(true);
+            this.ᜍ().SetRow(true);
         }
         switch (result)
         {
@@ -268,7 +268,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         }
     }
 
-    internal override void OnLeave(object A_0, CellPosition A_1)
+    internal override void OnLeave(object A_0, InputEventArgs A_1)
     {
         if (this.byr())
         {
@@ -563,13 +563,13 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 
     internal class CellState : CellBase.CellContext
     {
-        private Chart2 host;
+        private ShapeOwner host;
         private SpreadsheetGear.IRange displayRange;
         private SpreadsheetGear.IRange cellRange;
         private bool percentCell;
         private bool percentDisplay;
 
-        internal CellState(CellBase A_0, Chart2 A_1, StatusArea A_2, EditMode A_3, string A_4)
+        internal CellState(CellBase A_0, ShapeOwner A_1, StatusArea A_2, EditMode A_3, string A_4)
             : base(A_0, A_1.ᝠ())
         {
             this.host = A_1;
@@ -625,7 +625,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             return HelperBase.ᜁ(this.GetCellRange().Font);
         }
 
-        internal override CellFormat GetFormatInfo()
+        internal override FontSpec GetFormatInfo()
         {
             return RangeHelpers.GetCellRecord(this.GetCellRange()).ᜂ();
         }
@@ -760,7 +760,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             return (this.GetWorksheet() as Worksheet2);
         }
 
-        internal Chart2 GetWorksheetHost()
+        internal ShapeOwner GetWorksheetHost()
         {
             return this.host;
         }
@@ -770,10 +770,10 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             return this.bzf().cvi();
         }
 
-        internal RangeCommand.EnterFormula CreateEditRequest(ModeKind A_0, string A_1)
+        internal CellCommands.EnterEntryCommand CreateEditRequest(PanelKind2 A_0, string A_1)
         {
-            RangeCommand.EnterFormula command = new RangeCommand.EnterFormula(this.GetDisplayRange(), this.GetCellRange(), A_1, A_0);
-            command.SetRichTextRuns(this.ᜎ().ᜭ());
+            CellCommands.EnterEntryCommand command = new CellCommands.EnterEntryCommand(this.GetDisplayRange(), this.GetCellRange(), A_1, A_0);
+            command.SetRichText(this.ᜎ().ᜭ());
             return command;
         }
 
@@ -795,19 +795,19 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             if (A_0)
             {
                 this.bzg();
-                TextMetricsBase metrics = this.GetRangeHelper();
+                TextMetrics metrics = this.GetRangeHelper();
                 try
                 {
-                    Chart2 worksheetHost = this.GetWorksheetHost();
+                    ShapeOwner worksheetHost = this.GetWorksheetHost();
                     SpreadsheetGear.IRange range = this.GetCellRange().MergeArea;
-                    PaneBase pane = worksheetHost.cxt().ᜀ(range.Row, range.Column, PaneLocation.ᜂ, true);
-                    ContentRange content = pane.VisibleArea();
+                    WorksheetPane pane = worksheetHost.cxt().ᜀ(range.Row, range.Column, ListKind.ᜂ, true);
+                    CellLayout content = pane.GetVisibleRange();
                     Range2 region = RangeHelpers.GetRegion(range);
                     // Layout only happens when the top-left cell of the region is visible in the
                     // pane. Otherwise the editor keeps its previous bounds.
                     if (content.ᜀ(region.FirstRow(), region.FirstColumn(), region.FirstRow(), region.FirstColumn()))
                     {
-                        BorderStyle bounds = content.ᜀ(region, true);
+                        CellBounds bounds = content.ᜀ(region, true);
                         int left = bounds.ᜀ();
                         int top = bounds.ᜁ();
                         int right = bounds.ᜅ();
@@ -824,8 +824,8 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         // The right and bottom limits are the nearer of the content edge and the
                         // pane's selection end. A non-wrapped cell may spill right up to that
                         // limit.
-                        int maxRight = Math.Min(wrap ? right : content.ᜇ(), pane.SelectionEndColumn());
-                        int maxBottom = Math.Min(content.ᜆ(), pane.SelectionEndRow());
+                        int maxRight = Math.Min(wrap ? right : content.ᜇ(), pane.RangeHeaderColumns());
+                        int maxBottom = Math.Min(content.ᜆ(), pane.RangeHeaderRows());
                         left = Math.Max(left, minLeft);
                         top = Math.Max(top, minTop);
                         right = Math.Min(right, maxRight);
@@ -874,13 +874,13 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         // flag on only if wrapping produced more than the single line.
                         this.ᜎ().ᜪ();
                         this.ᜎ().cch(false);
-                        metrics.ApplyDrawingStyle(this.ᜎ());
+                        metrics.ApplyLineStyle(this.ᜎ());
                         int lineHeight = (int)this.ᜎ().ᝎ();
                         double lineMeasure = this.ᜎ().ᝐ();
                         this.ᜎ().ᜪ();
-                        ((DrawingStyle)this.ᜎ()).ᜁ((double)textWidth);
+                        ((CenterableCell)this.ᜎ()).ᜁ((double)textWidth);
                         this.ᜎ().cch(true);
-                        metrics.ApplyDrawingStyle(this.ᜎ());
+                        metrics.ApplyLineStyle(this.ᜎ());
                         int textExtent = (int)this.ᜎ().ᝏ();
                         int wrappedHeight = (int)this.ᜎ().ᝎ();
                         this.ᜎ().cch(this.ᜎ().ᝐ() > lineMeasure);
@@ -922,7 +922,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                             {
                                 Cell topCell = content.ᜃ(left, textTop);
                                 region.FirstRow(topCell.Row());
-                                BorderStyle grown = content.ᜀ(region, true);
+                                CellBounds grown = content.ᜀ(region, true);
                                 int shift = top - grown.ᜁ();
                                 offsetY += shift;
                                 top = grown.ᜁ();
@@ -936,7 +936,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         {
                             Cell bottomCell = content.ᜃ(left, textBottom);
                             region.LastRow(bottomCell.Row());
-                            BorderStyle grown = content.ᜀ(region, true);
+                            CellBounds grown = content.ᜀ(region, true);
                             top = grown.ᜁ();
                             bottom = grown.ᜇ();
                         }
@@ -960,7 +960,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                                             Cell rightCell = content.ᜃ(textRight, top);
                                             region.FirstColumn(leftCell.Column());
                                             region.LastColumn(rightCell.Column());
-                                            BorderStyle grown = content.ᜀ(region, true);
+                                            CellBounds grown = content.ᜀ(region, true);
                                             int grownLeft = Math.Max(grown.ᜀ(), minLeft);
                                             int grownRight = Math.Min(grown.ᜅ(), maxRight);
                                             int leftSpan = centerX - grownLeft;
@@ -981,7 +981,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                                         {
                                             Cell leftCell = content.ᜃ(textLeft, top);
                                             region.FirstColumn(leftCell.Column());
-                                            BorderStyle grown = content.ᜀ(region, true);
+                                            CellBounds grown = content.ᜀ(region, true);
                                             left = grown.ᜀ();
                                             right = grown.ᜅ();
                                             offsetX = minLeft - left;
@@ -995,7 +995,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                                         {
                                             Cell rightCell = content.ᜃ(textRight, top);
                                             region.LastColumn(rightCell.Column());
-                                            BorderStyle grown = content.ᜀ(region, true);
+                                            CellBounds grown = content.ᜀ(region, true);
                                             left = grown.ᜀ();
                                             right = grown.ᜅ();
                                         }
@@ -1029,9 +1029,9 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         textWidth = Math.Max(0, textWidth);
                         textHeight = Math.Max(0, textHeight);
                         this.ᜎ().cru(left, top, width, height);
-                        this.ᜎ().ᜀ(new BorderStyle(offsetX, offsetY, textWidth, textHeight));
-                        ((DrawingStyle)this.ᜎ()).ᜀ(hAlign);
-                        ((DrawingStyle)this.ᜎ()).ᜀ(vAlign);
+                        this.ᜎ().ᜀ(new CellBounds(offsetX, offsetY, textWidth, textHeight));
+                        ((CenterableCell)this.ᜎ()).ᜀ(hAlign);
+                        ((CenterableCell)this.ᜎ()).ᜀ(vAlign);
                     }
                 }
                 finally
@@ -1043,7 +1043,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             return this.ᜎ();
         }
 
-        internal TextMetricsBase GetRangeHelper()
+        internal TextMetrics GetRangeHelper()
         {
             return this.bzc().ᜀ(this.bze().ᜯ(), this.GetWindowInfo());
         }
@@ -1075,8 +1075,8 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                     {
                         CellValue value = new CellValue();
                         value.ᜁ(A_0);
-                        TextStyle style = value.ᜭ().ᜇ();
-                        style.ᜁ(style.ᜊ() + "%");
+                        FontRun style = value.ᜭ().ᜇ();
+                        style.GetColor(style.ᜊ() + "%");
                         value.ᜁ(length);
                         A_0 = value;
                         this.SetPercentCell(false);

@@ -22,29 +22,29 @@ internal class FirstValueBinding : ColorSource {
     /// The alternate fill needs an extra step to reach its stop list; the primary fill is returned
     /// directly.
     /// </summary>
-    private FillStopList GetFillStops(PropertyBag.Item item) {
+    private FillTypes GetFillStops(GradientStopHelpers.Item item) {
         if (!this.useAlternateFill) {
             return item.ᜫ();
         }
         return item.ᜬ().ᜂ();
     }
 
-    private FillStopList GetFillStopsAt(int index) {
-        var flag = this.shapes.GetShapeAt(index);
+    private FillTypes GetFillStopsAt(int index) {
+        var flag = this.shapes.Item(index);
         return this.GetFillStops(flag);
     }
 
-    private bool TestAll(System.Predicate<FillStopList> predicate) {
-        return PropertyBag.Item.ᜀ(this.shapes, this.useAlternateFill, predicate);
+    private bool TestAll(System.Predicate<FillTypes> predicate) {
+        return GradientStopHelpers.PropertyTable.ᜀ(this.shapes, this.useAlternateFill, predicate);
     }
 
-    private void ForEach(System.Action<FillStopList> action) {
-        PropertyBag.Item.ᜀ(this.shapes, this.useAlternateFill, action);
+    private void ForEach(System.Action<FillTypes> action) {
+        GradientStopHelpers.PropertyTable.ᜀ(this.shapes, this.useAlternateFill, action);
     }
     #endregion
 
     #region ColorSource Interface Properties
-    public ColorData Value {
+    public ThemeColor2 Value {
         get {
             // Index 0 is read without a count check, so the collection must hold at least one
             // shape.

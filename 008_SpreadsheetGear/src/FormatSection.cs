@@ -718,7 +718,7 @@ internal partial class NumberFormat2
 
 		internal bool RenderNumeric(EvaluationContext context, double value, ref RenderState state, RenderOptions options, bool showSign, int sectionIndex, bool showZero)
 		{
-			BuildInfo info = context.czp;
+			CalcEngine info = context.czp;
 			ApplyColor(ref state, context);
 			CharBuffer output = state.Output2;
 			bool negative = false;
@@ -1590,7 +1590,7 @@ internal partial class NumberFormat2
 			}
 		}
 
-		internal bool ParseSection(BuildInfo info, ref FormatCursor cursor, ref CharBuffer buffer, int sectionIndex, bool invariant)
+		internal bool ParseSection(CalcEngine info, ref FormatCursor cursor, ref CharBuffer buffer, int sectionIndex, bool invariant)
 		{
 			buffer.ᜅ(0);
 			CodeMap map = info.ᜮ();
@@ -2156,7 +2156,7 @@ internal partial class NumberFormat2
 			}
 		}
 
-		internal void ApplyRounding(BuildInfo info, ref double value)
+		internal void ApplyRounding(CalcEngine info, ref double value)
 		{
 			if (HasDateFlag())
 			{
@@ -2320,7 +2320,7 @@ internal partial class NumberFormat2
 			return false;
 		}
 
-		internal void WriteFormatCode(BuildInfo info, ref CharBuffer output, bool invariant)
+		internal void WriteFormatCode(CalcEngine info, ref CharBuffer output, bool invariant)
 		{
 			CodeMap map = info.ᜮ();
 			if (color != FormatColor.None)
@@ -2383,7 +2383,7 @@ internal partial class NumberFormat2
 				{
 					if (useThousandsSeparator && digitsLeft >= 3 && digitsLeft % 3 == 0 && digitsLeft < integerDigitCount)
 					{
-						output.ᜃ(invariant ? ',' : info.ᜮ().ᜊ());
+						output.ᜃ(invariant ? ',' : info.ᜮ().UpperCase());
 					}
 					char digit;
 					if (token == FormatToken.QuestionDigit)
@@ -2402,7 +2402,7 @@ internal partial class NumberFormat2
 					digitsLeft--;
 					if (digitsLeft == 0 && scale != 0)
 					{
-						output.ᜀ(invariant ? ',' : info.ᜮ().ᜊ(), (int)scale);
+						output.ᜀ(invariant ? ',' : info.ᜮ().UpperCase(), (int)scale);
 					}
 					continue;
 				}

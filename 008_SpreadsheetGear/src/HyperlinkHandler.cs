@@ -8,7 +8,7 @@ internal class HyperlinkHandler {
         this.owner = host;
     }
 
-    internal void OpenHyperlink(IHyperlink hyperlink, HyperlinkContext context) {
+    internal void OpenHyperlink(IHyperlink hyperlink, IWorkbookWindow context) {
         // Any exception raised while opening the link is caught here and handed to the host, so a
         // failed link never propagates out of this method.
         try {
@@ -66,7 +66,7 @@ internal class HyperlinkHandler {
                             // The subaddress is always applied to the first worksheet, and only
                             // when the workbook has at least one.
                             if (subaddr != null && wbRef.Worksheets.Count > 0)
-                                this.GetHost().ᜀ(wbRef.Worksheets[0], subaddr, LinkOptions.Activate);
+                                this.GetHost().ᜀ(wbRef.Worksheets[0], subaddr, PasteOperationKind.Activate);
                         }
                     }
                     break;

@@ -11,9 +11,9 @@ internal interface ISessionState
 	/// Returns false when nothing was applied; result is the new tracker, and force asks for it to
 	/// be applied even when it otherwise would not be.
 	/// </summary>
-	bool TryApply(out SelectionTracker result, SelectionTracker current, bool force);
+	bool TryApply(out SheetToolBase result, SheetToolBase current, bool force);
 	bool IsComplete();
-	void Apply(ProtectionFlags flags);
+	void Apply(UpdateFlags flags);
 }
 
 #endregion
@@ -90,7 +90,7 @@ internal interface IFormControlHost
 	/// raised and sunken borders.
 	/// </summary>
 	void GetControlSize(SpreadsheetGear.Shapes.FormControlType formControlType, out double raisedBorderWidth, out double sunkenBorderWidth);
-	BorderStyle GetSelection();
+	CellBounds GetSelection();
 	ConfirmationResult FindControl(co control);
 	void Clear();
 	ConfirmationResult AddControl(string name, ConfirmationEvent confirmation);
@@ -203,13 +203,13 @@ internal interface IShapeSelector
 	void ClearSelection();
 	void SelectAt(int buttonIndex, int commandIndex);
 	void MoveBy(int x, int y);
-	ShapeLocator2 GetShapeInfo(SpreadsheetGear.Shapes.IShape shape);
+	ShapeBase GetShapeInfo(SpreadsheetGear.Shapes.IShape shape);
 	void Deselect();
-	TextMetricsBase GetShapeBounds();
+	TextMetrics GetShapeBounds();
 	/// <summary>
 	/// The second coordinate is an out parameter, so only x is an input to the hit test.
 	/// </summary>
-	BorderStyle HitTest(SpreadsheetGear.Shapes.IShape shape, int x, out int y);
+	CellBounds HitTest(SpreadsheetGear.Shapes.IShape shape, int x, out int y);
 	List<ᣝ> ListShapes(SpreadsheetGear.Shapes.IShapeRange shapeRange);
 	/// <summary>
 	/// Both lock states are reported for the shape in one call.
@@ -220,7 +220,7 @@ internal interface IShapeSelector
 	void Group();
 	void SetSelected(SpreadsheetGear.Shapes.IShapeRange shapeRange, bool updateLayout);
 	void Remove(SpreadsheetGear.Shapes.IShape shape);
-	void Attach(ProtectionFlags flags);
+	void Attach(UpdateFlags flags);
 	/// <summary>
 	/// Returns false when the move does not happen; button and clicks carry the mouse state that
 	/// started the move.

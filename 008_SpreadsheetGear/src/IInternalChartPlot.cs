@@ -19,14 +19,6 @@ internal enum ExportFormat
 	/// </summary>
 	Fit = 7,
 }
-
-#endregion
-
-//****************************************************************
-#region internal delegate void Callback
-
-internal delegate void Callback();
-
 #endregion
 
 //****************************************************************

@@ -14,13 +14,13 @@ internal abstract class IntegrationFactory
 	/// <exclude/>
 	internal abstract IEditorControl CreateHost(object source);
 	/// <exclude/>
-	internal abstract BorderStyle CreateIntegrationContext();
+	internal abstract CellBounds CreateIntegrationContext();
 	/// <exclude/>
 	internal abstract object TranslateObject(object source);
 	/// <exclude/>
-	internal void OpenView(SelectionHost host, bool flag, out HyperlinkContext context, out object view) { Open(host, flag, null, out context, out view); }
+	internal void OpenView(SelectionHost host, bool flag, out IWorkbookWindow context, out object view) { Open(host, flag, null, out context, out view); }
 	/// <exclude/>
-	internal abstract void Open(SelectionHost host, bool flag, SpreadsheetGear.IWorkbook workbook, out HyperlinkContext context, out object view);
+	internal abstract void Open(SelectionHost host, bool flag, SpreadsheetGear.IWorkbook workbook, out IWorkbookWindow context, out object view);
 	/// <exclude/>
 	internal abstract void Attach(CommandHost commandHost);
 	/// <exclude/>
@@ -87,5 +87,5 @@ internal abstract class IntegrationFactory
 	/// <exclude/>
 	internal abstract ConfirmationResult LoadComponent(ComponentSource source, string name, bool flag, out string message);
 	/// <exclude/>
-	internal abstract IApplicationWindow Invoke(HyperlinkContext context, object first, object second);
+	internal abstract IApplicationWindow Invoke(IWorkbookWindow context, object first, object second);
 }

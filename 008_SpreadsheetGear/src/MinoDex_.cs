@@ -5,25 +5,6 @@ Level1,
 Level2, 
 Level3, 
 Level4,}
-
-internal enum ModeKind{Mode0, 
-Mode1, 
-Mode2,}
-
-/// <summary>
-/// The values are explicit, so casts to or from int depend on these exact numbers. Do not renumber
-/// them.
-/// </summary>
-internal enum ScrollAction{EndScroll = 0, 
-First = 1, 
-LargeDecrement = 2, 
-LargeIncrement = 3, 
-Last = 4, 
-SmallDecrement = 5, 
-SmallIncrement = 6, 
-ThumbPosition = 7, 
-ThumbTrack = 8,}
-
 internal enum ChoiceKind{Choice0, 
 Choice1, 
 Choice2,}
@@ -57,44 +38,6 @@ AllMask = 2047,}
 
 internal enum ToggleKind{Off, 
 On,}
-
-internal enum EntryKind{Entry0, 
-Entry1, 
-Entry2, 
-Entry3, 
-Entry4, 
-Entry5, 
-Entry6, 
-Entry7, 
-Entry8, 
-Entry9, 
-Entry10, 
-Entry11, 
-Entry12, 
-Entry13, 
-Entry14, 
-Entry15, 
-Entry16, 
-Entry17, 
-Entry18, 
-Entry19, 
-Entry20, 
-Entry21, 
-Entry22, 
-Entry23, 
-Entry24, 
-Entry25, 
-Entry26, 
-Entry27, 
-Entry28, 
-Entry29, 
-Entry30, 
-Entry31, 
-Entry32, 
-Entry33, 
-Entry34, 
-Entry35,}
-
 internal enum RoleKind{Role0, 
 Role1, 
 Role2,}
@@ -136,54 +79,6 @@ void BeginInvoke(System.Delegate method, object[] args);
 void ReleaseDispatch();}
 
 internal interface IShapeResolver{object ResolveShape(SpreadsheetGear.Shapes.IShape shape);}
-
-/// <summary>
-/// Any window also has to provide the thread members of IUiThreadTarget.
-/// </summary>
-internal interface IApplicationWindow : IUiThreadTarget
-{SpreadsheetGear.IRange ActiveCell{get;}
-SpreadsheetGear.ISheet ActiveSheet{get;}
-[System.Runtime.CompilerServices.SpecialName]
-cd GetActiveDocumentKind();
-[System.Runtime.CompilerServices.SpecialName]
-ង GetActiveFrame();
-SpreadsheetGear.IWorkbook ActiveWorkbook{get;}
-[System.Runtime.CompilerServices.SpecialName]
-HyperlinkContext GetActiveSetHandle();
-SpreadsheetGear.IWorkbookSet ActiveWorkbookSet{get;}
-SpreadsheetGear.IWorksheet ActiveWorksheet{get;}
-[System.Runtime.CompilerServices.SpecialName]
-dj GetSelectionHost();
-[System.Runtime.CompilerServices.SpecialName]
-void SetSelectionHost(dj host);
-[System.Runtime.CompilerServices.SpecialName]
-IFormControlHost GetShapeHost();
-SpreadsheetGear.IRange RangeSelection{get;}
-SpreadsheetGear.Shapes.IShapeRange ShapeSelection{get;}
-[System.Runtime.CompilerServices.SpecialName]
-CommandHost GetSelectionCache();
-[System.Runtime.CompilerServices.SpecialName]
-RoleKind GetViewState();
-[System.Runtime.CompilerServices.SpecialName]
-void SetViewState(RoleKind state);
-void OpenItem(HyperlinkContext context);
-void ActivateWindow();
-void DeactivateWindow();
-void Close();
-System.Collections.Generic.List<ង> GetOpenItems();
-void ApplyPending();
-void SetPhase(PhaseKind phase);
-void ClearPending();
-void SetCaption(string caption);
-void SetStatus(string status);
-void Refresh();
-void SetBounds(int x, int y, int width, int height);
-void Show();
-void SetTitle(string title);
-void HandleEvent(object sender, ឯ args);
-void ResetLayout();
-void RedrawFrame();}
-
 internal interface IExecutable
 {void Execute();}
 
@@ -200,41 +95,6 @@ Offset23 = 23,
 Offset29 = 29, 
 Offset36 = 36, 
 Offset42 = 42,}
-
-internal enum ModeTwo{Option0, 
-Option1, 
-Option2}
-
-internal enum Code16{Code0, 
-Code1, 
-Code2, 
-Code3, 
-Code4, 
-Code5, 
-Code6, 
-Code7, 
-Code8, 
-Code9, 
-Code10, 
-Code11, 
-Code12, 
-Code13, 
-Code14, 
-Code15,}
-
-/// <summary>
-/// Values step by 32 from 0 to 96. Keep StepMax equal to the largest step if one is added.
-/// </summary>
-internal enum StepSize{Step0 = 0, 
-Step32 = 32, 
-Step64 = 64, 
-Step96 = 96, 
-/// <summary>
-/// StepMax shares the value 96 with Step96, so comparisons cannot tell them apart, and converting
-/// 96 back to a name may give either name.
-/// </summary>
-StepMax = 96,}
-
 internal interface IEqualityKey<T>
 {int GetBaseHashCode();
 bool KeyEquals(T other);}
@@ -263,30 +123,6 @@ Command14,
 Command15, 
 Command16, 
 Command17,}
-
-internal enum FormatKind{Format0, 
-Format1, 
-Format2, 
-Format3, 
-Format4, 
-Format5, 
-Format6, 
-Format7, 
-Format8, 
-Format9, 
-Format10,}
-
-internal enum LayerKind{Layer0, 
-Layer1, 
-Layer2, 
-Layer3, 
-Layer4, 
-Layer5, 
-Layer6, 
-Layer7, 
-Layer8, 
-Layer9,}
-
 internal enum AlignKind{Align0, 
 Align1, 
 Align2, 
@@ -311,43 +147,17 @@ uint GetCount();}
 internal interface IFlushable
 {void Flush();}
 
-internal delegate void ItemUpdateHandler(BuildInfo info, ref Worksheet2.ValueSink sink);
-
-internal enum ShapeKind{Shape0, Shape1, Shape2, Shape3, Shape4, Shape5, Shape6, Shape7, Shape8, Shape9, Shape10, Shape11, Shape12, Shape13, Shape14, Shape15, Shape16, Shape17, Shape18, Shape19, Shape20, Shape21, Shape22, Shape23, Shape24, Shape25, Shape26, Shape27, Shape28, Shape29, Shape30, Shape31, Shape32, Shape33, Shape34, Shape35, Shape36, Shape37, Shape38, Shape39, Shape40, Shape41, Shape42, Shape43, Shape44, Shape45, Shape46, Shape47, Shape48, Shape49, Shape50, Shape51, Shape52, Shape53}
-
+internal delegate void ItemUpdateHandler(CalcEngine info, ref Worksheet2.ValueSink sink);
 internal enum LineKind{Line0, 
 Line1, 
 Line2,}
-
-/// <summary>
-/// The default member "Item" lets languages that honour DefaultMemberAttribute treat GetShapeAt as
-/// an indexer.
-/// </summary>
-[System.Reflection.DefaultMember("Item")]
-internal interface IShapeCollection
-{[System.Runtime.CompilerServices.SpecialName]
-PropertyBag.Item GetShapeAt(int index);
-int Count{get;}
-void Reset();}
-
 internal interface IHandlerRegistry
-{void Register(IShapeEventArgs args);
+{void Register(ScopeKind args);
 void Unregister();}
 
 internal interface IShapeLayouter
-{void LayoutShape(TextMetricsBase metrics, SpreadsheetGear.Shapes.IShape shape, BorderStyle first, BorderStyle second);
+{void LayoutShape(TextMetrics metrics, SpreadsheetGear.Shapes.IShape shape, CellBounds first, CellBounds second);
 void ApplyLayout(SpreadsheetGear.Shapes.IShape shape, Range2 range);}
-
-/// <summary>
-/// This inherits the default member "Item" from IShapeCollection, so GetShapeAt and GetShapeItem
-/// both take the same int index.
-/// </summary>
-[System.Reflection.DefaultMember("Item")]
-internal interface IShapeList : IShapeCollection
-{[System.Runtime.CompilerServices.SpecialName]
-DrawingShapes.ShapeImpl GetShapeItem(int index);
-void SetShapeLayer(LayerKind layer);}
-
 /// <summary>
 /// This has the same Reset, Count and SetShapeLayer members as IShapeList, but it does not derive
 /// from IShapeCollection. Code that takes one of these cannot be given the other.
@@ -355,11 +165,11 @@ void SetShapeLayer(LayerKind layer);}
 internal interface IShapeSet
 {void Reset();
 ITextBody GetShapeEntry(int index);
-void SetShapeLayer(LayerKind layer);
+void SetShapeLayer(DrawingContainer.ShapeAction layer);
 int Count{get;}}
 
 internal interface IShapeColor : SpreadsheetGear.Shapes.IColorFormat
 {[System.Runtime.CompilerServices.SpecialName]
-ColorData GetColor();
+ThemeColor2 GetColor();
 [System.Runtime.CompilerServices.SpecialName]
-void SetColor(ColorData color);}
+void SetColor(ThemeColor2 color);}

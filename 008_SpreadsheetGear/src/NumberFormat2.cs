@@ -184,7 +184,7 @@ internal partial class NumberFormat2 : IRefreshable
 
 	internal bool RenderValue(EvaluationContext context, BondFunctions.NumericResult value, ref RenderState state, RenderOptions options, int padding, bool showZero)
 	{
-		BuildInfo info = context.czp;
+		CalcEngine info = context.czp;
 		state.SetPadding(padding);
 		state.Output2.ᜅ(0);
 		if (value.ᜨ())
@@ -245,7 +245,7 @@ internal partial class NumberFormat2 : IRefreshable
 		return true;
 	}
 
-	internal bool Parse(BuildInfo info, ref FormatCursor cursor, ref CharBuffer buffer, bool invariant)
+	internal bool Parse(CalcEngine info, ref FormatCursor cursor, ref CharBuffer buffer, bool invariant)
 	{
 		Reset();
 		while (true)
@@ -406,7 +406,7 @@ internal partial class NumberFormat2 : IRefreshable
 
 		private const int MaxFormats = 4096;
 
-		internal readonly BuildInfo Environment;
+		internal readonly CalcEngine Environment;
 
 		private NumberFormat2[] formats;
 
@@ -554,7 +554,7 @@ internal partial class NumberFormat2 : IRefreshable
 			return this[0];
 		}
 
-		internal NumberFormatTable(BuildInfo environment)
+		internal NumberFormatTable(CalcEngine environment)
 		{
 			Environment = environment;
 			formats = new NumberFormat2[180];
@@ -609,7 +609,7 @@ internal partial class NumberFormat2 : IRefreshable
 		internal NumberFormat2 GetBuiltinOrLoad(int id)
 		{
 			NumberFormat2 format = null;
-			if (id >= FirstCustomId || Environment.ᜮ().ᜁ(id))
+			if (id >= FirstCustomId || Environment.ᜮ().Attach(id))
 			{
 				format = this[id];
 			}
@@ -705,25 +705,25 @@ internal partial class NumberFormat2 : IRefreshable
 			return added;
 		}
 
-		internal void ReadFormats(IPointConverter reader)
+		internal void ReadFormats(IAnchorValue reader)
 		{
 			int formatCount;
-			if (reader.ᜁ("count", out formatCount))
+			if (reader.ReadInt("count", out formatCount))
 			{
 				EnsureCapacity(FirstCustomId + formatCount);
 			}
 			if (formatCount < 0 || FirstCustomId + formatCount > MaxFormats)
 			{
-				reader.ᡌ();
+				reader.ThrowInvalid();
 			}
-			reader.ᜃ(new Callback(() =>
+			reader.ReadChildren(new ActionHandler(() =>
 			{
-				if (reader.bbg() == "numFmt")
+				if (reader.ElementName() == "numFmt")
 				{
 					ReadNumFmt(reader);
 					return;
 				}
-				reader.ᜰ();
+				reader.UnknownElement();
 			}));
 		}
 
@@ -775,33 +775,33 @@ internal partial class NumberFormat2 : IRefreshable
 			writer.EndElement();
 		}
 
-		internal void ReadNumFmt(IPointConverter reader)
+		internal void ReadNumFmt(IAnchorValue reader)
 		{
 			string formatCode = "";
 			int formatId = -1;
-			reader.ᜁ(new Callback(() =>
+			reader.ReadAttributes(new ActionHandler(() =>
 			{
-				switch (reader.bbf())
+				switch (reader.AttributeName())
 				{
 				case "formatCode":
 					formatCode = reader.ifz();
 					return;
 				case "numFmtId":
-					formatId = reader.bbr();
+					formatId = reader.ReadInt();
 					return;
 				default:
-					reader.ᜬ();
+					reader.UnknownAttribute();
 					return;
 				}
 			}));
 			if (formatId < 0 || formatId >= MaxFormats)
 			{
-				reader.ᡌ();
+				reader.ThrowInvalid();
 			}
 			EnsureCapacity(formatId + 1);
 			if (formats[formatId] != null)
 			{
-				reader.ᡌ();
+				reader.ThrowInvalid();
 			}
 			NumberFormat2 format = new NumberFormat2(this, formatId);
 			Environment.glg.ᜅ(formatCode);

@@ -51,12 +51,12 @@ internal partial class BaseConverter : ConversionFunction
 
         switch (operand.esm())
         {
-            case OperandKind.Empty2:
+            case RangeState.Empty2:
                 {
                     // An empty argument converts as zero rather than failing.
                     return 0;
                 }
-            case OperandKind.Number2:
+            case RangeState.Number2:
                 {
                     // n counts the digits used and p is the place value radix^n, so bases above 10
                     // cannot reach this branch through valid digits.
@@ -124,7 +124,7 @@ internal partial class BaseConverter : ConversionFunction
                 }
                 break;
 
-            case OperandKind.Text2:
+            case RangeState.ᜂ:
                 {
                     // rank is the place value of the digit being read, starting at 1 for the
                     // rightmost character.
@@ -302,14 +302,14 @@ internal abstract class DecimalToBaseFunction : ArgumentEvaluator
         {
             // An empty number argument, or an empty places argument when two are given, is #VALUE!
             // rather than being read as zero.
-            if (!epd[0].emx() && (ᜍ() != 2 || !epd[1].emx()))
+            if (!gmk[0].gld() && (ᜍ() != 2 || !gmk[1].gld()))
             {
                 double
-                    t = ReadNumber(ref state, epd[0]);
+                    t = ReadNumber(ref state, gmk[0]);
                 int
                     p = 0;
 
-                if (ᜍ() == 2) p = ReadInt(ref state, epd[1]);
+                if (ᜍ() == 2) p = ReadInt(ref state, gmk[1]);
 
                 // The result operand is prepared before FormatNumber writes into its character
                 // buffer.
@@ -341,10 +341,10 @@ internal abstract class DecimalToBaseFunction : ArgumentEvaluator
     {
         if (CheckCountRange(ref state, 1, 2))
         {
-            if (!epd[0].emx() && (ᜍ() != 2 || !epd[1].emx()))
+            if (!gmk[0].gld() && (ᜍ() != 2 || !gmk[1].gld()))
             {
                 double
-                    t = ReadNumber(ref state, epd[0]);
+                    t = ReadNumber(ref state, gmk[0]);
                 int
                     p = 0;
 
@@ -355,7 +355,7 @@ internal abstract class DecimalToBaseFunction : ArgumentEvaluator
                 Operand
                     d = state.ᜍ();
 
-                if (ᜍ() == 2) p = ReadInt(ref state, epd[1]);
+                if (ᜍ() == 2) p = ReadInt(ref state, gmk[1]);
 
                 FormatNumber(ref state, t, p, ref d.elt);
 
@@ -381,14 +381,14 @@ internal abstract class DecimalToBaseFunction : ArgumentEvaluator
     {
         if (CheckCountRange(ref state, 1, 2))
         {
-            if (!epd[0].emx() && (ᜍ() != 2 || !epd[1].emx()))
+            if (!gmk[0].gld() && (ᜍ() != 2 || !gmk[1].gld()))
             {
                 double
-                    t = ReadNumber(ref state, epd[0]);
+                    t = ReadNumber(ref state, gmk[0]);
                 int
                     p = 0;
 
-                if (ᜍ() == 2) p = ReadInt(ref state, epd[1]);
+                if (ᜍ() == 2) p = ReadInt(ref state, gmk[1]);
 
                 FormatNumber(ref state, t, p, ref result);
             }

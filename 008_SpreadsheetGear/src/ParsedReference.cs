@@ -36,7 +36,7 @@ internal struct ParsedReference
     }
 
     // Populates the structure and returns true if found or false otherwise.
-    internal bool TryParse(BuildInfo info, ref FormatCursor cursor, SpreadsheetGear.ReferenceStyle style)
+    internal bool TryParse(CalcEngine info, ref FormatCursor cursor, SpreadsheetGear.ReferenceStyle style)
     {
         int position;
         FormatCursor part;
@@ -237,7 +237,7 @@ internal struct ParsedReference
         return false;
     }
 
-    internal BondFunctions.Criteria.CriteriaOperator ParseReference(BuildInfo info, ref FormatCursor cursor, int row, int column, SpreadsheetGear.ReferenceStyle style, bool option)
+    internal BondFunctions.Criteria.CriteriaOperator ParseReference(CalcEngine info, ref FormatCursor cursor, int row, int column, SpreadsheetGear.ReferenceStyle style, bool option)
     {
         int position;
         position = cursor.ᜈ();

@@ -192,7 +192,7 @@ internal class PartWriter : IDisposable
 
     internal void WriteRangeAttribute(string name, ref Range2 range)
     {
-        BuildInfo info = OwnerContext.ᜈ();
+        CalcEngine info = OwnerContext.ᜈ();
         info.gli.ᜅ(0);
         // The range goes out as an A1 reference with no sheet offsets. The shared gli buffer is
         // reset first so that text from an earlier call is not appended to.
@@ -202,7 +202,7 @@ internal class PartWriter : IDisposable
 
     internal void WriteAddressAttribute(string name, Cell cell)
     {
-        BuildInfo info = OwnerContext.ᜈ();
+        CalcEngine info = OwnerContext.ᜈ();
         // The same shared buffer as in WriteRangeAttribute is reset here before the cell address
         // is built into it.
         info.gli.ᜅ(0);
@@ -507,7 +507,7 @@ internal class PartWriter : IDisposable
         // the bbk test, so it must be written before the text while the element is still open for
         // attributes. A zero count returns earlier, so start + count - 1 is never read before
         // start.
-        if (preserveSpace && (ᜀ.bbk(text.ᜄ(start)) || ᜀ.bbk(text.ᜄ(start + count - 1))))
+        if (preserveSpace && (XmlIntReader.bbk(text.ᜄ(start)) || XmlIntReader.bbk(text.ᜄ(start + count - 1))))
             writer.WriteAttributeString("xml", "space", null, "preserve");
         text.ᜀ(writer, start, count);
     }

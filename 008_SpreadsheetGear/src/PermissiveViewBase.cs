@@ -1,9 +1,9 @@
 /// <summary>
 /// Base for trackers that allow editing on every cell.
 /// </summary>
-internal abstract class PermissiveViewBase : SelectionTracker
+internal abstract class PermissiveViewBase : SheetToolBase
 {
-	internal PermissiveViewBase(MouseInteractionBase interaction)
+	internal PermissiveViewBase(WindowInteractionBase interaction)
 		: base(interaction)
 	{
 	}
@@ -11,7 +11,7 @@ internal abstract class PermissiveViewBase : SelectionTracker
 	/// <summary>
 	/// Returns true for any position, with no check on the cell.
 	/// </summary>
-	internal override bool CanEditCell(CellPosition position)
+	internal override bool CanEditCell(InputEventArgs position)
 	{
 		return true;
 	}

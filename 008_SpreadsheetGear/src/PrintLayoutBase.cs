@@ -17,8 +17,8 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
     private readonly HeaderFooterPart.HeaderPart _header;
     private readonly HeaderFooterPart.FooterPart _footer;
 
-    private BorderStyle _printArea;
-    private BorderStyle _contentRect;
+    private CellBounds _printArea;
+    private CellBounds _contentRect;
     private HeaderFooterSection _section;
 
     /// <summary>Horizontal offset of the printer, in page units.</summary>
@@ -37,9 +37,9 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
 
     protected abstract void Prepare();
 
-    protected abstract void Layout(ShapeStyle2 graphics);
+    protected abstract void Layout(ShapeRenderer graphics);
 
-    protected abstract bool RenderPage(ShapeStyle2 graphics);
+    protected abstract bool RenderPage(ShapeRenderer graphics);
 
     internal PrintLayoutBase(
         IWorksheet worksheet,
@@ -71,12 +71,12 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         set { _currentColumn = value; }
     }
 
-    internal BorderStyle PrintArea
+    internal CellBounds PrintArea
     {
         get { return _printArea; }
     }
 
-    internal BorderStyle ContentRect
+    internal CellBounds ContentRect
     {
         get { return _contentRect; }
     }
@@ -96,9 +96,9 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         get { return _pageCount; }
     }
 
-    internal override ElementKind2 GetCategory()
+    internal override ElementKind GetCategory()
     {
-        return ElementKind2.Page;
+        return ElementKind.Page;
     }
 
     internal IWorkbook ActiveWorkbook
@@ -132,7 +132,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         get { return _zoom; }
     }
 
-    internal void RenderAll(ShapeStyle2 graphics)
+    internal void RenderAll(ShapeRenderer graphics)
     {
         // Layout passes open the same sections as printing but without rendering, so the section
         // state matches what the page drawing code expects.
@@ -145,7 +145,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         this.EndSection(graphics, false, HeaderFooterSection.Page);
     }
 
-    internal bool Print(ShapeStyle2 graphics)
+    internal bool Print(ShapeRenderer graphics)
     {
         this.BeginSection(graphics, true, HeaderFooterSection.Page);
 
@@ -157,7 +157,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             // Printer output is shifted back by the hardware offset so that margins measure from
             // the paper edge. Preview does not need this shift. The shift is undone after the
             // footer.
-            graphics.SetSize(-_printerOffsetX, -_printerOffsetY, false);
+            graphics.SetOffset(-_printerOffsetX, -_printerOffsetY, false);
         }
 
         _header.Render(graphics);
@@ -171,7 +171,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
 
         if (shiftForPrinter)
         {
-            graphics.SetSize(_printerOffsetX, _printerOffsetY, false);
+            graphics.SetOffset(_printerOffsetX, _printerOffsetY, false);
         }
 
         this.EndSection(graphics, true, HeaderFooterSection.Page);
@@ -184,7 +184,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         this.Prepare();
     }
 
-    private ShapeStyle2 DrawingSurface
+    private ShapeRenderer DrawingSurface
     {
         get { return this.Context.GetSurface(); }
     }
@@ -226,11 +226,11 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         get { return _windowInfo; }
     }
 
-    private void ComputeMargins(ShapeStyle2 graphics)
+    private void ComputeMargins(ShapeRenderer graphics)
     {
         _pageCount = 0;
-        double width = graphics.Width();
-        double height = graphics.Height();
+        double width = graphics.OriginX();
+        double height = graphics.OriginY();
 
         this.Context.GetPageBounds(out _printArea, out _printerOffsetX, out _printerOffsetY);
 
@@ -284,7 +284,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
     }
 
     private void EndSection(
-        ShapeStyle2 graphics,
+        ShapeRenderer graphics,
         bool rendering,
         HeaderFooterSection section)
     {
@@ -293,7 +293,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
     }
 
     private void BeginSection(
-        ShapeStyle2 graphics,
+        ShapeRenderer graphics,
         bool rendering,
         HeaderFooterSection section)
     {
@@ -305,7 +305,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
     internal abstract class HeaderFooterPart : ChartLayout
     {
         private readonly PrintLayoutBase _owner;
-        private readonly DrawingStyle.UiElementCollection _elements;
+        private readonly CenterableCell.UiElementCollection _elements;
 
         internal abstract string CenterText { get; }
 
@@ -320,7 +320,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         internal HeaderFooterPart(PrintLayoutBase owner)
         {
             _owner = owner;
-            _elements = new DrawingStyle.UiElementCollection();
+            _elements = new CenterableCell.UiElementCollection();
         }
 
         internal IPageSetup OwnerPageSetup
@@ -333,7 +333,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             get { return _owner; }
         }
 
-        internal override void Render(ShapeStyle2 graphics)
+        internal override void Render(ShapeRenderer graphics)
         {
             this.Owner.BeginSection(graphics, true, this.Section);
 
@@ -589,7 +589,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
                         item.SetFont(fontName, fontSize, fontStyle, Colors.Black);
                         ((ChartLayout)item).SetBounds(this.GetBounds());
                         item.Measure(graphics);
-                        item.Render(graphics);
+                        item.ProcessCommand(graphics);
                     }
                 }
             }
@@ -683,29 +683,29 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             _chart = chart;
         }
 
-        protected override void Layout(ShapeStyle2 graphics)
+        protected override void Layout(ShapeRenderer graphics)
         {
             this.ComputeMargins(graphics);
             _pageCount = 1;
         }
 
-        protected override bool RenderPage(ShapeStyle2 graphics)
+        protected override bool RenderPage(ShapeRenderer graphics)
         {
-            var metrics = graphics.ParentContainer();
+            var metrics = graphics.GetOwner();
             var chartArea = this.ChartImpl.GetChartArea();
             var renderer = new ChartRenderer(this);
 
-            renderer.GetChangeTracker().Mark(DirtyFlags.All);
+            renderer.GetChangeTracker().Mark(ViewOptions.AllOptions);
 
             var widthPoints = chartArea.GetWidth();
             var heightPoints = chartArea.GetHeight();
 
-            var width = metrics.PointsToMarginUnits(widthPoints);
-            var height = metrics.PointsToColumnUnits(heightPoints);
+            var width = metrics.ToPixelSpacingFromValue(widthPoints);
+            var height = metrics.ToEmuOffsetFromValue(heightPoints);
 
-            var chartBounds = new BorderStyle(0, 0, width, height);
+            var chartBounds = new CellBounds(0, 0, width, height);
 
-            BorderStyle fitted;
+            CellBounds fitted;
             float ratio;
 
             this.FitToArea(chartBounds, _contentRect, out fitted, out ratio);
@@ -730,7 +730,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
 
             if (this.HasPageOffset)
             {
-                graphics.SetSize(this.CurrentRow, this.CurrentColumn, false);
+                graphics.SetOffset(this.CurrentRow, this.CurrentColumn, false);
             }
 
             this.Render(graphics);
@@ -738,7 +738,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
 
             if (this.HasPageOffset)
             {
-                graphics.SetSize(-this.CurrentRow, -this.CurrentColumn, false);
+                graphics.SetOffset(-this.CurrentRow, -this.CurrentColumn, false);
             }
 
             if (previousZoom != _zoom)
@@ -766,9 +766,9 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
 
         /// <summary>Scales the source size to fit the target area and centers it there.</summary>
         private void FitToArea(
-            BorderStyle source,
-            BorderStyle target,
-            out BorderStyle result,
+            CellBounds source,
+            CellBounds target,
+            out CellBounds result,
             out float ratio)
         {
             float sourceWidth = source.Width();
@@ -789,7 +789,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             var y = target.Y() + Math.Abs(fittedHeight - targetHeight) / 2f;
 
             var rect = new RectF(x, y, fittedWidth, fittedHeight);
-            result = BorderStyle.FromRect(rect);
+            result = CellBounds.FromRect(rect);
         }
 
         private void ComputeScale(
@@ -826,15 +826,15 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         PrintLayoutBase,
         IGridView
     {
-        private readonly List<PageSlot> _slots;
+        private readonly List<PaneModel> _slots;
         private readonly CellCache _cellCache;
 
         private Range2 _printRange;
 
-        private BorderStyle _cornerRect;
-        private BorderStyle _titleRowsRect;
-        private BorderStyle _titleColumnsRect;
-        private BorderStyle _bodyRect;
+        private CellBounds _cornerRect;
+        private CellBounds _titleRowsRect;
+        private CellBounds _titleColumnsRect;
+        private CellBounds _bodyRect;
 
         private PageArea _area;
 
@@ -884,11 +884,11 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
                 lastColumn = usedRange.Column + usedRange.ColumnCount - 1;
             }
 
-            _slots = new List<PageSlot>(4);
+            _slots = new List<PaneModel>(4);
 
             for (var slot = 0; slot < 4; slot++)
             {
-                _slots.Add(new PageSlot(this));
+                _slots.Add(new PaneModel(this));
             }
 
             _cellCache = new CellCache();
@@ -953,9 +953,9 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             }
         }
 
-        protected override void Layout(ShapeStyle2 graphics)
+        protected override void Layout(ShapeRenderer graphics)
         {
-            var metrics = graphics.ParentContainer();
+            var metrics = graphics.GetOwner();
             var pageSetup = this.PageSetup;
             var maxZoom = 100;
             var minZoom = 10;
@@ -974,8 +974,8 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
 
                 var printHeadings = pageSetup.PrintHeadings;
 
-                _headingWidth = _bodyHeadingWidth = printHeadings ? metrics.EstimateTextWidth(this.LastPrintRow) : 0;
-                _headingHeight = _bodyHeadingHeight = printHeadings ? metrics.ColumnWidth() : 0;
+                _headingWidth = _bodyHeadingWidth = printHeadings ? metrics.GetNumberWidth(this.LastPrintRow) : 0;
+                _headingHeight = _bodyHeadingHeight = printHeadings ? metrics.LabelWidth() : 0;
 
                 _cornerRect = _titleRowsRect = _titleColumnsRect = _bodyRect;
 
@@ -1186,12 +1186,12 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             _pageCount = pagesWide * pagesTall;
         }
 
-        protected override bool RenderPage(ShapeStyle2 graphics)
+        protected override bool RenderPage(ShapeRenderer graphics)
         {
             var morePages = true;
             var pageSetup = this.PageSetup;
 
-            graphics.ParentContainer();
+            graphics.GetOwner();
 
             var titleRows = _titleRowsRect;
             var titleColumns = _titleColumnsRect;
@@ -1261,7 +1261,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             // the same amount below, so the net change is zero.
             if (base.HasPageOffset)
             {
-                graphics.SetSize(this.CurrentRow, this.CurrentColumn, false);
+                graphics.SetOffset(this.CurrentRow, this.CurrentColumn, false);
             }
 
             this.Render(graphics);
@@ -1292,8 +1292,8 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             {
                 // The outline runs from the corner origin to the end of the last area drawn. The
                 // +0.5 rounds the origin to the nearest whole unit.
-                var pen = graphics.CreateWeightedPen(Colors.Black, graphics.StepWidthLarge());
-                graphics.StrokeRectangle(
+                var pen = graphics.CreatePenWidth(Colors.Black, graphics.ThinStepX());
+                graphics.DrawSegment(
                     pen,
                     (int)(_cornerRect.X() + 0.5f),
                     (int)(_cornerRect.Y() + 0.5f),
@@ -1303,7 +1303,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
 
             if (base.HasPageOffset)
             {
-                graphics.SetSize(-this.CurrentRow, -this.CurrentColumn, false);
+                graphics.SetOffset(-this.CurrentRow, -this.CurrentColumn, false);
             }
 
             // The order of pages decides whether the walk runs down the rows first or across the
@@ -1352,7 +1352,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
         /// There is one slot for each page area. The enum value is used directly as the list index,
         /// so the enum must stay within the four slots created in the constructor.
         /// </summary>
-        private PageSlot CurrentSlot
+        private PaneModel CurrentSlot
         {
             get { return _slots[(int)_area]; }
         }
@@ -1364,14 +1364,14 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             get { return Math.Max(_printRange.LastRow(), _titleRow + _titleRowCount - 1); }
         }
 
-        private ContentRange Content
+        private CellLayout Content
         {
             get { return this.CurrentSlot.GetContent(); }
         }
 
         private void SelectArea(
             PageArea area,
-            BorderStyle bounds,
+            CellBounds bounds,
             int headingWidth,
             int headingHeight)
         {
@@ -1379,25 +1379,25 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             // Choosing an area resets its bounds and invalidates the layout and cell cache,
             // because the same slot is reused with a different origin on every page.
             this.CurrentSlot.SetBounds(bounds, headingWidth, headingHeight, 0, 0);
-            this.CurrentSlot.GetLayout().Invalidate(PrintRegion.All, CellFlags.All, DirtyFlags.All);
+            this.CurrentSlot.GetLayout().SetAllFlags(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
             _cellCache.Clear();
         }
 
         private void MeasureArea(
-            ShapeStyle2 graphics,
+            ShapeRenderer graphics,
             PageArea area,
-            BorderStyle bounds,
+            CellBounds bounds,
             int headingWidth,
             int headingHeight)
         {
             this.SelectArea(area, bounds, headingWidth, headingHeight);
-            this.Content.Measure(graphics.ParentContainer());
+            this.Content.Measure(graphics.GetOwner());
         }
 
         private void RenderArea(
-            ShapeStyle2 graphics,
+            ShapeRenderer graphics,
             PageArea area,
-            BorderStyle bounds,
+            CellBounds bounds,
             int headingWidth,
             int headingHeight)
         {
@@ -1405,9 +1405,9 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             this.CurrentSlot.Render(graphics);
         }
 
-        TextMetricsBase IGridView.GetTextMetrics()
+        TextMetrics IGridView.GetTextMetrics()
         {
-            return base.DrawingSurface.ParentContainer();
+            return base.DrawingSurface.GetOwner();
         }
 
         void IGridView.Invalidate()
@@ -1574,7 +1574,7 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             get { return null; }
         }
 
-        ActiveSelection IGridView.Selection
+        RangeGroup IGridView.Selection
         {
             get { return null; }
         }
@@ -1594,12 +1594,12 @@ internal abstract class PrintLayoutBase : UIElement.PrintElement
             get { return _zoom; }
         }
 
-        ShapeDecoration IGridView.CreateShapeDecoration(ShapeLocator2.ScrollMetrics metrics, IShape shape)
+        ShapeDecoration IGridView.CreateShapeDecoration(ShapeBase.ShapeCommand metrics, IShape shape)
         {
             return null;
         }
 
-        ShapeDecoration IGridView.CreateShapeOverlay(ShapeLocator2.ScrollMetrics metrics, IShape shape)
+        ShapeDecoration IGridView.CreateShapeOverlay(ShapeBase.ShapeCommand metrics, IShape shape)
         {
             return null;
         }

@@ -64,7 +64,7 @@ internal class RangeHelpers : HelperBase {
 	}
 
 	static internal string FormatError(IWorkbookSet wbs, SpreadsheetGear.ValueError err) {
-		return ((BuildInfo)wbs).Locale().GetErrorText(err);
+		return ((CalcEngine)wbs).Locale().GetErrorText(err);
 	}
 
 	static internal string GetRangeText(IRange r, bool referenceR1C1) {
@@ -173,7 +173,7 @@ internal class RangeHelpers : HelperBase {
 			r.Row, r.Column,  r.Row + r.RowCount - 1, r.Column + r.ColumnCount - 1);
 	}
 
-	static internal void CollectAreas(IRange r, CursorState clo) {
+	static internal void CollectAreas(IRange r, CellSpanList clo) {
 		int areaCount = r.AreaCount;
 		// Init receives the area count before any Add call.
 		clo.Init(areaCount);
@@ -193,20 +193,20 @@ internal class RangeHelpers : HelperBase {
 		return r[r.RowCount - 1, r.ColumnCount - 1];
 	}
 
-	static internal string FormatRangeList(IWorkbookSet wbs, IWorksheet wsDefault, CursorState clo, bool includeBook, bool absRows, bool absCols) {
+	static internal string FormatRangeList(IWorkbookSet wbs, IWorksheet wsDefault, CellSpanList clo, bool includeBook, bool absRows, bool absCols) {
 		string sDefn = "";
 		for (int area = 0; area < clo.Count(); area++) {
 			if (area != 0) {
 				// The separator comes from the workbook set's locale and goes between areas only,
 				// never before the first one.
-				sDefn += ((BuildInfo)wbs).Locale().ListSeparator().ToString();
+				sDefn += ((CalcEngine)wbs).Locale().ListSeparator().ToString();
 			}
 			sDefn += FormatRegion(wbs, wsDefault, clo.Get(area), includeBook, absRows, absCols);
 		}
 		return sDefn;
 	}
 	
-	static internal IRange GetRangeFromList(IWorksheet ws, CursorState rec) {
+	static internal IRange GetRangeFromList(IWorksheet ws, CellSpanList rec) {
 		// The list is built without a sheet prefix and with absolute rows and columns, so it is
 		// parsed against ws.
 		string sDefn = FormatRangeList(ws.WorkbookSet, null, rec, false, true, true);
@@ -220,7 +220,7 @@ internal class RangeHelpers : HelperBase {
 		// A sheet prefix is added only when a default sheet is given; otherwise the bare address
 		// is returned.
 		if (wsDefault != null) {
-			nErName = ((BuildInfo)wbs).SheetPrefix((Worksheet2)wsDefault, includeBook) + nErName;
+			nErName = ((CalcEngine)wbs).SheetPrefix((Worksheet2)wsDefault, includeBook) + nErName;
 		}
 		return nErName;
 	}

@@ -1,4 +1,4 @@
-internal abstract class ScrollGestureBase : SelectionTracker
+internal abstract class ScrollGestureBase : SheetToolBase
 {
 	private ScrollController scrollController;
 
@@ -10,7 +10,7 @@ internal abstract class ScrollGestureBase : SelectionTracker
 	/// </summary>
 	private const int DragThreshold = 3;
 
-	internal ScrollGestureBase(MouseInteractionBase interaction, ScrollController controller)
+	internal ScrollGestureBase(WindowInteractionBase interaction, ScrollController controller)
 		: base(interaction)
 	{
 		scrollController = controller;
@@ -23,7 +23,7 @@ internal abstract class ScrollGestureBase : SelectionTracker
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ShapeLocator2.ScrollMetrics GetScrollMetrics()
+	internal ShapeBase.ShapeCommand GetScrollMetrics()
 	{
 		return GetScrollController().ᜑ();
 	}

@@ -241,8 +241,8 @@ internal abstract class SeriesRenderer
 				double baseValue = valueAxis.GetCrossValue(stacked);
 				int count = values.Count;
 				count = categoryAxis.ClampCount(count);
-				List<GridPoint> upperPoints = context.GetPointBuffer(0, count);
-				List<GridPoint> lowerPoints = context.GetPointBuffer(1, count);
+				List<IntPoint> upperPoints = context.GetPointBuffer(0, count);
+				List<IntPoint> lowerPoints = context.GetPointBuffer(1, count);
 				_areaDrawer.Reset(1);
 				_dataLabels.Reserve(count);
 				if (hasErrorBars)
@@ -268,8 +268,8 @@ internal abstract class SeriesRenderer
 						// point are skipped too.
 						if (lastX != x || lastY != y || lastBaseY != yBase)
 						{
-							upperPoints.Add(new GridPoint(x, y));
-							lowerPoints.Add(new GridPoint(x, yBase));
+							upperPoints.Add(new IntPoint(x, y));
+							lowerPoints.Add(new IntPoint(x, yBase));
 							lastX = x;
 							lastY = y;
 							lastBaseY = yBase;
@@ -572,7 +572,7 @@ internal abstract class SeriesRenderer
 			internal override void RenderSeries(RefreshContext context)
 			{
 				Series2 chart = this.Chart;
-				TextMetricsBase metrics = context.Metrics;
+				TextMetrics metrics = context.Metrics;
 				DataModel chartData = this.ChartData;
 				AxisScale xAxis = context.GetAxis(AxisType.Category);
 				AxisScale yAxis = context.GetAxis(AxisType.Value);
@@ -693,7 +693,7 @@ internal abstract class SeriesRenderer
 								else
 									settings = defaultSettings;
 								int markerSize = settings.Size;
-								size = metrics.ToMarginUnits(markerSize);
+								size = metrics.ToPixelSpacing(markerSize);
 								style = settings.Style;
 								visible = xAxis.Contains(xValue, true, true) && yAxis.Contains(yValue, true, true);
 								lastX = x;
@@ -794,7 +794,7 @@ internal abstract class SeriesRenderer
 				PlotValueList values = this.DataPoints;
 				PointCollection points = this.SeriesOptions;
 				bool blanksAsZero = this.BlanksAsZero;
-				BorderStyle bounds = this.ChartStyle.InnerBounds;
+				CellBounds bounds = this.ChartStyle.InnerBounds;
 				int centerX = (bounds.Left + bounds.Right) / 2;
 				int centerY = (bounds.Top + bounds.Bottom) / 2;
 				int radius = ArrayCopy.Abs(centerX - bounds.Left);
@@ -914,12 +914,12 @@ internal abstract class SeriesRenderer
 
 				internal override void RenderSeries(RefreshContext context)
 				{
-					ShapeStyle2 canvas = context.Canvas;
+					ShapeRenderer canvas = context.Canvas;
 					AxisScale.PointMapper mapper = context.PointMapper;
 					PlotValueList values = this.DataPoints;
 					bool blanksAsZero = this.BlanksAsZero;
 					int count = values.Count;
-					List<GridPoint> linePoints = context.GetPointBuffer(0, count);
+					List<IntPoint> linePoints = context.GetPointBuffer(0, count);
 					_lineDrawer.Reset(1);
 					_dataLabels.Reserve(count);
 					for (int index = 0; index < count; index++)
@@ -930,7 +930,7 @@ internal abstract class SeriesRenderer
 							int x, y, labelX, labelY;
 							double yValue = value.Y;
 							mapper.Map(canvas, index, yValue, out x, out y, out labelX, out labelY);
-							linePoints.Add(new GridPoint(x, y));
+							linePoints.Add(new IntPoint(x, y));
 							this.PlaceLabel(context, value, labelX, labelY);
 						}
 					}
@@ -963,8 +963,8 @@ internal abstract class SeriesRenderer
 
 				internal override void RenderSeries(RefreshContext context)
 				{
-					ShapeStyle2 canvas = context.Canvas;
-					TextMetricsBase metrics = context.Metrics;
+					ShapeRenderer canvas = context.Canvas;
+					TextMetrics metrics = context.Metrics;
 					AxisScale.PointMapper mapper = context.PointMapper;
 					ChartSeriesView view = this.SeriesDefinition;
 					PlotValueList values = this.DataPoints;
@@ -1023,7 +1023,7 @@ internal abstract class SeriesRenderer
 								else
 									settings = defaultSettings;
 								int markerSize = settings.Size;
-								size = metrics.ToMarginUnits(markerSize);
+								size = metrics.ToPixelSpacing(markerSize);
 								style = settings.Style;
 								if (mapper.Contains(yValue, false, true))
 									this.PlaceLabel(context, value, labelX, labelY);
@@ -1287,9 +1287,9 @@ internal abstract class SeriesRenderer
 			get { return this.View.GetPosition(false); }
 		}
 
-		internal override ElementKind2 GetElementKind()
+		internal override ElementKind GetElementKind()
 		{
-			return ElementKind2.DataLabel;
+			return ElementKind.DataLabel;
 		}
 
 		internal void SetPosition(int x, int y)
@@ -1400,7 +1400,7 @@ internal abstract class SeriesRenderer
 					{
 						label = new DataLabel(this);
 						label.Bind(view, pointIndex);
-						ShapeStyle2 canvas = context.Canvas;
+						ShapeRenderer canvas = context.Canvas;
 						int orientation = view.Orientation;
 						int maxWidth = context.MaxLabelWidth;
 						int maxHeight = context.MaxLabelHeight;
@@ -1574,9 +1574,9 @@ internal abstract class SeriesRenderer
 		{
 			if (context.Stage == this.ElementKind)
 			{
-				ShapeStyle2 canvas = context.Canvas;
+				ShapeRenderer canvas = context.Canvas;
 				ChartSeriesView.ErrorBarView view = this.View;
-				Pen pen = context.CreatePen(view.Format);
+				LineFormat pen = context.CreatePen(view.Format);
 				if (view.EndStyle == EndStyleCap.Cap)
 				{
 					_segments.Draw(canvas, pen, context.CapSize);
@@ -1695,7 +1695,7 @@ internal abstract class SeriesRenderer
 		private AxisScale _xAxis;
 		private AxisScale _yAxis;
 		private RegressionPoints _points;
-		private GridPoint[] _polyline;
+		private IntPoint[] _polyline;
 		private double _lastX;
 		private bool _swapAxes;
 		private bool _adjustX;
@@ -1781,8 +1781,8 @@ internal abstract class SeriesRenderer
 				ChartRenderer renderer = this.ChartContext;
 				ChartElement2 plot = renderer.GetPlotRenderer();
 				SeriesRenderer owner = this.Owner;
-				ShapeStyle2 canvas = context.Canvas;
-				TextMetricsBase metrics = context.Metrics;
+				ShapeRenderer canvas = context.Canvas;
+				TextMetrics metrics = context.Metrics;
 				_xAxis = context.GetAxis(AxisType.Category);
 				_yAxis = context.GetAxis(AxisType.Value);
 				_adjustX = _model.AdjustsCategory;
@@ -1808,15 +1808,15 @@ internal abstract class SeriesRenderer
 					int minPixel = _xAxis.ToPixel(minX);
 					int span = Math.Abs(_xAxis.ToPixel(maxX) - minPixel);
 					int pixels = Math.Max(0, span);
-					if (canvas.Width <= 144f)
+					if (canvas.OriginX <= 144f)
 						pointCount = pixels;
 					else
-						pointCount = (int)metrics.ChainedPoints(pixels);
+						pointCount = (int)metrics.ToPointSize(pixels);
 					pointCount = Math.Max(pointCount, 2);
 				}
 				_points = this.Model.ComputePoints(context.RegressionCache, pointCount, from, to);
 				int count = _points.Count;
-				List<GridPoint> linePoints = context.GetPointBuffer(0, count);
+				List<IntPoint> linePoints = context.GetPointBuffer(0, count);
 				int lastX = int.MinValue;
 				int lastY = int.MinValue;
 				for (int index = 0; index < count; index++)
@@ -1827,7 +1827,7 @@ internal abstract class SeriesRenderer
 						// Repeated pixels are collapsed. A line needs at least two distinct
 						// points, or it is not drawn.
 						if (lastX != x || lastY != y)
-							linePoints.Add(new GridPoint(x, y));
+							linePoints.Add(new IntPoint(x, y));
 						lastX = x;
 						lastY = y;
 					}
@@ -1861,7 +1861,7 @@ internal abstract class SeriesRenderer
 									_label = new TrendLineLabel(this);
 								_label.SetPoint(labelView);
 								IFont font = textInfo.GetFont();
-								BorderStyle bounds = plot.InnerBounds;
+								CellBounds bounds = plot.InnerBounds;
 								int top = bounds.Top;
 								int maxWidth = bounds.Width;
 								int maxHeight = bounds.Height;
@@ -1933,9 +1933,9 @@ internal abstract class SeriesRenderer
 		{
 			if (this.HasLine)
 			{
-				ShapeStyle2 canvas = context.Canvas;
-				Pen pen = context.CreatePen(this.View.Format.Line, 1584f, DashStyle.Solid, LineKind.Line2);
-				canvas.StrokePolyline(pen, _polyline);
+				ShapeRenderer canvas = context.Canvas;
+				LineFormat pen = context.CreatePen(this.View.Format.Line, 1584f, DashStyle.Solid, LineKind.Line2);
+				canvas.DrawCurve(pen, _polyline);
 			}
 		}
 
@@ -2027,9 +2027,9 @@ internal abstract class SeriesRenderer
 				_owner = owner;
 			}
 
-			internal override ElementKind2 GetElementKind()
+			internal override ElementKind GetElementKind()
 			{
-				return ElementKind2.DataLabel;
+				return ElementKind.DataLabel;
 			}
 
 			internal void SetPoint(DataLabelsView dataLabels)

@@ -65,9 +65,9 @@ internal abstract class SeriesRenderer2
             AxisOrientation phase = crgp.Phase();
             if (phase == AxisOrientation.Base)
             {
-                ShapeStyle2 graphics = crgp.Graphics();
-                BorderStyle bounds = Chart.InnerBounds;
-                DrawingStyle fsp = new DrawingStyle();
+                ShapeRenderer graphics = crgp.Graphics();
+                CellBounds bounds = Chart.InnerBounds;
+                CenterableCell fsp = new CenterableCell();
                 fsp.SetFontNoException("Calibri", 10f, FontStyle.Regular, SpreadsheetGear.SystemColors.WindowText);
                 fsp.SetText(error_msg);
                 ((ChartLayout)fsp).SetBounds(bounds);
@@ -243,7 +243,7 @@ internal abstract class SeriesRenderer2
             // Nothing is drawn unless the context is in Render mode.
             if (mode != PlotMode.Render)
                 return;
-            ShapeStyle2 graphics = crgp.Graphics();
+            ShapeRenderer graphics = crgp.Graphics();
             bool hasSeries = _pgpps.HasSeries;
             switch (phase)
             {
@@ -275,19 +275,19 @@ internal abstract class SeriesRenderer2
                         // EnterState and RestoreState bracket the series pass only when
                         // ClipsToPlot is true. StackedBarRenderer turns it off.
                         if (clip)
-                            graphics.EnterState();
+                            graphics.PushStyle();
                         _pgpps.RenderPhase(crgp, LayerKind2.Series);
                         if (clip)
-                            graphics.RestoreState();
+                            graphics.PopStyle();
                     }
                     if (drawDropLines)
                     {
-                        Pen pen = crgp.CreatePen(ChartGroup.DropLines.Format);
+                        LineFormat pen = crgp.CreatePen(ChartGroup.DropLines.Format);
                         _cmbDropLines.Draw(graphics, pen);
                     }
                     if (drawHiLoLines)
                     {
-                        Pen pen = crgp.CreatePen(ChartGroup.HiLoLines.Format);
+                        LineFormat pen = crgp.CreatePen(ChartGroup.HiLoLines.Format);
                         _cmbHighLowLines.Draw(graphics, pen);
                     }
                     if (drawUpDownBars)
@@ -299,10 +299,10 @@ internal abstract class SeriesRenderer2
                     {
                         bool clip = ClipsToPlot;
                         if (clip)
-                            graphics.EnterState();
+                            graphics.PushStyle();
                         _pgpps.RenderPhase(crgp, LayerKind2.Markers);
                         if (clip)
-                            graphics.RestoreState();
+                            graphics.PopStyle();
                     }
                     if (offset)
                         crgp.PopOffset();
@@ -341,11 +341,11 @@ internal abstract class SeriesRenderer2
                         // Trend lines are drawn inside a saved graphics state and a zero offset.
                         // Their labels are drawn after both are restored, so they are not affected
                         // by either.
-                        graphics.EnterState();
+                        graphics.PushStyle();
                         crgp.PushOffset(0, 0);
                         _pgpps.RenderPhase(crgp, LayerKind2.TrendLines);
                         crgp.PopOffset();
-                        graphics.RestoreState();
+                        graphics.PopStyle();
                         _pgpps.RenderPhase(crgp, LayerKind2.TrendLineLabels);
                     }
                     break;
@@ -556,7 +556,7 @@ internal abstract class SeriesRenderer2
     internal class ShapeBuffer
     {
         private readonly SeriesRenderer2 _owner;
-        private readonly List<BorderStyle> _shapes;
+        private readonly List<CellBounds> _shapes;
 
         internal int ShapeCount { get { return _shapes.Count; } }
 
@@ -572,27 +572,27 @@ internal abstract class SeriesRenderer2
         {
             IFillFormat fill = format.Fill;
             ILineFormat line = format.Line;
-            ShapeStyle2 graphics = crgp.Graphics();
+            ShapeRenderer graphics = crgp.Graphics();
             // A brush is created for each shape because CreateBrush takes the shape's bounds as
             // well as the fill.
             for (int c = _shapes.Count, i = 0; i < c; i++)
             {
-                BorderStyle shape = _shapes[i];
-                Canvas brush = crgp.CreateBrush(fill, shape);
-                Pen pen = crgp.CreatePen(line);
-                graphics.FillBordered(brush, pen, shape);
+                CellBounds shape = _shapes[i];
+                ChartItem brush = crgp.CreateBrush(fill, shape);
+                LineFormat pen = crgp.CreatePen(line);
+                graphics.FillOutlinedRect(brush, pen, shape);
             }
         }
 
         internal void AddShape(int left, int top, int width, int height)
         {
-            _shapes.Add(new BorderStyle(left, top, width, height));
+            _shapes.Add(new CellBounds(left, top, width, height));
         }
 
         internal ShapeBuffer(SeriesRenderer2 owner)
         {
             _owner = owner;
-            _shapes = new List<BorderStyle>();
+            _shapes = new List<CellBounds>();
         }
     }
 

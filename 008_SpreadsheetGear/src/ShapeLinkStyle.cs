@@ -31,9 +31,9 @@ internal class ShapeLinkStyle : ChartLayout
 		}
 	}
 
-	internal override ElementKind2 Kind()
+	internal override ElementKind Kind()
 	{
-		return ElementKind2.ᜆ;
+		return ElementKind.ᜆ;
 	}
 
     private PictureShape link;

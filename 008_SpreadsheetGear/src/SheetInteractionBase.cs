@@ -4,19 +4,19 @@
 /// </summary>
 internal abstract class SheetInteractionBase
 {
-    private HyperlinkContext context;
+    private IWorkbookWindow context;
 
     internal abstract bool IsRowFrozen();
     internal abstract bool IsColumnFrozen();
     internal abstract bool HasSplitRows();
     internal abstract bool HasSplitColumns();
 
-    internal SheetInteractionBase(HyperlinkContext context)
+    internal SheetInteractionBase(IWorkbookWindow context)
     {
         this.context = context;
     }
 
-    internal MouseInteractionBase GetSheetView()
+    internal WindowInteractionBase GetSheetView()
     {
         return this.GetOwner().GetMouseHandler();
     }
@@ -36,7 +36,7 @@ internal abstract class SheetInteractionBase
         return this.GetOwner().GetAxisSet();
     }
 
-    internal HyperlinkContext GetOwner()
+    internal IWorkbookWindow GetOwner()
     {
         return context;
     }
@@ -49,7 +49,7 @@ internal abstract class SheetInteractionBase
     {
         // The key handler sees the key before the view is updated for it.
         this.GetKeyHandler().OnKeyDown(key);
-        this.GetSheetView().HandleUpdate(key);
+        this.GetSheetView().HandleLayoutChanged(key);
     }
 
     internal void ForwardCommand(CommandBase command)
@@ -60,7 +60,7 @@ internal abstract class SheetInteractionBase
     internal void ForwardKeyUp(KeyEvent key)
     {
         this.GetKeyHandler().OnKeyUp(key);
-        this.GetSheetView().HandleUpdate(key);
+        this.GetSheetView().HandleLayoutChanged(key);
     }
 
     private KeyHandlerBase GetKeyHandler()

@@ -2,11 +2,11 @@
 /// Base for trackers that reach a host context given at construction; the accessors below always
 /// read through that stored context.
 /// </summary>
-internal abstract class SheetViewBase : SelectionTracker
+internal abstract class SheetViewBase : SheetToolBase
 {
 	private HostContext context;
 
-	internal SheetViewBase(MouseInteractionBase interaction, HostContext hostContext)
+	internal SheetViewBase(WindowInteractionBase interaction, HostContext hostContext)
 		: base(interaction)
 	{
 		context = hostContext;
@@ -33,7 +33,7 @@ internal abstract class SheetViewBase : SelectionTracker
 	/// <summary>
 	/// Cell positions are mapped by the host context rather than used as given.
 	/// </summary>
-	internal override CellPosition TransformCell(CellPosition position)
+	internal override InputEventArgs TransformCell(InputEventArgs position)
 	{
 		return GetContext().ᜀ(position);
 	}

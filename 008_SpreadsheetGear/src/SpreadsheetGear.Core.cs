@@ -128,7 +128,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	/// </summary>
 	internal sealed class FormulaValue : IValue
 	{
-		private CellContext.CalcCell source;
+		private Calculation2.CellCalculation source;
 
 		ValueError IValue.Error
 		{
@@ -217,9 +217,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return base.GetHashCode();
 		}
 
-		internal FormulaValue(CellContext A_0, int A_1)
+		internal FormulaValue(Calculation2 A_0, int A_1)
 		{
-			source = new CellContext.CalcCell(A_0, A_1);
+			source = new Calculation2.CellCalculation(A_0, A_1);
 		}
 	}
 
@@ -399,7 +399,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 		public override int GetHashCode()
 		{
-			return HashHelper.HashDoubleWithSeed(1, ref number);
+			return HashUtil.CombineDouble(1, ref number);
 		}
 
 		internal NumberValue(double A_0)
@@ -410,7 +410,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	internal sealed class TextValue : IValue
 	{
-		private CellContext.CellValueRef run;
+		private Calculation2.CellValueRef run;
 
 		[SpecialName]
 		internal TextSegment[] Segments()
@@ -419,7 +419,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		}
 
 		[SpecialName]
-		internal CellContext.CellValueRef Cells2()
+		internal Calculation2.CellValueRef Cells2()
 		{
 			return run;
 		}
@@ -602,7 +602,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		{
 		}
 
-		internal void Assign(BuildInfo A_0, RevisionInfo A_1, bool A_2)
+		internal void Assign(CalcEngine A_0, RevisionInfo A_1, bool A_2)
 		{
 			// Nothing is copied unless hostFlag is set; A_2 chooses whether first or second
 			// receives the copy.
@@ -672,7 +672,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return 0;
 		}
 
-		internal void AddRef(CellContext A_0, int A_1, int A_2)
+		internal void AddRef(Calculation2 A_0, int A_1, int A_2)
 		{
 			ValueRecorder recorder = A_0.SheetBase.Recorder;
 			if (recorder != null)
@@ -938,10 +938,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 		}
 
-		internal object ToObject(ValueRecorder A_0, BuildInfo A_1)
+		internal object ToObject(ValueRecorder A_0, CalcEngine A_1)
 		{
-			LoadInto(A_0, ref A_1.addressBuffer);
-			return A_1.addressBuffer.ToString();
+			LoadInto(A_0, ref A_1.refBuffer);
+			return A_1.refBuffer.ToString();
 		}
 
 		internal void WriteResultCopy(ValueRecorder A_0, BondFunctions.NumericResult A_1)
@@ -954,10 +954,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		{
 			// Compact and wide storage are hashed by different routines. This fits Matches and
 			// SameAs, which also require the same storage width.
-			int num = (isCompact ? HashHelper.MixBytesRange(A_0.Bytes(), offset, (int)length) : HashHelper.HashShortBytesRange(A_0.Bytes(), offset, (int)length));
+			int num = (isCompact ? HashUtil.HashBytesRangeAligned(A_0.Bytes(), offset, (int)length) : HashUtil.HashUInt16Units(A_0.Bytes(), offset, (int)length));
 			if (hasDependents)
 			{
-				num = HashHelper.CombineTwo(num, CharBuffer.NumberSection.SectionComparer.GetHash(A_0.GetSections(A_1)));
+				num = HashUtil.CombineTwo(num, CharBuffer.NumberSection.SectionComparer.GetHash(A_0.GetSections(A_1)));
 			}
 			return num;
 		}
@@ -967,7 +967,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			int num = A_0.GetHashCode();
 			if (A_1 != null)
 			{
-				num = HashHelper.CombineTwo(num, CharBuffer.NumberSection.SectionComparer.GetHash(A_1));
+				num = HashUtil.CombineTwo(num, CharBuffer.NumberSection.SectionComparer.GetHash(A_1));
 			}
 			return num;
 		}
@@ -1004,7 +1004,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 		}
 
-		internal void ReleaseRef(CellContext A_0, int A_1, int A_2)
+		internal void ReleaseRef(Calculation2 A_0, int A_1, int A_2)
 		{
 			WorksheetBase sheet = A_0.SheetBase;
 			ValueRecorder recorder = sheet.Recorder;
@@ -1208,7 +1208,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 		private byte extraFlag;
 
-		internal ValueError GetError(ref CellContext.CalcCell A_0)
+		internal ValueError GetError(ref Calculation2.CellCalculation A_0)
 		{
 			// The cell is calculated before its result kind is read, so a stale result is never
 			// reported.
@@ -1221,17 +1221,17 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return ErrorCode();
 		}
 
-		internal string GetFormulaText(ref CellContext.CalcCell A_0)
+		internal string GetFormulaText(ref Calculation2.CellCalculation A_0)
 		{
-			BuildInfo workbook = A_0.GetWorksheet().Workbook;
+			CalcEngine workbook = A_0.GetWorksheet().ajb;
 			// The shared addressBuffer is emptied before the reference is written into it, and its
 			// contents are overwritten by the next use.
-			workbook.addressBuffer.SetLength(0);
-			WriteReference(workbook, ref workbook.calcEngine.Context.State, A_0.GetColumn(), ref workbook.addressBuffer, workbook.GetReferenceStyle(), false);
-			return workbook.addressBuffer.ToString();
+			workbook.refBuffer.SetLength(0);
+			WriteReference(workbook, ref workbook.calcEngine.Context.State, A_0.GetColumn(), ref workbook.refBuffer, workbook.GetReferenceStyle(), false);
+			return workbook.refBuffer.ToString();
 		}
 
-		internal bool GetLogical(ref CellContext.CalcCell A_0)
+		internal bool GetLogical(ref Calculation2.CellCalculation A_0)
 		{
 			EnsureCalculated(A_0.GetWorkbook(), A_0.GetColumn());
 			CalcResult result = GetResultKind();
@@ -1242,7 +1242,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return IsMultiCell();
 		}
 
-		internal double GetNumber(ref CellContext.CalcCell A_0)
+		internal double GetNumber(ref Calculation2.CellCalculation A_0)
 		{
 			EnsureCalculated(A_0.GetWorkbook(), A_0.GetColumn());
 			// Kind0 reads as the number 0, Kind1 reads as the stored number, and every other kind
@@ -1255,7 +1255,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			};
 		}
 
-		internal string GetText(ref CellContext.CalcCell A_0)
+		internal string GetText(ref Calculation2.CellCalculation A_0)
 		{
 			EnsureCalculated(A_0.GetWorkbook(), A_0.GetColumn());
 			CalcResult result = GetResultKind();
@@ -1284,7 +1284,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return RawIndex();
 		}
 
-		private CharBuffer[] GetFormulaStrings(BuildInfo A_0)
+		private CharBuffer[] GetFormulaStrings(CalcEngine A_0)
 		{
 			return GetOwner(A_0).formulaCache.GetItems();
 		}
@@ -1299,7 +1299,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return A_0.formulaCache;
 		}
 
-		internal SpreadsheetGear.Advanced.Cells.ValueType GetCellValueType(BuildInfo A_0, int A_1)
+		internal SpreadsheetGear.Advanced.Cells.ValueType GetCellValueType(CalcEngine A_0, int A_1)
 		{
 			EnsureCalculated(A_0, A_1);
 			return GetResultKind() switch
@@ -1313,7 +1313,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			};
 		}
 
-		internal SpreadsheetGear.ValueType GetSimpleValueType(BuildInfo A_0, int A_1)
+		internal SpreadsheetGear.ValueType GetSimpleValueType(CalcEngine A_0, int A_1)
 		{
 			EnsureCalculated(A_0, A_1);
 			return GetResultKind() switch
@@ -1327,15 +1327,15 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			};
 		}
 
-		internal void AppendFormula(ref CellContext.CalcCell A_0, StringBuilder A_1)
+		internal void AppendFormula(ref Calculation2.CellCalculation A_0, StringBuilder A_1)
 		{
-			BuildInfo workbook = A_0.GetWorksheet().Workbook;
-			workbook.addressBuffer.SetLength(0);
-			WriteReference(A_0.GetWorkbook(), ref workbook.calcEngine.Context.State, A_0.GetColumn(), ref workbook.addressBuffer, workbook.GetReferenceStyle(), false);
-			workbook.addressBuffer.CopyTo(A_1);
+			CalcEngine workbook = A_0.GetWorksheet().ajb;
+			workbook.refBuffer.SetLength(0);
+			WriteReference(A_0.GetWorkbook(), ref workbook.calcEngine.Context.State, A_0.GetColumn(), ref workbook.refBuffer, workbook.GetReferenceStyle(), false);
+			workbook.refBuffer.CopyTo(A_1);
 		}
 
-		internal void AppendText(ref CellContext.CalcCell A_0, StringBuilder A_1, int A_2)
+		internal void AppendText(ref Calculation2.CellCalculation A_0, StringBuilder A_1, int A_2)
 		{
 			EnsureCalculated(A_0.GetWorkbook(), A_2);
 			// The builder is cleared first, so any result that is not Kind2 text leaves it empty.
@@ -1354,11 +1354,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			extraFlag = 0;
 		}
 
-		internal void InitializeFormula(CellContext A_0, int A_1, BondFunctions.Expression A_2)
+		internal void InitializeFormula(Calculation2 A_0, int A_1, BondFunctions.Expression A_2)
 		{
-			BuildInfo workbook = A_0.GetWorkbook();
+			CalcEngine workbook = A_0.GetWorkbook();
 			blockIndex = workbook.cellStore.Allocate();
-			workbook.GetCellStores()[blockIndex].Initialize(A_0, A_1, A_1, -1, A_2);
+			workbook.GetCellBlocks()[blockIndex].Initialize(A_0, A_1, A_1, -1, A_2);
 			NumberValue = 0.0;
 			kindFlag = (byte)(A_0.Worksheet.UsesDefaultFlag() ? 2 : 0);
 			extraFlag = 0;
@@ -1370,7 +1370,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return ReadError();
 		}
 
-		internal void SetError(BuildInfo A_0, ValueError A_1)
+		internal void SetError(CalcEngine A_0, ValueError A_1)
 		{
 			SetKind(A_0, CalcResult.Kind4);
 			StoreError(A_1);
@@ -1382,9 +1382,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return ReadLogical();
 		}
 
-		internal void ReleaseBlock(BuildInfo A_0)
+		internal void ReleaseBlock(CalcEngine A_0)
 		{
-			A_0.GetCellStores()[Index2()].Release(Index2());
+			A_0.GetCellBlocks()[Index2()].Release(Index2());
 		}
 
 		internal void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Expression A_1)
@@ -1396,7 +1396,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		}
 
 		[SpecialName]
-		internal CellFlags Kind()
+		internal DisplayFlags Kind()
 		{
 			return (CellFlags)kindFlag;
 		}
@@ -1407,7 +1407,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return blockIndex;
 		}
 
-		internal void Attach(CellContext.CellFormat[] A_0, int A_1)
+		internal void Attach(Calculation2.CellFormat[] A_0, int A_1)
 		{
 			blockIndex = A_1;
 			if (IsReference())
@@ -1430,9 +1430,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return (int)GetResultKind() <= 1;
 		}
 
-		internal int GetBlockKind(BuildInfo A_0)
+		internal int GetBlockKind(CalcEngine A_0)
 		{
-			return A_0.GetCellStores()[blockIndex].GetKind();
+			return A_0.GetCellBlocks()[blockIndex].GetKind();
 		}
 
 		internal void Recalculate(ref CalculationEngine.EvalState A_0)
@@ -1440,9 +1440,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			A_0.GetSheet().Styles()[blockIndex].GetExpression().EvaluateAsRecord(ref A_0, ref this);
 		}
 
-		internal BondFunctions.Expression GetExpression(BuildInfo A_0)
+		internal BondFunctions.Expression GetExpression(CalcEngine A_0)
 		{
-			return A_0.GetCellStores()[Index2()].GetExpression();
+			return A_0.GetCellBlocks()[Index2()].GetExpression();
 		}
 	}
 }

@@ -14,13 +14,13 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			EnsureReady();
 			// Flag 8 is read within mask 16; AutoMarginsDefined compares the same bit and mask
 			// across all shapes.
-			return ShapeList.GetShapeItem(0).Properties.GetFlag(PropertyBag.PropertyId.TextBooleanProperties, 8, 16);
+			return ShapeList.Item2(0).Properties.GetFlag(GradientStopHelpers.PropertyId.TextBooleanProperties, 8, 16);
 		}
 		set
 		{
 			Validate();
 			EnsureReady();
-			ItemBatch.SetFlagAndNotify(ShapeList, PropertyBag.PropertyId.TextBooleanProperties, 8, value, IShapeEventArgs.Changed);
+			ShapeFillHelper.ApplyToAll(ShapeList, GradientStopHelpers.PropertyId.TextBooleanProperties, 8, value, ScopeKind.Changed);
 		}
 	}
 
@@ -32,7 +32,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			EnsureReady();
 			// True only when every shape holds the same value for flag 8, so a mixed selection
 			// reports undefined.
-			return ItemBatch.AllSameResult(ShapeList, PropertyBag.PropertyId.TextBooleanProperties, 8, 16);
+			return ShapeFillHelper.AllMatchFlags(ShapeList, GradientStopHelpers.PropertyId.TextBooleanProperties, 8, 16);
 		}
 	}
 
@@ -42,20 +42,20 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		{
 			Validate();
 			EnsureReady();
-			return ShapeList.GetShapeItem(0).Properties.GetAutoSize();
+			return ShapeList.Item2(0).Properties.GetAutoSize();
 		}
 		set
 		{
 			Validate();
 			EnsureReady();
-			IShapeList shapeList = ShapeList;
+			ISelectableShapeCollection shapeList = ShapeList;
 			// Each shape is updated and registered for change separately, so every shape raises
 			// its own Changed event.
 			for (int i = 0; i < shapeList.Count; i++)
 			{
-				DrawingShapes.ShapeImpl shapeImpl = shapeList.GetShapeItem(i);
+				DrawingContainer.ShapeImpl shapeImpl = shapeList.Item2(i);
 				shapeImpl.Properties.SetAutoSize(value);
-				shapeImpl.Register(IShapeEventArgs.Changed);
+				shapeImpl.Apply(ScopeKind.Changed);
 			}
 		}
 	}
@@ -68,7 +68,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			EnsureReady();
 			// Uses flag 2 of the text boolean properties, while the getter goes through
 			// GetAutoSize.
-			return ItemBatch.AllSameResult(ShapeList, PropertyBag.PropertyId.TextBooleanProperties, 2, 16);
+			return ShapeFillHelper.AllMatchFlags(ShapeList, GradientStopHelpers.PropertyId.TextBooleanProperties, 2, 16);
 		}
 	}
 
@@ -79,24 +79,24 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		shapes.Reset();
 	}
 
-	private double GetMargin(PropertyBag.PropertyId propertyId)
+	private double GetMargin(GradientStopHelpers.PropertyId propertyId)
 	{
 		EnsureReady();
 		// Margins are stored as unsigned integers and converted to points here; SetMargin converts
 		// back with FromPoints.
-		return PropertyBag.ToPoints(ShapeList.GetShapeItem(0).Properties.GetProperty(propertyId).AsUInt32());
+		return GradientStopHelpers.ToPoints(ShapeList.Item2(0).Properties.GetProperty(propertyId).AsUInt32());
 	}
 
-	private void SetMargin(PropertyBag.PropertyId propertyId, double value)
+	private void SetMargin(GradientStopHelpers.PropertyId propertyId, double value)
 	{
 		EnsureReady();
-		ItemBatch.SetAndNotify(ShapeList, propertyId, PropertyBag.FromPoints(value), IShapeEventArgs.Changed);
+		ShapeFillHelper.ApplyToAll(ShapeList, propertyId, GradientStopHelpers.FromPoints(value), ScopeKind.Changed);
 	}
 
-	private bool IsMarginDefined(PropertyBag.PropertyId propertyId)
+	private bool IsMarginDefined(GradientStopHelpers.PropertyId propertyId)
 	{
 		EnsureReady();
-		return ItemBatch.AllSameValue(ShapeList, propertyId);
+		return ShapeFillHelper.AllShareIndex(ShapeList, propertyId);
 	}
 
 	public double MarginTop
@@ -104,12 +104,12 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		get
 		{
 			Validate();
-			return GetMargin(PropertyBag.PropertyId.TextTop);
+			return GetMargin(GradientStopHelpers.PropertyId.TextTop);
 		}
 		set
 		{
 			Validate();
-			SetMargin(PropertyBag.PropertyId.TextTop, value);
+			SetMargin(GradientStopHelpers.PropertyId.TextTop, value);
 		}
 	}
 
@@ -118,7 +118,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		get
 		{
 			Validate();
-			return IsMarginDefined(PropertyBag.PropertyId.TextTop);
+			return IsMarginDefined(GradientStopHelpers.PropertyId.TextTop);
 		}
 	}
 
@@ -127,12 +127,12 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		get
 		{
 			Validate();
-			return GetMargin(PropertyBag.PropertyId.TextLeft);
+			return GetMargin(GradientStopHelpers.PropertyId.TextLeft);
 		}
 		set
 		{
 			Validate();
-			SetMargin(PropertyBag.PropertyId.TextLeft, value);
+			SetMargin(GradientStopHelpers.PropertyId.TextLeft, value);
 		}
 	}
 
@@ -141,7 +141,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		get
 		{
 			Validate();
-			return IsMarginDefined(PropertyBag.PropertyId.TextLeft);
+			return IsMarginDefined(GradientStopHelpers.PropertyId.TextLeft);
 		}
 	}
 
@@ -150,12 +150,12 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		get
 		{
 			Validate();
-			return GetMargin(PropertyBag.PropertyId.TextBottom);
+			return GetMargin(GradientStopHelpers.PropertyId.TextBottom);
 		}
 		set
 		{
 			Validate();
-			SetMargin(PropertyBag.PropertyId.TextBottom, value);
+			SetMargin(GradientStopHelpers.PropertyId.TextBottom, value);
 		}
 	}
 
@@ -164,7 +164,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		get
 		{
 			Validate();
-			return IsMarginDefined(PropertyBag.PropertyId.TextBottom);
+			return IsMarginDefined(GradientStopHelpers.PropertyId.TextBottom);
 		}
 	}
 
@@ -173,12 +173,12 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		get
 		{
 			Validate();
-			return GetMargin(PropertyBag.PropertyId.TextRight);
+			return GetMargin(GradientStopHelpers.PropertyId.TextRight);
 		}
 		set
 		{
 			Validate();
-			SetMargin(PropertyBag.PropertyId.TextRight, value);
+			SetMargin(GradientStopHelpers.PropertyId.TextRight, value);
 		}
 	}
 
@@ -187,7 +187,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		get
 		{
 			Validate();
-			return IsMarginDefined(PropertyBag.PropertyId.TextRight);
+			return IsMarginDefined(GradientStopHelpers.PropertyId.TextRight);
 		}
 	}
 
@@ -209,7 +209,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			}
 			// Alignment and orientation changes mark Layer2, while text lock marks Layer4, so the
 			// layer tracks which part of the shape needs refreshing.
-			shapes.SetShapeLayer(LayerKind.Layer2);
+			shapes.SetShapeLayer(DrawingContainer.ShapeAction.Value2);
 		}
 	}
 
@@ -253,7 +253,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			{
 				GetShape(i).SetLockText(value);
 			}
-			shapes.SetShapeLayer(LayerKind.Layer4);
+			shapes.SetShapeLayer(DrawingContainer.ShapeAction.Value4);
 		}
 	}
 
@@ -292,7 +292,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			{
 				GetShape(i).SetOrientation(value);
 			}
-			shapes.SetShapeLayer(LayerKind.Layer2);
+			shapes.SetShapeLayer(DrawingContainer.ShapeAction.Value2);
 		}
 	}
 
@@ -304,7 +304,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			EnsureReady();
 			// Unlike the alignment checks, this compares the stored TextFlow property rather than
 			// the values returned by GetOrientation.
-			return ItemBatch.AllSameValue(ShapeList, PropertyBag.PropertyId.TextFlow);
+			return ShapeFillHelper.AllShareIndex(ShapeList, GradientStopHelpers.PropertyId.TextFlow);
 		}
 	}
 
@@ -324,7 +324,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			{
 				GetShape(i).SetVerticalAlignment(value);
 			}
-			shapes.SetShapeLayer(LayerKind.Layer2);
+			shapes.SetShapeLayer(DrawingContainer.ShapeAction.Value2);
 		}
 	}
 
@@ -385,13 +385,13 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 	{
 	}
 
-	private IShapeList ShapeList
+	private ISelectableShapeCollection ShapeList
 	{
 		get
 		{
 			// Direct cast, so a set that is not an IShapeList throws InvalidCastException; the
 			// null branch only catches a null set.
-			IShapeList shapeList = (IShapeList)shapes;
+			ISelectableShapeCollection shapeList = (ISelectableShapeCollection)shapes;
 			if (shapeList != null)
 			{
 				return shapeList;

@@ -67,7 +67,7 @@ internal class StateMachine
     {
         return this.HasChanged();
     }
-    internal void Apply(ShapeStyle2 style)
+    internal void Apply(ShapeRenderer style)
     {
         // The shared draw target is reset before each outline so earlier outlines are not drawn
         // again.

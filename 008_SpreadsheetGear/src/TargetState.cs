@@ -5,7 +5,7 @@ class TargetState
   {
   private readonly AxisSet model;
   private LockState state;
-  private ShapeStyle2 target;
+  private ShapeRenderer target;
 
   internal TargetState(AxisSet A_0)
     {
@@ -14,7 +14,7 @@ class TargetState
     this.state = LockState.None;
     }
   [System.Runtime.CompilerServices.SpecialName]
-  internal ShapeStyle2 Target()
+  internal ShapeRenderer Target()
     {
     return this.target;
     }
@@ -29,7 +29,7 @@ class TargetState
     this.target = null;
     this.state = LockState.None;
     }
-  internal void SetTarget(ShapeStyle2 A_0, LockState A_1)
+  internal void SetTarget(ShapeRenderer A_0, LockState A_1)
     {
     this.target = A_0;
     this.state = A_1;

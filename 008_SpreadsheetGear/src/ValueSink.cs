@@ -4,10 +4,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 {
     internal partial struct ValueSink
     {
-        internal void AssignFormula(BuildInfo info, int row, BondFunctions.Expression expression)
+        internal void AssignFormula(CalcEngine info, int row, BondFunctions.Expression expression)
         {
             int index = this.Index2();
-            CellContext.CellFormat[] stores = info.GetCellStores();
+            Calculation2.CellFormat[] stores = info.GetCellBlocks();
             // A one-row run can take the new expression in place. Longer runs must first split
             // this row off into its own run.
             if (stores[index].IsSingle())
@@ -19,7 +19,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             int newIndex = info.cellStore.Allocate();
             // Allocate can leave the array fetched above out of date, so it is read again before
             // any index is used. The same re-read follows every Allocate and every removal below.
-            stores = info.GetCellStores();
+            stores = info.GetCellBlocks();
             stores[newIndex].Initialize(stores[index].Owner, row, row, -1, expression);
             if (this.IsReference())
             {
@@ -31,14 +31,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             // outside the old run when it shrinks. The store array is read again afterwards
             // because the removal may replace it.
             stores[index].RemoveRow(index, row);
-            stores = info.GetCellStores();
+            stores = info.GetCellBlocks();
             this.UpdateNeighbors(stores, newIndex, index, true, true);
         }
 
-        internal int FillRange(BuildInfo info, Worksheet2.ValueSink[] cells, int offset, int first, int count, BondFunctions.Expression expression)
+        internal int FillRange(CalcEngine info, Worksheet2.ValueSink[] cells, int offset, int first, int count, BondFunctions.Expression expression)
         {
             int index = this.Index2();
-            CellContext.CellFormat[] stores = info.GetCellStores();
+            Calculation2.CellFormat[] stores = info.GetCellBlocks();
             if (stores[index].First == first && stores[index].Count() == count)
             {
                 stores[index].SetExpression(expression);
@@ -54,11 +54,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     count = available;
                 }
                 int newIndex = info.cellStore.Allocate();
-                stores = info.GetCellStores();
+                stores = info.GetCellBlocks();
                 stores[newIndex].Initialize(stores[index].Owner, first, first + count - 1, -1, expression);
                 expression.Prepare();
                 stores[index].RemoveRange(index, first, first + count - 1);
-                stores = info.GetCellStores();
+                stores = info.GetCellBlocks();
                 // Every cell in the carved range must point at the new run. If any one of them is
                 // a reference, the whole new run is marked as one.
                 for (int i = 0; i < count; i++)
@@ -76,17 +76,17 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return count;
         }
 
-        internal int SetRunLength(BuildInfo info, int first, int count, BondFunctions.Expression expression)
+        internal int SetRunLength(CalcEngine info, int first, int count, BondFunctions.Expression expression)
         {
             int index = this.Index2();
-            CellContext.CellFormat[] stores = info.GetCellStores();
+            Calculation2.CellFormat[] stores = info.GetCellBlocks();
             if (stores[index].First != first || stores[index].Count() != count)
             {
                 // The range is detached before the new slot is allocated. The reference flag is
                 // taken from the old run, not from this cell.
                 stores[index].DetachRange(index, first, first + count - 1);
                 int newIndex = info.cellStore.Allocate();
-                stores = info.GetCellStores();
+                stores = info.GetCellBlocks();
                 stores[newIndex].Initialize(stores[index].Owner, first, first + count - 1, -1, expression);
                 if (stores[index].IsReference())
                 {
@@ -95,7 +95,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 this.blockIndex = newIndex;
                 expression.Prepare();
                 stores[index].RemoveRange(index, first, first + count - 1);
-                stores = info.GetCellStores();
+                stores = info.GetCellBlocks();
                 this.UpdateNeighbors(stores, newIndex, index, true, true);
             }
             // Unlike FillRange, count is never clamped here. The caller gets back exactly what it
@@ -107,9 +107,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         /// The new run is linked before the old one only when it lies wholly above it, and after it
         /// otherwise. Runs without a sequence are left unlinked.
         /// </summary>
-        private void UpdateNeighbors(CellContext.CellFormat[] stores, int newIndex, int index, bool notifyValues, bool notifyFormats)
+        private void UpdateNeighbors(Calculation2.CellFormat[] stores, int newIndex, int index, bool notifyValues, bool notifyFormats)
         {
-            CalcSequence sequence = stores[index].GetSequence();
+            CellChain sequence = stores[index].GetSequence();
             if (sequence != null)
             {
                 if (stores[newIndex].Last < stores[index].First)
@@ -121,20 +121,20 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             }
         }
 
-        internal static ModeTwo GetBooleanResult(BondFunctions.Expression expression, out bool hasValue)
+        internal static ItemState GetBooleanResult(BondFunctions.Expression expression, out bool hasValue)
         {
             // hasValue is meaningful only for a volatile leaf, whose expression is taken as a
             // MemAreaExpr. Every other expression gives Option0 with hasValue false.
             if (expression.IsVolatileLeaf())
             {
                 hasValue = !((BondFunctions.MemAreaExpr)(object)expression).IsEmpty();
-                return ModeTwo.Option2;
+                return ItemState.Option2;
             }
             hasValue = false;
-            return ModeTwo.Option0;
+            return ItemState.Option0;
         }
 
-        internal ModeTwo GetBooleanResultOf(BuildInfo info, out bool hasValue)
+        internal ItemState GetBooleanResultOf(CalcEngine info, out bool hasValue)
         {
             return Worksheet2.ValueSink.GetBooleanResult(this.GetExpression(info), out hasValue);
         }
@@ -145,46 +145,46 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return this.ValueKind();
         }
 
-        internal bool HasValueAt(BuildInfo info)
+        internal bool HasValueAt(CalcEngine info)
         {
             return this.GetExpression(info).IsConstantLeaf();
         }
 
-        internal void EnsureKind(BuildInfo info, int row)
+        internal void EnsureKind(CalcEngine info, int row)
         {
             // Splits only when the run does not already start at row.
-            if (!info.GetCellStores()[this.Index2()].StartsAt(row))
+            if (!info.GetCellBlocks()[this.Index2()].StartsAt(row))
             {
                 this.SplitAt(info, row);
             }
         }
 
-        internal int PlaceAt(BuildInfo info, int row)
+        internal int PlaceAt(CalcEngine info, int row)
         {
             int index = this.Index2();
-            if (!info.GetCellStores()[index].IsSingle())
+            if (!info.GetCellBlocks()[index].IsSingle())
             {
                 int newIndex = info.cellStore.Allocate();
-                CellContext.CellFormat[] stores = info.GetCellStores();
+                Calculation2.CellFormat[] stores = info.GetCellBlocks();
                 // The row gets a copy of the run's state in a fresh slot. Neighbours are relinked
                 // without value or format notices.
                 stores[newIndex].CopyFrom(ref stores[index], newIndex, row, row);
                 stores[index].RemoveRow(index, row);
-                stores = info.GetCellStores();
+                stores = info.GetCellBlocks();
                 this.UpdateNeighbors(stores, newIndex, index, false, false);
             }
             // The index is read again after the split rather than reusing the one taken on entry.
             return this.Index2();
         }
 
-        internal int SplitAt(BuildInfo info, int row)
+        internal int SplitAt(CalcEngine info, int row)
         {
             int index = this.Index2();
-            CellContext.CellFormat[] stores = info.GetCellStores();
+            Calculation2.CellFormat[] stores = info.GetCellBlocks();
             if (stores[index].First != row)
             {
                 int newIndex = info.cellStore.Allocate();
-                stores = info.GetCellStores();
+                stores = info.GetCellBlocks();
                 // The shorter side is copied into the new slot, and the slot returned is always
                 // the run that starts at row. For run 0..9, row 7 gives 7 >= 2: rows 7..9 move to
                 // the new slot and it is returned. Row 2 gives 2 >= 7 false: rows 0..1 move out
@@ -212,10 +212,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return this.Index2();
         }
 
-        internal int SplitAfter(BuildInfo info, int row)
+        internal int SplitAfter(CalcEngine info, int row)
         {
             int index = this.Index2();
-            CellContext.CellFormat[] stores = info.GetCellStores();
+            Calculation2.CellFormat[] stores = info.GetCellBlocks();
             if (stores[index].Last != row)
             {
                 // Same rule as SplitAt, but the slot returned is the run that ends at row. For run
@@ -225,7 +225,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 if (row + 1 - stores[index].First >= stores[index].Last - (row + 1))
                 {
                     int newIndex = info.cellStore.Allocate();
-                    stores = info.GetCellStores();
+                    stores = info.GetCellBlocks();
                     stores[newIndex].CopyFrom(ref stores[index], newIndex, row + 1, stores[index].Last);
                     stores[index].SetLast(row);
                     if (stores[index].GetSequence() != null)
@@ -235,7 +235,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     return index;
                 }
                 int headIndex = info.cellStore.Allocate();
-                stores = info.GetCellStores();
+                stores = info.GetCellBlocks();
                 stores[headIndex].CopyFrom(ref stores[index], headIndex, stores[index].First, row);
                 stores[index].First = row + 1;
                 if (stores[index].GetSequence() != null)
@@ -260,9 +260,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return this.ValueKind() == Worksheet2.CalcResult.Kind1;
         }
 
-        internal bool IsMerged(BuildInfo info)
+        internal bool IsMerged(CalcEngine info)
         {
-            return info.GetCellStores()[this.Index2()].IsSingle();
+            return info.GetCellBlocks()[this.Index2()].IsSingle();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -271,9 +271,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return (this.GetFlags() & Worksheet2.ValueSink.CellFlags.Locked) != 0;
         }
 
-        internal bool IsCalculated(BuildInfo info)
+        internal bool IsCalculated(CalcEngine info)
         {
-            CalcSequence sequence = this.GetRunHead(info);
+            CellChain sequence = this.GetRunHead(info);
             // A cell counts as calculated if its run is volatile, has dependents, or its own
             // expression is a function call.
             return sequence.IsVolatile() || sequence.HasDependents() || this.GetExpression(info).IsFunctionCall();
@@ -285,7 +285,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return this.GetBoolean();
         }
 
-        internal void SetDirtyFlag(BuildInfo info, bool value)
+        internal void SetDirtyFlag(CalcEngine info, bool value)
         {
             // Switches the kind to Kind3 before storing the flag, so the boolean is read only
             // under that kind.
@@ -299,18 +299,18 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return (int)this.NumberValue;
         }
 
-        internal bool IsPartOf(BuildInfo info, int row)
+        internal bool IsPartOf(CalcEngine info, int row)
         {
-            return info.GetCellStores()[this.Index2()].Contains(row);
+            return info.GetCellBlocks()[this.Index2()].Contains(row);
         }
 
-        internal bool IsPartOfOrEmpty(BuildInfo info, int row)
+        internal bool IsPartOfOrEmpty(CalcEngine info, int row)
         {
             // An empty cell passes even when row lies outside this run.
             return this.IsPartOf(info, row) || this.IsEmptyCell();
         }
 
-        internal void ApplyUpdate(BuildInfo info, BondFunctions.NumericResult result, int row)
+        internal void ApplyUpdate(CalcEngine info, BondFunctions.NumericResult result, int row)
         {
             // The update is applied only when row lies inside this cell's run. Other rows only
             // release the result.
@@ -342,7 +342,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 }
                 // The run head is marked changed at most once per update. A run that is already
                 // marked is left alone.
-                CalcSequence sequence = this.GetRunHead(info);
+                CellChain sequence = this.GetRunHead(info);
                 if (!sequence.IsChanged())
                 {
                     sequence.SetChanged(true);
@@ -375,9 +375,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             this.SetFlags(this.GetFlags() & ~Worksheet2.ValueSink.CellFlags.Shared);
         }
 
-        internal CalcSequence GetRunHead(BuildInfo info)
+        internal CellChain GetRunHead(CalcEngine info)
         {
-            return info.GetCellStores()[this.blockIndex].GetSequence();
+            return info.GetCellBlocks()[this.blockIndex].GetSequence();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -386,7 +386,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return this.ValueKind();
         }
 
-        internal void WriteReference(BuildInfo info, ref CalculationEngine.EvalState state, int row, ref CharBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool asArray)
+        internal void WriteReference(CalcEngine info, ref CalculationEngine.EvalState state, int row, ref CharBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool asArray)
         {
             buffer.SetLength(0);
             if (asArray)
@@ -404,7 +404,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 }
             }
             buffer.Append('=');
-            info.calcEngine.FormatReference(ref state, new CellContext.CalcCell(this.GetContext(info), row), this.GetExpression(info), style, ref buffer);
+            info.calcEngine.FormatReference(ref state, new Calculation2.CellCalculation(this.GetContext(info), row), this.GetExpression(info), style, ref buffer);
             if (asArray)
             {
                 buffer.Append('}');
@@ -878,16 +878,16 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return this.ErrorCode();
         }
 
-        internal void ResolveValue(BuildInfo info, int row, bool asArray, out CharBuffer text)
+        internal void ResolveValue(CalcEngine info, int row, bool asArray, out CharBuffer text)
         {
             // The shared address buffer is overwritten on each call, and text refers to that same
             // buffer.
-            info.addressBuffer.SetLength(0);
-            this.WriteReference(info, ref info.calcEngine.Context.State, row, ref info.addressBuffer, info.GetReferenceStyle(), asArray);
-            text = info.addressBuffer;
+            info.refBuffer.SetLength(0);
+            this.WriteReference(info, ref info.calcEngine.Context.State, row, ref info.refBuffer, info.GetReferenceStyle(), asArray);
+            text = info.refBuffer;
         }
 
-        internal bool Visit(BuildInfo info, int row, Worksheet2.AutoFilterState.FilterColumn.AutoFilterCriteria criteria)
+        internal bool Visit(CalcEngine info, int row, Worksheet2.AutoFilterState.FilterColumn.AutoFilterCriteria criteria)
         {
             // The cell is brought up to date for row before the criteria see it. An empty cell is
             // matched as the number 0.
@@ -1225,7 +1225,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return this.ValueKind() == Worksheet2.CalcResult.Kind2 && state.GetBookContext().MatchText(ref text, ref this.GetTexts(state.Book)[this.TextSlot()], options) || (this.ValueKind() == Worksheet2.CalcResult.Kind5 && state.GetBookContext().MatchText(ref text, ref CharBuffer.EmptyText, options));
         }
 
-        internal CharBuffer GetTextValue(BuildInfo info)
+        internal CharBuffer GetTextValue(CalcEngine info)
         {
             if (this.ValueKind() == Worksheet2.CalcResult.Kind2)
             {
@@ -1235,17 +1235,17 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             return CharBuffer.EmptyText;
         }
 
-        internal void GetTextOut(BuildInfo info, out CharBuffer text)
+        internal void GetTextOut(CalcEngine info, out CharBuffer text)
         {
             // Reads the text slot without checking the kind, so call it only when ValueKind is
             // Kind2.
             text = this.GetTexts(info)[this.TextSlot()];
         }
 
-        internal void Shift(CellContext context, int offset)
+        internal void Shift(Calculation2 context, int offset)
         {
-            BuildInfo info = context.GetBuildInfo();
-            CellContext.CellFormat[] stores = info.GetCellStores();
+            CalcEngine info = context.GetBuildInfo();
+            Calculation2.CellFormat[] stores = info.GetCellBlocks();
             // Both bounds move by the same offset, so the length is kept. For run 4..6 with offset
             // 3 the result is 7..9.
             stores[this.Index2()].First += offset;
@@ -1256,7 +1256,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             this.Invalidate(info);
         }
 
-        internal void Resize(CellContext context, int size)
+        internal void Resize(Calculation2 context, int size)
         {
             context.GetBuildInfo().GetCellStores()[this.Index2()].Resize(size);
         }

@@ -19,7 +19,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             this.GetChart().Write(writer, false);
             return;
         }
-        BuildInfo.CalcOptions calcOptions = this.BookSettings.GetCalcOptions();
+        CalcEngine.CalcOptions calcOptions = this.BookSettings.GetCalcOptions();
         RangeCache windowSettings = this.CellGrid;
         // Chart sheets are written entirely by the chart and return early, so none of the records
         // below are emitted for them.
@@ -224,8 +224,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         RowOptions defaultOptions = (RowOptions)(ushort)(this.CellFlags.DefaultValue() & 65279);
         int firstColumn = usedRange.FirstColumn();
         int lastColumn = usedRange.LastColumn();
-        CellContext.Cursor cursor = default(CellContext.Cursor);
-        CellContext.FormulaCell formula = CellContext.FormulaCell.Create();
+        Calculation2.Cursor cursor = default(Calculation2.Cursor);
+        Calculation2.FormulaCell formula = Calculation2.FormulaCell.Create();
         int nextExtentRow = rowRange.FirstRow();
         int nextBlankRow = nextExtentRow;
         int rowFirstColumn = 1;
@@ -310,14 +310,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     int runEnd;
                     if (column < slots.Length)
                     {
-                        CellContext columnData = this.Columns[column];
+                        Calculation2 columnData = this.Columns[column];
                         cursor.Seek(columnData, ref slots[column].BlockIndex, row);
-                        if (cursor.Kind != CellContext.CellKind.None)
+                        if (cursor.Kind != Calculation2.BlockKind.FrameKind)
                         {
                             format = this.GetCellRecord(row, column);
                             BondFunctions.Operand cellValue = writer.CurrentValue;
                             columnData.Blocks.Items[cursor.BlockIndex].LoadValue(columnData, row, cellValue, false);
-                            if (cursor.Kind == CellContext.CellKind.Formula)
+                            if (cursor.Kind == Calculation2.BlockKind.Formula)
                             {
                                 formula.Load(columnData, ref cursor);
                                 writer.BeginRecord(RecordWriterMode.Formula);
@@ -598,7 +598,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                             {
                                                 columnData = this.Columns[column + 1];
                                                 cursor.Seek(columnData, ref slots[column + 1].BlockIndex, row);
-                                                if (cursor.Kind == CellContext.CellKind.Number && nextRk.TryEncode(columnData.Numbers.Items[cursor.ValueIndex]))
+                                                if (cursor.Kind == Calculation2.BlockKind.Number && nextRk.TryEncode(columnData.Numbers.Items[cursor.ValueIndex]))
                                                 {
                                                     writer.BeginRecord(RecordWriterMode.MulRk);
                                                     writer.WriteUInt16(row);
@@ -628,7 +628,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                         {
                                                             columnData = this.Columns[column + 1];
                                                             cursor.Seek(columnData, ref slots[column + 1].BlockIndex, row);
-                                                            if (cursor.Kind == CellContext.CellKind.Number && nextRk.TryEncode(columnData.Numbers.Items[cursor.ValueIndex]))
+                                                            if (cursor.Kind == Calculation2.BlockKind.Number && nextRk.TryEncode(columnData.Numbers.Items[cursor.ValueIndex]))
                                                             {
                                                                 column++;
                                                                 continue;
@@ -758,12 +758,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
         if (this.ShapeCollection != null && this.ShapeCollection.Count != 0)
         {
-            DrawingShapes.ShapeImpl.ShapeCollection.Serializer.Write(this.ShapeCollection, writer.DrawingStream());
+            DrawingContainer.ShapeImpl.ShapeCollection.Serializer.Write(this.ShapeCollection, writer.DrawingStream());
             if (windowSettings.SelectedShapes != null)
             {
                 int count = windowSettings.SelectedShapes.Count;
                 writer.BeginRecord(RecordWriterMode.MsoDrawingSelection);
-                DrawingShapes.ShapeImpl shape = (DrawingShapes.ShapeImpl)windowSettings.SelectedShapes[count - 1];
+                DrawingContainer.ShapeImpl shape = (DrawingContainer.ShapeImpl)windowSettings.SelectedShapes[count - 1];
                 // 4044947456 is 0xF1190000, the header of the selection block. The length field
                 // that follows equals 12 plus 4 bytes per selected shape id.
                 writer.WriteUInt32(4044947456u);
@@ -775,7 +775,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 writer.WriteInt32(shape.MsoID);
                 for (int i = 0; i < count; i++)
                 {
-                    shape = (DrawingShapes.ShapeImpl)windowSettings.SelectedShapes[i];
+                    shape = (DrawingContainer.ShapeImpl)windowSettings.SelectedShapes[i];
                     writer.WriteInt32(shape.MsoID);
                 }
                 writer.EndRecord();
@@ -931,22 +931,22 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     /// that expression over the same rows. On success it returns true, sets the extent and claims
     /// the slots. On failure it returns false and sets the extent to the single cell.
     /// </summary>
-    private bool ResizeShared2DConstant(CellContext.FormulaCell formula, int row, int column, int maxRow, out int lastRow, out int lastColumn, SharedFormulaSlot[] slots, int anchorRow, int minCells, int maxCells)
+    private bool ResizeShared2DConstant(Calculation2.FormulaCell formula, int row, int column, int maxRow, out int lastRow, out int lastColumn, SharedFormulaSlot[] slots, int anchorRow, int minCells, int maxCells)
     {
         int index = formula.SharedIndex();
-        CellContext.SharedEntry[] entries = this.SharedFormulas().Entries();
+        Calculation2.SharedEntry[] entries = this.SharedFormulas().Nodes();
         BondFunctions.Expression expression = entries[index].Expression();
         int entryLastRow = entries[index].LastRow;
-        if (!this.BookSettings.DisableSharedFormulas)
+        if (!this.BookSettings.SharingDisabled)
         {
             // Sharing is attempted only when the shared entry continues below this row or the
             // expression is used more than once. A single-use formula that ends here stays on its
             // own.
             if (row < entryLastRow || expression.UseCount() > 1u)
             {
-                CellContext columnData = entries[index].Column;
+                Calculation2 columnData = entries[index].Column;
                 int endRow = row;
-                CellContext.Block block = columnData.Blocks.Items[slots[column].BlockIndex];
+                Calculation2.Block block = columnData.Blocks.Items[slots[column].BlockIndex];
                 int limit = Math.Min(maxRow, block.LastRow());
                 // The run down the column is capped at maxCells rows. With row 10 and maxCells
                 // 255, limit is at most 264.
@@ -964,7 +964,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     {
                         break;
                     }
-                    index = columnData.Formulas.Items[block.Offset + (endRow + 1 - block.FirstRow)].SharedIndex();
+                    index = columnData.FormulaRefs.Items[block.Offset + (endRow + 1 - block.FirstRow)].NodeIndex();
                     if (!object.ReferenceEquals(entries[index].Expression(), expression))
                     {
                         break;
@@ -972,7 +972,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     entryLastRow = entries[index].LastRow;
                 }
                 int endColumn = column;
-                CellContext.Cursor cursor = default(CellContext.Cursor);
+                Calculation2.Cursor cursor = default(Calculation2.Cursor);
                 // Columns are added only while the block stays under maxCells cells, and never
                 // past the slot array.
                 for (; endColumn + 1 < slots.Length && (endColumn - column + 2) * (endRow - row + 1) < maxCells; endColumn++)
@@ -985,7 +985,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     }
                     columnData = this.Columns[endColumn + 1];
                     cursor.Seek(columnData, ref slots[endColumn + 1].BlockIndex, row);
-                    if (cursor.Kind != CellContext.CellKind.Formula)
+                    if (cursor.Kind != Calculation2.BlockKind.Formula)
                     {
                         break;
                     }
@@ -999,7 +999,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     int next = row;
                     do
                     {
-                        index = columnData.Formulas.Items[block.Offset + (next - block.FirstRow)].SharedIndex();
+                        index = columnData.FormulaRefs.Items[block.Offset + (next - block.FirstRow)].NodeIndex();
                         if (!object.ReferenceEquals(entries[index].Expression(), expression))
                         {
                             break;

@@ -28,8 +28,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         int lastRow = -1;
         int firstColumn = ScrollRange.FirstColumn();
         int lastColumn = ScrollRange.LastColumn();
-        CellContext.CellCursor cursor = default(CellContext.CellCursor);
-        CellContext.CalcCell calcCell = CellContext.CalcCell.Create();
+        Calculation2.Cursor2 cursor = default(Calculation2.Cursor2);
+        Calculation2.CellCalculation calcCell = Calculation2.CellCalculation.Create();
         int nextCellRow = ScrollRange.FirstRow();
         int nextFormatRow = nextCellRow;
         int startColumn = 1;
@@ -105,16 +105,16 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     // the format-run path.
                     if (column < spans.Length)
                     {
-                        CellContext cells = Columns2[column];
+                        Calculation2 cells = Columns2[column];
                         // spans[column].Left is passed by reference and kept per column, so
                         // whatever MoveTo stores there carries over to the next row of that
                         // column.
-                        cursor.MoveTo(cells, ref spans[column].Left, row);
-                        if (cursor.Kind != CellContext.CellKind.Empty)
+                        cursor.Seek(cells, ref spans[column].Left, row);
+                        if (cursor.kind != Calculation2.BlockKind.Empty)
                         {
                             // calcCell is attached only for formula cells, and the formula branch
                             // below reads from it.
-                            if (cursor.Kind == CellContext.CellKind.Formula)
+                            if (cursor.kind == Calculation2.BlockKind.Formula)
                                 calcCell.Attach(cells, ref cursor);
                             cellFormat = GetCell(row, column);
                             xml.WriteStartElement("c");
@@ -134,7 +134,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             switch (value.GetDisplayKind())
                             {
                             case BondFunctions.OperandKind.Text2:
-                                xml.WriteAttributeString("t", cursor.Kind != CellContext.CellKind.Formula ? "s" : "str");
+                                xml.WriteAttributeString("t", cursor.kind != Calculation2.BlockKind.Formula ? "s" : "str");
                                 break;
                             case BondFunctions.OperandKind.Invalid:
                                 xml.WriteAttributeString("t", "b");
@@ -146,9 +146,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 break;
                             }
 
-                            if (cursor.Kind == CellContext.CellKind.Formula)
+                            if (cursor.kind == Calculation2.BlockKind.Formula)
                             {
-                                BondFunctions.Expression expression = calcCell.GetExpression();
+                                BondFunctions.Expression expression = calcCell.her();
                                 // The non-short-circuit | runs all three checks. Any one of them
                                 // adds ca, and also aca on array and data-table formulas.
                                 bool alwaysCalculate = expression.IsFunctionCall() | calcCell.GetOptions().AlwaysCalculate() | calcCell.IsCalcOnLoad();
@@ -230,7 +230,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                         // sharedIndex, and the counter moves on so every group in
                                         // the sheet gets a distinct si. The formula text follows
                                         // either way.
-                                        if (!calcCell.GetExpression().IsNotBlank() &&
+                                        if (!calcCell.her().IsNotBlank() &&
                                             TryFindSharedFormula(calcCell, row, column, 1048575, out sharedLastRow, out sharedLastColumn, spans, sharedIndex, 2, 255))
                                         {
                                             writer.WriteStringAttribute("t", "shared");
@@ -259,7 +259,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 writer.WriteRawDoubleElement("v", value.Number);
                                 break;
                             case BondFunctions.OperandKind.Text2:
-                                if (cursor.Kind != CellContext.CellKind.Formula)
+                                if (cursor.kind != Calculation2.BlockKind.Formula)
                                 {
                                     xml.WriteStartElement("v");
                                     // Constant text is written as an index into the workbook's
@@ -506,7 +506,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             0x4000)];
         ArrayCopy.Copy(columns, NewArray, columns.Length);
         for(int i=columns.Length; i<NewArray.Length; i++)
-            NewArray[i].Initialize(Application.GetDefaultFormat(), null, 1048575);
+            NewArray[i].Initialize(WorkbookContext2.GetDefaultFormat(), null, 1048575);
         columns = NewArray;
     }
 
@@ -516,7 +516,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
     /// </summary>
     internal ChartObject GetOrCreateChart()
     {
-        DrawingShapes.ShapeImpl.ShapeCollection shapes = GetShapes();
+        DrawingContainer.ShapeImpl.ShapeCollection shapes = GetShapes();
 
         if(ShapeCollection.Count==0)
             shapes.AddChart(0, 0, 320, 240);
@@ -550,12 +550,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         return Comments.GetCount();
     }
 
-    internal bool TryAttachValidationShape(DrawingShapes.ShapeImpl shape)
+    internal bool TryAttachValidationShape(DrawingContainer.ShapeImpl shape)
     {
         return Hyperlinks.TryAttachShape(shape);
     }
 
-    internal void LayoutShapes(IShapeLayouter layouter, TextMetricsBase metrics, ref Range2 bounds)
+    internal void LayoutShapes(IShapeLayouter layouter, TextMetrics metrics, ref Range2 bounds)
     {
         if(ShapeCollection!=null)
         {
@@ -566,7 +566,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 if(bounds.OverlapsRange(MergeAreas[i]))
                     expanded.ExpandToInclude(MergeAreas[i]);
             hasPendingChanges = true;
-            bool hidden = Application.DisplayDrawingObjects==SpreadsheetGear.DisplayDrawingObjects.Hide;
+            bool hidden = WorkbookContext2.DisplayDrawingObjects==SpreadsheetGear.DisplayDrawingObjects.Hide;
             ShapeCollection.UpdateLayout(layouter, metrics, !hidden, ref bounds, ref expanded);
             hasPendingChanges = false;
         }
@@ -605,7 +605,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         return Extension;
     }
 
-    internal bool IsAutoFilterShape(DrawingShapes.ShapeImpl shape)
+    internal bool IsAutoFilterShape(DrawingContainer.ShapeImpl shape)
     {
         return Extension!=null && Extension.OwnsShape(shape);
     }
@@ -689,7 +689,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             filter_name.Delete();
 
         this.MarkLayoutLocked();
-        old_filter_range.RaiseChange(FormatKind.Format10);
+        old_filter_range.RaiseChange(PageState.Value10);
     }
 
     private bool TryGetFilterDatabase(out BondFunctions.NameReference name, out Range2 range)
@@ -756,12 +756,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             }
     }
 
-    private static bool ColumnHasContent(CellContext[] cells, int column, int firstRow, int lastRow)
+    private static bool ColumnHasContent(Calculation2[] cells, int column, int firstRow, int lastRow)
     {
         return column<cells.Length && cells[column].HasCellsInRange(firstRow, lastRow);
     }
 
-    private static bool RowHasContent(CellContext[] cells, int row, int firstColumn, int lastColumn)
+    private static bool RowHasContent(Calculation2[] cells, int row, int firstColumn, int lastColumn)
     {
         if(lastColumn>=cells.Length)
             lastColumn = cells.Length-1;
@@ -783,7 +783,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
     /// another column has a block 1..5 covering row 3, it then goes to 1. Returns true only when
     /// row moved.
     /// </summary>
-    private static bool ExtendStartRow(CellContext[] cells, ref int row, int firstColumn, int lastColumn)
+    private static bool ExtendStartRow(Calculation2[] cells, ref int row, int firstColumn, int lastColumn)
     {
         if(lastColumn>=cells.Length)
             lastColumn = cells.Length-1;
@@ -795,7 +795,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             Start_2 = Start_1;
             for(int i=firstColumn; i<=lastColumn; i++)
             {
-                CellContext Table = cells[i];
+                Calculation2 Table = cells[i];
                 // Columns whose Count is below the current row are skipped.
                 if(Start_1<=Table.Count())
                     while(Start_1!=0)
@@ -824,7 +824,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
     /// formula stops that column. Passes repeat until nothing changes; returns true only when row
     /// moved.
     /// </summary>
-    private static bool ExtendEndRow(CellContext[] cells, ref int row, int firstColumn, int lastColumn)
+    private static bool ExtendEndRow(Calculation2[] cells, ref int row, int firstColumn, int lastColumn)
     {
         if(lastColumn>=cells.Length)
             lastColumn = cells.Length-1;
@@ -836,18 +836,18 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             Start_2 = Start_1;
             for(int i=firstColumn; i<=lastColumn; i++)
             {
-                CellContext Table = cells[i];
+                Calculation2 Table = cells[i];
                 while(true)
                 {
                     int j = Table.FindBlock(Start_1+1);
-                    CellContext.CellKind m = Table.GetKind(Start_1+1, j);
-                    if(m==CellContext.CellKind.Empty)
+                    Calculation2.CellKind m = Table.GetKind(Start_1+1, j);
+                    if(m==Calculation2.BlockKind.Empty)
                         break;
                     else
-                    if(m==CellContext.CellKind.Formula)
+                    if(m==Calculation2.BlockKind.Formula)
                     {
-                        int k = Table.Cells.Get(Table.Blocks.Items[j].Offset+(Start_1+1 - Table.Blocks.Items[j].Start)).FormulaIndex();
-                        CellContext.CellFormat[] Code = Table.GetFormulas();
+                        int k = Table.Cells.GetByIndex(Table.Blocks.Items[j].Offset+(Start_1+1 - Table.Blocks.Items[j].Start)).FormulaIndex();
+                        Calculation2.CellFormat[] Code = Table.GetFormulas();
                         if(Code[k].GetExpression().IsSpanning())
                             break;
                         Start_1 = Code[k].EndRow;
@@ -871,7 +871,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
     /// firstColumn and lastColumn must both be below cells.Length. The result is the largest
     /// Count() - 1, which is the last row index.
     /// </summary>
-    private static int MaxLastRow(CellContext[] cells, int firstColumn, int lastColumn)
+    private static int MaxLastRow(Calculation2[] cells, int firstColumn, int lastColumn)
     {
         int max = cells[firstColumn++].Count()-1;
         for(;firstColumn<=lastColumn;firstColumn++)
@@ -896,7 +896,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         bool expand_bottom = true;
         bool expand_left = single_cell;
         bool expand_right = single_cell;
-        CellContext[] CacheTable = Columns2;
+        Calculation2[] CacheTable = Columns2;
         int StartRow = range.FirstRow(), EndRow = range.LastRow(), StartColumn = range.FirstColumn(), EndColumn = range.LastColumn();
         do
         {
@@ -973,7 +973,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
     private void WriteDrawing(PartWriter writer)
     {
-        DrawingShapes.ShapeImpl.ShapeCollection.DrawingWriter.Write(ShapeCollection, writer);
+        DrawingContainer.ShapeImpl.ShapeCollection.DrawingWriter.Write(ShapeCollection, writer);
     }
 
     ////////////////////////////////////////////////////////////////////////////////

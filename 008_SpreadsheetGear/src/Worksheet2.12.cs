@@ -89,7 +89,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							// The writer's cell position is taken from the top-left cell of the
 							// first range in the chunk.
 							if (i == 0)
-								((BiffCellWriter)writer).SetCellPosition(range.FirstRow(), range.FirstColumn());
+								((IFormulaReader)writer).SetCellPosition(range.FirstRow(), range.FirstColumn());
 						}
 						writer.EndRecord();
 
@@ -136,7 +136,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 				private sealed class SheetElementReader
 				{
-					public IPointConverter reader;
+					public IAnchorValue reader;
 
 					public bool keepValid;
 
@@ -164,10 +164,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							case "sqref":
 								// Parsing sqref fills rowIndex and columnIndex. These are later
 								// passed to each rule as the anchor cell for its formulas.
-								this.parentBlock.cellArea.ParseReferences(this.parentBlock.Owner().get_WorkbookSet2(), reader.GetReferenceContext(), reader.AttributeValue(), ref rowIndex, ref columnIndex, hasRef);
+								this.parentBlock.cellArea.ParseReferences(this.parentBlock.Owner().get_WorkbookSet2(), reader.GetReferenceContext(), reader.ReportInvalidValue(), ref rowIndex, ref columnIndex, hasRef);
 								break;
 							default:
-								reader.SkipUnknownAttribute();
+								reader.ReportUnknownAttribute();
 								break;
 						}
 					}
@@ -196,7 +196,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								reader.SkipElement();
 								break;
 							default:
-								reader.SkipUnknownElement();
+								reader.ReportUnknownElement();
 								break;
 						}
 					}
@@ -205,7 +205,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 			private sealed class RuleReader
 			{
-				public IPointConverter reader;
+				public IAnchorValue reader;
 
 				public bool inFormula;
 
@@ -229,7 +229,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						// Only expression and cellIs set a condition type. The other known types
 						// turn off formula reading, and unknown types are reported invalid.
 						case "type":
-							switch (s = reader.AttributeValue())
+							switch (s = reader.ReportInvalidValue())
 							{
 								case "expression":
 									this.rule.conditionType = SpreadsheetGear.FormatConditionType.Expression;
@@ -293,7 +293,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						case "dxfId":
 							// The rule holds a counted reference to the shared differential
 							// format, so the count is raised as soon as it is assigned.
-							this.rule.differentialFormat = reader.GetWorkbook().styleSheet.differentialFormats.Get(reader.AttributeInt());
+							this.rule.differentialFormat = reader.GetWorkbook().styleSheet.differentialFormats.GetByIndex(reader.AttributeInt());
 							this.rule.differentialFormat.AddRef();
 							break;
 						case "priority":
@@ -314,7 +314,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							inFormula = false;
 							break;
 						case "operator":
-							switch (s = reader.AttributeValue())
+							switch (s = reader.ReportInvalidValue())
 							{
 								case "lessThan":
 									this.rule.conditionOperator = SpreadsheetGear.FormatConditionOperator.Less;
@@ -373,7 +373,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							inFormula = false;
 							break;
 						default:
-							reader.SkipUnknownAttribute();
+							reader.ReportUnknownAttribute();
 							break;
 					}
 				}
@@ -423,7 +423,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							reader.SkipElement();
 							break;
 						default:
-							reader.SkipUnknownElement();
+							reader.ReportUnknownElement();
 							break;
 					}
 				}
@@ -464,7 +464,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		int windowX;
 		int windowY;
 		int objectId;
-		DrawingShapes.ShapeImpl popupShape;
+		DrawingContainer.ShapeImpl popupShape;
 		int count;
 		DataValidation[] validations;
 
@@ -497,7 +497,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			validations[count++] = validation;
 		}
 
-		internal bool TryAttachShape(DrawingShapes.ShapeImpl shape)
+		internal bool TryAttachShape(DrawingContainer.ShapeImpl shape)
 		{
 			// Only the shape whose id was read from the file is attached, and only while no shape
 			// is attached yet.
@@ -747,7 +747,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 		}
 
-		internal void ReadFromXml(IPointConverter reader, bool strict)
+		internal void ReadFromXml(IAnchorValue reader, bool strict)
 		{
 			DataValidationsReader validationsReader = new DataValidationsReader();
 			validationsReader.Owner = this;
@@ -755,8 +755,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			validationsReader.IsStrict = strict;
 			if (owner.Workbook.IsAllowed())
 			{
-				validationsReader.Reader.SetAttributeHandler(new Callback(validationsReader.ReadAttributes));
-				validationsReader.Reader.SetElementHandler(new Callback(validationsReader.ReadElement));
+				validationsReader.Reader.SetAttributeHandler(new ActionHandler(validationsReader.ReadAttributes));
+				validationsReader.Reader.SetElementHandler(new ActionHandler(validationsReader.ReadElement));
 				if (count < 1)
 				{
 					validationsReader.Reader.ReportInvalid();
@@ -858,13 +858,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					if (drawing != null)
 					{
 						bool hasBlankItems;
-						drawing.ListItemsArray(validation.GetListItems(row, column, out hasBlankItems));
-						drawing.ListItemObjects(validation.ListItemSources);
-						BuildInfo workbookSet = owner.get_WorkbookSet2();
-						drawing.SetLinkedFormula(((IWorkbookSet)workbookSet).GetAddress(row, column, row, column, 0, 0, true, true, true, true, false, workbookSet.GetReferenceStyle()), false);
-						popupShape.SetShapeLayer(LayerKind.Layer7);
+						drawing.ItemList(validation.GetListItems(row, column, out hasBlankItems));
+						drawing.ItemFormats(validation.ListItemSources);
+						CalcEngine workbookSet = owner.get_WorkbookSet2();
+						drawing.ApplyFormula(((IWorkbookSet)workbookSet).GetAddress(row, column, row, column, 0, 0, true, true, true, true, false, workbookSet.GetReferenceStyle()), false);
+						popupShape.Select2(DrawingContainer.ShapeAction.Value7);
 					}
-					popupShape.PoppedUp = DrawingShapes.ShapeImpl.PopupState.Shown;
+					popupShape.ObjID = DrawingContainer.ShapeImpl.PopupState.Shown;
 					return;
 				}
 			}
@@ -883,7 +883,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					else
 					{
 						popupShape.Visible = false;
-						popupShape.PoppedUp = DrawingShapes.ShapeImpl.PopupState.Hidden;
+						popupShape.ObjID = DrawingContainer.ShapeImpl.PopupState.Hidden;
 					}
 				}
 				// With no shape left, the stored id and window offsets are forgotten, so a later
@@ -896,7 +896,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 		}
 
-		internal DrawingShapes.ShapeImpl GetPopupShape()
+		internal DrawingContainer.ShapeImpl GetPopupShape()
 		{
 			if (popupShape != null)
 				return popupShape;
@@ -917,7 +917,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return shape == popupShape;
 		}
 
-		private DrawingShapes.ShapeImpl EnsurePopupShape()
+		private DrawingContainer.ShapeImpl EnsurePopupShape()
 		{
 			this.GetPopupShape();
 			if (popupShape != null)

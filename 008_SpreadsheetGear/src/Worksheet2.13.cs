@@ -28,7 +28,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				}
 			private sealed class DataValidationReader
 			{
-				public IPointConverter Reader;
+				public IAnchorValue Reader;
 				public int RowIndex;
 				public int ColumnIndex;
 				public bool MultiRange;
@@ -39,16 +39,16 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				{
 					switch (Reader.AttributeName()) {
 						case "type":
-							 this.Validation2.SetValidationType(Worksheet2.ColumnLinks.DataValidation.ParseType(Reader, Reader.AttributeValue()));
+							 this.Validation2.SetValidationType(Worksheet2.ColumnLinks.DataValidation.ParseType(Reader, Reader.ReportInvalidValue()));
 							return;
 						case "errorStyle":
-							 this.Validation2.AlertStyle2(Worksheet2.ColumnLinks.DataValidation.ParseAlertStyle(Reader, Reader.AttributeValue()));
+							 this.Validation2.AlertStyle2(Worksheet2.ColumnLinks.DataValidation.ParseAlertStyle(Reader, Reader.ReportInvalidValue()));
 							return;
 						case "imeMode":
 							 Reader.IgnoreAttribute();
 							return;
 						case "operator":
-							 this.Validation2.Operator3(Worksheet2.ColumnLinks.DataValidation.ParseOperator(Reader, Reader.AttributeValue()));
+							 this.Validation2.Operator3(Worksheet2.ColumnLinks.DataValidation.ParseOperator(Reader, Reader.ReportInvalidValue()));
 							return;
 						case "allowBlank":
 							 this.Validation2.IgnoreBlanks(Reader.ReadBoolean());
@@ -80,7 +80,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							 this.Validation2.Ranges.Parse(this.Validation2.Owner.get_WorkbookSet2(), Reader.FormulaContext(), Reader.ReadString(), ref RowIndex, ref this.ColumnIndex, this.MultiRange);
 							return;
 						default:
-							 Reader.UnexpectedAttribute();
+							 Reader.SkipUnknownAttribute();
 							return;
 					}
 				}
@@ -137,12 +137,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					// unwritten one.
 					this.TryNextRange(ref enumerator, ref area);
 					writer.BeginRecord(RecordWriter.RecordWriterMode.Validation);
-					((BiffCellWriter) writer).WriteUInt32(Flags);
+					((IFormulaReader) writer).WriteUInt32(Flags);
 					this.ReadSharedText(writer, PromptTitle);
 					this.ReadSharedText(writer, ErrorTitle3);
 					this.ReadSharedText(writer, PromptMessage);
 					this.ReadSharedText(writer, ErrorMessage2);
-					((BiffCellWriter) writer).WriteAnchor(area.FirstRow(), area.FirstColumn());
+					((IFormulaReader) writer).WriteAnchor(area.FirstRow(), area.FirstColumn());
 					int chunk;
 					for (int i = 0; i < 2; i ++) {
 						BondFunctions.Expression expression = i == 0?formula1.GetExpression():formula2.GetExpression();
@@ -194,7 +194,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 		private sealed class DataValidationsReader
 		{
-			public IPointConverter Reader;
+			public IAnchorValue Reader;
 			public bool IsStrict;
 			public Worksheet2.ColumnLinks Owner;
 			internal void ReadAttributes()
@@ -213,7 +213,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						 this.Owner.validations = new Worksheet2.ColumnLinks.DataValidation[this.Owner.count];
 						return;
 					default:
-						 Reader.UnexpectedAttribute();
+						 Reader.SkipUnknownAttribute();
 						return;
 				}
 			}
@@ -559,7 +559,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		}
 		private sealed class PageBreaksReader
 		{
-			public IPointConverter Reader;
+			public IAnchorValue Reader;
 			public int MaxExtent;
 			public int MaxPosition;
 			public Worksheet2.SpanIndex Collection;
@@ -578,7 +578,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						 // count is accepted and ignored, because the stored breaks determine it.
 						 break;
 					default:
-						 Reader.UnexpectedAttribute();
+						 Reader.SkipUnknownAttribute();
 						break;
 				}
 			}
@@ -593,7 +593,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					breakReader.Max = 0;
 					breakReader.Manual = false;
 					breakReader.Pivot = false;
-					Reader.ReadAttributes(new Callback(breakReader.ReadAttributes));
+					Reader.ReadAttributes(new ActionHandler(breakReader.ReadAttributes));
 					// A break starting at 0 whose max exceeds the axis is clipped to the full
 					// axis. Other out-of-range breaks are dropped by the check below.
 					if (breakReader.Min == 0 && breakReader.Max > MaxExtent) {
@@ -636,7 +636,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						 this.Pivot = this.Parent.Reader.ReadBoolean();
 						return;
 					default:
-						 this.Parent.Reader.UnexpectedAttribute();
+						 this.Parent.Reader.SkipUnknownAttribute();
 						return;
 				}
 			}
@@ -928,7 +928,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				writer.EndRecord();
 			}
 		}
-		internal void ReadFrom(IPointConverter reader, bool isRows)
+		internal void ReadFrom(IAnchorValue reader, bool isRows)
 		{
 			Worksheet2.SpanIndex.PageBreaksReader breaksReader = new Worksheet2.SpanIndex.PageBreaksReader();
 			breaksReader.Collection = this;
@@ -937,8 +937,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			// breaks are the reverse.
 			breaksReader.MaxPosition = isRows ? 1048575 : 16383;
 			breaksReader.MaxExtent = isRows ? 16383 : 1048575;
-			breaksReader.Reader.ReadAttributes(new Callback(breaksReader.ReadCollectionAttributes));
-			breaksReader.Reader.ReadChildren(new Callback(breaksReader.ReadBreak));
+			breaksReader.Reader.ReadAttributes(new ActionHandler(breaksReader.ReadCollectionAttributes));
+			breaksReader.Reader.ReadChildren(new ActionHandler(breaksReader.ReadBreak));
 		}
 		internal void WriteTo(PartWriter writer, bool isRows)
 		{

@@ -213,7 +213,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							{
 								if (stringBuilder.Length != 0)
 								{
-									stringBuilder.Append(this.OwnerSheet.GetLocaleInfo().GetListSeparator());
+									stringBuilder.Append(this.OwnerSheet.GetLocaleInfo().ListSeparator());
 								}
 								stringBuilder.Append(area.Address);
 							}
@@ -238,7 +238,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						throw new ArgumentException("Invalid print title columns: '" + value + "'.");
 					}
 				}
-				BuildInfo workbook = this.OwnerSheet.Workbook;
+				CalcEngine workbook = this.OwnerSheet.Workbook;
 				StringBuilder stringBuilder = new StringBuilder();
 				// The name formula starts as "=", so a length above 1 means some area was added.
 				// If nothing was added, the name is deleted instead of being saved as "=".
@@ -259,7 +259,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					if (stringBuilder.Length > 1)
 					{
-						stringBuilder.Append(workbook.GetLocale().GetListSeparator());
+						stringBuilder.Append(workbook.GetLocale().ListSeparator());
 					}
 					stringBuilder.Append(printTitleRows);
 				}
@@ -294,7 +294,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							{
 								if (stringBuilder.Length != 0)
 								{
-									stringBuilder.Append(this.OwnerSheet.GetLocaleInfo().GetListSeparator());
+									stringBuilder.Append(this.OwnerSheet.GetLocaleInfo().ListSeparator());
 								}
 								stringBuilder.Append(area.Address);
 							}
@@ -319,7 +319,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						throw new ArgumentException("Invalid print title rows: '" + value + "'.");
 					}
 				}
-				BuildInfo workbook = this.OwnerSheet.Workbook;
+				CalcEngine workbook = this.OwnerSheet.Workbook;
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.Append('=');
 				// Columns go first and rows second, the same order the column setter uses.
@@ -333,7 +333,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					}
 					if (stringBuilder.Length > 1)
 					{
-						stringBuilder.Append(workbook.GetLocale().GetListSeparator());
+						stringBuilder.Append(workbook.GetLocale().ListSeparator());
 					}
 					stringBuilder.Append(range.Address);
 				}
@@ -762,12 +762,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			this.ScaleFactor = A_0.ReadUInt16();
 			this.HorizontalDpiValue = A_0.ReadUInt16();
 			this.VerticalDpiValue = A_0.ReadUInt16();
-			((BiffCellWriter)A_0).ReadDouble(ref this.HeaderMargin2);
-			((BiffCellWriter)A_0).ReadDouble(ref this.FooterMargin2);
+			((IFormulaReader)A_0).ReadDouble(ref this.HeaderMargin2);
+			((IFormulaReader)A_0).ReadDouble(ref this.FooterMargin2);
 			this.Copies = A_0.ReadUInt16();
 		}
 
-		internal void ReadPrintOptions(IPointConverter A_0)
+		internal void ReadPrintOptions(IAnchorValue A_0)
 		{
 			A_0.ForEachAttribute(() =>
 			{
@@ -810,7 +810,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			}
 		}
 
-		internal void ReadPageSetup(IPointConverter A_0)
+		internal void ReadPageSetup(IAnchorValue A_0)
 		{
 			// Factory values are applied first, so attributes that are absent keep those defaults.
 			// The order, comment and error bits are not reset here. "downThenOver", "none" and
@@ -846,7 +846,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					this.FitToHeight = (ushort)A_0.AttributeInt();
 					break;
 				case "pageOrder":
-					text = A_0.AttributeValue();
+					text = A_0.ReportInvalidValue();
 					if (text == "downThenOver")
 					{
 						break;
@@ -859,7 +859,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					A_0.InvalidAttributeValue();
 					break;
 				case "orientation":
-					text = A_0.AttributeValue();
+					text = A_0.ReportInvalidValue();
 					switch (text)
 					{
 					case "default":
@@ -888,7 +888,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					this.SetDraft(A_0.AttributeBool());
 					break;
 				case "cellComments":
-					text = A_0.AttributeValue();
+					text = A_0.ReportInvalidValue();
 					switch (text)
 					{
 					case "none":
@@ -908,7 +908,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					this.SetUseFirstPageNumber(A_0.AttributeBool());
 					break;
 				case "errors":
-					text = A_0.AttributeValue();
+					text = A_0.ReportInvalidValue();
 					switch (text)
 					{
 					case "displayed":
@@ -1057,7 +1057,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			}
 		}
 
-		internal void ReadHeaderFooter(IPointConverter A_0)
+		internal void ReadHeaderFooter(IAnchorValue A_0)
 		{
 			A_0.ForEachAttribute(() =>
 			{
@@ -1077,12 +1077,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				switch (A_0.ElementName())
 				{
 				case "oddHeader":
-					A_0.ReadElementText(ref this.OwnerSheet.Workbook.addressBuffer);
-					this.ParseHeaders(ref this.OwnerSheet.Workbook.addressBuffer);
+					A_0.ReadElementText(ref this.OwnerSheet.Workbook.refBuffer);
+					this.ParseHeaders(ref this.OwnerSheet.Workbook.refBuffer);
 					break;
 				case "oddFooter":
-					A_0.ReadElementText(ref this.OwnerSheet.Workbook.addressBuffer);
-					this.ParseFooters(ref this.OwnerSheet.Workbook.addressBuffer);
+					A_0.ReadElementText(ref this.OwnerSheet.Workbook.refBuffer);
+					this.ParseFooters(ref this.OwnerSheet.Workbook.refBuffer);
 					break;
 				// Only the odd header and footer are kept; the even and first-page variants are
 				// skipped.
@@ -1269,7 +1269,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					try
 					{
-						this.OwnerSheet.GetPrinterSettings().ApplyDefaults(this);
+						this.OwnerSheet.GetPrinterSettings().LoadPrinterSettings(this);
 					}
 					catch (Exception)
 					{
@@ -1330,7 +1330,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				for (int i = 0; i < num; i++)
 				{
 					CellBand hyperlink = store.GetAt(i);
-					if (hyperlink.GetRange().OverlapsRange(this.area))
+					if (hyperlink.GetRange().Intersects(this.area))
 					{
 						if (A_0 == 0)
 						{

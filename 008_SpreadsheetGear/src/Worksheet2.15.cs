@@ -26,7 +26,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				CellBand link = links.GetItem(count);
 				// Only the first area of this range is tested for overlap.
-				if (link.GetArea().OverlapsRange(area))
+				if (link.GetArea().Intersects(area))
 				{
 					link.Delete();
 				}
@@ -68,11 +68,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			// Only the sheet, the mode and the first area feed the hash. Ranges that Equals treats
 			// as equal therefore always hash alike, while ranges that differ only in later areas
 			// share a hash.
-			return HashHelper.CombineTwo(
-				HashHelper.CombineTwo(
-					HashHelper.CombineTwo(
-						HashHelper.CombineTwo(
-							HashHelper.CombineTwo(this.sheet.GetBaseHashCode(), (int)Mode()),
+			return HashUtil.CombineTwo(
+				HashUtil.CombineTwo(
+					HashUtil.CombineTwo(
+						HashUtil.CombineTwo(
+							HashUtil.CombineTwo(this.sheet.GetBaseHashCode(), (int)Mode()),
 							area.FirstColumn()),
 						area.LastColumn()),
 					area.FirstRow()),
@@ -98,11 +98,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				MergeCells2();
 				Range2 r;
 
-				BuildInfo workbook = sheet.Workbook;
+				CalcEngine workbook = sheet.Workbook;
 				// The workbook's shared address buffer is overwritten here, so its content only
 				// holds until the next call that uses it.
-				workbook.addressBuffer.Assign(reference);
-				FormatCursor e = new FormatCursor(GetNameCollection(), workbook.addressBuffer);
+				workbook.refBuffer.Assign(reference);
+				FormatCursor e = new FormatCursor(GetNameCollection(), workbook.refBuffer);
 				int anchorRow = area.FirstRow();
 				int anchorColumn = area.FirstColumn();
 				int count = 0;
@@ -118,7 +118,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					{
 						NameReference name = sheet.Book.GetNames().Find(ref e, sheet, true);
 						if (name == null)
-							name = sheet.Book.GetNames().Find(workbook.addressBuffer, null);
+							name = sheet.Book.GetNames().Find(workbook.refBuffer, null);
 						if (name != null && name.GetTarget() != null)
 							return name.GetRange(sheet);
 
@@ -295,7 +295,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 				if (anyChanges)
 				{
-					RaiseChange(FormatKind.Format2);
+					RaiseChange(PageState.Value2);
 				}
 			}
 		}
@@ -477,7 +477,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// Only a single cell is accepted.
 				CheckSingleCellOnly();
 				// A sheet with no shape collection yields null.
-				DrawingShapes.ShapeImpl.ShapeCollection sc = sheet.ShapeCollection;
+				DrawingContainer.ShapeImpl.ShapeCollection sc = sheet.ShapeCollection;
 				return sc != null ? sc.GetCommentAt(Row, Column) : null;
 			}
 		}
@@ -551,7 +551,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			get
 			{
 				MergeCells2();
-				CellContext.CalcCell rangeInfo = sheet.GetInfo(area.FirstRow(), area.FirstColumn());
+				Calculation2.CellCalculation rangeInfo = sheet.GetInfo(area.FirstRow(), area.FirstColumn());
 				if (!rangeInfo.IsEmpty() && rangeInfo.Formula().IsArray())
 				{
 					return new RangeImpl(sheet, rangeInfo.Formula().GetArrayRange());
@@ -751,7 +751,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				MergeCells2();
 				GetCellState(true, false, false, true);
-				FormatKind valueSetter = FormatKind.Format1;
+				PageState valueSetter = PageState.Value1;
 				int row = area.FirstRow();
 				int column = area.FirstColumn();
 				bool containsUserCalculationFunction;
@@ -787,7 +787,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// The array formula spans the first area only.
 				if (sheet.SetFormulaRange(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), value))
 				{
-					RaiseChange(FormatKind.Format1);
+					RaiseChange(PageState.Value1);
 				}
 				else
 				{
@@ -826,7 +826,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 				if (anyChanges)
 				{
-					RaiseChange(FormatKind.Format2);
+					RaiseChange(PageState.Value2);
 				}
 			}
 		}
@@ -859,7 +859,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				MergeCells2();
 				GetCellState(true, false, false, true);
-				FormatKind valueSetter = FormatKind.Format1;
+				PageState valueSetter = PageState.Value1;
 				int row = area.FirstRow();
 				int column = area.FirstColumn();
 				bool containsUserCalculationFunction;
@@ -905,7 +905,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		internal bool HasShapes()
 		{
 			MergeCells2();
-			DrawingShapes.ShapeImpl.ShapeCollection sc = sheet.ShapeCollection;
+			DrawingContainer.ShapeImpl.ShapeCollection sc = sheet.ShapeCollection;
 			// The do-while checks the first area before the area count is read.
 			if (sc != null)
 			{
@@ -1019,7 +1019,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					}
 				}
 
-				RaiseChange(FormatKind.Format6);
+				RaiseChange(PageState.Value6);
 			}
 		}
 
@@ -1056,7 +1056,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 					if (anyChanges)
 					{
-						RaiseChange(FormatKind.Format2);
+						RaiseChange(PageState.Value2);
 					}
 				}
 				else
@@ -1128,7 +1128,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 				if (anyChanges)
 				{
-					RaiseChange(FormatKind.Format2);
+					RaiseChange(PageState.Value2);
 				}
 			}
 		}
@@ -1209,7 +1209,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					throw new System.InvalidOperationException();
 				}
 
-				CellContext.CalcCell cellInfo = sheet.GetInfo(area.FirstRow(), area.FirstColumn());
+				Calculation2.CellCalculation cellInfo = sheet.GetInfo(area.FirstRow(), area.FirstColumn());
 				if (!cellInfo.IsEmpty())
 				{
 					cellInfo.InvalidateIfControlParentIsCell();
@@ -1247,7 +1247,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 				if (anyChanges)
 				{
-					RaiseChange(FormatKind.Format2);
+					RaiseChange(PageState.Value2);
 				}
 			}
 		}
@@ -1386,7 +1386,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				MergeCells2();
 				GetCellState(false, false, false, true);
-				BuildInfo builtin = sheet.Workbook;
+				CalcEngine builtin = sheet.Workbook;
 				// Null is rejected before the shared buffer is touched.
 				if (value == null)
 				{
@@ -1424,7 +1424,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				ResetHyperlinks();
 				if (anyChanges)
 				{
-					RaiseChange(FormatKind.Format2);
+					RaiseChange(PageState.Value2);
 				}
 			}
 		}
@@ -1529,7 +1529,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					if (anyChanges)
 					{
 						InvalidateCells();
-						RaiseChange(FormatKind.Format2);
+						RaiseChange(PageState.Value2);
 					}
 				}
 				else
@@ -1576,7 +1576,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// Levels are stored zero-based: the public 1 to 8 map to 0 to 7, and the getter
 				// adds 1 back.
 				SetIndent(value - 1);
-				RaiseChange(FormatKind.Format8);
+				RaiseChange(PageState.Value8);
 			}
 		}
 
@@ -1718,7 +1718,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 			if (anyChanges)
 			{
-				RaiseChange(FormatKind.Format2);
+				RaiseChange(PageState.Value2);
 			}
 		}
 
@@ -1889,7 +1889,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 
 				if (anyChanges)
-					RaiseChange(FormatKind.Format2);
+					RaiseChange(PageState.Value2);
 			}
 		}
 
@@ -1921,7 +1921,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// InvalidCastException at the cast, and null fails at the GetFormat call.
 				if (SetLockFlag(((StyleImpl)value).GetFormat()))
 				{
-					RaiseChange(FormatKind.Format2);
+					RaiseChange(PageState.Value2);
 				}
 			}
 		}

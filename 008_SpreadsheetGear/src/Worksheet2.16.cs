@@ -73,7 +73,7 @@ internal partial class Worksheet2
     /// the caller has already written. An area that is exactly that cell is skipped, so the source
     /// is never copied onto itself.
     /// </summary>
-    private void WriteCells(bool isFormula, ref FormatKind action)
+    private void WriteCells(bool isFormula, ref PageState action)
     {
       int row = area.FirstRow();
       int column = area.FirstColumn();
@@ -154,7 +154,7 @@ internal partial class Worksheet2
       {
         CheckValid();
         _CheckModifyOrFormat(true, false, false, true);
-        FormatKind action = FormatKind.Format1;
+        PageState action = PageState.Value1;
         int row = area.FirstRow();
         int column = area.FirstColumn();
         bool isFormula;
@@ -227,7 +227,7 @@ internal partial class Worksheet2
         }
         if (!flag)
           return;
-        _DoAction(FormatKind.Format2);
+        _DoAction(PageState.Value2);
       }
     }
 
@@ -256,7 +256,7 @@ internal partial class Worksheet2
       }
     }
 
-    internal BuildInfo GetWorkbookSet()
+    internal CalcEngine GetWorkbookSet()
     {
       return sheet.GetWorkbookSet();
     }
@@ -302,7 +302,7 @@ internal partial class Worksheet2
         // Wrapping changes how text is laid out, so dependent state is refreshed before the format
         // action is raised; this happens only when some cell actually changed.
         _RemoteDependentUpdate();
-        _DoAction(FormatKind.Format2);
+        _DoAction(PageState.Value2);
       }
     }
 
@@ -426,7 +426,7 @@ internal partial class Worksheet2
       switch (autoFillType)
       {
         case AutoFillType.FillCopy:
-          FormatKind action = FormatKind.Format0;
+          PageState action = PageState.Value0;
           switch (direction)
           {
             case FillSeriesOp.FillDirection.Down:
@@ -524,7 +524,7 @@ internal partial class Worksheet2
       // Refreshes the columns of the full destination passed in (range.area), not the trimmed
       // arange.
       sheet.RefreshColumns(range.area.FirstColumn(), range.area.LastColumn(), false);
-      range._DoAction(FormatKind.Format1);
+      range._DoAction(PageState.Value1);
     }
 
     private void ThrowIfAutoFilter()
@@ -543,7 +543,7 @@ internal partial class Worksheet2
       FillSeriesOp dataSeriesCalc = default(FillSeriesOp);
       dataSeriesCalc.Execute(sheet, area, fillDown ? FillSeriesOp.FillDirection.Down : FillSeriesOp.FillDirection.Right2, type, date, step, stop, trend);
       sheet.RefreshColumns(area.FirstColumn(), area.LastColumn(), false);
-      _DoAction(FormatKind.Format1);
+      _DoAction(PageState.Value1);
     }
 
     public void FillDown()
@@ -644,12 +644,12 @@ internal partial class Worksheet2
       CalculationEngine engine = sheet.Owner.Engine;
       engine.Context.AutoFitFonts.Reset();
       BondFunctions.NumericResult fontPi = engine.Context.AutoFitFonts.Acquire();
-      TextMetricsBase cellMeasurements = GetTextMetrics();
+      TextMetrics cellMeasurements = GetTextMetrics();
       Range2 ra = area;
       int index1 = 0;
       // One fortieth... rather: DpiX × 0.027777777777777776 is DpiX/36, the padding added around
       // cell text. At 96 DPI it is about 2.67 pixels.
-      double dpiCellTextBorderWidth = cellMeasurements.DpiX() * 0.027777777777777776;
+      double dpiCellTextBorderWidth = cellMeasurements.OriginWidth() * 0.027777777777777776;
       while (true)
       {
         bool hasSpan = sheet.HasEditableSpan(ra.FirstRow(), ra.FirstColumn(), ra.LastRow(), ra.LastColumn());
@@ -660,11 +660,11 @@ internal partial class Worksheet2
           for (int columnFirst = ra.FirstColumn(); columnFirst <= ra.LastColumn(); ++columnFirst)
           {
             double num3 = 0.0;
-            CellContext columnKind = sheet.GetColumnContext(columnFirst);
+            Calculation2 columnKind = sheet.GetColumnContext(columnFirst);
             // Only rows up to the column's last stored row are measured, since rows past it hold
             // no content.
-            int num4 = Math.Min(ra.LastRow(), columnKind.RowLimit() - 1);
-            CellContext.CellPosition step = default(CellContext.CellPosition);
+            int num4 = Math.Min(ra.LastRow(), columnKind.Count() - 1);
+            Calculation2.CellPosition step = default(Calculation2.CellPosition);
             for (int row = ra.FirstRow(); row <= num4; ++row)
             {
               if (!sheet.IsHiddenColumn(row))
@@ -677,11 +677,11 @@ internal partial class Worksheet2
                   if (format.HorizontalAlignment() != HAlign.CenterAcrossSelection)
                   {
                     step.Load(columnKind, row);
-                    if (format.WrapText() && step.Kind != CellContext.EntryKind.Error && columnKind.Evaluate(ref step) == CalcResult.Text)
+                    if (format.WrapText() && step.Kind != Calculation2.Down.Error && columnKind.Evaluate(ref step) == CalcResult.Text)
                     {
                       int angle = format.Rotation();
                       bool flag = Math.Abs(angle) == 90;
-                      int rightMargin = flag ? cellMeasurements.ToColumnUnits(sheet.CellLevels.GetIndex(row)) : 0;
+                      int rightMargin = flag ? cellMeasurements.ToEmuOffset(sheet.CellLevels.GetIndex(row)) : 0;
                       double left;
                       double top;
                       cellMeasurements.MeasureCellContent(columnKind, ref step, format, fontPi, rightMargin, out left, out top, true);
@@ -689,7 +689,7 @@ internal partial class Worksheet2
                       // wrapped text is capped at the column's current width less padding.
                       // Wrapping therefore never widens a column.
                       if (!flag && angle != 255)
-                        left = Math.Min(cellMeasurements.ScaleUnits(sheet.ProtectionOptions.GetWidth(columnFirst)) - dpiCellTextBorderWidth, left);
+                        left = Math.Min(cellMeasurements.ToPixelsExact(sheet.ProtectionOptions.GetWidth(columnFirst)) - dpiCellTextBorderWidth, left);
                       if (left > num3)
                         num3 = left;
                     }
@@ -710,7 +710,7 @@ internal partial class Worksheet2
             }
             if (num3 != 0.0)
             {
-              int index2 = cellMeasurements.ToGlyphUnits(num3 + dpiCellTextBorderWidth);
+              int index2 = cellMeasurements.ScaleToDigits(num3 + dpiCellTextBorderWidth);
               // The width is converted to glyph units and clamped to 65280, the largest width
               // stored.
               sheet.ProtectionOptions.SetWidth(columnFirst, Math.Min(index2, 65280));
@@ -751,7 +751,7 @@ internal partial class Worksheet2
       // The font pool acquired above is released only on normal exit; an exception in between
       // leaves it acquired.
       engine.Context.AutoFitFonts.Release();
-      _DoAction(FormatKind.Format6);
+      _DoAction(PageState.Value6);
     }
 
     internal void RefreshAreas()
@@ -783,7 +783,7 @@ internal partial class Worksheet2
         sheet.ClearHyperlinks(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
         sheet.ClearComments(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
       }
-      _DoAction(FormatKind.Format1);
+      _DoAction(PageState.Value1);
       NotifyFilterChanged();
     }
 
@@ -843,7 +843,7 @@ internal partial class Worksheet2
     internal void GetShapeFlags(out bool hasLocksOrMacros, out bool hasEditableElements)
     {
       hasLocksOrMacros = hasEditableElements = false;
-      DrawingShapes.ShapeImpl.ShapeCollection shapes = sheet.ShapeCollection;
+      DrawingContainer.ShapeImpl.ShapeCollection shapes = sheet.ShapeCollection;
       if (shapes == null)
         return;
       int index = 0;
@@ -865,7 +865,7 @@ internal partial class Worksheet2
 
     internal void ApplyShapes(bool formulaProtection)
     {
-      DrawingShapes.ShapeImpl.ShapeCollection shapes = sheet.ShapeCollection;
+      DrawingContainer.ShapeImpl.ShapeCollection shapes = sheet.ShapeCollection;
       if (shapes == null)
         return;
       int index = 0;
@@ -881,7 +881,7 @@ internal partial class Worksheet2
     {
       CheckValid();
       ClearValues();
-      _DoAction(FormatKind.Format1);
+      _DoAction(PageState.Value1);
       NotifyFilterChanged();
     }
 
@@ -905,7 +905,7 @@ internal partial class Worksheet2
         sheet.ClearMerges(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
         sheet.ClearFormats(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), _CompleteRows || aRange.IsFullRow(), _CompleteColumns || aRange.IsFullColumn(), true, false, true);
       }
-      _DoAction(FormatKind.Format2);
+      _DoAction(PageState.Value2);
       NotifyFilterChanged();
     }
 
@@ -917,7 +917,7 @@ internal partial class Worksheet2
       CopyFlags copyTypeBitmask = range._CheckModifyOrFormat(true, false, true, true);
       if (sheet.NeedsRefresh)
         RefreshDisplay(true);
-      FormatKind action = FormatKind.Format1;
+      PageState action = PageState.Value1;
       // BeginUpdate and EndUpdate bracket all area copies, so change tracking sees them as one
       // batch even when a copy throws.
       sheet.Changes.BeginUpdate();

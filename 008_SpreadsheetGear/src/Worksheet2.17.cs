@@ -46,7 +46,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             int srcRow1 = area.LastRow();
             int srcCol1 = area.LastColumn();
             // CopyCells can update this through ref; a column-width paste sets Format6 instead.
-            FormatKind change = FormatKind.Format1;
+            PageState change = PageState.Value1;
             sheet.book.BeginUpdate();
             try
             {
@@ -83,7 +83,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 break;
                             case PasteType.ColumnWidths:
                                 dstSheet.CopyColumnWidths(sheet, srcCol0, srcCol1, dstRef.FirstColumn(), dstRef.LastColumn());
-                                change = FormatKind.Format6;
+                                change = PageState.Value6;
                                 break;
                             case PasteType.Comments:
                                 dstSheet.CopyCells(sheet, srcRow0, srcCol0, srcRow1, srcCol1, dstRef.FirstRow(), dstRef.FirstColumn(), dstRef.LastRow(), dstRef.LastColumn(),
@@ -152,7 +152,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             CheckSingleArea();
             sheet.CheckRange(true, false, true, false, srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn);
             sheet.CheckRange(true, true, true, true, dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn);
-            FormatKind change = FormatKind.Format1;
+            PageState change = PageState.Value1;
             sheet.book.BeginUpdate();
             try
             {
@@ -314,7 +314,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 dstSheet.book.BeginUpdate();
                                 try
                                 {
-                                    FormatKind operation2 = FormatKind.Format0;
+                                    PageState operation2 = PageState.Value0;
                                     dstSheet.CopyCells(dstSheet, rowMin, colMaxBelow, rowMin, colMax0,
                                         rowMin + 1, colMaxBelow, rowMax0 - 1, colMax0, false, false, false,
                                         true, true, false, false, PasteOperation.None, false, ref operation2, false,
@@ -406,7 +406,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             CheckSingleArea();
             sheet.Lock();
             DeleteCells(shiftDirection);
-            RaiseChange(FormatKind.Format5);
+            RaiseChange(PageState.Value5);
         }
 
         /// <summary>
@@ -566,12 +566,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         {
             Range2 arrayRange;
             arrayRange = default(Range2);
-            BuildInfo workbookSet = sheet.Workbook;
+            CalcEngine workbookSet = sheet.Workbook;
             CalculationEngine engine = workbookSet.calcEngine;
             engine.Context.operands.Push();
-            BondFunctions.Operand pattern = engine.Context.operands.Top();
+            BondFunctions.Operand pattern = engine.Context.operands.GetBarTop();
             engine.Context.operands.Push();
-            BondFunctions.Operand result = engine.Context.operands.Top();
+            BondFunctions.Operand result = engine.Context.operands.GetBarTop();
             AreaEnumerator advRange = new AreaEnumerator(this);
             // A null or empty search text finds nothing and returns 0.
             if (what == null || what.Length == 0)
@@ -739,10 +739,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     }
                     int startPos = 0;
                     int foundBefore = found;
-                    CellContext column = sheet.ColumnAt(col0);
+                    Calculation2 column = sheet.ColumnAt(col0);
                     int cellIndex = column.FindIndex(row0);
-                    CellContext.CellKind cellType = sheet.ColumnAt(col0).GetKind(row0, cellIndex);
-                    if (cellType != CellContext.CellKind.Empty)
+                    Calculation2.CellKind cellType = sheet.ColumnAt(col0).GetKind(row0, cellIndex);
+                    if (cellType != Calculation2.BlockKind.Empty)
                     {
                         CharBuffer bufStrValue = CharBuffer.EmptyText;
                         bool firstPass = true;
@@ -774,7 +774,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             }
                             if (firstPass)
                             {
-                                if (cellType == CellContext.CellKind.Formula)
+                                if (cellType == Calculation2.BlockKind.Formula)
                                 {
                                     BondFunctions.Expression expression = column.store.formulas[cellIndex].GetExpression(column, row0);
                                     if (isArrayFormula = expression.IsVolatileLeaf())
@@ -814,10 +814,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             // startPos = 1 + (2 - 1) = 2, so the next search starts at "X" and
                             // finds the last "a" at 3.
                             startPos = matchEnd + (replacement.Length - (matchEnd - matchStart));
-                            workbookSet.addressBuffer.Assign(ref result.text);
+                            workbookSet.refBuffer.Assign(ref result.text);
                             // The next pass rebuilds result.text from bufStrValue, so bufStrValue
                             // is taken from addressBuffer rather than from result.text itself.
-                            bufStrValue = workbookSet.addressBuffer;
+                            bufStrValue = workbookSet.refBuffer;
                             firstPass = false;
                         }
                         if (matchedCell)
@@ -902,10 +902,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         public string GetAddress(bool rowAbsolute, bool colAbsolute, ReferenceStyle referenceStyle, bool external, IRange relativeTo)
         {
             MergeCells2();
-            BuildInfo fmt = sheet.Workbook;
+            CalcEngine fmt = sheet.Workbook;
             if (fmt == null)
                 return "#InvalidIRange!";
-            CharBuffer bufStr = fmt.addressBuffer;
+            CharBuffer bufStr = fmt.refBuffer;
             bufStr.SetLength(0);
             int relRow0 = 0, relCol0 = 0;
             if (relativeTo is RangeImpl)
@@ -929,7 +929,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     break;
                 bufStr.Append(fmt.GetLocale().ListSeparator());
             }
-            fmt.addressBuffer = bufStr;
+            fmt.refBuffer = bufStr;
             return bufStr.ToString();
         }
 
@@ -1077,7 +1077,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 if (!fits)
                     throw new InvalidOperationException("Insert would force values beyond worksheet bounds.");
                 sheet.InsertShift(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), shiftDirection);
-                RaiseChange(FormatKind.Format4);
+                RaiseChange(PageState.Value4);
             }
             finally
             {

@@ -123,7 +123,7 @@ internal partial class Worksheet2
 				bool changed = new Worksheet2.SortIndex.SortComparer(sheet, area, orientation, caseSensitive, keys).SortRows(ref upd);
 
 				sheet.SetRangeFlag(area.FirstColumn(), area.LastColumn(), changed);
-				RaiseChange(FormatKind.Format1);
+				RaiseChange(PageState.Value1);
 				if (upd)
 					GetWorksheet().RaiseUpdated(AlignKind.Align6);
 			}
@@ -205,7 +205,7 @@ internal partial class Worksheet2
 			BondFunctions.Expression td = sheet.Ranges().CreateDataTable(sheet, comparandFirstRow, comparandFirstColumn, comparandFirstRow, comparandFirstColumn, lastRow, lastCol, tableRowIndices, tableColumnIndices, hasRow, hasColumn, false, false);
 
 			sheet.SetDataTableFormula(td, comparandFirstRow, comparandFirstColumn, comparandFirstRow, comparandFirstColumn, lastRow, lastCol, true);
-			RaiseChange(FormatKind.Format1);
+			RaiseChange(PageState.Value1);
 		}
 
 		public void Ungroup()
@@ -307,7 +307,7 @@ internal partial class Worksheet2
 
 			int i = 0;
 			int rangeCount = 0;
-			BuildInfo workbenchContext = sheet.Workbook;
+			CalcEngine workbenchContext = sheet.Workbook;
 			// Reads the format WriteTo produces: addresses separated by single spaces, each parsed
 			// into one area, and any text that does not parse throws through ThrowCorruptStream.
 			while (i < input.Length)
@@ -491,7 +491,7 @@ internal partial class Worksheet2
 
 		internal void CopyFrom(RangeImpl range)
 		{
-			BuildInfo workbenchContext = sheet.Workbook;
+			CalcEngine workbenchContext = sheet.Workbook;
 			// Registered only when the source shares this workbook set and its sheet is still in
 			// its workbook; otherwise nothing is copied.
 			if (ReferenceEquals(range.GetWorkbookSet(), workbenchContext)
@@ -573,7 +573,7 @@ internal partial class Worksheet2
 					for (int c = rect.FirstColumn(); c <= rect.LastColumn(); c++)
 					{
 						System.Data.DataColumn dataColumn = dataTable.Columns[c - rect.FirstColumn()];
-						CellContext src = sheet.GetColumnCells(c);
+						Calculation2 src = sheet.GetColumnCells(c);
 						if (src.HasValue(row))
 						{
 							if ((dataFlags & SpreadsheetGear.Data.GetDataFlags.FormattedText) != 0)
@@ -622,7 +622,7 @@ internal partial class Worksheet2
 			return dataTable;
 		}
 
-		internal TextMetricsBase GetNumberFormatter()
+		internal TextMetrics GetNumberFormatter()
 		{
 			return sheet.GetTextMetrics();
 		}
@@ -660,7 +660,7 @@ internal partial class Worksheet2
 			if (!success)
 				throw new System.InvalidOperationException("Outline level cannot be set " + (outlineLevel > 0 ? "higher." : "lower."));
 
-			RaiseChange(FormatKind.Format8);
+			RaiseChange(PageState.Value8);
 
 		}
 
@@ -737,7 +737,7 @@ internal partial class Worksheet2
 						sheet.ClearLinks(rectangleI.FirstRow(), rectangleI.FirstColumn() + 1, rectangleI.LastRow(), rectangleI.LastColumn());
 					}
 
-					FormatKind excludeDirections;
+					PageState excludeDirections;
 					// The first cell, in row order, for which IsHidden holds is copied onto the
 					// top-left cell unless it already is that cell; setting row to LastRow ends
 					// the outer loop too.
@@ -749,7 +749,7 @@ internal partial class Worksheet2
 							{
 								if (row != rectangleI.FirstRow() || col != rectangleI.FirstColumn())
 								{
-									excludeDirections = FormatKind.Format0;
+									excludeDirections = PageState.Value0;
 									sheet.CopyCells(sheet, row, col, row, col, rectangleI.FirstRow(), rectangleI.FirstColumn(), rectangleI.FirstRow(), rectangleI.FirstColumn(), true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref excludeDirections, false, true, true, false, false);
 								}
 								row = rectangleI.LastRow();
@@ -777,10 +777,10 @@ internal partial class Worksheet2
 
 			sheet.OnMergeAreasChanged();
 
-			RaiseChange(FormatKind.Format1);
+			RaiseChange(PageState.Value1);
 		}
 
-		internal void RaiseChange(FormatKind stale)
+		internal void RaiseChange(PageState stale)
 		{
 			sheet.RaiseRangeChanged(this, stale);
 		}
@@ -922,7 +922,7 @@ internal partial class Worksheet2
 
 		internal void WriteTo(PartWriter bw)
 		{
-			BuildInfo dictionary = sheet.get_WorkbookSet2();
+			CalcEngine dictionary = sheet.get_WorkbookSet2();
 			bool firstArea = true;
 			for (int i = 0; i < AreaCount2(); i++)
 			{
@@ -937,7 +937,7 @@ internal partial class Worksheet2
 
 		double GetRowHeight(out bool success)
 		{
-			TextMetricsBase f = GetNumberFormatter();
+			TextMetrics f = GetNumberFormatter();
 			int column1 = area.FirstColumn();
 			int column2 = area.LastColumn();
 			int width = -1;
@@ -988,7 +988,7 @@ internal partial class Worksheet2
 					column2 = areas[areaIndex].LastColumn();
 				}
 			}
-			return f.ExcessWidth(width);
+			return f.GetOverflowLength(width);
 		}
 
 		private SpreadsheetGear.IRange CreateEntireRange(EntireFlags kind)
@@ -1146,7 +1146,7 @@ internal partial class Worksheet2
 
 			_ = sheet.OwnerWorkbook;
 
-			int widthUnits = GetNumberFormatter().PointsToIndex(fontSize);
+			int widthUnits = GetNumberFormatter().ToMaxColumnUnits(fontSize);
 
 			int column1 = area.FirstColumn();
 			int column2 = area.LastColumn();
@@ -1183,7 +1183,7 @@ internal partial class Worksheet2
 				column2 = areas[i].LastColumn();
 			}
 
-			RaiseChange(FormatKind.Format6);
+			RaiseChange(PageState.Value6);
 		}
 
 		void SetIndent(int heightFlag)

@@ -54,7 +54,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 lastRow = areas[areaIndex].LastRow();
             }
             // Raised once, after every area has been updated.
-            this.RaiseChange(FormatKind.Format6);
+            this.RaiseChange(PageState.Value6);
         }
         /// <summary>
         /// The mode is stored in the Kind byte of the area start. SetMode casts to byte, so only
@@ -706,7 +706,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     }
                     cursor.Flush();
                 }
-                range.RaiseChange(FormatKind.Format3);
+                range.RaiseChange(PageState.Value3);
             }
             internal void SetColorValue(ColorValue value) {
                 colorSetting = value;
@@ -820,7 +820,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     cellCursor = new CellFormat.CellCharacters.RunCursor(characters);
                 }
             }
-            internal global::CellFormat GetCurrent() {
+            internal global::FontSpec GetCurrent() {
                 if (isWalkingArea) {
                     return areaWalker.GetCurrentCell().GetFormat();
                 }
@@ -832,7 +832,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 }
                 return areaWalker.GetCurrentCell().IsUniform();
             }
-            internal global::CellFormat PeekCurrent() {
+            internal global::FontSpec PeekCurrent() {
                 if (!isWalkingArea) {
                     return cellCursor.PeekFormat();
                 }
@@ -917,8 +917,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             /// cursor is replaced by one over the full text of that single cell.
             /// </summary>
             internal bool LoadCharacters() {
-                CellContext.CellValueRef value;
-                value = default(CellContext.CellValueRef);
+                Calculation2.CellValueRef value;
+                value = default(Calculation2.CellValueRef);
                 Worksheet2 sheet = sourceRange.Owner().sheet;
                 if (!sheet.TryGetCell(currentRow, currentColumn, ref value) || sheet.Recorder.GetEntries()[value.GetIndex()].GetRichText(sheet.Recorder, value.GetIndex()) == null) {
                     return false;
@@ -938,7 +938,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             private bool rowChanged;
             private bool columnChanged;
             private bool isDone;
-            private global::CellFormat SelectionSource;
+            private global::FontSpec SelectionSource;
             private CellRecord cell;
             private readonly RangeImpl range;
             private AreaEnumerator cursor;
@@ -989,7 +989,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             internal CellRecord GetCell() {
                 return cell;
             }
-            internal global::CellFormat GetCachedRange() {
+            internal global::FontSpec GetCachedRange() {
                 return SelectionSource;
             }
             internal Worksheet2 GetWorksheet() {
@@ -1017,7 +1017,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             /// The resolved format is cached in SelectionSource on first use.
             /// CharacterIterator.Refresh checks GetCachedRange to see whether this has happened.
             /// </summary>
-            internal global::CellFormat GetCurrentRange() {
+            internal global::FontSpec GetCurrentRange() {
                 if (SelectionSource != null) {
                     return SelectionSource;
                 }

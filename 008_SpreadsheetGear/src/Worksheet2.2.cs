@@ -146,7 +146,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     }
                     for (int inner = column; inner <= lastIndex; inner++)
                     {
-                        CellContext context = Columns2[inner];
+                        Calculation2 context = Columns2[inner];
                         SetHandler(context, guard.FirstRow, guard.FirstRow, handler);
                         if (guard.LastRow > guard.FirstRow)
                         {
@@ -159,7 +159,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         return result;
     }
 
-    private static void ThrowIfArrayFormula(BuildInfo info, ref ValueSink cell)
+    private static void ThrowIfArrayFormula(CalcEngine info, ref ValueSink cell)
     {
         if (cell.HasValueAt(info))
         {
@@ -167,12 +167,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
     }
 
-    private static void SetHandler(CellContext context, int firstRow, int lastRow)
+    private static void SetHandler(Calculation2 context, int firstRow, int lastRow)
     {
         context.SetUpdateHandler(firstRow, lastRow, defaultCellStyle);
     }
 
-    private static void SetHandler(CellContext context, int firstRow, int lastRow, ItemUpdateHandler handler)
+    private static void SetHandler(Calculation2 context, int firstRow, int lastRow, ItemUpdateHandler handler)
     {
         context.SetUpdateHandler(firstRow, lastRow, handler);
     }
@@ -180,7 +180,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     internal void ThrowIfOtherWorkbook(SpreadsheetGear.ISheet sheet, string operation)
     {
         // Compared by reference with this sheet's Application.
-        if (sheet.Workbook != Application)
+        if (sheet.Workbook != WorkbookContext2)
         {
             throw new InvalidOperationException(operation + " cannot be performed on multiple workbooks.");
         }
@@ -192,7 +192,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         // actually cleared.
         if (column < Columns2.Length)
         {
-            CellContext context = Columns2[column];
+            Calculation2 context = Columns2[column];
             if (context.HasCell(row))
             {
                 context.ClearCells(row, 1, true);
@@ -232,7 +232,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
     internal bool IsDisposed()
     {
-        return Application == null;
+        return WorkbookContext2 == null;
     }
 
     internal void ResetToDefaults()
@@ -272,7 +272,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             RowFlags rowFlags = (RowFlags)CellFlags.GetFlags(row);
             if ((rowFlags & RowFlags.SpecialFlag) != 0)
             {
-                IWorkbookEvents events = Workbook.GetPendingManager();
+                IWorkbookEventSink events = Workbook.GetPendingManager();
                 if (events != null)
                 {
                     CellRecord cell = GetCell(row, column);
@@ -281,7 +281,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         // 65279 keeps every bit except 256. The flag is cleared before the event
                         // is raised. If the cell needs no measuring, the flag stays set.
                         CellFlags.SetFlags(row, (ushort)rowFlags & 65279);
-                        events.OnCellClick((SpreadsheetGear.IWorksheet)this, row, row);
+                        events.ActivateCell((SpreadsheetGear.IWorksheet)this, row, row);
                         return;
                     }
                 }
@@ -330,12 +330,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         while (row <= lastRow);
         if (minRow <= maxRow)
         {
-            IWorkbookEvents events = Workbook.GetPendingManager();
+            IWorkbookEventSink events = Workbook.GetPendingManager();
             if (events != null)
             {
                 // One event covers the span from the lowest to the highest cleared row, rather
                 // than one event per run.
-                events.OnCellClick((SpreadsheetGear.IWorksheet)this, minRow, maxRow);
+                events.ActivateCell((SpreadsheetGear.IWorksheet)this, minRow, maxRow);
             }
         }
     }
@@ -349,7 +349,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         // The flag is reset over the full requested span, before lastColumn is clamped to the
         // allocated columns.
         SetRangeFlag(firstColumn, lastColumn, false);
-        CellContext[] contexts = Columns2;
+        Calculation2[] contexts = Columns2;
         if (lastColumn >= contexts.Length)
         {
             lastColumn = contexts.Length - 1;
@@ -362,7 +362,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
     internal void RemoveShapesInRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
     {
-        DrawingShapes.ShapeImpl.ShapeCollection shapes = ShapeCollection;
+        DrawingContainer.ShapeImpl.ShapeCollection shapes = ShapeCollection;
         if (shapes != null)
         {
             shapes.RemoveInRange(firstRow, firstColumn, lastRow, lastColumn);
@@ -398,7 +398,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
         NotifyShapeRows(firstRow, lastRow);
         bool columnsChanged = false;
-        CellRecord style = clearToNull ? null : Application.GetNormalStyle();
+        CellRecord style = clearToNull ? null : WorkbookContext2.GetNormalStyle();
         if (resetColumns)
         {
             // A full-width reset replaces all column overrides and the default itself.
@@ -421,7 +421,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         {
             // Without a column reset, a column-level change exists if any override lies in range
             // or the default is neither null nor the Normal style.
-            columnsChanged = !DefaultFormat.IsRangeEmpty(firstColumn, lastColumn) || (DefaultFormat.GetDefault() != null && DefaultFormat.GetDefault() != Application.GetNormalStyle());
+            columnsChanged = !DefaultFormat.IsRangeEmpty(firstColumn, lastColumn) || (DefaultFormat.GetDefault() != null && DefaultFormat.GetDefault() != WorkbookContext2.GetNormalStyle());
         }
         bool rowsChanged = false;
         if (resetRows)
@@ -533,7 +533,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         // isCalculating is set here and not reset. While it is set, RefreshCellShapes does
         // nothing.
         isCalculating = true;
-        foreach (CellContext context in Columns2)
+        foreach (Calculation2 context in Columns2)
         {
             // The columns are detached before the array is swapped for the shared empty one.
             context.Detach();
@@ -564,7 +564,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
     private void RecalculateIfPending()
     {
-        BuildInfo info = Workbook;
+        CalcEngine info = Workbook;
         CalculationEngine engine = info.calcEngine;
         // & binds tighter than |, and neither operator short-circuits, so HasPendingWork and
         // HasPendingFlag are always both called.
@@ -584,14 +584,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         hasPendingRecalc = true;
         int firstRow = state.EvalDepth;
         int lastRow = state.RecursionLevel;
-        CellContext[] contexts = Columns2;
+        Calculation2[] contexts = Columns2;
         int lastColumn = Math.Min(state.FnNesting, contexts.Length - 1);
         int column = state.Counter;
         if (column <= lastColumn)
         {
             do
             {
-                CellContext context = contexts[column];
+                Calculation2 context = contexts[column];
                 // Rows at or past the column's row limit are not visited.
                 int rowLimit = Math.Min(lastRow, context.GetRowLimit() - 1);
                 if (visibleOnly)
@@ -629,9 +629,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
     }
 
-    internal bool UpdatePendingNode(ref CalculationEngine.EvalState state, CellContext context)
+    internal bool UpdatePendingNode(ref CalculationEngine.EvalState state, Calculation2 context)
     {
-        CalcSequence sequence;
+        CellChain sequence;
         // The chain is chosen from the most specific scope to the least: the current cell's
         // context, then this sheet, then this workbook, then the engine.
         if (state.Cursor.GetContext() == context)
@@ -663,7 +663,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
         else if ((int)sequence.GetLevel() > (int)state.PendingNode.GetLevel())
         {
-            state.PendingNode = sequence.Combine(state.PendingNode, (CellContext)null);
+            state.PendingNode = sequence.Combine(state.PendingNode, (Calculation2)null);
             state.SaveDepth = 0;
             return true;
         }
@@ -677,7 +677,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         // past Counter, a successful promotion returns before any column is evaluated.
         if (state.GetCurrentRow() < state.Counter || state.GetCurrentRow() > lastColumn || state.GetSheet() != this || lastColumn > state.Counter)
         {
-            if (UpdatePendingNode(ref state, (CellContext)null))
+            if (UpdatePendingNode(ref state, (Calculation2)null))
             {
                 return true;
             }
@@ -688,7 +688,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
         for (int column = state.Counter; column <= lastColumn; column++)
         {
-            CellContext context = Columns2[column];
+            Calculation2 context = Columns2[column];
             // A promotion is attempted only for the column that holds the cursor. The && skips the
             // call for every other column.
             bool isCurrent = state.Cursor.GetContext() == context && UpdatePendingNode(ref state, context);
@@ -722,7 +722,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         source.Application.BeginUpdate();
         try
         {
-            FormatKind change = FormatKind.Format0;
+            PageState change = PageState.Value0;
             HasProtectionRecord = source.HasProtectionRecord;
             // Copies the whole grid. The flags are forwarded in order to CopyCells.
             CopyCells(source, 0, 0, 1048575, 16383, 0, 0, 1048575, 16383, true, false, false, true, true, false, false, PasteOperation.None, true, ref change, false, false, false, false, true);
@@ -732,7 +732,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             PrintSetup.CopyFrom(source.PrintSetup);
             hasAutoFilter = source.hasAutoFilter;
             RegisterSheet();
-            CharBuffer name = Workbook.addressBuffer;
+            CharBuffer name = Workbook.refBuffer;
             int suffix = 2;
             // Builds "<base> (N)" starting at N = 2 and raises N until FindSheet finds no sheet
             // with that name. The buffer is refilled from the source name on every pass, so
@@ -776,7 +776,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 {
                     name.Remove(length - excess, excess);
                 }
-                if (Application.FindSheet(name) == null)
+                if (WorkbookContext2.FindSheet(name) == null)
                 {
                     break;
                 }
@@ -801,7 +801,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             ScaleFactor = source.ScaleFactor;
             if (source.ShapeCollection != null && source.ShapeCollection.Count != 0)
             {
-                ShapeCollection = new DrawingShapes.ShapeImpl.ShapeCollection(this);
+                ShapeCollection = new DrawingContainer.ShapeImpl.ShapeCollection(this);
                 ShapeCollection.CopyFrom(source.ShapeCollection);
             }
             IsRightToLeft = source.IsRightToLeft;
@@ -818,12 +818,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
     internal void RegisterSheet()
     {
-        Application.Register(this);
+        WorkbookContext2.Register(this);
     }
 
     internal void UnregisterSheet()
     {
-        Application.Unregister(this);
+        WorkbookContext2.Unregister(this);
     }
 
     internal void FlushPendingUpdates(bool refresh)
@@ -845,7 +845,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
     internal bool IsAttached()
     {
-        return Application != null;
+        return WorkbookContext2 != null;
     }
 
     internal bool IsPopupShape(SpreadsheetGear.Shapes.IShape shape)
@@ -853,7 +853,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         return Hyperlinks.IsPopupShape(shape);
     }
 
-    internal void OnShapeRemoved(DrawingShapes.ShapeImpl shape)
+    internal void OnShapeRemoved(DrawingContainer.ShapeImpl shape)
     {
         // The drop-down is refreshed only when the removed shape is the current popup shape.
         if (Hyperlinks.GetPopupShape() == shape)
@@ -862,7 +862,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
     }
 
-    internal DrawingShapes.ShapeImpl GetCurrentShape()
+    internal DrawingContainer.ShapeImpl GetCurrentShape()
     {
         return Hyperlinks.GetPopupShape();
     }
@@ -882,7 +882,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         ApplyFilterVisibility();
     }
 
-    internal void CopyTiled(Worksheet2 source, int firstRow, int firstColumn, int lastRow, int lastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, CopyOptions options, PasteOperation operation, ref FormatKind change)
+    internal void CopyTiled(Worksheet2 source, int firstRow, int firstColumn, int lastRow, int lastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, CopyOptions options, PasteOperation operation, ref PageState change)
     {
         source.hasHyperlinks = false;
         try
@@ -937,7 +937,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
     }
 
-    internal void CopyCells(Worksheet2 source, int firstRow, int firstColumn, int lastRow, int lastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, bool option1, bool option2, bool option3, bool option4, bool option5, bool option6, bool option7, PasteOperation operation, bool option8, ref FormatKind change, bool option9, bool option10, bool option11, bool option12, bool option13)
+    internal void CopyCells(Worksheet2 source, int firstRow, int firstColumn, int lastRow, int lastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, bool option1, bool option2, bool option3, bool option4, bool option5, bool option6, bool option7, PasteOperation operation, bool option8, ref PageState change, bool option9, bool option10, bool option11, bool option12, bool option13)
     {
         // Packs the thirteen bools into CopyOptions, one flag each, in order.
         CopyOptions options = 0;
@@ -1023,10 +1023,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         int sourceColumn = firstColumn;
         while (targetFirstColumn <= targetLastColumn)
         {
-            CellContext sourceContext = source.GetColumnContext(sourceColumn);
+            Calculation2 sourceContext = source.GetColumnContext(sourceColumn);
             if (sourceContext.HasCellsIn(firstRow, lastRow))
             {
-                CellContext targetContext = GetColumns(targetFirstColumn)[targetFirstColumn];
+                Calculation2 targetContext = GetColumns(targetFirstColumn)[targetFirstColumn];
                 changed |= targetContext.CopyFrom(sourceContext, firstRow, targetFirstRow, targetLastRow - targetFirstRow + 1, lastRow - firstRow + 1, true, copyFormulas, shifter, true, true, true);
             }
             else if (targetFirstColumn < Columns2.Length)
@@ -1049,7 +1049,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         CellRecord lastSource = null;
         CellRecord mapped = null;
         CellRecord format = null;
-        CellRecord.CellReferenceKind map = Application.GetStyleMap();
+        CellRecord.CellReferenceKind map = WorkbookContext2.GetStyleMap();
         int columnCount = targetLastColumn - targetFirstColumn + 1;
         int rowCount = targetLastRow - targetFirstRow + 1;
         int sourceRowCount = lastRow - firstRow + 1;
@@ -1073,7 +1073,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     CellRecord converted;
                     if (HasAutoFilter && cell.IsLocked())
                     {
-                        converted = Application.GetStyleMap().Convert(cell);
+                        converted = WorkbookContext2.GetStyleMap().Convert(cell);
                     }
                     else if (map == null)
                     {

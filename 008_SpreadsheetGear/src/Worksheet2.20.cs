@@ -716,10 +716,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// The text is built once per load from the number format and then cached.
 				if (numberFormatText == null)
 				{
-					BuildInfo workbook = range.sheet.Workbook;
-					workbook.addressBuffer.SetLength(0);
-					numberFormat.WriteSections(ref workbook.addressBuffer, false);
-					numberFormatText = workbook.addressBuffer.ToString();
+					CalcEngine workbook = range.sheet.Workbook;
+					workbook.refBuffer.SetLength(0);
+					numberFormat.WriteSections(ref workbook.refBuffer, false);
+					numberFormatText = workbook.refBuffer.ToString();
 				}
 				return numberFormatText;
 			}
@@ -819,7 +819,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					Load();
 			}
 
-			private void Apply(CellRecord record, CellContext.CellKind kind)
+			private void Apply(CellRecord record, Calculation2.CellKind kind)
 			{
 				// marker is renewed on every Load, so a record instance shared by many cells is
 				// compared only once per load.
@@ -830,7 +830,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					char prefix = '\0';
 					// The quote prefix counts only for text cells; other cells count as having
 					// none.
-					if (record.QuotePrefix() && kind == CellContext.CellKind.Text)
+					if (record.QuotePrefix() && kind == Calculation2.BlockKind.Text)
 						prefix = '\'';
 					if (loaded)
 					{
@@ -913,11 +913,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				formulaFlagUniform = hasFormulaUniform = true;
 				int areaCount = range.AreaCount2();
 				Range2 area;
-				CellContext[] columnContexts = sheet.Columns2;
-				CellContext columnContext = null;
+				Calculation2[] columnContexts = sheet.Columns2;
+				Calculation2 columnContext = null;
 				int lastStoredColumn = Math.Max(columnContexts.Length, sheet.columns.Length) - 1;
 				bool hasEmpty = false;
-				CellContext.CellCursor cursor = default(CellContext.CellCursor);
+				Calculation2.Cursor2 cursor = default(Calculation2.Cursor2);
 				for (int areaIndex = 0; areaIndex < areaCount; areaIndex++)
 				{
 					area = areaIndex == 0 ? range.area : range.GetAreas()[areaIndex];
@@ -930,7 +930,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							columnContext = columnContexts[column];
 							// lastStoredRow stays -1 for a column with no context, so all of that
 							// column's rows count as empty.
-							lastStoredRow = columnContext.RowLimit() - 1;
+							lastStoredRow = columnContext.Count() - 1;
 							if (lastStoredRow > area.LastRow())
 								lastStoredRow = area.LastRow();
 						}
@@ -939,16 +939,16 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						{
 							CellRecord record = sheet.GetCell(row, column);
 							CharBuffer.NumberSection[] runs = null;
-							CellContext.CellKind kind = CellContext.CellKind.Empty;
+							Calculation2.CellKind kind = Calculation2.BlockKind.Empty;
 							bool wasLoaded;
 							if (row <= lastStoredRow)
 							{
 								kind = cursor.Seek(columnContext, row).KindOf(ref cursor);
 								switch (kind)
 								{
-									case CellContext.CellKind.Formula:
+									case Calculation2.BlockKind.Formula:
 									{
-										BondFunctions.Expression expression = columnContext.Formulas.Items[cursor.Index].GetExpression(sheet.get_WorkbookSet2());
+										BondFunctions.Expression expression = columnContext.FormulaRefs.Items[cursor.Index].GetExpression(sheet.get_WorkbookSet2());
 										if (loaded)
 										{
 											// hasFormula is false here when an earlier cell had no
@@ -965,14 +965,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										}
 										break;
 									}
-									case CellContext.CellKind.Text:
+									case Calculation2.BlockKind.Text:
 									{
 										ValueRecorder recorder = sheet.Recorder;
 										int textIndex = columnContext.TextIndices.GetAt(cursor.Index);
 										runs = recorder.Entries()[textIndex].GetRuns(recorder, textIndex);
 										break;
 									}
-									case CellContext.CellKind.Empty:
+									case Calculation2.BlockKind.Empty:
 										hasEmpty = true;
 										break;
 								}
@@ -981,7 +981,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							{
 								hasEmpty = true;
 							}
-							if (kind != CellContext.CellKind.Formula)
+							if (kind != Calculation2.BlockKind.Formula)
 							{
 								if (loaded)
 								{
@@ -1101,10 +1101,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							// gives an empty result.
 							if (textIndex < 0)
 								throw new InvalidOperationException("Cell must be a text cell.");
-							range.sheet.Recorder.Entries()[textIndex].CopyText(range.sheet.Recorder, ref range.GetWorkbookSet().addressBuffer);
-							int textLength = range.GetWorkbookSet().addressBuffer.Length();
+							range.sheet.Recorder.Entries()[textIndex].CopyText(range.sheet.Recorder, ref range.GetWorkbookSet().refBuffer);
+							int textLength = range.GetWorkbookSet().refBuffer.Length();
 							if (start < textLength)
-								return range.GetWorkbookSet().addressBuffer.Substring(start, Math.Min(length, textLength - start));
+								return range.GetWorkbookSet().refBuffer.Substring(start, Math.Min(length, textLength - start));
 						}
 						return "";
 					}
@@ -1130,10 +1130,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						int count = Math.Min(length, text.Length() - from);
 						int newLength = value.Length;
 						MetricsProvider.CheckTextLength(text.Length() - count + newLength);
-						BuildInfo workbook = range.sheet.Workbook;
-						workbook.addressBuffer.AssignFrom(ref text, 0, from);
-						workbook.addressBuffer.Append(value);
-						workbook.addressBuffer.AppendFrom(ref text, from + count, text.Length() - (from + count));
+						CalcEngine workbook = range.sheet.Workbook;
+						workbook.refBuffer.AssignFrom(ref text, 0, from);
+						workbook.refBuffer.Append(value);
+						workbook.refBuffer.AppendFrom(ref text, from + count, text.Length() - (from + count));
 						int runCount = 0;
 						if (runs != null)
 						{
@@ -1198,8 +1198,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								}
 							}
 						}
-						StoreText(ref workbook.addressBuffer, runs, runCount);
-						range.RaiseChange(FormatKind.Default2);
+						StoreText(ref workbook.refBuffer, runs, runCount);
+						range.RaiseChange(PageState.Default2);
 					}
 				}
 
@@ -1227,10 +1227,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					// Returns the cell's entry index in Recorder, or -1 when its run is not text
 					// or the row lies past the run's stored entries.
-					CellContext columnContext = range.sheet.ColumnAt(range.Column);
+					Calculation2 columnContext = range.sheet.ColumnAt(range.Column);
 					int runIndex = columnContext.IndexOfRow(range.Row);
-					CellContext.CellRun run = columnContext.Runs.Items[runIndex];
-					if (run.Kind == CellContext.CellKind.Text)
+					Calculation2.CellRun run = columnContext.Runs.Items[runIndex];
+					if (run.Kind == Calculation2.BlockKind.Text)
 					{
 						int offset = range.Row - run.StartRow;
 						if (offset < run.Count)

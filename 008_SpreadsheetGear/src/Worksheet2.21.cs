@@ -14,9 +14,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					this.EnsureWritable();
 					if (!color.IsEmpty())
 					{
-						this.host.owner.GetCellState(false, false, false, true);
+						this.host.fwt.GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.owner, false);
+						CellCursor cursor = new CellCursor(this.host.fwt, false);
 						while (cursor.GetCurrentCell() != null)
 						{
 							// A cell is rewritten only when its pattern colour differs or when it
@@ -25,9 +25,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							if (ColorValue.Differs(cursor.GetCurrentCell().GetFill().GetPatternColor(), color) || !cursor.GetCurrentCell().HasOwnFormat())
 							{
 								CellRecord record = cursor.CurrentArea();
-								FillFormat fill = this.range.Fills().CreateCopy(record.GetFill());
-								fill.SetPatternColor(color);
-								record.SetFill(this.range.Fills().Register(fill));
+								PatternInfo fill = this.range.ᜨ().CreateCopy(record.GetFill());
+								fill.ᜃ(color);
+								record.SetFill(this.range.ᜨ().Register(fill));
 								record.SetFillChanged(true);
 								changed = true;
 							}
@@ -60,7 +60,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					get
 					{
 						this.EnsureLoaded();
-						return this.colorCache.ToColorIndex(this.range, false);
+						return this.colorCache.ᜁ(this.range, false);
 					}
 					set
 					{
@@ -69,18 +69,18 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						// ApplyColor, it removes the pattern.
 						if (value != -2)
 						{
-							this.host.owner.GetCellState(false, false, false, true);
+							this.host.fwt.GetCellState(false, false, false, true);
 							bool changed = false;
 							ColorValue color = ColorValue.FromIndex(value);
-							CellCursor cursor = new CellCursor(this.host.owner, false);
+							CellCursor cursor = new CellCursor(this.host.fwt, false);
 							while (cursor.GetCurrentCell() != null)
 							{
 								if (ColorValue.Differs(cursor.GetCurrentCell().GetFill().GetPatternColor(), color) || !cursor.GetCurrentCell().HasOwnFormat())
 								{
 									CellRecord record = cursor.CurrentArea();
-									FillFormat fill = this.range.Fills().CreateCopy(record.GetFill());
-									fill.SetPatternColor(color);
-									record.SetFill(this.range.Fills().Register(fill));
+									PatternInfo fill = this.range.ᜨ().CreateCopy(record.GetFill());
+									fill.ᜃ(color);
+									record.SetFill(this.range.ᜨ().Register(fill));
 									record.SetFillChanged(true);
 									changed = true;
 								}
@@ -106,23 +106,23 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					set
 					{
 						this.EnsureWritable();
-						this.host.owner.GetCellState(false, false, false, true);
+						this.host.fwt.GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.owner, false);
+						CellCursor cursor = new CellCursor(this.host.fwt, false);
 						while (cursor.GetCurrentCell() != null)
 						{
-							FillFormat fill = cursor.GetCurrentCell().GetFill();
+							PatternInfo fill = cursor.GetCurrentCell().GetFill();
 							// The cell's existing pattern tint is kept, so only the theme slot
 							// changes.
-							ColorValue color = ColorValue.FromTheme(value, fill.GetPatternColor().GetTint());
+							ColorValue color = ColorValue.FromTheme(value, fill.ᜄ().GetTint());
 							// Cells with no pattern are rewritten even when the colour already
 							// matches.
-							if (ColorValue.Differs(fill.GetPatternColor(), color) || !cursor.GetCurrentCell().HasOwnFormat() || fill.GetPattern() == SpreadsheetGear.Pattern.None)
+							if (ColorValue.Differs(fill.ᜄ(), color) || !cursor.GetCurrentCell().HasOwnFormat() || fill.ᜂ() == SpreadsheetGear.Pattern.None)
 							{
 								CellRecord record = cursor.CurrentArea();
-								fill = this.range.Fills().CreateCopy(fill);
-								fill.SetPatternColor(color);
-								record.SetFill(this.range.Fills().Register(fill));
+								fill = this.range.ᜨ().CreateCopy(fill);
+								fill.ᜃ(color);
+								record.SetFill(this.range.ᜨ().Register(fill));
 								record.SetFillChanged(true);
 								changed = true;
 							}
@@ -138,32 +138,32 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					get
 					{
 						this.EnsureLoaded();
-						return this.colorCache.GetTintAndShade();
+						return this.colorCache.ᜂ();
 					}
 					set
 					{
 						this.EnsureWritable();
-						this.host.owner.GetCellState(false, false, false, true);
+						this.host.fwt.GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.owner, false);
+						CellCursor cursor = new CellCursor(this.host.fwt, false);
 						while (cursor.GetCurrentCell() != null)
 						{
-							FillFormat fill = cursor.GetCurrentCell().GetFill();
+							PatternInfo fill = cursor.GetCurrentCell().GetFill();
 							// Only cells whose pattern colour is already a theme colour take a
 							// tint; cells with any other kind of colour are left untouched.
-							if (fill.GetPatternColor().GetKind() == ColorValue.ColorKind.Theme)
+							if (fill.ᜄ().GetKind() == ColorValue.ColorKind.Theme)
 							{
-								ColorValue color = ColorValue.FromTheme(fill.GetPatternColor().GetThemeColor(true), ColorValue.ToTint(value));
-								if (ColorValue.Differs(fill.GetPatternColor(), color) || !cursor.GetCurrentCell().HasOwnFormat() || fill.GetPattern() == SpreadsheetGear.Pattern.None)
+								ColorValue color = ColorValue.FromTheme(fill.ᜄ().GetThemeColor(true), ColorValue.ToTint(value));
+								if (ColorValue.Differs(fill.ᜄ(), color) || !cursor.GetCurrentCell().HasOwnFormat() || fill.ᜂ() == SpreadsheetGear.Pattern.None)
 								{
 									CellRecord record = cursor.CurrentArea();
-									fill = this.range.Fills().CreateCopy(fill);
-									fill.ReplacePatternColor(color);
+									fill = this.range.ᜨ().CreateCopy(fill);
+									fill.ᜁ(color);
 									// A cell with no pattern is given a solid pattern along with
 									// the new tint.
-									if (fill.GetPattern() == SpreadsheetGear.Pattern.None)
-										fill.SetPattern(SpreadsheetGear.Pattern.Solid);
-									record.SetFill(this.range.Fills().Register(fill));
+									if (fill.ᜂ() == SpreadsheetGear.Pattern.None)
+										fill.ᜄ(SpreadsheetGear.Pattern.Solid);
+									record.SetFill(this.range.ᜨ().Register(fill));
 									record.SetFillChanged(true);
 									changed = true;
 								}
@@ -185,21 +185,21 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					set
 					{
 						this.EnsureWritable();
-						this.host.owner.GetCellState(false, false, false, true);
+						this.host.fwt.GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.owner, false);
+						CellCursor cursor = new CellCursor(this.host.fwt, false);
 						while (cursor.GetCurrentCell() != null)
 						{
-							FillFormat fill = cursor.GetCurrentCell().GetFill();
+							PatternInfo fill = cursor.GetCurrentCell().GetFill();
 							// The cell's existing fill tint is kept, so only the theme slot
 							// changes.
-							ColorValue color = ColorValue.FromTheme(value, fill.GetColor().GetTint());
-							if (ColorValue.Differs(fill.GetColor(), color) || !cursor.GetCurrentCell().HasOwnFormat() || fill.GetPattern() == SpreadsheetGear.Pattern.None)
+							ColorValue color = ColorValue.FromTheme(value, fill.ᜃ().GetTint());
+							if (ColorValue.Differs(fill.ᜃ(), color) || !cursor.GetCurrentCell().HasOwnFormat() || fill.ᜂ() == SpreadsheetGear.Pattern.None)
 							{
 								CellRecord record = cursor.CurrentArea();
-								fill = this.range.Fills().CreateCopy(fill);
-								fill.SetColor(color);
-								record.SetFill(this.range.Fills().Register(fill));
+								fill = this.range.ᜨ().CreateCopy(fill);
+								fill.ᜂ(color);
+								record.SetFill(this.range.ᜨ().Register(fill));
 								record.SetFillChanged(true);
 								changed = true;
 							}
@@ -215,28 +215,28 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					get
 					{
 						this.EnsureLoaded();
-						return this.themeColorCache.GetTintAndShade();
+						return this.themeColorCache.ᜂ();
 					}
 					set
 					{
 						this.EnsureWritable();
-						this.host.owner.GetCellState(false, false, false, true);
+						this.host.fwt.GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.owner, false);
+						CellCursor cursor = new CellCursor(this.host.fwt, false);
 						while (cursor.GetCurrentCell() != null)
 						{
-							FillFormat fill = cursor.GetCurrentCell().GetFill();
+							PatternInfo fill = cursor.GetCurrentCell().GetFill();
 							// As with the pattern tint, only cells whose fill colour is already a
 							// theme colour are changed.
-							if (fill.GetColor().GetKind() == ColorValue.ColorKind.Theme)
+							if (fill.ᜃ().GetKind() == ColorValue.ColorKind.Theme)
 							{
-								ColorValue color = ColorValue.FromTheme(fill.GetColor().GetThemeColor(true), ColorValue.ToTint(value));
-								if (ColorValue.Differs(fill.GetColor(), color) || !cursor.GetCurrentCell().HasOwnFormat() || fill.GetPattern() == SpreadsheetGear.Pattern.None)
+								ColorValue color = ColorValue.FromTheme(fill.ᜃ().GetThemeColor(true), ColorValue.ToTint(value));
+								if (ColorValue.Differs(fill.ᜃ(), color) || !cursor.GetCurrentCell().HasOwnFormat() || fill.ᜂ() == SpreadsheetGear.Pattern.None)
 								{
 									CellRecord record = cursor.CurrentArea();
-									fill = this.range.Fills().CreateCopy(fill);
-									fill.SetColor(color);
-									record.SetFill(this.range.Fills().Register(fill));
+									fill = this.range.ᜨ().CreateCopy(fill);
+									fill.ᜂ(color);
+									record.SetFill(this.range.ᜨ().Register(fill));
 									record.SetFillChanged(true);
 									changed = true;
 								}
@@ -261,18 +261,18 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				/// </summary>
 				internal void RefreshFrom(CellRecord record)
 				{
-					FillFormat fill = record.GetFill();
-					if (ColorValue.Differs(themeColorCache, fill.GetColor()))
-						themeColorDefined = false;
-					if (patternCache != fill.GetPattern())
-						patternDefined = false;
-					if (ColorValue.Differs(this.colorCache, fill.GetPatternColor()))
+					PatternInfo fill = record.GetFill();
+					if (ColorValue.Differs(FillColorValue, fill.ᜃ()))
+						FillColorDefined = false;
+					if (FillPattern != fill.ᜂ())
+						FillPatternDefined = false;
+					if (ColorValue.Differs(this.colorCache, fill.ᜄ()))
 						this.colorDefined = false;
 				}
 
 				internal void CommitChanges()
 				{
-					this.host.owner.RaiseChange(FormatKind.Format2);
+					this.host.fwt.RaiseChange(PageState.Value2);
 				}
 
 				/// <summary>
@@ -281,12 +281,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				/// </summary>
 				internal void LoadFrom(CellRecord record)
 				{
-					FillFormat fill = record.GetFill();
-					themeColorCache = fill.GetColor();
-					themeColorDefined = true;
-					patternCache = fill.GetPattern();
-					patternDefined = true;
-					this.colorCache = fill.GetPatternColor();
+					PatternInfo fill = record.GetFill();
+					FillColorValue = fill.ᜃ();
+					FillColorDefined = true;
+					FillPattern = fill.ᜂ();
+					FillPatternDefined = true;
+					this.colorCache = fill.ᜄ();
 					this.colorDefined = true;
 				}
 
@@ -295,9 +295,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					this.host.EnsureLoaded();
 					// While the cached pattern is None, both colour caches read as empty, whatever
 					// the record held.
-					if (patternCache == SpreadsheetGear.Pattern.None)
+					if (FillPattern == SpreadsheetGear.Pattern.None)
 					{
-						themeColorCache = ColorValue.Empty;
+						FillColorValue = ColorValue.Empty;
 						this.colorCache = ColorValue.Empty;
 					}
 				}
@@ -311,7 +311,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 		internal partial class PendingChange : IDisposable
 		{
-			private CellContext[] rowCells;
+			private Calculation2[] rowCells;
 			private ColumnStore[] columnBlocks;
 			private int firstColumn;
 			private FlagArray leftBorderRun;
@@ -323,7 +323,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			private List<CellBand> pendingHyperlinks;
 			private List<PendingCellJob> pendingDrawings;
 			private List<CellUpdate> pendingFormats;
-			private List<DrawingShapes.ShapeImpl.PendingAnchor> pendingShapes;
+			private List<DrawingContainer.ShapeImpl.PendingAnchor> pendingShapes;
 			private AutoFilterState mergeState;
 			private List<RowLinks.ConditionalFormatBlock.ChartSeriesRef> pendingValidations;
 			private List<ColumnLinks.DataValidation> pendingCharts;
@@ -520,8 +520,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						for (int i = 0; i < rowCells.Length; i++)
 						{
-							CellContext cells = rowCells[i];
-							cells.Clear(0, cells.GetCount(), true);
+							Calculation2 cells = rowCells[i];
+							cells.ᜂ(0, cells.ᜉ(), true);
 						}
 						rowCells = null;
 					}
@@ -614,15 +614,15 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					} while (areaIndex < this.owner.AreaCount2());
 					areaIndex = 0;
 				}
-				FormatKind changeKind;
+				PageState changeKind;
 				// The change kind follows the option set: values alone raise Format2, formulas
 				// with or without values raise Format1, and any other mix raises Format9.
 				if (options == ApplyOptions.Value2)
-					changeKind = FormatKind.Format2;
+					changeKind = PageState.Value2;
 				else if (options == ApplyOptions.Formula4 || options == (ApplyOptions.Value2 | ApplyOptions.Formula4))
-					changeKind = FormatKind.Format1;
+					changeKind = PageState.Value1;
 				else
-					changeKind = FormatKind.Format9;
+					changeKind = PageState.Value9;
 				do
 				{
 					area = this.owner.GetArea2(areaIndex);
@@ -658,14 +658,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							rowState.Parent = context;
 							rowState.Cells4 = rowCells[cellsIndex];
 							int column = cellsIndex + firstColumn;
-							int count = rowState.Cells4.GetCount();
+							int count = rowState.Cells4.ᜉ();
 							if (count != 0)
 							{
 								ApplyState state = new ApplyState();
 								state.Outer = rowState;
 								state.Cell = state.Outer.Parent.Sheet.GetColumns(column)[column];
 								state.Cell.CopyCellsFrom(state.Outer.Cells4, 0, this.firstRow, count, count, false, true, null, true, false, false);
-								state.Cell.ForEachCell(this.firstRow, this.firstRow + count - 1, new CellVisitor(state.ApplyToCells));
+								state.Cell.ᜀ(this.firstRow, this.firstRow + count - 1, new CellVisitor(state.ApplyToCells));
 							}
 						}
 						// The saved formula cells cover all areas, so they are written back only
@@ -831,7 +831,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				expression.Prepare();
 			}
 
-			internal void AddDrawing(BuildInfo workbook, BondFunctions.FormulaHolder target, BondFunctions.Expression expression)
+			internal void AddDrawing(CalcEngine workbook, BondFunctions.FormulaHolder target, BondFunctions.Expression expression)
 			{
 				if (this.pendingDrawings == null)
 					this.pendingDrawings = new List<PendingCellJob>();
@@ -842,7 +842,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					expression.Prepare();
 			}
 
-			internal void AddFormat(Worksheet2 sheet, int row, int column, ref CellContext.CellFormula formula)
+			internal void AddFormat(Worksheet2 sheet, int row, int column, ref Calculation2.CellFormula formula)
 			{
 				if (this.pendingFormats == null)
 					this.pendingFormats = new List<CellUpdate>();
@@ -910,8 +910,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					int done = 0;
 					while (done < count)
 					{
-						CellContext.CalcCell calcCell = this.sheet.GetInfo(cell.Row() + done, cell.Column());
-						if (!object.ReferenceEquals(calcCell.GetExpression(), this.expression))
+						Calculation2.CellCalculation calcCell = this.sheet.GetInfo(cell.Row() + done, cell.Column());
+						if (!object.ReferenceEquals(calcCell.her(), this.expression))
 						{
 							ValueSink[] sinks = calcCell.GetSinks();
 							int sinkIndex = calcCell.GetSinkIndex();
@@ -924,7 +924,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						}
 						else
 						{
-							CellContext.CellFormat[] formats = calcCell.GetFormats();
+							Calculation2.CellFormat[] formats = calcCell.GetFormats();
 							int formatIndex = calcCell.GetFormatIndex();
 							done += formats[formatIndex].lastRow - calcCell.GetRow() + 1;
 						}
@@ -934,11 +934,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 			internal class PendingCellJob
 			{
-				private BuildInfo workbook;
+				private CalcEngine workbook;
 				private BondFunctions.FormulaHolder target;
 				private BondFunctions.Expression expression;
 
-				internal PendingCellJob(BuildInfo workbook, BondFunctions.FormulaHolder target, BondFunctions.Expression expression)
+				internal PendingCellJob(CalcEngine workbook, BondFunctions.FormulaHolder target, BondFunctions.Expression expression)
 				{
 					this.workbook = workbook;
 					this.target = target;
@@ -963,7 +963,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				private Worksheet2 sheet;
 				private BondFunctions.Expression pendingReference;
 				private Cell position;
-				private CellContext.CellKind mode;
+				private Calculation2.CellKind mode;
 			}
 		}
 	}

@@ -100,7 +100,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 					this.EnsureEditable();
 					// The value is normalized before the comparison, so text that differs only
 					// before normalizing counts as unchanged.
-					value = MetricsProvider.Normalize(value);
+					value = RangeUtil.Normalize(value);
 					Worksheet2.RangeImpl.ValidationImpl.ValidationSnapshot snapshot = new Worksheet2.RangeImpl.ValidationImpl.ValidationSnapshot(this);
 					// GetWorking is only called when the value changes. That keeps Commit a no-op
 					// and skips the notification when nothing changed.
@@ -126,7 +126,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				set
 				{
 					this.EnsureEditable();
-					value = MetricsProvider.Normalize(value);
+					value = RangeUtil.Normalize(value);
 					Worksheet2.RangeImpl.ValidationImpl.ValidationSnapshot snapshot = new Worksheet2.RangeImpl.ValidationImpl.ValidationSnapshot(this);
 					if (!value.Equals(snapshot.GetOriginal().PromptTitle2()))
 					{
@@ -214,7 +214,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				set
 				{
 					this.EnsureEditable();
-					value = MetricsProvider.Normalize(value);
+					value = RangeUtil.Normalize(value);
 					Worksheet2.RangeImpl.ValidationImpl.ValidationSnapshot snapshot = new Worksheet2.RangeImpl.ValidationImpl.ValidationSnapshot(this);
 					if (!value.Equals(snapshot.GetOriginal().ErrorText()))
 					{
@@ -238,7 +238,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				set
 				{
 					this.EnsureEditable();
-					value = MetricsProvider.Normalize(value);
+					value = RangeUtil.Normalize(value);
 					Worksheet2.RangeImpl.ValidationImpl.ValidationSnapshot snapshot = new Worksheet2.RangeImpl.ValidationImpl.ValidationSnapshot(this);
 					if (!value.Equals(snapshot.GetOriginal().ErrorTitle2()))
 					{
@@ -441,7 +441,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 						throw new System.ArgumentException("Data validation requires only one formula.");
 					}
 				}
-				BuildInfo workbook = sheet.Workbook;
+				CalcEngine workbook = sheet.Workbook;
 				CalculationEngine engine = workbook.calcEngine;
 				BondFunctions.Expression result = null;
 				// This loop runs at most once; every path inside it returns, breaks or throws. The
@@ -452,8 +452,8 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				{
 					// While loading, references are A1 unless the book uses R1C1. Otherwise the
 					// workbook's current reference style applies.
-					SpreadsheetGear.ReferenceStyle referenceStyle = (loading && !sheet.Book.UsesR1C1()) ? SpreadsheetGear.ReferenceStyle.A1 : workbook.GetReferenceStyle();
-					result = engine.ParseFormula(culture, formula, sheet, row, column, isList ? ModeTwo.Option1 : ModeTwo.Option0, referenceStyle, null, CalculationEngine.CellRefContext.ParseState.None, true, false, false, false);
+					SpreadsheetGear.ReferenceStyle referenceStyle = (loading && !sheet.Book.ffx()) ? SpreadsheetGear.ReferenceStyle.A1 : workbook.GetReferenceStyle();
+					result = engine.ParseFormula(culture, formula, sheet, row, column, isList ? ItemState.Option1 : ItemState.Option0, referenceStyle, null, CalculationEngine.CellRefContext.ParseState.None, true, false, false, false);
 					if (result == null)
 					{
 						if (!loading)
@@ -474,30 +474,30 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 							BondFunctions.ArrayFormula arrayFormula = result as BondFunctions.ArrayFormula;
 							if (arrayFormula != null)
 							{
-								workbook.addressBuffer.AssignFrom(arrayFormula.GetText());
+								workbook.refBuffer.ᜀ(arrayFormula.GetText());
 								result.Release(engine);
-								workbook.addressBuffer.Replace(culture.ListSeparator(), '\0');
-								result = engine.ToExpression(engine.CreateEmptyOrValueNode(ref sheet.Workbook.addressBuffer, sheet.Book));
+								workbook.refBuffer.Replace(culture.ListSeparator(), '\0');
+								result = engine.ToExpression(engine.CreateEmptyOrValueNode(ref sheet.Workbook.refBuffer, sheet.Book));
 								result.Prepare();
 							}
 						}
 						return result;
 					}
 				}
-				workbook.addressBuffer.Assign(formula);
+				workbook.refBuffer.Assign(formula);
 				if (isList)
 				{
 					// The 255-character limit is checked on the raw text, before separators are
 					// replaced.
-					if (workbook.addressBuffer.Length() > 255)
+					if (workbook.refBuffer.Length() > 255)
 					{
 						throw new System.InvalidOperationException(string.Format("Data Validation lists are limited to {0} characters.", 255));
 					}
-					workbook.addressBuffer.Replace(culture.ListSeparator(), '\0');
+					workbook.refBuffer.Replace(culture.ListSeparator(), '\0');
 				}
 				else
 				{
-					FormatCursor cursor = new FormatCursor(culture, workbook.addressBuffer);
+					FormatCursor cursor = new FormatCursor(culture, workbook.refBuffer);
 					cursor.TrimStart();
 					cursor.TrimEnd();
 					double asValue = 0.0;
@@ -521,7 +521,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				}
 				if (result == null)
 				{
-					result = engine.ToExpression(engine.CreateEmptyOrValueNode(ref sheet.Workbook.addressBuffer, sheet.Book));
+					result = engine.ToExpression(engine.CreateEmptyOrValueNode(ref sheet.Workbook.refBuffer, sheet.Book));
 				}
 				result.Prepare();
 				return result;
@@ -716,12 +716,12 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				int leftIndex = left.Index2;
 				int rightIndex = right.Index2;
 				SpreadsheetGear.SortKey[] sortKeys = this.keys;
-				CellContext leftStore;
-				CellContext rightStore;
+				Calculation2 leftStore;
+				Calculation2 rightStore;
 				Worksheet2 sheet = this.sheet;
 				CalculationEngine engine = sheet.Ranges();
-				CellContext.CellCursor leftCursor = default(CellContext.CellCursor);
-				CellContext.CellCursor rightCursor = default(CellContext.CellCursor);
+				Calculation2.Cursor2 leftCursor = default(Calculation2.Cursor2);
+				Calculation2.Cursor2 rightCursor = default(Calculation2.Cursor2);
 				// Scratch comes from a ThreadLocal and is fetched at most once per call, so
 				// comparisons running on several threads never share buffers.
 				Worksheet2.SortIndex.SortComparer.SortScratch work = null;
@@ -735,30 +735,30 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 					if (this.orientation == SpreadsheetGear.SortOrientation.Rows)
 					{
 						leftStore = (rightStore = sheet.ColumnStore(this.bounds.FirstColumn() + data));
-						leftCursor.MoveTo(leftStore, this.bounds.FirstRow() + leftIndex);
-						rightCursor.MoveFrom(leftStore, ref leftCursor, this.bounds.FirstRow() + rightIndex);
+						leftCursor.Seek(leftStore, this.bounds.FirstRow() + leftIndex);
+						rightCursor.SeekFrom(leftStore, ref leftCursor, this.bounds.FirstRow() + rightIndex);
 					}
 					else
 					{
-						leftCursor.MoveTo(leftStore = sheet.ColumnStore(this.bounds.FirstColumn() + leftIndex), this.bounds.FirstRow() + data);
-						rightCursor.MoveTo(rightStore = sheet.ColumnStore(this.bounds.FirstColumn() + rightIndex), this.bounds.FirstRow() + data);
+						leftCursor.Seek(leftStore = sheet.ColumnStore(this.bounds.FirstColumn() + leftIndex), this.bounds.FirstRow() + data);
+						rightCursor.Seek(rightStore = sheet.ColumnStore(this.bounds.FirstColumn() + rightIndex), this.bounds.FirstRow() + data);
 					}
 					// Empty cells go last whatever the key's direction, because these returns skip
 					// KeySign. Two empty cells tie on this key and move on to the next one.
-					if (leftCursor.Kind == CellContext.CellKind.Empty)
+					if (leftCursor.kind == Calculation2.BlockKind.Empty)
 					{
-						if (rightCursor.Kind == CellContext.CellKind.Empty)
+						if (rightCursor.kind == Calculation2.BlockKind.Empty)
 						{
 							continue;
 						}
 						return 1;
 					}
-					if (rightCursor.Kind == CellContext.CellKind.Empty)
+					if (rightCursor.kind == Calculation2.BlockKind.Empty)
 					{
 						return -1;
 					}
-					Worksheet2.CalcResult kind = leftStore.GetResultKind(ref leftCursor);
-					if (kind == rightStore.GetResultKind(ref rightCursor))
+					Worksheet2.CalcResult kind = leftStore.GetValueKind(ref leftCursor);
+					if (kind == rightStore.GetValueKind(ref rightCursor))
 					{
 						switch (kind)
 						{
@@ -768,8 +768,8 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 							// Both cells have the same result kind, so their numbers compare
 							// directly. Equal numbers go on to the next key instead of returning
 							// 0.
-							double leftNumber = leftStore.storage.blocks[leftCursor.StoreIndex].GetNumber(leftStore, leftCursor.Position);
-							double rightNumber = rightStore.storage.blocks[rightCursor.StoreIndex].GetNumber(rightStore, rightCursor.Position);
+							double leftNumber = leftStore.segments.Blocks[leftCursor.blockIndex].GetNumber(leftStore, leftCursor.offset);
+							double rightNumber = rightStore.segments.Blocks[rightCursor.blockIndex].GetNumber(rightStore, rightCursor.offset);
 							if (leftNumber > rightNumber)
 							{
 								return sortKey.KeySign;
@@ -791,11 +791,11 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 								{
 									work = this.GetScratch();
 								}
-								CharBuffer leftText = leftStore.storage.blocks[leftCursor.StoreIndex].GetText(leftStore, leftCursor.Position, ref work.firstOrder, false);
-								CharBuffer rightText = rightStore.storage.blocks[rightCursor.StoreIndex].GetText(rightStore, rightCursor.Position, ref work.secondOrder, false);
+								CharBuffer leftText = leftStore.segments.Blocks[leftCursor.blockIndex].GetText(leftStore, leftCursor.offset, ref work.firstOrder, false);
+								CharBuffer rightText = rightStore.segments.Blocks[rightCursor.blockIndex].GetText(rightStore, rightCursor.offset, ref work.secondOrder, false);
 								// With custom keys the exact culture comparison is used instead of
 								// the ordinary text comparison.
-								int textResult = this.hasCustomKeys ? sheet.GetCulture().CompareExact(ref leftText, ref rightText) : sheet.GetCulture().CompareText(ref leftText, ref rightText);
+								int textResult = this.hasCustomKeys ? sheet.GetCulture().CompareCaseSensitive(ref leftText, ref rightText) : sheet.GetCulture().CompareIgnoreCase(ref leftText, ref rightText);
 								if (textResult != 0)
 								{
 									return textResult * sortKey.KeySign;
@@ -806,8 +806,8 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 						}
 						case Worksheet2.CalcResult.Kind3:
 						{
-							bool leftValue = leftStore.storage.blocks[leftCursor.StoreIndex].GetBoolean(leftStore, leftCursor.Position);
-							bool rightValue = rightStore.storage.blocks[rightCursor.StoreIndex].GetBoolean(rightStore, rightCursor.Position);
+							bool leftValue = leftStore.segments.Blocks[leftCursor.blockIndex].GetBoolean(leftStore, leftCursor.offset);
+							bool rightValue = rightStore.segments.Blocks[rightCursor.blockIndex].GetBoolean(rightStore, rightCursor.offset);
 							if (leftValue == rightValue)
 							{
 								continue;
@@ -826,25 +826,25 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 					}
 					// Mixed result kinds, or kinds without a fast path, are read into scratch
 					// values and compared generally.
-					leftStore.storage.blocks[leftCursor.StoreIndex].ReadValue(leftStore, leftCursor.Position, work.firstKeyRange, false);
-					rightStore.storage.blocks[rightCursor.StoreIndex].ReadValue(rightStore, rightCursor.Position, work.secondKeyRange, false);
+					leftStore.segments.Blocks[leftCursor.blockIndex].ReadValue(leftStore, leftCursor.offset, work.firstKeyRange, false);
+					rightStore.segments.Blocks[rightCursor.blockIndex].ReadValue(rightStore, rightCursor.offset, work.secondKeyRange, false);
 					if (sortKey.DataOption == SpreadsheetGear.SortDataOption.Normal)
 					{
 						// Under Normal, text cells are coerced through the culture and date system
 						// before comparing, so text that parses as a number orders among numbers.
 						if (work.firstKeyRange.IsText())
 						{
-							work.firstKeyRange.ParseText(sheet.GetCulture(), sheet.Book.Date1904, BondFunctions.NumericResult.WriteMode.Coerce, -1);
+							work.firstKeyRange.ParseText(sheet.GetCulture(), sheet.Book.Date1904, BondFunctions.NumericResult.CoercionMode.Coerce, -1);
 						}
 						if (work.secondKeyRange.IsText())
 						{
-							work.secondKeyRange.ParseText(sheet.GetCulture(), sheet.Book.Date1904, BondFunctions.NumericResult.WriteMode.Coerce, -1);
+							work.secondKeyRange.ParseText(sheet.GetCulture(), sheet.Book.Date1904, BondFunctions.NumericResult.CoercionMode.Coerce, -1);
 						}
 					}
 					int result;
 					if (this.hasCustomKeys && work.firstKeyRange.IsText() && work.secondKeyRange.IsText())
 					{
-						result = sheet.GetCulture().CompareExact(ref work.firstKeyRange.text, ref work.secondKeyRange.text);
+						result = sheet.GetCulture().CompareCaseSensitive(ref work.firstKeyRange.text, ref work.secondKeyRange.text);
 					}
 					else
 					{

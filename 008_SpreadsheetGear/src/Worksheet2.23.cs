@@ -19,7 +19,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				Worksheet2.SortIndex[] order = this.items;
 				Dictionary<Cell, CommentText> comments;
 				CellBand[] bands;
-				CellContext.CellFormula[] formulas;
+				Calculation2.CellFormula[] formulas;
 				CellRecord[] formats;
 				bool formatsMoved;
 				bool changed;
@@ -31,7 +31,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						// the sort the index names the source.
 						order[x].index = x;
 					}
-					SortHelper.ᜀ<Worksheet2.SortIndex>(order, 0, order.Length, this, true);
+					SortUtility.ᜀ<Worksheet2.SortIndex>(order, 0, order.Length, this, true);
 				}
 				else
 				{
@@ -47,7 +47,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					}
 					// Only the rows collected by the scan are sorted, and they are sorted as a
 					// compact prefix of length count.
-					SortHelper.ᜀ<Worksheet2.SortIndex>(order, 0, count, this, true);
+					SortUtility.ᜀ<Worksheet2.SortIndex>(order, 0, count, this, true);
 					// Spreads the sorted prefix back out from the end. Positions for which
 					// IsHiddenColumn is true keep their own index. Example: 5 rows with positions
 					// 1 and 3 kept and a,b,c sorted: 4←c, 3 kept, 2←b, 1 kept, 0←a. Walking
@@ -148,7 +148,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										if (last < this.bounds.LastRow() || !target.CellValues.ᜅ(firstRow + k, this.bounds.LastRow()))
 										{
 											ColumnStore store = default(ColumnStore);
-											store.ᜀ(target.dir.ᜦ(), target.columns[column].ᜆ(), 1048575);
+											store.ᜀ(target.dir.GetStyleCache(), target.columns[column].ᜆ(), 1048575);
 											for (int row = firstRow + k; row <= this.bounds.LastRow(); row++)
 											{
 												format = target.GetCell(firstRow + order[row - firstRow].get_Index2(), column);
@@ -180,7 +180,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 									if (column < target.Count2())
 									{
 										beyond = false;
-										target.Columns2[column].ᜃ(firstRow + k, this.bounds.LastRow());
+										target.Columns2[column].InvalidateRange(firstRow + k, this.bounds.LastRow());
 									}
 									// Stops at the first column past both the columns array and
 									// Count2, since every later column is further past them.
@@ -197,7 +197,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							}
 							if (formulas == null)
 							{
-								formulas = new CellContext.CellFormula[columnCount];
+								formulas = new Calculation2.CellFormula[columnCount];
 							}
 							// Saves the destination row's formulas because the first move in the
 							// cycle overwrites them.
@@ -232,7 +232,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										{
 											if (comment.Visible)
 											{
-												((DrawingShapes.ShapeImpl)comment.Shape).GetClientAnchor().ᜀ(targetRow - comment.ᜂ());
+												((DrawingContainer.ShapeImpl)comment.Shape).GetClientAnchor().ᜀ(targetRow - comment.ᜂ());
 											}
 											comment.ᜁ(targetRow);
 											shapesMoved = true;
@@ -248,8 +248,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								}
 								for (int x = 0; x < columnCount; x++)
 								{
-									CellContext context = target.dix(firstColumn + x);
-									changed |= context.ᜈ(sourceRow, targetRow);
+									Calculation2 context = target.dix(firstColumn + x);
+									changed |= context.MoveCell(sourceRow, targetRow);
 								}
 								slot = source;
 								targetRow = sourceRow;
@@ -259,7 +259,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							{
 								// A saved formula of kind ᜁ is re-pointed at its final row before
 								// it is stored again.
-								if (formulas[x].fft == CellContext.CellKind.ᜁ)
+								if (formulas[x].fft == Calculation2.BlockKind.ᜁ)
 								{
 									formulas[x].ffr.ᜁ(target.dix(firstColumn + x), targetRow);
 								}
@@ -271,13 +271,13 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							int rowCount = this.bounds.RowCount();
 							if (formulas == null)
 							{
-								formulas = new CellContext.CellFormula[rowCount];
+								formulas = new Calculation2.CellFormula[rowCount];
 								formats = new CellRecord[rowCount];
 							}
 							int column = firstColumn + k;
 							if (column < target.Columns2.Length)
 							{
-								target.Columns2[column].ᜅ(firstRow, this.bounds.LastRow());
+								target.Columns2[column].RemoveRange(firstRow, this.bounds.LastRow());
 							}
 							int slot, targetColumn, source;
 							// Column sort: the destination column's formulas and formats are saved
@@ -316,7 +316,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										{
 											if (comment.Visible)
 											{
-												((DrawingShapes.ShapeImpl)comment.Shape).GetClientAnchor().ᜁ(targetColumn - comment.ᜁ());
+												((DrawingContainer.ShapeImpl)comment.Shape).GetClientAnchor().ᜁ(targetColumn - comment.ᜁ());
 											}
 											comment.ᜀ(targetColumn);
 											shapesMoved = true;
@@ -329,10 +329,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								}
 								if (sourceColumn < target.Columns2.Length)
 								{
-									target.Columns2[sourceColumn].ᜅ(firstRow, this.bounds.LastRow());
+									target.Columns2[sourceColumn].RemoveRange(firstRow, this.bounds.LastRow());
 								}
-								CellContext context = target.GetColumns(targetColumn)[targetColumn];
-								if (context.ᜀ(target.dix(sourceColumn), firstRow, firstRow, rowCount, rowCount, false, true, (BondFunctions.RangeShiftVisitor)null, false, false, true))
+								Calculation2 context = target.GetColumns(targetColumn)[targetColumn];
+								if (context.CopyCells(target.dix(sourceColumn), firstRow, firstRow, rowCount, rowCount, false, true, (BondFunctions.RangeShiftVisitor)null, false, false, true))
 								{
 									changed = true;
 									context.ᜄ(firstRow, this.bounds.LastRow());
@@ -395,7 +395,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		private int scrollColumnCache;
 		private int columnSpanHint;
 		private short freezeFlags;
-		internal ShapeRange SelectedShapes;
+		internal ShapeFilter SelectedShapes;
 		internal ushort ZoomPercent;
 		private Worksheet2.RangeCache.Pane[] paneCache;
 		private Worksheet2 sheet;
@@ -555,13 +555,13 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			}
 		}
 
-		internal void AttachHandlers(IPointConverter reader)
+		internal void AttachHandlers(IAnchorValue reader)
 		{
 			Worksheet2.RangeCache.SheetViewReader context = new Worksheet2.RangeCache.SheetViewReader();
 			context.Target = this;
 			context.Reader = reader;
-			context.Reader.ᜁ(new Callback(context.ReadSheetViewAttribute));
-			context.Reader.ᜃ(new Callback(context.ReadSheetViewChild));
+			context.Reader.ReadAttributes(new ActionHandler(context.ReadSheetViewAttribute));
+			context.Reader.ReadChildren(new ActionHandler(context.ReadSheetViewChild));
 		}
 
 		/// <summary>
@@ -595,7 +595,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					writer.WriteBoolAttribute("rightToLeft", true);
 				}
 			}
-			if (worksheet.dir.dbq.ᜁ() == worksheet.Index)
+			if (worksheet.dir.workbookWindow.GetActiveSheetIndex() == worksheet.Index)
 			{
 				writer.WriteBoolAttribute("tabSelected", true);
 			}
@@ -639,14 +639,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			writer.EndElement();
 		}
 
-		internal void AttachSplitHandlers(IPointConverter reader)
+		internal void AttachSplitHandlers(IAnchorValue reader)
 		{
 			Worksheet2.RangeCache.PaneBindingContext context = new Worksheet2.RangeCache.PaneBindingContext();
 			context.Target = this;
 			context.Reader = reader;
 			// The active pane stays topLeft when the attribute is absent.
 			context.Position = Worksheet2.RangeCache.ChartFlagKind.ᜃ;
-			context.Reader.ᜁ(new Callback(context.ReadSplitAttribute));
+			context.Reader.ReadAttributes(new ActionHandler(context.ReadSplitAttribute));
 			this.SetActivePane(context.Position);
 		}
 
@@ -664,12 +664,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					writer.WriteStringAttribute("activePane", FormatPaneName(this.ActivePane2.GetPosition()));
 				}
-				Worksheet2.RangeCache.PaneFlags flags = this.ViewFlags & (Worksheet2.RangeCache.PaneFlags.ᜃ | Worksheet2.RangeCache.PaneFlags.ᜈ);
+				Worksheet2.RangeCache.PaneFlags flags = this.ViewFlags & (Worksheet2.RangeCache.PaneFlags.ᜃ | Worksheet2.RangeCache.PaneFlags.CellFormats);
 				if (flags == Worksheet2.RangeCache.PaneFlags.ᜃ)
 				{
 					writer.WriteStringAttribute("state", "frozenSplit");
 				}
-				else if (flags == (Worksheet2.RangeCache.PaneFlags.ᜃ | Worksheet2.RangeCache.PaneFlags.ᜈ))
+				else if (flags == (Worksheet2.RangeCache.PaneFlags.ᜃ | Worksheet2.RangeCache.PaneFlags.CellFormats))
 				{
 					writer.WriteStringAttribute("state", "frozen");
 				}
@@ -677,7 +677,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			}
 		}
 
-		internal static Worksheet2.RangeCache.ChartFlagKind ParsePaneName(string name, IPointConverter reader)
+		internal static Worksheet2.RangeCache.ChartFlagKind ParsePaneName(string name, IAnchorValue reader)
 		{
 			switch (name)
 			{
@@ -691,7 +691,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					return Worksheet2.RangeCache.ChartFlagKind.ᜁ;
 				// An unknown pane name is reported to the reader and treated as topLeft.
 				default:
-					reader.ᡌ();
+					reader.ThrowInvalid();
 					return Worksheet2.RangeCache.ChartFlagKind.ᜃ;
 			}
 		}
@@ -711,7 +711,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			}
 		}
 
-		internal void ReadSelection(IPointConverter reader, Worksheet2 worksheet)
+		internal void ReadSelection(IAnchorValue reader, Worksheet2 worksheet)
 		{
 			Worksheet2.RangeCache.SelectionBindingContext context = new Worksheet2.RangeCache.SelectionBindingContext();
 			context.dwz = reader;
@@ -720,7 +720,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			context.ᜂ = null;
 			context.ᜅ = null;
 			context.ᜄ = 0;
-			context.dwz.ᜁ(new Callback(context.ᜀ));
+			context.dwz.Attach(new ActionHandler(context.ᜀ));
 			// Fallbacks: no sqref means the active cell is used, and no active cell either means
 			// cell (0,0). With no active cell, a single-cell sqref is used as the active cell,
 			// otherwise its top-left cell is.
@@ -982,7 +982,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					return defaultGridlineColor;
 				}
-				return this.sheet.dir.ᜄ(this.HeaderWidth);
+				return this.sheet.dir.SetRow(this.HeaderWidth);
 			}
 			set
 			{
@@ -1088,7 +1088,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			set
 			{
 				this.EnsureInitialized();
-				if (!MetricsProvider.ᜄ(value))
+				if (!RangeUtil.ᜄ(value))
 				{
 					throw new ArgumentOutOfRangeException();
 				}
@@ -1173,7 +1173,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			set
 			{
 				this.EnsureInitialized();
-				if (!MetricsProvider.ᜁ(value))
+				if (!RangeUtil.ᜁ(value))
 				{
 					throw new ArgumentOutOfRangeException();
 				}
@@ -1181,7 +1181,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					if (this.GetTopRow() != value)
 					{
-						if (MetricsProvider.ᜁ(value))
+						if (RangeUtil.ᜁ(value))
 						{
 							this.SetTopRow(value);
 							this.NotifyChange(WorksheetWindowAction.Unfreeze);
@@ -1300,21 +1300,21 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				this.EnsureInitialized();
 				if (this.Split.ᜂ != 0)
 				{
-					TextMetricsBase metrics = this.GetPaneMetrics();
+					TextMetrics metrics = this.GetPaneMetrics();
 					if (!this.IsFreezePanes())
 					{
 						// Reading removes the offset added by the setter, using at least 20 before
 						// converting to points.
-						return metrics.IndexToPoints(Math.Max(this.Split.ᜂ - this.ComputeFrozenRowOffset(), 20));
+						return metrics.ToPointMargin(Math.Max(this.Split.ᜂ - this.ComputeFrozenRowOffset(), 20));
 					}
-					return metrics.ChainedPoints(this.sheet.ᜀ(metrics, this.GetLeftColumn(), this.GetLeftColumn() + this.Split.ᜂ - 1));
+					return metrics.ToPointSize(this.sheet.ᜀ(metrics, this.GetLeftColumn(), this.GetLeftColumn() + this.Split.ᜂ - 1));
 				}
 				return 0d;
 			}
 			set
 			{
 				this.EnsureInitialized();
-				int split = this.GetPaneMetrics().ToRoundedTwentieths(value);
+				int split = this.GetPaneMetrics().ToTwipsWidth(value);
 				if (split > 0)
 				{
 					split += this.ComputeFrozenRowOffset();

@@ -40,11 +40,11 @@ internal partial class Worksheet2
 				EnsureInitialized();
 				if (Split.YSplit != 0)
 				{
-					TextMetricsBase metrics = GetPaneMetrics();
+					TextMetrics metrics = GetPaneMetrics();
 					if (!IsFreezePanes())
-						return metrics.IndexToPointsAlt(Math.Max(Split.YSplit - ComputeFrozenColumnOffset(), 20));
+						return metrics.ToPointGap(Math.Max(Split.YSplit - ComputeFrozenColumnOffset(), 20));
 					// Frozen: the height of YSplit rows starting at the top row.
-					return metrics.ChainedPointsAlt(sheet.GetRowRangeHeight(metrics, GetTopRow(), GetTopRow() + Split.YSplit - 1));
+					return metrics.ToPointGapFromTwips(sheet.GetRowRangeHeight(metrics, GetTopRow(), GetTopRow() + Split.YSplit - 1));
 				}
 				return 0;
 			}
@@ -53,7 +53,7 @@ internal partial class Worksheet2
 				EnsureInitialized();
 				// A nonzero split also carries the header offset, so a zero result stays zero and
 				// means no split.
-				int splitValue = GetPaneMetrics().ToRoundedTwentiethsHeight(value);
+				int splitValue = GetPaneMetrics().ToTwipsFromHeight(value);
 				if (splitValue > 0)
 					splitValue += ComputeFrozenColumnOffset();
 				// Setting while frozen always proceeds, so the freeze becomes a plain split even
@@ -109,15 +109,15 @@ internal partial class Worksheet2
 			int c = (int)col;
 			col -= c;
 			double ret = 0;
-			TextMetricsBase metrics = GetPaneMetrics();
+			TextMetrics metrics = GetPaneMetrics();
 			if (c != 0)
 			{
-				MetricsProvider.ValidateColumn(c - 1);
+				RangeUtil.ValidateColumn(c - 1);
 				ret = sheet.ColumnRangeToPoints(metrics, 0, c - 1);
 			}
 			if (col != 0)
 			{
-				MetricsProvider.ValidateColumn(c);
+				RangeUtil.ValidateColumn(c);
 				ret += sheet.ColumnWidthToPoints(metrics, c) * col;
 			}
 			return ret;
@@ -146,12 +146,12 @@ internal partial class Worksheet2
 			double ret = 0;
 			if (r != 0)
 			{
-				MetricsProvider.ValidateRow(r - 1);
+				RangeUtil.ValidateRow(r - 1);
 				ret = sheet.RowRangeToPoints(0, r - 1);
 			}
 			if (row != 0)
 			{
-				MetricsProvider.ValidateRow(r);
+				RangeUtil.ValidateRow(r);
 				ret += sheet.RowHeightToPoints(r) * row;
 			}
 			return ret;
@@ -187,20 +187,20 @@ internal partial class Worksheet2
 			EnsureInitialized();
 			// Without replace, the new shapes are combined with the current selection.
 			if (!replace && SelectedShapes != null)
-				selection = new ShapeRange((IShapeRange)SelectedShapes, selection);
+				selection = new ShapeFilter((IShapeRange)SelectedShapes, selection);
 			// This is a reference comparison, so only a different object raises a change.
 			if ((object)selection != (object)SelectedShapes)
 			{
-				SelectedShapes = (ShapeRange)selection;
+				SelectedShapes = (ShapeFilter)selection;
 				NotifyChange(WorksheetWindowAction.Show);
 			}
 		}
 
-		internal void SetShapeSelection(List<DrawingShapes.ShapeImpl> A_0)
+		internal void SetShapeSelection(List<DrawingContainer.ShapeImpl> A_0)
 		{
 			// A null or empty list clears the shape selection instead of holding an empty range.
 			if (A_0 != null && A_0.Count != 0)
-				SelectedShapes = new ShapeRange(sheet, A_0);
+				SelectedShapes = new ShapeFilter(sheet, A_0);
 			else
 				SelectedShapes = null;
 		}
@@ -334,12 +334,12 @@ internal partial class Worksheet2
 				if (SelectedShapes.Locked || !SelectedShapes.LockedDefined)
 				{
 					int cnt = SelectedShapes.Count;
-					List<DrawingShapes.ShapeImpl> shapes = new List<DrawingShapes.ShapeImpl>();
+					List<DrawingContainer.ShapeImpl> shapes = new List<DrawingContainer.ShapeImpl>();
 					for (int i = 0; i < cnt; i++)
 					{
 						IShape s = SelectedShapes[i];
 						if (!s.Locked)
-							shapes.Add((DrawingShapes.ShapeImpl)s);
+							shapes.Add((DrawingContainer.ShapeImpl)s);
 					}
 					SetShapeSelection(shapes);
 					NotifyChange(WorksheetWindowAction.Show);
@@ -423,10 +423,10 @@ internal partial class Worksheet2
 			}
 		}
 
-		internal TextMetricsBase GetPaneMetrics() { return sheet.GetMetrics(this.IsShowFormulas(), Zoom); }
+		internal TextMetrics GetPaneMetrics() { return sheet.GetMetrics(this.IsShowFormulas(), Zoom); }
 		internal void NotifyChange(WorksheetWindowAction A_0) { sheet.OnWindowChanged(this, A_0); }
 
-		internal void RemoveShapes(IShapeList A_0, bool A_1)
+		internal void RemoveShapes(ISelectableShapeCollection A_0, bool A_1)
 		{
 			if (SelectedShapes != null)
 			{
@@ -434,7 +434,7 @@ internal partial class Worksheet2
 				{
 					// If any listed shape is selected, the whole shape selection is cleared. A_1
 					// decides whether that is notified.
-					if (SelectedShapes.Contains(A_0.GetShapeItem(i)))
+					if (SelectedShapes.ContainsShape(A_0.Item2(i)))
 					{
 						SelectedShapes = null;
 						if (!A_1)
@@ -487,8 +487,8 @@ internal partial class Worksheet2
 			int index = GetLeftColumn();
 			int twips = 0;
 			int width;
-			TextMetricsBase wa = GetPaneMetrics();
-			int req = wa.ToMarginUnits(Math.Max(Split.XSplit - ComputeFrozenRowOffset(), 20));
+			TextMetrics wa = GetPaneMetrics();
+			int req = wa.ToPixelSpacing(Math.Max(Split.XSplit - ComputeFrozenRowOffset(), 20));
 			while (index < 16383)
 			{
 				twips += width = sheet.GetColumnWidthUnits(wa, index);
@@ -524,8 +524,8 @@ internal partial class Worksheet2
 			int index = GetTopRow();
 			int twips = 0;
 			int height;
-			TextMetricsBase wa = GetPaneMetrics();
-			int req = wa.ToColumnUnits(Math.Max(Split.YSplit - ComputeFrozenColumnOffset(), 20));
+			TextMetrics wa = GetPaneMetrics();
+			int req = wa.ToEmuOffset(Math.Max(Split.YSplit - ComputeFrozenColumnOffset(), 20));
 			while (index < 1048575)
 			{
 				twips += height = sheet.GetRowHeightUnits(wa, index);
@@ -611,14 +611,14 @@ internal partial class Worksheet2
 			if (columnSpanHint < scrollColumnCache)
 				columnSpanHint = scrollColumnCache;
 
-			TextMetricsBase wa = GetPaneMetrics();
-			return wa.ToTwentiethsHeight(wa.EstimateTextWidth(columnSpanHint));
+			TextMetrics wa = GetPaneMetrics();
+			return wa.ToTwips(wa.GetNumberWidth(columnSpanHint));
 		}
 
 		int ComputeFrozenColumnOffset()
 		{
-			TextMetricsBase wa = GetPaneMetrics();
-			return IsShowRowColHeaders() ? wa.ToTwentiethsWidth(wa.ColumnWidth()) : 0;
+			TextMetrics wa = GetPaneMetrics();
+			return IsShowRowColHeaders() ? wa.ToTwipsHeight(wa.LabelWidth()) : 0;
 		}
 
 		bool SetSplitColumns(int A_0)
@@ -630,8 +630,8 @@ internal partial class Worksheet2
 				twips = 16383;
 			if (A_0 != 0)
 			{
-				TextMetricsBase wa = GetPaneMetrics();
-				A_0 = wa.ToTwentiethsHeight(sheet.GetColumnRangeWidth(wa, GetLeftColumn(), twips - 1)) + ComputeFrozenRowOffset();
+				TextMetrics wa = GetPaneMetrics();
+				A_0 = wa.ToTwips(sheet.GetColumnRangeWidth(wa, GetLeftColumn(), twips - 1)) + ComputeFrozenRowOffset();
 			}
 			// The top-left column of the right panes only ever moves forward here.
 			if (Split.XSplit != A_0 || twips > Split.GetTopLeftColumn() || IsFreezePanes())
@@ -660,8 +660,8 @@ internal partial class Worksheet2
 				twips = 1048575;
 			if (A_0 != 0)
 			{
-				TextMetricsBase wa = GetPaneMetrics();
-				A_0 = wa.ToTwentiethsWidth(sheet.GetRowRangeHeight(wa, GetTopRow(), GetTopRow() + A_0 - 1)) + ComputeFrozenColumnOffset();
+				TextMetrics wa = GetPaneMetrics();
+				A_0 = wa.ToTwipsHeight(sheet.GetRowRangeHeight(wa, GetTopRow(), GetTopRow() + A_0 - 1)) + ComputeFrozenColumnOffset();
 			}
 			if (Split.YSplit != A_0 || twips > Split.GetTopLeftRow() || IsFreezePanes())
 			{
@@ -716,7 +716,7 @@ internal partial class Worksheet2
 					EnsureWindowUpdated();
 					if (value != ScrollColumn)
 					{
-						MetricsProvider.ValidateColumn(value);
+						RangeUtil.ValidateColumn(value);
 						if (IsLeftPane())
 						{
 							// While frozen the left pane's column is left unchanged, but the
@@ -739,7 +739,7 @@ internal partial class Worksheet2
 					EnsureWindowUpdated();
 					if (value != ScrollRow)
 					{
-						MetricsProvider.ValidateRow(value);
+						RangeUtil.ValidateRow(value);
 						if (IsTopPane())
 						{
 							if (!owner.IsFreezePanes())
@@ -836,7 +836,7 @@ internal partial class Worksheet2
 		}
 		private sealed class SheetViewReader
 		{
-			public IPointConverter Reader;
+			public IAnchorValue Reader;
 			public RangeCache Target;
 			public SheetViewReader() { }
 
@@ -903,7 +903,7 @@ internal partial class Worksheet2
 						break;
 					case "zoomScale":
 						// Stored as read. A value of 0 reads back as 100 through Zoom.
-						Target.ZoomPercent = Reader.ReadUInt16();
+						Target.ZoomPercent = Reader.ReadPercent();
 						break;
 					case "zoomScaleNormal":
 						Reader.SkipAttribute();
@@ -920,7 +920,7 @@ internal partial class Worksheet2
 					case "workbookViewId":
 						Reader.SkipAttribute();
 						break;
-					default: Reader.SkipUnknownAttribute(); break;
+					default: Reader.ReportUnknownAttribute(); break;
 				}
 			}
 
@@ -939,13 +939,13 @@ internal partial class Worksheet2
 					case "extLst":
 						Reader.SkipElement();
 						break;
-					default: Reader.SkipUnknownElement(); break;
+					default: Reader.ReportUnknownElement(); break;
 				}
 			}
 		}
 		private sealed class PaneBindingContext
 		{
-			public IPointConverter Reader;
+			public IAnchorValue Reader;
 			public RangeCache.ChartFlagKind Position;
 			public RangeCache Target;
 			public PaneBindingContext() { }
@@ -980,7 +980,7 @@ internal partial class Worksheet2
 							this.Target.ViewFlags |= PaneFlags.FreezePanes;
 						break;
 					default:
-						Reader.SkipUnknownAttribute();
+						Reader.ReportUnknownAttribute();
 						break;
 				}
 			}

@@ -35,14 +35,14 @@ partial class Worksheet2
                     if (criteriaOperator != OutlineLevel2.Level2)
                         writer.WriteStringAttribute("operator", GetOperatorName(criteriaOperator));
 
-                    BuildInfo builder = writer.OwnerContext().ᜈ();
+                    CalcEngine builder = writer.OwnerContext().ᜈ();
                     builder.formulaBuffer.ᜇ();
                     criteriaValue.ᜀ(writer.Kind(), ref builder.formulaBuffer, false);
                     // An empty value with equal or notEqual is written as a single space, so the
                     // val attribute is never empty for those two operators.
                     if (builder.formulaBuffer.ᜆ() == 0 && 
                         (criteriaOperator == OutlineLevel2.Level2 || criteriaOperator == OutlineLevel2.Level5))
-                        builder.formulaBuffer.ᜃ(' ');
+                        builder.formulaBuffer.Matches(' ');
 
                     writer.WriteBufferAttribute2("val", ref builder.formulaBuffer);
                     writer.EndElement();
@@ -53,7 +53,7 @@ partial class Worksheet2
                 /// </summary>
                 /// <param name="ws">Working string.</param>
                 /// <returns>String in the format: op val.</returns>
-                internal string BuildCriterionText(BuildInfo ws)
+                internal string BuildCriterionText(CalcEngine ws)
                 {
                     string @operator;
 
@@ -80,7 +80,7 @@ partial class Worksheet2
                 /// <param name="reader">Reader when exception is thrown.</param>
                 /// <param name="s">String value.</param>
                 /// <returns>OutlineLevel2.</returns>
-                internal static OutlineLevel2 ParseOperator(IPointConverter reader, string s)
+                internal static OutlineLevel2 ParseOperator(IAnchorValue reader, string s)
                 {
                     switch (s)
                     {
@@ -93,7 +93,7 @@ partial class Worksheet2
                         default:
                             // An unrecognised name is passed to reader.ᡌ() and then falls back to
                             // equal.
-                            reader.ᡌ();
+                            reader.ThrowInvalid();
                             return OutlineLevel2.Level2;
                     }
                 }
@@ -113,12 +113,12 @@ partial class Worksheet2
 
                 private sealed class CustomCriterionReader
                 {
-                    public IPointConverter Reader;
+                    public IAnchorValue Reader;
                     public CustomCriterion Owner;
 
                     internal void ReadElement()
                     {
-                        switch (Reader.bbf())
+                        switch (Reader.AttributeName())
                         {
                             case "operator":
                                 Owner.criteriaOperator = CustomCriterion.ParseOperator(Reader, Reader.bbv());
@@ -128,13 +128,13 @@ partial class Worksheet2
                             // them in that order, and a missing operator leaves whatever operator
                             // the owner already held.
                             case "val":
-                                Reader.ᜀ(true);
-                                Owner.criteriaValue = AutoFilterCriteria.ᜀ(Reader.ᜄ().ᜈ(), ref ((ᜀ)Reader).ᜈ,
+                                Reader.ReadRange(true);
+                                Owner.criteriaValue = AutoFilterCriteria.ᜀ(Reader.GetContext().ᜈ(), ref ((XmlIntReader)Reader).Value,
                                     Owner.criteriaOperator == OutlineLevel2.Level2, false);
                                 return;
                             default:
                                 // Other attributes go to Reader.ᜬ().
-                                Reader.ᜬ();
+                                Reader.UnknownAttribute();
                                 return;
                         }
                     }
@@ -225,18 +225,18 @@ partial class Worksheet2
                     }
                     return this;
                 }
-                internal void ReadFrom(IPointConverter reader)
+                internal void ReadFrom(IAnchorValue reader)
                 {
                     var parser = new CustomFilterReader();
                     parser.Owner = this;
                     parser.Reader = reader;
-                    parser.Reader.ᜁ(new Callback(parser.ReadAnd));
+                    parser.Reader.ReadAttributes(new ActionHandler(parser.ReadAnd));
                     // The index must be zero before the children are read, so that the first
                     // customFilter fills firstCriterion.
                     parser.CriterionIndex = 0;
-                    parser.Reader.ᜃ(new Callback(parser.ReadCriterion));
+                    parser.Reader.ReadChildren(new ActionHandler(parser.ReadCriterion));
                 }
-                private void ReadCriterion(IPointConverter reader, ref CustomCriterion cf)
+                private void ReadCriterion(IAnchorValue reader, ref CustomCriterion cf)
                 {
                     cf = new CustomCriterion();
                     cf.ᜀ(reader);
@@ -260,8 +260,8 @@ partial class Worksheet2
                             flags |= 4 << i;
                         cf = secondCriterion;
                     }
-                    ((BiffCellWriter)w).ᜀ(n, (byte)flags);
-                    ((BiffCellWriter)w).ᜀ(n + 1, (byte)(flags >> 8));
+                    ((IFormulaReader)w).Attach(n, (byte)flags);
+                    ((IFormulaReader)w).Attach(n + 1, (byte)(flags >> 8));
                     // With one criterion, the unused second slot is padded so that later data
                     // keeps the same offsets.
                     for (int i = cn; i < 2; i++)
@@ -288,11 +288,11 @@ partial class Worksheet2
                 }
                 internal override object FirstValue()
                 {
-                    return firstCriterion == null ? null : firstCriterion.BuildCriterionText(dyd.dxw.dxt.Workbook);
+                    return firstCriterion == null ? null : firstCriterion.BuildCriterionText(dyd.dxw.dxt.ajb);
                 }
                 internal override object SecondValue()
                 {
-                    return secondCriterion != null ? secondCriterion.BuildCriterionText(dyd.dxw.dxt.Workbook) : null;
+                    return secondCriterion != null ? secondCriterion.BuildCriterionText(dyd.dxw.dxt.ajb) : null;
                 }
                 internal override bool MatchesNumber(int r, int c, double valDbl)
                 {
@@ -363,24 +363,24 @@ partial class Worksheet2
                 #region Privates
                 private sealed class CustomFilterReader
                 {
-                    public IPointConverter Reader;
+                    public IAnchorValue Reader;
                     public int CriterionIndex;
                     public CustomFilter Owner;
 
                     internal void ReadAnd()
                     {
-                        string attrib = Reader.bbf();
+                        string attrib = Reader.AttributeName();
                         if (attrib == "and")
                         {
                             Owner.isAndCombined = Reader.bbo();
                             return;
                         }
-                        Reader.ᜬ();
+                        Reader.UnknownAttribute();
                     }
 
                     internal void ReadCriterion()
                     {
-                        string nextChild = Reader.bbg();
+                        string nextChild = Reader.ElementName();
                         if (nextChild == "customFilter")
                         {
                             // Only the first two customFilter children are kept. Further ones go
@@ -389,13 +389,13 @@ partial class Worksheet2
                             {
                                 case 0: Owner.ReadCriterion(Reader, ref Owner.firstCriterion); break;
                                 case 1: Owner.ReadCriterion(Reader, ref Owner.secondCriterion); break;
-                                default: Reader.ᡌ(); break;
+                                default: Reader.ThrowInvalid(); break;
                             }
                             CriterionIndex++;
                             return;
                         }
                         // Children other than customFilter go to Reader.ᜰ().
-                        Reader.ᜰ();
+                        Reader.UnknownElement();
                     }
                 }
                 #endregion
@@ -421,24 +421,24 @@ partial class Worksheet2
                 {
                     colorOperator = op;
                     var cellStyles = parent.dxw.dxt.dir.ᜥ();
-                    var builder = cellStyles.ᜐ();
-                    builder.ᜁ();
+                    var builder = cellStyles.WritesCodeNames();
+                    builder.GetActiveSheetIndex();
                     var cxf = builder.ᜃ();
-                    cxf.ᜁ(ColorValue.fgq);
+                    cxf.Attach(ColorValue.fgq);
                     cxf.ᜀ(ColorValue.fgr);
-                    cxf.ᜀ(FillFormat.FillKind.ᜃ | FillFormat.FillKind.ᜄ | FillFormat.FillKind.ᜅ);
+                    cxf.ᜀ(PatternInfo.FillKind.ᜃ | PatternInfo.FillKind.ᜄ | PatternInfo.FillKind.ᜅ);
                     // With NoFill, the style gets no pattern and no colour. AutomaticFontColor
                     // uses ColorValue.fgo instead of the given color.
                     if (colorOperator != AutoFilterOperator.NoFill)
                     {
-                        cxf.ᜄ(Pattern.Solid);
-                        cxf.ᜁ(colorOperator == AutoFilterOperator.AutomaticFontColor
+                        cxf.SetRow(Pattern.Solid);
+                        cxf.Attach(colorOperator == AutoFilterOperator.AutomaticFontColor
                                         ? ColorValue.fgo : ColorValue.ᜀ(color, 
                                         colorOperator == AutoFilterOperator.FontColor));
                     }
                     // styleHandle holds the registered style. Release and Restore act on it for
                     // the life of this filter.
-                    styleHandle = cellStyles.ᜄ(builder);
+                    styleHandle = cellStyles.SetRow(builder);
                 }
                 internal ColorFilter(FilterColumn parent)
                     : base(parent)
@@ -466,9 +466,9 @@ partial class Worksheet2
                 internal void LoadFromBinary(RecordWriter w, bool fillColor)
                 {
                     var cellStyles = w.eui().ᜥ();
-                    var builder = cellStyles.ᜐ();
-                    builder.ᜁ(w);
-                    styleHandle = cellStyles.ᜄ(builder);
+                    var builder = cellStyles.WritesCodeNames();
+                    builder.Attach(w);
+                    styleHandle = cellStyles.SetRow(builder);
                     var cxf = styleHandle.ᜆ();
                     if (fillColor)
                     {
@@ -483,13 +483,13 @@ partial class Worksheet2
                     {
                         // A missing style or a zero ᜂ() counts as the automatic font colour.
                         bool automatic = cxf == null ||
-                            cxf.ᜂ() == 0 || cxf.ᜃ().ᜉ();
+                            cxf.ᜂ() == 0 || cxf.ᜃ().GetLength();
                         colorOperator = automatic
                             ? AutoFilterOperator.AutomaticFontColor
                             : AutoFilterOperator.FontColor;
                     }
                 }
-                internal void ReadFrom(IPointConverter reader)
+                internal void ReadFrom(IAnchorValue reader)
                 {
                     var parser = new ColorFilterReader();
                     parser.Owner = this;
@@ -497,15 +497,15 @@ partial class Worksheet2
                     // cellColor is assumed when the attribute is absent. The operator is then
                     // refined from the style's values below.
                     colorOperator = AutoFilterOperator.CellColor;
-                    parser.Reader.ᜁ(new Callback(parser.ReadElement));
+                    parser.Reader.ReadAttributes(new ActionHandler(parser.ReadElement));
                     // A colorFilter without dxfId goes to reader.ᡌ(), because the lines after it
                     // need styleHandle.
                     if(styleHandle == null)
-                        parser.Reader.ᡌ();
+                        parser.Reader.ThrowInvalid();
                     var cxf = styleHandle.ᜃ();
                     if (colorOperator == AutoFilterOperator.FontColor)
                     {
-                        if (cxf.ᜄ().ᜊ() == 0)
+                        if (cxf.ᜄ().UpperCase() == 0)
                             colorOperator = AutoFilterOperator.AutomaticFontColor;
                     }
                     else
@@ -594,7 +594,7 @@ partial class Worksheet2
                     w.eun(0);
                     w.eum(8);
                     w.eun(0);
-                    ((BiffCellWriter)w).ᜁ(0xFFFFFFFF);
+                    ((IFormulaReader)w).ᜁ(0xFFFFFFFF);
                     w.eur(16);
                     styleHandle.ᜃ(w);
                 }
@@ -612,22 +612,22 @@ partial class Worksheet2
 
                 private sealed class ColorFilterReader
                 {
-                    public IPointConverter Reader;
+                    public IAnchorValue Reader;
                     public ColorFilter Owner;
 
                     internal void ReadElement()
                     {
-                        switch (Reader.bbf())
+                        switch (Reader.AttributeName())
                         {
                             case "dxfId":
-                                Owner.styleHandle = Reader.ᜄ().ieb.ᜊ.ᜀ(Reader.bbr());
+                                Owner.styleHandle = Reader.GetContext().StyleSheet.ᜊ.ᜀ(Reader.ReadInt());
                                 return;
                             case "cellColor":
                                 Owner.colorOperator = Reader.bbo()
                                     ? AutoFilterOperator.FontColor : AutoFilterOperator.NoFill;
                                 return;
                             default:
-                                Reader.ᜬ();
+                                Reader.UnknownAttribute();
                                 return;
                         }
                     }
@@ -687,12 +687,12 @@ partial class Worksheet2
                         endValue = endValue
                     };
                 }
-                internal void ReadFrom(IPointConverter reader)
+                internal void ReadFrom(IAnchorValue reader)
                 {
                     var parser = new DynamicFilterParser();
                     parser.Owner = this;
                     parser.Reader = reader;
-                    parser.Reader.ᜁ(new Callback(parser.Parse));
+                    parser.Reader.ReadAttributes(new ActionHandler(parser.Parse));
                     parser.Reader.ᜱ();
                 }
                 internal override bool IsDynamicFilter
@@ -751,7 +751,7 @@ partial class Worksheet2
                     w.eun(0);
                     w.eum(8);
                     w.eun(0);
-                    ((BiffCellWriter)w).ᜁ(0xFFFFFFFF);
+                    ((IFormulaReader)w).ᜁ(0xFFFFFFFF);
                     w.eur(16);
 
                     for (int i = 0; i < nVals; i++)
@@ -770,7 +770,7 @@ partial class Worksheet2
                         OptionLevel opC = (i == 0 ? op1 : op2);
                         w.eul(4);
                         w.eul((int)opC);
-                        ((BiffCellWriter)w).ᜀ(val);
+                        ((IFormulaReader)w).Attach(val);
                     }
                 }
                 internal override bool MatchesNumber(int r, int c, double valDbl)

@@ -2,7 +2,7 @@ using System;
 internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetExtras, SpreadsheetGear.ITab, IEqualityKey<Worksheet2> {
 private sealed partial class ParserState {
 internal void Read() {
-string a = Reader.bbf();
+string a = Reader.AttributeName();
 switch (a) {
 case "baseColWidth":
 if (this.HasFlag) {
@@ -10,13 +10,13 @@ break;
 }
 // Width is the base width plus 1.42578125, in 1/256 units: a base of 8 gives 9.42578125 × 256 =
 // 2413. It is skipped once a non-zero defaultColWidth has set HasFlag.
-this.Owner.ProtectionOptions.ᜊ((int)System.Math.Round((Reader.bbq() + 1.42578125) * 256d));
+this.Owner.ProtectionOptions.ᜊ((int)System.Math.Round((Reader.ReadDouble() + 1.42578125) * 256d));
 this.Owner.HasProtectionRecord = true;
 return;
 case "defaultColWidth":
 // Width is stored in 1/256 units: 8.43 gives 2158.08, which rounds to 2158. A zero width sets
 // Hidden3 instead.
-int e = (int)System.Math.Round(Reader.bbq() * 256d);
+int e = (int)System.Math.Round(Reader.ReadDouble() * 256d);
 if (e != 0) {
 this.Owner.ProtectionOptions.ᜊ(e);
 this.Owner.HasProtectionRecord = true;
@@ -27,7 +27,7 @@ this.Lookup |= Worksheet2.ColumnFlags.Hidden3;
 return;
 case "defaultRowHeight":
 // Height is stored in twentieths: 15 gives 300. A zero height sets ZeroHeight instead.
-int g = (int)System.Math.Round(Reader.bbq() * 20d);
+int g = (int)System.Math.Round(Reader.ReadDouble() * 20d);
 if (g != 0) {
 this.Owner.CellLevels.ᜊ(g);
 return;
@@ -47,27 +47,27 @@ case "thickBottom":
 this.Context |= Worksheet2.RowFlags.ThickBottom;
 return;
 case "outlineLevelRow":
-Reader.ᜁ(0, 7);
+Reader.ReadInt(0, 7);
 this.Owner.DisplayOptions.ᜄ();
 return;
 case "outlineLevelCol":
-Reader.ᜁ(0, 7);
+Reader.ReadInt(0, 7);
 this.Owner.DisplayOptions.ᜃ();
 return;
 default:
-Reader.ᜬ();
+Reader.UnknownAttribute();
 break;
 }
 }
 }
 private sealed class ColumnElementReader {
-public IPointConverter reader;
+public IAnchorValue reader;
 public int nextColumn;
 public Worksheet2 owner;
 public ColumnElementReader() {
 }
 internal void Read() {
-if (reader.bbg() == "col") {
+if (reader.ElementName() == "col") {
 ColumnAttributes a = new ColumnAttributes();
 a.parent = this;
 // A value of -1 marks an attribute that was not present.
@@ -76,14 +76,14 @@ a.max = -1;
 a.width = -1;
 a.flags = (Worksheet2.ColumnFlags)0;
 a.style = 0;
-reader.ᜁ(new Callback(a.ReadAttribute));
-MetricsProvider.ᜆ(a.min, a.max);
+reader.ReadAttributes(new ActionHandler(a.ReadAttribute));
+RangeUtil.ᜆ(a.min, a.max);
 if (a.width == 0) {
 a.flags = a.flags | Worksheet2.ColumnFlags.Hidden3;
 // Resetting to -1 keeps the zero width from being written as a column width below.
 a.width = -1;
 }
-CellRecord b = reader.ᜄ().ieb.ᜈ.ᜀ(a.style);
+CellRecord b = reader.GetContext().StyleSheet.CellFormats.ᜀ(a.style);
 // Columns skipped since the previous col element get the current default format. With nextColumn 2
 // and min 5, columns 2 to 4 are filled.
 if (a.min > this.nextColumn) {
@@ -105,7 +105,7 @@ this.owner.flags.ᜂ(a.min, a.max, (int)(ushort)a.flags);
 this.nextColumn = a.max + 1;
 return;
 }
-reader.ᜰ();
+reader.UnknownElement();
 }
 }
 private sealed class ColumnAttributes {
@@ -118,19 +118,19 @@ public Worksheet2.ColumnElementReader parent;
 public ColumnAttributes() {
 }
 internal void ReadAttribute() {
-switch (this.parent.reader.bbf()) {
+switch (this.parent.reader.AttributeName()) {
 case "min":
 // XML column numbers are one-based and are stored zero-based.
-min = this.parent.reader.bbr() - 1;
+min = this.parent.reader.ReadInt() - 1;
 return;
 case "max":
-this.max = this.parent.reader.bbr() - 1;
+this.max = this.parent.reader.ReadInt() - 1;
 return;
 case "width":
-this.width = (int)System.Math.Round(this.parent.reader.bbq() * 256d);
+this.width = (int)System.Math.Round(this.parent.reader.ReadDouble() * 256d);
 return;
 case "style":
-this.style = this.parent.reader.bbr();
+this.style = this.parent.reader.ReadInt();
 return;
 case "hidden":
 if (!this.parent.reader.bbo()) {
@@ -158,7 +158,7 @@ this.flags |= Worksheet2.ColumnFlags.Phonetic;
 return;
 case "outlineLevel":
 // An outline level from 0 to 7 fits the three OutlineMask bits.
-this.flags = (Worksheet2.ColumnFlags)(ushort)((ushort)this.flags | (ushort)this.parent.reader.ᜁ(0, 7));
+this.flags = (Worksheet2.ColumnFlags)(ushort)((ushort)this.flags | (ushort)this.parent.reader.ReadInt(0, 7));
 this.parent.owner.DisplayOptions.ᜃ();
 return;
 case "collapsed":
@@ -168,30 +168,30 @@ break;
 this.flags |= Worksheet2.ColumnFlags.Collapsed;
 return;
 default:
-this.parent.reader.ᜬ();
+this.parent.reader.UnknownAttribute();
 break;
 }
 }
 }
 private sealed class MergeCellReader {
-public IPointConverter reader;
+public IAnchorValue reader;
 public Worksheet2 owner;
 public MergeCellReader() {
 }
 internal void Read() {
-if (reader.bbg() == "mergeCell") {
+if (reader.ElementName() == "mergeCell") {
 // The array is grown before the write when it is full.
 if (this.owner.MergeAreaCount == this.owner.MergeAreas.Length) {
 this.owner.dia();
 }
-reader.bbi().MoveToAttribute("ref");
-reader.ᜀ(out this.owner.MergeAreas[this.owner.MergeAreaCount]);
-reader.bbi().MoveToElement();
+reader.GetXmlReader().MoveToAttribute("ref");
+reader.ReadRange(out this.owner.MergeAreas[this.owner.MergeAreaCount]);
+reader.GetXmlReader().MoveToElement();
 this.owner.MergeAreaCount = this.owner.MergeAreaCount + 1;
 reader.ᜱ();
 return;
 }
-reader.ᜰ();
+reader.UnknownElement();
 }
 }
 [System.Flags]

@@ -17,15 +17,15 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		int destRight,
 		CopyOptions options,
 		PasteOperation pasteOperation,
-		ref FormatKind change)
+		ref PageState change)
 	{
 		int fromRowCount = fromBottom - fromTop + 1;
 		BondFunctions.RangeShiftVisitor shifter;
 		int fromColCount, destColCount, destRowCount, fromRow, fromCol;
-		CellContext.CellCursor fromCursor;
-		CellContext.CellFormula fromFormula;
-		CellContext.CellCursor destCursor;
-		CellContext.CellFormula destFormula, resultFormula;
+		Calculation2.Cursor2 fromCursor;
+		Calculation2.CellFormula fromFormula;
+		Calculation2.Cursor2 destCursor;
+		Calculation2.CellFormula destFormula, resultFormula;
 		bool fromExists;
 		CellRecord lastSourceFormat, currentFormat, pendingFormat;
 		CellRecord.CellReferenceKind targetStyles;
@@ -46,17 +46,17 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		shifter = (options & CopyOptions.Option4) != 0 ? new BondFunctions.RangeShiftVisitor(from, this, (options & CopyOptions.Option7) != 0, new Range2(fromTop, fromLeft, fromBottom, fromRight), new Range2(destTop, destLeft, destBottom, destRight), (options & CopyOptions.Option8) != 0, (options & CopyOptions.Option9) != 0) : null;
 
 		if ((options & CopyOptions.Option8) != 0)
-			Application.GetLastPaste().Register(from, this, shifter);
+			WorkbookContext2.GetLastPaste().Register(from, this, shifter);
 		fromColCount = fromRight - fromLeft + 1;
 		destColCount = destRight - destLeft + 1;
 		destRowCount = destBottom - destTop + 1;
 		fromRow = 0;
 		fromCol = 0;
-		fromCursor = default(CellContext.CellCursor);
-		fromFormula = default(CellContext.CellFormula);
-		destCursor = default(CellContext.CellCursor);
-		destFormula = default(CellContext.CellFormula);
-		resultFormula = default(CellContext.CellFormula);
+		fromCursor = default(Calculation2.Cursor2);
+		fromFormula = default(Calculation2.CellFormula);
+		destCursor = default(Calculation2.Cursor2);
+		destFormula = default(Calculation2.CellFormula);
+		resultFormula = default(Calculation2.CellFormula);
 		fromExists = false;
 		lastSourceFormat = null;
 		currentFormat = null;
@@ -109,13 +109,13 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				CellLevels.CopyFrom(ref from.CellLevels, fromTop, fromBottom, destTop, destBottom);
 				CellFlags.CopyFrom(ref from.CellFlags, fromTop, fromBottom, destTop, destBottom);
 				DisplayOptions.MarkRowsDirty();
-				change = FormatKind.Format9;
+				change = PageState.Value9;
 			}
 			if ((options & (CopyOptions.Option1 | CopyOptions.Option2)) != 0)
 			{
 				if (entireColumns)
 				{
-					CellRecord defaultFormat = Application.GetFormatTable().Import(from.DefaultFormat.GetDefault());
+					CellRecord defaultFormat = WorkbookContext2.GetFormatTable().Import(from.DefaultFormat.GetDefault());
 					DefaultFormat.SetDefault(defaultFormat);
 				}
 				CellValues.CopyFrom(ref from.CellValues, fromTop, fromBottom, destTop, destBottom);
@@ -123,7 +123,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// source sheet's default format, so they keep the source look.
 				if (!entireColumns && CellValues.IsEmptyRange(destTop, destBottom))
 				{
-					CellRecord fillFormat = Application.GetFormatTable().Import(from.DefaultFormat.GetDefault());
+					CellRecord fillFormat = WorkbookContext2.GetFormatTable().Import(from.DefaultFormat.GetDefault());
 					CellValues.Fill(destTop, destBottom, fillFormat);
 				}
 			}
@@ -135,7 +135,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				ProtectionOptions.CopyFrom(ref from.ProtectionOptions, fromLeft, fromRight, destLeft, destRight);
 				flags.CopyFrom(ref from.flags, fromLeft, fromRight, destLeft, destRight);
 				DisplayOptions.MarkColumnsDirty();
-				change = FormatKind.Format9;
+				change = PageState.Value9;
 			}
 			if ((options & (CopyOptions.Option1 | CopyOptions.Option2)) != 0)
 				DefaultFormat.CopyFrom(ref from.DefaultFormat, fromLeft, fromRight, destLeft, destRight);
@@ -154,8 +154,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			options |= CopyOptions.Option1;
 		// targetStyles is only set when the source sheet belongs to another Application. Its
 		// formats must then be imported into this format table instead of being shared.
-		if ((options & CopyOptions.Option1) != 0 && (object)from.Application != (object)Application)
-			targetStyles = Application.GetFormatTable();
+		if ((options & CopyOptions.Option1) != 0 && (object)from.Application != (object)WorkbookContext2)
+			targetStyles = WorkbookContext2.GetFormatTable();
 
 		formulasChanged = false;
 		// Without Option2, Option3, Option6, Option7 or an operation, values and formats are
@@ -187,7 +187,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						fromRow = fromTop + r % fromRowCount;
 					else
 						fromCol = fromLeft + r % fromColCount;
-					CellContext fromContext = from.GetColumnContext(fromCol);
+					Calculation2 fromContext = from.GetColumnContext(fromCol);
 					fromExists = fromContext.TryFind(fromRow, ref fromCursor, ref fromFormula);
 					if (!fromExists && (options & CopyOptions.Option6) != 0)
 						skipCell = true;
@@ -214,7 +214,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										else
 										{
 											lastSourceFormat = null;
-											newFormat = Application.GetFormatTable().Combine(GetCell(destRow, destCol), sourceFormat.GetStyle());
+											newFormat = WorkbookContext2.GetFormatTable().Combine(GetCell(destRow, destCol), sourceFormat.GetStyle());
 										}
 									}
 									else if (copyFormats)
@@ -222,11 +222,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 									else
 									{
 										lastSourceFormat = null;
-										newFormat = targetStyles.Combine(GetCell(destRow, destCol), Application.GetStyleMapper().Map(sourceFormat.GetStyle()));
+										newFormat = targetStyles.Combine(GetCell(destRow, destCol), WorkbookContext2.GetStyleMapper().Map(sourceFormat.GetStyle()));
 									}
 								}
 								else
-									newFormat = Application.GetFormatTable().Copy(sourceFormat);
+									newFormat = WorkbookContext2.GetFormatTable().Copy(sourceFormat);
 								// The new format gains its reference before the old one is
 								// released. currentFormat always holds exactly one reference,
 								// which is dropped after the loops.
@@ -240,9 +240,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 									CellRecord existingFormat = GetCell(destRow, destCol);
 									if (!existingFormat.SameAs(currentFormat))
 									{
-										CellRecord editable = Application.GetFormatTable().CreateEditable(currentFormat);
+										CellRecord editable = WorkbookContext2.GetFormatTable().CreateEditable(currentFormat);
 										editable.MergeFrom(existingFormat);
-										newFormat = Application.GetFormatTable().Commit(editable);
+										newFormat = WorkbookContext2.GetFormatTable().Commit(editable);
 										newFormat.AddRef();
 										currentFormat.Release();
 										currentFormat = newFormat;
@@ -264,7 +264,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						{
 							if (fromExists)
 							{
-								CellContext destContext = GetColumns(destCol)[destCol];
+								Calculation2 destContext = GetColumns(destCol)[destCol];
 								formulasChanged |= fromFormula.CopyTo(fromContext, fromRow, destContext, destRow, (options & CopyOptions.Option4) != 0, shifter, true, copyFormats);
 							}
 							else
@@ -272,7 +272,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						}
 						else if (withOperation)
 						{
-							CellContext destContext = GetColumnContext(destCol);
+							Calculation2 destContext = GetColumnContext(destCol);
 							bool destExists = destContext.TryFind(destRow, ref destCursor, ref destFormula);
 							BondFunctions.Expression sourceExpression = null;
 							BondFunctions.Expression destExpression = null;
@@ -364,18 +364,18 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								if (sourceExpression != null)
 								{
 									bool relative;
-									ModeTwo mode = fromContext.Store.Formulas[fromCursor.Index].GetMode(WorkbookSet2, out relative);
+									ItemState mode = fromContext.Store.Formulas[fromCursor.Index].GetMode(WorkbookSet2, out relative);
 									sourceExpression = new BondFunctions.ReferenceWrapperNode(shifter.Rebase(sourceExpression, fromRow, fromCol, destRow, destCol, mode, this, relative));
 								}
 								else if (fromExists)
-									sourceExpression = fromFormula.ToExpression(fromContext, Application);
+									sourceExpression = fromFormula.ToExpression(fromContext, WorkbookContext2);
 								else
 									sourceExpression = Ranges().EmptyExpression;
 								sourceExpression = Ranges().Intern(sourceExpression);
 								if (destExpression != null)
 									destExpression = new BondFunctions.ReferenceWrapperNode(destExpression);
 								else if (destExists)
-									destExpression = destFormula.ToExpression(destContext, Application);
+									destExpression = destFormula.ToExpression(destContext, WorkbookContext2);
 								else
 									destExpression = Ranges().EmptyExpression;
 								destExpression = Ranges().Intern(destExpression);
@@ -402,7 +402,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								}
 								destExpression = Ranges().Intern(destExpression);
 								operands[0] = operands[1] = null;
-								destExpression = Ranges().Wrap(destExpression, ModeTwo.Option0, true);
+								destExpression = Ranges().Wrap(destExpression, ItemState.Option0, true);
 								SetExpression(destRow, destCol, destExpression);
 								formulasChanged = true;
 							}
@@ -468,7 +468,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 	//------------------------------------------------------------------------------
 	internal void PasteShapes(Worksheet2 from, int fromTop, int fromLeft, int fromBottom, int fromRight, int destTop, int destLeft, int destBottom, int destRight, bool transpose)
 	{
-		DrawingShapes.ShapeImpl.ShapeCollection shapes = from.ShapeCollection;
+		DrawingContainer.ShapeImpl.ShapeCollection shapes = from.ShapeCollection;
 		if (shapes != null)
 			GetShapes().Paste(shapes, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight, transpose);
 	}
@@ -750,13 +750,13 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					column = firstColumn;
 					for (; column < firstColumn + remaining; column++)
 					{
-						CellContext context = Columns2[column + columnCount];
+						Calculation2 context = Columns2[column + columnCount];
 						context.Index = column;
 						Columns2[column] = context;
 					}
 					for (; column < Columns2.Length; column++)
 					{
-						Columns2[column] = new CellContext(this, column);
+						Columns2[column] = new Calculation2(this, column);
 					}
 				}
 				column = firstColumn;
@@ -777,7 +777,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				for (; column < columns.Length; column++)
 				{
 					columns[column] = default(ColumnStore);
-					columns[column].Initialize(Application.GetFormatTable(), null, 1048575);
+					columns[column].Initialize(WorkbookContext2.GetFormatTable(), null, 1048575);
 				}
 			}
 			else
@@ -788,12 +788,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					int copied = 0;
 					if (column + columnCount < Columns2.Length)
 					{
-						CellContext source = Columns2[column + columnCount];
-						int end = Math.Min(lastRow, source.RowLimit() - 1);
+						Calculation2 source = Columns2[column + columnCount];
+						int end = Math.Min(lastRow, source.Count() - 1);
 						if (end >= firstRow && source.HasCells(firstRow, end))
 						{
 							copied = end - firstRow + 1;
-							CellContext target = Columns2[column];
+							Calculation2 target = Columns2[column];
 							target.CopyRows(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
 							target.RefreshRows(firstRow, end);
 						}
@@ -890,7 +890,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					// The row count is capped by the column's RowLimit. A count of zero or less
 					// deletes nothing.
-					int rowCntToDelete = Math.Min(lastRow + 1, Columns2[column].RowLimit()) - firstRow;
+					int rowCntToDelete = Math.Min(lastRow + 1, Columns2[column].Count()) - firstRow;
 					if (rowCntToDelete > 0)
 						Columns2[column].DeleteRows(firstRow, rowCntToDelete);
 				}

@@ -111,8 +111,8 @@ internal partial class Worksheet2
         {
             CellRecord record = GetCellRecord(topRow, leftColumn);
             Pattern pattern = record.GetFill().Pattern();
-            top = record.GetBorders().Get(BordersIndex.EdgeTop);
-            left = record.GetBorders().Get(BordersIndex.EdgeLeft);
+            top = record.GetBorders().GetByIndex(BordersIndex.EdgeTop);
+            left = record.GetBorders().GetByIndex(BordersIndex.EdgeLeft);
             Comments.ApplyBorders(topRow, leftColumn, ref top, ref topDefined, ref left, ref leftDefined, ref pattern, ref isCellEmpty);
             if (pattern != 0)
                 topGridline = leftGridline = false;
@@ -123,7 +123,7 @@ internal partial class Worksheet2
         {
             CellRecord record = GetCellRecord(bottomRow, leftColumn);
             Pattern edgeBottomPattern = record.GetFill().Pattern();
-            BorderLine currentBottom = record.GetBorders().Get(BordersIndex.EdgeBottom);
+            BorderLine currentBottom = record.GetBorders().GetByIndex(BordersIndex.EdgeBottom);
             bool currentBottomDefined = false;
             Comments.ApplyBorders(bottomRow, leftColumn, ref currentBottom, ref currentBottomDefined, ref edgeBottomPattern, ref isCellEmpty);
             // Only the neighbour's border that ranks higher replaces the cell's own top border.
@@ -138,7 +138,7 @@ internal partial class Worksheet2
         {
             CellRecord record = GetCellRecord(topRow, rightColumn);
             Pattern edgeRightPattern = record.GetFill().Pattern();
-            BorderLine currentRight = record.GetBorders().Get(BordersIndex.EdgeRight);
+            BorderLine currentRight = record.GetBorders().GetByIndex(BordersIndex.EdgeRight);
             bool currentRightDefined = false;
             Comments.ApplyRightBorder(topRow, rightColumn, ref currentRight, ref currentRightDefined, ref edgeRightPattern, ref isCellEmpty);
             if (currentRight.Compare(currentRightDefined, left, leftDefined, BookImpl) > 0)
@@ -188,13 +188,13 @@ internal partial class Worksheet2
     /// The result is the smaller of the row height (or the column width) and the default font
     /// height turned into column units. It is never below 0.
     /// </summary>
-    internal int GetCellBoxSize(TextMetricsBase metrics, int row, int column, bool ignoreColumnWidth)
+    internal int GetCellBoxSize(TextMetrics metrics, int row, int column, bool ignoreColumnWidth)
     {
         int rowHeight = GetRowHeightPixels(metrics, row);
         int size = Math.Min(ignoreColumnWidth ? rowHeight : GetColumnWidthPixels(metrics, column), rowHeight);
-        CellFormat format = DefaultFormat.DefaultRecord().GetFormat();
-        int textHeight = metrics.MeasureTextWidth(ElementKind2.Cell, format);
-        int limit = metrics.ToColumnUnits(textHeight);
+        FontSpec format = DefaultFormat.DefaultRecord().GetFormat();
+        int textHeight = metrics.GetTextWidth(ElementKind.CellText, format);
+        int limit = metrics.ToEmuOffset(textHeight);
         return Math.Max(Math.Min(size, limit), 0);
     }
 
@@ -203,11 +203,11 @@ internal partial class Worksheet2
         return ProtectionOptions.GetValue(column);
     }
 
-    internal int GetColumnWidthPixels(TextMetricsBase metrics, int column)
+    internal int GetColumnWidthPixels(TextMetrics metrics, int column)
     {
         // 16384 is one past the last column index and gives a width of 0.
         if (column != 16384 && !IsHiddenRow(column))
-            return metrics.ScaleToUnits(ProtectionOptions.GetValue(column));
+            return metrics.ToPixels(ProtectionOptions.GetValue(column));
         return 0;
     }
 
@@ -218,7 +218,7 @@ internal partial class Worksheet2
     /// can differ from GetColumnsWidthExact, which converts the raw sum once. The loop always runs
     /// at least once, so firstColumn &gt; lastColumn still adds the width of that one column.
     /// </summary>
-    internal int GetColumnsWidthPixels(TextMetricsBase metrics, int firstColumn, int lastColumn)
+    internal int GetColumnsWidthPixels(TextMetrics metrics, int firstColumn, int lastColumn)
     {
         int total = 0;
         int next, start, end, width, columnFlags, current;
@@ -232,31 +232,31 @@ internal partial class Worksheet2
             if (end + 1 < next)
                 next = end + 1;
             if ((columnFlags & 8) == 0)
-                total += metrics.ScaleToUnits(width) * (next - firstColumn);
+                total += metrics.ToPixels(width) * (next - firstColumn);
             current = next;
             firstColumn = current;
         } while (current <= lastColumn);
         return total;
     }
 
-    internal double GetColumnWidthExact(TextMetricsBase metrics, int column)
+    internal double GetColumnWidthExact(TextMetrics metrics, int column)
     {
         if (column != 16384 && !IsHiddenRow(column))
-            return metrics.ToTwipsWidth(ProtectionOptions.GetValue(column));
+            return metrics.ScaleToPoints(ProtectionOptions.GetValue(column));
         return 0d;
     }
 
-    internal double GetColumnWidthIgnoringHidden(TextMetricsBase metrics, int column)
+    internal double GetColumnWidthIgnoringHidden(TextMetrics metrics, int column)
     {
         if (column != 16384)
-            return metrics.ToTwipsWidth(ProtectionOptions.GetValue(column));
+            return metrics.ScaleToPoints(ProtectionOptions.GetValue(column));
         return 0d;
     }
 
     /// <summary>
     /// Adds up raw widths and converts the total once at the end.
     /// </summary>
-    internal double GetColumnsWidthExact(TextMetricsBase metrics, int firstColumn, int lastColumn)
+    internal double GetColumnsWidthExact(TextMetrics metrics, int firstColumn, int lastColumn)
     {
         int total = 0;
         int next, start, end, width, columnFlags, current;
@@ -274,10 +274,10 @@ internal partial class Worksheet2
             current = next;
             firstColumn = current;
         } while (current <= lastColumn);
-        return metrics.ToTwipsWidth(total);
+        return metrics.ScaleToPoints(total);
     }
 
-    internal double GetColumnLeft(TextMetricsBase metrics, int column)
+    internal double GetColumnLeft(TextMetrics metrics, int column)
     {
         if (column != 0)
             return GetColumnsWidthExact(metrics, 0, column - 1);
@@ -359,7 +359,7 @@ internal partial class Worksheet2
         // Rendering uses a value taken from the engine's stack. Push and Pop must stay balanced
         // around it.
         engine.Context.Stack.Push();
-        BondFunctions.NumericResult numeric = engine.Context.Stack.Top();
+        BondFunctions.NumericResult numeric = engine.Context.Stack.GetBarTop();
         numeric.SetValue(value);
         format.Render(BookImpl, numeric, ref SetImpl.FormatBuffer, 10, true);
         engine.Context.Stack.Pop();
@@ -463,7 +463,7 @@ internal partial class Worksheet2
                 if (links.Get(i).Contains(row, column))
                     return true;
             }
-            DrawingShapes.ShapeImpl.ShapeCollection shapes = ShapeCollection;
+            DrawingContainer.ShapeImpl.ShapeCollection shapes = ShapeCollection;
             if (shapes != null)
                 return shapes.FindCommentAt(row, column) != null;
         }
@@ -541,14 +541,14 @@ internal partial class Worksheet2
         return 0;
     }
 
-    internal int GetRowHeightPixels(TextMetricsBase metrics, int row)
+    internal int GetRowHeightPixels(TextMetrics metrics, int row)
     {
         // 1048576 is one past the last row index and gives a height of 0.
         if (row != 1048576)
         {
             EnsureRowHeights(row, row);
             if (!IsHiddenColumn(row))
-                return metrics.ToColumnUnits(CellLevels.GetValue(row));
+                return metrics.ToEmuOffset(CellLevels.GetValue(row));
         }
         return 0;
     }
@@ -557,7 +557,7 @@ internal partial class Worksheet2
     /// Heights are made ready for the whole span before the runs are read. Runs with flag bit 8 are
     /// left out.
     /// </summary>
-    internal int GetRowsHeightPixels(TextMetricsBase metrics, int firstRow, int lastRow)
+    internal int GetRowsHeightPixels(TextMetrics metrics, int firstRow, int lastRow)
     {
         EnsureRowHeights(firstRow, lastRow);
         int total = 0;
@@ -572,7 +572,7 @@ internal partial class Worksheet2
             if (end + 1 < next)
                 next = end + 1;
             if ((rowFlags & 8) == 0)
-                total += metrics.ToColumnUnits(height) * (next - firstRow);
+                total += metrics.ToEmuOffset(height) * (next - firstRow);
             current = next;
             firstRow = current;
         } while (current <= lastRow);
@@ -605,7 +605,7 @@ internal partial class Worksheet2
     /// columns of width 64 and an offset of 160 give 2.5. Runs with flag bit 8 or a zero width take
     /// up no space. A zero or negative offset returns 0.
     /// </summary>
-    internal double GetColumnAtOffset(TextMetricsBase metrics, double offset)
+    internal double GetColumnAtOffset(TextMetrics metrics, double offset)
     {
         if (offset <= 0d)
             return 0d;
@@ -630,7 +630,7 @@ internal partial class Worksheet2
             if ((columnFlags & 8) == 0 && width != 0)
             {
                 lastVisibleEnd = next;
-                columnWidth = metrics.ScaleToUnits(width);
+                columnWidth = metrics.ToPixels(width);
                 count = next - column;
                 total = columnWidth * count;
                 offset -= total;
@@ -661,7 +661,7 @@ internal partial class Worksheet2
     /// <summary>
     /// Same as GetColumnAtOffset, but widths are measured with metrics.ToTwipsWidth.
     /// </summary>
-    internal double GetColumnAtOffsetExact(TextMetricsBase metrics, double offset)
+    internal double GetColumnAtOffsetExact(TextMetrics metrics, double offset)
     {
         if (offset <= 0d)
             return 0d;
@@ -684,7 +684,7 @@ internal partial class Worksheet2
             if ((columnFlags & 8) == 0 && width != 0)
             {
                 lastVisibleEnd = next;
-                columnWidth = metrics.ToTwipsWidth(width);
+                columnWidth = metrics.ScaleToPoints(width);
                 count = next - column;
                 total = columnWidth * count;
                 offset -= total;
@@ -712,7 +712,7 @@ internal partial class Worksheet2
         return 16383.9990234375;
     }
 
-    internal double GetRowAtOffset(TextMetricsBase metrics, double offset)
+    internal double GetRowAtOffset(TextMetrics metrics, double offset)
     {
         if (offset <= 0d)
             return 0d;
@@ -740,7 +740,7 @@ internal partial class Worksheet2
                 {
                     lastVisibleEnd = next;
                     int count = next - row;
-                    double rowHeight = metrics.ToColumnUnits(height);
+                    double rowHeight = metrics.ToEmuOffset(height);
                     double total = rowHeight * count;
                     offset -= total;
                     if (offset <= 0d)
@@ -908,12 +908,12 @@ internal partial class Worksheet2
         height = 54d;
     }
 
-    internal DrawingShapes.ShapeImpl.ShapeCollection GetShapes()
+    internal DrawingContainer.ShapeImpl.ShapeCollection GetShapes()
     {
         // Created on first use and kept for later calls.
         if (ShapeCollection != null)
             return ShapeCollection;
-        return ShapeCollection = new DrawingShapes.ShapeImpl.ShapeCollection(this);
+        return ShapeCollection = new DrawingContainer.ShapeImpl.ShapeCollection(this);
     }
 
     /// <summary>
@@ -925,7 +925,7 @@ internal partial class Worksheet2
     /// </summary>
     private void AutoFitRows(int firstRow, int lastRow, int limitRow)
     {
-        TextMetricsBase metrics = GetTextMetrics();
+        TextMetrics metrics = GetTextMetrics();
         bool hasMerges = ContainsSpanCell(firstRow, limitRow);
         int row = firstRow;
         int end;
@@ -935,8 +935,8 @@ internal partial class Worksheet2
         while (columnCount != 0 && columns[columnCount - 1].LastIndex() < firstRow)
             columnCount--;
         int contextColumn = CellContexts.Length - 1;
-        CellContext.MeasureState state = default(CellContext.MeasureState);
-        bool measureFormulas = metrics.IsGraphicsAvailable() && RenderSettings.MeasureFormulas();
+        Calculation2.MeasureState state = default(Calculation2.MeasureState);
+        bool measureFormulas = metrics.IsAutoSized() && RenderSettings.MeasureFormulas();
         int next;
         do
         {
@@ -950,8 +950,8 @@ internal partial class Worksheet2
                 end = stop;
             if (record == null)
                 record = DefaultFormat.DefaultRecord();
-            CellFormat lastFormat = record.GetFormat();
-            int height = metrics.MeasureTextWidth(ElementKind2.Cell, record.GetFormat());
+            FontSpec lastFormat = record.GetFormat();
+            int height = metrics.GetTextWidth(ElementKind.CellText, record.GetFormat());
             // Drops CellContexts that end above this row, so 'column <= contextColumn' only checks
             // contexts that can hold the row.
             while (contextColumn >= 0 && row >= CellContexts[contextColumn].RowCount())
@@ -986,7 +986,7 @@ internal partial class Worksheet2
                             // on its content. The run is cut to this single row so the height is
                             // not copied to the rows below.
                             end = row;
-                            CellContext context = CellContexts[column];
+                            Calculation2 context = CellContexts[column];
                             if (context.MoveTo(ref state, row))
                             {
                                 if (record.WrapText() && context.ResultKind(ref state) == CalcResult.Text)
@@ -998,7 +998,7 @@ internal partial class Worksheet2
                                     }
                                     else
                                     {
-                                        int columnWidth = metrics.ScaleToUnits(ProtectionOptions.GetValue(column));
+                                        int columnWidth = metrics.ToPixels(ProtectionOptions.GetValue(column));
                                         // A wrapped merge anchor is measured across the full merge
                                         // width. 'column' moves to the merge's last column, so the
                                         // covered columns are not visited again in this loop.
@@ -1012,7 +1012,7 @@ internal partial class Worksheet2
                                             {
                                                 column++;
                                                 if (!IsHiddenRow(column))
-                                                    columnWidth += metrics.ScaleToUnits(ProtectionOptions.GetValue(column));
+                                                    columnWidth += metrics.ToPixels(ProtectionOptions.GetValue(column));
                                             }
                                         }
                                         else if (record.HorizontalAlignment() == HAlign.CenterAcrossSelection)
@@ -1027,14 +1027,14 @@ internal partial class Worksheet2
                                             {
                                                 column++;
                                                 if (!IsHiddenRow(column))
-                                                    columnWidth += metrics.ScaleToUnits(ProtectionOptions.GetValue(column));
+                                                    columnWidth += metrics.ToPixels(ProtectionOptions.GetValue(column));
                                             }
                                         }
                                         width = columnWidth;
                                     }
                                     double measuredWidth, measuredHeight;
                                     metrics.MeasureCell(context, ref state, record, width, out measuredWidth, out measuredHeight, false);
-                                    int wrappedHeight = metrics.ToTwentiethsWidthExact(measuredHeight);
+                                    int wrappedHeight = metrics.ToTwipsRounded(measuredHeight);
                                     if (wrappedHeight > height)
                                         height = wrappedHeight;
                                     // A wrapped text cell has set its height. The format check
@@ -1045,7 +1045,7 @@ internal partial class Worksheet2
                                 {
                                     double measuredWidth, measuredHeight;
                                     metrics.MeasureCell(context, ref state, record, 0, out measuredWidth, out measuredHeight, false);
-                                    int cellHeight = metrics.ToTwentiethsWidthExact(measuredHeight);
+                                    int cellHeight = metrics.ToTwipsRounded(measuredHeight);
                                     if (cellHeight > height)
                                         height = cellHeight;
                                     continue;
@@ -1053,13 +1053,13 @@ internal partial class Worksheet2
                             }
                         }
                     }
-                    CellFormat format = record.GetFormat();
+                    FontSpec format = record.GetFormat();
                     // Re-measuring happens only when the format object changes from the previous
                     // cell. ReferenceEquals makes this cheap when neighbouring cells share one
                     // format.
                     if (!ReferenceEquals(format, lastFormat))
                     {
-                        int formatHeight = metrics.MeasureTextWidth(ElementKind2.Cell, record.GetFormat());
+                        int formatHeight = metrics.GetTextWidth(ElementKind.CellText, record.GetFormat());
                         if (formatHeight > height)
                             height = formatHeight;
                         lastFormat = format;
@@ -1161,7 +1161,7 @@ internal partial class Worksheet2
         {
             int row, column;
             GetActiveCell(out row, out column);
-            expression = engine.Parse(ref cursor, this, row, column, ModeTwo.Option1, style, this, target, true, false, false, false);
+            expression = engine.Parse(ref cursor, this, row, column, ItemState.Option1, style, this, target, true, false, false, false);
             if (expression != null)
             {
                 expression.Prepare();
@@ -1185,7 +1185,7 @@ internal partial class Worksheet2
         {
             int row, column;
             GetActiveCell(out row, out column);
-            expression = engine.Parse(ref cursor, this, row, column, ModeTwo.Option0, SetImpl.GetReferenceStyle(), this, target, true, false, false, false);
+            expression = engine.Parse(ref cursor, this, row, column, ItemState.Option0, SetImpl.GetReferenceStyle(), this, target, true, false, false, false);
             if (expression != null)
             {
                 expression.Prepare();

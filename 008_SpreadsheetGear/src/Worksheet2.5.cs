@@ -376,7 +376,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	/// <summary>
 	/// layout.ᜉ() is one past the last index, so 0 means empty and first and last stay untouched.
 	/// </summary>
-	private static bool TryExtendLast(CellContext layout, ref int first, ref int last)
+	private static bool TryExtendLast(Calculation2 layout, ref int first, ref int last)
 	{
 		int col = layout.ᜉ() - 1;
 		if (col >= 0)
@@ -388,7 +388,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		return false;
 	}
 
-	private int ClampToLayout(int row, int dir, int runStart, int runEnd, CellContext layout)
+	private int ClampToLayout(int row, int dir, int runStart, int runEnd, Calculation2 layout)
 	{
 		if (dir > 0)
 		{
@@ -470,7 +470,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	/// entry reached. Returns the starting col if width exceeds maxWidth or the edge is reached
 	/// first.
 	/// </summary>
-	internal int MeasureVisibleExtent(TextMetricsBase metrics, int row, int col, int dir, int maxWidth, out int width)
+	internal int MeasureVisibleExtent(TextMetrics metrics, int row, int col, int dir, int maxWidth, out int width)
 	{
 		width = 0;
 		int num1 = col;
@@ -484,7 +484,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				flags.ᜀ(num3, out c1, out c2, out extra);
 				if ((extra & HiddenBit) == 0)
 				{
-					width = width + metrics.ScaleToUnits(ProtectionOptions.ᜈ(num3));
+					width = width + metrics.ToPixels(ProtectionOptions.ᜈ(num3));
 					if (!IsRowFlagged(row, num3))
 					{
 						col = ClampToRange(num3, dir, c1, c2, num2);
@@ -506,7 +506,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								startCol = col;
 								endCol = num3 + dir;
 							}
-							width = width + ᜀ(metrics, startCol, endCol);
+							width = width + SetCellFormula(metrics, startCol, endCol);
 						}
 						if (width <= maxWidth)
 							continue;
@@ -536,8 +536,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	/// </summary>
 	private int FindNearestVisibleColumn(int row, int col, int dir)
 	{
-		CellContext layout = dix(col);
-		bool startFlagged = layout.ᜈ(row);
+		Calculation2 layout = dix(col);
+		bool startFlagged = layout.MoveCell(row);
 		bool firstTime = true;
 		int num1 = row;
 		for (;;)
@@ -549,7 +549,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				CellFlags.ᜀ(num2, out c1, out c2, out extra);
 				if ((extra & HiddenBit) == 0)
 				{
-					if (layout.ᜈ(num2))
+					if (layout.MoveCell(num2))
 					{
 						if (!startFlagged)
 						{
@@ -577,7 +577,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		return num1;
 	}
 
-	internal CellFormat GetValueSnapshot(int row, int col)
+	internal FontSpec GetValueSnapshot(int row, int col)
 	{
 		return GetCell(row, col).ᜂ();
 	}
@@ -603,8 +603,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		bool flag = TryEvaluate(row, col, smVar, true);
 		if (flag)
 		{
-			GetCell(row, col).ᜃ().ᜀ(dir, smVar, ref Workbook.glb, 10, CellGrid.DisplayZeros);
-			rValue = Workbook.glb.ᜆ();
+			GetCell(row, col).ᜃ().ᜀ(dir, smVar, ref Workbook.iki, 10, CellGrid.DisplayZeros);
+			rValue = Workbook.iki.ᜆ();
 		}
 		else
 			rValue = CharBuffer.EmptyText;
@@ -635,8 +635,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					dix(num).ᜀ(firstRow, smVar, true);
 					if (!smVar.ᜨ())
 					{
-						GetCell(firstRow, num).ᜃ().ᜀ(dir, smVar, ref Workbook.glb, 10, CellGrid.DisplayZeros);
-						Workbook.glb.ᜆ().ᜀ(stringBuilder);
+						GetCell(firstRow, num).ᜃ().ᜀ(dir, smVar, ref Workbook.iki, 10, CellGrid.DisplayZeros);
+						Workbook.iki.ᜆ().ᜀ(stringBuilder);
 					}
 					if (++num > lastCol)
 						break;
@@ -701,7 +701,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			int lastRow = -1;
 			int lastCol = -1;
 
-			CellContext[] layouts = Columns2;
+			Calculation2[] layouts = Columns2;
 			// The first non-empty layout from the left fixes firstCol, and the first from the
 			// right fixes lastCol. Layouts between them can only widen the rows.
 			for (int i = 0; i < layouts.Length; ++i)
@@ -862,7 +862,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				{
 					if (c2 > Columns2.Length - 1)
 						c2 = Columns2.Length - 1;
-					while (i < c2 && !Columns2[i + 1].ᜈ(row))
+					while (i < c2 && !Columns2[i + 1].MoveCell(row))
 					{
 						if (object.ReferenceEquals(cell, columns[i + 1].ᜇ(row)))
 							++i;
@@ -885,8 +885,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			{
 				if (c2 > Columns2.Length - 1)
 					c2 = Columns2.Length - 1;
-				CellContext.CellCursor cs = default(CellContext.CellCursor);
-				while (i < c2 && !Columns2[i + 1].ᜀ(ref cs, row))
+				Calculation2.Cursor2 cs = default(Calculation2.Cursor2);
+				while (i < c2 && !Columns2[i + 1].SetResult(ref cs, row))
 					++i;
 			}
 			lastCol = i;
@@ -1016,7 +1016,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		row = Math.Min(col < columns.Length ? columns[col].ᜈ(row) : 1048576, CellValues.ᜈ(row));
 	}
 
-	private static void ExpandToLayout(CellContext layout, ref int first, ref int last)
+	private static void ExpandToLayout(Calculation2 layout, ref int first, ref int last)
 	{
 		int col = layout.ᜉ() - 1;
 		if (col >= 0)
@@ -1064,7 +1064,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	private bool IsRowFlagged(int row, int col)
 	{
 		if (col < Columns2.Length)
-			return Columns2[col].ᜈ(row);
+			return Columns2[col].MoveCell(row);
 		return false;
 	}
 
@@ -1167,7 +1167,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			num1 = num2;
 		if (num1 > start + 1)
 		{
-			CellContext[] layouts = Columns2;
+			Calculation2[] layouts = Columns2;
 			while (++start < layouts.Length)
 			{
 				if (layouts[start].ᜉ() != 0)
@@ -1194,7 +1194,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			num1 = num2;
 		if (num1 > start + 1)
 		{
-			CellContext layout = dix(col);
+			Calculation2 layout = dix(col);
 			if (layout.ᜉ() > start)
 			{
 				num2 = layout.ᜇ(start + 1);

@@ -29,7 +29,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 this.flags.ᜇ(firstColumn, columnCount);
                 this.flags.ᜀ(firstColumn, lastColumn, 8, false);
                 this.DisplayOptions.ᜃ();
-                this.DefaultFormat.ᜀ(firstColumn, columnCount, dir.ᜦ(), this.DefaultFormat.ᜇ(firstColumn));
+                this.DefaultFormat.ᜀ(firstColumn, columnCount, dir.GetStyleCache(), this.DefaultFormat.ᜇ(firstColumn));
                 this.CellGrid.ᜂ(firstColumn, columnCount);
                 this.PrintHeaderFooter.ᜁ(firstColumn, columnCount);
                 // Scan from the right for the last column holding cells, then move it and every
@@ -37,7 +37,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 // needed.
                 for (int j = this.dit.Length - 1; j >= firstColumn; j--)
                 {
-                    if (this.dit[j].ᜉ() != 0)
+                    if (this.dit[j].GetLength() != 0)
                     {
                         if (j + columnCount >= this.dit.Length)
                         {
@@ -45,12 +45,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         }
                         do
                         {
-                            CellContext context = this.dit[j];
+                            Calculation2 context = this.dit[j];
                             // The moved context keeps its cells but must record its new column
                             // index, and a fresh empty context fills the vacated slot.
                             context.fcp = j + columnCount;
                             this.dit[j + columnCount] = context;
-                            this.dit[j] = new CellContext(this, j);
+                            this.dit[j] = new Calculation2(this, j);
                         }
                         while (--j >= firstColumn);
                         break;
@@ -116,7 +116,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     }
                     else
                     {
-                        this.columns[k].ᜀ(dir.ᜦ(), null, 1048575);
+                        this.columns[k].ᜀ(dir.GetStyleCache(), null, 1048575);
                     }
                 }
             }
@@ -128,15 +128,15 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 for (int column = Math.Min(this.dit.Length + columnCount - 1, 16383); column > lastColumn; column--)
                 {
                     int copied = 0;
-                    CellContext source = this.dit[column - columnCount];
+                    Calculation2 source = this.dit[column - columnCount];
                     // Only rows the source column actually holds are copied, and any remaining
                     // rows of the block in the destination are cleared.
                     int sourceEnd = Math.Min(lastRow, source.ᜉ() - 1);
                     if (sourceEnd >= firstRow && source.ᜂ(firstRow, sourceEnd))
                     {
                         copied = sourceEnd - firstRow + 1;
-                        CellContext target = this.djc(column)[column];
-                        target.ᜀ(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
+                        Calculation2 target = this.djc(column)[column];
+                        target.CopyCells(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
                         target.ᜉ(firstRow, sourceEnd);
                     }
                     if (copied < rowCount && column < this.dit.Length)
@@ -245,7 +245,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 {
                     format = this.ᜠ();
                 }
-                this.CellValues.ᜀ(firstRow, rowCount, dir.ᜦ(), format);
+                this.CellValues.ᜀ(firstRow, rowCount, dir.GetStyleCache(), format);
                 this.CellGrid.ᜀ(firstRow, rowCount);
                 this.PrintSetup.ᜀ(firstRow, rowCount);
             }
@@ -259,7 +259,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 {
                     if (column < this.columns.Length)
                     {
-                        this.columns[column].ᜀ(firstRow, rowCount, dir.ᜦ(), this.bzl(firstRow, column));
+                        this.columns[column].ᜀ(firstRow, rowCount, dir.GetStyleCache(), this.bzl(firstRow, column));
                     }
                 }
                 else
@@ -305,7 +305,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         }
                     }
                 }
-                if (column < this.dit.Length && firstRow < this.dit[column].ᜉ())
+                if (column < this.dit.Length && firstRow < this.dit[column].GetLength())
                 {
                     this.dit[column].ᜋ(firstRow, rowShift);
                 }
@@ -498,7 +498,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         this.dir.ᜀ(chart, kind);
     }
 
-    internal void OnShapeChanged(IShapeList shapes, LayerKind layer)
+    internal void OnShapeChanged(ISelectableShapeCollection shapes, DrawingContainer.ShapeAction layer)
     {
         // Only when the shape check fails do the version reset and change flag apply, yet the
         // change is always forwarded.
@@ -520,12 +520,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         }
     }
 
-    internal void UpdateShapeCache(IShapeList shapes, bool value)
+    internal void UpdateShapeCache(ISelectableShapeCollection shapes, bool value)
     {
         this.CellGrid.ᜀ(shapes, value);
     }
 
-    internal void OnRangeChanged(IRange range, FormatKind kind)
+    internal void OnRangeChanged(IRange range, PageState kind)
     {
         this.version = 0L;
         this.hasChanges = true;
@@ -536,7 +536,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
     {
         // Runs before the generic range-change notification, which then reports the Format7 kind.
         this.ᜆ();
-        this.OnRangeChanged(range, FormatKind.Format7);
+        this.OnRangeChanged(range, PageState.Value7);
     }
 
     internal void OnSheetChanged(AlignKind kind)

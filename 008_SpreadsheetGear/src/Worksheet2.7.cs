@@ -7,24 +7,24 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		isDrawingUpdating = true;
 		// Column and margin defaults are set before the loop so that ColInfo and margin records in
 		// this stream override them.
-		DefaultFormat.Initialize(Application.DefaultColumnWidth(), Application.DefaultStyleIndex(), 16383);
+		DefaultFormat.Initialize(WorkbookContext2.DefaultColumnWidth(), WorkbookContext2.DefaultStyleIndex(), 16383);
 		this.GetPageSetup().ResetMargins();
-		BuildInfo.CalculationSettings settings = null;
+		CalcEngine.CalculationSettings settings = null;
 		// Calculation records change settings only when the workbook still had default settings or
 		// holds no workbooks yet. In every other case settings stays null, and those records are
 		// read and validated but their values are dropped.
 		if (Workbook.IsDefaultSettings())
 		{
-			Workbook.SetSettings(settings = new BuildInfo.CalculationSettings());
+			Workbook.SetSettings(settings = new CalcEngine.CalculationSettings());
 		}
-		else if (Workbook.GetWorkbookCount() == 0)
+		else if (Workbook.CalculationState() == 0)
 		{
 			settings = Workbook.GetSettings();
 		}
 		bool hyperlinkAdded = false;
-		Application.DefaultColumnWidth();
+		WorkbookContext2.DefaultColumnWidth();
 		CalculationEngine engine = Ranges();
-		if (((BiffCellWriter)reader).Prepared)
+		if (((IFormulaReader)reader).Prepared)
 		{
 			engine.Prepare(reader);
 		}
@@ -32,9 +32,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		// record to the String record after it. The String case reads text into it and evaluates
 		// using the row and column the reader still holds from the Formula record.
 		BondFunctions.NumericResult formulaResult = new BondFunctions.NumericResult(false);
-		((BiffCellWriter)reader).Attach(this);
+		((IFormulaReader)reader).Attach(this);
 		RecordWriterMode previousType = reader.RecordType();
-		List<DrawingShapes.ShapeImpl> selectedShapes = null;
+		List<DrawingContainer.ShapeImpl> selectedShapes = null;
 		int nextColumn = 0;
 		bool finished = false;
 		while (!finished)
@@ -60,10 +60,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						reader.ThrowCorrupt();
 					}
-					BiffCellWriter.RecordFlag substreamType = (BiffCellWriter.RecordFlag)reader.ReadUInt16();
+					IFormulaReader.RecordFlag substreamType = (IFormulaReader.RecordFlag)reader.ReadUInt16();
 					// An embedded chart substream is either handed to the shapes or skipped up to
 					// its own Eof. A Bof inside it, or a substream of any other type, is rejected.
-					if (substreamType == BiffCellWriter.RecordFlag.Chart)
+					if (substreamType == IFormulaReader.RecordFlag.Chart)
 					{
 						if (Workbook.ReadObjects)
 						{
@@ -106,7 +106,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					SpreadsheetGear.Calculation calculation = (SpreadsheetGear.Calculation)(short)reader.ReadUInt16();
 					// Invalid modes are rejected even when settings is null and the value would be
 					// dropped.
-					if (!MetricsProvider.IsValid(calculation))
+					if (!RangeUtil.IsValid(calculation))
 					{
 						reader.ThrowCorrupt();
 					}
@@ -135,7 +135,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						continue;
 					}
 					SpreadsheetGear.ReferenceStyle referenceStyle = (SpreadsheetGear.ReferenceStyle)reader.ReadInt16();
-					if (!MetricsProvider.IsValid(referenceStyle))
+					if (!RangeUtil.IsValid(referenceStyle))
 					{
 						reader.ThrowCorrupt();
 					}
@@ -190,28 +190,28 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						continue;
 					}
-					((BiffCellWriter)reader).ReadDouble(ref this.GetPageSetup().LeftMargin2);
+					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().LeftMargin);
 					continue;
 				case 39:
 					if (reader.RecordType() != RecordWriterMode.RightMargin)
 					{
 						continue;
 					}
-					((BiffCellWriter)reader).ReadDouble(ref this.GetPageSetup().RightMarginInches);
+					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().RightMargin2);
 					continue;
 				case 40:
 					if (reader.RecordType() != RecordWriterMode.TopMargin)
 					{
 						continue;
 					}
-					((BiffCellWriter)reader).ReadDouble(ref this.GetPageSetup().TopMarginInches);
+					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().TopMargin2);
 					continue;
 				case 41:
 					if (reader.RecordType() != RecordWriterMode.BottomMargin)
 					{
 						continue;
 					}
-					((BiffCellWriter)reader).ReadDouble(ref this.GetPageSetup().BottomMargin2);
+					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().BottomMargin);
 					continue;
 				case 42:
 					if (reader.RecordType() != RecordWriterMode.PrintHeaders)
@@ -294,7 +294,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					DisplayOptions.Enabled = (sheetOptions & 32) != 0;
 					DisplayOptions.SummaryRowBelow = (sheetOptions & 64) != 0;
 					DisplayOptions.SummaryColumnRight = (sheetOptions & 128) != 0;
-					this.GetPageSetup().FitEnabled = (sheetOptions & 256) != 0;
+					this.GetPageSetup().UseDefaultZoom = (sheetOptions & 256) != 0;
 					// This is true only when bit 1024 is set and bit 512 is clear.
 					CellGrid.SetShowOutlineSymbols((sheetOptions & 1536) == 1024);
 					continue;
@@ -358,7 +358,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						DefaultFormat.AssignDefault(reader.ReadStyleIndex());
 						lastColumn = 16383;
 					}
-					if (!MetricsProvider.IsValidColumnRange(firstColumn, lastColumn))
+					if (!RangeUtil.IsValidColumnRange(firstColumn, lastColumn))
 					{
 						reader.ThrowCorrupt();
 					}
@@ -444,7 +444,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					reader.RequireLength(16);
 					int rowIndex = reader.ReadUInt16At(0);
 					int rowLastColumn = reader.ReadUInt16At(4);
-					if (!MetricsProvider.IsValidRow(rowIndex) || !MetricsProvider.IsValidColumn(rowLastColumn))
+					if (!RangeUtil.IsValidRow(rowIndex) || !RangeUtil.IsValidColumn(rowLastColumn))
 					{
 						reader.ThrowCorrupt();
 					}
@@ -550,7 +550,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					// two-byte trailer. Example: 24 bytes from column 5 give (24 - 4) / 6 = 3
 					// cells, so columns 5 to 7.
 					int mulRkLastColumn = mulRkColumn + (reader.Remaining() - 4) / 6 - 1;
-					if (!MetricsProvider.IsValidRow(mulRkRow) || !MetricsProvider.IsValidColumnRange(mulRkColumn, mulRkLastColumn))
+					if (!RangeUtil.IsValidRow(mulRkRow) || !RangeUtil.IsValidColumnRange(mulRkColumn, mulRkLastColumn))
 					{
 						reader.ThrowCorrupt();
 					}
@@ -587,7 +587,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						// two-byte trailer and the inclusive end. Example: 12 bytes from column 5
 						// give 5 + (8 >> 1) - 2 = 7, so columns 5 to 7.
 						int mulBlankLastColumn = mulBlankColumn + ((reader.Remaining() - 4) >> 1) - 2;
-						if (!MetricsProvider.IsValidRow(mulBlankRow) || !MetricsProvider.IsValidColumnRange(mulBlankColumn, mulBlankLastColumn))
+						if (!RangeUtil.IsValidRow(mulBlankRow) || !RangeUtil.IsValidColumnRange(mulBlankColumn, mulBlankLastColumn))
 						{
 							reader.ThrowCorrupt();
 						}
@@ -631,7 +631,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					reader.ReadCellAddress(0);
 					reader.Skip(6);
 					reader.ReadString(ref reader.Text);
-					this.SetIndexed(reader.Row(), reader.Column(), Application.SharedStrings().Add(ref reader.Text));
+					this.SetIndexed(reader.Row(), reader.Column(), WorkbookContext2.SharedStrings().AddString(ref reader.Text));
 					// The trailing two-byte field is read only when exactly two bytes remain.
 					if (reader.Remaining() != 2)
 					{
@@ -653,7 +653,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					// The run count is passed by reference, and the runs are bounded by the text
 					// length.
 					CharBuffer.NumberSection[] runs = reader.ReadRuns(ref runCount, richText.Length());
-					int richTextIndex = Application.SharedStrings().Add(ref richText, runs);
+					int richTextIndex = WorkbookContext2.SharedStrings().AddString(ref richText, runs);
 					this.SetIndexed(reader.Row(), reader.Column(), richTextIndex);
 					continue;
 				case 253:
@@ -664,7 +664,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					reader.RequireLength(10);
 					reader.ReadCellAddress(0);
 					uint sharedStringIndex = reader.ReadUInt32At(6);
-					CellContext columnCells = GetColumns(reader.Column())[reader.Column()];
+					Calculation2 columnCells = GetColumns(reader.Column())[reader.Column()];
 					columnCells.SetValue(reader.Row(), reader.ResolveSharedString(columnCells, sharedStringIndex, reader.Row()), true);
 					continue;
 				case 6:
@@ -774,7 +774,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								int tableLastColumn = reader.ReadByteAt(5);
 								formulaRange.SetBounds(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn);
 								formulaRange.start.Shift(-1, -1);
-								if (!MetricsProvider.IsValidRange(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn))
+								if (!RangeUtil.IsValidRange(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn))
 								{
 									reader.ThrowCorrupt();
 								}
@@ -888,7 +888,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					ushort areaCount = reader.ReadUInt16();
 					// The active area index must be below the area count, so a count of zero is
 					// always rejected.
-					if (!RangeCache.IsValidPane(selectionPane) || !MetricsProvider.IsValidCell(activeRow, activeColumn) || activeAreaIndex >= areaCount)
+					if (!RangeCache.IsValidPane(selectionPane) || !RangeUtil.IsValidCell(activeRow, activeColumn) || activeAreaIndex >= areaCount)
 					{
 						reader.ThrowCorrupt();
 					}
@@ -923,7 +923,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							{
 								areaLastColumn = 16383;
 							}
-							if (!MetricsProvider.IsValidRange(areaFirstRow, areaFirstColumn, areaLastRow, areaLastColumn))
+							if (!RangeUtil.IsValidRange(areaFirstRow, areaFirstColumn, areaLastRow, areaLastColumn))
 							{
 								reader.ThrowCorrupt();
 							}
@@ -958,7 +958,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						continue;
 					}
-					DrawingShapes.ShapeImpl.ShapeCollection.ShapeFactory.ReadDrawing(this.GetShapes(), reader.GetPayload());
+					DrawingContainer.ShapeImpl.ShapeCollection.ShapeFactory.ReadDrawing(this.GetShapes(), reader.GetPayload());
 					continue;
 				case 237:
 					if (reader.RecordType() != RecordWriterMode.MsoDrawingSelection)
@@ -972,20 +972,20 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					reader.Skip(8);
 					int selectedCount = reader.ReadInt32();
 					reader.Skip(8);
-					DrawingShapes.ShapeImpl.ShapeCollection shapes = this.GetShapes();
+					DrawingContainer.ShapeImpl.ShapeCollection shapes = this.GetShapes();
 					// Ids with no matching shape are ignored. The list is created only once a
 					// shape is found.
 					for (int shapeIndex = 0; shapeIndex < selectedCount; ++shapeIndex)
 					{
 						int shapeId = reader.ReadInt32();
-						DrawingShapes.ShapeImpl selectedShape = shapes.FindById(shapeId);
+						DrawingContainer.ShapeImpl selectedShape = shapes.FindById(shapeId);
 						if (selectedShape == null)
 						{
 							continue;
 						}
 						if (selectedShapes == null)
 						{
-							selectedShapes = new List<DrawingShapes.ShapeImpl>();
+							selectedShapes = new List<DrawingContainer.ShapeImpl>();
 						}
 						selectedShapes.Add(selectedShape);
 					}
@@ -1022,7 +1022,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						{
 							continue;
 						}
-						DrawingShapes.ShapeImpl.ShapeCollection.ShapeFactory.ReadDrawing(this.GetShapes(), reader.GetPayload());
+						DrawingContainer.ShapeImpl.ShapeCollection.ShapeFactory.ReadDrawing(this.GetShapes(), reader.GetPayload());
 						continue;
 					}
 					if (previousType != RecordWriterMode.Pls)
@@ -1116,7 +1116,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						int mergeLastRow = reader.ReadUInt16();
 						int mergeFirstColumn = reader.ReadUInt16();
 						int mergeLastColumn = reader.ReadUInt16();
-						if (!MetricsProvider.IsValidRange(mergeFirstRow, mergeFirstColumn, mergeLastRow, mergeLastColumn))
+						if (!RangeUtil.IsValidRange(mergeFirstRow, mergeFirstColumn, mergeLastRow, mergeLastColumn))
 						{
 							reader.ThrowCorrupt();
 						}

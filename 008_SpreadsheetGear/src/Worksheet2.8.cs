@@ -21,32 +21,32 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             WebExtension = ColorValue.ᜂ(r);
     }
 
-    internal void ReadChartsheet(IPointConverter tr) {
+    internal void ReadChartsheet(IAnchorValue tr) {
         var s = new WorksheetRootParser();
         s.Owner = this;
         s.Reader = tr;
         sheetType = SpreadsheetGear.SheetType.Chart;
-        s.Reader.bbk("chartsheet", PackageContext.ᜡ, new Callback(s.Parse));
+        s.Reader.ReadRoot("chartsheet", Binding.ᜡ, new ActionHandler(s.Parse));
     }
 
     internal void WriteChartsheet(PartWriter tw) {
         System.Xml.XmlWriter w = tw.OutputWriter();
 
-        w.WriteStartElement("chartsheet", PackageContext.ied);
-        w.WriteAttributeString("xmlns", "r", null, PackageContext.iei);
+        w.WriteStartElement("chartsheet", Binding.ied);
+        w.WriteAttributeString("xmlns", "r", null, Binding.iei);
 
         WriteChartSheetPr(tw);
         WriteChartSheetViews(tw);
         WriteChartSheetProtection(tw);
         WritePageMargins(tw);
-        ᜋ().WritePageSetup(tw, null, true);
-        ᜋ().WriteHeaderFooter(tw, null);
+        GetPageSetup().WritePageSetup(tw, null, true);
+        GetPageSetup().WriteHeaderFooter(tw, null);
         WriteDrawing(tw);
 
         w.WriteEndElement();
     }
 
-    internal void ReadWorksheet(IPointConverter tr, bool u, EvaluationContext.ParseOptions es) {
+    internal void ReadWorksheet(IAnchorValue tr, bool u, EvaluationContext.ParseOptions es) {
         var s = new WorksheetBodyParser();
         s.Owner = this;
         s.Reader = tr;
@@ -56,7 +56,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
         isDirty = u;
         isDrawingUpdating = true;
-        s.Reader.bbk("worksheet", PackageContext.ᜡ, new Callback(s.Parse));
+        s.Reader.ReadRoot("worksheet", Binding.ᜡ, new ActionHandler(s.Parse));
         isDrawingUpdating = false;
     }
 
@@ -65,8 +65,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
         System.Xml.XmlWriter w = tw.OutputWriter();
 
-        w.WriteStartElement("worksheet", PackageContext.ᜡ);
-        w.WriteAttributeString("xmlns", "r", null, PackageContext.iei);
+        w.WriteStartElement("worksheet", Binding.ᜡ);
+        w.WriteAttributeString("xmlns", "r", null, Binding.iei);
 
         RefreshBounds();
 
@@ -75,17 +75,17 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         WriteSheetViews(tw);
         WriteSheetFormatPr(tw);
         WriteColumns(tw, (RecordWriter)null);
-        ᜑ(tw);
+        WriteSheetData(tw);
         WriteSheetProtection(tw);
         WriteAutoFilter(tw);
         WriteMergeCells(tw);
         Comments.ᜀ(tw);
         Hyperlinks.WriteXml(tw);
         PivotTables.ᜀ(tw);
-        ᜋ().WritePrintOptions(tw);
+        GetPageSetup().WritePrintOptions(tw);
         WritePageMargins(tw);
-        ᜋ().WritePageSetup(tw, null, false);
-        ᜋ().WriteHeaderFooter(tw, null);
+        GetPageSetup().WritePageSetup(tw, null, false);
+        GetPageSetup().WriteHeaderFooter(tw, null);
         PrintSetup.WriteTo(tw, true);
         PrintHeaderFooter.WriteTo(tw, false);
         WriteDrawing(tw);
@@ -93,12 +93,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         w.WriteEndElement();
     }
 
-    private void ReadChartSheetPr(IPointConverter tr) {
+    private void ReadChartSheetPr(IAnchorValue tr) {
         var s = new SheetPrParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.ParseAttributes));
-        s.Reader.ᜃ(new Callback(s.ParseChildren));
+        s.Reader.ReadAttributes(new ActionHandler(s.ParseAttributes));
+        s.Reader.ReadChildren(new ActionHandler(s.ParseChildren));
     }
 
     private void WriteChartSheetPr(PartWriter tw) {
@@ -110,7 +110,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         tw.EndElement();
     }
 
-    private void ReadChartSheetViews(IPointConverter tr) {
+    private void ReadChartSheetViews(IAnchorValue tr) {
         ReadSheetViews(tr);
     }
 
@@ -118,37 +118,37 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         WriteSheetViews(tw);
     }
 
-    private void ReadChartSheetProtection(IPointConverter tr) {
+    private void ReadChartSheetProtection(IAnchorValue tr) {
         var s = new WorkbookProtectionParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.Parse));
+        s.Reader.ReadAttributes(new ActionHandler(s.Parse));
     }
 
     private void WriteChartSheetProtection(PartWriter tw) {
         WriteSheetProtection(tw);
     }
 
-    private void ReadSheetPr(IPointConverter tr) {
+    private void ReadSheetPr(IAnchorValue tr) {
         var s = new SheetPropertiesParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.ParseAttributes));
-        s.Reader.ᜃ(new Callback(s.ParseChildren));
+        s.Reader.ReadAttributes(new ActionHandler(s.ParseAttributes));
+        s.Reader.ReadChildren(new ActionHandler(s.ParseChildren));
     }
 
     private void WriteSheetPr(PartWriter tw) {
         bool haveColor = !(WebExtension.ᜉ() | WebExtension.ᜆ());
 
         bool haveOutline = DisplayOptions.Enabled || !(DisplayOptions.SummaryRowBelow & DisplayOptions.dns & CellGrid.IsShowOutlineSymbols());
-        bool havePageSetup = !IsSelected || ᜋ().FitEnabled;
+        bool havePageSetup = !IsSelected || GetPageSetup().UseDefaultZoom;
 
-        if (IsRightToLeft | IsFrozenRange | haveColor | haveOutline | havePageSetup | (!Scenarios.ᜄ() && tw.OwnerContext().ᜐ())) {
+        if (IsRightToLeft | IsFrozenRange | haveColor | haveOutline | havePageSetup | (!Scenarios.ᜄ() && tw.OwnerContext().WritesCodeNames())) {
             tw.StartElement("sheetPr");
 
             if (IsRightToLeft) tw.WriteBoolAttribute("transitionEvaluation", true);
             if (IsFrozenRange) tw.WriteBoolAttribute("transitionEntry", true);
-            if (!Scenarios.ᜄ() && tw.OwnerContext().ᜐ()) tw.WriteBufferAttribute("codeName", ref Scenarios);
+            if (!Scenarios.ᜄ() && tw.OwnerContext().WritesCodeNames()) tw.WriteBufferAttribute("codeName", ref Scenarios);
             if (haveColor) tw.WriteColorElement("tabColor", WebExtension, false, false);
             if (haveOutline) WriteOutlinePr(tw);
             if (havePageSetup) WritePageSetUpPr(tw);
@@ -157,26 +157,26 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
     }
 
-    private void ReadPageSetUpPr(IPointConverter tr) {
+    private void ReadPageSetUpPr(IAnchorValue tr) {
         var s = new FitToPageParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.Parse));
+        s.Reader.ReadAttributes(new ActionHandler(s.Parse));
         s.Reader.ᜱ();
     }
 
     private void WritePageSetUpPr(PartWriter tw) {
         tw.StartElement("pageSetUpPr");
         tw.WriteBoolAttributeIfFalse("autoPageBreaks", IsSelected);
-        tw.WriteBoolAttributeIfTrue("fitToPage", ᜋ().FitEnabled);
+        tw.WriteBoolAttributeIfTrue("fitToPage", GetPageSetup().UseDefaultZoom);
         tw.EndElement();
     }
 
-    private void ReadOutlinePr(IPointConverter tr) {
+    private void ReadOutlinePr(IAnchorValue tr) {
         var s = new OutlinePropertiesParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.Parse));
+        s.Reader.ReadAttributes(new ActionHandler(s.Parse));
     }
 
     private void WriteOutlinePr(PartWriter tw) {
@@ -188,11 +188,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         tw.EndElement();
     }
 
-    private void ReadSheetProtection(IPointConverter tr) {
+    private void ReadSheetProtection(IAnchorValue tr) {
         var s = new SheetProtectionParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.Parse));
+        s.Reader.ReadAttributes(new ActionHandler(s.Parse));
     }
 
     private void WriteSheetProtection(PartWriter tw) {
@@ -211,13 +211,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
     }
 
-    private void ReadAutoFilter(IPointConverter tr) {
+    private void ReadAutoFilter(IAnchorValue tr) {
         var s = new AutoFilterParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.ParseAttributes));
-        s.Reader.ᜃ(new Callback(s.ParseChildren));
-        ᝍ();
+        s.Reader.ReadAttributes(new ActionHandler(s.ParseAttributes));
+        s.Reader.ReadChildren(new ActionHandler(s.ParseChildren));
+        FinishAutoFilter();
     }
 
     private void WriteAutoFilter(PartWriter tw) {
@@ -225,15 +225,15 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             Extension.ᜀ(tw);
     }
 
-    private void ReadDimension(IPointConverter tr) {
-        if (!tr.bbi().MoveToAttribute("ref"))
-            tr.ᡌ();
+    private void ReadDimension(IAnchorValue tr) {
+        if (!tr.GetXmlReader().MoveToAttribute("ref"))
+            tr.ThrowInvalid();
 
         Range2 r;
-        tr.ᜀ(out r);
+        tr.ReadRange(out r);
 
         MaxCapacity = r.LastRow();
-        div = r.LastColumn();
+        dimensionLastColumn = r.LastColumn();
     }
 
     private void WriteDimension(PartWriter tw) {
@@ -242,29 +242,29 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         tw.EndElement();
     }
 
-    private void ReadPageMargins(IPointConverter tr) {
+    private void ReadPageMargins(IAnchorValue tr) {
         var s = new PageMarginsParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.Parse));
+        s.Reader.ReadAttributes(new ActionHandler(s.Parse));
     }
 
     private void WritePageMargins(PartWriter tw) {
         tw.StartElement("pageMargins");
-        tw.WriteDoubleAttribute("left", ᜋ().LeftMargin2);
-        tw.WriteDoubleAttribute("right", ᜋ().RightMarginInches);
-        tw.WriteDoubleAttribute("top", ᜋ().TopMarginInches);
-        tw.WriteDoubleAttribute("bottom", ᜋ().BottomMargin2);
-        tw.WriteDoubleAttribute("header", ᜋ().HeaderMargin2);
-        tw.WriteDoubleAttribute("footer", ᜋ().FooterMargin2);
+        tw.WriteDoubleAttribute("left", GetPageSetup().LeftMargin);
+        tw.WriteDoubleAttribute("right", GetPageSetup().RightMargin2);
+        tw.WriteDoubleAttribute("top", GetPageSetup().TopMargin2);
+        tw.WriteDoubleAttribute("bottom", GetPageSetup().BottomMargin);
+        tw.WriteDoubleAttribute("header", GetPageSetup().HeaderMargin);
+        tw.WriteDoubleAttribute("footer", GetPageSetup().FooterMargin);
         tw.EndElement();
     }
 
-    private void ReadDrawing(IPointConverter tr) {
+    private void ReadDrawing(IAnchorValue tr) {
         var s = new DrawingParser();
         s.Owner = this;
         s.Reader = tr;
-        s.Reader.ᜁ(new Callback(s.Parse));
+        s.Reader.ReadAttributes(new ActionHandler(s.Parse));
         s.Reader.ᜱ();
     }
 
@@ -273,17 +273,17 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             tw.StartElement("drawing");
             string rId = tw.NextRelationshipId();
             tw.OutputWriter().WriteAttributeString("r", "id", null, rId);
-            tw.AddRelatedPart(tw.OwnerContext().ifc(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", rId, new Action<PartWriter>(ᜀ));
+            tw.AddRelatedPart(tw.OwnerContext().NextDrawingPath(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", rId, new Action<PartWriter>(XmlIntReader));
             tw.EndElement();
         }
     }
 
-    private void ReadSheetViews(IPointConverter tr) {
+    private void ReadSheetViews(IAnchorValue tr) {
         var s = new SheetViewParser();
         s.Owner = this;
         s.Reader = tr;
         s.SheetViewCount = 0;
-        s.Reader.ᜂ(new Callback(s.Parse));
+        s.Reader.ReadElements(new ActionHandler(s.Parse));
     }
 
     private void WriteSheetViews(PartWriter tw) {
@@ -292,21 +292,21 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         tw.EndElement();
     }
 
-    private void ReadSheetFormatPr(IPointConverter tr) {
+    private void ReadSheetFormatPr(IAnchorValue tr) {
         var s = new ParserState();
         s.Owner = this;
         s.Reader = tr;
         s.Context = (RowFlags)(ushort)CellFlags.ᜆ();
         s.Lookup = (ColumnFlags)(ushort)flags.ᜆ();
         s.HasFlag = false;
-        s.Reader.ᜁ(new Callback(s.Read));
+        s.Reader.ReadAttributes(new ActionHandler(s.Read));
         CellFlags.ᜊ((int)(ushort)s.Context);
         flags.ᜊ((int)(ushort)s.Lookup);
     }
 
     private void WriteSheetFormatPr(PartWriter tw) {
         tw.StartElement("sheetFormatPr");
-        if ((ᜥ() & ColumnFlags.Hidden3) != 0) tw.WriteIntAttribute("defaultColWidth", 0);
+        if ((GetDefaultColumnFlags() & ColumnFlags.Hidden3) != 0) tw.WriteIntAttribute("defaultColWidth", 0);
         else if (HasProtectionRecord) tw.WriteDoubleAttribute("defaultColWidth", ProtectionOptions.ᜆ() / 256.0);
         tw.WriteDoubleAttribute("defaultRowHeight", CellLevels.ᜆ() / 20.0);
         RowFlags flag = (RowFlags)(ushort)CellFlags.ᜆ();
@@ -322,19 +322,19 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         tw.EndElement();
     }
 
-    private void ReadCols(IPointConverter tr) {
+    private void ReadCols(IAnchorValue tr) {
         var s = new ColumnElementReader();
         s.owner = this;
         s.reader = tr;
         s.nextColumn = 0;
-        s.reader.ᜂ(new Callback(s.Read));
+        s.reader.ReadElements(new ActionHandler(s.Read));
     }
 
     private void WriteColumns(PartWriter tw, RecordWriter cudaRec) {
         int curIdx = 0;
         bool started = false;
 
-        ColumnFlags dfltFlags = ᜥ();
+        ColumnFlags dfltFlags = GetDefaultColumnFlags();
         int dfltWidth = ProtectionOptions.ᜆ();
         if ((dfltFlags & ColumnFlags.Hidden3) != 0)
             dfltWidth = 0;
@@ -355,7 +355,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             if (styleLast < last) last = styleLast;
             if (widthLast < last) last = widthLast;
 
-            if (colFlags != (ushort)dfltFlags || width != dfltWidth || style.ede() != dfltStyle || (cudaRec != null && last >= 255 && (object)style != (object)Application.dda())) {
+            if (colFlags != (ushort)dfltFlags || width != dfltWidth || style.ede() != dfltStyle || (cudaRec != null && last >= 255 && (object)style != (object)WorkbookContext2.dda())) {
                 if (tw != null) {
                     if (!started) {
                         tw.StartElement("cols");
@@ -419,19 +419,19 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         w.ᜊ();
     }
 
-    private void ReadMergeCells(IPointConverter tr) {
+    private void ReadMergeCells(IAnchorValue tr) {
         var s = new MergeCellReader();
         s.owner = this;
         s.reader = tr;
 
         // The count attribute only sizes the initial array; the reader grows it as merge cells are read.
         int n;
-        if (s.reader.ᜁ("count", out n) && n >= 0 && n <= 7)
+        if (s.reader.ReadInt("count", out n) && n >= 0 && n <= 7)
             MergeAreas = new Range2[n];
         else
             MergeAreas = new Range2[7]; // Use a default value that'll probably cover most bases.
 
-        s.reader.ᜃ(new Callback(s.Read));
+        s.reader.ReadChildren(new ActionHandler(s.Read));
     }
 
     private void WriteMergeCells(PartWriter tw) {
@@ -447,44 +447,44 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
     }
 
-    private static CellValueType ParseCellType(IPointConverter tr, BondFunctions.NumericResult sfc) {
-        tr.ᜀ(false);
+    private static CellValueType ParseCellType(IAnchorValue tr, BondFunctions.NumericResult sfc) {
+        tr.ReadRange(false);
 
-        switch (((ᜀ)tr).ᜈ.ᜆ()) {
+        switch (((XmlIntReader)tr).Value.ᜆ()) {
             case 'n':
-                if (((ᜀ)tr).ᜈ.ᜉ() == 1)
+                if (((XmlIntReader)tr).Value.GetLength() == 1)
                     return CellValueType.Stage0;
                 break;
             case 's':
-                if (((ᜀ)tr).ᜈ.ᜉ() == 1)
+                if (((XmlIntReader)tr).Value.GetLength() == 1)
                     return CellValueType.Stage5;
-                if (((ᜀ)tr).ᜈ.ᜃ("str")) {
+                if (((XmlIntReader)tr).Value.Matches("str")) {
                     sfc.emb();
                     return CellValueType.Stage6;
                 }
                 break;
             case 'b':
-                if (((ᜀ)tr).ᜈ.ᜉ() == 1)
+                if (((XmlIntReader)tr).Value.GetLength() == 1)
                     return CellValueType.Stage2;
                 break;
             case 'e':
-                if (((ᜀ)tr).ᜈ.ᜉ() == 1)
+                if (((XmlIntReader)tr).Value.GetLength() == 1)
                     return CellValueType.Stage3;
                 break;
             case 'i':
-                if (((ᜀ)tr).ᜈ.ᜃ("inlineStr")) {
+                if (((XmlIntReader)tr).Value.Matches("inlineStr")) {
                     sfc.emb();
                     return CellValueType.Stage4;
                 }
                 break;
         }
 
-        tr.ᡌ();
+        tr.ThrowInvalid();
         return CellValueType.Stage0;
     }
 
-    private void ReadSheetData(IPointConverter tr, bool chart) {
-        XmlReader r = tr.bbi();
+    private void ReadSheetData(IAnchorValue tr, bool chart) {
+        XmlReader r = tr.GetXmlReader();
 
         int val32 = 0;
 
@@ -496,14 +496,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
         var sfc = new BondFunctions.NumericResult(false);
 
-        var f = new FormatCursor(tr.ᜃ(), 31);
+        var f = new FormatCursor(tr.GetFormulaContext(), 31);
 
         List<BondFunctions.Expression> shareForms = null;
         int shareFormIdx = 0;
 
         while (!r.EOF) {
-            tr.ᜦ();
-            string curElem = tr.bbh();
+            tr.MoveToNextElement();
+            string curElem = tr.GetLocalName();
             if (curElem == "row") {
                 bool rowEmptyElement = r.IsEmptyElement;
                 ++row;
@@ -519,25 +519,25 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     int xfIndex = 0;
 
                     do {
-                        string name = tr.bbf();
+                        string name = tr.AttributeName();
                         switch (name) {
                             case "r":
-                                row = tr.iga();
+                                row = tr.ReadRowNumber();
                                 break;
 
                             case "s":
-                                xfIndex = tr.ᜁ(0, 0xfffe);
+                                xfIndex = tr.ReadInt(0, 0xfffe);
                                 break;
 
                             case "ht":
                                 customHeight = true;
-                                rowSize = (int)Math.Round(tr.bbq() * 20.0);
+                                rowSize = (int)Math.Round(tr.ReadDouble() * 20.0);
                                 if (rowSize == 0)
                                     rowFlags |= RowFlags.ZeroHeight;
                                 break;
 
                             case "outlineLevel":
-                                rowFlags |= (RowFlags)tr.ᜁ(0, 7);
+                                rowFlags |= (RowFlags)tr.ReadInt(0, 7);
                                 DisplayOptions.MarkRowsDirty();
                                 break;
 
@@ -576,7 +576,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         CellLevels.ᜌ(row, rowSize);
 
                     if (customFormat) {
-                        rowStyle = tr.ᜄ().ieb.ᜈ.ᜀ(xfIndex);
+                        rowStyle = tr.GetContext().StyleSheet.CellFormats.ᜀ(xfIndex);
                         CellValues.ᜁ(row, rowStyle);
                     }
                 }
@@ -586,8 +586,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 CellFlags.ᜌ(row, (int)(ushort)rowFlags);
                 if (!rowEmptyElement) {
                     while (!r.EOF) {
-                        tr.ᜦ();
-                        curElem = tr.bbh();
+                        tr.MoveToNextElement();
+                        curElem = tr.GetLocalName();
                         if (curElem == "c") {
                             ++col;
                             rowEmptyElement = r.IsEmptyElement;
@@ -601,10 +601,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
                             if (r.MoveToFirstAttribute()) {
                                 do {
-                                    string name = tr.bbf();
+                                    string name = tr.AttributeName();
                                     switch (name) {
                                         case "r":
-                                            tr.ᜀ(ref row, ref col);
+                                            tr.ReadCellAddress(ref row, ref col);
                                             break;
 
                                         case "t":
@@ -612,7 +612,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                             break;
 
                                         case "s":
-                                            xfIdx = tr.ᜁ(0, 0xfffe);
+                                            xfIdx = tr.ReadInt(0, 0xfffe);
                                             break;
 
                                         default:
@@ -624,13 +624,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                             CellRecord style = rowStyle;
                             if (style == null)
                                 style = DefaultFormat.ᜇ(col);
-                            CellRecord hardCellStyle = tr.ᜄ().ieb.ᜈ.ᜀ(xfIdx);
+                            CellRecord hardCellStyle = tr.GetContext().StyleSheet.CellFormats.ᜀ(xfIdx);
                             if ((object)hardCellStyle != (object)style)
-                                ᜀ(row, col, hardCellStyle);
+                                SetCellFormula(row, col, hardCellStyle);
 
                             if (!rowEmptyElement) {
-                                tr.ᜦ();
-                                curElem = tr.bbh();
+                                tr.MoveToNextElement();
+                                curElem = tr.GetLocalName();
                                 if (curElem == "f") {
                                     rowEmptyElement = r.IsEmptyElement;
 
@@ -639,7 +639,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                     f.ghp();
                                     if (r.MoveToFirstAttribute()) {
                                         do {
-                                            string name = tr.bbf();
+                                            string name = tr.AttributeName();
                                             switch (name) {
                                                 case "t":
                                                     switch (r.Value) {
@@ -656,7 +656,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                             type = FormulaKind.Start;
                                                             break;
                                                         default:
-                                                            tr.ᡌ();
+                                                            tr.ThrowInvalid();
                                                             break;
                                                     }
                                                     break;
@@ -666,7 +666,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                     break;
                                                 case "ref":
                                                     attrF = true;
-                                                    tr.ᜀ(out refRange);
+                                                    tr.ReadRange(out refRange);
                                                     break;
                                                 case "dt2D":
                                                     if (!tr.bbo()) break;
@@ -685,17 +685,17 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                     mask |= FormulaFlags.Flag32;
                                                     break;
                                                 case "r1":
-                                                    tr.ᜀ(out input1);
+                                                    tr.ReadRange(out input1);
                                                     break;
                                                 case "r2":
-                                                    tr.ᜀ(out input2);
+                                                    tr.ReadRange(out input2);
                                                     break;
                                                 case "ca":
                                                     if (!tr.bbo()) break;
                                                     mask |= FormulaFlags.Flag64;
                                                     break;
                                                 case "si":
-                                                    shareFormIdx = tr.bbr();
+                                                    shareFormIdx = tr.ReadInt();
                                                     mask |= FormulaFlags.Flag256;
                                                     break;
                                                 case "bx":
@@ -707,19 +707,19 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         } while (r.MoveToNextAttribute());
                                     }
 
-                                    if (!rowEmptyElement && tr.ᜪ()) {
-                                        tr.ᜀ(ref f);
-                                        tr.ᜧ();
+                                    if (!rowEmptyElement && tr.MoveToContent()) {
+                                        tr.ReadRange(ref f);
+                                        tr.ReadEndElement();
                                     }
 
-                                    tr.ᜦ();
+                                    tr.MoveToNextElement();
                                 }
 
-                                if (tr.bbh() == "v" && !r.IsEmptyElement) {
-                                    if (tr.ᜪ()) {
+                                if (tr.GetLocalName() == "v" && !r.IsEmptyElement) {
+                                    if (tr.MoveToContent()) {
                                         switch (cellType) {
                                             case CellValueType.Stage0:
-                                                double fd = tr.bbp();
+                                                double fd = tr.ReadContentDouble();
                                                 double afd = Math.Abs(fd);
                                                 if (afd <= double.MaxValue) {
                                                     if (afd >= 2.2250738585072014e-308)
@@ -740,40 +740,40 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                 sfc.ᜃ(r.ReadContentAsBoolean());
                                                 break;
                                             case CellValueType.Stage3:
-                                                tr.ᜀ(false);
+                                                tr.ReadRange(false);
                                                 SpreadsheetGear.ValueError errorValue;
-                                                if (!((ᜀ)tr).ᜈ.ᜀ(out errorValue))
+                                                if (!((XmlIntReader)tr).Value.ᜀ(out errorValue))
                                                     errorValue = SpreadsheetGear.ValueError.NA;
                                                 sfc.ᜃ(errorValue);
 
-                                                tr.ᜧ();
+                                                tr.ReadEndElement();
                                                 break;
                                             case CellValueType.Stage6:
-                                                tr.ᜁ(ref sfc.elt);
+                                                tr.ReadAttributes(ref sfc.elt);
                                                 sfc.emd();
 
-                                                tr.ᜧ();
+                                                tr.ReadEndElement();
                                                 break;
                                             default:
-                                                tr.ᡌ();
+                                                tr.ThrowInvalid();
                                                 return;
                                         }
                                     }
 
-                                    tr.ᜦ();
+                                    tr.MoveToNextElement();
                                 }
 
-                                if (tr.bbh() == "is" && !r.IsEmptyElement) {
+                                if (tr.GetLocalName() == "is" && !r.IsEmptyElement) {
                                     if (mask != 0 || cellType != CellValueType.Stage4)
-                                        tr.ᡌ();
+                                        tr.ThrowInvalid();
 
                                     CharBuffer.NumberSection[] ifr;
-                                    Application.dce().ᜁ(tr, ref sfc.elt, out ifr);
-                                    int slIdx = Application.ᜡ().ᜀ(ref sfc.elt, ifr);
+                                    WorkbookContext2.dce().ReadInlineString(tr, ref sfc.elt, out ifr);
+                                    int slIdx = WorkbookContext2.ᜡ().ᜀ(ref sfc.elt, ifr);
                                     SetIndexed(row, col, slIdx);
                                 } else {
-                                    if (tr.bbh() == "extLst") {
-                                        tr.ᜣ();
+                                    if (tr.GetLocalName() == "extLst") {
+                                        tr.SkipElement();
                                     }
 
                                     if (mask != 0) {
@@ -782,23 +782,23 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                 case FormulaKind.Start:
                                                     BondFunctions.Expression sf = Ranges().ᜀ(ref f, this, row, col, SpreadsheetGear.ReferenceStyle.A1, this, true, false);
                                                     if (sf == null)
-                                                        tr.ᡌ();
-                                                    ᜀ(row, col, sf);
+                                                        tr.ThrowInvalid();
+                                                    SetCellFormula(row, col, sf);
                                                     Ranges().ᜑ();
                                                     break;
                                                 case FormulaKind.Second:
                                                     if ((mask & FormulaFlags.Flag256) == 0)
-                                                        tr.ᡌ();
+                                                        tr.ThrowInvalid();
                                                     BondFunctions.Expression storesf;
                                                     if (attrF) {
                                                         storesf = Ranges().ᜀ(ref f, this, row, col, SpreadsheetGear.ReferenceStyle.A1, this, true, false);
                                                         if (storesf == null)
-                                                            tr.ᡌ();
+                                                            tr.ThrowInvalid();
 
                                                         if (chart) {
                                                             StoreRangeFormula(storesf, row, col, refRange.FirstRow(), refRange.FirstColumn(), refRange.LastRow(), refRange.LastColumn(), false);
                                                         } else {
-                                                            ᜀ(row, col, storesf);
+                                                            SetCellFormula(row, col, storesf);
                                                             if (shareForms == null) shareForms = new List<BondFunctions.Expression>();
                                                             while (shareForms.Count < shareFormIdx)
                                                                 shareForms.Add(null);
@@ -811,73 +811,73 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                         Ranges().ᜑ();
                                                     } else if (!chart && (mask & FormulaFlags.Flag256) != 0) {
                                                         storesf = shareForms[shareFormIdx];
-                                                        ᜀ(row, col, storesf);
+                                                        SetCellFormula(row, col, storesf);
                                                     }
                                                     break;
                                                 case FormulaKind.Third:
                                                     if (!attrF) break;
                                                     BondFunctions.Expression arrsf = Ranges().ᜀ(ref f, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
                                                     if (arrsf == null)
-                                                        tr.ᡌ();
+                                                        tr.ThrowInvalid();
 
                                                     StoreRangeFormula(arrsf, refRange.FirstRow(), refRange.FirstColumn(), refRange.FirstRow(), refRange.FirstColumn(), refRange.LastRow(), refRange.LastColumn(), true);
                                                     Ranges().ᜑ();
                                                     break;
                                                 default:
-                                                    tr.ᡌ();
+                                                    tr.ThrowInvalid();
                                                     break;
                                             }
 
                                         } else if (type == FormulaKind.End) {
                                             if (!attrF || row != refRange.FirstRow() || col != refRange.FirstColumn())
-                                                tr.ᡌ(); // must be a data table at row, col.
+                                                tr.ThrowInvalid(); // must be a data table at row, col.
 
                                             BondFunctions.Expression tablesf = Ranges().ᜀ(this, row, col, row, col, refRange.LastRow(), refRange.LastColumn(), input1, input2, (mask & FormulaFlags.Flag4) != 0 || (mask & FormulaFlags.Flag8) != 0,
                                                 (mask & FormulaFlags.Flag4) != 0 || (mask & FormulaFlags.Flag8) == 0, (mask & FormulaFlags.Flag16) != 0, (mask & FormulaFlags.Flag32) != 0);
                                             StoreRangeFormula(tablesf, row, col, row, col, refRange.LastRow(), refRange.LastColumn(), true);
                                         } else if (!chart && (mask & FormulaFlags.Flag256) != 0) {
                                             BondFunctions.Expression sf = shareForms[shareFormIdx];
-                                            ᜀ(row, col, sf);
+                                            SetCellFormula(row, col, sf);
                                         }
 
                                         if (!sfc.ᜨ())
                                             Evaluate(row, col, sfc);
                                     } else {
-                                        CellContext entry = GetColumns(col)[col];
-                                        BondFunctions.Expression existingVal = entry.ᜍ(row);
+                                        Calculation2 entry = GetColumns(col)[col];
+                                        BondFunctions.Expression existingVal = entry.GetFormula(row);
                                         if (existingVal == null || !existingVal.IsConstantLeaf()) {
                                             switch (cellType) {
                                                 case CellValueType.Stage0:
                                                     if (!sfc.ᜪ()) break;
-                                                    entry.ᜀ(row, sfc.els, true);
+                                                    entry.SetValue(row, sfc.els, true);
                                                     break;
                                                 case CellValueType.Stage1:
-                                                    entry.ᜀ(row, 0.0, true);
+                                                    entry.SetValue(row, 0.0, true);
                                                     break;
                                                 case CellValueType.Stage5:
-                                                    SetIndexed(row, col, tr.ᜀ(val32));
+                                                    SetIndexed(row, col, tr.ReadRange(val32));
                                                     break;
                                                 case CellValueType.Stage2:
-                                                    entry.ᜀ(row, sfc.ᜯ(), true);
+                                                    entry.SetValue(row, sfc.ᜯ(), true);
                                                     break;
                                                 case CellValueType.Stage3:
-                                                    entry.ᜀ(row, sfc.ᜦ(), true);
+                                                    entry.SetValue(row, sfc.ᜦ(), true);
                                                     break;
                                                 case CellValueType.Stage6:
-                                                    int sliidx = Application.ᜡ().ᜀ(ref sfc.elt);
+                                                    int sliidx = WorkbookContext2.ᜡ().ᜀ(ref sfc.elt);
                                                     SetIndexed(row, col, sliidx);
                                                     break;
                                                 default:
-                                                    tr.ᡌ(); // not a valid type for an empty element.
+                                                    tr.ThrowInvalid(); // not a valid type for an empty element.
                                                     return;
                                             }
                                         } else
-                                            entry.ᜀ(row, sfc);
+                                            entry.SetResult(row, sfc);
                                     }
                                 }
                             }
-                        } else if (tr.bbh() == "extLst") {
-                            tr.ᜣ();
+                        } else if (tr.GetLocalName() == "extLst") {
+                            tr.SkipElement();
                         } else if (r.NodeType == XmlNodeType.EndElement && r.LocalName == "row") {
                             break;
                         }
@@ -891,14 +891,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
     internal void StoreRangeFormula(BondFunctions.Expression c, int row, int col, int fRow, int fCol, int lRow, int lCol, bool arr) {
         GetColumns(lCol);
-        Columns2[col].ᜀ(row, c, true);
+        Columns2[col].SetValue(row, c, true);
         for (int i = fCol; i <= lCol; i++)
-            Columns2[i].ᜀ(c, row, col, arr, fRow, lRow);
+            Columns2[i].FillRange(c, row, col, arr, fRow, lRow);
     }
 
     internal void WriteBiff(RecordWriter w) {
-        ((BiffCellWriter)w).ᜀ(this);
-        ᝂ().ᜀ(w);
+        ((IFormulaReader)w).Attach(this);
+        GetCellStore().ᜀ(w);
     }
 
     #region IWorksheet Method Implementations (partial)
@@ -907,14 +907,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     /// <param name="path">The path of the file to write.</param>
     /// <param name="fileFormat">The file format to write.</param>
     public void SaveAs(string path, SpreadsheetGear.FileFormat fileFormat) {
-        Application.ᜀ(this, (RangeImpl)null, path, fileFormat);
+        WorkbookContext2.ᜀ(this, (RangeImpl)null, path, fileFormat);
     }
 
     /// <summary>Saves this sheet to a byte array in the specified format.</summary>
     /// <param name="fileFormat">The file format to write.</param>
     /// <returns>The saved file contents.</returns>
     public byte[] SaveToMemory(SpreadsheetGear.FileFormat fileFormat) {
-        return Application.ᜀ(this, (RangeImpl)null, fileFormat);
+        return WorkbookContext2.ᜀ(this, (RangeImpl)null, fileFormat);
     }
 
     /// <summary>
@@ -923,7 +923,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     /// <param name="stream">Stream object in which the output is written.</param>
     /// <param name="fileFormat">The file format to write.</param>
     public void SaveToStream(System.IO.Stream stream, SpreadsheetGear.FileFormat fileFormat) {
-        Application.ᜀ(this, (RangeImpl)null, stream, fileFormat);
+        WorkbookContext2.ᜀ(this, (RangeImpl)null, stream, fileFormat);
     }
     #endregion IWorksheet Method Implementations (partial)
     #endregion

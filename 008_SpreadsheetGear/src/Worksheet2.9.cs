@@ -19,7 +19,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			ArrayCopy.Copy(sections, trimmed, count);
 			sections = trimmed;
 		}
-		index = Application.TextTable().Add(ref text, sections);
+		index = WorkbookContext2.TextTable().AddString(ref text, sections);
 		this.SetIndexed(row, column, index);
 	}
 
@@ -78,7 +78,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		// so they are stored as text with the prefix flag set rather than parsed as numbers.
 		if (IsNumericEntryChar(character))
 		{
-			this.Workbook.ParserBuffer.Reset('\'');
+			this.Workbook.ParserBuffer.SetChar('\'');
 			this.Workbook.ParserBuffer.Append(character);
 			bool isIllegal;
 			this.SetFormulaCell(row, column, this.Workbook.ParserBuffer, ReferenceStyle.A1, false, false, out isIllegal, false);
@@ -90,13 +90,13 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			base.SetFormat(row, column, 1, true);
 			return;
 		}
-		this.Workbook.ParserBuffer.Reset(character);
+		this.Workbook.ParserBuffer.SetChar(character);
 		this.SetTextValue(row, column, ref this.Workbook.ParserBuffer);
 	}
 
 	internal bool ParseAndSetText(int row, int column, string text, ReferenceStyle refStyle, out bool isIllegal, bool createUndo)
 	{
-		MetricsProvider.CheckTextLength(text.Length);
+		RangeUtil.CheckTextLength(text.Length);
 		bool keepAsText = false, mayBeNumber = false;
 		this.Workbook.ParserBuffer.Load(text, ref keepAsText, ref mayBeNumber);
 		return this.SetFormulaCell(row, column, this.Workbook.ParserBuffer, refStyle, keepAsText, mayBeNumber, out isIllegal, createUndo);
@@ -116,9 +116,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				CellRecord newFormat = null;
 				if (cellFormat.GetNumberFormat() != numberFormat)
 				{
-					CellRecord changed = Application.Formats().Clone(spanFormat);
+					CellRecord changed = WorkbookContext2.Formats().Clone(spanFormat);
 					changed.SetNumberFormat(numberFormat);
-					newFormat = Application.Formats().Intern(changed);
+					newFormat = WorkbookContext2.Formats().Intern(changed);
 					// Interned records are shared, so reference equality finds a match with the
 					// cell's current format. A match is passed as null.
 					if (newFormat == cellFormat)
@@ -134,9 +134,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 	{
 		if (cellFormat.GetNumberFormat() != numberFormat)
 		{
-			CellRecord changed = Application.Formats().Clone(cellFormat);
+			CellRecord changed = WorkbookContext2.Formats().Clone(cellFormat);
 			changed.SetNumberFormat(numberFormat);
-			cellFormat = Application.Formats().Intern(changed);
+			cellFormat = WorkbookContext2.Formats().Intern(changed);
 		}
 		// A result equal to GetCellFormat is stored as null.
 		if (cellFormat == this.GetCellFormat(row, column))
@@ -149,9 +149,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		CellRecord cellFormat = this.GetCell(row, column);
 		if (cellFormat.HasPrefixCharacter() != value)
 		{
-			CellRecord newFormat = Application.Formats().Clone(cellFormat);
+			CellRecord newFormat = WorkbookContext2.Formats().Clone(cellFormat);
 			newFormat.SetPrefixCharacter(value);
-			this.SetCellRecord(row, column, Application.Formats().Intern(newFormat));
+			this.SetCellRecord(row, column, WorkbookContext2.Formats().Intern(newFormat));
 		}
 	}
 
@@ -159,7 +159,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 	{
 		isIllegal = false;
 		CellRecord cellFormat = this.GetCell(row, column);
-		int numberFormatIndex = cellFormat.GetNumberFormat().Id();
+		int numberFormatIndex = cellFormat.GetNumberFormat().GetFormatIndex();
 		bool wantsApostrophe = false, hasFormula = false;
 		FormatCursor cursor = new FormatCursor(this.GetLocale(), text);
 		// This return happens before the parser is used, so no ReleaseParser is needed.
@@ -174,7 +174,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				if (hasApostrophe)
 					text.RemoveAt(0);
-				this.SetIndexed(row, column, Application.TextTable().Add(ref text));
+				this.SetIndexed(row, column, WorkbookContext2.TextTable().AddString(ref text));
 				wantsApostrophe = keepAsText;
 			}
 			else if (cursor.Length() > 1 && cursor.TryConsume('='))
@@ -197,7 +197,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					// text. The check below uses it to decide whether the cell's number format is
 					// replaced.
 					if (cursor.TryParseNumber(ref val, ref numberFormatIndex, !numberFormat.FirstHasDigitOrText() && numberFormatCategory != NumberFormat2.FormatFlags.General, false)
-						|| cursor.TryParseDate(ref val, ref numberFormatIndex, Application.Date1904, -1, false))
+						|| cursor.TryParseDate(ref val, ref numberFormatIndex, WorkbookContext2.Date1904, -1, false))
 					{
 						base.SetNumber(row, column, val, true);
 						done = true;
@@ -227,14 +227,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 				if (!done)
 				{
-					this.SetIndexed(row, column, Application.TextTable().Add(ref text));
+					this.SetIndexed(row, column, WorkbookContext2.TextTable().AddString(ref text));
 					wantsApostrophe = keepAsText;
 				}
 			}
 			CellRecord newFormat = null;
 			if (hasApostrophe != cellFormat.HasPrefixCharacter() || (wantsApostrophe && !cellFormat.IsForcedText()))
 			{
-				newFormat = Application.Formats().Clone(cellFormat);
+				newFormat = WorkbookContext2.Formats().Clone(cellFormat);
 				newFormat.SetPrefixCharacter(hasApostrophe);
 				if (wantsApostrophe)
 					newFormat.SetForcedText(true);
@@ -242,7 +242,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 			if (numberFormatIndex != numberFormat.Id())
 			{
-				NumberFormat2 f = Application.NumberFormats().Get(numberFormatIndex);
+				NumberFormat2 f = WorkbookContext2.NumberFormats().GetByIndex(numberFormatIndex);
 				NumberFormat2.FormatFlags nfc = f.FirstFlags();
 				switch (nfc)
 				{
@@ -263,14 +263,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					if ((numberFormatCategory != 0) || !numberFormat.HasCondition())
 					{
 						if (newFormat == null)
-							newFormat = Application.Formats().Clone(cellFormat);
+							newFormat = WorkbookContext2.Formats().Clone(cellFormat);
 						newFormat.SetNumberFormat(f);
 					}
 				}
 			}
 			if (newFormat != null)
 			{
-				this.SetCellRecord(row, column, Application.Formats().Intern(newFormat));
+				this.SetCellRecord(row, column, WorkbookContext2.Formats().Intern(newFormat));
 				// isIllegal is set exactly when a new cell record is written.
 				isIllegal = true;
 			}
@@ -300,7 +300,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// then copied into every column of the range.
 				this.GetColumns(colBegin)[colBegin].SetFormula(rowBegin, expression, true);
 				for (int i = colBegin; i <= colEnd; i++)
-					this.GetColumns(i)[i].CopyFormula(expression, rowBegin, colBegin, true, rowBegin, rowEnd);
+					this.GetColumns(i)[i].FillFormula(expression, rowBegin, colBegin, true, rowBegin, rowEnd);
 				this.SetRangeFlag(colBegin, colEnd, true);
 			}
 			finally
@@ -317,16 +317,16 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			// the range within a single update.
 			if ((rowBegin != rowEnd) || (colBegin != colEnd))
 			{
-				Application.BeginUpdate();
+				WorkbookContext2.BeginUpdate();
 				try
 				{
-					FormatKind kind = FormatKind.Format1;
+					PageState kind = PageState.Value1;
 					this.UpdateCopiedCells(this, rowBegin, colBegin, rowBegin, colBegin, rowBegin, colBegin, rowEnd, colEnd, false, isIllegal, false, true, true, false, false, PasteOperation.None, false, ref kind, false, false, false, false, false);
 					this.SetRangeFlag(colBegin, colEnd, false);
 				}
 				finally
 				{
-					Application.EndUpdate();
+					WorkbookContext2.EndUpdate();
 				}
 			}
 		}
@@ -347,40 +347,40 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 	internal void ApplyRowStyles(int rowBegin, int colBegin, int rowEnd, int colEnd)
 	{
 		this.EnsureColumns();
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		// colEnd is clamped to the columns that exist, so full-sheet bounds such as those in
 		// ResetFormatting are allowed.
 		if (colEnd > columns.Length - 1)
 			colEnd = columns.Length - 1;
 		for (int col = colBegin; col <= colEnd; col++)
-			columns[col].ResetRows(rowBegin, rowEnd);
+			columns[col].ClearRows(rowBegin, rowEnd);
 		this.SetRangeFlag(colBegin, colEnd, false);
 	}
 
 	internal void ResetColumnFlag(int col)
 	{
-		CalcSequence[] sequences = this.GetSequences();
+		CellChain[] sequences = this.GetSequences();
 		if (col < sequences.Length)
-			sequences[col].SetDirty(false);
+			sequences[col].SetCustom(false);
 		this.ClearSequenceCache();
 	}
 
 	internal void SetColumnFlag(int col, bool mustRecalcDependencies)
 	{
-		CalcSequence[] sequences = this.GetSequences();
+		CellChain[] sequences = this.GetSequences();
 		if (col < sequences.Length)
-			sequences[col].SetFlag(mustRecalcDependencies);
+			sequences[col].SetDirty(mustRecalcDependencies);
 		base.MarkChanged(mustRecalcDependencies);
 	}
 
 	internal void SetRangeFlag(int colBegin, int colEnd, bool mustRecalcDependencies)
 	{
-		CalcSequence[] sequences = this.GetSequences();
+		CellChain[] sequences = this.GetSequences();
 		// colEnd is clamped to the sequences that exist.
 		if (colEnd >= sequences.Length)
 			colEnd = sequences.Length - 1;
 		for (int col = colBegin; col <= colEnd; col++)
-			sequences[col].SetFlag(mustRecalcDependencies);
+			sequences[col].SetDirty(mustRecalcDependencies);
 		base.MarkChanged(mustRecalcDependencies);
 	}
 
@@ -464,8 +464,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 	internal void SetText(int row, int column, string text)
 	{
-		this.Workbook.ParserBuffer.Set(text);
-		this.SetIndexed(row, column, Application.TextTable().Add(ref this.Workbook.ParserBuffer));
+		this.Workbook.ParserBuffer.SetText(text);
+		this.SetIndexed(row, column, WorkbookContext2.TextTable().AddString(ref this.Workbook.ParserBuffer));
 		this.SetColumnFlag(column, false);
 	}
 
@@ -482,7 +482,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			string s = (string)value;
 			// An empty string clears the cell unless the cell's format is text, in which case the
 			// empty text is stored.
-			if ((s.Length != 0) || this.GetCell(row, col).GetNumberFormat().FirstIsText())
+			if ((s.Length != 0) || this.GetCell(row, col).GetNumberFormat().IsTextFormat())
 			{
 				this.ParseAndSetText(row, col, s, this.Workbook.GetReferenceStyle(), out isIllegal, false);
 				return;
@@ -496,9 +496,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			this.SetBool(row, col, (bool)value);
 		else if (value is DateTime)
 		{
-			double tempDouble = DateValue.FromTicks(((DateTime)value).Ticks, Application.Date1904);
+			double tempDouble = DateValue.FromTicks(((DateTime)value).Ticks, WorkbookContext2.Date1904);
 			base.SetNumber(row, col, tempDouble, true);
-			if (DateValue.IsInDateRange(tempDouble, Application.Date1904) && !this.GetCell(row, col).GetNumberFormat().FirstHasDigitOrText())
+			if (DateValue.IsInDateRange(tempDouble, WorkbookContext2.Date1904) && !this.GetCell(row, col).GetNumberFormat().HasDateFormat())
 			{
 				// A serial of 1 or more gets index 14 when whole and 22 when it has a fraction; a
 				// serial below 1 gets 21. This only happens when the current first section has no
@@ -512,7 +512,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 				else
 					numFormatIndex = 21;
-				this.ApplyFormatRange(row, row, col, Application.NumberFormats().Get(numFormatIndex));
+				this.ApplyFormatRange(row, row, col, WorkbookContext2.NumberFormats().GetByIndex(numFormatIndex));
 			}
 		}
 		else if ((value == null) || (value == DBNull.Value))

@@ -28,7 +28,7 @@ internal partial class Worksheet2
                     // Expression object.
                     if (visitor != null)
                     {
-                        this.formula1.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ModeTwo.Option1, (Worksheet2)null, false));
+                        this.formula1.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, (Worksheet2)null, false));
                         visitor.State().Reset();
                     }
                     else
@@ -41,7 +41,7 @@ internal partial class Worksheet2
                 {
                     if (visitor != null)
                     {
-                        this.formula2.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ModeTwo.Option1, (Worksheet2)null, false));
+                        this.formula2.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, (Worksheet2)null, false));
                         visitor.State().Reset();
                     }
                     else
@@ -201,7 +201,7 @@ internal partial class Worksheet2
             {
                 if (expression != null)
                 {
-                    expression = visitor.RewriteAfterMove(this.Owner, 0, 0, 1, false, ModeTwo.Option1, expression);
+                    expression = visitor.RewriteAfterMove(this.Owner, 0, 0, 1, false, ItemState.Option1, expression);
                 }
                 return expression;
             }
@@ -210,14 +210,14 @@ internal partial class Worksheet2
             {
                 if (expression != null)
                 {
-                    expression = visitor.RewriteAfterMove(this.Owner, row, column, count, true, ModeTwo.Option1, expression);
+                    expression = visitor.RewriteAfterMove(this.Owner, row, column, count, true, ItemState.Option1, expression);
                 }
                 return expression;
             }
 
             internal string FormatFormula(CodeMap codeMap, BondFunctions.Expression expression, int row, int column, bool forFile)
             {
-                BuildInfo info = this.Owner.Workbook;
+                CalcEngine info = this.Owner.Workbook;
                 // The workbook's shared formulaBuffer is emptied first. The result is returned as
                 // a new string, so the buffer is free for the next call.
                 info.formulaBuffer.SetLength(0);
@@ -273,11 +273,11 @@ internal partial class Worksheet2
                                 {
                                     case SpreadsheetGear.ValidationType.Date:
                                         CharBuffer dateText;
-                                        this.Owner.FormatNumber(this.Owner.WorkbookImpl.NumberFormats().GetBuiltIn(14), number, out dateText);
+                                        this.Owner.FormatNumber(this.Owner.WorkbookImpl.Copy().GetBuiltIn(14), number, out dateText);
                                         return dateText.ToString();
                                     case SpreadsheetGear.ValidationType.Time:
                                         CharBuffer timeText;
-                                        this.Owner.FormatNumber(this.Owner.WorkbookImpl.NumberFormats().GetBuiltIn(19), number, out timeText);
+                                        this.Owner.FormatNumber(this.Owner.WorkbookImpl.Copy().GetBuiltIn(19), number, out timeText);
                                         return timeText.ToString();
                                 }
                             }
@@ -401,7 +401,7 @@ internal partial class Worksheet2
                 int secondLength = reader.PeekUInt16(2 + firstLength + 2);
                 int baseRow = reader.PeekUInt16(4 + firstLength + 4 + secondLength + 2);
                 int baseColumn = reader.PeekUInt16(4 + firstLength + 4 + secondLength + 2 + 2 + 2);
-                ((BiffCellWriter)reader).SetBaseCell(baseRow, baseColumn);
+                ((IFormulaReader)reader).SetBaseCell(baseRow, baseColumn);
                 // Skips formula1's length and the two bytes after it. The base cell is already set
                 // before either formula is parsed.
                 reader.Skip(4);
@@ -409,12 +409,12 @@ internal partial class Worksheet2
                 // A zero length leaves the formula already held unchanged rather than clearing it.
                 if (firstLength != 0)
                 {
-                    this.formula1.SetExpression(engine, engine.ParseRecordFormula(firstLength, reader, (BondFunctions.DefinedName)null, false, false, ModeTwo.Option1, reader.GetReferenceSheet(), false, true, false, false));
+                    this.formula1.SetExpression(engine, engine.ParseRecordFormula(firstLength, reader, (BondFunctions.DefinedName)null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
                 }
                 reader.Skip(4);
                 if (secondLength != 0)
                 {
-                    this.formula2.SetExpression(engine, engine.ParseRecordFormula(secondLength, reader, (BondFunctions.DefinedName)null, false, false, ModeTwo.Option1, reader.GetReferenceSheet(), false, true, false, false));
+                    this.formula2.SetExpression(engine, engine.ParseRecordFormula(secondLength, reader, (BondFunctions.DefinedName)null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
                 }
                 // Each range is stored as a row pair, then a column pair, while Ranges.Add takes
                 // columns first.
@@ -434,7 +434,7 @@ internal partial class Worksheet2
             /// Attributes are read before the child formula elements. The formula target and number
             /// are reset between the two passes, and UpdateDropdownFlag runs after both.
             /// </summary>
-            internal void ReadRanges(IPointConverter reader, bool multiRange)
+            internal void ReadRanges(IAnchorValue reader, bool multiRange)
             {
                 DataValidationReader state = new DataValidationReader();
                 state.Validation2 = this;
@@ -442,10 +442,10 @@ internal partial class Worksheet2
                 state.MultiRange = multiRange;
                 state.RowIndex = 0;
                 state.ColumnIndex = 0;
-                state.Reader.ForEachAttribute(new Callback(state.ReadAttributes));
+                state.Reader.ForEachAttribute(new ActionHandler(state.ReadAttributes));
                 state.FormulaTarget = null;
                 state.FormulaNumber = 0;
-                state.Reader.ForEachChild(new Callback(state.ReadFormula));
+                state.Reader.ForEachChild(new ActionHandler(state.ReadFormula));
                 this.UpdateDropdownFlag();
             }
 
@@ -531,7 +531,7 @@ internal partial class Worksheet2
             /// <summary>
             /// Unknown values are reported and read as Information.
             /// </summary>
-            internal static SpreadsheetGear.ValidationAlertStyle ParseAlertStyle(IPointConverter reader, string value)
+            internal static SpreadsheetGear.ValidationAlertStyle ParseAlertStyle(IAnchorValue reader, string value)
             {
                 switch (value)
                 {
@@ -565,7 +565,7 @@ internal partial class Worksheet2
             /// <summary>
             /// Unknown values are reported and read as Default, the same as "between".
             /// </summary>
-            internal static SpreadsheetGear.ValidationOperator ParseOperator(IPointConverter reader, string value)
+            internal static SpreadsheetGear.ValidationOperator ParseOperator(IAnchorValue reader, string value)
             {
                 switch (value)
                 {
@@ -620,7 +620,7 @@ internal partial class Worksheet2
             /// <summary>
             /// Unknown values are reported and read as Custom; "none" maps to InputOnly.
             /// </summary>
-            internal static SpreadsheetGear.ValidationType ParseType(IPointConverter reader, string value)
+            internal static SpreadsheetGear.ValidationType ParseType(IAnchorValue reader, string value)
             {
                 switch (value)
                 {
@@ -707,7 +707,7 @@ internal partial class Worksheet2
                 }
             }
 
-            internal bool IsValidValue(CellContext cell, int row)
+            internal bool IsValidValue(Calculation2 cell, int row)
             {
                 // A blank cell passes when blanks are ignored, before any type check.
                 if (this.IgnoreBlanks() && !cell.HasValue(row))
@@ -781,12 +781,12 @@ internal partial class Worksheet2
                         // The value is checked by the length of its text form. A conversion error
                         // fails the check.
                         engine.Context.Current.Reset();
-                        value.ToText(ref engine.Context.Current, ref this.Owner.Workbook.addressBuffer);
-                        if (engine.Context.Current.HasError())
+                        value.ToText(ref engine.Context.Current, ref this.Owner.Workbook.refBuffer);
+                        if (engine.Context.Current.hpu())
                         {
                             return false;
                         }
-                        number = this.Owner.Workbook.addressBuffer.Length();
+                        number = this.Owner.Workbook.refBuffer.Length();
                         break;
                     case SpreadsheetGear.ValidationType.List:
                         return this.IsListMatch(row, column);
@@ -863,7 +863,7 @@ internal partial class Worksheet2
                     // returned as is until ListItems is set to null.
                     if (this.ListItems == null)
                     {
-                        BuildInfo info = this.Owner.Workbook;
+                        CalcEngine info = this.Owner.Workbook;
                         CharBuffer text = ((BondFunctions.ArrayFormula)(object)expression).GetText();
                         // Items are separated by '\0', so n separators give n+1 items, and an
                         // empty text gives one empty item.
@@ -880,7 +880,7 @@ internal partial class Worksheet2
                         int position = 0;
                         for (int item = 0; item < count; item++)
                         {
-                            info.addressBuffer.SetLength(0);
+                            info.refBuffer.SetLength(0);
                             while (position < length)
                             {
                                 char current = text.CharAt(position++);
@@ -890,12 +890,12 @@ internal partial class Worksheet2
                                 }
                                 // Leading spaces of each item are dropped, but spaces after the
                                 // first other character are kept, so " a b " becomes "a b ".
-                                if (current != ' ' || info.addressBuffer.Length() != 0)
+                                if (current != ' ' || info.refBuffer.Length() != 0)
                                 {
-                                    info.addressBuffer.Append(current);
+                                    info.refBuffer.Append(current);
                                 }
                             }
-                            this.ListItems[item] = info.addressBuffer.ToString();
+                            this.ListItems[item] = info.refBuffer.ToString();
                         }
                     }
                 }
@@ -920,7 +920,7 @@ internal partial class Worksheet2
                         int columnOffset = 0;
                         WorksheetBase sourceSheet = null;
                         Worksheet2 sheet = null;
-                        if (!engine.Context.Current.HasError())
+                        if (!engine.Context.Current.hpu())
                         {
                             switch (operand.GetKind())
                             {
@@ -1021,7 +1021,7 @@ internal partial class Worksheet2
                                         }
                                         filled++;
                                     }
-                                    else if (!engine.Context.Current.HasError())
+                                    else if (!engine.Context.Current.hpu())
                                     {
                                         // Without a sheet, a cell that evaluates to an error is
                                         // skipped but still counted in visited. It appears as a
@@ -1125,7 +1125,7 @@ internal partial class Worksheet2
                                 string item = items[i];
                                 scratch.SetText(item);
                                 double number = scratch.ToNumber(ref engine.Context.Current);
-                                if (!engine.Context.Current.HasError() && DoubleMath.Compare(ref number, ref this.ListSource.Number) == 0)
+                                if (!engine.Context.Current.hpu() && DoubleMath.Compare(ref number, ref this.ListSource.Number) == 0)
                                 {
                                     return true;
                                 }
@@ -1154,7 +1154,7 @@ internal partial class Worksheet2
                 }
                 CalculationEngine engine = this.Owner.Ranges();
                 double number = engine.Evaluate(this.Owner, expression, row, column, true).ToNumber(ref engine.Context.Current);
-                if (engine.Context.Current.HasError())
+                if (engine.Context.Current.hpu())
                 {
                     failed = true;
                 }

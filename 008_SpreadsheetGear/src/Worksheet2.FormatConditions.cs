@@ -16,26 +16,26 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 /// Holds one deferred cell update. mode decides which field holds the payload. The
                 /// reference and style cases do extra setup here that Release later undoes.
                 /// </summary>
-                internal CellUpdate(Worksheet2 worksheet, int row, int column, ref CellContext.CellFormula formula)
+                internal CellUpdate(Worksheet2 worksheet, int row, int column, ref Calculation2.CellFormula formula)
                 {
                     sheet = worksheet;
                     position = new Cell(row, column);
-                    CellContext context = worksheet.dix(column);
+                    Calculation2 context = worksheet.dix(column);
                     mode = formula.fft;
                     switch (mode)
                     {
-                        case CellContext.CellKind.ᜀ:
+                        case Calculation2.BlockKind.ᜀ:
                             pendingValue = formula.ffq;
                             return;
-                        case CellContext.CellKind.ᜁ:
+                        case Calculation2.BlockKind.ᜁ:
                             pendingReference = formula.ᜀ(worksheet.Styles());
                             pendingReference.Prepare();
                             return;
-                        case CellContext.CellKind.ᜂ:
+                        case Calculation2.BlockKind.ᜂ:
                             Column3 = formula.ffs;
                             context.ᜄ().ᜀ(Column3, context, row);
                             return;
-                        case CellContext.CellKind.ᜃ:
+                        case Calculation2.BlockKind.ᜃ:
                             Row3 = formula.ᜀ();
                             return;
                         default:
@@ -45,22 +45,22 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
                 internal void Release()
                 {
-                    CellContext context = sheet.dix(position.Column());
+                    Calculation2 context = sheet.dix(position.Column());
                     switch (mode)
                     {
-                        case CellContext.CellKind.ᜁ:
+                        case Calculation2.BlockKind.ᜁ:
                             pendingReference.ៗ(context.ᜅ());
                             break;
-                        case CellContext.CellKind.ᜂ:
-                            context.ᜃ()[Column3].ᜁ(context, position.Row(), Column3);
+                        case Calculation2.BlockKind.ᜂ:
+                            context.InvalidateRange()[Column3].ReadInlineString(context, position.Row(), Column3);
                             break;
-                        case CellContext.CellKind.ᜀ:
+                        case Calculation2.BlockKind.ᜀ:
                             break;
-                        case CellContext.CellKind.ᜃ:
+                        case Calculation2.BlockKind.ᜃ:
                             break;
                     }
                     // After this no case above matches, so calling Release again does nothing.
-                    mode = CellContext.CellKind.ᜄ;
+                    mode = Calculation2.BlockKind.ᜄ;
                 }
 
                 internal void Apply()
@@ -69,17 +69,17 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     int column = position.Column();
                     switch (mode)
                     {
-                        case CellContext.CellKind.ᜀ:
+                        case Calculation2.BlockKind.ᜀ:
                             ((WorksheetBase)sheet).SetNumber(row, column, pendingValue, false);
                             break;
-                        case CellContext.CellKind.ᜁ:
+                        case Calculation2.BlockKind.ᜁ:
                             sheet.ᜀ(row, column, pendingReference);
                             break;
-                        case CellContext.CellKind.ᜂ:
+                        case Calculation2.BlockKind.ᜂ:
                             ((WorksheetBase)sheet).SetStyle(row, column, Column3);
                             sheet.Recorder.ᜀ(Column3, sheet.dix(column), row);
                             break;
-                        case CellContext.CellKind.ᜃ:
+                        case Calculation2.BlockKind.ᜃ:
                             sheet.SetLevel(row, column, Row3);
                             break;
                         default:
@@ -111,23 +111,23 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
             private sealed class RowUpdateState
             {
-                public CellContext Cells4;
+                public Calculation2 Cells4;
                 public SheetContext Parent;
             }
 
             private sealed class ApplyState
             {
-                public CellContext Cell;
+                public Calculation2 Cell;
                 public RowUpdateState Outer;
 
-                internal void ApplyToCells(ref CellContext.CalcCell calcCell)
+                internal void ApplyToCells(ref Calculation2.CellCalculation calcCell)
                 {
                     ValueSink[] sinks = calcCell.ᜤ();
                     int slot = calcCell.ᜦ();
                     int index = sinks[slot].Index2();
                     // Compares instances, not values: only sinks whose entry is this exact Cells4
                     // object are shifted.
-                    if (object.ReferenceEquals(calcCell.ᜉ()[index].fek, Outer.Cells4))
+                    if (object.ReferenceEquals(calcCell.ᜉ()[index].hev, Outer.Cells4))
                     {
                         sinks[slot].Shift(Cell, Outer.Parent.Owner.firstRow);
                         Outer.Parent.Sheet.Ranges().ᜀ(calcCell.ᜈ());
@@ -245,7 +245,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     // The old set is removed from the range before the new one is attached.
                     if (existingFormatCondition != null) worksheet.Comments.ᜀ(range);
                     worksheet.Comments.ᜀ(conditions, range);
-                    range.RaiseChange(FormatKind.Format2);
+                    range.RaiseChange(PageState.Value2);
                     // The new condition is always appended, so its index is the old count, which
                     // is 0 when the range had none.
                     return this[count];
@@ -267,7 +267,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 EnsureLoaded();
                 range.GetCellState(false, false, true, true);
                 range.sheet.ᜀ(range);
-                range.RaiseChange(FormatKind.Format2);
+                range.RaiseChange(PageState.Value2);
             }
 
             #endregion
@@ -386,7 +386,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 // Other wrappers keep the index they were given and look it up against the set as
                 // it is after this removal.
                 GetConditionEntry().ᜃ().ᜂ(index);
-                Range2.RaiseChange(FormatKind.Format2);
+                Range2.RaiseChange(PageState.Value2);
             }
 
             #endregion
@@ -942,7 +942,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     if (working == null)
                     {
                         working = original;
-                        if (!working.ᜃ().ᜃ(condition.Range2))
+                        if (!working.ᜃ().Matches(condition.Range2))
                             working = working.ᜃ().ᜀ(false).ᜀ(condition.index);
                         else
                             working.dlz();
@@ -952,7 +952,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
                 internal void Commit()
                 {
-                    Finish(FormatKind.Format2);
+                    Finish(PageState.Value2);
                 }
 
                 /// <summary>
@@ -962,7 +962,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 /// deleted before the new set is attached. Keep that order so both sets are never
                 /// on the range at once.
                 /// </summary>
-                internal void Finish(FormatKind kind)
+                internal void Finish(PageState kind)
                 {
                     if (working != null)
                     {
@@ -1106,7 +1106,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         if (!cce.Original.ᜋ() || cce.Original.ᜌ() != value)
                             cce.GetWorking().ᜁ(value);
                     }
-                    cce.Finish(FormatKind.Format3);
+                    cce.Finish(PageState.Value3);
                 }
 
                 /// <summary>
@@ -1130,7 +1130,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
                 public SpreadsheetGear.LineStyle LineStyle
                 {
-                    get { return BorderEdge.ᜁ(GetLineStyle()); }
+                    get { return BorderStyleConverter.ᜁ(GetLineStyle()); }
                     set
                     {
                         Refresh();
@@ -1142,29 +1142,29 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         // an earlier edge has been written to the working block.
                         if (HasEdge())
                         {
-                            xy _sl = BorderEdge.ᜀ(value, BorderEdge.ᜀ(cce.Original.ᜐ()));
+                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜐ()));
                             if (!cce.Original.ᜎ() || cce.Original.ᜐ() != _sl)
                                 cce.GetWorking().ᜂ(_sl);
                         }
                         if (HasTop())
                         {
-                            xy _sl = BorderEdge.ᜀ(value, BorderEdge.ᜀ(cce.Original.ᜊ()));
+                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜊ()));
                             if (!cce.Original.ᜇ() || cce.Original.ᜊ() != _sl)
                                 cce.GetWorking().ᜀ(_sl);
                         }
                         if (HasBottom())
                         {
-                            xy _sl = BorderEdge.ᜀ(value, BorderEdge.ᜀ(cce.Original.dlr()));
+                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.dlr()));
                             if (!cce.Original.ᜑ() || cce.Original.dlr() != _sl)
                                 cce.GetWorking().ᜃ(_sl);
                         }
                         if (HasRight())
                         {
-                            xy _sl = BorderEdge.ᜀ(value, BorderEdge.ᜀ(cce.Original.ᜍ()));
+                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜍ()));
                             if (!cce.Original.ᜋ() || cce.Original.ᜍ() != _sl)
                                 cce.GetWorking().ᜁ(_sl);
                         }
-                        cce.Finish(FormatKind.Format3);
+                        cce.Finish(PageState.Value3);
                     }
                 }
 
@@ -1187,7 +1187,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
                 public SpreadsheetGear.BorderWeight Weight
                 {
-                    get { return BorderEdge.ᜀ(GetLineStyle()); }
+                    get { return BorderStyleConverter.ᜀ(GetLineStyle()); }
                     set
                     {
                         Refresh();
@@ -1198,32 +1198,32 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         // the weight keeps the style.
                         if (HasEdge())
                         {
-                            xy _sl = BorderEdge.ᜀ(value, BorderEdge.ᜁ(cce.Original.ᜐ()));
+                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜐ()));
                             if (!cce.Original.ᜎ() || cce.Original.ᜐ() != _sl)
                                 cce.GetWorking().ᜂ(_sl);
                         }
 
                         if (HasTop())
                         {
-                            xy _sl = BorderEdge.ᜀ(value, BorderEdge.ᜁ(cce.Original.ᜊ()));
+                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜊ()));
                             if (!cce.Original.ᜇ() || cce.Original.ᜊ() != _sl)
                                 cce.GetWorking().ᜀ(_sl);
                         }
 
                         if (HasBottom())
                         {
-                            xy _sl = BorderEdge.ᜀ(value, BorderEdge.ᜁ(cce.Original.dlr()));
+                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.dlr()));
                             if (!cce.Original.ᜑ() || cce.Original.dlr() != _sl)
                                 cce.GetWorking().ᜃ(_sl);
                         }
 
                         if (HasRight())
                         {
-                            xy _sl = BorderEdge.ᜀ(value, BorderEdge.ᜁ(cce.Original.ᜍ()));
+                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜍ()));
                             if (!cce.Original.ᜋ() || cce.Original.ᜍ() != _sl)
                                 cce.GetWorking().ᜁ(_sl);
                         }
-                        cce.Finish(FormatKind.Format3);
+                        cce.Finish(PageState.Value3);
                     }
                 }
 

@@ -23,7 +23,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	private RowLinks Comments;
 	private ColumnLinks Hyperlinks;
 	private bool IsSelected;
-	private TextMetricsBase columnInfoCache;
+	private TextMetrics columnInfoCache;
 	private bool HasProtectionRecord;
 	private SpanIndex PrintSetup;
 	private int lastFormulaIndex;
@@ -42,7 +42,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	private FlagArray CellFlags;
 	internal FlagArray CellLevels;
 	private ColumnStore CellValues;
-	private DrawingShapes.ShapeImpl.ShapeCollection ShapeCollection;
+	private DrawingContainer.ShapeImpl.ShapeCollection ShapeCollection;
 	private LayoutFlags pendingUpdates;
 	internal bool isDrawingUpdating;
 	private SpreadsheetGear.ISheet sheetView;
@@ -141,7 +141,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		get
 		{
 			this.EnsureLock();
-			return WebExtension.ToColor(Application, false);
+			return WebExtension.ToColor(WorkbookContext2, false);
 		}
 		set
 		{
@@ -159,7 +159,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		get
 		{
 			this.EnsureLock();
-			return ColorIndexTable.FromRgb(WebExtension.ToRgb(Application, false));
+			return ColorIndexTable.FromRgb(WebExtension.ToRgb(WorkbookContext2, false));
 		}
 		set
 		{
@@ -326,7 +326,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		// Zero means no stamp yet. The stamp is drawn once from Application and reused afterwards.
 		if ((version != 0))
 			return version;
-		return version = Application.NewVersionStamp();
+		return version = WorkbookContext2.NewVersionStamp();
 	}
 	private PageSetupInternals EnsurePageSetup()
 	{
@@ -350,7 +350,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		return formatCache;
 	}
-	internal DrawingShapes.ShapeImpl.ShapeCollection ShapesInternal()
+	internal DrawingContainer.ShapeImpl.ShapeCollection ShapesInternal()
 	{
 		return ShapeCollection;
 	}
@@ -384,7 +384,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		get
 		{
-			if (((cellsRange == null) && (Application != null)))
+			if (((cellsRange == null) && (WorkbookContext2 != null)))
 			{
 				// The bounds are zero-based and inclusive, so this covers 1,048,576 rows by 16,384
 				// columns. The range stays null while there is no Application.
@@ -448,11 +448,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		set
 		{
 			this.EnsureLock();
-			Application.EnsureEditable();
-			MetricsProvider.ValidateSheetName(value);
+			WorkbookContext2.EnsureEditable();
+			RangeUtil.ValidateSheetName(value);
 			// A name that resolves to this same sheet is allowed, so re-setting the current name
 			// does not throw.
-			SpreadsheetGear.ISheet existingSheet = Application.Sheets[value];
+			SpreadsheetGear.ISheet existingSheet = WorkbookContext2.Sheets[value];
 			if ((existingSheet != null) && !ReferenceEquals(existingSheet, this))
 				throw new System.InvalidOperationException("Cannot give two sheets the same name.");
 			RegisterSheet();
@@ -470,7 +470,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		// Workbook.addressBuffer is shared across the workbook set, so it is cleared before the
 		// rewritten name is built in it.
-		Workbook.addressBuffer.SetLength(0);
+		Workbook.refBuffer.SetLength(0);
 		int length = formatCache.Length();
 		bool changed = false;
 		for (int i = 0; (i<length); ++i)
@@ -487,16 +487,16 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					changed = true;
 					break;
 			}
-			Workbook.addressBuffer.Append(c);
+			Workbook.refBuffer.Append(c);
 		}
 		if (changed)
 		{
 			// If the rewritten name already belongs to another sheet, an exception is thrown
 			// rather than creating a duplicate.
-			if (Application.FindSheet(Workbook.addressBuffer) != null)
+			if (WorkbookContext2.FindSheet(Workbook.refBuffer) != null)
 				throw new System.InvalidOperationException("Cannot fix sheet name for Open XML.");
 			RegisterSheet();
-			formatCache.Assign(ref Workbook.addressBuffer);
+			formatCache.Assign(ref Workbook.refBuffer);
 			UnregisterSheet();
 			// Name lookups are cached, so the index is invalidated after any rename.
 			Ranges().NameIndex.Invalidate(true);
@@ -508,9 +508,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		get
 		{
-			if (((namesCollection == null) && (Application != null)))
+			if (((namesCollection == null) && (WorkbookContext2 != null)))
 			{
-				namesCollection = Application.GetNames().ForSheet(this);
+				namesCollection = WorkbookContext2.GetNames().ForSheet(this);
 			}
 			return namesCollection;
 		}
@@ -620,9 +620,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			// While the default column flags carry Hidden3, the standard width reads as 0.
 			if ((GetDefaultColumnFlags()&ColumnFlags.Hidden3)!=0)
 				return 0.0;
-			TextMetricsBase metrics = GetMetrics();
+			TextMetrics metrics = GetMetrics();
 			int width = ProtectionOptions.DefaultValue();
-			return metrics.ExcessWidth(width);
+			return metrics.GetOverflowLength(width);
 		}
 		set
 		{
@@ -631,8 +631,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			// HasProtectionRecord then stops ApplyMetrics from overwriting the default.
 			if ((value != this.StandardWidth) || !HasProtectionRecord)
 			{
-				MetricsProvider.ValidateWidth(value);
-				int width = this.GetMetrics().PointsToIndex(value);
+				RangeUtil.ValidateWidth(value);
+				int width = this.GetMetrics().ToMaxColumnUnits(value);
 				ProtectionOptions.SetDefault(width);
 				HasProtectionRecord = true;
 				this.RaiseChanged(AlignKind.Align3);
@@ -686,7 +686,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			this.EnsureLock();
 			if ((visibility != value))
 			{
-				Application.EnsureEditable();
+				WorkbookContext2.EnsureEditable();
 				switch (value)
 				{
 					case SpreadsheetGear.SheetVisibility.Hidden:
@@ -696,9 +696,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						// throws once it runs past the last sheet without finding one.
 						while (true)
 						{
-							if (index == Application.SheetCount())
+							if (index == WorkbookContext2.SheetCount())
 								throw new System.InvalidOperationException("Unable to hide the last visible sheet.");
-							Worksheet2 sheet = Application.GetSheet(index);
+							Worksheet2 sheet = WorkbookContext2.GetSheet(index);
 							if ((sheet != this) && (sheet.Visible == SpreadsheetGear.SheetVisibility.Visible))
 							{
 								break;
@@ -708,8 +708,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						// The visibility is stored before ValidateActiveSheet runs, so the
 						// active-sheet check sees this sheet as hidden.
 						visibility = value;
-						Application.ValidateActiveSheet();
-						Application.SheetsChanged();
+						WorkbookContext2.ValidateActiveSheet();
+						WorkbookContext2.SheetsChanged();
 						this.RaiseChanged(AlignKind.Align4);
 						break;
 					case SpreadsheetGear.SheetVisibility.Visible:
@@ -753,12 +753,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		get
 		{
-			return Application;
+			return WorkbookContext2;
 		}
 	}
 	internal EvaluationContext get_Workbook()
 	{
-		return Application;
+		return WorkbookContext2;
 	}
 
 	SpreadsheetGear.IWorkbookSet SpreadsheetGear.ISheet.WorkbookSet 
@@ -768,7 +768,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return Workbook;
 		}
 	}
-	internal BuildInfo get_WorkbookSet2()
+	internal CalcEngine get_WorkbookSet2()
 	{
 		return Workbook;
 	}
@@ -801,7 +801,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		// notification.
 		if ((col<Columns2.Length))
 		{
-			CellContext c = Columns2[col];
+			Calculation2 c = Columns2[col];
 			if (c.HasCell(row))
 			{
 				c.RemoveCells(row, 1, true);
@@ -826,7 +826,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	}
 	private bool TryParseFormula(ref FormatCursor exbuf, int row, int col, SpreadsheetGear.ReferenceStyle rs)
 	{
-		BondFunctions.Expression f = Ranges().ParseTokens(ref exbuf, this, row, col, ModeTwo.Option0, rs, this, CalculationEngine.CellRefContext.ParseState.Write, false, false, true, false);
+		BondFunctions.Expression f = Ranges().ParseTokens(ref exbuf, this, row, col, ItemState.Option0, rs, this, CalculationEngine.CellRefContext.ParseState.Write, false, false, true, false);
 		if (f == null)
 			return false;
 		this.StoreFormula(row, col, f);
@@ -890,12 +890,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		// Text goes through the workbook's shared string table, and the cell keeps only the
 		// returned index.
-		this.SetIndexed(row, col, Application.GetSharedStrings().Add(ref s));
+		this.SetIndexed(row, col, WorkbookContext2.GetSharedStrings().AddString(ref s));
 	}
 	void IValues.SetText(int row, int col, System.Text.StringBuilder text)
 	{
 		Workbook.formulaBuffer.Assign(text);
-		this.SetIndexed(row, col, Application.GetSharedStrings().Add(ref Workbook.formulaBuffer));
+		this.SetIndexed(row, col, WorkbookContext2.GetSharedStrings().AddString(ref Workbook.formulaBuffer));
 		this.SetColumnFlag(col, false);
 		this.NotifyCellChanged(row, col, false);
 	}
@@ -919,9 +919,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		// This produces "[workbook]sheet". A detached sheet or an empty name gives the fixed
 		// invalid marker instead.
-		if (Application != null && formatCache.IsValid() && formatCache.Length() != 0)
+		if (WorkbookContext2 != null && formatCache.IsValid() && formatCache.Length() != 0)
 		{
-			return "[" + Application.ToString() + "]" + formatCache.ToString();
+			return "[" + WorkbookContext2.ToString() + "]" + formatCache.ToString();
 		}
 		else
 		{
@@ -1052,13 +1052,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	public SpreadsheetGear.IRange EvaluateRange(string formula)
 	{
 		this.EnsureLock();
-		MetricsProvider.ValidateFormulaLength(formula.Length);
+		RangeUtil.ValidateFormulaLength(formula.Length);
 		return this.EvaluateRangeText(formula, Workbook.GetReferenceStyle());
 	}
 	public SpreadsheetGear.IRange[] EvaluateRanges(string formula)
 	{
 		this.EnsureLock();
-		MetricsProvider.ValidateFormulaLength(formula.Length);
+		RangeUtil.ValidateFormulaLength(formula.Length);
 		Workbook.formulaBuffer.Assign(formula);
 		FormatCursor cursor = new FormatCursor(this.GetLocale(), Workbook.formulaBuffer);
 		List<SpreadsheetGear.IRange> ranges = new List<SpreadsheetGear.IRange>();
@@ -1085,7 +1085,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	public object EvaluateValue(string formula)
 	{
 		this.EnsureLock();
-		MetricsProvider.ValidateFormulaLength(formula.Length);
+		RangeUtil.ValidateFormulaLength(formula.Length);
 		Workbook.formulaBuffer.Assign(formula);
 		FormatCursor cursor = new FormatCursor(this.GetLocale(), Workbook.formulaBuffer);
 		object value = this.EvaluateValueCore(ref cursor, CalculationEngine.CellRefContext.ParseState.Write);
@@ -1104,7 +1104,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	public object[] EvaluateValues(string formula)
 	{
 		this.EnsureLock();
-		MetricsProvider.ValidateFormulaLength(formula.Length);
+		RangeUtil.ValidateFormulaLength(formula.Length);
 		Workbook.formulaBuffer.Assign(formula);
 		FormatCursor cursor = new FormatCursor(this.GetLocale(), Workbook.formulaBuffer);
 		List<object> values = new List<object>();
@@ -1128,7 +1128,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	public void Delete()
 	{
 		this.EnsureLock();
-		EvaluationContext workbook = Application;
+		EvaluationContext workbook = WorkbookContext2;
 		workbook.EnsureEditable();
 		workbook.BeginChange(WorkbookFlag.Default);
 		// The start and end indexes are equal, so only this sheet is deleted.
@@ -1140,12 +1140,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		this.EnsureLock();
 		this.CheckSameWorkbook(sheet, "Move sheet");
-		Application.EnsureEditable();
+		WorkbookContext2.EnsureEditable();
 		int target = sheet.Index;
 		// Moving a sheet onto its own index does nothing and opens no change bracket.
 		if (target != Index)
 		{
-			Application.BeginChange(WorkbookFlag.Default);
+			WorkbookContext2.BeginChange(WorkbookFlag.Default);
 			// Moving right to left, "after" means one past the target: with sheets 0..4, moving
 			// sheet 4 after sheet 1 gives index 2. Moving left to right, removing this sheet
 			// shifts the target down one, so its old index already lies after it.
@@ -1153,8 +1153,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			{
 				target++;
 			}
-			Application.MoveSheet(this, target);
-			Application.EndChange(WorkbookAction.Save);
+			WorkbookContext2.MoveSheet(this, target);
+			WorkbookContext2.EndChange(WorkbookAction.Save);
 		}
 		return EvaluationContext.SheetWrapper.Wrap(this);
 	}
@@ -1162,26 +1162,26 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		this.EnsureLock();
 		this.CheckSameWorkbook(sheet, "Move sheet");
-		Application.EnsureEditable();
+		WorkbookContext2.EnsureEditable();
 		int target = sheet.Index;
 		if (target != Index)
 		{
-			Application.BeginChange(WorkbookFlag.Default);
+			WorkbookContext2.BeginChange(WorkbookFlag.Default);
 			// Moving sheet 0 before sheet 3 gives index 2, because sheet 3 drops to index 2 once
 			// sheet 0 is taken out. Moving right to left keeps the target index as it is.
 			if (Index < sheet.Index)
 			{
 				target--;
 			}
-			Application.MoveSheet(this, target);
-			Application.EndChange(WorkbookAction.Save);
+			WorkbookContext2.MoveSheet(this, target);
+			WorkbookContext2.EndChange(WorkbookAction.Save);
 		}
 		return EvaluationContext.SheetWrapper.Wrap(this);
 	}
 	public void Select()
 	{
 		this.EnsureLock();
-		Application.Activate(this);
+		WorkbookContext2.Activate(this);
 	}
 	public void Protect(string password)
 	{
@@ -1230,7 +1230,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		HasAutoFilter = enabled;
 		ScaleFactor = (ushort)hash;
 	}
-	private Worksheet2(BuildInfo workbookSet) : base(workbookSet)
+	private Worksheet2(CalcEngine workbookSet) : base(workbookSet)
 	{
 	}
 	internal Worksheet2(EvaluationContext workbook, int index) : base(workbook, workbook)
@@ -1252,7 +1252,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		PrintSetup = new SpanIndex(this, false);
 		DisplayOptions = new MergeTracker(this);
 		CellFlags = default(FlagArray);
-		BuildInfo.CheckLicenseState();
+		CalcEngine.CheckLicenseState();
 		// Row flags span every row index up to 1048575, and IsRowStore relies on that bound.
 		CellFlags.Initialize(0, 1048575);
 		CellFlags.trackRows = true;
@@ -1264,7 +1264,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		PrintHeaderFooter = new SpanIndex(this, true);
 		CellGrid = new RangeCache(this);
 		WebExtension = ColorValue.Automatic;
-		((CalcBase)this).Schedule(CalcSequence.Initial, 0);
+		((CalcBase)this).Schedule(CellChain.Initial, 0);
 		PivotTables = new CellBand.FormatStore(this);
 		hasChanges = true;
 	}
@@ -1276,7 +1276,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		return Scenarios;
 	}
-	internal CellFormat GetFont(int row, int col, ref CellFormat.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool found)
+	internal FontSpec GetFont(int row, int col, ref FontSpec.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool found)
 	{
 		return Comments.GetFont(row, col, ref fontFlags, ref underline, ref color, ref found);
 	}
@@ -1288,23 +1288,23 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		Comments.Clear();
 	}
-	internal TextMetricsBase GetMetrics()
+	internal TextMetrics GetMetrics()
 	{
 		return this.GetMetrics(CellGrid.IsShowFormulas(), CellGrid.Zoom);
 	}
-	internal TextMetricsBase GetMetrics(bool showFormulas, int zoom)
+	internal TextMetrics GetMetrics(bool showFormulas, int zoom)
 	{
-		columnInfoCache = Workbook.GetMetrics(columnInfoCache, Application, showFormulas, zoom);
+		columnInfoCache = Workbook.GetMetrics(columnInfoCache, WorkbookContext2, showFormulas, zoom);
 		this.ApplyMetrics(columnInfoCache);
 		return columnInfoCache;
 	}
-	internal void ApplyMetrics(TextMetricsBase metrics)
+	internal void ApplyMetrics(TextMetrics metrics)
 	{
 		// Until a standard width is set explicitly, the default follows the current text metrics.
 		// This is recomputed on each GetMetrics call.
 		if (!HasProtectionRecord)
 		{
-			ProtectionOptions.SetDefault(metrics.RowHeight());
+			ProtectionOptions.SetDefault(metrics.LeftInset());
 		}
 	}
 	internal void GrowMergeAreas()

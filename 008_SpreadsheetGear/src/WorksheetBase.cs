@@ -13,7 +13,7 @@ internal class WorksheetBase : CellStoreBase
 	/// </summary>
 	internal readonly static WorksheetBase ErrorInstance;
 
-	internal BuildInfo Workbook;
+	internal CalcEngine Workbook;
 
 	internal ValueRecorder Recorder;
 
@@ -25,14 +25,14 @@ internal class WorksheetBase : CellStoreBase
 	/// Every slot holds a CellContext whose index equals its position, so loops index it without
 	/// null checks. A sheet with no columns shares the static empty array.
 	/// </summary>
-	internal CellContext[] Columns2;
+	internal Calculation2[] Columns2;
 
 	/// <summary>
 	/// Returned for reads past the stored columns, so a lookup never grows storage.
 	/// </summary>
-	internal CellContext EmptyColumn;
+	internal Calculation2 EmptyColumn;
 
-	protected static CellContext[] EmptyColumns;
+	protected static Calculation2[] EmptyColumns;
 
 	private const int ErrorColumnIndex = 0;
 
@@ -55,9 +55,9 @@ internal class WorksheetBase : CellStoreBase
 		}
 		if (count < this.Columns2.Length)
 		{
-			Array.Resize<CellContext>(ref this.Columns2, count);
+			Array.Resize<Calculation2>(ref this.Columns2, count);
 		}
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		for (int i = 0; i < columns.Length; i++)
 		{
 			columns[i].ᜎ();
@@ -68,16 +68,16 @@ internal class WorksheetBase : CellStoreBase
 
 	protected int GrowthLimit = 256;
 
-	protected WorksheetBase(BuildInfo workbook)
+	protected WorksheetBase(CalcEngine workbook)
 	{
-		this.EmptyColumn = new CellContext(this, 16384);
+		this.EmptyColumn = new Calculation2(this, 16384);
 		this.Workbook = workbook;
 		this.Columns2 = WorksheetBase.EmptyColumns;
 	}
 
 	internal WorksheetBase(EvaluationContext context, CalcBase owner) : base(context.czp, owner, CalcMode.ᜂ, CalcMode.ᜁ)
 	{
-		this.EmptyColumn = new CellContext(this, 16384);
+		this.EmptyColumn = new Calculation2(this, 16384);
 		this.Workbook = context.czp;
 		this.Context = context;
 		this.SheetHost = this as Worksheet2;
@@ -92,9 +92,9 @@ internal class WorksheetBase : CellStoreBase
 		this.Columns2 = WorksheetBase.EmptyColumns;
 	}
 
-	internal CellContext GetColumn(int column)
+	internal Calculation2 GetColumn(int column)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column >= columns.Length)
 		{
 			return this.EmptyColumn;
@@ -102,41 +102,41 @@ internal class WorksheetBase : CellStoreBase
 		return columns[column];
 	}
 
-	internal CellContext.CalcCell GetInfo(int row, int column)
+	internal Calculation2.CellCalculation GetInfo(int row, int column)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column >= columns.Length)
 		{
-			return CellContext.CalcCell.ᜀ();
+			return Calculation2.CellCalculation.ᜀ();
 		}
 		return columns[column].ᜋ(row);
 	}
 
-	internal bool TryGetCell(int row, int column, ref CellContext.CellValueRef value)
+	internal bool TryGetCell(int row, int column, ref Calculation2.CellValueRef value)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column >= columns.Length)
 		{
 			return false;
 		}
-		return columns[column].ᜀ(row, ref value);
+		return columns[column].SetResult(row, ref value);
 	}
 
 	internal BondFunctions.Expression GetFormula(int row, int column)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column >= columns.Length)
 		{
 			return null;
 		}
-		return columns[column].ᜍ(row);
+		return columns[column].GetFormula(row);
 	}
 
 	internal bool TryEvaluate(int row, int column, BondFunctions.NumericResult result, bool option)
 	{
 		if (column < this.Columns2.Length)
 		{
-			return this.Columns2[column].ᜀ(row, result, option);
+			return this.Columns2[column].SetValue(row, result, option);
 		}
 		result.ema();
 		return false;
@@ -146,7 +146,7 @@ internal class WorksheetBase : CellStoreBase
 	{
 		if (column < this.Columns2.Length)
 		{
-			this.Columns2[column].ᜀ(row, result);
+			this.Columns2[column].SetResult(row, result);
 		}
 	}
 
@@ -156,7 +156,7 @@ internal class WorksheetBase : CellStoreBase
 		{
 			return false;
 		}
-		return this.Columns2[column].ᜀ(row, ref value, option);
+		return this.Columns2[column].SetValue(row, ref value, option);
 	}
 
 	/// <summary>
@@ -164,7 +164,7 @@ internal class WorksheetBase : CellStoreBase
 	/// grows only to the last column that is copied. target may be null; new target slots are owned
 	/// by this sheet.
 	/// </summary>
-	internal void CopyColumns(int row, int column, ref CellContext[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
+	internal void CopyColumns(int row, int column, ref Calculation2[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
 	{
 		int lastColumn = column + columnCount - 1;
 		int lastRow = row + rowCount - 1;
@@ -182,10 +182,10 @@ internal class WorksheetBase : CellStoreBase
 			int length = (target != null ? target.Length : 0);
 			if (lastTarget >= length)
 			{
-				Array.Resize<CellContext>(ref target, lastTarget + 1);
+				Array.Resize<Calculation2>(ref target, lastTarget + 1);
 				while (length <= lastTarget)
 				{
-					target[length] = new CellContext(this, length);
+					target[length] = new Calculation2(this, length);
 					length++;
 				}
 			}
@@ -199,14 +199,14 @@ internal class WorksheetBase : CellStoreBase
 		}
 	}
 
-	internal void SetCell(ref CellContext.CellFormula formula, int row, int column, bool first, bool second, bool third)
+	internal void SetCell(ref Calculation2.CellFormula formula, int row, int column, bool first, bool second, bool third)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column >= columns.Length)
 		{
 			// A cell of the kind TryReadCell reports for an absent column needs no storage, so the
 			// write is dropped rather than growing the array.
-			if (formula.fft == CellContext.CellKind.ᜄ)
+			if (formula.fft == Calculation2.BlockKind.ᜄ)
 			{
 				return;
 			}
@@ -215,20 +215,20 @@ internal class WorksheetBase : CellStoreBase
 		columns[column].ᜀ(row, ref formula, first, second, third);
 	}
 
-	internal bool TryReadCell(ref CellContext.CellFormula formula, int row, int column)
+	internal bool TryReadCell(ref Calculation2.CellFormula formula, int row, int column)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column < columns.Length)
 		{
-			return columns[column].ᜀ(ref formula, row);
+			return columns[column].SetResult(ref formula, row);
 		}
-		formula.fft = CellContext.CellKind.ᜄ;
+		formula.fft = Calculation2.BlockKind.ᜄ;
 		return false;
 	}
 
 	internal IValue GetValue(int row, int column)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column >= columns.Length)
 		{
 			return null;
@@ -243,7 +243,7 @@ internal class WorksheetBase : CellStoreBase
 	/// </summary>
 	internal int FindLastMatch(int row, int firstColumn, int lastRow, int lastColumn)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		int length = columns.Length;
 		int column = lastColumn;
 		if (column >= length)
@@ -267,7 +267,7 @@ internal class WorksheetBase : CellStoreBase
 	/// </summary>
 	internal void Release()
 	{
-		base.ᜀ(CalcSequence.gej, 0);
+		base.ᜀ(CellChain.gej, 0);
 		this.Columns2 = null;
 		this.Workbook = null;
 		this.Recorder = null;
@@ -348,7 +348,7 @@ internal class WorksheetBase : CellStoreBase
 		{
 			return false;
 		}
-		return this.Columns2[column].ᜈ(row);
+		return this.Columns2[column].MoveCell(row);
 	}
 
 	/// <summary>
@@ -365,8 +365,8 @@ internal class WorksheetBase : CellStoreBase
 
 	internal void SetNumber(int row, int column, double value, bool record)
 	{
-		CellContext cells = this.GetColumns(column)[column];
-		cells.ᜀ(row, value, true);
+		Calculation2 cells = this.GetColumns(column)[column];
+		cells.SetValue(row, value, true);
 		// Recording runs after the store, so it refers to the slot just written.
 		if (record && this.SheetHost.ᜮ())
 		{
@@ -376,7 +376,7 @@ internal class WorksheetBase : CellStoreBase
 
 	internal void SetNumberChecked(int row, int column, double value, bool record)
 	{
-		CellContext cells = this.GetColumns(column)[column];
+		Calculation2 cells = this.GetColumns(column)[column];
 		// Math.Abs(NaN) is NaN and fails the first test, so NaN and infinities store #NUM!.
 		// Magnitudes below the smallest normal double, zero included, store 0 and are not
 		// recorded.
@@ -385,7 +385,7 @@ internal class WorksheetBase : CellStoreBase
 		{
 			if (magnitude >= 2.2250738585072014E-308)
 			{
-				cells.ᜀ(row, value, true);
+				cells.SetValue(row, value, true);
 				if (record && this.SheetHost.ᜮ())
 				{
 					this.SheetHost.ᜏ(row, column).ᜀ(ref cells.fck.igp[cells.ᜆ(row)]);
@@ -393,12 +393,12 @@ internal class WorksheetBase : CellStoreBase
 			}
 			else
 			{
-				cells.ᜀ(row, 0d, true);
+				cells.SetValue(row, 0d, true);
 			}
 		}
 		else
 		{
-			cells.ᜀ(row, ValueError.Num, true);
+			cells.SetValue(row, ValueError.Num, true);
 		}
 	}
 
@@ -409,24 +409,24 @@ internal class WorksheetBase : CellStoreBase
 
 	internal void SetLevel(int row, int column, int level)
 	{
-		this.GetColumns(column)[column].ᜀ(row, level, true);
+		this.GetColumns(column)[column].SetValue(row, level, true);
 	}
 
 	internal void SetIndexed(int row, int column, int index)
 	{
-		CellContext cells = this.GetColumns(column)[column];
+		Calculation2 cells = this.GetColumns(column)[column];
 		this.Recorder.ᜀ(index, cells, row);
 		cells.ᜁ(row, index, true);
 	}
 
 	internal void SetError(int row, int column, ValueError error)
 	{
-		this.GetColumns(column)[column].ᜀ(row, error, true);
+		this.GetColumns(column)[column].SetValue(row, error, true);
 	}
 
 	internal void SetBool(int row, int column, bool value)
 	{
-		this.GetColumns(column)[column].ᜀ(row, value, true);
+		this.GetColumns(column)[column].SetValue(row, value, true);
 	}
 
 	/// <summary>
@@ -449,7 +449,7 @@ internal class WorksheetBase : CellStoreBase
 		{
 			while (state.Counter <= state.FnNesting)
 			{
-				total += state.CursorInfo.ᜀ(this.Columns2[state.Counter], state.EvalDepth).ᜃ(ref state);
+				total += state.CursorInfo.ᜀ(this.Columns2[state.Counter], state.EvalDepth).Matches(ref state);
 				state.Counter++;
 			}
 		}
@@ -493,7 +493,7 @@ internal class WorksheetBase : CellStoreBase
 		WorksheetBase.ApplyColumns(ref state, this.Columns2);
 	}
 
-	internal static void ApplyColumns(ref CalculationEngine.EvalState state, CellContext[] columns)
+	internal static void ApplyColumns(ref CalculationEngine.EvalState state, Calculation2[] columns)
 	{
 		int lastColumn = Math.Min(state.FnNesting, columns.Length - 1);
 		state.ᝀ();
@@ -501,7 +501,7 @@ internal class WorksheetBase : CellStoreBase
 		BondFunctions.ArgumentEvaluator evaluator = (BondFunctions.ArgumentEvaluator)(object)state.FormulaResult.egz;
 		for (int i = state.Counter; i <= lastColumn; i++)
 		{
-			columns[i].ᜀ(ref state, operand, evaluator);
+			columns[i].SetValue(ref state, operand, evaluator);
 		}
 		state.frn();
 	}
@@ -516,14 +516,14 @@ internal class WorksheetBase : CellStoreBase
 
 	internal void Invalidate(ref CalculationEngine.EvalState state)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		for (int i = 0; i < columns.Length; i++)
 		{
 			columns[i].fcw(ref state);
 		}
 	}
 
-	internal void WriteRange(ref CalculationEngine.EvalState state, AreaSet areas)
+	internal void WriteRange(ref CalculationEngine.EvalState state, RangeShape areas)
 	{
 		int offset = areas.ᜇ();
 		if (state.EvalDepth == state.RecursionLevel)
@@ -532,7 +532,7 @@ internal class WorksheetBase : CellStoreBase
 			{
 				if (state.Counter < this.Columns2.Length)
 				{
-					state.CursorInfo.ᜀ(this.Columns2[state.Counter], state.EvalDepth).ᜁ(ref state, areas.ᜆ(), offset);
+					state.CursorInfo.ᜀ(this.Columns2[state.Counter], state.EvalDepth).ReadInlineString(ref state, areas.ᜆ(), offset);
 				}
 				else
 				{
@@ -551,7 +551,7 @@ internal class WorksheetBase : CellStoreBase
 			{
 				if (state.Counter < this.Columns2.Length)
 				{
-					this.Columns2[state.Counter].ᜀ(ref state, areas.ᜆ(), offset);
+					this.Columns2[state.Counter].SetValue(ref state, areas.ᜆ(), offset);
 				}
 				else
 				{
@@ -613,7 +613,7 @@ internal class WorksheetBase : CellStoreBase
 	{
 		if (column < this.Columns2.Length)
 		{
-			return this.Columns2[column].ᜀ<T>(row, accessor);
+			return this.Columns2[column].SetResult<T>(row, accessor);
 		}
 		return default(T);
 	}
@@ -622,7 +622,7 @@ internal class WorksheetBase : CellStoreBase
 	{
 		if (column < this.Columns2.Length)
 		{
-			this.Columns2[column].ᜀ(row, handler);
+			this.Columns2[column].SetResult(row, handler);
 		}
 	}
 
@@ -635,14 +635,14 @@ internal class WorksheetBase : CellStoreBase
 	/// The first column starts at row erv and later columns at erw. On failure err records the
 	/// failing column, so a later call resumes there.
 	/// </summary>
-	internal static bool TryCalculateRange(ref CalculationEngine.EvalState state, CellContext[] columns, BondFunctions.Operand operand)
+	internal static bool TryCalculateRange(ref CalculationEngine.EvalState state, Calculation2[] columns, BondFunctions.Operand operand)
 	{
 		state.EvalDepth = operand.erv;
 		state.RecursionLevel = operand.erx;
 		int lastColumn = Math.Min(operand.ert, columns.Length - 1);
 		for (int i = operand.err; i <= lastColumn; i++)
 		{
-			if (!columns[i].ᜃ(ref state, operand))
+			if (!columns[i].InvalidateRange(ref state, operand))
 			{
 				operand.err = (short)i;
 				return false;
@@ -654,7 +654,7 @@ internal class WorksheetBase : CellStoreBase
 
 	internal void TrimEmpty()
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		int last = columns.Length - 1;
 		while (last >= 0 && columns[last].ᜉ() == 0)
 		{
@@ -665,7 +665,7 @@ internal class WorksheetBase : CellStoreBase
 			this.Columns2 = WorksheetBase.EmptyColumns;
 			return;
 		}
-		CellContext[] trimmed = new CellContext[last + 1];
+		Calculation2[] trimmed = new Calculation2[last + 1];
 		ArrayCopy.ᜀ(this.Columns2, trimmed, last + 1);
 		this.Columns2 = trimmed;
 		for (int i = 0; i < trimmed.Length; i++)
@@ -712,7 +712,7 @@ internal class WorksheetBase : CellStoreBase
 		}
 		for (int i = range.FirstColumn(); i <= lastColumn; i++)
 		{
-			CellContext cells = this.Columns2[i];
+			Calculation2 cells = this.Columns2[i];
 			int lastRow = range.LastRow();
 			if (lastRow >= cells.ᜉ())
 			{
@@ -737,7 +737,7 @@ internal class WorksheetBase : CellStoreBase
 	{
 		int count = 0;
 		int rowLimit = 0;
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		// Only the first 256 columns and 65536 rows are written.
 		int columnLimit = Math.Min(columns.Length, 256);
 		for (int i = 0; i < columnLimit; i++)
@@ -763,14 +763,14 @@ internal class WorksheetBase : CellStoreBase
 			for (int column = firstColumn; column < columnLimit; column++)
 			{
 				BondFunctions.Operand operand = writer.etn;
-				CellContext cells = columns[column];
-				if (cells.ᜀ(row, (BondFunctions.NumericResult)operand, false))
+				Calculation2 cells = columns[column];
+				if (cells.SetValue(row, (BondFunctions.NumericResult)operand, false))
 				{
 					// Adjacent columns for which ᜈ(row) holds are packed into this record. It
 					// holds the last column, the first column and the row, then a tagged value for
 					// each cell.
 					int lastColumn = column;
-					while (lastColumn + 1 < columnLimit && columns[lastColumn + 1].ᜈ(row))
+					while (lastColumn + 1 < columnLimit && columns[lastColumn + 1].MoveCell(row))
 					{
 						lastColumn++;
 					}
@@ -787,7 +787,7 @@ internal class WorksheetBase : CellStoreBase
 							case BondFunctions.OperandKind.Number2:
 							{
 								writer.eul(1);
-								((BiffCellWriter)writer).ᜀ(operand.ᜰ());
+								((IFormulaReader)writer).Attach(operand.ᜰ());
 								break;
 							}
 							case BondFunctions.OperandKind.Text2:
@@ -816,7 +816,7 @@ internal class WorksheetBase : CellStoreBase
 						{
 							break;
 						}
-						columns[column].ᜀ(row, (BondFunctions.NumericResult)operand, false);
+						columns[column].SetValue(row, (BondFunctions.NumericResult)operand, false);
 					}
 					writer.ᜊ();
 				}
@@ -834,7 +834,7 @@ internal class WorksheetBase : CellStoreBase
 		BondFunctions.Operand operand = new BondFunctions.Operand();
 		Range2 reference;
 		int rowLimit = 0;
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		int columnLimit = columns.Length;
 		for (int i = 0; i < columnLimit; i++)
 		{
@@ -854,7 +854,7 @@ internal class WorksheetBase : CellStoreBase
 			bool rowStarted = false;
 			for (int column = firstColumn; column < columnLimit; column++)
 			{
-				if (columns[column].ᜀ(row, (BondFunctions.NumericResult)operand, false))
+				if (columns[column].SetValue(row, (BondFunctions.NumericResult)operand, false))
 				{
 					// The row element opens on the row's first value, so rows without values emit
 					// nothing; its number is 1-based.
@@ -907,9 +907,9 @@ internal class WorksheetBase : CellStoreBase
 		}
 	}
 
-	internal CellContext.CellFormat[] Styles()
+	internal Calculation2.CellFormat[] Styles()
 	{
-		return this.Workbook.GetCellStores();
+		return this.Workbook.GetCellBlocks();
 	}
 
 	internal CalculationEngine Ranges()
@@ -941,14 +941,14 @@ internal class WorksheetBase : CellStoreBase
 		return size;
 	}
 
-	protected CellContext[] NewColumns(CellContext[] current, int minimum)
+	protected Calculation2[] NewColumns(Calculation2[] current, int minimum)
 	{
-		return new CellContext[WorksheetBase.GrowSize(minimum, current.Length, this.GrowthLimit, 16384)];
+		return new Calculation2[WorksheetBase.GrowSize(minimum, current.Length, this.GrowthLimit, 16384)];
 	}
 
-	internal CellContext[] GetColumns(int column)
+	internal Calculation2[] GetColumns(int column)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column < columns.Length)
 		{
 			return columns;
@@ -956,15 +956,15 @@ internal class WorksheetBase : CellStoreBase
 		return this.Grow(column);
 	}
 
-	protected CellContext[] Grow(int column)
+	protected Calculation2[] Grow(int column)
 	{
 		// Raising the index to 6 makes the first allocation at least seven columns.
 		if (column < 6)
 		{
 			column = 6;
 		}
-		CellContext[] columns = this.Columns2;
-		CellContext[] grown = this.NewColumns(columns, column);
+		Calculation2[] columns = this.Columns2;
+		Calculation2[] grown = this.NewColumns(columns, column);
 		if (columns.Length != 0)
 		{
 			ArrayCopy.ᜀ(columns, grown, columns.Length);
@@ -972,7 +972,7 @@ internal class WorksheetBase : CellStoreBase
 		// New slots are filled so that no entry of Columns2 is null.
 		for (int i = columns.Length; i < grown.Length; i++)
 		{
-			grown[i] = new CellContext(this, i);
+			grown[i] = new Calculation2(this, i);
 		}
 		this.Columns2 = grown;
 		return grown;
@@ -980,7 +980,7 @@ internal class WorksheetBase : CellStoreBase
 
 	protected void MarkChanged(int row, int column)
 	{
-		CellContext[] columns = this.Columns2;
+		Calculation2[] columns = this.Columns2;
 		if (column >= columns.Length)
 		{
 			columns = this.Grow(column);
@@ -1015,12 +1015,12 @@ internal class WorksheetBase : CellStoreBase
 		return WorksheetBase.ErrorInstance;
 	}
 
-	internal static CellContext ErrorColumn(ref CalculationEngine.EvalState state, ValueError error)
+	internal static Calculation2 ErrorColumn(ref CalculationEngine.EvalState state, ValueError error)
 	{
 		return state.CursorInfo.ᜀ(WorksheetBase.ErrorInstance, (int)error - 1, 0);
 	}
 
-	internal static CellContext BoolColumn(ref CalculationEngine.EvalState state, bool value)
+	internal static Calculation2 BoolColumn(ref CalculationEngine.EvalState state, bool value)
 	{
 		return state.CursorInfo.ᜀ(WorksheetBase.ErrorInstance, (value ? 1 : 0), 1);
 	}
@@ -1028,8 +1028,8 @@ internal class WorksheetBase : CellStoreBase
 	static WorksheetBase()
 	{
 		// Must run before the ErrorInstance constructor, which assigns EmptyColumns to Columns2.
-		WorksheetBase.EmptyColumns = new CellContext[0];
-		WorksheetBase.ErrorInstance = new WorksheetBase(new BuildInfo());
+		WorksheetBase.EmptyColumns = new Calculation2[0];
+		WorksheetBase.ErrorInstance = new WorksheetBase(new CalcEngine());
 		WorksheetBase.RegisterError(ValueError.Null);
 		WorksheetBase.RegisterError(ValueError.Div0);
 		WorksheetBase.RegisterError(ValueError.Value);

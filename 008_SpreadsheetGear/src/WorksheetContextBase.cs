@@ -1,13 +1,13 @@
 /// <summary>
 /// Base for trackers bound to one owner, exposing its active sheet, panes, ranges and text metrics.
 /// </summary>
-internal abstract class WorksheetContextBase : SelectionTracker
+internal abstract class WorksheetContextBase : SheetToolBase
 {
-	private Chart2 owner;
+	private ShapeOwner owner;
 
-	private PaneBase cachedPane;
+	private WorksheetPane cachedPane;
 
-	internal WorksheetContextBase(MouseInteractionBase interaction, Chart2 chart)
+	internal WorksheetContextBase(WindowInteractionBase interaction, ShapeOwner chart)
 		: base(interaction)
 	{
 		owner = chart;
@@ -19,7 +19,7 @@ internal abstract class WorksheetContextBase : SelectionTracker
 		return !GetOwner().ᜣ();
 	}
 
-	internal override void OnCellActivated(CellPosition position, out SelectionTracker next)
+	internal override void OnCellActivated(InputEventArgs position, out SheetToolBase next)
 	{
 		base.OnCellActivated(position, out next);
 		// Captures the active pane at activation so later code can compare it with the current
@@ -28,28 +28,28 @@ internal abstract class WorksheetContextBase : SelectionTracker
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal CursorState GetSheetSettings()
+	internal CellSpanList GetSheetSettings()
 	{
 		return GetOwner().cwy();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal CellVisibility GetFormatCache()
+	internal PageLayout GetFormatCache()
 	{
-		return ActiveRange().CellVisibility();
+		return ActiveRange().GetScrollInfo();
 	}
 
 	/// <summary>
 	/// Null until a cell has been activated.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal PaneBase CachedRange()
+	internal WorksheetPane CachedRange()
 	{
 		return cachedPane;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal PaneBase SelectionRange()
+	internal WorksheetPane SelectionRange()
 	{
 		return GetOwner().ᜭ();
 	}
@@ -58,7 +58,7 @@ internal abstract class WorksheetContextBase : SelectionTracker
 	/// Read live from the owner on each call, unlike CachedRange.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal PaneBase ActiveRange()
+	internal WorksheetPane ActiveRange()
 	{
 		return GetOwner().ᜮ();
 	}
@@ -66,7 +66,7 @@ internal abstract class WorksheetContextBase : SelectionTracker
 	[System.Runtime.CompilerServices.SpecialName]
 	internal ColumnInfo2 GetColumnInfo()
 	{
-		return ActiveRange().VisibilityChecks();
+		return ActiveRange().GetLayoutInfo();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -76,15 +76,15 @@ internal abstract class WorksheetContextBase : SelectionTracker
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal PageSlot GetRowInfo()
+	internal PaneModel GetRowInfo()
 	{
-		return ActiveRange().ViewScroller();
+		return ActiveRange().Viewport();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ContentRange GetMergeInfo()
+	internal CellLayout GetMergeInfo()
 	{
-		return ActiveRange().VisibleArea();
+		return ActiveRange().GetVisibleRange();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -118,12 +118,12 @@ internal abstract class WorksheetContextBase : SelectionTracker
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal Chart2 GetOwner()
+	internal ShapeOwner GetOwner()
 	{
 		return owner;
 	}
 
-	internal TextMetricsBase GetSheetState()
+	internal TextMetrics GetSheetState()
 	{
 		return GetOwner().ᝡ();
 	}

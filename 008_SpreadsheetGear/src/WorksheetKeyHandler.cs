@@ -8,9 +8,9 @@ using SpreadsheetGear.Commands;
 /// </summary>
 internal abstract class WorksheetKeyHandler : KeyHandlerBase
 {
-	private Chart2 view;
+	private ShapeOwner view;
 	
-	internal WorksheetKeyHandler(SheetInteractionBase owner, Chart2 view) : base(owner)
+	internal WorksheetKeyHandler(SheetInteractionBase owner, ShapeOwner view) : base(owner)
 	{
 		this.view = view; 
 	}
@@ -31,11 +31,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells())
 					{
-						RangeCommand.FormatFont boldCommand = new RangeCommand.FormatFont(this.SelectedRange);
+						CellCommands.CellFormatCommand boldCommand = new CellCommands.CellFormatCommand(this.SelectedRange);
 						// The new bold state is the opposite of the active cell's state, and it is
 						// applied to the whole selection. For example, if the active cell is bold,
 						// Ctrl+B removes bold from every selected cell.
-						boldCommand.GetFontOptions().ChangeBold(this.ActiveRange.Font.Bold == false);
+						boldCommand.GetFontState().ChangeBold(this.ActiveRange.Font.Bold == false);
 						this.ExecuteCommand(boldCommand, true);
 						handled = true;
 					}
@@ -45,8 +45,8 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells())
 					{
-						RangeCommand.FormatFont italicCommand = new RangeCommand.FormatFont(this.SelectedRange);
-						italicCommand.GetFontOptions().ChangeItalic(this.ActiveRange.Font.Italic == false);
+						CellCommands.CellFormatCommand italicCommand = new CellCommands.CellFormatCommand(this.SelectedRange);
+						italicCommand.GetFontState().ChangeItalic(this.ActiveRange.Font.Italic == false);
 						this.ExecuteCommand(italicCommand, true);
 						handled = true;
 					}
@@ -56,17 +56,17 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells())
 					{
-						RangeCommand.FormatFont underlineCommand = new RangeCommand.FormatFont(this.SelectedRange);
+						CellCommands.CellFormatCommand underlineCommand = new CellCommands.CellFormatCommand(this.SelectedRange);
 
 						// Only Single counts as underlined. Any other style, such as double,
 						// becomes Single.
 						if (this.ActiveRange.Font.Underline == UnderlineStyle.Single)
 						{
-							underlineCommand.GetFontOptions().ChangeUnderline(UnderlineStyle.None);
+							underlineCommand.GetFontState().ChangeUnderline(UnderlineStyle.None);
 						}
 						else
 						{
-							underlineCommand.GetFontOptions().ChangeUnderline(UnderlineStyle.Single);
+							underlineCommand.GetFontState().ChangeUnderline(UnderlineStyle.Single);
 						}
 					
 						this.ExecuteCommand(underlineCommand, true);
@@ -78,7 +78,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanEditContents())
 					{
-						Command fillDownCommand = new RangeCommand.FillDown2(this.SelectedRange);
+						Command fillDownCommand = new CellCommands.FillDownCommand(this.SelectedRange);
 						this.ExecuteCommand(fillDownCommand, true);
 						handled = true;
 					}
@@ -88,7 +88,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanEditContents())
 					{
-						Command fillRight2Command = new RangeCommand.FillRight2(this.SelectedRange);
+						Command fillRight2Command = new CellCommands.FillRightCommand(this.SelectedRange);
 						this.ExecuteCommand(fillRight2Command, true);
 						handled = true;
 					}
@@ -160,7 +160,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 								"    Devon Holloway\n" +
 								"\nCopyright © 2003-2012 SpreadsheetGear LLC. All Rights Reserved.\n" + 
 								"\nSpreadsheetGear® is a registered trademark of SpreadsheetGear LLC.\n" + 
-								"\n" + BuildInfo.Version.ToString() +
+								"\n" + CalcEngine.Version.ToString() +
 								string.Format("\n.NET Framework: {0}", System.Environment.Version) + 
 								((IntPtr.Size == 8) ? " 64 Bit" : "" ) +
 								string.Format("\nMemory Used: {0}", GC.GetTotalMemory(true)),
@@ -363,7 +363,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			// The scroll model's previous active state is saved, turned off while paging, and
 			// restored in finally. The early returns inside try also go through that restore.
 			bool b = this.ScrollModel().HasData();
-			this.ScrollModel().SetActive(false);
+			this.ScrollModel().SetLayoutReady(false);
 			try
 			{				
 				Range2 activeRange = this.ActiveAddress;
@@ -377,7 +377,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 
 				int newRow, newColumn;
 				bool activeLocationSet;
-				LinkOptions linkMode;
+				PasteOperationKind linkMode;
 				bool selected;
 
 				if (vertical)
@@ -388,12 +388,12 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					bool usedFirst = selectedRow < firstRow;
 					int fromRow = IsShiftPressed() ? (usedFirst ? selectedRow : selectedBottom) : firstRow;
 
-					PaneBase pane = this.Panes().FindPaneInLocation(fromRow, firstColumn, PaneLocation.Scrollable, true);
-					ContentRange range = pane.VisibleArea();
+					WorksheetPane pane = this.Panes().FindPaneForKind(fromRow, firstColumn, ListKind.Scrollable, true);
+					CellLayout range = pane.GetVisibleRange();
 
 					// A pane with no rows per page has nothing to page through, so the key is
 					// consumed and nothing happens.
-					if (pane.ViewScroller().RowPageSize() <= 0)
+					if (pane.Viewport().RowPageSize() <= 0)
 						return true; 
 					// PageDown when the last scrollable row is already visible does nothing.
 					if (down && range.ScrollEndRow() >= range.Extent().RowLimit())
@@ -403,7 +403,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					// the distance from the old top.
 					int firstAxis = range.TopRow();
 
-					activeLocationSet = this.ScrollModel().TryRender(vertical, down ? ChartBase.Direction.Forward : ChartBase.Direction.Backward, true, 1);
+					activeLocationSet = this.ScrollModel().TryRender(vertical, down ? ScrollHandler.Direction.Increment : ScrollHandler.Direction.Decrement, true, 1);
 
 					// From a frozen row, the cursor jumps to the top of the first scrollable pane
 					// rather than keeping a screen offset.
@@ -412,7 +412,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 						if (IsShiftPressed() && !down)
 							newRow = firstAxis;
 						else
-							newRow = this.Panes().FindFirstPane(false, vertical).VisibleArea().TopRow();
+							newRow = this.Panes().GetPaneForState(false, vertical).GetVisibleRange().TopRow();
 					}
 					else
 					{
@@ -460,24 +460,24 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					bool usedFirst = selectedColumn < firstColumn;
 					int fromColumn = IsShiftPressed() ? (usedFirst ? selectedColumn : selectedRight) : firstColumn;
 
-					PaneBase pane = this.Panes().FindPaneInLocation(firstRow, fromColumn, PaneLocation.Scrollable, true);
-					ContentRange range = pane.VisibleArea();
+					WorksheetPane pane = this.Panes().FindPaneForKind(firstRow, fromColumn, ListKind.Scrollable, true);
+					CellLayout range = pane.GetVisibleRange();
 
-					if (pane.ViewScroller().ColumnPageSize() <= 0)
+					if (pane.Viewport().ColumnPageSize() <= 0)
 						return true;
 					if (down && range.ScrollEndColumn() >= range.Extent().ColumnLimit())
 						return true;
 
 					int firstAxis = range.LeftColumn();
 
-					activeLocationSet = this.ScrollModel().TryRender(vertical, down ? ChartBase.Direction.Forward : ChartBase.Direction.Backward, true, 1);
+					activeLocationSet = this.ScrollModel().TryRender(vertical, down ? ScrollHandler.Direction.Increment : ScrollHandler.Direction.Decrement, true, 1);
 					
 					if (this.View.IsFixedColumn(fromColumn))
 					{
 						if (IsShiftPressed() && !down)
 							newColumn = firstAxis;
 						else
-							newColumn = this.Panes().FindFirstPane(false, vertical).VisibleArea().LeftColumn();
+							newColumn = this.Panes().GetPaneForState(false, vertical).GetVisibleRange().LeftColumn();
 					}
 					else
 					{
@@ -511,20 +511,20 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 
 				if (IsShiftPressed())
-					linkMode = LinkOptions.Extend;
+					linkMode = PasteOperationKind.Value3;
 				else
-					linkMode = LinkOptions.Move;
+					linkMode = PasteOperationKind.Move;
 
 				selected = this.SelectCells(newRow, newColumn, linkMode, SelectionOptions.None);
 		
 				// If the view scrolled but the selection did not change, the view is refreshed
 				// explicitly.
 				if (activeLocationSet && !selected)
-					base.RefreshView(ProtectionFlags.Scroll | ProtectionFlags.Selection);
+					base.RefreshView(UpdateFlags.Scroll | UpdateFlags.Selection);
 			}
 			finally
 			{
-				this.ScrollModel().SetActive(b);
+				this.ScrollModel().SetLayoutReady(b);
 			}
 
 			handled = true;
@@ -562,11 +562,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		}
 	}
 
-	private CursorState Selection
+	private CellSpanList Selection
 	{
 		get
 		{
-			return this.View.GetSelection();
+			return this.View.GetSelectionRanges();
 		}
 	}
 
@@ -586,7 +586,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		}
 	}
 
-	private Chart2 View
+	private ShapeOwner View
 	{
 		get
 		{
@@ -594,7 +594,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		}
 	}
 
-	private PaneBase.PaneList Panes()
+	private WorksheetPane.PaneList Panes()
 	{
 		return this.View.GetPanes();
 	}
@@ -610,7 +610,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			{
 				if (this.SheetState().HasAutoFilter() || this.SheetState().CanAddAutoFilter())
 				{
-					RangeCommand.AutoFilterToggle toggleCommand = new RangeCommand.AutoFilterToggle(this.SelectedRange, this.SheetState().HasAutoFilter());
+					CellCommands.AutoFilterToggleCommand toggleCommand = new CellCommands.AutoFilterToggleCommand(this.SelectedRange, this.SheetState().HasAutoFilter());
 					this.ExecuteCommand(toggleCommand, true);
 					handled = true;
 				}
@@ -618,7 +618,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 
 			if (this.IsAltPressed() && !IsShiftPressed() && this.SheetState().HasAppliedFilter())
 			{
-				RangeCommand.AutoFilterApply applyCommand = new RangeCommand.AutoFilterApply(this.SheetState().GetAutoFilter(), true);
+				CellCommands.AutoFilterApplyCommand applyCommand = new CellCommands.AutoFilterApplyCommand(this.SheetState().GetAutoFilter(), true);
 				this.ExecuteCommand(applyCommand, true);
 				handled = true;
 			}
@@ -635,7 +635,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		{
 			// With Alt, only Up and Down are used, and only when the active pane's shape surface
 			// takes vertical arrows.
-			return (keyKey == Key.Up || keyKey == Key.Down) && this.View.ActivePane().ShapeSurfaceProvider().HandlesVerticalArrow();
+			return (keyKey == Key.Up || keyKey == Key.Down) && this.View.ActivePane().GetRenderTarget().HandlesVerticalArrow();
 		}
 		
 		// Up/Down means vertical and right/down means incrementing.
@@ -649,7 +649,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			if (IsShiftPressed())
 				return false;
 
-			this.ScrollModel().TryRender(vertical, incrementing ? ChartBase.Direction.Forward : ChartBase.Direction.Backward, this.IsControlPressed(), 1);
+			this.ScrollModel().TryRender(vertical, incrementing ? ScrollHandler.Direction.Increment : ScrollHandler.Direction.Decrement, this.IsControlPressed(), 1);
 		}
 		else
 		{
@@ -669,7 +669,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 
 			int newRow;
 			int newColumn;
-			LinkOptions linkMode;
+			PasteOperationKind linkMode;
 
 			if (vertical)
 			{
@@ -737,9 +737,9 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			}
 
 			if (IsShiftPressed())
-				linkMode = LinkOptions.Extend;
+				linkMode = PasteOperationKind.Value3;
 			else
-				linkMode = LinkOptions.Move;
+				linkMode = PasteOperationKind.Move;
 
 			this.SelectCells(newRow, newColumn, linkMode, SelectionOptions.ScrollIntoView);
 		}
@@ -756,7 +756,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		// Backspace starts an edit with empty text.
 		if (this.IsControlPressed() || IsShiftPressed())
 		{
-			this.View.ShowActiveCell(ProtectionFlags.Scroll | ProtectionFlags.Selection);
+			this.View.ShowActiveCell(UpdateFlags.Scroll | UpdateFlags.Selection);
 		}
 		else
 		{
@@ -780,7 +780,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			else if (this.IsControlPressed())
 			{
 				// Ctrl+Enter commits the edit. Shift chooses between the two commit modes.
-				this.Editor().CommitEdit(IsShiftPressed() ? ModeKind.Mode1 : ModeKind.Mode2, KeyFlags.None);
+				this.Editor().CommitEdit(IsShiftPressed() ? PanelKind2.Value1 : PanelKind2.Value2, KeyFlags.None);
 				return true;
 			}
 		}
@@ -792,7 +792,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		if (!this.Editor().TryEndEditForEntry())
 			return true;
 
-		CursorState tabRangeX = this.Selection;
+		CellSpanList tabRangeX = this.Selection;
 		Range2 region = this.ActiveAddress;
 
 		// If the selection is just the active cell, Tab and Enter move freely. Otherwise the
@@ -811,7 +811,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		if (!mergedRangeX.CanSetSpan(newRow, newColumn))
 			return true;
 		
-		LinkOptions linkMode;
+		PasteOperationKind linkMode;
 		if (same)
 		{
 			if (enter)
@@ -828,7 +828,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			// The index of the area being cycled through is kept on the view, so that successive
 			// key presses continue across the areas of the selection.
 			int tabRangeProcessed = this.TabRangeProcessed;
-			Range2 nextRange = tabRangeX.GetArea(tabRangeProcessed);
+			Range2 nextRange = tabRangeX.GetAt(tabRangeProcessed);
 			
 			while (true)
 			{
@@ -854,7 +854,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 								if (tabRangeProcessed < 0)
 									tabRangeProcessed = tabRangeX.AreaCount() - 1;
 
-								nextRange = tabRangeX.GetArea(tabRangeProcessed);
+								nextRange = tabRangeX.GetAt(tabRangeProcessed);
 								
 								newRow = nextRange.LastRow();
 								newColumn = nextRange.LastColumn();
@@ -877,7 +877,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 								if (tabRangeProcessed >= tabRangeX.AreaCount())
 									tabRangeProcessed = 0;
 
-								nextRange = tabRangeX.GetArea(tabRangeProcessed);
+								nextRange = tabRangeX.GetAt(tabRangeProcessed);
 								
 								newRow = nextRange.FirstRow();
 								newColumn = nextRange.FirstColumn();
@@ -901,7 +901,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 							if (tabRangeProcessed < 0)
 								tabRangeProcessed = tabRangeX.AreaCount() - 1;
 
-							nextRange = tabRangeX.GetArea(tabRangeProcessed);
+							nextRange = tabRangeX.GetAt(tabRangeProcessed);
 							
 							newRow = nextRange.LastRow();
 							newColumn = nextRange.LastColumn();
@@ -924,7 +924,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 							if (tabRangeProcessed >= tabRangeX.AreaCount())
 								tabRangeProcessed = 0;
 
-							nextRange = tabRangeX.GetArea(tabRangeProcessed);
+							nextRange = tabRangeX.GetAt(tabRangeProcessed);
 							
 							newRow = nextRange.FirstRow();
 							newColumn = nextRange.FirstColumn();
@@ -983,12 +983,12 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		
 		if (same)
 		{
-			linkMode = LinkOptions.Move;
+			linkMode = PasteOperationKind.Move;
 		}
 		else
 		{
 			// MoveInSelection moves the active cell while keeping the multi-area selection intact.
-			linkMode = LinkOptions.MoveInSelection;
+			linkMode = PasteOperationKind.MoveInSelection;
 		}
 		
 		this.SelectCells(newRow, newColumn, linkMode, SelectionOptions.ScrollIntoView);
@@ -1016,12 +1016,12 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 
 		end = key.Key == Key.End;
 
-		PaneBase buffer = this.View.ActivePane();
+		WorksheetPane buffer = this.View.ActivePane();
 		Range2 location = this.ActiveAddress;
 		int activeRow = location.FirstRow();
 
 		int newRow, newColumn;
-		LinkOptions mode;
+		PasteOperationKind mode;
 
 		// Ctrl+End goes to the last used cell. Ctrl+Home goes to the first visible cell of the
 		// active pane.
@@ -1034,23 +1034,23 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			}
 			else
 			{
-				newRow = buffer.FirstVisibleRow();
-				newColumn = buffer.FirstVisibleColumn();
+				newRow = buffer.GetFirstVisibleRow();
+				newColumn = buffer.GetFirstVisibleColumn();
 			}
 		}
 		else if (this.IsScrollLock())
 		{
 			// With Scroll Lock, Home and End go to the corners of the visible area.
-			ContentRange history = buffer.VisibleArea();
+			CellLayout history = buffer.GetVisibleRange();
 			if (end)
 			{
-				newRow = history.LastRow();
-				newColumn = history.LastColumn();
+				newRow = history.GetLastRow();
+				newColumn = history.GetLastColumn();
 			}
 			else
 			{
-				newRow = history.FirstRow();
-				newColumn = history.FirstColumn();
+				newRow = history.GetFirstRow();
+				newColumn = history.GetFirstColumn();
 			}
 		}
 		else if (end)
@@ -1063,7 +1063,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		else
 		{
 			newRow = activeRow;
-			newColumn = buffer.FirstVisibleColumn();
+			newColumn = buffer.GetFirstVisibleColumn();
 		}
 
 		// The target is snapped onto visible cells. End searches backward and Home searches
@@ -1082,11 +1082,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		if (IsShiftPressed())
 		{
 			// With Shift, the selection extends to the edge rather than just to the target cell.
-			mode = LinkOptions.ExtendToEdge;
+			mode = PasteOperationKind.ExtendToEdge;
 		}
 		else
 		{
-			mode = LinkOptions.Move;
+			mode = PasteOperationKind.Move;
 		}
 		
 		this.SelectCells(newRow, newColumn, mode, SelectionOptions.ScrollIntoView);
@@ -1132,7 +1132,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		if (selectionRange != null)
 		{
 			Range2 selectedCell = RangeHelpers.GetRegion(selectionRange);
-			this.SelectCells(selectedCell, LinkOptions.Extend, SelectionOptions.ScrollIntoView);
+			this.SelectCells(selectedCell, PasteOperationKind.Value3, SelectionOptions.ScrollIntoView);
 			// The key press is suppressed so that the space or the letter is not also typed into
 			// the cell.
 			key.SuppressKeyPress(true);
@@ -1143,24 +1143,24 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return false;
 	}
 
-	private bool SelectCells(int Row, int Column, LinkOptions LinkMode, SelectionOptions SelectionMode)
+	private bool SelectCells(int Row, int Column, PasteOperationKind LinkMode, SelectionOptions SelectionMode)
 	{
 		return this.SelectCells(Row, Column, Row, Column, LinkMode, SelectionMode);
 	}
 
-	private bool SelectCells(int Row, int Column, int Bottom, int Right, LinkOptions LinkMode, SelectionOptions SelectionMode)
+	private bool SelectCells(int Row, int Column, int Bottom, int Right, PasteOperationKind LinkMode, SelectionOptions SelectionMode)
 	{
 		Range2 newRange = new Range2(Row, Column, Bottom, Right);
 		return this.SelectCells(newRange, LinkMode, SelectionMode);
 	}
 
-	private bool SelectCells(Range2 Region, LinkOptions LinkMode, SelectionOptions SelectionMode)
+	private bool SelectCells(Range2 Region, PasteOperationKind LinkMode, SelectionOptions SelectionMode)
 	{
 		// Holding Shift always keeps the anchor, whatever options the caller passed.
 		if (IsShiftPressed())
 			SelectionMode |= SelectionOptions.KeepAnchor;
 
-		bool handled = this.View.Select(Region, LinkMode, SelectionMode, ProtectionFlags.Scroll | ProtectionFlags.Selection);
+		bool handled = this.View.Select(Region, LinkMode, SelectionMode, UpdateFlags.Scroll | UpdateFlags.Selection);
 		// CompleteSelection runs even when Select reports no change.
 		this.View.CompleteSelection();
 		return handled;

@@ -125,7 +125,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				/// Must stay the exact inverse of FormatCriteria. A criterion added to only one
 				/// switch is written as "null" and read back as the default.
 				/// </summary>
-				private static SpreadsheetGear.DynamicFilterCriteria ParseCriteria(IPointConverter A_0, string A_1)
+				private static SpreadsheetGear.DynamicFilterCriteria ParseCriteria(IAnchorValue A_0, string A_1)
 				{
 					switch (A_1)
 					{
@@ -202,7 +202,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					}
 					// An unrecognised type string is handed to the reader's ᡌ and then still
 					// yields the default criterion, the same as "null".
-					A_0.ᡌ();
+					A_0.ThrowInvalid();
 					return default(SpreadsheetGear.DynamicFilterCriteria);
 				}
 
@@ -289,7 +289,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				/// </summary>
 				private sealed class DynamicFilterParser
 				{
-					public IPointConverter Reader;
+					public IAnchorValue Reader;
 
 					public Worksheet2.AutoFilterState.FilterColumn.DynamicFilter Owner;
 
@@ -298,19 +298,19 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						// Runs once per attribute. "val" and "maxVal" are the names WriteXml
 						// emits, so a parsed filter writes its bounds back unchanged unless
 						// Resolve runs in between.
-						switch (Reader.bbf())
+						switch (Reader.AttributeName())
 						{
 						case "type":
 							Owner.criteria = Worksheet2.AutoFilterState.FilterColumn.DynamicFilter.ParseCriteria(Reader, Reader.bbv());
 							break;
 						case "val":
-							Owner.startValue = Reader.bbq();
+							Owner.startValue = Reader.ReadDouble();
 							break;
 						case "maxVal":
-							Owner.endValue = Reader.bbq();
+							Owner.endValue = Reader.ReadDouble();
 							break;
 						default:
-							Reader.ᜬ();
+							Reader.UnknownAttribute();
 							break;
 						}
 					}
@@ -392,13 +392,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 			private sealed class FilterParser
 			{
-				public IPointConverter Reader;
+				public IAnchorValue Reader;
 
 				public Worksheet2.AutoFilterState.FilterColumn Owner;
 
 				internal void Parse()
 				{
-					switch (Reader.bbg())
+					switch (Reader.ElementName())
 					{
 					case "filters":
 						Owner.ᜄ(Reader);
@@ -420,10 +420,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					// other parsers in this file keep the same split, using ᜰ or ᡌ for the unknown
 					// case.
 					case "extLst":
-						Reader.ᜣ();
+						Reader.SkipElement();
 						break;
 					default:
-						Reader.ᜰ();
+						Reader.UnknownElement();
 						break;
 					}
 				}
@@ -432,7 +432,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 		private sealed class FilterColumnParser
 		{
-			public IPointConverter Reader;
+			public IAnchorValue Reader;
 
 			public int ColumnId;
 
@@ -442,7 +442,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 			internal void Parse()
 			{
-				switch (Reader.bbf())
+				switch (Reader.AttributeName())
 				{
 				case "colId":
 					ColumnId = (int)Reader.bbt();
@@ -454,7 +454,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					ShowButton = Reader.bbo();
 					break;
 				default:
-					Reader.ᜬ();
+					Reader.UnknownAttribute();
 					break;
 				}
 			}
@@ -493,7 +493,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 		public int LastColumn;
 
-		internal void Validate(BuildInfo A_0, ref ValueSink A_1)
+		internal void Validate(CalcEngine A_0, ref ValueSink A_1)
 		{
 			// Throws only when A_1 holds a value at A_0 and the check over FirstRow, FirstColumn,
 			// LastRow and LastColumn fails. With no value at A_0, nothing is checked.
@@ -506,13 +506,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class WorksheetRootParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
 		internal void Parse()
 		{
-			switch (Reader.bbg())
+			switch (Reader.ElementName())
 			{
 			case "sheetPr":
 				Owner.ᜎ(Reader);
@@ -541,10 +541,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			case "picture":
 			case "webPublishItems":
 			case "extLst":
-				Reader.ᜣ();
+				Reader.SkipElement();
 				break;
 			default:
-				Reader.ᡌ();
+				Reader.ThrowInvalid();
 				break;
 			}
 		}
@@ -552,7 +552,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class WorksheetBodyParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public EvaluationContext.ParseOptions Flags;
 
@@ -560,7 +560,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 		internal void Parse()
 		{
-			switch (Reader.bbg())
+			switch (Reader.ElementName())
 			{
 			case "sheetPr":
 				Owner.ᜋ(Reader);
@@ -580,7 +580,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			case "sheetData":
 				// An empty sheetData element has no rows, so neither the row reader nor Compact
 				// runs for it. Compact only follows a non-empty read.
-				if (!Reader.bbi().IsEmptyElement)
+				if (!Reader.GetXmlReader().IsEmptyElement)
 				{
 					Owner.ᜀ(Reader, (Flags & EvaluationContext.ParseOptions.ᜁ) != 0);
 					Owner.Compact();
@@ -605,7 +605,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			case "webPublishItems":
 			case "tableParts":
 			case "extLst":
-				Reader.ᜣ();
+				Reader.SkipElement();
 				break;
 			case "sheetProtection":
 				Owner.ᜈ(Reader);
@@ -613,13 +613,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			case "autoFilter":
 				// Until BuildInfo.startupComplete is set, the whole autoFilter element is skipped
 				// instead of being read.
-				if (BuildInfo.startupComplete)
+				if (CalcEngine.startupComplete)
 				{
 					Owner.ᜇ(Reader);
 				}
 				else
 				{
-					Reader.ᜣ();
+					Reader.SkipElement();
 				}
 				break;
 			case "mergeCells":
@@ -656,7 +656,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				Owner.ᜄ(Reader);
 				break;
 			default:
-				Reader.ᡌ();
+				Reader.ThrowInvalid();
 				break;
 			}
 		}
@@ -664,7 +664,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class SheetPrParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
@@ -672,7 +672,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		{
 			// published is accepted silently. codeName is kept only when the workbook reads VBA,
 			// and any other attribute goes to ᜬ.
-			string a = Reader.bbf();
+			string a = Reader.AttributeName();
 			if (!(a == "published"))
 			{
 				if (a == "codeName")
@@ -684,30 +684,30 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				}
 				else
 				{
-					Reader.ᜬ();
+					Reader.UnknownAttribute();
 				}
 			}
 		}
 
 		internal void ParseChildren()
 		{
-			string a = Reader.bbg();
+			string a = Reader.ElementName();
 			if (!(a == "tabColor"))
 			{
-				Reader.ᜰ();
+				Reader.UnknownElement();
 			}
 			else
 			{
 				// tabColor is read with both flags false and stored in Owner.WebExtension. Every
 				// other child goes to ᜰ.
-				Owner.WebExtension = Reader.ᜀ(false, false);
+				Owner.WebExtension = Reader.ReadCellAddress(false, false);
 			}
 		}
 	}
 
 	private sealed class WorkbookProtectionParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
@@ -716,11 +716,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			// Attributes arrive one at a time in document order. When both password and content
 			// appear, whichever is read later decides HasAutoFilter. objects is accepted and has
 			// no effect.
-			switch (Reader.bbf())
+			switch (Reader.AttributeName())
 			{
 			case "password":
 				Owner.HasAutoFilter = true;
-				Owner.ScaleFactor = IPointConverter.ᜁ(Reader.bbv());
+				Owner.ScaleFactor = IAnchorValue.ReadAttributes(Reader.bbv());
 				break;
 			case "content":
 				Owner.HasAutoFilter = Reader.bbo();
@@ -728,7 +728,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			case "objects":
 				break;
 			default:
-				Reader.ᜬ();
+				Reader.UnknownAttribute();
 				break;
 			}
 		}
@@ -736,13 +736,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class SheetPropertiesParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
 		internal void ParseAttributes()
 		{
-			switch (Reader.bbf())
+			switch (Reader.AttributeName())
 			{
 			case "transitionEvaluation":
 				Owner.IsRightToLeft = Reader.bbo();
@@ -766,17 +766,17 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			case "enableFormatConditionsCalculation":
 				break;
 			default:
-				Reader.ᜬ();
+				Reader.UnknownAttribute();
 				break;
 			}
 		}
 
 		internal void ParseChildren()
 		{
-			switch (Reader.bbg())
+			switch (Reader.ElementName())
 			{
 			case "tabColor":
-				Owner.WebExtension = Reader.ᜀ(false, false);
+				Owner.WebExtension = Reader.ReadCellAddress(false, false);
 				break;
 			case "outlinePr":
 				Owner.ᜉ(Reader);
@@ -785,7 +785,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				Owner.ᜊ(Reader);
 				break;
 			default:
-				Reader.ᜰ();
+				Reader.UnknownElement();
 				break;
 			}
 		}
@@ -793,22 +793,22 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class FitToPageParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
 		internal void Parse()
 		{
-			switch (Reader.bbf())
+			switch (Reader.AttributeName())
 			{
 			case "autoPageBreaks":
 				Owner.IsSelected = Reader.bbo();
 				break;
 			case "fitToPage":
-				Owner.ᜋ().FitEnabled = Reader.bbo();
+				Owner.ᜋ().UseDefaultZoom = Reader.bbo();
 				break;
 			default:
-				Reader.ᜬ();
+				Reader.UnknownAttribute();
 				break;
 			}
 		}
@@ -816,13 +816,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class OutlinePropertiesParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
 		internal void Parse()
 		{
-			switch (Reader.bbf())
+			switch (Reader.AttributeName())
 			{
 			case "applyStyles":
 				Owner.DisplayOptions.Enabled = Reader.bbo();
@@ -837,7 +837,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				Owner.CellGrid.SetShowOutlineSymbols(Reader.bbo());
 				break;
 			default:
-				Reader.ᜬ();
+				Reader.UnknownAttribute();
 				break;
 			}
 		}
@@ -845,19 +845,19 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class SheetProtectionParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
 		internal void Parse()
 		{
-			switch (Reader.bbf())
+			switch (Reader.AttributeName())
 			{
 			// Same ordering rule as above: password forces HasAutoFilter to true, and a later
 			// sheet attribute can still override it.
 			case "password":
 				Owner.HasAutoFilter = true;
-				Owner.ScaleFactor = IPointConverter.ᜁ(Reader.bbv());
+				Owner.ScaleFactor = IAnchorValue.ReadAttributes(Reader.bbv());
 				break;
 			case "sheet":
 				Owner.HasAutoFilter = Reader.bbo();
@@ -885,7 +885,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				Reader.ᜢ();
 				break;
 			default:
-				Reader.ᜬ();
+				Reader.UnknownAttribute();
 				break;
 			}
 		}
@@ -893,30 +893,30 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class AutoFilterParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
 		internal void ParseAttributes()
 		{
-			string a = Reader.bbf();
+			string a = Reader.AttributeName();
 			if (a == "ref")
 			{
 				Range2 range;
-				Reader.ᜀ(out range);
+				Reader.ReadRange(out range);
 				// Each ref attribute replaces Owner.Extension with fresh state, dropping any
 				// filter columns read into the earlier state.
 				Owner.Extension = new AutoFilterState(Owner, range);
 			}
 			else
 			{
-				Reader.ᜬ();
+				Reader.UnknownAttribute();
 			}
 		}
 
 		internal void ParseChildren()
 		{
-			switch (Reader.bbg())
+			switch (Reader.ElementName())
 			{
 			case "filterColumn":
 				// Relies on the ref attribute having created Owner.Extension already; XML
@@ -925,10 +925,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				break;
 			case "sortState":
 			case "extLst":
-				Reader.ᜣ();
+				Reader.SkipElement();
 				break;
 			default:
-				Reader.ᜰ();
+				Reader.UnknownElement();
 				break;
 			}
 		}
@@ -936,35 +936,35 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class PageMarginsParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
 		internal void Parse()
 		{
 			// Margins are stored exactly as read, with no unit conversion in this parser.
-			switch (Reader.bbf())
+			switch (Reader.AttributeName())
 			{
 			case "left":
-				Owner.ᜋ().LeftMargin2 = Reader.bbq();
+				Owner.ᜋ().LeftMargin = Reader.ReadDouble();
 				break;
 			case "right":
-				Owner.ᜋ().RightMarginInches = Reader.bbq();
+				Owner.ᜋ().RightMargin2 = Reader.ReadDouble();
 				break;
 			case "top":
-				Owner.ᜋ().TopMarginInches = Reader.bbq();
+				Owner.ᜋ().TopMargin2 = Reader.ReadDouble();
 				break;
 			case "bottom":
-				Owner.ᜋ().BottomMargin2 = Reader.bbq();
+				Owner.ᜋ().BottomMargin = Reader.ReadDouble();
 				break;
 			case "header":
-				Owner.ᜋ().HeaderMargin2 = Reader.bbq();
+				Owner.ᜋ().HeaderMargin = Reader.ReadDouble();
 				break;
 			case "footer":
-				Owner.ᜋ().FooterMargin2 = Reader.bbq();
+				Owner.ᜋ().FooterMargin = Reader.ReadDouble();
 				break;
 			default:
-				Reader.ᜬ();
+				Reader.UnknownAttribute();
 				break;
 			}
 		}
@@ -972,36 +972,36 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed class DrawingParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public Worksheet2 Owner;
 
 		internal void Parse()
 		{
-			if (Reader.bbf() == "id")
+			if (Reader.AttributeName() == "id")
 			{
 				string relationshipId = Reader.bbv();
 				// The id attribute is always consumed. The drawing part is opened only when
 				// ReadObjects is set, and its reader is disposed once the shapes are read.
 				if (Owner.Workbook.ReadObjects)
 				{
-					IPointConverter drawingReader = Reader.ᜂ(relationshipId);
+					IAnchorValue drawingReader = Reader.ReadElements(relationshipId);
 					using (drawingReader)
 					{
-						DrawingShapes.ShapeImpl.ShapeCollection.ajp.ᜀ(Owner.ᝂ(), drawingReader);
+						DrawingContainer.ShapeImpl.ShapeCollection.ajp.ᜀ(Owner.ᝂ(), drawingReader);
 					}
 				}
 			}
 			else
 			{
-				Reader.ᜬ();
+				Reader.UnknownAttribute();
 			}
 		}
 	}
 
 	private sealed class SheetViewParser
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public int SheetViewCount;
 
@@ -1009,7 +1009,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 		internal void Parse()
 		{
-			switch (Reader.bbg())
+			switch (Reader.ElementName())
 			{
 			case "sheetView":
 				// Only the first sheetView is applied. SheetViewCount stops at one and every later
@@ -1020,13 +1020,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					SheetViewCount++;
 					break;
 				}
-				Reader.ᜣ();
+				Reader.SkipElement();
 				break;
 			case "extLst":
-				Reader.ᜣ();
+				Reader.SkipElement();
 				break;
 			default:
-				Reader.ᜰ();
+				Reader.UnknownElement();
 				break;
 			}
 		}
@@ -1034,7 +1034,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private sealed partial class ParserState
 	{
-		public IPointConverter Reader;
+		public IAnchorValue Reader;
 
 		public bool HasFlag;
 

@@ -78,7 +78,7 @@ internal abstract class TransformedFillBase : FillRenderer
 
 			// Blend is more efficient so try to use if possible.
 			if (infoLength == info.Length && (infoLength == 2
-				|| (infoLength == 3 && info[0].ᜀ() == info[2].ᜀ())))
+				|| (infoLength == 3 && info[0].IsResolved2() == info[2].IsResolved2())))
 			{
 				System.Drawing.Drawing2D.Blend blend;
 				var centerColorPosition = info[1].ᜁ();
@@ -106,8 +106,8 @@ internal abstract class TransformedFillBase : FillRenderer
 				}
 				// A path-gradient's surround colour is the outer stop and its centre colour is the
 				// middle stop, so stop 0 becomes the surround and stop 1 the centre.
-				var surrounding = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[0].ᜀ());
-				var center = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[1].ᜀ());
+				var surrounding = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[0].IsResolved2());
+				var center = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[1].IsResolved2());
 				return this.CreateFromColors(surrounding, center, blend, wrapMode);
 			}
 
@@ -116,7 +116,7 @@ internal abstract class TransformedFillBase : FillRenderer
 			int offset = 0;
 			if (addStartStop)
 			{
-				colors[0] = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[0].ᜀ());
+				colors[0] = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[0].IsResolved2());
 				positions2[0] = 0f;
 				++offset;
 			}
@@ -124,13 +124,13 @@ internal abstract class TransformedFillBase : FillRenderer
 			{
 				// offset moves the real stops up by one slot when a start stop was inserted at
 				// index 0.
-				colors[i + offset] = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[i].ᜀ());
+				colors[i + offset] = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[i].IsResolved2());
 				positions2[i + offset] = info[i].ᜁ();
 			}
 			if (addEndStop)
 			{
 				// The added end stop repeats the last real stop's colour at position 1.
-				colors[infoLength - 1] = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[info.Length - 1].ᜀ());
+				colors[infoLength - 1] = SpreadsheetGear.Drawing.Color.GetDrawingColor(info[info.Length - 1].IsResolved2());
 				positions2[infoLength - 1] = 1f;
 			}
 

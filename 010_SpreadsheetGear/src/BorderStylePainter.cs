@@ -57,7 +57,7 @@ internal partial class BorderStylePainter : StyleRendererBase
 
     internal override void DrawBorder(System.Drawing.Graphics graphics, System.Drawing.Rectangle rect, bool isSelected, bool isEnabled)
     {
-        Color color = this.owner.ᜀ();
+        Color color = this.owner.IsResolved2();
 
         // The sample line is inset 7 pixels on the left and 8 on the right, so a 100-pixel-wide
         // rect at X=0 draws from 7 to 92.

@@ -96,7 +96,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 			object obj = pendingNavigation.ᜅ();
 			bool do_expand = pendingNavigation.ᜂ();
 			bool do_edit = pendingNavigation.ᜁ();
-			string last_focus = pendingNavigation.ᜄ();
+			string last_focus = pendingNavigation.GetCodeMap();
 			if(obj is ExplorerNode)
 				node = (ExplorerNode)obj;
 			else if(obj is string)
@@ -110,7 +110,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 			if(temps != null)
 			{
 				temps.ᜀ(TreeView);
-				if(!pendingNavigation.ᜀ() && temps.ᜀ() != null)
+				if(!pendingNavigation.IsResolved2() && temps.ᜀ() != null)
 				{
 					node = (ExplorerNode)temps.ᜀ();
 					do_expand = false;
@@ -728,7 +728,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	{
 		// The tree is captured only while the dialog has focus or a request asks for it, so
 		// expand, collapse and select changes made by code elsewhere are not saved.
-		if((pendingNavigation != null && pendingNavigation.ᜀ()) || this.ContainsFocus)
+		if((pendingNavigation != null && pendingNavigation.IsResolved2()) || this.ContainsFocus)
 			SaveViewState();
 	}
 

@@ -453,7 +453,7 @@ namespace SpreadsheetGear.Commands
 			ValidateUndo();
 		}
 
-		private IHostOperations CommandManagerDelegate
+		private IPrintCommands CommandManagerDelegate
 		{
 			get { return UIManager.GetCommandManagerDelegate(); }
 		}

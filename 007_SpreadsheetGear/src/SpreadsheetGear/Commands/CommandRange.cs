@@ -12,7 +12,7 @@ namespace SpreadsheetGear.Commands
 	{
 		private IRange _range;
 
-		internal BiffSheet.RangeTarget.RangeFormatter _rangeState;
+		internal Worksheet2.RangeImpl.PendingChange _rangeState;
 
 		private IRange _reselectRange;
 
@@ -55,7 +55,7 @@ namespace SpreadsheetGear.Commands
 				// there.
 				if (this._rangeState != null)
 				{
-					return this._rangeState.GetWorksheetRange() != null;
+					return this._rangeState.GetRange() != null;
 				}
 				return false;
 			}
@@ -93,12 +93,12 @@ namespace SpreadsheetGear.Commands
 			}
 		}
 
-		internal BiffSheet.RangeTarget.RangeFormatter.ApplyFlags UndoFlagsToRangeStateFlags
+		internal Worksheet2.RangeImpl.PendingChange.ApplyOptions UndoFlagsToRangeStateFlags
 		{
 			get
 			{
 				// Direct cast, so the two flag enums must keep matching bit values.
-				return (BiffSheet.RangeTarget.RangeFormatter.ApplyFlags)this.UndoFlags;
+				return (Worksheet2.RangeImpl.PendingChange.ApplyOptions)this.UndoFlags;
 			}
 		}
 
@@ -123,7 +123,7 @@ namespace SpreadsheetGear.Commands
 		protected override bool Undo()
 		{
 			// Saved state is consumed; redo runs BeforeExecute again, which saves a fresh copy.
-			this._rangeState.Apply();
+			this._rangeState.ApplyAll();
 			this._rangeState = null;
 			return true;
 		}
@@ -174,7 +174,7 @@ namespace SpreadsheetGear.Commands
 			// _rangeState stays null.
 			if (base.CommandManager.UndoSupported && this.UndoSupport == CommandUndoSupport.Full)
 			{
-				this._rangeState = new BiffSheet.RangeTarget.RangeFormatter(this.ModifiedRange, this.UndoFlagsToRangeStateFlags);
+				this._rangeState = new Worksheet2.RangeImpl.PendingChange(this.ModifiedRange, this.UndoFlagsToRangeStateFlags);
 			}
 		}
 		public class Clear : CommandRange
@@ -403,7 +403,7 @@ namespace SpreadsheetGear.Commands
 			{
 				// Deleted cells are put back first so the saved contents are applied to the
 				// restored positions.
-				this._rangeState.DeleteCells(this._useShift, this._shiftDirection);
+				this._rangeState.ShiftCells(this._useShift, this._shiftDirection);
 				return base.Undo();
 			}
 		}
@@ -598,7 +598,7 @@ namespace SpreadsheetGear.Commands
 				if (base.CommandManager.UndoSupported)
 				{
 					// State covers the range actually pasted into, which can differ from Range.
-					this._rangeState = new BiffSheet.RangeTarget.RangeFormatter(pasteRange, this.UndoFlagsToRangeStateFlags);
+					this._rangeState = new Worksheet2.RangeImpl.PendingChange(pasteRange, this.UndoFlagsToRangeStateFlags);
 					this._clipboardRange = clipboardRange;
 					this._cutRange = cutRange;
 					(base.Range.WorkbookSet as CalcEngine).SetChangeListener(this._rangeState);

@@ -84,7 +84,7 @@ namespace SpreadsheetGear.ComponentModel
 						// is rejected.
 						if (count < 0 || (count % sizeof(char)) != 0)
 							throw new InvalidDataException();
-						ChangeEvent w = (ChangeEvent)workbook;
+						EvaluationContext w = (EvaluationContext)workbook;
 						sb.Length = 0;
 						while (count != 0)
 						{
@@ -121,7 +121,7 @@ namespace SpreadsheetGear.ComponentModel
 
 				for (int workbookIndex=0; workbookIndex<_workbookSet.Workbooks.Count; workbookIndex++)
 				{
-					ChangeEvent w = (ChangeEvent)_workbookSet.Workbooks[workbookIndex];
+					EvaluationContext w = (EvaluationContext)_workbookSet.Workbooks[workbookIndex];
 					using (MemoryStream ms = new MemoryStream())
 					{
 						// A workbook with no save format is saved as Xlam; the original format and

@@ -153,7 +153,7 @@ namespace SpreadsheetGear.Drawing
 				throw new ArgumentNullException("range");
 
 			this._range = (PageSetupTarget.__n72e339a6c48df2d7f70e5ceb)range;
-			this._range.ᜫ();
+			this._range.GetFillGradient();
 		}
 
 		public Image(IShape shape)

@@ -145,7 +145,7 @@ namespace RENNOTIA.Windows.Forms
 				double d = 0.0;
 				IRange r = this.TargetCell;
 				if (r != null)
-					d = ((BiffSheet.RangeTarget)r).GetValueAsDouble();
+					d = ((Worksheet2.RangeImpl)r).GetValueAsDouble();
 				UpdateCurrentValue(d);
 				_updateCurrentValue = false;
 			}
@@ -185,7 +185,7 @@ namespace RENNOTIA.Windows.Forms
 			get
 			{
 				IRange r = this.TargetCell;
-				return r != null && r.CellCount == 1L && ((BiffSheet.RangeTarget)r).IsValidNumber();
+				return r != null && r.CellCount == 1L && ((Worksheet2.RangeImpl)r).IsValidNumber();
 			}
 		}
 		
@@ -338,7 +338,7 @@ namespace RENNOTIA.Windows.Forms
 				CellCommands.RangeCommand c = _command;
 				if (c != null)
 				{
-					if (((BiffSheet)c.GetTargetCell().Worksheet).IsProtected() == false && (object)this.GetCommandManager().CurrentUndo == (object)c)
+					if (((Worksheet2)c.GetTargetCell().Worksheet).IsProtected() == false && (object)this.GetCommandManager().CurrentUndo == (object)c)
 						return c;
 					else
 						_command = null;

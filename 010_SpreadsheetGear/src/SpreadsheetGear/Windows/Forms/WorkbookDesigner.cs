@@ -831,13 +831,13 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void DefinedNameSheet_Click(object sender, EventArgs e)
 		{
-			WorkbookExplorer workbookExplorer = ShowWorkbookExplorer(this.ActiveValidator.ActiveWorksheet.Names, null, true, false);
+			WorkbookExplorer workbookExplorer = ShowWorkbookExplorer(this.ActiveValidator.ActiveWorksheet.Add, null, true, false);
 			workbookExplorer.AddDefinedName();
 		}
 
 		private void DefinedNameWorkbook_Click(object sender, EventArgs e)
 		{
-			WorkbookExplorer workbookExplorer = ShowWorkbookExplorer(this.ActiveValidator.ActiveWorkbook.Names, null, true, false);
+			WorkbookExplorer workbookExplorer = ShowWorkbookExplorer(this.ActiveValidator.ActiveWorkbook.Add, null, true, false);
 			workbookExplorer.AddDefinedName();
 		}
 

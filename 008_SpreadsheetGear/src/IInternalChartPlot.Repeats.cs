@@ -1,0 +1,11 @@
+using System;
+using SpreadsheetGear.Charts;
+
+
+#endregion
+
+//****************************************************************
+#region internal delegate void Callback
+
+internal delegate void Callback();
+
