@@ -144,9 +144,9 @@ internal class AxisValuePanel : OptionsPanelBase
 		// The three values read from args go back into it below. Only the rule and the first value
 		// change for the text boxes matched here; for any other source all three go back
 		// unchanged.
-		ValidationRules rule = args.ᜀ();
-		double num = args.ᜂ();
-		double num2 = args.ᜁ();
+		ValidationRules rule = args.GetRule();
+		double num = args.GetMinimum();
+		double num2 = args.GetMaximum();
 		bool flag = checkBoxLogarithmic.Checked;
 		// Min, max and crosses-at are values on the axis itself, so they follow the axis scale
 		// type: the Fixed rule on a linear axis, Automatic2 on a logarithmic one.
@@ -161,7 +161,7 @@ internal class AxisValuePanel : OptionsPanelBase
 			if (flag)
 			{
 				rule = ValidationRules.Logarithmic2;
-				num = logBaseValidator.ᜂ();
+				num = logBaseValidator.GetValue();
 			}
 			else
 			{
@@ -169,9 +169,9 @@ internal class AxisValuePanel : OptionsPanelBase
 				num = 0.0;
 			}
 		}
-		args.ᜀ(rule);
-		args.ᜁ(num);
-		args.ᜀ(num2);
+		args.SetRule(rule);
+		args.SetMinimum(num);
+		args.SetMaximum(num2);
 	}
 
 	internal override void RefreshEnabled()
@@ -210,8 +210,8 @@ internal class AxisValuePanel : OptionsPanelBase
 		bool flag = GetAxis().ScaleType == ScaleType.Logarithmic;
 		double value = flag ? ((double)GetAxis().LogBase) : 10.0;
 		checkBoxLogarithmic.Checked = flag;
-		logBaseValidator.ᜁ(value.ToString());
-		crossesAtValidator.ᜁ(GetAxis().CrossesAt.ToString());
+		logBaseValidator.SetText(value.ToString());
+		crossesAtValidator.SetText(GetAxis().CrossesAt.ToString());
 		switch (GetAxis().Crosses)
 		{
 		case AxisCrosses.Automatic:
@@ -229,12 +229,12 @@ internal class AxisValuePanel : OptionsPanelBase
 		}
 		// The stored values are written before these calls, so each validator works on what was
 		// just loaded.
-		minimumValidator.elt();
-		maximumValidator.elt();
-		majorUnitValidator.elt();
-		minorUnitValidator.elt();
-		logBaseValidator.elt();
-		crossesAtValidator.elt();
+		minimumValidator.Validate();
+		maximumValidator.Validate();
+		majorUnitValidator.Validate();
+		minorUnitValidator.Validate();
+		logBaseValidator.Validate();
+		crossesAtValidator.Validate();
 	}
 
 	internal override void ApplyValue(object source)
@@ -296,29 +296,29 @@ internal class AxisValuePanel : OptionsPanelBase
 			// block reads its validator's value after calling elv on it.
 			if (flag8)
 			{
-				minimumValidator.elv();
-				col.ᜀ(minimumValidator.ᜂ(), radioButtonMinAuto.Checked);
+				minimumValidator.Validate();
+				col.ᜀ(minimumValidator.GetValue(), radioButtonMinAuto.Checked);
 			}
 			if (flag9)
 			{
-				maximumValidator.elv();
-				col.ᜁ(maximumValidator.ᜂ(), radioButtonMaxAuto.Checked);
+				maximumValidator.Validate();
+				col.ᜁ(maximumValidator.GetValue(), radioButtonMaxAuto.Checked);
 			}
 			if (flag10)
 			{
-				majorUnitValidator.elv();
-				col.ᜂ(majorUnitValidator.ᜂ(), radioButtonMajorAuto.Checked);
+				majorUnitValidator.Validate();
+				col.ᜂ(majorUnitValidator.GetValue(), radioButtonMajorAuto.Checked);
 			}
 			if (flag11)
 			{
-				minorUnitValidator.elv();
-				col.ᜃ(minorUnitValidator.ᜂ(), radioButtonMinorAuto.Checked);
+				minorUnitValidator.Validate();
+				col.ᜃ(minorUnitValidator.GetValue(), radioButtonMinorAuto.Checked);
 			}
 			if (flag12)
 			{
-				logBaseValidator.elv();
+				logBaseValidator.Validate();
 				// Unchecking Logarithmic still passes the base value along with ScaleType.Linear.
-				col.ᜀ(checkBoxLogarithmic.Checked ? ScaleType.Logarithmic : ScaleType.Linear, logBaseValidator.ᜂ());
+				col.ᜀ(checkBoxLogarithmic.Checked ? ScaleType.Logarithmic : ScaleType.Linear, logBaseValidator.GetValue());
 			}
 			ExecuteCommand(col);
 			// Scale and crosses changes can flip the manual/auto state or the log checkbox.
@@ -327,7 +327,7 @@ internal class AxisValuePanel : OptionsPanelBase
 		}
 		else if (flag13)
 		{
-			crossesAtValidator.elv();
+			crossesAtValidator.Validate();
 			AxisCrosses crosses;
 			// The crosses radio buttons form one group, so exactly one of them is checked. Custom
 			// is the fallback.
@@ -348,7 +348,7 @@ internal class AxisValuePanel : OptionsPanelBase
 				crosses = AxisCrosses.Custom;
 			}
 			// The crossesAt value is sent whatever mode is chosen, including the non-Custom modes.
-			double crossesAt = crossesAtValidator.ᜂ();
+			double crossesAt = crossesAtValidator.GetValue();
 			AxisCommands.AxisCrossesCommand cmd = new AxisCommands.AxisCrossesCommand(GetChart(), GetAxis(), crosses, crossesAt);
 			ExecuteCommand(cmd);
 			UpdateControlStates();

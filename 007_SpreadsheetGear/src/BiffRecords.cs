@@ -18,7 +18,7 @@ internal class BiffRecords
 
 		private uint blockStart;
 
-		private CalcStates.StreamPosition lengthPosition;
+		private RecordWriter.StreamPosition lengthPosition;
 
 		private int depth;
 
@@ -434,7 +434,7 @@ internal class BiffRecords
 
 			private uint blockStart;
 
-			private CalcStates.StreamPosition lengthPosition;
+			private RecordWriter.StreamPosition lengthPosition;
 
 			internal PatchFrame(BiffRecords.RecordReader reader)
 			{

@@ -12,7 +12,7 @@ using SpreadsheetGear.CustomFunctions;
 using SpreadsheetGear.Themes;
 
 [System.Reflection.DefaultMember("Item")]
-internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgroundCalculation
+internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgroundCalculation
 {
     internal static bool StaticReady;
     private IList customLists;
@@ -613,7 +613,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     public void Add(Function customFunction)
     {
         RequireLock();
-        calcEngine.CreateNumber(customFunction);
+        calcEngine.AddCustomFunction(customFunction);
     }
     [Conditional("DEBUG")]
     internal void DebugCheckpointA()
@@ -639,7 +639,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     public void Calculate()
     {
         RequireLock();
-        calcEngine.CreateEmptyOrValueNode(HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, false);
+        calcEngine.Recalculate(HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, false);
     }
     public void CalculateFull()
     {
@@ -648,17 +648,19 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     }
     internal void CalculateCore(bool rebuild)
     {
-        calcEngine.ᜁ(HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, rebuild);
+        calcEngine.RecalculateAll(HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, rebuild);
     }
     public void CalculateFullRebuild()
     {
         RequireLock();
-        calcEngine.ᜈ();
+        calcEngine.CalculatePending();
+        calcEngine.MarkInvalidated();
+        calcEngine.RecalculateAll(false, false);
     }
     public void RecalculateDirty()
     {
         RequireLock();
-        calcEngine.ᜁ(false);
+        calcEngine.CalculateIfRequired(false);
     }
     internal void RequireLock()
     {
@@ -934,7 +936,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
             // recalculated on the releasing thread before the lock is given up.
             if (!isDisposing && activeCommandManager != null)
             {
-                if (!BackgroundCalculation && GetCalculationMode() != Calculation.Manual && calcEngine.ᜆ() && !calcEngine.hki())
+                if (!BackgroundCalculation && GetCalculationMode() != Calculation.Manual && calcEngine.ddg() && !calcEngine.IsCalculating())
                     RecalculateDirty();
 
                 IWorkbookEventSink manager = activeCommandManager;
@@ -944,6 +946,9 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
 
             // The hand-over and the queuing both happen under the monitor. A thread entering
             // GetLock therefore sees either the old owner or lockCount 0, never a half-cleared
+            // Caches built while the lock was held (the recalculation above included) are dropped
+            // before another thread can change what they were built from.
+            RefreshLockedCaches();
             // state. A waiting thread comes first: background work is queued only when nobody
             // waits and the state is Idle, so at most one run is queued.
             Monitor.Enter(this);
@@ -951,7 +956,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
             {
                 if (waitingThreads != 0)
                     Monitor.Pulse(this);
-                else if (BackgroundCalculation && lockState == LockState.Idle && GetCalculationMode() != Calculation.Manual && calcEngine.ᜆ() && !calcEngine.hki())
+                else if (BackgroundCalculation && lockState == LockState.Idle && GetCalculationMode() != Calculation.Manual && calcEngine.ddg() && !calcEngine.IsCalculating())
                 {
                     QueueBackgroundCalc(this);
                     lockState = LockState.Queued;
@@ -1222,7 +1227,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     }
     internal string GetStatusText()
     {
-        return calcEngine.ᜆ() ? "Calculate" : "Ready";
+        return calcEngine.ddg() ? "Calculate" : "Ready";
     }
     internal EvaluationContext[] GetWorkbooksArray()
     {
@@ -1285,7 +1290,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
         if (!licenseExpired && (!licenseLoaded || !evaluationWarning) && !evaluationBlocked)
             throw new InvalidProgramException("\r\n" + evaluationExpiredMessage + "\r\n");
     }
-    internal void PropagateFormatChange(BondFunctions.FormulaBinder binder)
+    internal void PropagateFormatChange(BondFunctions.NodeVisitor binder)
     {
         for (int i = 0; i < workbookCount; i++)
             workbooks[i].ᜀ(binder);
@@ -1478,7 +1483,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
     /// Exceptions from EndCalculate handlers are swallowed so the manager is still told. The event
     /// args say whether this is the background thread.
     /// </summary>
-    internal void RaiseEndCalculate(CommentInfo info)
+    internal void RaiseEndCalculate(StateKind info)
     {
         var ec = EndCalculate;
         if (ec != null)
@@ -1751,7 +1756,7 @@ internal class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost, IBackgr
                 }
                 // Stops when a foreground thread asked for the lock while cells are still dirty.
                 // Otherwise it repeats while recalcScheduler reports more work.
-                interrupted = IsBackgroundCalcRequested() && calcEngine.ᜆ();
+                interrupted = IsBackgroundCalcRequested() && calcEngine.ddg();
             }
             while (!interrupted && recalcScheduler != null && recalcScheduler.ᜌ());
         }

@@ -14,16 +14,16 @@ internal partial class Calculation2 : StoreBase
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{
-			Calculation2.BlockKind kind = builder.CellAddress.Kind;
+			Calculation2.BlockKind kind = builder.CursorInfo.Kind;
 			switch (kind)
 			{
 			case Calculation2.BlockKind.Number:
 			{
 				for (int i = 0; i < count; i++)
 				{
-					if (range.CompareNumber(ref builder, ref this.doubles.values[builder.CellAddress.Offset + i]) == 0)
+					if (range.CompareNumber(ref builder, ref this.doubles.values[builder.CursorInfo.Offset + i]) == 0)
 					{
-						return builder.CellAddress.Row + i;
+						return builder.CursorInfo.Row + i;
 					}
 				}
 				break;
@@ -35,16 +35,16 @@ internal partial class Calculation2 : StoreBase
 				int calculated = this.CountCalculated(ref builder, count, false);
 				for (int i = 0; i < calculated; i++)
 				{
-					if (range.CompareNumber(ref builder, ref this.cells.values[builder.CellAddress.Offset + i].Number) == 0)
+					if (range.CompareNumber(ref builder, ref this.cells.values[builder.CursorInfo.Offset + i].Number) == 0)
 					{
-						return builder.CellAddress.Row + i;
+						return builder.CursorInfo.Row + i;
 					}
 				}
 				for (int i = calculated; i < count; i++)
 				{
-					if (this.cells.values[builder.CellAddress.Offset + i].Match(ref builder, range) == 0)
+					if (this.cells.values[builder.CursorInfo.Offset + i].Match(ref builder, range) == 0)
 					{
-						return builder.CellAddress.Row + i;
+						return builder.CursorInfo.Row + i;
 					}
 				}
 				break;
@@ -55,9 +55,9 @@ internal partial class Calculation2 : StoreBase
 				{
 					for (int i = 0; i < count; i++)
 					{
-						if (this.GetSharedValues()[this.ints.values[builder.CellAddress.Offset + i]].Compare() == 0)
+						if (this.GetSharedValues()[this.ints.values[builder.CursorInfo.Offset + i]].Compare() == 0)
 						{
-							return builder.CellAddress.Row + i;
+							return builder.CursorInfo.Row + i;
 						}
 					}
 				}
@@ -72,9 +72,9 @@ internal partial class Calculation2 : StoreBase
 				{
 					for (int i = 0; i < count; i++)
 					{
-						if (range.CompareCode(ref builder, this.ints.values[builder.CellAddress.Offset + i]) == 0)
+						if (range.CompareCode(ref builder, this.ints.values[builder.CursorInfo.Offset + i]) == 0)
 						{
-							return builder.CellAddress.Row + i;
+							return builder.CursorInfo.Row + i;
 						}
 					}
 					break;
@@ -84,8 +84,8 @@ internal partial class Calculation2 : StoreBase
 			}
 			// Runs are walked in row order. Stopping past lastRow keeps later segments from being
 			// read.
-			builder.CellAddress.Row += count;
-			if (builder.CellAddress.Row > builder.RecursionLevel)
+			builder.CursorInfo.Row += count;
+			if (builder.CursorInfo.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -100,16 +100,16 @@ internal partial class Calculation2 : StoreBase
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{
-			Calculation2.BlockKind kind = builder.CellAddress.Kind;
+			Calculation2.BlockKind kind = builder.CursorInfo.Kind;
 			switch (kind)
 			{
 			case Calculation2.BlockKind.Number:
 			{
 				for (int i = 0; i < count; i++)
 				{
-					if (this.doubles.values[builder.CellAddress.Offset + i] == value)
+					if (this.doubles.values[builder.CursorInfo.Offset + i] == value)
 					{
-						return builder.CellAddress.Row + i;
+						return builder.CursorInfo.Row + i;
 					}
 				}
 				break;
@@ -119,16 +119,16 @@ internal partial class Calculation2 : StoreBase
 				int calculated = this.CountCalculated(ref builder, count, false);
 				for (int i = 0; i < calculated; i++)
 				{
-					if (this.cells.values[builder.CellAddress.Offset + i].Number == value)
+					if (this.cells.values[builder.CursorInfo.Offset + i].Number == value)
 					{
-						return builder.CellAddress.Row + i;
+						return builder.CursorInfo.Row + i;
 					}
 				}
 				for (int i = calculated; i < count; i++)
 				{
-					if (this.cells.values[builder.CellAddress.Offset + i].MatchNumber(ref builder, ref value) == 0)
+					if (this.cells.values[builder.CursorInfo.Offset + i].MatchNumber(ref builder, ref value) == 0)
 					{
-						return builder.CellAddress.Row + i;
+						return builder.CursorInfo.Row + i;
 					}
 				}
 				break;
@@ -136,8 +136,8 @@ internal partial class Calculation2 : StoreBase
 			case Calculation2.BlockKind.Shared:
 				break;
 			}
-			builder.CellAddress.Row += count;
-			if (builder.CellAddress.Row > builder.RecursionLevel)
+			builder.CursorInfo.Row += count;
+			if (builder.CursorInfo.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -151,12 +151,12 @@ internal partial class Calculation2 : StoreBase
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{
-			Calculation2.BlockKind kind = builder.CellAddress.Kind;
+			Calculation2.BlockKind kind = builder.CursorInfo.Kind;
 			switch (kind)
 			{
 			case Calculation2.BlockKind.Number:
 			{
-				builder.FormulaResult.AddRange(this.doubles.values, builder.CellAddress.Offset, count);
+				builder.FormulaResult.AddRange(this.doubles.values, builder.CursorInfo.Offset, count);
 				break;
 			}
 			case Calculation2.BlockKind.Cell:
@@ -164,7 +164,7 @@ internal partial class Calculation2 : StoreBase
 				int i = 0;
 				while (i < count)
 				{
-					this.cells.values[builder.CellAddress.Offset + i].ReadValue(ref builder);
+					this.cells.values[builder.CursorInfo.Offset + i].ReadValue(ref builder);
 					i++;
 				}
 				break;
@@ -173,13 +173,13 @@ internal partial class Calculation2 : StoreBase
 			{
 				for (int i = 0; i < count; i++)
 				{
-					Calculation2.ReadCode(ref builder, this.ints.values[builder.CellAddress.Offset + i]);
+					Calculation2.ReadCode(ref builder, this.ints.values[builder.CursorInfo.Offset + i]);
 				}
 				break;
 			}
 			}
-			builder.CellAddress.Row += count;
-			if (builder.CellAddress.Row > builder.RecursionLevel)
+			builder.CursorInfo.Row += count;
+			if (builder.CursorInfo.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -464,28 +464,28 @@ internal partial class Calculation2 : StoreBase
 	/// </summary>
 	internal int CountRun(ref CalculationEngine.EvalState builder)
 	{
-		builder.CellAddress.Row = builder.EvalDepth;
-		if (this.LocateCursor(ref builder.CellAddress) != Calculation2.BlockKind.Empty)
+		builder.CursorInfo.Row = builder.EvalDepth;
+		if (this.LocateCursor(ref builder.CursorInfo) != Calculation2.BlockKind.Empty)
 		{
-			return Math.Min(this.segments.items[builder.CellAddress.SegmentIndex].LastRow(), builder.RecursionLevel) - builder.CellAddress.Row + 1;
+			return Math.Min(this.segments.items[builder.CursorInfo.SegmentIndex].LastRow(), builder.RecursionLevel) - builder.CursorInfo.Row + 1;
 		}
 		return this.NextRun(ref builder);
 	}
 	internal int CountSpan(ref CalculationEngine.EvalState builder)
 	{
-		builder.CellAddress.Row = builder.EvalDepth;
-		if (this.LocateCursor(ref builder.CellAddress) != Calculation2.BlockKind.Empty)
+		builder.CursorInfo.Row = builder.EvalDepth;
+		if (this.LocateCursor(ref builder.CursorInfo) != Calculation2.BlockKind.Empty)
 		{
-			return Math.Min(this.segments.items[builder.CellAddress.SegmentIndex].LastRow(), builder.RecursionLevel) - builder.CellAddress.Row + 1;
+			return Math.Min(this.segments.items[builder.CursorInfo.SegmentIndex].LastRow(), builder.RecursionLevel) - builder.CursorInfo.Row + 1;
 		}
 		return this.NextRun(ref builder);
 	}
 	internal int NextRun(ref CalculationEngine.EvalState builder)
 	{
-		int index = this.segments.GetNextIndex(builder.CellAddress.SegmentIndex);
+		int index = this.segments.GetNextIndex(builder.CursorInfo.SegmentIndex);
 		if (index < this.segments.items.Length)
 		{
-			builder.CellAddress.SegmentIndex = index;
+			builder.CursorInfo.SegmentIndex = index;
 			return this.segments.items[index].Enter(ref builder);
 		}
 		return 0;
@@ -519,16 +519,16 @@ internal partial class Calculation2 : StoreBase
 	/// </summary>
 	internal int CountRemaining(ref CalculationEngine.EvalState builder)
 	{
-		builder.CellAddress.Row = builder.EvalDepth;
+		builder.CursorInfo.Row = builder.EvalDepth;
 		int lastRow;
 		int end;
-		if (this.LocateCursor(ref builder.CellAddress) != Calculation2.BlockKind.Empty)
+		if (this.LocateCursor(ref builder.CursorInfo) != Calculation2.BlockKind.Empty)
 		{
-			lastRow = this.segments.items[builder.CellAddress.SegmentIndex].LastRow();
+			lastRow = this.segments.items[builder.CursorInfo.SegmentIndex].LastRow();
 		}
 		else
 		{
-			int next = this.segments.GetNextIndex(builder.CellAddress.SegmentIndex);
+			int next = this.segments.GetNextIndex(builder.CursorInfo.SegmentIndex);
 			if (next < this.segments.items.Length)
 			{
 				lastRow = this.segments.items[next].FirstRow - 1;
@@ -539,7 +539,7 @@ internal partial class Calculation2 : StoreBase
 			}
 		}
 		end = Math.Min(builder.RecursionLevel, lastRow);
-		return end - builder.CellAddress.Row + 1;
+		return end - builder.CursorInfo.Row + 1;
 	}
 	/// <summary>
 	/// Past the last segment, the cursor is marked Empty and the rest through lastRow counts as one
@@ -547,13 +547,13 @@ internal partial class Calculation2 : StoreBase
 	/// </summary>
 	internal int SkipRun(ref CalculationEngine.EvalState builder)
 	{
-		int index = this.segments.GetNextIndex(builder.CellAddress.SegmentIndex);
+		int index = this.segments.GetNextIndex(builder.CursorInfo.SegmentIndex);
 		if (index < this.segments.items.Length)
 		{
 			return this.segments.items[index].Skip(ref builder, index);
 		}
-		builder.CellAddress.Kind = Calculation2.BlockKind.Empty;
-		return builder.RecursionLevel - builder.CellAddress.Row + 1;
+		builder.CursorInfo.Kind = Calculation2.BlockKind.Empty;
+		return builder.RecursionLevel - builder.CursorInfo.Row + 1;
 	}
 	/// <summary>
 	/// Unlike BeginRun, an empty start is returned as a run of its own, so callers see gaps with
@@ -600,12 +600,12 @@ internal partial class Calculation2 : StoreBase
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{
-			Calculation2.BlockKind kind = builder.CellAddress.Kind;
+			Calculation2.BlockKind kind = builder.CursorInfo.Kind;
 			switch (kind)
 			{
 			case Calculation2.BlockKind.Number:
 			{
-				builder.RangeState.AddRange(this.doubles.values, builder.CellAddress.Offset, count);
+				builder.RangeState.AddRange(this.doubles.values, builder.CursorInfo.Offset, count);
 				break;
 			}
 			case Calculation2.BlockKind.Cell:
@@ -615,12 +615,12 @@ internal partial class Calculation2 : StoreBase
 				int calculated = this.CountCalculated(ref builder, count, true);
 				if (calculated != 0)
 				{
-					builder.RangeState.AddRange(this.cells.values, builder.CellAddress.Offset, calculated);
+					builder.RangeState.AddRange(this.cells.values, builder.CursorInfo.Offset, calculated);
 				}
 				int i = calculated;
 				while (i < count)
 				{
-					this.cells.values[builder.CellAddress.Offset + i].Push(ref builder);
+					this.cells.values[builder.CursorInfo.Offset + i].Push(ref builder);
 					i = i + 1;
 				}
 				break;
@@ -629,13 +629,13 @@ internal partial class Calculation2 : StoreBase
 			{
 				for (int i = 0; i < count; i++)
 				{
-					Calculation2.ReportError(ref builder, this.ints.values[builder.CellAddress.Offset + i]);
+					Calculation2.ReportError(ref builder, this.ints.values[builder.CursorInfo.Offset + i]);
 				}
 				break;
 			}
 			}
-			builder.CellAddress.Row += count;
-			if (builder.CellAddress.Row > builder.RecursionLevel)
+			builder.CursorInfo.Row += count;
+			if (builder.CursorInfo.Row > builder.RecursionLevel)
 			{
 				break;
 			}
@@ -648,7 +648,7 @@ internal partial class Calculation2 : StoreBase
 	{
 		if (!Calculation2.IsBooleanCode(code))
 		{
-			builder.GetError(Calculation2.ToError(code));
+			builder.SetError(Calculation2.ToError(code));
 		}
 	}
 	/// <summary>
@@ -656,9 +656,9 @@ internal partial class Calculation2 : StoreBase
 	/// absolute. Once an empty run matches the filter, the flag switches the loop to ContinueRun,
 	/// which moves straight to the next segment, because gaps then need no exclusion.
 	/// </summary>
-	internal void VisitMatches(ref CalculationEngine.EvalState builder, ref CalculationEngine.ValueVisitor visitor)
+	internal void CountMatches(ref CalculationEngine.EvalState builder, ref CalculationEngine.RangeCursor visitor)
 	{
-		visitor.Selection.Begin(visitor.Key);
+		visitor.segments.SelectSegment(visitor.index);
 		Calculation2.Cursor2 cursor;
 		bool flag = true;
 		int count;
@@ -671,11 +671,11 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
+					for (int end = visitor.segments.GetNextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
 					{
-						if (!visitor.Filter.Matches(ref builder, this.doubles.values[cursor.Offset + index]))
+						if (!visitor.range.Matches(ref builder, this.doubles.values[cursor.Offset + index]))
 						{
-							visitor.Selection.Exclude(cursor.Row + index - builder.EvalDepth);
+							visitor.segments.ExtendRun(cursor.Row + index - builder.EvalDepth);
 						}
 					}
 				}
@@ -683,26 +683,26 @@ internal partial class Calculation2 : StoreBase
 			}
 			case Calculation2.BlockKind.Cell:
 			{
-				builder.CellAddress = cursor;
+				builder.CursorInfo = cursor;
 				int calculated = this.CountCalculated(ref builder, count, true);
 				for (int index = 0; index < calculated; index++)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, calculated); index < end; index = index + 1)
+					for (int end = visitor.segments.GetNextSpan(cursor.Row - builder.EvalDepth, ref index, calculated); index < end; index = index + 1)
 					{
-						if (!visitor.Filter.Matches(ref builder, this.cells.values[cursor.Offset + index].GetValue()))
+						if (!visitor.range.Matches(ref builder, this.cells.values[cursor.Offset + index].GetValue()))
 						{
-							visitor.Selection.Exclude(cursor.Row + index - builder.EvalDepth);
+							visitor.segments.ExtendRun(cursor.Row + index - builder.EvalDepth);
 						}
 					}
 				}
 				int rest = calculated;
 				while (rest < count)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref rest, count); rest < end; rest = rest + 1)
+					for (int end = visitor.segments.GetNextSpan(cursor.Row - builder.EvalDepth, ref rest, count); rest < end; rest = rest + 1)
 					{
-						if (!this.cells.values[cursor.Offset + rest].Matches(ref builder, this.context, ref visitor.Filter))
+						if (!this.cells.values[cursor.Offset + rest].Matches(ref builder, this.context, ref visitor.range))
 						{
-							visitor.Selection.Exclude(cursor.Row + rest - builder.EvalDepth);
+							visitor.segments.ExtendRun(cursor.Row + rest - builder.EvalDepth);
 						}
 					}
 				}
@@ -713,11 +713,11 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
+					for (int end = visitor.segments.GetNextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
 					{
-						if (!this.GetSharedValues()[this.ints.values[cursor.Offset + index]].Matches(this.GetOwner(), ref builder, ref visitor.Filter))
+						if (!this.GetSharedValues()[this.ints.values[cursor.Offset + index]].Matches(this.GetOwner(), ref builder, ref visitor.range))
 						{
-							visitor.Selection.Exclude(cursor.Row + index - builder.EvalDepth);
+							visitor.segments.ExtendRun(cursor.Row + index - builder.EvalDepth);
 						}
 					}
 				}
@@ -728,11 +728,11 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					for (int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
+					for (int end = visitor.segments.GetNextSpan(cursor.Row - builder.EvalDepth, ref index, count); index < end; index = index + 1)
 					{
-						if (!Calculation2.MatchesCode(ref builder, ref visitor.Filter, this.ints.values[cursor.Offset + index]))
+						if (!Calculation2.MatchesCode(ref builder, ref visitor.range, this.ints.values[cursor.Offset + index]))
 						{
-							visitor.Selection.Exclude(cursor.Row + index - builder.EvalDepth);
+							visitor.segments.ExtendRun(cursor.Row + index - builder.EvalDepth);
 						}
 					}
 				}
@@ -742,9 +742,9 @@ internal partial class Calculation2 : StoreBase
 			// block of count rows.
 			case Calculation2.BlockKind.Empty:
 			{
-				if (!visitor.Filter.MatchesEmpty)
+				if (!visitor.range.MatchesEmpty)
 				{
-					visitor.Selection.Exclude(cursor.Row - builder.EvalDepth, count);
+					visitor.segments.AddRun(cursor.Row - builder.EvalDepth, count);
 				}
 				else
 				{
@@ -759,15 +759,15 @@ internal partial class Calculation2 : StoreBase
 				break;
 			}
 		}
-		visitor.Selection.End(visitor.Key);
+		visitor.segments.FlushSegment(visitor.index);
 	}
-	internal void VisitValues(ref CalculationEngine.EvalState builder, ref CalculationEngine.ValueVisitor visitor)
+	internal void SumMatches(ref CalculationEngine.EvalState builder, ref CalculationEngine.RangeCursor visitor)
 	{
 		int first = 0;
 		int last = builder.RecursionLevel - builder.EvalDepth;
 		// GetBounds narrows the relative span to the selected rows. An empty selection returns
 		// before any run is read.
-		visitor.Selection.GetBounds(visitor.Key, ref first, ref last);
+		visitor.segments.GetSpanBounds(visitor.index, ref first, ref last);
 		if (first > last)
 		{
 			return;
@@ -785,10 +785,10 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count);
+					int end = visitor.segments.GetNextSpan(cursor.Row - builder.EvalDepth, ref index, count);
 					if (index < end)
 					{
-						visitor.Count += end - index;
+						visitor.position += end - index;
 						builder.RangeState.AddRange(this.doubles.values, cursor.Offset + index, end - index);
 						index = end;
 					}
@@ -800,18 +800,18 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count);
+					int end = visitor.segments.GetNextSpan(cursor.Row - builder.EvalDepth, ref index, count);
 					if (index < end)
 					{
-						builder.CellAddress = cursor;
+						builder.CursorInfo = cursor;
 						// Moved to index so that CountCalculated starts at the first cell of the
 						// selected span.
-						builder.CellAddress.Advance(index);
+						builder.CursorInfo.Advance(index);
 						int calculated = this.CountCalculated(ref builder, end - index, true);
 						if (calculated != 0)
 						{
-							visitor.Count += calculated;
-							builder.RangeState.AddRange(this.cells.values, builder.CellAddress.Offset, calculated);
+							visitor.position += calculated;
+							builder.RangeState.AddRange(this.cells.values, builder.CursorInfo.Offset, calculated);
 							index += calculated;
 						}
 						while (index < end)
@@ -827,13 +827,13 @@ internal partial class Calculation2 : StoreBase
 				int index = 0;
 				while (index < count)
 				{
-					int end = visitor.Selection.NextSpan(cursor.Row - builder.EvalDepth, ref index, count);
+					int end = visitor.segments.GetNextSpan(cursor.Row - builder.EvalDepth, ref index, count);
 					while (index < end)
 					{
 						int code = this.ints.values[cursor.Offset + index];
 						if (!Calculation2.IsBooleanCode(code))
 						{
-							builder.GetError(Calculation2.ToError(code));
+							builder.SetError(Calculation2.ToError(code));
 							// The first error ends the whole run. Setting index to count leaves
 							// both loops, and later codes in that run are not read.
 							index = count;
@@ -857,7 +857,7 @@ internal partial class Calculation2 : StoreBase
 	/// The flag works as in VisitMatches, with the opposite test: once empty cells are known not to
 	/// match, gaps add nothing, so later gaps are skipped by ContinueRun.
 	/// </summary>
-	internal void VisitFiltered(ref CalculationEngine.EvalState builder, ref CalculationEngine.ValueFilter filter)
+	internal void ᜀ(ref CalculationEngine.EvalState builder, ref CalculationEngine.RangeVisitor filter)
 	{
 		Calculation2.Cursor2 cursor;
 		bool flag = true;
@@ -870,13 +870,13 @@ internal partial class Calculation2 : StoreBase
 			{
 				// In mark-only mode with Marks, matching rows are recorded instead of being
 				// collected.
-				if (filter.MarkOnly && filter.Marks != null)
+				if (filter.isLower && filter.rightOperand != null)
 				{
 					for (int i = 0; i < count; i++)
 					{
-						if (filter.Filter.Matches(ref builder, this.doubles.values[cursor.Offset + i]))
+						if (filter.criteria.Matches(ref builder, this.doubles.values[cursor.Offset + i]))
 						{
-							filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
+							filter.TestRange(ref builder, cursor.Row + i - builder.EvalDepth);
 						}
 					}
 				}
@@ -884,7 +884,7 @@ internal partial class Calculation2 : StoreBase
 				{
 					for (int i = 0; i < count; i++)
 					{
-						if (filter.Filter.Matches(ref builder, this.doubles.values[cursor.Offset + i]) && filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
+						if (filter.criteria.Matches(ref builder, this.doubles.values[cursor.Offset + i]) && filter.Evaluate(ref builder, cursor.Row + i - builder.EvalDepth))
 						{
 							builder.RangeState.Add(this.doubles.values[cursor.Offset + i]);
 						}
@@ -894,22 +894,22 @@ internal partial class Calculation2 : StoreBase
 			}
 			case Calculation2.BlockKind.Cell:
 			{
-				builder.CellAddress = cursor;
+				builder.CursorInfo = cursor;
 				int calculated = this.CountCalculated(ref builder, count, true);
-				if (filter.MarkOnly && filter.Marks != null)
+				if (filter.isLower && filter.rightOperand != null)
 				{
 					for (int i = 0; i < calculated; i++)
 					{
-						if (filter.Filter.Matches(ref builder, this.cells.values[cursor.Offset + i].GetValue()))
+						if (filter.criteria.Matches(ref builder, this.cells.values[cursor.Offset + i].GetValue()))
 						{
-							filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
+							filter.TestRange(ref builder, cursor.Row + i - builder.EvalDepth);
 						}
 					}
 					for (int i = calculated; i < count; i++)
 					{
-						if (this.cells.values[cursor.Offset + i].Matches(ref builder, this.context, ref filter.Filter))
+						if (this.cells.values[cursor.Offset + i].Matches(ref builder, this.context, ref filter.criteria))
 						{
-							filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
+							filter.TestRange(ref builder, cursor.Row + i - builder.EvalDepth);
 						}
 					}
 				}
@@ -917,14 +917,14 @@ internal partial class Calculation2 : StoreBase
 				{
 					for (int i = 0; i < calculated; i++)
 					{
-						if (filter.Filter.Matches(ref builder, this.cells.values[cursor.Offset + i].GetValue()) && filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
+						if (filter.criteria.Matches(ref builder, this.cells.values[cursor.Offset + i].GetValue()) && filter.Evaluate(ref builder, cursor.Row + i - builder.EvalDepth))
 						{
 							builder.RangeState.Add(this.cells.values[cursor.Offset + i].GetValue());
 						}
 					}
 					for (int i = calculated; i < count; i++)
 					{
-						if (this.cells.values[cursor.Offset + i].Matches(ref builder, this.context, ref filter.Filter) && filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
+						if (this.cells.values[cursor.Offset + i].Matches(ref builder, this.context, ref filter.criteria) && filter.Evaluate(ref builder, cursor.Row + i - builder.EvalDepth))
 						{
 							this.cells.values[cursor.Offset + i].Push(ref builder);
 						}
@@ -934,15 +934,15 @@ internal partial class Calculation2 : StoreBase
 			}
 			case Calculation2.BlockKind.Shared:
 			{
-				if ((!filter.SkipShared && !filter.MarkOnly) || filter.Marks != null)
+				if ((!filter.isUpper && !filter.isLower) || filter.rightOperand != null)
 				{
-					if (filter.MarkOnly)
+					if (filter.isLower)
 					{
 						for (int i = 0; i < count; i++)
 						{
-							if (this.GetSharedValues()[this.ints.values[cursor.Offset + i]].Matches(this.GetOwner(), ref builder, ref filter.Filter))
+							if (this.GetSharedValues()[this.ints.values[cursor.Offset + i]].Matches(this.GetOwner(), ref builder, ref filter.criteria))
 							{
-								filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
+								filter.TestRange(ref builder, cursor.Row + i - builder.EvalDepth);
 							}
 						}
 					}
@@ -950,9 +950,9 @@ internal partial class Calculation2 : StoreBase
 					{
 						for (int i = 0; i < count; i++)
 						{
-							if (this.GetSharedValues()[this.ints.values[cursor.Offset + i]].Matches(this.GetOwner(), ref builder, ref filter.Filter))
+							if (this.GetSharedValues()[this.ints.values[cursor.Offset + i]].Matches(this.GetOwner(), ref builder, ref filter.criteria))
 							{
-								filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth);
+								filter.Evaluate(ref builder, cursor.Row + i - builder.EvalDepth);
 							}
 						}
 					}
@@ -964,12 +964,12 @@ internal partial class Calculation2 : StoreBase
 			// errors are marked when Marks exists or else reported if accepted.
 			case Calculation2.BlockKind.Code:
 			{
-				if (!filter.MarkOnly)
+				if (!filter.isLower)
 				{
 					for (int i = 0; i < count; i++)
 					{
 						int code = this.ints.values[cursor.Offset + i];
-						if (Calculation2.MatchesCode(ref builder, ref filter.Filter, code) && filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
+						if (Calculation2.MatchesCode(ref builder, ref filter.criteria, code) && filter.Evaluate(ref builder, cursor.Row + i - builder.EvalDepth))
 						{
 							Calculation2.ReportError(ref builder, code);
 						}
@@ -980,20 +980,20 @@ internal partial class Calculation2 : StoreBase
 					for (int i = 0; i < count; i++)
 					{
 						int code = this.ints.values[cursor.Offset + i];
-						if (Calculation2.MatchesCode(ref builder, ref filter.Filter, code))
+						if (Calculation2.MatchesCode(ref builder, ref filter.criteria, code))
 						{
 							if (Calculation2.IsBooleanCode(code))
 							{
-								if (filter.BooleanMarks != null)
+								if (filter.leftOperand != null)
 								{
-									filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
+									filter.TestRange(ref builder, cursor.Row + i - builder.EvalDepth);
 								}
 							}
-							else if (filter.Marks != null)
+							else if (filter.rightOperand != null)
 							{
-								filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
+								filter.TestRange(ref builder, cursor.Row + i - builder.EvalDepth);
 							}
-							else if (filter.Accept(ref builder, cursor.Row + i - builder.EvalDepth))
+							else if (filter.Evaluate(ref builder, cursor.Row + i - builder.EvalDepth))
 							{
 								Calculation2.ReportError(ref builder, code);
 							}
@@ -1004,20 +1004,20 @@ internal partial class Calculation2 : StoreBase
 			}
 			case Calculation2.BlockKind.Empty:
 			{
-				if (!filter.Filter.MatchesEmpty)
+				if (!filter.criteria.MatchesEmpty)
 				{
 					flag = false;
 				}
-				else if (filter.MarkOnly)
+				else if (filter.isLower)
 				{
 					for (int i = 0; i < count; i++)
 					{
-						filter.Mark(ref builder, cursor.Row + i - builder.EvalDepth);
+						filter.TestRange(ref builder, cursor.Row + i - builder.EvalDepth);
 					}
 				}
 				else
 				{
-					filter.AcceptRange(ref builder, cursor.Row - builder.EvalDepth, count);
+					filter.FillRange(ref builder, cursor.Row - builder.EvalDepth, count);
 				}
 				break;
 			}
@@ -1034,37 +1034,37 @@ internal partial class Calculation2 : StoreBase
 	/// </summary>
 	internal void Resolve(ref CalculationEngine.EvalState builder)
 	{
-		switch (this.LocateCursor(ref builder.CellAddress))
+		switch (this.LocateCursor(ref builder.CursorInfo))
 		{
 		default:
 			return;
 		case Calculation2.BlockKind.Number:
-			builder.RangeState.Add(this.doubles.values[builder.CellAddress.Offset]);
+			builder.RangeState.Add(this.doubles.values[builder.CursorInfo.Offset]);
 			return;
 		case Calculation2.BlockKind.Cell:
-			this.cells.values[builder.CellAddress.Offset].Resolve(ref builder);
+			this.cells.values[builder.CursorInfo.Offset].Resolve(ref builder);
 			return;
 		case Calculation2.BlockKind.Code:
 			break;
 		case Calculation2.BlockKind.Shared:
 			return;
 		}
-		Calculation2.ReportError(ref builder, this.ints.values[builder.CellAddress.Offset]);
+		Calculation2.ReportError(ref builder, this.ints.values[builder.CursorInfo.Offset]);
 	}
 	/// <summary>
 	/// A code cell returns false after any error has been reported.
 	/// </summary>
 	internal bool TryResolve(ref CalculationEngine.EvalState builder)
 	{
-		switch (this.LocateCursor(ref builder.CellAddress))
+		switch (this.LocateCursor(ref builder.CursorInfo))
 		{
 		case Calculation2.BlockKind.Number:
-			builder.RangeState.Add(this.doubles.values[builder.CellAddress.Offset]);
+			builder.RangeState.Add(this.doubles.values[builder.CursorInfo.Offset]);
 			return true;
 		case Calculation2.BlockKind.Cell:
-			return this.cells.values[builder.CellAddress.Offset].TryResolve(ref builder);
+			return this.cells.values[builder.CursorInfo.Offset].TryResolve(ref builder);
 		case Calculation2.BlockKind.Code:
-			Calculation2.ReportError(ref builder, this.ints.values[builder.CellAddress.Offset]);
+			Calculation2.ReportError(ref builder, this.ints.values[builder.CursorInfo.Offset]);
 			break;
 		}
 		return false;
@@ -1074,23 +1074,23 @@ internal partial class Calculation2 : StoreBase
 	/// </summary>
 	internal int ToNumber(ref CalculationEngine.EvalState builder)
 	{
-		switch (this.LocateCursor(ref builder.CellAddress))
+		switch (this.LocateCursor(ref builder.CursorInfo))
 		{
 		case Calculation2.BlockKind.Number:
-			return BondFunctions.ArgumentRange.Classify(ref this.doubles.values[builder.CellAddress.Offset]);
+			return BondFunctions.ArgumentRange.Classify(ref this.doubles.values[builder.CursorInfo.Offset]);
 		case Calculation2.BlockKind.Cell:
-			return this.cells.values[builder.CellAddress.Offset].EvaluateCriteriaDouble(ref builder);
+			return this.cells.values[builder.CursorInfo.Offset].EvaluateCriteriaDouble(ref builder);
 		case Calculation2.BlockKind.Shared:
-			return this.GetSharedValues()[this.ints.values[builder.CellAddress.Offset]].EvaluateCriteriaDouble(ref builder);
+			return this.GetSharedValues()[this.ints.values[builder.CursorInfo.Offset]].EvaluateCriteriaDouble(ref builder);
 		case Calculation2.BlockKind.Code:
 		{
-			int code = this.ints.values[builder.CellAddress.Offset];
+			int code = this.ints.values[builder.CursorInfo.Offset];
 			if (Calculation2.IsBooleanCode(code))
 			{
 				return BondFunctions.ArgumentRange.Classify(Calculation2.ToBoolean(code));
 			}
 			ValueError valueError = Calculation2.ToError(code);
-			builder.GetError(valueError);
+			builder.SetError(valueError);
 			return BondFunctions.ArgumentRange.Classify(valueError);
 		}
 		default:
@@ -1103,22 +1103,22 @@ internal partial class Calculation2 : StoreBase
 	/// </summary>
 	internal int CompareTo(ref CalculationEngine.EvalState builder, bool value)
 	{
-		switch (this.LocateCursor(ref builder.CellAddress))
+		switch (this.LocateCursor(ref builder.CursorInfo))
 		{
 		case Calculation2.BlockKind.Number:
 			return -2;
 		case Calculation2.BlockKind.Cell:
-			return this.cells.values[builder.CellAddress.Offset].CompareTo(ref builder, value);
+			return this.cells.values[builder.CursorInfo.Offset].CompareTo(ref builder, value);
 		case Calculation2.BlockKind.Shared:
-			return this.GetSharedValues()[this.ints.values[builder.CellAddress.Offset]].CompareTo(ref builder, value);
+			return this.GetSharedValues()[this.ints.values[builder.CursorInfo.Offset]].CompareTo(ref builder, value);
 		case Calculation2.BlockKind.Code:
 		{
-			int code = this.ints.values[builder.CellAddress.Offset];
+			int code = this.ints.values[builder.CursorInfo.Offset];
 			if (Calculation2.IsBooleanCode(code))
 			{
 				return (Calculation2.ToBoolean(code) ? 1 : 0) - (value ? 1 : 0);
 			}
-			builder.GetError(Calculation2.ToError(code));
+			builder.SetError(Calculation2.ToError(code));
 			return 1;
 		}
 		// An empty cell compares as false: 0 against false, -1 against true.
@@ -1132,23 +1132,23 @@ internal partial class Calculation2 : StoreBase
 	}
 	internal int CompareDouble(ref CalculationEngine.EvalState builder, ref double value)
 	{
-		switch (this.LocateCursor(ref builder.CellAddress))
+		switch (this.LocateCursor(ref builder.CursorInfo))
 		{
 		case Calculation2.BlockKind.Number:
-			return global::DoubleBits.Compare(ref this.doubles.values[builder.CellAddress.Offset], ref value);
+			return global::DoubleBits.Compare(ref this.doubles.values[builder.CursorInfo.Offset], ref value);
 		case Calculation2.BlockKind.Cell:
-			return this.cells.values[builder.CellAddress.Offset].CompareDouble(ref builder, ref value);
+			return this.cells.values[builder.CursorInfo.Offset].CompareDouble(ref builder, ref value);
 		case Calculation2.BlockKind.Shared:
-			return this.GetSharedValues()[this.ints.values[builder.CellAddress.Offset]].CompareDouble(ref builder, ref value);
+			return this.GetSharedValues()[this.ints.values[builder.CursorInfo.Offset]].CompareDouble(ref builder, ref value);
 		// A boolean against a number gives 2. An error is reported and gives 3.
 		case Calculation2.BlockKind.Code:
 		{
-			int code = this.ints.values[builder.CellAddress.Offset];
+			int code = this.ints.values[builder.CursorInfo.Offset];
 			if (Calculation2.IsBooleanCode(code))
 			{
 				return 2;
 			}
-			builder.GetError(Calculation2.ToError(code));
+			builder.SetError(Calculation2.ToError(code));
 			return 3;
 		}
 		// An empty cell compares as 0. A value of 5 gives -1, -3 gives 1, and NaN gives 0, because

@@ -48,8 +48,8 @@ internal class CategoryAxisPanel : OptionsPanelBase {
         this.InitializeComponent();
         double minimum = 1.0;
         double maximum = 2147483646.0;
-        this.tickMarkSpacingValidator = base.CreateSliderBinding(this.textBoxTickMarkSpacing, ValidationRules.RangedInteger, minimum, maximum);
-        this.tickLabelSpacingValidator = base.CreateSliderBinding(this.textBoxTickLabelSpacing, ValidationRules.RangedInteger, minimum, maximum);
+        this.tickMarkSpacingValidator = base.CreateSliderBinding(this.textBoxTickMarkSpacing, ValidationRules.Integer, minimum, maximum);
+        this.tickLabelSpacingValidator = base.CreateSliderBinding(this.textBoxTickLabelSpacing, ValidationRules.Integer, minimum, maximum);
         this.crossesAtValidator = base.CreateSliderBinding(this.textBoxCrosses, ValidationRules.Ranged, minimum, maximum);
     }
 
@@ -104,9 +104,9 @@ internal class CategoryAxisPanel : OptionsPanelBase {
         {
             this.checkBoxCrossBetween.Checked = this.GetAxis().AxisBetweenCategories;
         }
-        this.tickMarkSpacingValidator.AcceptText();
-        this.tickLabelSpacingValidator.AcceptText();
-        this.crossesAtValidator.AcceptText();
+        this.tickMarkSpacingValidator.Validate();
+        this.tickLabelSpacingValidator.Validate();
+        this.crossesAtValidator.Validate();
     }
 
     internal override void ApplyValue(object sender)
@@ -180,13 +180,13 @@ internal class CategoryAxisPanel : OptionsPanelBase {
                 AxisCommands.AxisSpacingCommand command = new AxisCommands.AxisSpacingCommand(this.GetChart(), this.GetAxis());
                 if (isTickMarkSpacing)
                 {
-                    this.tickMarkSpacingValidator.ValidateText();
-                    command.SetTickMarkSpacing(this.tickMarkSpacingValidator.GetIntValue());
+                    this.tickMarkSpacingValidator.Validate();
+                    command.SetTickMarkSpacing(this.tickMarkSpacingValidator.GetInt());
                 }
                 if (isTickLabelSpacing)
                 {
-                    this.tickLabelSpacingValidator.ValidateText();
-                    command.SetTickLabelSpacing(this.tickLabelSpacingValidator.GetIntValue(), this.radioButtonTickLabelSpacingAuto.Checked);
+                    this.tickLabelSpacingValidator.Validate();
+                    command.SetTickLabelSpacing(this.tickLabelSpacingValidator.GetInt(), this.radioButtonTickLabelSpacingAuto.Checked);
                 }
                 base.ExecuteCommand(command);
                 this.UpdateEnabledState();
@@ -195,7 +195,7 @@ internal class CategoryAxisPanel : OptionsPanelBase {
             {
                 if (isCrosses || isCrossBetween)
                 {
-                    this.crossesAtValidator.ValidateText();
+                    this.crossesAtValidator.Validate();
                     SpreadsheetGear.Charts.AxisCrosses crosses;
                     if (this.radioButtonCrossesAuto.Checked)
                     {
@@ -219,7 +219,7 @@ internal class CategoryAxisPanel : OptionsPanelBase {
                             }
                         }
                     }
-                    double crossesAt = this.crossesAtValidator.GetDoubleValue();
+                    double crossesAt = this.crossesAtValidator.GetValue();
                     AxisCommands.AxisCrossesCommand command = new AxisCommands.AxisCrossesCommand(this.GetChart(), this.GetAxis(), crosses, crossesAt);
                     if (isCrossBetween)
                     {

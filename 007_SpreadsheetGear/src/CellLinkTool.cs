@@ -6,7 +6,7 @@ internal abstract class CellLinkTool : SheetToolBase {
     }
 
     internal ឮ GetViewState() {
-        return this.GetSession().ᝃ();
+        return this.GetSession().PrimaryView;
     }
 
     internal ឮ.gy GetCellLinks() {
@@ -22,13 +22,13 @@ internal abstract class CellLinkTool : SheetToolBase {
     internal override StateCommand ResolveHitType(InputEventArgs A_0) {
         if (this.GetHyperlinkSet().ᜀ(A_0.ᜅ(), 
                 A_0.ᜆ())) {
-            return ChangeKind.ᜑ;
+            return StateCommand.ᜑ;
         }
         if (this.GetCellLinks().ᜂ(A_0.ᜅ(), 
                 A_0.ᜆ())) {
-            return ChangeKind.ᜐ;
+            return StateCommand.ᜐ;
         }
-        return ChangeKind.Stop;
+        return StateCommand.Stop;
     }
 
     internal override bool IsApplicable(InputEventArgs A_0) {
@@ -74,7 +74,7 @@ internal abstract class CellLinkTool : SheetToolBase {
         if (ch && 
                     A_0.ᜁ() == 2 && 
         this.HasActiveSelection() && this.GetSession().AllowWorkbookExplorer) {
-            this.GetSession().ᝆ().ᜃ(this.GetSession().ᝀ(), 
+            this.GetSession().PanelContext.ShowWorkbookExplorer(this.GetSession(), 
         (object)link.ddb(), 
         (string)null, 
         false, 

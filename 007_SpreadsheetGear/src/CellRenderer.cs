@@ -121,7 +121,7 @@ internal class CellRenderer : UIElement.RendererBase
 			CellBounds bounds = this.GetCellRange(range, outline);
 			if (outline)
 			{
-				renderer.DrawBoundedEdge(bounds, renderer.GetEdgePen(BorderSide.Value4));
+				renderer.DrawBoundedEdge(bounds, renderer.GetEdgePen(BorderEdge.Value4));
 				continue;
 			}
 			renderer.DrawCellBorders(bounds, renderer.GetRoleBrush(ValueKind.Option9), renderer.GetRoleBrush(ValueKind.Option10));
@@ -162,7 +162,7 @@ internal class CellRenderer : UIElement.RendererBase
 		geometry = renderer.CreateDefaultStyle();
 		try
 		{
-			geometry.Open();
+			geometry.ResetFill();
 			GridBounds.Enumerator enumerator = new GridBounds.Enumerator(this.regions);
 			ChartItem brush;
 			while (enumerator.MoveNext())
@@ -178,7 +178,7 @@ internal class CellRenderer : UIElement.RendererBase
 					bounds.SetRight(value + 1);
 					value = bounds.GetBottom();
 					bounds.SetBottom(value + 1);
-					geometry.AddRectangle(bounds);
+					geometry.AddRectangle2(bounds);
 				}
 			}
 			brush = renderer.GetRoleBrush(ValueKind.Option8);
@@ -187,7 +187,7 @@ internal class CellRenderer : UIElement.RendererBase
 		finally
 		{
 			// The geometry is closed even if filling throws.
-			geometry.Close();
+			geometry.DisposePath();
 		}
 		// A single range gets the full outline; with several, only the active range is framed,
 		// inset 2 pixels inside its cells.

@@ -34,14 +34,14 @@ class CellTextRenderer
                 clipBounds.ᜂ(right - 1);
                 clipBounds.ᜃ(bottom - 1);
 
-                this.GetContext().ᜀ(clipBounds);
+                this.GetContext().ClipRectangle(clipBounds);
             }
 
             this.DrawCellText(cell);
 
             if (clip)
             {
-                this.GetContext().ket();
+                this.GetContext().RestoreClipState();
             }
         }
         this.GetContext().DrawSegment(border, left, top, right, bottom);
@@ -51,9 +51,9 @@ class CellTextRenderer
     {
         ElementKind xlPartType = cell.cfd();
         GdiPainter painter = this.GetPainter();
-        FontInfo fontInfo = this.GetContext().ᜀ(cell);
-        System.Drawing.Font font = fontInfo.ᜀ();
-        double lineHeight = fontInfo.ᜃ();
+        FontInfo fontInfo = this.GetContext().CreateFontForShape(cell);
+        System.Drawing.Font font = fontInfo.Font();
+        double lineHeight = fontInfo.LineSpacing();
         String text = cell.ᝍ();
         bool wrapText = cell.cix();
         bool unbounded = cell.ᝂ();
@@ -309,7 +309,7 @@ class CellTextRenderer
             StringFormatFlags flags = GetFormatFlags(cell);
             StringTrimming trimming = StringTrimming.None;
 
-            format = this.GetContext().ᜀ(horizontal, vertical, flags, trimming);
+            format = this.GetContext().CreateStringFormat(horizontal, vertical, flags, trimming);
 
             useBounds = true;
         }
@@ -360,7 +360,7 @@ class CellTextRenderer
                 StringAlignment vertAlignment = GetVerticalAlignment(cell);
                 StringFormatFlags flags = StringFormatFlags.NoClip;
                 StringTrimming trimming = StringTrimming.None;
-                format = this.GetContext().ᜀ(horizAlignment, vertAlignment, flags, trimming);
+                format = this.GetContext().CreateStringFormat(horizAlignment, vertAlignment, flags, trimming);
 
                 useBounds = true;
             }
@@ -379,7 +379,7 @@ class CellTextRenderer
                     StringAlignment vertAlignment = StringAlignment.Near;
                     StringFormatFlags flags = GetFormatFlags(cell) | StringFormatFlags.MeasureTrailingSpaces;
                     StringTrimming trimming = StringTrimming.None;
-                    format = this.GetContext().ᜀ(horizAlignment, vertAlignment, flags, trimming);
+                    format = this.GetContext().CreateStringFormat(horizAlignment, vertAlignment, flags, trimming);
 
                     useBounds = true;
                 }
@@ -391,7 +391,7 @@ class CellTextRenderer
             cell.ᜀ((ShapeRenderer)this.GetContext());
 
             ShapeData layout = this.GetContext().CreateLayoutFor(orientation, bounds);
-            this.GetContext().ᜀ(layout);
+            this.GetContext().ApplyTransform(layout);
 
             float boundsX = bounds.ᜀ();
             float boundsY = bounds.ᜁ();
@@ -410,10 +410,10 @@ class CellTextRenderer
             bounds.ᜃ(rotatedHeight);
         }
 
-        FontInfo fontInfo = this.GetContext().ᜀ(cell);
+        FontInfo fontInfo = this.GetContext().CreateFontForShape(cell);
 
-        Font font = fontInfo.ᜀ();
-        ChartItem color = this.GetContext().ᜁ(cell.ᜧ());
+        Font font = fontInfo.Font();
+        ChartItem color = this.GetContext().CreateSolidFill(cell.ᜧ());
 
         if (cell.ᝫ())
         {
@@ -451,7 +451,7 @@ class CellTextRenderer
             else if (cell.ᝁ())
             {
                 length = cell.ᜥ();
-                bounds.ᜂ(bounds.ᜂ() + fontInfo.ᜀ(this.GetContext()));
+                bounds.ᜂ(bounds.ᜂ() + fontInfo.GetEllipsisWidth(this.GetContext()));
             }
             else
             {
@@ -477,18 +477,18 @@ class CellTextRenderer
 
         if (useBounds)
         {
-            this.GetContext().ᜀ(s, font, color, ShapeGeometry.ToRectangleF(bounds), format);
+            this.GetContext().DrawTextRect(s, font, color, ShapeGeometry.ToRectangleF(bounds), format);
         }
         else
         {
-            this.GetContext().ᜀ(s, font, color, bounds.ᜀ(), bounds.ᜁ(), format);
+            this.GetContext().DrawTextAt(s, font, color, bounds.ᜀ(), bounds.ᜁ(), format);
         }
 
         // The transform applied for rotated text is removed here so later drawing on the same
         // context is not rotated.
         if (rotated)
         {
-            this.GetContext().keu();
+            this.GetContext().PopTransform();
         }
     }
 
@@ -499,12 +499,12 @@ class CellTextRenderer
 
     private GdiPainter GetPainter()
     {
-        return this.GetContext().keo();
+        return this.GetContext().BaseRendererAccess;
     }
 
     private System.Drawing.Graphics GetGraphics()
     {
-        return this.GetContext().ker();
+        return this.GetContext().Graphics;
     }
 
     private static StringAlignment GetHorizontalAlignment(CenterableCell cell)

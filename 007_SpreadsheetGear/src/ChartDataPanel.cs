@@ -97,7 +97,7 @@ internal class ChartDataPanel : OptionsPanelBase
 			this.textBoxFormula.Text = "";
 		// Rebinds after the controls are set so validation errors and the displayed text reflect
 		// the state just loaded rather than what the user typed before.
-		this.formulaBinding.Refresh();
+		this.formulaBinding.Validate();
 	}
 
 	internal override void ApplyValue(object sender)
@@ -110,7 +110,7 @@ internal class ChartDataPanel : OptionsPanelBase
 			// errors are recomputed here before IsValid is trusted; otherwise a stale result could
 			// let a bad range through.
 			if (sender != this.textBoxFormula)
-				this.formulaBinding.UpdateErrors();
+				this.formulaBinding.Validate();
 			if (this.formulaBinding.IsValid())
 			{
 				string formula = this.textBoxFormula.Text;

@@ -5,9 +5,9 @@ internal abstract class ChartItem
 {
     internal abstract SpreadsheetGear.Color Color { get; }
 
-    internal abstract void Draw();
+    internal abstract void Dispose();
 
-    internal abstract void Update();
+    internal abstract void ResetState();
 
     /// <summary>
     /// A thin wrapper over a List; items keep insertion order and duplicates or null entries are

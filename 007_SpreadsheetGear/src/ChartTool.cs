@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using SpreadsheetGear.Drawing;
-using SpreadsheetGear.Rendering;
 
 /// <summary>
 /// Adds no behaviour of its own; all handling comes from the base.

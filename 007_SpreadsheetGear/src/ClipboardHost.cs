@@ -1,21 +1,21 @@
 internal class ClipboardHost : IPrintCommands
 {
-	bool IPrintCommands.AllowExportUrlPropertySet
+	bool IPrintCommands.IsPrintEnabled()
 	{
-		get { return true; }
+		return true;
 	}
 
-	SpreadsheetGear.Commands.Command IPrintCommands.Create(SpreadsheetGear.ISheet sheet, SpreadsheetGear.Printing.PrintWhat printWhat, bool printExactSheetScale, bool suppressAutoPageBreaks)
+	SpreadsheetGear.Commands.Command IPrintCommands.BuildSheetPrintCommand(SpreadsheetGear.ISheet sheet, SpreadsheetGear.Printing.PrintWhat printWhat, bool printExactSheetScale, bool suppressAutoPageBreaks)
 	{
 		return new SpreadsheetGear.Windows.Forms.CommandPrint(sheet, printWhat, printExactSheetScale, suppressAutoPageBreaks);
 	}
 
-	SpreadsheetGear.Commands.Command IPrintCommands.Create(System.Collections.Generic.ICollection<SpreadsheetGear.IPrintable> printables, bool printExactScale, bool suppressAutoPageBreaks)
+	SpreadsheetGear.Commands.Command IPrintCommands.BuildPrintCommand(System.Collections.Generic.ICollection<SpreadsheetGear.IPrintable> printables, bool printExactScale, bool suppressAutoPageBreaks)
 	{
 		return new SpreadsheetGear.Windows.Forms.CommandPrint(printables, printExactScale, suppressAutoPageBreaks);
 	}
 
-	object IPrintCommands.GetData(string format)
+	object IPrintCommands.ReadPrintSetting(string format)
 	{
 		return System.Windows.Forms.Clipboard.GetData(format);
 	}
@@ -23,7 +23,7 @@ internal class ClipboardHost : IPrintCommands
 	/// <summary>
 	/// On false, text is null; only text formats count.
 	/// </summary>
-	bool IPrintCommands.GetText(out string text)
+	bool IPrintCommands.TryReadPrintTitle(out string text)
 	{
         if (System.Windows.Forms.Clipboard.ContainsText())
         {
@@ -41,17 +41,17 @@ internal class ClipboardHost : IPrintCommands
 	/// plainText must not be null, since its Length is read. Empty text adds no text format to the
 	/// clipboard.
 	/// </summary>
-	void IPrintCommands.SetData(object data, string plainText, int rowCount)
+	void IPrintCommands.WritePrintSetting(object data, string plainText, int rowCount)
 	{
         System.Windows.Forms.DataObject clipholder = new System.Windows.Forms.DataObject();
-        clipholder.SetData(ClipboardFormats.UriList, data);
+        clipholder.SetData(ClipboardFormats.Biff8Format, data);
         if (plainText.Length != 0)
         {
             clipholder.SetText(plainText);
         }
-        // The row count is stored under its own format next to the data, and the DataObject
-        // replaces the whole clipboard content.
-        clipholder.SetData(ClipboardFormats.RowCount, rowCount);
+        // The id of the copying process is stored under its own format next to the data, and the
+        // DataObject replaces the whole clipboard content.
+        clipholder.SetData(ClipboardFormats.ClipboardIdKey, rowCount);
         System.Windows.Forms.Clipboard.SetDataObject(clipholder);
 	}
 }

@@ -3,7 +3,7 @@ using SpreadsheetGear;
 
 internal partial class BondFunctions
 {
-	internal sealed partial class CompareFormula : SingleArgFormula
+	internal sealed partial class CompareFormula : UnaryFunction
 	{
 		internal override int Compare(ref CalculationEngine.EvalState builder)
 		{
@@ -27,7 +27,7 @@ internal partial class BondFunctions
 			return 1;
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
 			builder.Frame.Reset();
@@ -36,7 +36,7 @@ internal partial class BondFunctions
 			builder.Frame = savedFrame;
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
 			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
 			builder.Frame.Reset();
@@ -51,7 +51,7 @@ internal partial class BondFunctions
 			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
 			// Only acts once the current slot reports its state is ready. Otherwise the slot stays
 			// untouched and the frame is not reset.
-			ArgumentRange range = builder.CurrentSlot();
+			Operand range = builder.CurrentSlot();
 			if (range.GetState(ref builder))
 			{
 				builder.Frame.Reset();
@@ -79,7 +79,7 @@ internal partial class BondFunctions
 			return binder.Intern(new CompareFormula(Definition(), bound));
 		}
 
-		protected override Expression Resolve(ref CalculationEngine.CellRefContext state, ArgumentContext.CriteriaOperator definition)
+		protected override Expression Resolve(ref CalculationEngine.CellRefContext state, Criteria.CriteriaOperator definition)
 		{
 			return this;
 		}
@@ -89,14 +89,14 @@ internal partial class BondFunctions
 	/// Element-wise product over ranges. The first argument fixes the result shape, and every later
 	/// argument must have exactly that shape.
 	/// </summary>
-	internal sealed class AggregateRangeFormula : FunctionBase2
+	internal sealed class AggregateRangeFormula : ExpressionBase
 	{
-		internal AggregateRangeFormula(ArgumentContext.CriteriaOperator definition, Expression[] arguments)
+		internal AggregateRangeFormula(Criteria.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, arguments, 228)
 		{
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			Arguments[0].Evaluate(ref builder, result);
 			int rows = 1;
@@ -113,7 +113,7 @@ internal partial class BondFunctions
 			// The extra slot holds each later argument in turn and is popped before the result is
 			// written, so the caller's slot depth is unchanged.
 			builder.PushSlot();
-			ArgumentRange operand = builder.CurrentSlot();
+			Operand operand = builder.CurrentSlot();
 			// The loop stops as soon as any argument sets an error, so later arguments are never
 			// evaluated.
 			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
@@ -125,9 +125,9 @@ internal partial class BondFunctions
 			((NumericResult)result).SetArray(ref builder, values.ToValues());
 		}
 
-		internal override void EvaluateArray(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			Arguments[0].EvaluateArray(ref builder, result);
+			Arguments[0].PrepareOperand(ref builder, result);
 			int rows = 1;
 			int columns = 1;
 			result.GetSize(ref rows, ref columns);
@@ -138,10 +138,10 @@ internal partial class BondFunctions
 			}
 			RangeShape values = result.CreateShape();
 			builder.PushSlot();
-			ArgumentRange operand = builder.CurrentSlot();
+			Operand operand = builder.CurrentSlot();
 			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
 			{
-				Arguments[i].EvaluateArray(ref builder, operand);
+				Arguments[i].PrepareOperand(ref builder, operand);
 				CollectValues(ref builder, values, operand);
 			}
 			builder.PopSlot();
@@ -154,7 +154,7 @@ internal partial class BondFunctions
 			{
 				return;
 			}
-			ArgumentRange range = builder.CurrentSlot();
+			Operand range = builder.CurrentSlot();
 			int rows = 1;
 			int columns = 1;
 			range.GetSize(ref rows, ref columns);
@@ -177,7 +177,7 @@ internal partial class BondFunctions
 		/// Merges one argument into the running shape. Any size mismatch gives a Value error, for
 		/// example a 2x3 range against a 3x2 range.
 		/// </summary>
-		private static void CollectValues(ref CalculationEngine.EvalState builder, RangeShape values, ArgumentRange source)
+		private static void CollectValues(ref CalculationEngine.EvalState builder, RangeShape values, Operand source)
 		{
 			int rows = 1;
 			int columns = 1;
@@ -239,14 +239,14 @@ internal partial class BondFunctions
 	/// Sum of squares over all arguments. For 3, 4 and a range holding 1 and 2, the total is 9 + 16
 	/// + 1 + 4 = 30.
 	/// </summary>
-	internal sealed class SumSquaresFormula : ArrayFormula
+	internal sealed class SumSquaresFormula : AggregateFunctionBase
 	{
-		internal SumSquaresFormula(ArgumentContext.CriteriaOperator definition, Expression[] arguments)
+		internal SumSquaresFormula(Criteria.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, arguments, 321)
 		{
 		}
 
-		internal override void AddValues(ref CalculationEngine.EvalState builder, double[] values, int start, int count)
+		internal override void PushNumberArray(ref CalculationEngine.EvalState builder, double[] values, int start, int count)
 		{
 			// The running total lives in the shared accumulator, so each batch adds to whatever
 			// earlier arguments have already contributed.
@@ -259,7 +259,7 @@ internal partial class BondFunctions
 			builder.Accumulator.Total = total;
 		}
 
-		internal override void AddRefValues(ref CalculationEngine.EvalState builder, Worksheet2.ValueSink[] values, int start, int count)
+		internal override void PushValueArray(ref CalculationEngine.EvalState builder, Worksheet2.ValueSink[] values, int start, int count)
 		{
 			double total = builder.Accumulator.Total;
 			for (int i = 0; i < count; i++)
@@ -270,7 +270,7 @@ internal partial class BondFunctions
 			builder.Accumulator.Total = total;
 		}
 
-		internal override void AddValue(ref CalculationEngine.EvalState builder, double value)
+		internal override void PushNumber(ref CalculationEngine.EvalState builder, double value)
 		{
 			builder.Accumulator.Total += value * value;
 		}
@@ -279,25 +279,25 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			EvaluateWith(ref builder, false);
 			((NumericResult)result).SetNumber(builder.NumberResult);
 		}
 
-		internal override void EvaluateArray(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			EvaluateWith(ref builder, true);
 			((NumericResult)result).SetNumber(builder.NumberResult);
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			EvaluateWith(ref builder, false);
 			retval.SetFromNumberResult(ref builder);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
 			EvaluateWith(ref builder, false);
 			return builder.NumberResult;
@@ -363,11 +363,11 @@ internal partial class BondFunctions
 	/// Paired sums over two ranges, chosen by the variant code. 303 gives the sum of (x-y)^2, 304
 	/// the sum of x^2-y^2, and 305 the sum of x^2+y^2.
 	/// </summary>
-	internal sealed class SumSquaredDifferenceFormula : BinaryFormula
+	internal sealed class SumSquaredDifferenceFormula : BinaryFunction
 	{
 		private short variant;
 
-		internal SumSquaredDifferenceFormula(ArgumentContext.CriteriaOperator definition, Expression left, Expression right, int code)
+		internal SumSquaredDifferenceFormula(Criteria.CriteriaOperator definition, Expression left, Expression right, int code)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, left, right)
 		{
 			variant = (short)code;
@@ -378,39 +378,39 @@ internal partial class BondFunctions
 			return variant;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			Left.Evaluate(ref builder, result);
 			builder.PushSlot();
-			ArgumentRange right = builder.CurrentSlot();
+			Operand right = builder.CurrentSlot();
 			Right.Evaluate(ref builder, right);
 			((NumericResult)result).SetNumber(ComputeDifference(ref builder, result, right));
 			builder.PopSlot();
 		}
 
-		internal override void EvaluateArray(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			Left.EvaluateArray(ref builder, result);
+			Left.PrepareOperand(ref builder, result);
 			builder.PushSlot();
-			ArgumentRange right = builder.CurrentSlot();
-			Right.EvaluateArray(ref builder, right);
+			Operand right = builder.CurrentSlot();
+			Right.PrepareOperand(ref builder, right);
 			((NumericResult)result).SetNumber(ComputeDifference(ref builder, result, right));
 			builder.PopSlot();
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, EvaluateNumber(ref builder));
+			retval.SetNumber(ref builder, EvaluateAsDoubleValue(ref builder));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
 			// Both operands get their own slots, and PopSlotPair releases the two together.
 			builder.PushSlot();
-			ArgumentRange left = builder.CurrentSlot();
+			Operand left = builder.CurrentSlot();
 			Left.Evaluate(ref builder, left);
 			builder.PushSlot();
-			ArgumentRange right = builder.CurrentSlot();
+			Operand right = builder.CurrentSlot();
 			Right.Evaluate(ref builder, right);
 			double result = ComputeDifference(ref builder, left, right);
 			builder.PopSlotPair();
@@ -421,8 +421,8 @@ internal partial class BondFunctions
 		{
 			// In accumulate mode the left operand is in the slot just below the current one, and
 			// the right operand is in the current slot.
-			ArgumentRange left = builder.Slots()[builder.SlotIndex() - 1];
-			ArgumentRange right = builder.CurrentSlot();
+			Operand left = builder.Slots()[builder.SlotIndex() - 1];
+			Operand right = builder.CurrentSlot();
 			if (left.GetState(ref builder) && right.GetState(ref builder))
 			{
 				builder.DropSlot();
@@ -433,14 +433,14 @@ internal partial class BondFunctions
 
 		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(EvaluateNumber(ref builder));
+			builder.Frame.Push(EvaluateAsDoubleValue(ref builder));
 		}
 
 		/// <summary>
 		/// The ranges need only the same number of cells, not the same shape. For example, 1x6
 		/// against 2x3 is accepted, while 2x2 against 1x3 gives NA.
 		/// </summary>
-		private double ComputeDifference(ref CalculationEngine.EvalState builder, ArgumentRange left, ArgumentRange right)
+		private double ComputeDifference(ref CalculationEngine.EvalState builder, Operand left, Operand right)
 		{
 			int leftRows = 1;
 			int leftColumns = 1;
@@ -457,8 +457,8 @@ internal partial class BondFunctions
 			// Two scratch slots hold the current left and right elements. They are popped before
 			// the method returns, even when no pairs are found.
 			builder.PushSlotPair();
-			ArgumentRange leftItem = builder.Slots()[builder.SlotIndex() - 1];
-			ArgumentRange rightItem = builder.CurrentSlot();
+			Operand leftItem = builder.Slots()[builder.SlotIndex() - 1];
+			Operand rightItem = builder.CurrentSlot();
 			double sum = 0.0;
 			bool noPairs = true;
 			// When the row counts match, the column counts match too, because the cell counts are
@@ -546,9 +546,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class WeightedMomentFormula : QuaternaryFormula
+	internal sealed class WeightedMomentFormula : FixedArgFunction
 	{
-		internal WeightedMomentFormula(ArgumentContext.CriteriaOperator definition, Expression first, Expression second, Expression third, Expression fourth)
+		internal WeightedMomentFormula(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, Expression fourth)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third, fourth)
 		{
 		}
@@ -558,9 +558,9 @@ internal partial class BondFunctions
 			return 143;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder)));
+			((NumericResult)result).SetNumber(ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
@@ -568,19 +568,19 @@ internal partial class BondFunctions
 			retval.SetNumber(ComputeMoment(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 2].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 3].EvaluateCriteriaDouble(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder)));
+			retval.SetNumber(ref builder, ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			return ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder));
+			return ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder));
 		}
 
 		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(ComputeMoment(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder), Fourth.EvaluateNumber(ref builder)));
+			builder.Frame.Push(ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder)));
 		}
 
 		/// <summary>
@@ -611,9 +611,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class CopyReferenceFormula : SingleArgFormula
+	internal sealed class CopyReferenceFormula : UnaryFunction
 	{
-		internal CopyReferenceFormula(ArgumentContext.CriteriaOperator definition, Expression operand)
+		internal CopyReferenceFormula(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.TextResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -623,7 +623,7 @@ internal partial class BondFunctions
 			return 130;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			Operand.Evaluate(ref builder, result);
 			// Only the top-left element is considered. Anything that is not text, including
@@ -635,7 +635,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState builder, ArgumentRange value, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand value, NumericResult result)
 		{
 			value.Dereference(ref builder);
 			if (value.IsText())
@@ -653,9 +653,9 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void EvaluateArray(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			Operand.EvaluateArray(ref builder, result);
+			Operand.PrepareOperand(ref builder, result);
 			// An array operand is mapped element by element. Otherwise the operand is reduced to
 			// its first element.
 			if (!IsArrayResult(ref builder, Operand, result, 0))
@@ -672,15 +672,15 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void RegisterFunction(CalculationEngine decoder)
+		internal override void Attach(CalculationEngine decoder)
 		{
 			RegisterArguments(decoder, FunctionFlags.TextResult | FunctionFlags.Standard, Operand);
 		}
 	}
 
-	internal sealed class TruncateFormula : SingleArgFormula
+	internal sealed class TruncateFormula : UnaryFunction
 	{
-		internal TruncateFormula(ArgumentContext.CriteriaOperator definition, Expression operand)
+		internal TruncateFormula(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -690,35 +690,35 @@ internal partial class BondFunctions
 			return 17;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(builder.Tan(Operand.EvaluateNumber(ref builder)));
+			((NumericResult)result).SetNumber(builder.Tan(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState builder, ArgumentRange value, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand value, NumericResult result)
 		{
 			result.SetNumber(builder.Tan(value.ToNumber(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, builder.Tan(Operand.EvaluateNumber(ref builder)));
+			retval.SetNumber(ref builder, builder.Tan(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			return builder.Tan(Operand.EvaluateNumber(ref builder));
+			return builder.Tan(Operand.EvaluateAsDoubleValue(ref builder));
 		}
 
 		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(builder.Tan(Operand.EvaluateNumber(ref builder)));
+			builder.Frame.Push(builder.Tan(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 	}
 
-	internal sealed class IntegerFormula : SingleArgFormula
+	internal sealed class IntegerFormula : UnaryFunction
 	{
-		internal IntegerFormula(ArgumentContext.CriteriaOperator definition, Expression operand)
+		internal IntegerFormula(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -728,35 +728,35 @@ internal partial class BondFunctions
 			return 231;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(builder.Tanh(Operand.EvaluateNumber(ref builder)));
+			((NumericResult)result).SetNumber(builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState builder, ArgumentRange value, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand value, NumericResult result)
 		{
 			result.SetNumber(builder.Tanh(value.ToNumber(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, builder.Tanh(Operand.EvaluateNumber(ref builder)));
+			retval.SetNumber(ref builder, builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			return builder.Tanh(Operand.EvaluateNumber(ref builder));
+			return builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder));
 		}
 
 		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(builder.Tanh(Operand.EvaluateNumber(ref builder)));
+			builder.Frame.Push(builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 	}
 
-	internal sealed class CombinationFormula : TernaryFormula
+	internal sealed class CombinationFormula : TernaryFunction
 	{
-		internal CombinationFormula(ArgumentContext.CriteriaOperator definition, Expression first, Expression second, Expression third)
+		internal CombinationFormula(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third)
 		{
 		}
@@ -766,9 +766,9 @@ internal partial class BondFunctions
 			return 301;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
+			((NumericResult)result).SetNumber(ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
@@ -776,19 +776,19 @@ internal partial class BondFunctions
 			retval.SetNumber(ComputeCombinations(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].bzm(ref builder), builder.Slots()[index + 2].bzm(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
+			retval.SetNumber(ref builder, ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			return ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder));
+			return ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder));
 		}
 
 		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(ComputeCombinations(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
+			builder.Frame.Push(ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
 		}
 
 		/// <summary>
@@ -820,9 +820,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class CopyValuesFormula : BinaryFormula
+	internal sealed class CopyValuesFormula : BinaryFunction
 	{
-		internal CopyValuesFormula(ArgumentContext.CriteriaOperator definition, Expression left, Expression right)
+		internal CopyValuesFormula(Criteria.CriteriaOperator definition, Expression left, Expression right)
 			: base(definition, FunctionFlags.CultureDependent | FunctionFlags.TextResult | FunctionFlags.Standard, left, right)
 		{
 		}
@@ -832,13 +832,13 @@ internal partial class BondFunctions
 			return 48;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			EvaluateRef(ref builder, ref result.State);
 			result.MarkText();
 		}
 
-		internal override void EvaluatePair(ref CalculationEngine.EvalState builder, ArgumentRange left, ArgumentRange right, NumericResult retval)
+		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState builder, Operand left, Operand right, NumericResult retval)
 		{
 			// The format operand is evaluated before the value is converted to text. CopyRange
 			// reads the format from right.State.
@@ -847,26 +847,26 @@ internal partial class BondFunctions
 			retval.MarkText();
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			builder.PushSlot();
-			ArgumentRange item = builder.CurrentSlot();
+			Operand item = builder.CurrentSlot();
 			EvaluateRef(ref builder, ref item.State);
 			builder.CopyResult(ref retval, ref item.State);
 			builder.PopSlot();
 		}
 
-		internal override void EvaluateRef(ref CalculationEngine.EvalState builder, ref CharBuffer retval)
+		internal override void ApplyReferenceResult(ref CalculationEngine.EvalState builder, ref CharBuffer retval)
 		{
 			builder.PushSlot();
-			ArgumentRange value = builder.CurrentSlot();
+			Operand value = builder.CurrentSlot();
 			Left.Evaluate(ref builder, value);
 			Right.EvaluateRef(ref builder, ref retval);
 			CopyRange(ref builder, value, ref retval, ref retval);
 			builder.PopSlot();
 		}
 
-		internal override void RegisterFunction(CalculationEngine decoder)
+		internal override void Attach(CalculationEngine decoder)
 		{
 			RegisterArguments(decoder, FunctionFlags.CultureDependent | FunctionFlags.TextResult | FunctionFlags.Standard, Left, Right);
 		}
@@ -875,7 +875,7 @@ internal partial class BondFunctions
 		/// The format text must parse before the value is touched. If parsing or formatting fails,
 		/// the target gets empty text and a Value error.
 		/// </summary>
-		private static void CopyRange(ref CalculationEngine.EvalState builder, ArgumentRange value, ref CharBuffer format, ref CharBuffer target)
+		private static void CopyRange(ref CalculationEngine.EvalState builder, Operand value, ref CharBuffer format, ref CharBuffer target)
 		{
 			NumberFormat2 cellFormat = builder.GetCellFormat();
 			FormatCursor key = new FormatCursor(builder.GetContext(), format);
@@ -915,9 +915,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class PowerFormula : BinaryFormula
+	internal sealed class PowerFormula : BinaryFunction
 	{
-		internal PowerFormula(ArgumentContext.CriteriaOperator definition, Expression left, Expression right)
+		internal PowerFormula(Criteria.CriteriaOperator definition, Expression left, Expression right)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, left, right)
 		{
 		}
@@ -927,35 +927,35 @@ internal partial class BondFunctions
 			return 332;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(builder.ᜉ(epk.EvaluateNumber(ref builder), epl.EvaluateInteger(ref builder)));
+			((NumericResult)result).SetNumber(builder.ᜉ(epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 
-		internal override void EvaluatePair(ref CalculationEngine.EvalState builder, ArgumentRange left, ArgumentRange right, NumericResult retval)
+		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState builder, Operand left, Operand right, NumericResult retval)
 		{
 			retval.SetNumber(builder.ᜉ(left.ToNumber(ref builder), right.ToInteger(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, builder.ᜉ(epk.EvaluateNumber(ref builder), epl.EvaluateInteger(ref builder)));
+			retval.SetNumber(ref builder, builder.ᜉ(epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			return builder.ᜉ(epk.EvaluateNumber(ref builder), epl.EvaluateInteger(ref builder));
+			return builder.ᜉ(epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder));
 		}
 
 		internal override void Apply(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(builder.ᜉ(epk.EvaluateNumber(ref builder), epl.EvaluateInteger(ref builder)));
+			builder.Frame.Push(builder.ᜉ(epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 	}
 
 	internal sealed class TimeFractionFormula : ExtendedFormula
 	{
-		internal TimeFractionFormula(ArgumentContext.CriteriaOperator definition, Expression first, Expression second, Expression third, bool flag)
+		internal TimeFractionFormula(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, bool flag)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third, flag)
 		{
 		}
@@ -965,9 +965,9 @@ internal partial class BondFunctions
 			return 66;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeFraction(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder)));
+			((NumericResult)result).SetNumber(ComputeFraction(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
@@ -975,17 +975,17 @@ internal partial class BondFunctions
 			retval.SetNumber(ComputeFraction(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 2].EvaluateCriteriaDouble(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, ComputeFraction(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder)));
+			retval.SetNumber(ref builder, ComputeFraction(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			return ComputeFraction(ref builder, First.EvaluateNumber(ref builder), Second.EvaluateNumber(ref builder), Third.EvaluateNumber(ref builder));
+			return ComputeFraction(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder));
 		}
 
-		internal override void RegisterFunction(CalculationEngine decoder)
+		internal override void Attach(CalculationEngine decoder)
 		{
 			RegisterArguments(decoder, FunctionFlags.NumericResult | FunctionFlags.Standard, First, Second, Third);
 		}
@@ -1014,9 +1014,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed partial class AssignFormula : SingleArgFormula
+	internal sealed partial class AssignFormula : UnaryFunction
 	{
-		internal AssignFormula(ArgumentContext.CriteriaOperator definition, Expression operand)
+		internal AssignFormula(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -1026,7 +1026,7 @@ internal partial class BondFunctions
 			return 141;
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			Operand.Evaluate(ref builder, result);
 			ApplyScalar(ref builder, result);

@@ -85,8 +85,8 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 			textBoxFormula2.Text = newF2;
 
 			// Runs after the text boxes are filled so each binding sees the new text.
-			formula1Support.UpdateState();
-			formula2Support.UpdateState();
+			formula1Support.Validate();
+			formula2Support.Validate();
 		}
 	}
 

@@ -724,7 +724,7 @@ internal class ContextMenuItems
     internal void AddComment()
     {
         // An empty comment is added first and then opened for editing straight away.
-        CellCommands.AddComment command = new CellCommands.AddComment(SelectedRange, "");
+        CellCommands.InsertCommentCommand command = new CellCommands.InsertCommentCommand(SelectedRange, "");
         Execute(command);
         EditComment();
     }
@@ -751,6 +751,28 @@ internal class ContextMenuItems
     }
 
     // ==============================================================================
+    internal void AddLine()
+    {
+        Gateway();
+        try
+        {
+            double left, top;
+            GetInsertPosition(out left, out top, 5);
+            ShapeCommands.AddLine command = new ShapeCommands.AddLine(ActiveWorksheet.Shapes, left, top, left + 72, top + 72);
+            if (Execute(command))
+                command.GetShape().Select(true);
+        }
+        finally
+        {
+            ReleaseGateway();
+        }
+    }
+
+    internal void ClearComments()
+    {
+        Execute(new CellCommands.ClearCommentsCommand(SelectedRange));
+    }
+
     internal void AddTextBox()
     {
         Gateway();

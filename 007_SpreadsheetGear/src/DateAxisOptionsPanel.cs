@@ -192,8 +192,8 @@ internal class DateAxisOptionsPanel : OptionsPanelBase
 		}
 		// The error flags are cleared after the text boxes are reloaded from the axis, so an
 		// earlier invalid entry does not stay marked.
-		majorUnitValidator.ResetError();
-		minorUnitValidator.ResetError();
+		majorUnitValidator.ClearError();
+		minorUnitValidator.ClearError();
 	}
 
 	internal override void ApplyValue(object source)

@@ -74,7 +74,7 @@ internal class EditorHost
     }
 
     // ==============================================================================
-    internal void RunCommand(object sender, ScrollInfo info, bool primary, bool secondary)
+    internal void RunCommand(object sender, ScrollEventInfo info, bool primary, bool secondary)
     {
         // Passes the sender, the scroll info and both flags through to the handler unchanged.
         Editor.HandleScrollEvent(sender, info, primary, secondary);

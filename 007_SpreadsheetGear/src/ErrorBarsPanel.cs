@@ -30,9 +30,9 @@ class ErrorBarsPanel : OptionsPanelBase
 		InitializeComponent();
 
 		// The amount boxes accept only non-negative numbers.
-		_fixedValueTextBox = CreateSliderBinding(_textBoxFixedValue, ValidationRules.NonNegativeDouble, 0.0, 0.0);
-		_percentTextBox = CreateSliderBinding(_textBoxPercent, ValidationRules.NonNegativeDouble, 0.0, 0.0);
-		_stDevTextBox = CreateSliderBinding(_textBoxStDev, ValidationRules.NonNegativeDouble, 0.0, 0.0);
+		_fixedValueTextBox = CreateSliderBinding(_textBoxFixedValue, ValidationRules.NonNegative, 0.0, 0.0);
+		_percentTextBox = CreateSliderBinding(_textBoxPercent, ValidationRules.NonNegative, 0.0, 0.0);
+		_stDevTextBox = CreateSliderBinding(_textBoxStDev, ValidationRules.NonNegative, 0.0, 0.0);
 		_customPlusEditManager = CreateControlBinding(_textBoxCustomPlus, true);
 		// The custom boxes hold cell references only, read back through ReferenceText.
 		_customPlusEditManager.ReferenceOnly = true;		
@@ -112,11 +112,11 @@ class ErrorBarsPanel : OptionsPanelBase
 		_customPlusEditManager.SetText(customPlusStr);
 		_customMinusEditManager.SetText(customMinusStr);
 
-		_fixedValueTextBox.Sync();
-		_percentTextBox.Sync();
-		_stDevTextBox.Sync();
-		_customPlusEditManager.Sync();
-		_customMinusEditManager.Sync();
+		_fixedValueTextBox.Validate();
+		_percentTextBox.Validate();
+		_stDevTextBox.Validate();
+		_customPlusEditManager.Validate();
+		_customMinusEditManager.Validate();
 	}
 
 	internal override void ApplyValue(object control)
@@ -135,10 +135,10 @@ class ErrorBarsPanel : OptionsPanelBase
 				case ErrorBarInclude.Both:
 					// Both is handled like Plus here, so only the plus reference is synced; the
 					// minus box is left as typed.
-					_customPlusEditManager.SyncDefault();
+					_customPlusEditManager.Validate();
 					break;
 				case ErrorBarInclude.MinusValues:
-					_customMinusEditManager.SyncDefault();
+					_customMinusEditManager.Validate();
 					break;
 				case ErrorBarInclude.None:
 					// With None selected the custom references are not needed, so the command is
@@ -274,21 +274,21 @@ class ErrorBarsPanel : OptionsPanelBase
 			{
 				case ErrorBarType.FixedValue:
 					errorBarType = ErrorBarType.FixedValue;
-					_fixedValueTextBox.SyncDefault();
+					_fixedValueTextBox.Validate();
 					// An empty or unparsable box falls back to 1 so the command always gets a
 					// usable amount; the percent default is 5 and the standard deviation default
 					// is 1.
-					value = _fixedValueTextBox.HasValue ? _fixedValueTextBox.DoubleValue : 1;
+					value = _fixedValueTextBox.HasValue ? _fixedValueTextBox.GetValue() : 1;
 					break;
 				case ErrorBarType.Percent:
 					errorBarType = ErrorBarType.Percent;
-					_percentTextBox.SyncDefault();
-					value = _percentTextBox.HasValue ? _percentTextBox.DoubleValue : 5;
+					_percentTextBox.Validate();
+					value = _percentTextBox.HasValue ? _percentTextBox.GetValue() : 5;
 					break;
 				case ErrorBarType.StDev:
 					errorBarType = ErrorBarType.StDev;
-					_stDevTextBox.SyncDefault();
-					value = _stDevTextBox.HasValue ? _stDevTextBox.DoubleValue : 1;
+					_stDevTextBox.Validate();
+					value = _stDevTextBox.HasValue ? _stDevTextBox.GetValue() : 1;
 					break;
 				case ErrorBarType.StError:
 					errorBarType = ErrorBarType.StError;

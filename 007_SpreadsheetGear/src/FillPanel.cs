@@ -57,8 +57,8 @@ internal class FillPanel : OptionsPanelBase
         this.colorPickerGradientStop.SetShowAutomatic(false);
         this.colorPickerGradientStop.SetShowNone(false);
         // Angle input is held to 0..360 degrees and stop position to 0..100 percent.
-        this.angleValidator = this.CreateSliderBinding(this.numericUpDownGradientAngle, ValidationRules.Number, 0.0, 360.0);
-        this.positionValidator = this.CreateSliderBinding(this.numericUpDownGradientStopPosition, ValidationRules.Number, 0.0, 100.0);
+        this.angleValidator = this.CreateSliderBinding(this.numericUpDownGradientAngle, ValidationRules.Ranged, 0.0, 360.0);
+        this.positionValidator = this.CreateSliderBinding(this.numericUpDownGradientStopPosition, ValidationRules.Ranged, 0.0, 100.0);
         // -1 means no stop selection is waiting to be restored after an add or delete.
         this.pendingStopIndex = -1;
         this.gradientStops = new System.Collections.Generic.List<FillTypes.GradientStop>();
@@ -285,8 +285,8 @@ internal class FillPanel : OptionsPanelBase
                             this.SetTrackBarValue(this.trackBarGradientStopTransparency, stopTransparency, hasStopTransparency);
                             // Reset the validators after setting their text so the refresh itself
                             // is not taken as a user edit.
-                            this.angleValidator.Reset();
-                            this.positionValidator.Reset();
+                            this.angleValidator.Validate();
+                            this.positionValidator.Validate();
                             this.pendingStopIndex = -1;
                             break;
                         case SpreadsheetGear.Shapes.FillType.Solid:

@@ -27,7 +27,7 @@
         {
             if (imageSource != null)
             {
-                imageSource.jzw();
+                imageSource.DisposeImage();
                 imageSource = null;
             }
         }

@@ -190,7 +190,7 @@ partial class HyperlinkPanel
     }
     internal override PanelKind GetPanelMode()
     {
-        return PanelKind.Dialog;
+        return PanelKind.Hyperlinks;
     }
     internal override string GetTitle()
     {
@@ -316,10 +316,10 @@ partial class HyperlinkPanel
     }
     private void RefreshBindings()
     {
-        webAddressBinding.UpdateState();
-        emailAddressBinding.UpdateState();
-        existingFileBinding.UpdateState();
-        cellReferenceBinding.UpdateState();
+        webAddressBinding.Validate();
+        emailAddressBinding.Validate();
+        existingFileBinding.Validate();
+        cellReferenceBinding.Validate();
     }
     /// <summary> 
     /// Clean up any resources being used.

@@ -1,22 +1,30 @@
 [System.Reflection.DefaultMember("Item")]
-internal class LayoutNode : NodeBase
+internal class LayoutNode : ObjectBase
 {
+	/// <summary>Which of a node's three chains a chain is.</summary>
+	internal enum Kind
+	{
+		Main,
+		Low,
+		High
+	}
+
 	[System.Runtime.CompilerServices.SpecialName]
-	internal CellChain GetSlot(ChartElementKind A_0)
+	internal CellChain GetSlot(Kind A_0)
 	{
 		// Any kind other than Lower or Upper resolves to Primary.
-		if (A_0 == ChartElementKind.Lower)
+		if (A_0 == Kind.Low)
 		{
 			return this.Lower;
 		}
-		if (A_0 == ChartElementKind.Upper)
+		if (A_0 == Kind.High)
 		{
 			return this.Upper;
 		}
 		return this.Primary;
 	}
 
-	internal LayoutNode(CalcEngine A_0, LayoutNode A_1, ChartElementKind A_2)
+	internal LayoutNode(CalcEngine A_0, LayoutNode A_1, CalcMode A_2)
 	{
 		this.Parent = A_1;
 		// Slot kinds come from the base kind: Primary gets A_2, Lower gets A_2 + 1 and Upper gets
@@ -200,7 +208,7 @@ internal class LayoutNode : NodeBase
 		this.enabled = true;
 	}
 
-	internal void SetSlotFlags(ChartElementKind A_0, bool A_1)
+	internal void SetSlotFlags(CalcMode A_0, bool A_1)
 	{
 		this.MarkEnabled();
 		// Upper is tested first, Lower only if Upper passed, and Primary only if Lower passed.

@@ -20,6 +20,7 @@ internal class MenuSeparatorAdapter : ToolStripSeparator, CheckableItem
 	object CheckableItem.ᜀ() { return null; }
 	void CheckableItem.ᜀ(object value) { }
 	void CheckableItem.ᜀ(CheckableItem[] items) { }
+	bool CheckableItem.IsChecked() { return false; }
 	#endregion
 }
 #endregion

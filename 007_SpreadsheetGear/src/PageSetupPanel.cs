@@ -115,10 +115,10 @@ internal class PageSetupPanel : OptionsPanelBase
 
 		// All four texts are set before any validator is told, so none of them reports a state
 		// where only some fields hold the new values.
-		zoomValidator.OnValidChanged();
-		fitToPagesWideValidator.OnValidChanged();
-		fitToPagesTallValidator.OnValidChanged();
-		firstPageNumberValidator.OnValidChanged();
+		zoomValidator.Validate();
+		fitToPagesWideValidator.Validate();
+		fitToPagesTallValidator.Validate();
+		firstPageNumberValidator.Validate();
 	}
 
 	internal override void ApplyValue(object sender)

@@ -79,9 +79,9 @@ class PageSetupPanel2 : OptionsPanelBase
 		}
 
 		// Bindings refresh last, after all text boxes hold the loaded values.
-		printAreaBinding.Refresh();
-		printTitleRowsBinding.Refresh();
-		printTitleColumnsBinding.Refresh();
+		printAreaBinding.Validate();
+		printTitleRowsBinding.Validate();
+		printTitleColumnsBinding.Validate();
 	}
 
 	/// <summary>

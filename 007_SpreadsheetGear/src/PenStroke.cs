@@ -22,10 +22,10 @@ internal class PenStroke : LineFormat {
         return pen.Width;
     }
     internal void DrawLine2(GraphicsContext context, int x1, int y1, int x2, int y2) {
-        context.ker().DrawLine(pen, x1, y1, x2, y2);
+        context.Graphics.DrawLine(pen, x1, y1, x2, y2);
     }
     internal void DrawLine3(GraphicsContext context, LineSegment segment) {
-        context.ker().DrawLine(pen, segment.ᜀ(), segment.ᜂ(), segment.ᜁ(), segment.ᜃ());
+        context.Graphics.DrawLine(pen, segment.ᜀ(), segment.ᜂ(), segment.ᜁ(), segment.ᜃ());
     }
     /// <summary>
     /// Draws the segment with an arrowhead whose tip sits at the start point, pointing away from
@@ -52,18 +52,18 @@ internal class PenStroke : LineFormat {
         // The head is filled first and outlined afterwards, so the pen width also applies to its
         // edges.
         using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(pen.Color)) {
-            context.ker().FillPolygon(brush, head);
+            context.Graphics.FillPolygon(brush, head);
         }
-        context.ker().DrawPolygon(pen, head);
+        context.Graphics.DrawPolygon(pen, head);
     }
     internal void DrawPath2(GraphicsContext context, System.Drawing.Drawing2D.GraphicsPath path) {
-        context.ker().DrawPath(pen, path);
+        context.Graphics.DrawPath(pen, path);
     }
     internal void DrawRectangle3(GraphicsContext context, System.Drawing.Rectangle rectangle) {
-        context.ker().DrawRectangle(pen, rectangle);
+        context.Graphics.DrawRectangle(pen, rectangle);
     }
     internal void DrawRectangle2(GraphicsContext context, int x, int y, int width, int height) {
-        context.ker().DrawRectangle(pen, x, y, width, height);
+        context.Graphics.DrawRectangle(pen, x, y, width, height);
     }
     internal override bool IsSameAs(LineFormat other) {
         // The other format must be a PenStroke, or the cast throws. Formats match only when they

@@ -16,10 +16,10 @@ internal class RectangleGradientBrush : BrushBase {
         internal Factory2(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flag, ShapeFormatting.ShapeFormat shapeFormat) : base(fillFormat, flag, shapeFormat) {
         }
         [System.Runtime.CompilerServices.SpecialName]
-        protected override System.Drawing.Drawing2D.GraphicsPath UnitPath() {
+        protected override System.Drawing.Drawing2D.GraphicsPath Path() {
             return unitSquare;
         }
-        protected override FillBrush CreateBrush(System.Drawing.Drawing2D.PathGradientBrush brush) {
+        protected override FillBrush CreateFill(System.Drawing.Drawing2D.PathGradientBrush brush) {
             return new RectangleGradientBrush(brush, this.ᜅ());
         }
     }

@@ -97,10 +97,10 @@ internal class SeriesDataPanel : OptionsPanelBase
 		textBoxSeriesBubbleSizes.Text = GetSeriesAdapter().GetBubbleSizesFormula();
 		// Cleared after the text is loaded so the freshly filled boxes are not treated as user
 		// edits.
-		nameBinding.ClearModified();
-		xValuesBinding.ClearModified();
-		valuesBinding.ClearModified();
-		bubbleSizesBinding.ClearModified();
+		nameBinding.Validate();
+		xValuesBinding.Validate();
+		valuesBinding.Validate();
+		bubbleSizesBinding.Validate();
 		UpdateAxisLayout();
 	}
 

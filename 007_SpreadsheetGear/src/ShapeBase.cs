@@ -139,7 +139,7 @@ internal abstract class ShapeBase : UIElement.RendererBase
 		ILineFormat lineFormat = Shape.Line;
 		LineFormat lineStyle = renderer.CreatePenFromLine (lineFormat);
 		// With no pen the recorded line width is 0.
-		this.lineWidth = ( lineStyle != null ? (int)lineStyle.Width : 0 );
+		this.lineWidth = ( lineStyle != null ? (int)lineStyle.PenWidth() : 0 );
 		return lineStyle;
 	}
 

@@ -56,7 +56,7 @@ internal class ShapeDrawing : ShapeBase
                     // outline test; a hit on the interior skips it.
                     if (ᜯ())
                     {
-                        hit = formatting.ᜁ().jyq(x, y);
+                        hit = formatting.ᜁ().IsPointVisible(x, y);
                         testOutline = !hit;
                     }
                     else
@@ -69,7 +69,7 @@ internal class ShapeDrawing : ShapeBase
                         // the full line width, whichever is larger, so it is wider than the margin
                         // used for the rough bounds check.
                         int tolerance = System.Math.Max(lineWidth, minTolerance * 2);
-                        hit = formatting.ᜁ().jyr(x, y, tolerance);
+                        hit = formatting.ᜁ().IsOutlineVisible2(x, y, tolerance);
                     }
                 }
             }
@@ -296,7 +296,7 @@ internal class ShapeDrawing : ShapeBase
                             // The right triangle is outlined with a separate shape built from the
                             // main geometry's data rather than with the geometry itself.
                             outlineGeometry = metrics.CreateShape();
-                            outlineGeometry.jyn(geometry.jyp());
+                            outlineGeometry.AddRectangleF(geometry.GetBounds2());
                             break;
                         default:
                             outlineGeometry = geometry;

@@ -375,6 +375,16 @@ class ShapeEditor : ShapeEditorBase
 			ControlRenderState IControlHost.UIThread { get { return ControlRenderState.Zero; } set { } }
 			void IControlHost.BeginInvoke(Delegate method, object[] args) { }
 			void IControlHost.Focus() { Focus(); }
+			bool IControlHost.ShowsInputMessages() { return false; }
+			bool IUiThreadTarget.IsThreadBound() { return false; }
+			bool IUiThreadTarget.IsFocused { get { return Focused; } }
+			FloatVector2 IUiThreadTarget.GetDispatcher() { return new FloatVector2(); }
+			void IUiThreadTarget.SetDispatcher(FloatVector2 dispatcher) { }
+			void IUiThreadTarget.BeginInvoke(Delegate method, object[] args) { }
+			void IUiThreadTarget.ReleaseDispatch() { }
+			bool ITextEditor.HasSelection { get { return SelectionLength > 0; } }
+			void ITextEditor.Delete() { SelectedText = ""; }
+			void ITextEditor.Insert(CellValue value) { SelectedText = value.ᝍ(); }
 			bool ITextEditor.ReadOnly { get { return false; } }
 			IFont ITextEditor.Font { get { return null; } }
 			int ITextEditor.SelectionLength { get { return SelectionLength; } }

@@ -10,14 +10,14 @@ internal class ShapeGradientBrush : BrushBase {
             path = ShapeGeometry.ToPath(geometry);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal override bool IsEmpty() {
+        internal override bool IsGradient() {
             return false;
         }
         [System.Runtime.CompilerServices.SpecialName]
         protected override System.Drawing.Drawing2D.GraphicsPath Path() {
             return path;
         }
-        protected override FillBrush CreateBrush(System.Drawing.Drawing2D.PathGradientBrush brush) {
+        protected override FillBrush CreateFill(System.Drawing.Drawing2D.PathGradientBrush brush) {
             // Uses the fixed FillSettings.ᜆ instead of the settings the base factory was given.
             return new ShapeGradientBrush(brush, global::FillSettings.ᜆ);
         }

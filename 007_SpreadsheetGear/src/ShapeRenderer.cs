@@ -184,7 +184,7 @@ internal abstract class ShapeRenderer : System.IDisposable
 
     internal virtual LineFormat GetEdgePen(BorderEdge edge)
     {
-        if (edge == BorderSide.Start || edge == BorderSide.End2)
+        if (edge == BorderEdge.Start || edge == BorderEdge.End2)
             return this.CreatePen(SpreadsheetGear.SystemColors.WindowText);
 
         return null;
@@ -237,7 +237,7 @@ internal abstract class ShapeRenderer : System.IDisposable
     internal void PushStyle()
     {
         this.savedStyle = this.currentStyle;
-        this.currentStyle = DrawState.HighSpeed;
+        this.currentStyle = SmoothingKind.HighSpeed;
         this.OnStyleChanged(this.currentStyle);
     }
 

@@ -476,6 +476,14 @@ internal abstract class ShapeToolBase : IShapeTool
 
 	private System.Collections.Generic.List<ShapeSnapshot> snapshots;
 
+	// The names the shape gestures use for the members above.
+	internal ShapeBase.ShapeCommand ᜑ() { return GetCurrentTarget(); }
+	internal void ᜟ() { CaptureSnapshots(); }
+	internal void ᜠ() { ApplySelectionChange(); }
+	internal void ᜀ(int startX, int startY, int endX, int endY, MoveMode mode) { ApplyMove(startX, startY, endX, endY, default(MoveOptions)); }
+	internal IShapes con() { return GetShapes(); }
+	internal IShapeRange coo() { return GetShapeRange(); }
+
 	internal abstract LayoutProvider CreateLayout();
 
 	internal abstract KeyHandlerBase CreateDefaultState();

@@ -25,7 +25,7 @@ internal abstract class SheetToolBase {
     }
 
     internal bool IsReadyForInput() {
-        return this.GetContext().CanScroll();
+        return this.GetContext().CanScroll;
     }
 
     internal void SetHitResult(StateCommand A_0) {
@@ -37,15 +37,15 @@ internal abstract class SheetToolBase {
     /// moves every tool's idea of the pressed cell.
     /// </summary>
     internal int GetRow() {
-        return this.GetContext().StartX();
+        return this.GetContext().StartX;
     }
 
     internal int GetColumn() {
-        return this.GetContext().StartY();
+        return this.GetContext().StartY;
     }
 
     internal int GetRowOffset() {
-        return this.GetContext().DeltaX();
+        return this.GetContext().DeltaX;
     }
 
     /// <summary>
@@ -53,27 +53,27 @@ internal abstract class SheetToolBase {
     /// changing the context.
     /// </summary>
     internal int GetColumnOffset() {
-        return this.GetContext().PreviousDeltaX();
+        return this.GetContext().PreviousDeltaX;
     }
 
     internal int GetSheetIndex() {
-        return this.GetContext().DeltaY();
+        return this.GetContext().DeltaY;
     }
 
     internal int GetEndRow() {
-        return this.GetContext().CurrentX();
+        return this.GetContext().CurrentX;
     }
 
     internal int GetEndColumn() {
-        return this.GetContext().CurrentY();
+        return this.GetContext().CurrentY;
     }
 
     internal EditManager GetViewOptions() {
-        return this.GetContext().Snapshot();
+        return this.GetContext().Snapshot;
     }
 
     internal bool HasActiveSelection() {
-        return this.GetContext().IsStarted();
+        return this.GetContext().IsStarted;
     }
 
     internal WindowInteractionBase GetContext() {
@@ -92,7 +92,7 @@ internal abstract class SheetToolBase {
     }
 
     internal bool IsTrackingChanges() {
-        return this.GetContext().IsDragging();
+        return this.GetContext().IsDragging;
     }
 
     internal EditSession GetCommandRouter() {
@@ -100,7 +100,7 @@ internal abstract class SheetToolBase {
     }
 
     internal bool IsWindowActive() {
-        return this.GetContext().CanZoom();
+        return this.GetContext().CanZoom;
     }
 
     internal PanelContext GetWorkbook() {
@@ -200,6 +200,6 @@ internal abstract class SheetToolBase {
     }
 
     internal IDialogForm FindNamedObject(string A_0) {
-        return this.GetWorkbook().ᜀ(this.GetSession().ᝀ(), A_0);
+        return this.GetWorkbook().ᜀ(this.GetSession(), A_0);
     }
 }

@@ -1,6 +1,6 @@
 internal abstract class SortNodeBase : ExplorerNode
 {
-    internal SortNodeBase( ExplorerBase explorer )
+    internal SortNodeBase( TreeNavigationForm explorer )
         : base( explorer )
     {
     }
@@ -32,12 +32,12 @@ internal abstract class SortNodeBase : ExplorerNode
 
     internal RENNOTIA.Windows.Forms.SortExplorer GetSortExplorer()
     {
-        return (RENNOTIA.Windows.Forms.SortExplorer)this.GetContext();
+        return (RENNOTIA.Windows.Forms.SortExplorer)this.Owner();
     }
 
     internal SortDefinitionCache GetSortStore()
     {
-        return this.GetDocument().ᜧ();
+        return this.GetWorkbook().ᜧ();
     }
 
     internal virtual void ApplySort()
@@ -52,13 +52,13 @@ internal abstract class SortNodeBase : ExplorerNode
     {
         private SortDefinition definition;
 
-        internal SortNode( ExplorerBase explorer )
+        internal SortNode( TreeNavigationForm explorer )
             : base( explorer )
         {
             this.Initialize();
         }
 
-        internal override string BuildDisplayName()
+        internal override string CreateNodeName()
         {
             return "Sort";
         }
@@ -73,7 +73,7 @@ internal abstract class SortNodeBase : ExplorerNode
             if( !this.HasSortState() )
                 return false;
 
-            SpreadsheetGear.IRange range = this.GetValidationRange();
+            SpreadsheetGear.IRange range = this.GetDataRange();
 
             // When the orientation is not Rows, each key takes a row of the range, so the row
             // count caps the keys; otherwise the column count does. A 5-row range with 5 keys
@@ -115,22 +115,22 @@ internal abstract class SortNodeBase : ExplorerNode
 
         internal bool ExecuteSortCommand()
         {
-            var command = new CellCommands.SortCommand( this.GetValidationRange(), this.definition );
+            var command = new CellCommands.SortCommand( this.GetDataRange(), this.definition );
             this.SaveSort();  // update the indicators immediately
             return this.ExecuteCommand( command );
         }
 
-        internal override OptionsPanelBase CreateEditor( PanelRegistry registry )
+        internal override OptionsPanelBase CreateDragData( PanelRegistry registry )
         {
             OptionsPanelBase panel = registry.FindByType( typeof( SortPanel ) );
 
             if( panel == null )
             {
-                panel = new SortPanel( this.GetDocument() );
+                panel = new SortPanel( this.GetWorkbook() );
                 registry.Add( panel );
             }
 
-            this.ApplyEditor( panel );
+            this.PopulateMenu( panel );
             return panel;
         }
 
@@ -139,12 +139,12 @@ internal abstract class SortNodeBase : ExplorerNode
             this.Text = "Sort Options";
             // The node joins the tree before the definition is loaded and the child key nodes are
             // built under it.
-            this.GetContext().TreeView.Nodes.Add( this );
+            this.Owner().TreeView.Nodes.Add( this );
             this.LoadDefinition();
             this.SyncKeyNodes();
         }
 
-        internal override void ApplyEditor( OptionsPanelBase panel )
+        internal override void PopulateMenu( OptionsPanelBase panel )
         {
             ((SortPanel)panel).Bind( this.definition );
         }
@@ -161,7 +161,7 @@ internal abstract class SortNodeBase : ExplorerNode
                 // add new child nodes
                 for( num2 = num1; num2 < count; ++num2 )
                 {
-                    var keyNode = new SortNodeBase.SortKeyNode( this.GetContext() );
+                    var keyNode = new SortNodeBase.SortKeyNode( this.Owner() );
                     this.Nodes.Add( keyNode );
 
                     // This swaps the key held in Tag for its node. A Tag that matches no new key
@@ -171,7 +171,7 @@ internal abstract class SortNodeBase : ExplorerNode
                 }
 
                 // This runs only when nodes were added, not when they were removed.
-                this.CommitPendingEdit( false, false );
+                this.ExecuteTagCommand( false, false );
             }
             else if( count < num1 )
             {
@@ -201,18 +201,18 @@ internal abstract class SortNodeBase : ExplorerNode
         {
             // The store is used only for a locked range with a single area. A multi-area or
             // unlocked range always gets a fresh definition that is never looked up.
-            if( this.IsLocked() && this.GetValidationRange().AreaCount == 1 )
+            if( this.IsReadOnlyRange() && this.GetDataRange().AreaCount == 1 )
             {
                 // The store is keyed by the string built from the range. A miss gives a new
                 // definition with one key, loaded from the range.
-                string item = HyperlinkLookup.ᜂ( this.GetValidationRange() );
+                string item = HyperlinkLookup.ᜂ( this.GetDataRange() );
                 this.definition = this.GetSortStore().Find( item );
 
                 if( this.definition == null )
                 {
                     this.definition = new SortDefinition();
                     this.definition.AddKey();
-                    this.definition.LoadRange( this.GetValidationRange() );
+                    this.definition.LoadRange( this.GetDataRange() );
                 }
             }
             else
@@ -230,13 +230,13 @@ internal abstract class SortNodeBase : ExplorerNode
     {
         private int keyIndex;
 
-        internal SortKeyNode( ExplorerBase explorer )
+        internal SortKeyNode( TreeNavigationForm explorer )
             : base( explorer )
         {
             this.ClearChildren();
         }
 
-        internal override string BuildDisplayName()
+        internal override string CreateNodeName()
         {
             return "SortKey";
         }
@@ -277,7 +277,7 @@ internal abstract class SortNodeBase : ExplorerNode
             this.GetSortNode().ApplySort();
         }
 
-        internal override void OnRefresh()
+        internal override void OnDeactivated()
         {
             // Redo in finally keeps it paired with this Undo if the removal or the save throws.
             this.Undo();
@@ -314,17 +314,17 @@ internal abstract class SortNodeBase : ExplorerNode
             }
         }
 
-        internal override OptionsPanelBase CreateEditor( PanelRegistry registry )
+        internal override OptionsPanelBase CreateDragData( PanelRegistry registry )
         {
             OptionsPanelBase panel = registry.FindByType( typeof( SortKeyPanel ) );
 
             if( panel == null )
             {
-                panel = new SortKeyPanel( this.GetDocument() );
+                panel = new SortKeyPanel( this.GetWorkbook() );
                 registry.Add( panel );
             }
 
-            this.ApplyEditor( panel );
+            this.PopulateMenu( panel );
             return panel;
         }
 
@@ -333,7 +333,7 @@ internal abstract class SortNodeBase : ExplorerNode
             this.Nodes.Clear();
         }
 
-        internal override void ApplyEditor( OptionsPanelBase panel )
+        internal override void PopulateMenu( OptionsPanelBase panel )
         {
             ((SortKeyPanel)panel).BindKey( this.GetDefinition(), this.keyIndex );
         }

@@ -2,9 +2,9 @@ using System;
 using System.Diagnostics;
 
 // PERF: This class is faster than using a Dictionary of various types.
-internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBaseHashable<TItem>
+internal abstract class IndexedBase<TItem> : ObjectBase where TItem : class, IEqualityKey<TItem>
 {
-	protected TokenInterner()
+	protected IndexedBase()
 	{
 	}
 
@@ -13,7 +13,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 	/// items. Using one object per slot avoids allocating a list for each chain. Count always
 	/// equals the number of items across all slots.
 	/// </summary>
-	internal class Bucket
+	internal class IndexedCollection
 	{
 		/// <summary>
 		/// Holds exactly two colliding items. A third collision turns the slot into a TItem array.
@@ -41,7 +41,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 
 		#region Constructor
 
-		internal Bucket(int initialSize)
+		internal IndexedCollection(int initialSize)
 		{
 			Init(initialSize);
 		}
@@ -91,7 +91,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 		}
 
 		/// <summary>
-		/// Looks up an item equivalent under IsEqualTo in one slot. Returns null if the slot is
+		/// Looks up an item equivalent under KeyEquals in one slot. Returns null if the slot is
 		/// empty or holds no equivalent item.
 		/// </summary>
 		private TItem this[TItem item, int index]
@@ -104,7 +104,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 					TItem storedItem = slot as TItem;
 					if (storedItem != null)
 					{
-						if (storedItem.IsEqualTo(item))
+						if (storedItem.KeyEquals(item))
 							return storedItem;
 					}
 					else
@@ -112,9 +112,9 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 						Pair twoItems = slot as Pair;
 						if (twoItems != null)
 						{
-							if (twoItems.Item1.IsEqualTo(item))
+							if (twoItems.Item1.KeyEquals(item))
 								return twoItems.Item1;
-							else if (twoItems.Item2.IsEqualTo(item))
+							else if (twoItems.Item2.KeyEquals(item))
 								return twoItems.Item2;
 						}
 						else
@@ -122,7 +122,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 							foreach (TItem i in (TItem[])slot)
 							{
 								storedItem = i;
-								if (storedItem.IsEqualTo(item))
+								if (storedItem.KeyEquals(item))
 									return storedItem;
 							}
 						}
@@ -299,7 +299,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 				TItem storedItem = slot as TItem;
 				if (storedItem != null)
 				{
-					if (storedItem.IsEqualTo(item))
+					if (storedItem.KeyEquals(item))
 						return storedItem;
 					this.table[index] = new Pair(storedItem, item);
 					IncrementCount();
@@ -310,9 +310,9 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 					Pair twoItems = slot as Pair;
 					if (twoItems != null)
 					{
-						if (twoItems.Item1.IsEqualTo(item))
+						if (twoItems.Item1.KeyEquals(item))
 							return twoItems.Item1;
-						else if (twoItems.Item2.IsEqualTo(item))
+						else if (twoItems.Item2.KeyEquals(item))
 							return twoItems.Item2;
 						else
 						{
@@ -330,7 +330,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 						for (int i = 0; i < items.Length; i++)
 						{
 							TItem tableItem = items[i];
-							if (tableItem.IsEqualTo(item))
+							if (tableItem.KeyEquals(item))
 								return tableItem;
 						}
 						TItem[] sizedItems = new TItem[items.Length + 1];
@@ -357,7 +357,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 		internal void CheckGrowSize(int size)
 		{
 			if (size >= this.growSize)
-				Grow(DoubleBits.AtLeast5((int)Math.Ceiling(size * (1 / Bucket.GrowRatio))));
+				Grow(DoubleBits.AtLeast5((int)Math.Ceiling(size * (1 / IndexedCollection.GrowRatio))));
 		}
 
 		internal void Init(int initialSize)
@@ -499,7 +499,7 @@ internal abstract class TokenInterner<TItem> : NodeBase where TItem : class, IBa
 
 		private int NextGrowSize()
 		{
-			return (int)(size * Bucket.GrowRatio);
+			return (int)(size * IndexedCollection.GrowRatio);
 		}
 
 		private void NextSize(int newSize)

@@ -83,8 +83,8 @@ class TrendlineOptionsPanel : OptionsPanelBase
 
         // Order is limited to 2..6 and period to 2..255, matching the Minimum and Maximum set on
         // the spinners in InitializeComponent.
-        panelUpDownOrder = base.CreateSliderBinding(numericUpDownOrder, ValidationRules.IntegerRange, 2, 6);
-        panelUpDownPeriod = base.CreateSliderBinding(numericUpDownPeriod, ValidationRules.IntegerRange, 2, 255);
+        panelUpDownOrder = base.CreateSliderBinding(numericUpDownOrder, ValidationRules.Integer, 2, 6);
+        panelUpDownPeriod = base.CreateSliderBinding(numericUpDownPeriod, ValidationRules.Integer, 2, 255);
         panelTextBoxForward = base.CreateSliderBinding(textBoxForward, ValidationRules.NonNegative, 0, 0);
         panelTextBoxBackward = base.CreateSliderBinding(textBoxBackward, ValidationRules.Ranged, 0, double.MaxValue);
 
@@ -213,13 +213,13 @@ class TrendlineOptionsPanel : OptionsPanelBase
         panelTextBoxIntercept.SetText(_trendline.Intercept.ToString());
         panelTextBoxName.SetText(_trendline.Name);
 
-        panelUpDownOrder.AcceptChanges();
-        panelUpDownPeriod.AcceptChanges();
-        panelTextBoxForward.AcceptChanges();
-        panelTextBoxBackward.AcceptChanges();
+        panelUpDownOrder.Validate();
+        panelUpDownPeriod.Validate();
+        panelTextBoxForward.Validate();
+        panelTextBoxBackward.Validate();
         // The intercept is revalidated rather than accepted, unlike the other inputs.
-        panelTextBoxIntercept.Revalidate();
-        panelTextBoxName.AcceptChanges();
+        panelTextBoxIntercept.Validate();
+        panelTextBoxName.Validate();
     }
 
     internal override void ApplyValue(object sender)
@@ -254,9 +254,9 @@ class TrendlineOptionsPanel : OptionsPanelBase
         else if (sender == numericUpDownPeriod)
             command.SetPeriod(panelUpDownPeriod.GetInt());
         else if (sender == textBoxForward)
-            command.SetForward(panelTextBoxForward.GetDouble());
+            command.SetForward(panelTextBoxForward.GetValue());
         else if (sender == textBoxBackward)
-            command.SetBackward(panelTextBoxBackward.GetDouble());
+            command.SetBackward(panelTextBoxBackward.GetValue());
         else if (sender == radioButtonNameAuto ||
                  sender == radioButtonNameManual ||
                  sender == textBoxName)
@@ -276,7 +276,7 @@ class TrendlineOptionsPanel : OptionsPanelBase
             bool isAuto = radioButtonInterceptAuto.Checked;
             // In auto mode 0 is sent in place of the text box value, so a manual entry that fails
             // to parse never reaches the command in that mode.
-            double intercept = isAuto ? 0 : panelTextBoxIntercept.GetDouble();
+            double intercept = isAuto ? 0 : panelTextBoxIntercept.GetValue();
             command.SetIntercept(intercept, isAuto);
         }
         else if (sender == checkBoxDisplayEquation)

@@ -698,7 +698,7 @@ internal class ValidationPanel : OptionsPanelBase
 
 	internal override IButtonControl GetDefaultButton() { return buttonApply; }
 
-	internal override PanelKind GetPanelMode() { return PanelKind.ValidationProperties; }
+	internal override PanelKind GetPanelMode() { return PanelKind.Validation; }
 
 	internal override string GetTitle()
 	{

@@ -4,7 +4,7 @@ internal abstract class WindowInteractionBase
 {
 	private IWorkbookWindow host;
 	private SheetToolBase tool;
-	private InteractionPhase phase;
+	private PointerState phase;
 	private int state_version;
 	private int start_x;
 	private int start_y;
@@ -129,7 +129,7 @@ internal abstract class WindowInteractionBase
 	{
 		get
 		{
-			return GetSelection().EditManager;
+			return GetWheelInput().GetEditManager();
 		}
 	}
 
@@ -145,7 +145,7 @@ internal abstract class WindowInteractionBase
 	{
 		get
 		{
-			return GetHost().Settings;
+			return GetHost().HostSettings;
 		}
 	}
 
@@ -233,7 +233,7 @@ internal abstract class WindowInteractionBase
 		{
 			if (HasState)
 			{
-				ApplyTransition(null, ActionKind.None2);
+				ApplyTransition(null, TransitionKind.None2);
 			}
 		}
 	}
@@ -285,8 +285,8 @@ internal abstract class WindowInteractionBase
 				// Snapping is on only for a drag whose tool asks to skip handling.
 				snapping = IsDragging && GetState().ShouldSkipHandling();
 				InputEventArgs args = GetState().TransformEvent(e);
-				start_x = current_x = previous_x = args.X;
-				start_y = current_y = previous_y = args.Y;
+				start_x = current_x = previous_x = args.X();
+				start_y = current_y = previous_y = args.Y();
 				SheetToolBase next;
 				GetState().FindTargetTool(args, out next);
 				// Each tool may hand the gesture on to another tool. The old tool is deactivated
@@ -297,9 +297,9 @@ internal abstract class WindowInteractionBase
 					GetState().OnDeactivate();
 					tool = next;
 					args = GetState().TransformEvent(e);
-					ApplyTransition(args, ActionKind.Enter2);
-					start_x = current_x = previous_x = args.X;
-					start_y = current_y = previous_y = args.Y;
+					ApplyTransition(args, TransitionKind.Enter2);
+					start_x = current_x = previous_x = args.X();
+					start_y = current_y = previous_y = args.Y();
 					GetState().FindTargetTool(args, out next);
 				}
 				OnSessionEnded();
@@ -335,8 +335,8 @@ internal abstract class WindowInteractionBase
 				e = GetState().TransformEvent(e);
 				previous_x = current_x;
 				previous_y = current_y;
-				current_x = e.X;
-				current_y = e.Y;
+				current_x = e.X();
+				current_y = e.Y();
 				GetState().OnPointerUp(e);
 				// While engaged, the move goes to the tool as a drag step and is committed. When
 				// not engaged it is only a hover: the transition is cancelled, and the layout is
@@ -344,11 +344,11 @@ internal abstract class WindowInteractionBase
 				if (IsEngaged)
 				{
 					GetState().OnPointerDown(e);
-					ApplyTransition(e, ActionKind.Commit);
+					ApplyTransition(e, TransitionKind.Commit);
 				}
 				else
 				{
-					ApplyTransition(e, ActionKind.Cancel2);
+					ApplyTransition(e, TransitionKind.Cancel2);
 					if (previous_x != current_x || previous_y != current_y)
 					{
 						OnLayoutChanged();
@@ -377,7 +377,7 @@ internal abstract class WindowInteractionBase
 					GetState().OnDeactivate();
 					tool = next;
 					args = GetState().TransformEvent(e);
-					ApplyTransition(args, ActionKind.Enter2);
+					ApplyTransition(args, TransitionKind.Enter2);
 					GetState().TryHandleClick(args, out next);
 				}
 				ResetPhase();
@@ -403,7 +403,7 @@ internal abstract class WindowInteractionBase
 					{
 						return;
 					}
-					SpreadsheetGear.IWorksheetWindowInfo windowInfo = GetHost().WindowInfo;
+					SpreadsheetGear.IWorksheetWindowInfo windowInfo = GetHost().ActiveWorksheetWindowInfo;
 					if (windowInfo != null)
 					{
 						int notch = 120;
@@ -546,7 +546,7 @@ internal abstract class WindowInteractionBase
 			ReleaseAnchor();
 			GetState().OnDeactivate();
 			tool = null;
-			ApplyCommand(ChangeKind.Stop);
+			ApplyCommand(StateCommand.Stop);
 		}
 		ResetPhase();
 		ResetTracking();

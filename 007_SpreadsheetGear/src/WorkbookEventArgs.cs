@@ -26,13 +26,13 @@ internal class WorkbookEventArgs : EventArgs
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal CommentInfo Comment()
+    internal StateKind Comment()
     {
         return this.comment;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void Comment(CommentInfo value)
+    internal void Comment(StateKind value)
     {
         this.comment = value;
     }
@@ -318,7 +318,7 @@ internal class WorkbookEventArgs : EventArgs
 
     private ChartFormatSpec validation;
 
-    private CommentInfo comment;
+    private StateKind comment;
 
     private Range2 print;
 }

@@ -50,7 +50,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 		this.InitializeComponent();
 		// The zoom validator clamps input to 10–400, the same range as the spinner's Minimum and
 		// Maximum. Change both together.
-		_zoomPercent = CreateSliderBinding(_numericUpDownZoom, ValidationRules.ᜅ, 10d, 400d);
+		_zoomPercent = CreateSliderBinding(_numericUpDownZoom, ValidationRules.Integer, 10d, 400d);
 	}
 
 	internal void SetWorksheet(SpreadsheetGear.IWorksheet value)
@@ -112,10 +112,10 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 				break;
 			default:
 				_radioButtonZoomCustom.Checked = true;
-				_zoomPercent.ᜁ(this.GetWindowInfo().Zoom.ToString());
+				_zoomPercent.SetText(this.GetWindowInfo().Zoom.ToString());
 				break;
 		}
-		_zoomPercent.elv();
+		_zoomPercent.Validate();
 	}
 
 	// Applies the changed control's value to the worksheet's window info and, where
@@ -125,7 +125,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 	{
 		if (source == _numericUpDownZoom)
 		{
-			this.GetWindowInfo().Zoom = _zoomPercent.ᜃ();
+			this.GetWindowInfo().Zoom = _zoomPercent.GetInt();
 			// Also need to send the zoom to the window showing the worksheet.
 			SpreadsheetGear.IWorksheetWindowInfo _windowInfo = GetActiveWindowInfo();
 			if (_windowInfo != null)

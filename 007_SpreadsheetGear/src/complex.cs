@@ -1,19 +1,19 @@
 partial class BondFunctions
 {
-    internal partial struct Complex
+    internal partial struct OperandValue
     {
         /// <summary>
         /// Divides two complex numbers as (a+bi)/(c+di) = ((ac+bd) + (bc−ad)i) / (c²+d²). If the
         /// direct formula overflows or underflows, the affected part is recomputed with
         /// power-scaled operands. Flags from both operands are merged into the result.
         /// </summary>
-        public static Complex Divide(Complex dividend, Complex divisor)
+        public static OperandValue Divide(OperandValue dividend, OperandValue divisor)
         {
             // A zero divisor returns infinity in both parts rather than NaN. Flags are still
             // merged, so the caller keeps the operands' state.
             if (divisor.real == 0d && divisor.imaginary == 0d)
             {
-                return new Complex(double.PositiveInfinity, double.PositiveInfinity, dividend.flags | divisor.flags);
+                return new OperandValue(double.PositiveInfinity, double.PositiveInfinity, dividend.flags | divisor.flags);
             }
             // The squared magnitude may overflow or underflow for extreme inputs. The check below
             // catches the effects of that.
@@ -295,55 +295,55 @@ partial class BondFunctions
             }
             // Flags from both operands are carried into the result, as in every other arithmetic
             // helper here.
-            return new Complex(realPart, imaginaryPart, dividend.flags | divisor.flags);
+            return new OperandValue(realPart, imaginaryPart, dividend.flags | divisor.flags);
         }
 
         /// <summary>
         /// This is the plain product (ac − bd) + (bc + ad)i. There is no overflow handling, unlike
         /// Divide.
         /// </summary>
-        public static Complex Multiply(Complex left, Complex right)
+        public static OperandValue Multiply(OperandValue left, OperandValue right)
         {
-            return new Complex(left.real * right.real - left.imaginary * right.imaginary, left.imaginary * right.real + left.real * right.imaginary, left.flags | right.flags);
+            return new OperandValue(left.real * right.real - left.imaginary * right.imaginary, left.imaginary * right.real + left.real * right.imaginary, left.flags | right.flags);
         }
 
         /// <summary>
         /// Adds part by part and merges the operands' flags.
         /// </summary>
-        public static Complex Add(Complex left, Complex right)
+        public static OperandValue Add(OperandValue left, OperandValue right)
         {
-            return new Complex(left.real + right.real, left.imaginary + right.imaginary, left.flags | right.flags);
+            return new OperandValue(left.real + right.real, left.imaginary + right.imaginary, left.flags | right.flags);
         }
 
-        public static Complex Subtract(Complex left, Complex right)
+        public static OperandValue Subtract(OperandValue left, OperandValue right)
         {
             // Subtracts part by part and merges the operands' flags.
-            return new Complex(left.real - right.real, left.imaginary - right.imaginary, left.flags | right.flags);
+            return new OperandValue(left.real - right.real, left.imaginary - right.imaginary, left.flags | right.flags);
         }
     }
     /// <summary>
     /// A single-argument function that returns a plain number taken from a complex argument. It
-    /// shares its evaluation shape with ImaginaryPartFunction and ArgumentFunction.
+    /// shares its evaluation shape with ImaginaryFunction and ImArgumentFunction.
     /// </summary>
-    internal class RealPartFunction : FunctionBase
+    internal class ImAbsFunction : ArgumentEvaluator
     {
-        internal RealPartFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+        internal ImAbsFunction(CalculationEngine decoder, Criteria.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
             : base(decoder, definition, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            ((NumericResult)target).ᜁ(ComputeValue(ref builder));
+            ((NumericResult)target).ᜁ(EvaluateAsDoubleValue(ref builder));
         }
 
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             // The body runs only when the argument-count check for 1 succeeds. Otherwise nothing
             // is written to the sink.
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, builder.ᜧ()[index]);
                 // The sink is written only when ᜂ succeeds and builder.hpu() is false after the
                 // argument is parsed. Otherwise this path writes nothing.
@@ -358,11 +358,11 @@ partial class BondFunctions
         /// Every path either stores a value or calls builder.ᜃ(ref result). So the result is always
         /// written, whether the argument check fails or parsing reports through hpu().
         /// </summary>
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
                 if (!builder.fra())
                 {
@@ -379,11 +379,11 @@ partial class BondFunctions
             }
         }
 
-        internal override double ComputeValue(ref CalculationEngine.EvalState builder)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
                 return Project(ref builder, value);
             }
@@ -392,28 +392,28 @@ partial class BondFunctions
             return 0.0;
         }
 
-        private double Project(ref CalculationEngine.EvalState builder, Complex value)
+        private double Project(ref CalculationEngine.EvalState builder, OperandValue value)
         {
             return builder.ᜇ(value.ᜂ());
         }
     }
-    internal class ImaginaryPartFunction : FunctionBase
+    internal class ImaginaryFunction : ArgumentEvaluator
     {
-        internal ImaginaryPartFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+        internal ImaginaryFunction(CalculationEngine decoder, Criteria.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
             : base(decoder, definition, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            ((NumericResult)target).ᜁ(ComputeValue(ref builder));
+            ((NumericResult)target).ᜁ(EvaluateAsDoubleValue(ref builder));
         }
 
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, builder.ᜧ()[index]);
                 if (!builder.fra())
                 {
@@ -422,11 +422,11 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, gmk[0]);
                 if (!builder.fra())
                 {
@@ -443,39 +443,39 @@ partial class BondFunctions
             }
         }
 
-        internal override double ComputeValue(ref CalculationEngine.EvalState builder)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, gmk[0]);
                 return Project(ref builder, value);
             }
             return 0.0;
         }
 
-        private double Project(ref CalculationEngine.EvalState builder, Complex value)
+        private double Project(ref CalculationEngine.EvalState builder, OperandValue value)
         {
             return builder.ᜇ(value.ᜁ());
         }
     }
-    internal class ArgumentFunction : FunctionBase
+    internal class ImArgumentFunction : ArgumentEvaluator
     {
-        internal ArgumentFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+        internal ImArgumentFunction(CalculationEngine decoder, Criteria.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
             : base(decoder, definition, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            ((NumericResult)target).ᜁ(ComputeValue(ref builder));
+            ((NumericResult)target).ᜁ(EvaluateAsDoubleValue(ref builder));
         }
 
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (CheckCountExact(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, builder.ᜧ()[index]);
                 if (!builder.fra())
                 {
@@ -484,11 +484,11 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (CheckCountExact(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, gmk[0]);
                 if (!builder.fra())
                 {
@@ -505,11 +505,11 @@ partial class BondFunctions
             }
         }
 
-        internal override double ComputeValue(ref CalculationEngine.EvalState builder)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
         {
             if (CheckCountExact(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, gmk[0]);
                 return Project(ref builder, value);
             }
@@ -520,7 +520,7 @@ partial class BondFunctions
         /// An argument of exactly 0+0i has no defined angle, so a Div0 error is raised on the
         /// builder. A value is still returned after that call.
         /// </summary>
-        private double Project(ref CalculationEngine.EvalState builder, Complex value)
+        private double Project(ref CalculationEngine.EvalState builder, OperandValue value)
         {
             if (value.ᜀ() == 0.0 && value.ᜁ() == 0.0)
             {
@@ -533,18 +533,18 @@ partial class BondFunctions
     /// A single-argument function that produces a complex result. Unlike the number-returning
     /// functions, it writes through EvalState and also supports ComputeRange.
     /// </summary>
-    internal class ConjugateFunction : FunctionBase
+    internal class ImConjugateFunction : ArgumentEvaluator
     {
-        internal ConjugateFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+        internal ImConjugateFunction(CalculationEngine decoder, Criteria.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
             : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
                 // target.gkk() is called before its gkc state is handed to Project. The same order
                 // is kept in every entry point.
@@ -553,28 +553,28 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, builder.ᜧ()[index]);
                 sink.gkk();
                 Project(ref builder, value, ref sink.gkc);
             }
         }
 
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
                 // builder.hql() and builder.hqh() bracket the temporary range obtained from
                 // builder.ᜌ(). The hqh call is reached on both the success and the error branch,
                 // so the pair stays balanced.
                 builder.ᝀ();
-                ArgumentRange range = builder.ᜍ();
+                Operand range = builder.ᜍ();
                 range.gkk();
                 Project(ref builder, value, ref range.gkc);
                 // The result is copied from the temporary range only when hpu() is false.
@@ -595,11 +595,11 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
                 Project(ref builder, value, ref state);
             }
@@ -609,49 +609,49 @@ partial class BondFunctions
         /// The operation mutates the local copy of `value` in place, then writes it out. The struct
         /// is passed by value, so the caller's copy is untouched.
         /// </summary>
-        private void Project(ref CalculationEngine.EvalState builder, Complex value, ref CharBuffer state)
+        private void Project(ref CalculationEngine.EvalState builder, OperandValue value, ref CharBuffer state)
         {
             value.ᜀ(value);
             value.ᜀ(ref builder, ref state);
         }
     }
-    internal class NegateFunction : FunctionBase
+    internal class ImCosFunction : ArgumentEvaluator
     {
-        internal NegateFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+        internal ImCosFunction(CalculationEngine decoder, Criteria.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
             : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
                 target.gkk();
                 Project(ref builder, value, ref target.gkc);
             }
         }
 
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, builder.ᜧ()[index]);
                 sink.gkk();
                 Project(ref builder, value, ref sink.gkc);
             }
         }
 
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
                 builder.ᝀ();
-                ArgumentRange range = builder.ᜍ();
+                Operand range = builder.ᜍ();
                 range.gkk();
                 Project(ref builder, value, ref range.gkc);
                 if (!builder.fra())
@@ -670,17 +670,17 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 1))
             {
-                Complex value = default(Complex);
+                OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
                 Project(ref builder, value, ref state);
             }
         }
 
-        private void Project(ref CalculationEngine.EvalState builder, Complex value, ref CharBuffer state)
+        private void Project(ref CalculationEngine.EvalState builder, OperandValue value, ref CharBuffer state)
         {
             value.ᜁ(value);
             value.ᜀ(ref builder, ref state);
@@ -689,33 +689,33 @@ partial class BondFunctions
     /// <summary>
     /// A two-argument function: the first argument is the dividend, the second the divisor.
     /// </summary>
-    internal class DivideFunction : FunctionBase
+    internal class ImDivFunction : ArgumentEvaluator
     {
-        internal DivideFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
+        internal ImDivFunction(CalculationEngine decoder, Criteria.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
             : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
         {
         }
 
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
             if (ᜂ(ref builder, 2))
             {
-                Complex dividend = default(Complex);
+                OperandValue dividend = default(OperandValue);
                 dividend.ᜀ(ref builder, epd[0]);
-                Complex divisor = default(Complex);
+                OperandValue divisor = default(OperandValue);
                 divisor.ᜀ(ref builder, epd[1]);
                 target.gkk();
                 ProjectPair(ref builder, dividend, divisor, ref target.gkc);
             }
         }
 
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
             if (ᜂ(ref builder, 2))
             {
-                Complex dividend = default(Complex);
+                OperandValue dividend = default(OperandValue);
                 dividend.ᜀ(ref builder, builder.ᜧ()[index]);
-                Complex divisor = default(Complex);
+                OperandValue divisor = default(OperandValue);
                 // In the indexed path the two arguments are adjacent, at index and index + 1.
                 divisor.ᜀ(ref builder, builder.ᜧ()[index + 1]);
                 sink.gkk();
@@ -723,16 +723,16 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (ᜂ(ref builder, 2))
             {
-                Complex dividend = default(Complex);
+                OperandValue dividend = default(OperandValue);
                 dividend.ᜀ(ref builder, epd[0]);
-                Complex divisor = default(Complex);
+                OperandValue divisor = default(OperandValue);
                 divisor.ᜀ(ref builder, epd[1]);
                 builder.ᝀ();
-                ArgumentRange range = builder.ᜍ();
+                Operand range = builder.ᜍ();
                 // Unlike the other complex functions, range.gkk() is not called here before the
                 // projection.
                 ProjectPair(ref builder, dividend, divisor, ref range.gkc);
@@ -752,13 +752,13 @@ partial class BondFunctions
             }
         }
 
-        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
             if (ᜂ(ref builder, 2))
             {
-                Complex dividend = default(Complex);
+                OperandValue dividend = default(OperandValue);
                 dividend.ᜀ(ref builder, epd[0]);
-                Complex divisor = default(Complex);
+                OperandValue divisor = default(OperandValue);
                 divisor.ᜀ(ref builder, epd[1]);
                 ProjectPair(ref builder, dividend, divisor, ref state);
             }
@@ -767,217 +767,10 @@ partial class BondFunctions
         /// <summary>
         /// The dividend parameter is reused to hold the quotient before it is written to state.
         /// </summary>
-        private void ProjectPair(ref CalculationEngine.EvalState builder, Complex dividend, Complex divisor, ref CharBuffer state)
+        private void ProjectPair(ref CalculationEngine.EvalState builder, OperandValue dividend, OperandValue divisor, ref CharBuffer state)
         {
-            dividend = Complex.Divide(dividend, divisor);
+            dividend = OperandValue.Divide(dividend, divisor);
             dividend.ᜀ(ref builder, ref state);
-        }
-    }
-    internal class SquareFunction : FunctionBase
-    {
-        internal SquareFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
-        {
-        }
-
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, epd[0]);
-                target.gkk();
-                Project(ref builder, value, ref target.gkc);
-            }
-        }
-
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, builder.ᜧ()[index]);
-                sink.gkk();
-                Project(ref builder, value, ref sink.gkc);
-            }
-        }
-
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, epd[0]);
-                builder.ᝀ();
-                ArgumentRange range = builder.ᜍ();
-                range.gkk();
-                Project(ref builder, value, ref range.gkc);
-                if (!builder.fra())
-                {
-                    builder.ᜀ(ref result, ref range.gkc);
-                }
-                else
-                {
-                    builder.ᜃ(ref result);
-                }
-                builder.frn();
-            }
-            else
-            {
-                builder.ᜃ(ref result);
-            }
-        }
-
-        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, epd[0]);
-                Project(ref builder, value, ref state);
-            }
-        }
-
-        private void Project(ref CalculationEngine.EvalState builder, Complex value, ref CharBuffer state)
-        {
-            value.ᜂ(value);
-            value.ᜀ(ref builder, ref state);
-        }
-    }
-    internal class ReciprocalFunction : FunctionBase
-    {
-        internal ReciprocalFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
-        {
-        }
-
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
-                target.gkk();
-                Project(ref builder, value, ref target.gkc);
-            }
-        }
-
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, builder.ᜧ()[index]);
-                sink.gkk();
-                Project(ref builder, value, ref sink.gkc);
-            }
-        }
-
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
-                builder.ᝀ();
-                ArgumentRange range = builder.ᜍ();
-                range.gkk();
-                Project(ref builder, value, ref range.gkc);
-                if (!builder.fra())
-                {
-                    builder.ᜀ(ref result, ref range.gkc);
-                }
-                else
-                {
-                    builder.ᜃ(ref result);
-                }
-                builder.frn();
-            }
-            else
-            {
-                builder.ᜃ(ref result);
-            }
-        }
-
-        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, gmk[0]);
-                Project(ref builder, value, ref state);
-            }
-        }
-
-        private void Project(ref CalculationEngine.EvalState builder, Complex value, ref CharBuffer state)
-        {
-            value.ᜃ(value);
-            value.ᜀ(ref builder, ref state);
-        }
-    }
-    internal partial class PassThroughFunction : FunctionBase
-    {
-        internal PassThroughFunction(CalculationEngine decoder, ArgumentContext.CriteriaOperator definition, Expression[] arguments, Expression descriptor)
-            : base(decoder, definition, FunctionFlags.ᜉ | FunctionFlags.Deferred, arguments, descriptor)
-        {
-        }
-
-        internal override void Compute(ref CalculationEngine.EvalState builder, ArgumentRange target)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, epd[0]);
-                target.gkk();
-                Store(ref builder, value, ref target.gkc);
-            }
-        }
-
-        internal override void ComputeAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, builder.ᜧ()[index]);
-                sink.gkk();
-                Store(ref builder, value, ref sink.gkc);
-            }
-        }
-
-        internal override void ComputeInto(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, epd[0]);
-                builder.ᝀ();
-                ArgumentRange range = builder.ᜍ();
-                range.gkk();
-                Store(ref builder, value, ref range.gkc);
-                if (!builder.fra())
-                {
-                    builder.ᜀ(ref result, ref range.gkc);
-                }
-                else
-                {
-                    builder.ᜃ(ref result);
-                }
-                builder.frn();
-            }
-            else
-            {
-                builder.ᜃ(ref result);
-            }
-        }
-
-        internal override void ComputeRange(ref CalculationEngine.EvalState builder, ref CharBuffer state)
-        {
-            if (ᜂ(ref builder, 1))
-            {
-                Complex value = default(Complex);
-                value.ᜀ(ref builder, epd[0]);
-                Store(ref builder, value, ref state);
-            }
         }
     }
 }

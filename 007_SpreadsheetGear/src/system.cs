@@ -650,9 +650,9 @@ internal class ColorIndexes {
     }
 
     internal static bool AreFillsEqual(LineFormat first, LineFormat second) {
-        // The same reference, including both null, is equal. Otherwise both must be non-null and ᦍ
+        // The same reference, including both null, is equal. Otherwise both must be non-null and IsSameAs
         // decides.
-        return object.ReferenceEquals(first, second) || first != null && second != null && first.ᦍ(second);
+        return object.ReferenceEquals(first, second) || first != null && second != null && first.IsSameAs(second);
     }
 
     /// <summary>

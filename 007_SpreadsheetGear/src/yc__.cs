@@ -7,14 +7,14 @@ internal partial class BondFunctions
     internal
 class RegularBondPrice : BondFunctions.ArgumentEvaluator
     {
-        internal RegularBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.FunctionDef A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
+        internal RegularBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
-        internal override void StoreResult(ref global::CalculationEngine.EvalState builder, BondFunctions.ArgumentRange target)
+        internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.Evaluate(ref builder));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
         }
-        internal override void EvaluateFromArray(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
+        internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
             // Takes six or seven arguments. When only six are given, the basis defaults to 0.
             if (this.ᜁ(ref builder, 6, 7) && !builder.fra())
@@ -22,7 +22,7 @@ class RegularBondPrice : BondFunctions.ArgumentEvaluator
                 sink.ᜁ(this.CalculatePrice(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜄ(ref builder, builder.ᜧ()[index + 2]), this.ᜄ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜂ(ref builder, builder.ᜧ()[index + 5]), this.ᜍ() == 7 ? this.ᜂ(ref builder, builder.ᜧ()[index + 6]) : 0));
             }
         }
-        internal override void EvaluateInto(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (this.ᜁ(ref builder, 6, 7))
             {
@@ -40,7 +40,7 @@ class RegularBondPrice : BondFunctions.ArgumentEvaluator
                 builder.ᜃ(ref result);
             }
         }
-        internal override double Evaluate(ref global::CalculationEngine.EvalState builder)
+        internal override double EvaluateAsDoubleValue(ref global::CalculationEngine.EvalState builder)
         {
             if (this.ᜁ(ref builder, 6, 7))
             {
@@ -113,21 +113,21 @@ class RegularBondPrice : BondFunctions.ArgumentEvaluator
     internal
 class RegularBondYield : BondFunctions.ArgumentEvaluator
     {
-        internal RegularBondYield(global::CalculationEngine A_0, BondFunctions.Criteria.FunctionDef A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
+        internal RegularBondYield(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
-        internal override void StoreResult(ref global::CalculationEngine.EvalState builder, BondFunctions.ArgumentRange target)
+        internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.Evaluate(ref builder));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
         }
-        internal override void EvaluateFromArray(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
+        internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
             if (this.ᜁ(ref builder, 6, 7) && !builder.fra())
             {
                 sink.ᜁ(this.CalculateYield(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜄ(ref builder, builder.ᜧ()[index + 2]), this.ᜄ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜂ(ref builder, builder.ᜧ()[index + 5]), this.ᜍ() == 7 ? this.ᜂ(ref builder, builder.ᜧ()[index + 6]) : 0));
             }
         }
-        internal override void EvaluateInto(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (this.ᜁ(ref builder, 6, 7))
             {
@@ -145,7 +145,7 @@ class RegularBondYield : BondFunctions.ArgumentEvaluator
                 builder.ᜃ(ref result);
             }
         }
-        internal override double Evaluate(ref global::CalculationEngine.EvalState builder)
+        internal override double EvaluateAsDoubleValue(ref global::CalculationEngine.EvalState builder)
         {
             if (this.ᜁ(ref builder, 6, 7))
             {
@@ -200,14 +200,14 @@ class RegularBondYield : BondFunctions.ArgumentEvaluator
     internal
 class OddFirstBondPrice : BondFunctions.ArgumentEvaluator
     {
-        internal OddFirstBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.FunctionDef A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
+        internal OddFirstBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
-        internal override void StoreResult(ref global::CalculationEngine.EvalState builder, BondFunctions.ArgumentRange target)
+        internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.Evaluate(ref builder));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
         }
-        internal override void EvaluateFromArray(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
+        internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
             // Takes eight or nine arguments. When only eight are given, the basis defaults to 0.
             if (this.ᜁ(ref builder, 8, 9) && !builder.fra())
@@ -215,7 +215,7 @@ class OddFirstBondPrice : BondFunctions.ArgumentEvaluator
                 sink.ᜁ(this.CalculatePrice(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜂ(ref builder, builder.ᜧ()[index + 2]), this.ᜂ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜄ(ref builder, builder.ᜧ()[index + 5]), this.ᜄ(ref builder, builder.ᜧ()[index + 6]), this.ᜂ(ref builder, builder.ᜧ()[index + 7]), this.ᜍ() == 9 ? this.ᜂ(ref builder, builder.ᜧ()[index + 8]) : 0));
             }
         }
-        internal override void EvaluateInto(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (this.ᜁ(ref builder, 8, 9))
             {
@@ -233,7 +233,7 @@ class OddFirstBondPrice : BondFunctions.ArgumentEvaluator
                 builder.ᜃ(ref result);
             }
         }
-        internal override double Evaluate(ref global::CalculationEngine.EvalState builder)
+        internal override double EvaluateAsDoubleValue(ref global::CalculationEngine.EvalState builder)
         {
             if (this.ᜁ(ref builder, 8, 9))
             {
@@ -306,21 +306,21 @@ class OddFirstBondPrice : BondFunctions.ArgumentEvaluator
     internal
 class OddFirstBondYield : BondFunctions.ArgumentEvaluator
     {
-        internal OddFirstBondYield(global::CalculationEngine A_0, BondFunctions.Criteria.FunctionDef A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
+        internal OddFirstBondYield(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
-        internal override void StoreResult(ref global::CalculationEngine.EvalState builder, BondFunctions.ArgumentRange target)
+        internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.Evaluate(ref builder));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
         }
-        internal override void EvaluateFromArray(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
+        internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
             if (this.ᜁ(ref builder, 8, 9) && !builder.fra())
             {
                 sink.ᜁ(this.CalculateYield(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜂ(ref builder, builder.ᜧ()[index + 2]), this.ᜂ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜄ(ref builder, builder.ᜧ()[index + 5]), this.ᜄ(ref builder, builder.ᜧ()[index + 6]), this.ᜂ(ref builder, builder.ᜧ()[index + 7]), this.ᜍ() == 9 ? this.ᜂ(ref builder, builder.ᜧ()[index + 8]) : 0));
             }
         }
-        internal override void EvaluateInto(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (this.ᜁ(ref builder, 8, 9))
             {
@@ -338,7 +338,7 @@ class OddFirstBondYield : BondFunctions.ArgumentEvaluator
                 builder.ᜃ(ref result);
             }
         }
-        internal override double Evaluate(ref global::CalculationEngine.EvalState builder)
+        internal override double EvaluateAsDoubleValue(ref global::CalculationEngine.EvalState builder)
         {
             if (this.ᜁ(ref builder, 8, 9))
             {
@@ -380,15 +380,15 @@ class OddFirstBondYield : BondFunctions.ArgumentEvaluator
     internal
 partial class OddLastBondPrice : BondFunctions.ArgumentEvaluator
     {
-        internal OddLastBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.FunctionDef A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, 
+        internal OddLastBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, 
         bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
-        internal override void StoreResult(ref global::CalculationEngine.EvalState builder, BondFunctions.ArgumentRange target)
+        internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.Evaluate(ref builder));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
         }
-        internal override void EvaluateFromArray(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
+        internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
             // Takes seven or eight arguments. When only seven are given, the basis defaults to 0.
             if (this.ᜁ(ref builder, 7, 8) && !builder.fra())
@@ -396,7 +396,7 @@ partial class OddLastBondPrice : BondFunctions.ArgumentEvaluator
                 sink.ᜁ(this.ComputeSettlementPrice(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜂ(ref builder, builder.ᜧ()[index + 2]), this.ᜄ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜄ(ref builder, builder.ᜧ()[index + 5]), this.ᜂ(ref builder, builder.ᜧ()[index + 6]), this.ᜍ() == 8 ? this.ᜂ(ref builder, builder.ᜧ()[index + 7]) : 0));
             }
         }
-        internal override void EvaluateInto(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
+        internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
             if (this.ᜁ(ref builder, 7, 8))
             {

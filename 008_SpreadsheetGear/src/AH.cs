@@ -9,7 +9,7 @@ internal abstract class ShapeNavigationHandler : KeyHandlerBase {
         : base(interaction) {
     }
 
-    internal override void ProcessKeyDown(KeyEvent keyEvent) {
+    internal override void ProcessKeyDown(ViewState keyEvent) {
         // The event is marked handled first; each branch below then overwrites that with its own
         // result.
         keyEvent.ᜂ(true);
@@ -44,10 +44,10 @@ internal abstract class ShapeNavigationHandler : KeyHandlerBase {
         }
     }
 
-    internal override void ProcessPointer(CommandBase command) {
+    internal override void ProcessPointer(TextToken command) {
     }
 
-    internal override void ProcessKeyUp(KeyEvent keyEvent) {
+    internal override void ProcessKeyUp(ViewState keyEvent) {
         // Key-up is always reported as handled, for every key.
         keyEvent.ᜂ(true);
     }
@@ -55,15 +55,15 @@ internal abstract class ShapeNavigationHandler : KeyHandlerBase {
 
 
 internal abstract class ShapeEditHandler : KeyHandlerBase {
-    private ScrollController controller;
+    private ShapeToolBase controller;
 
     // Constructors
-    internal ShapeEditHandler(SheetInteractionBase interaction, ScrollController controller)
+    internal ShapeEditHandler(SheetInteractionBase interaction, ShapeToolBase controller)
         : base(interaction) {
         this.controller = controller;
     }
 
-    internal override bool HandleDeleteKey(KeyEvent keyEvent) {
+    internal override bool HandleDeleteKey(ViewState keyEvent) {
         bool isHandled = base.HandleDeleteKey(keyEvent);
         // The base handler gets the first chance; shape deletion is tried only when it declined
         // and edit commands are allowed.
@@ -93,7 +93,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return isHandled;
     }
 
-    internal override bool HandleShapeExplorerKey(KeyEvent keyEvent) {
+    internal override bool HandleShapeExplorerKey(ViewState keyEvent) {
         bool isHandled = base.HandleShapeExplorerKey(keyEvent);
         if (!isHandled) {
             // F6 is taken only when every condition holds, including that a "ShapeExplorer" lookup
@@ -106,7 +106,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return isHandled;
     }
 
-    internal override void ProcessKeyDown(KeyEvent keyEvent) {
+    internal override void ProcessKeyDown(ViewState keyEvent) {
         // The event is marked handled first; each branch below replaces that with its own result.
         keyEvent.ᜂ(true);
 
@@ -158,11 +158,11 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         }
     }
 
-    internal override void ProcessKeyUp(KeyEvent keyEvent) {
+    internal override void ProcessKeyUp(ViewState keyEvent) {
         keyEvent.ᜂ(true);
     }
 
-    internal override bool HandlePageKey(KeyEvent keyEvent) {
+    internal override bool HandlePageKey(ViewState keyEvent) {
         // When the base handler declines, the page key is always consumed here after scrolling one
         // page.
         bool isHandled = base.HandlePageKey(keyEvent);
@@ -182,7 +182,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return this.GetController().ᜇ();
     }
 
-    private ScrollController GetController() {
+    private ShapeToolBase GetController() {
         return this.controller;
     }
 
@@ -217,7 +217,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
     }
 
     // Private Methods
-    private bool HandleArrowKey(KeyEvent keyEvent) {
+    private bool HandleArrowKey(ViewState keyEvent) {
         // Arrow keys are left unhandled under either of these states, so nothing is nudged.
         if (this.ᜉ() || this.cia()) {
             return false;
@@ -249,7 +249,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return true;
     }
 
-    private bool HandleTabKey(KeyEvent keyEvent) {
+    private bool HandleTabKey(ViewState keyEvent) {
         if (keyEvent.ᜃ() == Key.Enter) {
             // Enter shares this path with Tab but is reported unhandled so it can go elsewhere.
             return false;
@@ -298,7 +298,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return true;
     }
 
-    private bool HandleEscapeKey(KeyEvent keyEvent) {
+    private bool HandleEscapeKey(ViewState keyEvent) {
         // Turn off an active shape.
         if (this.ᜍ().cam()) {
             this.DeselectActiveShape();

@@ -7,7 +7,7 @@ internal partial class BondFunctions {
 		/// Takes exactly four arguments, the last one read as a flag. Returns 0.0 when the count
 		/// check fails.
 		/// </summary>
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 4))
 			{
@@ -32,7 +32,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -55,7 +55,7 @@ internal partial class BondFunctions {
 			// read straight from epd.
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			if (this.CheckCountExact(ref A_0, 3))
@@ -104,7 +104,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -134,7 +134,7 @@ internal partial class BondFunctions {
 		/// A_1 indexes the first argument frame. The three arguments sit at A_1, A_1 + 1 and A_1 +
 		/// 2 in epd order, matching how PrepareOperand placed them.
 		/// </summary>
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -144,7 +144,7 @@ internal partial class BondFunctions {
 			A_2.ᜃ(A_0.GetError());
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -154,7 +154,7 @@ internal partial class BondFunctions {
 			A_0.ᜃ(ref A_1);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -180,7 +180,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -209,7 +209,7 @@ internal partial class BondFunctions {
 		{
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			if (this.CheckCountExact(ref A_0, 2))
@@ -244,7 +244,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -263,7 +263,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -284,7 +284,7 @@ internal partial class BondFunctions {
 			}
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -303,7 +303,7 @@ internal partial class BondFunctions {
 			}
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -337,7 +337,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 1))
 			{
@@ -351,7 +351,7 @@ internal partial class BondFunctions {
 		{
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			// Same frame handling as NormInvFunction.PrepareOperand, with a single argument frame.
@@ -387,7 +387,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -406,7 +406,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 1))
 			{
@@ -416,7 +416,7 @@ internal partial class BondFunctions {
 			A_2.ᜃ(A_0.GetError());
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 1))
 			{
@@ -426,7 +426,7 @@ internal partial class BondFunctions {
 			A_0.ᜃ(ref A_1);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 1))
 			{
@@ -451,7 +451,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -465,7 +465,7 @@ internal partial class BondFunctions {
 		{
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			// Same frame handling as NormInvFunction.PrepareOperand, with three argument frames.
@@ -501,7 +501,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -520,7 +520,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -530,7 +530,7 @@ internal partial class BondFunctions {
 			A_2.ᜃ(A_0.GetError());
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -540,7 +540,7 @@ internal partial class BondFunctions {
 			A_0.ᜃ(ref A_1);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -565,7 +565,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -579,7 +579,7 @@ internal partial class BondFunctions {
 		{
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			// Same frame handling as NormInvFunction.PrepareOperand, with three argument frames.
@@ -615,7 +615,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -634,7 +634,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -644,7 +644,7 @@ internal partial class BondFunctions {
 			A_2.ᜃ(A_0.GetError());
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -654,7 +654,7 @@ internal partial class BondFunctions {
 			A_0.ᜃ(ref A_1);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
@@ -718,7 +718,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -732,7 +732,7 @@ internal partial class BondFunctions {
 		{
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			// Same frame handling as NormInvFunction.PrepareOperand, with two argument frames.
@@ -768,7 +768,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -787,7 +787,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -797,7 +797,7 @@ internal partial class BondFunctions {
 			A_2.ᜃ(A_0.GetError());
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -807,7 +807,7 @@ internal partial class BondFunctions {
 			A_0.ᜃ(ref A_1);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -858,7 +858,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -872,7 +872,7 @@ internal partial class BondFunctions {
 		{
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			// Same frame handling as NormInvFunction.PrepareOperand, with two argument frames.
@@ -908,7 +908,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -927,7 +927,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -937,7 +937,7 @@ internal partial class BondFunctions {
 			A_2.ᜃ(A_0.GetError());
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -947,7 +947,7 @@ internal partial class BondFunctions {
 			A_0.ᜃ(ref A_1);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -998,7 +998,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -1012,7 +1012,7 @@ internal partial class BondFunctions {
 		{
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			// Same frame handling as NormInvFunction.PrepareOperand, with two argument frames.
@@ -1048,7 +1048,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -1067,7 +1067,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -1077,7 +1077,7 @@ internal partial class BondFunctions {
 			A_2.ᜃ(A_0.GetError());
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -1087,7 +1087,7 @@ internal partial class BondFunctions {
 			A_0.ᜃ(ref A_1);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState A_0)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState A_0)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -1112,7 +1112,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateValue(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
+		internal override void Evaluate(ref CalculationEngine.EvalState A_0, BondFunctions.Operand A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -1126,7 +1126,7 @@ internal partial class BondFunctions {
 		{
 			if (!this.ᜐ() && !A_0.HasRecalc())
 			{
-				this.EvaluateValue(ref A_0, A_1);
+				this.Evaluate(ref A_0, A_1);
 				return;
 			}
 			// Same frame handling as NormInvFunction.PrepareOperand, with two argument frames.
@@ -1162,7 +1162,7 @@ internal partial class BondFunctions {
 					}
 					else
 					{
-						this.EvaluateValue(ref A_0, A_1);
+						this.Evaluate(ref A_0, A_1);
 					}
 				}
 				else
@@ -1181,7 +1181,7 @@ internal partial class BondFunctions {
 			return true;
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, BondFunctions.NumericResult A_2)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
@@ -1191,7 +1191,7 @@ internal partial class BondFunctions {
 			A_2.ᜃ(A_0.GetError());
 		}
 
-		internal override void EvaluateReference(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState A_0, ref Worksheet2.ValueSink A_1)
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{

@@ -3,7 +3,7 @@ using SpreadsheetGear;
 
 internal partial class BondFunctions {
     internal sealed partial class TInvFunction : ArgumentEvaluator {
-        internal override double Evaluate(ref CalculationEngine.EvalState eval) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState eval) {
             if (this.CheckCountExact(ref eval, 2))
                 return InverseT(ref eval, BondFunctions.EvaluateDouble(ref eval, this.epd[0]), BondFunctions.EvaluateInt(ref eval, this.epd[1]));
             else
@@ -37,10 +37,10 @@ internal partial class BondFunctions {
     internal sealed class WeibullDistFunction : ArgumentEvaluator {
         internal WeibullDistFunction(CalculationEngine engine, Criteria.CriteriaOperator op, Expression[] args, Expression firstArg) : base(engine, op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, args, firstArg) {
         }
-        internal override bool SupportsRange() {
+        internal override bool IsArrayFunction() {
             return true;
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState eval, Operand result) {
+        internal override void Evaluate(ref CalculationEngine.EvalState eval, Operand result) {
             if (this.CheckCountExact(ref eval, 4))
                 ((NumericResult)result).ᜁ(Arithmetic.ᜀ(ref eval, BondFunctions.EvaluateDouble(ref eval, this.epd[0]), BondFunctions.EvaluateDouble(ref eval, this.epd[1]), BondFunctions.EvaluateDouble(ref eval, this.epd[2]), BondFunctions.EvaluateBool(ref eval, this.epd[3])));
             else
@@ -65,8 +65,8 @@ internal partial class BondFunctions {
                         if (source.IsBooleanResult())
                             source.PrepareOperand(ref eval, arg);
                         else
-                            source.EvaluateInto(ref eval, arg);
-                        if (ShouldEvaluateArg(i) && ᜂ(ref eval, source, arg))
+                            source.Evaluate(ref eval, arg);
+                        if (IsArgumentLazy(i) && ᜂ(ref eval, source, arg))
                             changed_arg = true;
                     }
                     if (eval.HasNoError()) {
@@ -77,7 +77,7 @@ internal partial class BondFunctions {
                             result.ᜀ(ref eval, eval.GetFrames()[first_arg + 1], false);
                         }
                         else
-                            EvaluateInto(ref eval, result);
+                            Evaluate(ref eval, result);
                     }
                     else
                         result.ᜃ(eval.GetError());
@@ -90,10 +90,10 @@ internal partial class BondFunctions {
                     ((NumericResult)result).ᜁ(ref eval, eval.GetError());
             }
             else {
-                EvaluateInto(ref eval, result);
+                Evaluate(ref eval, result);
             }
         }
-        internal override bool ShouldEvaluateArg(int argi) {
+        internal override bool IsArgumentLazy(int argi) {
             return true;
         }
         internal override void EvaluateAt(ref CalculationEngine.EvalState eval, int first, NumericResult result) {
@@ -104,13 +104,13 @@ internal partial class BondFunctions {
             else
                 result.ᜃ(eval.GetError());
         }
-        internal override void EvaluateToRef(ref CalculationEngine.EvalState eval, ref Worksheet2.ValueSink result) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState eval, ref Worksheet2.ValueSink result) {
             if (this.CheckCountExact(ref eval, 4))
                 result.ᜀ(ref eval, Arithmetic.ᜀ(ref eval, BondFunctions.EvaluateDouble(ref eval, this.epd[0]), BondFunctions.EvaluateDouble(ref eval, this.epd[1]), BondFunctions.EvaluateDouble(ref eval, this.epd[2]), BondFunctions.EvaluateBool(ref eval, this.epd[3])));
             else
                 eval.ᜃ(ref result);
         }
-        internal override double Evaluate(ref CalculationEngine.EvalState eval) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState eval) {
             if (this.CheckCountExact(ref eval, 4))
                 return Arithmetic.ᜀ(ref eval, BondFunctions.EvaluateDouble(ref eval, this.epd[0]), BondFunctions.EvaluateDouble(ref eval, this.epd[1]), BondFunctions.EvaluateDouble(ref eval, this.epd[2]), BondFunctions.EvaluateBool(ref eval, this.epd[3]));
             else
@@ -125,16 +125,16 @@ internal partial class BondFunctions {
     internal abstract class StatisticBase : ArgumentEvaluator {
         internal StatisticBase(CalculationEngine engine, Criteria.CriteriaOperator op, FunctionFlags input_props, Expression[] args, Expression firstArg) : base(engine, op, input_props, args, firstArg) {
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState eval, Operand result) {
-            ((NumericResult)result).ᜁ(Evaluate(ref eval));
+        internal override void Evaluate(ref CalculationEngine.EvalState eval, Operand result) {
+            ((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref eval));
         }
-        internal override void EvaluateToRef(ref CalculationEngine.EvalState eval, ref Worksheet2.ValueSink result) {
-            result.ᜀ(ref eval, Evaluate(ref eval));
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState eval, ref Worksheet2.ValueSink result) {
+            result.ᜀ(ref eval, EvaluateAsDoubleValue(ref eval));
         }
-        internal override void StoreResult(ref CalculationEngine.EvalState eval) {
-            eval.RangeState.ᜀ(Evaluate(ref eval));
+        internal override void ApplyRangeResult(ref CalculationEngine.EvalState eval) {
+            eval.RangeState.ᜀ(EvaluateAsDoubleValue(ref eval));
         }
-        internal override bool ShouldEvaluateArg(int argi) {
+        internal override bool IsArgumentLazy(int argi) {
             return false;
         }
         protected virtual void OnIterate(ref CalculationEngine.EvalState eval) {
@@ -166,7 +166,7 @@ internal partial class BondFunctions {
                 for (int i = 0; i < ᜍ(); i++) {
                     eval.ᝀ();
                     Operand result = eval.GetCurrentFrame();
-                    epd[i].EvaluateInto(ref eval, result);
+                    epd[i].Evaluate(ref eval, result);
                     if (useLags) {
                         if (eval.HasError())
                             result.ᜢ(ref eval);
@@ -220,10 +220,10 @@ internal partial class BondFunctions {
         internal DispersionFunction(CalculationEngine engine, Criteria.CriteriaOperator op, Expression[] args, Expression firstArg, int fn) : base(engine, op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, args, firstArg) {
             this.kindCode = fn;
         }
-        internal override bool SupportsRange() {
+        internal override bool IsArrayFunction() {
             return true;
         }
-        internal override void AccumulateValues(ref CalculationEngine.EvalState eval, double[] result_array, int first_index, int num_to_add) {
+        internal override void PushNumberArray(ref CalculationEngine.EvalState eval, double[] result_array, int first_index, int num_to_add) {
             double sum = eval.FormulaResult.egn;
             // Pass 0 sums and counts. In pass 1, egn already holds the mean set by OnIterate, so
             // this pass adds squared deviations from it. Values 2,4,6: pass 0 gives sum 12 and
@@ -243,7 +243,7 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego = sum2;
             }
         }
-        internal override void AccumulateCells(ref CalculationEngine.EvalState eval, Worksheet2.ValueSink[] result_array, int first_index, int num_to_add) {
+        internal override void PushValueArray(ref CalculationEngine.EvalState eval, Worksheet2.ValueSink[] result_array, int first_index, int num_to_add) {
             double sum = eval.FormulaResult.egn;
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
@@ -260,7 +260,7 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego = sum2;
             }
         }
-        internal override void AccumulateValue(ref CalculationEngine.EvalState eval, double value) {
+        internal override void PushNumber(ref CalculationEngine.EvalState eval, double value) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
                 eval.FormulaResult.egn += value;
@@ -270,13 +270,13 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego += diff * diff;
             }
         }
-        internal override void AccumulateCount(ref CalculationEngine.EvalState eval) {
+        internal override void PushBlank(ref CalculationEngine.EvalState eval) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
                 eval.FormulaResult.ᜏ++;
             else
                 eval.FormulaResult.ego += eval.FormulaResult.egn * eval.FormulaResult.egn;
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState eval, Operand result) {
+        internal override void Evaluate(ref CalculationEngine.EvalState eval, Operand result) {
             // Accepts 1 to 254 arguments. Any other count puts the error left by the check into
             // result.
             if (this.CheckCountRange(ref eval, 1, 254)) {
@@ -294,7 +294,7 @@ internal partial class BondFunctions {
             else
                 result.ᜃ(eval.GetError());
         }
-        internal override void EvaluateToRef(ref CalculationEngine.EvalState eval, ref Worksheet2.ValueSink result) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState eval, ref Worksheet2.ValueSink result) {
             if (this.CheckCountRange(ref eval, 1, 254)) {
                 RunIsolated(ref eval, false);
                 result.ᜏ(ref eval);
@@ -302,7 +302,7 @@ internal partial class BondFunctions {
             else
                 eval.ᜃ(ref result);
         }
-        internal override double Evaluate(ref CalculationEngine.EvalState eval) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState eval) {
             if (this.CheckCountRange(ref eval, 1, 254)) {
                 RunIsolated(ref eval, false);
                 return eval.Accumulator;
@@ -314,7 +314,7 @@ internal partial class BondFunctions {
             if (ᜂ(ref eval, true) && this.CheckCountRange(ref eval, 1, 254)) {
                 // Stash away the domain and stats variables.
                 Expression stashed_domain_source = eval.FormulaResult.egz;
-                ឯ.ErrorMode stashed_input_props = eval.FormulaResult.ehc;
+                FrameStack.ErrorMode stashed_input_props = eval.FormulaResult.ehc;
                 double stashed_sum = eval.FormulaResult.egn;
                 double stashed_sum2 = eval.FormulaResult.ego;
                 int stashed_nValues = eval.FormulaResult.ᜏ;
@@ -343,7 +343,7 @@ internal partial class BondFunctions {
         private void RunIsolated(ref CalculationEngine.EvalState eval, bool evaluateEach) {
             // Stash away the domain and stats variables.
             Expression stashed_domain_source = eval.FormulaResult.egz;
-            ឯ.ErrorMode stashed_input_props = eval.FormulaResult.ehc;
+            FrameStack.ErrorMode stashed_input_props = eval.FormulaResult.ehc;
             double stashed_sum = eval.FormulaResult.egn;
             double stashed_sum2 = eval.FormulaResult.ego;
             int stashed_nValues = eval.FormulaResult.ᜏ;
@@ -410,10 +410,10 @@ internal partial class BondFunctions {
     internal sealed class FTestFunction : StatisticBase {
         internal FTestFunction(CalculationEngine engine, Criteria.CriteriaOperator op, Expression[] args, Expression firstArg) : base(engine, op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, args, firstArg) {
         }
-        internal override bool SupportsRange() {
+        internal override bool IsArrayFunction() {
             return true;
         }
-        internal override void AccumulateValues(ref CalculationEngine.EvalState eval, double[] result_array, int first_index, int num_to_add) {
+        internal override void PushNumberArray(ref CalculationEngine.EvalState eval, double[] result_array, int first_index, int num_to_add) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
                 eval.FormulaResult.ᜏ += num_to_add;
@@ -430,7 +430,7 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego = sum2;
             }
         }
-        internal override void AccumulateCells(ref CalculationEngine.EvalState eval, Worksheet2.ValueSink[] result_array, int first_index, int num_to_add) {
+        internal override void PushValueArray(ref CalculationEngine.EvalState eval, Worksheet2.ValueSink[] result_array, int first_index, int num_to_add) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
                 eval.FormulaResult.ᜏ += num_to_add;
@@ -447,7 +447,7 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego = sum2;
             }
         }
-        internal override void AccumulateValue(ref CalculationEngine.EvalState eval, double value) {
+        internal override void PushNumber(ref CalculationEngine.EvalState eval, double value) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
                 eval.FormulaResult.ᜏ++;
@@ -457,7 +457,7 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego += diff * diff;
             }
         }
-        internal override void AccumulateCount(ref CalculationEngine.EvalState eval) {
+        internal override void PushBlank(ref CalculationEngine.EvalState eval) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
                 eval.FormulaResult.ᜏ++;
             else
@@ -467,12 +467,12 @@ internal partial class BondFunctions {
         /// The first argument is evaluated straight into result, which later receives the answer.
         /// ComputePairedTest reads it completely before writing.
         /// </summary>
-        internal override void EvaluateInto(ref CalculationEngine.EvalState eval, Operand result) {
+        internal override void Evaluate(ref CalculationEngine.EvalState eval, Operand result) {
             if (this.CheckCountExact(ref eval, 2)) {
-                epd[0].EvaluateInto(ref eval, result);
+                epd[0].Evaluate(ref eval, result);
                 eval.ᝀ();
                 Operand arg2 = eval.GetCurrentFrame();
-                epd[1].EvaluateInto(ref eval, arg2);
+                epd[1].Evaluate(ref eval, arg2);
                 ComputePairedTest(ref eval, result, arg2);
                 eval.frn();
             }
@@ -505,12 +505,12 @@ internal partial class BondFunctions {
         private void ComputePairedTest(ref CalculationEngine.EvalState eval, Operand result, Operand arg2) {
             // Stash away the domain and stats variables.
             Expression stashed_domain_source = eval.FormulaResult.egz;
-            ឯ.ErrorMode stashed_input_props = eval.FormulaResult.ehc;
+            FrameStack.ErrorMode stashed_input_props = eval.FormulaResult.ehc;
             double stashed_sum = eval.FormulaResult.egn;
             double stashed_sum2 = eval.FormulaResult.ego;
             int stashed_nValues = eval.FormulaResult.ᜏ;
             int stashed_pass = eval.FormulaResult.eha;
-            eval.FormulaResult.ehc = ឯ.ErrorMode.ᜀ;
+            eval.FormulaResult.ehc = FrameStack.ErrorMode.ᜀ;
             eval.FormulaResult.egz = this;
             // Reset the sum and sum2.
             eval.FormulaResult.egn = eval.FormulaResult.ego = 0;
@@ -565,10 +565,10 @@ internal partial class BondFunctions {
     internal sealed class TTestFunction : StatisticBase {
         internal TTestFunction(CalculationEngine engine, Criteria.CriteriaOperator op, Expression[] args, Expression firstArg) : base(engine, op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, args, firstArg) {
         }
-        internal override bool SupportsRange() {
+        internal override bool IsArrayFunction() {
             return true;
         }
-        internal override void AccumulateValues(ref CalculationEngine.EvalState eval, double[] result_array, int first_index, int num_to_add) {
+        internal override void PushNumberArray(ref CalculationEngine.EvalState eval, double[] result_array, int first_index, int num_to_add) {
             double sum = eval.FormulaResult.egn;
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
@@ -585,7 +585,7 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego = sum2;
             }
         }
-        internal override void AccumulateCells(ref CalculationEngine.EvalState eval, Worksheet2.ValueSink[] result_array, int first_index, int num_to_add) {
+        internal override void PushValueArray(ref CalculationEngine.EvalState eval, Worksheet2.ValueSink[] result_array, int first_index, int num_to_add) {
             double sum = eval.FormulaResult.egn;
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
@@ -602,7 +602,7 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego = sum2;
             }
         }
-        internal override void AccumulateValue(ref CalculationEngine.EvalState eval, double value) {
+        internal override void PushNumber(ref CalculationEngine.EvalState eval, double value) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
                 eval.FormulaResult.ᜏ++;
@@ -612,18 +612,18 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego += diff * diff;
             }
         }
-        internal override void AccumulateCount(ref CalculationEngine.EvalState eval) {
+        internal override void PushBlank(ref CalculationEngine.EvalState eval) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
                 eval.FormulaResult.ᜏ++;
             else
                 eval.FormulaResult.ego += eval.FormulaResult.egn * eval.FormulaResult.egn;
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState eval, Operand result) {
+        internal override void Evaluate(ref CalculationEngine.EvalState eval, Operand result) {
             if (this.CheckCountExact(ref eval, 4)) {
-                epd[0].EvaluateInto(ref eval, result);
+                epd[0].Evaluate(ref eval, result);
                 eval.ᝀ();
                 Operand arg2 = eval.GetCurrentFrame();
-                epd[1].EvaluateInto(ref eval, arg2);
+                epd[1].Evaluate(ref eval, arg2);
                 // The first argument is evaluated into result, which also receives the answer.
                 // Each compute path reads first_ref completely before it writes result.
                 ComputeTwoSample(ref eval, result, arg2, epd[2].GetIntResult(ref eval), epd[3].GetIntResult(ref eval), result);
@@ -657,8 +657,8 @@ internal partial class BondFunctions {
                         if (source.IsBooleanResult())
                             source.PrepareOperand(ref eval, arg);
                         else
-                            source.EvaluateInto(ref eval, arg);
-                        if (ShouldEvaluateArg(i) && ᜂ(ref eval, source, arg))
+                            source.Evaluate(ref eval, arg);
+                        if (IsArgumentLazy(i) && ᜂ(ref eval, source, arg))
                             changed_arg = true;
                     }
                     if (eval.HasNoError()) {
@@ -667,7 +667,7 @@ internal partial class BondFunctions {
                             result.ᜀ(ref eval, eval.GetFrames()[first_arg + 1], false);
                         }
                         else
-                            EvaluateInto(ref eval, result);
+                            Evaluate(ref eval, result);
                     }
                     else
                         result.ᜃ(eval.GetError());
@@ -678,10 +678,10 @@ internal partial class BondFunctions {
                     ((NumericResult)result).ᜁ(ref eval, eval.GetError());
             }
             else {
-                EvaluateInto(ref eval, result);
+                Evaluate(ref eval, result);
             }
         }
-        internal override bool ShouldEvaluateArg(int argi) {
+        internal override bool IsArgumentLazy(int argi) {
             return (argi > 1);
         }
         private void ComputeTwoSample(ref CalculationEngine.EvalState eval, Operand first_ref, Operand second_ref, int f1, int f2, NumericResult result) {
@@ -757,7 +757,7 @@ internal partial class BondFunctions {
         private void ComputeTTest(ref CalculationEngine.EvalState eval, Operand first_ref, Operand second_ref, int f1, int f2, NumericResult result) {
             // Stash away the domain and stats variables.
             Expression stashed_domain_source = eval.FormulaResult.egz;
-            ឯ.ErrorMode stashed_input_props = eval.FormulaResult.ehc;
+            FrameStack.ErrorMode stashed_input_props = eval.FormulaResult.ehc;
             double stashed_sum = eval.FormulaResult.egn;
             double stashed_sum2 = eval.FormulaResult.ego;
             int stashed_nValues = eval.FormulaResult.ᜏ;
@@ -847,10 +847,10 @@ internal partial class BondFunctions {
     internal sealed partial class ZTestFunction : StatisticBase {
         internal ZTestFunction(CalculationEngine engine, Criteria.CriteriaOperator op, Expression[] args, Expression firstArg) : base(engine, op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, args, firstArg) {
         }
-        internal override bool SupportsRange() {
+        internal override bool IsArrayFunction() {
             return true;
         }
-        internal override void AccumulateValues(ref CalculationEngine.EvalState eval, double[] result_array, int first_index, int num_to_add) {
+        internal override void PushNumberArray(ref CalculationEngine.EvalState eval, double[] result_array, int first_index, int num_to_add) {
             double sum = eval.FormulaResult.egn;
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
@@ -867,7 +867,7 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego = sum2;
             }
         }
-        internal override void AccumulateValue(ref CalculationEngine.EvalState eval, double value) {
+        internal override void PushNumber(ref CalculationEngine.EvalState eval, double value) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
             {
                 eval.FormulaResult.ᜏ++;
@@ -877,24 +877,24 @@ internal partial class BondFunctions {
                 eval.FormulaResult.ego += diff * diff;
             }
         }
-        internal override void AccumulateCount(ref CalculationEngine.EvalState eval) {
+        internal override void PushBlank(ref CalculationEngine.EvalState eval) {
             if (eval.FormulaResult.eha == 0) // stats not in progress.
                 eval.FormulaResult.ᜏ++;
             else
                 eval.FormulaResult.ego += eval.FormulaResult.egn * eval.FormulaResult.egn;
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState eval, Operand result) {
+        internal override void Evaluate(ref CalculationEngine.EvalState eval, Operand result) {
             if (this.CheckCountRange(ref eval, 2, 3)) {
-                epd[0].EvaluateInto(ref eval, result);
+                epd[0].Evaluate(ref eval, result);
                 eval.ᝀ();
                 Operand arg2 = eval.GetCurrentFrame();
-                epd[1].EvaluateInto(ref eval, arg2);
+                epd[1].Evaluate(ref eval, arg2);
                 Operand arg3 = null;
                 // The third argument is optional; arg3 stays null when only two are given.
                 if (ᜍ() == 3) {
                     eval.ᝀ();
                     arg3 = eval.GetCurrentFrame();
-                    epd[2].EvaluateInto(ref eval, arg3);
+                    epd[2].Evaluate(ref eval, arg3);
                 }
                 ComputeTStatistic(ref eval, result, arg2, arg3, result);
                 // Pops the frames pushed for the second and any third argument. The first argument

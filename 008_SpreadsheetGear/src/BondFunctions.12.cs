@@ -48,7 +48,7 @@ internal partial class BondFunctions {
        this.ApplyArrayArguments(ref state, frameIndex + 1);
        target.CopyFrom(ref state, state.GetFrames()[frameIndex + 1], false);
       } else {
-       this.EvaluateInto(ref state, target);
+       this.Evaluate(ref state, target);
       }
      } else {
       target.SetError(state.GetError());
@@ -62,19 +62,19 @@ internal partial class BondFunctions {
     target.SetError(state.GetError());
     return;
    }
-   this.EvaluateInto(ref state, target);
+   this.Evaluate(ref state, target);
   }
   /// <summary>
   /// The data set at index 0 is left out, so it is taken as a whole rather than per element.
   /// </summary>
-  internal override bool ShouldEvaluateArg(int index) {
+  internal override bool IsArgumentLazy(int index) {
    return index != 0;
   }
   private void ComputeTStatistic(ref CalculationEngine.EvalState state, Operand values, Operand hypothesized, Operand sigma, NumericResult result) {
    // FormulaResult is shared with enclosing functions. Every field touched here is saved and
    // restored at the end so an outer accumulation keeps its own mean, count and pass.
    Expression savedFunction = state.FormulaResult.CurrentFunction;
-   ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
+   FrameStack.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
    double savedMean = state.FormulaResult.Mean;
    double savedSumOfSquares = state.FormulaResult.SumOfSquares;
    int savedCount = state.FormulaResult.Count;
@@ -130,7 +130,7 @@ internal partial class BondFunctions {
   /// Builds a table of distinct values with their occurrence counts. A repeat only increments its
   /// count, and a new value is appended with count 1.
   /// </summary>
-  internal override void CollectValue(ref CalculationEngine.EvalState state, double value) {
+  internal override void PushNumber(ref CalculationEngine.EvalState state, double value) {
    double[] values = state.FormulaResult.GetValues();
    int end = state.FormulaResult.GetValueCount();
    int index = end - state.FormulaResult.Count;
@@ -151,10 +151,10 @@ internal partial class BondFunctions {
   /// <summary>
   /// A zero is counted like any other value, so it can be the mode.
   /// </summary>
-  internal override void CollectZero(ref CalculationEngine.EvalState state) {
-   this.CollectValue(ref state, 0.0);
+  internal override void PushBlank(ref CalculationEngine.EvalState state) {
+   this.PushNumber(ref state, 0.0);
   }
-  internal override void EvaluateInto(ref CalculationEngine.EvalState state, Operand target) {
+  internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target) {
    if (this.CheckCountRange(ref state, 1, 254)) {
     this.EvaluateCore(ref state, false);
     ((NumericResult)target).SetNumber(state.Accumulator);
@@ -170,7 +170,7 @@ internal partial class BondFunctions {
    }
    target.SetError(state.GetError());
   }
-  internal override void EvaluateToRef(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
+  internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
    if (this.CheckCountRange(ref state, 1, 254)) {
     this.EvaluateCore(ref state, false);
     sink.StoreResult(ref state);
@@ -178,23 +178,23 @@ internal partial class BondFunctions {
    }
    state.WriteError(ref sink);
   }
-  internal override double EvaluateScalar(ref CalculationEngine.EvalState state) {
+  internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
    if (this.CheckCountRange(ref state, 1, 254)) {
     this.EvaluateCore(ref state, false);
     return state.Accumulator;
    }
    return 0.0;
   }
-  internal override void Aggregate(ref CalculationEngine.EvalState state) {
+  internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
    if (((Expression)this).TryBeginAggregate(ref state, true)) {
     if (this.CheckCountRange(ref state, 1, 254)) {
      state.FormulaResult.PrepareCounts();
      Expression savedFunction = state.FormulaResult.CurrentFunction;
-     ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
+     FrameStack.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
      int countLength = state.FormulaResult.GetCountLength();
      int valueStart = state.FormulaResult.GetValueCount();
      int savedCount = state.FormulaResult.Count;
-     state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
+     state.FormulaResult.ErrorHandlingMode = FrameStack.ErrorMode.FrameKind;
      state.FormulaResult.CurrentFunction = this;
      state.FormulaResult.Count = 0;
      // Fills the same value and count tables as EvaluateCore before the mode is read from them.
@@ -216,11 +216,11 @@ internal partial class BondFunctions {
   private void EvaluateCore(ref CalculationEngine.EvalState state, bool lazy) {
    state.FormulaResult.PrepareCounts();
    Expression savedFunction = state.FormulaResult.CurrentFunction;
-   ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
+   FrameStack.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
    int countLength = state.FormulaResult.GetCountLength();
    int valueStart = state.FormulaResult.GetValueCount();
    int savedCount = state.FormulaResult.Count;
-   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
+   state.FormulaResult.ErrorHandlingMode = FrameStack.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
    state.FormulaResult.Count = 0;
    if (lazy) {
@@ -270,7 +270,7 @@ internal partial class BondFunctions {
   internal override bool IsArrayFunction() {
    return true;
   }
-  internal override void CollectValue(ref CalculationEngine.EvalState state, double value) {
+  internal override void PushNumber(ref CalculationEngine.EvalState state, double value) {
    double[] values = state.FormulaResult.GetValues();
    int end = state.FormulaResult.GetValueCount();
    int index = end - state.FormulaResult.Count;
@@ -285,10 +285,10 @@ internal partial class BondFunctions {
    state.FormulaResult.AddCount(1);
    state.FormulaResult.Count++;
   }
-  internal override void CollectZero(ref CalculationEngine.EvalState state) {
-   this.CollectValue(ref state, 0.0);
+  internal override void PushBlank(ref CalculationEngine.EvalState state) {
+   this.PushNumber(ref state, 0.0);
   }
-  internal override void EvaluateInto(ref CalculationEngine.EvalState state, Operand target) {
+  internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target) {
    if (this.CheckCountRange(ref state, 1, 254)) {
     this.EvaluateCore(ref state, false, target);
     return;
@@ -302,16 +302,16 @@ internal partial class BondFunctions {
    }
    target.SetError(state.GetError());
   }
-  internal override void Aggregate(ref CalculationEngine.EvalState state) {
+  internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
    if (((Expression)this).TryBeginAggregate(ref state, true)) {
     if (this.CheckCountRange(ref state, 1, 254)) {
      state.FormulaResult.PrepareCounts();
      Expression savedFunction = state.FormulaResult.CurrentFunction;
-     ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
+     FrameStack.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
      int countLength = state.FormulaResult.GetCountLength();
      int valueStart = state.FormulaResult.GetValueCount();
      int savedCount = state.FormulaResult.Count;
-     state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
+     state.FormulaResult.ErrorHandlingMode = FrameStack.ErrorMode.FrameKind;
      state.FormulaResult.CurrentFunction = this;
      state.FormulaResult.Count = 0;
      this.RunIterations(ref state, 1);
@@ -333,11 +333,11 @@ internal partial class BondFunctions {
   private void EvaluateCore(ref CalculationEngine.EvalState state, bool lazy, Operand target) {
    state.FormulaResult.PrepareCounts();
    Expression savedFunction = state.FormulaResult.CurrentFunction;
-   ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
+   FrameStack.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
    int countLength = state.FormulaResult.GetCountLength();
    int valueStart = state.FormulaResult.GetValueCount();
    int savedCount = state.FormulaResult.Count;
-   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
+   state.FormulaResult.ErrorHandlingMode = FrameStack.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
    state.FormulaResult.Count = 0;
    if (lazy) {
@@ -397,19 +397,19 @@ internal partial class BondFunctions {
   internal override bool IsArrayFunction() {
    return true;
   }
-  internal override void LoadRanges(ref CalculationEngine.EvalState state, Worksheet2.ValueSink[] cells, int offset, int count) {
+  internal override void PushValueArray(ref CalculationEngine.EvalState state, Worksheet2.ValueSink[] cells, int offset, int count) {
    state.FormulaResult.AddValues(cells, offset, count);
   }
-  internal override void LoadNumbers(ref CalculationEngine.EvalState state, double[] values, int offset, int count) {
+  internal override void PushNumberArray(ref CalculationEngine.EvalState state, double[] values, int offset, int count) {
    state.FormulaResult.AddValues(values, offset, count);
   }
-  internal override void AddValue(ref CalculationEngine.EvalState state, double value) {
+  internal override void PushNumber(ref CalculationEngine.EvalState state, double value) {
    state.FormulaResult.AddValue(value);
   }
-  internal override void ClearValues(ref CalculationEngine.EvalState state) {
+  internal override void PushBlank(ref CalculationEngine.EvalState state) {
    state.FormulaResult.AddBlank();
   }
-  internal override void EvaluateInto(ref CalculationEngine.EvalState state, Operand target) {
+  internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target) {
    if (this.CheckCountExact(ref state, 2)) {
     // The data is pushed straight into target, which later receives the result. CollectSorted
     // reads it before anything is written there.
@@ -461,7 +461,7 @@ internal partial class BondFunctions {
        this.ApplyArrayArguments(ref state, frameIndex + 1);
        target.CopyFrom(ref state, state.GetFrames()[frameIndex + 1], false);
       } else {
-       this.EvaluateInto(ref state, target);
+       this.Evaluate(ref state, target);
       }
      } else {
       target.SetError(state.GetError());
@@ -470,12 +470,12 @@ internal partial class BondFunctions {
      state.RestoreArrayMode(arrayMode);
      return;
     }
-    this.EvaluateInto(ref state, target);
+    this.Evaluate(ref state, target);
     return;
    }
    target.SetError(state.GetError());
   }
-  internal override void Aggregate(ref CalculationEngine.EvalState state) {
+  internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
    if (((Expression)this).TryBeginAggregate(ref state, true) && this.CheckCountExact(ref state, 2)) {
     Operand target = state.GetCurrentFrame();
     // The percent argument is read from the frame directly above the current one, which also holds
@@ -486,7 +486,7 @@ internal partial class BondFunctions {
   /// <summary>
   /// Only the percent argument is marked. The data at index 0 is taken as a whole.
   /// </summary>
-  internal override bool ShouldEvaluateArg(int index) {
+  internal override bool IsArgumentLazy(int index) {
    return index == 1;
   }
   /// <summary>
@@ -499,7 +499,7 @@ internal partial class BondFunctions {
     return;
    }
    Expression savedFunction = state.FormulaResult.CurrentFunction;
-   ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
+   FrameStack.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
    int start = state.FormulaResult.GetValueCount();
    state.FormulaResult.ErrorHandlingMode = FrameStack.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
@@ -564,19 +564,19 @@ internal partial class BondFunctions {
   internal override bool IsArrayFunction() {
    return true;
   }
-  internal override void LoadNumbers(ref CalculationEngine.EvalState state, double[] values, int offset, int count) {
+  internal override void PushNumberArray(ref CalculationEngine.EvalState state, double[] values, int offset, int count) {
    state.FormulaResult.AddValues(values, offset, count);
   }
-  internal override void LoadRanges(ref CalculationEngine.EvalState state, Worksheet2.ValueSink[] cells, int offset, int count) {
+  internal override void PushValueArray(ref CalculationEngine.EvalState state, Worksheet2.ValueSink[] cells, int offset, int count) {
    state.FormulaResult.AddValues(cells, offset, count);
   }
-  internal override void AddValue(ref CalculationEngine.EvalState state, double value) {
+  internal override void PushNumber(ref CalculationEngine.EvalState state, double value) {
    state.FormulaResult.AddValue(value);
   }
-  internal override void ClearValues(ref CalculationEngine.EvalState state) {
+  internal override void PushBlank(ref CalculationEngine.EvalState state) {
    state.FormulaResult.AddBlank();
   }
-  internal override void EvaluateInto(ref CalculationEngine.EvalState state, Operand target) {
+  internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target) {
    if (this.CheckCountRange(ref state, 2, 3)) {
     this.EvaluateArgs(ref state, target);
     return;
@@ -625,7 +625,7 @@ internal partial class BondFunctions {
        this.ApplyArrayArguments(ref state, frameIndex + 1);
        target.CopyFrom(ref state, state.GetFrames()[frameIndex + 1], false);
       } else {
-       this.EvaluateInto(ref state, target);
+       this.Evaluate(ref state, target);
       }
      } else {
       target.SetError(state.GetError());
@@ -634,7 +634,7 @@ internal partial class BondFunctions {
      state.RestoreArrayMode(arrayMode);
      return;
     }
-    this.EvaluateInto(ref state, target);
+    this.Evaluate(ref state, target);
     return;
    }
    target.SetError(state.GetError());
@@ -646,12 +646,12 @@ internal partial class BondFunctions {
    }
    result.SetError(state.GetError());
   }
-  internal override void Aggregate(ref CalculationEngine.EvalState state) {
+  internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
    if (((Expression)this).TryBeginAggregate(ref state, true) && this.CheckCountRange(ref state, 2, 3)) {
     this.ComputeRank(ref state, (NumericResult)state.GetCurrentFrame(), state.GetCurrentFrame(), state.GetFrames()[state.GetFrameIndex() + 1], (this.ArgumentCount() == 3) ? state.GetFrames()[state.GetFrameIndex() + 2] : null);
    }
   }
-  internal override bool ShouldEvaluateArg(int index) {
+  internal override bool IsArgumentLazy(int index) {
    return index > 0;
   }
   /// <summary>
@@ -681,9 +681,9 @@ internal partial class BondFunctions {
     return;
    }
    Expression savedFunction = state.FormulaResult.CurrentFunction;
-   ErrorHandling.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
+   FrameStack.ErrorMode savedMode = state.FormulaResult.ErrorHandlingMode;
    int start = state.FormulaResult.GetValueCount();
-   state.FormulaResult.ErrorHandlingMode = ErrorHandling.ErrorMode.FrameKind;
+   state.FormulaResult.ErrorHandlingMode = FrameStack.ErrorMode.FrameKind;
    state.FormulaResult.CurrentFunction = this;
    data.CollectSorted(ref state);
    int count = state.FormulaResult.GetValueCount() - start;
@@ -762,19 +762,19 @@ internal partial class BondFunctions {
   internal override bool IsArrayFunction() {
    return true;
   }
-  internal override void LoadRanges(ref CalculationEngine.EvalState state, Worksheet2.ValueSink[] cells, int offset, int count) {
+  internal override void PushValueArray(ref CalculationEngine.EvalState state, Worksheet2.ValueSink[] cells, int offset, int count) {
    state.FormulaResult.AddValues(cells, offset, count);
   }
-  internal override void LoadNumbers(ref CalculationEngine.EvalState state, double[] values, int offset, int count) {
+  internal override void PushNumberArray(ref CalculationEngine.EvalState state, double[] values, int offset, int count) {
    state.FormulaResult.AddValues(values, offset, count);
   }
-  internal override void AddValue(ref CalculationEngine.EvalState state, double value) {
+  internal override void PushNumber(ref CalculationEngine.EvalState state, double value) {
    state.FormulaResult.AddValue(value);
   }
-  internal override void ClearValues(ref CalculationEngine.EvalState state) {
+  internal override void PushBlank(ref CalculationEngine.EvalState state) {
    state.FormulaResult.AddBlank();
   }
-  internal override void EvaluateInto(ref CalculationEngine.EvalState state, Operand target) {
+  internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target) {
    if (this.CheckCountRange(ref state, 2, 3)) {
     this.EvaluateArgs(ref state, target);
     return;
@@ -826,7 +826,7 @@ internal partial class BondFunctions {
        this.ApplyArrayArguments(ref state, frameIndex + 1);
        target.CopyFrom(ref state, state.GetFrames()[frameIndex + 1], false);
       } else {
-       this.EvaluateInto(ref state, target);
+       this.Evaluate(ref state, target);
       }
      } else {
       target.SetError(state.GetError());
@@ -835,7 +835,7 @@ internal partial class BondFunctions {
      state.RestoreArrayMode(arrayMode);
      return;
     }
-    this.EvaluateInto(ref state, target);
+    this.Evaluate(ref state, target);
     return;
    }
    target.SetError(state.GetError());
@@ -847,12 +847,12 @@ internal partial class BondFunctions {
    }
    result.SetError(state.GetError());
   }
-  internal override void Aggregate(ref CalculationEngine.EvalState state) {
+  internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
    if (((Expression)this).TryBeginAggregate(ref state, true)) {
     this.ComputeRank(ref state, (NumericResult)state.GetCurrentFrame(), state.GetCurrentFrame(), state.GetFrames()[state.GetFrameIndex() + 1], (this.ArgumentCount() == 3) ? state.GetFrames()[state.GetFrameIndex() + 2] : null);
    }
   }
-  internal override bool ShouldEvaluateArg(int index) {
+  internal override bool IsArgumentLazy(int index) {
    return index > 0;
   }
   /// <summary>

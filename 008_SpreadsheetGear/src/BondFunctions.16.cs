@@ -349,7 +349,7 @@ internal partial class BondFunctions
 			BondFunctions.Operand frame = state.GetCurrentFrame();
 			if (operand == frame)
 			{
-				this.ReturnNotAvailable(ref state, state.GetFrameIndex(), result);
+				this.EvaluateAt(ref state, state.GetFrameIndex(), result);
 				return;
 			}
 			state.PushFrame();
@@ -359,11 +359,11 @@ internal partial class BondFunctions
 			// in the copy. It is copied across before the frame is popped.
 			if (result != frame)
 			{
-				this.ReturnNotAvailable(ref state, state.GetFrameIndex(), result);
+				this.EvaluateAt(ref state, state.GetFrameIndex(), result);
 			}
 			else
 			{
-				this.ReturnNotAvailable(ref state, state.GetFrameIndex(), copy);
+				this.EvaluateAt(ref state, state.GetFrameIndex(), copy);
 				copy.CopyTo(ref state, result);
 			}
 			state.PopFrame();
@@ -376,7 +376,7 @@ internal partial class BondFunctions
 			BondFunctions.Operand frame = state.GetFrames()[index];
 			if (first == frame && second == state.GetFrames()[index + 1])
 			{
-				this.ReturnNotAvailable(ref state, index, result);
+				this.EvaluateAt(ref state, index, result);
 				return;
 			}
 			state.PushFramePair();
@@ -386,26 +386,26 @@ internal partial class BondFunctions
 			state.GetFrames()[index + 1].CopyFrom(ref state, second, true);
 			if (result != frame)
 			{
-				this.ReturnNotAvailable(ref state, index, result);
+				this.EvaluateAt(ref state, index, result);
 			}
 			else
 			{
-				this.ReturnNotAvailable(ref state, index, copy);
+				this.EvaluateAt(ref state, index, copy);
 				copy.CopyTo(ref state, result);
 			}
 			state.PopFramePair();
 		}
-		internal virtual void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal virtual void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			result.SetError(ref state, ValueError.NA);
 		}
-		internal virtual void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand operand)
+		internal virtual void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand operand)
 		{
 			((BondFunctions.NumericResult)operand).SetError(ref state, ValueError.NA);
 		}
 		internal void ApplySingleArgument(ref CalculationEngine.EvalState state, BondFunctions.Operand result, BondFunctions.Expression argument)
 		{
-			argument.Evaluate(ref state, result);
+			argument.PrepareOperand(ref state, result);
 			if (this.NeedsArrayEvaluation(ref state, argument, result, 0))
 			{
 				this.ApplyArrayFunction(ref state, result);
@@ -415,10 +415,10 @@ internal partial class BondFunctions
 		}
 		internal void ApplyTwoArguments(ref CalculationEngine.EvalState state, BondFunctions.Operand result, BondFunctions.Expression first, BondFunctions.Expression second)
 		{
-			first.Evaluate(ref state, result);
+			first.PrepareOperand(ref state, result);
 			state.PushFrame();
 			BondFunctions.Operand secondOperand = state.GetCurrentFrame();
-			second.Evaluate(ref state, secondOperand);
+			second.PrepareOperand(ref state, secondOperand);
 			// `|` rather than `||`, so every argument gets its own NeedsArrayEvaluation check,
 			// even after an earlier one has asked for array evaluation. The same holds in the
 			// other Apply methods.
@@ -437,43 +437,43 @@ internal partial class BondFunctions
 			// The frame index is taken before any push, so the arguments occupy frameIndex,
 			// frameIndex + 1 and frameIndex + 2. PopFrames(2) leaves only the result's frame.
 			int frameIndex = state.GetFrameIndex();
-			first.Evaluate(ref state, result);
+			first.PrepareOperand(ref state, result);
 			state.PushFrame();
 			BondFunctions.Operand secondOperand = state.GetCurrentFrame();
-			second.Evaluate(ref state, secondOperand);
+			second.PrepareOperand(ref state, secondOperand);
 			state.PushFrame();
 			BondFunctions.Operand thirdOperand = state.GetCurrentFrame();
-			third.Evaluate(ref state, thirdOperand);
+			third.PrepareOperand(ref state, thirdOperand);
 			if (this.NeedsArrayEvaluation(ref state, first, result, 0) | this.NeedsArrayEvaluation(ref state, second, secondOperand, 1) | this.NeedsArrayEvaluation(ref state, third, thirdOperand, 2))
 			{
 				this.ApplyArrayArguments(ref state, frameIndex);
 			}
 			else
 			{
-				this.ReturnNotAvailable(ref state, frameIndex, result);
+				this.EvaluateAt(ref state, frameIndex, result);
 			}
 			state.PopFrames(2);
 		}
 		internal void ApplyFourArguments(ref CalculationEngine.EvalState state, BondFunctions.Operand result, BondFunctions.Expression first, BondFunctions.Expression second, BondFunctions.Expression third, BondFunctions.Expression fourth)
 		{
 			int frameIndex = state.GetFrameIndex();
-			first.Evaluate(ref state, result);
+			first.PrepareOperand(ref state, result);
 			state.PushFrame();
 			BondFunctions.Operand secondOperand = state.GetCurrentFrame();
-			second.Evaluate(ref state, secondOperand);
+			second.PrepareOperand(ref state, secondOperand);
 			state.PushFrame();
 			BondFunctions.Operand thirdOperand = state.GetCurrentFrame();
-			third.Evaluate(ref state, thirdOperand);
+			third.PrepareOperand(ref state, thirdOperand);
 			state.PushFrame();
 			BondFunctions.Operand fourthOperand = state.GetCurrentFrame();
-			fourth.Evaluate(ref state, fourthOperand);
+			fourth.PrepareOperand(ref state, fourthOperand);
 			if (this.NeedsArrayEvaluation(ref state, first, result, 0) | this.NeedsArrayEvaluation(ref state, second, secondOperand, 1) | this.NeedsArrayEvaluation(ref state, third, thirdOperand, 2) | this.NeedsArrayEvaluation(ref state, fourth, fourthOperand, 3))
 			{
 				this.ApplyArrayArguments(ref state, frameIndex);
 			}
 			else
 			{
-				this.ReturnNotAvailable(ref state, frameIndex, result);
+				this.EvaluateAt(ref state, frameIndex, result);
 			}
 			state.PopFrames(3);
 		}
@@ -485,14 +485,14 @@ internal partial class BondFunctions
 		{
 			int frameIndex = state.GetFrameIndex();
 			BondFunctions.Expression argument = arguments[0];
-			argument.Evaluate(ref state, result);
+			argument.PrepareOperand(ref state, result);
 			bool flag = this.NeedsArrayEvaluation(ref state, argument, result, 0);
 			for (int i = 1; i < this.ChildCount(); i++)
 			{
 				state.PushFrame();
 				BondFunctions.Operand operand = state.GetCurrentFrame();
 				argument = arguments[i];
-				argument.Evaluate(ref state, operand);
+				argument.PrepareOperand(ref state, operand);
 				flag |= this.NeedsArrayEvaluation(ref state, argument, operand, i);
 			}
 			if (flag)
@@ -501,7 +501,7 @@ internal partial class BondFunctions
 			}
 			else
 			{
-				this.ReturnNotAvailable(ref state, frameIndex, result);
+				this.EvaluateAt(ref state, frameIndex, result);
 			}
 			state.PopFrames(this.ChildCount() - 1);
 		}
@@ -513,7 +513,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal virtual void EvaluateLeaf(ref CalculationEngine.EvalState state, BondFunctions.Operand operand)
 		{
-			this.Evaluate(ref state, operand);
+			this.PrepareOperand(ref state, operand);
 			if (state.HasError())
 			{
 				operand.ApplyError(ref state);
@@ -748,7 +748,7 @@ internal partial class BondFunctions
 								argument.GetElement(ref state, element);
 							}
 						}
-						this.ReturnNotAvailable(ref state, elementIndex, array.ItemAt(position));
+						this.EvaluateAt(ref state, elementIndex, array.ItemAt(position));
 						if (state.HasError())
 						{
 							array.ItemAt(position).SetError(state.GetError());
@@ -772,7 +772,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			int result = operand.GetIntResult(ref state);
 			state.PopFrame();
 			return result;
@@ -781,7 +781,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			int result = operand.GetBooleanResult(ref state, value);
 			state.PopFrame();
 			return result;
@@ -790,7 +790,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			int result = operand.GetDoubleResult(ref state, ref value);
 			state.PopFrame();
 			return result;
@@ -803,7 +803,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			int result = operand.GetTextResult(ref state, ref text);
 			state.PopFrame();
 			return result;
@@ -812,7 +812,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			int result = operand.GetNodeResult(ref state, node);
 			state.PopFrame();
 			return result;
@@ -821,7 +821,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			int result = operand.GetOperandResult(ref state, target);
 			state.PopFrame();
 			return result;
@@ -830,7 +830,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			int result = operand.GetErrorCode(ref state);
 			state.PopFrame();
 			return result;
@@ -839,7 +839,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			operand.StoreValue(ref state, ref sink);
 			state.PopFrame();
 		}
@@ -878,7 +878,7 @@ internal partial class BondFunctions
 			BondFunctions.Operand operand = state.GetCurrentFrame();
 			ValueError error = state.GetError();
 			state.ClearError();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			if (state.HasError())
 			{
 				operand.StoreError(state.GetError());
@@ -906,7 +906,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			bool result = operand.GetLogical(ref state);
 			state.PopFrame();
 			return result;
@@ -919,7 +919,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			double result = operand.GetNumber(ref state);
 			state.PopFrame();
 			return result;
@@ -1003,7 +1003,7 @@ internal partial class BondFunctions
 							return;
 						}
 					}
-					this.ReturnNotAvailable(ref state, firstIndex, state.GetFrames()[firstIndex]);
+					this.EvaluateAt(ref state, firstIndex, state.GetFrames()[firstIndex]);
 				}
 				else
 				{
@@ -1024,13 +1024,13 @@ internal partial class BondFunctions
 			// into.
 			state.FinishOperation();
 			state.PushFrame();
-			this.Evaluate(ref state, state.GetCurrentFrame());
+			this.PrepareOperand(ref state, state.GetCurrentFrame());
 		}
 		internal virtual void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			operand.StoreResult(ref state);
 			state.PopFrame();
 		}
@@ -1038,7 +1038,7 @@ internal partial class BondFunctions
 		{
 			state.PushFrame();
 			BondFunctions.Operand operand = state.GetCurrentFrame();
-			this.PushOperand(ref state, operand);
+			this.Evaluate(ref state, operand);
 			operand.ApplyReference(ref state, ref text);
 			state.PopFrame();
 		}
@@ -1063,11 +1063,11 @@ internal partial class BondFunctions
 			}
 			if (asArray)
 			{
-				this.Evaluate(ref state, operand);
+				this.PrepareOperand(ref state, operand);
 			}
 			else
 			{
-				this.PushOperand(ref state, operand);
+				this.Evaluate(ref state, operand);
 			}
 			BondFunctions.OperandKind result = operand.Classify(ref state, out error, asArray);
 			state.ClearError();

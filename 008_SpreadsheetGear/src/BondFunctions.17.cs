@@ -283,11 +283,11 @@ internal partial class BondFunctions
 			: base(Criteria.CriteriaOperator.AreaValue, r1, r1Relative, c1, c1Relative, r2, r2Relative, c2, c2Relative)
 		{
 		}
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			GetCellOnCurrentSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			GetCellOnCurrentSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}
@@ -345,12 +345,12 @@ internal partial class BondFunctions
 		/// Reference paths resolve bounds and hand over the whole area. The value paths below
 		/// intersect down to one cell.
 		/// </summary>
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			ResolveBounds(ref state);
 			operand.AssignReference(GetOwnSheetBase(ref state), ref state);
 		}
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			ResolveBounds(ref state);
 			operand.AssignReference(GetOwnSheetBase(ref state), ref state);
@@ -429,11 +429,11 @@ internal partial class BondFunctions
 			: base(Criteria.CriteriaOperator.AreaValue, sheet, r1, r1Relative, c1, c1Relative, r2, r2Relative, c2, c2Relative, mode)
 		{
 		}
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}
@@ -481,12 +481,12 @@ internal partial class BondFunctions
 			}
 			base.Prepare();
 		}
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			ResolveBounds(ref state);
 			operand.AssignReference(area, ref state);
 		}
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			ResolveBounds(ref state);
 			operand.AssignReference(area, ref state);
@@ -695,11 +695,11 @@ internal partial class BondFunctions
 			: base(Criteria.CriteriaOperator.Area3DValue, area, r1, r1Relative, c1, c1Relative, r2, r2Relative, c2, c2Relative, mode)
 		{
 		}
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}

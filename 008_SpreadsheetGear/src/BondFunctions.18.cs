@@ -29,7 +29,7 @@ internal partial class BondFunctions
 			result.SetValue(state.GetError());
 		}
 
-		internal override void EvaluateArray(ref CalculationEngine.EvalState state, Operand result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
 		{
 			if (state.HasNoError())
 			{
@@ -47,14 +47,14 @@ internal partial class BondFunctions
 					return;
 				}
 
-				EvaluateTo(ref state, result, result);
+				EvaluateOperandInto(ref state, result, result);
 				return;
 			}
 
 			result.SetValue(state.GetError());
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			ValueError error;
 			RangeState kind = operand.GetKind(ref state, out error, false);
@@ -64,12 +64,12 @@ internal partial class BondFunctions
 			result.SetValue(MatchesCriterion(kind, error));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetDirtyFlag(state.Book, EvaluateCondition(ref state));
+			sink.SetDirtyFlag(state.Book, EvaluateAsLogical(ref state));
 		}
 
-		internal override bool EvaluateCondition(ref CalculationEngine.EvalState state)
+		internal override bool EvaluateAsLogical(ref CalculationEngine.EvalState state)
 		{
 			if (state.HasNoError())
 			{
@@ -82,9 +82,9 @@ internal partial class BondFunctions
 			return false;
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			if (!EvaluateCondition(ref state))
+			if (!EvaluateAsLogical(ref state))
 			{
 				return 0d;
 			}
@@ -96,13 +96,13 @@ internal partial class BondFunctions
 		{
 			// Only a match pushes a value (1). A non-match pushes nothing, so what lands in
 			// RangeState counts the matches.
-			if (EvaluateCondition(ref state))
+			if (EvaluateAsLogical(ref state))
 			{
 				state.RangeState.Push(1d);
 			}
 		}
 
-		internal override void Emit(CalculationEngine engine)
+		internal override void Attach(CalculationEngine engine)
 		{
 			RegisterChildren(engine, FunctionFlags.AnyValue | FunctionFlags.Deferred, gmn);
 		}
@@ -142,11 +142,11 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			EvaluateInto(ref state, ref result.Text);
+			ApplyReferenceResult(ref state, ref result.Text);
 			result.MarkText();
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			Operand operand = state.GetFrames()[index];
 			operand.Resolve(ref state);
@@ -164,16 +164,16 @@ internal partial class BondFunctions
 			TrimArguments(ref result.Text, count);
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			state.PushFrame();
 			Operand frame = state.GetCurrentFrame();
-			EvaluateInto(ref state, ref frame.Text);
+			ApplyReferenceResult(ref state, ref frame.Text);
 			state.StoreText(ref sink, ref frame.Text);
 			state.PopFrame();
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+		internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
 		{
 			gmk[0].EvaluateReference(ref state, ref buffer);
 			int count = ᜍ() == 2 ? gmk[1].GetIntRange(ref state, 0, int.MaxValue) : 1;
@@ -181,7 +181,7 @@ internal partial class BondFunctions
 			TrimArguments(ref buffer, count);
 		}
 
-		internal override void Emit(CalculationEngine engine)
+		internal override void Attach(CalculationEngine engine)
 			=> ᜀ(engine, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, gmk);
 
 		private void TrimArguments(ref CharBuffer buffer, int count)
@@ -225,22 +225,22 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber((double)result.Text.Length());
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			operand.Resolve(ref state);
 			result.SetNumber((double)operand.Text.Length());
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, EvaluateNumber(ref state));
+			sink.SetNumber(ref state, EvaluateAsDoubleValue(ref state));
 		}
 
 		/// <summary>
 		/// A frame is pushed only as scratch space for the text. The length is read from it after
 		/// the pop.
 		/// </summary>
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			state.PushFrame();
 			Operand frame = state.GetCurrentFrame();
@@ -270,17 +270,17 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber(state.SafeLn(gmn.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			result.SetNumber(state.SafeLn(operand.ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetNumber(ref state, state.SafeLn(gmn.GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			return state.SafeLn(gmn.GetDouble(ref state));
 		}
@@ -306,18 +306,18 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber(ᜍ() == 1 ? state.SafeLog10(gmk[0].GetDouble(ref state)) : state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state)));
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			// The value is read from frame index and the base from index + 1.
 			result.SetNumber(ᜍ() == 1 ? state.SafeLog10(state.GetFrames()[index].ReadNumber(ref state)) : state.SafeLog(state.GetFrames()[index].ReadNumber(ref state), state.GetFrames()[index + 1].ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetNumber(ref state, ᜍ() == 1 ? state.SafeLog10(gmk[0].GetDouble(ref state)) : state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (ᜍ() != 1)
 			{
@@ -352,17 +352,17 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber(state.SafeLog10(Operand.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			result.SetNumber(state.SafeLog10(operand.ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetNumber(ref state, state.SafeLog10(Operand.GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			return state.SafeLog10(Operand.GetDouble(ref state));
 		}
@@ -386,27 +386,27 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), ᜂ.GetDouble(ref state)));
+			((NumericResult)result).SetNumber(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			result.SetNumber(ComputeExponential(ref state, state.GetFrames()[index].ReadNumber(ref state), state.GetFrames()[index + 1].ReadNumber(ref state), state.GetFrames()[index + 2].ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), ᜂ.GetDouble(ref state)));
+			sink.SetNumber(ref state, ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			return ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), ᜂ.GetDouble(ref state));
+			return ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), Third.GetDouble(ref state));
 		}
 
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
-			state.RangeState.Push(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), ᜂ.GetDouble(ref state)));
+			state.RangeState.Push(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
 		/// <summary>
@@ -457,17 +457,17 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber(ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			result.SetNumber(ComputeLogarithmic(ref state, state.GetFrames()[index].ReadNumber(ref state), state.GetFrames()[index + 1].ReadNumber(ref state), state.GetFrames()[index + 2].ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetNumber(ref state, ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			return ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state));
 		}
@@ -530,17 +530,17 @@ internal partial class BondFunctions
 			state.PopFrames(ArgumentCount() - 1);
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			// In array evaluation the arguments sit in consecutive frames starting at index. The
 			// third frame is read only when three arguments were given.
 			ComputeLookup(ref state, state.GetFrames()[index], state.GetFrames()[index + 1], ArgumentCount() == 3 ? state.GetFrames()[index + 2] : null, result);
 		}
 
-		internal override void Emit(CalculationEngine engine)
+		internal override void Attach(CalculationEngine engine)
 			=> RegisterChild(engine, FunctionFlags.Deferred, Arguments);
 
-		internal override bool IsFirstArgument(int index)
+		internal override bool IsArgumentLazy(int index)
 			=> index == 0;
 
 		/// <summary>
@@ -634,7 +634,7 @@ internal partial class BondFunctions
 		/// The operand is lowered in place and copied into result only when the two are different
 		/// objects, because copying onto itself is not needed.
 		/// </summary>
-		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			operand.Resolve(ref state);
 			operand.Text.ToLower(state.GetBookContext());
@@ -644,7 +644,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			// The text is built in a temporary frame, and that frame is popped once the text has
 			// been stored in the sink.
@@ -656,13 +656,13 @@ internal partial class BondFunctions
 			state.PopFrame();
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+		internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
 		{
 			gmn.EvaluateReference(ref state, ref buffer);
 			buffer.ToLower(state.GetBookContext());
 		}
 
-		internal override void Emit(CalculationEngine engine)
+		internal override void Attach(CalculationEngine engine)
 			=> RegisterChild(engine, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, gmn);
 	}
 
@@ -698,7 +698,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			// The operand is reduced to a single value first, so the text test and the number read
 			// both see that value.
@@ -706,7 +706,7 @@ internal partial class BondFunctions
 			result.SetNumber(operand.IsText() ? 0d : operand.ReadNumber(ref state));
 		}
 
-		internal override void EvaluateArray(ref CalculationEngine.EvalState state, Operand result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
 		{
 			Argument.Evaluate(ref state, result);
 
@@ -729,9 +729,9 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
-			sink.SetNumber(ref state, EvaluateNumber(ref state));
+			sink.SetNumber(ref state, EvaluateAsDoubleValue(ref state));
 		}
 	}
 
@@ -751,17 +751,17 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber(ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			result.SetNumber(ComputeBinomial(ref state, state.GetFrames()[index].ReadInteger(ref state), state.GetFrames()[index + 1].ReadInteger(ref state), state.GetFrames()[index + 2].ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetNumber(ref state, ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			return ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state));
 		}
@@ -846,17 +846,17 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber(ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state)));
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			result.SetNumber(ComputeCumulative(ref state, state.GetFrames()[index].ReadNumber(ref state), state.GetFrames()[index + 1].ReadNumber(ref state), state.GetFrames()[index + 2].ReadNumber(ref state), state.GetFrames()[index + 3].ReadBoolean(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetNumber(ref state, ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			return ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state));
 		}
@@ -909,17 +909,17 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber(ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			result.SetNumber(ComputeInverse(ref state, state.GetFrames()[index].ReadNumber(ref state), state.GetFrames()[index + 1].ReadNumber(ref state), state.GetFrames()[index + 2].ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetNumber(ref state, ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			return ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state));
 		}
@@ -964,17 +964,17 @@ internal partial class BondFunctions
 			((NumericResult)result).SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			result.SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(operand.ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			return state.CheckNumber(BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
@@ -1004,17 +1004,17 @@ internal partial class BondFunctions
 			((NumericResult)result).SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateTo(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			result.SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(operand.ReadNumber(ref state)));
 		}
 
-		internal override void EvaluateIntoReference(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			sink.SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			return state.CheckNumber(BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}

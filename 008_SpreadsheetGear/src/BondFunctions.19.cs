@@ -23,12 +23,12 @@ internal partial class BondFunctions
                     // must be restored, together with the truncation, so that an enclosing
                     // aggregate sees its own state.
                     BondFunctions.Expression savedOwner = state.FormulaResult.Owner;
-                    BondFunctions.ValueCollector.ErrorMode savedMode = state.FormulaResult.Mode;
+                    BondFunctions.FrameStack.FrameKind savedMode = state.FormulaResult.Mode;
                     int start = state.FormulaResult.Count();
                     // The target is read before the values are collected, because the collection
                     // changes the collector's count.
                     double target = result.ToNumber(ref state);
-                    state.FormulaResult.Mode = BondFunctions.ValueCollector.ErrorMode.Default;
+                    state.FormulaResult.Mode = BondFunctions.FrameStack.FrameKind.Default;
                     state.FormulaResult.Owner = this;
                     values.CollectValues(ref state);
                     state.FormulaResult.Count();
@@ -112,11 +112,11 @@ internal partial class BondFunctions
             internal InverseBetaFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression[] arguments) : base(id, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, 60)
             {
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 ((BondFunctions.NumericResult)result).SetNumberChecked(ref state, BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].GetDouble(ref state), this.Arguments[1].GetDouble(ref state), this.Arguments[2].GetDouble(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].GetDouble(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].GetDouble(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].GetDouble(ref state)));
             }
-            internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+            internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
             {
                 result.SetNumberChecked(ref state, BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, state.GetFrames()[index].ToNumber(ref state), state.GetFrames()[index + 1].ToNumber(ref state), state.GetFrames()[index + 2].ToNumber(ref state), (this.ArgumentCount() <= 3) ? 0.0 : state.GetFrames()[index + 3].ToNumber(ref state), (this.ArgumentCount() <= 4) ? 0.0 : state.GetFrames()[index + 4].ToNumber(ref state), (this.ArgumentCount() <= 5) ? 0.1 : state.GetFrames()[index + 5].ToNumber(ref state)));
             }
@@ -267,16 +267,16 @@ internal partial class BondFunctions
                 this.argumentLimit = (short)functionCode;
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return (int)this.argumentLimit;
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 this.ApplyReferenceResult(ref state, ref result.Text);
                 result.SetTextKind();
             }
-            internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+            internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
             {
                 BondFunctions.Operand text = state.GetFrames()[index];
                 BondFunctions.Operand start = state.GetFrames()[index + 1];
@@ -355,11 +355,11 @@ internal partial class BondFunctions
             {
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return 30;
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 this.Left.EvaluateReference(ref state, ref result.Text);
                 result.SetTextKind();
@@ -394,12 +394,12 @@ internal partial class BondFunctions
             internal RomanNumeralFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression[] arguments) : base(id, BondFunctions.FunctionFlags.ArrayArgs | BondFunctions.FunctionFlags.Deferred, arguments, 354)
             {
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 this.ApplyReferenceResult(ref state, ref result.Text);
                 result.SetTextKind();
             }
-            internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+            internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
             {
                 // The number must be in 0..3999, and the form defaults to 0 when there is no
                 // second argument.
@@ -430,7 +430,7 @@ internal partial class BondFunctions
                     // buffer may be in use by the caller.
                     state.PushFrame();
                     BondFunctions.Operand frame = state.GetCurrentFrame();
-                    this.Arguments[1].PushOperand(ref state, frame);
+                    this.Arguments[1].Evaluate(ref state, frame);
                     form = BondFunctions.RomanNumeralFunction.ReadRomanArgument(ref state, frame);
                     state.PopFrame();
                 }
@@ -464,11 +464,11 @@ internal partial class BondFunctions
             {
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return 27;
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 ((BondFunctions.NumericResult)result).SetNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state)));
             }
@@ -514,11 +514,11 @@ internal partial class BondFunctions
                 }
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return (int)this.functionCode;
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 ((BondFunctions.NumericResult)result).SetNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state), this.roundingMode));
             }
@@ -548,11 +548,11 @@ internal partial class BondFunctions
             internal CurrentPositionFunction(BondFunctions.Criteria.CriteriaOperator id, BondFunctions.Expression[] arguments) : base(id, (BondFunctions.FunctionFlags)(16 | (int)((arguments.Length == 0) ? BondFunctions.FunctionFlags.ᜈ : BondFunctions.FunctionFlags.Dynamic) | 16384), arguments, 8)
             {
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
-            {
-                this.Evaluate(ref state, result);
-            }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            {
+                this.PrepareOperand(ref state, result);
+            }
+            internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 // Without an argument the result refers to the formula's own position. In array
                 // form it is one row number per row of the current area, otherwise the single base
@@ -586,7 +586,7 @@ internal partial class BondFunctions
                 }
                 else
                 {
-                    this.Arguments[0].Evaluate(ref state, result);
+                    this.Arguments[0].PrepareOperand(ref state, result);
                     result.ConvertToPositions(ref state, true, this.IsBooleanResult());
                 }
             }
@@ -627,18 +627,18 @@ internal partial class BondFunctions
             {
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return 76;
-            }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
-            {
-                this.Argument.PushOperand(ref state, result);
-                ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.ValueCountFunction.CountOperand(ref state, result));
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 this.Argument.Evaluate(ref state, result);
+                ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.ValueCountFunction.CountOperand(ref state, result));
+            }
+            internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            {
+                this.Argument.PrepareOperand(ref state, result);
                 ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.ValueCountFunction.CountOperand(ref state, result));
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -649,7 +649,7 @@ internal partial class BondFunctions
             {
                 state.PushFrame();
                 BondFunctions.Operand frame = state.GetCurrentFrame();
-                this.PushOperand(ref state, frame);
+                this.Evaluate(ref state, frame);
                 state.PopFrame();
                 return frame.GetNumber();
             }
@@ -710,11 +710,11 @@ internal partial class BondFunctions
             {
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return 26;
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 ((BondFunctions.NumericResult)result).SetNumber(state.Sign(this.Argument.GetDouble(ref state)));
             }
@@ -741,11 +741,11 @@ internal partial class BondFunctions
             {
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return 15;
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 ((BondFunctions.NumericResult)result).SetNumber(state.Sine(this.Argument.GetDouble(ref state)));
             }
@@ -772,11 +772,11 @@ internal partial class BondFunctions
             {
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return 229;
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 ((BondFunctions.NumericResult)result).SetNumber(state.HyperbolicSine(this.Argument.GetDouble(ref state)));
             }
@@ -803,15 +803,15 @@ internal partial class BondFunctions
             {
             }
             [SpecialName]
-            internal override int FunctionCode()
+            internal override int Code()
             {
                 return 142;
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.GetDouble(ref state), this.Second.GetDouble(ref state), this.Third.GetDouble(ref state)));
             }
-            internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+            internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
             {
                 result.SetNumber(BondFunctions.DifferenceQuotientFunction.Quotient(ref state, state.GetFrames()[index].ToNumber(ref state), state.GetFrames()[index + 1].ToNumber(ref state), state.GetFrames()[index + 2].ToNumber(ref state)));
             }
@@ -879,14 +879,14 @@ internal partial class BondFunctions
             {
                 state.FormulaResult.AddBlank();
             }
-            internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                this.Arguments[0].PushOperand(ref state, result);
+                this.Arguments[0].Evaluate(ref state, result);
                 // The second argument is pushed into a new frame so that it does not overwrite the
                 // first argument held in result.
                 state.PushFrame();
                 BondFunctions.Operand frame = state.GetCurrentFrame();
-                this.Arguments[1].PushOperand(ref state, frame);
+                this.Arguments[1].Evaluate(ref state, frame);
                 this.ApplyChoice(ref state, result, frame, result);
                 state.PopFrame();
             }
@@ -894,7 +894,7 @@ internal partial class BondFunctions
             {
                 this.ApplyChoice(ref state, first, second, result);
             }
-            internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+            internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 this.ApplyChoice(ref state, result, this.Arguments[0], this.Arguments[1]);
             }
@@ -910,7 +910,7 @@ internal partial class BondFunctions
             /// <summary>
             /// Only argument index 1 is treated as the first choice.
             /// </summary>
-            internal override bool IsFirstChoice(int index)
+            internal override bool IsArgumentLazy(int index)
             {
                 return index == 1;
             }

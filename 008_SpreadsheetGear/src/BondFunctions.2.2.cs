@@ -14,11 +14,11 @@ internal partial class BondFunctions
 			: base(kind, FunctionFlags.Unshared | FunctionFlags.ReferenceError | FunctionFlags.Constant)
 		{
 		}
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			((NumericResult)operand).SetError(ref state, ValueError.Ref);
 		}
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			((NumericResult)operand).SetError(ref state, ValueError.Ref);
 		}
@@ -119,11 +119,11 @@ internal partial class BondFunctions
 			}
 			base.Prepare();
 		}
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			((NumericResult)operand).SetError(ref state, ValueError.Ref);
 		}
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			((NumericResult)operand).SetError(ref state, ValueError.Ref);
 		}
@@ -213,7 +213,7 @@ internal partial class BondFunctions
 		{
 			this.array = array;
 		}
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			// Uses the array result found for the current state. If none is found, the operand
 			// becomes #N/A.
@@ -225,7 +225,7 @@ internal partial class BondFunctions
 			}
 			((NumericResult)operand).SetError(ref state, ValueError.NA);
 		}
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			// The ArrayRef kind passes the whole array. Other kinds take the found result as
 			// above.
@@ -382,14 +382,14 @@ internal partial class BondFunctions
 			: base(inner.GetNodeKind(), inner)
 		{
 		}
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
-		{
-			// Both paths evaluate the inner node with Evaluate, not PushOperand.
-			inner.Evaluate(ref state, operand);
-		}
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			inner.Evaluate(ref state, operand);
+			// Both paths evaluate the inner node with Evaluate, not PushOperand.
+			inner.PrepareOperand(ref state, operand);
+		}
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			inner.PrepareOperand(ref state, operand);
 		}
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
@@ -397,7 +397,7 @@ internal partial class BondFunctions
 			// frame stack balanced.
 			state.PushFrame();
 			Operand frame = state.GetCurrentFrame();
-			inner.Evaluate(ref state, frame);
+			inner.PrepareOperand(ref state, frame);
 			frame.WriteTo(ref state, ref sink);
 			state.PopFrame();
 		}

@@ -433,7 +433,7 @@ internal partial class BondFunctions {
 
     internal static double EvaluateDouble(ref CalculationEngine.EvalState state, Expression expression)
     {
-      return expression.eaz(ref state);
+      return expression.EvaluateAsDoubleValue(ref state);
     }
 
     internal static double EvaluateDoubleWithDefault(ref CalculationEngine.EvalState state, Expression expression, double defaultValue)

@@ -765,7 +765,7 @@ internal partial class BondFunctions
       return visitor.ᜁ(node);
     }
 
-    internal override void EmitCall(CalculationEngine engine)
+    internal override void Attach(CalculationEngine engine)
     {
       this.ᜀ(engine, (FunctionFlags)0x4080, this.epd);
     }

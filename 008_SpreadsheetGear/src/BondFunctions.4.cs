@@ -148,14 +148,14 @@ internal partial class BondFunctions
 			this.referenceSource = referenceSource;
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
 			// Never computes a value; only reports the argument-count error against the allowed
 			// range of the referenced function entry.
 			this.CheckCountRange(ref state, (int)((BondFunctions.FunctionEntry)this.referenceSource).MinArgs, (int)((BondFunctions.FunctionEntry)this.referenceSource).MaxArgs);
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			this.CheckCountRange(ref state, (int)((BondFunctions.FunctionEntry)this.referenceSource).MinArgs, (int)((BondFunctions.FunctionEntry)this.referenceSource).MaxArgs);
 		}
@@ -169,12 +169,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -189,7 +189,7 @@ internal partial class BondFunctions
 			result.SetNumber(this.QuotientOf(ref state, numerator, denominator));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -206,7 +206,7 @@ internal partial class BondFunctions
 			sink.SetNumber(ref state, this.QuotientOf(ref state, numerator, denominator));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 2))
 			{
@@ -237,12 +237,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -257,7 +257,7 @@ internal partial class BondFunctions
 			result.SetNumber(this.RandomBetweenOf(ref state, bottom, top));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -274,7 +274,7 @@ internal partial class BondFunctions
 			sink.SetNumber(ref state, this.RandomBetweenOf(ref state, bottom, top));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 2))
 			{
@@ -283,7 +283,7 @@ internal partial class BondFunctions
 			return 0.0;
 		}
 
-		internal override void EmitCall(CalculationEngine engine)
+		internal override void Attach(CalculationEngine engine)
 		{
 			// The flag mask passed here differs from the flags given to the constructor; keep the
 			// two in step if either changes.
@@ -316,12 +316,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 1))
 			{
@@ -335,7 +335,7 @@ internal partial class BondFunctions
 			result.SetNumber(this.SqrtPiOf(ref state, value));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 1))
 			{
@@ -351,7 +351,7 @@ internal partial class BondFunctions
 			sink.SetNumber(ref state, this.SqrtPiOf(ref state, value));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 1))
 			{
@@ -381,12 +381,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 1))
 			{
@@ -400,7 +400,7 @@ internal partial class BondFunctions
 			result.SetNumber(this.FactorialOf(ref state, value));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 1))
 			{
@@ -416,7 +416,7 @@ internal partial class BondFunctions
 			sink.SetNumber(ref state, this.FactorialOf(ref state, value));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 1))
 			{
@@ -451,12 +451,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -471,7 +471,7 @@ internal partial class BondFunctions
 			result.SetNumber(this.PrecisionQuotientOf(ref state, value, multiple));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -488,7 +488,7 @@ internal partial class BondFunctions
 			sink.SetNumber(ref state, this.PrecisionQuotientOf(ref state, value, multiple));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 2))
 			{
@@ -529,12 +529,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			result.SetBool(this.MatchesCondition(ref state));
+			result.SetBool(this.EvaluateAsLogical(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 1))
 			{
@@ -548,7 +548,7 @@ internal partial class BondFunctions
 			result.SetBool(this.IsEvenOf(ref state, value));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 1))
 			{
@@ -564,7 +564,7 @@ internal partial class BondFunctions
 			state.WriteBool(ref sink, this.IsEvenOf(ref state, value));
 		}
 
-		internal override bool MatchesCondition(ref CalculationEngine.EvalState state)
+		internal override bool EvaluateAsLogical(ref CalculationEngine.EvalState state)
 		{
 			return this.CheckCountExact(ref state, 1) && this.IsEvenOf(ref state, this.ReadNumber(ref state, this.Arguments[0]));
 		}
@@ -593,12 +593,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			result.SetBool(this.MatchesCondition(ref state));
+			result.SetBool(this.EvaluateAsLogical(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 1))
 			{
@@ -612,7 +612,7 @@ internal partial class BondFunctions
 			result.SetBool(this.IsOddOf(ref state, value));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 1))
 			{
@@ -628,7 +628,7 @@ internal partial class BondFunctions
 			state.WriteBool(ref sink, this.IsOddOf(ref state, value));
 		}
 
-		internal override bool MatchesCondition(ref CalculationEngine.EvalState state)
+		internal override bool EvaluateAsLogical(ref CalculationEngine.EvalState state)
 		{
 			return this.CheckCountExact(ref state, 1) && this.IsOddOf(ref state, this.ReadNumber(ref state, this.Arguments[0]));
 		}
@@ -654,12 +654,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -674,7 +674,7 @@ internal partial class BondFunctions
 			result.SetNumber(this.AddMonthsOf(ref state, serial, months));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -691,7 +691,7 @@ internal partial class BondFunctions
 			sink.SetNumber(ref state, this.AddMonthsOf(ref state, serial, months));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 2))
 			{
@@ -777,12 +777,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -797,7 +797,7 @@ internal partial class BondFunctions
 			result.SetNumber(this.EndOfMonthOf(ref state, serial, months));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (!this.CheckCountExact(ref state, 2))
 			{
@@ -814,7 +814,7 @@ internal partial class BondFunctions
 			sink.SetNumber(ref state, this.EndOfMonthOf(ref state, serial, months));
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 2))
 			{
@@ -861,12 +861,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (!this.CheckCountRange(ref state, 1, 2))
 			{
@@ -883,7 +883,7 @@ internal partial class BondFunctions
 			result.SetNumber(this.WeekNumOf(ref state, serial, returnType));
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			// The count is tested directly so the arguments are only read when it is valid;
 			// CheckCountRange is then called only to record the error.
@@ -904,7 +904,7 @@ internal partial class BondFunctions
 			state.WriteError(ref sink);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.ArgumentCount() >= 1 && this.ArgumentCount() <= 2)
 			{
@@ -1037,12 +1037,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateNumber(ref state));
+			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void EvaluateElementInto(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
 			if (this.CheckCountRange(ref state, 2, 3) && !state.HasError())
 			{
@@ -1052,7 +1052,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void EvaluateToArray(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (this.CheckCountRange(ref state, 2, 3))
 			{
@@ -1070,7 +1070,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountRange(ref state, 2, 3))
 			{

@@ -140,11 +140,11 @@ internal partial class BondFunctions {
             : base(engine, functionId, FunctionFlags.AnalysisToolPak | FunctionFlags.Financial, args, returnType, flag) {
         }
 
-        internal override void EvaluateToValue(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(Evaluate(ref state));
+        internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateRange(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (!CheckCountRange(ref state, 6, 8) || state.HasError())
                 return;
             // An omitted par defaults to 1000.
@@ -160,7 +160,7 @@ internal partial class BondFunctions {
                 this.ArgumentCount() > 7 ? this.ReadBoolValue(ref state, state.Operands()[index + 7]) : true));
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
             if (CheckCountRange(ref state, 6, 8)) {
                 if (!state.HasError())
                     sink.SetNumber(ref state, ComputePeriodSum(ref state,
@@ -178,7 +178,7 @@ internal partial class BondFunctions {
                 state.WriteError(ref sink);
         }
 
-        internal override double Evaluate(ref CalculationEngine.EvalState state) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
             if (CheckCountRange(ref state, 6, 8))
                 return ComputePeriodSum(ref state,
                     ReadInt(ref state, arguments[0]),
@@ -319,11 +319,11 @@ internal partial class BondFunctions {
             : base(engine, functionId, FunctionFlags.AnalysisToolPak | FunctionFlags.Financial, args, returnType, flag) {
         }
 
-        internal override void EvaluateToValue(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(Evaluate(ref state));
+        internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateRange(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (CheckCountRange(ref state, 3, 5) && !state.HasError()) {
                 double factor = (state.Operands()[index + 3].IsMissing() ? 1000.0 : this.ReadNumberValue(ref state, state.Operands()[index + 3]));
                 result.SetValue(ComputeAccruedInterest(ref state,
@@ -335,7 +335,7 @@ internal partial class BondFunctions {
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
             if (CheckCountRange(ref state, 3, 5)) {
                 if (!state.HasError())
                     sink.SetNumber(ref state, ComputeAccruedInterest(ref state,
@@ -350,7 +350,7 @@ internal partial class BondFunctions {
                 state.WriteError(ref sink);
         }
 
-        internal override double Evaluate(ref CalculationEngine.EvalState state) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
             if (CheckCountRange(ref state, 3, 5))
                 return ComputeAccruedInterest(ref state,
                     ReadInt(ref state, arguments[0]),
@@ -392,11 +392,11 @@ internal partial class BondFunctions {
             : base(engine, functionId, FunctionFlags.AnalysisToolPak | FunctionFlags.Financial, args, returnType) {
         }
 
-        internal override void EvaluateToValue(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(Evaluate(ref state));
+        internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateRange(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (CheckCountExact(ref state, 6) && !state.HasError()) {
                 result.SetValue(ComputeCumulativePrincipal(ref state,
                     this.ReadNumberValue(ref state, state.Operands()[index + 0]),
@@ -409,7 +409,7 @@ internal partial class BondFunctions {
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
             if (CheckCountExact(ref state, 6)) {
                 if (!state.HasError())
                     sink.SetNumber(ref state, ComputeCumulativePrincipal(ref state,
@@ -426,7 +426,7 @@ internal partial class BondFunctions {
                 state.WriteError(ref sink);
         }
 
-        internal override double Evaluate(ref CalculationEngine.EvalState state) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
             if (CheckCountExact(ref state, 6))
                 return ComputeCumulativePrincipal(ref state,
                     ReadNumber(ref state, arguments[0]),
@@ -491,11 +491,11 @@ internal partial class BondFunctions {
             : base(engine, functionId, FunctionFlags.AnalysisToolPak | FunctionFlags.Financial, args, returnType) {
         }
 
-        internal override void EvaluateToValue(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(Evaluate(ref state));
+        internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateRange(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (CheckCountExact(ref state, 6) && !state.HasError()) {
                 result.SetValue(CumIpmtFunction.ComputeCumulativePrincipal(ref state,
                     this.ReadNumberValue(ref state, state.Operands()[index + 0]),
@@ -508,7 +508,7 @@ internal partial class BondFunctions {
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
             if (CheckCountExact(ref state, 6)) {
                 if (!state.HasError())
                     sink.SetNumber(ref state, CumIpmtFunction.ComputeCumulativePrincipal(ref state,
@@ -525,7 +525,7 @@ internal partial class BondFunctions {
                 state.WriteError(ref sink);
         }
 
-        internal override double Evaluate(ref CalculationEngine.EvalState state) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
             if (CheckCountExact(ref state, 6))
                 return CumIpmtFunction.ComputeCumulativePrincipal(ref state,
                     ReadNumber(ref state, arguments[0]),
@@ -544,11 +544,11 @@ internal partial class BondFunctions {
             : base(engine, functionId, FunctionFlags.AnalysisToolPak | FunctionFlags.Financial, args, returnType, flag) {
         }
 
-        internal override void EvaluateToValue(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(Evaluate(ref state));
+        internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateRange(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (CheckCountRange(ref state, 3, 4) && !state.HasError()) {
                 result.SetValue(ComputeCouponDaysBefore(ref state,
                     this.ReadIntValue(ref state, state.Operands()[index + 0]),
@@ -559,7 +559,7 @@ internal partial class BondFunctions {
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
             if (CheckCountRange(ref state, 3, 4)) {
                 if (!state.HasError())
                     sink.SetNumber(ref state, ComputeCouponDaysBefore(ref state,
@@ -574,7 +574,7 @@ internal partial class BondFunctions {
                 state.WriteError(ref sink);
         }
 
-        internal override double Evaluate(ref CalculationEngine.EvalState state) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
             if (CheckCountRange(ref state, 3, 4))
                 return ComputeCouponDaysBefore(ref state,
                     ReadInt(ref state, arguments[0]),
@@ -629,11 +629,11 @@ internal partial class BondFunctions {
             : base(engine, functionId, FunctionFlags.AnalysisToolPak | FunctionFlags.Financial, args, returnType, flag) {
         }
 
-        internal override void EvaluateToValue(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(Evaluate(ref state));
+        internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateRange(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (CheckCountRange(ref state, 3, 4) && !state.HasError()) {
                 result.SetValue(ComputeCouponDays(ref state,
                     this.ReadIntValue(ref state, state.Operands()[index + 0]),
@@ -644,7 +644,7 @@ internal partial class BondFunctions {
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
             if (CheckCountRange(ref state, 3, 4)) {
                 if (!state.HasError())
                     sink.SetNumber(ref state, ComputeCouponDays(ref state,
@@ -659,7 +659,7 @@ internal partial class BondFunctions {
                 state.WriteError(ref sink);
         }
 
-        internal override double Evaluate(ref CalculationEngine.EvalState state) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
             if (CheckCountRange(ref state, 3, 4))
                 return ComputeCouponDays(ref state,
                     ReadInt(ref state, arguments[0]),
@@ -696,11 +696,11 @@ internal partial class BondFunctions {
             : base(engine, functionId, FunctionFlags.AnalysisToolPak | FunctionFlags.Financial, args, returnType, flag) {
         }
 
-        internal override void EvaluateToValue(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(Evaluate(ref state));
+        internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateRange(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (CheckCountRange(ref state, 3, 4) && !state.HasError()) {
                 result.SetValue(ComputeCouponDaysNext(ref state,
                     this.ReadIntValue(ref state, state.Operands()[index + 0]),
@@ -711,7 +711,7 @@ internal partial class BondFunctions {
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
             if (CheckCountRange(ref state, 3, 4)) {
                 if (!state.HasError())
                     sink.SetNumber(ref state, ComputeCouponDaysNext(ref state,
@@ -726,7 +726,7 @@ internal partial class BondFunctions {
                 state.WriteError(ref sink);
         }
 
-        internal override double Evaluate(ref CalculationEngine.EvalState state) {
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
             if (CheckCountRange(ref state, 3, 4))
                 return ComputeCouponDaysNext(ref state,
                     ReadInt(ref state, arguments[0]),
@@ -825,11 +825,11 @@ internal partial class BondFunctions {
             : base(engine, functionId, FunctionFlags.AnalysisToolPak | FunctionFlags.Financial, args, returnType, flag) {
         }
 
-        internal override void EvaluateToValue(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(Evaluate(ref state));
+        internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateRange(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (CheckCountRange(ref state, 3, 4) && !state.HasError()) {
                 result.SetValue(ComputeNextCouponDate(ref state,
                     this.ReadIntValue(ref state, state.Operands()[index + 0]),

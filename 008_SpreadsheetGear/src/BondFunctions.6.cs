@@ -7,7 +7,7 @@ internal partial class BondFunctions
         /// count check fails, the sink is still written through state.ᜃ so the caller always gets
         /// an entry.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             // The single argument is read from epd[0], so this check must come before any indexing
             // into epd.
@@ -46,7 +46,7 @@ internal partial class BondFunctions
         /// Text form of the same computation. On a wrong argument count the buffer is left
         /// untouched, so the caller must check for an error itself.
         /// </summary>
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -79,7 +79,7 @@ internal partial class BondFunctions
         /// Exactly one argument is required. A wrong count still writes to the sink through
         /// state.ᜃ.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -107,7 +107,7 @@ internal partial class BondFunctions
                 state.ᜃ(ref sink);
             }
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -167,7 +167,7 @@ internal partial class BondFunctions
         /// <summary>
         /// Exactly one argument. A wrong count still sends an entry to the sink.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -193,7 +193,7 @@ internal partial class BondFunctions
                 state.ᜃ(ref sink);
             }
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -248,7 +248,7 @@ internal partial class BondFunctions
         /// <summary>
         /// Exactly one argument. A wrong count still writes an entry to the sink.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -273,7 +273,7 @@ internal partial class BondFunctions
                 state.ᜃ(ref sink);
             }
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -328,7 +328,7 @@ internal partial class BondFunctions
         /// Exactly two arguments are required. epd[1] is read as a plain number, not as a complex
         /// value.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -356,7 +356,7 @@ internal partial class BondFunctions
                 state.ᜃ(ref sink);
             }
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -414,7 +414,7 @@ internal partial class BondFunctions
         internal ImProductFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator kind, BondFunctions.Expression[] arguments, BondFunctions.Expression source) : base(engine, kind, BondFunctions.FunctionFlags.ᜉ | BondFunctions.FunctionFlags.ᜏ, arguments, source)
         {
         }
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             // Arguments outside 1..255 skip the stack work entirely, and the sink gets an entry
             // through state.ᜃ.
@@ -468,7 +468,7 @@ internal partial class BondFunctions
         /// Text form. The same argument slots are pushed but no result slot, so the release covers
         /// only the arguments.
         /// </summary>
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountRange(ref state, 1, 255))
             {
@@ -566,7 +566,7 @@ internal partial class BondFunctions
         /// Exactly one argument. On a wrong count, or on an error raised while reading it, the sink
         /// gets an entry through state.ᜃ.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -591,7 +591,7 @@ internal partial class BondFunctions
         /// Returns 0 on a wrong argument count. Callers must check the state for an error instead
         /// of treating 0 as a result.
         /// </summary>
-        internal override double EvaluateValue(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -613,7 +613,7 @@ internal partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
         {
-            ((BondFunctions.NumericResult)result).ᜁ(this.EvaluateValue(ref state));
+            ((BondFunctions.NumericResult)result).ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
         /// <summary>
         /// Reads from stack position firstIndex. The result is left unset when the count is wrong
@@ -644,7 +644,7 @@ internal partial class BondFunctions
         /// <summary>
         /// Exactly one argument. A wrong count still writes an entry to the sink.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -670,7 +670,7 @@ internal partial class BondFunctions
                 state.ᜃ(ref sink);
             }
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -724,7 +724,7 @@ internal partial class BondFunctions
         /// <summary>
         /// Exactly one argument. A wrong count still writes an entry to the sink.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -749,7 +749,7 @@ internal partial class BondFunctions
                 state.ᜃ(ref sink);
             }
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -803,7 +803,7 @@ internal partial class BondFunctions
         /// <summary>
         /// Exactly two arguments. A wrong count still sends an entry to the sink.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -832,7 +832,7 @@ internal partial class BondFunctions
                 state.ᜃ(ref sink);
             }
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -890,7 +890,7 @@ internal partial class BondFunctions
         internal ImSumFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator kind, BondFunctions.Expression[] arguments, BondFunctions.Expression source) : base(engine, kind, BondFunctions.FunctionFlags.ᜉ | BondFunctions.FunctionFlags.ᜏ, arguments, source)
         {
         }
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             // Arguments outside 1..255 skip all stack work, and the sink gets an entry through
             // state.ᜃ.
@@ -933,7 +933,7 @@ internal partial class BondFunctions
                 state.ᜃ(ref sink);
             }
         }
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountRange(ref state, 1, 255))
             {
@@ -1023,7 +1023,7 @@ internal partial class BondFunctions
         /// Exactly one argument. When emx() is true for it, a value error is raised instead of
         /// evaluating it.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -1064,7 +1064,7 @@ internal partial class BondFunctions
         /// Returns 0 on a wrong count or when the value error is raised. Callers must check the
         /// state for an error rather than trust the 0.
         /// </summary>
-        internal override double EvaluateValue(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountExact(ref state, 1))
             {
@@ -1088,7 +1088,7 @@ internal partial class BondFunctions
         }
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
         {
-            ((BondFunctions.NumericResult)result).ᜁ(this.EvaluateValue(ref state));
+            ((BondFunctions.NumericResult)result).ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
         /// <summary>
         /// Works on an operand already on the stack at firstIndex. It is prepared in place with ᜑ
@@ -1141,7 +1141,7 @@ internal partial class BondFunctions
         /// One or two arguments. When emx() is true for either present argument, a value error is
         /// raised and the sink gets the error entry.
         /// </summary>
-        internal override void EvaluateTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountRange(ref state, 1, 2))
             {
@@ -1184,7 +1184,7 @@ internal partial class BondFunctions
         /// <summary>
         /// Text form. On a wrong count nothing is written to the buffer.
         /// </summary>
-        internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
         {
             if (this.CheckCountRange(ref state, 1, 2))
             {

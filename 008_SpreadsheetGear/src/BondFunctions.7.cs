@@ -4,7 +4,7 @@ internal partial class BondFunctions
 {
 	internal partial class AccruedYieldFunction : FunctionBase
 	{
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			// Five or six arguments are accepted. When basis is omitted it defaults to 0. The
 			// error-state check happens before any argument is read, so an earlier failure is
@@ -28,7 +28,7 @@ internal partial class BondFunctions
 				state.ᜃ(ref sink);
 		}
 
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			// Here a wrong argument count returns 0. The error is assumed to have been recorded by
 			// CheckCountRange, not reported through the return value.
@@ -73,11 +73,11 @@ internal partial class BondFunctions
 	internal class RelativeReturnFunction : FunctionBase
 	{
 		internal RelativeReturnFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			// Arguments are read from consecutive slots starting at index, in the same order as
 			// epd. When the state is already in error, nothing is written to result.
@@ -92,7 +92,7 @@ internal partial class BondFunctions
 						ArgumentCount() == 6 ? ReadIntValue(ref state, state.ᜨ()[index + 5]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 5, 6))
 			{
@@ -111,7 +111,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 5, 6))
 				return ComputeRelativeReturn(ref state, ReadInt(ref state, arguments[0]),
@@ -153,11 +153,11 @@ internal partial class BondFunctions
 	internal class PriceDiscFunction : FunctionBase
 	{
 		internal PriceDiscFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -169,7 +169,7 @@ internal partial class BondFunctions
 						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -187,7 +187,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 				return ComputeRemainder(ref state, ReadInt(ref state, arguments[0]),
@@ -222,11 +222,11 @@ internal partial class BondFunctions
 	internal class GrowthRatioFunction : FunctionBase
 	{
 		internal GrowthRatioFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -238,7 +238,7 @@ internal partial class BondFunctions
 						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -256,7 +256,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 				return ComputeGrowthRatio(ref state, ReadInt(ref state, arguments[0]),
@@ -291,11 +291,11 @@ internal partial class BondFunctions
 	internal class IntRateFunction : FunctionBase
 	{
 		internal IntRateFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -307,7 +307,7 @@ internal partial class BondFunctions
 						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -325,7 +325,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 				return ComputeRateOfChange(ref state, ReadInt(ref state, arguments[0]),
@@ -360,11 +360,11 @@ internal partial class BondFunctions
 	internal class DecayRatioFunction : FunctionBase
 	{
 		internal DecayRatioFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -376,7 +376,7 @@ internal partial class BondFunctions
 						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -394,7 +394,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 				return ComputeDecayRatio(ref state, ReadInt(ref state, arguments[0]),
@@ -430,11 +430,11 @@ internal partial class BondFunctions
 	internal class DiscountFactorFunction : FunctionBase
 	{
 		internal DiscountFactorFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -446,7 +446,7 @@ internal partial class BondFunctions
 						ArgumentCount() == 5 ? ReadIntValue(ref state, state.ᜨ()[index + 4]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 			{
@@ -464,7 +464,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 4, 5))
 				return ComputeDiscountFactor(ref state, ReadInt(ref state, arguments[0]),
@@ -499,11 +499,11 @@ internal partial class BondFunctions
 	internal class DurationFunction : FunctionBase
 	{
 		internal DurationFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountRange(ref state, 5, 6))
 			{
@@ -516,7 +516,7 @@ internal partial class BondFunctions
 						ᜍ() == 6 ? ReadIntValue(ref state, state.ᜨ()[index + 5]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 5, 6))
 			{
@@ -535,7 +535,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 5, 6))
 				return ComputeDuration(ref state, ReadInt(ref state, epd[0]),
@@ -616,11 +616,11 @@ internal partial class BondFunctions
 	internal class MDurationFunction : FunctionBase
 	{
 		internal MDurationFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountRange(ref state, 5, 6))
 			{
@@ -633,7 +633,7 @@ internal partial class BondFunctions
 						ArgumentCount() == 6 ? ReadIntValue(ref state, state.ᜨ()[index + 5]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 5, 6))
 			{
@@ -652,7 +652,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 5, 6))
 				return ComputeModifiedDuration(ref state, ReadInt(ref state, epd[0]),
@@ -688,11 +688,11 @@ internal partial class BondFunctions
 	internal partial class AmorDegrcFunction : FunctionBase
 	{
 		internal AmorDegrcFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
-		internal override void EvaluateToSink(ref CalculationEngine.EvalState state, Operand operand)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(Evaluate(ref state));
+			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
-		internal override void EvaluateFromRange(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			// Six or seven arguments are accepted, and the optional seventh (basis) defaults to 0.
 			// The first and fourth arguments are read as numbers and the others as integers.
@@ -708,7 +708,7 @@ internal partial class BondFunctions
 						ᜍ() == 7 ? ReadIntValue(ref state, state.ᜨ()[index + 6]) : 0));
 			}
 		}
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 6, 7))
 			{
@@ -728,7 +728,7 @@ internal partial class BondFunctions
 			else
 				state.ᜃ(ref sink);
 		}
-		internal override double Evaluate(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 6, 7))
 				return ᜀ(ref state, ReadNumber(ref state, arguments[0]),

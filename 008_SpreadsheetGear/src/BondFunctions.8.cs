@@ -163,14 +163,14 @@ internal partial class BondFunctions {
 		internal IfErrorFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, BondFunctions.FunctionFlags.Deferred, arguments, owner) {
 		}
 		
-		internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			if (this.CheckCountExact(ref state, 2)) {
 				// Boolean-result arguments go through Evaluate, and all others through
 				// PushOperand.
 				if (this.argumentNodes[0].IsBooleanResult()) {
-					this.argumentNodes[0].Evaluate(ref state, result);
+					this.argumentNodes[0].PrepareOperand(ref state, result);
 				} else {
-					this.argumentNodes[0].PushOperand(ref state, result);
+					this.argumentNodes[0].Evaluate(ref state, result);
 				}
 				result.Resolve(ref state);
 				// The first argument's error is discarded and the second argument is evaluated
@@ -178,9 +178,9 @@ internal partial class BondFunctions {
 				if (state.HasError()) {
 					state.ClearError();
 					if (this.argumentNodes[1].IsBooleanResult()) {
-						this.argumentNodes[1].Evaluate(ref state, result);
+						this.argumentNodes[1].PrepareOperand(ref state, result);
 					} else {
-						this.argumentNodes[1].PushOperand(ref state, result);
+						this.argumentNodes[1].Evaluate(ref state, result);
 					}
 					result.Resolve(ref state);
 					return;
@@ -190,7 +190,7 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
 			if (this.CheckCountExact(ref state, 2)) {
 				state.ClearError();
 				BondFunctions.Operand value = state.GetFrames()[frameIndex];
@@ -214,23 +214,23 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			if (this.CheckCountExact(ref state, 2)) {
 				state.ClearError();
-				this.argumentNodes[0].Evaluate(ref state, result);
+				this.argumentNodes[0].PrepareOperand(ref state, result);
 				// Scalar case: the second argument is evaluated only when the first one failed.
 				// Array case: the fallback gets its own frame and is combined element by element
 				// with the first argument.
 				if (!this.IsArrayOperand(ref state, this.argumentNodes[0], result)) {
 					if (state.HasError()) {
 						state.ClearError();
-						this.argumentNodes[1].Evaluate(ref state, result);
+						this.argumentNodes[1].PrepareOperand(ref state, result);
 					}
 				} else {
 					int frameIndex = state.GetFrameIndex();
 					state.PushFrame();
 					BondFunctions.Operand fallback = state.GetCurrentFrame();
-					this.argumentNodes[1].Evaluate(ref state, fallback);
+					this.argumentNodes[1].PrepareOperand(ref state, fallback);
 					this.ExpandArrayOperand(ref state, this.argumentNodes[1], fallback);
 					state.ClearError();
 					this.ApplyArrayArguments(ref state, frameIndex);
@@ -329,11 +329,11 @@ internal partial class BondFunctions {
 			this.error = error;
 		}
 		
-		internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			((BondFunctions.NumericResult)result).SetErrorValue(ref state, this.error);
 		}
 		
-		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			((BondFunctions.NumericResult)result).SetErrorValue(ref state, this.error);
 		}
 		
@@ -359,7 +359,7 @@ internal partial class BondFunctions {
 			buffer.SetLength(0);
 		}
 		
-		internal override BondFunctions.Expression Resolve(BondFunctions.NodeVisitor visitor) {
+		internal override BondFunctions.Expression Visit(BondFunctions.NodeVisitor visitor) {
 			// A visitor that is not rewriting gets this same node. A rewriting visitor gets a new
 			// node for the same error from its factory.
 			if (!visitor.IsRewriting()) {
@@ -389,7 +389,7 @@ internal partial class BondFunctions {
 		internal SumIfsFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, arguments, owner) {
 		}
 		
-		internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			// SUMIFS takes 3 to 255 arguments; a count outside that range becomes the state's
 			// error.
 			if (this.CheckCountRange(ref state, 3, 255)) {
@@ -399,7 +399,7 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateRanges(ref state, frameIndex, result, BondFunctions.AggregateOperator.AggregateKind.Sum);
 			}
@@ -408,7 +408,7 @@ internal partial class BondFunctions {
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
 			state.PushFrame();
 			BondFunctions.Operand value = state.GetCurrentFrame();
-			this.PushOperand(ref state, value);
+			this.Evaluate(ref state, value);
 			switch (value.GetKind()) {
 			case BondFunctions.OperandKind.Number2:
 				sink.StoreNumber(ref state, value.GetNumber());
@@ -430,7 +430,7 @@ internal partial class BondFunctions {
 			state.PopFrame();
 		}
 		
-		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateLazy(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Sum);
 			} else {
@@ -438,7 +438,7 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override bool AcceptsArgumentCount(int argumentIndex) {
+		internal override bool IsArgumentLazy(int argumentIndex) {
 			// True only at the criteria positions 2, 4, 6 and so on; position 0 is the sum range.
 			return (argumentIndex & 1) == 0 && argumentIndex != 0;
 		}
@@ -462,7 +462,7 @@ internal partial class BondFunctions {
 					argumentIndex = 1;
 					state.PushFrame();
 					valueRange = state.GetCurrentFrame();
-					this.argumentNodes[0].PushOperand(ref state, valueRange);
+					this.argumentNodes[0].Evaluate(ref state, valueRange);
 					valueRange.ResolveRange(ref state);
 					valueRange.ownsValue = false;
 					if (state.HasError()) {
@@ -481,7 +481,7 @@ internal partial class BondFunctions {
 					}
 					state.PushFrame();
 					BondFunctions.Operand criteriaRange = state.GetCurrentFrame();
-					this.argumentNodes[argumentIndex].PushOperand(ref state, criteriaRange);
+					this.argumentNodes[argumentIndex].Evaluate(ref state, criteriaRange);
 					criteriaRange.ResolveRange(ref state);
 					criteriaRange.ownsValue = false;
 					if (state.HasError()) {
@@ -499,12 +499,12 @@ internal partial class BondFunctions {
 					BondFunctions.Expression criteriaNode = this.argumentNodes[argumentIndex + 1];
 					int errorCount = state.GetErrorCount();
 					if (lazy) {
-						criteriaNode.Evaluate(ref state, criteria);
+						criteriaNode.PrepareOperand(ref state, criteria);
 						if (this.ExpandArrayOperand(ref state, this.argumentNodes[argumentIndex + 1], criteria)) {
 							expanded = true;
 						}
 					} else {
-						criteriaNode.PushOperand(ref state, criteria);
+						criteriaNode.Evaluate(ref state, criteria);
 						criteria.Resolve(ref state);
 					}
 					if (state.HasError()) {
@@ -705,7 +705,7 @@ internal partial class BondFunctions {
 		internal CountIfsFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, arguments, owner) {
 		}
 		
-		internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			// COUNTIFS takes 2 to 255 arguments.
 			if (this.CheckCountRange(ref state, 2, 255)) {
 				base.AggregateArguments(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Count);
@@ -714,7 +714,7 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
 			if (this.CheckCountRange(ref state, 2, 255)) {
 				base.AggregateRanges(ref state, frameIndex, result, BondFunctions.AggregateOperator.AggregateKind.Count);
 			}
@@ -723,7 +723,7 @@ internal partial class BondFunctions {
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
 			state.PushFrame();
 			BondFunctions.Operand value = state.GetCurrentFrame();
-			this.PushOperand(ref state, value);
+			this.Evaluate(ref state, value);
 			switch (value.GetKind()) {
 			case BondFunctions.OperandKind.Number2:
 				sink.StoreNumber(ref state, value.GetNumber());
@@ -744,7 +744,7 @@ internal partial class BondFunctions {
 			state.PopFrame();
 		}
 		
-		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			if (this.CheckCountRange(ref state, 2, 255)) {
 				base.AggregateLazy(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Count);
 			} else {
@@ -752,7 +752,7 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override bool AcceptsArgumentCount(int argumentIndex) {
+		internal override bool IsArgumentLazy(int argumentIndex) {
 			// True only at the odd positions that hold criteria.
 			return (argumentIndex & 1) == 1;
 		}
@@ -762,7 +762,7 @@ internal partial class BondFunctions {
 		internal AverageIfsFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, arguments, owner) {
 		}
 		
-		internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateArguments(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Average);
 			} else {
@@ -770,7 +770,7 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateRanges(ref state, frameIndex, result, BondFunctions.AggregateOperator.AggregateKind.Average);
 			}
@@ -779,7 +779,7 @@ internal partial class BondFunctions {
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
 			state.PushFrame();
 			BondFunctions.Operand value = state.GetCurrentFrame();
-			this.PushOperand(ref state, value);
+			this.Evaluate(ref state, value);
 			switch (value.GetKind()) {
 			case BondFunctions.OperandKind.Number2:
 				sink.StoreNumber(ref state, value.GetNumber());
@@ -800,7 +800,7 @@ internal partial class BondFunctions {
 			state.PopFrame();
 		}
 		
-		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateLazy(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Average);
 			} else {
@@ -808,7 +808,7 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override bool AcceptsArgumentCount(int argumentIndex) {
+		internal override bool IsArgumentLazy(int argumentIndex) {
 			// Same layout as SUMIFS: criteria sit at even positions after the average range.
 			return (argumentIndex & 1) == 0 && argumentIndex != 0;
 		}
@@ -818,16 +818,16 @@ internal partial class BondFunctions {
 		internal AverageIfFunction(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator functionId, BondFunctions.Expression[] arguments, BondFunctions.Expression owner): base(engine, functionId, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.Deferred, arguments, owner) {
 		}
 		
-		internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			// With only two arguments averageRange stays null and the matched cells of the first
 			// range are averaged.
 			if (this.CheckCountRange(ref state, 2, 3)) {
-				this.argumentNodes[0].PushOperand(ref state, result);
+				this.argumentNodes[0].Evaluate(ref state, result);
 				result.ResolveRange(ref state);
 				if (state.HasNoError()) {
 					state.PushFrame();
 					BondFunctions.Operand criteria = state.GetCurrentFrame();
-					this.argumentNodes[1].PushOperand(ref state, criteria);
+					this.argumentNodes[1].Evaluate(ref state, criteria);
 					criteria.Resolve(ref state);
 					// A criterion error becomes the criterion value instead of failing the call.
 					if (state.HasError()) {
@@ -838,7 +838,7 @@ internal partial class BondFunctions {
 					if (this.ArgumentCount() == 3) {
 						state.PushFrame();
 						averageRange = state.GetCurrentFrame();
-						this.argumentNodes[2].PushOperand(ref state, averageRange);
+						this.argumentNodes[2].Evaluate(ref state, averageRange);
 						averageRange.ResolveRange(ref state);
 					}
 					if (state.HasNoError()) {
@@ -856,7 +856,7 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int frameIndex, BondFunctions.NumericResult result) {
 			if (this.CheckCountRange(ref state, 2, 3)) {
 				BondFunctions.Operand range = state.GetFrames()[frameIndex];
 				BondFunctions.Operand criteria = state.GetFrames()[frameIndex + 1];
@@ -880,10 +880,10 @@ internal partial class BondFunctions {
 			}
 		}
 		
-		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
 			// Outside an array context and without recalculation the plain scalar path suffices.
 			if (!this.IsArrayContext() && !state.HasRecalc()) {
-				this.PushOperand(ref state, result);
+				this.Evaluate(ref state, result);
 				return;
 			}
 			if (this.CheckCountRange(ref state, 2, 3)) {
@@ -892,7 +892,7 @@ internal partial class BondFunctions {
 				int frameIndex = state.GetFrameIndex();
 				state.PushFrame();
 				BondFunctions.Operand range = state.GetCurrentFrame();
-				this.argumentNodes[0].PushOperand(ref state, range);
+				this.argumentNodes[0].Evaluate(ref state, range);
 				range.ResolveRange(ref state);
 				if (state.HasError()) {
 					state.PopFrame();
@@ -904,9 +904,9 @@ internal partial class BondFunctions {
 				BondFunctions.Operand criteria = state.GetCurrentFrame();
 				BondFunctions.Expression criteriaNode = this.argumentNodes[1];
 				if (criteriaNode.IsBooleanResult()) {
-					criteriaNode.Evaluate(ref state, criteria);
+					criteriaNode.PrepareOperand(ref state, criteria);
 				} else {
-					criteriaNode.PushOperand(ref state, criteria);
+					criteriaNode.Evaluate(ref state, criteria);
 				}
 				bool expanded = this.ExpandArrayOperand(ref state, this.argumentNodes[1], criteria);
 				if (state.HasError()) {
@@ -916,7 +916,7 @@ internal partial class BondFunctions {
 				if (this.ArgumentCount() == 3) {
 					state.PushFrame();
 					BondFunctions.Operand averageRange = state.GetCurrentFrame();
-					this.argumentNodes[2].PushOperand(ref state, averageRange);
+					this.argumentNodes[2].Evaluate(ref state, averageRange);
 					averageRange.ResolveRange(ref state);
 				}
 				if (state.HasNoError()) {
@@ -924,7 +924,7 @@ internal partial class BondFunctions {
 						this.ApplyArrayArguments(ref state, frameIndex + 1);
 						result.CopyFrom(ref state, state.GetFrames()[frameIndex + 1], false);
 					} else {
-						this.PushOperand(ref state, result);
+						this.Evaluate(ref state, result);
 					}
 				} else {
 					result.SetError(state.GetError());
@@ -944,7 +944,7 @@ internal partial class BondFunctions {
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state) {
 			state.PushFrame();
 			BondFunctions.Operand value = state.GetCurrentFrame();
-			this.PushOperand(ref state, value);
+			this.Evaluate(ref state, value);
 			state.PopFrame();
 			return value.number;
 		}
@@ -954,7 +954,7 @@ internal partial class BondFunctions {
 			state.RangeState.Accumulate(this.EvaluateAsDoubleValue(ref state));
 		}
 		
-		internal override bool AcceptsArgumentCount(int argumentIndex) {
+		internal override bool IsArgumentLazy(int argumentIndex) {
 			// Only the criterion at position 1 qualifies.
 			return argumentIndex == 1;
 		}

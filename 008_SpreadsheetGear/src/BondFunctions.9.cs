@@ -106,17 +106,17 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
 
-        internal override void EvaluateToResult(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+        internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDouble(ref state));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateElements(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
         {
             if (this.CheckCountRange(ref state, 4, 6))
             {
@@ -159,7 +159,7 @@ internal partial class BondFunctions
                         }
                         // IsArgumentRequired is true for every index in this class, so each
                         // argument is checked with ᜂ.
-                        if (this.IsArgumentRequired(i) && this.ᜂ(ref state, argument, operand))
+                        if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
                         {
                             hasArray = true;
                         }
@@ -176,7 +176,7 @@ internal partial class BondFunctions
                         }
                         else
                         {
-                            this.EvaluateToResult(ref state, target);
+                            this.Evaluate(ref state, target);
                         }
                     }
                     else
@@ -195,16 +195,16 @@ internal partial class BondFunctions
             else
             {
                 // Direct evaluation, with no frames pushed.
-                this.EvaluateToResult(ref state, target);
+                this.Evaluate(ref state, target);
             }
         }
 
-        internal override bool IsArgumentRequired(int index)
+        internal override bool IsArgumentLazy(int index)
         {
             return true;
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountRange(ref state, 4, 6))
             {
@@ -218,7 +218,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override double EvaluateAsDouble(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountRange(ref state, 4, 6))
             {
@@ -286,17 +286,17 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
 
-        internal override void EvaluateToResult(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+        internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDouble(ref state));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateElements(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
         {
             if (this.CheckCountExact(ref state, 4))
             {
@@ -343,7 +343,7 @@ internal partial class BondFunctions
                         }
                         else
                         {
-                            this.EvaluateToResult(ref state, target);
+                            this.Evaluate(ref state, target);
                         }
                     }
                     else
@@ -360,11 +360,11 @@ internal partial class BondFunctions
             }
             else
             {
-                this.EvaluateToResult(ref state, target);
+                this.Evaluate(ref state, target);
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 4))
             {
@@ -376,7 +376,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override double EvaluateAsDouble(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountExact(ref state, 4))
             {
@@ -396,17 +396,17 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
 
-        internal override void EvaluateToResult(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+        internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDouble(ref state));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateElements(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
         {
             if (this.CheckCountExact(ref state, 3))
             {
@@ -438,7 +438,7 @@ internal partial class BondFunctions
                         {
                             argument.PushOperand(ref state, operand);
                         }
-                        if (this.IsArgumentRequired(i) && this.ᜂ(ref state, argument, operand))
+                        if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
                         {
                             hasArray = true;
                         }
@@ -452,7 +452,7 @@ internal partial class BondFunctions
                         }
                         else
                         {
-                            this.EvaluateToResult(ref state, target);
+                            this.Evaluate(ref state, target);
                         }
                     }
                     else
@@ -468,16 +468,16 @@ internal partial class BondFunctions
             }
             else
             {
-                this.EvaluateToResult(ref state, target);
+                this.Evaluate(ref state, target);
             }
         }
 
-        internal override bool IsArgumentRequired(int index)
+        internal override bool IsArgumentLazy(int index)
         {
             return true;
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 3))
             {
@@ -489,7 +489,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override double EvaluateAsDouble(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountExact(ref state, 3))
             {
@@ -509,7 +509,7 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
@@ -518,7 +518,7 @@ internal partial class BondFunctions
         /// Unlike the neighbouring classes, this method builds the value here instead of through
         /// EvaluateAsDouble. On a failed count check, target is left unwritten.
         /// </summary>
-        internal override void EvaluateToResult(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+        internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
             if (this.CheckCountExact(ref state, 3))
             {
@@ -554,7 +554,7 @@ internal partial class BondFunctions
                         {
                             argument.PushOperand(ref state, operand);
                         }
-                        if (this.IsArgumentRequired(i) && this.ᜂ(ref state, argument, operand))
+                        if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
                         {
                             hasArray = true;
                         }
@@ -568,7 +568,7 @@ internal partial class BondFunctions
                         }
                         else
                         {
-                            this.EvaluateToResult(ref state, target);
+                            this.Evaluate(ref state, target);
                         }
                     }
                     else
@@ -584,16 +584,16 @@ internal partial class BondFunctions
             }
             else
             {
-                this.EvaluateToResult(ref state, target);
+                this.Evaluate(ref state, target);
             }
         }
 
-        internal override bool IsArgumentRequired(int index)
+        internal override bool IsArgumentLazy(int index)
         {
             return true;
         }
 
-        internal override void EvaluateElements(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
         {
             if (this.CheckCountExact(ref state, 3))
             {
@@ -607,7 +607,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 3))
             {
@@ -626,7 +626,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override double EvaluateAsDouble(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountExact(ref state, 3))
             {
@@ -650,12 +650,12 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
 
-        internal override void EvaluateToResult(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+        internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
@@ -686,7 +686,7 @@ internal partial class BondFunctions
                         {
                             argument.PushOperand(ref state, operand);
                         }
-                        if (this.IsArgumentRequired(i) && this.ᜂ(ref state, argument, operand))
+                        if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
                         {
                             hasArray = true;
                         }
@@ -700,7 +700,7 @@ internal partial class BondFunctions
                         }
                         else
                         {
-                            this.EvaluateToResult(ref state, target);
+                            this.Evaluate(ref state, target);
                         }
                     }
                     else
@@ -716,16 +716,16 @@ internal partial class BondFunctions
             }
             else
             {
-                this.EvaluateToResult(ref state, target);
+                this.Evaluate(ref state, target);
             }
         }
 
-        internal override bool IsArgumentRequired(int index)
+        internal override bool IsArgumentLazy(int index)
         {
             return true;
         }
 
-        internal override void EvaluateElements(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -733,7 +733,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -745,7 +745,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override double EvaluateAsDouble(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -764,12 +764,12 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
 
-        internal override void EvaluateToResult(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+        internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
@@ -800,7 +800,7 @@ internal partial class BondFunctions
                         {
                             argument.PushOperand(ref state, operand);
                         }
-                        if (this.IsArgumentRequired(i) && this.ᜂ(ref state, argument, operand))
+                        if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
                         {
                             hasArray = true;
                         }
@@ -814,7 +814,7 @@ internal partial class BondFunctions
                         }
                         else
                         {
-                            this.EvaluateToResult(ref state, target);
+                            this.Evaluate(ref state, target);
                         }
                     }
                     else
@@ -830,16 +830,16 @@ internal partial class BondFunctions
             }
             else
             {
-                this.EvaluateToResult(ref state, target);
+                this.Evaluate(ref state, target);
             }
         }
 
-        internal override bool IsArgumentRequired(int index)
+        internal override bool IsArgumentLazy(int index)
         {
             return true;
         }
 
-        internal override void EvaluateElements(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -847,7 +847,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -859,7 +859,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override double EvaluateAsDouble(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -878,12 +878,12 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
 
-        internal override void EvaluateToResult(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+        internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
@@ -914,7 +914,7 @@ internal partial class BondFunctions
                         {
                             argument.PushOperand(ref state, operand);
                         }
-                        if (this.IsArgumentRequired(i) && this.ᜂ(ref state, argument, operand))
+                        if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
                         {
                             hasArray = true;
                         }
@@ -928,7 +928,7 @@ internal partial class BondFunctions
                         }
                         else
                         {
-                            this.EvaluateToResult(ref state, target);
+                            this.Evaluate(ref state, target);
                         }
                     }
                     else
@@ -944,16 +944,16 @@ internal partial class BondFunctions
             }
             else
             {
-                this.EvaluateToResult(ref state, target);
+                this.Evaluate(ref state, target);
             }
         }
 
-        internal override bool IsArgumentRequired(int index)
+        internal override bool IsArgumentLazy(int index)
         {
             return true;
         }
 
-        internal override void EvaluateElements(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -961,7 +961,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -973,7 +973,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override double EvaluateAsDouble(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountExact(ref state, 2))
             {
@@ -989,7 +989,7 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
@@ -1006,17 +1006,17 @@ internal partial class BondFunctions
         {
         }
 
-        internal override bool IsArrayCapable()
+        internal override bool IsArrayFunction()
         {
             return true;
         }
 
-        internal override void EvaluateToResult(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+        internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDouble(ref state));
+            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
 
-        internal override void EvaluateElements(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+        internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
         {
             if (this.CheckCountRange(ref state, 3, 5))
             {
@@ -1048,7 +1048,7 @@ internal partial class BondFunctions
                         {
                             argument.PushOperand(ref state, operand);
                         }
-                        if (this.IsArgumentRequired(i) && this.ᜂ(ref state, argument, operand))
+                        if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
                         {
                             hasArray = true;
                         }
@@ -1062,7 +1062,7 @@ internal partial class BondFunctions
                         }
                         else
                         {
-                            this.EvaluateToResult(ref state, target);
+                            this.Evaluate(ref state, target);
                         }
                     }
                     else
@@ -1078,16 +1078,16 @@ internal partial class BondFunctions
             }
             else
             {
-                this.EvaluateToResult(ref state, target);
+                this.Evaluate(ref state, target);
             }
         }
 
-        internal override bool IsArgumentRequired(int index)
+        internal override bool IsArgumentLazy(int index)
         {
             return true;
         }
 
-        internal override void EvaluateToBuffer(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
         {
             if (this.CheckCountRange(ref state, 3, 5))
             {
@@ -1101,7 +1101,7 @@ internal partial class BondFunctions
             }
         }
 
-        internal override double EvaluateAsDouble(ref CalculationEngine.EvalState state)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
         {
             if (this.CheckCountRange(ref state, 3, 5))
             {

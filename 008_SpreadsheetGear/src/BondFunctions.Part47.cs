@@ -7,12 +7,12 @@ internal partial class BondFunctions {
 		/// overwritten with the position, and the frame is popped only after ComputeRank has read
 		/// it.
 		/// </summary>
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
-			Arguments[0].PushOperand(ref state, result);
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+			Arguments[0].Evaluate(ref state, result);
 			state.PushFrame();
 			Operand lookupArray = state.GetCurrentFrame();
 			// With only two arguments, the match type defaults to 1.
-			Arguments[1].PushOperand(ref state, lookupArray);
+			Arguments[1].Evaluate(ref state, lookupArray);
 			((NumericResult)result).SetNumber(ComputeRank(ref state, result, lookupArray, ArgumentCount() == 3 ? Arguments[2].GetDouble(ref state) : 1d));
 			state.PopFrame();
 		}
@@ -21,19 +21,19 @@ internal partial class BondFunctions {
 		/// The operands sit in consecutive frames from index: lookup value, lookup array, then the
 		/// optional match type.
 		/// </summary>
-		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
 			result.SetNumber(ComputeRank(ref state, state.GetFrames()[index], state.GetFrames()[index + 1], ArgumentCount() == 3 ? state.GetFrames()[index + 2].ToNumber(ref state) : 1d));
 		}
 
 		internal override Expression.ExpressionResult EvaluateArguments(ref CalculationEngine.EvalState state, int index, OperandRank rank) {
-			return CollectReferences(ref state, index, rank, 1, MaxOf(CombineContext.Value, rank));
+			return CollectReferences(ref state, index, rank, 1, MaxOf(OperandRank.Value, rank));
 		}
 
 		internal override void Attach(CalculationEngine engine) {
 			RegisterChildren(engine, FunctionFlags.ArrayOperand, Arguments);
 		}
 
-		internal override bool AcceptsArgumentCount(int index) {
+		internal override bool IsArgumentLazy(int index) {
 			return index != 1;
 		}
 
@@ -130,12 +130,12 @@ internal partial class BondFunctions {
 			}
 		}
 
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMaximum(ref state, false);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMaximum(ref state, true);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}
@@ -238,12 +238,12 @@ internal partial class BondFunctions {
 			state.FormulaResult.AddZero();
 		}
 
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			EvaluateMedian(ref state, false);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
 			EvaluateMedian(ref state, true);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}
@@ -342,20 +342,20 @@ internal partial class BondFunctions {
 			this.functionCode = (short)functionCode;
 		}
 
-		internal override int GetFunctionCode() {
+		internal override int Code() {
 			return functionCode;
 		}
 
 		/// <summary>
 		/// The first argument is written straight into result's text buffer and then cut in place.
 		/// </summary>
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			First.EvaluateReference(ref state, ref result.Text);
 			result.MarkAsText();
 			ApplyMid(ref state, ref result.Text, Second.GetIntResult(ref state), Third.GetIntResult(ref state));
 		}
 
-		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
 			Operand text = state.GetFrames()[index];
 			Operand start = state.GetFrames()[index + 1];
 			Operand length = state.GetFrames()[index + 2];
@@ -474,12 +474,12 @@ internal partial class BondFunctions {
 			}
 		}
 
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMinimum(ref state, false);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMinimum(ref state, true);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}
@@ -546,17 +546,17 @@ internal partial class BondFunctions {
 			: base(op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, argument) {
 		}
 
-		internal override int GetFunctionCode() {
+		internal override int Code() {
 			return 163;
-		}
-
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
-			operand.PushOperand(ref state, result);
-			ApplyCriteria(ref state, result);
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			operand.Evaluate(ref state, result);
+			ApplyCriteria(ref state, result);
+		}
+
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
+			operand.PrepareOperand(ref state, result);
 			ApplyCriteria(ref state, result);
 		}
 
@@ -595,17 +595,17 @@ internal partial class BondFunctions {
 			: base(op, FunctionFlags.Deferred, argument) {
 		}
 
-		internal override int GetFunctionCode() {
+		internal override int Code() {
 			return 164;
-		}
-
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
-			operand.PushOperand(ref state, result);
-			ApplyCriteriaArray(ref state, result);
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			operand.Evaluate(ref state, result);
+			ApplyCriteriaArray(ref state, result);
+		}
+
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
+			operand.PrepareOperand(ref state, result);
 			ApplyCriteriaArray(ref state, result);
 		}
 
@@ -727,7 +727,7 @@ internal partial class BondFunctions {
 			state.FormulaResult.Count++;
 		}
 
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeRegression(ref state);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}
@@ -735,7 +735,7 @@ internal partial class BondFunctions {
 		/// <summary>
 		/// The operands sit in consecutive frames from index: values, finance rate, reinvest rate.
 		/// </summary>
-		internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, NumericResult result) {
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
 			ComputeRegressionCore(ref state, state.GetFrames()[index], state.GetFrames()[index + 1].ToNumber(ref state), state.GetFrames()[index + 2].ToNumber(ref state));
 			result.SetNumber(state.Accumulator);
 		}
@@ -750,14 +750,14 @@ internal partial class BondFunctions {
 			return state.Accumulator;
 		}
 
-		internal override bool AcceptsArgumentCount(int index) {
+		internal override bool IsArgumentLazy(int index) {
 			return index != 0;
 		}
 
 		private void ComputeRegression(ref CalculationEngine.EvalState state) {
 			state.PushFrame();
 			Operand values = state.GetCurrentFrame();
-			gmk[0].PushOperand(ref state, values);
+			gmk[0].Evaluate(ref state, values);
 			ComputeRegressionCore(ref state, values, gmk[1].GetDouble(ref state), gmk[2].GetDouble(ref state));
 			state.PopFrame();
 		}
@@ -845,17 +845,8 @@ internal partial class BondFunctions {
 			: base(op, FunctionFlags.Deferred, leftArgument, rightArgument) {
 		}
 
-		internal override int GetFunctionCode() {
+		internal override int Code() {
 			return 165;
-		}
-
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
-			left.PushOperand(ref state, result);
-			state.PushFrame();
-			Operand second = state.GetCurrentFrame();
-			right.PushOperand(ref state, second);
-			MultiplyOperands(ref state, result, second);
-			state.PopFrame();
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
@@ -863,6 +854,15 @@ internal partial class BondFunctions {
 			state.PushFrame();
 			Operand second = state.GetCurrentFrame();
 			right.Evaluate(ref state, second);
+			MultiplyOperands(ref state, result, second);
+			state.PopFrame();
+		}
+
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
+			left.PrepareOperand(ref state, result);
+			state.PushFrame();
+			Operand second = state.GetCurrentFrame();
+			right.PrepareOperand(ref state, second);
 			MultiplyOperands(ref state, result, second);
 			state.PopFrame();
 		}
@@ -933,11 +933,11 @@ internal partial class BondFunctions {
 			: base(op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, leftArgument, rightArgument) {
 		}
 
-		internal override int GetFunctionCode() {
+		internal override int Code() {
 			return 39;
 		}
 
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			((NumericResult)result).SetNumber(state.SafeMod(Left.GetDouble(ref state), Right.GetDouble(ref state)));
 		}
 
@@ -995,12 +995,12 @@ internal partial class BondFunctions {
 			PushNumber(ref state, 0d);
 		}
 
-		internal override void PushOperand(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMode(ref state, false);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}
 
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMode(ref state, true);
 			((NumericResult)result).SetNumber(state.Accumulator);
 		}

@@ -33,7 +33,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void Reduce(ref CalculationEngine.EvalState state)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state)
 		{
 			if (((Expression)this).ᜂ(ref state, false))
 			{
@@ -56,14 +56,14 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override bool AcceptsReferences()
+		internal override bool IsArrayFunction()
 		{
 			return true;
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target)
 		{
-			((NumericResult)target).ᜁ(this.EvaluateNumber(ref state));
+			((NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -100,7 +100,7 @@ internal partial class BondFunctions
 						{
 							argument.Evaluate(ref state, operand);
 						}
-						if (this.IsArgumentArray(i) && this.ᜂ(ref state, argument, operand))
+						if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
 						{
 							hasArrayArgument = true;
 						}
@@ -139,12 +139,12 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override bool IsArgumentArray(int argumentIndex)
+		internal override bool IsArgumentLazy(int argumentIndex)
 		{
 			return true;
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -154,7 +154,7 @@ internal partial class BondFunctions
 			state.ᜃ(ref sink);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -170,14 +170,14 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override bool AcceptsReferences()
+		internal override bool IsArrayFunction()
 		{
 			return true;
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target)
 		{
-			((NumericResult)target).ᜁ(this.EvaluateNumber(ref state));
+			((NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -210,7 +210,7 @@ internal partial class BondFunctions
 						{
 							argument.Evaluate(ref state, operand);
 						}
-						if (this.IsArgumentArray(i) && this.ᜂ(ref state, argument, operand))
+						if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
 						{
 							hasArrayArgument = true;
 						}
@@ -244,12 +244,12 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override bool IsArgumentArray(int argumentIndex)
+		internal override bool IsArgumentLazy(int argumentIndex)
 		{
 			return true;
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -259,7 +259,7 @@ internal partial class BondFunctions
 			state.ᜃ(ref sink);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -305,7 +305,7 @@ internal partial class BondFunctions
 			this.covarianceMode = mode;
 		}
 
-		internal override bool AcceptsReferences()
+		internal override bool IsArrayFunction()
 		{
 			return true;
 		}
@@ -340,7 +340,7 @@ internal partial class BondFunctions
 			target.ᜃ(state.fqu());
 		}
 
-		internal override void Reduce(ref CalculationEngine.EvalState state)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state)
 		{
 			if (((Expression)this).ᜂ(ref state, false))
 			{
@@ -490,7 +490,7 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override bool AcceptsReferences()
+		internal override bool IsArrayFunction()
 		{
 			return true;
 		}
@@ -527,7 +527,7 @@ internal partial class BondFunctions
 						{
 							argument.Evaluate(ref state, operand);
 						}
-						if (this.IsArgumentArray(i) && this.ᜂ(ref state, argument, operand))
+						if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
 						{
 							hasArrayArgument = true;
 						}
@@ -561,7 +561,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override bool IsArgumentArray(int argumentIndex)
+		internal override bool IsArgumentLazy(int argumentIndex)
 		{
 			return true;
 		}
@@ -576,7 +576,7 @@ internal partial class BondFunctions
 			result.ᜃ(state.fqu());
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -586,7 +586,7 @@ internal partial class BondFunctions
 			state.ᜃ(ref sink);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			// Unlike the other entry points, this one evaluates the three arguments without
 			// checking the count first.
@@ -600,7 +600,7 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override bool AcceptsReferences()
+		internal override bool IsArrayFunction()
 		{
 			return true;
 		}
@@ -637,7 +637,7 @@ internal partial class BondFunctions
 						{
 							argument.Evaluate(ref state, operand);
 						}
-						if (this.IsArgumentArray(i) && this.ᜂ(ref state, argument, operand))
+						if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
 						{
 							hasArrayArgument = true;
 						}
@@ -671,7 +671,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override bool IsArgumentArray(int argumentIndex)
+		internal override bool IsArgumentLazy(int argumentIndex)
 		{
 			return true;
 		}
@@ -686,7 +686,7 @@ internal partial class BondFunctions
 			result.ᜃ(state.fqu());
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -696,7 +696,7 @@ internal partial class BondFunctions
 			state.ᜃ(ref sink);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -734,7 +734,7 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override bool AcceptsReferences()
+		internal override bool IsArrayFunction()
 		{
 			return true;
 		}
@@ -771,7 +771,7 @@ internal partial class BondFunctions
 						{
 							argument.Evaluate(ref state, operand);
 						}
-						if (this.IsArgumentArray(i) && this.ᜂ(ref state, argument, operand))
+						if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
 						{
 							hasArrayArgument = true;
 						}
@@ -805,7 +805,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override bool IsArgumentArray(int argumentIndex)
+		internal override bool IsArgumentLazy(int argumentIndex)
 		{
 			return true;
 		}
@@ -820,7 +820,7 @@ internal partial class BondFunctions
 			result.ᜃ(state.fqu());
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -830,7 +830,7 @@ internal partial class BondFunctions
 			state.ᜃ(ref sink);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
@@ -879,7 +879,7 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override bool AcceptsReferences()
+		internal override bool IsArrayFunction()
 		{
 			return true;
 		}
@@ -916,7 +916,7 @@ internal partial class BondFunctions
 						{
 							argument.Evaluate(ref state, operand);
 						}
-						if (this.IsArgumentArray(i) && this.ᜂ(ref state, argument, operand))
+						if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
 						{
 							hasArrayArgument = true;
 						}
@@ -950,7 +950,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override bool IsArgumentArray(int argumentIndex)
+		internal override bool IsArgumentLazy(int argumentIndex)
 		{
 			return true;
 		}
@@ -965,7 +965,7 @@ internal partial class BondFunctions
 			result.ᜃ(state.fqu());
 		}
 
-		internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (this.CheckCountExact(ref state, 4))
 			{
@@ -975,7 +975,7 @@ internal partial class BondFunctions
 			state.ᜃ(ref sink);
 		}
 
-		internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (this.CheckCountExact(ref state, 4))
 			{
@@ -1066,7 +1066,7 @@ internal partial class BondFunctions
 						{
 							argument.Evaluate(ref state, operand);
 						}
-						if (this.IsArgumentArray(i) && this.ᜂ(ref state, argument, operand))
+						if (this.IsArgumentLazy(i) && this.ᜂ(ref state, argument, operand))
 						{
 							hasArrayArgument = true;
 						}
@@ -1100,7 +1100,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override bool IsArgumentArray(int argumentIndex)
+		internal override bool IsArgumentLazy(int argumentIndex)
 		{
 			return true;
 		}

@@ -23,23 +23,23 @@ if (this.ᜂ(ref state, false)) {
 private void EvaluateArgument(ref CalculationEngine.EvalState state, BondFunctions.Operand target, bool lazy)
 {
 if (lazy)
-	this.epd[0].Evaluate(ref state, target);
+	this.epd[0].PrepareOperand(ref state, target);
 else
-	this.epd[0].PushOperand(ref state, target);
+	this.epd[0].Evaluate(ref state, target);
 state.ᝀ();
 BondFunctions.Operand value = state.GetCurrentFrame();
 if (lazy)
-	this.epd[1].Evaluate(ref state, value);
+	this.epd[1].PrepareOperand(ref state, value);
 else
-	this.epd[1].PushOperand(ref state, value);
+	this.epd[1].Evaluate(ref state, value);
 BondFunctions.Operand significance = null;
 if (this.ᜍ() == 3) {
 	state.ᝀ();
 	significance = state.GetCurrentFrame();
 	if (lazy)
-		this.epd[2].Evaluate(ref state, significance);
+		this.epd[2].PrepareOperand(ref state, significance);
 	else
-		this.epd[2].PushOperand(ref state, significance);
+		this.epd[2].Evaluate(ref state, significance);
 }
 this.ComputePercentRank(ref state, target, value, significance);
 // Pops the extra argument frames so that only target, now holding the result, stays on the stack.
@@ -140,7 +140,7 @@ internal PowerOperatorFunction(BondFunctions.Criteria.CriteriaOperator op, BondF
 }
 
 [System.Runtime.CompilerServices.SpecialName]
-internal override int FunctionIndex()
+internal override int Code()
 {
 return 299;
 }
@@ -149,7 +149,7 @@ return 299;
 /// Every entry point computes through state.ᜈ, with the left operand evaluated before the right.
 /// Keep all five in step.
 /// </summary>
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(state.ᜈ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
@@ -183,7 +183,7 @@ internal PiFunction(BondFunctions.Criteria.CriteriaOperator op)
 }
 
 [System.Runtime.CompilerServices.SpecialName]
-internal override int FunctionIndex()
+internal override int Code()
 {
 return 19;
 }
@@ -192,12 +192,12 @@ return 19;
 /// The literal is the same double as System.Math.PI, and every entry point returns it without
 /// reading any argument.
 /// </summary>
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(3.141592653589793d);
 }
 
-internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(3.141592653589793d);
 }
@@ -233,12 +233,12 @@ internal PaymentFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctio
 /// <summary>
 /// Arguments four and five are optional and default to 0 when ᜍ() is smaller.
 /// </summary>
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
-internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 {
 // The arguments are read from consecutive frames starting at index.
 result.ᜁ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, state.GetFrames()[index].ᜎ(ref state), state.GetFrames()[index + 1].ᜎ(ref state), state.GetFrames()[index + 2].ᜎ(ref state), (this.ᜍ() > 3) ? state.GetFrames()[index + 3].ᜎ(ref state) : 0d, (this.ᜍ() > 4) ? state.GetFrames()[index + 4].ᜎ(ref state) : 0d));
@@ -310,17 +310,17 @@ internal DistributionFunction(BondFunctions.Criteria.CriteriaOperator op, BondFu
 }
 
 [System.Runtime.CompilerServices.SpecialName]
-internal override int FunctionIndex()
+internal override int Code()
 {
 return 300;
 }
 
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
 }
 
-internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 {
 result.ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, state.GetFrames()[index].bzm(ref state), state.GetFrames()[index + 1].ᜎ(ref state), state.GetFrames()[index + 2].ᜋ(ref state)));
 }
@@ -368,7 +368,7 @@ internal ModuloOperatorFunction(BondFunctions.Criteria.CriteriaOperator op, Bond
 }
 
 [System.Runtime.CompilerServices.SpecialName]
-internal override int FunctionIndex()
+internal override int Code()
 {
 return 337;
 }
@@ -376,7 +376,7 @@ return 337;
 /// <summary>
 /// Every entry point computes through state.ᜉ with left before right. Keep all five in step.
 /// </summary>
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(state.ᜉ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
@@ -409,26 +409,26 @@ internal ConditionalSumFunction(BondFunctions.Criteria.CriteriaOperator op, Bond
 {
 }
 
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 // Values go into target and probabilities into a pushed frame, which frn() pops once the sum is
 // written.
-this.epd[0].PushOperand(ref state, target);
+this.epd[0].Evaluate(ref state, target);
 state.ᝀ();
 BondFunctions.Operand probabilities = state.GetCurrentFrame();
-this.epd[1].PushOperand(ref state, probabilities);
+this.epd[1].Evaluate(ref state, probabilities);
 double lower = this.epd[2].GetDouble(ref state);
 ((BondFunctions.NumericResult)target).ᜁ(this.SumMatchingRange(ref state, target, probabilities, lower, (this.ᜍ() == 4) ? this.epd[3].GetDouble(ref state) : lower));
 state.frn();
 }
 
-internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 {
 double lower = state.GetFrames()[index + 2].ᜎ(ref state);
 result.ᜁ(this.SumMatchingRange(ref state, state.GetFrames()[index], state.GetFrames()[index + 1], lower, (this.ᜍ() == 4) ? state.GetFrames()[index + 3].ᜎ(ref state) : lower));
 }
 
-internal override bool AcceptsArgumentCount(int index)
+internal override bool IsArgumentLazy(int index)
 {
 return index > 1;
 }
@@ -577,13 +577,13 @@ internal override void EvaluateToBlank(ref CalculationEngine.EvalState state)
 {
 }
 
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 this.ComputeProduct(ref state, false);
 ((BondFunctions.NumericResult)target).ᜁ(state.Accumulator);
 }
 
-internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 this.ComputeProduct(ref state, true);
 ((BondFunctions.NumericResult)target).ᜁ(state.Accumulator);
@@ -680,12 +680,12 @@ internal CellReferenceFunction(BondFunctions.Criteria.CriteriaOperator op, BondF
 }
 
 [System.Runtime.CompilerServices.SpecialName]
-internal override int FunctionIndex()
+internal override int Code()
 {
 return 114;
 }
 
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 // The child writes its reference into target.elt, which then receives the current book context.
 this.epg.EvaluateReference(ref state, ref target.elt);
@@ -732,12 +732,12 @@ internal RateFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.
 {
 }
 
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
-internal override void ReturnNotAvailable(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 {
 result.ᜁ(BondFunctions.RateFunction.ComputeRate(ref state, state.GetFrames()[index].ᜎ(ref state), state.GetFrames()[index + 1].ᜎ(ref state), state.GetFrames()[index + 2].ᜎ(ref state), (this.ᜍ() > 3) ? state.GetFrames()[index + 3].ᜎ(ref state) : 0d, (this.ᜍ() > 4) ? state.GetFrames()[index + 4].ᜎ(ref state) : 0d));
 }
@@ -798,7 +798,7 @@ internal UnaryReferenceFunction(BondFunctions.Criteria.CriteriaOperator op, Bond
 }
 
 [System.Runtime.CompilerServices.SpecialName]
-internal override int FunctionIndex()
+internal override int Code()
 {
 return 342;
 }
@@ -806,7 +806,7 @@ return 342;
 /// <summary>
 /// Every entry point applies state.fqy to the single argument's number. Keep all five in step.
 /// </summary>
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(state.fqy(this.epg.GetDouble(ref state)));
 }
@@ -840,7 +840,7 @@ internal RandomFunction(BondFunctions.Criteria.CriteriaOperator op)
 }
 
 [System.Runtime.CompilerServices.SpecialName]
-internal override int FunctionIndex()
+internal override int Code()
 {
 return 63;
 }
@@ -848,12 +848,12 @@ return 63;
 /// <summary>
 /// Each entry point calls state.ᝂ() anew and nothing is cached here.
 /// </summary>
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(state.ᝂ());
 }
 
-internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 ((BondFunctions.NumericResult)target).ᜁ(state.ᝂ());
 }
@@ -906,12 +906,12 @@ internal override void PushBlank(ref CalculationEngine.EvalState state)
 state.FormulaResult.ᜆ();
 }
 
-internal override void PushOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 this.ApplyArrayOperands(ref state, target, false);
 }
 
-internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 this.ApplyArrayOperands(ref state, target, true);
 }
@@ -932,23 +932,23 @@ if (this.ᜂ(ref state, false)) {
 private void ApplyArrayOperands(ref CalculationEngine.EvalState state, BondFunctions.Operand target, bool lazy)
 {
 if (lazy)
-	this.epd[0].Evaluate(ref state, target);
+	this.epd[0].PrepareOperand(ref state, target);
 else
-	this.epd[0].PushOperand(ref state, target);
+	this.epd[0].Evaluate(ref state, target);
 state.ᝀ();
 BondFunctions.Operand second = state.GetCurrentFrame();
 if (lazy)
-	this.epd[1].Evaluate(ref state, second);
+	this.epd[1].PrepareOperand(ref state, second);
 else
-	this.epd[1].PushOperand(ref state, second);
+	this.epd[1].Evaluate(ref state, second);
 BondFunctions.Operand third = null;
 if (this.ᜍ() == 3) {
 	state.ᝀ();
 	third = state.GetCurrentFrame();
 	if (lazy)
-		this.epd[2].Evaluate(ref state, third);
+		this.epd[2].PrepareOperand(ref state, third);
 	else
-		this.epd[2].PushOperand(ref state, third);
+		this.epd[2].Evaluate(ref state, third);
 }
 this.MatchSorted(ref state, target, second, third);
 state.ᜆ(this.ᜍ() - 1);

@@ -5,7 +5,7 @@ internal partial class BondFunctions
 {
   internal sealed partial class FInvFunction : BondFunctions.ArgumentEvaluator
   {
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       // Requires exactly three arguments: the probability, then the numerator and denominator
       // degrees, both read as integers.
@@ -15,7 +15,7 @@ internal partial class BondFunctions
         state.WriteErrorTo(ref sink);
     }
 
-    internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 3))
         return this.InverseFDist(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]));
@@ -112,7 +112,7 @@ internal partial class BondFunctions
               argument.PushOperand(ref state, operand);
             // Every argument is lazy, so a single array operand switches the whole call to
             // element-wise evaluation.
-            if (this.IsLazyArgument(index) && this.IsArrayOperand(ref state, argument, operand))
+            if (this.IsArgumentLazy(index) && this.IsArrayOperand(ref state, argument, operand))
               foundArray = true;
           }
           // An error from any argument becomes the whole result, and no element is computed.
@@ -144,7 +144,7 @@ internal partial class BondFunctions
     /// <summary>
     /// Any argument may be an array, and each one is expanded element by element.
     /// </summary>
-    internal override bool IsLazyArgument(int index)
+    internal override bool IsArgumentLazy(int index)
     {
       return true;
     }
@@ -153,7 +153,7 @@ internal partial class BondFunctions
     /// index is the frame of the first argument, and the other three follow in consecutive frames
     /// in push order.
     /// </summary>
-    internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
     {
       if (this.CheckCountExact(ref state, 4))
         result.SetNumber(BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2]), BondFunctions.EvaluateCriteriaBool(ref state, state.GetFrames()[index + 3])));
@@ -164,7 +164,7 @@ internal partial class BondFunctions
     /// <summary>
     /// Writes either the computed number or the error held in state to the sink.
     /// </summary>
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 4))
         sink.SetNumber(ref state, BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
@@ -172,7 +172,7 @@ internal partial class BondFunctions
         state.WriteErrorTo(ref sink);
     }
 
-    internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 4))
         return BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]));
@@ -229,7 +229,7 @@ internal partial class BondFunctions
               argument.Evaluate(ref state, operand);
             else
               argument.PushOperand(ref state, operand);
-            if (this.IsLazyArgument(index) && this.IsArrayOperand(ref state, argument, operand))
+            if (this.IsArgumentLazy(index) && this.IsArrayOperand(ref state, argument, operand))
               foundArray = true;
           }
           if (state.HasNoError())
@@ -252,7 +252,7 @@ internal partial class BondFunctions
       }
     }
 
-    internal override bool IsLazyArgument(int index)
+    internal override bool IsArgumentLazy(int index)
     {
       return true;
     }
@@ -260,7 +260,7 @@ internal partial class BondFunctions
     /// <summary>
     /// index is the frame of the first argument, and the other two follow in order.
     /// </summary>
-    internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
     {
       if (this.CheckCountExact(ref state, 3))
         result.SetNumber(BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2])));
@@ -268,7 +268,7 @@ internal partial class BondFunctions
         result.SetError(state.GetError());
     }
 
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 3))
         sink.SetNumber(ref state, BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2])));
@@ -276,7 +276,7 @@ internal partial class BondFunctions
         state.WriteErrorTo(ref sink);
     }
 
-    internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 3))
         return BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]));
@@ -332,7 +332,7 @@ internal partial class BondFunctions
               argument.Evaluate(ref state, operand);
             else
               argument.PushOperand(ref state, operand);
-            if (this.IsLazyArgument(index) && this.IsArrayOperand(ref state, argument, operand))
+            if (this.IsArgumentLazy(index) && this.IsArrayOperand(ref state, argument, operand))
               foundArray = true;
           }
           if (state.HasNoError())
@@ -355,12 +355,12 @@ internal partial class BondFunctions
       }
     }
 
-    internal override bool IsLazyArgument(int index)
+    internal override bool IsArgumentLazy(int index)
     {
       return true;
     }
 
-    internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
     {
       if (this.CheckCountExact(ref state, 1))
         result.SetNumber(state.LogGamma(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index])));
@@ -368,7 +368,7 @@ internal partial class BondFunctions
         result.SetError(state.GetError());
     }
 
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 1))
         sink.SetNumber(ref state, state.LogGamma(BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0])));
@@ -376,7 +376,7 @@ internal partial class BondFunctions
         state.WriteErrorTo(ref sink);
     }
 
-    internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 1))
         return state.LogGamma(BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]));
@@ -431,7 +431,7 @@ internal partial class BondFunctions
               argument.Evaluate(ref state, operand);
             else
               argument.PushOperand(ref state, operand);
-            if (this.IsLazyArgument(index) && this.IsArrayOperand(ref state, argument, operand))
+            if (this.IsArgumentLazy(index) && this.IsArrayOperand(ref state, argument, operand))
               foundArray = true;
           }
           if (state.HasNoError())
@@ -454,7 +454,7 @@ internal partial class BondFunctions
       }
     }
 
-    internal override bool IsLazyArgument(int index)
+    internal override bool IsArgumentLazy(int index)
     {
       return true;
     }
@@ -462,7 +462,7 @@ internal partial class BondFunctions
     /// <summary>
     /// The four integer arguments occupy frames index to index + 3, and the flag sits at index + 4.
     /// </summary>
-    internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
     {
       if (this.CheckCountExact(ref state, 5))
         result.SetNumber(HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index + 2]), BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index + 3]), BondFunctions.EvaluateCriteriaBool(ref state, state.GetFrames()[index + 4])));
@@ -470,7 +470,7 @@ internal partial class BondFunctions
         result.SetError(state.GetError());
     }
 
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 5))
         sink.SetNumber(ref state, HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[4])));
@@ -478,7 +478,7 @@ internal partial class BondFunctions
         state.WriteErrorTo(ref sink);
     }
 
-    internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 5))
         return HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[4]));
@@ -559,7 +559,7 @@ internal partial class BondFunctions
               argument.Evaluate(ref state, operand);
             else
               argument.PushOperand(ref state, operand);
-            if (this.IsLazyArgument(index) && this.IsArrayOperand(ref state, argument, operand))
+            if (this.IsArgumentLazy(index) && this.IsArrayOperand(ref state, argument, operand))
               foundArray = true;
           }
           if (state.HasNoError())
@@ -582,12 +582,12 @@ internal partial class BondFunctions
       }
     }
 
-    internal override bool IsLazyArgument(int index)
+    internal override bool IsArgumentLazy(int index)
     {
       return true;
     }
 
-    internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
     {
       if (this.CheckCountExact(ref state, 4))
         result.SetNumber(LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2]), BondFunctions.EvaluateCriteriaBool(ref state, state.GetFrames()[index + 3])));
@@ -595,7 +595,7 @@ internal partial class BondFunctions
         result.SetError(state.GetError());
     }
 
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 4))
         sink.SetNumber(ref state, LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
@@ -603,7 +603,7 @@ internal partial class BondFunctions
         state.WriteErrorTo(ref sink);
     }
 
-    internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 4))
         return LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]));
@@ -680,7 +680,7 @@ internal partial class BondFunctions
               argument.Evaluate(ref state, operand);
             else
               argument.PushOperand(ref state, operand);
-            if (this.IsLazyArgument(index) && this.IsArrayOperand(ref state, argument, operand))
+            if (this.IsArgumentLazy(index) && this.IsArrayOperand(ref state, argument, operand))
               foundArray = true;
           }
           if (state.HasNoError())
@@ -703,12 +703,12 @@ internal partial class BondFunctions
       }
     }
 
-    internal override bool IsLazyArgument(int index)
+    internal override bool IsArgumentLazy(int index)
     {
       return true;
     }
 
-    internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
     {
       if (this.CheckCountExact(ref state, 3))
         result.SetNumber(BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2])));
@@ -716,7 +716,7 @@ internal partial class BondFunctions
         result.SetError(state.GetError());
     }
 
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 3))
         sink.SetNumber(ref state, BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2])));
@@ -724,7 +724,7 @@ internal partial class BondFunctions
         state.WriteErrorTo(ref sink);
     }
 
-    internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 3))
         return BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]));
@@ -779,7 +779,7 @@ internal partial class BondFunctions
               argument.Evaluate(ref state, operand);
             else
               argument.PushOperand(ref state, operand);
-            if (this.IsLazyArgument(index) && this.IsArrayOperand(ref state, argument, operand))
+            if (this.IsArgumentLazy(index) && this.IsArrayOperand(ref state, argument, operand))
               foundArray = true;
           }
           if (state.HasNoError())
@@ -802,12 +802,12 @@ internal partial class BondFunctions
       }
     }
 
-    internal override bool IsLazyArgument(int index)
+    internal override bool IsArgumentLazy(int index)
     {
       return true;
     }
 
-    internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
     {
       // Frames index and index + 1 are read as integers, index + 2 as a double and index + 3 as
       // the flag, matching the scalar path.
@@ -817,7 +817,7 @@ internal partial class BondFunctions
         result.SetError(state.GetError());
     }
 
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 4))
         sink.SetNumber(ref state, NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
@@ -825,7 +825,7 @@ internal partial class BondFunctions
         state.WriteErrorTo(ref sink);
     }
 
-    internal override double EvaluateNumber(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 4))
         return NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]));
@@ -906,7 +906,7 @@ internal partial class BondFunctions
               argument.Evaluate(ref state, operand);
             else
               argument.PushOperand(ref state, operand);
-            if (this.IsLazyArgument(index) && this.IsArrayOperand(ref state, argument, operand))
+            if (this.IsArgumentLazy(index) && this.IsArrayOperand(ref state, argument, operand))
               foundArray = true;
           }
           if (state.HasNoError())
@@ -929,12 +929,12 @@ internal partial class BondFunctions
       }
     }
 
-    internal override bool IsLazyArgument(int index)
+    internal override bool IsArgumentLazy(int index)
     {
       return true;
     }
 
-    internal override void EvaluateElement(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
     {
       if (this.CheckCountExact(ref state, 4))
         result.SetNumber(BondFunctions.CumulativeDistributionFunction.ComputeCumulative(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2]), BondFunctions.EvaluateCriteriaBool(ref state, state.GetFrames()[index + 3])));
@@ -942,7 +942,7 @@ internal partial class BondFunctions
         result.SetError(state.GetError());
     }
 
-    internal override void Accumulate(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 4))
         sink.SetNumber(ref state, BondFunctions.CumulativeDistributionFunction.ComputeCumulative(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));

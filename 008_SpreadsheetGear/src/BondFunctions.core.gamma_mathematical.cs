@@ -228,12 +228,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void WriteScalar(ref CalculationEngine.EvalState state, Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜁ(EvaluateScalar(ref state));
+			((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void ApplyToElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			// Exactly two arguments, x then order, read from consecutive slots starting at index.
 			if (CheckCountExact(ref state, 2))
@@ -247,7 +247,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void WriteResult(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountExact(ref state, 2))
 			{
@@ -268,7 +268,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override double EvaluateScalar(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountExact(ref state, 2))
 			{
@@ -430,12 +430,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void WriteScalar(ref CalculationEngine.EvalState state, Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜁ(EvaluateScalar(ref state));
+			((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void ApplyToElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountExact(ref state, 3))
 			{
@@ -449,7 +449,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void WriteResult(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountExact(ref state, 3))
 			{
@@ -471,7 +471,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override double EvaluateScalar(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountExact(ref state, 3))
 			{
@@ -621,12 +621,12 @@ internal partial class BondFunctions
 			this.variant = variant;
 		}
 
-		internal override void WriteScalar(ref CalculationEngine.EvalState state, Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜁ(EvaluateScalar(ref state));
+			((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void ApplyToElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			// With one argument the result is erf(lower). With two it is erf(upper) - erf(lower).
 			if (CheckCountRange(ref state, 1, (variant == 59) ? 2 : 1))
@@ -665,7 +665,7 @@ internal partial class BondFunctions
 					}
 					else
 					{
-						argument.WriteScalar(ref state, operand);
+						argument.Evaluate(ref state, operand);
 					}
 					double lower = operand.ᜎ(ref state);
 					if (ᜍ() == 2)
@@ -679,7 +679,7 @@ internal partial class BondFunctions
 						}
 						else
 						{
-							argument.WriteScalar(ref state, secondOperand);
+							argument.Evaluate(ref state, secondOperand);
 						}
 						upper = secondOperand.ᜎ(ref state);
 					}
@@ -695,11 +695,11 @@ internal partial class BondFunctions
 			}
 			else
 			{
-				WriteScalar(ref state, result);
+				Evaluate(ref state, result);
 			}
 		}
 
-		internal override void WriteResult(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 1, (variant == 59) ? 2 : 1))
 			{
@@ -724,7 +724,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override double EvaluateScalar(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 1, (variant == 59) ? 2 : 1))
 			{
@@ -836,12 +836,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void WriteScalar(ref CalculationEngine.EvalState state, Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜁ(EvaluateScalar(ref state));
+			((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void ApplyToElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountExact(ref state, 1))
 			{
@@ -869,7 +869,7 @@ internal partial class BondFunctions
 					}
 					else
 					{
-						argument.WriteScalar(ref state, operand);
+						argument.Evaluate(ref state, operand);
 					}
 					double value = operand.ᜎ(ref state);
 					((NumericResult)result).ᜁ(ComputeErfc(ref state, value));
@@ -885,11 +885,11 @@ internal partial class BondFunctions
 			}
 			else
 			{
-				WriteScalar(ref state, result);
+				Evaluate(ref state, result);
 			}
 		}
 
-		internal override void WriteResult(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountExact(ref state, 1))
 			{
@@ -909,7 +909,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override double EvaluateScalar(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountExact(ref state, 1))
 			{
@@ -935,12 +935,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void WriteScalar(ref CalculationEngine.EvalState state, Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜁ(EvaluateScalar(ref state));
+			((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void ApplyToElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountExact(ref state, 2))
 			{
@@ -953,7 +953,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void WriteResult(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountExact(ref state, 2))
 			{
@@ -974,7 +974,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override double EvaluateScalar(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountExact(ref state, 2))
 			{
@@ -1010,12 +1010,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void WriteScalar(ref CalculationEngine.EvalState state, Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜁ(EvaluateScalar(ref state));
+			((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void ApplyToElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountExact(ref state, 2))
 			{
@@ -1028,7 +1028,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void WriteResult(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountExact(ref state, 2))
 			{
@@ -1049,7 +1049,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override double EvaluateScalar(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountExact(ref state, 2))
 			{
@@ -1084,12 +1084,12 @@ internal partial class BondFunctions
 		{
 		}
 
-		internal override void WriteScalar(ref CalculationEngine.EvalState state, Operand result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜁ(EvaluateScalar(ref state));
+			((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 
-		internal override void ApplyToElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			if (CheckCountRange(ref state, 1, 2))
 			{
@@ -1107,7 +1107,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override void WriteResult(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
 			if (CheckCountRange(ref state, 1, 2))
 			{
@@ -1132,7 +1132,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		internal override double EvaluateScalar(ref CalculationEngine.EvalState state)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
 			if (CheckCountRange(ref state, 1, 2))
 			{

@@ -1,7 +1,7 @@
 using System;
 using lcg = System.Collections.Generic;
 
-internal sealed partial class CalculationEngine : gm {
+internal sealed partial class CalculationEngine : CalcBase {
 
 	// process a formula from a reader
 	//

@@ -1,6 +1,6 @@
 using System;
 
-internal sealed partial class CalculationEngine : gm
+internal sealed partial class CalculationEngine : CalcBase
 {
 	internal void FlushQueues(global::EvaluationContext context)
 	{

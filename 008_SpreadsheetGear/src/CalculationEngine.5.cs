@@ -10,9 +10,9 @@ internal sealed partial class CalculationEngine : CalcBase
         FunctionDefs = new ChannelIndex[0];
         Modes = new CalcMode[]
         {
-            Flag.ᜁ, Flag.ᜂ, Flag.ᜃ,
-            Flag.ᜄ, Flag.ᜅ, Flag.ᜆ, Flag.ᜇ,
-            Flag.ᜈ, Flag.ᜉ, Flag.ᜊ
+            CalcMode.ᜁ, CalcMode.ᜂ, CalcMode.ᜃ,
+            CalcMode.ᜄ, CalcMode.ᜅ, CalcMode.ᜆ, CalcMode.ᜇ,
+            CalcMode.ᜈ, CalcMode.ᜉ, CalcMode.ᜊ
         };
         // The numbered registrations below run from 0 up to 382, one less than this length.
         Functions = new BondFunctions.FunctionEntry[383];

@@ -71,7 +71,7 @@ internal sealed partial class CalculationEngine : CalcBase
     private CellChain[] chainPool = new CellChain[1];
     private DirtyRange[] dirtyRanges = new DirtyRange[1];
 
-    internal CalculationEngine(CalcEngine book) : base(book, null, Flag.ᜈ)
+    internal CalculationEngine(CalcEngine book) : base(book, null, CalcMode.ᜈ)
     {
         this.Book = book;
         this.RefResolver = new CellRefContext.OperatorInfo(book.GetLocale().ᜌ(), CellRefContext.OperatorInfo.OperatorKind.Binary, BondFunctions.Criteria.CriteriaOperator.ᜐ);
@@ -84,8 +84,8 @@ internal sealed partial class CalculationEngine : CalcBase
         this.OperandStack = new BondFunctions.Expression[320];
         this.cellSubscribers = new IndexedBase<BondFunctions.Expression>.IndexedCollection(7);
         this.rangeSubscribers = new IndexedBase<BondFunctions.RefCountedReference>.IndexedCollection(7);
-        this.mainQueue = new CellChain(book, this, Flag.ᜀ, ResizeFlags.Left, 0);
-        this.deferredQueue = new CellChain(book, this, Flag.ᜀ, ResizeFlags.Left, 0);
+        this.mainQueue = new CellChain(book, this, CalcMode.ᜀ, Kind.Main, 0);
+        this.deferredQueue = new CellChain(book, this, CalcMode.ᜀ, Kind.Main, 0);
         this.Session = default(CalcSlot);
         this.ReferenceContext = default(CellRefContext);
         this.changeList = new LinkedList<Calculation2.CellCalculation>();

@@ -166,7 +166,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         }
     }
 
-    internal override void OnKeyDown(object A_0, KeyEvent A_1)
+    internal override void OnKeyDown(object A_0, ViewState A_1)
     {
         switch (A_1.ᜃ())
         {
@@ -221,9 +221,9 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         }
     }
 
-    internal override void OnKeyPress(object A_0, CommandBase A_1)
+    internal override void OnKeyPress(object A_0, TextToken A_1)
     {
-        char ch = A_1.ᜁ();
+        char ch = A_1.SingleCharacter;
         if (ch == '%')
         {
             int caret = this.ᥜ().SelectionStart;
@@ -234,14 +234,14 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             // end in "%%".
             if (length > 0 && caret == length - 1 && text[caret] == '%' && this.GetCell().IsPercentDisplay())
             {
-                A_1.ᜀ(true);
+                A_1.IsSelected = true;
                 this.ᥜ().Select(caret + 1, 0);
             }
         }
         this.ResetPointMode();
     }
 
-    internal override void OnKeyUp(object A_0, KeyEvent A_1)
+    internal override void OnKeyUp(object A_0, ViewState A_1)
     {
         switch (A_1.ᜃ())
         {
@@ -318,7 +318,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         }
     }
 
-    private void ForwardNavigationKey(KeyEvent A_0)
+    private void ForwardNavigationKey(ViewState A_0)
     {
         // The paired calls around the try are balanced even if the forwarded handler throws. Tab,
         // Enter and Escape go to one handler, the movement keys to another.
@@ -384,7 +384,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         return -1;
     }
 
-    private bool HandleFunctionKey(KeyEvent A_0)
+    private bool HandleFunctionKey(ViewState A_0)
     {
         // Always returns false. F5 is accepted by the caller but does nothing here.
         bool handled = false;

@@ -753,7 +753,7 @@ internal partial class NumberFormat2
 			double denominator = 1.0;
 			bool groupThousands = useThousandsSeparator;
 			char pendingSign = '\0';
-			CodeMap map = info.ᜮ();
+			CodeMap map = info.GetLocale();
 			if (!HasDigitOrDecimalFlag())
 			{
 				if (scale != 0)
@@ -1046,7 +1046,7 @@ internal partial class NumberFormat2
 						{
 							continue;
 						}
-						int millisecond = date.Millisecond();
+						int millisecond = date.Millisecond;
 						if (available == 1)
 						{
 							output.ᜆ(millisecond / 100);
@@ -1250,7 +1250,7 @@ internal partial class NumberFormat2
 				case FormatToken.CultureId:
 					if (HasDigitOrDecimalFlag())
 					{
-						map = info.ᜂ((int)tokens[index] | (int)tokens[index + 1] << 16);
+						map = info.GetLocaleForId((int)tokens[index] | (int)tokens[index + 1] << 16);
 					}
 					index += 2;
 					continue;
@@ -1261,7 +1261,7 @@ internal partial class NumberFormat2
 				case FormatToken.MonthTwo:
 				case FormatToken.MonthOne:
 				{
-					int part = (int)tokens[index++] == 0 ? date.Month() : date.Minute();
+					int part = (int)tokens[index++] == 0 ? date.Month : date.Minute;
 					if (token == FormatToken.MonthTwo && part < 10)
 					{
 						output.ᜃ('0');
@@ -1270,36 +1270,36 @@ internal partial class NumberFormat2
 					continue;
 				}
 				case FormatToken.MonthLetter:
-					output.ᜃ(map.ᜃ(date.Month())[0]);
+					output.ᜃ(map.ᜃ(date.Month)[0]);
 					continue;
 				case FormatToken.MonthName:
-					output.ᜄ(map.ᜃ(date.Month()));
+					output.ᜄ(map.ᜃ(date.Month));
 					continue;
 				case FormatToken.MonthShort:
-					output.ᜄ(map.ᜅ(date.Month()));
+					output.ᜄ(map.ᜅ(date.Month));
 					continue;
 				case FormatToken.DayName:
 				case FormatToken.WeekdayName:
-					output.ᜄ(map.ᜂ(date.DayOfWeek()));
+					output.ᜄ(map.ᜂ(date.DayOfWeek));
 					continue;
 				case FormatToken.DayShort:
 				case FormatToken.WeekdayShort:
-					output.ᜄ(map.ᜄ(date.DayOfWeek()));
+					output.ᜄ(map.ᜄ(date.DayOfWeek));
 					continue;
 				case FormatToken.DayTwo:
-					if (date.DayOfMonth() < 10)
+					if (date.DayOfMonth < 10)
 					{
 						output.ᜃ('0');
 					}
-					output.ᜆ(date.DayOfMonth());
+					output.ᜆ(date.DayOfMonth);
 					continue;
 				case FormatToken.DayOne:
-					output.ᜆ(date.DayOfMonth());
+					output.ᜆ(date.DayOfMonth);
 					continue;
 				case FormatToken.Year:
 				case FormatToken.BuddhistYear:
 				{
-					int year = date.Year();
+					int year = date.Year;
 					if (token == FormatToken.BuddhistYear)
 					{
 						year += 543;
@@ -1325,7 +1325,7 @@ internal partial class NumberFormat2
 				case FormatToken.HourTwo:
 				case FormatToken.HourOne:
 				{
-					int hour = date.Hour();
+					int hour = date.Hour;
 					if ((flags & FormatFlags.Hour12) != 0)
 					{
 						hour %= 12;
@@ -1342,20 +1342,20 @@ internal partial class NumberFormat2
 					continue;
 				}
 				case FormatToken.AmPm:
-					output.ᜄ(date.Hour() >= 12 ? "PM" : "AM");
+					output.ᜄ(date.Hour >= 12 ? "PM" : "AM");
 					continue;
 				case FormatToken.AmPmShort:
-					output.ᜄ(date.Hour() >= 12 ? "P" : "A");
+					output.ᜄ(date.Hour >= 12 ? "P" : "A");
 					continue;
 				case FormatToken.SecondsTwo:
-					if (date.Second() < 10)
+					if (date.Second < 10)
 					{
 						output.ᜃ('0');
 					}
-					output.ᜆ(date.Second());
+					output.ᜆ(date.Second);
 					continue;
 				case FormatToken.SecondsOne:
-					output.ᜆ(date.Second());
+					output.ᜆ(date.Second);
 					continue;
 				case FormatToken.SkipWidth:
 					if ((options & RenderOptions.Leading) != 0)
@@ -1405,7 +1405,7 @@ internal partial class NumberFormat2
 				}
 				case FormatToken.ScientificFormat:
 				{
-					int fullYear = date.Year();
+					int fullYear = date.Year;
 					if (fullYear == 0)
 					{
 						output.ᜄ("0000");
@@ -1593,7 +1593,7 @@ internal partial class NumberFormat2
 		internal bool ParseSection(CalcEngine info, ref FormatCursor cursor, ref CharBuffer buffer, int sectionIndex, bool invariant)
 		{
 			buffer.ᜅ(0);
-			CodeMap map = info.ᜮ();
+			CodeMap map = info.GetLocale();
 			FormatToken previous = FormatToken.End;
 			int lastDigit = int.MinValue;
 			int exponentIndex = -1;
@@ -1813,14 +1813,14 @@ internal partial class NumberFormat2
 						}
 						hasLiteralDigits = true;
 					}
-					if (info.ᜮ().ᜅ().Length >= 1 && c == info.ᜮ().ᜅ()[0] && (flags == FormatFlags.None || flags == FormatFlags.Numeric))
+					if (info.GetLocale().ᜅ().Length >= 1 && c == info.GetLocale().ᜅ()[0] && (flags == FormatFlags.None || flags == FormatFlags.Numeric))
 					{
 						int matched = 1;
-						while (matched < info.ᜮ().ᜅ().Length && cursor.ᜀ(matched) == info.ᜮ().ᜅ()[matched])
+						while (matched < info.GetLocale().ᜅ().Length && cursor.ᜀ(matched) == info.GetLocale().ᜅ()[matched])
 						{
 							matched++;
 						}
-						if (matched == info.ᜮ().ᜅ().Length)
+						if (matched == info.GetLocale().ᜅ().Length)
 						{
 							TryMarkCurrency();
 							buffer.ᜃ('\ue021');
@@ -2137,14 +2137,14 @@ internal partial class NumberFormat2
 							buffer.ᜀ(lengthIndex, (char)length);
 							break;
 						}
-						if (matchesCurrency && (length >= info.ᜮ().ᜅ().Length || info.ᜮ().ᜅ()[length] != c))
+						if (matchesCurrency && (length >= info.GetLocale().ᜅ().Length || info.GetLocale().ᜅ()[length] != c))
 						{
 							matchesCurrency = false;
 						}
 						buffer.ᜃ(c);
 						length++;
 					}
-					if (matchesCurrency && length == info.ᜮ().ᜅ().Length)
+					if (matchesCurrency && length == info.GetLocale().ᜅ().Length)
 					{
 						currencyCount++;
 					}
@@ -2322,7 +2322,7 @@ internal partial class NumberFormat2
 
 		internal void WriteFormatCode(CalcEngine info, ref CharBuffer output, bool invariant)
 		{
-			CodeMap map = info.ᜮ();
+			CodeMap map = info.GetLocale();
 			if (color != FormatColor.None)
 			{
 				int nameIndex = (int)color;
@@ -2367,7 +2367,7 @@ internal partial class NumberFormat2
 					output.ᜄ("<>");
 					break;
 				}
-				output.ᜀ(conditionValue, info.ᜮ());
+				output.ᜀ(conditionValue, info.GetLocale());
 				output.ᜃ(']');
 			}
 			int digitsLeft = integerDigitCount;
@@ -2383,7 +2383,7 @@ internal partial class NumberFormat2
 				{
 					if (useThousandsSeparator && digitsLeft >= 3 && digitsLeft % 3 == 0 && digitsLeft < integerDigitCount)
 					{
-						output.ᜃ(invariant ? ',' : info.ᜮ().UpperCase());
+						output.ᜃ(invariant ? ',' : info.GetLocale().UpperCase());
 					}
 					char digit;
 					if (token == FormatToken.QuestionDigit)
@@ -2402,12 +2402,12 @@ internal partial class NumberFormat2
 					digitsLeft--;
 					if (digitsLeft == 0 && scale != 0)
 					{
-						output.ᜀ(invariant ? ',' : info.ᜮ().UpperCase(), (int)scale);
+						output.ᜀ(invariant ? ',' : info.GetLocale().UpperCase(), (int)scale);
 					}
 					continue;
 				}
 				case FormatToken.Decimal:
-					output.ᜃ(invariant ? '.' : info.ᜮ().ᜇ());
+					output.ᜃ(invariant ? '.' : info.GetLocale().ᜇ());
 					if (HasDigitOrDecimalFlag())
 					{
 						output.ᜀ('0', (int)tokens[index++]);
@@ -2457,7 +2457,7 @@ internal partial class NumberFormat2
 					output.ᜃ(']');
 					continue;
 				case FormatToken.General:
-					info.ᜮ().ᜀ(ref output);
+					info.GetLocale().ᜀ(ref output);
 					continue;
 				case FormatToken.MonthOne:
 					index++;
@@ -2601,7 +2601,7 @@ internal partial class NumberFormat2
 				{
 					int length = (int)tokens[index++];
 					bool quoted = false;
-					if (invariant || length != 1 || !info.ᜮ().ᜉ((char)tokens[index]))
+					if (invariant || length != 1 || !info.GetLocale().ᜉ((char)tokens[index]))
 					{
 						quoted = true;
 						output.ᜃ('"');

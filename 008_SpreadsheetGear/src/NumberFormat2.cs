@@ -201,7 +201,7 @@ internal partial class NumberFormat2 : IRefreshable
 				{
 					if (index == 0 && sectionCount != 0)
 					{
-						state.Output2.ᜁ(value.els, state.Padding(), info.ᜮ());
+						state.Output2.ᜁ(value.els, state.Padding(), info.GetLocale());
 						state.SetJustified(true);
 						return true;
 					}
@@ -230,17 +230,17 @@ internal partial class NumberFormat2 : IRefreshable
 		{
 			if (sectionCount != 0 && sections[sectionCount - 1].IsTextSection() || sectionCount == 4 && (sections[3].IsEmpty() || sections[3].IsNumberOnly()))
 			{
-				state.Digits.ᜅ(info.ᜮ().ᜀ(value.ᜯ()));
+				state.Digits.ᜅ(info.GetLocale().ᜀ(value.ᜯ()));
 				sections[sectionCount - 1].RenderLiteral(context, ref state.Digits, ref state, options);
 			}
 			else
 			{
-				state.Output2.ᜅ(info.ᜮ().ᜀ(value.ᜯ()));
+				state.Output2.ᜅ(info.GetLocale().ᜀ(value.ᜯ()));
 			}
 		}
 		else if (value.ᜩ())
 		{
-			state.Output2.ᜅ(info.ᜮ().ᜀ(value.ᜦ()));
+			state.Output2.ᜅ(info.GetLocale().ᜀ(value.ᜦ()));
 		}
 		return true;
 	}
@@ -426,7 +426,7 @@ internal partial class NumberFormat2 : IRefreshable
 					if (format == null || !format.IsRegistered())
 					{
 						CharBuffer text = CharBuffer.ggh;
-						Environment.ᜮ().ᜀ(ref text, id);
+						Environment.GetLocale().WriteFormatCode(ref text, id);
 						if (text.ᜆ() == 0)
 						{
 							int fallback = 0;
@@ -491,9 +491,9 @@ internal partial class NumberFormat2 : IRefreshable
 								fallback = 45 + (id - 79);
 								break;
 							}
-							Environment.ᜮ().ᜀ(ref text, fallback);
+							Environment.GetLocale().WriteFormatCode(ref text, fallback);
 						}
-						FormatCursor cursor = new FormatCursor(Environment.ᜮ(), text);
+						FormatCursor cursor = new FormatCursor(Environment.GetLocale(), text);
 						NumberFormat2 parsed = new NumberFormat2(this, id);
 						parsed.Parse(Environment, ref cursor, ref Environment.gli, false);
 						if (format != null)
@@ -609,7 +609,7 @@ internal partial class NumberFormat2 : IRefreshable
 		internal NumberFormat2 GetBuiltinOrLoad(int id)
 		{
 			NumberFormat2 format = null;
-			if (id >= FirstCustomId || Environment.ᜮ().Attach(id))
+			if (id >= FirstCustomId || Environment.GetLocale().Attach(id))
 			{
 				format = this[id];
 			}
@@ -629,7 +629,7 @@ internal partial class NumberFormat2 : IRefreshable
 		{
 			NumberFormat2 format = new NumberFormat2();
 			Environment.glg.ᜅ(text);
-			FormatCursor cursor = new FormatCursor(Environment.ᜮ(), Environment.glg);
+			FormatCursor cursor = new FormatCursor(Environment.GetLocale(), Environment.glg);
 			return format.Parse(Environment, ref cursor, ref Environment.gli, false);
 		}
 
@@ -642,7 +642,7 @@ internal partial class NumberFormat2 : IRefreshable
 			{
 				formats[slot] = format = new NumberFormat2(this, slot);
 			}
-			FormatCursor cursor = new FormatCursor(Environment.ᜮ(), text);
+			FormatCursor cursor = new FormatCursor(Environment.GetLocale(), text);
 			if (!format.Parse(Environment, ref cursor, ref Environment.gli, invariant))
 			{
 				return null;
@@ -805,7 +805,7 @@ internal partial class NumberFormat2 : IRefreshable
 			}
 			NumberFormat2 format = new NumberFormat2(this, formatId);
 			Environment.glg.ᜅ(formatCode);
-			FormatCursor cursor = new FormatCursor(Environment.ᜮ(), Environment.glg);
+			FormatCursor cursor = new FormatCursor(Environment.GetLocale(), Environment.glg);
 			if (!format.Parse(Environment, ref cursor, ref Environment.gli, true))
 			{
 				format = null;
@@ -839,7 +839,7 @@ internal partial class NumberFormat2 : IRefreshable
 				reader.euv();
 			}
 			NumberFormat2 format = new NumberFormat2(this, formatId);
-			FormatCursor cursor = new FormatCursor(Environment.ᜮ(), reader.etl);
+			FormatCursor cursor = new FormatCursor(Environment.GetLocale(), reader.etl);
 			if (!format.Parse(Environment, ref cursor, ref Environment.gli, true))
 			{
 				return null;

@@ -1,5 +1,6 @@
 using System;
 using SpreadsheetGear;
+using CriteriaOperator = BondFunctions.Criteria.CriteriaOperator;
 
 internal partial class BondFunctions
 {

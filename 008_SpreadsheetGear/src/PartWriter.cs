@@ -10,14 +10,14 @@ using SpreadsheetGear.IO.Packaging;
 /// </summary>
 internal class PartWriter : IDisposable
 {
-    private readonly PackageContext context;
+    private readonly Binding context;
     private readonly SpreadsheetGear.IO.Packaging.IPackagePart part;
     private XmlWriter writer;
     private Stream stream;
     private int relIdCounter;
     private CharBuffer buffer;
 
-    internal PartWriter(PackageContext context, SpreadsheetGear.IO.Packaging.IPackagePart part, XmlWriter writer, Stream stream, int relIdCounter)
+    internal PartWriter(Binding context, SpreadsheetGear.IO.Packaging.IPackagePart part, XmlWriter writer, Stream stream, int relIdCounter)
     {
         this.context = context;
         this.part = part;
@@ -37,7 +37,7 @@ internal class PartWriter : IDisposable
         get { return CodeMap.ᝠ; }
     }
 
-    internal PackageContext OwnerContext
+    internal Binding OwnerContext
     {
         get { return context; }
     }

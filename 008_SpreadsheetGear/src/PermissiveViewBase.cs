@@ -11,7 +11,7 @@ internal abstract class PermissiveViewBase : SheetToolBase
 	/// <summary>
 	/// Returns true for any position, with no check on the cell.
 	/// </summary>
-	internal override bool CanEditCell(InputEventArgs position)
+	internal override bool IsApplicable(InputEventArgs position)
 	{
 		return true;
 	}

@@ -64,7 +64,7 @@ internal class RangeHelpers : HelperBase {
 	}
 
 	static internal string FormatError(IWorkbookSet wbs, SpreadsheetGear.ValueError err) {
-		return ((CalcEngine)wbs).Locale().GetErrorText(err);
+		return ((CalcEngine)wbs).Locale().ErrorText(err);
 	}
 
 	static internal string GetRangeText(IRange r, bool referenceR1C1) {

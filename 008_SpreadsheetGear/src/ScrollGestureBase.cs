@@ -1,6 +1,6 @@
 internal abstract class ScrollGestureBase : SheetToolBase
 {
-	private ScrollController scrollController;
+	private ShapeToolBase scrollController;
 
 	private bool scrollStarted;
 
@@ -10,14 +10,14 @@ internal abstract class ScrollGestureBase : SheetToolBase
 	/// </summary>
 	private const int DragThreshold = 3;
 
-	internal ScrollGestureBase(WindowInteractionBase interaction, ScrollController controller)
+	internal ScrollGestureBase(WindowInteractionBase interaction, ShapeToolBase controller)
 		: base(interaction)
 	{
 		scrollController = controller;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ScrollController GetScrollController()
+	internal ShapeToolBase GetScrollController()
 	{
 		return scrollController;
 	}

@@ -18,22 +18,22 @@ internal abstract class SheetInteractionBase
 
     internal WindowInteractionBase GetSheetView()
     {
-        return this.GetOwner().GetMouseHandler();
+        return this.GetOwner().Interaction;
     }
 
-    internal SheetAccessor GetScrollModel()
+    internal EditorHost GetScrollModel()
     {
-        return this.GetOwner().GetScrollModel();
+        return this.GetOwner().EditorHost;
     }
 
-    internal ItemInfo GetViewport()
+    internal PanTracker GetViewport()
     {
-        return this.GetPaneLayout().GetItemInfo();
+        return this.GetPaneLayout().GetPanTracker();
     }
 
-    internal AxisSet GetPaneLayout()
+    internal EditSession GetPaneLayout()
     {
-        return this.GetOwner().GetAxisSet();
+        return this.GetOwner().EditSession;
     }
 
     internal IWorkbookWindow GetOwner()
@@ -45,19 +45,19 @@ internal abstract class SheetInteractionBase
     {
     }
 
-    internal void ForwardKeyDown(KeyEvent key)
+    internal void ForwardKeyDown(ViewState key)
     {
         // The key handler sees the key before the view is updated for it.
         this.GetKeyHandler().OnKeyDown(key);
         this.GetSheetView().HandleLayoutChanged(key);
     }
 
-    internal void ForwardCommand(CommandBase command)
+    internal void ForwardCommand(TextToken command)
     {
         this.GetKeyHandler().OnCommand(command);
     }
 
-    internal void ForwardKeyUp(KeyEvent key)
+    internal void ForwardKeyUp(ViewState key)
     {
         this.GetKeyHandler().OnKeyUp(key);
         this.GetSheetView().HandleLayoutChanged(key);
@@ -66,6 +66,6 @@ internal abstract class SheetInteractionBase
     private KeyHandlerBase GetKeyHandler()
     {
         // The key handler is looked up through the viewport on every call instead of being cached.
-        return this.GetViewport().GetKeyHandler();
+        return this.GetViewport().GetViewport();
     }
 }

@@ -33,7 +33,7 @@ internal abstract class SheetViewBase : SheetToolBase
 	/// <summary>
 	/// Cell positions are mapped by the host context rather than used as given.
 	/// </summary>
-	internal override InputEventArgs TransformCell(InputEventArgs position)
+	internal override InputEventArgs TransformEvent(InputEventArgs position)
 	{
 		return GetContext().ᜀ(position);
 	}

@@ -11,6 +11,12 @@ internal class StorageEntry {
         this.kind = A_1;
         data = A_2;
     }
+    /// <summary>
+    /// The bytes of a stream entry; null for a storage.
+    /// </summary>
+    internal byte[] GetData() {
+        return data as byte[];
+    }
     internal class StorageDirectory {
         private System.Collections.Generic.List<StorageEntry> entries;
         /// <summary>

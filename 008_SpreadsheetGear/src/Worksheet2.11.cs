@@ -19,7 +19,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             spans[k].Bottom = -1;
 
         int sharedIndex = 0;
-        XmlWriter xml = writer.OutputWriter();
+        XmlWriter xml = writer.OutputWriter;
         xml.WriteStartElement("sheetData");
         BondFunctions.Operand value = new BondFunctions.Operand();
         // The same mask is applied to each row's flags below, so the comparison with the default
@@ -164,7 +164,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                         writer.WriteStringAttribute("t", "array");
                                         if (alwaysCalculate)
                                             writer.WriteBoolAttribute("aca", true);
-                                        writer.WriteAddressAttribute("ref", Workbook.GetRangeAddress(arrayRange.FirstRow(), arrayRange.FirstColumn(), arrayRange.LastRow(), arrayRange.LastColumn()));
+                                        writer.WriteStringAttribute("ref", Workbook.GetRangeAddress(arrayRange.FirstRow(), arrayRange.FirstColumn(), arrayRange.LastRow(), arrayRange.LastColumn()));
                                         if (alwaysCalculate)
                                             writer.WriteBoolAttribute("ca", true);
                                         Workbook.ParserBuffer.SetLength(0);
@@ -193,7 +193,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                         writer.WriteStringAttribute("t", "dataTable");
                                         if (alwaysCalculate)
                                             writer.WriteBoolAttribute("aca", true);
-                                        writer.WriteAddressAttribute("ref", Workbook.GetRangeAddress(tableRow, tableColumn, tableRange.LastRow(), tableRange.LastColumn()));
+                                        writer.WriteStringAttribute("ref", Workbook.GetRangeAddress(tableRow, tableColumn, tableRange.LastRow(), tableRange.LastColumn()));
                                         // dt2D needs both flags (non-short-circuit &). r2 is
                                         // written only in that case, so a one-input table carries
                                         // just r1.
@@ -235,7 +235,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                         {
                                             writer.WriteStringAttribute("t", "shared");
                                             writer.WriteIntAttribute("si", sharedIndex);
-                                            writer.WriteAddressAttribute("ref", Workbook.GetRangeAddress(row, column, sharedLastRow, sharedLastColumn));
+                                            writer.WriteStringAttribute("ref", Workbook.GetRangeAddress(row, column, sharedLastRow, sharedLastColumn));
                                             sharedIndex++;
                                         }
                                         Workbook.ParserBuffer.SetLength(0);
@@ -506,7 +506,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             0x4000)];
         ArrayCopy.Copy(columns, NewArray, columns.Length);
         for(int i=columns.Length; i<NewArray.Length; i++)
-            NewArray[i].Initialize(WorkbookContext2.GetDefaultFormat(), null, 1048575);
+            NewArray[i].Initialize(WorkbookContext2.GetFormatTable(), null, 1048575);
         columns = NewArray;
     }
 

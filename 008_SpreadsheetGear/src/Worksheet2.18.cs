@@ -930,7 +930,7 @@ internal partial class Worksheet2
 				if (firstArea)
 					firstArea = false;
 				else
-					bw.OutputWriter().WriteString(" ");
+					bw.OutputWriter.WriteString(" ");
 				bw.WriteBuffer(dictionary.BuildAddressBuffer(rect.FirstRow(), rect.FirstColumn(), rect.LastRow(), rect.LastColumn()));
 			}
 		}

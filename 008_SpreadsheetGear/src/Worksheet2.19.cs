@@ -1006,7 +1006,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             internal void ApplyPendingBorder() {
                 if (this.IsRowChanged() && !this.IsColumnChanged()) {
                     if (this.GetRow() >= this.GetWorksheet().columns.Length || this.GetWorksheet().columns[this.GetRow()].Find(this.GetColumn()) == null) {
-                        CellRecord defaults = this.GetWorksheet().Application.ColumnDefaults.Find(this.GetColumn());
+                        CellRecord defaults = this.GetWorksheet().DefaultFormat.Find(this.GetColumn());
                         if (defaults != null && !object.ReferenceEquals(defaults, currentCell)) {
                             this.CurrentArea();
                         }

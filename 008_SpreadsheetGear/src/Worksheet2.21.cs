@@ -7,7 +7,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		private sealed partial class CellFormat
 		{
-			internal sealed partial class CellInteriorProxy : InteriorBase, SpreadsheetGear.IInterior
+			internal sealed partial class CellInteriorProxy : InteriorBorderAccess, SpreadsheetGear.IInterior
 			{
 				public void ApplyColor(ColorValue color)
 				{

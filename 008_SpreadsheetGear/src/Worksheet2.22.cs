@@ -14,9 +14,9 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 {
 	internal partial class RangeImpl : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IHyperlinks
 	{
-		internal partial class FormatCondition : SpreadsheetGear.IFormatCondition, InteriorBase, SpreadsheetGear.IInterior, IFontSettings, SpreadsheetGear.IFont
+		internal partial class FormatCondition : SpreadsheetGear.IFormatCondition, InteriorBorderAccess, SpreadsheetGear.IInterior, IFontWithColor, SpreadsheetGear.IFont
 		{
-			internal partial class Borders2 : SpreadsheetGear.IBorders, IBorderSettings, SpreadsheetGear.IBorder
+			internal partial class Borders2 : SpreadsheetGear.IBorders, IBorderWithColor, SpreadsheetGear.IBorder
 			{
 				internal bool HasTop()
 				{

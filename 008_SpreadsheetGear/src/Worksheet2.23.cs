@@ -116,7 +116,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// into 1. The result is new i = old order[i].
 				for (int k = 0; k < order.Length; k++)
 				{
-					if (order[k].get_Index2() != k)
+					if (order[k].Index2 != k)
 					{
 						Worksheet2 target = this.sheet;
 						int firstRow = this.bounds.FirstRow();
@@ -151,7 +151,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 											store.ᜀ(target.dir.GetStyleCache(), target.columns[column].ᜆ(), 1048575);
 											for (int row = firstRow + k; row <= this.bounds.LastRow(); row++)
 											{
-												format = target.GetCell(firstRow + order[row - firstRow].get_Index2(), column);
+												format = target.GetCell(firstRow + order[row - firstRow].Index2, column);
 												CellRecord current = target.GetCell(row, column);
 												CellRecord released = this.MergeSegment(ref format, current);
 												CellRecord defaultFormat = target.CellValues.ᜇ(row);
@@ -208,7 +208,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							}
 							slot = k;
 							targetRow = destination;
-							source = order[k].get_Index2();
+							source = order[k].Index2;
 							while (true)
 							{
 								// Marks the slot as placed so the outer loop skips it when it
@@ -253,7 +253,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								}
 								slot = source;
 								targetRow = sourceRow;
-								source = order[source].get_Index2();
+								source = order[source].Index2;
 							}
 							for (int x = 0; x < columnCount; x++)
 							{
@@ -292,7 +292,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							}
 							slot = k;
 							targetColumn = column;
-							source = order[k].get_Index2();
+							source = order[k].Index2;
 							while (true)
 							{
 								order[slot].set_Index(slot);
@@ -350,7 +350,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								}
 								slot = source;
 								targetColumn = sourceColumn;
-								source = order[source].get_Index2();
+								source = order[source].Index2;
 							}
 							for (int r = 0; r < rowCount; r++)
 							{
@@ -763,9 +763,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					}
 					if (!selection.IsSingleCell() || selection.Row != 0 || selection.Column != 0)
 					{
-						writer.OutputWriter().WriteStartAttribute("sqref");
+						writer.OutputWriter.WriteStartAttribute("sqref");
 						selection.WriteTo(writer);
-						writer.OutputWriter().WriteEndAttribute();
+						writer.OutputWriter.WriteEndAttribute();
 					}
 					writer.EndElement();
 				}
@@ -982,7 +982,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					return defaultGridlineColor;
 				}
-				return this.sheet.dir.SetRow(this.HeaderWidth);
+				return ColorValue.FromIndex(this.HeaderWidth).ToColor(this.sheet.dir, false);
 			}
 			set
 			{

@@ -364,7 +364,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								if (sourceExpression != null)
 								{
 									bool relative;
-									ItemState mode = fromContext.Store.Formulas[fromCursor.Index].GetMode(WorkbookSet2, out relative);
+									ItemState mode = fromContext.Store.Formulas[fromCursor.Index].GetMode(get_WorkbookSet2(), out relative);
 									sourceExpression = new BondFunctions.ReferenceWrapperNode(shifter.Rebase(sourceExpression, fromRow, fromCol, destRow, destCol, mode, this, relative));
 								}
 								else if (fromExists)

@@ -455,7 +455,7 @@ internal partial class Worksheet2
             BondFunctions.Expression formula = GetColumnData(column).FindFormula(row);
             if (formula != null && formula.IsHyperlink())
                 return true;
-            HyperlinkInfo.FormatStore links = PivotTables;
+            CellBand.FormatStore links = PivotTables;
             int i = links.Count();
             while (i != 0)
             {
@@ -474,7 +474,7 @@ internal partial class Worksheet2
         return false;
     }
 
-    internal HyperlinkInfo GetHyperlink(int row, int column)
+    internal CellBand GetHyperlink(int row, int column)
     {
         BondFunctions.Expression formula = GetColumnData(column).GetFormula(row);
         if (formula != null && formula.IsHyperlink())
@@ -492,14 +492,14 @@ internal partial class Worksheet2
                     address = address.Substring(0, index);
                 }
             }
-            return new HyperlinkInfo(PivotTables, new Range2(row, column), null, false, null, subAddress, address, null);
+            return new CellBand(PivotTables, new Range2(row, column), null, false, null, subAddress, address, null);
         }
         // Scans from the last entry to the first, so a later entry wins where two overlap.
         int i = PivotTables.Count();
         while (i != 0)
         {
             i--;
-            HyperlinkInfo link = PivotTables.Get(i);
+            CellBand link = PivotTables.Get(i);
             if (link.Contains(row, column))
                 return link;
         }

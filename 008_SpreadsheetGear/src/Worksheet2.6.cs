@@ -1,7 +1,7 @@
 using SpreadsheetGear;
 using System;
 
-internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintable, SpreadsheetGear.Advanced.Cells.IValues, hn, ITab, IEqualityKey<Worksheet2>
+internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetExtras, ITab, IEqualityKey<Worksheet2>
 {
     /// <summary>
     /// Inserts a blank block at rows firstRow..lastRow, columns firstColumn..lastColumn and pushes

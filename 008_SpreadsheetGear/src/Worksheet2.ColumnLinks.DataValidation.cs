@@ -508,10 +508,10 @@ internal partial class Worksheet2
                 }
                 // sqref is written before the formulas because Ranges.WriteTo yields the row and
                 // column the formulas are formatted against.
-                writer.OutputWriter().WriteStartAttribute("sqref");
+                writer.OutputWriter.WriteStartAttribute("sqref");
                 int row, column;
                 this.Ranges.WriteTo(writer, out row, out column);
-                writer.OutputWriter().WriteEndAttribute();
+                writer.OutputWriter.WriteEndAttribute();
                 this.WriteFormula(writer, "formula1", this.formula1, row, column);
                 this.WriteFormula(writer, "formula2", this.formula2, row, column);
                 writer.EndElement();
@@ -523,7 +523,7 @@ internal partial class Worksheet2
                 if (expression != null)
                 {
                     writer.StartElement(elementName);
-                    writer.OutputWriter().WriteString(this.FormatFormula(writer.Kind(), expression, row, column, true));
+                    writer.OutputWriter.WriteString(this.FormatFormula(writer.Kind(), expression, row, column, true));
                     writer.EndElement();
                 }
             }
@@ -1074,7 +1074,7 @@ internal partial class Worksheet2
                 BondFunctions.OperandKind kind = this.ListSource.GetKind();
                 if (kind == BondFunctions.OperandKind.Invalid)
                 {
-                    this.ListSource.Text.Assign(engine.Book.ErrorNames().GetName(this.ListSource.ErrorValue()));
+                    this.ListSource.Text.Assign(engine.Book.ErrorNames().GetErrorName(this.ListSource.ErrorValue()));
                     kind = BondFunctions.OperandKind.Text2;
                 }
                 switch (kind)

@@ -312,7 +312,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         /// Contains the properties of a format condition, including condition type,
         /// and the conditional interior, font, and border properties.
         /// </summary>
-        internal partial class FormatCondition : IFormatCondition, InteriorBase, IInterior, gk, IFont
+        internal partial class FormatCondition : IFormatCondition, InteriorBorderAccess, IInterior, IFontWithColor, IFont
         {
             private FormatConditionCollection collection;
             private int index;
@@ -608,12 +608,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 }
             }
 
-            ColorValue gk.ដ()
+            ColorValue IFontWithColor.Color5()
             {
                 return GetConditionEntry().dls();
             }
 
-            void gk.ឋ(ColorValue value)
+            void IFontWithColor.Color4(ColorValue value)
             {
                 SetFontColor(value);
             }
@@ -877,12 +877,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 set { throw new NotSupportedException(); }
             }
 
-            ColorValue InteriorBase.ថ()
+            ColorValue InteriorBorderAccess.GetFillColorValue()
             {
                 return GetConditionEntry().ᜮ();
             }
 
-            void InteriorBase.ទ(ColorValue value)
+            void InteriorBorderAccess.SetFillColorValue(ColorValue value)
             {
                 EnsureModifiable();
                 ConditionEditor cce = new ConditionEditor(this);
@@ -891,12 +891,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 cce.Commit();
             }
 
-            ColorValue InteriorBase.ធ()
+            ColorValue InteriorBorderAccess.GetPatternColorValue()
             {
                 return GetConditionEntry().ᜫ();
             }
 
-            void InteriorBase.ន(ColorValue value)
+            void InteriorBorderAccess.SetPatternColorValue(ColorValue value)
             {
                 EnsureModifiable();
                 ConditionEditor cce = new ConditionEditor(this);
@@ -978,7 +978,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 }
             }
 
-            internal partial class Borders2 : IBorders, ju, IBorder
+            internal partial class Borders2 : IBorders, IBorderWithColor, IBorder
             {
                 #region Private Members
 

@@ -15,7 +15,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		this.view = view; 
 	}
 
-	internal override bool TryHandleEditKey(KeyEvent key)
+	internal override bool TryHandleEditKey(ViewState key)
 	{
 		// The base class gets the first chance at the key. The shortcuts below run only if it
 		// declined.
@@ -177,7 +177,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return handled;
 	}
 
-	internal override bool TryHandleFunctionKey(KeyEvent key)
+	internal override bool TryHandleFunctionKey(ViewState key)
 	{
 		bool handled = base.TryHandleFunctionKey(key);
 
@@ -226,7 +226,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return handled;
 	}
 	
-	internal override void DispatchKey(KeyEvent key)
+	internal override void DispatchKey(ViewState key)
 	{
 		// Marks the key handled by default. Every branch below overwrites this with its own
 		// result, and the default branch sets it to false.
@@ -324,7 +324,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		}
 	}
 	
-	internal override void HandleShiftKey(KeyEvent key)
+	internal override void HandleShiftKey(ViewState key)
 	{
 		// Releasing Shift ends any selection being extended with Shift. All other keys are
 		// reported unhandled.
@@ -345,7 +345,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		}
 	}
 	
-	internal override bool TryHandlePageKey(KeyEvent key)
+	internal override bool TryHandlePageKey(ViewState key)
 	{
 		bool handled = base.TryHandlePageKey(key);
 		
@@ -599,7 +599,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return this.View.GetPanes();
 	}
 
-	private bool IsAutoFilterHandled(KeyEvent key)
+	private bool IsAutoFilterHandled(ViewState key)
 	{
 		bool handled = false;
 		Key keyKey = key.Key;
@@ -627,7 +627,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return handled;
 	}
 	
-	private bool IsArrowHandled(KeyEvent key)
+	private bool IsArrowHandled(ViewState key)
 	{
 		Key keyKey = key.Key;
 
@@ -747,7 +747,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return true;
 	}
 
-	private bool IsBackspaceHandled(KeyEvent key)
+	private bool IsBackspaceHandled(ViewState key)
 	{
 		if (this.IsAltPressed())
 			return false;
@@ -766,7 +766,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return true;
 	}
 
-	private bool IsTabEnterHandled(KeyEvent key)
+	private bool IsTabEnterHandled(ViewState key)
 	{			
 		bool enter = key.Key == Key.Enter;
 
@@ -996,7 +996,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return true;
 	}
 	
-	private bool IsEscapeHandled(KeyEvent key)
+	private bool IsEscapeHandled(ViewState key)
 	{
 		// Escape leaves copy mode as well as cancelling the edit, and it is always consumed.
 		this.View.SetCopyMode(false);
@@ -1004,7 +1004,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return true;
 	}
 
-	private bool IsHomeEndHandled(KeyEvent key)
+	private bool IsHomeEndHandled(ViewState key)
 	{
 		bool end;
 			
@@ -1094,7 +1094,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		return true;
 	}
 	
-	private bool IsSpaceAHandled(KeyEvent key)
+	private bool IsSpaceAHandled(ViewState key)
 	{
 		if (this.IsAltPressed())
 		{

@@ -4,7 +4,7 @@ using SpreadsheetGear.Drawing;
 
 #region Helper Classes
 
-internal class BrushFill : FillRenderer
+internal class BrushFill : FillBrush
 {
 	#region Instance Fields
 
@@ -25,13 +25,15 @@ internal class BrushFill : FillRenderer
 	[System.Runtime.CompilerServices.SpecialName]
 	internal Brush FillBrush() { return brush; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	internal override SpreadsheetGear.Color __n9f707ebaab8b519da904cdfe()
+	internal override SpreadsheetGear.Color Color
 	{
+		get
+		{
 		// Only a SolidBrush has a single colour to report; every other brush reports Colors.Empty.
 		return FillBrush() is SolidBrush
 			? SpreadsheetGear.Drawing.Color.GetSpreadsheetGearColor((FillBrush() as SolidBrush).Color)
 			: SpreadsheetGear.Colors.Empty;
+		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -40,25 +42,25 @@ internal class BrushFill : FillRenderer
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SolidBrush SolidFill() { return (SolidBrush)brush; }
 
-	internal override void DrawRectangle(GdiRenderer2 target, Rectangle bounds) { target.Graphics().FillEllipse(brush, bounds); }
+	internal override void DrawRectangle(GraphicsContext target, Rectangle bounds) { target.Graphics.FillEllipse(brush, bounds); }
 
-	internal override void FillPath2(GdiRenderer2 target, GraphicsPath path) { target.Graphics().FillPath(brush, path); }
+	internal override void FillPath2(GraphicsContext target, GraphicsPath path) { target.Graphics.FillPath(brush, path); }
 
-	internal override void DrawArc(GdiRenderer2 target, int left, int top, int width, int height, float startAngle, float sweepAngle) { target.Graphics().FillPie(brush, left, top, width, height, startAngle, sweepAngle); }
+	internal override void DrawArc(GraphicsContext target, int left, int top, int width, int height, float startAngle, float sweepAngle) { target.Graphics.FillPie(brush, left, top, width, height, startAngle, sweepAngle); }
 
-	internal override void FillPolygon2(GdiRenderer2 target, Point[] points) { target.Graphics().FillPolygon(brush, points); }
+	internal override void FillPolygon2(GraphicsContext target, Point[] points) { target.Graphics.FillPolygon(brush, points); }
 
-	internal override void DrawPolygon(GdiRenderer2 target, PointF[] points) { target.Graphics().FillPolygon(brush, points); }
+	internal override void DrawPolygon(GraphicsContext target, PointF[] points) { target.Graphics.FillPolygon(brush, points); }
 
-	internal override void FillRectangle2(GdiRenderer2 target, Rectangle bounds) { target.Graphics().FillRectangle(brush, bounds); }
+	internal override void FillRectangle2(GraphicsContext target, Rectangle bounds) { target.Graphics.FillRectangle(brush, bounds); }
 
-	internal override void FillRectangleF(GdiRenderer2 target, RectangleF bounds) { target.Graphics().FillRectangle(brush, bounds); }
+	internal override void FillRectangleF(GraphicsContext target, RectangleF bounds) { target.Graphics.FillRectangle(brush, bounds); }
 
-	internal override void DrawEllipse(GdiRenderer2 target, int left, int top, int width, int height) { target.Graphics().FillRectangle(brush, left, top, width, height); }
+	internal override void DrawEllipse(GraphicsContext target, int left, int top, int width, int height) { target.Graphics.FillRectangle(brush, left, top, width, height); }
 
 	internal override void Dispose() { brush.Dispose(); }
 
-	internal override void DrawString2(string text, Font font, GdiRenderer2 target, RectangleF layout, StringFormat format)
+	internal override void DrawString2(string text, Font font, GraphicsContext target, RectangleF layout, StringFormat format)
 	{
 		// The first draw is tried with the whole text. If it throws, or if truncation is already
 		// on, the text is cut to 32000 characters and drawn again.
@@ -70,7 +72,7 @@ internal class BrushFill : FillRenderer
 				// attempt and is cut before drawing.
 				if (!truncateLongText || (text.Length <= 32000))
 				{
-					target.Graphics().DrawString(text, font, brush, layout, format);
+					target.Graphics.DrawString(text, font, brush, layout, format);
 					break;
 				}
 			}
@@ -88,9 +90,9 @@ internal class BrushFill : FillRenderer
 		}
 	}
 
-	internal override void DrawStringAt(string text, Font font, GdiRenderer2 target, float x, float y, StringFormat format) { target.Graphics().DrawString(text, font, brush, x, y, format); }
+	internal override void DrawStringAt(string text, Font font, GraphicsContext target, float x, float y, StringFormat format) { target.Graphics.DrawString(text, font, brush, x, y, format); }
 
-	internal override void FillEllipse2(GdiRenderer2 target, int left, int top, int width, int height) { target.Graphics().FillEllipse(brush, left, top, width, height); }
+	internal override void FillEllipse2(GraphicsContext target, int left, int top, int width, int height) { target.Graphics.FillEllipse(brush, left, top, width, height); }
 
 	#endregion
 }

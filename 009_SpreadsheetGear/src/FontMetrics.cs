@@ -5,9 +5,9 @@ using System.Drawing;
 /// Font metrics in device pixels at the graphics DPI. Dispose disposes the font, so the font passed
 /// in is owned by this object.
 /// </summary>
-internal class FontMetrics : IDisposable
+internal class FontInfo : IDisposable
 {
-	internal FontMetrics(GdiRenderer2 graphics, Font font, string text, float topInset, FontStyle2 z)
+	internal FontInfo(GraphicsContext graphics, Font font, string text, float topInset, FontStyle2 z)
 	{
 		this.font = font;
 		this.text = text;
@@ -28,14 +28,14 @@ internal class FontMetrics : IDisposable
 		heightBelow = emSizeInMillimeters * cellDescent / emHeight;
 	}
 
-	internal Font Font { get { return font; } }
-	internal double Ascent	{ get { return heightWithout; } }
-	internal double Descent { get { return heightBelow; } }
-	internal double LineSpacing		{ get { return heightWith; } }
-	internal string Text { get { return text; } }
-	internal float Spacing { get { return topInset; } }
-	internal FontStyle2 TextStyle {
-		get { return z; }
+	internal Font Font() { return font; }
+	internal double Ascent() { return heightWithout; }
+	internal double Descent() { return heightBelow; }
+	internal double LineSpacing() { return heightWith; }
+	internal string Text() { return text; }
+	internal float Spacing() { return topInset; }
+	internal FontStyle2 TextStyle() {
+		return z;
 	}
 
 	public void Dispose()
@@ -45,11 +45,11 @@ internal class FontMetrics : IDisposable
 		text = null;
 	}
 
-	internal float GetEllipsisWidth(GdiRenderer2 graphics)
+	internal float GetEllipsisWidth(GraphicsContext graphics)
 	{
 		// Measured once and cached; an empty SizeF means not yet measured.
 		if (ellipseDotWidth.IsEmpty)
-			ellipseDotWidth = graphics.Graphics.MeasureString("...", Font, 0, GdiRenderer.TrailingSpaceFormat);
+			ellipseDotWidth = graphics.Graphics.MeasureString("...", Font(), 0, GdiPainter.DefaultFormat);
 		return ellipseDotWidth.Width;
 	}
 

@@ -11,7 +11,7 @@ using System.Drawing.Text;
 /// printing, theme brushes stand in for the base renderer's colours. A null Fill or pen passed to
 /// any drawing method means that part is not drawn.
 /// </summary>
-internal class GdiRenderer2 : IRenderTarget
+internal class GraphicsContext : ShapeRenderer
 {
 	private DrawState drawState;
 
@@ -21,7 +21,7 @@ internal class GdiRenderer2 : IRenderTarget
 
 	private Stack transformStack;
 
-	private ShapeRenderer2 shapeRenderer;
+	private CellTextRenderer shapeRenderer;
 
 	private GraphicsCache cache;
 
@@ -279,11 +279,11 @@ internal class GdiRenderer2 : IRenderTarget
 		}
 	}
 
-	internal GdiRenderer BaseRendererAccess
+	internal GdiPainter BaseRendererAccess
 	{
 		get
 		{
-			return (GdiRenderer)base.GetRenderer();
+			return (GdiPainter)base.GetOwner();
 		}
 	}
 
@@ -313,11 +313,11 @@ internal class GdiRenderer2 : IRenderTarget
 		}
 	}
 
-	internal GdiRenderer2()
+	internal GraphicsContext()
 	{
 		this.clipping = false;
 		this.cache = new GraphicsCache(this);
-		this.shapeRenderer = new ShapeRenderer2(this);
+		this.shapeRenderer = new CellTextRenderer(this);
 		this.clipStack = new Stack();
 		this.transformStack = new Stack();
 	}
@@ -337,7 +337,7 @@ internal class GdiRenderer2 : IRenderTarget
 		// Anti-aliased text is forced on every Graphics handed in, and the resolution is taken
 		// from that surface's DPI.
 		this.graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
-		base.SetResolution(this.graphics.DpiX, this.graphics.DpiY);
+		base.SetOrigin(this.graphics.DpiX, this.graphics.DpiY);
 		this.UpdateClipBounds();
 	}
 
@@ -393,87 +393,87 @@ internal class GdiRenderer2 : IRenderTarget
 	/// ownsGraphics is set after SetGraphics, and Dispose uses it later to decide whether to
 	/// dispose the Graphics.
 	/// </summary>
-	internal void BeginDrawing(Graphics graphics, GeometryContext context, bool firstFlag, bool secondFlag, bool ownsGraphics)
+	internal void Update(Graphics graphics, TextMetrics context, bool firstFlag, bool secondFlag, bool ownsGraphics)
 	{
-		base.Initialize(context, firstFlag, secondFlag);
+		base.Attach(context, firstFlag, secondFlag);
 		this.SetGraphics(graphics);
 		this.ownsGraphics = ownsGraphics;
 	}
 
-	protected override void ApplySmoothingMode(SmoothingModeSource mode)
+	protected override void OnStyleChanged(SmoothingKind mode)
 	{
-		this.Graphics.SmoothingMode = GraphicsConverter.ToSmoothingMode(mode);
+		this.Graphics.SmoothingMode = ShapeGeometry.ToSmoothingMode(mode);
 	}
 
-	internal override void BeginLayer(IDrawable drawable)
+	internal override void BeginDraw(UIElement drawable)
 	{
 	}
 
-	internal override void DrawShape(IDrawable drawable, Fill fill, IPenHandle pen)
+	internal override void DrawOutline(UIElement drawable, ChartItem fill, LineFormat pen)
 	{
-		ObjectKind kind = drawable.Kind();
+		ElementKind kind = drawable.Kind();
 		switch (kind)
 		{
-		case ObjectKind.Arrow:
+		case ElementKind.Arrow:
 		{
 			ArrowLineShape arrow = drawable as ArrowLineShape;
 			this.DrawArrowLine(pen, ((LineShape)arrow).Segment(), arrow.ArrowSize());
 			break;
 		}
-		case ObjectKind.Picture:
+		case ElementKind.Picture:
 		{
 			PictureShape picture = drawable as PictureShape;
-			ClipRegion bounds = ((IShapeBounds)picture).Bounds();
-			this.FillRect(fill, bounds);
+			CellBounds bounds = ((IShapeBounds)picture).Bounds();
+			this.FillBounds(fill, bounds);
 			// The image is skipped for an empty or zero-size box. The outline is drawn last so it
 			// stays on top of the picture.
 			if (picture.HasImage() && bounds.Width() > 0 && bounds.Height() > 0)
 			{
-				this.Graphics.DrawImage(GraphicsConverter.ToImageAdapter(picture.ImageData()).Image(), GraphicsConverter.ToRectangle(bounds));
+				this.Graphics.DrawImage(ShapeGeometry.ToTextNodeAdapter(picture.ImageData()).Image(), ShapeGeometry.ToRectangle(bounds));
 			}
-			this.OutlineRect(pen, bounds);
+			this.DrawBounds(pen, bounds);
 			break;
 		}
-		case ObjectKind.Line:
+		case ElementKind.Line:
 		{
 			LineShape line = drawable as LineShape;
-			this.DrawTextBlock(pen, line.Segment());
+			this.DrawPath(pen, line.Segment());
 			break;
 		}
-		case ObjectKind.Polygon:
+		case ElementKind.Polygon:
 		{
 			PolygonShape polygon = drawable as PolygonShape;
 			this.FillAndOutlinePointList(fill, pen, polygon.Points());
 			break;
 		}
-		case ObjectKind.Rectangle:
-		case ObjectKind.Frame:
+		case ElementKind.Rectangle:
+		case ElementKind.Frame:
 		{
 			IShapeBounds boundsShape = drawable as IShapeBounds;
-			this.FillAndOutlineRect(fill, pen, boundsShape.Bounds());
+			this.FillOutlinedRect(fill, pen, boundsShape.Bounds());
 			break;
 		}
-		case ObjectKind.TextBox:
-		case ObjectKind.Label:
-		case ObjectKind.Button:
-		case ObjectKind.CheckBox:
-		case ObjectKind.OptionButton:
-		case ObjectKind.ListBox:
-		case ObjectKind.ComboBox:
-		case ObjectKind.GroupBox:
-		case ObjectKind.Spinner:
+		case ElementKind.TextBox:
+		case ElementKind.Label:
+		case ElementKind.Button:
+		case ElementKind.CheckBox:
+		case ElementKind.OptionButton:
+		case ElementKind.ListBox:
+		case ElementKind.ComboBox:
+		case ElementKind.GroupBox:
+		case ElementKind.Spinner:
 		{
-			ICellData cell = drawable as ICellData;
-			this.GetShapeRenderer().RenderCell(cell, fill, pen);
+			CenterableCell cell = drawable as CenterableCell;
+			this.GetShapeRenderer().PaintCell(cell, fill, pen);
 			break;
 		}
-		case ObjectKind.SheetTab:
+		case ElementKind.SheetTab:
 		{
 			ControlShapes.SheetTab tab = drawable as ControlShapes.SheetTab;
 			// At least four corners are expected. Only three edges are stroked, so the side from
 			// the last corner back to the first stays open. The tab text is drawn afterwards with
 			// no fill or outline.
-			PointSource[] corners = tab.Corners();
+			IntPoint[] corners = tab.Corners();
 			this.FillPolygon(fill, corners);
 			int x0 = corners[0].X();
 			int y0 = corners[0].Y();
@@ -483,21 +483,21 @@ internal class GdiRenderer2 : IRenderTarget
 			int y2 = corners[2].Y();
 			int x3 = corners[3].X();
 			int y3 = corners[3].Y();
-			this.DrawLineSegment(pen, x0, y0, x1, y1);
-			this.DrawLineSegment(pen, x1, y1, x2, y2);
-			this.DrawLineSegment(pen, x2, y2, x3, y3);
-			this.GetShapeRenderer().RenderCell((ICellData)tab, null, null);
+			this.DrawArc(pen, x0, y0, x1, y1);
+			this.DrawArc(pen, x1, y1, x2, y2);
+			this.DrawArc(pen, x2, y2, x3, y3);
+			this.GetShapeRenderer().PaintCell((CenterableCell)tab, null, null);
 			break;
 		}
-		case ObjectKind.TabScrollButton:
+		case ElementKind.TabScrollButton:
 		{
 			ControlShapes.TabScrollButton button = drawable as ControlShapes.TabScrollButton;
-			ClipRegion bounds = ((IShapeBounds)button).Bounds();
-			bool active = ((IDrawable)button).IsPressed() || ((IDrawable)button).IsHovered();
+			CellBounds bounds = ((IShapeBounds)button).Bounds();
+			bool active = ((UIElement)button).IsPressed() || ((UIElement)button).IsHovered();
 			bool hasBar = button.HasBar();
-			Fill background;
-			Fill arrowFill;
-			IPenHandle barPen;
+			ChartItem background;
+			ChartItem arrowFill;
+			LineFormat barPen;
 			// A pressed or hovered button uses the grid and window theme brushes. Otherwise it
 			// uses the accent brush with WindowText for the arrow and bar.
 			if (active)
@@ -510,41 +510,41 @@ internal class GdiRenderer2 : IRenderTarget
 			{
 				background = this.GetPredefinedBrush(ColorRole.Accent);
 				arrowFill = this.CreateSolidBrush(SpreadsheetGear.SystemColors.WindowText);
-				barPen = this.CreateSolidPen(SpreadsheetGear.SystemColors.WindowText);
+				barPen = this.CreatePen(SpreadsheetGear.SystemColors.WindowText);
 			}
-			this.FillRect(background, bounds);
+			this.FillBounds(background, bounds);
 			if (active)
 			{
-				IPenHandle borderPen = this.CreateStyleBrush(LineRole.ButtonBorder);
+				LineFormat borderPen = this.CreateStyleBrush(LineRole.ButtonBorder);
 				// GDI+ outlines cover width + 1 pixels, so one is taken off each size to keep the
 				// border inside the bounds.
-				this.OutlineRectAt(borderPen, bounds.X(), bounds.Y(), bounds.Width() - 1, bounds.Height() - 1);
+				this.DrawSegment(borderPen, bounds.X(), bounds.Y(), bounds.Width() - 1, bounds.Height() - 1);
 			}
 			this.FillPolygon(arrowFill, button.ArrowPoints());
 			if (hasBar)
 			{
-				this.DrawTextBlock(barPen, button.BarSegment());
+				this.DrawPath(barPen, button.BarSegment());
 			}
 			break;
 		}
 		}
 	}
 
-	internal override DrawMode GetDrawMode(IDrawable drawable)
+	internal override ᤆ CreateState(UIElement drawable)
 	{
-		return DrawMode.Normal;
+		return ᤆ.Normal;
 	}
 
-	internal override int GetNestingLevel()
+	internal override int SaveState()
 	{
 		return 0;
 	}
 
-	internal override void EndLayer(IDrawable drawable)
+	internal override void EndDraw(UIElement drawable)
 	{
 	}
 
-	internal override void OffsetOrigin()
+	internal override void Flush()
 	{
 	}
 
@@ -552,15 +552,15 @@ internal class GdiRenderer2 : IRenderTarget
 	{
 	}
 
-	internal override void ResetState()
+	internal override void ResetDrawing()
 	{
 	}
 
-	internal override void BeginMask(IDrawable drawable)
+	internal override void BeginGroup(UIElement drawable)
 	{
 	}
 
-	internal override void EndMask(IDrawable drawable)
+	internal override void EndGroup(UIElement drawable)
 	{
 	}
 
@@ -568,17 +568,17 @@ internal class GdiRenderer2 : IRenderTarget
 	{
 	}
 
-	internal override void TrackShape(ICellData cell)
+	internal override void ApplyShapeFormat(CenterableCell cell)
 	{
-		this.GetShapeRenderer().MeasureCell(cell);
+		this.GetShapeRenderer().LayoutCellText(cell);
 	}
 
-	internal override void ConvertToDevice(float factor, ref double x, ref double y)
+	internal override void ConvertPoint(float factor, ref double x, ref double y)
 	{
 		DashPatternHelper.ConvertToDevice(factor, ref x, ref y);
 	}
 
-	internal override double ScaleValue(float factor, double x, double y)
+	internal override double ComputeScale(float factor, double x, double y)
 	{
 		return DashPatternHelper.ScaleValue(factor, x, y);
 	}
@@ -586,16 +586,16 @@ internal class GdiRenderer2 : IRenderTarget
 	/// <summary>
 	/// The line spacing comes from the zoom-scaled font, so it grows with zoom.
 	/// </summary>
-	internal override double MeasureShape(ICellData cell)
+	internal override double MeasureShape(CenterableCell cell)
 	{
 		return this.CreateFontForShape(cell).LineSpacing();
 	}
 
 	/// <summary>
-	/// Roles that are not listed, or any role when theme brushes are off, go to the base renderer.
+	/// Roles that are not listed, or any role when theme brushes are off, give no fill.
 	/// A listed role whose brush is null gives a null fill, so nothing is painted.
 	/// </summary>
-	internal override Fill GetPredefinedBrush(ColorRole role)
+	internal ChartItem GetPredefinedBrush(ColorRole role)
 	{
 		if (this.UseThemeBrushes())
 		{
@@ -607,10 +607,10 @@ internal class GdiRenderer2 : IRenderTarget
 			case ColorRole.DiagonalDownAlternate:
 				// Both diagonal roles use the text colour on the line colour, with the alternate
 				// variants sharing the same pattern.
-				return this.CreateGradientBrush(GradientKind.LightDownwardDiagonal, this.TextColor, this.LineColor);
+				return this.CreateLinearBrush(HatchCode.LightDownwardDiagonal, this.TextColor, this.LineColor);
 			case ColorRole.DiagonalUp:
 			case ColorRole.DiagonalUpAlternate:
-				return this.CreateGradientBrush(GradientKind.LightUpwardDiagonal, this.TextColor, this.LineColor);
+				return this.CreateLinearBrush(HatchCode.LightUpwardDiagonal, this.TextColor, this.LineColor);
 			case ColorRole.Fill:
 				return this.CreateBrushFill(this.FillBrush);
 			case ColorRole.Line:
@@ -639,30 +639,30 @@ internal class GdiRenderer2 : IRenderTarget
 				return this.CreateBrushFill(this.SolidLineBrush);
 			}
 		}
-		return base.GetPredefinedBrush(role);
+		return null;
 	}
 
-	internal override Fill CreatePathFill(IFillFormat fillFormat, IPath path)
+	internal override ChartItem CreateFillBrush(IFillFormat fillFormat, GeometryHandle path)
 	{
-		return this.CreateFormatFill(fillFormat, new FillFormatHost.FillContext(path, true, false));
+		return this.CreateFormatFill(fillFormat, new ShapeFormatting.ShapeFormat(path, true, false));
 	}
 
-	internal override Fill CreateFill(IFillFormat fillFormat, FillFormatHost host)
+	internal override ChartItem CreateFillBrushStyled(IFillFormat fillFormat, ShapeFormatting host)
 	{
-		return this.CreateFormatFill(fillFormat, new FillFormatHost.FillContext(host));
+		return this.CreateFormatFill(fillFormat, new ShapeFormatting.ShapeFormat(host));
 	}
 
-	internal override Fill CreatePolygonFill(IFillFormat fillFormat, PointSource[] points, bool closed)
+	internal override ChartItem CreateGradientBrush(IFillFormat fillFormat, IntPoint[] points, bool closed)
 	{
-		return this.CreateFormatFill(fillFormat, new FillFormatHost.FillContext(points, closed));
+		return this.CreateFormatFill(fillFormat, new ShapeFormatting.ShapeFormat(points, closed));
 	}
 
-	internal override Fill CreateRectFill(IFillFormat fillFormat, ClipRegion bounds, bool firstFlag, bool secondFlag, bool useAlternateColor)
+	internal override ChartItem CreatePatternBrush(IFillFormat fillFormat, CellBounds bounds, bool firstFlag, bool secondFlag, bool useAlternateColor)
 	{
-		return this.CreateFormatFill(fillFormat, useAlternateColor, new FillFormatHost.FillContext(new BoundsF(bounds), firstFlag, secondFlag));
+		return this.CreateFormatFill(fillFormat, useAlternateColor, new ShapeFormatting.ShapeFormat(new RectFModel(bounds), firstFlag, secondFlag));
 	}
 
-	internal override Fill CreateGradientBrush(GradientKind kind, SpreadsheetGear.Color foreColor, SpreadsheetGear.Color backColor)
+	internal override ChartItem CreateLinearBrush(HatchCode kind, SpreadsheetGear.Color foreColor, SpreadsheetGear.Color backColor)
 	{
 		foreColor = this.ResolveColor(foreColor, false);
 		backColor = this.ResolveColor(backColor, false);
@@ -672,10 +672,10 @@ internal class GdiRenderer2 : IRenderTarget
 		{
 			return null;
 		}
-		return this.GetCache().GetHatchBrush(GraphicsConverter.ToHatchStyleFromCode(kind), SpreadsheetGear.Drawing.Color.GetDrawingColor(foreColor), SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
+		return this.GetCache().GetHatchBrush(ShapeGeometry.ToHatchStyleFromCode(kind), SpreadsheetGear.Drawing.Color.GetDrawingColor(foreColor), SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
 	}
 
-	internal override Fill CreateReverseGradient(GradientKind kind, SpreadsheetGear.Color foreColor, SpreadsheetGear.Color backColor)
+	internal override ChartItem CreateRadialBrush(HatchCode kind, SpreadsheetGear.Color foreColor, SpreadsheetGear.Color backColor)
 	{
 		foreColor = this.ResolveColor(foreColor, false);
 		// The back colour is resolved as an outline colour here, unlike CreateGradientBrush.
@@ -684,10 +684,10 @@ internal class GdiRenderer2 : IRenderTarget
 		{
 			return null;
 		}
-		return this.GetCache().GetHatchBrush(GraphicsConverter.ToHatchStyleFromCode(kind), SpreadsheetGear.Drawing.Color.GetDrawingColor(foreColor), SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
+		return this.GetCache().GetHatchBrush(ShapeGeometry.ToHatchStyleFromCode(kind), SpreadsheetGear.Drawing.Color.GetDrawingColor(foreColor), SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
 	}
 
-	internal override Fill CreateSolidBrush(SpreadsheetGear.Color color)
+	internal override ChartItem CreateSolidBrush(SpreadsheetGear.Color color)
 	{
 		// The transparency test runs on the colour before resolving. A system colour that resolves
 		// to Empty is still handed to the cache.
@@ -698,7 +698,7 @@ internal class GdiRenderer2 : IRenderTarget
 		return this.GetCache().GetSolidBrush(SpreadsheetGear.Drawing.Color.GetDrawingColor(this.ResolveColor(color, false)));
 	}
 
-	internal override Fill CreateSolidOutlineBrush(SpreadsheetGear.Color color)
+	internal override ChartItem CreateTransparentBrush(SpreadsheetGear.Color color)
 	{
 		if (color.IsEmptyOrTransparent)
 		{
@@ -707,21 +707,21 @@ internal class GdiRenderer2 : IRenderTarget
 		return this.GetCache().GetSolidBrush(SpreadsheetGear.Drawing.Color.GetDrawingColor(this.ResolveColor(color, true)));
 	}
 
-	internal override ITransform CreateRotation(double angle, BoundsF bounds)
+	internal override ShapeData CreateLayoutFor(double angle, RectFModel bounds)
 	{
-		return base.GetRenderer().CreateRotationTransform(angle, bounds);
+		return base.GetOwner().GetLayoutFor(angle, bounds);
 	}
 
-	internal override IPath CreateDefaultFormat()
+	internal override GeometryHandle CreateDefaultStyle()
 	{
-		return base.GetRenderer().CreatePath();
+		return base.GetOwner().CreateShape();
 	}
 
 	/// <summary>
 	/// LineRole.None returns null, so no line is drawn. Thick lines are 2 px and selection lines
 	/// are 3 px, drawn with the hatch brush.
 	/// </summary>
-	internal override IPenHandle CreateStyleBrush(LineRole role)
+	internal LineFormat CreateStyleBrush(LineRole role)
 	{
 		if (this.UseThemeBrushes())
 		{
@@ -745,226 +745,226 @@ internal class GdiRenderer2 : IRenderTarget
 				return this.CreateBrushPen(this.SolidTextBrush);
 			}
 		}
-		return base.CreateStyleBrush(role);
+		return null;
 	}
 
-	internal override IPenHandle CreateSolidPen(SpreadsheetGear.Color color)
+	internal override LineFormat CreatePen(SpreadsheetGear.Color color)
 	{
 		return this.CreatePenHandle(this.GetColorPen(color));
 	}
 
-	internal override IPenHandle CreateWeightedPen(SpreadsheetGear.Color color, float width)
+	internal override LineFormat CreatePenWidth(SpreadsheetGear.Color color, float width)
 	{
 		return this.CreatePenHandle(this.GetColorPen(color, width));
 	}
 
-	internal override IPenHandle CreateLinePen(ILineFormat lineFormat)
+	internal override LineFormat CreatePenFromLine(ILineFormat lineFormat)
 	{
 		return this.CreatePenHandle(this.GetLinePen(lineFormat));
 	}
 
-	internal override IPenHandle CreateStyledLinePen(ILineFormat lineFormat, float maxWeight, LineCapCode lineCap, LineJoinCode lineJoin)
+	internal override LineFormat CreateDashedPen(ILineFormat lineFormat, float maxWeight, ArrowKind lineCap, FlipKind lineJoin)
 	{
-		return this.CreatePenHandle(this.GetLinePen(lineFormat, maxWeight, GraphicsConverter.ToLineCap(lineCap), GraphicsConverter.ToLineJoin(lineJoin)));
+		return this.CreatePenHandle(this.GetLinePen(lineFormat, maxWeight, ShapeGeometry.ToLineCap(lineCap), ShapeGeometry.ToLineJoin(lineJoin)));
 	}
 
-	internal override bool CanUseNativeBrushes()
+	internal override bool SupportsAlpha()
 	{
-		return GraphicsConverter.IsWindowColorBlack();
+		return ShapeGeometry.IsWindowColorBlack();
 	}
 
-	internal override void DrawCurve2(IPenHandle pen, PointSource[] points, int offset, int segments, float tension)
+	internal override void DrawPolyline(LineFormat pen, IntPoint[] points, int offset, int segments, float tension)
 	{
 		if (pen != null)
 		{
-			Pen gdiPen = GraphicsConverter.GetPen(pen);
-			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
+			Pen gdiPen = ShapeGeometry.ToPen(pen);
+			Point[] gdiPoints = ShapeGeometry.ToPoints(points);
 			this.Graphics.DrawCurve(gdiPen, gdiPoints, offset, segments, tension);
 		}
 	}
 
-	internal override void FillRectangle(Fill fill, ClipRegion region)
+	internal override void FillRegion(ChartItem fill, CellBounds region)
 	{
 		if (fill != null)
 		{
-			Rectangle rect = GraphicsConverter.ToRectangle(region);
-			GraphicsConverter.ToShapeFormatAdapter(fill).DrawRectangle(this, rect);
+			Rectangle rect = ShapeGeometry.ToRectangle(region);
+			ShapeGeometry.ToShapeNodeAdapter(fill).DrawRectangle(this, rect);
 		}
 	}
 
-	internal override void FillRectangleAt(Fill fill, int x, int y, int width, int height)
+	internal override void FillEllipse(ChartItem fill, int x, int y, int width, int height)
 	{
 		if (fill != null)
 		{
-			GraphicsConverter.ToShapeFormatAdapter(fill).FillEllipse2(this, x, y, width, height);
+			ShapeGeometry.ToShapeNodeAdapter(fill).FillEllipse2(this, x, y, width, height);
 		}
 	}
 
-	internal override void FillAndOutlineEllipse(Fill fill, IPenHandle pen, ClipRegion region)
+	internal override void FillOutlined(ChartItem fill, LineFormat pen, CellBounds region)
 	{
-		this.FillRectangle(fill, region);
-		this.OutlineEllipse(pen, region);
+		this.FillRegion(fill, region);
+		this.DrawRect(pen, region);
 	}
 
-	internal override void FillAndOutlineEllipseAt(Fill fill, IPenHandle pen, int x, int y, int width, int height)
+	internal override void FillRoundedRect(ChartItem fill, LineFormat pen, int x, int y, int width, int height)
 	{
-		this.FillRectangleAt(fill, x, y, width, height);
-		this.OutlineEllipseAt(pen, x, y, width, height);
+		this.FillEllipse(fill, x, y, width, height);
+		this.DrawEllipse(pen, x, y, width, height);
 	}
 
-	internal override void OutlineEllipse(IPenHandle pen, ClipRegion region)
+	internal override void DrawRect(LineFormat pen, CellBounds region)
 	{
 		if (pen != null)
 		{
-			Pen gdiPen = GraphicsConverter.GetPen(pen);
-			Rectangle rect = GraphicsConverter.ToRectangle(region);
+			Pen gdiPen = ShapeGeometry.ToPen(pen);
+			Rectangle rect = ShapeGeometry.ToRectangle(region);
 			this.Graphics.DrawEllipse(gdiPen, rect);
 		}
 	}
 
-	internal override void OutlineEllipseAt(IPenHandle pen, int x, int y, int width, int height)
+	internal override void DrawEllipse(LineFormat pen, int x, int y, int width, int height)
 	{
 		if (pen != null)
 		{
-			Pen gdiPen = GraphicsConverter.GetPen(pen);
+			Pen gdiPen = ShapeGeometry.ToPen(pen);
 			this.Graphics.DrawEllipse(gdiPen, x, y, width, height);
 		}
 	}
 
-	internal override void DrawLineSegment(IPenHandle pen, int x1, int y1, int x2, int y2)
+	internal override void DrawArc(LineFormat pen, int x1, int y1, int x2, int y2)
 	{
 		if (pen != null)
 		{
-			GraphicsConverter.ToLineStyleAdapter(pen).DrawLine2(this, x1, y1, x2, y2);
+			ShapeGeometry.ToLineFormatAdapter(pen).DrawLine2(this, x1, y1, x2, y2);
 		}
 	}
 
-	internal override void OutlineRect(IPenHandle pen, ClipRegion region)
+	internal override void DrawBounds(LineFormat pen, CellBounds region)
 	{
 		if (pen != null)
 		{
-			Rectangle r = GraphicsConverter.ToRectangle(region);
-			GraphicsConverter.ToLineStyleAdapter(pen).DrawRectangleOutline(this, r);
+			Rectangle r = ShapeGeometry.ToRectangle(region);
+			ShapeGeometry.ToLineFormatAdapter(pen).DrawRectangle3(this, r);
 		}
 	}
 
-	internal override void DrawTextBlock(IPenHandle pen, LineSegment segment)
+	internal override void DrawPath(LineFormat pen, LineSegment segment)
 	{
 		if (pen != null)
 		{
-			GraphicsConverter.ToLineStyleAdapter(pen).DrawLineSegment(this, segment);
+			ShapeGeometry.ToLineFormatAdapter(pen).DrawLine3(this, segment);
 		}
 	}
 
-	internal override void OutlinePolyline(IPenHandle pen, PointSource[] points)
+	internal override void DrawCurve(LineFormat pen, IntPoint[] points)
 	{
 		if (pen != null)
 		{
-			Pen gdiPen = GraphicsConverter.GetPen(pen);
-			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
+			Pen gdiPen = ShapeGeometry.ToPen(pen);
+			Point[] gdiPoints = ShapeGeometry.ToPoints(points);
 			this.Graphics.DrawLines(gdiPen, gdiPoints);
 		}
 	}
 
-	internal override void FillPath(Fill fill, IPath path)
+	internal override void FillShape(ChartItem fill, GeometryHandle path)
 	{
 		if (fill != null)
 		{
-			GraphicsPath graphicsPath = GraphicsConverter.GetGraphicsPath(path);
-			GraphicsConverter.ToShapeFormatAdapter(fill).FillPath2(this, graphicsPath);
+			GraphicsPath graphicsPath = ShapeGeometry.ToPath(path);
+			ShapeGeometry.ToShapeNodeAdapter(fill).FillPath2(this, graphicsPath);
 		}
 	}
 
-	internal override void FillAndOutlinePath(Fill fill, IPenHandle pen, IPath path)
+	internal override void FillAndOutlineShape(ChartItem fill, LineFormat pen, GeometryHandle path)
 	{
-		this.FillPath(fill, path);
-		this.OutlinePath(pen, path);
+		this.FillShape(fill, path);
+		this.OutlineShape(pen, path);
 	}
 
-	internal override void OutlinePath(IPenHandle pen, IPath path)
+	internal override void OutlineShape(LineFormat pen, GeometryHandle path)
 	{
 		if (pen != null)
 		{
-			GraphicsPath graphicsPath = GraphicsConverter.GetGraphicsPath(path);
-			GraphicsConverter.ToLineStyleAdapter(pen).DrawPathOutline(this, graphicsPath);
+			GraphicsPath graphicsPath = ShapeGeometry.ToPath(path);
+			ShapeGeometry.ToLineFormatAdapter(pen).DrawPath2(this, graphicsPath);
 		}
 	}
 
-	internal override void FillPolygon(Fill fill, PointSource[] points)
+	internal override void FillPolygon(ChartItem fill, IntPoint[] points)
 	{
 		if (fill != null)
 		{
-			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
-			GraphicsConverter.ToShapeFormatAdapter(fill).FillPolygon2(this, gdiPoints);
+			Point[] gdiPoints = ShapeGeometry.ToPoints(points);
+			ShapeGeometry.ToShapeNodeAdapter(fill).FillPolygon2(this, gdiPoints);
 		}
 	}
 
-	internal override void FillAndOutlinePolygon(Fill fill, IPenHandle pen, PointSource[] points)
+	internal override void FillOutlinedPolygon(ChartItem fill, LineFormat pen, IntPoint[] points)
 	{
 		this.FillPolygon(fill, points);
-		this.OutlinePolygon(pen, points);
+		this.DrawPolygon(pen, points);
 	}
 
-	internal override void OutlinePolygon(IPenHandle pen, PointSource[] points)
+	internal override void DrawPolygon(LineFormat pen, IntPoint[] points)
 	{
 		if (pen != null)
 		{
-			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
-			Pen gdiPen = GraphicsConverter.GetPen(pen);
+			Point[] gdiPoints = ShapeGeometry.ToPoints(points);
+			Pen gdiPen = ShapeGeometry.ToPen(pen);
 			this.Graphics.DrawPolygon(gdiPen, gdiPoints);
 		}
 	}
 
-	internal override void FillRect(Fill fill, ClipRegion region)
+	internal override void FillBounds(ChartItem fill, CellBounds region)
 	{
 		if (fill != null)
 		{
-			Rectangle rect = GraphicsConverter.ToRectangle(region);
-			GraphicsConverter.ToShapeFormatAdapter(fill).FillRectangle2(this, rect);
+			Rectangle rect = ShapeGeometry.ToRectangle(region);
+			ShapeGeometry.ToShapeNodeAdapter(fill).FillRectangle2(this, rect);
 		}
 	}
 
-	internal override void FillEllipseAt(Fill fill, int x, int y, int width, int height)
+	internal override void FillSegment(ChartItem fill, int x, int y, int width, int height)
 	{
 		if (fill != null)
 		{
-			GraphicsConverter.ToShapeFormatAdapter(fill).DrawEllipse(this, x, y, width, height);
+			ShapeGeometry.ToShapeNodeAdapter(fill).DrawEllipse(this, x, y, width, height);
 		}
 	}
 
-	internal override void FillAndOutlineRect(Fill fill, IPenHandle pen, ClipRegion region)
+	internal override void FillOutlinedRect(ChartItem fill, LineFormat pen, CellBounds region)
 	{
 		// The fill goes first so the outline is not painted over.
-		this.FillRect(fill, region);
-		this.OutlineRect(pen, region);
+		this.FillBounds(fill, region);
+		this.DrawBounds(pen, region);
 	}
 
-	internal override void FillAndOutlineRectAt(Fill fill, IPenHandle pen, int x, int y, int width, int height)
+	internal override void FillOutlinedRoundRect(ChartItem fill, LineFormat pen, int x, int y, int width, int height)
 	{
-		this.FillEllipseAt(fill, x, y, width, height);
-		this.OutlineRectAt(pen, x, y, width, height);
+		this.FillSegment(fill, x, y, width, height);
+		this.DrawSegment(pen, x, y, width, height);
 	}
 
-	internal override void OutlineRectAt(IPenHandle pen, int x, int y, int width, int height)
+	internal override void DrawSegment(LineFormat pen, int x, int y, int width, int height)
 	{
 		if (pen != null)
 		{
-			GraphicsConverter.ToLineStyleAdapter(pen).DrawRectangleCoords(this, x, y, width, height);
+			ShapeGeometry.ToLineFormatAdapter(pen).DrawRectangle2(this, x, y, width, height);
 		}
 	}
 
-	internal override bool IsRegionVisible(ClipRegion region)
+	internal override bool IsClipped(CellBounds region)
 	{
-		return this.Graphics.IsVisible(GraphicsConverter.ToRectangle(region));
+		return this.Graphics.IsVisible(ShapeGeometry.ToRectangle(region));
 	}
 
-	internal override void ClipToRect(ClipRegion region)
+	internal override void ClipTo(CellBounds region)
 	{
 		// The current clip is pushed before it is narrowed, so each ClipToRect or ClipRegion call
 		// must be matched by exactly one RestoreClip. Popping an empty Stack throws
 		// InvalidOperationException.
 		this.SaveClip();
-		this.Graphics.IntersectClip(GraphicsConverter.ToRectangle(region));
+		this.Graphics.IntersectClip(ShapeGeometry.ToRectangle(region));
 		this.UpdateClipBounds();
 	}
 
@@ -973,7 +973,7 @@ internal class GdiRenderer2 : IRenderTarget
 	/// ArgumentOutOfRangeException. Two or more regions are merged into one union, so the clip
 	/// becomes their combined area instead of their overlap.
 	/// </summary>
-	internal override void ClipToRects(List<ClipRegion> regions)
+	internal override void ClipToAll(List<CellBounds> regions)
 	{
 		int count = regions.Count;
 		if (count > 1)
@@ -985,33 +985,33 @@ internal class GdiRenderer2 : IRenderTarget
 				region.MakeEmpty();
 				for (int i = 0; i < count; i++)
 				{
-					region.Union(GraphicsConverter.ToRectangle(regions[i]));
+					region.Union(ShapeGeometry.ToRectangle(regions[i]));
 				}
 				this.IntersectClipRegion(region);
 			}
 		}
 		else
 		{
-			this.ClipToRect(regions[0]);
+			this.ClipTo(regions[0]);
 		}
 	}
 
-	internal override void RestoreClip()
+	internal override void ResetClip()
 	{
 		Region clip = (Region)this.clipStack.Pop();
 		this.Graphics.Clip = clip;
 		this.UpdateClipBounds();
 	}
 
-	internal override void ClipRegion(ClipRegion region)
+	internal override void SetClip(CellBounds region)
 	{
-		this.ClipToRect(region);
+		this.ClipTo(region);
 	}
 
 	/// <summary>
 	/// The clip bounds are refreshed because a translation moves the world-space clip rectangle.
 	/// </summary>
-	internal override void Translate(float dx, float dy, bool append)
+	internal override void SetOffset(float dx, float dy, bool append)
 	{
 		if (append)
 		{
@@ -1029,7 +1029,7 @@ internal class GdiRenderer2 : IRenderTarget
 	/// pushes nothing. Pair it with RestoreClipState under the same IsClipping value, since that
 	/// method either resets to clipBounds or pops the stack.
 	/// </summary>
-	internal void ClipRectangle(ClipRegion region)
+	internal void ClipRectangle(CellBounds region)
 	{
 		if (this.IsClipping)
 		{
@@ -1039,7 +1039,7 @@ internal class GdiRenderer2 : IRenderTarget
 		}
 		else
 		{
-			this.ClipToRect(region);
+			this.ClipTo(region);
 		}
 	}
 
@@ -1051,7 +1051,7 @@ internal class GdiRenderer2 : IRenderTarget
 		}
 		else
 		{
-			this.RestoreClip();
+			this.ResetClip();
 		}
 	}
 
@@ -1088,15 +1088,15 @@ internal class GdiRenderer2 : IRenderTarget
 		this.Graphics.TranslateTransform(offsetX, offsetY, MatrixOrder.Append);
 	}
 
-	internal void ApplyTransform(ITransform transform)
+	internal void ApplyTransform(ShapeData transform)
 	{
-		this.ApplyTransformWithOffset(GraphicsConverter.ToLineFormatAdapter(transform).GetMatrix());
+		this.ApplyTransformWithOffset(ShapeGeometry.ToShapeDataAdapter(transform).Matrix);
 	}
 
 	/// <summary>
 	/// Unlike CreateSolidBrush, the colour here is resolved as an outline colour.
 	/// </summary>
-	internal Fill CreateSolidFill(SpreadsheetGear.Color color)
+	internal ChartItem CreateSolidFill(SpreadsheetGear.Color color)
 	{
 		if (color.IsEmptyOrTransparent)
 		{
@@ -1110,13 +1110,13 @@ internal class GdiRenderer2 : IRenderTarget
 		return this.GetCache().GetStringFormat(alignment, lineAlignment, flags, trimming);
 	}
 
-	internal FontMetrics CreateFont(SpreadsheetGear.IFont font)
+	internal FontInfo CreateFont(SpreadsheetGear.IFont font)
 	{
 		FontStyle2 fontStyle = DashPatternHelper.GetFontStyle(font);
 		return this.CreateFontFromName(font.Name, (float)font.Size, fontStyle);
 	}
 
-	internal FontMetrics CreateFontFromName(string name, float size, FontStyle2 style)
+	internal FontInfo CreateFontFromName(string name, float size, FontStyle2 style)
 	{
 		// Font sizes are in points at 100% zoom and get scaled here. For example, 11 pt at a
 		// ZoomPercent of 150 gives 11 * 150 * 0.01 = 16.5.
@@ -1124,7 +1124,7 @@ internal class GdiRenderer2 : IRenderTarget
 		return this.GetCache().GetFont(name, size, style);
 	}
 
-	internal FontMetrics CreateFontForShape(ICellData cell)
+	internal FontInfo CreateFontForShape(CenterableCell cell)
 	{
 		return this.CreateFontFromName(cell.FontName(), cell.FontSize(), cell.FontStyle());
 	}
@@ -1134,7 +1134,7 @@ internal class GdiRenderer2 : IRenderTarget
 		return this.cache;
 	}
 
-	private ShapeRenderer2 GetShapeRenderer()
+	private CellTextRenderer GetShapeRenderer()
 	{
 		return this.shapeRenderer;
 	}
@@ -1168,27 +1168,27 @@ internal class GdiRenderer2 : IRenderTarget
 		}
 	}
 
-	private Fill CreateFormatFill(IFillFormat fillFormat, FillFormatHost.FillContext context)
+	private ChartItem CreateFormatFill(IFillFormat fillFormat, ShapeFormatting.ShapeFormat context)
 	{
 		return this.CreateFormatFill(fillFormat, false, context);
 	}
 
-	private Fill CreateFormatFill(IFillFormat fillFormat, bool useAlternateColor, FillFormatHost.FillContext context)
+	private ChartItem CreateFormatFill(IFillFormat fillFormat, bool useAlternateColor, ShapeFormatting.ShapeFormat context)
 	{
 		if (fillFormat.Visible)
 		{
 			switch (fillFormat.Type)
 			{
 			case FillType.Gradient:
-				switch (((IGradientFormat)fillFormat).GradientStyle())
+				switch (((IGradientFillFormat)fillFormat).GradientStyle3())
 				{
-				case FillTiling.GradientMode.Linear:
+				case FillTypes.GradientStyle.Linear:
 					return this.GetCache().GetFill(new GradientBrushCanvas.LinearGradientFill(fillFormat, useAlternateColor, context));
-				case FillTiling.GradientMode.Rectangular:
-					return this.GetCache().GetFill(new PathGradientCanvas.PathGradientFill(fillFormat, useAlternateColor, context));
-				case FillTiling.GradientMode.Radial:
+				case FillTypes.GradientStyle.Rect:
+					return this.GetCache().GetFill(new RectangleGradientBrush.Factory2(fillFormat, useAlternateColor, context));
+				case FillTypes.GradientStyle.Circle:
 					return this.GetCache().GetFill(new PathGradientFill.EllipsePathFill(fillFormat, useAlternateColor, context));
-				case FillTiling.GradientMode.Path:
+				case FillTypes.GradientStyle.Shape:
 					// The shape path is released in finally, so it is freed even if building the
 					// fill throws. Without a shape path, the fill falls back to an elliptical path
 					// gradient.
@@ -1196,7 +1196,7 @@ internal class GdiRenderer2 : IRenderTarget
 					{
 						try
 						{
-							return this.GetCache().GetFill(new ShapePathGradientCanvas.ShapePathGradientFill(base.GetRenderer(), fillFormat, useAlternateColor, context));
+							return this.GetCache().GetFill(new ShapeGradientBrush.ShapeFactory(base.GetOwner(), fillFormat, useAlternateColor, context));
 						}
 						finally
 						{
@@ -1218,7 +1218,7 @@ internal class GdiRenderer2 : IRenderTarget
 		return null;
 	}
 
-	private Fill CreateColorFill(IFillFormat fillFormat, bool useAlternateColor)
+	private ChartItem CreateColorFill(IFillFormat fillFormat, bool useAlternateColor)
 	{
 		SpreadsheetGear.Color color = (useAlternateColor ? AutoShapeCatalog.GetSecondaryFillColor(fillFormat) : AutoShapeCatalog.GetFillColor(fillFormat));
 		// Any nonzero alpha gives a solid fill. Alpha 0 means no fill.
@@ -1229,7 +1229,7 @@ internal class GdiRenderer2 : IRenderTarget
 		return null;
 	}
 
-	private Fill CreateBrushFill(System.Drawing.Brush brush)
+	private ChartItem CreateBrushFill(System.Drawing.Brush brush)
 	{
 		if (brush != null)
 		{
@@ -1238,12 +1238,12 @@ internal class GdiRenderer2 : IRenderTarget
 		return null;
 	}
 
-	private IPenHandle CreateBrushPen(System.Drawing.Brush brush)
+	private LineFormat CreateBrushPen(System.Drawing.Brush brush)
 	{
 		return this.CreateBrushPen(brush, 1f);
 	}
 
-	private IPenHandle CreateBrushPen(System.Drawing.Brush brush, float width)
+	private LineFormat CreateBrushPen(System.Drawing.Brush brush, float width)
 	{
 		if (brush != null)
 		{
@@ -1252,7 +1252,7 @@ internal class GdiRenderer2 : IRenderTarget
 		return null;
 	}
 
-	private IPenHandle CreatePenHandle(Pen pen)
+	private LineFormat CreatePenHandle(Pen pen)
 	{
 		if (pen != null)
 		{
@@ -1297,7 +1297,7 @@ internal class GdiRenderer2 : IRenderTarget
 				// The weight is clamped in points before conversion, so maxWeight is also in
 				// points.
 				double weight = Math.Min(maxWeight, lineFormat.Weight);
-				float width = base.GetRenderer().PointsToPixels(weight);
+				float width = base.GetOwner().PointsToPixels(weight);
 				LineDashStyle dashStyle = lineFormat.DashStyle;
 				return this.GetColorPen(color, width, lineCap, lineJoin, dashStyle);
 			}
@@ -1317,45 +1317,45 @@ internal class GdiRenderer2 : IRenderTarget
 		this.clipStack.Push(this.Graphics.Clip);
 	}
 
-	private void DrawArrowLine(IPenHandle pen, LineSegment segment, float arrowSize)
+	private void DrawArrowLine(LineFormat pen, LineSegment segment, float arrowSize)
 	{
 		if (pen != null)
 		{
-			GraphicsConverter.ToLineStyleAdapter(pen).DrawArrow(this, segment, arrowSize);
+			ShapeGeometry.ToLineFormatAdapter(pen).DrawArrow(this, segment, arrowSize);
 		}
 	}
 
-	private void FillAndOutlinePointList(Fill fill, IPenHandle pen, List<PointSource> points)
+	private void FillAndOutlinePointList(ChartItem fill, LineFormat pen, List<IntPoint> points)
 	{
 		// The points are converted once and used for both the fill and the outline.
 		if (fill != null || pen != null)
 		{
-			Point[] gdiPoints = GraphicsConverter.ToPoints(points);
+			Point[] gdiPoints = ShapeGeometry.ToPoints(points);
 			if (fill != null)
 			{
-				GraphicsConverter.ToShapeFormatAdapter(fill).FillPolygon2(this, gdiPoints);
+				ShapeGeometry.ToShapeNodeAdapter(fill).FillPolygon2(this, gdiPoints);
 			}
 			if (pen != null)
 			{
-				Pen gdiPen = GraphicsConverter.GetPen(pen);
+				Pen gdiPen = ShapeGeometry.ToPen(pen);
 				this.Graphics.DrawPolygon(gdiPen, gdiPoints);
 			}
 		}
 	}
 
-	internal void DrawTextRect(string text, Font font, Fill fill, RectangleF layout, StringFormat format)
+	internal void DrawTextRect(string text, Font font, ChartItem fill, RectangleF layout, StringFormat format)
 	{
 		if (fill != null)
 		{
-			GraphicsConverter.ToShapeFormatAdapter(fill).DrawString2(text, font, this, layout, format);
+			ShapeGeometry.ToShapeNodeAdapter(fill).DrawString2(text, font, this, layout, format);
 		}
 	}
 
-	internal void DrawTextAt(string text, Font font, Fill fill, float x, float y, StringFormat format)
+	internal void DrawTextAt(string text, Font font, ChartItem fill, float x, float y, StringFormat format)
 	{
 		if (fill != null)
 		{
-			GraphicsConverter.ToShapeFormatAdapter(fill).DrawStringAt(text, font, this, x, y, format);
+			ShapeGeometry.ToShapeNodeAdapter(fill).DrawStringAt(text, font, this, x, y, format);
 		}
 	}
 }

@@ -10,11 +10,11 @@ using System.Drawing.Drawing2D;
 /// repeated requests for the same resource cost one comparison.
 /// </summary>
 internal class GraphicsCache : IDisposable {
-	internal GraphicsCache(GdiRenderer2 renderer) {
+	internal GraphicsCache(GraphicsContext renderer) {
 		this.renderer = renderer;
 		pens = new List<Pen>();
-		fonts = new List<FontMetrics>();
-		fills = new Dictionary<FillKey, Fill>();
+		fonts = new List<FontInfo>();
+		fills = new Dictionary<FillKey, ChartItem>();
 		hatchFills = new List<BrushFill>();
 		solidFills = new List<BrushFill>();
 		stringFormats = new List<StringFormat>();
@@ -36,29 +36,29 @@ internal class GraphicsCache : IDisposable {
 		}
 		// A miss creates a new pen that lives until Dispose, so each distinct combination adds one
 		// entry for the life of the cache.
-		lastPen = GraphicsConverter.CreatePen(color, width, cap, join, dashStyle);
+		lastPen = ShapeGeometry.CreatePen(color, width, cap, join, dashStyle);
 		pens.Add(lastPen);
 		return lastPen;
 	}
-	internal FontMetrics GetFont(string name, float size, FontStyle2 style) {
+	internal FontInfo GetFont(string name, float size, FontStyle2 style) {
 		if (FontMatches(lastFont, name, size, style)) {
 			return lastFont;
 		}
 		int i;
 		for (i = 0; i < fonts.Count; i = i + 1) {
-			FontMetrics metrics = fonts[i];
+			FontInfo metrics = fonts[i];
 			if (FontMatches(metrics, name, size, style)) {
 				return lastFont = metrics;
 			}
 		}
 		// Fonts are matched on name, size and style only; the trailing 0 passed here is not part
 		// of the key.
-		Font font = CachedFont.Create(name, size, style, 0);
-		lastFont = new FontMetrics(renderer, font, name, size, style);
+		Font font = FontHandle.Create(name, size, style, 0);
+		lastFont = new FontInfo(renderer, font, name, size, style);
 		fonts.Add(lastFont);
 		return lastFont;
 	}
-	internal Fill GetHatchBrush(HatchStyle hatchStyle, Color foreColor, Color backColor) {
+	internal ChartItem GetHatchBrush(HatchStyle hatchStyle, Color foreColor, Color backColor) {
 		if (HatchMatches(lastHatchFill, hatchStyle, foreColor, backColor)) {
 			return lastHatchFill;
 		}
@@ -77,9 +77,9 @@ internal class GraphicsCache : IDisposable {
 	/// Only gradient fills are kept, keyed by FillKey; any other key gets a new brush on every
 	/// call, which is not stored here.
 	/// </summary>
-	internal Fill GetFill(FillKey key) {
+	internal ChartItem GetFill(FillKey key) {
 		bool cacheable = key.IsGradient();
-		Fill fill;
+		ChartItem fill;
 		if (cacheable && fills.TryGetValue(key, out fill)) {
 			// A cached gradient is reused but its transform is re-attached for the current key,
 			// since the same brush may be drawn over different bounds.
@@ -93,7 +93,7 @@ internal class GraphicsCache : IDisposable {
 		}
 		return fill;
 	}
-	internal Fill GetSolidBrush(Color color) {
+	internal ChartItem GetSolidBrush(Color color) {
 		if (SolidMatches(lastSolidFill, color)) {
 			return lastSolidFill;
 		}
@@ -133,7 +133,7 @@ internal class GraphicsCache : IDisposable {
 		if (matches) {
 			DashStyle style;
 			float[] pattern;
-			GraphicsConverter.GetDashSettings(dashStyle, out style, out pattern);
+			ShapeGeometry.GetDashSettings(dashStyle, out style, out pattern);
 			matches = pen.DashStyle == style;
 			// The dash array is compared only for Custom styles; other dash styles are fully
 			// described by the DashStyle value.
@@ -143,7 +143,7 @@ internal class GraphicsCache : IDisposable {
 		}
 		return matches;
 	}
-	private bool FontMatches(FontMetrics metrics, string name, float size, FontStyle2 style) {
+	private bool FontMatches(FontInfo metrics, string name, float size, FontStyle2 style) {
 		// Font names compare with ordinal, case-sensitive string equality, so names differing only
 		// in case get separate entries.
 		return metrics != null && metrics.Spacing() == size && metrics.TextStyle() == style && string.Equals(metrics.Text(), name);
@@ -175,7 +175,7 @@ internal class GraphicsCache : IDisposable {
 		for (i = 0; i < fonts.Count; i = i + 1) {
 			fonts[i].Dispose();
 		}
-		foreach (KeyValuePair<FillKey, Fill> entry in fills) {
+		foreach (KeyValuePair<FillKey, ChartItem> entry in fills) {
 			entry.Value.Dispose();
 		}
 		for (i = 0; i < hatchFills.Count; i = i + 1) {
@@ -194,15 +194,15 @@ internal class GraphicsCache : IDisposable {
 		solidFills.Clear();
 		stringFormats.Clear();
 	}
-	private GdiRenderer2 renderer;
+	private GraphicsContext renderer;
 	private List<Pen> pens;
-	private List<FontMetrics> fonts;
-	private Dictionary<FillKey, Fill> fills;
+	private List<FontInfo> fonts;
+	private Dictionary<FillKey, ChartItem> fills;
 	private List<BrushFill> hatchFills;
 	private List<BrushFill> solidFills;
 	private List<StringFormat> stringFormats;
 	private Pen lastPen;
-	private FontMetrics lastFont;
+	private FontInfo lastFont;
 	private BrushFill lastHatchFill;
 	private BrushFill lastSolidFill;
 	private StringFormat lastStringFormat;

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Fill renderer that paints every shape with one PathGradientBrush fitted to each shape's bounds
 /// through DrawWithTransform.
 /// </summary>
-internal abstract class PathGradientFill2 : TransformedFillBase
+internal abstract class BrushBase : TransformedFillBase
 {
 	#region Instance Fields
 
@@ -19,7 +19,7 @@ internal abstract class PathGradientFill2 : TransformedFillBase
 	/// <summary>
 	/// This renderer disposes the brush it is given in Dispose.
 	/// </summary>
-	protected PathGradientFill2(PathGradientBrush gradientBrush, IFillContext context) : base(context) { brush = gradientBrush; }
+	protected BrushBase(PathGradientBrush gradientBrush, FillSettings context) : base(context) { brush = gradientBrush; }
 
 	#endregion
 
@@ -39,36 +39,36 @@ internal abstract class PathGradientFill2 : TransformedFillBase
 	/// Each call passes the bounds of the exact shape it paints, so the gradient transform is
 	/// refitted per shape.
 	/// </summary>
-	internal override void DrawRectangle(GdiRenderer2 target, Rectangle bounds) { DrawWithTransform(bounds, () => target.Graphics().FillEllipse(this.brush, bounds)); }
+	internal override void DrawRectangle(GraphicsContext target, Rectangle bounds) { DrawWithTransform(bounds, () => target.Graphics.FillEllipse(this.brush, bounds)); }
 
-	internal override void FillPath2(GdiRenderer2 target, GraphicsPath path) { DrawWithTransform(path.GetBounds(), () => target.Graphics().FillPath(this.brush, path)); }
+	internal override void FillPath2(GraphicsContext target, GraphicsPath path) { DrawWithTransform(path.GetBounds(), () => target.Graphics.FillPath(this.brush, path)); }
 
-	internal override void DrawArc(GdiRenderer2 target, int left, int top, int width, int height, float startAngle, float sweepAngle) { DrawWithTransform(new BoundsF(left, top, width, height), () => target.Graphics().FillPie(this.brush, left, top, width, height, startAngle, sweepAngle)); }
+	internal override void DrawArc(GraphicsContext target, int left, int top, int width, int height, float startAngle, float sweepAngle) { DrawWithTransform(new RectFModel(left, top, width, height), () => target.Graphics.FillPie(this.brush, left, top, width, height, startAngle, sweepAngle)); }
 
-	internal override void FillPolygon2(GdiRenderer2 target, Point[] points) { DrawWithTransform(GraphicsConverter.GetBounds(points), () => target.Graphics().FillPolygon(this.brush, points)); }
+	internal override void FillPolygon2(GraphicsContext target, Point[] points) { DrawWithTransform(ShapeGeometry.GetBounds(points), () => target.Graphics.FillPolygon(this.brush, points)); }
 
-	internal override void DrawPolygon(GdiRenderer2 target, PointF[] points) { DrawWithTransform(GraphicsConverter.GetBounds(points), () => target.Graphics().FillPolygon(this.brush, points)); }
+	internal override void DrawPolygon(GraphicsContext target, PointF[] points) { DrawWithTransform(ShapeGeometry.GetBounds(points), () => target.Graphics.FillPolygon(this.brush, points)); }
 
-	internal override void FillRectangle2(GdiRenderer2 target, Rectangle bounds) { DrawWithTransform(bounds, () => target.Graphics().FillRectangle(this.brush, bounds)); }
+	internal override void FillRectangle2(GraphicsContext target, Rectangle bounds) { DrawWithTransform(bounds, () => target.Graphics.FillRectangle(this.brush, bounds)); }
 
-	internal override void FillRectangleF(GdiRenderer2 target, RectangleF bounds) { DrawWithTransform(bounds, () => target.Graphics().FillRectangle(this.brush, bounds)); }
+	internal override void FillRectangleF(GraphicsContext target, RectangleF bounds) { DrawWithTransform(bounds, () => target.Graphics.FillRectangle(this.brush, bounds)); }
 
-	internal override void DrawEllipse(GdiRenderer2 target, int left, int top, int width, int height) { DrawWithTransform(new BoundsF(left, top, width, height), () => target.Graphics().FillRectangle(this.brush, left, top, width, height)); }
+	internal override void DrawEllipse(GraphicsContext target, int left, int top, int width, int height) { DrawWithTransform(new RectFModel(left, top, width, height), () => target.Graphics.FillRectangle(this.brush, left, top, width, height)); }
 
-	internal override void FillEllipse2(GdiRenderer2 target, int left, int top, int width, int height) { DrawWithTransform(new BoundsF(left, top, width, height), () => target.Graphics().FillEllipse(this.brush, left, top, width, height)); }
+	internal override void FillEllipse2(GraphicsContext target, int left, int top, int width, int height) { DrawWithTransform(new RectFModel(left, top, width, height), () => target.Graphics.FillEllipse(this.brush, left, top, width, height)); }
 
 	#endregion
 
 	#region Types
 
-	internal abstract class GradientBrushFactory : GradientFill
+	internal abstract class FactoryBase : GradientFill
 	{
 		#region Constructors
 
 		/// <summary>
 		/// flip maps to FillFlipMode.Flip or NoFlip.
 		/// </summary>
-		internal GradientBrushFactory(IFillFormat fillFormat, bool flip, FillFormatHost.FillContext context) 
+		internal FactoryBase(IFillFormat fillFormat, bool flip, ShapeFormatting.ShapeFormat context) 
 			: base(fillFormat, flip ? FillFlipMode.Flip : FillFlipMode.NoFlip, context) { }
 
 		#endregion
@@ -78,13 +78,13 @@ internal abstract class PathGradientFill2 : TransformedFillBase
 		[System.Runtime.CompilerServices.SpecialName]
 		protected abstract GraphicsPath Path();
 
-		protected override FillRenderer CreateFromColorBlend(ColorBlend colorBlend, WrapMode wrapMode)
+		protected override FillBrush CreateFromColorBlend(ColorBlend colorBlend, WrapMode wrapMode)
 		{
 			var gdiPlusBrush = new PathGradientBrush(GetPreparedPath()) { InterpolationColors = colorBlend, WrapMode = wrapMode };
 			return this.CreateFill(gdiPlusBrush);
 		}
 
-		protected override FillRenderer CreateFromColors(System.Drawing.Color surroundColor, System.Drawing.Color centerColor, Blend blend, WrapMode wrapMode)
+		protected override FillBrush CreateFromColors(System.Drawing.Color surroundColor, System.Drawing.Color centerColor, Blend blend, WrapMode wrapMode)
 		{
 			var gdiPlusBrush = new PathGradientBrush(GetPreparedPath()) 
 			{ 
@@ -108,7 +108,7 @@ internal abstract class PathGradientFill2 : TransformedFillBase
 			return path; 
 		}
 
-		protected abstract FillRenderer CreateFill(System.Drawing.Drawing2D.PathGradientBrush gradientBrush);
+		protected abstract FillBrush CreateFill(System.Drawing.Drawing2D.PathGradientBrush gradientBrush);
 
 		#endregion
 	}

@@ -1,9 +1,9 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-class TransformMatrix : ITransform
+class ShapeDataAdapter : ShapeData
 {
-	internal TransformMatrix()
+	internal ShapeDataAdapter()
 	{
 		gdiMatrix = new System.Drawing.Drawing2D.Matrix();
 	}
@@ -17,7 +17,7 @@ class TransformMatrix : ITransform
 	/// Sets the matrix to null so a second call does nothing; the Matrix property returns null
 	/// after it.
 	/// </summary>
-	override internal void DisposeMatrix()
+	override internal void ᦅ()
 	{
 		if (gdiMatrix != null)
 		{
@@ -26,7 +26,7 @@ class TransformMatrix : ITransform
 		}
 	}
 
-	override internal void ResetMatrix()
+	override internal void ᦆ()
 	{
 		Matrix.Reset();
 	}
@@ -46,11 +46,11 @@ class TransformMatrix : ITransform
 		Matrix.Translate((float)offsetX, (float)offsetY);
 	}
 
-	override internal void TransformPoints2(PointFSource[] points)
+	override internal void ᦊ(Offset[] points)
 	{
-		PointF[] gdiPoints = GraphicsConverter.ToPointFs(points);
+		PointF[] gdiPoints = ShapeGeometry.ToPointFs(points);
 		Matrix.TransformPoints(gdiPoints);
-		GraphicsConverter.ApplyPoints(gdiPoints, points);
+		ShapeGeometry.CopyPointsTo(gdiPoints, points);
 	}
 
 	private System.Drawing.Drawing2D.Matrix gdiMatrix;

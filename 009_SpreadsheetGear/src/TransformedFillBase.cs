@@ -1,4 +1,4 @@
-internal abstract class TransformedFillBase : FillRenderer
+internal abstract class TransformedFillBase : FillBrush
 {
 	internal abstract class GradientFill : FillFormatBase
 	{
@@ -41,7 +41,7 @@ internal abstract class TransformedFillBase : FillRenderer
 		private readonly static System.Drawing.Drawing2D.Blend CenterAtMiddleBlend = new System.Drawing.Drawing2D.Blend(32) { Factors = PeakFactors, Positions = UniformPositions63 };
 		private readonly static System.Drawing.Drawing2D.Blend CenterAtEndBlend = new System.Drawing.Drawing2D.Blend(32) { Factors = AscendingFactors, Positions = AscendingPositions };
 
-		internal GradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, FillFlipMode flipMode, FillFormatHost.FillContext context) : base(fillFormat, flipMode, context, false) { }
+		internal GradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, FillFlipMode flipMode, ShapeFormatting.ShapeFormat context) : base(fillFormat, flipMode, context, false) { }
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal override bool IsGradient()
@@ -49,7 +49,7 @@ internal abstract class TransformedFillBase : FillRenderer
 			return true;
 		}
 
-		internal override Fill CreateBrush()
+		internal override ChartItem CreateBrush()
 		{
 			// The stop list is read with index 0 and Length - 1, so it must hold at least one
 			// stop.
@@ -67,12 +67,12 @@ internal abstract class TransformedFillBase : FillRenderer
 				++infoLength;
 
 			System.Drawing.Drawing2D.WrapMode wrapMode;
-			FillTiling.TileMode wrap = base.ᜆ();
+			FillTypes.FlipMode2 wrap = base.ᜆ();
 			switch (wrap)
 			{
-				case FillTiling.TileMode.FlipX: wrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipX; break;
-				case FillTiling.TileMode.FlipY: wrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipY; break;
-				case FillTiling.TileMode.FlipXY: wrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipXY; break;
+				case FillTypes.FlipMode2.Horizontal: wrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipX; break;
+				case FillTypes.FlipMode2.Vertical: wrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipY; break;
+				case FillTypes.FlipMode2.Both: wrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipXY; break;
 				default: wrapMode = System.Drawing.Drawing2D.WrapMode.Tile; break;
 			}
 
@@ -138,11 +138,11 @@ internal abstract class TransformedFillBase : FillRenderer
 			return this.CreateFromColorBlend(interpolationColors, wrapMode);
 		}
 
-		protected abstract FillRenderer CreateFromColorBlend(System.Drawing.Drawing2D.ColorBlend colorBlend, System.Drawing.Drawing2D.WrapMode wrapMode);
+		protected abstract FillBrush CreateFromColorBlend(System.Drawing.Drawing2D.ColorBlend colorBlend, System.Drawing.Drawing2D.WrapMode wrapMode);
 
-		protected abstract FillRenderer CreateFromColors(System.Drawing.Color surroundColor, System.Drawing.Color centerColor, System.Drawing.Drawing2D.Blend blend, System.Drawing.Drawing2D.WrapMode wrapMode);
+		protected abstract FillBrush CreateFromColors(System.Drawing.Color surroundColor, System.Drawing.Color centerColor, System.Drawing.Drawing2D.Blend blend, System.Drawing.Drawing2D.WrapMode wrapMode);
 
-		internal override void AttachTransform(Fill fill)
+		internal override void AttachTransform(ChartItem fill)
 		{
 			((TransformedFillBase)fill).fillContext = base.ᜅ();
 		}
@@ -151,11 +151,11 @@ internal abstract class TransformedFillBase : FillRenderer
 	#region Instance Fields
 
 	private readonly System.Drawing.Drawing2D.Matrix transformMatrix;
-	private IFillContext fillContext;
+	private FillSettings fillContext;
 
 	#endregion
 
-	protected TransformedFillBase(IFillContext context)
+	protected TransformedFillBase(FillSettings context)
 	{
 		fillContext = context;
 		// One matrix is kept and reset on each draw, not allocated per call.
@@ -170,20 +170,19 @@ internal abstract class TransformedFillBase : FillRenderer
 
 	protected abstract void ResetTransform();
 
-	[System.Runtime.CompilerServices.SpecialName]
-	internal override SpreadsheetGear.Color __n9f707ebaab8b519da904cdfe() { return SpreadsheetGear.Colors.Empty; }
+	internal override SpreadsheetGear.Color Color { get { return SpreadsheetGear.Colors.Empty; } }
 
-	protected virtual BoundsF AdjustBounds(BoundsF bounds)
+	protected virtual RectFModel AdjustBounds(RectFModel bounds)
 	{
 		return bounds;
 	}
 
 	protected void DrawWithTransform(System.Drawing.RectangleF bounds, DrawAction draw)
 	{
-		DrawWithTransform(GraphicsConverter.ToRectangleFSource(bounds), draw);
+		DrawWithTransform(ShapeGeometry.ToRectFModel(bounds), draw);
 	}
 
-	protected void DrawWithTransform(BoundsF bounds, DrawAction draw)
+	protected void DrawWithTransform(RectFModel bounds, DrawAction draw)
 	{
 		try
 		{
@@ -203,12 +202,12 @@ internal abstract class TransformedFillBase : FillRenderer
 				bounds = DashPatternHelper.ᜀ(bounds, scaleDirection);
 				bounds = AdjustBounds(bounds);
 
-				PointFSource angleTile;
+				Offset angleTile;
 				// The bounds are adjusted for the angle, and angleTile gives the point the
 				// rotation turns about.
 				bounds = DashPatternHelper.ᜀ(bounds, angle, out angleTile);
 
-				var rotatePoint = GraphicsConverter.ToPointF(angleTile);
+				var rotatePoint = ShapeGeometry.ToPointF(angleTile);
 
 				// offset is to set the shape in the center of the tile
 				transformMatrix.Translate(.5f, .5f, matrixOrder);

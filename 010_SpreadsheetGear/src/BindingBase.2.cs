@@ -12,7 +12,7 @@ internal abstract partial class BindingBase
 	internal partial class BorderCommandBinding : BindingBase
 	{
 		// BorderCommandBinding()
-		internal BorderCommandBinding(PanelHost A_1, Control A_2, BorderStylePicker A_3, ColorPaletteList A_4)
+		internal BorderCommandBinding(PanelContext A_1, Control A_2, BorderStylePicker A_3, ColorPaletteList A_4)
 			: base(A_1, A_2)
 		{
 			borderState = new BorderState();

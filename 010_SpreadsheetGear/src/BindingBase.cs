@@ -10,26 +10,26 @@ internal abstract partial class BindingBase
 {
 	private Control boundControl;
 	private ErrorProvider errorProvider;
-	private PanelHost host;
+	private PanelContext host;
 	private bool refreshing;
 	private bool validating;
 	private bool applying;
 	private bool handlingEvent;
 	private bool commandFailed;
 
-	internal BindingBase(PanelHost host, Control control)
+	internal BindingBase(PanelContext host, Control control)
 	{
 		this.boundControl = control;
 		this.host = host;
 	}
 
-	internal BindingBase(PanelHost host, Control control, ErrorProvider errorProvider)
+	internal BindingBase(PanelContext host, Control control, ErrorProvider errorProvider)
 		: this(host, control)
 	{
 		this.errorProvider = errorProvider;
 	}
 
-	internal ActiveCommandValidator GetActiveValidator()
+	internal Validator GetActiveValidator()
 	{
 		return GetCommandManager().ActiveValidator;
 	}
@@ -64,7 +64,7 @@ internal abstract partial class BindingBase
 		return this.boundControl;
 	}
 
-	internal PanelHost GetHost()
+	internal PanelContext GetHost()
 	{
 		return this.host;
 	}
@@ -89,18 +89,18 @@ internal abstract partial class BindingBase
 		return GetActiveValidator().GetColors();
 	}
 
-	internal void OnEdit(object sender, ChangeArgs e)
+	internal void OnEdit(object sender, ActionArgs e)
 	{
 	}
 
 	internal ControlBinding CreateComboBinding(Control control, bool flag)
 	{
-		return new ControlBinding(GetHost(), this.errorProvider, control, control, new CommandHandler(ValidateControl), new CommandCallback(HandleControlEvent), flag);
+		return new ControlBinding(GetHost(), this.errorProvider, control, control, new CancelEventHandler(ValidateControl), new EventHandlerAdapter(HandleControlEvent), flag);
 	}
 
-	internal AngleBinding CreateAngleBinding(Control control, Bounds2 bounds, double minimum, double maximum)
+	internal InputValidator CreateAngleBinding(Control control, ValidationRules bounds, double minimum, double maximum)
 	{
-		return new AngleBinding(GetHost(), this.errorProvider, control, control, new AngleHandler(OnEdit), new CommandCallback(HandleControlEvent), bounds, minimum, maximum);
+		return new InputValidator(GetHost(), this.errorProvider, control, control, new ActionHandlerWithArgs(OnEdit), new EventHandlerAdapter(HandleControlEvent), bounds, minimum, maximum);
 	}
 
 	internal virtual void OnDropDown(object sender, EventArgs e)
@@ -259,7 +259,7 @@ internal abstract partial class BindingBase
 		private RadioButton rotationMinus90Radio;
 		private RadioButton rotationStackedRadio;
 		private NumericUpDown rotationNumeric;
-		private AngleBinding angleBinding;
+		private InputValidator angleBinding;
 		private HAlign lastHorizontalAlign;
 		private bool lastWrapText;
 		private VAlign lastVerticalAlign;
@@ -271,7 +271,7 @@ internal abstract partial class BindingBase
 		private int lastRotation;
 		private bool lastRotationEnabled;
 
-		internal AlignmentBinding(PanelHost host, Control control, ErrorProvider errorProvider, ListControl hAlignComboBox, ListControl vAlignComboBox,
+		internal AlignmentBinding(PanelContext host, Control control, ErrorProvider errorProvider, ListControl hAlignComboBox, ListControl vAlignComboBox,
 								  RadioButton rotationZeroButton, RadioButton rotation90Button, RadioButton rotationMinus90Button, RadioButton rotationStackedButton,
 								  NumericUpDown rotation, CheckBox wrapTextButton, CheckBox mergeCellsButton)
 			: base(host, control, errorProvider)
@@ -299,7 +299,7 @@ internal abstract partial class BindingBase
 			rotationStackedRadio.CheckedChanged += new EventHandler(OnRadioChanged);
 
 			// The numeric box accepts -90 to 90 degrees and commits through HandleControlEvent.
-			angleBinding = CreateAngleBinding(rotation, Bounds2.Angle, -90.0, 90.0);
+			angleBinding = CreateAngleBinding(rotation, ValidationRules.Ranged, -90.0, 90.0);
 		}
 
 		internal override void UpdateEnabledState()
@@ -399,8 +399,8 @@ internal abstract partial class BindingBase
 						orientation = 0;
 					rotationString = orientation.ToString();
 				}
-				angleBinding.Initialize(rotationString);
-				angleBinding.Update();
+				angleBinding.SetText(rotationString);
+				angleBinding.Validate();
 			}
 		}
 
@@ -428,7 +428,7 @@ internal abstract partial class BindingBase
 				else if (control == rotationStackedRadio)
 					edit.SetRotation(255);
 				else if (control == rotationNumeric)
-					edit.SetRotation(angleBinding.GetIntValue());
+					edit.SetRotation(angleBinding.GetInt());
 
 				// A rejected command re-reads the model; commandFailed is still set at this point,
 				// which forces the compare in ApplyModel to rewrite the controls.
@@ -484,7 +484,7 @@ internal abstract partial class BindingBase
 		private bool lastStrikethrough;
 		private bool lastStrikethroughDefined;
 
-		internal FontBinding(PanelHost host, Control control, Label fontNameLabel, Label fontSizeLabel, ListControl fontNameComboBox, ListControl fontStyleComboBox,
+		internal FontBinding(PanelContext host, Control control, Label fontNameLabel, Label fontSizeLabel, ListControl fontNameComboBox, ListControl fontStyleComboBox,
 							 ListControl fontSizeComboBox, ListControl underlineComboBox, ColorSelector colorButton, CheckBox strikethroughCheckBox, CheckBox boldCheckBox, CheckBox italicCheckBox)
 			: base(host, control)
 		{
@@ -730,7 +730,7 @@ internal abstract partial class BindingBase
 		private bool hasPatternColor;
 		private bool hasPattern;
 
-		internal FillBinding(PanelHost host, Control control, ColorPaletteList fillColorButton, ColorPaletteList patternColorButton, PatternButton patternButton)
+		internal FillBinding(PanelContext host, Control control, ColorPaletteList fillColorButton, ColorPaletteList patternColorButton, PatternButton patternButton)
 			: base(host, control)
 		{
 			this.fillColorButton = fillColorButton;
@@ -908,7 +908,7 @@ internal abstract partial class BindingBase
 
 		private List<EnumListItem> categoryItems;
 
-		internal ListBinding(PanelHost host, Control control, ErrorProvider errorProvider, ListControl categoryComboBox, ListControl formatListBox, TextBox textBox, CheckBox linkedCellCheckBox)
+		internal ListBinding(PanelContext host, Control control, ErrorProvider errorProvider, ListControl categoryComboBox, ListControl formatListBox, TextBox textBox, CheckBox linkedCellCheckBox)
 			: base(host, control, errorProvider)
 		{
 			this.categoryList = categoryComboBox;
@@ -1156,7 +1156,7 @@ internal abstract partial class BindingBase
 		private void SetFormatText(string text)
 		{
 			formatTextBox.Text = text;
-			formatTextBinding.Update();
+			formatTextBinding.Validate();
 		}
 
 		private List<EnumListItem> BuildCategories()

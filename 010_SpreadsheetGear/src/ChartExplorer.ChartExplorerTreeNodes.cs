@@ -55,9 +55,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region CreateDragData
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(ChartTypeEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartTypeEditor));
 			if(retval == null)
 			{
 				retval = new ChartTypeEditor(GetWorkbook(),ShowsAllCategories());
@@ -81,7 +81,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region PopulateMenu
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as ChartTypeEditor).SetCommandSet(this.chartTypeCommands);
 		}
@@ -153,8 +153,8 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			if((categoryFlags & ChartExplorerCategoryFlags.PlotArea)!=0)
 				this.Nodes.Add(this.plotAreaNode = new BarGroupNode.PlotAreaNode(Owner(),
-					new FillState.FillFormat.FillFormatEdit(Owner().EditContext(),ChartElementId.PlotArea),
-					new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),ChartElementId.PlotArea)));
+					new FillState.FillFormat.FillFormatEdit(Owner().GetHost(),ChartElementId.PlotArea),
+					new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),ChartElementId.PlotArea)));
 
 			if((categoryFlags & ChartExplorerCategoryFlags.Legend)!=0)
 				this.Nodes.Add(this.legendNode = new LegendNode(Owner()));
@@ -207,9 +207,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			this.Text = "Alignment";
 			this.Nodes.Clear();
 		}
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(AlignmentEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(AlignmentEditor));
 			if(retval == null)
 			{
 				retval = new AlignmentEditor(GetWorkbook());
@@ -219,7 +219,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as AlignmentEditor).SetAlignment(this.alignment);
 		}
@@ -248,9 +248,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region CreateDragData
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(BarStyleEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(BarStyleEditor));
 			if(retval == null)
 			{
 				retval = new BarStyleEditor(GetWorkbook());
@@ -353,9 +353,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region CreateDragData
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(AxesEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(AxesEditor));
 			if(retval == null)
 			{
 				retval = new AxesEditor(GetWorkbook());
@@ -492,14 +492,14 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return this.axis;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval;
+			OptionsPanelBase retval;
 
 			switch(GetAxisKind())
 			{
 				case AxisKind.Category:
-					retval = pool.Find(typeof(CategoryAxisEditor));
+					retval = pool.FindByType(typeof(CategoryAxisEditor));
 					if(retval == null)
 					{
 						retval = new CategoryAxisEditor(GetWorkbook());
@@ -507,7 +507,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 					}
 					break;
 				case AxisKind.Value:
-					retval = pool.Find(typeof(ValueAxisEditor));
+					retval = pool.FindByType(typeof(ValueAxisEditor));
 					if(retval == null)
 					{
 						retval = new ValueAxisEditor(GetWorkbook());
@@ -516,7 +516,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 					break;
 				case AxisKind.Series:
 				default:
-					retval = pool.Find(typeof(SeriesAxisEditor));
+					retval = pool.FindByType(typeof(SeriesAxisEditor));
 					if(retval == null)
 					{
 						retval = new SeriesAxisEditor(GetWorkbook());
@@ -529,7 +529,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			switch(GetAxisKind())
 			{
@@ -552,12 +552,12 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
-			this.Nodes.Add(new AlignmentNode(Owner(),new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
-			this.Nodes.Add(new FontNode(Owner(),new FontState.FontFormat.FontFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
-			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
-			this.Nodes.Add(new LineNode.GridlinesNode.MajorGridlinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.MajorGridlines,axis))));
-			this.Nodes.Add(new LineNode.GridlinesNode.MinorGridlinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.MinorGridlines,axis))));
+			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new AlignmentNode(Owner(),new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new FontNode(Owner(),new FontState.FontFormat.FontFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new LineNode.GridlinesNode.MajorGridlinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.MajorGridlines,axis))));
+			this.Nodes.Add(new LineNode.GridlinesNode.MinorGridlinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.MinorGridlines,axis))));
 			if(this.GetTypedAxis().AxisGroupModel().SupportsAxisTitle())
 				this.Nodes.Add(new AxisTitleNode(Owner(),axis));
 		}
@@ -589,9 +589,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return "AxisTitle";
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(AxisTitleEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(AxisTitleEditor));
 			if(retval == null)
 			{
 				retval = new AxisTitleEditor(GetWorkbook());
@@ -601,7 +601,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as AxisTitleEditor).SetAxis(this.axis);
 		}
@@ -612,10 +612,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
-			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
-			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
-			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
+			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
+			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
+			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
+			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
 		}
 	}
 	#endregion
@@ -644,9 +644,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region CreateDragData
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(ChartAreaEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartAreaEditor));
 			if(retval == null)
 			{
 				retval = new ChartAreaEditor(GetWorkbook());
@@ -665,9 +665,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 			
-			this.Nodes.Add(new FontNode(Owner(),new FontState.FontFormat.FontFormatEdit(Owner().EditContext(),ChartElementId.ChartArea)));
-			this.Nodes.Add(new FillNode(Owner(),new FillState.FillFormat.FillFormatEdit(Owner().EditContext(),ChartElementId.ChartArea)));
-			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),ChartElementId.ChartArea)));
+			this.Nodes.Add(new FontNode(Owner(),new FontState.FontFormat.FontFormatEdit(Owner().GetHost(),ChartElementId.ChartArea)));
+			this.Nodes.Add(new FillNode(Owner(),new FillState.FillFormat.FillFormatEdit(Owner().GetHost(),ChartElementId.ChartArea)));
+			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),ChartElementId.ChartArea)));
 		}
 
 		#endregion
@@ -698,9 +698,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region CreateDragData
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(ChartDataEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartDataEditor));
 			if(retval == null)
 			{
 				retval = new ChartDataEditor(GetWorkbook());
@@ -744,9 +744,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region CreateDragData
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(ChartTitleEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartTitleEditor));
 			if(retval == null)
 			{
 				retval = new ChartTitleEditor(GetWorkbook());
@@ -763,10 +763,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().EditContext(), ChartElementId.ChartTitle)));
-			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().EditContext(), ChartElementId.ChartTitle)));
-			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().EditContext(), ChartElementId.ChartTitle)));
-			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().EditContext(), ChartElementId.ChartTitle)));
+			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().GetHost(), ChartElementId.ChartTitle)));
+			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().GetHost(), ChartElementId.ChartTitle)));
+			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), ChartElementId.ChartTitle)));
+			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), ChartElementId.ChartTitle)));
 		}
 	}
 	#endregion
@@ -800,9 +800,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			this.Nodes.Clear();
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(FillEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(FillEditor));
 			if(retval == null)
 			{
 				retval = new FillEditor(GetWorkbook());
@@ -812,7 +812,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as FillEditor).SetFill(this.fill);
 		}
@@ -859,9 +859,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region CreateDragData
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(FontOptionsPanel));
+			OptionsPanelBase retval = pool.FindByType(typeof(FontOptionsPanel));
 			if(retval == null)
 			{
 				retval = new FontOptionsPanel(GetWorkbook());
@@ -872,7 +872,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		}
 		#endregion
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as FontOptionsPanel).ApplyChanges(this.font);
 		}
@@ -908,9 +908,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#region CreateDragData
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(LegendEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(LegendEditor));
 			if(retval == null)
 			{
 				retval = new LegendEditor(GetWorkbook());
@@ -927,9 +927,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().EditContext(), ChartElementId.Legend)));
-			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().EditContext(), ChartElementId.Legend)));
-			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().EditContext(), ChartElementId.Legend)));
+			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().GetHost(), ChartElementId.Legend)));
+			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), ChartElementId.Legend)));
+			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), ChartElementId.Legend)));
 		}
 	}
 	#endregion
@@ -971,21 +971,21 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(PanelLine));
+			OptionsPanelBase retval = pool.FindByType(typeof(LineOptionsPanel));
 			if(retval == null)
 			{
-				retval = new PanelLine(GetWorkbook());
+				retval = new LineOptionsPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as PanelLine).SetLine(line);
+			(panel as LineOptionsPanel).SetLine(line);
 		}
 
 		internal void SetLine(LineState.LineFormat line)
@@ -1103,9 +1103,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			this.Nodes.Clear();
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(NumberFormatPanel));
+			OptionsPanelBase retval = pool.FindByType(typeof(NumberFormatPanel));
 			if(retval == null)
 			{
 				retval = new NumberFormatPanel(GetWorkbook());
@@ -1115,7 +1115,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as NumberFormatPanel).ApplyState(this.numberFormat);
 		}
@@ -1155,9 +1155,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return this.PageSetup();
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(PageSetupPanel));
+			OptionsPanelBase retval = pool.FindByType(typeof(PageSetupPanel));
 			if(retval == null)
 			{
 				retval = new PageSetupPanel(GetWorkbook());
@@ -1167,7 +1167,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 		
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			((PageSetupPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
 		}
@@ -1210,9 +1210,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(PageSetupMarginsPanel));
+			OptionsPanelBase retval = pool.FindByType(typeof(PageSetupMarginsPanel));
 			if(retval == null)
 			{
 				retval = new PageSetupMarginsPanel(GetWorkbook());
@@ -1222,7 +1222,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 		
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			((PageSetupMarginsPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
 		}
@@ -1260,21 +1260,21 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(PanelPageSetupHeader));
+			OptionsPanelBase retval = pool.FindByType(typeof(PageSetupFooterPanel));
 			if(retval == null)
 			{
-				retval = new PanelPageSetupHeader(GetWorkbook());
+				retval = new PageSetupFooterPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
 			return retval;
 		}
 		
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			((PanelPageSetupHeader)panel).SetPrintable((IPrintable)this.ActiveChart());
+			((PageSetupFooterPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
 		}
 
 		internal void InitializeNode()
@@ -1310,9 +1310,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(FooterEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(FooterEditor));
 			if(retval == null)
 			{
 				retval = new FooterEditor(GetWorkbook());
@@ -1322,7 +1322,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			((FooterEditor)panel).SetPrintable((IPrintable)this.ActiveChart());
 		}
@@ -1361,21 +1361,21 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(PrintOptionsPanel));
+			OptionsPanelBase retval = pool.FindByType(typeof(PageSetupChartPanel));
 			if(retval == null)
 			{
-				retval = new PrintOptionsPanel(GetWorkbook());
+				retval = new PageSetupChartPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			((PrintOptionsPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
+			((PageSetupChartPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
 		}
 
 		internal void InitializeNode()
@@ -1413,9 +1413,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(RadarLabelsEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(RadarLabelsEditor));
 			if(retval == null)
 			{
 				retval = new RadarLabelsEditor(GetWorkbook());
@@ -1432,9 +1432,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
-			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
-			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
+			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
+			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
+			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
 		}
 	}
 	#endregion
@@ -1520,9 +1520,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return this.series;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(SeriesEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(SeriesEditor));
 			if(retval == null)
 			{
 				retval = new SeriesEditor(GetWorkbook());
@@ -1532,7 +1532,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as SeriesEditor).SetSeries(this.series);
 		}
@@ -1579,17 +1579,17 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			bool hasRadarAxisLabels = (this.displayFlags & SeriesDisplayFlags.RadarAxisLabels	)!=0;
 
 			if(hasFill)
-				this.Nodes.Add(new FillNode(Owner(),new FillState.FillFormat.FillFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.Series,this.series))));
+				this.Nodes.Add(new FillNode(Owner(),new FillState.FillFormat.FillFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Series,this.series))));
 			if(hasLine)
-				this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.Series,this.series))));
+				this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Series,this.series))));
 			if(hasDropLines)
-				this.Nodes.Add(new LineNode.DropLinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.DropLines,this.series))));
+				this.Nodes.Add(new LineNode.DropLinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.DropLines,this.series))));
 			if(hasHiLoLines)
-				this.Nodes.Add(new LineNode.HighLowLinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.HighLowLines,this.series))));
+				this.Nodes.Add(new LineNode.HighLowLinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.HighLowLines,this.series))));
 			if(hasUpDownBars)
 			{
-				this.Nodes.Add(new BarGroupNode.UpBarsNode(Owner(), new FillState.FillFormat.FillFormatEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.UpBars,this.series)), new LineState.LineFormat.LineFormatEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.UpBars,this.series))));
-				this.Nodes.Add(new BarGroupNode.DownBarsNode(Owner(), new FillState.FillFormat.FillFormatEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.DownBars,this.series)), new LineState.LineFormat.LineFormatEdit(Owner().EditContext(), PropertyBinder.Bind(ChartElementId.DownBars,this.series))));
+				this.Nodes.Add(new BarGroupNode.UpBarsNode(Owner(), new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.UpBars,this.series)), new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.UpBars,this.series))));
+				this.Nodes.Add(new BarGroupNode.DownBarsNode(Owner(), new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.DownBars,this.series)), new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.DownBars,this.series))));
 			}
 			if(hasTrendlines)
 				this.Nodes.Add(this.trendlinesNode = new TrendlinesNode(Owner(),this.series));
@@ -1664,9 +1664,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return "SeriesChartType";
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(ChartTypeEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartTypeEditor));
 			if(retval == null)
 			{
 				retval = new ChartTypeEditor(GetWorkbook(),true);
@@ -1676,7 +1676,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as ChartTypeEditor).SetCommandSet(this.chartType);
 		}
@@ -1713,21 +1713,21 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(PanelChartSeriesData));
+			OptionsPanelBase retval = pool.FindByType(typeof(SeriesDataPanel));
 			if(retval == null)
 			{
-				retval = new PanelChartSeriesData(GetWorkbook());
+				retval = new SeriesDataPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as PanelChartSeriesData).SetSeries(this.series);
+			(panel as SeriesDataPanel).SetSeries(this.series);
 		}
 
 		private void InitializeNode()
@@ -1762,9 +1762,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		}
 		#endregion
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(ErrorBarsEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ErrorBarsEditor));
 			if(retval == null)
 			{
 				retval = new ErrorBarsEditor(GetWorkbook());
@@ -1774,7 +1774,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as ErrorBarsEditor).SetErrorBars(series,this.direction);
 		}
@@ -1799,7 +1799,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),PropertyBinder.Bind(seriesElement,series))));
+			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(seriesElement,series))));
 		}
 	}
 	#endregion
@@ -1847,9 +1847,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 				this.Tag = null;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(SeriesCollectionEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(SeriesCollectionEditor));
 			if(retval == null)
 			{
 				retval = new SeriesCollectionEditor(GetWorkbook());
@@ -2031,9 +2031,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return this.trendline;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(TrendlineEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(TrendlineEditor));
 			if(retval == null)
 			{
 				retval = new TrendlineEditor(GetWorkbook());
@@ -2043,7 +2043,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			return retval;
 		}
 
-		internal override void PopulateMenu(CommandHostControl panel)
+		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
 			(panel as TrendlineEditor).SetTrendline(this.trendline);
 		}
@@ -2056,7 +2056,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().EditContext(),PropertyBinder.Bind(ChartElementId.Trendline,this.trendline))));
+			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Trendline,this.trendline))));
 		}
 	}
 	#endregion
@@ -2104,9 +2104,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 				this.Tag = null;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection pool)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			CommandHostControl retval = pool.Find(typeof(ChartTrendlinesPanel));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartTrendlinesPanel));
 			if(retval == null)
 			{
 				retval = new ChartTrendlinesPanel(GetWorkbook());

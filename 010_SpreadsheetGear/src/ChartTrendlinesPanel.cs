@@ -4,7 +4,7 @@ using System.Drawing;
 /// <summary>
 /// Designer panel for chart trendlines.
 /// </summary>
-internal class ChartTrendlinesPanel : CommandHostControl
+internal class ChartTrendlinesPanel : OptionsPanelBase
 {
 	/// <summary>
 	/// Parameterless constructor for the forms designer; it passes a null panel host to the base.
@@ -14,7 +14,7 @@ internal class ChartTrendlinesPanel : CommandHostControl
 	{ 
 	}
 
-	internal ChartTrendlinesPanel(PanelHost panelHost)
+	internal ChartTrendlinesPanel(PanelContext panelHost)
 		: base(panelHost)
 	{
 		this.InitializeComponent();
@@ -25,7 +25,7 @@ internal class ChartTrendlinesPanel : CommandHostControl
 	/// <summary>
 	/// The panel shows only fixed instructions, so there is nothing to refresh or apply.
 	/// </summary>
-	internal override void RefreshContent()
+	internal override void ApplyChangesCore()
 	{
 	}
 
@@ -37,7 +37,7 @@ internal class ChartTrendlinesPanel : CommandHostControl
 
 	#region Private Methods
 
-	internal override string GetStatusText()
+	internal override string GetTitle()
 	{
 		// Status text matches the instructions in labelNotes.
 		return "Right click Trendlines for available actions";

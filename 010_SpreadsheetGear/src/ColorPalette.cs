@@ -208,9 +208,9 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
         // right-hand columns hold the visible specials.
         if (automaticVisible || noneVisible || moreColorsVisible)
         {
-            List<ColorItemBase> specials;
+            List<PickerItemBase> specials;
 
-            specials = new List<ColorItemBase>();
+            specials = new List<PickerItemBase>();
 
             if (automaticVisible)
                 specials.Add(AutomaticItem());

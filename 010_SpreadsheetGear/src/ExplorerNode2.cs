@@ -32,11 +32,11 @@ internal abstract class ExplorerNode2 : ExplorerNode
 	{
 	}
 
-	internal override void PopulateMenu(CommandHostControl control)
+	internal override void PopulateMenu(OptionsPanelBase control)
 	{
 		// The base version only runs the busy guard. Node types that override this load their own
 		// state instead; ProtectionNode, HyperlinkNode and ValidationNode do not override it.
-		control.RunWithBusyGuard();
+		control.Commit();
 	}
 
 	internal ExplorerNode2(TreeNavigationForm owner)
@@ -64,9 +64,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 		/// Reuses one panel of this type from children and creates it on first use. PopulateMenu
 		/// then loads this node's state into it, whether the panel is new or reused.
 		/// </summary>
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(NumberFormatPanel)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(NumberFormatPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new NumberFormatPanel(GetWorkbook());
@@ -76,7 +76,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return val;
 		}
 
-		internal override void PopulateMenu(CommandHostControl control)
+		internal override void PopulateMenu(OptionsPanelBase control)
 		{
 			(control as NumberFormatPanel).ApplyState(numberFormat);
 		}
@@ -105,9 +105,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			Nodes.Clear();
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(AlignmentEditor)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(AlignmentEditor)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new AlignmentEditor(GetWorkbook());
@@ -117,7 +117,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return val;
 		}
 
-		internal override void PopulateMenu(CommandHostControl control)
+		internal override void PopulateMenu(OptionsPanelBase control)
 		{
 			(control as AlignmentEditor).ᜀ(alignment);
 		}
@@ -151,9 +151,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			font = format;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(FontOptionsPanel)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(FontOptionsPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new FontOptionsPanel(GetWorkbook());
@@ -163,7 +163,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return val;
 		}
 
-		internal override void PopulateMenu(CommandHostControl control)
+		internal override void PopulateMenu(OptionsPanelBase control)
 		{
 			(control as FontOptionsPanel).ApplyChanges(font);
 		}
@@ -251,9 +251,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			}
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(BorderOptionsPanel)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(BorderOptionsPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new BorderOptionsPanel(GetWorkbook());
@@ -263,7 +263,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return val;
 		}
 
-		internal override void PopulateMenu(CommandHostControl control)
+		internal override void PopulateMenu(OptionsPanelBase control)
 		{
 			(control as BorderOptionsPanel).ApplyBorderSelection(borderFormat, edges);
 		}
@@ -335,9 +335,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			borderFormat = format;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(BorderOptionsPanel)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(BorderOptionsPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new BorderOptionsPanel(GetWorkbook());
@@ -347,7 +347,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return val;
 		}
 
-		internal override void PopulateMenu(CommandHostControl control)
+		internal override void PopulateMenu(OptionsPanelBase control)
 		{
 			(control as BorderOptionsPanel).ApplyBorderSelection(borderFormat, edges);
 		}
@@ -381,9 +381,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			interior = format;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(InteriorOptions)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(InteriorOptions)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new InteriorOptions(GetWorkbook());
@@ -393,7 +393,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return val;
 		}
 
-		internal override void PopulateMenu(CommandHostControl control)
+		internal override void PopulateMenu(OptionsPanelBase control)
 		{
 			(control as InteriorOptions).ᜀ(interior);
 		}
@@ -425,9 +425,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			Nodes.Clear();
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(ProtectionPanel)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(ProtectionPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new ProtectionPanel(GetWorkbook());
@@ -458,12 +458,12 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			Nodes.Clear();
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(PanelHyperlink)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(HyperlinkPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
-				val = new PanelHyperlink(GetWorkbook());
+				val = new HyperlinkPanel(GetWorkbook());
 				children.Add(val);
 			}
 			PopulateMenu(val);
@@ -491,9 +491,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			Nodes.Clear();
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(ValidationOptions)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(ValidationOptions)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new ValidationOptions(GetWorkbook());
@@ -546,15 +546,15 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			}
 			if ((categoryFlags & RangeExplorerCategoryFlags.Font) != 0)
 			{
-				Nodes.Add(new FontNode(Owner(), new FontState.FontFormat.FontChoicesList(Owner().wd())));
+				Nodes.Add(new FontNode(Owner(), new FontState.FontFormat.FontChoicesList(Owner().GetHost())));
 			}
 			if ((categoryFlags & RangeExplorerCategoryFlags.Borders) != 0)
 			{
-				Nodes.Add(new BordersNode(Owner(), BorderEdges.All, new BorderState.BorderFormat.BorderFormatSource(Owner().wd())));
+				Nodes.Add(new BordersNode(Owner(), BorderEdges.All, new BorderState.BorderFormat.BorderFormatSource(Owner().GetHost())));
 			}
 			if ((categoryFlags & RangeExplorerCategoryFlags.Interior) != 0)
 			{
-				Nodes.Add(new InteriorNode(Owner(), new FillState.FillModel.InteriorChoicesList(Owner().wd())));
+				Nodes.Add(new InteriorNode(Owner(), new FillState.FillModel.InteriorChoicesList(Owner().GetHost())));
 			}
 			if ((categoryFlags & RangeExplorerCategoryFlags.Protection) != 0)
 			{
@@ -606,12 +606,12 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return base.FindMatch(value);
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(FormatOptionsPanel)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(RangeFormatPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
-				val = new FormatOptionsPanel(GetWorkbook(), GetRangeExplorer().CategoryFlags);
+				val = new RangeFormatPanel(GetWorkbook(), GetRangeExplorer().CategoryFlags);
 				children.Add(val);
 			}
 			PopulateMenu(val);
@@ -717,9 +717,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return GetFormatConditions()?.Count ?? 0;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(ConditionalFormatsHelpPanel)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(ConditionalFormatsHelpPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new ConditionalFormatsHelpPanel(GetWorkbook());
@@ -729,9 +729,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return val;
 		}
 
-		internal override void PopulateMenu(CommandHostControl control)
+		internal override void PopulateMenu(OptionsPanelBase control)
 		{
-			(control as ConditionalFormatsHelpPanel).RunWithBusyGuard();
+			(control as ConditionalFormatsHelpPanel).Commit();
 		}
 
 		/// <summary>
@@ -859,9 +859,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			interiorNode.SetFormat(new FillState.FillModel.InteriorFormatEdit(GetWorkbook(), condition));
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection children)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			CommandHostControl val = children.Find(typeof(ConditionalFormatPanel)) as CommandHostControl;
+			OptionsPanelBase val = children.FindByType(typeof(ConditionalFormatPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
 				val = new ConditionalFormatPanel(GetWorkbook());
@@ -871,7 +871,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			return val;
 		}
 
-		internal override void PopulateMenu(CommandHostControl control)
+		internal override void PopulateMenu(OptionsPanelBase control)
 		{
 			(control as ConditionalFormatPanel).SetCondition(condition);
 		}

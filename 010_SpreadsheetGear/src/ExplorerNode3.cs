@@ -108,9 +108,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		/// Reuses one WorkbookSetEditor per child collection and only rebinds it to this set, so
 		/// switching between nodes of the same kind does not build a new editor each time.
 		/// </summary>
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(WorkbookSetEditor));
+			OptionsPanelBase control = A_0.Find(typeof(WorkbookSetEditor));
 			if (control == null)
 			{
 				control = new WorkbookSetEditor(GetWorkbook());
@@ -120,7 +120,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			((WorkbookSetEditor)A_0).SetWorkbookSet(yb);
 		}
@@ -377,9 +377,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return yc;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(WorkbookEditor));
+			OptionsPanelBase control = A_0.Find(typeof(WorkbookEditor));
 			if (control == null)
 			{
 				control = new WorkbookEditor(GetWorkbook());
@@ -389,7 +389,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			((WorkbookEditor)A_0).SetWorkbook(yc);
 		}
@@ -758,9 +758,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		/// Worksheets open the WorksheetEditor; any other sheet type falls back to the generic
 		/// SheetEditor.
 		/// </summary>
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control;
+			OptionsPanelBase control;
 			if (Worksheet() != null)
 			{
 				control = A_0.Find(typeof(WorksheetEditor));
@@ -772,7 +772,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 				PopulateMenu(control);
 				return control;
 			}
-			CommandHostControl sheetControl = A_0.Find(typeof(SheetEditor));
+			OptionsPanelBase sheetControl = A_0.Find(typeof(SheetEditor));
 			if (sheetControl == null)
 			{
 				sheetControl = new SheetEditor(GetWorkbook());
@@ -782,7 +782,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return sheetControl;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			// The editor type chosen in CreateDragData decides which setter runs, so the two must
 			// stay in step.
@@ -955,9 +955,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return yf;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(DefinedNamesEditor));
+			OptionsPanelBase control = A_0.Find(typeof(DefinedNamesEditor));
 			if (control == null)
 			{
 				control = new DefinedNamesEditor(GetWorkbook());
@@ -967,7 +967,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			((DefinedNamesEditor)A_0).SetNames(yf);
 		}
@@ -1177,9 +1177,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return yj;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(DefinedNameEditor));
+			OptionsPanelBase control = A_0.Find(typeof(DefinedNameEditor));
 			if (control == null)
 			{
 				control = new DefinedNameEditor(GetWorkbook());
@@ -1189,7 +1189,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			((DefinedNameEditor)A_0).SetName(yj);
 		}
@@ -1244,9 +1244,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return yk.Outline;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(OutlinePanel));
+			OptionsPanelBase control = A_0.Find(typeof(OutlinePanel));
 			if (control == null)
 			{
 				control = new OutlinePanel(GetWorkbook());
@@ -1256,7 +1256,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			((OutlinePanel)A_0).SetWorksheet(yk);
 		}
@@ -1294,9 +1294,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return yl.PageSetup;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(PageSetupPanel));
+			OptionsPanelBase control = A_0.Find(typeof(PageSetupPanel));
 			if (control == null)
 			{
 				control = new PageSetupPanel(GetWorkbook());
@@ -1306,7 +1306,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			((PageSetupPanel)A_0).SetPrintable(yl);
 		}
@@ -1344,9 +1344,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return ym.PageSetup;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(PageSetupMarginsPanel));
+			OptionsPanelBase control = A_0.Find(typeof(PageSetupMarginsPanel));
 			if (control == null)
 			{
 				control = new PageSetupMarginsPanel(GetWorkbook());
@@ -1356,7 +1356,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			((PageSetupMarginsPanel)A_0).SetPrintable(ym);
 		}
@@ -1390,21 +1390,21 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return yn.PageSetup;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(PanelPageSetupHeader));
+			OptionsPanelBase control = A_0.Find(typeof(PageSetupFooterPanel));
 			if (control == null)
 			{
-				control = new PanelPageSetupHeader(GetWorkbook());
+				control = new PageSetupFooterPanel(GetWorkbook());
 				A_0.Add(control);
 			}
 			PopulateMenu(control);
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
-			((PanelPageSetupHeader)A_0).SetPrintable(yn);
+			((PageSetupFooterPanel)A_0).SetPrintable(yn);
 		}
 
 		internal void LoadHeader(IWorksheet A_0)
@@ -1436,9 +1436,9 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return yo.PageSetup;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(FooterEditor));
+			OptionsPanelBase control = A_0.Find(typeof(FooterEditor));
 			if (control == null)
 			{
 				control = new FooterEditor(GetWorkbook());
@@ -1448,7 +1448,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
 			((FooterEditor)A_0).SetPrintable(yo);
 		}
@@ -1482,21 +1482,21 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return yp.PageSetup;
 		}
 
-		internal override CommandHostControl CreateDragData(ChildCollection A_0)
+		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			CommandHostControl control = A_0.Find(typeof(PrintSetupPanel));
+			OptionsPanelBase control = A_0.Find(typeof(PageSetupPanel2));
 			if (control == null)
 			{
-				control = new PrintSetupPanel(GetWorkbook());
+				control = new PageSetupPanel2(GetWorkbook());
 				A_0.Add(control);
 			}
 			PopulateMenu(control);
 			return control;
 		}
 
-		internal override void PopulateMenu(CommandHostControl A_0)
+		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
-			((PrintSetupPanel)A_0).SetPrintable(yp);
+			((PageSetupPanel2)A_0).SetPrintable(yp);
 		}
 
 		internal void LoadSheetPageSetup(IWorksheet A_0)

@@ -5,12 +5,12 @@ using SpreadsheetGear.Commands;
 
 internal abstract class FormatControlBinder : BindingBase
 {
-    internal FormatControlBinder(PanelHost A_0, Control A_1)
+    internal FormatControlBinder(PanelContext A_0, Control A_1)
         : base(A_0, A_1)
     {
     }
 
-    internal FormatControlBinder(PanelHost A_0, Control A_1, ErrorProvider A_2)
+    internal FormatControlBinder(PanelContext A_0, Control A_1, ErrorProvider A_2)
         : base(A_0, A_1, A_2)
     {
     }
@@ -39,7 +39,7 @@ internal abstract class FormatControlBinder : BindingBase
         private CheckBox lockedCheckBox;			// Lock checkbox.
         private CheckBox hiddenCheckBox;	// FormulaHidden checkbox.
 
-        internal ProtectionCheckBoxes(PanelHost A_0, Control A_1, CheckBox A_2, CheckBox A_3)
+        internal ProtectionCheckBoxes(PanelContext A_0, Control A_1, CheckBox A_2, CheckBox A_3)
             : base(A_0, A_1)
         {
             this.lockedCheckBox = A_2;

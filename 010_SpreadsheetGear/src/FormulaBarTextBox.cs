@@ -100,27 +100,27 @@ internal class FormulaBarTextBox : TextBox, IFormulaBarEditor, IFormulaBarHost
 	/// </summary>
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
-		KeyAndKeyDataAndRepeatCount key = EventHelpers.GetKeyState(e);
+		ViewState key = SpreadsheetUiHelpers.ToKeyEventState(e);
 		this.GetFormulaBar().HandleKeyDown(this, key, false);
-		EventHelpers.SetKeyState(e, key);
+		SpreadsheetUiHelpers.ApplyKeyEventState(e, key);
 		if (!e.Handled)
 			base.OnKeyDown(e);
 	}
 
 	protected override void OnKeyPress(KeyPressEventArgs e)
 	{
-		KeyChar keyChar = EventHelpers.GetKeyPressState(e);
+		TextToken keyChar = SpreadsheetUiHelpers.ToKeyPressState(e);
 		this.GetFormulaBar().HandleKeyPress(this, keyChar);
-		EventHelpers.SetKeyPressState(e, keyChar);
+		SpreadsheetUiHelpers.ApplyKeyPressState(e, keyChar);
 		if (!e.Handled)
 			base.OnKeyPress(e);
 	}
 
 	protected override void OnKeyUp(KeyEventArgs e)
 	{
-		KeyAndKeyDataAndRepeatCount key = EventHelpers.GetKeyState(e);
+		ViewState key = SpreadsheetUiHelpers.ToKeyEventState(e);
 		this.GetFormulaBar().HandleKeyUp(this, key, false);
-		EventHelpers.SetKeyState(e, key);
+		SpreadsheetUiHelpers.ApplyKeyEventState(e, key);
 		if (!e.Handled)
 			base.OnKeyUp(e);
 	}
@@ -128,7 +128,7 @@ internal class FormulaBarTextBox : TextBox, IFormulaBarEditor, IFormulaBarHost
 	protected override void OnMouseDown(MouseEventArgs e)
 	{
 		base.OnMouseDown(e);
-		this.GetFormulaBar().HandleMouseDown(this, EventHelpers.GetMouseDownUpState(e));
+		this.GetFormulaBar().HandleMouseDown(this, SpreadsheetUiHelpers.ToMouseState(e));
 	}
 
 	protected override void OnTextChanged(System.EventArgs e)
@@ -200,7 +200,7 @@ internal class FormulaBarTextBox : TextBox, IFormulaBarEditor, IFormulaBarHost
 		}
 	}
 
-	void IFormulaBarEditor.ApplyTextBoxState(SelectionState A_0)
+	void IFormulaBarEditor.ApplyTextBoxState(EditState A_0)
 	{
 		this.ApplyTextBoxState(A_0);
 	}
@@ -209,13 +209,13 @@ internal class FormulaBarTextBox : TextBox, IFormulaBarEditor, IFormulaBarHost
 	/// A caret index of -1 places the caret after the last character, e.g. text "=A1+2" gives index
 	/// 5.
 	/// </summary>
-	private void ApplyTextBoxState(SelectionState A_0)
+	private void ApplyTextBoxState(EditState A_0)
 	{
-		string text = ((TextEditAdapter)A_0).GetText();
+		string text = A_0.Text;
 		this.SetContent(text);
-		if (A_0.GetHasCaretState())
+		if (A_0.HasCaret)
 		{
-			int num = A_0.GetCaretIndex();
+			int num = A_0.CaretPosition;
 			if (num == -1)
 				num = text.Length;
 			this.Select(num, 0);

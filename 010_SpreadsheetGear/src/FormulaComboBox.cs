@@ -31,7 +31,7 @@ internal partial class FormulaComboBox : System.Windows.Forms.ComboBox
 	/// </summary>
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
-		KeyEventState keyState = SpreadsheetUiHelpers.ToKeyEventState(e);
+		ViewState keyState = SpreadsheetUiHelpers.ToKeyEventState(e);
 		GetFormulaBar().HandleKeyDown(this, keyState, true);
 		SpreadsheetUiHelpers.ApplyKeyEventState(e, keyState);
 		if (!e.Handled)
@@ -40,7 +40,7 @@ internal partial class FormulaComboBox : System.Windows.Forms.ComboBox
 
 	protected override void OnKeyUp(KeyEventArgs e)
 	{
-		KeyEventState keyState = SpreadsheetUiHelpers.ToKeyEventState(e);
+		ViewState keyState = SpreadsheetUiHelpers.ToKeyEventState(e);
 		GetFormulaBar().HandleKeyUp(this, keyState, true);
 		SpreadsheetUiHelpers.ApplyKeyEventState(e, keyState);
 		if (!e.Handled)
@@ -78,7 +78,7 @@ internal partial class FormulaComboBox : System.Windows.Forms.ComboBox
 		// Jump only after the list closed, so keyboard browsing while open does not navigate.
 		if (_dropDownClosed)
 		{
-			KeyEventState keyState = new KeyEventState(GotoMode.Normal);
+			ViewState keyState = new ViewState(Key.None);
 			Keys modifierKeys = ModifierKeys;
 			// Ctrl and Shift held at selection time are passed on to the jump.
 			keyState.ᜁ((modifierKeys & Keys.Control) != 0); 
@@ -89,6 +89,6 @@ internal partial class FormulaComboBox : System.Windows.Forms.ComboBox
 
 	private FormulaBar GetFormulaBar() { return xs; }
 	private bool HasUiManager() { return GetFormulaBar().HasUIManager; }
-	private PanelHost GetUiManager() { return GetFormulaBar().UIManager; }
+	private PanelContext GetUiManager() { return GetFormulaBar().UIManager; }
 	private bool IsEditing() { return GetFormulaBar().IsEditing; }
 }

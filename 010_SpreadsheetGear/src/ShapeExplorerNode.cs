@@ -51,9 +51,9 @@ abstract class ShapeExplorerNode : ExplorerNode
         return this.GetValidator().GetShapeRange();
     }
 
-    internal override void PopulateMenu(CommandHostControl host)
+    internal override void PopulateMenu(OptionsPanelBase host)
     {
-        host.RunWithBusyGuard();
+        host.Commit();
     }
 
     #endregion
@@ -102,9 +102,9 @@ abstract class ShapeExplorerNode : ExplorerNode
         /// Reuses an existing ShapeRangePanel among the children, so repeated calls never add a
         /// second one.
         /// </summary>
-        internal override CommandHostControl CreateDragData(ChildCollection children)
+        internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            CommandHostControl pe = children.Find(typeof(ShapeRangePanel));
+            OptionsPanelBase pe = children.FindByType(typeof(ShapeRangePanel));
             if (pe == null)
             {
                 pe = new ShapeRangePanel(this.GetWorkbook(), this.GetExplorer().CategoryFlags);
@@ -266,9 +266,9 @@ abstract class ShapeExplorerNode : ExplorerNode
             return "Alignment";
         }
 
-        internal override CommandHostControl CreateDragData(ChildCollection children)
+        internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            CommandHostControl pe = children.Find(typeof(AlignmentEditor));
+            OptionsPanelBase pe = children.FindByType(typeof(AlignmentEditor));
             if (pe == null)
             {
                 pe = new AlignmentEditor(this.GetWorkbook());
@@ -284,7 +284,7 @@ abstract class ShapeExplorerNode : ExplorerNode
         /// The host must be an AlignmentEditor; any other type makes the cast null and the call
         /// throws.
         /// </summary>
-        internal override void PopulateMenu(CommandHostControl host)
+        internal override void PopulateMenu(OptionsPanelBase host)
         {
             (host as AlignmentEditor).ApplyChanges(this.alignmentSource);
         }
@@ -310,9 +310,9 @@ abstract class ShapeExplorerNode : ExplorerNode
             return "AutoShape";
         }
 
-        internal override CommandHostControl CreateDragData(ChildCollection children)
+        internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            CommandHostControl pe = children.Find(typeof(AutoShapeState));
+            OptionsPanelBase pe = children.FindByType(typeof(AutoShapeState));
             if (pe == null)
             {
                 pe = new AutoShapeState(this.GetWorkbook());
@@ -345,9 +345,9 @@ abstract class ShapeExplorerNode : ExplorerNode
             return "Control";
         }
 
-        internal override CommandHostControl CreateDragData(ChildCollection children)
+        internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            CommandHostControl pe = children.Find(typeof(ControlState));
+            OptionsPanelBase pe = children.FindByType(typeof(ControlState));
             if (pe == null)
             {
                 pe = new ControlState(this.GetWorkbook());
@@ -384,9 +384,9 @@ abstract class ShapeExplorerNode : ExplorerNode
             return "Fill";
         }
 
-        internal override CommandHostControl CreateDragData(ChildCollection children)
+        internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            CommandHostControl pe = children.Find(typeof(FillEditor));
+            OptionsPanelBase pe = children.FindByType(typeof(FillEditor));
             if (pe == null)
             {
                 pe = new FillEditor(this.GetWorkbook());
@@ -401,7 +401,7 @@ abstract class ShapeExplorerNode : ExplorerNode
         /// <summary>
         /// The host must be a FillEditor, as created in CreateDragData.
         /// </summary>
-        internal override void PopulateMenu(CommandHostControl host)
+        internal override void PopulateMenu(OptionsPanelBase host)
         {
             (host as FillEditor).ApplyChanges(this.fillSource);
         }
@@ -431,9 +431,9 @@ abstract class ShapeExplorerNode : ExplorerNode
             return "Font";
         }
 
-        internal override CommandHostControl CreateDragData(ChildCollection children)
+        internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            CommandHostControl pe = children.Find(typeof(FontOptionsPanel));
+            OptionsPanelBase pe = children.FindByType(typeof(FontOptionsPanel));
             if (pe == null)
             {
                 pe = new FontOptionsPanel(this.GetWorkbook());
@@ -448,7 +448,7 @@ abstract class ShapeExplorerNode : ExplorerNode
         /// <summary>
         /// The host must be a FontOptionsPanel, as created in CreateDragData.
         /// </summary>
-        internal override void PopulateMenu(CommandHostControl host)
+        internal override void PopulateMenu(OptionsPanelBase host)
         {
             (host as FontOptionsPanel).ApplyChanges(this.fontSource);
         }
@@ -478,12 +478,12 @@ abstract class ShapeExplorerNode : ExplorerNode
             return "Line";
         }
 
-        internal override CommandHostControl CreateDragData(ChildCollection children)
+        internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            CommandHostControl pe = children.Find(typeof(PanelLine));
+            OptionsPanelBase pe = children.FindByType(typeof(LineOptionsPanel));
             if (pe == null)
             {
-                pe = new PanelLine(this.GetWorkbook());
+                pe = new LineOptionsPanel(this.GetWorkbook());
                 children.Add(pe);
             }
 
@@ -495,9 +495,9 @@ abstract class ShapeExplorerNode : ExplorerNode
         /// <summary>
         /// The host must be a PanelLine, as created in CreateDragData.
         /// </summary>
-        internal override void PopulateMenu(CommandHostControl host)
+        internal override void PopulateMenu(OptionsPanelBase host)
         {
-            (host as PanelLine).ApplyChanges(this.lineSource);
+            (host as LineOptionsPanel).ApplyChanges(this.lineSource);
         }
 
         private void Update()
@@ -521,9 +521,9 @@ abstract class ShapeExplorerNode : ExplorerNode
             return "Protection";
         }
 
-        internal override CommandHostControl CreateDragData(ChildCollection children)
+        internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            CommandHostControl pe = children.Find(typeof(ProtectionState));
+            OptionsPanelBase pe = children.FindByType(typeof(ProtectionState));
             if (pe == null)
             {
                 pe = new ProtectionState(this.GetWorkbook());

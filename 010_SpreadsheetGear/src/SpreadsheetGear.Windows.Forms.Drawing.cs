@@ -294,11 +294,11 @@ internal abstract class ChartElementNode : ExplorerNode
 	{
 	}
 
-	internal override void PopulateMenu(CommandHostControl host)
+	internal override void PopulateMenu(OptionsPanelBase host)
 	{
 		// Building the menu for a chart element node only runs the host's busy guard; subclasses
 		// add their own items.
-		host.RunWithBusyGuard();
+		host.Commit();
 	}
 }
 
@@ -471,12 +471,12 @@ internal abstract partial class ExplorerNode : TreeNode
 		return null;
 	}
 
-	internal virtual CommandHostControl CreateDragData(ChildCollection children)
+	internal virtual OptionsPanelBase CreateDragData(PanelRegistry children)
 	{
 		return null;
 	}
 
-	internal virtual void PopulateMenu(CommandHostControl host)
+	internal virtual void PopulateMenu(OptionsPanelBase host)
 	{
 	}
 
@@ -485,9 +485,9 @@ internal abstract partial class ExplorerNode : TreeNode
 		return lh;
 	}
 
-	internal PanelHost GetWorkbook()
+	internal PanelContext GetWorkbook()
 	{
-		return Owner().wd();
+		return Owner().GetHost();
 	}
 
 	internal CommandManager GetCommandManager()
@@ -495,7 +495,7 @@ internal abstract partial class ExplorerNode : TreeNode
 		return GetWorkbook().ᜌ();
 	}
 
-	internal ActiveCommandValidator GetValidator()
+	internal Validator GetValidator()
 	{
 		return GetCommandManager().ActiveValidator;
 	}

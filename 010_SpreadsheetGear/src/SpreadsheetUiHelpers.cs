@@ -927,17 +927,17 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     #region KeyboardHelpers
 
     /// <summary>
-    /// Bridges the key code by enum name: a Keys value whose name also exists in GotoMode maps
-    /// across, and every other key becomes GotoMode.None.
+    /// Bridges the key code by enum name: a Keys value whose name also exists in Key maps
+    /// across, and every other key becomes Key.None.
     /// </summary>
-    internal static KeyEventState ToKeyEventState(KeyEventArgs args)
+    internal static ViewState ToKeyEventState(KeyEventArgs args)
     {
-        GotoMode keyCode;
-        if (!Enum.TryParse<GotoMode>(Enum.GetName(typeof(Keys), args.KeyCode), out keyCode))
+        Key keyCode;
+        if (!Enum.TryParse<Key>(Enum.GetName(typeof(Keys), args.KeyCode), out keyCode))
         {
-           keyCode = GotoMode.None;
+           keyCode = Key.None;
         }
-        KeyEventState keyData = new KeyEventState(keyCode);
+        ViewState keyData = new ViewState(keyCode);
         keyData.SetAlt(args.Alt);
         keyData.SetCtrl(args.Control);
         keyData.SetShift(args.Shift);
@@ -949,7 +949,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     /// Copies back only the flags a handler may have changed; the key code itself is not written
     /// back.
     /// </summary>
-    internal static void ApplyKeyEventState(KeyEventArgs args, KeyEventState keyData)
+    internal static void ApplyKeyEventState(KeyEventArgs args, ViewState keyData)
     {
         args.Handled = keyData.GetHandled();
         args.SuppressKeyPress = keyData.GetSuppressKeyPress();
@@ -958,20 +958,20 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     /// <summary>
     /// The character is passed as a one-character string.
     /// </summary>
-    internal static KeyPressState ToKeyPressState(KeyPressEventArgs args)
+    internal static TextToken ToKeyPressState(KeyPressEventArgs args)
     {
-        KeyPressState keyPress = new KeyPressState(args.KeyChar.ToString());
-        keyPress.SetHandled(args.Handled);
+        TextToken keyPress = new TextToken(args.KeyChar.ToString());
+        keyPress.IsSelected = args.Handled;
         return keyPress;
     }
 
     /// <summary>
     /// Writing KeyChar back lets a handler replace the typed character as well as mark it handled.
     /// </summary>
-    internal static void ApplyKeyPressState(KeyPressEventArgs args, KeyPressState keyPress)
+    internal static void ApplyKeyPressState(KeyPressEventArgs args, TextToken keyPress)
     {
-        args.Handled = keyPress.GetHandled();
-        args.KeyChar = keyPress.GetKeyChar();
+        args.Handled = keyPress.IsSelected;
+        args.KeyChar = keyPress.SingleCharacter;
     }
 
     #endregion KeyboardHelpers
@@ -1834,14 +1834,14 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
 
     internal static DialogChoice ShowErrorMessageOwnedTitled(IWin32Window dialogOwner, string msg, string caption)
     {
-        return ShowMessageBoxFull(dialogOwner, msg, caption, LookupOptions.OK, MessageIcon.Error, MessageBoxOptions.Button1);
+        return ShowMessageBoxFull(dialogOwner, msg, caption, LookupOptions.OK, MessageIcon.Error, DefaultButton.Button1);
     }
 
     /// <summary>
     /// Icon and default button are cast by number to the WinForms enums, so their values must line
     /// up. A null owner lets WinForms choose the active window.
     /// </summary>
-    internal static DialogChoice ShowMessageBoxFull(IWin32Window dialogOwner, string msg, string caption, LookupOptions buttons, MessageIcon icon, MessageBoxOptions defaultButton)
+    internal static DialogChoice ShowMessageBoxFull(IWin32Window dialogOwner, string msg, string caption, LookupOptions buttons, MessageIcon icon, DefaultButton defaultButton)
     {
         return (DialogChoice)MessageBox.Show(dialogOwner, msg, caption, (MessageBoxButtons)buttons, (MessageBoxIcon)icon, (MessageBoxDefaultButton)defaultButton);
     }

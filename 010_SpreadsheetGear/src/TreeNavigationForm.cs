@@ -8,7 +8,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Windows.Forms;
 
 [EditorBrowsable(EditorBrowsableState.Never)]
-public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
+public partial class TreeNavigationForm : Form, ITreeNodeSource, IDialogForm
 {
 	// TreeNavigationForm()
 	[EditorBrowsable(EditorBrowsableState.Never)]
@@ -21,9 +21,9 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	internal TreeNavigationForm(IWorkbookSet A_1)
 	{
 		allowLabelEdit = true;
-		workbookContext = PanelHost.ᜀ(A_1);
-		GetValidEditCommandManager().ᜀ((DesignerDialog)this);
-		nodeProvider = new ChildCollection(workbookContext);
+		workbookContext = PanelContext.GetUIManager(A_1);
+		GetDialogManager().RegisterDialog((IDialogForm)this);
+		nodeProvider = new PanelRegistry(workbookContext);
 	}
 
 	// Methods
@@ -93,9 +93,9 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 		if(pendingNavigation != null)
 		{
 			ExplorerNode node = null;
-			object obj = pendingNavigation.ᜅ();
-			bool do_expand = pendingNavigation.ᜂ();
-			bool do_edit = pendingNavigation.ᜁ();
+			object obj = pendingNavigation.GetTarget();
+			bool do_expand = pendingNavigation.GetExpand();
+			bool do_edit = pendingNavigation.GetEdit();
 			string last_focus = pendingNavigation.GetCodeMap();
 			if(obj is ExplorerNode)
 				node = (ExplorerNode)obj;
@@ -106,7 +106,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 			// A saved tree state is restored first. Unless the request says otherwise, its
 			// selected node replaces the requested target, and expanding is skipped because the
 			// restored state already carries expansion.
-			ez temps = (ez)pendingNavigation.ᜆ();
+			ez temps = (ez)pendingNavigation.GetViewState();
 			if(temps != null)
 			{
 				temps.ᜀ(TreeView);
@@ -146,7 +146,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	{
 		if(pendingFocusName != null)
 		{
-			CommandHostControl panel = CurrentDetail();
+			OptionsPanelBase panel = CurrentDetail();
 			if(panel != null)
 			{
 				Control[] controls = panel.Controls.Find(pendingFocusName, true);
@@ -239,7 +239,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	internal void RaiseNodeSelected
 		(ExplorerNode A_1)
 	{
-		GetHost().ᜀ((object)this, A_1.GetTagValue());
+		GetHost().ShowItem((object)this, A_1.GetTagValue());
 	}
 
 	// UpdateDetailPanel()
@@ -253,14 +253,14 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 		BeginWait();
 		try
 		{
-			AppContext prev_node = GetHost().ᜉ();
+			IWorkbookWindow prev_node = GetHost().GetActiveWindow();
 			// Records whether the previous host control had focus, because clearing MainPanel
 			// would otherwise drop focus when the panel is swapped.
-			bool panel_focus = prev_node != null && ((IFormHost)prev_node).IsFocused;
+			bool panel_focus = prev_node != null && prev_node.ContainsFocus;
 
 			ExplorerNode selNode = SelectedNode();
-			CommandHostControl oldPanel = CurrentDetail();
-			CommandHostControl newPanel = selNode.CreateDragData(nodeProvider);
+			OptionsPanelBase oldPanel = CurrentDetail();
+			OptionsPanelBase newPanel = selNode.CreateDragData(nodeProvider);
 			if(oldPanel != newPanel)
 			{
 				MainPanel.Controls.Clear();
@@ -286,12 +286,12 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 					}
 					MainPanel.Controls.Add(newPanel);
 					// Enter maps to the new panel's accept button, or to none if it returns null.
-					AcceptButton = newPanel.GetAcceptButton();
+					AcceptButton = newPanel.GetDefaultButton();
 				}
 			}
-			if(panel_focus && !((IFormHost)prev_node).IsFocused)
-				((IFormHost)prev_node).ᜂ();
-			GetHost().ᜀ((object)newPanel, new EventInfo((string)null, default(ᝊ)));
+			if(panel_focus && !prev_node.ContainsFocus)
+				prev_node.Focus();
+			GetHost().FireStateChanged((object)newPanel, new StateChangedEventArgs((string)null, default(ToggleState)));
 		}
 		finally
 		{
@@ -329,7 +329,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 		if(isUpdatingTree)
 			return;
 		ExplorerNode node = SelectedNode();
-		CommandHostControl panel = CurrentDetail();
+		OptionsPanelBase panel = CurrentDetail();
 		if(node != null && panel != null)
 			node.PopulateMenu(panel);
 	}
@@ -362,14 +362,14 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	// ------------
 
 	// PendingState()
-	internal CommandFactory PendingState()
+	internal EditCommandFactory PendingState()
 	{
 		return pendingNavigation;
 	}
 
 	// SetPendingState()
 	internal void SetPendingState
-		(CommandFactory A_1)
+		(EditCommandFactory A_1)
 	{
 		pendingNavigation = A_1;
 	}
@@ -378,21 +378,21 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	// -------------
 
 	// CurrentDetail()
-	internal CommandHostControl CurrentDetail()
+	internal OptionsPanelBase CurrentDetail()
 	{
 		Control.ControlCollection controls = MainPanel.Controls;
 		if(controls.Count > 0)
-			return (CommandHostControl)controls[0];
+			return (OptionsPanelBase)controls[0];
 		return null;
 	}
 
 	// CurrentDetailMode()
-	internal PanelCategory CurrentDetailMode()
+	internal PanelKind CurrentDetailMode()
 	{
-		CommandHostControl panel = CurrentDetail();
+		OptionsPanelBase panel = CurrentDetail();
 		if(panel == null)
-			return PanelCategory.ᜀ;
-		return panel.GetDefaultMode();
+			return PanelKind.Empty;
+		return panel.GetPanelMode();
 	}
 	
 	// TreeView
@@ -449,26 +449,26 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 
 	// OnUIStateChange()
 	internal virtual void OnUIStateChange
-		(KeyInputArgs e)
+		(WorkbookEventArgs e)
 	{
 	}
 
 	// UpdateStatusText()
 	internal virtual void UpdateStatusText
 		(object A_1, 
-		 EventInfo A_2)
+		 StateChangedEventArgs A_2)
 	{
 		if(StatusLabel != null)
 		{
 			string status = null;
-			CommandHostControl panel = CurrentDetail();
+			OptionsPanelBase panel = CurrentDetail();
 			// Status text is taken only from events raised by the current panel or one of its
 			// child controls. Anything else shows "Ready".
 			if(panel != null && (A_1 == (object)panel || A_1 is System.Windows.Forms.Control && panel.Contains(A_1 as System.Windows.Forms.Control)))
 			{
-				status = A_2.ᜂ();
+				status = A_2.GetName();
 				if(status == null)
-					status = panel.GetStatusText();
+					status = panel.GetTitle();
 			}
 			if(status == null)
 				status = "Ready";
@@ -497,30 +497,30 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	// SettingTreeViewState
 	internal virtual string SettingTreeViewState { get { return null; } set { } }
 
-	// DesignerDialog
-	// --------------
+	// IDialogForm
+	// -----------
 
-	// ᜀ()
-	CommandFactory DesignerDialog.ᜀ()
+	// GetFormSettings()
+	EditCommandFactory IDialogForm.GetFormSettings()
 	{
 		return PendingState();
 	}
 
-	// ᜀ()
-	void DesignerDialog.ᜀ
-		(CommandFactory A_1)
+	// SetFormSettings()
+	void IDialogForm.SetFormSettings
+		(EditCommandFactory A_1)
 	{
 		SetPendingState(A_1);
 	}
 
-	// ᜁ()
-	string DesignerDialog.ᜁ()
+	// GetDialogName()
+	string IDialogForm.GetDialogName()
 	{
 		return GetType().Name;
 	}
 
-	// ᜀ()
-	void DesignerDialog.ᜀ
+	// GetPlacement()
+	void IDialogForm.GetPlacement
 		(out int A_1, 
 		 out int A_2, 
 		 out int A_3, 
@@ -544,7 +544,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	}
 
 	// LoadSettings()
-	void DesignerDialog.LoadSettings()
+	void IDialogForm.LoadSettings()
 	{
 		SplitContainer.SplitterDistance = SettingSplitterDistance;
 
@@ -554,13 +554,13 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 		// A saved tree state needs a pending request to travel in, so an empty one is created when
 		// none exists.
 		if(savedViewState != null && PendingState() == null)
-			SetPendingState(CommandFactory.ᜀ(null, null, false, false, false, false));
+			SetPendingState(EditCommandFactory.CreateNode(null, null, false, false, false, false));
 		// If both the pending state and the saved view state are null here, this call throws.
-		PendingState().ᜁ((object)savedViewState);
+		PendingState().SetViewState((object)savedViewState);
 	}
 
-	// ᜂ()
-	void DesignerDialog.ᜂ()
+	// ActivateDialog()
+	void IDialogForm.ActivateDialog()
 	{
 		if(this.WindowState == FormWindowState.Minimized)
 			this.WindowState = FormWindowState.Normal;
@@ -568,7 +568,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	}
 
 	// SaveSettings()
-	void DesignerDialog.SaveSettings()
+	void IDialogForm.SaveSettings()
 	{
 		SettingSplitterDistance = SplitContainer.SplitterDistance;
 		// Captures the tree now if no state has been saved since loading, so closing always writes
@@ -578,8 +578,8 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 		SettingTreeViewState = savedViewState.ᜁ();
 	}
 
-	// ᜀ()
-	void DesignerDialog.ᜀ
+	// SetPlacement()
+	void IDialogForm.SetPlacement
 		(int A_1, 
 		 int A_2, 
 		 int A_3, 
@@ -588,25 +588,25 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 		SettingSize = new Size(A_3, A_4);
 	}
 
-	// ᜀ()
-	void DesignerDialog.ᜀ
+	// ApplyState()
+	void IDialogForm.ApplyState
 		(object A_1)
 	{
 		SpreadsheetUiHelpers.ShowFormWithOptions(GetHost(), A_1, this, PendingState());
 	}
 		
-	// ᜀ()
-	void DesignerDialog.ᜀ
+	// OnStateChanged()
+	void IDialogForm.OnStateChanged
 		(object A_1,
-		 EventInfo A_2)
+		 StateChangedEventArgs A_2)
 	{
 		UpdateStatusText(A_1, A_2);
 	}
 
-	// ᜀ()
-	void DesignerDialog.ᜀ
+	// OnWorkbookEvent()
+	void IDialogForm.OnWorkbookEvent
 		(object A_1, 
-		 KeyInputArgs A_2)
+		 WorkbookEventArgs A_2)
 	{
 		OnUIStateChange(A_2);
 	}
@@ -663,14 +663,14 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	// ----
 
 	// GetHost()
-	internal PanelHost GetHost()
+	internal PanelContext GetHost()
 	{
 		return workbookContext;
 	}
 
 	// SetHost()
 	internal void SetHost
-		(PanelHost
+		(PanelContext
 		 A_1)
 	{
 		workbookContext = A_1;
@@ -682,20 +682,20 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	// GetCommandManager()
 	internal SpreadsheetGear.Commands.CommandManager GetCommandManager()
 	{
-		return GetHost().ᜌ();
+		return GetHost().GetCommandManager();
 	}
 
 	// ValidEditCommandManager
 	// -----------------------
 	
 	// GetValidEditCommandManager()
-	internal __nc8c31dadb079907d734c1ccd GetValidEditCommandManager()
+	internal DialogManager GetDialogManager()
 	{
-		return GetHost().__n01485efd6a05ab365aec7ee8();
+		return GetHost().GetDialogManager();
 	}
 
 	// GetActiveValidator()
-	internal ActiveCommandValidator GetActiveValidator()
+	internal Validator GetActiveValidator()
 	{
 		return GetCommandManager().ActiveValidator;
 	}
@@ -704,7 +704,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 	// -----------
 	internal IWorkbookSet GetWorkbookSet()
 	{
-		return GetHost().ᜫ();
+		return GetHost().GetWorkbookSet();
 	}
 
 	// WaitCursor
@@ -712,12 +712,12 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 
 	internal void BeginWait()
 	{
-		GetHost().ᜰ();
+		GetHost().BeginUpdate();
 	}
 
 	internal void EndWait()
 	{
-		GetHost().ᜱ();
+		GetHost().EndUpdate();
 	}
 
 	// View state
@@ -753,8 +753,8 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 			if(PendingState() == null && savedViewState != null)
 			{
 				savedViewState = BeforeLoadTreeViewState(savedViewState);
-				SetPendingState(CommandFactory.ᜀ(null, null, false, false, false, false));
-				PendingState().ᜁ((object)savedViewState);
+				SetPendingState(EditCommandFactory.CreateNode(null, null, false, false, false, false));
+				PendingState().SetViewState((object)savedViewState);
 				ApplyPendingState(true);
 			}
 			viewStatePending = false;
@@ -873,7 +873,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 			// The edit is always cancelled, because the node applies any rename itself and
 			// refreshes its own text. The host is notified only when a change was accepted.
 			if((e.Node as ExplorerNode).MatchesName(e.Label))
-				GetHost().ᜀ((object)CurrentDetail(), new EventInfo((string)null, default(ᝊ)));
+				GetHost().FireStateChanged((object)CurrentDetail(), new StateChangedEventArgs((string)null, default(ToggleState)));
 			e.CancelEdit = true;
 		}
 		finally
@@ -983,7 +983,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 		SpreadsheetUiHelpers.RestoreFormBounds(sender, e);
 		// The suffix is appended on every load, so a form that is loaded again gets the text a
 		// second time.
-		if(GetHost().ᜢ())
+		if(GetHost().IsEvaluation())
 			Text += " - Evaluation Version";
 		ApplyPendingState(false);
 	}
@@ -1006,12 +1006,12 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, DesignerDialog
 		SpreadsheetUiHelpers.DrawThemedBorder(e.Graphics, r, false);
 	}
 
-	int DesignerDialog.Bottom { get { return Bottom; } }
-	int DesignerDialog.Height { get { return Height; } set { Height = value; } }
-	int DesignerDialog.Left { get { return Left; } set { Left = value; } }
-	int DesignerDialog.Right { get { return Right; } }
-	int DesignerDialog.Top { get { return Top; } set { Top = value; } }
-	int DesignerDialog.Width { get { return Width; } set { Width = value; } }
-	void DesignerDialog.Close() { Close(); }
-	void DesignerDialog.Show() { base.Show(); }
+	int IDialogForm.Bottom { get { return Bottom; } }
+	int IDialogForm.Height { get { return Height; } set { Height = value; } }
+	int IDialogForm.Left { get { return Left; } set { Left = value; } }
+	int IDialogForm.Right { get { return Right; } }
+	int IDialogForm.Top { get { return Top; } set { Top = value; } }
+	int IDialogForm.Width { get { return Width; } set { Width = value; } }
+	void IDialogForm.Close() { Close(); }
+	void IDialogForm.Show() { base.Show(); }
 }

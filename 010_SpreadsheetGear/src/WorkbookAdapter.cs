@@ -35,7 +35,7 @@ internal class WorkbookAdapter : IDialogManagerDelegate
 			switch (formControlType)
 			{
 				case FormControlType.Button:
-					control = new NamedButton();
+					control = new Button();
 					control.Text = "Button 100";
 					control.Font = new Font("Tahoma", 10);
 					break;
@@ -158,7 +158,7 @@ internal class WorkbookAdapter : IDialogManagerDelegate
 		}
 	}
 
-	private PanelHost UIManager
+	private PanelContext UIManager
 	{
 		get
 		{
@@ -250,8 +250,8 @@ internal class WorkbookAdapter : IDialogManagerDelegate
 		GetLock();
 		try
 		{
-			// The view is cast to AppContext even in designer mode, where it is null.
-			return this.RuntimeInternal.ShowMessage((AppContext)WorkbookView, owner, dialog, false, true, false);
+			// The view is passed even in designer mode, where it is null.
+			return this.RuntimeInternal.ShowMessage(WorkbookView, owner, dialog, false, true, false);
 		}
 		finally
 		{

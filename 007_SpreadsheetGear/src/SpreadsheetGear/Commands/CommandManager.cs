@@ -170,14 +170,14 @@ namespace SpreadsheetGear.Commands
 		public virtual Command CreateCommandPrint(ISheet sheet, SpreadsheetGear.Printing.PrintWhat printWhat, bool printPreview, bool showPrintDialog)
 		{
 			if (HasCommandManagerDelegate)
-				return CommandManagerDelegate.CreateCommandPrint(sheet, printWhat, printPreview, showPrintDialog);
+				return CommandManagerDelegate.BuildSheetPrintCommand(sheet, printWhat, printPreview, showPrintDialog);
 			return null;
 		}
 
 		public virtual Command CreateCommandPrint(ICollection<IPrintable> printables, bool printPreview, bool showPrintDialog)
 		{
 			if (HasCommandManagerDelegate)
-				return CommandManagerDelegate.CreateCommandPrint(printables, printPreview, showPrintDialog);
+				return CommandManagerDelegate.BuildPrintCommand(printables, printPreview, showPrintDialog);
 			return null;
 		}
 
@@ -678,7 +678,7 @@ namespace SpreadsheetGear.Commands
 	
 		private void InvalidateValidator()
 		{
-			ActiveValidator.Reset();
+			ActiveValidator.RequestRefresh();
 		}
 
 		private Validator _activeValidator;

@@ -113,7 +113,7 @@ namespace SpreadsheetGear.ComponentModel
 		{
 			using (MemoryStream stream = new MemoryStream())
 			{
-				Stream deflateStream = StreamWrapper.CreateCompressor(stream);
+				Stream deflateStream = StreamWrapper.ᜀ(stream, false);
 
 				WriteInt32(deflateStream, (int)Token.Flags);
 				WriteInt32(deflateStream, sizeof(int));
@@ -126,7 +126,7 @@ namespace SpreadsheetGear.ComponentModel
 					{
 						// A workbook with no save format is saved as Xlam; the original format and
 						// dirty flag are put back even if saving fails.
-						CalcState oldFormat = w.ActualSaveFormat;
+						CalcStates oldFormat = w.ActualSaveFormat;
 						bool oldDirty = w.IsDirty;
 						if (oldFormat == null)
 							w.ActualSaveFormat = CalcStates.Xlam;

@@ -66,8 +66,8 @@ namespace RENNOTIA.Windows.Forms
 			// disabled.
 			if (!UsesStepStop)
 			{
-				this._validatorStep.ClearStatus();
-				this._validatorStop.ClearStatus();
+				this._validatorStep.ClearError();
+				this._validatorStop.ClearError();
 			}
 		}
 
@@ -147,7 +147,7 @@ namespace RENNOTIA.Windows.Forms
 					}
 					else
 					{
-						return this._validatorStep.GetValueAsDouble();
+						return this._validatorStep.GetValue();
 					}	
 				}
 				else
@@ -173,7 +173,7 @@ namespace RENNOTIA.Windows.Forms
 					}
 					else
 					{
-						return this._validatorStop.GetValueAsDouble();
+						return this._validatorStop.GetValue();
 					}						    
 				}
 				else
@@ -264,8 +264,8 @@ namespace RENNOTIA.Windows.Forms
 			// box never blocks the fill.
 			if (UsesStepStop)
 			{
-				this._validatorStep.ValidateAndSetStatus();
-				this._validatorStop.ValidateAndSetStatus();
+				this._validatorStep.Validate();
+				this._validatorStop.Validate();
 
 				isValid = this.IsValidStep && this.IsValidStop;
 			}

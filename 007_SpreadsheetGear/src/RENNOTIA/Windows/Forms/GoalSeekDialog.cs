@@ -191,7 +191,7 @@ namespace RENNOTIA.Windows.Forms
 		
 		private bool IsTargetValueValid
 		{
-			get { return _validatorTargetValue.IsValid; }
+			get { return _validatorTargetValue.IsValid(); }
 		}
 		
 		/// <summary>
@@ -209,7 +209,7 @@ namespace RENNOTIA.Windows.Forms
 		
 		private double TargetValue
 		{
-			get { return _validatorTargetValue.Value; }
+			get { return _validatorTargetValue.GetValue(); }
 		}
 
 		private void Close_Click(object sender, System.EventArgs e)

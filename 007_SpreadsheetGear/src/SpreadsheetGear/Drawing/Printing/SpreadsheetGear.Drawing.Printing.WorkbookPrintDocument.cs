@@ -252,7 +252,7 @@ namespace SpreadsheetGear.Drawing.Printing
 		{
 			IPrintArea printArea = this.PrintArea;
 			IPageSetup pageSetup = this.PageSetupInitialized;
-			System.Drawing.Graphics newGraphics = _graphics.GetUnderlyingGraphics();
+			System.Drawing.Graphics newGraphics = _graphics.Graphics;
 			GdiPainter painter = new GdiPainter();
 			painter.DrawWithGraphics(printArea.GetWorkbook(), newGraphics, false, printArea.GetDpiBase());
 			_graphics.Update(newGraphics, painter, true, pageSetup.BlackAndWhite, false);

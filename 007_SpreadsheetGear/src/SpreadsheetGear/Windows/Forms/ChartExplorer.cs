@@ -10,10 +10,10 @@ namespace SpreadsheetGear.Windows.Forms
 	/// The dialog box contains a nodes display on 
 	/// the left and a panel with controls to configure the chart on the right.
 	/// </summary>
-	public class ChartExplorer : ExplorerBase
+	public class ChartExplorer : TreeNavigationForm
 	{
 		private ChartExplorerCategoryFlags _categoryFlags;
-		private ChartExplorerNode.ChartRootNode _chartNode;
+		private ChartElementNode.ChartRootNode _chartNode;
 
 		#region Constructor
 		public ChartExplorer(IWorkbookSet workbookSet) 
@@ -32,7 +32,7 @@ namespace SpreadsheetGear.Windows.Forms
 			PushModalState();
 			try
 			{
-				_chartNode = new ChartExplorerNode.ChartRootNode(this);
+				_chartNode = new ChartElementNode.ChartRootNode(this);
 				AddRootNode(EditCommandFactory.CreateTreeNode(_chartNode, null, true, false, false, false));
 			}
 			finally
@@ -323,7 +323,7 @@ namespace SpreadsheetGear.Windows.Forms
 			PushModalState();
 			try
 			{
-				ChartExplorerNode chartExplorerNode = SelectedChartExplorerNode;
+				ChartElementNode chartExplorerNode = SelectedChartExplorerNode;
 
 				expandAllMenuItem.Enabled = chartExplorerNode.AllowExpandAll;
 				collapseAllMenuItem.Enabled = chartExplorerNode.AllowCollapseAll;
@@ -346,12 +346,12 @@ namespace SpreadsheetGear.Windows.Forms
 
 		#region Private implementation
 
-		private ChartExplorerNode.ChartRootNode ChartNode	{ get { return _chartNode;										}}
+		private ChartElementNode.ChartRootNode ChartNode	{ get { return _chartNode;										}}
 		/// <summary>
 		/// Returns null when nothing is selected. The cast throws if the selected node is not a
 		/// ChartExplorerNode.
 		/// </summary>
-		private ChartExplorerNode SelectedChartExplorerNode { get { return (ChartExplorerNode)TreeView.SelectedNode;	}}
+		private ChartElementNode SelectedChartExplorerNode { get { return (ChartElementNode)TreeView.SelectedNode;	}}
 
 		#region Windows Forms Designer generated code
 

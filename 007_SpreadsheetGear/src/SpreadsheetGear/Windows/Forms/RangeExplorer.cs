@@ -13,7 +13,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// <summary>
     /// Range Explorer form.
     /// </summary>
-    public class RangeExplorer : ExplorerBase
+    public class RangeExplorer : TreeNavigationForm
     {
         /// <summary>
         /// Category filter fixed at construction; exposed read-only through CategoryFlags so nodes
@@ -493,7 +493,7 @@ namespace SpreadsheetGear.Windows.Forms
             try
             {
                 ExplorerNode2 rangeNode = SelectedRangeExplorerNode;
-                expandAllMenuItem.Enabled = rangeNode.HasChildren();
+                expandAllMenuItem.Enabled = rangeNode.HasChildNodes();
                 collapseAllMenuItem.Enabled = rangeNode.HasExpandedChildren();
                 addConditionalFormatMenuItem.Visible = rangeNode.ThisCategoryHasConditionalFormat();
                 addConditionalFormatMenuItem.Enabled = rangeNode.CanAddConditionalFormat();

@@ -13,7 +13,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// <summary>
     /// Shape Explorer form.
     /// </summary>
-    public class ShapeExplorer : ExplorerBase
+    public class ShapeExplorer : TreeNavigationForm
     {
         ShapeExplorerCategoryFlags _categoryFlags;
         ShapeExplorerNode.ShapeNode _shapeNode;

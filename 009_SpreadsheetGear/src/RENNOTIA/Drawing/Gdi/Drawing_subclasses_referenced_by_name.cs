@@ -5,9 +5,9 @@ namespace RENNOTIA.Drawing.Gdi
 {
     class FactoryImpl : RendererFactory
     {
-        internal override GeometryContext ᡏ()
+        internal override TextMetrics ᡏ()
         {
-            return new GdiRenderer();
+            return new GdiPainter();
 
         }
 
@@ -15,9 +15,9 @@ namespace RENNOTIA.Drawing.Gdi
         /// This is true only for an exact GdiRenderer, not a subclass, and only when that context
         /// reports support for these arguments. A null context gives false.
         /// </summary>
-        internal override bool ᡐ(GeometryContext context, bool flag, int index, FillMode2 fillMode)
+        internal override bool ᡐ(TextMetrics context, bool flag, int index, FontSpec fillMode)
         {
-            return context != null && context.GetType()==typeof(GdiRenderer) && context.ᜀ(flag, index, fillMode);
+            return context != null && context.GetType()==typeof(GdiPainter) && context.ᜀ(flag, index, fillMode);
         }
     }
 }
@@ -30,7 +30,7 @@ internal class GradientBrushCanvas : TransformedFillBase
 {
     private readonly LinearGradientBrush brush;
 
-    private GradientBrushCanvas(LinearGradientBrush brush, IFillContext fillContext)
+    private GradientBrushCanvas(LinearGradientBrush brush, FillSettings fillContext)
         : base(fillContext)
     {
         this.brush = brush;
@@ -40,10 +40,14 @@ internal class GradientBrushCanvas : TransformedFillBase
     /// The base class adjusts and resets the brush's own transform, so a shared brush must not be
     /// drawn concurrently.
     /// </summary>
-    protected override Matrix Transform
+    protected override Matrix Transform()
     {
-        get { return brush.Transform; }
-        set { brush.Transform = value; }
+        return brush.Transform;
+    }
+
+    protected override void Transform(Matrix value)
+    {
+        brush.Transform = value;
     }
 
     protected override void ResetTransform()
@@ -51,7 +55,7 @@ internal class GradientBrushCanvas : TransformedFillBase
         brush.ResetTransform();
     }
 
-    internal override void DisposeBrush()
+    internal override void Dispose()
     {
         brush.Dispose();
     }
@@ -60,12 +64,12 @@ internal class GradientBrushCanvas : TransformedFillBase
     /// In the shown code, DrawRectangle fills an ellipse and DrawEllipse fills a rectangle. Each
     /// uses a closed fill, never an outline.
     /// </summary>
-    internal override void DrawRectangle(GdiRenderer2 target, Rectangle bounds)
+    internal override void DrawRectangle(GraphicsContext target, Rectangle bounds)
     {
         DrawWithTransform(bounds, () => target.Graphics.FillEllipse(brush, bounds));
     }
 
-    internal override void FillPath2(GdiRenderer2 target, GraphicsPath path)
+    internal override void FillPath2(GraphicsContext target, GraphicsPath path)
     {
         DrawWithTransform(path.GetBounds(), () => target.Graphics.FillPath(brush, path));
     }
@@ -74,54 +78,54 @@ internal class GradientBrushCanvas : TransformedFillBase
     /// The arc is filled as a pie segment, and the unit gradient is fitted to the full ellipse
     /// bounds, not the swept part.
     /// </summary>
-    internal override void DrawArc(GdiRenderer2 target, int x, int y, int width, int height, float startAngle, float sweepAngle)
+    internal override void DrawArc(GraphicsContext target, int x, int y, int width, int height, float startAngle, float sweepAngle)
     {
-        DrawWithTransform(new BoundsF(x, y, width, height), () => target.Graphics.FillPie(brush, (float)x, (float)y, (float)width, (float)height, startAngle, sweepAngle));
+        DrawWithTransform(new RectFModel(x, y, width, height), () => target.Graphics.FillPie(brush, (float)x, (float)y, (float)width, (float)height, startAngle, sweepAngle));
     }
 
-    internal override void FillPolygon2(GdiRenderer2 target, Point[] points)
+    internal override void FillPolygon2(GraphicsContext target, Point[] points)
     {
-        DrawWithTransform(GraphicsConverter.GetBounds(points), () => target.Graphics.FillPolygon(brush, points));
+        DrawWithTransform(ShapeGeometry.GetBounds(points), () => target.Graphics.FillPolygon(brush, points));
     }
 
     /// <summary>
     /// The outline call fills the polygon as well, so a gradient brush always produces solid area
     /// coverage here.
     /// </summary>
-    internal override void DrawPolygon(GdiRenderer2 target, PointF[] points)
+    internal override void DrawPolygon(GraphicsContext target, PointF[] points)
     {
-        DrawWithTransform(GraphicsConverter.GetBounds(points), () => target.Graphics.FillPolygon(brush, points));
+        DrawWithTransform(ShapeGeometry.GetBounds(points), () => target.Graphics.FillPolygon(brush, points));
     }
 
-    internal override void FillRectangle2(GdiRenderer2 target, Rectangle bounds)
+    internal override void FillRectangle2(GraphicsContext target, Rectangle bounds)
     {
         DrawWithTransform(bounds, () => target.Graphics.FillRectangle(brush, bounds));
     }
 
-    internal override void FillRectangleF(GdiRenderer2 target, RectangleF bounds)
+    internal override void FillRectangleF(GraphicsContext target, RectangleF bounds)
     {
         DrawWithTransform(bounds, () => target.Graphics.FillRectangle(brush, bounds));
     }
 
-    internal override void DrawEllipse(GdiRenderer2 target, int x, int y, int width, int height)
+    internal override void DrawEllipse(GraphicsContext target, int x, int y, int width, int height)
     {
-        DrawWithTransform(new BoundsF(x, y, width, height), () => target.Graphics.FillRectangle(brush, x, y, width, height));
+        DrawWithTransform(new RectFModel(x, y, width, height), () => target.Graphics.FillRectangle(brush, x, y, width, height));
     }
 
-    internal override void FillEllipse2(GdiRenderer2 target, int x, int y, int width, int height)
+    internal override void FillEllipse2(GraphicsContext target, int x, int y, int width, int height)
     {
-        DrawWithTransform(new BoundsF(x, y, width, height), () => target.Graphics.FillEllipse(brush, x, y, width, height));
+        DrawWithTransform(new RectFModel(x, y, width, height), () => target.Graphics.FillEllipse(brush, x, y, width, height));
     }
 
     internal class LinearGradientFill : TransformedFillBase.GradientFill {
-        internal LinearGradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, FillFormatHost.FillContext fillContext) : base(fillFormat, flip ? FillFlipMode.Vertical : FillFlipMode.None, fillContext) {
+        internal LinearGradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, ShapeFormatting.ShapeFormat fillContext) : base(fillFormat, flip ? FillFlipMode.Vertical : FillFlipMode.None, fillContext) {
         }
 
         /// <summary>
         /// The start and end colours only seed the constructor. InterpolationColors then replaces
         /// them with the full blend, which needs at least one colour.
         /// </summary>
-        protected override FillRenderer CreateFromColorBlend(ColorBlend colorBlend, WrapMode wrapMode) {
+        protected override FillBrush CreateFromColorBlend(ColorBlend colorBlend, WrapMode wrapMode) {
             var colors = colorBlend.Colors;
             var firstColor = colors[0];
             var lastColor = colors[colors.Length-1];
@@ -134,7 +138,7 @@ internal class GradientBrushCanvas : TransformedFillBase
             return new GradientBrushCanvas(gradientBrush, ᜅ());
         }
 
-        protected override FillRenderer CreateFromColors(Color startColor, Color endColor, Blend blend, WrapMode wrapMode) {
+        protected override FillBrush CreateFromColors(Color startColor, Color endColor, Blend blend, WrapMode wrapMode) {
             var unitBounds = new RectangleF(-0.5f,-0.5f,1f,1f);
             var gradientBrush = new LinearGradientBrush(unitBounds, startColor, endColor, 0f);
             gradientBrush.Blend = blend;
@@ -144,9 +148,9 @@ internal class GradientBrushCanvas : TransformedFillBase
     }
 }
 
-internal class ShapePathGradientCanvas : PathGradientFill2
+internal class ShapePathGradientCanvas : BrushBase
 {
-    private ShapePathGradientCanvas(PathGradientBrush brush, IFillContext fillContext)
+    private ShapePathGradientCanvas(PathGradientBrush brush, FillSettings fillContext)
         : base(brush, fillContext)
     {
     }
@@ -155,37 +159,37 @@ internal class ShapePathGradientCanvas : PathGradientFill2
     /// The gradient follows the shape's own outline, converted once when the fill is created, in
     /// place of the unit rectangle.
     /// </summary>
-    internal class ShapePathGradientFill : PathGradientFill2.GradientBrushFactory {
+    internal class ShapePathGradientFill : BrushBase.FactoryBase {
         private readonly GraphicsPath shapePath;
-        internal ShapePathGradientFill(GeometryContext geometry, SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, FillFormatHost.FillContext fillContext) : base(fillFormat, flip, fillContext) {
-            IPath path = fillContext.ᜀ(geometry);
-            shapePath = GraphicsConverter.GetGraphicsPath(path);
+        internal ShapePathGradientFill(TextMetrics geometry, SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, ShapeFormatting.ShapeFormat fillContext) : base(fillFormat, flip, fillContext) {
+            GeometryHandle path = fillContext.ᜀ(geometry);
+            shapePath = ShapeGeometry.ToPath(path);
         }
         /// <summary>
         /// IsGradient is always false for this fill.
         /// </summary>
-        internal override bool IsGradient {
-            get { return false; }
+        internal override bool IsGradient() {
+            return false;
         }
-        protected override GraphicsPath Path {
-            get { return shapePath; }
+        protected override GraphicsPath Path() {
+            return shapePath;
         }
-        protected override FillRenderer CreateFill(PathGradientBrush brush) {
+        protected override FillBrush CreateFill(PathGradientBrush brush) {
             // The static IFillContext.ᜆ is passed, not ᜅ() as the other fills use.
-            return new ShapePathGradientCanvas(brush, IFillContext.ᜆ);
+            return new ShapePathGradientCanvas(brush, FillSettings.ᜆ);
         }
 
     }
 }
 
-internal class PathGradientCanvas : PathGradientFill2
+internal class PathGradientCanvas : BrushBase
 {
-    private PathGradientCanvas(PathGradientBrush brush, IFillContext fillContext)
+    private PathGradientCanvas(PathGradientBrush brush, FillSettings fillContext)
         : base(brush, fillContext)
     {
     }
 
-    internal class PathGradientFill : PathGradientFill2.GradientBrushFactory {
+    internal class PathGradientFill : BrushBase.FactoryBase {
         /// <summary>
         /// This single static unit-square path is shared by every PathGradientFill, so callers must
         /// not modify or dispose it.
@@ -196,12 +200,12 @@ internal class PathGradientCanvas : PathGradientFill2
             RectanglePath = new GraphicsPath();
             RectanglePath.AddRectangle(new RectangleF(-.5f, -.5f, 1f, 1f));
         }
-        internal PathGradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, FillFormatHost.FillContext fillContext) : base(fillFormat, flip, fillContext) {
+        internal PathGradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, ShapeFormatting.ShapeFormat fillContext) : base(fillFormat, flip, fillContext) {
         }
-        protected override GraphicsPath Path {
-            get { return RectanglePath; }
+        protected override GraphicsPath Path() {
+            return RectanglePath;
         }
-        protected override FillRenderer CreateFill(PathGradientBrush brush) {
+        protected override FillBrush CreateFill(PathGradientBrush brush) {
             return new PathGradientCanvas(brush, ᜅ());
         }
     }

@@ -10,7 +10,7 @@ namespace RENNOTIA.Windows.Forms
 	using SpreadsheetGear.Drawing;
 	using SpreadsheetGear.Commands;
 	
-	internal partial class FindReplaceDialog : BaseForm, IFindReplaceDialog
+	internal partial class FindReplaceDialog : DialogFormBase, IFindReplaceDialog
 	{
 		#region Constructor
 

@@ -68,12 +68,12 @@ namespace SpreadsheetGear.Windows.Forms
 			// These flags are set on the WorkbookSet type itself, not on the set instance passed
 			// in.
 			if( filenames != null ) 
-				WorkbookSet.HasFilesToLoad = true;
-			WorkbookSet.HasFilesToLoadStartup = true;
+				CalcEngine.HasFilesToLoad = true;
+			CalcEngine.HasFilesToLoadStartup = true;
 			_filenames = new List<string>();
 			AddFiles(filenames);
 			InitializeComponent();
-			menuStrip.Renderer = new SpreadsheetGear.Windows.Forms.CustomMenuRenderer();
+			menuStrip.Renderer = new CheckMenuRenderer();
 			_initializedComponent = true;
 
 			// A null set means the designer owns its own set and acts as an application. A
@@ -157,7 +157,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		#region Private Properties
 
-		internal ActiveValidator ActiveValidator {get{return CommandManager.ActiveValidator;}}
+		internal Validator ActiveValidator {get{return CommandManager.ActiveValidator;}}
 		internal IWorkbookWindow ActiveWindow {get{return (IWorkbookWindow)ActiveMdiChild;}}
 		internal IWorkbookView ActiveWorkbookView {get{return ActiveWindow == null ? null : ActiveWindow.ActiveWorkbookView;}}
 
@@ -211,11 +211,11 @@ namespace SpreadsheetGear.Windows.Forms
 		}
 
 		internal DialogManager DialogManager{get{return UIManager.DialogManager;}}
-		internal DialogManagerDelegate DialogManagerDelegate{get{return _dialogManagerDelegate;}}
-		internal Integration Integration{get{_integration.Init(UIManager);return _integration;}}
+		internal WorkbookAdapter DialogManagerDelegate{get{return _dialogManagerDelegate;}}
+		internal DesignerIntegration Integration{get{_integration.Init(UIManager);return _integration;}}
 		internal RecentFileList RecentFileList{get{return _recentFileList;}}
 		internal int RecentFileListMaxEntries{get{return RecentFileList.MaxEntries;}set{RecentFileList.MaxEntries = value;}}
-		internal SelectionManager SelectionManager{get{return UIManager.SelectionManager;}}
+		internal ContextMenuItems SelectionManager{get{return UIManager.ContextMenuItems;}}
 
 		internal int SheetsInNewWorkbook
 		{
@@ -223,7 +223,7 @@ namespace SpreadsheetGear.Windows.Forms
 			set{ActiveWorkbookSet.SheetsInNewWorkbook = value;}
 		}
 
-		internal UIManager UIManager {get{return _uiManager;}}
+		internal PanelContext UIManager {get{return _uiManager;}}
 
 		internal int UndoLimit
 		{
@@ -300,7 +300,7 @@ namespace SpreadsheetGear.Windows.Forms
 		/// Opening a file that already has a window activates that window instead of loading the
 		/// file again. The file still moves to the top of the recent list.
 		/// </summary>
-		internal ErrorCommand NewWorkbook(string filename)
+		internal Command NewWorkbook(string filename)
 		{
 			IWorkbookWindow window = GetFirstWindow(filename);
 			if(window == null)
@@ -393,14 +393,14 @@ namespace SpreadsheetGear.Windows.Forms
 			workbookSet.GetLock();
 			try
 			{
-				_uiManager = UIManager.Create(workbookSet);
+				_uiManager = PanelContext.Create(workbookSet);
 				// UIManager is initialised twice: first as a bare manager, then with this designer
 				// as its host at the end. Event callbacks therefore reach the form only after its
 				// fields and settings are ready.
 				UIManager.Init(application);
 				_recentFileList = new RecentFileList(new EventHandler(RecentFile_Click), fileMenu);
-				_integration = new Integration();
-				_dialogManagerDelegate = new DialogManagerDelegate(this);
+				_integration = new DesignerIntegration();
+				_dialogManagerDelegate = new WorkbookAdapter(this);
 
 				LoadSettings();
 				// LoadSettings must run first, because it supplies AltStartupPath from the saved
@@ -506,7 +506,7 @@ namespace SpreadsheetGear.Windows.Forms
 		private void Open_Click(object sender, EventArgs e)
 		{
 			string filename;
-			ErrorCommand error;
+			Command error;
 			do
 			{
 				filename = SpreadsheetGear.Windows.Forms.Util.OpenWorkbook();
@@ -539,7 +539,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void PageSetup_Click(object sender, EventArgs e)
 		{
-			SelectionManager.PageSetup(this);
+			SelectionManager.ShowPageSetup(this);
 		}
 
 		private void SetPrintArea_Click(object sender, EventArgs e)
@@ -646,22 +646,22 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void FillDown_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.FillDown(ActiveValidator.RangeSelection));
+			Execute(new CellCommands.FillDownCommand(ActiveValidator.RangeSelection));
 		}
 
 		private void FillRight_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.FillRight(ActiveValidator.RangeSelection));
+			Execute(new CellCommands.FillRightCommand(ActiveValidator.RangeSelection));
 		}
 
 		private void FillUp_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.FillUp(ActiveValidator.RangeSelection));
+			Execute(new CellCommands.FillUpCommand(ActiveValidator.RangeSelection));
 		}
 
 		private void FillLeft_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.FillLeft(ActiveValidator.RangeSelection));
+			Execute(new CellCommands.DialogBase(ActiveValidator.RangeSelection));
 		}
 
 		private void FillDataSeries_Click(object sender, EventArgs e)
@@ -671,7 +671,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void ClearAll_Click(object sender, EventArgs e)
 		{
-			SelectionManager.ClearAll();
+			SelectionManager.ClearSelection();
 		}
 
 		private void ClearContents_Click(object sender, EventArgs e)
@@ -692,17 +692,17 @@ namespace SpreadsheetGear.Windows.Forms
 		private void CopySheet_Click(object sender, EventArgs e)
 		{
 			ISheet sheet = this.ActiveValidator.ActiveSheet;
-			Execute(new CommandSheet.Copy(sheet, sheet, false));
+			Execute(new SheetCommand.CopySheetCommand(sheet, sheet, false));
 		}
 
 		private void Delete_Click(object sender, EventArgs e)
 		{
-			SelectionManager.Delete(this);
+			SelectionManager.DeleteSelection(this);
 		}
 
 		private void DeleteSheet_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandSheet.Delete(this.ActiveValidator.ActiveSheet));
+			Execute(new SheetCommand.DeleteSheetCommand(this.ActiveValidator.ActiveSheet));
 		}
 
 		private void Find_Click(object sender, EventArgs e)
@@ -821,7 +821,7 @@ namespace SpreadsheetGear.Windows.Forms
 			{
 				ReleaseLock();
 			}
-			SelectionManager.Chart(range);
+			SelectionManager.AddChartForRange(range);
 		}
 
 		private void PageBreak_Click(object sender, EventArgs e)
@@ -843,7 +843,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void InsertComment_Click(object sender, EventArgs e)
 		{
-			SelectionManager.Comment();
+			SelectionManager.AddComment();
 		}
 
 		/// <summary>
@@ -856,47 +856,47 @@ namespace SpreadsheetGear.Windows.Forms
 			{
 				filename = SpreadsheetGear.Windows.Forms.Util.OpenPicture();
 			}
-			while(filename != null && !SelectionManager.InsertPicture(filename));
+			while(filename != null && !SelectionManager.AddImage(filename));
 		}
 
 		private void InsertTextBox_Click(object sender, EventArgs e)
 		{
-			SelectionManager.TextBox();
+			SelectionManager.AddTextBox();
 		}
 
 		private void InsertFormControlButton_Click(object sender, EventArgs e)
 		{
-			SelectionManager.InsertFormControl(FormControlType.Button);
+			SelectionManager.AddFormControl(FormControlType.Button);
 		}
 
 		private void InsertFormControlCheckBox_Click(object sender, EventArgs e)
 		{
-			SelectionManager.InsertFormControl(FormControlType.CheckBox);
+			SelectionManager.AddFormControl(FormControlType.CheckBox);
 		}
 
 		private void InsertFormControlComboBox_Click(object sender, EventArgs e)
 		{
-			SelectionManager.InsertFormControl(FormControlType.DropDown);
+			SelectionManager.AddFormControl(FormControlType.DropDown);
 		}
 
 		private void InsertFormControlLabel_Click(object sender, EventArgs e)
 		{
-			SelectionManager.InsertFormControl(FormControlType.Label);
+			SelectionManager.AddFormControl(FormControlType.Label);
 		}
 
 		private void InsertFormControlListBox_Click(object sender, EventArgs e)
 		{
-			SelectionManager.InsertFormControl(FormControlType.ListBox);
+			SelectionManager.AddFormControl(FormControlType.ListBox);
 		}
 
 		private void InsertFormControlScrollBar_Click(object sender, EventArgs e)
 		{
-			SelectionManager.InsertFormControl(FormControlType.ScrollBar);
+			SelectionManager.AddFormControl(FormControlType.ScrollBar);
 		}
 
 		private void InsertFormControlSpinner_Click(object sender, EventArgs e)
 		{
-			SelectionManager.InsertFormControl(FormControlType.Spinner);
+			SelectionManager.AddFormControl(FormControlType.Spinner);
 		}
 
 		private void InsertAutoShape_Click(object sender, EventArgs e)
@@ -905,22 +905,22 @@ namespace SpreadsheetGear.Windows.Forms
 			DialogResult result = ShowDialog(dlg);
 			// The shape is inserted only on OK when the dialog's Shared flag is set.
 			if(result == DialogResult.OK && dlg.Shared == true)
-				SelectionManager.InsertAutoShape(dlg.AutoShapeType);
+				SelectionManager.AddAutoShape(dlg.AutoShapeType);
 		}
 
 		private void InsertLine_Click(object sender, EventArgs e)
 		{
-			SelectionManager.InsertLine();
+			SelectionManager.AddLine();
 		}
 
 		private void InsertHyperlink_Click(object sender, EventArgs e)
 		{
-			SelectionManager.Hyperlink(this);
+			SelectionManager.InsertHyperlink(this);
 		}
 
 		private void FormatSelection_Click(object sender, EventArgs e)
 		{
-			SelectionManager.FormatSelection(this);
+			SelectionManager.OpenFormatDialog();
 		}
 
 		private void RowHeight_Click(object sender, EventArgs e)
@@ -930,17 +930,17 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void RowAutoFit_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.RowHeight(this.ActiveValidator.RangeSelection, 0.0, true));
+			Execute(new CellCommands.SetRowHeightCommand(this.ActiveValidator.RangeSelection, 0.0, true));
 		}
 
 		private void RowHide_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.HideRows(this.ActiveValidator.RangeSelection, true));
+			Execute(new CellCommands.HideCommand(this.ActiveValidator.RangeSelection, true));
 		}
 
 		private void RowUnhide_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.UnhideRows(this.ActiveValidator.RangeSelection, true));
+			Execute(new CellCommands.UnhideCommand(this.ActiveValidator.RangeSelection, true));
 		}
 
 		private void ColWidth_Click(object sender, EventArgs e)
@@ -950,17 +950,17 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void ColAutoFit_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.ColumnWidth(this.ActiveValidator.RangeSelection, 0.0, true));
+			Execute(new CellCommands.ColumnWidthCommand(this.ActiveValidator.RangeSelection, 0.0, true));
 		}
 
 		private void ColHide_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.HideRows(this.ActiveValidator.RangeSelection, false));
+			Execute(new CellCommands.HideCommand(this.ActiveValidator.RangeSelection, false));
 		}
 
 		private void ColUnhide_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.UnhideRows(this.ActiveValidator.RangeSelection, false));
+			Execute(new CellCommands.UnhideCommand(this.ActiveValidator.RangeSelection, false));
 		}
 
 		private void ColStandardWidth_Click(object sender, EventArgs e)
@@ -975,7 +975,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void SheetHide_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandSheet.SetVisibility(this.ActiveValidator.ActiveSheet, SheetVisibility.Hidden));
+			Execute(new SheetCommand.SetVisibilityCommand(this.ActiveValidator.ActiveSheet, SheetVisibility.Hidden));
 		}
 
 		private void SheetUnhide_Click(object sender, EventArgs e)
@@ -990,15 +990,15 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void Bold_Click(object sender, EventArgs e)
 		{
-			CommandRange.SetFont command = new CommandRange.SetFont(this.ActiveValidator.RangeSelection);
-			command.Font.SetBoldChecked(boldToolStripButton.Checked);
+			CellCommands.CellFormatCommand command = new CellCommands.CellFormatCommand(this.ActiveValidator.RangeSelection);
+			command.GetFontState().ChangeBold(boldToolStripButton.Checked);
 			Execute(command);
 		}
 
 		private void Italic_Click(object sender, EventArgs e)
 		{
-			CommandRange.SetFont command = new CommandRange.SetFont(this.ActiveValidator.RangeSelection);
-			command.Font.SetItalicChecked(italicToolStripButton.Checked);
+			CellCommands.CellFormatCommand command = new CellCommands.CellFormatCommand(this.ActiveValidator.RangeSelection);
+			command.GetFontState().ChangeItalic(italicToolStripButton.Checked);
 			Execute(command);
 		}
 
@@ -1061,17 +1061,17 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void DataFilter_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.Filter(this.ActiveValidator.RangeSelection, this.ActiveValidator.CanFilterRange));
+			Execute(new CellCommands.AutoFilterToggleCommand(this.ActiveValidator.RangeSelection, this.ActiveValidator.CanFilterRange));
 		}
 
 		private void DataFilterClear_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.FilterClear(this.ActiveValidator.RangeSelection, false));
+			Execute(new CellCommands.AutoFilterApplyCommand(this.ActiveValidator.RangeSelection, false));
 		}
 
 		private void DataFilterApply_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.FilterClear(this.ActiveValidator.RangeSelection, true));
+			Execute(new CellCommands.AutoFilterApplyCommand(this.ActiveValidator.RangeSelection, true));
 		}
 
 		private void DataValidation_Click(object sender, EventArgs e)
@@ -1095,7 +1095,7 @@ namespace SpreadsheetGear.Windows.Forms
 			if(isRow == isCol)
 				ShowDialog(typeof(SG.GroupDialog));
 			else if(isRow || isCol)
-				Execute(new CommandRange.Group(this.ActiveValidator.RangeSelection, isRow));
+				Execute(new CellCommands.GroupCommand(this.ActiveValidator.RangeSelection, isRow));
 		}
 
 		private void OutlineUngroup_Click(object sender, EventArgs e)
@@ -1105,7 +1105,7 @@ namespace SpreadsheetGear.Windows.Forms
 			if(isRow == isCol)
 				ShowDialog(typeof(SG.UngroupDialog));
 			else if(isRow || isCol)
-				Execute(new CommandRange.Ungroup(this.ActiveValidator.RangeSelection, isRow));
+				Execute(new CellCommands.UngroupCommand(this.ActiveValidator.RangeSelection, isRow));
 		}
 
 		private void OutlineShowDetail_Click(object sender, EventArgs e)
@@ -1118,7 +1118,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void OutlineClear_Click(object sender, EventArgs e)
 		{
-			Execute(new CommandRange.ClearOutline(this.ActiveValidator.RangeSelection));
+			Execute(new CellCommands.ClearOutlineCommand(this.ActiveValidator.RangeSelection));
 		}
 
 		private void OutlineSettings_Click(object sender, EventArgs e)
@@ -1738,9 +1738,9 @@ namespace SpreadsheetGear.Windows.Forms
 				// The flag is cleared first, so an event raised while the items are being updated
 				// re-marks the menu instead of being overwritten.
 				_menuCommandsInvalid = false;
-				UIManager uiManager = UIManager;
-				ActiveValidator activeValidator = this.ActiveValidator;
-				SelectionManager selectionManager = SelectionManager;
+				PanelContext uiManager = UIManager;
+				Validator activeValidator = this.ActiveValidator;
+				ContextMenuItems selectionManager = SelectionManager;
 				IWorkbookView activeView = uiManager.ActiveWorkbookView;
 				IWorkbook activeWorkbook = activeValidator.ActiveWorkbook;
 				ISheet activeSheet = activeValidator.ActiveSheet;
@@ -1934,8 +1934,8 @@ namespace SpreadsheetGear.Windows.Forms
 			if(_formShown && _toolbarCommandsInvalid)
 			{
 				_toolbarCommandsInvalid = false;
-				UIManager uiManager = UIManager;
-				ActiveValidator activeValidator = this.ActiveValidator;
+				PanelContext uiManager = UIManager;
+				Validator activeValidator = this.ActiveValidator;
 				IWorkbookView activeView = uiManager.ActiveWorkbookView;
 				IWorkbook activeWorkbook = activeValidator.ActiveWorkbook;
 				bool hasWindow = activeView != null;
@@ -2002,12 +2002,12 @@ namespace SpreadsheetGear.Windows.Forms
 
 		#region IWorkbookDesigner Members
 
-		ActiveValidator IIWB.ActiveValidator{get{return ActiveValidator;}}
+		Validator IIWB.ActiveValidator{get{return ActiveValidator;}}
 		IWorkbookWindow IIWB.ActiveWorkbookWindow{get{return ActiveWindow;}}
 		IWorkbookView IIWB.ActiveWorkbookView{get{return ActiveWorkbookView;}}
 		WorkbookControlType IIWB.ControlType{get{return ControlType;}set{ControlType = value;}}
-		DialogManagerDelegate IIWB.DialogManagerDelegate{get{return DialogManagerDelegate;}}
-		UIManager IIWB.UIManager{get{return this.UIManager;}}
+		WorkbookAdapter IIWB.DialogManagerDelegate{get{return DialogManagerDelegate;}}
+		PanelContext IIWB.UIManager{get{return this.UIManager;}}
 		FormWindowState IIWB.WindowState{get{return this.WindowState;}set{this.WindowState = value;}}
 		void IIWB.Activate(IWorkbookView workbookView) {Activate(workbookView);}
 		void IIWB.Close() {this.Close();}
@@ -2106,7 +2106,7 @@ namespace SpreadsheetGear.Windows.Forms
 						ValidateMenuCommands();
 					// The cast assumes the active set is the concrete WorkbookSet type, because
 					// StatusInfo is not on IWorkbookSet.
-					StatusInfoChange(((WorkbookSet)ActiveWorkbookSet).StatusInfo);
+					StatusInfoChange(((CalcEngine)ActiveWorkbookSet).StatusInfo);
 					break;
 				case EventInfo.Type.WorkbookLoaded:
 					// Only workbooks that pass WorkbookUtil.IsValid enter the recent-file list on

@@ -31,7 +31,7 @@ namespace SpreadsheetGear.Windows.Forms
 
       // Updates stay suspended while the root node is built and the first command runs. The resume
       // sits in the finally block so a failure here cannot leave the window suspended.
-      SuspendUpdates();
+      SetUpdating(true);
       try
       {
         // This sets only the backing field. _allowWorkbookDesignerPropertySet stays false, so the
@@ -40,11 +40,11 @@ namespace SpreadsheetGear.Windows.Forms
         // The root node is stored before ExecuteCommand runs, because the layout refresh methods
         // reach the tree through WorkbookSetNode.
         _workbookSetNode = new ExplorerNode3.WorkbookSetNode(this, workbookSet);
-        ExecuteCommand(CommandFactory.CreateCommand(_workbookSetNode, null, true, false, false, false));
+        SetPendingState(EditCommandFactory.CreateNode(_workbookSetNode, null, true, false, false, false));
       }
       finally
       {
-        ResumeUpdates();
+        EndUpdating();
       }
     }
 
@@ -90,7 +90,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// <summary>
     /// Responds to UI state change notifications.
     /// </summary>
-    internal override void OnUIStateChange(KeyInputArgs e)
+    internal override void OnUIStateChange(WorkbookEventArgs e)
     {
       // Notifications that arrive before the tree has nodes are dropped. No flags are raised, so
       // there is nothing to refresh later.
@@ -99,138 +99,138 @@ namespace SpreadsheetGear.Windows.Forms
         // Most cases only raise layout flags, and the flags build up across notifications. The
         // tree is rebuilt once, on EndUpdate or WorksheetCollectionUpdate, instead of once per
         // change.
-        switch (e.GetChangeType())
+        switch (e.Session())
         {
           default:
             break;
-          case KeyCode2.WorkbookSetReplaced:
+          case ActionKind.Value2:
             InvalidateFlagAll();
             break;
-          case KeyCode2.CellChange:
-            UiStateSourceKind sourceKind = e.GetSourceKind();
+          case ActionKind.Value3:
+            PageState sourceKind = e.Cursor();
 
             // Only user edits matter here, and only while a defined name is selected. Other cell
             // changes leave the current panel as it is.
-            if ((sourceKind == UiStateSourceKind.FormulaEdit || sourceKind == UiStateSourceKind.ValueEdit ||
-              sourceKind == UiStateSourceKind.NameEdit) && SelectedValue() is IName)
+            if ((sourceKind == PageState.Value4 || sourceKind == PageState.Value5 ||
+              sourceKind == PageState.Value9) && SelectedValue() is IName)
               InvalidateFlagCurrentPanel();
 
             break;
-          case KeyCode2.EndUpdate:
+          case ActionKind.Value4:
             // This applies every flag raised since the last flush in one pass.
             FinishInvalidateFlags();
             break;
-          case KeyCode2.SheetCollectionUpdate:
-            switch (e.GetSheetUpdateKind())
+          case ActionKind.Value7:
+            switch (e.Style())
             {
-              case UiStateFocusKind.Added:
+              case SheetOperation.Option4:
                 InvalidateFlagSheetNodes();
                 break;
               // Deleting a sheet can remove names scoped to it, so the name nodes are refreshed
               // along with the sheet nodes.
-              case UiStateFocusKind.Deleted:
+              case SheetOperation.Option1:
                 InvalidateFlagSheetNodes();
                 InvalidateFlagDefinedNameNodes();
                 break;
-              case UiStateFocusKind.Updated:
+              case SheetOperation.Option5:
                 // A worksheet update matters to the panel only while a page setup is selected.
-                if (e.GetSheetSubject() is IWorksheet && SelectedValue() is IPageSetup)
+                if (e.Sheet() is IWorksheet && SelectedValue() is IPageSetup)
                   InvalidateFlagCurrentPanel();
                 break;
-              case UiStateFocusKind.Moved:
+              case SheetOperation.Option3:
                 // The selected value may be the moved sheet itself or that sheet's outline. Both
                 // show details that depend on the sheet.
-                if (SelectedValue() == e.GetSheetSubject())
+                if (SelectedValue() == e.Sheet())
                   InvalidateFlagCurrentPanel();
                 else
                 {
-                  IWorksheet worksheet = e.GetSheetSubject() as IWorksheet;
+                  IWorksheet worksheet = e.Sheet() as IWorksheet;
                   if (worksheet != null && SelectedValue() == worksheet.Outline)
                     InvalidateFlagCurrentPanel();
                 }
                 break;
-              case UiStateFocusKind.Renamed:
-              case UiStateFocusKind.ForeColorChange:
-                if (SelectedValue() == e.GetSheetSubject())
+              case SheetOperation.Option0:
+              case SheetOperation.Option2:
+                if (SelectedValue() == e.Sheet())
                   InvalidateFlagCurrentPanel();
                 break;
             }
             break;
-          case KeyCode2.VersionCollectionUpdate:
+          case ActionKind.Value9:
             InvalidateFlagWorkbookNodes();
             break;
-          case KeyCode2.NameCollectionUpdate:
-            switch (e.GetNameUpdateKind())
+          case ActionKind.Value10:
+            switch (e.Formatting())
             {
-              case UiStateEditKind.NotificationDefinedNameCollectionChanged:
+              case WorkbookOperation.Option4:
                 InvalidateFlagDefinedNameNodes();
                 break;
               // A new name may be scoped to a sheet, so the sheet nodes are refreshed as well as
               // the name nodes.
-              case UiStateEditKind.AddedDefinedName:
+              case WorkbookOperation.Option0:
                 InvalidateFlagSheetNodes();
                 InvalidateFlagDefinedNameNodes();
                 break;
-              case UiStateEditKind.DeletedWorkbook:
+              case WorkbookOperation.Option3:
                 InvalidateFlagWorkbookNodes();
                 break;
-              case UiStateEditKind.ChangedWorksheet:
-              case UiStateEditKind.ChangedVisibility:
-              case UiStateEditKind.ReferChangedDefinedName:
-                if (SelectedValue() == e.GetNameSubject())
+              case WorkbookOperation.Option1:
+              case WorkbookOperation.Option2:
+              case WorkbookOperation.Option6:
+                if (SelectedValue() == e.Workbook())
                   InvalidateFlagCurrentPanel();
                 break;
             }
             break;
-          case KeyCode2.WorksheetCollectionUpdate:
+          case ActionKind.Value11:
             InvalidateFlagWorkbookNodes();
             // Unlike most cases, this one flushes at once instead of waiting for EndUpdate.
             FinishInvalidateFlags();
             break;
-          case KeyCode2.WorksheetVisibilityChange:
-            UpdateVisibilityTypes visibilityType = e.GetVisibilityType();
+          case ActionKind.Value13:
+            ApplicationEvent visibilityType = e.Layout();
 
             // Hiding the selected sheet changes its panel. Unhiding it falls through and raises no
             // flag.
-            if ((visibilityType == UpdateVisibilityTypes.Hide || visibilityType == UpdateVisibilityTypes.VeryHide) &&
-              SelectedValue() == e.GetVisibilitySubject())
+            if ((visibilityType == 0 || visibilityType == ApplicationEvent.Value3) &&
+              SelectedValue() == e.WorkbookSet())
               InvalidateFlagCurrentPanel();
 
             break;
-          case KeyCode2.WorkbookUpdate:
-            switch (e.GetWorkbookUpdateKind())
+          case ActionKind.Value14:
+            switch (e.Pane())
             {
-              case UpdateWorkbookTypes.Opened:
-              case UpdateWorkbookTypes.Saved:
-              case UpdateWorkbookTypes.Closed:
-              case UpdateWorkbookTypes.NameChanged:
+              case PaneInfo.Value1:
+              case PaneInfo.Value2:
+              case PaneInfo.Value4:
+              case PaneInfo.Value5:
                 // The panel is refreshed only when the affected workbook is the selected one.
-                if (SelectedValue() == e.GetWorkbookSource().Workbook)
+                if (SelectedValue() == e.WorkbookWindow().Workbook)
                   InvalidateFlagCurrentPanel();
                 break;
             }
             break;
-          case KeyCode2.CellRangeUpdate:
-            switch (e.GetRangeUpdateKind())
+          case ActionKind.Value15:
+            switch (e.Filter())
             {
-              case KeyModifiers.ValueChange:
-              case KeyModifiers.FormatChange:
-              case KeyModifiers.StyleChange:
-              case KeyModifiers.CommentChange:
-                if (SelectedValue() == e.GetRange().Worksheet)
+              case CheckState2.Value4:
+              case CheckState2.Value5:
+              case CheckState2.Value7:
+              case CheckState2.Value8:
+                if (SelectedValue() == e.WorksheetWindow().Worksheet)
                   InvalidateFlagCurrentPanel();
                 break;
-              case KeyModifiers.NameChange:
+              case CheckState2.Value0:
                 if (SelectedValue() is IName)
                   InvalidateFlagCurrentPanel();
                 break;
             }
             break;
-          case KeyCode2.ActivationChange:
+          case ActionKind.Extra23:
             InvalidateFlagCurrentPanel();
             break;
-          case KeyCode2.NameCommentChange:
-          case KeyCode2.NameRefersToRangeChange:
+          case ActionKind.Value17:
+          case ActionKind.Extra28:
             if (SelectedValue() is IName)
               InvalidateFlagCurrentPanel();
             break;
@@ -262,7 +262,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// </value>
     private bool IsLayoutFlagWorkbookNodes
     {
-      get { return (_flags & wbeFlag.Workbooks) != 0; }
+      get { return (_flags & FilterFlags.Value2) != 0; }
     }
 
     /// <summary>
@@ -275,7 +275,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// </value>
     private bool IsLayoutFlagSheetNodes
     {
-      get { return (_flags & wbeFlag.Sheets) != 0; }
+      get { return (_flags & FilterFlags.Value4) != 0; }
     }
 
     /// <summary>
@@ -288,7 +288,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// </value>
     private bool IsLayoutFlagDefinedNameNodes
     {
-      get { return (_flags & wbeFlag.DefinedNames) != 0; }
+      get { return (_flags & FilterFlags.Value8) != 0; }
     }
 
     /// <summary>
@@ -296,7 +296,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// </summary>
     private void InvalidateFlagAll()
     {
-      _flags |= wbeFlag.FlagAll;
+      _flags |= FilterFlags.Value15;
     }
 
     /// <summary>
@@ -304,7 +304,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// </summary>
     private void InvalidateFlagCurrentPanel()
     {
-      _flags |= wbeFlag.CurrentNodePanel;
+      _flags |= FilterFlags.Value1;
     }
 
     /// <summary>
@@ -312,7 +312,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// </summary>
     private void InvalidateFlagWorkbookNodes()
     {
-      _flags |= wbeFlag.Workbooks;
+      _flags |= FilterFlags.Value2;
     }
 
     /// <summary>
@@ -320,7 +320,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// </summary>
     private void InvalidateFlagSheetNodes()
     {
-      _flags |= wbeFlag.Sheets;
+      _flags |= FilterFlags.Value4;
     }
 
     /// <summary>
@@ -328,26 +328,26 @@ namespace SpreadsheetGear.Windows.Forms
     /// </summary>
     private void InvalidateFlagDefinedNameNodes()
     {
-      _flags |= wbeFlag.DefinedNames;
+      _flags |= FilterFlags.Value8;
     }
 
     /// <summary>
     /// Check and update tree nodes if there layout flags raised.
     /// </summary>
-    private void CheckLayout(wbeFlag layoutFlags)
+    private void CheckLayout(FilterFlags layoutFlags)
     {
       // The order matters: workbook nodes first, then their children, then subnodes. The panel
       // comes last so that it reflects the rebuilt tree.
-      if ((layoutFlags & wbeFlag.Workbooks) != 0)
+      if ((layoutFlags & FilterFlags.Value2) != 0)
         WorkbookSetNode.RefreshWorkbookNodes();
 
-      if ((layoutFlags & wbeFlag.Sheets) != 0)
+      if ((layoutFlags & FilterFlags.Value4) != 0)
         WorkbookSetNode.RefreshWorkbookChildren();
 
-      if ((layoutFlags & wbeFlag.DefinedNames) != 0)
+      if ((layoutFlags & FilterFlags.Value8) != 0)
         WorkbookSetNode.RefreshWorkbookSubnodes();
 
-      if ((layoutFlags & wbeFlag.CurrentNodePanel) != 0)
+      if ((layoutFlags & FilterFlags.Value1) != 0)
         ApplyDetailToNode();
     }
 
@@ -366,8 +366,8 @@ namespace SpreadsheetGear.Windows.Forms
         // the refresh then set fresh flags for the next flush instead of being wiped out
         // afterwards. For example, with Sheets and CurrentNodePanel pending, both are applied here
         // and _flags starts again from None.
-        wbeFlag currentLayoutFlags = _flags;
-        _flags = wbeFlag.None;
+        FilterFlags currentLayoutFlags = _flags;
+        _flags = FilterFlags.None;
         // SetUpdating and EndUpdating bracket the refresh. A throw from CheckLayout would skip
         // EndUpdating, because there is no finally block here.
         SetUpdating(selectedNodeRemoved);
@@ -673,7 +673,7 @@ namespace SpreadsheetGear.Windows.Forms
     {
       // Many menu items are toggled here, and suspending updates keeps that from causing repeated
       // refresh work. The finally block always resumes.
-      SuspendUpdates();
+      SetUpdating(true);
       try
       {
         // All state below comes from the node that was selected when the menu opened.
@@ -729,7 +729,7 @@ namespace SpreadsheetGear.Windows.Forms
       }
       finally
       {
-        ResumeUpdates();
+        EndUpdating();
       }
     }
 
@@ -758,246 +758,6 @@ namespace SpreadsheetGear.Windows.Forms
     private ExplorerNode3.WorkbookSetNode WorkbookSetNode
     {
       get { return _workbookSetNode; }
-    }
-
-    /// <summary>
-    /// Clean up resources.
-    /// </summary>
-    /// <param name="disposing"><c>true</c> if resources to be cleaned
-    /// up, must be <c>false</c> otherwise.</param>
-    protected override void Dispose(bool disposing)
-    {
-      // Designer components are released only on an explicit dispose, not during finalization. The
-      // base class is always called.
-      if (disposing && (components != null))
-        components.Dispose();
-
-      base.Dispose(disposing);
-    }
-
-    /// <summary>
-    /// Designer layout of the workbook explorer form.
-    /// </summary>
-    private void InitializeComponent()
-    {
-      components = new System.ComponentModel.Container();
-      splitContainerMain = new System.Windows.Forms.SplitContainer();
-      treeViewMain = new System.Windows.Forms.TreeView();
-      treeViewContextMenuStrip = new System.Windows.Forms.ContextMenuStrip(components);
-      expandAllMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      collapseAllMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-      addWorkbookMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      openWorkbookMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      addWorksheetMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      insertWorksheetMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      copySheetMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      addDefinedNameMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      closeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      saveMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      saveAsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      deleteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      renameMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
-      hideMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      unHideMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      makeVeryHiddenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      showInDesignerMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-      statusStrip = new System.Windows.Forms.StatusStrip();
-      statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
-      statusButtonClose = new System.Windows.Forms.ToolStripDropDownButton();
-            
-      splitContainerMain.Panel1.SuspendLayout();
-      splitContainerMain.SuspendLayout();
-      treeViewContextMenuStrip.SuspendLayout();
-      statusStrip.SuspendLayout();
-      SuspendLayout();
-      
-      splitContainerMain.Dock = DockStyle.Fill;
-      splitContainerMain.FixedPanel = FixedPanel.Panel1;
-      splitContainerMain.Location = new Point(0, 0);
-      splitContainerMain.Name = "splitContainerMain";
-      
-      splitContainerMain.Panel1.Controls.Add(treeViewMain);
-      
-      splitContainerMain.Panel2.Padding = new Padding(2);
-      splitContainerMain.Panel2.Paint += SplitPanel_Paint;
-      splitContainerMain.Size = new Size(312, 188);
-      splitContainerMain.TabIndex = 0;
-      
-      treeViewMain.AllowDrop = true;
-      treeViewMain.ContextMenuStrip = treeViewContextMenuStrip;
-      treeViewMain.Dock = DockStyle.Fill;
-      treeViewMain.HideSelection = false;
-      treeViewMain.HotTracking = true;
-      treeViewMain.LabelEdit = true;
-      treeViewMain.Location = new Point(0, 0);
-      treeViewMain.Name = "treeViewMain";
-      treeViewMain.Size = new Size(180, 188);
-      treeViewMain.TabIndex = 0;
-      treeViewMain.DragDrop += TreeView_DragDrop;
-      treeViewMain.DragOver += TreeView_DragOver;
-      treeViewMain.AfterCollapse += TreeView_AfterCollapse;
-      treeViewMain.AfterExpand += TreeView_AfterExpand;
-      treeViewMain.AfterLabelEdit += TreeView_AfterLabelEdit;
-      treeViewMain.AfterSelect += TreeView_AfterSelect;
-      treeViewMain.MouseUp += TreeView_MouseUp;
-      treeViewMain.BeforeLabelEdit += TreeView_BeforeLabelEdit;
-      treeViewMain.ItemDrag += TreeView_ItemDrag;
-      treeViewMain.MouseDown += TreeView_MouseDown;
-      
-      treeViewContextMenuStrip.Items.AddRange(new ToolStripItem[]
-        {
-            expandAllMenuItem, collapseAllMenuItem, toolStripSeparator1, addWorkbookMenuItem, openWorkbookMenuItem,
-            addWorksheetMenuItem, insertWorksheetMenuItem, copySheetMenuItem, addDefinedNameMenuItem, closeMenuItem,
-            saveMenuItem, saveAsMenuItem, deleteMenuItem, renameMenuItem, toolStripSeparator2, hideMenuItem, unHideMenuItem,
-            makeVeryHiddenMenuItem, showInDesignerMenuItem
-        });
-      treeViewContextMenuStrip.Name = "treeViewContextMenuStrip";
-      treeViewContextMenuStrip.Size = new Size(221, 390);
-      treeViewContextMenuStrip.Opened += Menu_Opened;
-      treeViewContextMenuStrip.Opening += Menu_Opening;
-      
-      expandAllMenuItem.Name = "expandAllMenuItem";
-      expandAllMenuItem.Size = new Size(220, 22);
-      expandAllMenuItem.Text = "E&xpand All";
-      expandAllMenuItem.Click += ExpandAll_Click;
-      
-      collapseAllMenuItem.Name = "collapseAllMenuItem";
-      collapseAllMenuItem.Size = new Size(220, 22);
-      collapseAllMenuItem.Text = "Co&llapse All";
-      collapseAllMenuItem.Click += CollapseAll_Click;
-      
-      toolStripSeparator1.Name = "toolStripSeparator1";
-      toolStripSeparator1.Size = new Size(217, 6);
-      addWorkbookMenuItem.Image = Properties.Resources.fileNew_Image;
-      addWorkbookMenuItem.Name = "addWorkbookMenuItem";
-      addWorkbookMenuItem.Size = new Size(220, 22);
-      addWorkbookMenuItem.Text = "&New Workbook";
-      addWorkbookMenuItem.Click += AddWorkbook_Click;
-      
-      openWorkbookMenuItem.Image = Properties.Resources.fileOpen_Image;
-      openWorkbookMenuItem.Name = "openWorkbookMenuItem";
-      openWorkbookMenuItem.Size = new Size(220, 22);
-      openWorkbookMenuItem.Text = "&Open Workbook...";
-      openWorkbookMenuItem.Click += OpenWorkbook_Click;
-      
-      addWorksheetMenuItem.Name = "addWorksheetMenuItem";
-      addWorksheetMenuItem.Size = new Size(220, 22);
-      addWorksheetMenuItem.Text = "&New Worksheet";
-      addWorksheetMenuItem.Click += AddWorksheet_Click;
-      
-      insertWorksheetMenuItem.Name = "insertWorksheetMenuItem";
-      insertWorksheetMenuItem.Size = new Size(220, 22);
-      insertWorksheetMenuItem.Text = "&Insert Worksheet";
-      insertWorksheetMenuItem.Click += InsertWorksheet_Click;
-      
-      copySheetMenuItem.Name = "copySheetMenuItem";
-      copySheetMenuItem.Size = new Size(220, 22);
-      copySheetMenuItem.Text = "Copy &Sheet";
-      copySheetMenuItem.Click += CopySheet_Click;
-      
-      addDefinedNameMenuItem.Name = "addDefinedNameMenuItem";
-      addDefinedNameMenuItem.Size = new Size(220, 22);
-      addDefinedNameMenuItem.Text = "&New Defined Name";
-      addDefinedNameMenuItem.Click += AddDefinedName_Click;
-      
-      closeMenuItem.Name = "closeMenuItem";
-      closeMenuItem.Size = new Size(220, 22);
-      closeMenuItem.Text = "&Close";
-      closeMenuItem.Click += Close_Click;
-      
-      saveMenuItem.Image = Properties.Resources.fileSave_Image;
-      saveMenuItem.Name = "saveMenuItem";
-      saveMenuItem.Size = new Size(220, 22);
-      saveMenuItem.Text = "&Save";
-      saveMenuItem.Click += Save_Click;
-      
-      saveAsMenuItem.Name = "saveAsMenuItem";
-      saveAsMenuItem.Size = new Size(220, 22);
-      saveAsMenuItem.Text = "Save &As...";
-      saveAsMenuItem.Click += SaveAs_Click;
-      
-      deleteMenuItem.Name = "deleteMenuItem";
-      deleteMenuItem.Size = new Size(220, 22);
-      deleteMenuItem.Text = "&Delete";
-      deleteMenuItem.Click += Delete_Click;
-      
-      renameMenuItem.Name = "renameMenuItem";
-      renameMenuItem.Size = new Size(220, 22);
-      renameMenuItem.Text = "&Rename";
-      renameMenuItem.Click += Rename_Click;
-      
-      toolStripSeparator2.Name = "toolStripSeparator2";
-      toolStripSeparator2.Size = new Size(217, 6);
-      hideMenuItem.Name = "hideMenuItem";
-      hideMenuItem.Size = new Size(220, 22);
-      hideMenuItem.Text = "&Hide";
-      hideMenuItem.Click += Hide_Click;
-      
-      unHideMenuItem.Name = "unHideMenuItem";
-      unHideMenuItem.Size = new Size(220, 22);
-      unHideMenuItem.Text = "&Unhide";
-      unHideMenuItem.Click += Unhide_Click;
-      
-      makeVeryHiddenMenuItem.Name = "makeVeryHiddenMenuItem";
-      makeVeryHiddenMenuItem.Size = new Size(220, 22);
-      makeVeryHiddenMenuItem.Text = "Make &Very Hidden";
-      makeVeryHiddenMenuItem.Click += MakeVeryHidden_Click;
-      
-      showInDesignerMenuItem.Name = "showInDesignerMenuItem";
-      showInDesignerMenuItem.Size = new Size(220, 22);
-      showInDesignerMenuItem.Text = "Show In &Workbook Designer...";
-      showInDesignerMenuItem.Click += ShowInDesigner_Click;
-      
-      statusStrip.Items.AddRange(new ToolStripItem[] { statusLabel, statusButtonClose });
-      statusStrip.LayoutStyle = ToolStripLayoutStyle.HorizontalStackWithOverflow;
-      statusStrip.Location = new Point(0, 188);
-      statusStrip.Name = "statusStrip";
-      statusStrip.Size = new Size(312, 22);
-      statusStrip.TabIndex = 1;
-      statusStrip.Text = "statusStrip";
-      
-      statusLabel.Name = "statusLabel";
-      statusLabel.Size = new Size(38, 17);
-      statusLabel.Text = "Ready";
-      
-      statusButtonClose.Alignment = ToolStripItemAlignment.Right;
-      statusButtonClose.DisplayStyle = ToolStripItemDisplayStyle.Text;
-      statusButtonClose.Margin = new Padding(0, 2, 10, 0);
-      statusButtonClose.Name = "statusButtonClose";
-      statusButtonClose.ShowDropDownArrow = false;
-      statusButtonClose.Size = new Size(37, 20);
-      statusButtonClose.Text = "Close";
-      statusButtonClose.Click += StatusClose_Click;
-              
-      AutoScaleDimensions = new SizeF(6, 13);
-      AutoScaleMode = AutoScaleMode.Font;
-      ClientSize = new Size(312, 210);
-      Controls.Add(splitContainerMain);
-      Controls.Add(statusStrip);
-      DataBindings.Add(new Binding("Location", Properties.Settings.Default, "WorkbookExplorerLocation", true, DataSourceUpdateMode.OnPropertyChanged));
-      Location = Properties.Settings.Default.WorkbookExplorerLocation;
-      MaximizeBox = false;
-      MinimizeBox = false;
-      MinimumSize = new Size(320, 239);
-      Name = "WorkbookExplorer";
-      ShowIcon = false;
-      ShowInTaskbar = false;
-      SizeGripStyle = SizeGripStyle.Hide;
-      StartPosition = FormStartPosition.Manual;
-      Text = "SpreadsheetGear Workbook Explorer";
-      FormClosed += Form_Closed;
-      FormClosing += Form_Closing;
-      Load += Form_Load;
-      Shown += Form_Shown;
-      splitContainerMain.Panel1.ResumeLayout(false);
-      splitContainerMain.ResumeLayout(false);
-      treeViewContextMenuStrip.ResumeLayout(false);
-      statusStrip.ResumeLayout(false);
-      statusStrip.PerformLayout();
-      ResumeLayout(false);
-      PerformLayout();
     }
   }
 }

@@ -1,0 +1,306 @@
+using System;
+using SpreadsheetGear;
+
+/// <summary>
+/// The workbook set's members as the sheet and formula code names them: the calculation engine,
+/// the set's scratch buffers, its locale, its lock and nesting, and the settings binary files
+/// carry. Most are other names of members CalcEngine already has.
+/// </summary>
+internal partial class CalcEngine
+{
+    /// <summary>
+    /// Scratch buffers the sheet code parses and formats into; each call that uses one fills it
+    /// from the start.
+    /// </summary>
+    internal CharBuffer ParserBuffer = new CharBuffer(255);
+    internal CharBuffer gli = new CharBuffer(255);
+    internal CharBuffer glg = new CharBuffer(255);
+    internal CharBuffer addressBuffer = new CharBuffer(127);
+    /// <summary>
+    /// Number formatting state for cell text and for text export.
+    /// </summary>
+    internal NumberFormat2.RenderState iki;
+    internal NumberFormat2.RenderState FormatBuffer;
+    /// <summary>
+    /// When set, cells copied between sheets keep their revision information.
+    /// </summary>
+    internal bool hostFlag;
+    /// <summary>
+    /// When set, the Open XML writer writes every cell's reference instead of only where a run of
+    /// cells breaks.
+    /// </summary>
+    internal bool AlwaysWriteReferences;
+    private byte updateCounter;
+    private SheetNameTable nameTable;
+
+    #region the engine and the cell blocks
+    internal CalculationEngine Engine
+    {
+        get { return calcEngine; }
+    }
+
+    internal CalculationEngine glc
+    {
+        get { return calcEngine; }
+    }
+
+    internal Calculation2.CellNode.CellBlockManager cellStore
+    {
+        get { return cellTable; }
+    }
+
+    internal Calculation GetCalculation()
+    {
+        return GetCalculationMode();
+    }
+
+    internal void SetCalculation(Calculation mode)
+    {
+        ((IWorkbookSet)this).Calculation = mode;
+    }
+
+    /// <summary>
+    /// The number of workbooks the engine calculates; 0 while the set is empty.
+    /// </summary>
+    internal int CalculationState()
+    {
+        return workbookCount;
+    }
+
+    /// <summary>
+    /// Tells the set's listeners a calculation pass ended.
+    /// </summary>
+    internal void NotifyEndCalculate(StateKind state)
+    {
+        RaiseEndCalculate(state);
+    }
+
+    /// <summary>
+    /// Calculates what is dirty, on a background thread when background is true and the set
+    /// allows it.
+    /// </summary>
+    internal void CalculateWithFlag(bool background)
+    {
+        calcEngine.Recalculate(background && HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, false);
+    }
+
+    /// <summary>
+    /// A counter for edits that must tell themselves apart; it skips 0 like NextChangeId.
+    /// </summary>
+    internal byte NextUpdateCounter()
+    {
+        updateCounter++;
+        if (updateCounter == 0)
+            updateCounter++;
+        return updateCounter;
+    }
+
+    internal EvaluationContext GetWorkbook(int index)
+    {
+        return GetWorkbookAt(index);
+    }
+    #endregion
+
+    #region locale and text
+    internal string GetDefaultFontName()
+    {
+        return defaultFontName;
+    }
+
+    internal CodeMap Locale()
+    {
+        return GetLocale();
+    }
+
+    internal CodeMap ᜮ()
+    {
+        return GetLocale();
+    }
+
+    internal CodeMap ErrorNames()
+    {
+        return GetLocale();
+    }
+
+    /// <summary>
+    /// Compares sheet names as the locale does, case ignored.
+    /// </summary>
+    internal SheetNameTable GetNameTable()
+    {
+        if (nameTable == null)
+            nameTable = new SheetNameTable(GetLocale());
+        return nameTable;
+    }
+
+    /// <summary>
+    /// The A1 address of a range, both corners written in full, in addressBuffer.
+    /// </summary>
+    internal CharBuffer BuildAddressBuffer(int firstRow, int firstColumn, int lastRow, int lastColumn)
+    {
+        addressBuffer.Assign(FormatRange(firstRow, firstColumn, lastRow, lastColumn).ToString());
+        return addressBuffer;
+    }
+
+    internal string GetRangeAddress(int firstRow, int firstColumn, int lastRow, int lastColumn)
+    {
+        return FormatRange(firstRow, firstColumn, lastRow, lastColumn).ToString();
+    }
+
+    internal string SheetPrefix(Worksheet2 worksheet, bool includeWorkbook)
+    {
+        return FormatSheetName(worksheet, includeWorkbook);
+    }
+
+    internal void WriteWorksheetAddress(Worksheet2 worksheet, bool includeWorkbook, ref CharBuffer text)
+    {
+        AppendSheetName(worksheet, includeWorkbook, ref text);
+    }
+
+    internal void WriteAddress(Range2 range, int baseRow, int baseColumn, bool firstRowAbsolute, bool firstColumnAbsolute,
+        bool lastRowAbsolute, bool lastColumnAbsolute, bool forceRange, ReferenceStyle referenceStyle, ref CharBuffer text)
+    {
+        AppendRangeReference(range, baseRow, baseColumn, firstRowAbsolute, firstColumnAbsolute, lastRowAbsolute,
+            lastColumnAbsolute, forceRange, referenceStyle, ref text);
+    }
+
+    internal TextMetrics GetMetrics(TextMetrics current, EvaluationContext workbook, bool showFormulas, int zoom)
+    {
+        return FindOrCreateSelection(current, workbook, showFormulas, zoom);
+    }
+    #endregion
+
+    #region lock, nesting and notifications
+    internal void EnsureLock()
+    {
+        RequireLock();
+    }
+
+    internal void EnterLock()
+    {
+        RequireLock();
+    }
+
+    internal void IncrementNesting()
+    {
+        BeginNesting();
+    }
+
+    internal void DecrementNesting()
+    {
+        EndNesting();
+    }
+
+    internal IWorkbookEventSink GetPendingManager()
+    {
+        return GetPendingCommands();
+    }
+
+    internal Worksheet2.RangeImpl.PendingChange GetEventSink()
+    {
+        return GetChangeListener();
+    }
+
+    internal bool HasPendingFlag()
+    {
+        return hasPendingNotification;
+    }
+
+    /// <summary>
+    /// Records a cell about to be rewritten by a replace, so the pending change can undo it.
+    /// </summary>
+    internal void PrepareCell(Worksheet2 sheet, int row, int column)
+    {
+        NotifyCellEdit(sheet, row, column);
+    }
+
+    /// <summary>
+    /// The licence check every worksheet runs when it is created.
+    /// </summary>
+    internal static void CheckLicenseState()
+    {
+        ThrowIfUnlicensed();
+    }
+    #endregion
+
+    #region caches kept while the lock is held
+    private readonly System.Collections.Generic.List<IRefreshable> lockedCaches = new System.Collections.Generic.List<IRefreshable>();
+
+    /// <summary>
+    /// Whether an object may cache something derived from the set's state: only while the calling
+    /// thread holds the lock, since nothing else can change that state until the lock is released.
+    /// </summary>
+    internal bool gmz()
+    {
+        return HasLock;
+    }
+
+    /// <summary>
+    /// Registers an object holding such a cache; it is told to drop it when the lock is released.
+    /// </summary>
+    internal void ᜀ(IRefreshable cache)
+    {
+        lockedCaches.Add(cache);
+    }
+
+    /// <summary>
+    /// Clears every cache registered while the lock was held; called by the outermost ReleaseLock.
+    /// </summary>
+    private void RefreshLockedCaches()
+    {
+        for (int i = 0; i < lockedCaches.Count; i++)
+            lockedCaches[i].Refresh();
+        lockedCaches.Clear();
+    }
+    #endregion
+
+    #region designer and status
+    /// <summary>
+    /// Set by the workbook designer when it is started with files to open, and when it starts.
+    /// </summary>
+    internal static bool HasFilesToLoad { get; set; }
+    internal static bool HasFilesToLoadStartup { get; set; }
+
+    /// <summary>
+    /// The calculation status a designer shows in its status bar: "Calculating" while a background
+    /// calculation runs, "Calculate" when calculation is manual and cells wait to be recalculated,
+    /// else "Ready".
+    /// </summary>
+    internal string StatusInfo
+    {
+        get
+        {
+            if (IsBackgroundRunning() || calcEngine.IsCalculating())
+                return "Calculating";
+            if (GetCalculationMode() == Calculation.Manual && calcEngine.ddg())
+                return "Calculate";
+            return "Ready";
+        }
+    }
+    #endregion
+
+    /// <summary>
+    /// Sheet names compared as the set's locale compares them: case ignored.
+    /// </summary>
+    internal sealed class SheetNameTable
+    {
+        private readonly CodeMap locale;
+
+        internal SheetNameTable(CodeMap locale)
+        {
+            this.locale = locale;
+        }
+
+        internal bool AreEqual(ref CharBuffer a, ref CharBuffer b)
+        {
+            int length = a.Length();
+            if (length != b.Length())
+                return false;
+            for (int i = 0; i < length; i++)
+            {
+                if (locale.ToUpper(a.CharAt(i)) != locale.ToUpper(b.CharAt(i)))
+                    return false;
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,220 @@
+using System;
+
+/// <summary>
+/// The state of a shape interaction: Dirty once something changed, Locked while the shapes may not
+/// move.
+/// </summary>
+[Flags]
+internal enum InteractionFlags
+{
+    None = 0,
+    Dirty = 1,
+    Locked = 2,
+}
+
+/// <summary>
+/// How the selection is being extended: Extended adds areas, RangeMode extends the last area.
+/// </summary>
+[Flags]
+internal enum ModeFlags
+{
+    None = 0,
+    Extended = 1,
+    RangeMode = 2,
+}
+
+/// <summary>
+/// The state of the selection being made: Active while the pointer is down, Anchored once an
+/// anchor cell is fixed, Pinned while the anchor may not move.
+/// </summary>
+[Flags]
+internal enum SelectionFlags
+{
+    None = 0,
+    Active = 1,
+    Anchored = 2,
+    Pinned = 4,
+}
+
+/// <summary>
+/// How a shape joins the shape selection.
+/// </summary>
+internal enum SelectionFlag
+{
+    Replace,
+    Clear,
+}
+
+/// <summary>
+/// What a selection request is about.
+/// </summary>
+internal enum SelectionTarget
+{
+    None,
+    Shape,
+}
+
+/// <summary>
+/// How selected shapes move: Nudge moves them by whole steps from the keyboard.
+/// </summary>
+internal enum MoveMode
+{
+    Drag,
+    Nudge,
+}
+
+/// <summary>
+/// Where an edit started: in the cell or in the formula bar.
+/// </summary>
+internal enum StatusArea
+{
+    Cell,
+    FormulaBar,
+}
+
+/// <summary>
+/// What started an edit: nothing yet, the keyboard, or a mouse double click (ᜂ).
+/// </summary>
+internal enum KeyFlags
+{
+    None,
+    Keyboard,
+    ᜂ,
+}
+
+/// <summary>
+/// The mode of an edit: Enter types a new entry (arrow keys leave the cell), Edit changes an
+/// entry in place (arrow keys move the caret); ᜀ to ᜃ are the point modes of a formula being
+/// typed: no point, pointing, pointed, and pointing again after an operator.
+/// </summary>
+internal enum EditMode
+{
+    Enter,
+    Edit,
+    ᜀ,
+    ᜁ,
+    ᜂ,
+    ᜃ,
+}
+
+/// <summary>
+/// Which editor an edit runs in; ᜃ is the in-cell editor.
+/// </summary>
+internal enum EditorKind
+{
+    None,
+    ᜃ,
+}
+
+/// <summary>
+/// What a menu item does when clicked.
+/// </summary>
+[Flags]
+internal enum ItemOptions
+{
+    None = 0,
+    Clickable = 1,
+}
+
+[Flags]
+internal enum MenuItemOptions
+{
+    None = 0,
+    HandleClick = 1,
+}
+
+/// <summary>
+/// The kind of item a platform factory makes.
+/// </summary>
+internal enum ItemType
+{
+    Menu,
+    List,
+}
+
+/// <summary>
+/// How an item of the filter menu is drawn.
+/// </summary>
+internal enum MenuItemKind
+{
+    Label2,
+    Header,
+    Checkable,
+    Painted,
+    PaintedDisabled,
+}
+
+/// <summary>
+/// Whether an item of the filter menu opens a sub-menu or is selected itself.
+/// </summary>
+internal enum MenuItemMode
+{
+    Selectable,
+    Expandable,
+}
+
+/// <summary>
+/// The layers and panes the platform factory paints.
+/// </summary>
+internal enum PaneKind
+{
+    Unspecified,
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight,
+    Left,
+    Right,
+    OverallBackground,
+    OverallForeground,
+    CornerOverlay,
+    CornerOverlayLink,
+    FilterButton,
+    Button,
+    List,
+    Shape,
+}
+
+/// <summary>
+/// Which part of a window an invalidation touches: the grid (Value1) or the sheet tab strip.
+/// </summary>
+internal enum ViewUpdate
+{
+    Value0,
+    Value1,
+    Strip,
+}
+
+/// <summary>
+/// One border line of a selection as the border tools pick it.
+/// </summary>
+internal enum BorderSelection
+{
+    EdgeLeft,
+    EdgeTop,
+    EdgeBottom,
+    EdgeRight,
+    InsideVertical,
+    InsideHorizontal,
+}
+
+/// <summary>
+/// The comparison of one custom filter condition; ᜉ and ᜋ are the negated text comparisons
+/// (does not begin with, does not end with).
+/// </summary>
+internal enum FilterCondition
+{
+    None2,
+    Equal2,
+    NotEqual2,
+    GreaterThan,
+    GreaterThanOrEqual,
+    LessThan,
+    LessThanOrEqual,
+    BeginsWith,
+    ᜉ,
+    EndsWith,
+    ᜋ,
+    Contains,
+    NotContains,
+}

@@ -1,0 +1,245 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class BondFunctions
+{
+	/// <summary>
+	/// An array of formula values, rows x columns, stored row by row: the value of an array
+	/// constant ({1,2;3,4}), of a range read for a calculation, or of an array result. Each element
+	/// is a NumericResult of its own.
+	/// </summary>
+	internal sealed class ArrayResult
+	{
+		private NumericResult[] items;
+		private int rows;
+		private int columns;
+		/// <summary>Set for the constant of a formula, which nothing may change.</summary>
+		private bool isFixed;
+
+		internal ArrayResult(int rows, int columns)
+		{
+			this.items = new NumericResult[0];
+			this.Resize(columns, rows);
+		}
+
+		internal int RowCount()
+		{
+			return this.rows;
+		}
+
+		internal int ColumnCount()
+		{
+			return this.columns;
+		}
+
+		internal bool IsFixed()
+		{
+			return this.isFixed;
+		}
+
+		internal void SetFixed(bool value)
+		{
+			this.isFixed = value;
+		}
+
+		/// <summary>
+		/// Changes the size to columns x rows. Elements keep their row and column where both still
+		/// exist; new elements are empty.
+		/// </summary>
+		internal void Resize(int columns, int rows)
+		{
+			columns = Math.Max(columns, 1);
+			rows = Math.Max(rows, 1);
+			if (columns == this.columns && rows == this.rows)
+			{
+				return;
+			}
+			NumericResult[] resized = new NumericResult[rows * columns];
+			for (int r = 0; r < rows; r++)
+			{
+				for (int c = 0; c < columns; c++)
+				{
+					NumericResult item = r < this.rows && c < this.columns ? this.items[r * this.columns + c] : null;
+					resized[r * columns + c] = item ?? new NumericResult(true);
+				}
+			}
+			this.items = resized;
+			this.rows = rows;
+			this.columns = columns;
+		}
+
+		/// <summary>The element at a position counted row by row: row * columns + column.</summary>
+		internal NumericResult ItemAt(int index)
+		{
+			return this.items[index];
+		}
+
+		internal NumericResult GetItem(int row, int column)
+		{
+			return this.items[row * this.columns + column];
+		}
+
+		internal NumericResult GetCell(int column, int row)
+		{
+			return this.items[row * this.columns + column];
+		}
+
+		/// <summary>Copies the values of source into the same rows and columns here.</summary>
+		internal void CopyFrom(ArrayResult source)
+		{
+			int rowCount = Math.Min(this.rows, source.rows);
+			int columnCount = Math.Min(this.columns, source.columns);
+			for (int r = 0; r < rowCount; r++)
+			{
+				for (int c = 0; c < columnCount; c++)
+				{
+					source.GetItem(r, c).CopyValueTo(this.GetItem(r, c));
+				}
+			}
+		}
+
+		/// <summary>Two arrays match when they have the same size and equal values (text ignoring case).</summary>
+		internal bool Matches(ArrayResult other)
+		{
+			if (other == null || this.rows != other.rows || this.columns != other.columns)
+			{
+				return false;
+			}
+			for (int i = 0; i < this.items.Length; i++)
+			{
+				if (!this.items[i].ValueEquals(other.items[i]))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		internal int GetContentHash()
+		{
+			int hash = HashUtil.CombineTwo(this.rows, this.columns);
+			for (int i = 0; i < this.items.Length; i++)
+			{
+				hash = HashUtil.CombineTwo(hash, this.items[i].GetValueHash());
+			}
+			return hash;
+		}
+
+		/// <summary>The numbers of the array for a running total (the evaluation's RangeState).</summary>
+		internal void Push(ref CalculationEngine.EvalState state)
+		{
+			for (int i = 0; i < this.items.Length; i++)
+			{
+				if (this.items[i].IsNumber())
+				{
+					state.RangeState.Push(this.items[i].els);
+				}
+			}
+		}
+
+		internal void Store(ref CalculationEngine.EvalState state)
+		{
+			for (int i = 0; i < this.items.Length; i++)
+			{
+				if (this.items[i].IsNumber())
+				{
+					state.RangeState.PushNumber(this.items[i].els);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Writes element (row, column) as formula text: text in quotes with quotes doubled,
+		/// numbers, TRUE/FALSE and error names as the formula's language writes them.
+		/// </summary>
+		internal void AppendItem(ref CalculationEngine.EvalState state, int row, int column, ref CharBuffer text)
+		{
+			NumericResult item = this.GetItem(row, column);
+			CodeMap map = state.GetFormulaContext();
+			if (item.IsText())
+			{
+				string value = item.elt.ToString();
+				text.Append('"');
+				text.Append(value.Replace("\"", "\"\""));
+				text.Append('"');
+				return;
+			}
+			if (item.IsNumber())
+			{
+				text.AppendNumber(item.els, 15, map);
+				return;
+			}
+			if (item.IsBoolean())
+			{
+				text.Append(map.BooleanText(item.GetBoolean()));
+				return;
+			}
+			if (item.IsError())
+			{
+				text.Append(map.ErrorText(item.GetError()));
+			}
+		}
+
+		/// <summary>
+		/// Writes element (row, column) as an array-constant item of the file format: a type byte
+		/// (0 empty, 1 number, 2 text, 4 truth value, 16 error) and its data, eight bytes or the
+		/// text.
+		/// </summary>
+		internal void WriteItem(int row, int column, ref Criteria.FormulaWriter writer)
+		{
+			NumericResult item = this.GetItem(row, column);
+			if (item.IsNumber())
+			{
+				writer.WriteByte(1);
+				writer.WriteDouble(ref item.els);
+				return;
+			}
+			if (item.IsText())
+			{
+				writer.WriteByte(2);
+				writer.WriteString(ref item.elt, false);
+				return;
+			}
+			int code = 0;
+			int value = 0;
+			if (item.IsBoolean())
+			{
+				code = 4;
+				value = item.GetBoolean() ? 1 : 0;
+			}
+			else if (item.IsError())
+			{
+				code = 16;
+				value = ArrayResult.ErrorCode(item.GetError());
+			}
+			writer.WriteByte(code);
+			writer.WriteByte(value);
+			for (int i = 0; i < 7; i++)
+			{
+				writer.WriteByte(0);
+			}
+		}
+
+		/// <summary>The file format's code of an error value (#NULL! 0, #DIV/0! 7 ... #N/A 42).</summary>
+		internal static int ErrorCode(ValueError error)
+		{
+			switch (error)
+			{
+				case ValueError.Null:
+					return 0;
+				case ValueError.Div0:
+					return 7;
+				case ValueError.Value:
+					return 15;
+				case ValueError.Ref:
+					return 23;
+				case ValueError.Name:
+					return 29;
+				case ValueError.Num:
+					return 36;
+				default:
+					return 42;
+			}
+		}
+	}
+}

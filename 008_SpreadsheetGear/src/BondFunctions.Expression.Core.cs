@@ -1,0 +1,554 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class BondFunctions
+{
+	/// <summary>
+	/// A node of a parsed formula: its token (the file format's code, with the value class in bits
+	/// 5 and 6), its flags and its children. Nodes are shared between formulas, counted in
+	/// passCount, and evaluated into Operands.
+	/// </summary>
+	internal abstract partial class Expression
+	{
+		/// <summary>Whether a node handled a conversion itself or leaves it to the caller.</summary>
+		[Flags]
+		internal enum ExpressionResult
+		{
+			Handled = 0,
+			Values = 1,
+			References = 2,
+			NeedsCells = 4,
+			NeedsArray = 8,
+			Complete = 16
+		}
+
+		internal FunctionFlags flags;
+		private Criteria.CriteriaOperator token;
+		internal int childCount;
+		internal uint passCount;
+
+		protected Expression(Criteria.CriteriaOperator token, FunctionFlags flags, int childCount)
+		{
+			this.token = token;
+			this.flags = flags;
+			this.childCount = childCount;
+		}
+
+		internal Criteria.CriteriaOperator GetToken()
+		{
+			return this.token;
+		}
+
+		internal Criteria.CriteriaOperator Operator()
+		{
+			return this.token;
+		}
+
+		internal Criteria.CriteriaOperator emw()
+		{
+			return this.token;
+		}
+
+		protected void SetToken(Criteria.CriteriaOperator value)
+		{
+			this.token = value;
+		}
+
+		internal FunctionFlags GetFlags()
+		{
+			return this.flags;
+		}
+
+		internal FunctionFlags ᜎ()
+		{
+			return this.flags;
+		}
+
+		internal FunctionFlags TokenFlags()
+		{
+			return this.flags;
+		}
+
+		internal int ChildCount()
+		{
+			return this.childCount;
+		}
+
+		internal uint UseCount()
+		{
+			return this.passCount;
+		}
+
+		internal virtual Expression GetChild(int index)
+		{
+			return this[index];
+		}
+
+		internal virtual Expression this[int index]
+		{
+			get { throw new ArgumentOutOfRangeException("index"); }
+		}
+
+		internal virtual void SetChild(int index, Expression child)
+		{
+			throw new ArgumentOutOfRangeException("index");
+		}
+
+		internal Expression emm(int index)
+		{
+			return this.GetChild(index);
+		}
+
+		internal Expression GetArgument(int index)
+		{
+			return this.GetChild(index);
+		}
+
+		/// <summary>Another node with the same meaning but another token class (value, array).</summary>
+		internal Expression WithToken(ref CalculationEngine.CellRefContext context, Criteria.CriteriaOperator kind)
+		{
+			return this.CloneWithKind(ref context, kind);
+		}
+
+		protected virtual Expression CloneWithKind(ref CalculationEngine.CellRefContext context, Criteria.CriteriaOperator kind)
+		{
+			this.token = kind;
+			return this;
+		}
+
+		internal static Criteria.CriteriaOperator ToValueKind(Criteria.CriteriaOperator kind, global::ColorChannelStep valueType)
+		{
+			return Expression.WithValueType(kind, valueType);
+		}
+
+		internal static Criteria.CriteriaOperator ᜀ(Criteria.CriteriaOperator kind, global::ColorChannelStep valueType)
+		{
+			return Expression.WithValueType(kind, valueType);
+		}
+
+		// ---- evaluation ----
+
+		/// <summary>
+		/// Evaluation that keeps references and arrays as they are and spreads an operator or a
+		/// function over array arguments; a plain node evaluates its value (Evaluate).
+		/// </summary>
+		internal virtual void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			this.Evaluate(ref state, operand);
+		}
+
+		/// <summary>The node's value into operand: the evaluation of a whole formula starts here.</summary>
+		internal void PushOperand(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			this.Evaluate(ref state, operand);
+		}
+
+		/// <summary>Operators and functions are prepared (PrepareOperand); leaves are evaluated.</summary>
+		internal bool emx()
+		{
+			return (this.flags & FunctionFlags.Deferred) != 0;
+		}
+
+		/// <summary>A function that takes arrays in its value positions and spreads over them.</summary>
+		internal virtual bool IsArrayFunction()
+		{
+			return false;
+		}
+
+		internal bool ᜐ()
+		{
+			return this.IsArrayFunction();
+		}
+
+		internal double eaz(ref CalculationEngine.EvalState state)
+		{
+			return this.EvaluateAsDoubleValue(ref state);
+		}
+
+		internal double GetDouble(ref CalculationEngine.EvalState state)
+		{
+			return this.EvaluateAsDoubleValue(ref state);
+		}
+
+		internal int ent(ref CalculationEngine.EvalState state)
+		{
+			return this.EvaluateAsNumber(ref state);
+		}
+
+		internal int GetIntResult(ref CalculationEngine.EvalState state)
+		{
+			return this.EvaluateAsNumber(ref state);
+		}
+
+		internal int EvaluateInteger(ref CalculationEngine.EvalState state)
+		{
+			return this.EvaluateAsNumber(ref state);
+		}
+
+		internal double enx(ref CalculationEngine.EvalState state, ref double value)
+		{
+			return this.EvaluateAsDoubleRef(ref state, ref value);
+		}
+
+		internal bool ឥ(ref CalculationEngine.EvalState state)
+		{
+			return this.EvaluateAsLogical(ref state);
+		}
+
+		/// <summary>
+		/// Whether argument index must be spread element by element: a value-class position whose
+		/// operand is an array, or, in an array formula, a reference to more than one cell.
+		/// </summary>
+		internal bool NeedsArrayEvaluation(ref CalculationEngine.EvalState state, Expression argument, Operand operand, int index)
+		{
+			if (this.IsArrayArgument(index))
+			{
+				return false;
+			}
+			if (operand.IsArray)
+			{
+				return true;
+			}
+			if (state.HasRecalc() && operand.IsReference())
+			{
+				int rows = 1;
+				int columns = 1;
+				operand.GetSize(ref rows, ref columns);
+				return rows > 1 || columns > 1;
+			}
+			return false;
+		}
+
+		internal bool ᜂ(ref CalculationEngine.EvalState state, Expression argument, Operand operand)
+		{
+			return this.NeedsArrayEvaluation(ref state, argument, operand, 0);
+		}
+
+		/// <summary>
+		/// True for a value position: the argument is read as one value, and an array there makes
+		/// the function spread over it. False for positions that take a whole range or array.
+		/// </summary>
+		internal virtual bool IsArgumentLazy(int index)
+		{
+			return true;
+		}
+
+		internal bool IsArrayArgument(int index)
+		{
+			return !this.IsArgumentLazy(index);
+		}
+
+		/// <summary>A defined name whose formula is an array: only name nodes can say.</summary>
+		internal virtual bool IsArrayName()
+		{
+			return false;
+		}
+
+		/// <summary>No relative reference below: the node means the same in every cell.</summary>
+		internal bool IsStatic()
+		{
+			return (this.flags & FunctionFlags.ArrayOperand) == 0;
+		}
+
+		internal bool HasUnresolvedReference()
+		{
+			return (this.flags & FunctionFlags.HasExternalReference) != 0;
+		}
+
+		/// <summary>
+		/// The operands of an operator are already on the frame stack: they are made ready to be
+		/// read (a reference whose cells are not calculated yet stops the evaluation here).
+		/// </summary>
+		internal bool TryBeginAggregate(ref CalculationEngine.EvalState state, bool single)
+		{
+			int count = single ? 1 : Math.Max(this.ChildCount(), 1);
+			int first = state.GetFrameIndex() - count + 1;
+			for (int i = 0; i < count; i++)
+			{
+				if (!state.GetFrames()[first + i].ResolveValue(ref state))
+				{
+					return false;
+				}
+			}
+			state.FinishOperation();
+			return true;
+		}
+
+		internal bool ᜂ(ref CalculationEngine.EvalState state, bool single)
+		{
+			return this.TryBeginAggregate(ref state, single);
+		}
+
+		// ---- tree maintenance ----
+
+		/// <summary>The node as a visitor rewrites it; a node without children stays as it is.</summary>
+		internal virtual Expression Visit(NodeVisitor visitor)
+		{
+			return this;
+		}
+
+		internal Expression eap(NodeVisitor visitor)
+		{
+			return this.Visit(visitor);
+		}
+
+		/// <summary>Computes the node's flags when it is added to the engine; children first.</summary>
+		internal virtual void Attach(CalculationEngine engine)
+		{
+			this.SetFlags(engine, this.flags);
+		}
+
+		/// <summary>The node's flags from its own and those of its children (each attached first).</summary>
+		internal void SetFlagsFromChildren(CalculationEngine engine, FunctionFlags functionFlags, Expression[] children)
+		{
+			FunctionFlags childFlags = FunctionFlags.None;
+			for (int i = 0; i < children.Length; i++)
+			{
+				children[i].Attach(engine);
+				childFlags |= children[i].GetFlags();
+			}
+			this.SetFlagsWithMask(engine, functionFlags, childFlags);
+		}
+
+		internal void SetFlagsFromFourChildren(CalculationEngine engine, FunctionFlags functionFlags, Expression first, Expression second, Expression third, Expression fourth)
+		{
+			this.SetFlagsFromChildren(engine, functionFlags, new Expression[] { first, second, third, fourth });
+		}
+
+		internal void RegisterChild(CalculationEngine engine, FunctionFlags functionFlags, Expression child)
+		{
+			this.SetFlagsFromChild(engine, functionFlags, child);
+		}
+
+		internal void RegisterChild(CalculationEngine engine, FunctionFlags functionFlags, Expression[] children)
+		{
+			this.SetFlagsFromChildren(engine, functionFlags, children);
+		}
+
+		internal void RegisterChildren(CalculationEngine engine, FunctionFlags functionFlags, Expression child)
+		{
+			this.SetFlagsFromChild(engine, functionFlags, child);
+		}
+
+		internal void RegisterChildren(CalculationEngine engine, FunctionFlags functionFlags, Expression first, Expression second)
+		{
+			this.SetFlagsFromTwoChildren(engine, functionFlags, first, second);
+		}
+
+		internal void RegisterChildren(CalculationEngine engine, FunctionFlags functionFlags, Expression first, Expression second, Expression third)
+		{
+			this.SetFlagsFromThreeChildren(engine, functionFlags, first, second, third);
+		}
+
+		internal void RegisterChildren(CalculationEngine engine, FunctionFlags functionFlags, Expression first, Expression second, Expression third, Expression fourth)
+		{
+			this.SetFlagsFromFourChildren(engine, functionFlags, first, second, third, fourth);
+		}
+
+		internal void RegisterChildren(CalculationEngine engine, FunctionFlags functionFlags, Expression[] children)
+		{
+			this.SetFlagsFromChildren(engine, functionFlags, children);
+		}
+
+		internal void RegisterArguments(CalculationEngine engine, FunctionFlags functionFlags, Expression child)
+		{
+			this.SetFlagsFromChild(engine, functionFlags, child);
+		}
+
+		internal void RegisterArguments(CalculationEngine engine, FunctionFlags functionFlags, Expression first, Expression second)
+		{
+			this.SetFlagsFromTwoChildren(engine, functionFlags, first, second);
+		}
+
+		internal void RegisterArguments(CalculationEngine engine, FunctionFlags functionFlags, Expression first, Expression second, Expression third)
+		{
+			this.SetFlagsFromThreeChildren(engine, functionFlags, first, second, third);
+		}
+
+		internal void RegisterArguments(CalculationEngine engine, FunctionFlags functionFlags, Expression first, Expression second, Expression third, Expression fourth)
+		{
+			this.SetFlagsFromFourChildren(engine, functionFlags, first, second, third, fourth);
+		}
+
+		internal void RegisterArguments(CalculationEngine engine, FunctionFlags functionFlags, Expression[] children)
+		{
+			this.SetFlagsFromChildren(engine, functionFlags, children);
+		}
+
+		internal void RegisterWith(CalculationEngine engine, FunctionFlags functionFlags, Expression child)
+		{
+			this.SetFlagsFromChild(engine, functionFlags, child);
+		}
+
+		internal void RegisterWith(CalculationEngine engine, FunctionFlags functionFlags, Expression[] children)
+		{
+			this.SetFlagsFromChildren(engine, functionFlags, children);
+		}
+
+		internal void ᜀ(CalculationEngine engine, FunctionFlags functionFlags, Expression[] children)
+		{
+			this.SetFlagsFromChildren(engine, functionFlags, children);
+		}
+
+		internal void EmitFunction(CalculationEngine engine, FunctionFlags functionFlags, Expression[] children)
+		{
+			this.SetFlagsFromChildren(engine, functionFlags, children);
+		}
+
+		internal void EmitFunction(CalculationEngine engine, FunctionFlags functionFlags, Expression first, Expression second, Expression third, Expression fourth)
+		{
+			this.SetFlagsFromFourChildren(engine, functionFlags, first, second, third, fourth);
+		}
+
+		internal void EmitWithFlags(CalculationEngine engine, FunctionFlags functionFlags)
+		{
+			this.SetFlags(engine, functionFlags);
+		}
+
+		/// <summary>
+		/// Writes the node in the file format's token order: the operands first, then the node's
+		/// own token.
+		/// </summary>
+		internal virtual void WriteBinary(ref CalculationEngine.EvalState state)
+		{
+			for (int i = 0; i < this.ChildCount(); i++)
+			{
+				this.GetChild(i).WriteBinary(ref state);
+			}
+			state.PreviousToken.WriteToken(this.GetToken());
+		}
+
+		/// <summary>A node taken into the engine's shared nodes: binds what it refers to.</summary>
+		internal virtual Expression Bind(CalculationEngine engine)
+		{
+			return this;
+		}
+
+		/// <summary>A node's first use: children are initialized once, when the node is first shared.</summary>
+		internal virtual void Initialize(CalculationEngine engine)
+		{
+			if (this.passCount == 0u)
+			{
+				for (int i = 0; i < this.ChildCount(); i++)
+				{
+					this.GetChild(i).Initialize(engine);
+				}
+			}
+			this.passCount++;
+		}
+
+		internal void ៗ(CalculationEngine engine)
+		{
+			this.Initialize(engine);
+		}
+
+		/// <summary>The node is no longer used by a formula; at the last use its children are released too.</summary>
+		internal virtual void Release(CalculationEngine engine)
+		{
+			if (this.passCount != 0u && --this.passCount == 0u)
+			{
+				for (int i = 0; i < this.ChildCount(); i++)
+				{
+					this.GetChild(i).Release(engine);
+				}
+			}
+		}
+
+		internal virtual void Reset()
+		{
+			this.passCount = 0u;
+		}
+
+		/// <summary>Registers what the formula refers to, so the cells it depends on are known.</summary>
+		internal virtual void CollectDependencies(ref CalculationEngine.EvalState state, DependencyCollector collector)
+		{
+			for (int i = 0; i < this.ChildCount(); i++)
+			{
+				this.GetChild(i).CollectReferences(ref state);
+			}
+			if (collector != null)
+			{
+				collector.Collect(ref state);
+			}
+		}
+
+		internal void CollectReferences(ref CalculationEngine.EvalState state)
+		{
+			this.CollectDependencies(ref state, null);
+		}
+
+		/// <summary>Writes the node as formula text after parent (null at the top).</summary>
+		internal virtual void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			for (int i = 0; i < this.ChildCount(); i++)
+			{
+				this.GetChild(i).Compare(ref state, this, ref text);
+			}
+		}
+
+		internal void WriteValue(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			this.Compare(ref state, parent, ref text);
+		}
+
+		/// <summary>
+		/// Whitespace and line breaks the user typed before the node are kept in the formula text
+		/// by attribute nodes; a plain node writes nothing of its own before or after.
+		/// </summary>
+		internal static void AppendPrefix(Expression parent, ref CharBuffer text)
+		{
+		}
+
+		internal static void AppendSuffix(Expression parent, ref CharBuffer text)
+		{
+		}
+
+		/// <summary>Two nodes are equivalent when they have the same type, token and children.</summary>
+		internal virtual bool IsEquivalentTo(Expression other)
+		{
+			if (other == null || other.GetType() != this.GetType() || other.token != this.token || other.childCount != this.childCount)
+			{
+				return false;
+			}
+			for (int i = 0; i < this.childCount; i++)
+			{
+				if (!object.ReferenceEquals(this.GetChild(i), other.GetChild(i)))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		internal virtual bool KeyEquals(Expression other)
+		{
+			return this.IsEquivalentTo(other);
+		}
+
+		bool IEqualityKey<Expression>.KeyEquals(Expression other)
+		{
+			return this.KeyEquals(other);
+		}
+
+		public override int GetHashCode()
+		{
+			int hash = (int)this.token;
+			for (int i = 0; i < this.childCount; i++)
+			{
+				hash = HashUtil.CombineTwo(hash, this.GetChild(i).GetBaseHashCode());
+			}
+			return hash;
+		}
+
+		/// <summary>The number of the function the node calls, or -1.</summary>
+		internal virtual int Code()
+		{
+			return -1;
+		}
+
+		internal virtual int FunctionId
+		{
+			get { return this.Code(); }
+		}
+	}
+}

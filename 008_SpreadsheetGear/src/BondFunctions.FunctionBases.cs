@@ -1,0 +1,459 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class BondFunctions
+{
+	/// <summary>
+	/// A function call with any number of arguments (the arguments are its children) and the
+	/// number of the function it calls.
+	/// </summary>
+	internal abstract class ExpressionBase : Expression
+	{
+		internal Expression[] epd;
+		protected short code;
+
+		protected ExpressionBase(Criteria.CriteriaOperator op, FunctionFlags flags, Expression[] arguments, int code)
+			: base(op, flags, arguments.Length)
+		{
+			this.epd = arguments;
+			this.code = (short)code;
+		}
+
+		internal Expression[] Arguments
+		{
+			get { return this.epd; }
+		}
+
+		internal Expression[] arguments
+		{
+			get { return this.epd; }
+		}
+
+		internal Expression[] gmk
+		{
+			get { return this.epd; }
+		}
+
+		internal int ArgumentCount()
+		{
+			return this.epd.Length;
+		}
+
+		internal int ᜍ()
+		{
+			return this.epd.Length;
+		}
+
+		internal override Expression GetChild(int index)
+		{
+			return this.epd[index];
+		}
+
+		internal override void SetChild(int index, Expression child)
+		{
+			this.epd[index] = child;
+		}
+
+		internal override int Code()
+		{
+			return this.code;
+		}
+
+		internal int functionId
+		{
+			get { return this.code; }
+		}
+
+		internal int FunctionNumber
+		{
+			get { return this.code; }
+		}
+
+		internal override void Attach(CalculationEngine engine)
+		{
+			this.SetFlagsFromChildren(engine, this.flags, this.epd);
+		}
+
+		internal override bool IsEquivalentTo(Expression other)
+		{
+			return base.IsEquivalentTo(other) && ((ExpressionBase)other).code == this.code;
+		}
+
+		/// <summary>
+		/// Evaluates every argument into a frame of its own, the first into result, and spreads
+		/// over array arguments; the value itself comes from ReturnNotAvailable.
+		/// </summary>
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
+		{
+			if (this.epd.Length == 0)
+			{
+				this.Evaluate(ref state, result);
+				return;
+			}
+			this.ApplyArgumentArray(ref state, result, this.epd);
+		}
+	}
+
+	/// <summary>A function or operator of one argument.</summary>
+	internal abstract class UnaryFunction : Expression
+	{
+		internal Expression gmn;
+		protected short code;
+
+		protected UnaryFunction(Criteria.CriteriaOperator op, FunctionFlags flags, Expression argument)
+			: base(op, flags, 1)
+		{
+			this.gmn = argument;
+		}
+
+		internal Expression Operand
+		{
+			get { return this.gmn; }
+		}
+
+		internal Expression operand
+		{
+			get { return this.gmn; }
+		}
+
+		internal Expression Argument
+		{
+			get { return this.gmn; }
+		}
+
+		internal Expression argument
+		{
+			get { return this.gmn; }
+		}
+
+		internal override Expression GetChild(int index)
+		{
+			if (index != 0)
+			{
+				throw new ArgumentOutOfRangeException("index");
+			}
+			return this.gmn;
+		}
+
+		internal override void SetChild(int index, Expression child)
+		{
+			if (index != 0)
+			{
+				throw new ArgumentOutOfRangeException("index");
+			}
+			this.gmn = child;
+		}
+
+		internal override int Code()
+		{
+			return this.code;
+		}
+
+		internal override void Attach(CalculationEngine engine)
+		{
+			this.SetFlagsFromChild(engine, this.flags, this.gmn);
+		}
+
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
+		{
+			this.ApplySingleArgument(ref state, result, this.gmn);
+		}
+
+		internal override Expression Visit(NodeVisitor visitor)
+		{
+			Expression argument = this.gmn.Visit(visitor);
+			if ((object)argument == (object)this.gmn)
+			{
+				return this;
+			}
+			UnaryFunction copy = (UnaryFunction)this.MemberwiseClone();
+			copy.gmn = argument;
+			copy.passCount = 0u;
+			return visitor.RewriteNode(copy);
+		}
+	}
+
+	/// <summary>A function or operator of two arguments.</summary>
+	internal abstract class BinaryFunction : Expression
+	{
+		internal Expression epk;
+		internal Expression epl;
+		protected short code;
+
+		protected BinaryFunction(Criteria.CriteriaOperator op, FunctionFlags flags, Expression left, Expression right)
+			: base(op, flags, 2)
+		{
+			this.epk = left;
+			this.epl = right;
+		}
+
+		internal Expression Left { get { return this.epk; } }
+		internal Expression Right { get { return this.epl; } }
+		internal Expression left { get { return this.epk; } }
+		internal Expression right { get { return this.epl; } }
+		internal Expression First { get { return this.epk; } }
+		internal Expression Second { get { return this.epl; } }
+
+		internal override Expression GetChild(int index)
+		{
+			switch (index)
+			{
+				case 0:
+					return this.epk;
+				case 1:
+					return this.epl;
+				default:
+					throw new ArgumentOutOfRangeException("index");
+			}
+		}
+
+		internal override void SetChild(int index, Expression child)
+		{
+			switch (index)
+			{
+				case 0:
+					this.epk = child;
+					return;
+				case 1:
+					this.epl = child;
+					return;
+				default:
+					throw new ArgumentOutOfRangeException("index");
+			}
+		}
+
+		internal override int Code()
+		{
+			return this.code;
+		}
+
+		internal override void Attach(CalculationEngine engine)
+		{
+			this.SetFlagsFromTwoChildren(engine, this.flags, this.epk, this.epl);
+		}
+
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
+		{
+			this.ApplyTwoArguments(ref state, result, this.epk, this.epl);
+		}
+
+		internal override Expression Visit(NodeVisitor visitor)
+		{
+			Expression left = this.epk;
+			Expression right = this.epl;
+			if (!visitor.RewriteNodes(ref left, ref right))
+			{
+				return this;
+			}
+			BinaryFunction copy = (BinaryFunction)this.MemberwiseClone();
+			copy.epk = left;
+			copy.epl = right;
+			copy.passCount = 0u;
+			return visitor.RewriteNode(copy);
+		}
+	}
+
+	/// <summary>A function of three arguments.</summary>
+	internal abstract class TernaryFunction : Expression
+	{
+		internal Expression gmu;
+		internal Expression gmv;
+		internal Expression third;
+		protected short code;
+
+		protected TernaryFunction(Criteria.CriteriaOperator op, FunctionFlags flags, Expression first, Expression second, Expression third)
+			: base(op, flags, 3)
+		{
+			this.gmu = first;
+			this.gmv = second;
+			this.third = third;
+		}
+
+		internal Expression First { get { return this.gmu; } }
+		internal Expression Second { get { return this.gmv; } }
+		internal Expression Third { get { return this.third; } }
+		internal Expression first { get { return this.gmu; } }
+		internal Expression second { get { return this.gmv; } }
+
+		internal override Expression GetChild(int index)
+		{
+			switch (index)
+			{
+				case 0:
+					return this.gmu;
+				case 1:
+					return this.gmv;
+				case 2:
+					return this.third;
+				default:
+					throw new ArgumentOutOfRangeException("index");
+			}
+		}
+
+		internal override void SetChild(int index, Expression child)
+		{
+			switch (index)
+			{
+				case 0:
+					this.gmu = child;
+					return;
+				case 1:
+					this.gmv = child;
+					return;
+				case 2:
+					this.third = child;
+					return;
+				default:
+					throw new ArgumentOutOfRangeException("index");
+			}
+		}
+
+		internal override int Code()
+		{
+			return this.code;
+		}
+
+		internal override void Attach(CalculationEngine engine)
+		{
+			this.SetFlagsFromThreeChildren(engine, this.flags, this.gmu, this.gmv, this.third);
+		}
+
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
+		{
+			this.ApplyThreeArguments(ref state, result, this.gmu, this.gmv, this.third);
+		}
+
+		internal override Expression Visit(NodeVisitor visitor)
+		{
+			Expression first = this.gmu;
+			Expression second = this.gmv;
+			Expression third = this.third;
+			if (!visitor.RewriteNodes(ref first, ref second, ref third))
+			{
+				return this;
+			}
+			TernaryFunction copy = (TernaryFunction)this.MemberwiseClone();
+			copy.gmu = first;
+			copy.gmv = second;
+			copy.third = third;
+			copy.passCount = 0u;
+			return visitor.RewriteNode(copy);
+		}
+	}
+
+	/// <summary>A function of four arguments.</summary>
+	internal abstract class FixedArgFunction : Expression
+	{
+		internal Expression First;
+		internal Expression Second;
+		internal Expression Third;
+		internal Expression Fourth;
+		protected short code;
+
+		protected FixedArgFunction(Criteria.CriteriaOperator op, FunctionFlags flags, Expression first, Expression second, Expression third, Expression fourth)
+			: base(op, flags, 4)
+		{
+			this.First = first;
+			this.Second = second;
+			this.Third = third;
+			this.Fourth = fourth;
+		}
+
+		protected FixedArgFunction(Criteria.CriteriaOperator op, FunctionFlags flags, Expression first, Expression second, Expression third, Expression fourth, int code)
+			: this(op, flags, first, second, third, fourth)
+		{
+			this.code = (short)code;
+		}
+
+		internal override Expression GetChild(int index)
+		{
+			switch (index)
+			{
+				case 0:
+					return this.First;
+				case 1:
+					return this.Second;
+				case 2:
+					return this.Third;
+				case 3:
+					return this.Fourth;
+				default:
+					throw new ArgumentOutOfRangeException("index");
+			}
+		}
+
+		internal override void SetChild(int index, Expression child)
+		{
+			switch (index)
+			{
+				case 0:
+					this.First = child;
+					return;
+				case 1:
+					this.Second = child;
+					return;
+				case 2:
+					this.Third = child;
+					return;
+				case 3:
+					this.Fourth = child;
+					return;
+				default:
+					throw new ArgumentOutOfRangeException("index");
+			}
+		}
+
+		internal override int Code()
+		{
+			return this.code;
+		}
+
+		internal override void Attach(CalculationEngine engine)
+		{
+			this.SetFlagsFromChildren(engine, this.flags, new Expression[] { this.First, this.Second, this.Third, this.Fourth });
+		}
+
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
+		{
+			this.ApplyFourArguments(ref state, result, this.First, this.Second, this.Third, this.Fourth);
+		}
+
+		internal override Expression Visit(NodeVisitor visitor)
+		{
+			Expression[] arguments = new Expression[] { this.First, this.Second, this.Third, this.Fourth };
+			Expression[] rewritten = visitor.RewriteNodeArray(arguments);
+			if (rewritten == arguments)
+			{
+				return this;
+			}
+			FixedArgFunction copy = (FixedArgFunction)this.MemberwiseClone();
+			copy.First = rewritten[0];
+			copy.Second = rewritten[1];
+			copy.Third = rewritten[2];
+			copy.Fourth = rewritten[3];
+			copy.passCount = 0u;
+			return visitor.RewriteNode(copy);
+		}
+	}
+
+	/// <summary>A function without arguments (PI, RAND, NOW ...).</summary>
+	internal abstract class NullaryFunction : Expression
+	{
+		protected NullaryFunction(Criteria.CriteriaOperator op, FunctionFlags flags)
+			: base(op, flags, 0)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A function that folds over the values of any number of arguments (MAX, MIN, MEDIAN, ...):
+	/// each argument's values are handed to the function through PushNumber and its relatives.
+	/// </summary>
+	internal abstract class AggregateFunctionBase : ExpressionBase
+	{
+		protected AggregateFunctionBase(Criteria.CriteriaOperator op, Expression[] arguments, int code)
+			: base(op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, code)
+		{
+		}
+	}
+}
