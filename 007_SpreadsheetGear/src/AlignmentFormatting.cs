@@ -164,7 +164,7 @@ internal abstract class AlignmentFormatting
       internal override bool CanApplyAll
       {
         // Needs both a resizable selection and an orientation to edit.
-        get { return Validator.CanResizeSelection() && CanApply; }
+        get { return Validator.CanFormatCharts && CanApply; }
       }
 
       /// <summary>
@@ -216,7 +216,7 @@ internal abstract class AlignmentFormatting
 
       private bool HasChart
       {
-        get { return Validator.HasChart(); }
+        get { return Validator.HasChart; }
       }
 
       private bool HasOrientation
@@ -261,12 +261,12 @@ internal abstract class AlignmentFormatting
 
       internal override bool CanApply
       {
-        get { return Validator.HasRange(); }
+        get { return Validator.HasRange; }
       }
 
       internal override bool CanApplyAll
       {
-        get { return Validator.CanEditSelection(); }
+        get { return Validator.CanFormatCells; }
       }
 
       internal override HAlign HorizontalAlignment
@@ -370,12 +370,12 @@ internal abstract class AlignmentFormatting
       internal override bool CanApply
       {
         // Needs a shape selection whose flags include Flag0. Having shapes alone is not enough.
-        get { return Validator.HasShapes() && (Validator.GetShapeSelection() & ReadFlags2.Flag0) != 0; }
+        get { return Validator.HasShapes && (Validator.GetShapeFlags() & ReadFlags2.Flag0) != 0; }
       }
 
       internal override bool CanApplyAll
       {
-        get { return Validator.CanUseFormatting(); }
+        get { return Validator.CanFormatShapes; }
       }
 
       internal override HAlign HorizontalAlignment

@@ -81,7 +81,7 @@ internal abstract class BorderFormatting
 
       internal override bool IsBorderSupported
       {
-        get { return Validator.CanEditSelection(); }
+        get { return Validator.CanFormatCells; }
       }
 
       internal override void CreateCommand(
@@ -117,7 +117,7 @@ internal abstract class BorderFormatting
 
       internal override bool IsBorderSupported
       {
-        get { return Validator.CanEditSelection(); }
+        get { return Validator.CanFormatCells; }
       }
 
       /// <summary>
@@ -144,7 +144,7 @@ internal abstract class BorderFormatting
 
       private bool HasRange
       {
-        get { return Validator.HasRange(); }
+        get { return Validator.HasRange; }
       }
 
       private IRange Range

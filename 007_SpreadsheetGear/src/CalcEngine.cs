@@ -1305,7 +1305,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
             return;
         }
 
-        AppendCellReference(cell.ᜇ(), cell.ᜂ(), baseRow, baseColumn,
+        AppendCellReference(cell.Row(), cell.Column(), baseRow, baseColumn,
                 rowAbsolute, columnAbsolute, entireColumn, entireRow, referenceStyle, ref text);
     }
     /// <summary>
@@ -1380,14 +1380,14 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         // 0.
         bool isEntireRow = range.IsFullRow() && firstColumnAbsolute == lastColumnAbsolute;
         bool isEntireColumn = !isEntireRow && range.IsFullColumn() && firstRowAbsolute == lastRowAbsolute;
-        AppendReference(range.ifb, baseRow, baseColumn, firstRowAbsolute, firstColumnAbsolute,
+        AppendReference(range.First, baseRow, baseColumn, firstRowAbsolute, firstColumnAbsolute,
                 isEntireColumn, isEntireRow, referenceStyle, ref text);
         if ((forceRange && (referenceStyle == ReferenceStyle.A1 || (!isEntireColumn && !isEntireRow))) ||
-                (range.ᜇ() && (referenceStyle == ReferenceStyle.A1 || (!isEntireColumn && !isEntireRow) ||
-                 (isEntireRow ? range.ᜍ() : range.ᜅ()) > 1)))
+                (range.IsModified() && (referenceStyle == ReferenceStyle.A1 || (!isEntireColumn && !isEntireRow) ||
+                 (isEntireRow ? range.RowCount() : range.ColumnCount()) > 1)))
         {
             text.ᜃ(GetLocale().iag);
-            AppendReference(range.ifc, baseRow, baseColumn, lastRowAbsolute, lastColumnAbsolute, isEntireColumn, isEntireRow, referenceStyle, ref text);
+            AppendReference(range.Last, baseRow, baseColumn, lastRowAbsolute, lastColumnAbsolute, isEntireColumn, isEntireRow, referenceStyle, ref text);
         }
     }
     /// <summary>
@@ -1744,7 +1744,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
             do
             {
                 if (commandManager != null)
-                    commandManager.IsActive(true);
+                    commandManager.IsActive = true;
                 try
                 {
                     RecalculateDirty();
@@ -1752,7 +1752,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
                 finally
                 {
                     if (commandManager != null)
-                        commandManager.IsActive(false);
+                        commandManager.IsActive = false;
                 }
                 // Stops when a foreground thread asked for the lock while cells are still dirty.
                 // Otherwise it repeats while recalcScheduler reports more work.

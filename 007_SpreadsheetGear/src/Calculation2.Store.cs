@@ -372,6 +372,20 @@ internal partial class Calculation2
 		}
 	}
 
+	/// <summary>The formula cell at row is calculated again; with notify its chain has work.</summary>
+	internal void MarkDirty(int row, bool notify)
+	{
+		this.MarkDirty(row, row);
+		if (notify)
+		{
+			CellCalculation cell = new CellCalculation(this, row);
+			if (!cell.IsEmpty() && cell.hek() != null)
+			{
+				cell.hek().SetFlag(false);
+			}
+		}
+	}
+
 	internal bool HasDirty(int first, int last)
 	{
 		Cursor2 cursor;
@@ -534,15 +548,13 @@ internal partial class Calculation2
 		return (int)error + 2;
 	}
 
-	/// <summary>Pushes the value of a code cell: a boolean, or the error is recorded.</summary>
+	/// <summary>A code cell read among a range's values: booleans in a range are skipped, an error is recorded.</summary>
 	internal static void ReadCode(ref CalculationEngine.EvalState builder, int code)
 	{
-		if (Calculation2.IsBooleanCode(code))
+		if (!Calculation2.IsBooleanCode(code))
 		{
-			builder.FormulaResult.AddBoolean(Calculation2.ToBoolean(code));
-			return;
+			builder.SetError(Calculation2.ToError(code));
 		}
-		builder.SetError(Calculation2.ToError(code));
 	}
 
 	internal static bool MatchesCode(ref CalculationEngine.EvalState builder, ref CalculationEngine.CriteriaMatcher filter, int code)
@@ -554,4 +566,30 @@ internal partial class Calculation2
 		return filter.MatchesError(ref builder, Calculation2.ToError(code));
 	}
 	#endregion
+}
+
+internal partial class Calculation2
+{
+	/// <summary>The texts the column's Shared runs point at (the sheet's texts, by slot).</summary>
+	internal CharBuffer[] GetSharedValues()
+	{
+		return Worksheet2.ValueSink.SheetTexts(this.context);
+	}
+
+	/// <summary>What the column's formula cells are calculated through: the column itself and the workbook set's blocks.</summary>
+	internal Calculation2 GetNodeStore()
+	{
+		return this;
+	}
+
+	/// <summary>Adds the numbers of rows EvalDepth..RecursionLevel to the state's running sum.</summary>
+	internal void AccumulateRange(ref CalculationEngine.EvalState builder)
+	{
+		this.CopyValues(ref builder);
+	}
+
+	internal CellNode[] GetNodes()
+	{
+		return this.GetWorkbook().GetCellBlocks();
+	}
 }

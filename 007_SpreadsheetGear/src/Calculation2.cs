@@ -35,7 +35,7 @@ internal partial class Calculation2 : StoreBase
 				int calculated = this.CountCalculated(ref builder, count, false);
 				for (int i = 0; i < calculated; i++)
 				{
-					if (range.CompareNumber(ref builder, ref this.cells.values[builder.CursorInfo.Offset + i].Number) == 0)
+					if (range.CompareNumber(ref builder, ref this.cells.values[builder.CursorInfo.Offset + i].NumberValue) == 0)
 					{
 						return builder.CursorInfo.Row + i;
 					}
@@ -119,7 +119,7 @@ internal partial class Calculation2 : StoreBase
 				int calculated = this.CountCalculated(ref builder, count, false);
 				for (int i = 0; i < calculated; i++)
 				{
-					if (this.cells.values[builder.CursorInfo.Offset + i].Number == value)
+					if (this.cells.values[builder.CursorInfo.Offset + i].NumberValue == value)
 					{
 						return builder.CursorInfo.Row + i;
 					}
@@ -1077,7 +1077,7 @@ internal partial class Calculation2 : StoreBase
 		switch (this.LocateCursor(ref builder.CursorInfo))
 		{
 		case Calculation2.BlockKind.Number:
-			return BondFunctions.ArgumentRange.Classify(ref this.doubles.values[builder.CursorInfo.Offset]);
+			return BondFunctions.Operand.KeyOf(ref this.doubles.values[builder.CursorInfo.Offset]);
 		case Calculation2.BlockKind.Cell:
 			return this.cells.values[builder.CursorInfo.Offset].EvaluateCriteriaDouble(ref builder);
 		case Calculation2.BlockKind.Shared:
@@ -1087,11 +1087,11 @@ internal partial class Calculation2 : StoreBase
 			int code = this.ints.values[builder.CursorInfo.Offset];
 			if (Calculation2.IsBooleanCode(code))
 			{
-				return BondFunctions.ArgumentRange.Classify(Calculation2.ToBoolean(code));
+				return BondFunctions.Operand.KeyOf(Calculation2.ToBoolean(code));
 			}
 			ValueError valueError = Calculation2.ToError(code);
 			builder.SetError(valueError);
-			return BondFunctions.ArgumentRange.Classify(valueError);
+			return BondFunctions.Operand.KeyOf(valueError);
 		}
 		default:
 			return 0;

@@ -988,7 +988,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     {
       get
       {
-        return GetFormatState().CommandName();
+        return GetFormatState().CommandName;
       }
     }
 
@@ -1053,7 +1053,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     {
       get
       {
-        return GetBorderState().CommandName();
+        return GetBorderState().CommandName;
       }
     }
 
@@ -1166,7 +1166,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     {
       get
       {
-        return GetBorderState().CommandName();
+        return GetBorderState().CommandName;
       }
     }
 
@@ -1596,12 +1596,12 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
 
   internal class ApplyValidationCommand : CellCommands
   {
-    private ValidationFormat.ValidationModel validationState;
+    private ValidationModel validationState;
 
     internal ApplyValidationCommand(global::SpreadsheetGear.IRange range)
     : base(range)
     {
-      validationState = new ValidationFormat.ValidationModel();
+      validationState = new ValidationModel();
     }
 
     public override string DisplayText
@@ -1612,9 +1612,14 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
       }
     }
 
-    internal ValidationFormat.ValidationModel GetValidationState()
+    internal ValidationModel GetValidationState()
     {
       return validationState;
+    }
+
+    internal ValidationModel Validation
+    {
+      get { return validationState; }
     }
 
     protected override global::SpreadsheetGear.Commands.CommandRangeUndoFlags UndoFlags

@@ -72,7 +72,7 @@ internal partial class ChartAxesPanel : OptionsPanelBase
 
     void UpdateAxis(int axisIndex, AxisType axisType, TableLayoutPanel tableLayoutPanel, LineLabel lineLabel, CheckBox checkBoxShow, CheckBox checkBoxMajorGridlines, CheckBox checkBoxMinorGridlines, bool showDisabled)
     {
-        AxisAdapter axis = (AxisAdapter)(object)ContextMenuHelper.GetAxis(Chart, axisIndex, axisType);
+        AxisAdapter axis = (AxisAdapter)(object)SpreadsheetUiHelpers.FindChartAxis(Chart, axisIndex, axisType);
         string title = ContextMenuHelper.GetAxisTitle((IAxis)axis, axisIndex, axisType);
         // A missing axis leaves the show box and both gridline boxes unchecked rather than
         // failing.
@@ -97,7 +97,7 @@ internal partial class ChartAxesPanel : OptionsPanelBase
 
     void UpdateCategoryType(int axisIndex, AxisType axisType, RadioButton radioButtonAutomatic, RadioButton radioButtonCategory, RadioButton radioButtonTime)
     {
-        AxisAdapter axis = (AxisAdapter)(object)ContextMenuHelper.GetAxis(Chart, axisIndex, axisType);
+        AxisAdapter axis = (AxisAdapter)(object)SpreadsheetUiHelpers.FindChartAxis(Chart, axisIndex, axisType);
         // The type choice is shown only when the axis belongs to a category chart group whose
         // category values have data; otherwise its label and all three buttons are hidden.
         bool axisExists = axis != null && IsCategoryTypeAllowed(axis);

@@ -76,7 +76,7 @@ internal abstract class ChartTypeFormatting
 
       bool HasChart
       {
-        get { return Validator.HasChart(); }
+        get { return Validator.HasChart; }
       }
     }
 

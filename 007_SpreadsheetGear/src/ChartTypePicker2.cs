@@ -130,8 +130,8 @@ internal class ChartTypePicker2 : PickerBase<PickerItem>
 		// and the first one is inset by the picker margin.
 		List<PickerItem> buttons = new List<PickerItem>(this.ItemCount);
 
-		int x = ContextMenuHelper.DefaultPickerMargin;
-		int y = ContextMenuHelper.DefaultPickerMargin;
+		int x = SpreadsheetUiHelpers.DefaultPickerMargin;
+		int y = SpreadsheetUiHelpers.DefaultPickerMargin;
 
 		int column = 0;
 
@@ -141,17 +141,17 @@ internal class ChartTypePicker2 : PickerBase<PickerItem>
 		{
 			PickerItem button = new PickerItem(this, i);
 
-			button.InitRectangle(new Rectangle(x, y, ContextMenuHelper.ChartTypePickerButtonSize, ContextMenuHelper.ChartTypePickerButtonSize));
+			button.InitRectangle(new Rectangle(x, y, SpreadsheetUiHelpers.ChartTypePickerButtonSize, SpreadsheetUiHelpers.ChartTypePickerButtonSize));
 
-			x += ContextMenuHelper.ChartTypePickerButtonSize;
+			x += SpreadsheetUiHelpers.ChartTypePickerButtonSize;
 
 			column++;
 
 			if (column >= columnsPerRow)
 			{
 				column = 0;
-				x = ContextMenuHelper.DefaultPickerMargin;
-				y += ContextMenuHelper.ChartTypePickerButtonSize;
+				x = SpreadsheetUiHelpers.DefaultPickerMargin;
+				y += SpreadsheetUiHelpers.ChartTypePickerButtonSize;
 			}
 
 			buttons.Add(button);
@@ -269,8 +269,8 @@ internal class ChartTypePicker2 : PickerBase<PickerItem>
 		// The width covers every column and the height every row, plus the margin on both sides.
 		// For example, 3 columns by 2 rows is 3 buttons plus 2 margins wide and 2 buttons plus 2
 		// margins high.
-		this.fSize = new Size ((ContextMenuHelper.ChartTypePickerButtonSize * (Int32) this.ColumnsPerRow) + (ContextMenuHelper.DefaultPickerMargin * 2),
-								(ContextMenuHelper.ChartTypePickerButtonSize * (Int32) this.RowCount) + (ContextMenuHelper.DefaultPickerMargin * 2));
+		this.fSize = new Size ((SpreadsheetUiHelpers.ChartTypePickerButtonSize * (Int32) this.ColumnsPerRow) + (SpreadsheetUiHelpers.DefaultPickerMargin * 2),
+								(SpreadsheetUiHelpers.ChartTypePickerButtonSize * (Int32) this.RowCount) + (SpreadsheetUiHelpers.DefaultPickerMargin * 2));
 	}
 
 	#endregion

@@ -271,7 +271,7 @@ internal class ClipboardFormats {
     }
 
     private static void SaveStateForPaste(SpreadsheetGear.IRange range) {
-        SpreadsheetGear.Commands.CommandRange.PasteSpecial pasteSpecial = CommandHost.ᜀ(range.WorkbookSet).ᜌ().ExecutingCommand as SpreadsheetGear.Commands.CommandRange.PasteSpecial;
+        SpreadsheetGear.Commands.CommandRange.PasteSpecial pasteSpecial = PanelContext.GetUIManager(range.WorkbookSet).GetCommandManager().ExecutingCommand as SpreadsheetGear.Commands.CommandRange.PasteSpecial;
         if (pasteSpecial != null) {
             // Only a running PasteSpecial command records the range, and it must do so before the
             // cells change.

@@ -9,7 +9,7 @@ using SpreadsheetGear.Printing;
 /// are available. Every getter calls FetchState, which reloads only after RequestRefresh has marked
 /// the cache stale.
 /// </summary>
-internal class Validator
+internal partial class Validator
 {
 	#region Fields
 
@@ -75,7 +75,7 @@ internal class Validator
 		return _activeComment;
 	}
 
-	internal bool CommandRules
+	internal bool CanHideSheet
 	{
 		get
 		{
@@ -127,7 +127,7 @@ internal class Validator
 		return _chartSheet;
 	}
 
-	internal bool CanActOnSelection
+	internal bool IsPrintAreaAssigned
 	{
 		get
 		{
@@ -136,7 +136,7 @@ internal class Validator
 		}
 	}
 
-	internal bool CanAlignShapes
+	internal bool CanCut
 	{
 		get
 		{
@@ -151,11 +151,11 @@ internal class Validator
 		}
 	}
 
-	internal bool CanDistributeShapes
+	internal bool CanCopy
 	{
 		get
 		{
-			// Same order as CanAlignShapes, but using the copy rules.
+			// Same order as CanCut, but using the copy rules.
 			if(this.IsEditing)
 				return this.EditManager.CanCopy();
 			IShapeRange shapes = this.GetShapeRange();
@@ -165,11 +165,11 @@ internal class Validator
 		}
 	}
 
-	internal bool CanArrangeShapes
+	internal bool CanPaste
 	{
 		get
 		{
-			// Same order as CanAlignShapes, but using the paste rules.
+			// Same order as CanCut, but using the paste rules.
 			if(this.IsEditing)
 				return this.EditManager.CanPaste();
 			IShapeRange shapes = this.GetShapeRange();
@@ -179,7 +179,7 @@ internal class Validator
 		}
 	}
 
-	internal bool CanPasteCells
+	internal bool CanPasteSpecial
 	{
 		get
 		{
@@ -197,24 +197,24 @@ internal class Validator
 		return this.CommandContext.HostOperations;
 	}
 
-	internal bool CanCopySelection { get { FetchState(); return CanModifyStructure && !IsEditing; } }
+	internal bool CanCopySheet { get { FetchState(); return CanModifyStructure && !IsEditing; } }
 	internal bool IsCellRangeSelected { get { return ConfirmResult && !IsEditing; } }
-	internal bool CanFormatSingleArea { get { FetchState(); return IsCellRangeSelected && IsSingleAreaSelected; } }
-	internal bool CanClearSelectedCells { get { FetchState(); return IsCellRangeSelected && !HasAutoFilter; } }
+	internal bool CanPrintAreaSelect { get { FetchState(); return IsCellRangeSelected && IsSingleAreaSelected; } }
+	internal bool CanFilterRange { get { FetchState(); return IsCellRangeSelected && !HasAutoFilter; } }
 	internal bool CanAddFilter { get { FetchState(); return HasAutoFilter && !_protectedSheet && !IsEditing; } }
-	internal bool CanRemoveFilter { get { FetchState(); return IsCellRangeSelected && HasAutoFilter; } }
-	internal bool CanFilterSelection { get { FetchState(); return IsCellRangeSelected && IsAutoFilterActive; } }
-	internal bool IsRangeSelectionValid { get { FetchState(); return IsCellRangeSelected; } }
-	internal bool CanModifyWorkbook { get { FetchState(); return HasRange && !IsEditing; } }
-	internal bool IsCellSelectionActive { get { FetchState(); return IsCellRangeSelected; } }
-	internal bool CanUnhideRows { get { FetchState(); return ConfirmResult && !_areaIsTotal && !IsEditing; } }
+	internal bool CanFilterClearRange { get { FetchState(); return IsCellRangeSelected && HasAutoFilter; } }
+	internal bool AlwaysFiltered { get { FetchState(); return IsCellRangeSelected && IsAutoFilterActive; } }
+	internal bool CanSortRange { get { FetchState(); return IsCellRangeSelected; } }
+	internal bool CanAddDefinedName { get { FetchState(); return HasRange && !IsEditing; } }
+	internal bool HasCellSelection { get { FetchState(); return IsCellRangeSelected; } }
+	internal bool CanSetOutlineGroupVisible { get { FetchState(); return ConfirmResult && !_areaIsTotal && !IsEditing; } }
 	internal bool CanGroupRows { get { FetchState(); return ConfirmResult && !_areaIsRows && !IsEditing && !IsAutoFilterActive; } }
-	internal bool CanGroupColumns { get { FetchState(); return ConfirmResult && !_areaIsCols && !IsEditing && !IsAutoFilterActive; } }
+	internal bool CanInsertColumns { get { FetchState(); return ConfirmResult && !_areaIsCols && !IsEditing && !IsAutoFilterActive; } }
 	internal bool CanHideRowSelection { get { FetchState(); return ConfirmResult && !_areaIsRows && !IsEditing; } }
 	internal bool CanHideColumnSelection { get { FetchState(); return ConfirmResult && !_areaIsCols && !IsEditing; } }
-	internal bool CanUseClipboard { get { FetchState(); return CanModifyStructure && !IsEditing; } }
+	internal bool CanDeleteSheet { get { FetchState(); return CanModifyStructure && !IsEditing; } }
 	internal bool AreDrawingObjectsVisible { get { FetchState(); return _displayDrawingObjects != DisplayDrawingObjects.Hide; } }
-	internal bool CanSelectSheetObjects { get { FetchState(); return HasRange && !IsEditing; } }
+	internal bool CanZoomSelection { get { FetchState(); return HasRange && !IsEditing; } }
 	internal bool HasShapeSelection { get { FetchState(); return HasShapes && !IsEditing; } }
 
 	internal ISheet GetHiddenSheet()
@@ -223,19 +223,19 @@ internal class Validator
 		return _chosenHiddenSheet;
 	}
 
-	internal bool CanResizeSelection { get { FetchState(); return CanEditChart && !IsEditing; } }
-	internal bool CanApplyFreezePanes { get { FetchState(); return HasWorksheet && !_protectedSheet && !IsEditing; } }
-	internal bool CanEditSelection { get { FetchState(); return ConfirmResult && !IsEditing; } }
+	internal bool CanFormatCharts { get { FetchState(); return CanEditChart && !IsEditing; } }
+	internal bool CanWindowFreezePanes { get { FetchState(); return HasWorksheet && !_protectedSheet && !IsEditing; } }
+	internal bool CanFormatCells { get { FetchState(); return ConfirmResult && !IsEditing; } }
 	/// <summary>
 	/// This property does not call FetchState itself, but HasRange does, so the state is refreshed
 	/// before it is used.
 	/// </summary>
 	internal bool CanUnprotectSheet { get { return IsEditing && HasRange && EditManager.CanClear(); } }
-	internal bool CanUseFormatting { get { FetchState(); return CanEditShapes && !IsEditing; } }
+	internal bool CanFormatShapes { get { FetchState(); return CanEditShapes && !IsEditing; } }
 	internal bool CanUnprotectCharts { get { return IsEditing && HasShapes && EditManager.CanClear(); } }
-	internal bool CanAlignCells { get { FetchState(); return HasWindowInfo && !IsEditing; } }
-	internal bool IsUnfrozen { get { FetchState(); return !_splitB; } }
-	internal bool CanSplitPanes { get { FetchState(); return HasWorksheet && !IsEditing; } }
+	internal bool CanGoalSeek { get { FetchState(); return HasWindowInfo && !IsEditing; } }
+	internal bool IsFreezePanes { get { FetchState(); return !_splitB; } }
+	internal bool CanWindowSplit { get { FetchState(); return HasWorksheet && !IsEditing; } }
 
 	internal string GetGroupCaption()
 	{
@@ -267,14 +267,14 @@ internal class Validator
 	internal bool ConfirmResult { get { FetchState(); return HasRange && !_protectedSheet; } }
 	internal bool HasShapes { get { FetchState(); return GetShapeRange() != null; } }
 	internal bool HasWorksheet { get { FetchState(); return GetWorksheet() != null; } }
-	internal bool CanEditWorkbook { get { FetchState(); return CanModifyStructure && !IsEditing; } }
-	internal bool CanEditPartialSelection { get { FetchState(); return ConfirmResult && !_areaIsTotal && !IsEditing; } }
+	internal bool CanInsertSheet { get { FetchState(); return CanModifyStructure && !IsEditing; } }
+	internal bool CanFormatRowCol { get { FetchState(); return ConfirmResult && !_areaIsTotal && !IsEditing; } }
 	internal bool CanInsertCells { get { FetchState(); return ConfirmResult && !_areaIsCols && !IsEditing && !IsAutoFilterActive; } }
 	internal bool CanInsertRows { get { FetchState(); return ConfirmResult && !_areaIsRows && !IsEditing && !IsAutoFilterActive; } }
 	internal bool CanDeleteRows { get { FetchState(); return ConfirmResult && !_areaIsRows && !IsEditing; } }
 	internal bool CanDeleteColumns { get { FetchState(); return ConfirmResult && !_areaIsCols && !IsEditing; } }
 
-	internal bool HasActiveCellPosition
+	internal bool CanInsertPageBreak
 	{
 		get
 		{
@@ -293,30 +293,30 @@ internal class Validator
 	internal bool IsSheetProtected { get { FetchState(); return _protectedSheet; } }
 	internal bool IsSingleAreaSelected { get { FetchState(); return _areaCount == 1; } }
 	internal bool IsSingleShapeSelected { get { FetchState(); return _selectedDrawingObjectCount == 1; } }
-	internal bool CanEditSheet { get { FetchState(); return HasWorksheet && !IsEditing; } }
-	internal bool CanEditColors { get { FetchState(); return HasWorkbook && !IsEditing; } }
+	internal bool CanGoTo { get { FetchState(); return HasWorksheet && !IsEditing; } }
+	internal bool CanProtectWorkbook { get { FetchState(); return HasWorkbook && !IsEditing; } }
 
 	internal IRange GetSelectedArea() { FetchState(); return _selection; }
 
 	internal bool HasNonStandardSelection { get { FetchState(); return !IsStandardSelection && !IsEditing; } }
-	internal bool CanAccessSelection { get { FetchState(); return !IsNoSplitPanes && !IsEditing; } }
+	internal bool CanWindowRemoveSplit { get { FetchState(); return !IsRemoveSplit && !IsEditing; } }
 	internal bool CanRenameSheet { get { FetchState(); return CanModifyStructure && !IsEditing; } }
-	internal bool CanEditCellsInSheet { get { FetchState(); return ConfirmResult && !IsEditing; } }
-	internal bool CanHandleRange { get { FetchState(); return HasRange && !IsEditing; } }
-	internal bool CanEditRangeExceptCharts { get { FetchState(); return HasRange && !IsEditing && !_areaIsCols; } }
-	internal bool CanEditRangeExceptRows { get { FetchState(); return HasRange && !IsEditing && !_areaIsRows; } }
+	internal bool CanClearRange { get { FetchState(); return ConfirmResult && !IsEditing; } }
+	internal bool CanAssignPrintArea { get { FetchState(); return HasRange && !IsEditing; } }
+	internal bool CanAssignPrintTitleRows { get { FetchState(); return HasRange && !IsEditing && !_areaIsCols; } }
+	internal bool CanAssignPrintTitleColumns { get { FetchState(); return HasRange && !IsEditing && !_areaIsRows; } }
 
-	internal ReadFlags2 GetShapeSelection() { FetchState(); return _shapeFlags; }
+	internal ReadFlags2 GetShapeFlags() { FetchState(); return _shapeFlags; }
 	internal IShapeRange GetShapeRange() { FetchState(); return _activeDrawingObjects; }
 	internal ISheet GetSheet() { FetchState(); return _sheet; }
 
-	internal bool CanAccessWindowInfo { get { FetchState(); return HasWindowInfo && !IsEditing; } }
+	internal bool CanDeletePageBreak { get { FetchState(); return HasWindowInfo && !IsEditing; } }
 	/// <summary>
 	/// True only when both split counts are zero. A missing window info counts as no split.
 	/// </summary>
-	internal bool IsNoSplitPanes { get { FetchState(); return _splitCols == 0 && _splitRows == 0; } }
-	internal bool CanEditFrozenPanes { get { FetchState(); return !IsUnfrozen && !IsEditing; } }
-	internal bool CanShowHiddenSheet { get { FetchState(); return _chosenHiddenSheet != null && !IsEditing && CanModifyStructure; } }
+	internal bool IsRemoveSplit { get { FetchState(); return _splitCols == 0 && _splitRows == 0; } }
+	internal bool CanWindowUnfreezePanes { get { FetchState(); return !IsFreezePanes && !IsEditing; } }
+	internal bool CanUnhideSheet { get { FetchState(); return _chosenHiddenSheet != null && !IsEditing && CanModifyStructure; } }
 
 	internal IWorkbook GetWorkbook() { FetchState(); return _book; }
 
@@ -329,7 +329,7 @@ internal class Validator
 	internal IWorksheet GetWorksheet() { FetchState(); return _ws; }
 	internal IWorksheetWindowInfo GetWindowInfo() { FetchState(); return _wsw; }
 
-	internal bool CanEditSelectionCells { get { FetchState(); return HasWorksheet && !IsEditing; } }
+	internal bool CanProtectSheet { get { FetchState(); return HasWorksheet && !IsEditing; } }
 
 	#endregion
 
@@ -456,17 +456,17 @@ internal class Validator
 				IWorkbookWindow data = this.CommandContext.CommandContextData;
 				if(data != null)
 				{
-					_book = data.Workbook;
-					_sheet = data.Sheet;
-					_chartSheet = data.ChartSheet;
-					_ws = data.Worksheet;
-					_wsw = data.Worksheetwindowinfo;
-					_activeDrawingObjects = data.SelectedDrawingObjects;
+					_book = data.WorkbookCore;
+					_sheet = data.ActiveSheetCore;
+					_chartSheet = data.ActiveChartSheet;
+					_ws = data.ActiveWorksheetCore;
+					_wsw = data.WorksheetWindowInfoCore;
+					_activeDrawingObjects = data.ShapeSelectionCore;
 					// While drawing objects are selected, the cell selection and active cell are
 					// cleared. Range-based checks such as HasRange therefore report false.
 					if(_activeDrawingObjects == null)
 					{
-						_selection = data.Selection;
+						_selection = data.RangeSelectionCore;
 						_activeCell = data.ActiveCell;
 					}
 					else
@@ -501,7 +501,7 @@ internal class Validator
 				else
 				{
 					// With no active cell, the position resets to 0,0, which makes
-					// HasActiveCellPosition false.
+					// CanInsertPageBreak false.
 					_areaRow = _areaCol = 0;
 					_activeComment = null;
 					_activeCellHasLink = _activeCellHasTarget = false;

@@ -36,11 +36,11 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 	{
 		this.InitializeComponent();
 	
-		ContextMenuHelper.FillComboControl(comboBoxType, ContextMenuHelper.GetItemNames(ContextMenuHelper.FormatConditionTypeList));
-		LimitDropDownItems(comboBoxType, ContextMenuHelper.FormatConditionTypeList.Length);
+		SpreadsheetUiHelpers.ReplaceListItems(comboBoxType, SpreadsheetUiHelpers.FormatConditionTypeTexts(SpreadsheetUiHelpers.FormatConditionTypeList));
+		LimitDropDownItems(comboBoxType, SpreadsheetUiHelpers.FormatConditionTypeList.Length);
 
-		ContextMenuHelper.FillComboControl(comboBoxOperator, ContextMenuHelper.GetItemNames(ContextMenuHelper.FormatConditionOperatorList));
-		LimitDropDownItems(comboBoxOperator, ContextMenuHelper.FormatConditionOperatorList.Length);
+		SpreadsheetUiHelpers.ReplaceListItems(comboBoxOperator, SpreadsheetUiHelpers.FormatConditionOperatorTexts(SpreadsheetUiHelpers.FormatConditionOperatorList));
+		LimitDropDownItems(comboBoxOperator, SpreadsheetUiHelpers.FormatConditionOperatorList.Length);
 	
 		this.formula1Support = CreatePairBinding(textBoxFormula1, labelFormula1, true);
 		this.formula2Support = CreatePairBinding(textBoxFormula2, labelFormula2, true);
@@ -92,8 +92,8 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 
 	internal override void ApplyValue(object o)
 	{
-		FormatConditionType newType = ContextMenuHelper.GetTypeFromText(comboBoxType.Text);
-		FormatConditionOperator newOp = ContextMenuHelper.GetOperatorFromText(comboBoxOperator.Text);
+		FormatConditionType newType = SpreadsheetUiHelpers.ParseFormatConditionType(comboBoxType.Text);
+		FormatConditionOperator newOp = SpreadsheetUiHelpers.ParseFormatConditionOperator(comboBoxOperator.Text);
 
 		bool type_is_used, use_f1, use_f2;
 		String	first_s, second_s;
@@ -117,7 +117,7 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 	internal override bool IsValid(object o)
 	{
 		// Only the first box under the Expression type is checked; an empty box passes.
-		if (o == textBoxFormula1 && (ContextMenuHelper.GetTypeFromText(comboBoxType.Text) == FormatConditionType.Expression))
+		if (o == textBoxFormula1 && (SpreadsheetUiHelpers.ParseFormatConditionType(comboBoxType.Text) == FormatConditionType.Expression))
 		{
 			string value = textBoxFormula1.Text;
 			if (value.Length > 0)
@@ -179,8 +179,8 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 		out bool type_is_used, out bool first_is_used, out bool second_is_used,
 		out string first, out string second)
 	{
-		FormatConditionType newType = ContextMenuHelper.GetTypeFromText(comboBoxType.Text);
-		FormatConditionOperator newOp = ContextMenuHelper.GetOperatorFromText(comboBoxOperator.Text);
+		FormatConditionType newType = SpreadsheetUiHelpers.ParseFormatConditionType(comboBoxType.Text);
+		FormatConditionOperator newOp = SpreadsheetUiHelpers.ParseFormatConditionOperator(comboBoxOperator.Text);
 
 		type_is_used = true;
 		first = "";

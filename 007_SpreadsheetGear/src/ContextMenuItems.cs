@@ -22,7 +22,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetSelectedRange();
+            return Validator.GetSelectedArea();
         }
     }
 
@@ -31,7 +31,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetSelectedComment();
+            return Validator.GetComment();
         }
     }
 
@@ -49,7 +49,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetSelectedChart();
+            return Validator.GetChart();
         }
     }
 
@@ -58,7 +58,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetSelectedChartSheet();
+            return Validator.GetChartSheet();
         }
     }
 
@@ -115,12 +115,12 @@ internal class ContextMenuItems
         get
         {
             if (IsCellsDeleteMode)
-                return Validator.CanDeleteCells();
+                return Validator.IsCellRangeSelected;
             if (IsColumnDeleteMode)
-                return Validator.CanDeleteColumns();
+                return Validator.CanDeleteColumns;
             // Uses the same mode order as DeleteMenuText so the enabled state matches the label
             // shown.
-            return Validator.CanDeleteRows();
+            return Validator.CanDeleteRows;
         }
     }
 
@@ -129,7 +129,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.IsEditable();
+            return Validator.CanFormatCells;
         }
     }
 
@@ -203,73 +203,73 @@ internal class ContextMenuItems
     // ==============================================================================
     internal bool HasCellSelection()
     {
-        return Validator.HasCellSelection();
+        return Validator.HasCellSelection;
     }
 
     // ==============================================================================
     internal bool HasShapeSelection()
     {
-        return Validator.HasShapeSelection();
+        return Validator.HasShapeSelection;
     }
 
     // ==============================================================================
     internal bool HasRangeSelection()
     {
-        return Validator.HasRangeSelection();
+        return Validator.HasRange;
     }
 
     // ==============================================================================
     internal bool HasTextShape()
     {
-        return Validator.HasTextShape();
+        return Validator.HasTextShape;
     }
 
     // ==============================================================================
     internal bool HasPictureSelection()
     {
-        return Validator.HasPictureSelection();
+        return Validator.HasPictureSelection;
     }
 
     // ==============================================================================
     internal bool IsFullRowSelection()
     {
-        return Validator.IsFullRowSelection();
+        return Validator.IsEntireRowSelected;
     }
 
     // ==============================================================================
     internal bool IsChartSelected()
     {
-        return Validator.IsChartSelected();
+        return Validator.HasChart;
     }
 
     // ==============================================================================
     internal bool HasDataPoints()
     {
-        return Validator.HasDataPoints();
+        return Validator.HasSelectionRange;
     }
 
     // ==============================================================================
     internal bool IsFullColumnSelection()
     {
-        return Validator.IsFullColumnSelection();
+        return Validator.IsEntireColumnSelected;
     }
 
     // ==============================================================================
     internal bool HasMergedCells()
     {
-        return Validator.HasMergedCells();
+        return Validator.HasMergedCells;
     }
 
     // ==============================================================================
     internal bool IsCellRangeSelected()
     {
-        return Validator.IsCellRangeSelected();
+        return Validator.IsCellRangeSelected;
     }
 
     // ==============================================================================
     internal bool HasRangeOrShape()
     {
-        return Validator.HasRangeOrShape();
+        return Validator.HasRange;
     }
 
     // ==============================================================================
@@ -287,7 +287,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.HasShapes();
+            return Validator.HasShapes;
         }
     }
 
@@ -296,7 +296,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.IsSheetEmpty();
+            return Validator.IsSheetEmpty;
         }
     }
 
@@ -331,10 +331,10 @@ internal class ContextMenuItems
         get
         {
             if (IsCellsInsertMode)
-                return Validator.CanInsertCells();
+                return Validator.CanInsertCells;
             if (IsColumnInsertMode)
-                return Validator.CanInsertColumns();
-            return Validator.CanInsertRows();
+                return Validator.CanInsertColumns;
+            return Validator.CanInsertRows;
         }
     }
 
@@ -355,7 +355,7 @@ internal class ContextMenuItems
         {
             // Any locked shape disables deletion even when the rest of the selection could be
             // removed.
-            return (!IsLocked && IsProtectedView && !Validator.HasLockedShapes() && IsDeletable);
+            return (!IsLocked && IsProtectedView && !Validator.HasLockedShapes && IsDeletable);
         }
     }
 
@@ -366,7 +366,7 @@ internal class ContextMenuItems
         {
             // Cells mode holds when entire-columns and entire-rows agree (both or neither) and
             // there is no row selection. Selecting the whole sheet therefore counts as cells mode.
-            return (Validator.IsEntireColumnsSelected() == Validator.IsEntireRowsSelected() && !Validator.HasRowSelection());
+            return (Validator.IsEntireColumnSelected == Validator.IsEntireRowSelected && !Validator.SpansRows);
         }
     }
 
@@ -375,7 +375,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return (Validator.IsEntireColumnsSelected() && !Validator.IsEntireRowsSelected());
+            return (Validator.IsEntireColumnSelected && !Validator.IsEntireRowSelected);
         }
     }
 
@@ -386,7 +386,7 @@ internal class ContextMenuItems
         {
             // Row mode also covers a row selection that does not span entire rows, as long as
             // entire columns are not selected.
-            return ((Validator.IsEntireRowsSelected() || Validator.HasRowSelection()) && !Validator.IsEntireColumnsSelected());
+            return ((Validator.IsEntireRowSelected || Validator.SpansRows) && !Validator.IsEntireColumnSelected);
         }
     }
 
@@ -404,7 +404,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return (Validator.IsEntireColumnsSelected() == Validator.IsEntireRowsSelected() && !Validator.HasRowSelection());
+            return (Validator.IsEntireColumnSelected == Validator.IsEntireRowSelected && !Validator.SpansRows);
         }
     }
 
@@ -413,7 +413,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return (Validator.IsEntireColumnsSelected() && !Validator.IsEntireRowsSelected());
+            return (Validator.IsEntireColumnSelected && !Validator.IsEntireRowSelected);
         }
     }
 
@@ -422,7 +422,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return ((Validator.IsEntireRowsSelected() || Validator.HasRowSelection()) && !Validator.IsEntireColumnsSelected());
+            return ((Validator.IsEntireRowSelected || Validator.SpansRows) && !Validator.IsEntireColumnSelected);
         }
     }
 
@@ -433,7 +433,7 @@ internal class ContextMenuItems
         {
             // Copying a format needs exactly one selected shape that is not a chart, on a host
             // that is not read-only.
-            return (!IsLocked && HasShapes && Validator.IsSingleShape() && !IsChartSelected());
+            return (!IsLocked && HasShapes && Validator.IsSingleShapeSelected && !IsChartSelected());
         }
     }
 
@@ -453,7 +453,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetActiveRange();
+            return Validator.GetActiveCell();
         }
     }
 
@@ -462,7 +462,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetCellFormat();
+            return Validator.GetShapeFlags();
         }
     }
 
@@ -471,7 +471,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetSelectedShapes();
+            return Validator.GetShapeRange();
         }
     }
 
@@ -514,7 +514,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetActiveWorksheet();
+            return Validator.GetWorksheet();
         }
     }
 
@@ -523,7 +523,7 @@ internal class ContextMenuItems
     {
         get
         {
-            return Validator.GetActiveWindow();
+            return Validator.GetWindowInfo();
         }
     }
 

@@ -195,8 +195,8 @@ internal class DashStylePickerModel : PickerBase<DashStyleItem>
 	/// Size covers one button width and ten button heights plus the margin on every side; for
 	/// example, 100 by 20 buttons with a margin of 2 give 104 by 204.
 	/// </summary>
-	internal static readonly Size PickerSize = new Size(ContextMenuHelper.DashStylePickerButtonWidth + ContextMenuHelper.DefaultPickerMargin * 2, 
-														ContextMenuHelper.DashStylePickerButtonHeight * DashStylePickerRowCount + ContextMenuHelper.DefaultPickerMargin * 2);
+	internal static readonly Size PickerSize = new Size(SpreadsheetUiHelpers.DashStylePickerButtonWidth + SpreadsheetUiHelpers.DefaultPickerMargin * 2, 
+														SpreadsheetUiHelpers.DashStylePickerButtonHeight * DashStylePickerRowCount + SpreadsheetUiHelpers.DefaultPickerMargin * 2);
 	#endregion constants
 
 	#region data members
@@ -214,8 +214,8 @@ internal class DashStylePickerModel : PickerBase<DashStyleItem>
 	{
 		List<DashStyleItem> buttons = new List<DashStyleItem>(DashStylePickerRowCount);
 		
-		int x = ContextMenuHelper.DefaultPickerMargin;
-		int y = ContextMenuHelper.DefaultPickerMargin;
+		int x = SpreadsheetUiHelpers.DefaultPickerMargin;
+		int y = SpreadsheetUiHelpers.DefaultPickerMargin;
 		int col = 0;
 
 		// Item order here sets both the display order and the index used for keyboard navigation;
@@ -239,16 +239,16 @@ internal class DashStylePickerModel : PickerBase<DashStyleItem>
 				default: dashStyle = LineDashStyle.Solid; break;
 			}
 			DashStyleItem button = new DashStyleItem(this, index, dashStyle);
-			button.Rect = new Rectangle(x, y, ContextMenuHelper.DashStylePickerButtonWidth, ContextMenuHelper.DashStylePickerButtonHeight);
-			x += ContextMenuHelper.DashStylePickerButtonWidth;
+			button.Rect = new Rectangle(x, y, SpreadsheetUiHelpers.DashStylePickerButtonWidth, SpreadsheetUiHelpers.DashStylePickerButtonHeight);
+			x += SpreadsheetUiHelpers.DashStylePickerButtonWidth;
 			col++;
 			// With one column this wraps after every item, so each button starts at the left
 			// margin one button height lower.
 			if (col >= DashStylePickerModel.DashStylePickerColumnCount)
 			{
 				col = 0;
-				x = ContextMenuHelper.DefaultPickerMargin;
-				y += ContextMenuHelper.DashStylePickerButtonHeight;
+				x = SpreadsheetUiHelpers.DefaultPickerMargin;
+				y += SpreadsheetUiHelpers.DashStylePickerButtonHeight;
 			}
 			buttons.Add(button);
 		}

@@ -31,8 +31,8 @@ public class DialogFormBase : Form, IDialogForm
 	/// </summary>
 	internal DialogFormBase(IWorkbookSet workbookSet)
 	{
-		this.context = PanelContext.GetContext(workbookSet);
-		this.GetWorkbookContext().RegisterDialog(this);
+		this.context = PanelContext.GetUIManager(workbookSet);
+		this.GetDialogManager().RegisterDialog(this);
 		// Starts dirty so the first RefreshUI on load always runs ValidateUIStateEx.
 		this.uiStateDirty = true;
 		Load += new EventHandler(this.OnLoad);
@@ -106,7 +106,7 @@ public class DialogFormBase : Form, IDialogForm
 
 	internal IRange GetActiveRange()
 	{
-		return this.GetActiveValidator().GetRange();
+		return this.GetActiveValidator().GetSelectedArea();
 	}
 
 	internal Validator GetActiveValidator()
@@ -119,9 +119,9 @@ public class DialogFormBase : Form, IDialogForm
 		return this.GetValidationHost().GetCommandManager();
 	}
 
-	internal WorkbookContext GetWorkbookContext()
+	internal DialogManager GetDialogManager()
 	{
-		return this.GetValidationHost().GetWorkbookContext();
+		return this.GetValidationHost().GetDialogManager();
 	}
 
 	internal Control GetFocusedControl()
@@ -146,7 +146,7 @@ public class DialogFormBase : Form, IDialogForm
 
 	internal IRange GetWorksheetRange()
 	{
-		return this.GetActiveValidator().GetWorksheetRange();
+		return this.GetActiveValidator().GetActiveCell();
 	}
 
 	internal PanelContext GetValidationHost()
@@ -374,22 +374,22 @@ public class DialogFormBase : Form, IDialogForm
 	/// </summary>
 	internal virtual bool CheckUIStateChange(WorkbookEventArgs e)
 	{
-		ActionKind kind = e.Session;
+		ActionKind kind = e.Session();
 		switch (kind)
 		{
 			case ActionKind.Value2:
 			case ActionKind.Value3:
 			case ActionKind.Value7:
 			case ActionKind.Value17:
-			case ActionKind.Value19:
-			case ActionKind.Value22:
-			case ActionKind.Value23:
-			case ActionKind.Value28:
+			case ActionKind.Extra19:
+			case ActionKind.Extra22:
+			case ActionKind.Extra23:
+			case ActionKind.Extra28:
 			case ActionKind.Value31:
 				return true;
 			case ActionKind.Value15:
 				// For this action kind only an unchecked filter marks the state stale.
-				return e.Filter == CheckState2.Unchecked;
+				return e.Filter() == CheckState2.Value0;
 			default:
 				return false;
 		}
@@ -399,7 +399,7 @@ public class DialogFormBase : Form, IDialogForm
 	{
 		// Other actions only mark the state dirty; the Value4 action triggers the actual
 		// revalidation, so several events collapse into one refresh.
-		if (e.Session != ActionKind.Value4)
+		if (e.Session() != ActionKind.Value4)
 		{
 			this.uiStateDirty |= CheckUIStateChange(e);
 			return;
@@ -423,7 +423,7 @@ public class DialogFormBase : Form, IDialogForm
 	private void OnComboDropDown(object sender, EventArgs e)
 	{
 		// Widens the combo drop-down to fit its items, capped at 320 pixels.
-		ContextMenuHelper.AdjustDropDownWidth(sender as ComboBox, (List<string>)null, 320);
+		SpreadsheetUiHelpers.FitComboDropDownWidth(sender as ComboBox, (List<string>)null, 320);
 	}
 
 	private void SelectAllOnFocus(object sender, EventArgs e)
@@ -437,12 +437,12 @@ public class DialogFormBase : Form, IDialogForm
 
 	internal virtual void OnFormClosed(object sender, FormClosedEventArgs e)
 	{
-		ContextMenuHelper.OnDialogClosed(this.GetValidationHost(), sender, e);
+		SpreadsheetUiHelpers.SaveFormBoundsOnClose(this.GetValidationHost(), sender, e);
 	}
 
 	internal virtual void OnLoad(object sender, EventArgs e)
 	{
-		ContextMenuHelper.OnDialogLoad(sender, e);
+		SpreadsheetUiHelpers.RestoreFormBounds(sender, e);
 		// Forces a state check before InitEx fills the controls.
 		this.RefreshUI(true);
 	}
@@ -491,7 +491,7 @@ public class DialogFormBase : Form, IDialogForm
 
 	void IDialogForm.ApplyState(object state)
 	{
-		ContextMenuHelper.ApplyDialogState(this.GetValidationHost(), state, this, this.GetFormSettings());
+		SpreadsheetUiHelpers.ShowFormWithOptions(this.GetValidationHost(), state, this, this.GetFormSettings());
 	}
 
 	EditCommandFactory IDialogForm.GetFormSettings()

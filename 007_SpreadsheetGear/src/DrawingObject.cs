@@ -1100,7 +1100,7 @@ internal class DrawingObject
 		this.RefreshState(true, true);
 		// The Shape subrecord (kind 0x15) is 18 bytes: type, id and options, each 2 bytes, then 12
 		// zero bytes.
-		writer.ᜀ((RecordWriter.RecordTag)0x5d);
+		writer.ᜀ((RecordWriterMode)0x5d);
 		writer.WriteUInt16(0x15);
 		writer.WriteUInt16(0x12);
 		writer.WriteUInt16((int)this.objectType);

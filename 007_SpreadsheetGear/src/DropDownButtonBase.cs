@@ -505,21 +505,21 @@ internal abstract class DropDownButtonBase : Control
 			finally { _isPopulating = false; this.EndBatch(); this.ResumeLayout(); }
 		}
 
-		internal CheckableItem CreateItem(ItemKind kind, ItemOptions options, string name, string text)
+		internal CheckableItem CreateItem(MenuItemKind kind, MenuItemMode options, string name, string text)
 		{
 			LabelMenuItem item = new LabelMenuItem();
 			item.Name = name;
 			item.Text = text;
-			// Only items with the Clickable option run an action when clicked; painted kinds are
+			// Only Selectable items run an action when clicked; painted kinds are
 			// drawn through DrawItem.
-			bool clickable = (options & ItemOptions.Clickable) != 0;
+			bool clickable = (options & MenuItemMode.Selectable) != 0;
 			bool useOwnerDraw = false;
 			switch (kind)
 			{
-				case ItemKind.Painted:
+				case MenuItemKind.Painted:
 					useOwnerDraw = true;
 					break;
-				case ItemKind.PaintedDisabled:
+				case MenuItemKind.PaintedDisabled:
 					item.Enabled = false;
 					useOwnerDraw = true;
 					break;

@@ -54,7 +54,7 @@ internal class EditorHost
     {
         get
         {
-            return Owner.GetEditSession();
+            return Owner.EditSession;
         }
     }
 

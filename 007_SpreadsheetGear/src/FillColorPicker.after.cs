@@ -62,21 +62,21 @@ internal class FillColorPicker : PickerBase<FillPickerButton> {
 	}
 	internal override List<FillPickerButton> GetPickerItems() {
 		List<FillPickerButton> list = new List<FillPickerButton>(this.ColorCount);
-		int num = ContextMenuHelper.DefaultPickerMargin;
-		int y = ContextMenuHelper.DefaultPickerMargin;
+		int num = SpreadsheetUiHelpers.DefaultPickerMargin;
+		int y = SpreadsheetUiHelpers.DefaultPickerMargin;
 		int num2 = 0;
 		int shownColumnCount = this.ShownColumnCount;
 		for (int i = 0; i < this.ColorCount; i++) {
 			FillPickerButton colorPickerItem = new FillPickerButton(this, i, this.Colors[i]);
-			colorPickerItem.SetButtonBounds(new Rectangle(num, y, ContextMenuHelper.FillPickerButtonWidth, ContextMenuHelper.FillPickerButtonHeight));
-			num += ContextMenuHelper.FillPickerButtonWidth;
+			colorPickerItem.SetButtonBounds(new Rectangle(num, y, SpreadsheetUiHelpers.FillPickerButtonWidth, SpreadsheetUiHelpers.FillPickerButtonHeight));
+			num += SpreadsheetUiHelpers.FillPickerButtonWidth;
 			num2++;
 			// After the fourth button in a row, x returns to the margin and y drops one button
 			// height.
 			if (num2 >= shownColumnCount) {
 				num2 = 0;
-				num = ContextMenuHelper.DefaultPickerMargin;
-				y += ContextMenuHelper.FillPickerButtonHeight;
+				num = SpreadsheetUiHelpers.DefaultPickerMargin;
+				y += SpreadsheetUiHelpers.FillPickerButtonHeight;
 			}
 			list.Add(colorPickerItem);
 		}
@@ -94,6 +94,6 @@ internal class FillColorPicker : PickerBase<FillPickerButton> {
 		return currentIndex;
 	}
 	private void UpdateSize() {
-		this._size = new Size(ContextMenuHelper.FillPickerButtonWidth * this.ShownColumnCount + ContextMenuHelper.DefaultPickerMargin * 2, ContextMenuHelper.FillPickerButtonHeight * this.ListRowCount + ContextMenuHelper.DefaultPickerMargin * 2);
+		this._size = new Size(SpreadsheetUiHelpers.FillPickerButtonWidth * this.ShownColumnCount + SpreadsheetUiHelpers.DefaultPickerMargin * 2, SpreadsheetUiHelpers.FillPickerButtonHeight * this.ListRowCount + SpreadsheetUiHelpers.DefaultPickerMargin * 2);
 	}
 }

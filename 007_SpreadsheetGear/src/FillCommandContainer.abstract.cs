@@ -83,7 +83,7 @@ internal abstract class FillCommandContainer
       internal override bool CanExecute()
       {
         // A chart fill can run only when the selection may be resized and a chart format exists.
-        return this.Validator().CanResizeSelection() && this.HasTarget();
+        return this.Validator().CanFormatCharts && this.HasTarget();
       }
 
       internal override void CreateCommand(out Command command, out FillCommandContainer.CommandTarget target)
@@ -141,7 +141,7 @@ internal abstract class FillCommandContainer
       [System.Runtime.CompilerServices.SpecialName]
       private bool HasChart()
       {
-        return this.Validator().HasChart();
+        return this.Validator().HasChart;
       }
     }
 
@@ -156,13 +156,13 @@ internal abstract class FillCommandContainer
       internal override bool HasTarget()
       {
         // Shapes must exist, and the selection must carry Flag9.
-        return this.Validator().HasShapes() && (this.Validator().GetShapeSelection() & ReadFlags2.Flag9) != 0;
+        return this.Validator().HasShapes && (this.Validator().GetShapeFlags() & ReadFlags2.Flag9) != 0;
       }
 
       [System.Runtime.CompilerServices.SpecialName]
       internal override bool CanExecute()
       {
-        return this.Validator().CanUseFormatting();
+        return this.Validator().CanFormatShapes;
       }
 
       internal override void CreateCommand(out Command command, out FillCommandContainer.CommandTarget target)

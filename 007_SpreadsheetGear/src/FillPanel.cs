@@ -51,7 +51,7 @@ internal class FillPanel : OptionsPanelBase
     internal FillPanel(PanelContext context) : base(context)
     {
         this.InitializeComponent();
-        ContextMenuHelper.BindItems(this.comboBoxGradientType, ContextMenuHelper.GetDisplayNames(ContextMenuHelper.GradientTypeList));
+        SpreadsheetUiHelpers.ReplaceListItems(this.comboBoxGradientType, SpreadsheetUiHelpers.GradientTypeTexts(SpreadsheetUiHelpers.GradientTypeList));
         this.colorPickerSolid.SetShowAutomatic(false);
         this.colorPickerSolid.SetShowNone(false);
         this.colorPickerGradientStop.SetShowAutomatic(false);
@@ -189,7 +189,7 @@ internal class FillPanel : OptionsPanelBase
                                     this.gradientStops.Add(FillTypes.GradientStop.Create(position, color, transparency));
                                     stopNames.Add("Stop " + (i + 1));
                                 }
-                                ContextMenuHelper.SetItems(this.comboBoxGradientStops, stopNames);
+                                SpreadsheetUiHelpers.ReplaceListItems(this.comboBoxGradientStops, stopNames);
                                 // Clamp the remembered index into the new stop list: deleting stop
                                 // 1 leaves a pending index of -1, which becomes 0, and an index
                                 // past the end after the list shrank becomes the last stop.
@@ -238,7 +238,7 @@ internal class FillPanel : OptionsPanelBase
                                 this.gradientPresetPicker.ClearSelection();
                             this.labelGradientType.Enabled = (this.comboBoxGradientType.Enabled = styleEnabled);
                             if (hasStyle)
-                                this.comboBoxGradientType.Text = ContextMenuHelper.GetGradientStyleName(style);
+                                this.comboBoxGradientType.Text = SpreadsheetUiHelpers.GradientTypeText(style);
                             else
                                 this.comboBoxGradientType.SelectedIndex = -1;
                             // The direction picker is configured before enabling and selection so
@@ -308,10 +308,10 @@ internal class FillPanel : OptionsPanelBase
         bool enabled;
         // The four radio buttons share one enabled state: all disabled when no fill kind is known,
         // all enabled otherwise.
-        ContextMenuHelper.SetRadioState(this.radioButtonFillNoFill, fillKind == SearchScope.Value1, enabled = fillKind != SearchScope.Value4);
-        ContextMenuHelper.SetRadioState(this.radioButtonFillSolid, fillKind == SearchScope.Value3, enabled);
-        ContextMenuHelper.SetRadioState(this.radioButtonFillGradient, fillKind == SearchScope.Value2, enabled);
-        ContextMenuHelper.SetRadioState(this.radioButtonFillAuto, fillKind == SearchScope.Value0, enabled);
+        SpreadsheetUiHelpers.ApplyRadioState(this.radioButtonFillNoFill, fillKind == SearchScope.Value1, enabled = fillKind != SearchScope.Value4);
+        SpreadsheetUiHelpers.ApplyRadioState(this.radioButtonFillSolid, fillKind == SearchScope.Value3, enabled);
+        SpreadsheetUiHelpers.ApplyRadioState(this.radioButtonFillGradient, fillKind == SearchScope.Value2, enabled);
+        SpreadsheetUiHelpers.ApplyRadioState(this.radioButtonFillAuto, fillKind == SearchScope.Value0, enabled);
         this.UpdatePanelVisibility();
     }
 
@@ -494,7 +494,7 @@ internal class FillPanel : OptionsPanelBase
     [System.Runtime.CompilerServices.SpecialName]
     private FillTypes.GradientStyle GetGradientStyle()
     {
-        return ContextMenuHelper.ParseGradientStyle(this.comboBoxGradientType.Text);
+        return SpreadsheetUiHelpers.ParseGradientType(this.comboBoxGradientType.Text);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -14,8 +14,8 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 	internal FilterButton(IShape shape) : base(shape.Sheet)
 	{
 		_filterData = new AutoFilterData(this);
-		// Runs after the field is set because Initialize may call back into this host.
-		_filterData.Initialize(shape);
+		// Runs after the field is set because Attach may call back into this host.
+		_filterData.Attach(shape);
 	}
 
 	internal AutoFilterData Context { get { return _filterData; } }
@@ -25,7 +25,7 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 	/// <summary>
 	/// Pressing does nothing while the workbook is read-only or the sheet's contents are protected.
 	/// </summary>
-	protected override bool IsDropDownEnabled { get { return !Services.IsReadOnly && !Worksheet.ProtectContents; } }
+	protected override bool IsDropDownEnabled { get { return !Services.IsReadOnly() && !Worksheet.ProtectContents; } }
 
 	/// <summary>
 	/// Called from the base constructor, so _dropDown is assigned before this constructor's body
@@ -128,9 +128,9 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 
 	void AutoFilterData.IFilterMenuHost.AddNodes(IMenuItem[] nodes) { WorkbookHelpers.ReplaceItems((IList)DropDown.Tree.Nodes, nodes); }
 
-	void AutoFilterData.IFilterMenuHost.BuildSubmenu(CheckableItem item, int itemCount, out int maxItems, out ItemInfo info) { DropDown.BuildSubmenu(item, itemCount, out maxItems, out info); }
+	void AutoFilterData.IFilterMenuHost.BuildSubmenu(CheckableItem item, int itemCount, out int maxItems, out INodeCollection info) { DropDown.BuildSubmenu(item, itemCount, out maxItems, out info); }
 
-	CheckableItem AutoFilterData.IFilterMenuHost.CreateItem(ItemKind kind, ItemOptions options, string name, string text) { return DropDown.CreateItem(kind, options, name, text); }
+	CheckableItem AutoFilterData.IFilterMenuHost.CreateItem(MenuItemKind kind, MenuItemMode options, string name, string text) { return DropDown.CreateItem(kind, options, name, text); }
 
 	CheckableItem AutoFilterData.IFilterMenuHost.CreateSeparator() { return DropDown.CreateSeparator(); }
 
@@ -144,7 +144,7 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 		/// Lists longer than five entries get a submenu hosting a FilterPanel with its own buttons
 		/// hidden; info stays null otherwise. maxItems is always reported as 5.
 		/// </summary>
-		internal void BuildSubmenu(CheckableItem item, int itemCount, out int maxItems, out ItemInfo info)
+		internal void BuildSubmenu(CheckableItem item, int itemCount, out int maxItems, out INodeCollection info)
 		{
 			maxItems = 5;
 			info = null;
@@ -170,14 +170,14 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 		/// </summary>
 		protected override void Populate()
 		{
-			FilterData.Populate();
+			FilterData.Refresh();
 			SetShowCheckMark(FilterData.HasCustomFilter());
 			base.Populate();
 		}
 
-		protected override void HandleAction(object sender) { FilterData.HandleAction(sender); }
+		protected override void HandleAction(object sender) { FilterData.HandleMenuCommand(sender); }
 
-		protected override void OnClosed(ToolStripDropDownClosedEventArgs e) { base.OnClosed(e); FilterData.OnMenuClosed(); }
+		protected override void OnClosed(ToolStripDropDownClosedEventArgs e) { base.OnClosed(e); FilterData.ReleaseTempWorkbook(); }
 
 		protected override void DrawItem(Graphics g, ToolStripMenuItem item)
 		{

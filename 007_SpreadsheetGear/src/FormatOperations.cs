@@ -26,7 +26,7 @@ internal abstract class FormatOperations
 		[System.Runtime.CompilerServices.SpecialName]
 		internal IColors Colors()
 		{
-			return this.Validator().ᝢ();
+			return this.Validator().GetColors();
 		}
 		[System.Runtime.CompilerServices.SpecialName]
 		internal CommandManager CommandManager()
@@ -99,7 +99,7 @@ internal abstract class FormatOperations
 			{
 				// Both checks must pass: the validator must allow the edit and the chart must
 				// expose a font.
-				return this.Validator().ᜭ() && this.HasFormat();
+				return this.Validator().CanFormatCharts && this.HasFormat();
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override IFont GetFont()
@@ -115,12 +115,12 @@ internal abstract class FormatOperations
 			[System.Runtime.CompilerServices.SpecialName]
 			private IChart Chart()
 			{
-				return this.Validator().ᜑ();
+				return this.Validator().GetChart();
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private bool IsChartSelected()
 			{
-				return this.Validator().bzg();
+				return this.Validator().HasChart;
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private bool HasFont()
@@ -154,12 +154,12 @@ internal abstract class FormatOperations
 			{
 				// Only the range edit permission is checked; HasFormat separately requires a
 				// condition to exist.
-				return this.Validator().ᜯ();
+				return this.Validator().CanFormatCells;
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private IRange Range()
 			{
-				return this.Validator().bzm();
+				return this.Validator().GetSelectedArea();
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override IFont GetFont()
@@ -216,22 +216,22 @@ internal abstract class FormatOperations
 			[System.Runtime.CompilerServices.SpecialName]
 			private bool CanEditRange()
 			{
-				return this.Validator().ᜯ();
+				return this.Validator().CanFormatCells;
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private bool CanEditSelection()
 			{
-				return this.Validator().ᜰ();
+				return this.Validator().CanUnprotectSheet;
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private bool IsRangeSelected()
 			{
-				return this.Validator().bzl();
+				return this.Validator().HasRange;
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private IRange Range()
 			{
-				return this.Validator().bzm();
+				return this.Validator().GetSelectedArea();
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override IFont GetFont()
@@ -300,23 +300,23 @@ internal abstract class FormatOperations
 			[System.Runtime.CompilerServices.SpecialName]
 			private bool CanEditShapes()
 			{
-				return this.Validator().ᜱ();
+				return this.Validator().CanFormatShapes;
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private bool CanEditSelection()
 			{
-				return this.Validator().byy();
+				return this.Validator().CanUnprotectCharts;
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private bool HasShapeText()
 			{
 				// Text counts only if the validator's first check passes and Flag11 is set.
-				return this.Validator().ᝁ() && (this.Validator().bzu() & ReadFlags2.Flag11) != 0;
+				return this.Validator().HasShapeSelection && (this.Validator().GetShapeFlags() & ReadFlags2.Flag11) != 0;
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private IShapeRange ShapeRange()
 			{
-				return this.Validator().bzv();
+				return this.Validator().GetShapeRange();
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override IFont GetFont()

@@ -547,9 +547,9 @@ internal class GdiPainter : TextMetrics
 				out lineFill));
 	}
 
-	internal override bool IsAutoSized
+	internal override bool IsAutoSized()
 	{
-		get { return false; }
+		return false;
 	}
 
 	/// <summary>

@@ -14,7 +14,7 @@ using SpreadsheetGear.Themes;
 /// name forwards to one implementation. Values that are not valid are noted in HasInvalidContent
 /// by the Report... members, or thrown by ThrowInvalid.
 /// </summary>
-internal abstract class IAnchorValue
+internal abstract class IAnchorValue : IDisposable
 {
 	private const double EmuPerPoint = 12700.0;
 
@@ -39,6 +39,14 @@ internal abstract class IAnchorValue
 		this.context = context;
 		this.partName = partName;
 		this.reader = reader;
+	}
+
+	/// <summary>
+	/// Closes the part.
+	/// </summary>
+	public void Dispose()
+	{
+		((IDisposable)reader).Dispose();
 	}
 
 	#region context

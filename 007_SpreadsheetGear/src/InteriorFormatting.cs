@@ -51,7 +51,7 @@ internal abstract class InteriorFormatting {
                 return this.formatCondition != null;
             }
             internal override bool CanApply() {
-                return this.Validator().CanFormatCells();
+                return this.Validator().CanFormatCells;
             }
             internal override SpreadsheetGear.IInterior GetInterior() {
                 return this.formatCondition.Interior;
@@ -62,7 +62,7 @@ internal abstract class InteriorFormatting {
                 format = interiorCommand.GetFormat();
             }
             private SpreadsheetGear.IRange GetRange() {
-                return this.Validator().GetSelectedRange();
+                return this.Validator().GetSelectedArea();
             }
         }
         /// <summary>
@@ -73,10 +73,10 @@ internal abstract class InteriorFormatting {
             internal RangeInteriorTarget(PanelContext context) : base(context) {
             }
             internal override bool HasFormat() {
-                return this.Validator().HasRangeSelection();
+                return this.Validator().HasRange;
             }
             internal override bool CanApply() {
-                return this.Validator().CanFormatCells();
+                return this.Validator().CanFormatCells;
             }
             internal override SpreadsheetGear.IInterior GetInterior() {
                 return this.GetRange().Interior;
@@ -87,7 +87,7 @@ internal abstract class InteriorFormatting {
                 format = interiorCommand.GetFormat();
             }
             private SpreadsheetGear.IRange GetRange() {
-                return this.Validator().GetSelectedRange();
+                return this.Validator().GetSelectedArea();
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using FontStyle = System.Drawing.FontStyle;
 
 internal class LayoutCell : CenterableCell {
     private int firstRow;
@@ -397,7 +398,7 @@ internal class LayoutCell : CenterableCell {
                 // Mask 11 (binary 1011) selects the style bits that sheet.ᜀ may change. The result
                 // is merged back below without touching the other bits.
                 FontSpec.TextDirection style = (FontSpec.TextDirection)((int)fontStyle & 11);
-                SpreadsheetGear.UnderlineStyle underlineStyle = ((fontStyle & FontStyle.ᜃ) == (FontStyle)0) ? SpreadsheetGear.UnderlineStyle.None : SpreadsheetGear.UnderlineStyle.Single;
+                SpreadsheetGear.UnderlineStyle underlineStyle = ((fontStyle & FontStyle.Underline) == (FontStyle)0) ? SpreadsheetGear.UnderlineStyle.None : SpreadsheetGear.UnderlineStyle.Single;
                 bool flag6 = false;
                 sheet.ᜀ(this.Row(), this.Column(), ref style, ref underlineStyle, ref rowColor, ref flag6);
                 if (flag6) {
@@ -405,9 +406,9 @@ internal class LayoutCell : CenterableCell {
                 }
                 fontStyle = (FontStyle)(((int)fontStyle & ~11) | ((int)style & 11));
                 if (underlineStyle == SpreadsheetGear.UnderlineStyle.Single) {
-                    fontStyle |= FontStyle.ᜃ;
+                    fontStyle |= FontStyle.Underline;
                 } else {
-                    fontStyle &= ~FontStyle.ᜃ;
+                    fontStyle &= ~FontStyle.Underline;
                 }
                 this.ᜀ(fontStyle);
                 this.ᜀ(rowColor);

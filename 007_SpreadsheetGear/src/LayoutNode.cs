@@ -83,7 +83,7 @@ internal class LayoutNode : ObjectBase
 		}
 	}
 
-	internal void Traverse(BondFunctions.FormulaBinder A_0)
+	internal void Traverse(BondFunctions.NodeVisitor A_0)
 	{
 		int num = this.GetCount();
 		// A non-null children array marks an interior node. Entries are read only when children is
@@ -110,7 +110,7 @@ internal class LayoutNode : ObjectBase
 		this.Upper.Traverse(A_0);
 	}
 
-	internal void TraverseUp(BondFunctions.FormulaBinder A_0)
+	internal void TraverseUp(BondFunctions.NodeVisitor A_0)
 	{
 		this.Primary.Traverse(A_0);
 		this.Lower.Traverse(A_0);

@@ -48,7 +48,7 @@ internal abstract class LineFormatting {
             internal override bool CanApply() {
                 // Also requires a format to exist, unlike the shape target, because the provider
                 // may yield none for the active chart.
-                return this.Validator().CanFormatCharts() && this.HasLineFormat();
+                return this.Validator().CanFormatCharts && this.HasLineFormat();
             }
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out LineFormatting.LineFormat format) {
                 AxisCommands.ChartLineCommand lineCommand = new AxisCommands.ChartLineCommand(this.GetChart(), this.GetChartFormat());
@@ -84,13 +84,13 @@ internal abstract class LineFormatting {
                 return this.formatProvider.GetFormat(this.GetChart());
             }
             private SpreadsheetGear.Charts.IChart GetChart() {
-                return this.Validator().GetActiveChart();
+                return this.Validator().GetChart();
             }
             private bool HasChartFormat() {
                 return this.GetChartFormat() != null;
             }
             private bool HasChart() {
-                return this.Validator().HasActiveChart();
+                return this.Validator().HasChart;
             }
         }
         internal class ShapeLineTarget : LineFormatting.LineTarget {
@@ -99,10 +99,10 @@ internal abstract class LineFormatting {
             internal override bool HasLineFormat() {
                 // A shape selection alone is not enough; Flag12 must also be set in the
                 // selection's flags.
-                return this.Validator().HasShapeSelection() && (this.Validator().GetShapeFlags() & ReadFlags2.Flag12) != ReadFlags2.None;
+                return this.Validator().HasShapeSelection && (this.Validator().GetShapeFlags() & ReadFlags2.Flag12) != ReadFlags2.None;
             }
             internal override bool CanApply() {
-                return this.Validator().CanFormatShapes();
+                return this.Validator().CanFormatShapes;
             }
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out LineFormatting.LineFormat format) {
                 ShapeTextCommands.ShapeLineCommand lineCommand = new ShapeTextCommands.ShapeLineCommand(this.GetShapes());
@@ -117,7 +117,7 @@ internal abstract class LineFormatting {
                 visibleDefined = lineFormat.VisibleDefined;
             }
             private SpreadsheetGear.Shapes.IShapeRange GetShapes() {
-                return this.Validator().GetSelectedShapes();
+                return this.Validator().GetShapeRange();
             }
         }
     }

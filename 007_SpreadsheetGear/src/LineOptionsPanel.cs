@@ -99,9 +99,9 @@ internal class LineOptionsPanel : OptionsPanelBase
         // Value3 means there is no line format or its state is unknown. In that case every radio
         // button is cleared and disabled.
         enabled = !(mode == ScaleMode.Value3);
-        ContextMenuHelper.SetChecked(this.radioButtonLineNoLine, mode == ScaleMode.Value1, enabled);
-        ContextMenuHelper.SetChecked(this.radioButtonLineSolid, mode == ScaleMode.Value2, enabled);
-        ContextMenuHelper.SetChecked(this.radioButtonLineAuto, mode == ScaleMode.Value0, enabled);
+        SpreadsheetUiHelpers.ApplyRadioState(this.radioButtonLineNoLine, mode == ScaleMode.Value1, enabled);
+        SpreadsheetUiHelpers.ApplyRadioState(this.radioButtonLineSolid, mode == ScaleMode.Value2, enabled);
+        SpreadsheetUiHelpers.ApplyRadioState(this.radioButtonLineAuto, mode == ScaleMode.Value0, enabled);
         this.UpdateVisibility();
         this.UpdateDashStyleColor();
     }

@@ -9,18 +9,14 @@ internal class MenuSeparatorAdapter : ToolStripSeparator, CheckableItem
 {
 	#region CheckableItem Implementation
 	object CheckableItem.Tag { get { return this.Tag; } set { } }
-	bool CheckableItem.ᜃ() { return this.Visible; }
-	void CheckableItem.ᜂ(bool visible) { this.Visible = visible; }
-	bool CheckableItem.ᜂ() { return this.Enabled; }
-	void CheckableItem.ᜁ(bool enabled) {}
-	bool CheckableItem.ᜁ() { return false; }
-	void CheckableItem.ᜀ(bool isChecked) { }
+	bool CheckableItem.IsVisible { get { return this.Visible; } }
+	void CheckableItem.Hidden(bool hidden) { this.Visible = !hidden; }
+	bool CheckableItem.IsEnabled { get { return this.Enabled; } set { } }
+	bool CheckableItem.IsChecked { get { return false; } set { } }
 	string CheckableItem.Name { get { return this.Name; } set { } }
 	string CheckableItem.Text { get { return null; } set { } }
-	object CheckableItem.ᜀ() { return null; }
-	void CheckableItem.ᜀ(object value) { }
-	void CheckableItem.ᜀ(CheckableItem[] items) { }
-	bool CheckableItem.IsChecked() { return false; }
+	object CheckableItem.Icon { get { return null; } set { } }
+	void CheckableItem.AddSubItems(CheckableItem[] items) { }
 	#endregion
 }
 #endregion

@@ -32,7 +32,7 @@ internal class PageSetupChartPanel : OptionsPanelBase
     {
         get
         {
-            return ContextMenuHelper.GetPageSetup(this.printable);
+            return SpreadsheetUiHelpers.GetPageSetup(this.printable);
         }
     }
 

@@ -37,7 +37,7 @@ internal class PageSetupFooterPanel : OptionsPanelBase
 	{
 		get
 		{
-			return ContextMenuHelper.GetPageSetup(this.printable);
+			return SpreadsheetUiHelpers.GetPageSetup(this.printable);
 		}
 	}
 

@@ -115,12 +115,12 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 
 		// Page setup stores points while the spinners show display units, so every value is
 		// converted on the way in and converted back in ApplyValue.
-		topMarginValidator.SetValue(ContextMenuHelper.PointsToDisplayUnits(top));
-		leftMarginValidator.SetValue(ContextMenuHelper.PointsToDisplayUnits(left));
-		headerMarginValidator.SetValue(ContextMenuHelper.PointsToDisplayUnits(header));
-		bottomMarginValidator.SetValue(ContextMenuHelper.PointsToDisplayUnits(bottom));
-		rightMarginValidator.SetValue(ContextMenuHelper.PointsToDisplayUnits(right));
-		footerMarginValidator.SetValue(ContextMenuHelper.PointsToDisplayUnits(footer));
+		topMarginValidator.SetText(SpreadsheetUiHelpers.PointsToInchesText(top));
+		leftMarginValidator.SetText(SpreadsheetUiHelpers.PointsToInchesText(left));
+		headerMarginValidator.SetText(SpreadsheetUiHelpers.PointsToInchesText(header));
+		bottomMarginValidator.SetText(SpreadsheetUiHelpers.PointsToInchesText(bottom));
+		rightMarginValidator.SetText(SpreadsheetUiHelpers.PointsToInchesText(right));
+		footerMarginValidator.SetText(SpreadsheetUiHelpers.PointsToInchesText(footer));
 
 		checkBoxCenterHorizontal.Checked = horizontal;
 		checkBoxCenterVertical.Checked = vertical;
@@ -135,27 +135,27 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 			// leaving the others untouched.
 			if (sender == numericUpDownTopMargin)
 			{
-				this.GetPageSetup().TopMargin = ContextMenuHelper.DisplayUnitsToPoints(topMarginValidator.GetValue());
+				this.GetPageSetup().TopMargin = SpreadsheetUiHelpers.InchesToPoints(topMarginValidator.GetValue());
 			}
 			else if (sender == numericUpDownLeftMargin)
 			{
-				this.GetPageSetup().LeftMargin = ContextMenuHelper.DisplayUnitsToPoints(leftMarginValidator.GetValue());
+				this.GetPageSetup().LeftMargin = SpreadsheetUiHelpers.InchesToPoints(leftMarginValidator.GetValue());
 			}
 			else if (sender == numericUpDownHeaderMargin)
 			{
-				this.GetPageSetup().HeaderMargin = ContextMenuHelper.DisplayUnitsToPoints(headerMarginValidator.GetValue());
+				this.GetPageSetup().HeaderMargin = SpreadsheetUiHelpers.InchesToPoints(headerMarginValidator.GetValue());
 			}
 			else if (sender == numericUpDownBottomMargin)
 			{
-				this.GetPageSetup().BottomMargin = ContextMenuHelper.DisplayUnitsToPoints(bottomMarginValidator.GetValue());
+				this.GetPageSetup().BottomMargin = SpreadsheetUiHelpers.InchesToPoints(bottomMarginValidator.GetValue());
 			}
 			else if (sender == numericUpDownRightMargin)
 			{
-				this.GetPageSetup().RightMargin = ContextMenuHelper.DisplayUnitsToPoints(rightMarginValidator.GetValue());
+				this.GetPageSetup().RightMargin = SpreadsheetUiHelpers.InchesToPoints(rightMarginValidator.GetValue());
 			}
 			else if (sender == numericUpDownFooterMargin)
 			{
-				this.GetPageSetup().FooterMargin = ContextMenuHelper.DisplayUnitsToPoints(footerMarginValidator.GetValue());
+				this.GetPageSetup().FooterMargin = SpreadsheetUiHelpers.InchesToPoints(footerMarginValidator.GetValue());
 			}
 			else if (sender == checkBoxCenterHorizontal)
 			{
@@ -180,7 +180,7 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 
 	private IPageSetup GetPageSetup()
 	{
-		return ContextMenuHelper.GetPageSetup(printable);
+		return SpreadsheetUiHelpers.GetPageSetup(printable);
 	}
 
 	/// <summary>

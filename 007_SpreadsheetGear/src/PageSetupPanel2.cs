@@ -183,7 +183,7 @@ class PageSetupPanel2 : OptionsPanelBase
 
 	internal override string GetTitle() { return "Select or enter page setup options"; }
 	bool HasPrintable() { return printable != null; }
-	IPageSetup GetPageSetup() { return ContextMenuHelper.GetPageSetup(printable); }
+	IPageSetup GetPageSetup() { return SpreadsheetUiHelpers.GetPageSetup(printable); }
 
 	void buttonPrint_Click(object sender, EventArgs e)
 	{

@@ -180,6 +180,36 @@ internal class PanelContext
 	}
 
 	/// <summary>
+	/// Shows an item an explorer points at in the active window: a workbook, a sheet, or a range,
+	/// which is selected. Other items leave the window as it is.
+	/// </summary>
+	internal void ShowItem(object sender, object item)
+	{
+		IWorkbookWindow window = activeWindow;
+		if (window == null || item == null)
+			return;
+		IRange range = item as IRange;
+		ISheet sheet = range != null ? range.Worksheet : item as ISheet;
+		IWorkbook workbook = sheet != null ? sheet.Workbook : item as IWorkbook;
+		if (workbook == null)
+			return;
+		BeginUpdate();
+		try
+		{
+			window.ActiveWorkbook = workbook;
+			if (sheet != null)
+				window.ActiveSheet = sheet;
+			if (range != null)
+				window.RangeSelection = range;
+			window.Focus();
+		}
+		finally
+		{
+			EndUpdate();
+		}
+	}
+
+	/// <summary>
 	/// Tells every open dialog that the sender's state changed (for example a panel's status text).
 	/// </summary>
 	internal void FireStateChanged(object sender, StateChangedEventArgs e)

@@ -64,9 +64,9 @@ class ProtectionPanel : OptionsPanelBase
 		this.tableLayoutPanelMain.ColumnCount = 2;
 		this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
 		this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-		this.tableLayoutPanelMain.Controls.Names(this.checkBoxLocked, 0, 0);
-		this.tableLayoutPanelMain.Controls.Names(this.labelNotes, 0, 3);
-		this.tableLayoutPanelMain.Controls.Names(this.checkBoxFormulaHidden, 0, 1);
+		this.tableLayoutPanelMain.Controls.Add(this.checkBoxLocked, 0, 0);
+		this.tableLayoutPanelMain.Controls.Add(this.labelNotes, 0, 3);
+		this.tableLayoutPanelMain.Controls.Add(this.checkBoxFormulaHidden, 0, 1);
 		this.tableLayoutPanelMain.Location = new System.Drawing.Point(0, 0);
 		this.tableLayoutPanelMain.Margin = new System.Windows.Forms.Padding(0);
 		this.tableLayoutPanelMain.Name = "tableLayoutPanelMain";

@@ -231,7 +231,7 @@ internal abstract class RangeEditorBase : ScrollHandler
             maximumValue = one;
             minimumValue = one;
         }
-        GetModel().SetScrollValues(leading, vertical, minimumValue, maximumValue, smallChange, largeChange, value);
+        GetModel().UpdateView(leading, vertical, minimumValue, maximumValue, smallChange, largeChange, value);
     }
 
     // ==============================================================================
@@ -288,7 +288,7 @@ internal abstract class RangeEditorBase : ScrollHandler
         // Negative sizes from the subtractions in ApplyScrollChange are clamped to 0.
         width = Math.Max(0, width);
         height = Math.Max(0, height);
-        GetModel().SetScrollBarBounds(leading, vertical, visible, x, y, width, height);
+        GetModel().UpdateView(leading, vertical, visible, x, y, width, height);
     }
 
     // ==============================================================================
@@ -296,7 +296,7 @@ internal abstract class RangeEditorBase : ScrollHandler
     {
         width = Math.Max(0, width);
         height = Math.Max(0, height);
-        GetModel().SetTabBounds(visible, x, y, width, height);
+        GetModel().UpdateView(visible, x, y, width, height);
     }
 
     // ==============================================================================

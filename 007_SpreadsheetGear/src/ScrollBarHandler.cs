@@ -13,11 +13,11 @@ abstract class ScrollBarHandler : ScrollHandler {
         var top = this.GetPaneState().GetTop();
         var totalWidth = this.GetPaneState().GetTotalWidth();
         var barHeight = this.GetPaneState().GetBarHeight();
-        this.GetModel().SetScrollBar(false, true, false, 0, 0, 0, 0);
-        this.GetModel().SetScrollBar(false, false, false, 0, 0, 0, 0);
+        this.GetModel().UpdateView(false, true, false, 0, 0, 0, 0);
+        this.GetModel().UpdateView(false, false, false, 0, 0, 0, 0);
 
-        if (splitSecond) this.GetModel().SetScrollBar(true, true, true, splitPosition, barTop, width, barHeight);
-        else         this.GetModel().SetScrollBar(true, true, false, 0, 0, 0, 0);
+        if (splitSecond) this.GetModel().UpdateView(true, true, true, splitPosition, barTop, width, barHeight);
+        else         this.GetModel().UpdateView(true, true, false, 0, 0, 0, 0);
         // The second split moves the bar position past the width of that split.
         var position = splitPosition; if (splitSecond) position += width;
 
@@ -26,18 +26,18 @@ abstract class ScrollBarHandler : ScrollHandler {
             if (frozen) { position = (int)(ratio * totalWidth); start = position; }
             else                                 start = left;
 
-            this.GetModel().SetScrollBar(true, false, true, start, top, splitPosition - start, height);
-        } else this.GetModel().SetScrollBar(true, false, false, 0, 0, 0, 0);
+            this.GetModel().UpdateView(true, false, true, start, top, splitPosition - start, height);
+        } else this.GetModel().UpdateView(true, false, false, 0, 0, 0, 0);
 
         if (frozen) {
             var x = left; var y = top; var barWidth = position - x; var h = height;
-            this.GetModel().SetFreezeBar(true, x, y, barWidth, h);
-        } else this.GetModel().SetFreezeBar(false, 0, 0, 0, 0);
+            this.GetModel().UpdateView(true, x, y, barWidth, h);
+        } else this.GetModel().UpdateView(false, 0, 0, 0, 0);
     }
 
     internal override void ApplyScrollEnd(bool horizontal, bool primary) {
         // Only bars that exist get their range reset.
-        if (this.GetModel().HasScrollBar(horizontal, primary)) this.GetModel().SetScrollRange(horizontal, primary, 0, 9, 1, 10, 0);
+        if (this.GetModel().IsScrollBarVisible(horizontal, primary)) this.GetModel().UpdateView(horizontal, primary, 0, 9, 1, 10, 0);
     }
 
     internal override bool TryScrollStep(bool horizontal, ScrollHandler.ScrollDirection direction, bool large, int amount) { return false; }

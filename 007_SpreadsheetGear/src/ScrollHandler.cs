@@ -20,10 +20,10 @@ abstract class ScrollHandler {
     internal CommandDispatcher GetVerticalScroll() { return this.GetPaneState().GetDispatcher(); }
     internal EditorHost GetOwner() { return host; }
     internal PanTracker GetScrollState() { return this.GetPaneState().GetPanTracker(); }
-    internal EditSession GetPaneState() { return this.GetModel().GetEditSession(); }
+    internal EditSession GetPaneState() { return this.GetModel().EditSession; }
     internal bool IsTrackingActive() { return this.trackingActive; }
     internal void SetTrackingActive(bool value) { this.trackingActive = value; }
-    internal PanelContext GetRangeState() { return this.GetModel().GetPanelContext(); }
+    internal PanelContext GetRangeState() { return this.GetModel().PanelContext; }
     internal IWorkbookWindow GetModel() { return this.GetOwner().Owner(); }
 
     internal enum ScrollDirection { Decrement, Increment, Thumb }

@@ -72,23 +72,23 @@ internal abstract class ShapeCommand : Command
             // Running offset into the frame text; runs with no text are skipped and don't advance
             // it. Runs "ab" then "cde" give slices (0,2) and (2,3), ending at 5.
             int num = 0;
-            for (int i = 0; i < runs.ᜁ(); i++)
+            for (int i = 0; i < runs.GetCount(); i++)
             {
-                FontRun run = runs.ᜀ(i);
-                string text = run.ᜂ();
+                FontRun run = runs.GetItem(i);
+                string text = run.GetText();
                 int num2 = ((text == null) ? 0 : text.Length);
                 if (num2 > 0)
                 {
                     ICharacters characters = this.GetTextFrame().GetCharacters(num, num2);
                     IFont font = characters.Font;
                     characters.Text = text;
-                    font.Bold = run.ᜀ();
-                    font.Italic = run.ᜅ();
-                    font.Name = run.ᜆ();
-                    font.Size = run.ᜇ();
-                    font.Strikethrough = run.ᜈ();
-                    font.Underline = run.ᜌ();
-                    font.Color = run.ᜁ();
+                    font.Bold = run.GetBold();
+                    font.Italic = run.GetItalic();
+                    font.Name = run.GetFontName();
+                    font.Size = run.GetSize();
+                    font.Strikethrough = run.GetStrikethrough();
+                    font.Underline = run.GetUnderline();
+                    font.Color = run.GetColor();
                     num += num2;
                 }
             }

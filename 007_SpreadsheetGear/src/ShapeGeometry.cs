@@ -171,7 +171,7 @@ internal class ShapeGeometry : ColorIndexes {
     }
 
     // this can be a sync static since it does not keep any state
-    internal static Brush CreatePatternBrush(Pattern pattern, Color foreColor, Color backColor) {
+    internal static Brush CreatePatternBrush(Pattern pattern, System.Drawing.Color foreColor, System.Drawing.Color backColor) {
         // Solid returns before any hatch lookup, so ToHatchStyle never sees Solid.
         if(pattern == Pattern.Solid)
             return new SolidBrush(foreColor);
@@ -181,7 +181,7 @@ internal class ShapeGeometry : ColorIndexes {
         // Fix for Gray75
         if (pattern == Pattern.Gray75)
         {
-            Color spareColor;
+            System.Drawing.Color spareColor;
             spareColor = foreColor;
             foreColor = backColor;
             backColor = spareColor;
@@ -191,7 +191,7 @@ internal class ShapeGeometry : ColorIndexes {
         return new HatchBrush(hatchStyle, backColor, foreColor);
     }
 
-    internal static Pen CreatePen(Color color, float width, LineCap lineCap, LineJoin lineJoin, LineDashStyle dashStyle) {
+    internal static Pen CreatePen(System.Drawing.Color color, float width, LineCap lineCap, LineJoin lineJoin, LineDashStyle dashStyle) {
         Pen pen = new Pen(color, width);
 
         pen.StartCap = lineCap;

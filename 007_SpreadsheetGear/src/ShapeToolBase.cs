@@ -60,12 +60,12 @@ internal abstract class ShapeToolBase : IShapeTool
 
 	internal HostSettings GetViewSettings()
 	{
-		return this.GetOptions().GetHostSettings();
+		return this.GetOptions().HostSettings;
 	}
 
 	internal WindowInteractionBase GetScrollState()
 	{
-		return this.GetOptions().GetInteraction();
+		return this.GetOptions().Interaction;
 	}
 
 	internal SheetToolBase GetNormalState()
@@ -291,16 +291,16 @@ internal abstract class ShapeToolBase : IShapeTool
 			// separate action is raised instead.
 			if (!AutoShapeGeometry.AreEqual(current, selected))
 			{
-				if (this.GetOptions().CanSelect(selected))
+				if (this.GetOptions().CanSelectShapes(selected))
 				{
-					this.GetOptions().RaiseAction(ActionKind.Value21);
+					this.GetOptions().PerformAction(ActionKind.Value21);
 					this.GetHost().SelectRange(selected, true);
-					this.GetOptions().RaiseAction(ActionKind.Value20);
-					this.GetOptions().RaiseAction(ActionKind.Value31);
+					this.GetOptions().PerformAction(ActionKind.Value20);
+					this.GetOptions().PerformAction(ActionKind.Value31);
 				}
 				else
 				{
-					this.GetOptions().RaiseAction(ActionKind.Value32);
+					this.GetOptions().PerformAction(ActionKind.Value32);
 				}
 			}
 			if (deferred)
@@ -325,7 +325,7 @@ internal abstract class ShapeToolBase : IShapeTool
 		SpreadsheetGear.Shapes.IShapeRange shapes = this.GetSelectedShapes();
 		if (this.GetHost().MoveShapes(shapes, this.snapshots, startX, startY, endX, endY, options))
 		{
-			this.GetOptions().Invalidate(CellBounds.Empty, ViewUpdate.Value1, UpdateFlags.Value2);
+			this.GetOptions().InvalidateBounds(CellBounds.Empty, ViewUpdate.Value1, UpdateFlags.Value2);
 		}
 	}
 

@@ -1,3 +1,4 @@
+using FontStyle = System.Drawing.FontStyle;
 internal abstract class SheetStrip : UIElement.RendererBase
 {
 	private readonly IWorkbookWindow workbookWindow;

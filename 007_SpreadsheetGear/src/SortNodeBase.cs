@@ -37,7 +37,7 @@ internal abstract class SortNodeBase : ExplorerNode
 
     internal SortDefinitionCache GetSortStore()
     {
-        return this.GetWorkbook().ᜧ();
+        return this.GetWorkbook().GetSortDefinitionCache();
     }
 
     internal virtual void ApplySort()

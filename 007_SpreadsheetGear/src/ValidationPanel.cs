@@ -65,14 +65,14 @@ internal class ValidationPanel : OptionsPanelBase
 
 		// Each combo box is filled from its helper list, and its dropdown height is capped to that
 		// list's length so that every item shows without scrolling.
-		ContextMenuHelper.InitializeXListControlItems(comboBoxType, ContextMenuHelper.GetEnumNames(ContextMenuHelper.ValidationTypeList));
-		this.LimitDropDownItems(comboBoxType, ContextMenuHelper.ValidationTypeList.Length);
+		SpreadsheetUiHelpers.ReplaceListItems(comboBoxType, SpreadsheetUiHelpers.ValidationTypeTexts(SpreadsheetUiHelpers.ValidationTypeList));
+		this.LimitDropDownItems(comboBoxType, SpreadsheetUiHelpers.ValidationTypeList.Length);
 
-		ContextMenuHelper.InitializeXListControlItems(comboBoxOperator, ContextMenuHelper.GetEnumNames(ContextMenuHelper.ValidationOperatorList));
-		this.LimitDropDownItems(comboBoxOperator, ContextMenuHelper.ValidationOperatorList.Length);
+		SpreadsheetUiHelpers.ReplaceListItems(comboBoxOperator, SpreadsheetUiHelpers.ValidationOperatorTexts(SpreadsheetUiHelpers.ValidationOperatorList));
+		this.LimitDropDownItems(comboBoxOperator, SpreadsheetUiHelpers.ValidationOperatorList.Length);
 
-		ContextMenuHelper.InitializeXListControlItems(comboBoxAlertStyle, ContextMenuHelper.GetEnumNames(ContextMenuHelper.ValidationAlertStyleList));
-		this.LimitDropDownItems(comboBoxAlertStyle, ContextMenuHelper.ValidationAlertStyleList.Length);
+		SpreadsheetUiHelpers.ReplaceListItems(comboBoxAlertStyle, SpreadsheetUiHelpers.ValidationAlertStyleTexts(SpreadsheetUiHelpers.ValidationAlertStyleList));
+		this.LimitDropDownItems(comboBoxAlertStyle, SpreadsheetUiHelpers.ValidationAlertStyleList.Length);
 	}
 
 	#region Component Designer generated code
@@ -631,15 +631,15 @@ internal class ValidationPanel : OptionsPanelBase
 		{
 			// Setting Text on a DropDownList combo box selects the item whose description matches.
 			// The descriptions therefore must match the names loaded in the constructor.
-			comboBoxType.Text = ContextMenuHelper.GetEnumMemberDescription(iValidation.Type);
-			comboBoxOperator.Text = ContextMenuHelper.GetEnumMemberDescription(iValidation.Operator);
-			comboBoxAlertStyle.Text = ContextMenuHelper.GetEnumMemberDescription(iValidation.AlertStyle);
+			comboBoxType.Text = SpreadsheetUiHelpers.ValidationTypeText(iValidation.Type);
+			comboBoxOperator.Text = SpreadsheetUiHelpers.ValidationOperatorText(iValidation.Operator);
+			comboBoxAlertStyle.Text = SpreadsheetUiHelpers.ValidationAlertStyleText(iValidation.AlertStyle);
 			// The tri-state helper lets a checkbox show a state for mixed selections rather than
 			// forcing checked or unchecked.
-			ContextMenuHelper.SetCheckedTriState(checkBoxIgnoreBlank, iValidation.IgnoreBlank, true, true);
-			ContextMenuHelper.SetCheckedTriState(checkBoxInCellDropdown, iValidation.InCellDropdown, true, true);
-			ContextMenuHelper.SetCheckedTriState(checkBoxShowInputMessage, iValidation.ShowInput, true, true);
-			ContextMenuHelper.SetCheckedTriState(checkBoxShowError, iValidation.ShowError, true, true);
+			SpreadsheetUiHelpers.ApplyCheckBoxState(checkBoxIgnoreBlank, iValidation.IgnoreBlank, true, true);
+			SpreadsheetUiHelpers.ApplyCheckBoxState(checkBoxInCellDropdown, iValidation.InCellDropdown, true, true);
+			SpreadsheetUiHelpers.ApplyCheckBoxState(checkBoxShowInputMessage, iValidation.ShowInput, true, true);
+			SpreadsheetUiHelpers.ApplyCheckBoxState(checkBoxShowError, iValidation.ShowError, true, true);
 			textBoxFormula1.Text = iValidation.Formula1;
 			textBoxFormula2.Text = iValidation.Formula2;
 			textBoxInputTitle.Text = iValidation.InputTitle;
@@ -657,9 +657,9 @@ internal class ValidationPanel : OptionsPanelBase
 			// Any sender other than Clear, including the default button, is treated as Apply.
 			if (sender != buttonClear)
 			{
-				ValidationType type = ContextMenuHelper.GetValidationTypeByDescription(comboBoxType.Text);
-				ValidationAlertStyle alertStyle = ContextMenuHelper.GetValidationAlertStyleByDescription(comboBoxAlertStyle.Text);
-				ValidationOperator op = ContextMenuHelper.GetValidationOperatorByDescription(comboBoxOperator.Text);
+				ValidationType type = SpreadsheetUiHelpers.ParseValidationType(comboBoxType.Text);
+				ValidationAlertStyle alertStyle = SpreadsheetUiHelpers.ParseValidationAlertStyle(comboBoxAlertStyle.Text);
+				ValidationOperator op = SpreadsheetUiHelpers.ParseValidationOperator(comboBoxOperator.Text);
 				bool enableOp, enableIgnoreBlank, enableInCellDropdown, showFormula1, showFormula2;
 				string formula1Text, formula2Text;
 				this.GetFormulaControlInfo(out enableOp, out enableIgnoreBlank, out enableInCellDropdown, out showFormula1, out showFormula2, out formula1Text, out formula2Text);
@@ -800,11 +800,11 @@ internal class ValidationPanel : OptionsPanelBase
 
 	private void GetFormulaControlInfo(out bool enableOp, out bool enableIgnoreBlank, out bool enableInCellDropdown, out bool showFormula1, out bool showFormula2, out string formula1Text, out string formula2Text)
 	{
-		ValidationType type = ContextMenuHelper.GetValidationTypeByDescription(comboBoxType.Text);
+		ValidationType type = SpreadsheetUiHelpers.ParseValidationType(comboBoxType.Text);
 		// The operator is read even for types that ignore it. The nested switches below fall back
 		// to the two-bound labels for Default, NotBetween and any other operator not listed, so
 		// Between shows both boxes.
-		ValidationOperator op = ContextMenuHelper.GetValidationOperatorByDescription(comboBoxOperator.Text);
+		ValidationOperator op = SpreadsheetUiHelpers.ParseValidationOperator(comboBoxOperator.Text);
 		// Update formula controls' Text, Visibility and Enabled status...
 		enableOp = true;
 		enableIgnoreBlank = true;

@@ -106,16 +106,6 @@ internal enum EditorKind
     ᜃ,
 }
 
-/// <summary>
-/// What a menu item does when clicked.
-/// </summary>
-[Flags]
-internal enum ItemOptions
-{
-    None = 0,
-    Clickable = 1,
-}
-
 [Flags]
 internal enum MenuItemOptions
 {
@@ -145,12 +135,14 @@ internal enum MenuItemKind
 }
 
 /// <summary>
-/// Whether an item of the filter menu opens a sub-menu or is selected itself.
+/// Whether an item of the filter menu opens a sub-menu or is selected itself: only Selectable
+/// items run an action when clicked.
 /// </summary>
+[Flags]
 internal enum MenuItemMode
 {
-    Selectable,
-    Expandable,
+    Expandable = 0,
+    Selectable = 1,
 }
 
 /// <summary>

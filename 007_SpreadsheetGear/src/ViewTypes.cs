@@ -7,24 +7,20 @@ using SpreadsheetGear.Commands;
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// An item of a drop-down menu as the menu code fills and reads it: ᜃ/ᜂ(bool) visibility,
-/// ᜂ/ᜁ(bool) enabled state, ᜁ/ᜀ(bool) check state, ᜀ/ᜀ(object) image, ᜀ(items) sub-items.
+/// An item of a drop-down menu as the menu code fills and reads it. IsVisible has no setter;
+/// Hidden(true) hides the item.
 /// </summary>
 internal interface CheckableItem
 {
-    object Tag { get; set; }
+    object Icon { get; set; }
+    bool IsChecked { get; set; }
+    bool IsEnabled { get; set; }
+    bool IsVisible { get; }
+    void Hidden(bool hidden);
     string Name { get; set; }
+    object Tag { get; set; }
     string Text { get; set; }
-    bool ᜃ();
-    void ᜂ(bool visible);
-    bool ᜂ();
-    void ᜁ(bool enabled);
-    bool ᜁ();
-    void ᜀ(bool isChecked);
-    object ᜀ();
-    void ᜀ(object image);
-    void ᜀ(CheckableItem[] items);
-    bool IsChecked();
+    void AddSubItems(CheckableItem[] children);
 }
 
 /// <summary>
@@ -32,28 +28,24 @@ internal interface CheckableItem
 /// </summary>
 internal class LabelMenuItem : ToolStripMenuItem, CheckableItem
 {
-    object CheckableItem.Tag { get { return Tag; } set { Tag = value; } }
+    object CheckableItem.Icon { get { return Image; } set { Image = value as Image; } }
+    bool CheckableItem.IsChecked { get { return Checked; } set { Checked = value; } }
+    bool CheckableItem.IsEnabled { get { return Enabled; } set { Enabled = value; } }
+    bool CheckableItem.IsVisible { get { return Visible; } }
+    void CheckableItem.Hidden(bool hidden) { Visible = !hidden; }
     string CheckableItem.Name { get { return Name; } set { Name = value; } }
+    object CheckableItem.Tag { get { return Tag; } set { Tag = value; } }
     string CheckableItem.Text { get { return Text; } set { Text = value; } }
-    bool CheckableItem.ᜃ() { return Visible; }
-    void CheckableItem.ᜂ(bool visible) { Visible = visible; }
-    bool CheckableItem.ᜂ() { return Enabled; }
-    void CheckableItem.ᜁ(bool enabled) { Enabled = enabled; }
-    bool CheckableItem.ᜁ() { return Checked; }
-    void CheckableItem.ᜀ(bool isChecked) { Checked = isChecked; }
-    object CheckableItem.ᜀ() { return Image; }
-    void CheckableItem.ᜀ(object image) { Image = image as Image; }
-    bool CheckableItem.IsChecked() { return Checked; }
 
     /// <summary>
     /// The items become this item's sub-menu, replacing what it held.
     /// </summary>
-    void CheckableItem.ᜀ(CheckableItem[] items)
+    void CheckableItem.AddSubItems(CheckableItem[] children)
     {
         DropDownItems.Clear();
-        for (int i = 0; i < items.Length; i++)
+        for (int i = 0; i < children.Length; i++)
         {
-            ToolStripItem item = items[i] as ToolStripItem;
+            ToolStripItem item = children[i] as ToolStripItem;
             if (item != null)
                 DropDownItems.Add(item);
         }

@@ -521,7 +521,7 @@ internal abstract class WindowInteractionBase
 		// The pan tracker is the fallback when the provider finds none.
 		if (!HasState || !IsEngaged)
 		{
-			SheetToolBase found = GetHost().ToolProvider.HitTest(e);
+			SheetToolBase found = GetHost().ToolProvider.FindHitTarget(e);
 			if (found == null)
 			{
 				found = GetPanTracker().FindTool(e);

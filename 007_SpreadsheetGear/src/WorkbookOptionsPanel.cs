@@ -146,7 +146,7 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
             }
             else
                 dialog.ᜁ("&Password to open workbook:");
-            ContextMenuHelper.ᜀ(this.GetHost(), null, dialog);
+            SpreadsheetUiHelpers.ShowFormDialog(this.GetHost(), null, dialog);
             if (dialog.DialogResult == System.Windows.Forms.DialogResult.OK)
             {
                 CalcState password = null;

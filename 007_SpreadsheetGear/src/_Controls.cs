@@ -388,7 +388,7 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
         } // OptionsPanelBase
 
     internal Validator GetValidator() { return GetCommandManager().ActiveValidator; }
-    internal SpreadsheetGear.Commands.CommandManager GetCommandManager() { return GetHost().CommandManager; } // GetCommandManager
+    internal SpreadsheetGear.Commands.CommandManager GetCommandManager() { return GetHost().GetCommandManager(); } // GetCommandManager
     internal virtual System.Windows.Forms.IButtonControl GetDefaultButton() { return null; }
     /// <summary>
     /// The error provider is created on first use and then shared by every binding made through
@@ -438,11 +438,11 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
     }
     internal virtual void OnComboDropDown(object sender, System.EventArgs e) {
         // The drop-down is widened using a fixed width of 320 and no explicit item list.
-        ContextMenuHelper.SetComboBoxDropDownWidth( sender as System.Windows.Forms.ComboBox, (System.Collections.Generic.List<string>)null, 320 );
+        SpreadsheetUiHelpers.FitComboDropDownWidth( sender as System.Windows.Forms.ComboBox, (System.Collections.Generic.List<string>)null, 320 );
         }
     internal virtual void RefreshEnabled() {
-        // The panel is disabled for as long as the host reports an update in progress.
-        Enabled = !GetHost().Updating; 
+        // The panel is disabled for as long as a cell of the active window is being edited.
+        Enabled = !GetHost().IsEditing; 
         } // RefreshEnabled
     internal bool ExecuteCommand( SpreadsheetGear.Commands.Command command ) {
         // Commands whose type lives in the SpreadsheetGear.Windows.Controls namespace are flagged
@@ -453,7 +453,7 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
         return GetCommandManager().Execute(command); 
         }
     internal void BeginOperation() {
-        GetHost().EnterUpdating(); 
+        GetHost().BeginUpdate(); 
         } // BeginOperation
     /// <summary>
     /// Only combo boxes are affected; other list controls pass through unchanged. Each call adds
@@ -482,7 +482,7 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
             RefreshEnabled();
         }
         catch( System.Exception ex ) {
-            GetHost().OnException( ex );
+            GetHost().ReportError( ex );
             }
         finally {
             _updating = false;
@@ -501,7 +501,7 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
         ExecuteCommand( GetCommandManager().CreateCommandPrint( printables, draft, entireWorkbook ) );
         }
     internal void EndOperation() { 
-        GetHost().ExitUpdating(); 
+        GetHost().EndUpdate(); 
         } // EndOperation
     internal void HandleChange(object sender) { 
         // Re-entrancy guard: while Commit or a caller of SetBusy(true) is refreshing controls,
@@ -516,7 +516,7 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
             RefreshEnabled();
         }
         catch( System.Exception ex ) {
-            GetHost().OnException( ex );
+            GetHost().ReportError( ex );
             }
         finally {
             EndOperation();
@@ -537,7 +537,7 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
             e.Cancel = IsValid( sender ) == false; 
         }
         catch( System.Exception ex ) {
-            GetHost().OnException( ex );
+            GetHost().ReportError( ex );
             }
         finally {
             _validating = false;

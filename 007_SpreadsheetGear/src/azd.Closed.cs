@@ -760,6 +760,11 @@ void UpdateView(bool first, int value1, int value2, int value3, int value4);
 void ActivateSheet(SpreadsheetGear.ISheet sheet);
 void OnWorkbookEvent(object sender, WorkbookEventArgs e);
 int UnwindLock();
+bool IsInteractive { get; }
+bool CanInteract { get; }
+SheetStrip ToolProvider { get; }
+bool IsScrollBarVisible(bool leading, bool vertical);
+bool IsUpdating();
 }
 
 internal interface ILockable

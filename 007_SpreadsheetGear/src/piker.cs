@@ -40,19 +40,19 @@ internal class ColorItem : PickerItemBase
         {
             if (paintSelection)
             {
-                ContextMenuHelper.DrawText(g, FontStyle.Regular, r, "Automatic", paintFocus);
+                SpreadsheetUiHelpers.DrawCenteredText(g, FontStyle.Regular, r, "Automatic", paintFocus);
             }
             else
             {
                 g.FillRectangle(SystemBrushes.Window, r);
-                ContextMenuHelper.DrawText(g, FontStyle.Bold, r, "A", paintFocus);
+                SpreadsheetUiHelpers.DrawCenteredText(g, FontStyle.Bold, r, "A", paintFocus);
             }
         }
         else if (ColorPalette.IsNone(this))
         {
             if (paintSelection)
             {
-                ContextMenuHelper.DrawText(g, FontStyle.Regular, r, "None", paintFocus);
+                SpreadsheetUiHelpers.DrawCenteredText(g, FontStyle.Regular, r, "None", paintFocus);
             }
             else
             {
@@ -83,11 +83,11 @@ internal abstract class DropDownPicker<T> : Control where T : PickerItemBase
     private bool ignoreNextMouseDown;
     private bool dropDownOpen;
 
-    private static readonly int DefaultWidth = ContextMenuHelper.DefaultControlWidth;
-    private static readonly int DefaultHeight = ContextMenuHelper.DefaultControlHeight;
-    private static readonly int PickerWidth = ContextMenuHelper.DefaultControlHeight - ContextMenuHelper.DefaultPickerMargin * 2;
+    private static readonly int DefaultWidth = SpreadsheetUiHelpers.DefaultControlWidth;
+    private static readonly int DefaultHeight = SpreadsheetUiHelpers.DefaultControlHeight;
+    private static readonly int PickerWidth = SpreadsheetUiHelpers.DefaultControlHeight - SpreadsheetUiHelpers.DefaultPickerMargin * 2;
     private Rectangle PickerRect = Rectangle.Empty;
-    private static readonly int PickerHeight = ContextMenuHelper.DefaultControlHeight - ContextMenuHelper.DefaultPickerMargin * 2;
+    private static readonly int PickerHeight = SpreadsheetUiHelpers.DefaultControlHeight - SpreadsheetUiHelpers.DefaultPickerMargin * 2;
     private Rectangle ItemRect = Rectangle.Empty;
 
     public DropDownPicker()
@@ -290,7 +290,7 @@ internal abstract class DropDownPicker<T> : Control where T : PickerItemBase
                 state = ButtonState.Inactive;
             ControlPaint.DrawComboButton(g, PickerRect, state);
         }
-        ContextMenuHelper.DrawBorder(g, r, false);
+        SpreadsheetUiHelpers.DrawThemedBorder(g, r, false);
         Rectangle itemRect = ItemRect;
         // The item is drawn one pixel inside ItemRect, and the focus rectangle one pixel outside
         // it, so the two never overlap.
@@ -366,7 +366,7 @@ internal abstract class DropDownPicker<T> : Control where T : PickerItemBase
     /// </summary>
     private void CalcRects()
     {
-        int margin = ContextMenuHelper.DefaultPickerMargin;
+        int margin = SpreadsheetUiHelpers.DefaultPickerMargin;
         PickerRect.X = ClientRectangle.Right - PickerWidth - margin;
         PickerRect.Y = margin;
         PickerRect.Width = PickerWidth;

@@ -1,3 +1,4 @@
+using FontStyle = System.Drawing.FontStyle;
 internal class ColorIndexes {
     internal const int ScaleOne = 1;
     internal const int DefaultTenPoints = 10;
@@ -393,35 +394,35 @@ internal class ColorIndexes {
     }
 
     internal static FontStyle GetFontStyles(SpreadsheetGear.IFont font) {
-        FontStyle style = FontStyle.ᜀ;
+        FontStyle style = FontStyle.Regular;
         if (font.Bold) {
-            style |= FontStyle.ᜁ;
+            style |= FontStyle.Bold;
         }
         if (font.Italic) {
-            style |= FontStyle.ᜂ;
+            style |= FontStyle.Italic;
         }
         if (font.Strikethrough) {
-            style |= FontStyle.ᜄ;
+            style |= FontStyle.Strikeout;
         }
         if (font.Underline == SpreadsheetGear.UnderlineStyle.Single) {
-            style |= FontStyle.ᜃ;
+            style |= FontStyle.Underline;
         }
         return style;
     }
 
     internal static FontStyle GetCellFontStyles(FontSpec font) {
-        FontStyle style = FontStyle.ᜀ;
+        FontStyle style = FontStyle.Regular;
         if (font.ᜍ()) {
-            style |= FontStyle.ᜁ;
+            style |= FontStyle.Bold;
         }
         if (font.ᜑ()) {
-            style |= FontStyle.ᜂ;
+            style |= FontStyle.Italic;
         }
         if (font.hsj()) {
-            style |= FontStyle.ᜄ;
+            style |= FontStyle.Strikeout;
         }
         if (font.hsn() == SpreadsheetGear.UnderlineStyle.Single) {
-            style |= FontStyle.ᜃ;
+            style |= FontStyle.Underline;
         }
         return style;
     }

@@ -11,39 +11,39 @@ using System.Globalization;
 /// Drop-down controller for one auto-filter column. Attach must run once before Refresh. State read
 /// by the menus and dialogs is only current as of the last Refresh.
 /// </summary>
-internal class AutoFilterMenu
+internal class AutoFilterData
 {
 	/// <summary>
 	/// The tree-node factory may return null, which leaves no tree. The color overload may return a
 	/// null picker, in which case no More Colors entry is added.
 	/// </summary>
-	internal interface IAutoFilterMenuHost
+	internal interface IFilterMenuHost
 	{
 		/// <summary>
 		/// Receives the fixed top-level items once, from CreateMenuItems.
 		/// </summary>
-		void ᜀ(IMenuItem[] items);
-		void ᜀ(IMenuItem[] nodes);
-		IMenuItem ᜀ(MenuItemKind kind, MenuItemMode mode, string name, string text);
-		IMenuItem ᜀ();
+		void AddItems(CheckableItem[] items);
+		void AddNodes(IMenuItem[] nodes);
+		CheckableItem CreateItem(MenuItemKind kind, MenuItemMode mode, string name, string text);
+		CheckableItem CreateSeparator();
 		/// <summary>
 		/// The tag becomes the node's Tag: a string for values and blanks, an
 		/// AutoFilterDateTimeGroupItem for dates.
 		/// </summary>
-		IMenuItem ᜀ(object tag, string text, bool isChecked);
-		void ᜀ(IMenuItem moreItem, int count, out int maxItems, out INodeCollection picker);
+		IMenuItem CreateNode(object tag, string text, bool isChecked);
+		void BuildSubmenu(CheckableItem moreItem, int count, out int maxItems, out INodeCollection picker);
 	}
 
-	internal AutoFilterMenu(IAutoFilterMenuHost host)
+	internal AutoFilterData(IFilterMenuHost host)
 	{
 		this.host = host;
 	}
-	private IAutoFilterMenuHost host;
-	internal CommandHost Cache()
+	private IFilterMenuHost host;
+	internal PanelContext Cache()
 	{
 		return this.cache;
 	}
-	private CommandHost cache;
+	private PanelContext cache;
 	private SpreadsheetGear.IWorksheet worksheet;
 	internal SpreadsheetGear.Shapes.IShape Shape()
 	{
@@ -91,12 +91,12 @@ internal class AutoFilterMenu
 	private bool canSort;
 	private bool isFilterEnabled;
 	private bool ignoreChanges;
-	private IMenuItem sortAscendingMenuItem;
-	private IMenuItem sortDescendingMenuItem;
-	private IMenuItem clearFilterMenuItem;
-	private IMenuItem sortCustomMenuItem;
-	private IMenuItem filtersMenuItem;
-	private IMenuItem filterByColorMenuItem;
+	private CheckableItem sortAscendingMenuItem;
+	private CheckableItem sortDescendingMenuItem;
+	private CheckableItem clearFilterMenuItem;
+	private CheckableItem sortCustomMenuItem;
+	private CheckableItem filtersMenuItem;
+	private CheckableItem filterByColorMenuItem;
 	private List<IMenuItem> valueNodes;
 	private IMenuItem rootNode;
 	private IMenuItem blanksNode;
@@ -167,6 +167,14 @@ internal class AutoFilterMenu
 		return (this.SelectedValues() != null || this.SelectedDateGroups() != null) && !this.filtersMenuItem.IsChecked && !this.filterByColorMenuItem.IsChecked;
 	}
 
+	/// <summary>
+	/// The column's filter is on but is not a plain list of values, as read at the last Refresh.
+	/// </summary>
+	internal bool HasCustomFilter()
+	{
+		return this.IsFilterEnabled() && !this.IsFiltered();
+	}
+
 	internal bool IgnoreChanges()
 	{
 		return this.ignoreChanges;
@@ -188,7 +196,7 @@ internal class AutoFilterMenu
 	{
 		return this.ColumnFilter().On;
 	}
-	internal IAutoFilterMenuHost Host()
+	internal IFilterMenuHost Host()
 	{
 		return this.host;
 	}
@@ -356,7 +364,7 @@ internal class AutoFilterMenu
 		// Creates the fixed menu items. UpdateMenuItems does nothing before this has run.
 		this.shape = shape;
 		this.worksheet = shape.Sheet as SpreadsheetGear.IWorksheet;
-		this.cache = CommandHost.ᜀ(this.worksheet.WorkbookSet);
+		this.cache = PanelContext.GetUIManager(this.worksheet.WorkbookSet);
 		this.autoFilter = ((SpreadsheetGear.IWorksheet)shape.Sheet).AutoFilter;
 		this.CreateMenuItems();
 	}
@@ -386,7 +394,7 @@ internal class AutoFilterMenu
 			{
 				// When the root reports IsExpanded, the column filter is cleared rather than sent
 				// as a value list.
-				if (this.rootNode.IsEnabled())
+				if (this.rootNode.IsEnabled)
 				{
 					this.ClearFilter();
 					return;
@@ -394,7 +402,7 @@ internal class AutoFilterMenu
 				object criteria1 = null;
 				object criteria2 = null;
 				List<string> values = this.CollectSelectedValues();
-				if (this.ShowBlanks() && this.blanksNode.IsEnabled())
+				if (this.ShowBlanks() && this.blanksNode.IsEnabled)
 				{
 					// A "=" entry in the value list stands for the blanks node. It is added only
 					// when blanks are shown.
@@ -416,9 +424,9 @@ internal class AutoFilterMenu
 			}
 			throw new Exception("Not Implemented Button: " + named.Name);
 		}
-		if (command is IMenuItem)
+		if (command is CheckableItem)
 		{
-			IMenuItem item = command as IMenuItem;
+			CheckableItem item = command as CheckableItem;
 			switch (item.Name)
 			{
 				case "sortAscendingMenuItem":
@@ -683,10 +691,10 @@ internal class AutoFilterMenu
 				case "fillPickerCellColor":
 					// The picker's Parent() is the ColorEntry chosen in it. Its Name was set to
 					// one of these two values in AddColorMenuItems.
-					this.FilterByColor(picker.Parent(), SpreadsheetGear.AutoFilterOperator.CellColor);
+					this.FilterByColor(picker.Parent, SpreadsheetGear.AutoFilterOperator.CellColor);
 					return;
 				case "fillPickerFontColor":
-					this.FilterByColor(picker.Parent(), SpreadsheetGear.AutoFilterOperator.FontColor);
+					this.FilterByColor(picker.Parent, SpreadsheetGear.AutoFilterOperator.FontColor);
 					return;
 				default:
 					throw new Exception("Not Implemented FillPicker: " + picker.Name);
@@ -704,8 +712,8 @@ internal class AutoFilterMenu
 		this.filterByColorMenuItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterByColorMenuItem", "F&ilter by Color");
 		this.clearFilterMenuItem = this.CreateMenuItem("clearFilterMenuItem", "&Clear Filter");
 
-		IAutoFilterMenuHost menuHost = this.Host();
-		menuHost.ᜀ(new IMenuItem[]
+		IFilterMenuHost menuHost = this.Host();
+		menuHost.AddItems(new CheckableItem[]
 		{
 			this.sortAscendingMenuItem, this.sortDescendingMenuItem, this.sortCustomMenuItem,
 			this.CreateSeparator(), this.filtersMenuItem, this.filterByColorMenuItem,
@@ -728,10 +736,10 @@ internal class AutoFilterMenu
 		bool singleCriteria = hasCriteria1 && !hasCriteria2;
 		bool bothCriteria = hasCriteria1 && hasCriteria2;
 
-		IMenuItem equalItem = this.CreateMenuItem("filterEqualMenuItem", "&Equals...");
-		IMenuItem notEqualItem = this.CreateMenuItem("filterNotEqualMenuItem", "Does &Not Equal...");
-		IMenuItem customItem = this.CreateMenuItem("filterCustomMenuItem", "Custom &Filter...");
-		IMenuItem[] items;
+		CheckableItem equalItem = this.CreateMenuItem("filterEqualMenuItem", "&Equals...");
+		CheckableItem notEqualItem = this.CreateMenuItem("filterNotEqualMenuItem", "Does &Not Equal...");
+		CheckableItem customItem = this.CreateMenuItem("filterCustomMenuItem", "Custom &Filter...");
+		CheckableItem[] items;
 		string text;
 		ᜢ kind = this.ValueKind();
 		switch (kind)
@@ -739,42 +747,42 @@ internal class AutoFilterMenu
 			case ᜢ.Date2:
 				{
 					text = "Date";
-					IMenuItem greaterThanItem = this.CreateMenuItem("filterGreaterThanMenuItem", "&Greater Than...");
-					IMenuItem lessThanItem = this.CreateMenuItem("filterLessThanMenuItem", "Less Th&an...");
-					IMenuItem betweenItem = this.CreateMenuItem("filterBetweenMenuItem", "Bet&ween...");
-					IMenuItem periodItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterPeriodMenuItem", "Dates in &Period");
-					IMenuItem januaryItem = this.CreateMenuItem("filterPeriodJanMenuItem", "&January");
-					IMenuItem februaryItem = this.CreateMenuItem("filterPeriodFebMenuItem", "&February");
-					IMenuItem marchItem = this.CreateMenuItem("filterPeriodMarMenuItem", "&March");
-					IMenuItem aprilItem = this.CreateMenuItem("filterPeriodAprMenuItem", "&April");
-					IMenuItem mayItem = this.CreateMenuItem("filterPeriodMayMenuItem", "Ma&y");
-					IMenuItem juneItem = this.CreateMenuItem("filterPeriodJunMenuItem", "J&une");
-					IMenuItem julyItem = this.CreateMenuItem("filterPeriodJulMenuItem", "Ju&ly");
-					IMenuItem augustItem = this.CreateMenuItem("filterPeriodAugMenuItem", "Augus&t");
-					IMenuItem septemberItem = this.CreateMenuItem("filterPeriodSepMenuItem", "&September");
-					IMenuItem octoberItem = this.CreateMenuItem("filterPeriodOctMenuItem", "&October");
-					IMenuItem novemberItem = this.CreateMenuItem("filterPeriodNovMenuItem", "&November");
-					IMenuItem decemberItem = this.CreateMenuItem("filterPeriodDecMenuItem", "&December");
-					IMenuItem quarter1Item = this.CreateMenuItem("filterPeriodQ1MenuItem", "Quarter &1");
-					IMenuItem quarter2Item = this.CreateMenuItem("filterPeriodQ2MenuItem", "Quarter &2");
-					IMenuItem quarter3Item = this.CreateMenuItem("filterPeriodQ3MenuItem", "Quarter &3");
-					IMenuItem quarter4Item = this.CreateMenuItem("filterPeriodQ4MenuItem", "Quarter &4");
-					IMenuItem tomorrowItem = this.CreateMenuItem("filterTomorrowMenuItem", "&Tomorrow");
-					IMenuItem todayItem = this.CreateMenuItem("filterTodayMenuItem", "T&oday");
-					IMenuItem yesterdayItem = this.CreateMenuItem("filterYesterdayMenuItem", "Yester&day");
-					IMenuItem nextWeekItem = this.CreateMenuItem("filterNextWeekMenuItem", "Next Wee&k");
-					IMenuItem thisWeekItem = this.CreateMenuItem("filterThisWeekMenuItem", "T&his Week");
-					IMenuItem lastWeekItem = this.CreateMenuItem("filterLastWeekMenuItem", "&Last Week");
-					IMenuItem nextMonthItem = this.CreateMenuItem("filterNextMonthMenuItem", "Next &Month");
-					IMenuItem thisMonthItem = this.CreateMenuItem("filterThisMonthMenuItem", "Thi&s Month");
-					IMenuItem lastMonthItem = this.CreateMenuItem("filterLastMonthMenuItem", "Last Mo&nth");
-					IMenuItem nextQuarterItem = this.CreateMenuItem("filterNextQuarterMenuItem", "Next &Quarter");
-					IMenuItem thisQuarterItem = this.CreateMenuItem("filterThisQuarterMenuItem", "This Q&uarter");
-					IMenuItem lastQuarterItem = this.CreateMenuItem("filterLastQuarterMenuItem", "Last Qua&rter");
-					IMenuItem nextYearItem = this.CreateMenuItem("filterNextYearMenuItem", "Ne&xt Year");
-					IMenuItem thisYearItem = this.CreateMenuItem("filterThisYearMenuItem", "Th&is Year");
-					IMenuItem lastYearItem = this.CreateMenuItem("filterLastYearMenuItem", "Last &Year");
-					IMenuItem yearToDateItem = this.CreateMenuItem("filterYearToDateMenuItem", "Year to D&ate");
+					CheckableItem greaterThanItem = this.CreateMenuItem("filterGreaterThanMenuItem", "&Greater Than...");
+					CheckableItem lessThanItem = this.CreateMenuItem("filterLessThanMenuItem", "Less Th&an...");
+					CheckableItem betweenItem = this.CreateMenuItem("filterBetweenMenuItem", "Bet&ween...");
+					CheckableItem periodItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterPeriodMenuItem", "Dates in &Period");
+					CheckableItem januaryItem = this.CreateMenuItem("filterPeriodJanMenuItem", "&January");
+					CheckableItem februaryItem = this.CreateMenuItem("filterPeriodFebMenuItem", "&February");
+					CheckableItem marchItem = this.CreateMenuItem("filterPeriodMarMenuItem", "&March");
+					CheckableItem aprilItem = this.CreateMenuItem("filterPeriodAprMenuItem", "&April");
+					CheckableItem mayItem = this.CreateMenuItem("filterPeriodMayMenuItem", "Ma&y");
+					CheckableItem juneItem = this.CreateMenuItem("filterPeriodJunMenuItem", "J&une");
+					CheckableItem julyItem = this.CreateMenuItem("filterPeriodJulMenuItem", "Ju&ly");
+					CheckableItem augustItem = this.CreateMenuItem("filterPeriodAugMenuItem", "Augus&t");
+					CheckableItem septemberItem = this.CreateMenuItem("filterPeriodSepMenuItem", "&September");
+					CheckableItem octoberItem = this.CreateMenuItem("filterPeriodOctMenuItem", "&October");
+					CheckableItem novemberItem = this.CreateMenuItem("filterPeriodNovMenuItem", "&November");
+					CheckableItem decemberItem = this.CreateMenuItem("filterPeriodDecMenuItem", "&December");
+					CheckableItem quarter1Item = this.CreateMenuItem("filterPeriodQ1MenuItem", "Quarter &1");
+					CheckableItem quarter2Item = this.CreateMenuItem("filterPeriodQ2MenuItem", "Quarter &2");
+					CheckableItem quarter3Item = this.CreateMenuItem("filterPeriodQ3MenuItem", "Quarter &3");
+					CheckableItem quarter4Item = this.CreateMenuItem("filterPeriodQ4MenuItem", "Quarter &4");
+					CheckableItem tomorrowItem = this.CreateMenuItem("filterTomorrowMenuItem", "&Tomorrow");
+					CheckableItem todayItem = this.CreateMenuItem("filterTodayMenuItem", "T&oday");
+					CheckableItem yesterdayItem = this.CreateMenuItem("filterYesterdayMenuItem", "Yester&day");
+					CheckableItem nextWeekItem = this.CreateMenuItem("filterNextWeekMenuItem", "Next Wee&k");
+					CheckableItem thisWeekItem = this.CreateMenuItem("filterThisWeekMenuItem", "T&his Week");
+					CheckableItem lastWeekItem = this.CreateMenuItem("filterLastWeekMenuItem", "&Last Week");
+					CheckableItem nextMonthItem = this.CreateMenuItem("filterNextMonthMenuItem", "Next &Month");
+					CheckableItem thisMonthItem = this.CreateMenuItem("filterThisMonthMenuItem", "Thi&s Month");
+					CheckableItem lastMonthItem = this.CreateMenuItem("filterLastMonthMenuItem", "Last Mo&nth");
+					CheckableItem nextQuarterItem = this.CreateMenuItem("filterNextQuarterMenuItem", "Next &Quarter");
+					CheckableItem thisQuarterItem = this.CreateMenuItem("filterThisQuarterMenuItem", "This Q&uarter");
+					CheckableItem lastQuarterItem = this.CreateMenuItem("filterLastQuarterMenuItem", "Last Qua&rter");
+					CheckableItem nextYearItem = this.CreateMenuItem("filterNextYearMenuItem", "Ne&xt Year");
+					CheckableItem thisYearItem = this.CreateMenuItem("filterThisYearMenuItem", "Th&is Year");
+					CheckableItem lastYearItem = this.CreateMenuItem("filterLastYearMenuItem", "Last &Year");
+					CheckableItem yearToDateItem = this.CreateMenuItem("filterYearToDateMenuItem", "Year to D&ate");
 
 					switch (this.Operator())
 					{
@@ -844,14 +852,14 @@ internal class AutoFilterMenu
 							break;
 					}
 
-					IMenuItem[] periodItems = new IMenuItem[]
+					CheckableItem[] periodItems = new CheckableItem[]
 					{
 						januaryItem, februaryItem, marchItem, aprilItem, mayItem, juneItem, julyItem, augustItem, septemberItem, octoberItem, novemberItem, decemberItem,
 						this.CreateSeparator(),
 						quarter1Item, quarter2Item, quarter3Item, quarter4Item
 					};
 					this.SetSubItems(periodItem, periodItems);
-					items = new IMenuItem[]
+					items = new CheckableItem[]
 					{
 						equalItem, this.CreateSeparator(),
 						greaterThanItem, lessThanItem, betweenItem, this.CreateSeparator(),
@@ -869,44 +877,44 @@ internal class AutoFilterMenu
 				{
 					text = "Number";
 
-					IMenuItem greaterThanItem = this.CreateMenuItem("filterGreaterThanMenuItem", "&Greater Than...");
-					IMenuItem greaterThanOrEqualItem = this.CreateMenuItem("filterGreaterThanOrEqualMenuItem", "Greater Than &Or Equal...");
-					IMenuItem lessThanItem = this.CreateMenuItem("filterLessThanMenuItem", "&Less Than...");
-					IMenuItem lessThanOrEqualItem = this.CreateMenuItem("filterLessThanOrEqualMenuItem", "Less Than Or E&qual...");
-					IMenuItem betweenItem = this.CreateMenuItem("filterBetweenMenuItem", "Bet&ween...");
+					CheckableItem greaterThanItem = this.CreateMenuItem("filterGreaterThanMenuItem", "&Greater Than...");
+					CheckableItem greaterThanOrEqualItem = this.CreateMenuItem("filterGreaterThanOrEqualMenuItem", "Greater Than &Or Equal...");
+					CheckableItem lessThanItem = this.CreateMenuItem("filterLessThanMenuItem", "&Less Than...");
+					CheckableItem lessThanOrEqualItem = this.CreateMenuItem("filterLessThanOrEqualMenuItem", "Less Than Or E&qual...");
+					CheckableItem betweenItem = this.CreateMenuItem("filterBetweenMenuItem", "Bet&ween...");
 
-					IMenuItem topItemsItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterTopItemsMenuItem", "&Top Items");
-					IMenuItem topItems1Item = this.CreateMenuItem("filterTopItems1MenuItem", "&1");
-					IMenuItem topItems5Item = this.CreateMenuItem("filterTopItems5MenuItem", "&5");
-					IMenuItem topItems10Item = this.CreateMenuItem("filterTopItems10MenuItem", "&10");
-					IMenuItem topItems100Item = this.CreateMenuItem("filterTopItems100MenuItem", "&100");
-					IMenuItem topItemsCustomItem = this.CreateMenuItem("filterTopItemsCustomMenuItem", "&Custom...");
+					CheckableItem topItemsItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterTopItemsMenuItem", "&Top Items");
+					CheckableItem topItems1Item = this.CreateMenuItem("filterTopItems1MenuItem", "&1");
+					CheckableItem topItems5Item = this.CreateMenuItem("filterTopItems5MenuItem", "&5");
+					CheckableItem topItems10Item = this.CreateMenuItem("filterTopItems10MenuItem", "&10");
+					CheckableItem topItems100Item = this.CreateMenuItem("filterTopItems100MenuItem", "&100");
+					CheckableItem topItemsCustomItem = this.CreateMenuItem("filterTopItemsCustomMenuItem", "&Custom...");
 
-					IMenuItem topPercentItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterTopPercentMenuItem", "Top &Percent");
-					IMenuItem topPercent1Item = this.CreateMenuItem("filterTopPercent1MenuItem", "&1");
-					IMenuItem topPercent5Item = this.CreateMenuItem("filterTopPercent5MenuItem", "&5");
-					IMenuItem topPercent10Item = this.CreateMenuItem("filterTopPercent10MenuItem", "&10");
-					IMenuItem topPercent50Item = this.CreateMenuItem("filterTopPercent50MenuItem", "&50");
-					IMenuItem topPercentCustomItem = this.CreateMenuItem("filterTopPercentCustomMenuItem", "&Custom...");
+					CheckableItem topPercentItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterTopPercentMenuItem", "Top &Percent");
+					CheckableItem topPercent1Item = this.CreateMenuItem("filterTopPercent1MenuItem", "&1");
+					CheckableItem topPercent5Item = this.CreateMenuItem("filterTopPercent5MenuItem", "&5");
+					CheckableItem topPercent10Item = this.CreateMenuItem("filterTopPercent10MenuItem", "&10");
+					CheckableItem topPercent50Item = this.CreateMenuItem("filterTopPercent50MenuItem", "&50");
+					CheckableItem topPercentCustomItem = this.CreateMenuItem("filterTopPercentCustomMenuItem", "&Custom...");
 
-					IMenuItem aboveAverageItem = this.CreateMenuItem("filterAboveAverageMenuItem", "&Above Average");
+					CheckableItem aboveAverageItem = this.CreateMenuItem("filterAboveAverageMenuItem", "&Above Average");
 
 					// Bottom N
-					IMenuItem bottomItemsItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterBottomItemsMenuItem", "Bottom &Items");
-					IMenuItem bottomItems1Item = this.CreateMenuItem("filterBottomItems1MenuItem", "&1");
-					IMenuItem bottomItems5Item = this.CreateMenuItem("filterBottomItems5MenuItem", "&5");
-					IMenuItem bottomItems10Item = this.CreateMenuItem("filterBottomItems10MenuItem", "&10");
-					IMenuItem bottomItems100Item = this.CreateMenuItem("filterBottomItems100MenuItem", "&100");
-					IMenuItem bottomItemsCustomItem = this.CreateMenuItem("filterBottomItemsCustomMenuItem", "&Custom...");
+					CheckableItem bottomItemsItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterBottomItemsMenuItem", "Bottom &Items");
+					CheckableItem bottomItems1Item = this.CreateMenuItem("filterBottomItems1MenuItem", "&1");
+					CheckableItem bottomItems5Item = this.CreateMenuItem("filterBottomItems5MenuItem", "&5");
+					CheckableItem bottomItems10Item = this.CreateMenuItem("filterBottomItems10MenuItem", "&10");
+					CheckableItem bottomItems100Item = this.CreateMenuItem("filterBottomItems100MenuItem", "&100");
+					CheckableItem bottomItemsCustomItem = this.CreateMenuItem("filterBottomItemsCustomMenuItem", "&Custom...");
 
-					IMenuItem bottomPercentItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterBottomPercentMenuItem", "Botto&m Percent");
-					IMenuItem bottomPercent1Item = this.CreateMenuItem("filterBottomPercent1MenuItem", "&1");
-					IMenuItem bottomPercent5Item = this.CreateMenuItem("filterBottomPercent5MenuItem", "&5");
-					IMenuItem bottomPercent10Item = this.CreateMenuItem("filterBottomPercent10MenuItem", "&10");
-					IMenuItem bottomPercent50Item = this.CreateMenuItem("filterBottomPercent50MenuItem", "&50");
-					IMenuItem bottomPercentCustomItem = this.CreateMenuItem("filterBottomPercentCustomMenuItem", "&Custom...");
+					CheckableItem bottomPercentItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterBottomPercentMenuItem", "Botto&m Percent");
+					CheckableItem bottomPercent1Item = this.CreateMenuItem("filterBottomPercent1MenuItem", "&1");
+					CheckableItem bottomPercent5Item = this.CreateMenuItem("filterBottomPercent5MenuItem", "&5");
+					CheckableItem bottomPercent10Item = this.CreateMenuItem("filterBottomPercent10MenuItem", "&10");
+					CheckableItem bottomPercent50Item = this.CreateMenuItem("filterBottomPercent50MenuItem", "&50");
+					CheckableItem bottomPercentCustomItem = this.CreateMenuItem("filterBottomPercentCustomMenuItem", "&Custom...");
 
-					IMenuItem belowAverageItem = this.CreateMenuItem("filterBelowAverageMenuItem", "Bel&ow Average");
+					CheckableItem belowAverageItem = this.CreateMenuItem("filterBelowAverageMenuItem", "Bel&ow Average");
 
 					switch (this.Operator())
 					{
@@ -998,28 +1006,28 @@ internal class AutoFilterMenu
 							break;
 					}
 
-					IMenuItem[] topItems = new IMenuItem[]
+					CheckableItem[] topItems = new CheckableItem[]
 					{
 						topItems1Item, topItems5Item, topItems10Item, topItems100Item,
 						this.CreateSeparator(),
 						topItemsCustomItem
 					};
 
-					IMenuItem[] topPercentItems = new IMenuItem[]
+					CheckableItem[] topPercentItems = new CheckableItem[]
 					{
 						topPercent1Item, topPercent5Item, topPercent10Item, topPercent50Item,
 						this.CreateSeparator(),
 						topPercentCustomItem
 					};
 
-					IMenuItem[] bottomItems = new IMenuItem[]
+					CheckableItem[] bottomItems = new CheckableItem[]
 					{
 						bottomItems1Item, bottomItems5Item, bottomItems10Item, bottomItems100Item,
 						this.CreateSeparator(),
 						bottomItemsCustomItem,
 					};
 
-					IMenuItem[] bottomPercentItems = new IMenuItem[]
+					CheckableItem[] bottomPercentItems = new CheckableItem[]
 					{
 						bottomPercent1Item, bottomPercent5Item, bottomPercent10Item, bottomPercent50Item,
 						this.CreateSeparator(),
@@ -1031,7 +1039,7 @@ internal class AutoFilterMenu
 					this.SetSubItems(bottomItemsItem, bottomItems);
 					this.SetSubItems(bottomPercentItem, bottomPercentItems);
 
-					items = new IMenuItem[]
+					items = new CheckableItem[]
 					{
 						equalItem, notEqualItem, this.CreateSeparator(),
 						greaterThanItem, greaterThanOrEqualItem, lessThanItem, lessThanOrEqualItem, betweenItem, this.CreateSeparator(),
@@ -1045,10 +1053,10 @@ internal class AutoFilterMenu
 				{
 					text = "Text";
 
-					IMenuItem beginsWithItem = this.CreateMenuItem("filterBeginsWithMenuItem", "Begins W&ith...");
-					IMenuItem endsWithItem = this.CreateMenuItem("filterEndsWithMenuItem", "Ends Wi&th...");
-					IMenuItem containsItem = this.CreateMenuItem("filterContainsMenuItem", "Cont&ains...");
-					IMenuItem notContainsItem = this.CreateMenuItem("filterNotContainsMenuItem", "&Does Not Contain...");
+					CheckableItem beginsWithItem = this.CreateMenuItem("filterBeginsWithMenuItem", "Begins W&ith...");
+					CheckableItem endsWithItem = this.CreateMenuItem("filterEndsWithMenuItem", "Ends Wi&th...");
+					CheckableItem containsItem = this.CreateMenuItem("filterContainsMenuItem", "Cont&ains...");
+					CheckableItem notContainsItem = this.CreateMenuItem("filterNotContainsMenuItem", "&Does Not Contain...");
 
 					switch (this.Operator())
 					{
@@ -1069,7 +1077,7 @@ internal class AutoFilterMenu
 							break;
 					}
 
-					items = new IMenuItem[]
+					items = new CheckableItem[]
 					{
 						equalItem, notEqualItem, this.CreateSeparator(),
 						beginsWithItem, endsWithItem, containsItem, notContainsItem, this.CreateSeparator(),
@@ -1097,7 +1105,7 @@ internal class AutoFilterMenu
 
 
 		// Color Menu Items
-		List<IMenuItem> colorItems = new List<IMenuItem>(16);
+		List<CheckableItem> colorItems = new List<CheckableItem>(16);
 		this.AddColorMenuItems(colorItems, SpreadsheetGear.AutoFilterOperator.CellColor);
 		this.AddColorMenuItems(colorItems, SpreadsheetGear.AutoFilterOperator.FontColor);
 		bool hasColors = colorItems.Count > 0;
@@ -1106,7 +1114,7 @@ internal class AutoFilterMenu
 		this.filterByColorMenuItem.IsEnabled = hasColors;
 		if (hasColors)
 		{
-			IMenuItem[] colorItemArray = colorItems.ToArray();
+			CheckableItem[] colorItemArray = colorItems.ToArray();
 			this.SetSubItems(this.filterByColorMenuItem, colorItemArray);
 		}
 
@@ -1136,7 +1144,7 @@ internal class AutoFilterMenu
 		this.sortDescendingMenuItem.Text = "S&ort " + descendingText;
 	}
 
-	private void AddColorMenuItems(List<IMenuItem> items, SpreadsheetGear.AutoFilterOperator colorOperator)
+	private void AddColorMenuItems(List<CheckableItem> items, SpreadsheetGear.AutoFilterOperator colorOperator)
 	{
 		bool isCurrent = this.Operator() == colorOperator;
 		string labelText, itemName, defaultItemName;
@@ -1177,25 +1185,25 @@ internal class AutoFilterMenu
 		bool includeDefault = palette.ᜂ();
 		// The More Colors item is created before the host call because the host receives it. It is
 		// added to the menu only when a picker comes back.
-		IMenuItem moreItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterColorMoreMenuItem", "&More Colors");
+		CheckableItem moreItem = this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Expandable, "filterColorMoreMenuItem", "&More Colors");
 
 		int count = palette.ᜀ();
 		int maxItems;
 		INodeCollection picker;
 
-		this.Host().ᜀ(moreItem, count, out maxItems, out picker);
+		this.Host().BuildSubmenu(moreItem, count, out maxItems, out picker);
 
 		// Example: 20 palette colors with maxItems 8 show 8 inline items, while the picker still
 		// receives all 20.
 		int shown = Math.Min(count, maxItems);
 
 		// The label is added even when no inline colors fit.
-		IMenuItem labelItem = this.CreateMenuItem(MenuItemKind.Label2, MenuItemMode.Expandable, "filterColorLabelMenuItem", labelText);
+		CheckableItem labelItem = this.CreateMenuItem(MenuItemKind.Label2, MenuItemMode.Expandable, "filterColorLabelMenuItem", labelText);
 		items.Add(labelItem);
 		for (int i = 0; i < shown; i++)
 		{
 			ColorItem colorItem = palette.ᜀ(i);
-			IMenuItem item = this.CreateMenuItem(MenuItemKind.Checkable, MenuItemMode.Selectable, itemName, "");
+			CheckableItem item = this.CreateMenuItem(MenuItemKind.Checkable, MenuItemMode.Selectable, itemName, "");
 			item.Tag = colorItem;
 			items.Add(item);
 
@@ -1238,7 +1246,7 @@ internal class AutoFilterMenu
 		// The No Color or Automatic item is added last, and only when palette.ᜂ() is true.
 		if (includeDefault)
 		{
-			IMenuItem defaultItem = this.CreateMenuItem(defaultItemName, defaultText);
+			CheckableItem defaultItem = this.CreateMenuItem(defaultItemName, defaultText);
 			items.Add(defaultItem);
 			if (isDefault)
 			{
@@ -1247,7 +1255,7 @@ internal class AutoFilterMenu
 		}
 	}
 
-	private void SetSubItems(IMenuItem parent, IMenuItem[] items)
+	private void SetSubItems(CheckableItem parent, CheckableItem[] items)
 	{
 		// A null parent is ignored.
 		if (parent != null)
@@ -1256,19 +1264,19 @@ internal class AutoFilterMenu
 		}
 	}
 
-	private IMenuItem CreateMenuItem(string name, string text)
+	private CheckableItem CreateMenuItem(string name, string text)
 	{
 		return this.CreateMenuItem(MenuItemKind.Header, MenuItemMode.Selectable, name, text);
 	}
 
-	private IMenuItem CreateMenuItem(MenuItemKind kind, MenuItemMode mode, string name, string text)
+	private CheckableItem CreateMenuItem(MenuItemKind kind, MenuItemMode mode, string name, string text)
 	{
-		return this.Host().ᜀ(kind, mode, name, text);
+		return this.Host().CreateItem(kind, mode, name, text);
 	}
 
-	private IMenuItem CreateSeparator()
+	private CheckableItem CreateSeparator()
 	{
-		return this.Host().ᜀ();
+		return this.Host().CreateSeparator();
 	}
 
 	private void BuildValueTree()
@@ -1400,7 +1408,7 @@ internal class AutoFilterMenu
 		}
 		this.ExpandLevels(this.rootNode, expandYears, expandMonths, expandDays, expandHours, expandMinutes, expandSeconds);
 
-		this.Host().ᜀ(new IMenuItem[]
+		this.Host().AddNodes(new IMenuItem[]
 		 {
 			 this.rootNode
 		 });
@@ -1408,14 +1416,14 @@ internal class AutoFilterMenu
 
 	private IMenuItem CreateNode(object tag, string text, bool isChecked)
 	{
-		return this.Host().ᜀ(tag, text, isChecked);
+		return this.Host().CreateNode(tag, text, isChecked);
 	}
 
 	private IMenuItem GetOrAddDateNode(IMenuItem parent, string text, DateTime date, SpreadsheetGear.AutoFilterDateTimeGrouping grouping, bool isChecked)
 	{
 		// Try to find an existing child with the same text.
 		IMenuItem node = null;
-		int childCount = parent.Depth();
+		int childCount = parent.Depth;
 		if (childCount > 0)
 		{
 			IMenuItem last = parent.GetChildAt(childCount - 1);
@@ -1433,7 +1441,7 @@ internal class AutoFilterMenu
 			{
 				// A new date node inherits the parent's IsExpanded state, or is checked when its
 				// group was among the selected date groups.
-				isChecked = parent.IsEnabled() || this.IsSelectedDateGroup(groupItem);
+				isChecked = parent.IsEnabled || this.IsSelectedDateGroup(groupItem);
 			}
 			node = this.CreateNode(groupItem, text, isChecked);
 			parent.AddChild(node);
@@ -1467,7 +1475,7 @@ internal class AutoFilterMenu
 
 	private void ExpandLevels(IMenuItem node, bool expandYears, bool expandMonths, bool expandDays, bool expandHours, bool expandMinutes, bool expandSeconds)
 	{
-		int childCount = node.Depth();
+		int childCount = node.Depth;
 		if (childCount > 0)
 		{
 			// Only the first child's tag decides which level flag applies. String-tagged children,
@@ -1529,7 +1537,7 @@ internal class AutoFilterMenu
 		for (int i = 0; i < n; i++)
 		{
 			IMenuItem node = this.valueNodes[i];
-			if (node.IsEnabled())
+			if (node.IsEnabled)
 			{
 				string va = (string)node.Tag;
 				if (va.Length > 0)
@@ -1560,7 +1568,7 @@ internal class AutoFilterMenu
 
 	private void CollectSelectedDateGroups(IMenuItem parent, List<SpreadsheetGear.AutoFilterDateTimeGroupItem> result)
 	{
-		int n = parent.Depth();
+		int n = parent.Depth;
 		for (int i = 0; i < n; i++)
 		{
 			IMenuItem node = parent.GetChildAt(i);
@@ -1574,7 +1582,7 @@ internal class AutoFilterMenu
 			}
 			// A node reporting IsExpanded contributes its own group, and its children are not
 			// visited. A fully selected year yields one Year item rather than one item per day.
-			if (node.IsEnabled())
+			if (node.IsEnabled)
 			{
 				result.Add(item);
 			}
@@ -1596,7 +1604,7 @@ internal class AutoFilterMenu
 		this.ApplyFilter(null, null, SpreadsheetGear.AutoFilterOperator.Custom);
 	}
 
-	private void FilterByColor(IMenuItem item, ColorItem color, SpreadsheetGear.AutoFilterOperator colorOperator)
+	private void FilterByColor(CheckableItem item, ColorItem color, SpreadsheetGear.AutoFilterOperator colorOperator)
 	{
 		// Picking an item that is already checked clears the column filter instead of applying it
 		// again. The same toggle applies to every preset below.
@@ -1613,7 +1621,7 @@ internal class AutoFilterMenu
 	{
 		this.ApplyFilter(color.ᜀ(), null, colorOperator);
 	}
-	private void FilterByDefaultColor(IMenuItem item, SpreadsheetGear.AutoFilterOperator colorOperator)
+	private void FilterByDefaultColor(CheckableItem item, SpreadsheetGear.AutoFilterOperator colorOperator)
 	{
 		if (item.IsChecked)
 		{
@@ -1625,7 +1633,7 @@ internal class AutoFilterMenu
 		}
 	}
 
-	private void FilterByDynamic(IMenuItem item, SpreadsheetGear.DynamicFilterCriteria criteria)
+	private void FilterByDynamic(CheckableItem item, SpreadsheetGear.DynamicFilterCriteria criteria)
 	{
 		if (item.IsChecked)
 		{
@@ -1637,7 +1645,7 @@ internal class AutoFilterMenu
 		}
 	}
 
-	private void FilterByTopItems(IMenuItem item, int count)
+	private void FilterByTopItems(CheckableItem item, int count)
 	{
 		if (item.IsChecked)
 		{
@@ -1649,7 +1657,7 @@ internal class AutoFilterMenu
 		}
 	}
 
-	private void FilterByTopPercent(IMenuItem item, int count)
+	private void FilterByTopPercent(CheckableItem item, int count)
 	{
 		if (item.IsChecked)
 		{
@@ -1661,7 +1669,7 @@ internal class AutoFilterMenu
 		}
 	}
 
-	private void FilterByBottomItems(IMenuItem item, int count)
+	private void FilterByBottomItems(CheckableItem item, int count)
 	{
 		if (item.IsChecked)
 		{
@@ -1673,7 +1681,7 @@ internal class AutoFilterMenu
 		}
 	}
 
-	private void FilterByBottomPercent(IMenuItem item, int count)
+	private void FilterByBottomPercent(CheckableItem item, int count)
 	{
 		if (item.IsChecked)
 		{

@@ -27,8 +27,8 @@ internal partial class BondFunctions {
 					key.ehj = -1;
 					entry = this[key];
 				}
-				// The probe key is handed back to ᜃ whether or not the lookup found a match.
-				Area(key);
+				// The probe key is handed back whether or not the lookup found a match.
+				Recycle(key);
 				return entry;
 			}
 
@@ -93,7 +93,7 @@ internal partial class BondFunctions {
 			}
 
 			internal void SetContext(EvaluationContext context) {
-				RegisterChildren(delegate(BondFunctions.DefinedName entry) {
+				ForEachUnordered(delegate(BondFunctions.DefinedName entry) {
 					entry.ᜀ(context);
 				});
 			}
@@ -112,7 +112,7 @@ internal partial class BondFunctions {
 			}
 
 			internal void MarkAllDirty() {
-				RegisterChildren(delegate(BondFunctions.DefinedName entry) {
+				ForEachUnordered(delegate(BondFunctions.DefinedName entry) {
 					entry.ᜁ(true);
 				});
 			}
@@ -346,7 +346,7 @@ internal partial class BondFunctions {
 			/// afterwards first ≤ last.
 			/// </summary>
 			internal void ReorderSheetAreas(EvaluationContext context, int first, int last) {
-				if (CharWeights != 0) {
+				if (Count != 0) {
 					ForEachUnordered(delegate(BondFunctions.AreaReference area) {
 						BondFunctions.ResolvedRef.ResolvedRefPart re = area.GetFirstCell();
 						if (re != null && re.ᜈ().ᜍ() == context) {
@@ -464,9 +464,9 @@ internal partial class BondFunctions {
 			}
 
 			internal void WriteAreas(RecordWriter writer) {
-				if (CharWeights != 0) {
+				if (Count != 0) {
 					writer.ᜀ(RecordWriter.RecordWriterMode.ᜭ);
-					writer.euq(CharWeights);
+					writer.euq(Count);
 					int index = 0;
 					ᜀ(new Action<BondFunctions.AreaReference>(delegate(BondFunctions.AreaReference area) {
 						// Each area gets its position in write order, starting at 0.

@@ -446,6 +446,21 @@ internal partial class BondFunctions {
       return expression.ឥ(ref state);
     }
 
+    internal static int EvaluateInt(ref CalculationEngine.EvalState state, Operand operand)
+    {
+      return operand.ToInt(ref state);
+    }
+
+    internal static double EvaluateDouble(ref CalculationEngine.EvalState state, Operand operand)
+    {
+      return operand.ToNumber(ref state);
+    }
+
+    internal static bool EvaluateBool(ref CalculationEngine.EvalState state, Operand operand)
+    {
+      return operand.ReadBoolean(ref state);
+    }
+
     internal static int EvaluateCriteriaInt(ref CalculationEngine.EvalState state, Operand operand)
     {
       return operand.bzm(ref state);

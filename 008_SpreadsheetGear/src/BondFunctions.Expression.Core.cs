@@ -256,12 +256,15 @@ internal partial class BondFunctions
 		}
 
 		/// <summary>
-		/// The operands of an operator are already on the frame stack: they are made ready to be
-		/// read (a reference whose cells are not calculated yet stops the evaluation here).
+		/// The operands of an operator are already on the frame stack, the first one lowest: they
+		/// are made ready to be read (a reference whose cells are not calculated yet stops the
+		/// evaluation here). With popToFirst the frames above the first operand are popped, so the
+		/// first operand is the current frame and the others stay readable just above it;
+		/// otherwise the caller reads them from the top and pops them itself.
 		/// </summary>
-		internal bool TryBeginAggregate(ref CalculationEngine.EvalState state, bool single)
+		internal bool TryBeginAggregate(ref CalculationEngine.EvalState state, bool popToFirst)
 		{
-			int count = single ? 1 : Math.Max(this.ChildCount(), 1);
+			int count = Math.Max(this.ChildCount(), 1);
 			int first = state.GetFrameIndex() - count + 1;
 			for (int i = 0; i < count; i++)
 			{
@@ -271,12 +274,16 @@ internal partial class BondFunctions
 				}
 			}
 			state.FinishOperation();
+			if (popToFirst && count > 1)
+			{
+				state.PopFrames(count - 1);
+			}
 			return true;
 		}
 
-		internal bool ᜂ(ref CalculationEngine.EvalState state, bool single)
+		internal bool ᜂ(ref CalculationEngine.EvalState state, bool popToFirst)
 		{
-			return this.TryBeginAggregate(ref state, single);
+			return this.TryBeginAggregate(ref state, popToFirst);
 		}
 
 		// ---- tree maintenance ----

@@ -293,7 +293,7 @@ internal partial class BondFunctions
 
 		internal bool ᜋ(ref CalculationEngine.EvalState state)
 		{
-			return this.IsReady(ref state);
+			return this.ReadBoolean(ref state);
 		}
 
 		/// <summary>

@@ -6,7 +6,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 	// process a formula from a reader
 	//
 	internal BondFunctions.Expression ReadFormula(int length, RecordWriter reader, BondFunctions.rm extra, bool nameFlag, bool shared, ItemState mode, Worksheet2 sheet, bool rewind, bool skipMemAreaData, bool relaxed, bool refFlag) {
-		if(((xl)reader).ᜃ) this.ᜀ(reader);
+		if(((xl)reader).ᜃ) this.AttachNames(reader);
 		BondFunctions.Expression[] stack = OperandStack;
 		int top = -1;
 		Context.fnc.ᜀ(reader.eui());
@@ -24,31 +24,31 @@ internal sealed partial class CalculationEngine : CalcBase {
 				switch(token){
 				case BondFunctions.Criteria.CriteriaOperator.UnaryPlus: {
 					// Unary operators replace the top operand in place, so top does not move.
-					node= new BondFunctions.ᣇ(stack[top]);
+					node= new BondFunctions.UnaryPlusNode(stack[top]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.UnaryMinus: {
-					node= new BondFunctions.ᣅ(stack[top]);
+					node= new BondFunctions.NegateNode(stack[top]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Percent: {
-					node= new BondFunctions.xa(stack[top]);
+					node= new BondFunctions.PercentNode(stack[top]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Add: {
 					// Binary operators pop one slot. The left operand is at top and the right at
 					// top+1, and the result overwrites the left.
 					--top;
-					this.ᜀ(top, 2);
+					this.NormalizeOperands(top, 2);
 					// When more tokens follow, CreateAddition is given the stack position so that
 					// it can fold constants. The final token always builds a plain node.
-					node= tokens.ᜀ()>0 ? this.CreateAddition(stack[top],stack[top+1],top): new BondFunctions.st(stack[top],stack[top+1]);
+					node= tokens.ᜀ()>0 ? this.CreateAddition(stack[top],stack[top+1],top): new BondFunctions.AddExpr(stack[top],stack[top+1]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.ᜄ: {
 					--top;
-					this.ᜀ(top, 2);
-					node= tokens.ᜀ()>0 ? this.ᜄ(stack[top],stack[top+1],top): new BondFunctions.ᣀ(stack[top],stack[top+1]);
+					this.NormalizeOperands(top, 2);
+					node= tokens.ᜀ()>0 ? this.CreateArithmeticNode(stack[top],stack[top+1],top): new BondFunctions.SubtractExpr(stack[top],stack[top+1]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Multiply: {
 					--top;
-					node= this.ᜂ(stack[top],stack[top+1],top);
+					node= this.CreateBinaryNode(stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Divide: {
 					--top;
@@ -56,36 +56,36 @@ internal sealed partial class CalculationEngine : CalcBase {
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Power: {
 					--top;
-					node= this.ᜃ(stack[top],stack[top+1],top);
+					node= this.CreatePowerNode(stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Concat: {
 					--top;
-					this.ᜀ(top, 2);
-					node= new BondFunctions.tk(stack[top],stack[top+1]);
+					this.NormalizeOperands(top, 2);
+					node= new BondFunctions.ConcatNode(stack[top],stack[top+1]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.SheetRange: {
 					--top;
-					node= this.ᜀ<BondFunctions.ᢙ>(BondFunctions.Criteria.CriteriaOperator.SheetRange,stack[top],stack[top+1],top);
+					node= this.CreateComparisonNode<BondFunctions.LessNode>(BondFunctions.Criteria.CriteriaOperator.SheetRange,stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.LessEqual: {
 					--top;
-					node= this.ᜀ<BondFunctions.ᢚ>(BondFunctions.Criteria.CriteriaOperator.LessEqual,stack[top],stack[top+1],top);
+					node= this.CreateComparisonNode<BondFunctions.LessOrEqualNode>(BondFunctions.Criteria.CriteriaOperator.LessEqual,stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.ᜋ: {
 					--top;
-					node= this.ᜀ<BondFunctions.ᢛ>(BondFunctions.Criteria.CriteriaOperator.ᜋ,stack[top],stack[top+1],top);
+					node= this.CreateComparisonNode<BondFunctions.EqualNode>(BondFunctions.Criteria.CriteriaOperator.ᜋ,stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.GreaterEqual: {
 					--top;
-					node= this.ᜀ<BondFunctions.ᢜ>(BondFunctions.Criteria.CriteriaOperator.GreaterEqual,stack[top],stack[top+1],top);
+					node= this.CreateComparisonNode<BondFunctions.GreaterOrEqualNode>(BondFunctions.Criteria.CriteriaOperator.GreaterEqual,stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.GreaterThan: {
 					--top;
-					node= this.ᜀ<BondFunctions.ᢝ>(BondFunctions.Criteria.CriteriaOperator.GreaterThan,stack[top],stack[top+1],top);
+					node= this.CreateComparisonNode<BondFunctions.GreaterNode>(BondFunctions.Criteria.CriteriaOperator.GreaterThan,stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.NotEqual: {
 					--top;
-					node= this.ᜀ<BondFunctions.ᢞ>(BondFunctions.Criteria.CriteriaOperator.NotEqual,stack[top],stack[top+1],top);
+					node= this.CreateComparisonNode<BondFunctions.NotEqualNode>(BondFunctions.Criteria.CriteriaOperator.NotEqual,stack[top],stack[top+1],top);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Intersect: {
 					--top;
@@ -106,7 +106,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.String: {
 					tokens.ᜀ( Book, ref Book.gli );
 					++top;
-					node= this.ᜀ(ref Book.gli,reader.eui());
+					node= this.CreateEmptyOrValueNode(ref Book.gli,reader.eui());
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Volatile: {
 					reader.etm = true;
@@ -128,20 +128,20 @@ internal sealed partial class CalculationEngine : CalcBase {
 						break;
 					}
 					tokens.ᜀ(skip);
-					node= this.ᜀ(SpreadsheetGear.ValueError.Name);
+					node= this.GetErrorNode(SpreadsheetGear.ValueError.Name);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Error: {
 					++top;
-					node= this.ᜀ(Worksheet2.ᜀ((ByteOffsets)(int)tokens.ᜁ()));
+					node= this.GetErrorNode(Worksheet2.ᜀ((ByteOffsets)(int)tokens.ᜁ()));
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Bool: {
 					++top;
-					node= this.ᜂ(tokens.ᜁ()!=0);
+					node= this.GetBoolNode(tokens.ᜁ()!=0);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Integer: {
 					++top;
 					int value = tokens.ᜅ();
-					node= this.ᜁ(value);
+					node= this.GetIntNode(value);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Number: {
 					++top;
@@ -187,7 +187,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					if(col_rel)
 						col = ᜀ(shared, col, reader);
 					++top;
-					node= this.ᜀ(token, reader.euh(), row, row_rel, col, col_rel, refFlag);
+					node= this.CreateReferenceNode(token, reader.euh(), row, row_rel, col, col_rel, refFlag);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Area:
 				case BondFunctions.Criteria.CriteriaOperator.AreaV:
@@ -290,7 +290,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					++top;
 					// The N variants sit eight codes above their plain counterparts, so the
 					// resolved node uses the plain Ref or Area operator.
-					node= this.ᜀ((BondFunctions.Criteria.CriteriaOperator)((int)token - 8),reader.euh(),row,row_rel,col,col_rel, refFlag);
+					node= this.CreateReferenceNode((BondFunctions.Criteria.CriteriaOperator)((int)token - 8),reader.euh(),row,row_rel,col,col_rel, refFlag);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.AreaN:
 				case BondFunctions.Criteria.CriteriaOperator.AreaNV:
@@ -344,7 +344,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.NameX:
 				case BondFunctions.Criteria.CriteriaOperator.NameXV:
 				case BondFunctions.Criteria.CriteriaOperator.NameXA: {
-					BondFunctions.sa externalSheet = tokens.ᜀ(reader);
+					BondFunctions.AreaReference externalSheet = tokens.ᜀ(reader);
 					int nameIndex = tokens.ᜅ() - 1;
 					tokens.ᜀ(2);
 					BondFunctions.rm externalName = null;
@@ -365,7 +365,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.Ref3d:
 				case BondFunctions.Criteria.CriteriaOperator.Ref3dV:
 				case BondFunctions.Criteria.CriteriaOperator.Ref3dA: {
-					BondFunctions.sa externalSheet = tokens.ᜀ(reader);
+					BondFunctions.AreaReference externalSheet = tokens.ᜀ(reader);
 					int row = tokens.ᜅ();
 					int col = tokens.ᜅ();
 					bool row_rel =( col & 0x8000 )!=0;
@@ -376,12 +376,12 @@ internal sealed partial class CalculationEngine : CalcBase {
 					if(col_rel)
 						col = ᜀ(shared, col, reader);
 					++top;
-					node= this.ᜀ(token, externalSheet, row, row_rel, col, col_rel, refFlag);
+					node= this.CreateAreaNode(token, externalSheet, row, row_rel, col, col_rel, refFlag);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Area3d:
 				case BondFunctions.Criteria.CriteriaOperator.Area3dV:
 				case BondFunctions.Criteria.CriteriaOperator.Area3dA: {
-					BondFunctions.sa externalSheet = tokens.ᜀ(reader);
+					BondFunctions.AreaReference externalSheet = tokens.ᜀ(reader);
 					int firstrow = tokens.ᜅ();
 					int lastrow = tokens.ᜅ();
 					int firstcol = tokens.ᜅ();
@@ -494,7 +494,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					// Pops the arguments so that top points at the first one. The call node is
 					// then written over it, and the net stack change is 1 - argCount.
 					top=top-argCount+1;
-					node= this.ᜀ(token,index,top,argCount, reader.eui());
+					node= this.CreateFunctionNode(token,index,top,argCount, reader.eui());
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.FuncVar:
 				case BondFunctions.Criteria.CriteriaOperator.FuncVarV:
@@ -510,7 +510,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					// Otherwise euv is called.
 					if(argCount<entry.MinArgs || argCount>entry.MaxArgs)
 						reader.euv();
-					node= this.ᜀ(token,index,top
+					node= this.CreateFunctionNodeWithDate(token,index,top
 												 ,argCount
 												 , mode
 												 ,reader.eui());
@@ -547,7 +547,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 			// A well-formed formula consumes all of its tokens and leaves exactly one operand on
 			// the stack. Anything else causes euv to be called.
 			if(tokens.ᜀ()!=0 || top!=0) reader.euv();
-			this.ᜀ(0, 1);
+			this.NormalizeOperands(0, 1);
 			result=stack[0];
 			result= this.FinishFormula(result, mode, relaxed);
 			Context.fnc.ᜀ((global::EvaluationContext)null);
@@ -612,12 +612,12 @@ internal sealed partial class CalculationEngine : CalcBase {
 		double constant = 0.0;
 		// When ᜀ reports a constant operand, a specialised node carrying that constant is built,
 		// and firstFlag selects which side the constant is on.
-		if(this.ᜀ(ref left,ref right,position,out firstFlag,out secondFlag,ref constant)){
+		if(this.PrepareComparison(ref left, ref right,position,out firstFlag,out secondFlag,ref constant)){
 			if(!firstFlag)
-				return new BondFunctions.sv(left,right,constant);
-			return new BondFunctions.su(left,right,constant);
+				return new BondFunctions.AddExpr(left,right);
+			return new BondFunctions.AddExpr(left,right);
 		}
-		return new BondFunctions.sr(left,right);
+		return new BondFunctions.AddExpr(left,right);
 	}
 	/// <summary>
 	/// A null sheet builds a sheet-independent node. AreaV gets its own node type in both branches.
@@ -649,7 +649,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 												 lastrow,lastrow_rel,
 												 lastcol,lastcol_rel,mode);
 	}
-	internal BondFunctions.Expression CreateArea3d(BondFunctions.Criteria.CriteriaOperator token,BondFunctions.sa external_reference,
+	internal BondFunctions.Expression CreateArea3d(BondFunctions.Criteria.CriteriaOperator token,BondFunctions.AreaReference external_reference,
 									 int firstrow,bool firstrow_rel,
 									 int firstcol,bool firstcol_rel,
 									 int lastrow,bool lastrow_rel,
@@ -670,15 +670,15 @@ internal sealed partial class CalculationEngine : CalcBase {
 		bool firstFlag;
 		bool secondFlag;
 		double constant=0.0;
-		if(this.ᜀ(ref left,ref right,position,out firstFlag,out secondFlag,ref constant)){
+		if(this.PrepareComparison(ref left, ref right,position,out firstFlag,out secondFlag,ref constant)){
 			if(firstFlag)
-				return new BondFunctions.to(left,right,constant);
+				return new BondFunctions.DivideExpr(left,right);
 			// A divisor constant of zero is not specialised and falls through to the general
 			// division node.
 			if(constant!=0)
-				return new BondFunctions.tp(left,right,constant);
+				return new BondFunctions.DivideExpr(left,right);
 		}
-		return new BondFunctions.tn(left,right);
+		return new BondFunctions.DivideExpr(left,right);
 	}
 	/// <summary>
 	/// These overloads stage their arguments in slots 0 onward of the shared operand stack for the
@@ -688,7 +688,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 	internal BondFunctions.Expression CreateFunctionCall(BondFunctions.Criteria.CriteriaOperator type, int index, BondFunctions.Expression arg0, global::EvaluationContext context) {
 		BondFunctions.Expression[] args = OperandStack;
 		args[0] = arg0;
-		BondFunctions.Expression node= this.ᜀ(type, index, 0, 1, context);
+		BondFunctions.Expression node= this.CreateFunctionNode(type, index, 0, 1, context);
 		args[0] = null;
 		return node;
 	}
@@ -696,7 +696,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		BondFunctions.Expression[] args = OperandStack;
 		args[0] = arg0;
 		args[1] = arg1;
-		BondFunctions.Expression node= this.ᜀ(type, index, 0, 2, context);
+		BondFunctions.Expression node= this.CreateFunctionNode(type, index, 0, 2, context);
 		args[0] = args[1] = null;
 		return node;
 	}
@@ -705,7 +705,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		args[0] = arg0;
 		args[1] = arg1;
 		args[2] = arg2;
-		BondFunctions.Expression node= this.ᜀ(type, index, 0, 3, context);
+		BondFunctions.Expression node= this.CreateFunctionNode(type, index, 0, 3, context);
 		args[0] = args[1] = args[2] = null;
 		return node;
 	}
@@ -715,7 +715,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		args[1] = arg1;
 		args[2] = arg2;
 		args[3] = arg3;
-		BondFunctions.Expression node= this.ᜀ(type, index, 0, 4, context);
+		BondFunctions.Expression node= this.CreateFunctionNode(type, index, 0, 4, context);
 		args[0] = args[1] = args[2] = args[3] = null;
 		return node;
 	}

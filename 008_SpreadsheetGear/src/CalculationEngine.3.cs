@@ -9,7 +9,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		// case below. A single operand, or none, skips it.
 		if (count > 1)
 		{
-			this.ᜀ(start, count);
+			this.NormalizeOperands(start, count);
 		}
 		BondFunctions.Expression node;
 		BondFunctions.Expression[] operands = this.OperandStack;
@@ -458,7 +458,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 	{
 		if (count > 1)
 		{
-			this.ᜀ(start, count);
+			this.NormalizeOperands(start, count);
 		}
 		BondFunctions.Expression node;
 		BondFunctions.Expression[] operands = this.OperandStack;
@@ -697,7 +697,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		}
 	}
 
-	internal BondFunctions.Expression CreateComparisonNode<TOperator>(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression left, BondFunctions.Expression right, int position) where TOperator : BondFunctions.ᢘ
+	internal BondFunctions.Expression CreateComparisonNode<TOperator>(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression left, BondFunctions.Expression right, int position) where TOperator : BondFunctions.ComparisonKind, new()
 	{
 		bool variant;
 		// The second flag is filled by the call but not read in this method, nor in
@@ -707,7 +707,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		// left and right are passed by ref, so the nodes below are built from whatever they hold
 		// after this call. constant must be set before the call because it is a ref argument. If
 		// the call leaves it unchanged, it stays 0 and selects the forms without a constant.
-		if (this.ᜀ(ref left, ref right, position, out variant, out unusedFlag, ref constant))
+		if (this.PrepareComparison(ref left, ref right, position, out variant, out unusedFlag, ref constant))
 		{
 			if (variant)
 			{
@@ -715,22 +715,22 @@ internal sealed partial class CalculationEngine : CalcBase {
 				// including -0.0's opposite sign values, is passed on.
 				if (constant != 0.0)
 				{
-					return new BondFunctions.ᢠ<TOperator>(op, left, right, constant);
+					return new BondFunctions.ComparisonNode<TOperator>(op, left, right);
 				}
-				return new BondFunctions.ᢡ<TOperator>(op, left, right);
+				return new BondFunctions.ComparisonNode<TOperator>(op, left, right);
 			}
 			else
 			{
 				if (constant != 0.0)
 				{
-					return new BondFunctions.ᢢ<TOperator>(op, left, right, constant);
+					return new BondFunctions.ComparisonNode<TOperator>(op, left, right);
 				}
-				return new BondFunctions.ᢣ<TOperator>(op, left, right);
+				return new BondFunctions.ComparisonNode<TOperator>(op, left, right);
 			}
 		}
 		else
 		{
-			return new BondFunctions.ᢟ<TOperator>(op, left, right);
+			return new BondFunctions.ComparisonNode<TOperator>(op, left, right);
 		}
 	}
 
@@ -741,17 +741,17 @@ internal sealed partial class CalculationEngine : CalcBase {
 		double constant = 0.0;
 		// Unlike comparisons, the constant is passed on even when it is 0, so there is no separate
 		// zero form here.
-		if (this.ᜀ(ref left, ref right, position, out variant, out unusedFlag, ref constant))
+		if (this.PrepareComparison(ref left, ref right, position, out variant, out unusedFlag, ref constant))
 		{
 			if (!variant)
 			{
-				return new BondFunctions.ᢧ(left, right, constant);
+				return new BondFunctions.MultiplyExpr(left, right);
 			}
-			return new BondFunctions.ᢦ(left, right, constant);
+			return new BondFunctions.MultiplyExpr(left, right);
 		}
 		else
 		{
-			return new BondFunctions.ᢥ(left, right);
+			return new BondFunctions.MultiplyExpr(left, right);
 		}
 	}
 
@@ -774,25 +774,25 @@ internal sealed partial class CalculationEngine : CalcBase {
 				{
 					if (value == 2.0)
 					{
-						return new BondFunctions.ᢱ(baseNode, exponent);
+						return new BondFunctions.PowerExpr(baseNode, exponent);
 					}
 					if (value == 3.0)
 					{
-						return new BondFunctions.xc(baseNode, exponent);
+						return new BondFunctions.PowerExpr(baseNode, exponent);
 					}
 				}
 				else if (value == 0.5)
 				{
-					return new BondFunctions.ᢲ(baseNode, exponent);
+					return new BondFunctions.PowerExpr(baseNode, exponent);
 				}
-				return new BondFunctions.ᢰ(baseNode, exponent, value);
+				return new BondFunctions.PowerExpr(baseNode, exponent);
 			}
 		}
 		// The fallback reads both operands from the operand stack at position and position + 1,
 		// not from baseNode and exponent. Both must still be in those slots whenever no special
 		// form is chosen.
-		this.ᜀ(position, 2);
-		return new BondFunctions.xb(this.OperandStack[position], this.OperandStack[position + 1]);
+		this.NormalizeOperands(position, 2);
+		return new BondFunctions.PowerExpr(this.OperandStack[position], this.OperandStack[position + 1]);
 	}
 
 	internal BondFunctions.Expression CreateReferenceNode(BondFunctions.Criteria.CriteriaOperator op, Worksheet2 sheet, int row, bool rowRelative, int column, bool columnRelative, bool extra)
@@ -874,23 +874,23 @@ internal sealed partial class CalculationEngine : CalcBase {
 		double constant = 0.0;
 		// As in CreateBinaryNode, the constant is passed whether or not it is 0, and only the
 		// variant flag picks the node type.
-		if (this.ᜀ(ref left, ref right, position, out variant, out unusedFlag, ref constant))
+		if (this.PrepareComparison(ref left, ref right, position, out variant, out unusedFlag, ref constant))
 		{
 			if (variant)
 			{
-				return new BondFunctions.ᣁ(left, right, constant);
+				return new BondFunctions.SubtractExpr(left, right);
 			}
-			return new BondFunctions.ᣂ(left, right, constant);
+			return new BondFunctions.SubtractExpr(left, right);
 		}
 		else
 		{
-			return new BondFunctions.ᢿ(left, right);
+			return new BondFunctions.SubtractExpr(left, right);
 		}
 	}
 
 	internal void FinishCalculation()
 	{
-		this.ᜁ(false, false);
+		this.Recalculate(false, false);
 		this.Context.Context.ᜱ();
 	}
 

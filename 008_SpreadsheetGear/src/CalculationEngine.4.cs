@@ -30,7 +30,7 @@ internal sealed partial class CalculationEngine : CalcBase
 		// The isCalculated flag makes repeated calls do nothing until it is cleared elsewhere.
 		if (!isCalculated)
 		{
-			Calculation2.yl[] cells = Book.GetCellNodes();
+			Calculation2.CellNode[] cells = Book.GetCellBlocks();
 			int index = mainQueue.First();
 			// An index of zero ends the chain; each cell returns the index of the next one.
 			while (index != 0)
@@ -78,7 +78,7 @@ internal sealed partial class CalculationEngine : CalcBase
 		this.isSuspended = true;
 	}
 
-	internal void FormatReference(ref EvalState state, Calculation2.yk cell, BondFunctions.Expression expression, SpreadsheetGear.ReferenceStyle referenceStyle, ref CharBuffer buffer)
+	internal void FormatReference(ref EvalState state, Calculation2.CellCalculation cell, BondFunctions.Expression expression, SpreadsheetGear.ReferenceStyle referenceStyle, ref CharBuffer buffer)
 	{
 		// The cell is set on the state before formatting and released by the closing call
 		// afterwards.
@@ -101,21 +101,21 @@ internal sealed partial class CalculationEngine : CalcBase
 		state.ᜀ((Worksheet2)null);
 	}
 
-	internal void ComputeCellStyles(Calculation2.yk cell, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	internal void ComputeCellStyles(Calculation2.CellCalculation cell, bool secondaryFlag, out BondFunctions.Criteria.FormulaWriter criteria, out BondFunctions.Criteria.FormulaWriter alternate)
 	{
 		Context.fnc.ᜂ(cell);
 		this.ComputeStylesCore(cell.feg(), false, secondaryFlag, false, out criteria, out alternate);
 		Context.fnc.ClearCell();
 	}
 
-	internal void ComputeRangeStyles(int row, int column, BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	internal void ComputeRangeStyles(int row, int column, BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, out BondFunctions.Criteria.FormulaWriter criteria, out BondFunctions.Criteria.FormulaWriter alternate)
 	{
 		Context.fnc.SetRow(row);
 		Context.fnc.Matches(column);
 		this.ComputeStylesCore(expression, primaryFlag, secondaryFlag, false, out criteria, out alternate);
 	}
 
-	internal void ComputeStyles(BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	internal void ComputeStyles(BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, out BondFunctions.Criteria.FormulaWriter criteria, out BondFunctions.Criteria.FormulaWriter alternate)
 	{
 		// Row and column are reset to zero here, and this is the only path that uses the legacy
 		// limits.
@@ -129,33 +129,33 @@ internal sealed partial class CalculationEngine : CalcBase
 	/// from legacyLimits: 1048575 and 16383 are the last zero-based row and column indexes of a
 	/// 1048576 by 16384 sheet, and 65535 and 255 those of a 65536 by 256 sheet.
 	/// </summary>
-	private void ComputeStylesCore(BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, bool legacyLimits, out BondFunctions.Criteria.ᜃ criteria, out BondFunctions.Criteria.ᜃ alternate)
+	private void ComputeStylesCore(BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, bool legacyLimits, out BondFunctions.Criteria.FormulaWriter criteria, out BondFunctions.Criteria.FormulaWriter alternate)
 	{
-		Context.fnc.IsArray = secondaryFlag;
-		Context.fnc.Result.ᜀ(primaryFlag);
+		Context.fnc.HasPendingToken = secondaryFlag;
+		Context.fnc.TokenKind.ᜀ(primaryFlag);
 		if (!legacyLimits)
 		{
-			Context.fnc.Result.MaxRow = 1048575;
-			Context.fnc.Result.MaxColumn = 16383;
+			Context.fnc.TokenKind.MaxRow = 1048575;
+			Context.fnc.TokenKind.MaxColumn = 16383;
 		}
 		else
 		{
-			Context.fnc.Result.MaxRow = 65535;
-			Context.fnc.Result.MaxColumn = 255;
+			Context.fnc.TokenKind.MaxRow = 65535;
+			Context.fnc.TokenKind.MaxColumn = 255;
 		}
-		Context.fnc.Secondary.ᜀ(false);
-		Context.fnc.Operands.ᜅ(0);
+		Context.fnc.PreviousToken.ᜀ(false);
+		Context.fnc.FormulaBuilder.ᜅ(0);
 		// When this check passes, the criteria are switched to the array operator before
 		// evaluation.
 		if (expression.ᜤ())
 		{
-			Context.fnc.Result.ᜀ(BondFunctions.Criteria.CriteriaOperator.ArrayResult);
-			Context.fnc.Result.Attach(1);
-			Context.fnc.Result.SetRow(2);
+			Context.fnc.TokenKind.ᜀ(BondFunctions.Criteria.CriteriaOperator.ArrayResult);
+			Context.fnc.TokenKind.Attach(1);
+			Context.fnc.TokenKind.SetRow(2);
 		}
 		expression.eec(ref Context.fnc);
 		// Both outputs are read from the shared context, so a later call overwrites its fields.
-		criteria = Context.fnc.Result;
-		alternate = Context.fnc.Secondary;
+		criteria = Context.fnc.TokenKind;
+		alternate = Context.fnc.PreviousToken;
 	}
 }

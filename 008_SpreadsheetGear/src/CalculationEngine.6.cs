@@ -83,7 +83,7 @@ internal sealed partial class CalculationEngine : CalcBase
         DefaultOperator.Add(entry);
     }
 
-    internal Calculation2.CellFormat[] Ranges
+    internal Calculation2.CellNode[] Ranges
     {
         get { return Book.GetCellBlocks(); }
     }
@@ -1135,6 +1135,17 @@ internal sealed partial class CalculationEngine : CalcBase
         internal void UpdateMatch()
         {
             this.isMatched = this.EvaluateInitial();
+        }
+
+        internal bool Matches(ref EvalState state, double value)
+        {
+            return this.MatchesNumber(ref state, value);
+        }
+
+        /// <summary>Whether an empty cell meets the criteria.</summary>
+        internal bool MatchesEmpty
+        {
+            get { return this.isMatched; }
         }
 
         /// <summary>

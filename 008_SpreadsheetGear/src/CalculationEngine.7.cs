@@ -198,7 +198,7 @@ internal partial struct CellRefContext
 		BondFunctions.ResolvedRef resolved;
 		// With a validation error the book is looked up by name alone. Otherwise the sheet and
 		// book names together form the key.
-		if (HasValidationError())
+		if (HasValidationError)
 		{
 			resolved = book.GetExternalReference(refScanner.bookName, false);
 		}
@@ -242,13 +242,13 @@ internal partial struct CellRefContext
 	{
 		// Resetting the scanner keeps fields from the previous token out of this one.
 		refScanner = default(ParsedReference);
-		currentOp = refScanner.ParseReference(HostBook(), ref input, baseRow, argIndex, refStyle, allowNames);
+		currentOp = refScanner.ParseReference(HostBook, ref input, baseRow, argIndex, refStyle, allowNames);
 		if (currentOp != 0)
 		{
 			// In Option1 mode, a sheet-qualified reference that is still unresolved is resolved
 			// against baseCell, unless flagB is set. A cell stays a cell, and anything else
 			// becomes an area.
-			if (Reference() == ItemState.Option1 && refScanner.IsSheetSet() && !refScanner.IsResolved && !flagB)
+			if (Reference == ItemState.Option1 && refScanner.IsSheetSet() && !refScanner.IsResolved && !flagB)
 			{
 				refScanner.ResolveFrom(baseCell);
 				if (currentOp == BondFunctions.Criteria.CriteriaOperator.CellReference)
@@ -417,7 +417,7 @@ internal partial struct CellRefContext
 /// Pairs Acquire with Release. A thread that does not own the context gets a rented one, and only a
 /// rented one is handed back.
 /// </summary>
-internal class EvaluationContext
+internal partial class EvaluationContext
 {
 	internal EvalState Context;
 
@@ -464,7 +464,7 @@ internal partial struct EvalState
 
 	internal int LastIndex;
 
-	internal RangeInfo RangeState;
+	internal RangeAccumulator RangeState;
 
 	private Worksheet2 sheetRef;
 
@@ -616,7 +616,7 @@ internal partial struct EvalState
 
 	private double lastResult;
 
-	private DoubleMath.HashAccumulator hashState;
+	private HashAccumulator hashState;
 
 	private static int instanceCounter;
 
@@ -697,10 +697,10 @@ internal partial struct EvalState
 		InitialBufferSize = 1024;
 		CursorCopy = Calculation2.CellCalculation.Create();
 		Accumulator = TempValue = LastValue = 0.0;
-		RangeState = default(RangeInfo);
+		RangeState = default(RangeAccumulator);
 		LastOperand = null;
 		TokenFrame = default(FrameMarker);
-		hashState = new DoubleMath.HashAccumulator();
+		hashState = new HashAccumulator();
 		// Each new state takes the next instanceCounter value, so two states of one engine seed
 		// the hash differently.
 		hashState.Add(HashUtil.CombineThree(engine.GetBaseHashCode(), TickSource.Seed(), ++instanceCounter));
@@ -788,7 +788,7 @@ internal partial struct EvalState
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal Calculation2.CellFormat[] GetCellArray()
+	internal Calculation2.CellNode[] GetCellArray()
 	{
 		return Book.GetCellBlocks();
 	}
@@ -815,7 +815,7 @@ internal partial struct EvalState
 		sheetRef = cell.hen();
 		currentNode = cell.hek();
 		FirstIndex = baseIndex = cell.GetIndex();
-		LastIndex = currentRow = cell.GetRow();
+		LastIndex = currentRow = cell.Column();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -855,7 +855,7 @@ internal partial struct EvalState
 		// null.
 		if (sheetRef != null)
 		{
-			return sheetRef.Workbook.Date1904;
+			return sheetRef.Context.Date1904;
 		}
 		return GetCalcBook().Date1904;
 	}
@@ -875,7 +875,7 @@ internal partial struct EvalState
 	[System.Runtime.CompilerServices.SpecialName]
 	internal global::EvaluationContext GetSheetBook()
 	{
-		return GetSheet().Workbook;
+		return GetSheet().Context;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

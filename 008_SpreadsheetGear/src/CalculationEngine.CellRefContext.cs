@@ -45,7 +45,7 @@ internal sealed partial class CalculationEngine : CalcBase
 								}
 								else
 									return false;
-								callInfo = Calculator().EvaluateExpression(ref refScanner.sheetPrefix);
+								callInfo = Calculator.EvaluateExpression(ref refScanner.sheetPrefix);
 								if (callInfo == null)
 									callInfo = CalculationEngine.Functions[255];
 								currentOp = ArgumentContext.FuncVar;
@@ -58,7 +58,7 @@ internal sealed partial class CalculationEngine : CalcBase
 									return true;
 								}
 
-								if (HasValidationError() && input.TrySkipBracketed())
+								if (HasValidationError && input.TrySkipBracketed())
 								{
 									currentOp = ArgumentContext.Error;
 									error = SpreadsheetGear.ValueError.Ref;
@@ -121,7 +121,7 @@ internal sealed partial class CalculationEngine : CalcBase
 					currentOp = ArgumentContext.CloseParen;
 					return true;
 				case '[':
-					if (HasValidationError() && input.TrySkipBracketed())
+					if (HasValidationError && input.TrySkipBracketed())
 					{
 						currentOp = ArgumentContext.Error;
 						error = SpreadsheetGear.ValueError.Ref;
@@ -371,7 +371,7 @@ internal sealed partial class CalculationEngine : CalcBase
 			calculator = engine;
 			input = formula;
 			baseCell = cell;
-			book = cell.Workbook;
+			book = cell.Context;
 			baseRow = row;
 			argIndex = column;
 			contextKind = mode;
@@ -519,14 +519,14 @@ internal sealed partial class CalculationEngine : CalcBase
 			BondFunctions.NameReference localDependant = null;
 			BondFunctions.DefinedName resolvedDependant = null;
 
-			bool asyncExists = Calculator().Context.Context.Binding() != null;
+			bool asyncExists = Calculator.Context.Context.Binding() != null;
 
 			if (currentOp == ArgumentContext.Name)
 			{
 				Worksheet2 sdSubject = baseCell;
 				if (refScanner.IsResolved2())
 				{
-					sdSubject = refScanner.ToNamedItem(sdSubject.Workbook);
+					sdSubject = refScanner.ToNamedItem(sdSubject.Context);
 					if (sdSubject == null)
 						return false;
 				}
@@ -538,11 +538,11 @@ internal sealed partial class CalculationEngine : CalcBase
 					localDependant = fromSheet.Find(ref refScanner.sheetPrefix, null, false);
 					if (localDependant == null)
 					{
-						if (!refScanner.sheetPrefix.IsValidName(HostBook()))
+						if (!refScanner.sheetPrefix.IsValidName(HostBook))
 							return false;
 
 						BondFunctions.ExtendedFunction gnWorking;
-						if (bCreate && !refScanner.IsResolved2() && (gnWorking = Calculator().EvaluateExpression(ref refScanner.sheetPrefix)) != null)
+						if (bCreate && !refScanner.IsResolved2() && (gnWorking = Calculator.EvaluateExpression(ref refScanner.sheetPrefix)) != null)
 						{
 							if (gnWorking.IsExcel2010Function)
 							{
@@ -551,12 +551,12 @@ internal sealed partial class CalculationEngine : CalcBase
 								newName.Append("");
 								newName.Append(ref origName);
 
-								refScanner.sheetPrefix = new FormatCursor(HostBook().GetCodeMap(), newName);
+								refScanner.sheetPrefix = new FormatCursor(HostBook.GetCodeMap(), newName);
 								localDependant = fromSheet.Find(ref refScanner.sheetPrefix, null, false);
 								if (localDependant == null)
 								{
 									localDependant = fromSheet.Create();
-									BondFunctions.Expression ldDummy = calculator.Intern(Calculator().CreateErrorNode(SpreadsheetGear.ValueError.Name));
+									BondFunctions.Expression ldDummy = calculator.Intern(Calculator.CreateErrorNode(SpreadsheetGear.ValueError.Name));
 									localDependant.Initialize(newName, null, ldDummy, false, false);
 									localDependant.Commit();
 
@@ -565,7 +565,7 @@ internal sealed partial class CalculationEngine : CalcBase
 							}
 							else
 							{
-								CreateUndefinedName(ref resolvedReferencesee, ref resolvedDependant, new FormatCursor(HostBook().GetCodeMap(), gnWorking.Name()));
+								CreateUndefinedName(ref resolvedReferencesee, ref resolvedDependant, new FormatCursor(HostBook.GetCodeMap(), gnWorking.Name()));
 							}
 						}
 						else if (refScanner.sheetPrefix.Matches(""))
@@ -670,7 +670,7 @@ internal sealed partial class CalculationEngine : CalcBase
 				}
 				else
 				{
-					if (!refScanner.sheetPrefix.IsValidName(HostBook()))
+					if (!refScanner.sheetPrefix.IsValidName(HostBook))
 						return false;
 
 					resolvedReferencesee = book.GetAreaCache().Get(resolvedRef, null, null, false);
@@ -694,14 +694,14 @@ internal sealed partial class CalculationEngine : CalcBase
 		/// <param name="referenceName">the name to create when no entry is found</param>
 		private void CreateUndefinedName(ref BondFunctions.AreaReference resolvedReferencesee, ref BondFunctions.DefinedName referenceDependant, FormatCursor referenceName)
 		{
-			CalculationEngine localFormulaParser = Calculator();
+			CalculationEngine localFormulaParser = Calculator;
 			resolvedReferencesee = book.GetAreaCache().GetByIndex(true);
 			localFormulaParser.Session.Track(resolvedReferencesee);
 			BondFunctions.DefinedName.DefinedNameCollection localDre = resolvedReferencesee.GetRange().GetDefinedNames();
 			referenceDependant = localDre.LookupEntry(-1, refScanner.sheetPrefix);
 			if (referenceDependant == null)
 			{
-				BondFunctions.Expression ldDummy = localFormulaParser.Intern(Calculator().CreateErrorNode(SpreadsheetGear.ValueError.Ref));
+				BondFunctions.Expression ldDummy = localFormulaParser.Intern(Calculator.CreateErrorNode(SpreadsheetGear.ValueError.Ref));
 				referenceDependant = localDre.AddEntry(-1, referenceName, ldDummy, null, BondFunctions.DefinedName.NameFlags.None);
 			}
 			localFormulaParser.Session.Track(referenceDependant);

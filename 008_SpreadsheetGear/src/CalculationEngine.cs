@@ -399,9 +399,9 @@ internal sealed partial class CalculationEngine : CalcBase
                             // -0.0 equals 0.0, so it also gets the zero node, while NaN does not
                             // and gets a ScaleNode.
                             if (i_Value != 0.0)
-                                this.OperandStack[i] = this.ᜂ(new BondFunctions.ScaleNode(i_Element, i_Value));
+                                this.OperandStack[i] = this.Intern(new BondFunctions.ScaleNode(i_Element, i_Value));
                             else
-                                this.OperandStack[i] = this.ᜂ(new BondFunctions.ScaleNode.ZeroScaleNode(i_Element));
+                                this.OperandStack[i] = this.Intern(new BondFunctions.ScaleNode.ZeroScaleNode(i_Element));
                             // Only the first strict value operand that evaluates without error is
                             // folded. Returning here also skips wrapping of every operand after
                             // it.
@@ -410,7 +410,7 @@ internal sealed partial class CalculationEngine : CalcBase
                     }
 
                     if (BondFunctions.HasLowerFlags(i_Element.ᜎ()))
-                        this.OperandStack[i] = this.ᜂ(new BondFunctions.RefWrapNode(i_Element));
+                        this.OperandStack[i] = this.Intern(new BondFunctions.RefWrapNode(i_Element));
                 }
             }
         }
@@ -499,10 +499,10 @@ internal sealed partial class CalculationEngine : CalcBase
         if (BondFunctions.HasLowerFlags(left.ᜎ()))
         {
             if (!i_RightFlag)
-                this.OperandStack[index] = left = this.ᜂ(new BondFunctions.RefWrapNode(left));
+                this.OperandStack[index] = left = this.Intern(new BondFunctions.RefWrapNode(left));
         }
         else if (i_RightFlag)
-            this.OperandStack[index] = right = this.ᜂ(new BondFunctions.RefWrapNode(right));
+            this.OperandStack[index] = right = this.Intern(new BondFunctions.RefWrapNode(right));
 
         leftIsLogical = left.IsLogicalNode();
         rightIsLogical = right.IsLogicalNode();
@@ -561,14 +561,14 @@ internal sealed partial class CalculationEngine : CalcBase
 
     internal BondFunctions.Expression CreateMemArea(int index, RecordWriter writer, Range2 range)
     {
-        BondFunctions.Expression i_SpRef = this.ᜀ(index, writer, null, false, false, ItemState.Option2, writer.euh(), false, false, true, !range.IsSingleCell());
+        BondFunctions.Expression i_SpRef = this.ReadFormula(index, writer, null, false, false, ItemState.Option2, writer.euh(), false, false, true, !range.IsSingleCell());
 
         return new BondFunctions.MemAreaExpr(writer.euh(), range, i_SpRef);
     }
 
     internal BondFunctions.Expression CreateRecordReference(int index, RecordWriter writer, bool flag1, Worksheet2 sheet, bool flag2, bool flag3)
     {
-        return this.ᜀ(index, writer, null, flag1, false, ItemState.Option0, sheet, false, false, flag2, flag3);
+        return this.ReadFormula(index, writer, null, flag1, false, ItemState.Option0, sheet, false, false, flag2, flag3);
     }
 
     internal BondFunctions.Expression ParseReference(ref FormatCursor cursor, Worksheet2 sheet, int row, int column, SpreadsheetGear.ReferenceStyle style, Worksheet2 targetSheet, bool flag1, bool flag2)

@@ -171,4 +171,45 @@ internal struct Cell
     {
         state = (byte)value;
     }
+
+    #region the names other code uses
+    /// <summary>
+    /// In a parsed reference, a relative row is marked with the Hidden bit and a relative column
+    /// with the Locked bit (see FormatCursor and Range2.Normalize).
+    /// </summary>
+    internal bool IsRowRelative()
+    {
+        return Hidden();
+    }
+
+    internal bool ᜃ()
+    {
+        return Locked();
+    }
+
+    internal bool ᜀ(int row, int column)
+    {
+        return IsAt(row, column);
+    }
+
+    internal int GetRow()
+    {
+        return row;
+    }
+
+    internal int GetColumn()
+    {
+        return column;
+    }
+
+    /// <summary>
+    /// A byte a holder may use for its own purpose: a range's kind (cells, rows or columns) is
+    /// kept in its start corner's byte. New cells start with 0.
+    /// </summary>
+    internal byte Kind
+    {
+        get { return spare; }
+        set { spare = value; }
+    }
+    #endregion
 }

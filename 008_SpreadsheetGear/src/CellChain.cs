@@ -253,7 +253,7 @@ internal sealed class CellChain
 		{
 			int next = blocks[block].NextIndex;
 			Calculation2 owner = blocks[block].Owner;
-			if (owner != null && owner.context != null && owner.context.Workbook == workbook)
+			if (owner != null && owner.SheetBase.Context == workbook)
 			{
 				this.Remove(block);
 			}
@@ -312,6 +312,11 @@ internal sealed class CellChain
 	}
 
 	internal bool IsPending()
+	{
+		return this.pending;
+	}
+
+	internal bool Left()
 	{
 		return this.pending;
 	}
@@ -576,6 +581,15 @@ internal partial class Calculation2
 		internal CellChain ᜍ()
 		{
 			return this.Sequence;
+		}
+
+		/// <summary>The block's cells are calculated again.</summary>
+		internal void ᜆ()
+		{
+			if (this.Owner != null)
+			{
+				this.Owner.MarkDirty(this.First, this.Last);
+			}
 		}
 
 		/// <summary>The next block of the chain, 0 at its end.</summary>

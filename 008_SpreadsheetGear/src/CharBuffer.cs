@@ -9,7 +9,7 @@ using SpreadsheetGear;
 /// index 0 of the array holds '\0' and the text fills positions 1 through Length, so a position
 /// one before the start reads as '\0'. Copies of the struct share the array until one grows it.
 /// </summary>
-internal struct CharBuffer
+internal partial struct CharBuffer
 {
 	internal struct NumberSection
 	{

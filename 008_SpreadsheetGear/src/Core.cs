@@ -1,4 +1,5 @@
 using System;
+using FontStyle = System.Drawing.FontStyle;
 internal abstract class SheetWindowBase : ItemInfo
 {
       private CenterableCell messageStyle;

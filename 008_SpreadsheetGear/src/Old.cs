@@ -297,7 +297,7 @@ internal abstract class DecimalToBaseFunction : ArgumentEvaluator
 
     internal DecimalToBaseFunction(CalculationEngine engine, CriteriaOperator op, Expression[] args, Expression source) : base(engine, op, FunctionFlags.ᜉ | FunctionFlags.ᜏ, args, source) { }
 
-    internal override void EvaluateValue(ref CalculationEngine.EvalState state, Operand result)
+    internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
     {
         if (CheckCountRange(ref state, 1, 2))
         {
@@ -321,7 +321,7 @@ internal abstract class DecimalToBaseFunction : ArgumentEvaluator
         }
     }
 
-    internal override void AccumulateElement(ref CalculationEngine.EvalState state, int index, NumericResult result)
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
     {
         if (CheckCountRange(ref state, 1, 2))
         {
@@ -338,7 +338,7 @@ internal abstract class DecimalToBaseFunction : ArgumentEvaluator
         }
     }
 
-    internal override void EvaluateInto(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
         if (CheckCountRange(ref state, 1, 2))
         {
@@ -553,13 +553,13 @@ internal class BesselIFunction : ArgumentEvaluator
     }
 
 
-    internal override void eax(ref CalculationEngine.EvalState state,
+    internal override void Evaluate(ref CalculationEngine.EvalState state,
                                Operand result)
     {
-        ((NumericResult)result).ᜁ(EvaluateScalar(ref state));
+        ((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
     }
 
-    internal override void ឤ(ref CalculationEngine.EvalState state, int index,
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index,
                             NumericResult result)
     {
         // Exactly two arguments are read: the value x, then the order.
@@ -579,7 +579,7 @@ internal class BesselIFunction : ArgumentEvaluator
         }
     }
 
-    internal override void eay(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
         if (CheckCountExact(ref state, 2))
         {
@@ -594,7 +594,7 @@ internal class BesselIFunction : ArgumentEvaluator
         else state.ᜃ(ref sink);
     }
 
-    internal override double EvaluateScalar(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
         if (CheckCountExact(ref state, 2))
             return CombinationCount(ref state, ReadNumber(ref state, epd[0]), ReadNumber(ref state, epd[1]));
@@ -1109,13 +1109,13 @@ internal partial class BesselJFunction : ArgumentEvaluator
     }
 
 
-    internal override void eax(ref CalculationEngine.EvalState state,
+    internal override void Evaluate(ref CalculationEngine.EvalState state,
                                Operand result)
     {
         ((NumericResult)result).ᜁ(eaz(ref state));
     }
 
-    internal override void ឤ(ref CalculationEngine.EvalState state, int index,
+    internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index,
                             NumericResult result)
     {
         if (CheckCountExact(ref state, 2))
@@ -1133,7 +1133,7 @@ internal partial class BesselJFunction : ArgumentEvaluator
         }
     }
 
-    internal override void eay(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+    internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
         if (CheckCountExact(ref state, 2))
         {
@@ -1148,7 +1148,7 @@ internal partial class BesselJFunction : ArgumentEvaluator
         else state.ᜃ(ref sink);
     }
 
-    internal override double eaz(ref CalculationEngine.EvalState state)
+    internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
         if (CheckCountExact(ref state, 2))
             return CountWithRepetition(ref state, ReadNumber(ref state, epd[0]), ReadNumber(ref state, epd[1]));

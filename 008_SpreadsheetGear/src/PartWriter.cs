@@ -37,9 +37,9 @@ internal class PartWriter : IDisposable
         get { return CodeMap.ᝠ; }
     }
 
-    internal Binding OwnerContext
+    internal Binding OwnerContext()
     {
-        get { return context; }
+        return context;
     }
 
     internal XmlWriter OutputWriter
@@ -166,6 +166,25 @@ internal class PartWriter : IDisposable
         WriteIntAttribute(name, (int)Math.Round(value * 100000.0));
     }
 
+    /// <summary>
+    /// The attribute writers of the drawing markup: a fraction as a percentage, an RGB value in
+    /// hex, text as it is.
+    /// </summary>
+    internal void WriteAttribute(string name, double value)
+    {
+        WritePercentAttribute(name, value);
+    }
+
+    internal void WriteAttribute(string name, int value)
+    {
+        WriteHexAttribute(name, value);
+    }
+
+    internal void WriteAttribute(string name, string value)
+    {
+        WriteStringAttribute(name, value);
+    }
+
     internal void WriteIntAttribute(string name, int value)
     {
         writer.WriteStartAttribute(name);
@@ -192,17 +211,17 @@ internal class PartWriter : IDisposable
 
     internal void WriteRangeAttribute(string name, ref Range2 range)
     {
-        CalcEngine info = OwnerContext.ᜈ();
+        CalcEngine info = OwnerContext().ᜈ();
         info.gli.ᜅ(0);
         // The range goes out as an A1 reference with no sheet offsets. The shared gli buffer is
         // reset first so that text from an earlier call is not appended to.
-        info.ᜀ(range.FirstRow, range.FirstColumn, range.LastRow, range.LastColumn, 0, 0, false, false, false, false, false, true, SpreadsheetGear.ReferenceStyle.A1, ref info.gli);
+        info.ᜀ(range.FirstRow(), range.FirstColumn(), range.LastRow(), range.LastColumn(), 0, 0, false, false, false, false, false, true, SpreadsheetGear.ReferenceStyle.A1, ref info.gli);
         WriteBufferAttribute2(name, ref info.gli);
     }
 
     internal void WriteAddressAttribute(string name, Cell cell)
     {
-        CalcEngine info = OwnerContext.ᜈ();
+        CalcEngine info = OwnerContext().ᜈ();
         // The same shared buffer as in WriteRangeAttribute is reset here before the cell address
         // is built into it.
         info.gli.ᜅ(0);

@@ -4,6 +4,7 @@ using System.Text;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
+using FontStyle = System.Drawing.FontStyle;
 
 /// <summary>Abstract base class for page printing.</summary>
 internal abstract class PrintLayoutBase : UIElement.PrintElement

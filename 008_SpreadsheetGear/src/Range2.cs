@@ -658,4 +658,146 @@ internal struct Range2
         if (LastColumn() > lastColumn)
             lastColumn = LastColumn();
     }
+
+    #region the names other code uses
+    /// <summary>
+    /// The top-left and bottom-right corners, with their relative-reference bits.
+    /// </summary>
+    internal Cell First
+    {
+        get { return start; }
+    }
+
+    internal Cell Last
+    {
+        get { return end; }
+    }
+
+    internal int Row()
+    {
+        return FirstRow();
+    }
+
+    internal int Column()
+    {
+        return FirstColumn();
+    }
+
+    internal int GetBeginRow()
+    {
+        return FirstRow();
+    }
+
+    internal int GetBeginCol()
+    {
+        return FirstColumn();
+    }
+
+    internal int GetEndRow()
+    {
+        return LastRow();
+    }
+
+    internal int GetEndCol()
+    {
+        return LastColumn();
+    }
+
+    internal int ᜋ()
+    {
+        return FirstRow();
+    }
+
+    internal int ᜌ()
+    {
+        return LastRow();
+    }
+
+    internal void SetFirstRow(int value)
+    {
+        FirstRow(value);
+    }
+
+    internal void SetLastRow(int value)
+    {
+        LastRow(value);
+    }
+
+    internal void SetFirstColumn(int value)
+    {
+        FirstColumn(value);
+    }
+
+    internal void SetLastColumn(int value)
+    {
+        LastColumn(value);
+    }
+
+    internal void SetTopRow(int value)
+    {
+        FirstRow(value);
+    }
+
+    internal void SetBottomRow(int value)
+    {
+        LastRow(value);
+    }
+
+    internal void SetLeftColumn(int value)
+    {
+        FirstColumn(value);
+    }
+
+    internal void SetRightColumn(int value)
+    {
+        LastColumn(value);
+    }
+
+    /// <summary>
+    /// Whether the range covers every row (whole columns) or every column (whole rows).
+    /// </summary>
+    internal bool IsEntireColumns()
+    {
+        return IsFullColumn();
+    }
+
+    internal bool IsEntireRows()
+    {
+        return IsFullRow();
+    }
+
+    /// <summary>
+    /// A range whose last row or column lies before its first holds no cell.
+    /// </summary>
+    internal bool IsEmpty()
+    {
+        return !IsValid();
+    }
+
+    internal bool Matches(int firstRow, int firstColumn, int lastRow, int lastColumn)
+    {
+        return EqualsBounds(firstRow, firstColumn, lastRow, lastColumn);
+    }
+
+    /// <summary>
+    /// Whether the other range lies wholly inside this one.
+    /// </summary>
+    internal bool Contains(Range2 other)
+    {
+        return Encloses(other);
+    }
+
+    internal bool ᜀ(Range2 other)
+    {
+        return Encloses(other);
+    }
+
+    /// <summary>
+    /// Whether the two ranges share a cell. (The four-int Intersects tests containment in a box.)
+    /// </summary>
+    internal bool Intersects(Range2 other)
+    {
+        return OverlapsRange(other);
+    }
+    #endregion
 }

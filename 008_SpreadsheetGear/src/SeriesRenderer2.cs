@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
+using FontStyle = System.Drawing.FontStyle;
 
 
 /// <summary>

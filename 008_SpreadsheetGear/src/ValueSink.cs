@@ -7,7 +7,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         internal void AssignFormula(CalcEngine info, int row, BondFunctions.Expression expression)
         {
             int index = this.Index2();
-            Calculation2.CellFormat[] stores = info.GetCellBlocks();
+            Calculation2.CellNode[] stores = info.GetCellBlocks();
             // A one-row run can take the new expression in place. Longer runs must first split
             // this row off into its own run.
             if (stores[index].IsSingle())
@@ -38,7 +38,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         internal int FillRange(CalcEngine info, Worksheet2.ValueSink[] cells, int offset, int first, int count, BondFunctions.Expression expression)
         {
             int index = this.Index2();
-            Calculation2.CellFormat[] stores = info.GetCellBlocks();
+            Calculation2.CellNode[] stores = info.GetCellBlocks();
             if (stores[index].First == first && stores[index].Count() == count)
             {
                 stores[index].SetExpression(expression);
@@ -79,7 +79,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         internal int SetRunLength(CalcEngine info, int first, int count, BondFunctions.Expression expression)
         {
             int index = this.Index2();
-            Calculation2.CellFormat[] stores = info.GetCellBlocks();
+            Calculation2.CellNode[] stores = info.GetCellBlocks();
             if (stores[index].First != first || stores[index].Count() != count)
             {
                 // The range is detached before the new slot is allocated. The reference flag is
@@ -107,7 +107,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         /// The new run is linked before the old one only when it lies wholly above it, and after it
         /// otherwise. Runs without a sequence are left unlinked.
         /// </summary>
-        private void UpdateNeighbors(Calculation2.CellFormat[] stores, int newIndex, int index, bool notifyValues, bool notifyFormats)
+        private void UpdateNeighbors(Calculation2.CellNode[] stores, int newIndex, int index, bool notifyValues, bool notifyFormats)
         {
             CellChain sequence = stores[index].GetSequence();
             if (sequence != null)
@@ -165,7 +165,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             if (!info.GetCellBlocks()[index].IsSingle())
             {
                 int newIndex = info.cellStore.Allocate();
-                Calculation2.CellFormat[] stores = info.GetCellBlocks();
+                Calculation2.CellNode[] stores = info.GetCellBlocks();
                 // The row gets a copy of the run's state in a fresh slot. Neighbours are relinked
                 // without value or format notices.
                 stores[newIndex].CopyFrom(ref stores[index], newIndex, row, row);
@@ -180,7 +180,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         internal int SplitAt(CalcEngine info, int row)
         {
             int index = this.Index2();
-            Calculation2.CellFormat[] stores = info.GetCellBlocks();
+            Calculation2.CellNode[] stores = info.GetCellBlocks();
             if (stores[index].First != row)
             {
                 int newIndex = info.cellStore.Allocate();
@@ -215,7 +215,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         internal int SplitAfter(CalcEngine info, int row)
         {
             int index = this.Index2();
-            Calculation2.CellFormat[] stores = info.GetCellBlocks();
+            Calculation2.CellNode[] stores = info.GetCellBlocks();
             if (stores[index].Last != row)
             {
                 // Same rule as SplitAt, but the slot returned is the run that ends at row. For run
@@ -1245,7 +1245,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         internal void Shift(Calculation2 context, int offset)
         {
             CalcEngine info = context.GetBuildInfo();
-            Calculation2.CellFormat[] stores = info.GetCellBlocks();
+            Calculation2.CellNode[] stores = info.GetCellBlocks();
             // Both bounds move by the same offset, so the length is kept. For run 4..6 with offset
             // 3 the result is 7..9.
             stores[this.Index2()].First += offset;

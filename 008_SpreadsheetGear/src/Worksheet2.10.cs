@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, ISheetHost, SpreadsheetGear.ITab, IEqualityKey<Worksheet2>
+internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetExtras, SpreadsheetGear.ITab, IEqualityKey<Worksheet2>
 {
     internal void SerializeImpl(RecordWriter writer)
     {
@@ -57,20 +57,20 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.DefaultRowHeight);
         int value = 0;
-        RowOptions options = (RowOptions)(ushort)this.CellFlags.DefaultValue();
-        if ((options & RowOptions.CustomHeight) != 0)
+        RowFlags options = (RowFlags)(ushort)this.CellFlags.DefaultValue();
+        if ((options & RowFlags.CustomHeight) != 0)
         {
             value = 1;
         }
-        if ((options & RowOptions.Hidden) != 0)
+        if ((options & RowFlags.ZeroHeight) != 0)
         {
             value |= 2;
         }
-        if ((options & RowOptions.ThickTop) != 0)
+        if ((options & RowFlags.ThickTop) != 0)
         {
             value |= 4;
         }
-        if ((options & RowOptions.ThickBottom) != 0)
+        if ((options & RowFlags.ThickBottom) != 0)
         {
             value |= 8;
         }
@@ -221,7 +221,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         int row = 0;
         // 65279 (0xFEFF) clears bit 8 of the stored row flags, so that bit does not take part when
         // a row is compared against the defaults.
-        RowOptions defaultOptions = (RowOptions)(ushort)(this.CellFlags.DefaultValue() & 65279);
+        RowFlags defaultOptions = (RowFlags)(ushort)(this.CellFlags.DefaultValue() & 65279);
         int firstColumn = usedRange.FirstColumn();
         int lastColumn = usedRange.LastColumn();
         Calculation2.Cursor cursor = default(Calculation2.Cursor);
@@ -246,7 +246,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             int column = rowFirstColumn;
             int endColumn = rowLastColumn;
             int height = this.CellLevels.GetValue(row);
-            options = (RowOptions)(ushort)(this.CellFlags.GetValue(row) & 65279);
+            options = (RowFlags)(ushort)(this.CellFlags.GetValue(row) & 65279);
             CellRecord rowFormat = this.CellValues.GetValue(row);
             // A row with no cells whose format is the shared default, while all default formats
             // are uniform, is treated as unformatted. Otherwise that format alone would force a
@@ -255,7 +255,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             {
                 rowFormat = null;
             }
-            if (column <= endColumn || ((options & RowOptions.CustomHeight) != 0 && height != this.CellLevels.DefaultValue() || (options != defaultOptions || rowFormat != null)))
+            if (column <= endColumn || ((options & RowFlags.CustomHeight) != 0 && height != this.CellLevels.DefaultValue() || (options != defaultOptions || rowFormat != null)))
             {
                 writer.BeginRecord(RecordWriterMode.Row);
                 writer.WriteUInt16(row);
@@ -274,15 +274,15 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 // The low three bits of the options hold the outline level. 256 is always set in
                 // this field.
                 value = (int)options & 7 | 256;
-                if ((options & RowOptions.Collapsed) != 0)
+                if ((options & RowFlags.Collapsed) != 0)
                 {
                     value |= 16;
                 }
-                if ((options & RowOptions.Hidden) != 0)
+                if ((options & RowFlags.ZeroHeight) != 0)
                 {
                     value |= 32;
                 }
-                if ((options & RowOptions.CustomHeight) != 0)
+                if ((options & RowFlags.CustomHeight) != 0)
                 {
                     value |= 64;
                 }
@@ -294,11 +294,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 // Rows without their own format store 15 here, and the thick-border bits are added
                 // above the XF index.
                 value = rowFormat != null ? rowFormat.XfIndex() : 15;
-                if ((options & RowOptions.ThickTop) != 0)
+                if ((options & RowFlags.ThickTop) != 0)
                 {
                     value |= 4096;
                 }
-                if ((options & RowOptions.ThickBottom) != 0)
+                if ((options & RowFlags.ThickBottom) != 0)
                 {
                     value += 8192;
                 }

@@ -68,24 +68,24 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						int listCount = list.Count;
 
-						writer.BeginRecord(RecordWriter.RecordWriterMode.ConditionalFormatting);
-						writer.WriteUInt32(childBlocks.Length);
-						writer.WriteUInt32(this.HasActiveRule() ? 1 : 0);
+						writer.BeginRecord(RecordWriterMode.ConditionalFormatting);
+						writer.WriteShort(childBlocks.Length);
+						writer.WriteShort(this.HasActiveRule() ? 1 : 0);
 
-						writer.WriteUInt32(bounds.FirstRow());
-						writer.WriteUInt32(bounds.LastRow());
-						writer.WriteUInt32(bounds.FirstColumn());
-						writer.WriteUInt32(bounds.LastColumn());
+						writer.WriteShort(bounds.FirstRow());
+						writer.WriteShort(bounds.LastRow());
+						writer.WriteShort(bounds.FirstColumn());
+						writer.WriteShort(bounds.LastColumn());
 						// Size of sqref
-						writer.WriteUInt32(listCount);
+						writer.WriteShort(listCount);
 						// sqref
 						for (int i = 0; i < listCount; i++)
 						{
 							Range2 range = list[i];
-							writer.WriteUInt32(range.FirstRow());
-							writer.WriteUInt32(range.LastRow());
-							writer.WriteUInt32(range.FirstColumn());
-							writer.WriteUInt32(range.LastColumn());
+							writer.WriteShort(range.FirstRow());
+							writer.WriteShort(range.LastRow());
+							writer.WriteShort(range.FirstColumn());
+							writer.WriteShort(range.LastColumn());
 							// The writer's cell position is taken from the top-left cell of the
 							// first range in the chunk.
 							if (i == 0)
@@ -967,9 +967,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			int blocks = 0;
 			for (int i = 0; i < count; i++)
 				blocks += (validations[i].GetRangeCount() + BlockSize - 1) / BlockSize;
-			writer.BeginRecord(RecordWriter.RecordWriterMode.DataValidations);
+			writer.BeginRecord(RecordWriterMode.DataValidations);
 			// Only the low 16 bits of flags are stored.
-			writer.WriteUInt32((int)(ushort)flags);
+			writer.WriteShort((int)(ushort)flags);
 			writer.WriteInt32(windowX);
 			writer.WriteInt32(windowY);
 			writer.WriteInt32(objectId);

@@ -136,7 +136,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					// enumerator on the last range it wrote, so this call moves to the next
 					// unwritten one.
 					this.TryNextRange(ref enumerator, ref area);
-					writer.BeginRecord(RecordWriter.RecordWriterMode.Validation);
+					writer.BeginRecord(RecordWriterMode.Validation);
 					((IFormulaReader) writer).WriteUInt32(Flags);
 					this.ReadSharedText(writer, PromptTitle);
 					this.ReadSharedText(writer, ErrorTitle3);
@@ -912,7 +912,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 			if (written != 0)
 			{
-				writer.BeginRecord(isColumn ? RecordWriter.RecordWriterMode.VerticalPageBreaks : RecordWriter.RecordWriterMode.HorizontalPageBreaks);
+				writer.BeginRecord(isColumn ? RecordWriterMode.VerticalPageBreaks : RecordWriterMode.HorizontalPageBreaks);
 				writer.WriteShort(written);
 				for (int index = 0; index < breakCount; index ++) {
 					Worksheet2.SpanIndex.PageBreak2 pageBreak = breaks[index];

@@ -1139,8 +1139,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				string text = A_3[i];
 				if (text != null && text.Length != 0)
 				{
-					A_0.OutputWriter().WriteString("&");
-					A_0.OutputWriter().WriteString(HeaderFooterCodes[i]);
+					A_0.OutputWriter.WriteString("&");
+					A_0.OutputWriter.WriteString(HeaderFooterCodes[i]);
 					A_0.WriteEscapedText(text);
 				}
 			}

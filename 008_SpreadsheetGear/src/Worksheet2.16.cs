@@ -125,7 +125,7 @@ internal partial class Worksheet2
         }
         ++index;
       }
-      while (index < AreaCount());
+      while (index < AreaCount2());
     }
 
     private object[,] ReadValues()
@@ -744,7 +744,7 @@ internal partial class Worksheet2
             sheet.CellFlags.SetDefaultFlags(sheet.CellFlags.DefaultFlags() & num5);
           sheet.CellLevels.Invalidate(ra.FirstRow(), ra.LastRow());
         }
-        if (++index1 == AreaCount())
+        if (++index1 == AreaCount2())
           break;
         ra = GetAreas()[index1];
       }
@@ -761,7 +761,7 @@ internal partial class Worksheet2
       while (true)
       {
         sheet.RefreshArea(rangeFirst.FirstRow(), rangeFirst.FirstColumn(), rangeFirst.LastRow(), rangeFirst.LastColumn());
-        if (++index == AreaCount())
+        if (++index == AreaCount2())
           break;
         rangeFirst = GetArea(index);
       }
@@ -852,7 +852,7 @@ internal partial class Worksheet2
         Range2 rangeFirst = GetArea(index);
         shapes.GetEmbeddedChartSecurityRequirements(rangeFirst.FirstRow(), rangeFirst.FirstColumn(), rangeFirst.LastRow(), rangeFirst.LastColumn(), ref hasLocksOrMacros, ref hasEditableElements);
       }
-      while (++index < AreaCount());
+      while (++index < AreaCount2());
     }
 
     internal CellSet BuildCellSet()
@@ -874,7 +874,7 @@ internal partial class Worksheet2
         Range2 rangeFirst = GetArea(index);
         shapes.SetEmbeddedChartSecurity(rangeFirst.FirstRow(), rangeFirst.FirstColumn(), rangeFirst.LastRow(), rangeFirst.LastColumn(), formulaProtection);
       }
-      while (++index < AreaCount());
+      while (++index < AreaCount2());
     }
 
     public void ClearContents()
@@ -923,13 +923,13 @@ internal partial class Worksheet2
       sheet.Changes.BeginUpdate();
       try
       {
-        int count = range.AreaCount();
+        int count = range.AreaCount2();
         for (int index = 0; index < count; ++index)
         {
-          Range2 ra = range.GetArea(index);
+          Range2 ra = range.GetArea2(index);
           // A single cell copied into merged cells writes its value to the top-left cell only,
           // then copies its formats over the whole destination area.
-          if ((copyTypeBitmask & CopyFlags.MergedTarget) != 0 && IsSingleCellArea())
+          if ((copyTypeBitmask & CopyFlags.First) != 0 && IsSingleCellArea())
           {
             range.sheet.CopyCells(sheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), ra.FirstRow(), ra.FirstColumn(), ra.FirstRow(), ra.FirstColumn(), false, false, false, true, true, false, false, PasteOperation.None, false, ref action, false, false, true, false, false);
             range.sheet.CopyCells(sheet, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), ra.FirstRow(), ra.FirstColumn(), ra.LastRow(), ra.LastColumn(), true, false, false, false, false, false, false, PasteOperation.None, false, ref action, false, false, false, true, false);

@@ -941,7 +941,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             int count = AreaCount2();
             if (index < 0 || index >= count)
                 throw new IndexOutOfRangeException();
-            if (count == 1 && Mode() == RefType.SingleSimple)
+            if (count == 1 && Mode() == EntireFlags.None)
                 return this;
             return new RangeImpl(sheet, GetArea2(index));
         }

@@ -826,7 +826,7 @@ internal partial class Worksheet2
 
 		private void MergeCells2()
 		{
-			sheet.CheckNotProtected();
+			sheet.EnsureLock();
 		}
 
 		private void CheckNotEntireRowOrColumn()

@@ -60,10 +60,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         /// The mode is stored in the Kind byte of the area start. SetMode casts to byte, so only
         /// values that fit in a byte survive the round trip.
         /// </summary>
-        private EntireFlags Mode {
-            get {
-                return (EntireFlags)area.start.Kind;
-            }
+        internal EntireFlags Mode() {
+            return (EntireFlags)area.start.Kind;
         }
         private void SetMode(EntireFlags value) {
             area.start.Kind = (byte)value;

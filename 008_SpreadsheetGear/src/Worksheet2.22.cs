@@ -648,8 +648,13 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 		[Flags]
 		internal enum EntireFlags
 		{
+			None = 0x0,
+			/// <summary>The range stands for its columns (IRange.Columns).</summary>
 			Primary = 0x1,
-			Secondary = 0x2
+			/// <summary>The range stands for its rows (IRange.Rows).</summary>
+			Secondary = 0x2,
+			Columns2 = Primary,
+			EntireRow2 = Secondary
 		}
 	}
 

@@ -30,9 +30,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     }
 
     internal void WriteChartsheet(PartWriter tw) {
-        System.Xml.XmlWriter w = tw.OutputWriter();
+        System.Xml.XmlWriter w = tw.OutputWriter;
 
-        w.WriteStartElement("chartsheet", Binding.ied);
+        w.WriteStartElement("chartsheet", Binding.ᜡ);
         w.WriteAttributeString("xmlns", "r", null, Binding.iei);
 
         WriteChartSheetPr(tw);
@@ -63,7 +63,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     internal void WriteWorksheet(PartWriter tw) {
         NormalizeDefaults();
 
-        System.Xml.XmlWriter w = tw.OutputWriter();
+        System.Xml.XmlWriter w = tw.OutputWriter;
 
         w.WriteStartElement("worksheet", Binding.ᜡ);
         w.WriteAttributeString("xmlns", "r", null, Binding.iei);
@@ -272,8 +272,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         if (ShapeCollection != null && ShapeCollection.Count != 0) {
             tw.StartElement("drawing");
             string rId = tw.NextRelationshipId();
-            tw.OutputWriter().WriteAttributeString("r", "id", null, rId);
-            tw.AddRelatedPart(tw.OwnerContext().NextDrawingPath(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", rId, new Action<PartWriter>(XmlIntReader));
+            tw.OutputWriter.WriteAttributeString("r", "id", null, rId);
+            tw.AddRelatedPart(tw.OwnerContext().NextDrawingPath(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", rId, new Action<PartWriter>(WriteDrawingPart));
             tw.EndElement();
         }
     }
@@ -397,7 +397,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     }
 
     private void WriteColInfoRecord(RecordWriter w, int first, int last, int col_flags, int width, int style) {
-        w.ᜀ(RecordWriter.RecordWriterMode.ColInfo);
+        w.ᜀ(RecordWriterMode.ColInfo);
 
         if (last >= 0xff)
             last = 0x100;
@@ -450,7 +450,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     private static CellValueType ParseCellType(IAnchorValue tr, BondFunctions.NumericResult sfc) {
         tr.ReadRange(false);
 
-        switch (((XmlIntReader)tr).Value.ᜆ()) {
+        switch (((XmlIntReader)tr).Value.CharAt(0)) {
             case 'n':
                 if (((XmlIntReader)tr).Value.GetLength() == 1)
                     return CellValueType.Stage0;
@@ -626,7 +626,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                 style = DefaultFormat.ᜇ(col);
                             CellRecord hardCellStyle = tr.GetContext().StyleSheet.CellFormats.ᜀ(xfIdx);
                             if ((object)hardCellStyle != (object)style)
-                                SetCellFormula(row, col, hardCellStyle);
+                                SetCellStyle(row, col, hardCellStyle);
 
                             if (!rowEmptyElement) {
                                 tr.MoveToNextElement();

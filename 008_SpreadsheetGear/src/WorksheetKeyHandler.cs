@@ -35,7 +35,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 						// The new bold state is the opposite of the active cell's state, and it is
 						// applied to the whole selection. For example, if the active cell is bold,
 						// Ctrl+B removes bold from every selected cell.
-						boldCommand.GetFontState().ChangeBold(this.ActiveRange.Font.Bold == false);
+						boldCommand.GetFontState().SetBold(this.ActiveRange.Font.Bold == false);
 						this.ExecuteCommand(boldCommand, true);
 						handled = true;
 					}
@@ -46,7 +46,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells())
 					{
 						CellCommands.CellFormatCommand italicCommand = new CellCommands.CellFormatCommand(this.SelectedRange);
-						italicCommand.GetFontState().ChangeItalic(this.ActiveRange.Font.Italic == false);
+						italicCommand.GetFontState().SetItalic(this.ActiveRange.Font.Italic == false);
 						this.ExecuteCommand(italicCommand, true);
 						handled = true;
 					}
@@ -62,11 +62,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 						// becomes Single.
 						if (this.ActiveRange.Font.Underline == UnderlineStyle.Single)
 						{
-							underlineCommand.GetFontState().ChangeUnderline(UnderlineStyle.None);
+							underlineCommand.GetFontState().SetUnderline(UnderlineStyle.None);
 						}
 						else
 						{
-							underlineCommand.GetFontState().ChangeUnderline(UnderlineStyle.Single);
+							underlineCommand.GetFontState().SetUnderline(UnderlineStyle.Single);
 						}
 					
 						this.ExecuteCommand(underlineCommand, true);

@@ -582,7 +582,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				// runs for it. Compact only follows a non-empty read.
 				if (!Reader.GetXmlReader().IsEmptyElement)
 				{
-					Owner.ᜀ(Reader, (Flags & EvaluationContext.ParseOptions.ᜁ) != 0);
+					Owner.ReadSheetData(Reader, (Flags & EvaluationContext.ParseOptions.ᜁ) != 0);
 					Owner.Compact();
 				}
 				break;

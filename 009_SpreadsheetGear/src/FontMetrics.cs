@@ -7,7 +7,7 @@ using System.Drawing;
 /// </summary>
 internal class FontInfo : IDisposable
 {
-	internal FontInfo(GraphicsContext graphics, Font font, string text, float topInset, FontStyle2 z)
+	internal FontInfo(GraphicsContext graphics, Font font, string text, float topInset, FontStyle z)
 	{
 		this.font = font;
 		this.text = text;
@@ -34,7 +34,7 @@ internal class FontInfo : IDisposable
 	internal double LineSpacing() { return heightWith; }
 	internal string Text() { return text; }
 	internal float Spacing() { return topInset; }
-	internal FontStyle2 TextStyle() {
+	internal FontStyle TextStyle() {
 		return z;
 	}
 
@@ -56,7 +56,7 @@ internal class FontInfo : IDisposable
 	private string text;
 	private Font font;
 	private float topInset;
-	private FontStyle2 z;
+	private FontStyle z;
 	private double heightWith;
 	private double heightWithout;
 	private double heightBelow;

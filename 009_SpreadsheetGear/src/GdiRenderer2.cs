@@ -548,7 +548,7 @@ internal class GraphicsContext : ShapeRenderer
 	{
 	}
 
-	internal override void SetOffset(int x, int y)
+	internal override void MoveOrigin(int x, int y)
 	{
 	}
 
@@ -575,12 +575,12 @@ internal class GraphicsContext : ShapeRenderer
 
 	internal override void ConvertPoint(float factor, ref double x, ref double y)
 	{
-		DashPatternHelper.ConvertToDevice(factor, ref x, ref y);
+		ColorIndexes.RotatePoint(factor, ref x, ref y);
 	}
 
 	internal override double ComputeScale(float factor, double x, double y)
 	{
-		return DashPatternHelper.ScaleValue(factor, x, y);
+		return ColorIndexes.ComputeRotatedExtent(factor, x, y);
 	}
 
 	/// <summary>
@@ -1112,11 +1112,11 @@ internal class GraphicsContext : ShapeRenderer
 
 	internal FontInfo CreateFont(SpreadsheetGear.IFont font)
 	{
-		FontStyle2 fontStyle = DashPatternHelper.GetFontStyle(font);
+		FontStyle fontStyle = ColorIndexes.GetFontStyles(font);
 		return this.CreateFontFromName(font.Name, (float)font.Size, fontStyle);
 	}
 
-	internal FontInfo CreateFontFromName(string name, float size, FontStyle2 style)
+	internal FontInfo CreateFontFromName(string name, float size, FontStyle style)
 	{
 		// Font sizes are in points at 100% zoom and get scaled here. For example, 11 pt at a
 		// ZoomPercent of 150 gives 11 * 150 * 0.01 = 16.5.
@@ -1220,7 +1220,7 @@ internal class GraphicsContext : ShapeRenderer
 
 	private ChartItem CreateColorFill(IFillFormat fillFormat, bool useAlternateColor)
 	{
-		SpreadsheetGear.Color color = (useAlternateColor ? AutoShapeCatalog.GetSecondaryFillColor(fillFormat) : AutoShapeCatalog.GetFillColor(fillFormat));
+		SpreadsheetGear.Color color = (useAlternateColor ? AutoShapeGeometry.GetBackColor(fillFormat) : AutoShapeGeometry.GetFillColor(fillFormat));
 		// Any nonzero alpha gives a solid fill. Alpha 0 means no fill.
 		if (color.A > 0)
 		{
@@ -1290,7 +1290,7 @@ internal class GraphicsContext : ShapeRenderer
 	{
 		if (lineFormat.Visible)
 		{
-			SpreadsheetGear.Color color = AutoShapeCatalog.GetLineColor(lineFormat, false);
+			SpreadsheetGear.Color color = AutoShapeGeometry.GetLineColor(lineFormat, false);
 			// Invisible lines and lines with alpha 0 yield no pen, so nothing is drawn for them.
 			if (color.A > 0)
 			{

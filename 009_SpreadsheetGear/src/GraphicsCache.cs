@@ -40,7 +40,7 @@ internal class GraphicsCache : IDisposable {
 		pens.Add(lastPen);
 		return lastPen;
 	}
-	internal FontInfo GetFont(string name, float size, FontStyle2 style) {
+	internal FontInfo GetFont(string name, float size, FontStyle style) {
 		if (FontMatches(lastFont, name, size, style)) {
 			return lastFont;
 		}
@@ -133,17 +133,17 @@ internal class GraphicsCache : IDisposable {
 		if (matches) {
 			DashStyle style;
 			float[] pattern;
-			ShapeGeometry.GetDashSettings(dashStyle, out style, out pattern);
+			ShapeGeometry.GetDashStyle(dashStyle, out style, out pattern);
 			matches = pen.DashStyle == style;
 			// The dash array is compared only for Custom styles; other dash styles are fully
 			// described by the DashStyle value.
 			if (matches & style == DashStyle.Custom) {
-				matches = DashPatternHelper.PatternsEqual(pen.DashPattern, pattern);
+				matches = ColorIndexes.AreDashPatternsEqual(pen.DashPattern, pattern);
 			}
 		}
 		return matches;
 	}
-	private bool FontMatches(FontInfo metrics, string name, float size, FontStyle2 style) {
+	private bool FontMatches(FontInfo metrics, string name, float size, FontStyle style) {
 		// Font names compare with ordinal, case-sensitive string equality, so names differing only
 		// in case get separate entries.
 		return metrics != null && metrics.Spacing() == size && metrics.TextStyle() == style && string.Equals(metrics.Text(), name);

@@ -20,7 +20,7 @@ internal class PathGradientFill : BrushBase {
 		internal EllipsePathFill(IFillFormat format, bool inverted, ShapeFormatting.ShapeFormat context) : base(format, inverted, context) {
 		}
 		protected override FillBrush CreateFill(PathGradientBrush brush) {
-			return new PathGradientFill(brush, base.Context());
+			return new PathGradientFill(brush, base.ᜅ());
 		}
 		static EllipsePathFill() {
 			// A unit ellipse centred on the origin, shared by every instance and scaled to the

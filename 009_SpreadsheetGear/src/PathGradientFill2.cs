@@ -57,6 +57,13 @@ internal abstract class BrushBase : TransformedFillBase
 
 	internal override void FillEllipse2(GraphicsContext target, int left, int top, int width, int height) { DrawWithTransform(new RectFModel(left, top, width, height), () => target.Graphics.FillEllipse(this.brush, left, top, width, height)); }
 
+	/// <summary>
+	/// Text takes the gradient fitted to its layout box, or to its measured size at a point.
+	/// </summary>
+	internal override void DrawString2(string text, Font font, GraphicsContext target, RectangleF layout, StringFormat format) { DrawWithTransform(layout, () => target.Graphics.DrawString(text, font, this.brush, layout, format)); }
+
+	internal override void DrawStringAt(string text, Font font, GraphicsContext target, float x, float y, StringFormat format) { DrawWithTransform(new RectangleF(new PointF(x, y), target.Graphics.MeasureString(text, font, new PointF(x, y), format)), () => target.Graphics.DrawString(text, font, this.brush, x, y, format)); }
+
 	#endregion
 
 	#region Types

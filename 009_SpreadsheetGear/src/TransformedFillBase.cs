@@ -199,13 +199,13 @@ internal abstract class TransformedFillBase : FillBrush
 				if (fillContext.ᜂ())
 					transformMatrix.Scale(-1f, 1f, matrixOrder);
 
-				bounds = DashPatternHelper.ᜀ(bounds, scaleDirection);
+				bounds = ColorIndexes.InsetRectangle(bounds, scaleDirection);
 				bounds = AdjustBounds(bounds);
 
 				Offset angleTile;
 				// The bounds are adjusted for the angle, and angleTile gives the point the
 				// rotation turns about.
-				bounds = DashPatternHelper.ᜀ(bounds, angle, out angleTile);
+				bounds = ColorIndexes.GetRotatedBounds(bounds, angle, out angleTile);
 
 				var rotatePoint = ShapeGeometry.ToPointF(angleTile);
 

@@ -149,7 +149,7 @@ internal abstract partial class BindingBase
 		}
 		catch (Exception ex)
 		{
-			GetHost().HandleException(ex);
+			GetHost().ReportError(ex);
 		}
 		finally
 		{
@@ -180,7 +180,7 @@ internal abstract partial class BindingBase
 		}
 		catch (Exception ex)
 		{
-			GetHost().HandleException(ex);
+			GetHost().ReportError(ex);
 		}
 		finally
 		{
@@ -223,7 +223,7 @@ internal abstract partial class BindingBase
 		}
 		catch (Exception ex)
 		{
-			GetHost().HandleException(ex);
+			GetHost().ReportError(ex);
 		}
 		finally
 		{
@@ -239,12 +239,12 @@ internal abstract partial class BindingBase
 
 	private void BeginBatch()
 	{
-		GetHost().BeginBatch();
+		GetHost().BeginUpdate();
 	}
 
 	private void EndBatch()
 	{
-		GetHost().EndBatch();
+		GetHost().EndUpdate();
 	}
 
 	internal class AlignmentBinding : BindingBase

@@ -38,16 +38,16 @@ internal class CellContextMenu : ContextMenuBase
 	/// <summary>
 	/// Layout is suspended so adding many items triggers one layout pass, not one per item.
 	/// </summary>
-	protected override void AddItems(IMenuItem[] A_0)
+	protected override void AddItems(CheckableItem[] A_0)
 	{
 		this.ContextMenu.SuspendLayout();
-		CollectionHelpers.AddItems(this.ContextMenu.Items, A_0);
+		WorkbookHelpers.AddItems(this.ContextMenu.Items, A_0);
 		this.ContextMenu.ResumeLayout();
 	}
 
-	protected override IMenuItem CreateItem(MenuItemOptions A_0, string A_1, string A_2)
+	protected override CheckableItem CreateItem(MenuItemOptions A_0, string A_1, string A_2)
 	{
-        ContextMenuItem by = new ContextMenuItem();
+        LabelMenuItem by = new LabelMenuItem();
         by.Name = A_1;
         by.Text = A_2;
         switch (A_1)
@@ -74,9 +74,9 @@ internal class CellContextMenu : ContextMenuBase
         return by;
 	}
 
-	protected override IMenuItem CreateSeparator()
+	protected override CheckableItem CreateSeparator()
 	{
-		return new ContextMenuSeparator();
+		return new MenuSeparatorAdapter();
 	}
 
 	private void ToolStripMenuItem_Click(object A_0, EventArgs A_1)

@@ -246,6 +246,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			this.InitializeNode();
 		}
 
+		[System.Runtime.CompilerServices.SpecialName]
+		internal abstract string DisplayText();
+
 		#region CreateDragData
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)

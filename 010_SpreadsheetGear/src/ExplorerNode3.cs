@@ -110,7 +110,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		/// </summary>
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(WorkbookSetEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(WorkbookSetEditor));
 			if (control == null)
 			{
 				control = new WorkbookSetEditor(GetWorkbook());
@@ -287,7 +287,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			return !GetWorkbook().IsReadOnly();
 		}
 
-		internal override void Save(bool A_0, bool A_1)
+		internal override void OnTagCommand(bool A_0, bool A_1)
 		{
 			GetWorkbook().SaveWorkbook(Workbook(), A_0, A_1);
 		}
@@ -299,12 +299,12 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override bool IsCloseEnabled()
+		internal override bool CanCopy()
 		{
 			return !GetWorkbook().IsReadOnly();
 		}
 
-		internal override void Close()
+		internal override void OnActivated()
 		{
 			GetWorkbook().CloseWorkbook(Workbook());
 		}
@@ -379,7 +379,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(WorkbookEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(WorkbookEditor));
 			if (control == null)
 			{
 				control = new WorkbookEditor(GetWorkbook());
@@ -763,7 +763,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			OptionsPanelBase control;
 			if (Worksheet() != null)
 			{
-				control = A_0.Find(typeof(WorksheetEditor));
+				control = A_0.FindByType(typeof(WorksheetEditor));
 				if (control == null)
 				{
 					control = new WorksheetEditor(GetWorkbook());
@@ -772,7 +772,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 				PopulateMenu(control);
 				return control;
 			}
-			OptionsPanelBase sheetControl = A_0.Find(typeof(SheetEditor));
+			OptionsPanelBase sheetControl = A_0.FindByType(typeof(SheetEditor));
 			if (sheetControl == null)
 			{
 				sheetControl = new SheetEditor(GetWorkbook());
@@ -957,7 +957,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(DefinedNamesEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(DefinedNamesEditor));
 			if (control == null)
 			{
 				control = new DefinedNamesEditor(GetWorkbook());
@@ -1179,7 +1179,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(DefinedNameEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(DefinedNameEditor));
 			if (control == null)
 			{
 				control = new DefinedNameEditor(GetWorkbook());
@@ -1246,7 +1246,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(OutlinePanel));
+			OptionsPanelBase control = A_0.FindByType(typeof(OutlinePanel));
 			if (control == null)
 			{
 				control = new OutlinePanel(GetWorkbook());
@@ -1296,7 +1296,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(PageSetupPanel));
+			OptionsPanelBase control = A_0.FindByType(typeof(PageSetupPanel));
 			if (control == null)
 			{
 				control = new PageSetupPanel(GetWorkbook());
@@ -1346,7 +1346,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(PageSetupMarginsPanel));
+			OptionsPanelBase control = A_0.FindByType(typeof(PageSetupMarginsPanel));
 			if (control == null)
 			{
 				control = new PageSetupMarginsPanel(GetWorkbook());
@@ -1392,7 +1392,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(PageSetupFooterPanel));
+			OptionsPanelBase control = A_0.FindByType(typeof(PageSetupFooterPanel));
 			if (control == null)
 			{
 				control = new PageSetupFooterPanel(GetWorkbook());
@@ -1438,7 +1438,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(FooterEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(FooterEditor));
 			if (control == null)
 			{
 				control = new FooterEditor(GetWorkbook());
@@ -1484,7 +1484,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.Find(typeof(PageSetupPanel2));
+			OptionsPanelBase control = A_0.FindByType(typeof(PageSetupPanel2));
 			if (control == null)
 			{
 				control = new PageSetupPanel2(GetWorkbook());

@@ -229,7 +229,7 @@ internal class WorkbookCursorHost : ViewHost
 	}
 }
 
-internal abstract class ChartElementNode : ExplorerNode
+internal abstract partial class ChartElementNode : ExplorerNode
 {
 	internal ChartElementNode(TreeNavigationForm owner) : base(owner)
 	{
@@ -304,6 +304,8 @@ internal abstract class ChartElementNode : ExplorerNode
 
 internal abstract partial class ExplorerNode : TreeNode
 {
+	private TreeNavigationForm lh;
+
 	internal abstract string CreateNodeName();
 
 	internal ExplorerNode(TreeNavigationForm owner)
@@ -427,9 +429,9 @@ internal abstract partial class ExplorerNode : TreeNode
 	{
 		if (Tag != null)
 		{
-			// The tag is cleared after the command is built and executed, so a second call does
+			// The tag is cleared once the request is handed to the explorer, so a second call does
 			// nothing until a new tag is set.
-			Owner().ExecuteCommand(CommandFactory.ᜀ(Tag, (string)null, first, second, true, false));
+			Owner().SetPendingState(EditCommandFactory.CreateNode(Tag, (string)null, first, second, true, false));
 			Tag = null;
 		}
 	}
@@ -492,7 +494,7 @@ internal abstract partial class ExplorerNode : TreeNode
 
 	internal CommandManager GetCommandManager()
 	{
-		return GetWorkbook().ᜌ();
+		return GetWorkbook().GetCommandManager();
 	}
 
 	internal Validator GetValidator()
@@ -527,11 +529,11 @@ internal abstract partial class ExplorerNode : TreeNode
 
 	internal void Undo()
 	{
-		GetWorkbook().ᜰ();
+		GetWorkbook().BeginUpdate();
 	}
 
 	internal void Redo()
 	{
-		GetWorkbook().ᜱ();
+		GetWorkbook().EndUpdate();
 	}
 }

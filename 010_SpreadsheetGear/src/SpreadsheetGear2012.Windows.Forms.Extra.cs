@@ -20,7 +20,7 @@ internal abstract class ChartTypeEditorBase : BindingBase
 
   internal bool IsChartAvailable()
   {
-    return this.GetActiveValidator().HasChart();
+    return this.GetActiveValidator().HasChart;
   }
 
   internal IChart Chart()
@@ -32,7 +32,7 @@ internal abstract class ChartTypeEditorBase : BindingBase
   {
     if (this.GetBoundControl() != null)
     {
-      this.GetBoundControl().Enabled = this.GetActiveValidator().IsEnabled();
+      this.GetBoundControl().Enabled = this.GetActiveValidator().CanFormatCharts;
     }
   }
 

@@ -229,8 +229,8 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, IDialogForm
 			}
 			else
 			{
-				A_1.BackColor = SystemColors.Highlight;
-				A_1.ForeColor = SystemColors.HighlightText;
+				A_1.BackColor = System.Drawing.SystemColors.Highlight;
+				A_1.ForeColor = System.Drawing.SystemColors.HighlightText;
 			}
 		}
 	}

@@ -60,8 +60,8 @@ namespace SpreadsheetGear.Drawing
 			this.Start(graphics);
 			try
 			{
-				ValueSize drawingSize = this.GetSizeImpl();
-				return ShapeGeometryHelper.ᜀ(drawingSize);
+				SizeModel drawingSize = this.GetSizeImpl();
+				return ShapeGeometry.ToSize(drawingSize);
 			}
 			finally
 			{
@@ -79,7 +79,7 @@ namespace SpreadsheetGear.Drawing
 			this.Start(graphics);
 			try
 			{
-				ShapeRectangle drawingDestRect = ShapeGeometryHelper.ᜀ(destRect);
+				CellBounds drawingDestRect = ShapeGeometry.ToRectModel(destRect);
 				// Throws unless destRect is exactly the GetSize result; the drawing does not
 				// scale.
 				this.CheckSize(drawingDestRect);
@@ -100,7 +100,7 @@ namespace SpreadsheetGear.Drawing
 		{
 			try
 			{
-				Stream imageStream = ShapeUtilityBase.ᜀ(pictureFormat);
+				Stream imageStream = ColorIndexes.GetPictureStream(pictureFormat);
 				// Any failure reading or decoding the picture yields null instead of an exception.
 				if (imageStream != null)
 					return System.Drawing.Image.FromStream(imageStream);
@@ -124,7 +124,7 @@ namespace SpreadsheetGear.Drawing
 			int zoom = windowInfo.Zoom;
 			bool displayFormulas = windowInfo.DisplayFormulas;
 
-			this._graphicsCore = new GraphicsRenderer();
+			this._graphicsCore = new GdiPainter();
 			// A caller-supplied Graphics is borrowed, so IsDisposeCoreGraphics stays false and
 			// Finish leaves it alone.
 			if (g == null)
@@ -183,7 +183,7 @@ namespace SpreadsheetGear.Drawing
 			}
 		}
 
-		private RendererBase GraphicsCore
+		private TextMetrics GraphicsCore
 		{
 			get
 			{
@@ -273,9 +273,9 @@ namespace SpreadsheetGear.Drawing
 			this.WorkbookSet.__n01485efd6a05ab365aec7ee8();
 		}
 
-		private void CheckSize(ShapeRectangle destRect)
+		private void CheckSize(CellBounds destRect)
 		{
-			ValueSize size = this.GetSizeImpl();
+			SizeModel size = this.GetSizeImpl();
 			if (size.ᜀ() != destRect.ᜂ() ||
 				size.ᜁ() != destRect.ᜃ())
 			{
@@ -330,7 +330,7 @@ namespace SpreadsheetGear.Drawing
 			return lineWidth;
 		}
 
-		private ValueSize GetSizeImpl()
+		private SizeModel GetSizeImpl()
 		{
 			int width, height;
 			if (this.Shape != null)
@@ -353,7 +353,7 @@ namespace SpreadsheetGear.Drawing
 				height = this.Worksheet.ᜂ(this.GraphicsCore, this.Range.Row, this.Range.Row + this.Range.RowCount - 1) + 1;
 			}
 
-			return new ValueSize(width, height);
+			return new SizeModel(width, height);
 		}
 
 		private void Init()
@@ -366,14 +366,14 @@ namespace SpreadsheetGear.Drawing
 			this.IsShowTrialWatermark = true;
 		}
 
-		private void Paint(ShapeRectangle destRect)
+		private void Paint(CellBounds destRect)
 		{
 			if (this.Shape != null)
 			{
 				ᝎ shapePainter = new ᝎ(this.Shape);
 				// Subtract line width from destRect size to make things fit in destRect.
-				ShapeRectangle drawBounds = destRect;
-				ShapeRectangle drawRect = destRect;
+				CellBounds drawBounds = destRect;
+				CellBounds drawRect = destRect;
 				int lineWidth = GetLineWidth(this.Shape);
 				// With an odd line width, such as 3, the rect shrinks by 1 and moves in by 1 on
 				// each side, so the 3 px stroke centred on its edge stays inside destRect.
@@ -447,7 +447,7 @@ namespace SpreadsheetGear.Drawing
 				this.AfterPaintAction();
 		}
 
-		RendererBase ត.ᜐ()
+		TextMetrics ត.ᜐ()
 		{
 			return this.GraphicsCore;
 		}

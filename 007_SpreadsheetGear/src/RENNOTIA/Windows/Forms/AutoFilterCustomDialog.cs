@@ -35,9 +35,9 @@ namespace RENNOTIA.Windows.Forms
 			// that list is passed on to ConfigureComboBox.
 			List<string> list = WorkbookHelpers.GetOperatorTexts(WorkbookHelpers.ConditionOperators);
 			int count = list.Count;
-			ContextMenuHelper.SetItems(comboBoxCriteria1Op, list);
+			SpreadsheetUiHelpers.ReplaceListItems(comboBoxCriteria1Op, list);
 			this.ConfigureComboBox(comboBoxCriteria1Op, count);
-			ContextMenuHelper.SetItems(comboBoxCriteria2Op, list);
+			SpreadsheetUiHelpers.ReplaceListItems(comboBoxCriteria2Op, list);
 			this.ConfigureComboBox(comboBoxCriteria2Op, count);
 		}
 
@@ -95,11 +95,11 @@ namespace RENNOTIA.Windows.Forms
 			this.buttonClose = new System.Windows.Forms.Button();
 			this.tableLayoutPanelCriteria = new System.Windows.Forms.TableLayoutPanel();
 			this.comboBoxCriteria1Op = new System.Windows.Forms.ComboBox();
-			this.lineLabelCriteria1 = new RENNOTIA.Windows.Forms.LineLabel();
+			this.lineLabelCriteria1 = new LineLabel();
 			this.comboBoxCriteria1 = new System.Windows.Forms.ComboBox();
 			this.comboBoxCriteria2Op = new System.Windows.Forms.ComboBox();
 			this.comboBoxCriteria2 = new System.Windows.Forms.ComboBox();
-			this.lineLabelCriteria2 = new RENNOTIA.Windows.Forms.LineLabel();
+			this.lineLabelCriteria2 = new LineLabel();
 			this.tableLayoutPanelOperator = new System.Windows.Forms.TableLayoutPanel();
 			this.radioButtonAnd = new System.Windows.Forms.RadioButton();
 			this.radioButtonOr = new System.Windows.Forms.RadioButton();

@@ -40,14 +40,14 @@ namespace RENNOTIA.Windows.Forms
 		{
 			this.InitializeComponent();
 
-			_validatorTargetCell = this.CreateISValidator(textBoxTargetCell, true);
+			_validatorTargetCell = this.CreateControlBinding(textBoxTargetCell, true);
 			_validatorTargetCell.RequiredErrorMessage = "Requires a single cell containing a formula which results in a number.";
 			_validatorTargetCell.Required = true;
 
-			_validatorTargetValue = this.CreateVValidator(textBoxTargetValue, ValidationRules.Fixed, 0.0, 0.0);
+			_validatorTargetValue = this.CreateSliderBinding(textBoxTargetValue, ValidationRules.Fixed, 0.0, 0.0);
 			_validatorTargetValue.Required = true;
 			
-			_validatorChangingCell = this.CreateISValidator(textBoxChangingCell, true);
+			_validatorChangingCell = this.CreateControlBinding(textBoxChangingCell, true);
 			_validatorChangingCell.RequiredErrorMessage = "Requires a single cell which is not protected.";
 			_validatorChangingCell.Required = true;
 

@@ -203,33 +203,33 @@ namespace SpreadsheetGear.Drawing.Printing
 			get { return _printJob; }
 		}
 
-		ShapeRenderer IRangeCursor.Start()
+		ShapeRenderer IRangeCursor.Start
 		{
-			return _graphics;
+			get { return _graphics; }
 		}
 
 		/// <summary>
 		/// These cursor members return print state that does not match their names; callers depend
 		/// on what each returns, not on the name.
 		/// </summary>
-		bool IRangeCursor.IsFirst()
+		bool IRangeCursor.IsFirst
 		{
-			return _printEventArgs.Cancel;
+			get { return _printEventArgs.Cancel; }
 		}
 
-		bool IRangeCursor.IsLast()
+		bool IRangeCursor.IsLast
 		{
-			return this.PrintController.IsPreview;
+			get { return this.PrintController.IsPreview; }
 		}
 
-		int IRangeCursor.RowIndex()
+		int IRangeCursor.RowIndex
 		{
-			return this.PrintJob.GetPageCount();
+			get { return this.PrintJob.GetPageCount(); }
 		}
 
-		int IRangeCursor.ColumnIndex()
+		int IRangeCursor.ColumnIndex
 		{
-			return this.PrintJob.GetSheetCount();
+			get { return this.PrintJob.GetSheetCount(); }
 		}
 
 		/// <summary>

@@ -29,15 +29,15 @@ namespace SpreadsheetGear.Windows.Forms
 
 			// Root node creation sits between PushModalState and PopModalState, and the finally
 			// makes sure the pop still runs if building the node or tree throws.
-			PushModalState();
+			BeginWait();
 			try
 			{
 				_chartNode = new ChartElementNode.ChartRootNode(this);
-				AddRootNode(EditCommandFactory.CreateTreeNode(_chartNode, null, true, false, false, false));
+				SetPendingState(EditCommandFactory.CreateNode(_chartNode, null, true, false, false, false));
 			}
 			finally
 			{
-				PopModalState();
+				EndWait();
 			}
 		}
 		#endregion
@@ -50,7 +50,7 @@ namespace SpreadsheetGear.Windows.Forms
 		internal override void OnUIStateChange(WorkbookEventArgs e) 
 		{ 
 			// Ignore UI State Changes as needed when our controls are disabled
-			if (!IsEnabled)
+			if (!Enabled)
 				return;
 
 			// Most cases here only set bits in _flags. Nothing is rebuilt until an
@@ -127,22 +127,22 @@ namespace SpreadsheetGear.Windows.Forms
 					return;
 
 				case ActionKind.Value15:
-					if (e.Filter() == CheckState2.Unchecked)
+					if (e.Filter() == CheckState2.Value0)
 						InvalidateFlagAll();
 					return;
 
-				case ActionKind.Value22:
-				case ActionKind.Value23:
+				case ActionKind.Extra22:
+				case ActionKind.Extra23:
 					InvalidateFlagCurrentPanel();
 					return;
 
 				case ActionKind.Value17:
-				case ActionKind.Value19:
-				case ActionKind.Value28:
+				case ActionKind.Extra19:
+				case ActionKind.Extra28:
 				case ActionKind.Value31:
 					// The view is released before everything is flagged, so the next refresh
 					// starts without the old view.
-					ReleaseWorkbookView();
+					MarkViewStatePending();
 					InvalidateFlagAll();		// Assume all the nodes are invalid
 					return;
 			}
@@ -193,22 +193,22 @@ namespace SpreadsheetGear.Windows.Forms
 		{
 			if ((layoutFlags & ChangeFlags.Value2) != 0) 
 			{
-				ChartNode.UpdateAxesNodes();
+				ChartNode.RefreshAxes();
 			}
 
 			if ((layoutFlags & ChangeFlags.Value4) != 0) 
 			{
-				ChartNode.UpdateSeriesNodes();
+				ChartNode.RebuildSeries();
 			}
 
 			if ((layoutFlags & ChangeFlags.Value8) != 0) 
 			{
-				ChartNode.UpdateTrendlineNodes();
+				ChartNode.RefreshSeriesTrendlines();
 			}
 
 			if ((layoutFlags & ChangeFlags.Value1) != 0) 
 			{
-				UpdateCurrentPanel();
+				ApplyDetailToNode();
 			}
 		}
 
@@ -225,13 +225,13 @@ namespace SpreadsheetGear.Windows.Forms
 				// pass, instead of wiping them afterwards.
 				_flags = ChangeFlags.Value0;
 
-				SaveTreeViewState(preserveState);
+				SetUpdating(preserveState);
 				CheckLayout(oldFlags);
-				RestoreTreeViewState();
+				EndUpdating();
 			}
 
 			// EndModalState runs even when no flags were pending.
-			EndModalState();			
+			LoadPendingViewState();			
 		}
 
 		internal ChartExplorerCategoryFlags CategoryFlags 
@@ -287,28 +287,28 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void ExpandAll_Click(object sender, EventArgs e) 
 		{
-			ExpandAll();
+			ExpandSelectedNode();
 		}
 
 		private void CollapseAll_Click(object sender, EventArgs e) 
 		{
-			CollapseAll();
+			CollapseSelectedNode();
 		}
 
 		private void AddSeries_Click(object sender, EventArgs e) 
 		{
-			SelectedChartExplorerNode.AddSeries();
+			SelectedChartExplorerNode.OnActivate();
 		}
 
 		private void AddTrendline_Click(object sender, EventArgs e) 
 		{
-			SelectedChartExplorerNode.AddTrendline();
+			SelectedChartExplorerNode.OnDeactivate();
 		}
 
 		private void Delete_Click(object sender, EventArgs e) 
 		{
 			// Delete acts through the workbook view, not through the selected tree node.
-			WorkbookView.Delete();
+			SelectedNode().OnDeactivated();
 		}
 
 		private void Menu_Opened(object sender, EventArgs e) 
@@ -320,26 +320,26 @@ namespace SpreadsheetGear.Windows.Forms
 		{
 			// The pop in finally still runs if a node property throws while the menu items are set
 			// up.
-			PushModalState();
+			BeginWait();
 			try
 			{
 				ChartElementNode chartExplorerNode = SelectedChartExplorerNode;
 
-				expandAllMenuItem.Enabled = chartExplorerNode.AllowExpandAll;
-				collapseAllMenuItem.Enabled = chartExplorerNode.AllowCollapseAll;
+				expandAllMenuItem.Enabled = chartExplorerNode.HasChildNodes();
+				collapseAllMenuItem.Enabled = chartExplorerNode.IsNodeExpanded();
 
-				addSeriesMenuItem.Visible = chartExplorerNode.IsAllowAddSeries;
-				addSeriesMenuItem.Enabled = chartExplorerNode.IsAllowAddSeriesEnabled;
+				addSeriesMenuItem.Visible = chartExplorerNode.IsChartReadOnly();
+				addSeriesMenuItem.Enabled = chartExplorerNode.AllowsDrag();
 
-				addTrendlineMenuItem.Visible = chartExplorerNode.IsAllowAddTrendline;
-				addTrendlineMenuItem.Enabled = chartExplorerNode.IsAllowAddTrendlineEnabled;
+				addTrendlineMenuItem.Visible = chartExplorerNode.AllowsDrop();
+				addTrendlineMenuItem.Enabled = chartExplorerNode.AllowsRename();
 
-				deleteMenuItem.Visible = chartExplorerNode.IsAllowDelete;
-				deleteMenuItem.Enabled = chartExplorerNode.IsAllowDeleteEnabled;
+				deleteMenuItem.Visible = chartExplorerNode.CanPaste();
+				deleteMenuItem.Enabled = chartExplorerNode.CanDelete();
 			}
 			finally
 			{
-				PopModalState();
+				EndWait();
 			}
 		}
 		#endregion

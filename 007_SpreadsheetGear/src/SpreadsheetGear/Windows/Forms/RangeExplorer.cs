@@ -72,17 +72,17 @@ namespace SpreadsheetGear.Windows.Forms
 
             // BeginUpdate and EndUpdate bracket the root creation so the tree is not redrawn while
             // the node is built; the finally keeps them paired even if node creation throws.
-            BeginUpdate();
+            BeginWait();
             try
             {
                 // Load categories in constructor because list will likely fill trivially by the time the form 
                 // needs to be displayed, which means that it will open smoothly.
                 _rangeNode = new ExplorerNode2.RangeNode(this);
-                SetNodeAsRoot(EditCommandFactory.CreateNode(_rangeNode, null, true, false, false, false));
+                SetPendingState(EditCommandFactory.CreateNode(_rangeNode, null, true, false, false, false));
             }
             finally
             {
-                EndUpdate();
+                EndWait();
             }
         }
 
@@ -93,7 +93,7 @@ namespace SpreadsheetGear.Windows.Forms
         /// </summary>
         internal override void OnUIStateChange(WorkbookEventArgs e)
         {
-            if (IsVisible())
+            if (HasNodes())
             {
                 switch (e.Session())
                 {
@@ -161,29 +161,29 @@ namespace SpreadsheetGear.Windows.Forms
                         }
                         break;
 
-                    case ActionKind.Value23:
+                    case ActionKind.Extra23:
                         InvalidateFlagCurrentPanel();
                         break;
 
-                    case ActionKind.Value24:
-                        if (GetSelectedContainer() == PanelKind.Formats)
+                    case ActionKind.Extra24:
+                        if (CurrentDetailMode() == PanelKind.Formats)
                         {
                             InvalidateFlagCurrentPanel();
                         }
                         break;
 
                     case ActionKind.Value17:
-                    case ActionKind.Value19:
-                    case ActionKind.Value28:
+                    case ActionKind.Extra19:
+                    case ActionKind.Extra28:
                     case ActionKind.Value31:
                         InvalidateFlagCurrentPanelChecked(true);
                         // RefreshState runs between the panel and conditional-format
                         // invalidations, before the pending flags are applied.
-                        RefreshState();
+                        MarkViewStatePending();
                         InvalidateFlagConditionalFormatNodes();
                         break;
 
-                    case ActionKind.Value22:
+                    case ActionKind.Extra22:
                         InvalidateFlagCurrentPanelChecked(true);
                         InvalidateFlagConditionalFormatNodes();
                         break;
@@ -236,7 +236,7 @@ namespace SpreadsheetGear.Windows.Forms
         {
             bool deleteH = true;
             bool deleteV = true;
-            switch (GetSelectedContainer())
+            switch (CurrentDetailMode())
             {
                 case PanelKind.Hyperlinks:
                     _flags |= PasteFlags.Value4;
@@ -275,7 +275,7 @@ namespace SpreadsheetGear.Windows.Forms
             // Always do the conditional formats first because this operation could result in a change of layout flags
             if ((layoutFlags & PasteFlags.Value2) != 0)
             {
-                RangeNode.CheckConditionalFormats();
+                RangeNode.SyncConditionalFormats();
             }
 
             // Do these two next because calling SetLayoutCurrentPanel afterwards
@@ -291,7 +291,7 @@ namespace SpreadsheetGear.Windows.Forms
 
             if ((layoutFlags & PasteFlags.Value1) != 0)
             {
-                UpdateCurrentPanel();
+                ApplyDetailToNode();
             }
         }
 
@@ -303,7 +303,7 @@ namespace SpreadsheetGear.Windows.Forms
         {
             bool retval = false;
 
-            if (GetSelectedContainer() == PanelKind.Hyperlinks)
+            if (CurrentDetailMode() == PanelKind.Hyperlinks)
             {
                 if (_propsHyperlink == null)
                 {
@@ -311,7 +311,7 @@ namespace SpreadsheetGear.Windows.Forms
                     retval = true;
                 }
 
-                retval |= _propsHyperlink.UpdateFromContext(GetContext());
+                retval |= _propsHyperlink.UpdateFromContext(GetHost());
             }
 
             return retval;
@@ -324,7 +324,7 @@ namespace SpreadsheetGear.Windows.Forms
         {
             bool retval = false;
 
-            if (GetSelectedContainer() == PanelKind.Validation)
+            if (CurrentDetailMode() == PanelKind.Validation)
             {
                 if (_propsValidation == null)
                 {
@@ -332,7 +332,7 @@ namespace SpreadsheetGear.Windows.Forms
                     retval = true;
                 }
 
-                retval |= _propsValidation.CheckLayout(GetContext());
+                retval |= _propsValidation.CheckLayout(GetHost());
             }
 
             return retval;
@@ -350,7 +350,7 @@ namespace SpreadsheetGear.Windows.Forms
                 {
                     // Asked before the flags are cleared; its result decides whether the tree view
                     // is invalidated.
-                    invalidate = RangeNode.InvalidateConditionalFormats();
+                    invalidate = RangeNode.HasPendingFormats();
                 }
 
                 // Flags are copied and reset before refreshing, so invalidations raised during the
@@ -358,12 +358,12 @@ namespace SpreadsheetGear.Windows.Forms
                 PasteFlags layoutFlags = _flags;
                 _flags = PasteFlags.Value0;
 
-                SetLayoutTreeView(invalidate);
+                SetUpdating(invalidate);
                 CheckLayout(layoutFlags);
-                SetLayoutCurrentPanel();
+                EndUpdating();
             }
 
-            SuspendInvalidateFlags();
+            LoadPendingViewState();
         }
 
         internal RangeExplorerCategoryFlags CategoryFlags
@@ -444,12 +444,12 @@ namespace SpreadsheetGear.Windows.Forms
 
         private void Form_Activated(object sender, EventArgs e)
         {
-            GetContext().Activate();
+            GetHost().Activate();
         }
 
         private void Form_Deactivate(object sender, EventArgs e)
         {
-            GetContext().Deactivate();
+            GetHost().Deactivate();
         }
 
         private void StatusClose_Click(object sender, EventArgs e)
@@ -459,28 +459,28 @@ namespace SpreadsheetGear.Windows.Forms
 
         private void ExpandAll_Click(object sender, EventArgs e)
         {
-            ExpandAllNodes();
+            ExpandSelectedNode();
         }
 
         private void CollapseAll_Click(object sender, EventArgs e)
         {
-            CollapseAllNodes();
+            CollapseSelectedNode();
         }
 
         private void AddConditionalFormat_Click(object sender, EventArgs e)
         {
             // Assumes a node is selected; a null SelectedNode would throw here.
-            SelectedRangeExplorerNode.AddConditionalFormat();
+            SelectedRangeExplorerNode.AddNew();
         }
 
         private void Delete_Click(object sender, EventArgs e)
         {
-            GetSelectedNode().Delete();
+            SelectedNode().OnDeactivated();
         }
 
         private void Menu_Opened(object sender, EventArgs e)
         {
-            ContextMenuHelper.MenuAutoDrawList(((ContextMenuStrip)sender).Items);
+            SpreadsheetUiHelpers.HideTrailingSeparators(((ContextMenuStrip)sender).Items);
         }
 
         /// <summary>
@@ -489,20 +489,20 @@ namespace SpreadsheetGear.Windows.Forms
         /// </summary>
         private void Menu_Opening(object sender, CancelEventArgs e)
         {
-            BeginUpdate();
+            BeginWait();
             try
             {
                 ExplorerNode2 rangeNode = SelectedRangeExplorerNode;
                 expandAllMenuItem.Enabled = rangeNode.HasChildNodes();
-                collapseAllMenuItem.Enabled = rangeNode.HasExpandedChildren();
-                addConditionalFormatMenuItem.Visible = rangeNode.ThisCategoryHasConditionalFormat();
-                addConditionalFormatMenuItem.Enabled = rangeNode.CanAddConditionalFormat();
-                deleteMenuItem.Visible = rangeNode.ThisCategoryCanDelete();
+                collapseAllMenuItem.Enabled = rangeNode.IsNodeExpanded();
+                addConditionalFormatMenuItem.Visible = rangeNode.IsContainer();
+                addConditionalFormatMenuItem.Enabled = rangeNode.CanAddFormat();
+                deleteMenuItem.Visible = rangeNode.CanPaste();
                 deleteMenuItem.Enabled = rangeNode.CanDelete();
             }
             finally
             {
-                EndUpdate();
+                EndWait();
             }
         }
 

@@ -16,7 +16,7 @@ namespace SpreadsheetGear.Windows.Forms
     public class ShapeExplorer : TreeNavigationForm
     {
         ShapeExplorerCategoryFlags _categoryFlags;
-        ShapeExplorerNode.ShapeNode _shapeNode;
+        ShapeExplorerNode.ShapeSelectionNode _shapeNode;
         /// <summary>
         /// Accumulated stale parts since the last completed processing pass; None means nothing is
         /// pending.
@@ -55,17 +55,17 @@ namespace SpreadsheetGear.Windows.Forms
 
             _categoryFlags = categoryFlags;
 
-            BeginUpdate();
+            BeginWait();
             try
             {
                 // Load categories in constructor because the shape node will likely already be complete 
                 // if the form is shown - opens smoothly.
-                _shapeNode = new ShapeExplorerNode.ShapeNode(this);
-                SetNodeAsRoot(EditCommandFactory.CreateNode(_shapeNode, null, true, false, false, false));
+                _shapeNode = new ShapeExplorerNode.ShapeSelectionNode(this);
+                SetPendingState(EditCommandFactory.CreateNode(_shapeNode, null, true, false, false, false));
             }
             finally
             {
-                EndUpdate();
+                EndWait();
             }
         }
 
@@ -75,7 +75,7 @@ namespace SpreadsheetGear.Windows.Forms
         /// </summary>
         internal override void OnUIStateChange(WorkbookEventArgs e)
         {
-            if (IsVisible())
+            if (HasNodes())
             {
                 switch (e.Session())
                 {
@@ -126,16 +126,16 @@ namespace SpreadsheetGear.Windows.Forms
                         break;
 
                     case ActionKind.Value17:
-                    case ActionKind.Value19:
-                    case ActionKind.Value22:
-                    case ActionKind.Value23:
-                    case ActionKind.Value28:
+                    case ActionKind.Extra19:
+                    case ActionKind.Extra22:
+                    case ActionKind.Extra23:
+                    case ActionKind.Extra28:
                     case ActionKind.Value31:
                         InvalidateFlagFormatNodes();
                         break;
 
-                    case ActionKind.Value24:
-                        if (GetSelectedContainer() == PanelKind.Formats)
+                    case ActionKind.Extra24:
+                        if (CurrentDetailMode() == PanelKind.Formats)
                         {
                             InvalidateFlagCurrentPanel();
                         }
@@ -188,12 +188,12 @@ namespace SpreadsheetGear.Windows.Forms
             // Always do the conditional formats first because this operation could result in a change of layout flags
             if ((layoutFlags & ShapeLayoutFlags.FormatNodes) != 0)
             {
-                ShapeNode.CheckConditionalFormats(false);
+                ShapeNode.UpdateChildren(false);
             }
 
             if ((layoutFlags & ShapeLayoutFlags.CurrentPanel) != 0)
             {
-                UpdateCurrentPanel();
+                ApplyDetailToNode();
             }
         }
 
@@ -206,7 +206,7 @@ namespace SpreadsheetGear.Windows.Forms
                 // Compares the active window's format flags with the previous value; if they are
                 // unchanged the FormatNodes flag is dropped, so repeated events rebuild the nodes
                 // only once per real change.
-                ReadFlags2 lastFormatFlags = GetActiveWindow().GetFormatFlags();
+                ReadFlags2 lastFormatFlags = GetActiveValidator().GetShapeSelection();
 
                 if (lastFormatFlags == _lastFormatFlags)
                 {
@@ -222,9 +222,9 @@ namespace SpreadsheetGear.Windows.Forms
                 ShapeLayoutFlags layoutFlags = _flags;
                 _flags = ShapeLayoutFlags.None;
 
-                SetLayoutTreeView(invalidate);
+                SetUpdating(invalidate);
                 CheckLayout(layoutFlags);
-                SetLayoutCurrentPanel();
+                EndUpdating();
             }
         }
 
@@ -309,7 +309,7 @@ namespace SpreadsheetGear.Windows.Forms
             Close();
         }
 
-        private ShapeExplorerNode.ShapeNode ShapeNode
+        private ShapeExplorerNode.ShapeSelectionNode ShapeNode
         {
             get
             {

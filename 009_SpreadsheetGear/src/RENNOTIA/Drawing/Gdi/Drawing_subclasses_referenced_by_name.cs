@@ -117,6 +117,19 @@ internal class GradientBrushCanvas : TransformedFillBase
         DrawWithTransform(new RectFModel(x, y, width, height), () => target.Graphics.FillEllipse(brush, x, y, width, height));
     }
 
+    /// <summary>
+    /// Text takes the gradient fitted to its layout box, or to its measured size at a point.
+    /// </summary>
+    internal override void DrawString2(string text, Font font, GraphicsContext target, RectangleF layout, StringFormat format)
+    {
+        DrawWithTransform(layout, () => target.Graphics.DrawString(text, font, brush, layout, format));
+    }
+
+    internal override void DrawStringAt(string text, Font font, GraphicsContext target, float x, float y, StringFormat format)
+    {
+        DrawWithTransform(new RectangleF(new PointF(x, y), target.Graphics.MeasureString(text, font, new PointF(x, y), format)), () => target.Graphics.DrawString(text, font, brush, x, y, format));
+    }
+
     internal class LinearGradientFill : TransformedFillBase.GradientFill {
         internal LinearGradientFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool flip, ShapeFormatting.ShapeFormat fillContext) : base(fillFormat, flip ? FillFlipMode.Vertical : FillFlipMode.None, fillContext) {
         }

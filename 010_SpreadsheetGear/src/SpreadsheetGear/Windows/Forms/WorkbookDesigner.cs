@@ -579,7 +579,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void PrintPreviewSheet_Click(object sender, EventArgs e)
 		{
-			ActiveWorkbookView.PrintPreview(PrintWhat.ActiveSheet);
+			ActiveWorkbookView.PrintPreview(PrintWhat.Sheet);
 		}
 
 		private void PrintPreviewWorkbook_Click(object sender, EventArgs e)
@@ -594,7 +594,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void PrintSheet_Click(object sender, EventArgs e)
 		{
-			ActiveWorkbookView.Print(PrintWhat.ActiveSheet, true);
+			ActiveWorkbookView.Print(PrintWhat.Sheet, true);
 		}
 
 		private void PrintWorkbook_Click(object sender, EventArgs e)
@@ -866,7 +866,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void InsertFormControlButton_Click(object sender, EventArgs e)
 		{
-			SelectionManager.AddFormControl(FormControlType.Button);
+			SelectionManager.AddFormControl(FormControlType.ButtonControl);
 		}
 
 		private void InsertFormControlCheckBox_Click(object sender, EventArgs e)
@@ -991,14 +991,14 @@ namespace SpreadsheetGear.Windows.Forms
 		private void Bold_Click(object sender, EventArgs e)
 		{
 			CellCommands.CellFormatCommand command = new CellCommands.CellFormatCommand(this.ActiveValidator.RangeSelection);
-			command.GetFontState().ChangeBold(boldToolStripButton.Checked);
+			command.GetFontState().SetBold(boldToolStripButton.Checked);
 			Execute(command);
 		}
 
 		private void Italic_Click(object sender, EventArgs e)
 		{
 			CellCommands.CellFormatCommand command = new CellCommands.CellFormatCommand(this.ActiveValidator.RangeSelection);
-			command.GetFontState().ChangeItalic(italicToolStripButton.Checked);
+			command.GetFontState().SetItalic(italicToolStripButton.Checked);
 			Execute(command);
 		}
 
@@ -1090,8 +1090,8 @@ namespace SpreadsheetGear.Windows.Forms
 		/// </summary>
 		private void OutlineGroup_Click(object sender, EventArgs e)
 		{
-			bool isRow = this.ActiveValidator.IsRowSelected;
-			bool isCol = this.ActiveValidator.IsColSelected;
+			bool isRow = this.ActiveValidator.IsEntireRowSelected;
+			bool isCol = this.ActiveValidator.IsEntireColumnSelected;
 			if(isRow == isCol)
 				ShowDialog(typeof(SG.GroupDialog));
 			else if(isRow || isCol)
@@ -1100,8 +1100,8 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void OutlineUngroup_Click(object sender, EventArgs e)
 		{
-			bool isRow = this.ActiveValidator.IsRowSelected;
-			bool isCol = this.ActiveValidator.IsColSelected;
+			bool isRow = this.ActiveValidator.IsEntireRowSelected;
+			bool isCol = this.ActiveValidator.IsEntireColumnSelected;
 			if(isRow == isCol)
 				ShowDialog(typeof(SG.UngroupDialog));
 			else if(isRow || isCol)
@@ -1761,7 +1761,7 @@ namespace SpreadsheetGear.Windows.Forms
 				fileSaveAsMenuItem.Enabled = hasWorkbookOpen;
 				fileSavePasswordMenuItem.Enabled = hasWorkbookOpen;
 				fileSavePasswordMenuItem.Visible = false;
-				filePageSetupMenuItem.Enabled = selectionManager.CanPageSetup;
+				filePageSetupMenuItem.Enabled = selectionManager.CanEditRange;
 				fileSetPrintAreaMenuItem.Enabled = activeValidator.CanAssignPrintArea;
 				fileClearPrintAreaMenuItem.Enabled = activeValidator.IsPrintAreaAssigned;
 				fileSetPrintTitleRowsMenuItem.Enabled = activeValidator.CanAssignPrintTitleRows;
@@ -1769,11 +1769,11 @@ namespace SpreadsheetGear.Windows.Forms
 				fileSetPrintTitleColumnsMenuItem.Enabled = activeValidator.CanAssignPrintTitleColumns;
 				fileClearPrintTitleColumnsMenuItem.Enabled = activeValidator.IsPrintAreaAssigned;
 				filePrintPreviewSelectionMenuItem.Enabled = activeValidator.CanPrint(PrintWhat.Selection);
-				filePrintPreviewSheetMenuItem.Enabled = activeValidator.CanPrint(PrintWhat.ActiveSheet);
+				filePrintPreviewSheetMenuItem.Enabled = activeValidator.CanPrint(PrintWhat.Sheet);
 				filePrintPreviewWorkbookMenuItem.Enabled = activeValidator.CanPrint(PrintWhat.Workbook);
 				filePrintPreviewMenu.Visible = canPreviewPrint;
 				filePrintSelectionMenuItem.Enabled = activeValidator.CanPrint(PrintWhat.Selection);
-				filePrintSheetMenuItem.Enabled = activeValidator.CanPrint(PrintWhat.ActiveSheet);
+				filePrintSheetMenuItem.Enabled = activeValidator.CanPrint(PrintWhat.Sheet);
 				filePrintWorkbookMenuItem.Enabled = activeValidator.CanPrint(PrintWhat.Workbook);
 				fileExitMenuItem.Enabled = notExiting;
 				// Edit Menu
@@ -1781,18 +1781,18 @@ namespace SpreadsheetGear.Windows.Forms
 				editCopyMenuItem.Enabled = activeValidator.CanCopy;
 				editPasteMenuItem.Enabled = activeValidator.CanPaste;
 				editPasteSpecialMenuItem.Enabled = activeValidator.CanPasteSpecial;
-				editClearAllMenuItem.Enabled = selectionManager.CanDelete;
+				editClearAllMenuItem.Enabled = selectionManager.CanDeleteSheetContent;
 				editClearContentsMenuItem.Enabled = activeValidator.CanClearRange;
 				editClearFormatsMenuItem.Enabled = activeValidator.CanClearRange;
-				editClearCommentsMenuItem.Enabled = selectionManager.CanDeleteComment;
+				editClearCommentsMenuItem.Enabled = selectionManager.CanAddRows;
 				editFillDownMenuItem.Enabled = activeValidator.CanClearRange;
 				editFillRightMenuItem.Enabled = activeValidator.CanClearRange;
 				editFillUpMenuItem.Enabled = activeValidator.CanClearRange;
 				editFillLeftMenuItem.Enabled = activeValidator.CanClearRange;
 				editFillDataSeriesMenuItem.Enabled = activeValidator.CanClearRange;
 				editCopySheetMenuItem.Enabled = activeValidator.CanCopySheet;
-				editDeleteMenuItem.Enabled = selectionManager.CanClear;
-				editDeleteMenuItem.Text = selectionManager.ClearText;
+				editDeleteMenuItem.Enabled = selectionManager.CanDeleteCurrent;
+				editDeleteMenuItem.Text = selectionManager.DeleteMenuText;
 				editDeleteSheetMenuItem.Enabled = activeValidator.CanDeleteSheet;
 				editFindMenuItem.Enabled = activeValidator.CanClearRange;
 				editReplaceMenuItem.Enabled = activeValidator.CanClearRange;
@@ -1811,11 +1811,11 @@ namespace SpreadsheetGear.Windows.Forms
 				viewStatusBarMenuItem.Enabled = true;
 				viewZoomMenuItem.Enabled = activeValidator.CanZoomSelection;
 				// Insert Menu
-				insertCellsMenuItem.Enabled = activeValidator.IsCells;
-				insertRowsMenuItem.Enabled = activeValidator.IsRows;
-				insertColumnsMenuItem.Enabled = activeValidator.IsColumns;
-				insertWorksheetMenuItem.Enabled = activeValidator.IsSheet;
-				insertChartMenuItem.Enabled = selectionManager.CanChart;
+				insertCellsMenuItem.Enabled = activeValidator.CanInsertCells;
+				insertRowsMenuItem.Enabled = activeValidator.CanInsertRows;
+				insertColumnsMenuItem.Enabled = activeValidator.CanInsertColumns;
+				insertWorksheetMenuItem.Enabled = activeValidator.CanInsertSheet;
+				insertChartMenuItem.Enabled = selectionManager.CanModifySheet;
 				// One menu item toggles between insert and remove. Its text and enabled rule both
 				// follow IsInsert, and PageBreak_Click passes the same flag to the command.
 				if(activeValidator.IsInsert)
@@ -1830,22 +1830,22 @@ namespace SpreadsheetGear.Windows.Forms
 				}
 				insertDefinedNameSheetMenuItem.Enabled = activeValidator.CanAddDefinedName;
 				insertDefinedNameWorkbookMenuItem.Enabled = activeValidator.CanAddDefinedName;
-				insertCommentMenuItem.Enabled = selectionManager.CanComment;
-				insertPictureMenuItem.Enabled = selectionManager.CanChart;
-				insertTextBoxMenuItem.Enabled = selectionManager.CanChart;
-				insertFormControlButtonMenuItem.Enabled = selectionManager.CanChart;
-				insertFormControlCheckBoxMenuItem.Enabled = selectionManager.CanChart;
-				insertFormControlComboBoxMenuItem.Enabled = selectionManager.CanChart;
-				insertFormControlLabelMenuItem.Enabled = selectionManager.CanChart;
-				insertFormControlListBoxMenuItem.Enabled = selectionManager.CanChart;
-				insertFormControlScrollBarMenuItem.Enabled = selectionManager.CanChart;
-				insertFormControlSpinnerMenuItem.Enabled = selectionManager.CanChart;
-				insertLineMenuItem.Enabled = selectionManager.CanChart;
-				insertAutoShapeMenuItem.Enabled = selectionManager.CanChart;
-				insertHyperlinkMenuItem.Enabled = selectionManager.CanHyperlink;
+				insertCommentMenuItem.Enabled = selectionManager.CanAddRows;
+				insertPictureMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertTextBoxMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertFormControlButtonMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertFormControlCheckBoxMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertFormControlComboBoxMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertFormControlLabelMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertFormControlListBoxMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertFormControlScrollBarMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertFormControlSpinnerMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertLineMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertAutoShapeMenuItem.Enabled = selectionManager.CanModifySheet;
+				insertHyperlinkMenuItem.Enabled = selectionManager.CanModifySheet;
 				// Format Menu
-				formatSelectionMenuItem.Enabled = selectionManager.CanFormatSelection;
-				formatSelectionMenuItem.Text = selectionManager.FormatSelectionText;
+				formatSelectionMenuItem.Enabled = selectionManager.CanFormat;
+				formatSelectionMenuItem.Text = selectionManager.FontMenuText;
 				formatRowHeightMenuItem.Enabled = activeValidator.CanFormatRowCol;
 				formatRowAutoFitMenuItem.Enabled = activeValidator.CanFormatRowCol;
 				formatRowHideMenuItem.Enabled = activeValidator.CanFormatRowCol;
@@ -1871,15 +1871,15 @@ namespace SpreadsheetGear.Windows.Forms
 				// Data Menu
 				dataSortMenuItem.Enabled = activeValidator.CanSortRange;
 				dataFilterMenuItem.Enabled = activeValidator.CanFilterRange || activeValidator.CanFilterClearRange;
-				dataFilterMenuItem.Checked = activeValidator.IsFiltered;
+				dataFilterMenuItem.Checked = activeValidator.HasAutoFilter;
 				dataFilterClearMenuItem.Enabled = activeValidator.AlwaysFiltered;
 				dataFilterApplyMenuItem.Enabled = activeValidator.AlwaysFiltered;
-				dataValidationMenuItem.Enabled = activeValidator.CanValidate;
+				dataValidationMenuItem.Enabled = activeValidator.CanFormatCells;
 				dataGoalSeekMenuItem.Enabled = activeValidator.CanGoalSeek;
 				dataOutlineGroupMenuItem.Enabled = activeValidator.CanSetOutlineGroupVisible;
-				dataOutlineGroupMenuItem.Text = activeValidator.GroupText;
+				dataOutlineGroupMenuItem.Text = activeValidator.GetGroupCaption();
 				dataOutlineUngroupMenuItem.Enabled = activeValidator.CanSetOutlineGroupVisible;
-				dataOutlineUngroupMenuItem.Text = activeValidator.UngroupText;
+				dataOutlineUngroupMenuItem.Text = activeValidator.GetUngroupCaption();
 				dataOutlineShowDetailMenuItem.Enabled = activeValidator.CanSetOutlineGroupVisible;
 				dataOutlineShowDetailMenuItem.Visible = false;
 				dataOutlineHideDetailMenuItem.Enabled = activeValidator.CanSetOutlineGroupVisible;
@@ -1947,9 +1947,9 @@ namespace SpreadsheetGear.Windows.Forms
 				newToolStripButton.Enabled = notExiting;
 				openToolStripButton.Enabled = notExiting;
 				saveToolStripButton.Enabled = hasWorkbookOpen;
-				printToolStripButton.Enabled = activeValidator.CanPrint(PrintWhat.ActiveSheet);
+				printToolStripButton.Enabled = activeValidator.CanPrint(PrintWhat.Sheet);
 				printPreviewToolStripButton.Visible = canPreviewPrint;
-				printPreviewToolStripButton.Enabled = activeValidator.CanPrint(PrintWhat.ActiveSheet);
+				printPreviewToolStripButton.Enabled = activeValidator.CanPrint(PrintWhat.Sheet);
 				cutToolStripButton.Enabled = activeValidator.CanCut;
 				copyToolStripButton.Enabled = activeValidator.CanCopy;
 				pasteToolStripButton.Enabled = activeValidator.CanPaste;

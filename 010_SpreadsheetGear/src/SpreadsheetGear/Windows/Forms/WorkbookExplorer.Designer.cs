@@ -255,7 +255,7 @@ namespace SpreadsheetGear.Windows.Forms
       ClientSize = new Size(312, 210);
       Controls.Add(splitContainerMain);
       Controls.Add(statusStrip);
-      DataBindings.Add(new Binding("Location", Properties.Settings.Default, "WorkbookExplorerLocation", true, DataSourceUpdateMode.OnPropertyChanged));
+      DataBindings.Add(new System.Windows.Forms.Binding("Location", Properties.Settings.Default, "WorkbookExplorerLocation", true, DataSourceUpdateMode.OnPropertyChanged));
       Location = Properties.Settings.Default.WorkbookExplorerLocation;
       MaximizeBox = false;
       MinimizeBox = false;

@@ -367,7 +367,7 @@ namespace SpreadsheetGear.Windows.Forms
         // afterwards. For example, with Sheets and CurrentNodePanel pending, both are applied here
         // and _flags starts again from None.
         FilterFlags currentLayoutFlags = _flags;
-        _flags = FilterFlags.None;
+        _flags = FilterFlags.Value0;
         // SetUpdating and EndUpdating bracket the refresh. A throw from CheckLayout would skip
         // EndUpdating, because there is no finally block here.
         SetUpdating(selectedNodeRemoved);
@@ -524,7 +524,7 @@ namespace SpreadsheetGear.Windows.Forms
     private void Save_Click(object sender, EventArgs e)
     {
       // Save and SaveAs differ only in the first argument, which is true for SaveAs.
-      SelectedWorkbookExplorerNode.OnSaveWorkbook(false, false);
+      SelectedWorkbookExplorerNode.OnTagCommand(false, false);
     }
         
     /// <summary>
@@ -534,7 +534,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// <param name="e">The event data.</param>
     private void SaveAs_Click(object sender, EventArgs e)
     {
-      SelectedWorkbookExplorerNode.OnSaveWorkbook(true, false);
+      SelectedWorkbookExplorerNode.OnTagCommand(true, false);
     }
 
     /// <summary>
@@ -545,7 +545,7 @@ namespace SpreadsheetGear.Windows.Forms
     /// <param name="e">The event data.</param>
     private void Close_Click(object sender, EventArgs e)
     {
-      SelectedWorkbookExplorerNode.OnCloseWorkbook();
+      SelectedWorkbookExplorerNode.OnActivated();
     }
 
     /// <summary>
@@ -705,7 +705,7 @@ namespace SpreadsheetGear.Windows.Forms
         addDefinedNameMenuItem.Enabled = explorerNode.IsAddNameEnabled();
 
         closeMenuItem.Visible = explorerNode.CanCut();
-        closeMenuItem.Enabled = explorerNode.IsCloseWorkbookEnabled();
+        closeMenuItem.Enabled = explorerNode.CanCopy();
 
         deleteMenuItem.Visible = explorerNode.CanPaste();
         deleteMenuItem.Enabled = explorerNode.CanDelete();
@@ -719,13 +719,13 @@ namespace SpreadsheetGear.Windows.Forms
         unHideMenuItem.Visible = explorerNode.CanInsert();
         unHideMenuItem.Enabled = explorerNode.CanEdit();
 
-        makeVeryHiddenMenuItem.Visible = explorerNode.IsMakeVeryHiddenVisible();
+        makeVeryHiddenMenuItem.Visible = explorerNode.IsHideSheetVisible();
         makeVeryHiddenMenuItem.Enabled = explorerNode.IsHideSheetEnabled();
 
         // Show In Designer needs both the window-level permission and the node's own test. Enabled
         // depends only on the node.
-        showInDesignerMenuItem.Visible = AllowWorkbookDesigner && explorerNode.IsShowInDesignerVisible();
-        showInDesignerMenuItem.Enabled = explorerNode.IsShowInDesignerEnabled();
+        showInDesignerMenuItem.Visible = AllowWorkbookDesigner && explorerNode.IsEditVisible();
+        showInDesignerMenuItem.Enabled = explorerNode.IsEditEnabled();
       }
       finally
       {

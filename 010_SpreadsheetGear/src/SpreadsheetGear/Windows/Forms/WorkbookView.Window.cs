@@ -263,13 +263,13 @@ namespace SpreadsheetGear.Windows.Forms
 		CellBounds global::IWorkbookWindow.ToScreenBounds(CellBounds bounds)
 		{
 			System.Drawing.Point origin = PointToScreen(System.Drawing.Point.Empty);
-			return new CellBounds(bounds.Left + origin.X, bounds.Top + origin.Y, bounds.Width, bounds.Height);
+			return new CellBounds(bounds.X() + origin.X, bounds.Y() + origin.Y, bounds.Width(), bounds.Height());
 		}
 
 		CellBounds global::IWorkbookWindow.ToCellBounds(CellBounds bounds)
 		{
 			System.Drawing.Point origin = PointToScreen(System.Drawing.Point.Empty);
-			return new CellBounds(bounds.Left - origin.X, bounds.Top - origin.Y, bounds.Width, bounds.Height);
+			return new CellBounds(bounds.X() - origin.X, bounds.Y() - origin.Y, bounds.Width(), bounds.Height());
 		}
 
 		/// <summary>
@@ -301,19 +301,75 @@ namespace SpreadsheetGear.Windows.Forms
 			RefreshView();
 		}
 
-		void global::IWorkbookWindow.UpdateView(bool first, bool second, bool third, int value1, int value2, int value3, int value4)
+		/// <summary>
+		/// Shows or hides one of the four scroll bars (leading or trailing pane, vertical or not)
+		/// and places it.
+		/// </summary>
+		void global::IWorkbookWindow.UpdateView(bool leading, bool vertical, bool visible, int x, int y, int width, int height)
 		{
-			RefreshView();
+			ScrollBar bar = GetScrollBar(leading, vertical);
+			if (visible)
+				bar.SetBounds(x, y, width, height);
+			bar.Visible = visible;
 		}
 
-		void global::IWorkbookWindow.UpdateView(bool first, bool second, int value1, int value2, int value3, int value4, int value5)
+		/// <summary>
+		/// The range and position of one scroll bar; the value is kept inside the range.
+		/// </summary>
+		void global::IWorkbookWindow.UpdateView(bool leading, bool vertical, int minimum, int maximum, int smallChange, int largeChange, int value)
 		{
-			RefreshView();
+			ScrollBar bar = GetScrollBar(leading, vertical);
+			bar.Minimum = minimum;
+			bar.Maximum = Math.Max(minimum, maximum);
+			bar.SmallChange = Math.Max(0, smallChange);
+			bar.LargeChange = Math.Max(0, largeChange);
+			bar.Value = Math.Max(bar.Minimum, Math.Min(bar.Maximum, value));
 		}
 
-		void global::IWorkbookWindow.UpdateView(bool first, int value1, int value2, int value3, int value4)
+		/// <summary>
+		/// Where the sheet tabs go, left of the leading horizontal scroll bar.
+		/// </summary>
+		void global::IWorkbookWindow.UpdateView(bool visible, int x, int y, int width, int height)
 		{
-			RefreshView();
+			System.Drawing.Rectangle bounds = visible ? new System.Drawing.Rectangle(x, y, Math.Max(0, width), Math.Max(0, height)) : System.Drawing.Rectangle.Empty;
+			if (bounds == _tabBounds)
+				return;
+			Invalidate(_tabBounds);
+			_tabBounds = bounds;
+			if (_sheetStrip != null)
+				_sheetStrip.Arrange(new CellBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height));
+			Invalidate(_tabBounds);
+		}
+
+		bool global::IWorkbookWindow.IsScrollBarVisible(bool leading, bool vertical)
+		{
+			return GetScrollBar(leading, vertical).Visible;
+		}
+
+		/// <summary>
+		/// The view takes pointer input once it has a window handle, is enabled and shows a set.
+		/// </summary>
+		bool global::IWorkbookWindow.IsInteractive
+		{
+			get { return IsHandleCreated && Enabled && _session != null; }
+		}
+
+		/// <summary>
+		/// Tools follow the pointer only while no update is open.
+		/// </summary>
+		bool global::IWorkbookWindow.CanInteract
+		{
+			get { return ((global::IWorkbookWindow)this).IsInteractive && _updateCount == 0; }
+		}
+
+		SheetStrip global::IWorkbookWindow.ToolProvider
+		{
+			get { return _sheetStrip; }
+		}
+
+		bool global::IWorkbookWindow.IsUpdating()
+		{
+			return _updateCount > 0;
 		}
 
 		void global::IWorkbookWindow.ActivateSheet(ISheet sheet)
@@ -335,6 +391,25 @@ namespace SpreadsheetGear.Windows.Forms
 		}
 
 		#endregion
+
+		private ScrollBar GetScrollBar(bool leading, bool vertical)
+		{
+			if (vertical)
+				return leading ? (ScrollBar)vScrollBarLeading : vScrollBarTrailing;
+			return leading ? (ScrollBar)hScrollBarLeading : hScrollBarTrailing;
+		}
+
+		/// <summary>
+		/// A scroll bar event goes to the active sheet's scroll handler, which scrolls the panes.
+		/// </summary>
+		private void ScrollBar_Scroll(object sender, ScrollEventArgs e)
+		{
+			if (_session == null || _session.PanTracker == null)
+				return;
+			bool vertical = sender == vScrollBarLeading || sender == vScrollBarTrailing;
+			bool leading = sender == hScrollBarLeading || sender == vScrollBarLeading;
+			_editorHost.RunCommand(sender, ScrollEventInfo.FromScrollEvent(e), leading, vertical);
+		}
 
 		#region IWorkbookView
 
@@ -416,5 +491,7 @@ namespace SpreadsheetGear.Windows.Forms
 		private bool _flag11;
 		private bool _flag12;
 		private bool _flag16;
+		private SheetStrip _sheetStrip;
+		private System.Drawing.Rectangle _tabBounds;
 	}
 }

@@ -16,13 +16,16 @@ namespace SpreadsheetGear.Windows.Forms
 	/// command manager, so edits made here can be undone.
 	/// </summary>
 	[ToolboxItem(true)]
-	public partial class WorkbookView : UserControl, global::IWorkbookWindow, IWorkbookView, ControlOwner
+	public partial class WorkbookView : UserControl, global::IWorkbookWindow, IWorkbookView, ControlOwner, ContextMenuOwner
 	{
 		#region Construction
 
 		public WorkbookView()
 		{
 			InitializeComponent();
+			_cellMenu = new CellContextMenu(this);
+			_cellMenu.InitializeComponent(components);
+			ContextMenuStrip = _cellMenu.ContextMenu;
 			_settings = new HostSettings();
 			_toolTips = new WorkbookToolTipManager(this);
 			_integration = new DesignerIntegration();
@@ -889,7 +892,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		/// <summary>
 		/// The grid takes the client area above a strip as high as a scroll bar, which holds the
-		/// sheet tabs on its left part.
+		/// sheet tabs on its left part; the sheet's scroll handler then places the scroll bars.
 		/// </summary>
 		private void LayoutGrid()
 		{
@@ -899,6 +902,8 @@ namespace SpreadsheetGear.Windows.Forms
 			Rectangle client = ClientRectangle;
 			int barTop = Math.Max(client.Top, client.Bottom - barHeight);
 			_session.SetLayout(client.Left, client.Top, client.Right, barTop, barTop, barHeight, client.Left + client.Width / 2);
+			if (_session.PanTracker != null)
+				_editorHost.ApplySizing(0.5, SystemInformation.VerticalScrollBarWidth, barHeight, true, true, true);
 		}
 
 		private void OnViewChanged()
@@ -1027,6 +1032,7 @@ namespace SpreadsheetGear.Windows.Forms
 		private WorkbookToolTipManager _toolTips;
 		private HostSettings _settings;
 		private DesignerIntegration _integration;
+		private CellContextMenu _cellMenu;
 		private IRange _selectionAnchor;
 		private string _lastSelection;
 		private int _updateCount;

@@ -1,0 +1,83 @@
+/// <summary>
+/// What changed on a chart, as a workbook event reports it to the windows and explorers.
+/// </summary>
+internal enum ChartFormatSpec
+{
+	Value0, Value1, Value2, Value3, Value4, Value5, Value6, Value7, Value8,
+	Value9, Value10, Value11, Value12, Value13, Value14, Value15, Value16, Value17
+}
+
+/// <summary>
+/// What changed on a worksheet window, as a workbook event reports it.
+/// </summary>
+internal enum CheckState2
+{
+	Value0, Value1, Value2, Value3, Value4, Value5, Value6, Value7, Value8, Value9
+}
+
+/// <summary>
+/// The parts of the shape explorer that are out of date until the next refresh.
+/// </summary>
+[System.Flags]
+internal enum ShapeLayoutFlags
+{
+	None = 0,
+	CurrentPanel = 1,
+	FormatNodes = 2,
+	All = CurrentPanel | FormatNodes
+}
+
+/// <summary>
+/// What a hyperlink points at, as the hyperlink panel offers it.
+/// </summary>
+internal enum HyperlinkKind
+{
+	None,
+	WebAddress,
+	ExistingFile,
+	EmailAddress,
+	PlaceInWorkbook
+}
+
+/// <summary>
+/// The edges of a range a border command or border panel acts on.
+/// </summary>
+[System.Flags]
+internal enum BorderEdges
+{
+	Left = 1,
+	Top = 2,
+	Right = 4,
+	Bottom = 8,
+	InsideVertical = 16,
+	InsideHorizontal = 32,
+	Outside = Left | Top | Right | Bottom,
+	Inside = InsideVertical | InsideHorizontal,
+	All = Outside | Inside
+}
+
+/// <summary>
+/// The parts of a fill or gradient stop that an edit in the fill panel changed.
+/// </summary>
+[System.Flags]
+internal enum FillUpdateFlags
+{
+	None = 0,
+	Color = 1,
+	Transparency = 2,
+	Style = 4,
+	Variant = 8,
+	Angle = 16,
+	Position = 32
+}
+
+/// <summary>
+/// Which reference boxes the series data panel shows for the chart type of its series.
+/// </summary>
+internal enum AxisMode
+{
+	None,
+	Category,
+	Values,
+	Bubble
+}
