@@ -361,4 +361,36 @@ internal class ArrayHelper
 	{
 		return (uint)buffer[offset] | (uint)buffer[offset + 1] << 8 | (uint)buffer[offset + 2] << 16 | (uint)buffer[offset + 3] << 24;
 	}
+
+	/// <summary>
+	/// Compares two values after scaling them by scale and rounding: -1, 0 or 1. For example,
+	/// 0.5 and 0.501 are equal at 255 and differ at 100000.
+	/// </summary>
+	internal static int CompareRounded(float a, float b, int scale)
+	{
+		return Math.Round((double)a * scale).CompareTo(Math.Round((double)b * scale));
+	}
+
+	/// <summary>
+	/// True when both lists are null, or hold equal items in the same order.
+	/// </summary>
+	internal static bool ListsEqual<T>(IList<T> a, IList<T> b)
+	{
+		if (a == null || b == null)
+		{
+			return a == b;
+		}
+		if (a.Count != b.Count)
+		{
+			return false;
+		}
+		for (int i = 0; i < a.Count; i++)
+		{
+			if (!object.Equals(a[i], b[i]))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
 }

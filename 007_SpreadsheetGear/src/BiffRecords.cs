@@ -405,6 +405,85 @@ internal class BiffRecords
 			this.shapeList = value;
 		}
 
+		// The drawing readers and writers call the members above under these names as well.
+
+		/// <summary>
+		/// The shape the property, anchor and text records being read apply to.
+		/// </summary>
+		internal DrawingContainer.ShapeImpl ipo
+		{
+			get { return this.lastShape; }
+			set { this.lastShape = value; }
+		}
+
+		/// <summary>
+		/// The shape of the container just opened, until its shape record takes it.
+		/// </summary>
+		internal DrawingContainer.ShapeImpl ipm
+		{
+			get { return this.rootShape; }
+			set { this.rootShape = value; }
+		}
+
+		/// <summary>
+		/// The group the shapes read next belong to; a closed container gives back its parent's.
+		/// </summary>
+		internal DrawingContainer.ShapeImpl ipn
+		{
+			get { return this.currentShape; }
+			set { this.currentShape = value; }
+		}
+
+		internal DrawingContainer.ShapeImpl.ChildShapeList ips() { return this.ShapeState(); }
+
+		internal void ipq(DrawingContainer.ShapeImpl.ChildShapeList value) { this.ShapeState(value); }
+
+		internal RecordWriter ipq() { return this.writer; }
+
+		internal RecordWriter Writer() { return this.writer; }
+
+		internal void ipq(BiffRecords.RecordId id, int blockInstance) { this.BeginOpenBlock(id, blockInstance); }
+
+		internal void ipq(BiffRecords.RecordId id, int blockVersion, int blockInstance) { this.BeginBlock(id, blockVersion, blockInstance); }
+
+		internal void BeginContainer(BiffRecords.RecordId id, int blockInstance) { this.BeginOpenBlock(id, blockInstance); }
+
+		internal void BeginRecord(BiffRecords.RecordId id, int blockVersion, int blockInstance) { this.BeginBlock(id, blockVersion, blockInstance); }
+
+		internal void EndContainer() { this.EndOpenBlock(); }
+
+		internal void ᜊ() { this.EndOpenBlock(); }
+
+		internal void EndRecord() { this.CloseBlock(); }
+
+		internal void ᜋ() { this.CloseBlock(); }
+
+		internal bool ᜃ() { return this.HasPayload(); }
+
+		internal void ᜃ(int value) { this.WriteInt32(value); }
+
+		internal void ᜄ(int value) { this.WriteInt16(value); }
+
+		internal void ᜎ() { this.ReadBlockHeader(); }
+
+		internal BiffRecords.RecordId ᜆ() { return this.Kind(); }
+
+		internal void ᜆ(int count) { this.SkipBytes(count); }
+
+		internal void ᜑ() { this.PushFrame(); }
+
+		internal int ᜂ() { return this.Index(); }
+
+		internal int ReadInstance() { return this.Index(); }
+
+		internal int ᜍ() { return this.ReadInt32(); }
+
+		internal bool ᜅ() { return this.HasPendingFrame(); }
+
+		internal void ᜉ() { this.PopFrame(); }
+
+		internal int ᜁ() { return this.Remaining(); }
+
 		private struct BlockFrame
 		{
 			private int parentRemaining;

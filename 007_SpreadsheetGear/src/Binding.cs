@@ -231,6 +231,17 @@ internal class Binding : IDisposable
 		return relationship != null && relationship.TargetUri != null ? relationship.TargetUri.OriginalString : null;
 	}
 
+	/// <summary>
+	/// The name of the part the first relationship of that type of a part points to; null when
+	/// there is none.
+	/// </summary>
+	internal string RelatedPartNameByType(string partName, string relationshipType)
+	{
+		IPackagePart part = GetPart(partName);
+		IPackageRelationship relationship = part != null ? part.GetRelationshipByType(relationshipType) : null;
+		return relationship != null && relationship.TargetUri != null ? relationship.TargetUri.OriginalString : null;
+	}
+
 	internal IAnchorValue OpenRelatedPart(string partName, string relationshipId)
 	{
 		string target = RelatedPartName(partName, relationshipId);
@@ -260,7 +271,7 @@ internal class Binding : IDisposable
 		}
 	}
 
-	private string ContentTypeOf(string partName)
+	internal string ContentTypeOf(string partName)
 	{
 		PackagePart part;
 		if (parts.TryGetValue(partName, out part))
@@ -364,6 +375,76 @@ internal class Binding : IDisposable
 	internal List<int> SharedStrings()
 	{
 		return sharedStrings;
+	}
+
+	/// <summary>
+	/// The text of a string item (si or is): its t element, or the t elements of its runs, each
+	/// run with the font of its rPr (name and size). Phonetic runs are skipped.
+	/// </summary>
+	internal void ReadInlineString(IAnchorValue reader, ref CharBuffer text, out CharBuffer.NumberSection[] runs)
+	{
+		CharBuffer value = new CharBuffer(32);
+		List<CharBuffer.NumberSection> sections = null;
+		reader.ReadChildren(delegate
+		{
+			switch (reader.ElementName())
+			{
+				case "t":
+					value.Append(reader.ReadElementText());
+					break;
+				case "r":
+					FontSpec font = null;
+					reader.ReadChildren(delegate
+					{
+						switch (reader.ElementName())
+						{
+							case "rPr":
+								font = ReadRunFont(reader);
+								break;
+							case "t":
+								if (font != null)
+								{
+									if (sections == null)
+									{
+										sections = new List<CharBuffer.NumberSection>();
+									}
+									sections.Add(new CharBuffer.NumberSection(value.Length(), font));
+								}
+								value.Append(reader.ReadElementText());
+								break;
+							default:
+								reader.SkipElement();
+								break;
+						}
+					});
+					break;
+				default:
+					reader.SkipElement();
+					break;
+			}
+		});
+		text.Assign(value.ToString());
+		runs = sections != null ? sections.ToArray() : null;
+	}
+
+	private FontSpec ReadRunFont(IAnchorValue reader)
+	{
+		FontSpec defaultFont = Workbook.FontTable().Default();
+		string name = defaultFont.FontName();
+		int height = (int)defaultFont.FontSizeTwips();
+		reader.ReadChildren(delegate
+		{
+			string val = reader.GetXmlReader().GetAttribute("val");
+			if (val != null && reader.ElementName() == "rFont")
+			{
+				name = val;
+			}
+			else if (val != null && reader.ElementName() == "sz")
+			{
+				height = (int)Math.Round(double.Parse(val, System.Globalization.CultureInfo.InvariantCulture) * 20.0);
+			}
+		});
+		return Workbook.FontTable().FontFor(new FontSpec(name, height));
 	}
 
 	#endregion

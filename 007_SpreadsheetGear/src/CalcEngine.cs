@@ -28,7 +28,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
     private Worksheet2.RangeImpl.PendingChange changeListener;
     internal GoalSeekerBase recalcScheduler;
     internal static CharBuffer licenseMessage;
-    internal NumberFormat2.EvalStack iterationState;
+    internal NumberFormat2.RenderState iterationState;
     internal readonly CalculationEngine calcEngine;
     internal Calculation2.CellNode.CellBlockManager cellTable;
     private readonly CodeMap locale;
@@ -1076,8 +1076,8 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         bufferMark = default(CharBuffer.BufferMark);
         bufferMark.ᜁ(25);
         refBuffer = new CharBuffer(127);
-        iterationState = default(NumberFormat2.EvalStack);
-        iterationState.ᜇ();
+        iterationState = default(NumberFormat2.RenderState);
+        iterationState.Clear();
         backgroundCalculation = true;
         readObjects = defaultReadObjects;
         readVba = defaultReadVba;
@@ -1211,7 +1211,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         if (changeListener != null)
             changeListener.AddLayout(sheet, row, column, count, descriptor);
     }
-    internal void NotifyChange(BondFunctions.RangeChange change, BondFunctions.Expression descriptor)
+    internal void NotifyChange(BondFunctions.FormulaHolder change, BondFunctions.Expression descriptor)
     {
         if (changeListener != null)
             changeListener.AddDrawing(this, change, descriptor);

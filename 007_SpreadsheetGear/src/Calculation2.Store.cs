@@ -233,7 +233,7 @@ internal partial class Calculation2
 	}
 
 	/// <summary>A position in a column: a row, the segment it was looked up in, and where its value is.</summary>
-	internal struct Cursor2
+	internal partial struct Cursor2
 	{
 		internal int Row;
 		internal int SegmentIndex;
@@ -531,11 +531,6 @@ internal partial class Calculation2
 	internal static bool ToBoolean(int code)
 	{
 		return code == 1;
-	}
-
-	internal static int ToBoolean(ref CalculationEngine.EvalState builder, bool value)
-	{
-		return value ? 1 : 0;
 	}
 
 	internal static ValueError ToError(int code)

@@ -418,13 +418,13 @@ internal partial class Calculation2 : StoreBase
 				lastRow = this.segments.items[next].FirstRow - 1;
 			}
 			int offset = this.Allocate<Worksheet2.ValueSink, Calculation2.Chunk>(ref this.cells, startRow, lastRow - startRow + 1, Calculation2.BlockKind.Cell, true, true);
-			int nodeIndex = this.CreateNodes(startRow, descriptor);
+			int nodeIndex = this.CreateNodes(startRow, lastRow - startRow + 1, descriptor);
 			// Read after Allocate, which takes this.cells by ref and can replace its array.
 			Worksheet2.ValueSink[] values = this.cells.values;
 			Calculation2.CellNode[] nodes = this.GetNodeStore().GetNodes();
 			for (;;)
 			{
-				values[offset].Initialize(this.context, nodeIndex);
+				values[offset].InitializeEmpty(this.context, nodeIndex);
 				nodes[nodeIndex].Row = startRow;
 				// Nodes without a parent are queued as pending.
 				if (nodes[nodeIndex].GetParent() == null)

@@ -88,7 +88,7 @@ class CellEditor : CellEditorBase
 		// The lock is read before the base release runs; that step may leave Lockable unavailable
 		// afterwards.
 		PanelContext lockable = Lockable;
-		CalcEngine cLock = lockable == null ? null : lockable.Lock;
+		CalcEngine cLock = lockable == null ? null : (CalcEngine)lockable.GetWorkbookSet();
 		base.ReleaseResources();
 		if (editorControl != null)
 		{
@@ -274,13 +274,13 @@ class CellEditor : CellEditorBase
 				CellEditorBase.CellEditorContext context = Context;
 				ShapeOwner sheetOwner = context.SheetOwner;
 				IRange range = context.ActiveCell.MergeArea;
-				WorksheetPane pane = sheetOwner.SheetView.GetPane(range.Row, range.Column, ListKind.Value2, true);
+				WorksheetPane pane = sheetOwner.GetLayoutPanes().FindPaneForKind(range.Row, range.Column, ListKind.Value2, true);
 				CellLayout maxRect = pane.GetVisibleRange();
 				Range2 rectInterior = HyperlinkLookup.ToCellRange(range);
 				
 				// Only the top-left cell of the range is tested; if it lies outside the visible
 				// pane, the editor collapses to zero size.
-				if (!maxRect.Intersects(rectInterior.Row, rectInterior.Column, rectInterior.Row, rectInterior.Column))
+				if (!maxRect.Intersects(rectInterior.Row(), rectInterior.Column(), rectInterior.Row(), rectInterior.Column()))
 				{
 					SetBoundsToZero();
 					return;
@@ -288,10 +288,10 @@ class CellEditor : CellEditorBase
 
 				CellBounds bounds = maxRect.Intersect(rectInterior, true);
 
-				int left = bounds.Left;
-				int top = bounds.Top;
-				int right = bounds.Right;
-				int bottom = bounds.Bottom;
+				int left = bounds.Left();
+				int top = bounds.Top();
+				int right = bounds.Right();
+				int bottom = bounds.Bottom();
 
 				// One-pixel inset applied at the end so the panel leaves the cell's top-left
 				// gridline visible; the old location is compared with that offset taken back out.
@@ -411,12 +411,12 @@ class CellEditor : CellEditorBase
 						// Unwrapped text starting above the cell extends the range upward to the
 						// row under the text's top, and the offset is rebased onto the new top.
 						Cell topKey = maxRect.HitTest(left, textTopInView);
-						rectInterior.SetTopRow(topKey.Row);
+						rectInterior.SetTopRow(topKey.Row());
 						CellBounds newBounds = maxRect.Intersect(rectInterior, true);
-						int shift = top - newBounds.Top;
+						int shift = top - newBounds.Top();
 						textTop += shift;
-						top = newBounds.Top;
-						bottom = newBounds.Bottom;
+						top = newBounds.Top();
+						bottom = newBounds.Bottom();
 					}
 				}
 
@@ -426,10 +426,10 @@ class CellEditor : CellEditorBase
 				if (bottom < neededBottom)
 				{
 					Cell bottomKey = maxRect.HitTest(left, neededBottom);
-					rectInterior.SetBottomRow(bottomKey.Row);
+					rectInterior.SetBottomRow(bottomKey.Row());
 					CellBounds newBounds = maxRect.Intersect(rectInterior, true);
-					top = newBounds.Top;
-					bottom = newBounds.Bottom;
+					top = newBounds.Top();
+					bottom = newBounds.Bottom();
 				}
 
 				if (!wrapText)
@@ -448,11 +448,11 @@ class CellEditor : CellEditorBase
 							{
 								Cell leftKey = maxRect.HitTest(textLeftInView, top);
 								Cell rightKey = maxRect.HitTest(textRightInView, top);
-								rectInterior.SetLeftColumn(leftKey.Column);
-								rectInterior.SetRightColumn(rightKey.Column);
+								rectInterior.SetLeftColumn(leftKey.Column());
+								rectInterior.SetRightColumn(rightKey.Column());
 								CellBounds newBounds = maxRect.Intersect(rectInterior, true);
-								int newLeft = Math.Max(newBounds.Left, textBoxMinLeft);
-								int newRight = Math.Min(newBounds.Right, textBoxMaxRight);
+								int newLeft = Math.Max(newBounds.Left(), textBoxMinLeft);
+								int newRight = Math.Min(newBounds.Right(), textBoxMaxRight);
 								int halfSpan = Math.Min(objWidth - newLeft, newRight - objWidth);
 								left = objWidth - halfSpan;
 								right = objWidth + halfSpan;
@@ -466,10 +466,10 @@ class CellEditor : CellEditorBase
 							int textLeftInView = right - preferredWidth;
 							if (left > textLeftInView)
 							{
-								rectInterior.SetLeftColumn(maxRect.HitTest(textLeftInView, top).Column);
+								rectInterior.SetLeftColumn(maxRect.HitTest(textLeftInView, top).Column());
 								CellBounds newBounds = maxRect.Intersect(rectInterior, true);
-								left = newBounds.Left;
-								right = newBounds.Right;
+								left = newBounds.Left();
+								right = newBounds.Right();
 								textLeft = textBoxMinLeft - left;
 							}
 							break;
@@ -481,10 +481,10 @@ class CellEditor : CellEditorBase
 							if (right < textRightInView)
 							{
 								Cell rightKey = maxRect.HitTest(textRightInView, top);
-								rectInterior.SetRightColumn(rightKey.Column);
+								rectInterior.SetRightColumn(rightKey.Column());
 								CellBounds newBounds = maxRect.Intersect(rectInterior, true);
-								left = newBounds.Left;
-								right = newBounds.Right;
+								left = newBounds.Left();
+								right = newBounds.Right();
 							}
 							break;
 						}
@@ -605,29 +605,29 @@ class CellEditor : CellEditorBase
 
 			protected override void OnKeyDown(KeyEventArgs e)
 			{
-				ViewState keyPressEventArgs = ContextMenuHelper.CreateKeyEventArgs(e);
+				ViewState keyPressEventArgs = SpreadsheetUiHelpers.ToKeyEventState(e);
 				// The manager sees each key first; the base text box runs only if the manager left
 				// it unhandled.
 				Owner.Manager.OnKeyDown(this, keyPressEventArgs);
-				ContextMenuHelper.UpdateKeyEventArgs(e, keyPressEventArgs);
+				SpreadsheetUiHelpers.ApplyKeyEventState(e, keyPressEventArgs);
 				if (!e.Handled)
 					base.OnKeyDown(e);
 			}
 
 			protected override void OnKeyPress(KeyPressEventArgs e)
 			{
-				TextToken keyPressEventArgs = ContextMenuHelper.CreateTextEventArgs(e);
+				TextToken keyPressEventArgs = SpreadsheetUiHelpers.ToKeyPressState(e);
 				Owner.Manager.OnKeyPress(this, keyPressEventArgs);
-				ContextMenuHelper.UpdateTextEventArgs(e, keyPressEventArgs);
+				SpreadsheetUiHelpers.ApplyKeyPressState(e, keyPressEventArgs);
 				if (!e.Handled)
 					base.OnKeyPress(e);
 			}
 
 			protected override void OnKeyUp(KeyEventArgs e)
 			{
-				ViewState keyPressEventArgs = ContextMenuHelper.CreateKeyEventArgs(e);
+				ViewState keyPressEventArgs = SpreadsheetUiHelpers.ToKeyEventState(e);
 				Owner.Manager.OnKeyUp(this, keyPressEventArgs);
-				ContextMenuHelper.UpdateKeyEventArgs(e, keyPressEventArgs);
+				SpreadsheetUiHelpers.ApplyKeyEventState(e, keyPressEventArgs);
 				if (!e.Handled)
 					base.OnKeyUp(e);
 			}
@@ -636,7 +636,7 @@ class CellEditor : CellEditorBase
 			{
 				base.OnMouseDown(e);
 
-				Owner.OnMouseDown(this, ContextMenuHelper.CreateMouseEventArgs(e));
+				Owner.OnMouseDown(this, SpreadsheetUiHelpers.ToMouseState(e));
 			}
 
 			protected override void OnMouseWheel(MouseEventArgs e)

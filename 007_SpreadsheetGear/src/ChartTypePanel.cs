@@ -39,7 +39,7 @@ internal class ChartTypePanel : OptionsPanelBase
 	/// <summary>
 	/// Does nothing when the chart type section is hidden.
 	/// </summary>
-	internal void SetSelection(ChartTypeInfo chartType)
+	internal void SetSelection(ChartTypeFormatting.ChartTypeInfo chartType)
 	{
 		if (chartTypeController != null)
 		{

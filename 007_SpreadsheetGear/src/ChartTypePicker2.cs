@@ -248,7 +248,7 @@ internal class ChartTypePicker2 : PickerBase<PickerItem>
 	/// </summary>
 	internal override int NormalizeIndex(int i, bool up, bool down)
 	{
-		i = ContextMenuHelper.GetIndexHelper(i, this.RowCount, this.ColumnsPerRow, up, down);
+		i = SpreadsheetUiHelpers.WrapCellIndex(i, this.RowCount, this.ColumnsPerRow, up, down);
 		Int32 upperLimit = this.ItemCount - 1;
 
 		if (i > upperLimit)

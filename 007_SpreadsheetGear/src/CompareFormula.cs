@@ -3,18 +3,28 @@ using SpreadsheetGear;
 
 internal partial class BondFunctions
 {
-	internal sealed partial class CompareFormula : UnaryFunction
+	/// <summary>
+	/// SUM of a single argument, as the formula's sum attribute writes it: the values of the
+	/// argument are added in the range accumulator, which is saved and restored around the
+	/// argument, so a nested evaluation cannot leave its values behind for the enclosing formula.
+	/// </summary>
+	internal sealed class ᡵ : UnaryFunction
 	{
-		internal override int Compare(ref CalculationEngine.EvalState builder)
+		internal ᡵ(Criteria.CriteriaOperator definition, Expression operand)
+			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
-			// The caller's frame is saved and restored around the operand's evaluation, so a
-			// nested evaluation cannot leave its stack contents behind for the enclosing formula.
-			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
-			builder.Frame.Reset();
-			Operand.Apply(ref builder);
-			double value = builder.Frame.ReadNumber(ref builder);
-			builder.Frame = savedFrame;
-			// Returns the sign of the operand. A NaN fails both comparisons, so it compares as 0
+			this.code = 4;
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
+		{
+			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+		}
+
+		internal override int EvaluateAsInt(ref CalculationEngine.EvalState builder)
+		{
+			double value = this.EvaluateAsDoubleValue(ref builder);
+			// Returns the sign of the sum. A NaN fails both comparisons, so it compares as 0
 			// rather than as positive or negative.
 			if (!(value > 0.0))
 			{
@@ -29,209 +39,201 @@ internal partial class BondFunctions
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
-			builder.Frame.Reset();
-			Operand.Apply(ref builder);
-			builder.Frame.ReadResult(ref builder, ref retval);
-			builder.Frame = savedFrame;
+			retval.SetNumber(ref builder, this.EvaluateAsDoubleValue(ref builder));
 		}
 
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
-			builder.Frame.Reset();
-			Operand.Apply(ref builder);
-			double result = builder.Frame.ReadNumber(ref builder);
-			builder.Frame = savedFrame;
+			CalculationEngine.EvalState.RangeAccumulator savedFrame = builder.RangeState;
+			builder.RangeState.Reset();
+			Operand.ApplyRangeResult(ref builder);
+			double result = builder.RangeState.GetSum(ref builder);
+			builder.RangeState = savedFrame;
 			return result;
 		}
 
-		internal override void Accumulate(ref CalculationEngine.EvalState builder)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
 		{
-			CalculationEngine.EvalState.ContextFrame savedFrame = builder.Frame;
-			// Only acts once the current slot reports its state is ready. Otherwise the slot stays
-			// untouched and the frame is not reset.
-			Operand range = builder.CurrentSlot();
-			if (range.GetState(ref builder))
+			// Only acts once the argument in the current frame is ready. Otherwise the frame stays
+			// untouched.
+			if (this.TryBeginAggregate(ref builder, true))
 			{
-				builder.Frame.Reset();
-				builder.DropSlot();
-				range.WriteResult(ref builder);
-				((NumericResult)range).SetNumber(builder.Frame.ReadNumber(ref builder));
-				builder.Frame = savedFrame;
+				CalculationEngine.EvalState.RangeAccumulator savedFrame = builder.RangeState;
+				Operand range = builder.GetCurrentFrame();
+				builder.RangeState.Reset();
+				range.StoreResult(ref builder);
+				((NumericResult)range).SetNumber(builder.RangeState.GetSum(ref builder));
+				builder.RangeState = savedFrame;
 			}
 		}
 
-		internal override void Apply(ref CalculationEngine.EvalState builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			Operand.Apply(ref builder);
+			Operand.ApplyRangeResult(ref builder);
 		}
 
-		internal override Expression Bind(FormulaBinder binder)
-		{
-			// When binding leaves the operand unchanged, this same instance is reused. A new node
-			// is built and interned only when the operand actually changed.
-			Expression bound = Operand.Bind(binder);
-			if ((object)bound == Operand)
-			{
-				return this;
-			}
-			return binder.Intern(new CompareFormula(Definition(), bound));
-		}
-
-		protected override Expression Resolve(ref CalculationEngine.CellRefContext state, Criteria.CriteriaOperator definition)
+		/// <summary>The node stays a sum whatever token class it is asked for.</summary>
+		protected override Expression CloneWithKind(ref CalculationEngine.CellRefContext state, Criteria.CriteriaOperator definition)
 		{
 			return this;
 		}
 	}
 
 	/// <summary>
-	/// Element-wise product over ranges. The first argument fixes the result shape, and every later
-	/// argument must have exactly that shape.
+	/// SUMPRODUCT: the sum of the element-wise products of arrays that all have the shape of the
+	/// first. An element that is not a number counts as 0 inside a range; a single argument that
+	/// is not a number, or a shape that differs, gives #VALUE!, and an error element is passed on.
 	/// </summary>
-	internal sealed class AggregateRangeFormula : ExpressionBase
+	internal sealed class ᡶ : ExpressionBase
 	{
-		internal AggregateRangeFormula(Criteria.CriteriaOperator definition, Expression[] arguments)
+		internal ᡶ(Criteria.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, arguments, 228)
 		{
 		}
 
+		internal override bool IsArgumentLazy(int index)
+		{
+			return false;
+		}
+
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			Arguments[0].Evaluate(ref builder, result);
-			int rows = 1;
-			int columns = 1;
-			result.GetSize(ref rows, ref columns);
-			// A 1x1 first argument is normalized as a single value. Larger ones keep their row and
-			// column layout.
-			result.Normalize(ref builder, rows == 1 && columns == 1);
-			if (!builder.HasNoError())
-			{
-				return;
-			}
-			RangeShape values = result.CreateShape();
-			// The extra slot holds each later argument in turn and is popped before the result is
-			// written, so the caller's slot depth is unchanged.
-			builder.PushSlot();
-			Operand operand = builder.CurrentSlot();
-			// The loop stops as soon as any argument sets an error, so later arguments are never
-			// evaluated.
-			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
-			{
-				Arguments[i].Evaluate(ref builder, operand);
-				CollectValues(ref builder, values, operand);
-			}
-			builder.PopSlot();
-			((NumericResult)result).SetArray(ref builder, values.ToValues());
+			this.Compute(ref builder, result, false);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			Arguments[0].PrepareOperand(ref builder, result);
-			int rows = 1;
-			int columns = 1;
-			result.GetSize(ref rows, ref columns);
-			result.Normalize(ref builder, rows == 1 && columns == 1);
-			if (!builder.HasNoError())
-			{
-				return;
-			}
-			RangeShape values = result.CreateShape();
-			builder.PushSlot();
-			Operand operand = builder.CurrentSlot();
-			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
-			{
-				Arguments[i].PrepareOperand(ref builder, operand);
-				CollectValues(ref builder, values, operand);
-			}
-			builder.PopSlot();
-			((NumericResult)result).SetArray(ref builder, values.ToValues());
+			this.Compute(ref builder, result, true);
 		}
 
-		internal override void Accumulate(ref CalculationEngine.EvalState builder)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
 		{
-			if (!TryPrepare(ref builder, true))
+			if (!this.TryBeginAggregate(ref builder, true))
 			{
 				return;
 			}
-			Operand range = builder.CurrentSlot();
-			int rows = 1;
-			int columns = 1;
-			range.GetSize(ref rows, ref columns);
-			range.Normalize(ref builder, rows == 1 && columns == 1);
-			if (!builder.HasNoError())
-			{
-				return;
-			}
-			RangeShape values = range.CreateShape();
+			// The later arguments are already in the frames just above the first one.
+			Operand first = builder.GetCurrentFrame();
+			RangeShape products = StartProducts(ref builder, first);
 			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
 			{
-				// In accumulate mode the later arguments are already in consecutive slots after
-				// the current one, at offsets 1 through ArgumentCount()-1.
-				CollectValues(ref builder, values, builder.Slots()[builder.SlotIndex() + i]);
+				MultiplyInto(ref builder, products, builder.GetFrames()[builder.GetFrameIndex() + i]);
 			}
-			((NumericResult)range).SetArray(ref builder, values.ToValues());
+			Finish(ref builder, first, products);
 		}
 
-		/// <summary>
-		/// Merges one argument into the running shape. Any size mismatch gives a Value error, for
-		/// example a 2x3 range against a 3x2 range.
-		/// </summary>
-		private static void CollectValues(ref CalculationEngine.EvalState builder, RangeShape values, Operand source)
+		private void Compute(ref CalculationEngine.EvalState builder, Operand result, bool keepReferences)
 		{
-			int rows = 1;
-			int columns = 1;
-			source.GetSize(ref rows, ref columns);
-			if (rows != values.RowCount() || columns != values.ColumnCount())
+			if (keepReferences)
 			{
-				builder.SetError(ValueError.Value);
-				return;
+				Arguments[0].PrepareOperand(ref builder, result);
 			}
-			// A lone cell is dereferenced first, so a reference to a single cell is read as its
-			// value.
-			if (rows == 1 && columns == 1)
+			else
 			{
-				source.Dereference(ref builder);
+				Arguments[0].Evaluate(ref builder, result);
 			}
-			// A single non-numeric value, such as text, is a Value error rather than being treated
-			// as zero.
-			if (source.IsSingle())
+			RangeShape products = StartProducts(ref builder, result);
+			// The extra frame holds each later argument in turn and is popped before the result
+			// is written, so the caller's frame depth is unchanged. The loop stops at the first
+			// error, so later arguments are never evaluated.
+			builder.PushFrame();
+			Operand operand = builder.GetCurrentFrame();
+			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
 			{
-				if (source.IsNumber())
+				if (keepReferences)
 				{
-					values.SetNumber(0, 0, source.Number);
-					return;
+					Arguments[i].PrepareOperand(ref builder, operand);
 				}
-				builder.SetError(ValueError.Value);
-				return;
+				else
+				{
+					Arguments[i].Evaluate(ref builder, operand);
+				}
+				MultiplyInto(ref builder, products, operand);
 			}
+			builder.PopFrame();
+			Finish(ref builder, result, products);
+		}
+
+		private static RangeShape StartProducts(ref CalculationEngine.EvalState builder, Operand first)
+		{
+			int rows = 1;
+			int columns = 1;
+			first.GetSize(ref rows, ref columns);
+			RangeShape products = new RangeShape(rows, columns);
 			for (int column = 0; column < columns; column++)
 			{
 				for (int row = 0; row < rows; row++)
 				{
-					source.GetElement(ref builder, row, column, builder.Scratch);
-					if (builder.Scratch.IsNumber())
-					{
-						values.SetNumber(row, column, builder.Scratch.Number);
-						continue;
-					}
-					// Inside a range, any other non-numeric, non-error element is stored as a
-					// blank with value 0. The first error element found is propagated and ends the
-					// scan.
-					if (!builder.Scratch.IsError())
-					{
-						if (!source.IsSingle())
-						{
-							values.SetBlank(row, column, 0.0);
-							continue;
-						}
-						builder.SetError(ValueError.Value);
-						return;
-					}
-					builder.SetError(builder.Scratch.ErrorValue());
-					return;
+					products.SetNumber(row, column, 1.0);
 				}
 			}
+			if (builder.HasNoError())
+			{
+				MultiplyInto(ref builder, products, first);
+			}
+			return products;
+		}
+
+		/// <summary>
+		/// Multiplies one argument into the running products. Any size mismatch gives a Value
+		/// error, for example a 2x3 range against a 3x2 range.
+		/// </summary>
+		private static void MultiplyInto(ref CalculationEngine.EvalState builder, RangeShape products, Operand source)
+		{
+			int rows = 1;
+			int columns = 1;
+			source.GetSize(ref rows, ref columns);
+			if (rows != products.RowCount() || columns != products.ColumnCount())
+			{
+				builder.SetError(ValueError.Value);
+				return;
+			}
+			bool single = rows == 1 && columns == 1 && !source.IsReference() && !source.IsArray;
+			builder.PushFrame();
+			Operand item = builder.GetCurrentFrame();
+			for (int column = 0; column < columns && builder.HasNoError(); column++)
+			{
+				for (int row = 0; row < rows; row++)
+				{
+					source.GetElement(ref builder, row, column, item);
+					if (item.IsNumber())
+					{
+						products.SetNumber(row, column, products.GetNumber(row, column) * item.GetNumber());
+						continue;
+					}
+					if (item.IsError())
+					{
+						builder.SetError(item.GetErrorValue());
+						break;
+					}
+					// A lone value that is not a number is an error; inside a range it counts as 0.
+					if (single)
+					{
+						builder.SetError(ValueError.Value);
+						break;
+					}
+					products.SetNumber(row, column, 0.0);
+				}
+			}
+			builder.PopFrame();
+		}
+
+		private static void Finish(ref CalculationEngine.EvalState builder, Operand result, RangeShape products)
+		{
+			if (!builder.HasNoError())
+			{
+				((NumericResult)result).SetError(builder.GetError());
+				return;
+			}
+			double sum = 0.0;
+			for (int column = 0; column < products.ColumnCount(); column++)
+			{
+				for (int row = 0; row < products.RowCount(); row++)
+				{
+					sum += products.GetNumber(row, column);
+				}
+			}
+			((NumericResult)result).SetNumber(NumericUnaryFunction.Checked(ref builder, sum));
 		}
 	}
 
@@ -239,9 +241,9 @@ internal partial class BondFunctions
 	/// Sum of squares over all arguments. For 3, 4 and a range holding 1 and 2, the total is 9 + 16
 	/// + 1 + 4 = 30.
 	/// </summary>
-	internal sealed class SumSquaresFormula : AggregateFunctionBase
+	internal sealed class ᡷ : AggregateFunctionBase
 	{
-		internal SumSquaresFormula(Criteria.CriteriaOperator definition, Expression[] arguments)
+		internal ᡷ(Criteria.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, arguments, 321)
 		{
 		}
@@ -250,112 +252,107 @@ internal partial class BondFunctions
 		{
 			// The running total lives in the shared accumulator, so each batch adds to whatever
 			// earlier arguments have already contributed.
-			double total = builder.Accumulator.Total;
+			double total = builder.FormulaResult.egn;
 			for (int i = 0; i < count; i++)
 			{
 				double value = values[start + i];
 				total += value * value;
 			}
-			builder.Accumulator.Total = total;
+			builder.FormulaResult.egn = total;
 		}
 
 		internal override void PushValueArray(ref CalculationEngine.EvalState builder, Worksheet2.ValueSink[] values, int start, int count)
 		{
-			double total = builder.Accumulator.Total;
+			double total = builder.FormulaResult.egn;
 			for (int i = 0; i < count; i++)
 			{
-				double value = values[start + i].ToNumber();
+				double value = values[start + i].NumberValueGet();
 				total += value * value;
 			}
-			builder.Accumulator.Total = total;
+			builder.FormulaResult.egn = total;
 		}
 
 		internal override void PushNumber(ref CalculationEngine.EvalState builder, double value)
 		{
-			builder.Accumulator.Total += value * value;
-		}
-
-		internal override void Reset(ref CalculationEngine.EvalState builder)
-		{
+			builder.FormulaResult.egn += value * value;
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			EvaluateWith(ref builder, false);
-			((NumericResult)result).SetNumber(builder.NumberResult);
+			((NumericResult)result).SetNumber(builder.Accumulator);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			EvaluateWith(ref builder, true);
-			((NumericResult)result).SetNumber(builder.NumberResult);
+			((NumericResult)result).SetNumber(builder.Accumulator);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
 			EvaluateWith(ref builder, false);
-			retval.SetFromNumberResult(ref builder);
+			retval.ᜏ(ref builder);
 		}
 
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
 			EvaluateWith(ref builder, false);
-			return builder.NumberResult;
+			return builder.Accumulator;
 		}
 
-		internal override void Accumulate(ref CalculationEngine.EvalState builder)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
 		{
 			// The owner, kind and total of the accumulator are saved and restored. This stops an
 			// inner aggregation from overwriting an outer one that is still in progress.
-			Expression savedOwner = builder.Accumulator.Owner;
-			FrameStack.FrameKind savedKind = builder.Accumulator.Kind;
-			double savedTotal = builder.Accumulator.Total;
-			if (TryPrepare(ref builder, true))
+			Expression savedOwner = builder.FormulaResult.egz;
+			FrameStack.ErrorMode savedKind = builder.FormulaResult.ehc;
+			double savedTotal = builder.FormulaResult.egn;
+			if (this.TryBeginAggregate(ref builder, true))
 			{
-				builder.Accumulator.Total = 0.0;
-				builder.Accumulator.Kind = FrameStack.FrameKind.Normal;
-				builder.Accumulator.Owner = this;
-				AccumulateFrom(ref builder, 1);
-				// The total is collected into the current slot before the saved accumulator state
+				builder.FormulaResult.egn = 0.0;
+				builder.FormulaResult.ehc = FrameStack.ErrorMode.ᜀ;
+				builder.FormulaResult.egz = this;
+				this.RunIterations(ref builder, 1);
+				// The total is collected into the current frame before the saved accumulator state
 				// is put back. The order matters, because restoring first would discard the sum.
-				builder.CurrentSlot().CollectInto(ref builder, ref builder.Accumulator.Total);
-				builder.Accumulator.Total = savedTotal;
-				builder.Accumulator.Kind = savedKind;
-				builder.Accumulator.Owner = savedOwner;
+				((NumericResult)builder.GetCurrentFrame()).SetNumber(NumericUnaryFunction.Checked(ref builder, builder.FormulaResult.egn));
+				builder.FormulaResult.egn = savedTotal;
+				builder.FormulaResult.ehc = savedKind;
+				builder.FormulaResult.egz = savedOwner;
 			}
 		}
 
 		/// <summary>
-		/// When requireConstSignature is true, arguments go through AccumulateArguments (array
+		/// When requireConstSignature is true, arguments go through RunPasses (array
 		/// evaluation). Otherwise each argument pushes its own values.
 		/// </summary>
 		private void EvaluateWith(ref CalculationEngine.EvalState builder, bool requireConstSignature)
 		{
-			Expression savedOwner = builder.Accumulator.Owner;
-			FrameStack.FrameKind savedKind = builder.Accumulator.Kind;
-			double savedTotal = builder.Accumulator.Total;
+			Expression savedOwner = builder.FormulaResult.egz;
+			FrameStack.ErrorMode savedKind = builder.FormulaResult.ehc;
+			double savedTotal = builder.FormulaResult.egn;
 			// The total starts at zero, so no arguments produce a result of 0.
-			builder.Accumulator.Total = 0.0;
-			builder.Accumulator.Kind = FrameStack.FrameKind.Normal;
-			builder.Accumulator.Owner = this;
+			builder.FormulaResult.egn = 0.0;
+			builder.FormulaResult.ehc = FrameStack.ErrorMode.ᜀ;
+			builder.FormulaResult.egz = this;
 			if (!requireConstSignature)
 			{
 				for (int i = 0; i < ArgumentCount(); i++)
 				{
-					Arguments[i].AccumulateValues(ref builder);
+					Arguments[i].EvaluateAndStore(ref builder);
 				}
 			}
 			else
 			{
-				AccumulateArguments(ref builder, true, 1, false);
+				RunPasses(ref builder, true, 1, false);
 			}
 			// The result is committed before the accumulator is restored. Swapping these steps
 			// would return the outer total instead.
-			builder.NumberResult = builder.Accumulator.Total;
-			builder.CommitNumber();
-			builder.Accumulator.Total = savedTotal;
-			builder.Accumulator.Kind = savedKind;
-			builder.Accumulator.Owner = savedOwner;
+			builder.Accumulator = NumericUnaryFunction.Checked(ref builder, builder.FormulaResult.egn);
+			builder.FormulaResult.egn = savedTotal;
+			builder.FormulaResult.ehc = savedKind;
+			builder.FormulaResult.egz = savedOwner;
 		}
 	}
 
@@ -363,11 +360,11 @@ internal partial class BondFunctions
 	/// Paired sums over two ranges, chosen by the variant code. 303 gives the sum of (x-y)^2, 304
 	/// the sum of x^2-y^2, and 305 the sum of x^2+y^2.
 	/// </summary>
-	internal sealed class SumSquaredDifferenceFormula : BinaryFunction
+	internal sealed class ᡸ : BinaryFunction
 	{
 		private short variant;
 
-		internal SumSquaredDifferenceFormula(Criteria.CriteriaOperator definition, Expression left, Expression right, int code)
+		internal ᡸ(Criteria.CriteriaOperator definition, Expression left, Expression right, int code)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, left, right)
 		{
 			variant = (short)code;
@@ -381,21 +378,21 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			Left.Evaluate(ref builder, result);
-			builder.PushSlot();
-			Operand right = builder.CurrentSlot();
+			builder.PushFrame();
+			Operand right = builder.GetCurrentFrame();
 			Right.Evaluate(ref builder, right);
 			((NumericResult)result).SetNumber(ComputeDifference(ref builder, result, right));
-			builder.PopSlot();
+			builder.PopFrame();
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			Left.PrepareOperand(ref builder, result);
-			builder.PushSlot();
-			Operand right = builder.CurrentSlot();
+			builder.PushFrame();
+			Operand right = builder.GetCurrentFrame();
 			Right.PrepareOperand(ref builder, right);
 			((NumericResult)result).SetNumber(ComputeDifference(ref builder, result, right));
-			builder.PopSlot();
+			builder.PopFrame();
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
@@ -406,34 +403,32 @@ internal partial class BondFunctions
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
 			// Both operands get their own slots, and PopSlotPair releases the two together.
-			builder.PushSlot();
-			Operand left = builder.CurrentSlot();
+			builder.PushFrame();
+			Operand left = builder.GetCurrentFrame();
 			Left.Evaluate(ref builder, left);
-			builder.PushSlot();
-			Operand right = builder.CurrentSlot();
+			builder.PushFrame();
+			Operand right = builder.GetCurrentFrame();
 			Right.Evaluate(ref builder, right);
 			double result = ComputeDifference(ref builder, left, right);
-			builder.PopSlotPair();
+			builder.PopFramePair();
 			return result;
 		}
 
-		internal override void Accumulate(ref CalculationEngine.EvalState builder)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
 		{
-			// In accumulate mode the left operand is in the slot just below the current one, and
-			// the right operand is in the current slot.
-			Operand left = builder.Slots()[builder.SlotIndex() - 1];
-			Operand right = builder.CurrentSlot();
-			if (left.GetState(ref builder) && right.GetState(ref builder))
+			// In operator mode the left operand is the current frame once the right one above it
+			// is released, and the result is written over the left.
+			if (this.TryBeginAggregate(ref builder, true))
 			{
-				builder.DropSlot();
+				Operand left = builder.GetCurrentFrame();
+				Operand right = builder.GetFrames()[builder.GetFrameIndex() + 1];
 				((NumericResult)left).SetNumber(ComputeDifference(ref builder, left, right));
-				builder.PopSlot();
 			}
 		}
 
-		internal override void Apply(ref CalculationEngine.EvalState builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(EvaluateAsDoubleValue(ref builder));
+			builder.RangeState.PushNumber(EvaluateAsDoubleValue(ref builder));
 		}
 
 		/// <summary>
@@ -456,9 +451,9 @@ internal partial class BondFunctions
 			}
 			// Two scratch slots hold the current left and right elements. They are popped before
 			// the method returns, even when no pairs are found.
-			builder.PushSlotPair();
-			Operand leftItem = builder.Slots()[builder.SlotIndex() - 1];
-			Operand rightItem = builder.CurrentSlot();
+			builder.PushFramePair();
+			Operand leftItem = builder.GetFrames()[builder.GetFrameIndex() - 1];
+			Operand rightItem = builder.GetCurrentFrame();
 			double sum = 0.0;
 			bool noPairs = true;
 			// When the row counts match, the column counts match too, because the cell counts are
@@ -534,7 +529,7 @@ internal partial class BondFunctions
 					}
 				}
 			}
-			builder.PopSlotPair();
+			builder.PopFramePair();
 			if (!noPairs)
 			{
 				return sum;
@@ -546,9 +541,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class WeightedMomentFormula : FixedArgFunction
+	internal sealed class wn : FixedArgFunction
 	{
-		internal WeightedMomentFormula(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, Expression fourth)
+		internal wn(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, Expression fourth)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third, fourth)
 		{
 		}
@@ -565,7 +560,7 @@ internal partial class BondFunctions
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
 		{
-			retval.SetNumber(ComputeMoment(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 2].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 3].EvaluateCriteriaDouble(ref builder)));
+			retval.SetNumber(ComputeMoment(ref builder, builder.GetFrames()[index].ToNumber(ref builder), builder.GetFrames()[index + 1].ToNumber(ref builder), builder.GetFrames()[index + 2].ToNumber(ref builder), builder.GetFrames()[index + 3].ToNumber(ref builder)));
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
@@ -578,9 +573,9 @@ internal partial class BondFunctions
 			return ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder));
 		}
 
-		internal override void Apply(ref CalculationEngine.EvalState builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder)));
+			builder.RangeState.PushNumber(ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder)));
 		}
 
 		/// <summary>
@@ -611,9 +606,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class CopyReferenceFormula : UnaryFunction
+	internal sealed class wo : UnaryFunction
 	{
-		internal CopyReferenceFormula(Criteria.CriteriaOperator definition, Expression operand)
+		internal wo(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.TextResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -658,7 +653,7 @@ internal partial class BondFunctions
 			Operand.PrepareOperand(ref builder, result);
 			// An array operand is mapped element by element. Otherwise the operand is reduced to
 			// its first element.
-			if (!IsArrayResult(ref builder, Operand, result, 0))
+			if (!NeedsArrayEvaluation(ref builder, Operand, result, 0))
 			{
 				result.GetElement(ref builder, 0, 0, result);
 				if (!result.IsText())
@@ -668,7 +663,7 @@ internal partial class BondFunctions
 			}
 			else
 			{
-				ApplyToArray(ref builder, result);
+				ApplyArrayFunction(ref builder, result);
 			}
 		}
 
@@ -678,9 +673,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class TruncateFormula : UnaryFunction
+	internal sealed class wp : UnaryFunction
 	{
-		internal TruncateFormula(Criteria.CriteriaOperator definition, Expression operand)
+		internal wp(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -710,15 +705,15 @@ internal partial class BondFunctions
 			return builder.Tan(Operand.EvaluateAsDoubleValue(ref builder));
 		}
 
-		internal override void Apply(ref CalculationEngine.EvalState builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(builder.Tan(Operand.EvaluateAsDoubleValue(ref builder)));
+			builder.RangeState.PushNumber(builder.Tan(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 	}
 
-	internal sealed class IntegerFormula : UnaryFunction
+	internal sealed class wq : UnaryFunction
 	{
-		internal IntegerFormula(Criteria.CriteriaOperator definition, Expression operand)
+		internal wq(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -748,15 +743,15 @@ internal partial class BondFunctions
 			return builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder));
 		}
 
-		internal override void Apply(ref CalculationEngine.EvalState builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder)));
+			builder.RangeState.PushNumber(builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 	}
 
-	internal sealed class CombinationFormula : TernaryFunction
+	internal sealed class wr : TernaryFunction
 	{
-		internal CombinationFormula(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third)
+		internal wr(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third)
 		{
 		}
@@ -773,7 +768,7 @@ internal partial class BondFunctions
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
 		{
-			retval.SetNumber(ComputeCombinations(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].bzm(ref builder), builder.Slots()[index + 2].bzm(ref builder)));
+			retval.SetNumber(ComputeCombinations(ref builder, builder.GetFrames()[index].ToNumber(ref builder), builder.GetFrames()[index + 1].bzm(ref builder), builder.GetFrames()[index + 2].bzm(ref builder)));
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
@@ -786,9 +781,9 @@ internal partial class BondFunctions
 			return ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder));
 		}
 
-		internal override void Apply(ref CalculationEngine.EvalState builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
+			builder.RangeState.PushNumber(ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
 		}
 
 		/// <summary>
@@ -820,9 +815,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class CopyValuesFormula : BinaryFunction
+	internal sealed class ws : BinaryFunction
 	{
-		internal CopyValuesFormula(Criteria.CriteriaOperator definition, Expression left, Expression right)
+		internal ws(Criteria.CriteriaOperator definition, Expression left, Expression right)
 			: base(definition, FunctionFlags.CultureDependent | FunctionFlags.TextResult | FunctionFlags.Standard, left, right)
 		{
 		}
@@ -834,7 +829,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			EvaluateRef(ref builder, ref result.State);
+			EvaluateReference(ref builder, ref result.State);
 			result.MarkText();
 		}
 
@@ -842,28 +837,29 @@ internal partial class BondFunctions
 		{
 			// The format operand is evaluated before the value is converted to text. CopyRange
 			// reads the format from right.State.
-			right.EvaluateSteps(ref builder);
+			right.Resolve(ref builder);
+			right.ConvertToText(ref builder);
 			CopyRange(ref builder, left, ref right.State, ref retval.State);
 			retval.MarkText();
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			builder.PushSlot();
-			Operand item = builder.CurrentSlot();
-			EvaluateRef(ref builder, ref item.State);
-			builder.CopyResult(ref retval, ref item.State);
-			builder.PopSlot();
+			builder.PushFrame();
+			Operand item = builder.GetCurrentFrame();
+			EvaluateReference(ref builder, ref item.State);
+			builder.StoreText(ref retval, ref item.State);
+			builder.PopFrame();
 		}
 
 		internal override void ApplyReferenceResult(ref CalculationEngine.EvalState builder, ref CharBuffer retval)
 		{
-			builder.PushSlot();
-			Operand value = builder.CurrentSlot();
+			builder.PushFrame();
+			Operand value = builder.GetCurrentFrame();
 			Left.Evaluate(ref builder, value);
-			Right.EvaluateRef(ref builder, ref retval);
+			Right.EvaluateReference(ref builder, ref retval);
 			CopyRange(ref builder, value, ref retval, ref retval);
-			builder.PopSlot();
+			builder.PopFrame();
 		}
 
 		internal override void Attach(CalculationEngine decoder)
@@ -915,9 +911,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class PowerFormula : BinaryFunction
+	internal sealed class wt : BinaryFunction
 	{
-		internal PowerFormula(Criteria.CriteriaOperator definition, Expression left, Expression right)
+		internal wt(Criteria.CriteriaOperator definition, Expression left, Expression right)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, left, right)
 		{
 		}
@@ -929,33 +925,48 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(builder.ᜉ(epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
+			((NumericResult)result).SetNumber(InverseT(ref builder, epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 
 		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState builder, Operand left, Operand right, NumericResult retval)
 		{
-			retval.SetNumber(builder.ᜉ(left.ToNumber(ref builder), right.ToInteger(ref builder)));
+			retval.SetNumber(InverseT(ref builder, left.ToNumber(ref builder), right.ToInt(ref builder)));
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
 		{
-			retval.SetNumber(ref builder, builder.ᜉ(epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
+			retval.SetNumber(ref builder, InverseT(ref builder, epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			return builder.ᜉ(epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder));
+			return InverseT(ref builder, epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder));
 		}
 
-		internal override void Apply(ref CalculationEngine.EvalState builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.Frame.Push(builder.ᜉ(epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
+			builder.RangeState.PushNumber(InverseT(ref builder, epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
+		}
+
+		/// <summary>
+		/// The x with P(|T| &gt; x) = probability for Student's t distribution (two tails). The
+		/// probability must lie in 0..1 (0 excluded) and the degrees be at least 1, else #NUM!.
+		/// </summary>
+		internal static double InverseT(ref CalculationEngine.EvalState builder, double probability, int degrees)
+		{
+			if (probability > 0.0 && probability <= 1.0 && degrees >= 1)
+			{
+				double z = Distributions.ᜂ(probability, 0.5 * degrees, 0.5);
+				return NumericUnaryFunction.Checked(ref builder, Math.Sqrt(degrees * (1.0 - z) / z));
+			}
+			builder.SetError(ValueError.Num);
+			return 0.0;
 		}
 	}
 
-	internal sealed class TimeFractionFormula : ExtendedFormula
+	internal sealed class ᢁ : ExtendedFormula
 	{
-		internal TimeFractionFormula(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, bool flag)
+		internal ᢁ(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, bool flag)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third, flag)
 		{
 		}
@@ -972,7 +983,7 @@ internal partial class BondFunctions
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
 		{
-			retval.SetNumber(ComputeFraction(ref builder, builder.Slots()[index].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 1].EvaluateCriteriaDouble(ref builder), builder.Slots()[index + 2].EvaluateCriteriaDouble(ref builder)));
+			retval.SetNumber(ComputeFraction(ref builder, builder.GetFrames()[index].ToNumber(ref builder), builder.GetFrames()[index + 1].ToNumber(ref builder), builder.GetFrames()[index + 2].ToNumber(ref builder)));
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
@@ -1014,9 +1025,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed partial class AssignFormula : UnaryFunction
+	internal sealed partial class ᢂ : UnaryFunction
 	{
-		internal AssignFormula(Criteria.CriteriaOperator definition, Expression operand)
+		internal ᢂ(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}

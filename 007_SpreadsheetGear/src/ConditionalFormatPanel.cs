@@ -79,8 +79,8 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 			formula1 = newF1;	
 			formula2 = newF2;
 
-			ContextMenuHelper.SetCurSel(comboBoxType, ContextMenuHelper.GetIndex(newType), true);
-			ContextMenuHelper.SetCurSel(comboBoxOperator, ContextMenuHelper.GetIndex(newOp), true);
+			SpreadsheetUiHelpers.ApplyComboText(comboBoxType, SpreadsheetUiHelpers.FormatConditionTypeText(newType), true);
+			SpreadsheetUiHelpers.ApplyComboText(comboBoxOperator, SpreadsheetUiHelpers.FormatConditionOperatorText(newOp), true);
 			textBoxFormula1.Text = newF1;
 			textBoxFormula2.Text = newF2;
 

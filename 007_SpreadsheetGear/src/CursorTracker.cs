@@ -22,7 +22,7 @@ internal class CursorTracker : WindowInteractionBase
 
     internal override void ApplyCommand(StateCommand A_0)
     {
-        Cursor by = ContextMenuHelper.ᜀ(A_0);
+        Cursor by = SpreadsheetUiHelpers.GetCursorForKind((CursorKind)A_0);
         // A null result keeps the current cursor, and an unchanged cursor is not reassigned.
         if (by != null && by != GetWorkbookView().Cursor)
         {

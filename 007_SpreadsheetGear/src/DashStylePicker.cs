@@ -260,7 +260,7 @@ internal class DashStylePickerModel : PickerBase<DashStyleItem>
 	{
 		// Row and column counts must match the layout built above or arrow-key movement will step
 		// to wrong items.
-		return ContextMenuHelper.GetNextIndex(buttonSize, DashStylePickerModel.DashStylePickerRowCount, DashStylePickerModel.DashStylePickerColumnCount, vertical, horizontal);
+		return SpreadsheetUiHelpers.WrapCellIndex(buttonSize, DashStylePickerModel.DashStylePickerRowCount, DashStylePickerModel.DashStylePickerColumnCount, vertical, horizontal);
 	}
 	#endregion GetNextIndex override
 	#endregion methods

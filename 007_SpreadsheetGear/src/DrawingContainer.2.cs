@@ -2,7 +2,7 @@ using System;
 
 internal partial class DrawingContainer : IScopeApplier
 {
-    internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
+    internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeSet
     {
         internal partial class ShapeCollection : SpreadsheetGear.Shapes.IShapes, System.Collections.IEnumerable
         {
@@ -11,7 +11,7 @@ internal partial class DrawingContainer : IScopeApplier
             /// last in the child list. When extendSheet is true, the sheet is first extended to
             /// cover top + height, so the anchor fits inside the used area.
             /// </summary>
-            internal DrawingContainer.ShapeImpl AddShape2(DrawingObject.ObjType objType, DrawingContainer.ᜋ shapeType, DrawingObject.ObjectOptionType options, double left, double top, double width, double height, bool extendSheet)
+            internal DrawingContainer.ShapeImpl AddShape2(DrawingObject.ObjType objType, DrawingContainer.ShapeKind shapeType, DrawingObject.ObjectOptionType options, double left, double top, double width, double height, bool extendSheet)
             {
                 if (extendSheet)
                 {
@@ -23,7 +23,7 @@ internal partial class DrawingContainer : IScopeApplier
                 // Ids come from AllocateShapeId, which reserves them in blocks from the owning
                 // drawing. Assigning _id directly would risk a duplicate id.
                 shape._id = this.AllocateShapeId();
-                shape._flags = (DrawingContainer.ShapeFlags.ᜉ | DrawingContainer.ShapeFlags.ᜋ);
+                shape._flags = (DrawingContainer.ShapeFlags.HaveAnchor | DrawingContainer.ShapeFlags.HaveShapeType);
                 this.SheetContext().fkw();
                 shape._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(DrawingContainer.ShapeImpl.AnchorKind.TwoCell, shape, top, left, width, height);
                 shape._obj = new DrawingObject(shape, objType, this.SheetContext().ᜪ(), options);
@@ -59,16 +59,16 @@ internal partial class DrawingContainer : IScopeApplier
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
                 {
-                    childShapes.ᜀ(firstRow, firstColumn, lastRow, lastColumn, ref first, ref second);
+                    childShapes.DetectSizeChanges(firstRow, firstColumn, lastRow, lastColumn, ref first, ref second);
                 }
             }
 
-            internal void ApplyStyles(ref Range2 range, ref System.Collections.Generic.Dictionary<ShapeKey, CommentText> comments, bool flag)
+            internal void ApplyStyles(ref Range2 range, ref System.Collections.Generic.Dictionary<Cell, CommentText> comments, bool flag)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
                 {
-                    childShapes.ᜀ(ref range, ref comments, flag);
+                    childShapes.ApplyStyles(ref range, ref comments, flag);
                 }
             }
 
@@ -97,12 +97,12 @@ internal partial class DrawingContainer : IScopeApplier
                 return null;
             }
 
-            internal void SetRange(ShapeCoords coords, TextMetrics metrics, bool flag, ref Range2 source, ref Range2 target)
+            internal void SetRange(IShapeLayouter coords, TextMetrics metrics, bool flag, ref Range2 source, ref Range2 target)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
                 {
-                    childShapes.ᜀ(coords, metrics, flag, ref source, ref target);
+                    childShapes.SetRange(coords, metrics, flag, ref source, ref target);
                 }
             }
 
@@ -111,7 +111,7 @@ internal partial class DrawingContainer : IScopeApplier
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
                 {
-                    childShapes.ᜀ(ref range);
+                    childShapes.WriteClientAnchor(ref range);
                 }
             }
 
@@ -120,7 +120,7 @@ internal partial class DrawingContainer : IScopeApplier
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
                 {
-                    childShapes.ᜀ(ref firstRow, ref firstColumn, ref lastRow, ref lastColumn);
+                    childShapes.ExpandNoteBounds(ref firstRow, ref firstColumn, ref lastRow, ref lastColumn);
                 }
             }
 
@@ -132,23 +132,23 @@ internal partial class DrawingContainer : IScopeApplier
             /// </summary>
             private void ClassifyImage(ref byte[] imageData, out DrawingContainer.ImageKind imageKind)
             {
-                imageKind = DrawingContainer.ImageKind.ᜀ;
+                imageKind = DrawingContainer.ImageKind.Value0;
                 if (IsPng(imageData))
                 {
-                    imageKind = DrawingContainer.ImageKind.ᜆ;
+                    imageKind = DrawingContainer.ImageKind.Png;
                 }
                 else if (IsJpeg(imageData))
                 {
-                    imageKind = DrawingContainer.ImageKind.ᜅ;
+                    imageKind = DrawingContainer.ImageKind.Jpeg;
                 }
                 else if (IsEmf(imageData))
                 {
-                    imageKind = DrawingContainer.ImageKind.ᜂ;
+                    imageKind = DrawingContainer.ImageKind.Emf;
                 }
                 else
                 {
                     imageData = this.SheetContext().ᜦ().TransformImageBytes(imageData);
-                    imageKind = DrawingContainer.ImageKind.ᜆ;
+                    imageKind = DrawingContainer.ImageKind.Png;
                 }
                 // Runs on every path, so the converted branch is formatted the same way as the
                 // detected ones.
@@ -221,9 +221,9 @@ internal partial class DrawingContainer : IScopeApplier
                 this.ClassifyImage(ref imageData, out imageKind);
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.GetChildList();
                 DrawingContainer.ShapeImpl shape = new DrawingContainer.ShapeImpl(this.SheetContext(), this, this.groupShape);
-                shape._type = DrawingContainer.ᜋ.ᝋ;
+                shape._type = DrawingContainer.ShapeKind.PictureFrame;
                 shape._id = this.AllocateShapeId();
-                shape._flags = (DrawingContainer.ShapeFlags.ᜉ | DrawingContainer.ShapeFlags.ᜋ);
+                shape._flags = (DrawingContainer.ShapeFlags.HaveAnchor | DrawingContainer.ShapeFlags.HaveShapeType);
                 this.SheetContext().fkw();
                 // Pictures use a one-cell anchor. AddShape2 uses a two-cell anchor for other
                 // shapes.
@@ -232,21 +232,21 @@ internal partial class DrawingContainer : IScopeApplier
                 shape._shapeID = this.SheetContext().ᜬ();
                 shape._obj.ᜀ(DrawingObject.avc.Subtract, 65535);
                 shape._obj.ᜀ(DrawingObject.avc.range, 1);
-                DrawingContainer.aou.aov blipStore = this.OwnerDrawing().ᜏ;
-                // The blip is built, then passed through the store's ᜄ, and the returned instance
+                DrawingContainer.CachedImage.DrawingWriter blipStore = this.OwnerDrawing().GetDrawing();
+                // The blip is built, then passed through the store's Intern, and the returned instance
                 // is used from here on. The store may return a different instance than the one it
                 // was given, so the Pib property must reference the result, not the local that was
                 // filled in.
-                DrawingContainer.aou blip = blipStore.ᜐ();
-                blip.ᜀ(this.SheetContext(), imageData, imageKind);
-                blip = blipStore.ᜄ(blip);
-                blip.ᝧ();
+                DrawingContainer.CachedImage blip = blipStore.CreateImage();
+                blip.SetData(this.SheetContext(), imageData, imageKind);
+                blip = blipStore.Intern(blip);
+                blip.AddReference();
                 // The property table is reset before the picture properties are added, so none of
                 // the defaults from construction remain.
-                shape._properties.ᜭ();
-                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.ProtectionBooleans, 8388608U));
-                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.TextBooleans, 524296U));
-                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.Pib, blip));
+                shape._properties.Clear();
+                shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.ProtectionBooleans, 8388608U));
+                shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.TextBooleans, 524296U));
+                shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.Pib, blip));
                 // Keeps only the text after the last '/', ':' or '\\' as the picture name. The
                 // extension is kept because nameEnd stays at the full length. Example:
                 // "C:\\img\\a.png" gives nameStart 7 and the name "a.png".
@@ -277,14 +277,14 @@ internal partial class DrawingContainer : IScopeApplier
                     if (nameStart < nameEnd)
                     {
                         byte[] nameBytes = ToUnicodeBytes(fileName.Substring(nameStart, nameEnd - nameStart));
-                        shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.PibName, nameBytes));
+                        shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.PibName, nameBytes));
                     }
                 }
-                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.PibFlags, 2U));
-                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillColor, 134217793U));
-                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillStyleBooleans, 1048576U));
-                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.LineColor, 134217792U));
-                shape._properties.ᜀ(new GradientStopHelpers(GradientStopHelpers.PropertyId.LineStyleBooleans, 524288U));
+                shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.PibFlags, 2U));
+                shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillColor, 134217793U));
+                shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillStyleBooleans, 1048576U));
+                shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.LineColor, 134217792U));
+                shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.LineStyleBooleans, 524288U));
                 shape._clientData = new BiffRecords.ᜁ(0, BiffRecords.RecordId.ᜐ, new byte[0], 0);
                 childShapes.AppendShape(shape);
                 return shape;
@@ -308,7 +308,7 @@ internal partial class DrawingContainer : IScopeApplier
 
             internal DrawingContainer OwnerDrawing()
             {
-                return this.sheet.flo.ᜀ(true);
+                return this.sheet.Context.GetDrawingContainer(true);
             }
 
             internal DrawingContainer.ShapeImpl GroupRoot()
@@ -384,7 +384,7 @@ internal partial class DrawingContainer : IScopeApplier
             {
                 if (this.groupShape != null)
                 {
-                    this.groupShape.ᜆ(visible);
+                    this.groupShape.Delete(visible);
                 }
             }
 
@@ -473,9 +473,9 @@ internal partial class DrawingContainer : IScopeApplier
                 if (this.groupShape == null)
                 {
                     this.groupShape = new DrawingContainer.ShapeImpl(this.SheetContext(), this, null);
-                    this.groupShape._type = DrawingContainer.ᜋ.ᜀ;
+                    this.groupShape._type = DrawingContainer.ShapeKind.None;
                     this.groupShape._id = this.AllocateShapeId();
-                    this.groupShape._flags = (DrawingContainer.ShapeFlags.ᜀ | DrawingContainer.ShapeFlags.ᜂ);
+                    this.groupShape._flags = (DrawingContainer.ShapeFlags.Group | DrawingContainer.ShapeFlags.Patriarch);
                     this.groupShape.GetOrCreateGroupAnchor();
                 }
                 return this.groupShape;
@@ -652,7 +652,7 @@ internal partial class DrawingContainer : IScopeApplier
                                 break;
                             case BiffRecords.RecordId.ᜌ:
                                 ITextBody text = reader.ipo.GetOrCreateText();
-                                ITextBody.aqv.ᜁ(text, reader);
+                                ITextBody.TextSerializer.Read(text, reader);
                                 CommentText comment = text as CommentText;
                                 if (comment != null)
                                 {
@@ -738,7 +738,7 @@ internal partial class DrawingContainer : IScopeApplier
                     dispatcher.shape._id = shapes.AllocateShapeId();
                     dispatcher.anchor = new DrawingContainer.ShapeImpl.ClientAnchor(dispatcher.shape);
                     dispatcher.shape._clientAnchor = dispatcher.anchor;
-                    dispatcher.shape._flags |= (DrawingContainer.ShapeFlags.ᜉ | DrawingContainer.ShapeFlags.ᜋ);
+                    dispatcher.shape._flags |= (DrawingContainer.ShapeFlags.HaveAnchor | DrawingContainer.ShapeFlags.HaveShapeType);
                     dispatcher.anchor.ᜀ(kind);
                     childShapes.AppendShape(dispatcher.shape);
                     dispatcher.reader.bit(new ActionHandler(dispatcher.ReadAttribute));
@@ -907,7 +907,7 @@ internal partial class DrawingContainer : IScopeApplier
                     parentChildren = parentGroup.ChildShapes;
                 }
                 handler.ᜄ = handler.ᜁ.ᜀ(parentChildren);
-                handler.ᜁ._flags |= DrawingContainer.ShapeFlags.ᜀ;
+                handler.ᜁ._flags |= DrawingContainer.ShapeFlags.Group;
                 handler.ᜁ.GetOrCreateGroupAnchor();
                 handler.ith.ᜂ(new ActionHandler(handler.ᜀ));
                 if ((parentChildren != null) && (handler.ᜄ.GetLeafCount() > 0))
@@ -1031,10 +1031,10 @@ internal partial class DrawingContainer : IScopeApplier
                 writer.ᜄ("xdr", "cNvPr");
                 writer.ᜀ("id", shape._shapeID);
                 writer.ᜁ("name", shape.Name);
-                GradientStopHelpers property = shape._properties.ᜃ(GradientStopHelpers.PropertyId.PibName);
+                GradientStopHelpers property = shape._properties.Find(GradientStopHelpers.PropertyId.PibName);
                 if (property != null)
                 {
-                    string description = property.ᜇ();
+                    string description = property.GetString();
                     // An empty name is not written as descr.
                     if (description.Length != 0)
                     {
@@ -1061,7 +1061,7 @@ internal partial class DrawingContainer : IScopeApplier
             internal static void WriteShapeFlags(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 writer.ᜄ("xdr", "cNvSpPr");
-                writer.ᜂ("txBox", shape._type == DrawingContainer.ᜋ.TextBox);
+                writer.ᜂ("txBox", shape._type == DrawingContainer.ShapeKind.TextBox);
                 writer.ᜄ();
             }
 

@@ -5,7 +5,7 @@ using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Styles;
 internal partial class DrawingContainer : IScopeApplier
 {
-	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
+	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeSet
 	{
 		internal partial class PictureFormatImpl : SpreadsheetGear.Shapes.IPictureFormat
 		{
@@ -17,12 +17,12 @@ internal partial class DrawingContainer : IScopeApplier
 				get
 				{
 					VerifyShape();
-					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.ProtectionBooleans);
+					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.CropLeft);
 				}
 				set
 				{
 					VerifyShape();
-					shape._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, value);
+					shape._properties.SetValue(GradientStopHelpers.PropertyId.CropLeft, value);
 				}
 			}
 			public double CropTop
@@ -30,12 +30,12 @@ internal partial class DrawingContainer : IScopeApplier
 				get
 				{
 					VerifyShape();
-					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.Layer6);
+					return shape._properties.EvaluateAsDoubleValue(GradientStopHelpers.PropertyId.CropTop);
 				}
 				set
 				{
 					VerifyShape();
-					shape._properties.SetValue(GradientStopHelpers.PropertyId.Layer6, value);
+					shape._properties.SetValue(GradientStopHelpers.PropertyId.CropTop, value);
 				}
 			}
 			public double CropRight
@@ -107,7 +107,7 @@ internal partial class DrawingContainer : IScopeApplier
 					VerifyShape();
 					// The stored colour is resolved through the owning worksheet's palette on read
 					// and converted with GradientStopHelpers.FromColor on write.
-					return shape._properties.GetColor(shape.Worksheet.palette, GradientStopHelpers.PropertyId.TransparentColor);
+					return shape._properties.GetColor(shape._properties.Palette(), GradientStopHelpers.PropertyId.TransparentColor);
 				}
 				set
 				{
@@ -120,7 +120,7 @@ internal partial class DrawingContainer : IScopeApplier
 			/// </summary>
 			internal DrawingContainer.CachedImage GetPictureData()
 			{
-				GradientStopHelpers by = shape._properties.GetComplexValue(GradientStopHelpers.PropertyId.PictureData);
+				GradientStopHelpers by = shape._properties.Find(GradientStopHelpers.PropertyId.PictureData);
 				if (by != null)
 				{
 					return by.GetImage();
@@ -149,7 +149,7 @@ internal partial class DrawingContainer : IScopeApplier
 			}
 			internal void Refresh()
 			{
-				target.RefreshState(false);
+				target.Delete(false);
 			}
 			internal void MoveToGroup()
 			{
@@ -179,13 +179,20 @@ internal partial class DrawingContainer : IScopeApplier
 			Mask = 3,
 			Bit1Alias = 2,
 			Clear = 0,
-			AllBits = 3
+			AllBits = 3,
+			TwoCell = None,
+			OneCell = Bit1,
+			Absolute = Bits01
 		}
 		internal enum ChangeKind : int
 		{
 			Value0,
 			Value1,
-			Value2
+			Value2,
+			None = Value0,
+			Hidden = Value0,
+			Shown = Value1,
+			WithSameRowColumn = Value2
 		}
 	}
 	internal class IndexPair
@@ -231,7 +238,13 @@ internal partial class DrawingContainer : IScopeApplier
 		Value4,
 		Value5,
 		Value6,
-		Value7
+		Value7,
+		Emf = Value2,
+		Wmf = Value3,
+		Pict = Value4,
+		Jpeg = Value5,
+		Png = Value6,
+		Dib = Value7
 	}
 	internal enum ShapeTypeCode
 	{
@@ -258,7 +271,17 @@ internal partial class DrawingContainer : IScopeApplier
 		Value7,
 		Value8,
 		Value9,
-		Value10
+		Value10,
+		Option0 = Value0,
+		Option1 = Value1,
+		Option2 = Value2,
+		Option3 = Value3,
+		Option4 = Value4,
+		Option5 = Value5,
+		Option6 = Value6,
+		Option7 = Value7,
+		Option8 = Value8,
+		Option9 = Value9
 	}
 	internal enum FillMode
 	{
@@ -293,7 +316,14 @@ internal partial class DrawingContainer : IScopeApplier
 		Value256 = 256,
 		Value512 = 512,
 		Value1024 = 1024,
-		Value2048 = 2048
+		Value2048 = 2048,
+		Group = Value1,
+		Child = Value2,
+		Patriarch = Value4,
+		FlipHorizontal = Value64,
+		FlipVertical = Value128,
+		HaveAnchor = Value512,
+		HaveShapeType = Value2048
 	}
 	internal enum ConnectorMode
 	{
@@ -307,7 +337,7 @@ internal partial class DrawingContainer : IScopeApplier
 	/// Members have no explicit values, so each takes its declaration position (Op0 is 0, Op202 is
 	/// 202). Inserting or reordering a member shifts every later value.
 	/// </summary>
-	internal enum ShapeKey
+	internal enum ShapeKind
 	{
 		Op0,
 		Op1,
@@ -511,6 +541,11 @@ internal partial class DrawingContainer : IScopeApplier
 		Op199,
 		Op200,
 		Op201,
-		Op202
+		Op202,
+		None = Op0,
+		Line = Op20,
+		PictureFrame = Op75,
+		HostControl = Op201,
+		TextBox = Op202
 	}
 }

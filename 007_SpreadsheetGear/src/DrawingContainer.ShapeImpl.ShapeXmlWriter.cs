@@ -7,7 +7,7 @@ using SpreadsheetGear.IO.Packaging;
 
 internal partial class DrawingContainer : IScopeApplier
 {
-  internal partial class ShapeImpl : IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
+  internal partial class ShapeImpl : IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeSet
   {
     internal partial class ShapeXmlWriter
     {
@@ -325,7 +325,7 @@ internal partial class DrawingContainer : IScopeApplier
             {
               // Type, object kind and chart are set and defaults applied before Load, so the
               // loaded chart settings override the defaults.
-              Owner._type = ShapeKey.HostControl;
+              Owner._type = ShapeKind.HostControl;
               Owner._obj.ObjectType(DrawingObject.ObjType.Chart);
               Owner._chart = new AxisSettings(Owner.Worksheet, Owner);
               Owner.ApplyDefaultProperties(true);

@@ -1,6 +1,6 @@
 partial class DrawingContainer : IScopeApplier
 {
-	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
+	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeSet
 	{
 		internal class ShapeSerializer
 		{
@@ -21,7 +21,7 @@ partial class DrawingContainer : IScopeApplier
 			/// </summary>
 			internal static bool HasDefaultAnchor(DrawingContainer.ShapeImpl shape)
 			{
-				return shape._clientAnchor == null || shape._clientAnchor.IsFreeFloating();
+				return shape._clientAnchor == null || shape._clientAnchor.IsWithinLegacyLimits();
 			}
 
 			internal static void WriteRecord(DrawingContainer.ShapeImpl shape, BiffRecords.RecordReader writer)
@@ -158,7 +158,7 @@ partial class DrawingContainer : IScopeApplier
 					bool inRange = shapes != null && index >= 0 && index < this.Count;
 					if (inRange)
 					{
-						return shapes.GetShapeAt(index);
+						return shapes.GetAt(index);
 					}
 					// A missing list and an out-of-range index both raise the same exception.
 					throw new System.IndexOutOfRangeException("Invalid shape index.");
@@ -267,7 +267,7 @@ partial class DrawingContainer : IScopeApplier
 				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingObject.ObjType.Comment, DrawingContainer.ShapeKind.TextBox, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, false);
 				// Comments float free of cells, unlike form controls, which are set to move with
 				// cells.
-				shapeImpl._clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.FreeFloating);
+				shapeImpl._clientAnchor.Placement(SpreadsheetGear.Shapes.Placement.FreeFloating);
 				shapeImpl._text = new CommentText(shapeImpl, text, row, column, ITextBody.TextFlags.AlignLeft | ITextBody.TextFlags.AlignTop | ITextBody.TextFlags.LockText);
 				// Normalize runs before the fixed comment defaults are set, so these values are
 				// the ones left on the table.
@@ -319,7 +319,7 @@ partial class DrawingContainer : IScopeApplier
 			public SpreadsheetGear.Shapes.IShape AddShape(SpreadsheetGear.Shapes.AutoShapeType type, double left, double top, double width, double height)
 			{
 				this.CommitChanges();
-				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingContainer.GetObjType(type), DrawingContainer.GetShapeKind(type), DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoFill | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
+				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingContainer.ToObjectType(type), DrawingContainer.FindId(type), DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoFill | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
 				shapeImpl.ApplyAutoShapeProperties(type);
 				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
@@ -370,7 +370,7 @@ partial class DrawingContainer : IScopeApplier
 				{
 				case SpreadsheetGear.Shapes.FormControlType.CheckBox:
 					shapeImpl = this.AddShape2(DrawingContainer.ShapeImpl.GetObjType(type), DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print, left, top, width, height, true);
-					shapeImpl._clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.Move);
+					shapeImpl._clientAnchor.Placement(SpreadsheetGear.Shapes.Placement.Move);
 					shapeImpl._text = new ITextBody(shapeImpl, shapeImpl.Name);
 					shapeImpl._text.SetVerticalAlignment(SpreadsheetGear.VAlign.Center);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 16777472u);
@@ -392,7 +392,7 @@ partial class DrawingContainer : IScopeApplier
 					// color and fill style.
 					bool drop = type == SpreadsheetGear.Shapes.FormControlType.DropDown;
 					shapeImpl = this.AddShape2(DrawingContainer.ShapeImpl.GetObjType(type), DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
-					shapeImpl._clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.Move);
+					shapeImpl._clientAnchor.Placement(SpreadsheetGear.Shapes.Placement.Move);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 17039620u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 524296u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.FillColor, drop ? 134217792u : 134217793u);
@@ -406,7 +406,7 @@ partial class DrawingContainer : IScopeApplier
 					// A button is the only control here created without the Print option.
 					shapeImpl = this.AddShape2(DrawingContainer.ShapeImpl.GetObjType(type), DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, true);
 					shapeImpl._text = new ITextBody(shapeImpl, shapeImpl.Name);
-					shapeImpl._text.SetVerticalAlignment(SpreadsheetGear.HAlign.Center);
+					shapeImpl._text.SetHorizontalAlignment(SpreadsheetGear.HAlign.Center);
 					shapeImpl._text.SetVerticalAlignment(SpreadsheetGear.VAlign.Center);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 16777472u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.WrapText, 1u);
@@ -437,7 +437,7 @@ partial class DrawingContainer : IScopeApplier
 					// that AddShape2 gave it.
 					if (type == SpreadsheetGear.Shapes.FormControlType.ScrollBar)
 					{
-						shapeImpl._clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.Move);
+						shapeImpl._clientAnchor.Placement(SpreadsheetGear.Shapes.Placement.Move);
 					}
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 17039620u);
 					shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 524296u);
@@ -454,7 +454,7 @@ partial class DrawingContainer : IScopeApplier
 			{
 				// These internal combo boxes get a placeholder 1x1 rectangle.
 				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingObject.ObjType.ComboBox, DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
-				shapeImpl._clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.FreeFloating);
+				shapeImpl._clientAnchor.Placement(SpreadsheetGear.Shapes.Placement.FreeFloating);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 17039620u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 524296u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.LineStyleBooleans, 524288u);
@@ -470,7 +470,7 @@ partial class DrawingContainer : IScopeApplier
 			internal DrawingContainer.ShapeImpl CreateListComboBox()
 			{
 				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingObject.ObjType.ComboBox, DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
-				shapeImpl._clientAnchor.SetPlacement(DrawingContainer.ShapeImpl.AnchorKind.Absolute);
+				shapeImpl._clientAnchor.Kind(DrawingContainer.ShapeImpl.AnchorKind.Absolute);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.ProtectionBooleans, 17039620u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 524296u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.LineStyleBooleans, 524288u);
@@ -510,7 +510,7 @@ partial class DrawingContainer : IScopeApplier
 		/// 500, and bounds left 100 and width 400, the child gets left 200 and width 200. Results
 		/// are truncated to int.
 		/// </summary>
-		internal void LayoutChildren(ShapeCoords coords, TextMetrics metrics, ref CellBounds bounds)
+		internal void LayoutChildren(IShapeLayouter coords, TextMetrics metrics, ref CellBounds bounds)
 		{
 			DrawingContainer.ShapeImpl.AnchorPair parentAnchor = this._parentGroup._groupAnchor;
 			double groupLeft = parentAnchor.EndRow();
@@ -535,7 +535,7 @@ partial class DrawingContainer : IScopeApplier
 				int width = (int)(shapeWidth / groupWidth * boundsWidth);
 				int height = (int)(shapeHeight / groupHeight * boundsHeight);
 				CellBounds childBounds = new CellBounds(left, top, width, height);
-				coords.SetShapeBounds(metrics, this, childBounds, childBounds);
+				coords.LayoutShape(metrics, this, childBounds, childBounds);
 				bool hasChildren = this._childShapes != null;
 				if (hasChildren)
 				{
@@ -608,7 +608,7 @@ partial class DrawingContainer : IScopeApplier
 				int result;
 				if (hasObj)
 				{
-					result = this._obj.GetId();
+					result = this._obj.ShapeId();
 				}
 				else
 				{
@@ -699,7 +699,7 @@ partial class DrawingContainer : IScopeApplier
 				// While loading, the stored name is kept and the default chart name is not set.
 				if (!loading)
 				{
-					properties.SetString(GradientStopHelpers.PropertyId.ShapeName, "Chart " + this.Obj.GetId());
+					properties.SetString(GradientStopHelpers.PropertyId.ShapeName, "Chart " + this.Obj.ShapeId());
 				}
 				properties.SetValue(GradientStopHelpers.PropertyId.GroupShapeBooleans, 131072u);
 				break;
@@ -788,7 +788,7 @@ partial class DrawingContainer : IScopeApplier
 
 		internal void SetClientAnchorOffset(int column, int row)
 		{
-			this._clientAnchor.SetPosition(column, row);
+			this._clientAnchor.SetSingleCell(column, row);
 		}
 
 		internal DrawingContainer.ShapeImpl.ClientAnchor GetClientAnchor()
@@ -803,7 +803,7 @@ partial class DrawingContainer : IScopeApplier
 			{
 				// A shape without its own client anchor uses its parent group's anchor, searching
 				// upward. This assumes a parent exists in that case.
-				result = this._parentGroup.CleanUp();
+				result = this._parentGroup.GetClientAnchor();
 			}
 			return result;
 		}

@@ -82,7 +82,7 @@ internal partial class DrawingContainer : IScopeApplier {
 	/// Reverse map from AutoShapeType ordinal to shape index. When one AutoShapeType is registered
 	/// more than once, the last registration wins.
 	/// </summary>
-	static readonly ShapeKey[] AutoShapeToId = new ShapeKey[138];
+	static readonly ShapeKind[] AutoShapeToId = new ShapeKind[138];
 	//Construction
 	static DrawingContainer() {
 		Register(0, ShapeType.Group);
@@ -405,7 +405,7 @@ internal partial class DrawingContainer : IScopeApplier {
 		// AutoShapeType values at or beyond 138 are silently left out of the reverse map.
 		int autoShapeTypeIndex = (int)autoShapeType;
 		if (autoShapeTypeIndex >= 0 && autoShapeTypeIndex < AutoShapeToId.Length)
-			AutoShapeToId[autoShapeTypeIndex] = (ShapeKey)shapeIndex;
+			AutoShapeToId[autoShapeTypeIndex] = (ShapeKind)shapeIndex;
 	}
 	static void Register(int shapeIndex, ShapeType shapeType, AutoShapeType autoShapeType) {
 		Register(shapeIndex, shapeType, autoShapeType, (string)null);
@@ -426,27 +426,27 @@ internal partial class DrawingContainer : IScopeApplier {
 		RegisterName(shapeIndex, name, addNameToTable);
 		int autoShapeTypeIndex = (int)addStringFor;
 		if (autoShapeTypeIndex >= 0 && autoShapeTypeIndex < AutoShapeToId.Length)
-			AutoShapeToId[autoShapeTypeIndex] = (ShapeKey)shapeIndex;
+			AutoShapeToId[autoShapeTypeIndex] = (ShapeKind)shapeIndex;
 	}
 	/// <summary>
 	/// Values outside the reverse map, and unregistered values whose slot is still default, fall
 	/// back as shown.
 	/// </summary>
-	static ShapeKey FindId(AutoShapeType autoShape) {
+	static ShapeKind FindId(AutoShapeType autoShape) {
 		if ((int)autoShape >= 0 && (int)autoShape < AutoShapeToId.Length)
 			return AutoShapeToId[(int)autoShape];
-		return ShapeKey.Op1;
+		return ShapeKind.Op1;
 	}
 	/// <summary>
 	/// Keys past the table report NotPrimitive rather than throwing.
 	/// </summary>
-	static AutoShapeType GetAutoShapeType(ShapeKey e) {
+	static AutoShapeType GetAutoShapeType(ShapeKind e) {
 		if ((int)e < AutoShapeTypes.Length)
 			return AutoShapeTypes[(int)e];
 
 		return AutoShapeType.NotPrimitive;
 	}
-	static string GetName(ShapeKey e) {
+	static string GetName(ShapeKind e) {
 		if ((int)e < ShapeNames.Length)
 			return ShapeNames[(int)e];
 		return null;
@@ -455,18 +455,18 @@ internal partial class DrawingContainer : IScopeApplier {
 	/// An unknown name commits the shape, then falls back to Op1. A null name makes TryGetValue
 	/// throw ArgumentNullException.
 	/// </summary>
-	static ShapeKey FindIdByName(ShapeImpl s, string name) {
+	static ShapeKind FindIdByName(ShapeImpl s, string name) {
 		byte byteVal;
 		if (NameToId.TryGetValue(name, out byteVal))
-			return (ShapeKey)byteVal;
+			return (ShapeKind)byteVal;
 
 		s.Commit();
-		return ShapeKey.Op1;
+		return ShapeKind.Op1;
 	}
 	/// <summary>
 	/// Keys past the table are treated as plain autoshapes.
 	/// </summary>
-	static ShapeType GetShapeType(ShapeKey e) {
+	static ShapeType GetShapeType(ShapeKind e) {
 		if ((int)e < ShapeTypes.Length)
 			return ShapeTypes[(int)e];
 		return ShapeType.AutoShape;
@@ -479,5 +479,7 @@ internal partial class DrawingContainer : IScopeApplier {
 		get { return workbook; }
 	}
 	void IScopeApplier.Apply(ScopeKind scope) {
+	}
+	void IScopeApplier.Commit() {
 	}
 }

@@ -18,7 +18,7 @@ internal class DrawingObject
 	{
 		this.objectType = type;
 		this.shapeId = id;
-		shape.Worksheet.ᜆ(id);
+		shape.Worksheet.EnsureObjectId(id);
 		this.options = flags;
 		InitializeDefaults();
 	}
@@ -844,7 +844,7 @@ internal class DrawingObject
 				case DrawingObject.RecordKind.Shape:
 					this.objectType = (ObjType)reader.ᜠ();
 					this.shapeId = reader.ᜠ();
-					reader.Worksheet().ᜆ(this.shapeId);
+					reader.Worksheet().EnsureObjectId(this.shapeId);
 					this.options = (DrawingObject.ObjectOptionType)reader.ᜠ();
 					// Only 6 bytes of the Shape subrecord are used, and the rest are skipped.
 					reader.Skip(length - 6);
@@ -1012,7 +1012,7 @@ internal class DrawingObject
 
 		result.objectType = this.objectType;
 		result.shapeId = (id == 0 ? (ushort)this.shapeId : (ushort)id);
-		sheet.RemoveMergesInRange(result.shapeId);
+		sheet.EnsureObjectId(result.shapeId);
 		result.options = this.options;
 		result.trailingKind = this.trailingKind;
 		if (this.trailingData != null)
@@ -1933,7 +1933,7 @@ internal class DrawingObject
 						if (!src.IsError())
 							result = engine.refBuffer.ToString();
 						else
-							result = engine.GetLocaleInfo().ᜀ(src.Error());
+							result = engine.GetLocale().ᜀ(src.Error());
 					}
 					this.items[row] = result;
 				}

@@ -177,6 +177,37 @@ internal abstract class CellEditorBase : ElementBase
         internal PanelContext PanelContext { get { return panelContext; } }
 
         internal SpreadsheetGear.Color InteriorColor { get { return activeCell.Interior.Color; } }
+
+        /// <summary>
+        /// The text measurer that makes the editor's font; ReleaseCellFontInfo gives it back.
+        /// </summary>
+        internal TextMetrics CellFont { get { return sheetOwner.AcquireMetrics(); } }
+
+        /// <summary>
+        /// The active cell's font at the sheet's zoom.
+        /// </summary>
+        internal FontSpec SkCellFont
+        {
+            get
+            {
+                IFont font = activeCell.Font;
+                FontSpec.FontFlags flags = FontSpec.FontFlags.None;
+                if (font.Bold)
+                    flags |= FontSpec.FontFlags.Bold;
+                if (font.Italic)
+                    flags |= FontSpec.FontFlags.Italic;
+                if (font.Strikethrough)
+                    flags |= FontSpec.FontFlags.Strikeout;
+                int zoom = activeCell.Worksheet.WindowInfo.Zoom;
+                int sizeTwips = (int)Math.Round(font.Size * 20d * zoom / 100d);
+                return new FontSpec(font.Name, sizeTwips, flags, font.Underline, 1, ColorValue.Automatic);
+            }
+        }
+
+        internal void ReleaseCellFontInfo()
+        {
+            sheetOwner.ReleaseMetrics();
+        }
         internal SpreadsheetGear.Color TextColor { get { return activeCell.Font.Color; } }
 
         /// <summary>
@@ -323,6 +354,8 @@ internal class EditManager
     private bool linkedEditorHasFocus;
     private EditState state;
     private IRange editCell;
+    private StatusArea editArea;
+    private EditMode editMode;
     private bool editing;
     private bool suppressEditChecks;
     private ToolKind tool;
@@ -398,14 +431,25 @@ internal class EditManager
     /// </summary>
     internal bool BeginEdit(bool keepEntry)
     {
+        return BeginEdit(StatusArea.Cell, keepEntry ? EditMode.Edit : EditMode.Enter, KeyFlags.Keyboard, keepEntry ? null : "");
+    }
+
+    /// <summary>
+    /// Starts editing the active cell in the cell or in the formula bar. Null text starts from
+    /// the cell's formula or value; other text replaces the entry, with the caret after it. In
+    /// Enter mode the arrow keys end the entry, in Edit mode they move the caret.
+    /// </summary>
+    internal bool BeginEdit(StatusArea area, EditMode mode, KeyFlags source, string text)
+    {
         if (editing)
             return true;
         IRange cell = Window.ActiveCell;
         if (cell == null || Window.ActiveWorksheet == null)
             return false;
         editCell = cell;
-        string text = keepEntry ? cell.Formula : "";
-        state = new EditState(text, true, -1);
+        editArea = area;
+        editMode = mode;
+        state = new EditState(text == null ? cell.Formula : text, true, -1);
         editing = true;
         if (cellEditor != null)
         {
@@ -417,16 +461,21 @@ internal class EditManager
         return true;
     }
 
+    internal StatusArea EditArea { get { return editArea; } }
+
+    internal EditMode Mode { get { return editMode; } }
+
     /// <summary>
-    /// Commits the text to the edited cell (to the whole selection with fillSelection) through an
-    /// entry command; false when the command fails, in which case editing goes on.
+    /// Commits the text to the edited cell through an entry command: Value0 enters it in the
+    /// cell, Value1 as an array formula over the selection, Value2 in every cell of the
+    /// selection. False when the command fails, in which case editing goes on.
     /// </summary>
-    internal bool TryCommit(bool fillSelection)
+    internal bool TryCommit(PanelKind2 kind)
     {
         if (!editing)
             return true;
         IRange selection = Window.RangeSelection;
-        CellCommands.EnterEntryCommand command = new CellCommands.EnterEntryCommand(selection == null ? editCell : selection, editCell, state.Text, fillSelection ? PanelKind2.Value1 : PanelKind2.Value0);
+        CellCommands.EnterEntryCommand command = new CellCommands.EnterEntryCommand(selection == null ? editCell : selection, editCell, state.Text, kind);
         if (!Window.ExecuteCommand(command))
             return false;
         EndEdit();
@@ -435,7 +484,7 @@ internal class EditManager
 
     internal bool TryCommit()
     {
-        return TryCommit(false);
+        return TryCommit(PanelKind2.Value0);
     }
 
     internal void Cancel()
@@ -472,13 +521,13 @@ internal class EditManager
             case Key.Enter:
                 if (key.ᜀ())
                     return;
-                if (TryCommit(key.ᜁ()))
+                if (TryCommit(key.ᜁ() ? PanelKind2.Value2 : PanelKind2.Value0) && !key.ᜁ())
                     MoveActiveCell(key.ᜄ() ? -1 : 1, 0);
                 key.Handled(true);
                 key.SuppressKeyPress(true);
                 break;
             case Key.Tab:
-                if (TryCommit(false))
+                if (TryCommit())
                     MoveActiveCell(0, key.ᜄ() ? -1 : 1);
                 key.Handled(true);
                 key.SuppressKeyPress(true);
@@ -539,7 +588,7 @@ internal class CommandDispatcher
 {
     private EditSession session;
     private bool pending;
-    private CommandKind pendingKind;
+    private RefreshFlags pendingKind;
 
     internal CommandDispatcher(EditSession session)
     {
@@ -548,7 +597,7 @@ internal class CommandDispatcher
 
     internal bool IsPending() { return pending; }
 
-    internal void SetPending(CommandKind kind)
+    internal void SetPending(RefreshFlags kind)
     {
         pending = true;
         pendingKind = pendingKind | kind;
@@ -557,9 +606,9 @@ internal class CommandDispatcher
     /// <summary>
     /// Runs the postponed refresh with the given kind added, and clears it.
     /// </summary>
-    internal void Execute(CommandKind kind)
+    internal void Execute(RefreshFlags kind)
     {
-        CommandKind run = pendingKind | kind;
+        RefreshFlags run = pendingKind | kind;
         pending = false;
         pendingKind = 0;
         session.Update(UpdateFlags.Invalidate, run);
@@ -592,6 +641,7 @@ internal class EditSession
     private IWorkbookWindow window;
     private PanelContext panelContext;
     private PanTracker panTracker;
+    private SheetInteractionBase keyRouter;
     private EditManager editManager;
     private CommandDispatcher dispatcher;
     private RefreshTracker refreshTracker;
@@ -610,15 +660,15 @@ internal class EditSession
     /// </summary>
     internal class ChangeState
     {
-        private CommandKind dirty;
+        private RefreshFlags dirty;
 
         internal bool IsDirty() { return dirty != 0; }
 
-        internal bool IsDirty(CommandKind kind) { return (dirty & kind) != 0; }
+        internal bool IsDirty(RefreshFlags kind) { return (dirty & kind) != 0; }
 
-        internal void SetFlag(CommandKind kind) { dirty = dirty | kind; }
+        internal void SetFlag(RefreshFlags kind) { dirty = dirty | kind; }
 
-        internal void ClearFlag(CommandKind kind) { dirty = dirty & ~kind; }
+        internal void ClearFlag(RefreshFlags kind) { dirty = dirty & ~kind; }
     }
 
     internal EditSession(IWorkbookWindow window, PanelContext panelContext)
@@ -650,6 +700,25 @@ internal class EditSession
 
     internal PanTracker GetPanTracker() { return panTracker; }
 
+    /// <summary>
+    /// Hands the window's keys to the key handler of the view model; made on first use.
+    /// </summary>
+    internal SheetInteractionBase GetKeyRouter()
+    {
+        if (keyRouter == null)
+            keyRouter = new ViewKeyRouter(window);
+        return keyRouter;
+    }
+
+    /// <summary>
+    /// The view model committed a new selection: the window reports it and updates what shows
+    /// the selection.
+    /// </summary>
+    internal void SelectionChanged()
+    {
+        window.PerformAction(ActionKind.Value28);
+    }
+
     internal CommandDispatcher GetDispatcher() { return dispatcher; }
 
     internal RefreshTracker GetRefreshTracker() { return refreshTracker; }
@@ -666,9 +735,24 @@ internal class EditSession
         return textMetrics;
     }
 
+    /// <summary>
+    /// A renderer on the text measurer's own surface, for layout and hit tests.
+    /// </summary>
     internal ShapeRenderer CreateRenderer()
     {
-        return new GdiRenderer2();
+        TextMetrics metrics = GetTextMetrics();
+        return CreateRenderer(((GdiPainter)metrics).Surface);
+    }
+
+    /// <summary>
+    /// A renderer drawing on the given surface (the window's paint surface), clipped to it.
+    /// </summary>
+    internal ShapeRenderer CreateRenderer(System.Drawing.Graphics graphics)
+    {
+        GraphicsContext context = new GraphicsContext();
+        context.Update(graphics, GetTextMetrics(), false, false, false);
+        context.SetClipping(true);
+        return context;
     }
 
     /// <summary>
@@ -711,7 +795,7 @@ internal class EditSession
         Update(flags);
     }
 
-    internal void ᜀ(UpdateFlags flags, CommandKind kind)
+    internal void ᜀ(UpdateFlags flags, RefreshFlags kind)
     {
         Update(flags, kind);
     }
@@ -723,7 +807,7 @@ internal class EditSession
         window.Refresh();
     }
 
-    internal void Update(UpdateFlags flags, CommandKind kind)
+    internal void Update(UpdateFlags flags, RefreshFlags kind)
     {
         changeState.SetFlag(kind);
         if (panTracker != null)

@@ -86,7 +86,7 @@ internal class FillColorPicker : PickerBase<FillPickerButton> {
 		// The helper steps over a full rows-by-columns grid, so on a short last row it can land
 		// past the final color; forward moves then restart at 0 and backward moves clamp to the
 		// last color.
-		currentIndex = ContextMenuHelper.GetSimpleMoveFocusIndex(currentIndex, this.ListRowCount, this.ShownColumnCount, canWrap, forward);
+		currentIndex = SpreadsheetUiHelpers.WrapCellIndex(currentIndex, this.ListRowCount, this.ShownColumnCount, canWrap, forward);
 		int num = this.ColorCount - 1;
 		if (currentIndex > num) {
 			currentIndex = ((!forward) ? num : 0);

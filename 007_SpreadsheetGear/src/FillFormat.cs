@@ -217,7 +217,7 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 	{
 		if (table.HasProperties())
 		{
-			switch ((DrawingContainer.ShapeTypeCode)table.GetProperty(GradientStopHelpers.PropertyId.FillType).GetValue())
+			switch ((DrawingContainer.ShapeTypeCode)table.GetProperty(GradientStopHelpers.PropertyId.FillType).RawValue())
 			{
 				case DrawingContainer.ShapeTypeCode.Value0:
 					return FillType.Solid;

@@ -1,7 +1,7 @@
 internal class FillPanel : OptionsPanelBase
 {
     // Fields...
-    private ShapeSelection selection;
+    private FillCommandContainer.ShapeSelection selection;
     private InputValidator angleValidator;
     private InputValidator positionValidator;
     private System.Collections.Generic.List<FillTypes.GradientStop> gradientStops;
@@ -70,7 +70,7 @@ internal class FillPanel : OptionsPanelBase
         this.Enabled = this.selection.IsEnabled();
     }
 
-    internal void SetSelection(ShapeSelection shapeSelection)
+    internal void SetSelection(FillCommandContainer.ShapeSelection shapeSelection)
     {
         this.selection = shapeSelection;
         // Automatic is shown only when the selection supports it, and Commit loads the selection's

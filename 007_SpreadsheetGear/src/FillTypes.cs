@@ -176,12 +176,12 @@ internal partial class FillTypes
         return fill.Secondary();
     }
 
-    internal SpreadsheetGear.Color ResolvePrimary(ColorContext context)
+    internal SpreadsheetGear.Color ResolvePrimary(SpreadsheetGear.Themes.IColorScheme context)
     {
         return fill.ResolvePrimary(context);
     }
 
-    internal SpreadsheetGear.Color ResolveSecondary(ColorContext context)
+    internal SpreadsheetGear.Color ResolveSecondary(SpreadsheetGear.Themes.IColorScheme context)
     {
         return fill.ResolveSecondary(context);
     }
@@ -515,7 +515,7 @@ internal partial class FillTypes
             }
         }
 
-        internal SpreadsheetGear.Color ResolvePrimary(ColorContext context)
+        internal SpreadsheetGear.Color ResolvePrimary(SpreadsheetGear.Themes.IColorScheme context)
         {
             return Primary().ToColor(context);
         }
@@ -530,7 +530,7 @@ internal partial class FillTypes
             primary = color;
         }
 
-        internal SpreadsheetGear.Color ResolveSecondary(ColorContext context)
+        internal SpreadsheetGear.Color ResolveSecondary(SpreadsheetGear.Themes.IColorScheme context)
         {
             return Secondary().ToColor(context);
         }
@@ -1012,7 +1012,7 @@ internal partial class FillTypes
             {
                 case GradientStyle.Linear:
                     type = scaled ? DrawingContainer.ShapeTypeCode.Value7 : DrawingContainer.ShapeTypeCode.Value4;
-                    table.SetProperty(GradientStopHelpers.PropertyId.FillAngle,
+                    table.SetValue(GradientStopHelpers.PropertyId.FillAngle,
                         GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle((450f - angle) % 360f)));
                     break;
                 case GradientStyle.Shape:
@@ -1028,7 +1028,7 @@ internal partial class FillTypes
                     type = DrawingContainer.ShapeTypeCode.Value6;
                     break;
             }
-            table.SetProperty(GradientStopHelpers.PropertyId.FillType, (uint)(int)type);
+            table.SetValue(GradientStopHelpers.PropertyId.FillType, (uint)(int)type);
             // With no stops, no colours are written, but the type, focus and rotation flag still
             // are.
             if (stops.Count > 0)
@@ -1042,24 +1042,24 @@ internal partial class FillTypes
                     GradientStopHelpers.BiffList list = new GradientStopHelpers.BiffList(stops.Count);
                     GradientStopHelpers.BiffIterator item = new GradientStopHelpers.BiffIterator();
                     foreach (GradientStop stop in stops)
-                        list.Add(item.Set(new GradientStopHelpers.BiffArgs(table.Palette().ColorTable(), stop.Color(), color), stop.Position()));
-                    table.AddComplexProperty(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillShadeColors, list.ToData()));
+                        list.Add(item.Set(new GradientStopHelpers.BiffArgs(table.Palette().ColorContext(), stop.Color(), color), stop.Position()));
+                    table.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillShadeColors, list.ToData()));
                 }
             }
             // The focus is always written as 100, whatever was read.
-            table.SetProperty(GradientStopHelpers.PropertyId.FillFocus, 100u);
+            table.SetValue(GradientStopHelpers.PropertyId.FillFocus, 100u);
             table.SetFlag(GradientStopHelpers.BiffFlag.RotateWithShape, rotateWithShape);
             if (!fillToRect.IsEmpty())
             {
-                table.SetProperty(GradientStopHelpers.PropertyId.FillToLeft,
+                table.SetValue(GradientStopHelpers.PropertyId.FillToLeft,
                     GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(fillToRect.Left)));
-                table.SetProperty(GradientStopHelpers.PropertyId.FillToTop,
+                table.SetValue(GradientStopHelpers.PropertyId.FillToTop,
                     GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(fillToRect.Top)));
                 // Right and bottom are written as one minus the stored value, so 0.25 goes out as
                 // 0.75.
-                table.SetProperty(GradientStopHelpers.PropertyId.FillToRight,
+                table.SetValue(GradientStopHelpers.PropertyId.FillToRight,
                     GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(1f - fillToRect.Right)));
-                table.SetProperty(GradientStopHelpers.PropertyId.FillToBottom,
+                table.SetValue(GradientStopHelpers.PropertyId.FillToBottom,
                     GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(1f - fillToRect.Bottom)));
             }
         }
@@ -1101,7 +1101,7 @@ internal partial class FillTypes
             // Stops from any earlier state are dropped first, so the list holds only what this
             // record describes.
             stops.Clear();
-            GradientStopHelpers shadeColors = table.GetComplexProperty(GradientStopHelpers.PropertyId.FillShadeColors);
+            GradientStopHelpers shadeColors = table.Find(GradientStopHelpers.PropertyId.FillShadeColors);
             if (shadeColors != null && shadeColors.HasData())
             {
                 GradientStopHelpers.BiffCursor cursor = shadeColors.GetCursor();
@@ -1979,13 +1979,13 @@ internal partial class FillTypes
 
         internal override void WriteXlsFill(GradientStopHelpers.Item table, ThemeColor2 color)
         {
-            table.SetProperty(GradientStopHelpers.PropertyId.FillType, 0u);
+            table.SetValue(GradientStopHelpers.PropertyId.FillType, 0u);
             table.SetColor(table.Palette(), GradientStopHelpers.BiffColorRole.Fill, Primary(), color);
             double transparency = Primary().Transparency();
             // Opacity is written only when there is some transparency. A transparency of 0.25 is
             // stored as opacity 0.75.
             if (transparency != 0d)
-                table.SetProperty(GradientStopHelpers.PropertyId.FillOpacity, GradientStopHelpers.ToFixed(1d - transparency));
+                table.SetValue(GradientStopHelpers.PropertyId.FillOpacity, GradientStopHelpers.ToFixed(1d - transparency));
         }
 
         internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.Item table)

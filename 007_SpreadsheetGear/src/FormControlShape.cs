@@ -246,7 +246,7 @@ internal abstract class FormControlShape : ShapeBase2
         {
             // The font is cloned, so the control holds its own Font instance rather than the one
             // the painter returns. The host is released even when getting the font fails.
-            FontSpec fontSpec = ((CharactersImpl)characters).GetFontSpec();
+            FontSpec fontSpec = ((TextCharacters)characters).GetFontSpec();
             IShapeHost host = this.Layout().AcquireHost();
             GdiPainter painter = (GdiPainter)host.GetSettings();
             try

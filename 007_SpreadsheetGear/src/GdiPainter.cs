@@ -52,12 +52,12 @@ internal class GdiPainter : TextMetrics
 	/// <param name="type">Specifies the image kind.</param>
 	internal override void ApplyFormatting(DrawingContainer.ImageKind type)
 	{
-		// Only PNG, JPEG and GIF are accepted; every other kind throws.
+		// Only PNG, JPEG and EMF are accepted; every other kind throws.
 		switch (type)
 		{
 			case DrawingContainer.ImageKind.Png:
 			case DrawingContainer.ImageKind.Jpeg:
-			case DrawingContainer.ImageKind.Gif:
+			case DrawingContainer.ImageKind.Emf:
 				break;
 			default:
 				throw new InvalidOperationException(

@@ -26,7 +26,7 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
     /// </summary>
     private FillTypes GetFill()
     {
-        return shapes.Item(0).Truncate(alternate);
+        return shapes.Item(0).GetFill(alternate);
     }
 
     private void Modify(Action<FillTypes> action)
@@ -57,7 +57,7 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
     /// </summary>
     internal static bool IsValid(IShapeCollection shapes, bool alternate)
     {
-        FillTypes stops = shapes.Item(0).GetFillGradient();
+        FillTypes stops = shapes.Item(0).GetFill(alternate);
         return stops.ᜂ() == FillTypes.StopListKind.ᜂ
             && GradientStopHelpers.PropertyTable.ᜀ(shapes, alternate, new Predicate<FillTypes>(fill =>
                 fill.ᜂ() == FillTypes.StopListKind.ᜂ

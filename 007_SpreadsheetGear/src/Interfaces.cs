@@ -133,7 +133,7 @@ internal interface IGradientFillFormat : IFillFormat
 
 internal interface IShapeCollection
 {
-  GradientStopHelpers.Item this[int index] { get; }
+  GradientStopHelpers.Item Item(int index);
 
   int Count { get; }
 
@@ -145,17 +145,20 @@ internal interface IScopeApplier
   void Apply(ScopeKind scope);
 
   void Commit();
+
+  ShapeStyle Style { get; }
+
+  EvaluationContext Workbook { get; }
 }
 
 /// <summary>
-/// Hides the base indexer with a more specific element type; callers holding IShapeCollection reach
-/// the base indexer instead.
+/// Item2 gives the shape itself where the IShapeCollection indexer gives its property table.
 /// </summary>
 internal interface ISelectableShapeCollection : IShapeCollection
 {
-  new DrawingContainer.ShapeImpl this[int index] { get; }
+  DrawingContainer.ShapeImpl Item2(int index);
 
-  void Select2(ShapeAction action);
+  void Select2(DrawingContainer.ShapeAction action);
 }
 
 internal interface ITogglable

@@ -112,10 +112,10 @@ internal abstract class InteriorFormatting {
         /// </summary>
         internal void Apply(SpreadsheetGear.IInterior interior) {
             if (this.HasPrimary()) {
-                ((InteriorBorderAccess)interior).SetPrimaryColor(this.primaryColor);
+                ((InteriorBorderAccess)interior).SetFillColorValue(this.primaryColor);
             }
             if (this.HasSecondary()) {
-                ((InteriorBorderAccess)interior).SetSecondaryColor(this.secondaryColor);
+                ((InteriorBorderAccess)interior).SetPatternColorValue(this.secondaryColor);
             }
             if (this.HasPattern()) {
                 interior.Pattern = this.pattern;

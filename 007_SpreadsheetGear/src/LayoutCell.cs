@@ -397,7 +397,7 @@ internal class LayoutCell : CenterableCell {
                 FontStyle fontStyle = this.ᜯ();
                 // Mask 11 (binary 1011) selects the style bits that sheet.ᜀ may change. The result
                 // is merged back below without touching the other bits.
-                FontSpec.TextDirection style = (FontSpec.TextDirection)((int)fontStyle & 11);
+                FontSpec.FontFlags style = (FontSpec.FontFlags)((int)fontStyle & 11);
                 SpreadsheetGear.UnderlineStyle underlineStyle = ((fontStyle & FontStyle.Underline) == (FontStyle)0) ? SpreadsheetGear.UnderlineStyle.None : SpreadsheetGear.UnderlineStyle.Single;
                 bool flag6 = false;
                 sheet.ᜀ(this.Row(), this.Column(), ref style, ref underlineStyle, ref rowColor, ref flag6);

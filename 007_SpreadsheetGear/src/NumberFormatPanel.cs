@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// </summary>
 internal class NumberFormatPanel : OptionsPanelBase
 {
-	NumberFormatBinder _listBoxCategoryFormatFormatNumber = null;
+	BindingBase.ListBinding _listBoxCategoryFormatFormatNumber = null;
 
 	IContainer components = null;
 	TableLayoutPanel _tableLayoutPanelMain;
@@ -33,7 +33,7 @@ internal class NumberFormatPanel : OptionsPanelBase
 		this.InitializeComponent();
 
 		// The binder is created after InitializeComponent because it needs the controls to exist.
-		_listBoxCategoryFormatFormatNumber = new NumberFormatBinder(this.GetHost(), this, this.GetErrorProvider(),
+		_listBoxCategoryFormatFormatNumber = new BindingBase.ListBinding(this.GetHost(), this, this.GetErrorProvider(),
 			_listBoxCategory, _listBoxFormat, _textBoxFormat, _checkBoxLinked);
 	}
 
@@ -46,7 +46,7 @@ internal class NumberFormatPanel : OptionsPanelBase
 		// The linked check box only applies when the range has external dependencies, so it is
 		// hidden otherwise.
 		_checkBoxLinked.Visible = range.HasExternalDependencies;
-		_listBoxCategoryFormatFormatNumber.SetRange(range);
+		_listBoxCategoryFormatFormatNumber.SetModel(range);
 	}
 
 	#endregion

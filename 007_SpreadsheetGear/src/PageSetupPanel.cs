@@ -164,7 +164,7 @@ internal class PageSetupPanel : OptionsPanelBase
 	/// The page setup is fetched again on every access, so each property read or write goes to the
 	/// current printable.
 	/// </summary>
-	private SpreadsheetGear.IPageSetup Current { get { return ContextMenuHelper.GetCurrentPageSetup(printable); } }
+	private SpreadsheetGear.IPageSetup Current { get { return SpreadsheetUiHelpers.GetPageSetup(printable); } }
 	private void OnValueChanged(object sender, System.EventArgs e) { base.HandleChange(sender); }
 	private void OnButtonPrintClick(object sender, System.EventArgs e) { this.PrintItem(printable, false, true); }
 	private void OnButtonPrintPreviewClick(object sender, System.EventArgs e)  {this.PrintItem(printable, true, false);}

@@ -9,7 +9,7 @@ using SpreadsheetGear.Commands;
 /// The Windows Forms side of one workbook set: its command manager, the custom UIManager, the open
 /// dialogs and the active window. There is one context a workbook set; GetUIManager finds or makes it.
 /// </summary>
-internal class PanelContext
+internal partial class PanelContext
 {
 	private static readonly ConditionalWeakTable<IWorkbookSet, PanelContext> contexts = new ConditionalWeakTable<IWorkbookSet, PanelContext>();
 
@@ -47,10 +47,13 @@ internal class PanelContext
 	}
 
 	/// <summary>
-	/// Null until a command manager registers itself through SetCommandManager.
+	/// The set's command manager; the first call makes it, and it registers itself through
+	/// SetCommandManager.
 	/// </summary>
 	internal CommandManager GetCommandManager()
 	{
+		if (commandManager == null)
+			CommandManager.CreateCommandManager(workbookSet);
 		return commandManager;
 	}
 
@@ -240,7 +243,7 @@ internal class ErrorState
 /// The dialogs open on a workbook set. Each registers itself when it is made and is dropped when it
 /// closes; changes are passed on to all of them.
 /// </summary>
-internal class DialogManager
+internal partial class DialogManager
 {
 	private readonly PanelContext context;
 	private readonly List<IDialogForm> dialogs = new List<IDialogForm>();

@@ -81,3 +81,74 @@ internal enum AxisMode
 	Values,
 	Bubble
 }
+
+/// <summary>
+/// The part of a chart a format panel edits: with an axis, series or trendline it is that item's
+/// part.
+/// </summary>
+internal enum ChartElementId
+{
+	ChartArea,
+	PlotArea,
+	Legend,
+	ChartTitle,
+	Axis,
+	AxisTitle,
+	MajorGridlines,
+	MinorGridlines,
+	Series,
+	Trendline,
+	ErrorBarsX,
+	ErrorBarsY,
+	DropLines,
+	HighLowLines,
+	UpBars,
+	DownBars,
+	RadarAxisLabels
+}
+
+/// <summary>
+/// What kind of axis a chart axis is; a category axis is a date (Time) axis or decides by its data
+/// (Automatic).
+/// </summary>
+internal enum AxisKind
+{
+	Automatic,
+	Category,
+	Time,
+	Value,
+	Series
+}
+
+/// <summary>
+/// The chart type group of a series, where it changes which format parts the series has.
+/// </summary>
+internal enum SeriesChartKind
+{
+	Pie,
+	Doughnut
+}
+
+/// <summary>
+/// The line and bar parts a series' chart group can show.
+/// </summary>
+[System.Flags]
+internal enum SeriesDisplayFlags
+{
+	None = 0,
+	DropLines = 1,
+	HighLowLines = 2,
+	UpDownBars = 4,
+	RadarAxisLabels = 8
+}
+
+/// <summary>
+/// The parts a series can have of its own.
+/// </summary>
+[System.Flags]
+internal enum SeriesAuxFlags
+{
+	None = 0,
+	Trendlines = 1,
+	ErrorBars = 2
+}

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 internal class PatternOptionsPanel : OptionsPanelBase
 {
-    private InteriorPanel interiorPanel;
+    private BindingBase.FillBinding interiorPanel;
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.TableLayoutPanel tableLayoutPanelMain;
     private System.Windows.Forms.Label labelColor;
@@ -24,7 +24,7 @@ internal class PatternOptionsPanel : OptionsPanelBase
         this.InitializeComponent();
         // The pickers are created in InitializeComponent, so the interior helper must be built
         // after it or it would receive null controls.
-        interiorPanel = new InteriorPanel(this.GetHost(), this, this.colorPickerColor, this.colorPickerPatternColor, this.patternPickerPattern);
+        interiorPanel = new BindingBase.FillBinding(this.GetHost(), this, this.colorPickerColor, this.colorPickerPatternColor, this.patternPickerPattern);
     }
     
     /// <summary>
@@ -32,7 +32,7 @@ internal class PatternOptionsPanel : OptionsPanelBase
     /// </summary>
     internal void Bind(InteriorFormatting.InteriorTarget A_0)
     {
-        interiorPanel.LoadSelection(A_0);
+        interiorPanel.SetModel(A_0);
     }
     
     [System.Runtime.CompilerServices.SpecialName]

@@ -9,7 +9,7 @@ using SpreadsheetGear;
 internal abstract class RangeEditorBase : ScrollHandler
 {
     // ==============================================================================
-    internal abstract void CommitUpdate(PaneList panes, List<WorksheetPane> items, bool resized);
+    internal abstract void CommitUpdate(WorksheetPane.PaneList panes, List<WorksheetPane> items, bool resized);
     // ==============================================================================
     internal abstract void PrepareUpdate();
     // ==============================================================================
@@ -31,21 +31,21 @@ internal abstract class RangeEditorBase : ScrollHandler
     }
 
     // ==============================================================================
-    internal PaneList ActiveSheet
+    internal WorksheetPane.PaneList ActiveSheet
     {
         get
         {
-            return Document.GetPaneList();
+            return Document.GetLayoutPanes();
         }
     }
 
     // ==============================================================================
     internal override void ApplyScrollChange(double tabRatio, int barWidth, int barHeight, bool showTabs, bool showHorizontal, bool showVertical)
     {
-        PaneList panes = ActiveSheet;
-        bool frozen = Document.IsFrozen();
-        bool horizontalSplit = showHorizontal && Document.HasHorizontalSplit();
-        bool verticalSplit = showVertical && Document.HasVerticalSplit();
+        WorksheetPane.PaneList panes = ActiveSheet;
+        bool frozen = Document.IsFreezePanes();
+        bool horizontalSplit = showHorizontal && Document.IsColumnSplitFrozen();
+        bool verticalSplit = showVertical && Document.IsRowSplitFrozen();
         // With a frozen split, the leading bar on that axis is hidden and only the split bar is
         // shown.
         bool leadingHorizontal = showHorizontal && !(horizontalSplit && frozen);
@@ -76,7 +76,7 @@ internal abstract class RangeEditorBase : ScrollHandler
         {
             WorksheetPane pane = panes.GetPaneForState(false, true);
             var x = right;
-            var y = leadingVertical ? pane.RangeLeftColumn() + 1 : Document.GetSplitTop();
+            var y = leadingVertical ? pane.RangeLeftColumn() + 1 : panes.GetPaneForState(false, true).GetPaneRange().Top();
             var width = barWidth;
             var height = pane.RangeHeaderRows() - y;
             this.SetBarBounds(false, true, true, x, y, width, height);
@@ -125,11 +125,11 @@ internal abstract class RangeEditorBase : ScrollHandler
                 x = pane.RangeTopRow() + 1;
             else if (showTabs)
             {
-                x = (int)(tabRatio * Document.GetClientWidth());
+                x = (int)(tabRatio * Document.ClientWidth());
                 headerCornerWidth = x;
             }
             else
-                x = Document.GetSplitLeft();
+                x = panes.GetPaneForState(false, false).GetPaneRange().Left();
             var y = bottom;
             var width = pane.RangeHeaderColumns() - x;
             var height = barHeight;
@@ -165,7 +165,7 @@ internal abstract class RangeEditorBase : ScrollHandler
         int visibleCount = vertical ? layout.GetRows().GetCount() : layout.GetColumns().GetCount();
         if (visibleCount <= 0)
             return;
-        IRange usedRange = Document.GetWorksheet().UsedRange();
+        IRange usedRange = Document.Worksheet().UsedRange;
         int first, last, minimum, maximum;
         int usedLast, defaultLast;
         if (vertical)
@@ -237,7 +237,7 @@ internal abstract class RangeEditorBase : ScrollHandler
     // ==============================================================================
     internal override bool TryScrollStep(bool vertical, ScrollHandler.ScrollDirection direction, bool byPage, int count)
     {
-        PaneList panes = ActiveSheet;
+        WorksheetPane.PaneList panes = ActiveSheet;
         // Scrolls every pane on that side of the split so that linked panes move together.
         panes.CollectPanesForSide(paneBuffer, vertical);
         return this.ProcessItems(panes, paneBuffer, vertical, direction, byPage, count);
@@ -246,13 +246,13 @@ internal abstract class RangeEditorBase : ScrollHandler
     // ==============================================================================
     internal override bool TryScrollThumb(bool leading, bool vertical, ScrollHandler.ScrollDirection direction, bool byPage, int count)
     {
-        PaneList panes = ActiveSheet;
+        WorksheetPane.PaneList panes = ActiveSheet;
         panes.CollectPanes(paneBuffer, leading, vertical);
         return this.ProcessItems(panes, paneBuffer, vertical, direction, byPage, count);
     }
 
     // ==============================================================================
-    internal bool ProcessItems(PaneList panes, List<WorksheetPane> items, bool vertical, ScrollHandler.ScrollDirection direction, bool byPage, int count)
+    internal bool ProcessItems(WorksheetPane.PaneList panes, List<WorksheetPane> items, bool vertical, ScrollHandler.ScrollDirection direction, bool byPage, int count)
     {
         bool changed = false;
         bool resized = false;
@@ -265,8 +265,8 @@ internal abstract class RangeEditorBase : ScrollHandler
         for (int checkIndex = 0; checkIndex < itemCount; checkIndex++)
         {
             ShiftChange shift = items[checkIndex].ResetVisibleRange().GetShift();
-            changed |= shift.HasMoved();
-            resized |= shift.HasResized();
+            changed |= shift.IsMoving();
+            resized |= shift.HasPendingStep();
         }
         if (changed)
         {

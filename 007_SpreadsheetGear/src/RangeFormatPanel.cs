@@ -10,13 +10,13 @@ using SpreadsheetGear.Windows.Forms;
 /// </summary>
 internal class RangeFormatPanel : OptionsPanelBase
 {
-    private AlignmentController alignmentController;
-    private FontOptionsController fontController;
-    private InteriorPanel interiorPanel;
-    private NumberFormatBinder numberFormatBinder;
-    private AlignmentModelBase alignmentModel;
-    private FormatTarget formatTarget;
-    private InteriorTarget interiorTarget;
+    private BindingBase.AlignmentBinding alignmentController;
+    private BindingBase.FontBinding fontController;
+    private BindingBase.FillBinding interiorPanel;
+    private BindingBase.ListBinding numberFormatBinder;
+    private AlignmentFormatting.AlignmentModelBase alignmentModel;
+    private FormatOperations.FormatTarget formatTarget;
+    private InteriorFormatting.InteriorTarget interiorTarget;
     private FormatCategory formatCategory;
 
     private System.ComponentModel.IContainer components;
@@ -67,23 +67,23 @@ internal class RangeFormatPanel : OptionsPanelBase
         this.InitializeComponent();
         if (categoryFlags == RangeExplorerCategoryFlags.All)
         {
-            this.alignmentModel = new AlignmentModel(this.GetHost());
-            this.formatTarget = new CellFormatTarget(this.GetHost());
-            this.interiorTarget = new RangeInteriorTarget(this.GetHost());
+            this.alignmentModel = new AlignmentFormatting.AlignmentModelBase.AlignmentModel(this.GetHost());
+            this.formatTarget = new FormatOperations.FormatTarget.CellFormatTarget(this.GetHost());
+            this.interiorTarget = new InteriorFormatting.InteriorTarget.RangeInteriorTarget(this.GetHost());
             this.formatCategory = new NumberFormatModel(this.GetHost());
 
             // The extra controls are created here but never added to the panel. The controller
             // gets the inputs it needs, while the user can change only the two combo boxes.
-            this.alignmentController = new AlignmentController(GetHost(), this, GetErrorProvider(), this.comboBoxHorizontal, this.comboBoxVertical, new RadioButton(), new RadioButton(), new RadioButton(), new RadioButton(), new NumericUpDown(), new CheckBox(), new CheckBox());
+            this.alignmentController = new BindingBase.AlignmentBinding(GetHost(), this, GetErrorProvider(), this.comboBoxHorizontal, this.comboBoxVertical, new RadioButton(), new RadioButton(), new RadioButton(), new RadioButton(), new NumericUpDown(), new CheckBox(), new CheckBox());
             // Only name, style and size are shown. The extra combo box, colour picker and check
             // boxes stay hidden from the user.
-            this.fontController = new FontOptionsController(this.GetHost(), this, this.labelFontName, this.labelFontSize, this.comboBoxFontName, this.comboBoxFontStyle, this.comboBoxFontSize, new ComboBox(), new ColorPicker3(), new CheckBox(), new CheckBox(), new CheckBox());
+            this.fontController = new BindingBase.FontBinding(this.GetHost(), this, this.labelFontName, this.labelFontSize, this.comboBoxFontName, this.comboBoxFontStyle, this.comboBoxFontSize, new ComboBox(), new ColorPicker3(), new CheckBox(), new CheckBox(), new CheckBox());
             // The interior panel is handed the drop-downs inside the pickers, not the pickers
             // themselves.
-            this.interiorPanel = new InteriorPanel(this.GetHost(), this, this.colorPickerInteriorColor.GetDropDown(), this.colorPickerInteriorPatternColor.GetDropDown(), this.patternPickerInterior.GetDropDown());
+            this.interiorPanel = new BindingBase.FillBinding(this.GetHost(), this, this.colorPickerInteriorColor.GetDropDown(), this.colorPickerInteriorPatternColor.GetDropDown(), this.patternPickerInterior.GetDropDown());
             // The text box and check box are never added to the panel, so only category and list
             // selection reach the binder.
-            this.numberFormatBinder = new NumberFormatBinder(this.GetHost(), this, this.GetErrorProvider(), this.comboBoxNumberFormatCategory, this.listBoxFormat, new TextBox(), new CheckBox());
+            this.numberFormatBinder = new BindingBase.ListBinding(this.GetHost(), this, this.GetErrorProvider(), this.comboBoxNumberFormatCategory, this.listBoxFormat, new TextBox(), new CheckBox());
         }
         else
         {
@@ -107,13 +107,13 @@ internal class RangeFormatPanel : OptionsPanelBase
     internal override void Commit()
     {
         if (this.alignmentController != null)
-            this.alignmentController.Apply(this.alignmentModel);
+            this.alignmentController.SetModel(this.alignmentModel);
         if (this.fontController != null)
-            this.fontController.Apply(this.formatTarget);
+            this.fontController.SetModel(this.formatTarget);
         if (this.interiorPanel != null)
-            this.interiorPanel.Apply(this.interiorTarget);
+            this.interiorPanel.SetModel(this.interiorTarget);
         if (this.numberFormatBinder != null)
-            this.numberFormatBinder.Apply(this.formatCategory);
+            this.numberFormatBinder.SetModel(this.formatCategory);
     }
 
     internal override string GetTitle()

@@ -29,7 +29,7 @@ abstract class ScrollHandler {
     internal enum ScrollDirection { Decrement, Increment, Thumb }
 
     internal void FinishScroll() {
-        if (this.GetVerticalScroll().IsPending()) { this.ResetScroll(); this.GetVerticalScroll().Execute(CommandKind.Value3); }
+        if (this.GetVerticalScroll().IsPending()) { this.ResetScroll(); this.GetVerticalScroll().Execute(RefreshFlags.Scroll); }
     }
 
     /// <summary>

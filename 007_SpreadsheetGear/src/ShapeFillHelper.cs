@@ -1,7 +1,7 @@
 internal class ShapeFillHelper
 {
 	/// <summary>
-	/// True when every shape reports the same ᜈ() value for the property. A single shape is always
+	/// True when every shape reports the same value for the property. A single shape is always
 	/// uniform.
 	/// </summary>
 	internal static bool AllShareIndex(IShapeCollection shapes, GradientStopHelpers.PropertyId propertyId)
@@ -12,10 +12,10 @@ internal class ShapeFillHelper
 		{
 			return true;
 		}
-		int num = shapes.Item(0).ᜁ(propertyId).ᜈ();
+		int num = shapes.Item(0).GetProperty(propertyId).IntValue();
 		for (int i = 1; i < count; i++)
 		{
-			if (shapes.Item(i).ᜁ(propertyId).ᜈ() != num)
+			if (shapes.Item(i).GetProperty(propertyId).IntValue() != num)
 			{
 				return false;
 			}
@@ -34,10 +34,10 @@ internal class ShapeFillHelper
 		{
 			return true;
 		}
-		bool flag = shapes.Item(0).ᜀ(propertyId, mask, value);
+		bool flag = shapes.Item(0).GetBit(propertyId, mask, value);
 		for (int i = 1; i < count; i++)
 		{
-			if (shapes.Item(i).ᜀ(propertyId, mask, value) != flag)
+			if (shapes.Item(i).GetBit(propertyId, mask, value) != flag)
 			{
 				return false;
 			}
@@ -46,7 +46,7 @@ internal class ShapeFillHelper
 	}
 
 	/// <summary>
-	/// Sets the masked flag on each shape, then calls ᜂ with the scope on that same shape before
+	/// Sets the masked flag on each shape, then notifies that same shape of the scope before
 	/// moving on.
 	/// </summary>
 	internal static void ApplyToAll(IShapeCollection shapes, GradientStopHelpers.PropertyId propertyId, uint mask, bool value, ScopeKind scope)
@@ -55,7 +55,7 @@ internal class ShapeFillHelper
 		for (int i = 0; i < count; i++)
 		{
 			GradientStopHelpers.Item are = shapes.Item(i);
-			are.ᜀ(propertyId, mask, value);
+			are.SetBit(propertyId, mask, value);
 			are.Notify(scope);
 		}
 	}
@@ -69,7 +69,7 @@ internal class ShapeFillHelper
 		for (int i = 0; i < count; i++)
 		{
 			GradientStopHelpers.Item are = shapes.Item(i);
-			are.ᜀ(propertyId, value);
+			are.SetValue(propertyId, value);
 			are.Notify(scope);
 		}
 	}

@@ -17,12 +17,12 @@ internal class ShapeHandler : WorksheetPane
 	/// </summary>
 	internal override ShapeFilter3 BuildShapeLayer(ShapeBase.ShapeCommand command, IShape shape)
 	{
-		return FormControlShape.CreateFromControl(this.GetWindow().dfj(), command, shape, this.GetPaneIndex());
+		return FormControlShape.CreateFromControl(this.GetWindow().GetViewModel(), command, shape, this.GetPaneIndex());
 	}
 
 	internal override ShapeFilter3 BuildShapeHandle(ShapeBase.ShapeCommand command, IShape shape)
 	{
-		return FormControlShape.Create(this.GetWindow().dfj(), command, shape, this.GetPaneIndex());
+		return FormControlShape.Create(this.GetWindow().GetViewModel(), command, shape, this.GetPaneIndex());
 	}
 	#endregion
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal partial class DrawingContainer : IScopeApplier
 {
-	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeFormat
+	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeSet
 	{
 		internal partial class ClientAnchor
 		{
@@ -16,7 +16,7 @@ internal partial class DrawingContainer : IScopeApplier
 				// anchor kind, whatever the stored kind is; every other shape writes its own kind.
 				if (owner.IsInternalControl && owner._obj.jsh() == DrawingObject.ComboBoxKind.ᜂ)
 				{
-					anchorKind = AnchorKind.ᜁ;
+					anchorKind = AnchorKind.Bit0;
 				}
 				writer.ᜄ((int)(ushort)anchorKind);
 				writer.ᜄ((int)fromCol);
@@ -676,7 +676,7 @@ internal partial class DrawingContainer : IScopeApplier
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal DrawingContainer.ShapeImpl GetShapeAt(int index)
+			internal DrawingContainer.ShapeImpl GetAt(int index)
 			{
 				// A bad index throws IndexOutOfRangeException here, while GetFlatShapeAt throws
 				// ArgumentOutOfRangeException.
@@ -771,7 +771,7 @@ internal partial class DrawingContainer : IScopeApplier
 			}
 
 			/// <summary>
-			/// Appending makes the new shape the cursor, so an IndexOf or GetShapeAt call straight
+			/// Appending makes the new shape the cursor, so an IndexOf or GetAt call straight
 			/// after it answers without walking the list.
 			/// </summary>
 			internal void AppendShape(DrawingContainer.ShapeImpl pShape)
@@ -818,7 +818,7 @@ internal partial class DrawingContainer : IScopeApplier
 				{
 					return;
 				}
-				DrawingContainer.ShapeImpl pShape1 = pShape._next.Write;
+				DrawingContainer.ShapeImpl pShape1 = pShape._next._next;
 				this.Unlink(pShape);
 				this.LinkBefore(pShape, pShape1);
 			}
@@ -939,8 +939,8 @@ internal partial class DrawingContainer : IScopeApplier
 					CommentText pNote = pScanShape.Note;
 					if (pNote != null)
 					{
-						int row = pNote.ᜂ();
-						int col = pNote.ᜁ();
+						int row = pNote.Row();
+						int col = pNote.Column();
 						if (firstRow <= row && row <= lastRow && firstCol <= col && col <= lastCol)
 						{
 							DrawingContainer.ShapeImpl pSelectedShape = pScanShape.ᜀ(this.GetSheet(), null, null, false);
@@ -969,20 +969,20 @@ internal partial class DrawingContainer : IScopeApplier
 				DrawingContainer.ShapeImpl.ChildShapeList pChildShapes = pContext.GetChildList();
 				while (leftAdjust <= dstLeftMax)
 				{
-					int dx = leftAdjust - pNoteTarget.ᜂ();
+					int dx = leftAdjust - pNoteTarget.Row();
 					while (topAdjust <= dstTopMax)
 					{
 						DrawingContainer.ShapeImpl pNewShape = pFork.ᜀ(pContext.SheetContext(), pContext, pBranch, true);
 						pNewShape.ᜅ(false);
 						CommentText pNewNote = pNewShape.Note;
-						pNewNote.ᜁ(pNewNote.ᜂ() + dx);
-						int dy = topAdjust - pNoteTarget.ᜁ();
-						pNewNote.ᜀ(pNewNote.ᜁ() + dy);
+						pNewNote.Row(pNewNote.Row() + dx);
+						int dy = topAdjust - pNoteTarget.Column();
+						pNewNote.Column(pNewNote.Column() + dy);
 						double dstLeftScreen;
 						double dstTopScreen;
 						double dstRightScreen;
 						double dstBottomScreen;
-						pNewShape.Worksheet.ᜀ(pNewNote.ᜂ(), pNewNote.ᜁ(), out dstLeftScreen, out dstTopScreen, out dstRightScreen, out dstBottomScreen);
+						pNewShape.Worksheet.ᜀ(pNewNote.Row(), pNewNote.Column(), out dstLeftScreen, out dstTopScreen, out dstRightScreen, out dstBottomScreen);
 						if (pFork._clientAnchor != null)
 						{
 							dstRightScreen = pFork._clientAnchor.ivi();
@@ -1013,8 +1013,8 @@ internal partial class DrawingContainer : IScopeApplier
 					CommentText pNote = pForkNote.Note;
 					if (pNote != null)
 					{
-						int row = pNote.ᜂ();
-						int col = pNote.ᜁ();
+						int row = pNote.Row();
+						int col = pNote.Column();
 						if (firstRow <= row && row <= lastRow && firstCol <= col && col <= lastCol)
 						{
 							if (!transposeNote)
@@ -1146,7 +1146,7 @@ internal partial class DrawingContainer : IScopeApplier
 				}
 			}
 
-			internal void ApplyStyles(ref Range2 sharedValue, ref System.Collections.Generic.Dictionary<ShapeKey, CommentText> rangeReplaceDic, bool addShapesToCalcIDDic)
+			internal void ApplyStyles(ref Range2 sharedValue, ref System.Collections.Generic.Dictionary<Cell, CommentText> rangeReplaceDic, bool addShapesToCalcIDDic)
 			{
 				for (DrawingContainer.ShapeImpl scan = this.firstShape; scan != null; scan = scan._next)
 				{
@@ -1154,7 +1154,7 @@ internal partial class DrawingContainer : IScopeApplier
 				}
 			}
 
-			internal void SetRange(ShapeCoords pWriter, TextMetrics pKeyDict, bool bInUITransaction, ref Range2 cFormulaInfo, ref Range2 cCalcWasInterrupted)
+			internal void SetRange(IShapeLayouter pWriter, TextMetrics pKeyDict, bool bInUITransaction, ref Range2 cFormulaInfo, ref Range2 cCalcWasInterrupted)
 			{
 				for (DrawingContainer.ShapeImpl pShape = this.firstShape; pShape != null; pShape = pShape._next)
 				{
@@ -1162,7 +1162,7 @@ internal partial class DrawingContainer : IScopeApplier
 				}
 			}
 
-			internal void LayoutChildren(ShapeCoords pWriter, TextMetrics pKeyDict, ref CellBounds OffsetSheet)
+			internal void LayoutChildren(IShapeLayouter pWriter, TextMetrics pKeyDict, ref CellBounds OffsetSheet)
 			{
 				for (DrawingContainer.ShapeImpl scan = this.firstShape; scan != null; scan = scan._next)
 				{
@@ -1322,7 +1322,7 @@ internal partial class DrawingContainer : IScopeApplier
 			/// <summary>
 			/// Moves the cursor from its present position rather than from the head, so walks in
 			/// order cost one step each. Jumps to the first or last index go straight to the stored
-			/// end. The position must be in range and the cursor must be valid, which GetShapeAt
+			/// end. The position must be in range and the cursor must be valid, which GetAt
 			/// checks first.
 			/// </summary>
 			private DrawingContainer.ShapeImpl MoveToIndex(int position)
@@ -1386,7 +1386,7 @@ internal partial class DrawingContainer : IScopeApplier
 				}
 				else
 				{
-					pShape._prev.Write = pShape._next;
+					pShape._prev._next = pShape._next;
 				}
 				if (object.ReferenceEquals(this.lastShape, pShape))
 				{
@@ -1435,7 +1435,7 @@ internal partial class DrawingContainer : IScopeApplier
 					pInsertBefore._prev = pShape;
 					if (pShape._prev != null)
 					{
-						pShape._prev.Write = pShape;
+						pShape._prev._next = pShape;
 					}
 					else
 					{

@@ -90,7 +90,7 @@ internal abstract class ShapeToolBase : IShapeTool
 		{
 			return "";
 		}
-		return this.GetSelection().GetCaption();
+		return this.GetSelection().DisplayName;
 	}
 
 	internal string GetDescription()
@@ -99,7 +99,7 @@ internal abstract class ShapeToolBase : IShapeTool
 		{
 			return TextResource.GetString(this.GetMetrics().GetDescriptionId());
 		}
-		return this.GetSelection().GetDescription();
+		return this.GetSelection().Name;
 	}
 
 	internal ShapeHost GetHost()
@@ -109,12 +109,12 @@ internal abstract class ShapeToolBase : IShapeTool
 
 	internal IShapes GetShapes()
 	{
-		return this.GetHost().GetShapes();
+		return this.GetHost().Shapes();
 	}
 
 	internal IShapeRange GetShapeRange()
 	{
-		return this.GetHost().GetShapeRange();
+		return this.GetHost().ShapeSelection();
 	}
 
 	internal EditSession GetOwner()
@@ -136,7 +136,7 @@ internal abstract class ShapeToolBase : IShapeTool
 	{
 		if (this.GetOwner().GetChangeState().IsDirty())
 		{
-			selection.Clear(false);
+			selection.Flush(false);
 			IShapeRange range = this.GetShapeRange();
 			if (range != null)
 			{
@@ -144,35 +144,35 @@ internal abstract class ShapeToolBase : IShapeTool
 			}
 			// Clearing the flag after the rebuild keeps later reads from rebuilding again until
 			// another change.
-			this.GetOwner().GetChangeState().ClearFlag(CommandKind.Value6);
+			this.GetOwner().GetChangeState().ClearFlag(RefreshFlags.Shapes);
 		}
 	}
 
 	internal ShapeBase GetShapeWrapper(IShape shape)
 	{
-		return this.GetHost().GetWrapper(shape);
+		return this.GetHost().FindShapeOwner(shape);
 	}
 
 	internal TextMetrics GetShapesCollection()
 	{
-		return this.GetHost().GetTextMetrics();
+		return this.GetHost().AcquireMetrics();
 	}
 
 	internal void Reset()
 	{
-		this.GetHost().Reset();
+		this.GetHost().ClearTrackedPane();
 	}
 
 	internal KeyHandlerBase ResolveDefaultState()
 	{
 		// Returns null with nothing selected; a single selected chart gets its layout-specific
 		// state, other selections the default state.
-		if (this.GetSelection().HasItems())
+		if (this.GetSelection().HasShapes)
 		{
 			ChartShape chart = this.GetSelectedChart();
 			if (chart != null)
 			{
-				return layout.GetState(chart.GetChart());
+				return layout.GetState(chart.Layout);
 			}
 			return defaultState;
 		}
@@ -193,7 +193,7 @@ internal abstract class ShapeToolBase : IShapeTool
 			if (chart != null)
 			{
 				// Offsets are negated so the hit test runs in the chart's own coordinates.
-				SheetToolBase tool = layout.FindTool(chart.GetChart(), args, -chart.GetOffsetX(), -chart.GetOffsetY());
+				SheetToolBase tool = layout.FindTool(chart.Layout, args, -chart.GetOffsetX(), -chart.GetOffsetY());
 				if (tool != null)
 				{
 					return tool;
@@ -254,24 +254,24 @@ internal abstract class ShapeToolBase : IShapeTool
 			break;
 		case ShapeFilter2.Value1:
 		default:
-			changed = this.GetSelection().Select(shape, true);
+			changed = this.GetSelection().SetSingle(shape, true);
 			break;
 		case ShapeFilter2.Value3:
-			changed = this.GetSelection().Toggle(shape, true);
+			changed = this.GetSelection().Contains(shape) ? this.GetSelection().Remove(shape, true) : this.AddShape(shape);
 			break;
 		case ShapeFilter2.Value4:
-			changed = this.GetSelection().Clear(true);
+			changed = this.GetSelection().Flush(true);
 			break;
 		}
 		// Modifier Value1 brings a changed shape into view; Value2 skips the host update here and
 		// leaves it to ApplySelectionChange.
 		if (changed && shape != null && this.IsFlagOne())
 		{
-			this.GetHost().BringIntoView(shape);
+			this.GetHost().ScrollShapeIntoView(shape);
 		}
 		if (changed && !this.IsFlagTwo())
 		{
-			this.GetHost().Update(flags);
+			this.GetHost().RefreshViewport(flags);
 		}
 		return changed;
 	}
@@ -294,7 +294,7 @@ internal abstract class ShapeToolBase : IShapeTool
 				if (this.GetOptions().CanSelectShapes(selected))
 				{
 					this.GetOptions().PerformAction(ActionKind.Value21);
-					this.GetHost().SelectRange(selected, true);
+					this.GetHost().SetShapeSelection(selected, true);
 					this.GetOptions().PerformAction(ActionKind.Value20);
 					this.GetOptions().PerformAction(ActionKind.Value31);
 				}
@@ -305,7 +305,7 @@ internal abstract class ShapeToolBase : IShapeTool
 			}
 			if (deferred)
 			{
-				this.GetHost().Update(UpdateFlags.Value1 | UpdateFlags.Value2);
+				this.GetHost().RefreshViewport(UpdateFlags.Value1 | UpdateFlags.Value2);
 			}
 			return true;
 		}
@@ -333,6 +333,12 @@ internal abstract class ShapeToolBase : IShapeTool
 	{
 	}
 
+	private bool AddShape(IShape shape)
+	{
+		this.GetSelection().Add(shape);
+		return true;
+	}
+
 	private ChartShape GetTargetChart()
 	{
 		ShapeBase shape = this.GetTargetShape();
@@ -346,9 +352,9 @@ internal abstract class ShapeToolBase : IShapeTool
 	private ChartShape GetSelectedChart()
 	{
 		SelectionModel model = this.GetSelection();
-		if (model.IsSingle())
+		if (model.IsSingle)
 		{
-			IShape shape = model.GetSingle();
+			IShape shape = model.First;
 			ShapeBase wrapper = this.GetShapeWrapper(shape);
 			if (wrapper != null && wrapper.GetShapeType() == ShapeType.Chart)
 			{
@@ -365,7 +371,7 @@ internal abstract class ShapeToolBase : IShapeTool
 
 	private SpreadsheetGear.Shapes.IShapeRange GetSelectedShapes()
 	{
-		return AutoShapeGeometry.CreateRange(this.GetShapes(), this.GetSelection().GetItems());
+		return AutoShapeGeometry.CreateRange(this.GetShapes(), this.GetSelection().ShapeList);
 	}
 
 	private ShapeBase GetTargetShape()
@@ -414,7 +420,7 @@ internal abstract class ShapeToolBase : IShapeTool
 		{
 			SelectionModel model = this.GetSelection();
 			ChartShape chart = this.GetTargetChart();
-			bool single = model.IsSingle();
+			bool single = model.IsSingle;
 			// A true return with a null tool means the release is handled with no tool change.
 			if (chart.IsActivated() && !single)
 			{
@@ -423,11 +429,11 @@ internal abstract class ShapeToolBase : IShapeTool
 			}
 			if ((ready || windowActive) && !single)
 			{
-				model.SetTracking(false);
+				model.Enabled = false;
 				tool = selectedState;
 				return true;
 			}
-			model.SetTracking(true);
+			model.Enabled = true;
 			if (chart.IsLocked())
 			{
 				return true;
@@ -443,13 +449,13 @@ internal abstract class ShapeToolBase : IShapeTool
 	bool IShapeTool.SelectTargetShape()
 	{
 		ShapeBase target = this.GetTargetShape();
-		this.GetHost().Refresh();
+		this.GetHost().CommitSelection();
 		return this.ApplyShape(target.GetShape(), ShapeFilter2.Value1, Modifiers.Value0, UpdateFlags.Value0);
 	}
 
 	void IShapeTool.Update(UpdateFlags flags)
 	{
-		this.GetHost().Update(flags);
+		this.GetHost().RefreshViewport(flags);
 	}
 
 	private ShapeHost host;

@@ -152,7 +152,7 @@ internal abstract class SheetToolBase {
         this.GetCommandRouter().ᜀ(A_0);
     }
 
-    internal void RunOperationWithOptions(UpdateFlags A_0, CommandKind A_1) {
+    internal void RunOperationWithOptions(UpdateFlags A_0, RefreshFlags A_1) {
         this.GetCommandRouter().ᜀ(A_0, A_1);
     }
 
@@ -200,6 +200,6 @@ internal abstract class SheetToolBase {
     }
 
     internal IDialogForm FindNamedObject(string A_0) {
-        return this.GetWorkbook().ᜀ(this.GetSession(), A_0);
+        return this.GetWorkbook().ShowDialog(this.GetSession(), A_0);
     }
 }

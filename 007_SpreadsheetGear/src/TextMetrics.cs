@@ -118,9 +118,9 @@ internal abstract class TextMetrics
         {
             fontBold = fmtr.ᜍ();
             fontCharSet = fmtr.ᜎ();
-            fontSize = fmtr.ᜐ();
+            fontSize = fmtr.FontSizeTwips();
             fontItalic = fmtr.ᜑ();
-            fontName = fmtr.hsf();
+            fontName = fmtr.FontName();
             fontStrikeout = fmtr.hsj();
             double width, height;
             // The digit width is measured as the difference between eight and seven zeros, which
@@ -181,8 +181,8 @@ internal abstract class TextMetrics
     {
         return this.wideDigits == wide &&
             this.zoomPercent == zoom &&
-            this.fontSize == font.ᜐ() &&
-            this.fontName.Equals(font.hsf()) &&
+            this.fontSize == font.FontSizeTwips() &&
+            this.fontName.Equals(font.FontName()) &&
             this.fontBold == font.ᜍ() &&
             this.fontCharSet == font.ᜎ() &&
             this.fontItalic == font.ᜑ() &&

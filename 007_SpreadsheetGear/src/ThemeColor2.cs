@@ -443,7 +443,7 @@ internal class ThemeColor2
         schemeColor = placeholder.ResolveColor(resolver, (ThemeColor2) null);
       }
       else
-        schemeColor = resolver.GetColor(this.RawSchemeIndex()).RGB;
+        schemeColor = resolver[this.RawSchemeIndex()].RGB;
       if (!hasTransforms)
         return schemeColor;
       adjuster.SetArgb(schemeColor.ToArgb());

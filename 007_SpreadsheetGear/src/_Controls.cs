@@ -11,7 +11,7 @@ using SpreadsheetGear;
 /// angle from -90 to 90, and wrap and merge options, all driven by an AlignmentController.
 /// </summary>
 internal class AlignmentPanel : OptionsPanelBase {
-    private AlignmentController _panelComboBoxController;
+    private BindingBase.AlignmentBinding _panelComboBoxController;
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.TableLayoutPanel tableLayoutPanelMain;
     private System.Windows.Forms.Label labelHorizontal;
@@ -45,10 +45,10 @@ internal class AlignmentPanel : OptionsPanelBase {
 
         this.InitializeComponent();
 
-        _panelComboBoxController = new AlignmentController( this.GetHost(), this, this.GetErrorProvider(), listBoxHorizontal, listBoxVertical, radioButtonOrientHorz, radioButtonOrientUp, radioButtonOrientDown, radioButtonOrientVert, numericUpDownOrientCustom, checkBoxWrapText, checkBoxMergeCells );
+        _panelComboBoxController = new BindingBase.AlignmentBinding( this.GetHost(), this, this.GetErrorProvider(), listBoxHorizontal, listBoxVertical, radioButtonOrientHorz, radioButtonOrientUp, radioButtonOrientDown, radioButtonOrientVert, numericUpDownOrientCustom, checkBoxWrapText, checkBoxMergeCells );
     }
 
-    internal void ApplyOptions( AlignmentModelBase aao ) {
+    internal void ApplyOptions( AlignmentFormatting.AlignmentModelBase aao ) {
         this.labelHorizontal.Visible = aao.SingleCell;
         this.labelVertical.Visible = aao.SingleCell;
         this.listBoxHorizontal.Visible = aao.SingleCell;
@@ -66,7 +66,7 @@ internal class AlignmentPanel : OptionsPanelBase {
         // visible.
         this.lineLabelTextOptions.Visible = aao.CanMerge || aao.CanWrapText;
         // Visibility is set before Initialize so the controller works with the final layout.
-        _panelComboBoxController.Initialize( aao );
+        _panelComboBoxController.SetModel( aao );
     }
 
     internal override string GetTitle() { return "Select alignment options"; }
@@ -550,7 +550,7 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
     
 }
 internal class BorderPanel : OptionsPanelBase {
-    private BorderController _borderController;
+    private BindingBase.BorderCommandBinding _borderController;
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.TableLayoutPanel tableLayoutPanelMain;
     private System.Windows.Forms.Label labelStyle;
@@ -565,11 +565,11 @@ internal class BorderPanel : OptionsPanelBase {
     internal BorderPanel( PanelContext panelMain ) : base( panelMain ) {
         this.InitializeComponent();
 
-        _borderController = new BorderController( this.GetHost(), this, borderPickerStyle, themeColorPickerColor );
+        _borderController = new BindingBase.BorderCommandBinding( this.GetHost(), this, borderPickerStyle, themeColorPickerColor );
     }
 
-    internal void ApplyBorderOptions( BorderOptions abo, BorderSelection axf) {
-        _borderController.Initialize( abo, axf );
+    internal void ApplyBorderOptions( BorderFormatting.BorderOptions abo, BorderEdges axf) {
+        _borderController.Bind( abo, axf );
     }
 
     internal override string GetTitle() { return "Select border options"; }

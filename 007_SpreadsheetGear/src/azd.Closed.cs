@@ -541,6 +541,22 @@ Value32,
 Value33,
 Value34,
 Value35,
+/// <summary>
+/// Value18 to Value30 are the names the view code uses for Extra18 to Extra30.
+/// </summary>
+Value18 = Extra18,
+Value19 = Extra19,
+Value20 = Extra20,
+Value21 = Extra21,
+Value22 = Extra22,
+Value23 = Extra23,
+Value24 = Extra24,
+Value25 = Extra25,
+Value26 = Extra26,
+Value27 = Extra27,
+Value28 = Extra28,
+Value29 = Extra29,
+Value30 = Extra30,
 }
 
 internal enum WindowState2

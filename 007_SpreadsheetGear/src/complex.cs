@@ -341,13 +341,13 @@ partial class BondFunctions
         {
             // The body runs only when the argument-count check for 1 succeeds. Otherwise nothing
             // is written to the sink.
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
-                value.ᜀ(ref builder, builder.ᜧ()[index]);
+                value.ᜀ(ref builder, builder.GetFrames()[index]);
                 // The sink is written only when ᜂ succeeds and builder.hpu() is false after the
                 // argument is parsed. Otherwise this path writes nothing.
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
                     sink.ᜁ(Project(ref builder, value));
                 }
@@ -360,11 +360,11 @@ partial class BondFunctions
         /// </summary>
         internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
                     result.ᜀ(ref builder, Project(ref builder, value));
                 }
@@ -381,7 +381,7 @@ partial class BondFunctions
 
         internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
@@ -411,11 +411,11 @@ partial class BondFunctions
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
-                value.ᜀ(ref builder, builder.ᜧ()[index]);
-                if (!builder.fra())
+                value.ᜀ(ref builder, builder.GetFrames()[index]);
+                if (!builder.HasError())
                 {
                     sink.ᜁ(Project(ref builder, value));
                 }
@@ -424,11 +424,11 @@ partial class BondFunctions
 
         internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, gmk[0]);
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
                     result.ᜀ(ref builder, Project(ref builder, value));
                 }
@@ -445,7 +445,7 @@ partial class BondFunctions
 
         internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, gmk[0]);
@@ -476,8 +476,8 @@ partial class BondFunctions
             if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
-                value.ᜀ(ref builder, builder.ᜧ()[index]);
-                if (!builder.fra())
+                value.ᜀ(ref builder, builder.GetFrames()[index]);
+                if (!builder.HasError())
                 {
                     sink.ᜁ(Project(ref builder, value));
                 }
@@ -490,7 +490,7 @@ partial class BondFunctions
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, gmk[0]);
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
                     result.ᜀ(ref builder, Project(ref builder, value));
                 }
@@ -542,7 +542,7 @@ partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
@@ -555,10 +555,10 @@ partial class BondFunctions
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
-                value.ᜀ(ref builder, builder.ᜧ()[index]);
+                value.ᜀ(ref builder, builder.GetFrames()[index]);
                 sink.gkk();
                 Project(ref builder, value, ref sink.gkc);
             }
@@ -566,7 +566,7 @@ partial class BondFunctions
 
         internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
@@ -579,7 +579,7 @@ partial class BondFunctions
                 Project(ref builder, value, ref range.gkc);
                 // The result is copied from the temporary range only when hpu() is false.
                 // Otherwise the error path ᜃ is used.
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -597,7 +597,7 @@ partial class BondFunctions
 
         internal override void ApplyReferenceResult(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
@@ -624,7 +624,7 @@ partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
@@ -635,10 +635,10 @@ partial class BondFunctions
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
-                value.ᜀ(ref builder, builder.ᜧ()[index]);
+                value.ᜀ(ref builder, builder.GetFrames()[index]);
                 sink.gkk();
                 Project(ref builder, value, ref sink.gkc);
             }
@@ -646,7 +646,7 @@ partial class BondFunctions
 
         internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
@@ -654,7 +654,7 @@ partial class BondFunctions
                 Operand range = builder.ᜍ();
                 range.gkk();
                 Project(ref builder, value, ref range.gkc);
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -672,7 +672,7 @@ partial class BondFunctions
 
         internal override void ApplyReferenceResult(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
-            if (ᜂ(ref builder, 1))
+            if (CheckCountExact(ref builder, 1))
             {
                 OperandValue value = default(OperandValue);
                 value.ᜀ(ref builder, epd[0]);
@@ -698,7 +698,7 @@ partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            if (ᜂ(ref builder, 2))
+            if (CheckCountExact(ref builder, 2))
             {
                 OperandValue dividend = default(OperandValue);
                 dividend.ᜀ(ref builder, epd[0]);
@@ -711,13 +711,13 @@ partial class BondFunctions
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
         {
-            if (ᜂ(ref builder, 2))
+            if (CheckCountExact(ref builder, 2))
             {
                 OperandValue dividend = default(OperandValue);
-                dividend.ᜀ(ref builder, builder.ᜧ()[index]);
+                dividend.ᜀ(ref builder, builder.GetFrames()[index]);
                 OperandValue divisor = default(OperandValue);
                 // In the indexed path the two arguments are adjacent, at index and index + 1.
-                divisor.ᜀ(ref builder, builder.ᜧ()[index + 1]);
+                divisor.ᜀ(ref builder, builder.GetFrames()[index + 1]);
                 sink.gkk();
                 ProjectPair(ref builder, dividend, divisor, ref sink.gkc);
             }
@@ -725,7 +725,7 @@ partial class BondFunctions
 
         internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (ᜂ(ref builder, 2))
+            if (CheckCountExact(ref builder, 2))
             {
                 OperandValue dividend = default(OperandValue);
                 dividend.ᜀ(ref builder, epd[0]);
@@ -736,7 +736,7 @@ partial class BondFunctions
                 // Unlike the other complex functions, range.gkk() is not called here before the
                 // projection.
                 ProjectPair(ref builder, dividend, divisor, ref range.gkc);
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
                     builder.ᜀ(ref result, ref range.gkc);
                 }
@@ -754,7 +754,7 @@ partial class BondFunctions
 
         internal override void ApplyReferenceResult(ref CalculationEngine.EvalState builder, ref CharBuffer state)
         {
-            if (ᜂ(ref builder, 2))
+            if (CheckCountExact(ref builder, 2))
             {
                 OperandValue dividend = default(OperandValue);
                 dividend.ᜀ(ref builder, epd[0]);

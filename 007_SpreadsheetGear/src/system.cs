@@ -336,12 +336,12 @@ internal class ColorIndexes {
 
     internal static string GetWorkbookTitle(SpreadsheetGear.IWorkbook workbook) {
         // workbook must be a ChangeEvent, or the cast throws.
-        return ((EvaluationContext)workbook).ᜑ().hsf();
+        return ((EvaluationContext)workbook).ᜑ().FontName();
     }
 
     internal static float GetStandardHeightPoints(SpreadsheetGear.IWorkbook workbook) {
         // The stored value is divided by 20, so 300 becomes 15 points.
-        return (float)(((EvaluationContext)workbook).ᜑ().SkipSpaces() / 20d);
+        return (float)(((EvaluationContext)workbook).ᜑ().FontSizeTwips() / 20d);
     }
 
     internal static string GetWorkbookSetKey(SpreadsheetGear.IWorkbookSet workbookSet) {
@@ -386,11 +386,11 @@ internal class ColorIndexes {
     }
 
     internal static SpreadsheetGear.Color GetCellFontColor(FontSpec font) {
-        // A result of -1 from ᜁ selects the default font colour.
-        if (font.hsh().ᜁ(font.ᝥ(), true) == -1) {
+        // An automatic colour selects the default font colour.
+        if (font.hsh().IsAutomatic()) {
             return DefaultFontColor;
         }
-        return font.hsh().ᜀ(font.ᝥ(), true);
+        return font.hsh().ToColor(font.ᝥ(), true);
     }
 
     internal static FontStyle GetFontStyles(SpreadsheetGear.IFont font) {

@@ -5,60 +5,60 @@ internal partial class BondFunctions
     /// Bond price for a security with regular coupon periods.
     /// </summary>
     internal
-class RegularBondPrice : BondFunctions.ArgumentEvaluator
+class PriceFunction : BondFunctions.BondCalculator
     {
-        internal RegularBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
+        internal PriceFunction(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
+            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
             // Takes six or seven arguments. When only six are given, the basis defaults to 0.
-            if (this.ᜁ(ref builder, 6, 7) && !builder.fra())
+            if (this.CheckCountRange(ref builder, 6, 7) && !builder.HasError())
             {
-                sink.ᜁ(this.CalculatePrice(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜄ(ref builder, builder.ᜧ()[index + 2]), this.ᜄ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜂ(ref builder, builder.ᜧ()[index + 5]), this.ᜍ() == 7 ? this.ᜂ(ref builder, builder.ᜧ()[index + 6]) : 0));
+                sink.SetNumber(this.CalculatePrice(ref builder, this.ReadIntValue(ref builder, builder.GetFrames()[index]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 1]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 2]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 3]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 4]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 5]), this.ᜍ() == 7 ? this.ReadIntValue(ref builder, builder.GetFrames()[index + 6]) : 0));
             }
         }
         internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (this.ᜁ(ref builder, 6, 7))
+            if (this.CheckCountRange(ref builder, 6, 7))
             {
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
-                    result.ᜀ(ref builder, this.CalculatePrice(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜍ() == 7 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]) : 0));
+                    result.SetNumber(ref builder, this.CalculatePrice(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadNumber(ref builder, this.Arguments[2]), this.ReadNumber(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadInt(ref builder, this.Arguments[5]), this.ᜍ() == 7 ? this.ReadInt(ref builder, this.Arguments[6]) : 0));
                 }
                 else
                 {
-                    builder.ᜃ(ref result);
+                    builder.WriteError(ref result);
                 }
             }
             else
             {
-                builder.ᜃ(ref result);
+                builder.WriteError(ref result);
             }
         }
         internal override double EvaluateAsDoubleValue(ref global::CalculationEngine.EvalState builder)
         {
-            if (this.ᜁ(ref builder, 6, 7))
+            if (this.CheckCountRange(ref builder, 6, 7))
             {
-                return this.CalculatePrice(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜍ() == 7 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]) : 0);
+                return this.CalculatePrice(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadNumber(ref builder, this.Arguments[2]), this.ReadNumber(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadInt(ref builder, this.Arguments[5]), this.ᜍ() == 7 ? this.ReadInt(ref builder, this.Arguments[6]) : 0);
             }
             return 0.0;
         }
         internal double CalculatePrice(ref global::CalculationEngine.EvalState builder, int settlement, int maturity, double rate, double yieldRate, double redemption, int frequency, int basis)
         {
-            if (!builder.fra())
+            if (!builder.HasError())
             {
-                bool use1904 = this.ᜀ();
+                bool use1904 = this.FlagValue();
                 // Settlement must precede maturity. The rate must be zero or above, the redemption
                 // positive, the frequency 1, 2 or 4, and the basis from 0 to 4. Anything else
                 // gives #NUM!.
-                if (!global::DateValue.ᜁ((double)settlement, use1904) || !global::DateValue.ᜁ((double)maturity, use1904) || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+                if (!global::DateValue.IsInDateRange((double)settlement, use1904) || !global::DateValue.IsInDateRange((double)maturity, use1904) || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
                 {
-                    builder.ᜀ(SpreadsheetGear.ValueError.Num);
+                    builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
                 else
                 {
@@ -66,9 +66,9 @@ class RegularBondPrice : BondFunctions.ArgumentEvaluator
                     if (this.BuildCouponSchedule(ref builder, settlement, maturity, frequency, basis, ref schedule))
                     {
                         double price = this.PriceFromYield(ref builder, rate, yieldRate, redemption, ref schedule);
-                        return builder.ᜇ(price);
+                        return NumericUnaryFunction.Checked(ref builder, price);
                     }
-                    builder.ᜀ(SpreadsheetGear.ValueError.Num);
+                    builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
             }
             return 0.0;
@@ -103,7 +103,7 @@ class RegularBondPrice : BondFunctions.ArgumentEvaluator
         }
         internal override double PriceFromYield(ref global::CalculationEngine.EvalState builder, double rate, double yieldRate, double redemption, ref BondFunctions.CouponSchedule schedule)
         {
-            return BondFunctions.RegularBondPrice.PriceFromYieldCore(ref builder, rate, yieldRate, redemption, ref schedule);
+            return BondFunctions.PriceFunction.PriceFromYieldCore(ref builder, rate, yieldRate, redemption, ref schedule);
         }
     }
     /// <summary>
@@ -111,58 +111,58 @@ class RegularBondPrice : BondFunctions.ArgumentEvaluator
     ///  directly, otherwise the yield is found iteratively from the price.
     /// </summary>
     internal
-class RegularBondYield : BondFunctions.ArgumentEvaluator
+class YieldFunction : BondFunctions.BondCalculator
     {
-        internal RegularBondYield(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
+        internal YieldFunction(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
+            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
-            if (this.ᜁ(ref builder, 6, 7) && !builder.fra())
+            if (this.CheckCountRange(ref builder, 6, 7) && !builder.HasError())
             {
-                sink.ᜁ(this.CalculateYield(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜄ(ref builder, builder.ᜧ()[index + 2]), this.ᜄ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜂ(ref builder, builder.ᜧ()[index + 5]), this.ᜍ() == 7 ? this.ᜂ(ref builder, builder.ᜧ()[index + 6]) : 0));
+                sink.SetNumber(this.CalculateYield(ref builder, this.ReadIntValue(ref builder, builder.GetFrames()[index]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 1]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 2]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 3]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 4]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 5]), this.ᜍ() == 7 ? this.ReadIntValue(ref builder, builder.GetFrames()[index + 6]) : 0));
             }
         }
         internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (this.ᜁ(ref builder, 6, 7))
+            if (this.CheckCountRange(ref builder, 6, 7))
             {
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
-                    result.ᜀ(ref builder, this.CalculateYield(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜍ() == 7 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]) : 0));
+                    result.SetNumber(ref builder, this.CalculateYield(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadNumber(ref builder, this.Arguments[2]), this.ReadNumber(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadInt(ref builder, this.Arguments[5]), this.ᜍ() == 7 ? this.ReadInt(ref builder, this.Arguments[6]) : 0));
                 }
                 else
                 {
-                    builder.ᜃ(ref result);
+                    builder.WriteError(ref result);
                 }
             }
             else
             {
-                builder.ᜃ(ref result);
+                builder.WriteError(ref result);
             }
         }
         internal override double EvaluateAsDoubleValue(ref global::CalculationEngine.EvalState builder)
         {
-            if (this.ᜁ(ref builder, 6, 7))
+            if (this.CheckCountRange(ref builder, 6, 7))
             {
-                return this.CalculateYield(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜍ() == 7 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]) : 0);
+                return this.CalculateYield(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadNumber(ref builder, this.Arguments[2]), this.ReadNumber(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadInt(ref builder, this.Arguments[5]), this.ᜍ() == 7 ? this.ReadInt(ref builder, this.Arguments[6]) : 0);
             }
             return 0.0;
         }
         internal double CalculateYield(ref global::CalculationEngine.EvalState builder, int settlement, int maturity, double rate, double price, double redemption, int frequency, int basis)
         {
-            if (!builder.fra())
+            if (!builder.HasError())
             {
-                bool use1904 = this.ᜀ();
+                bool use1904 = this.FlagValue();
                 // Same rules as the price function, plus a price above zero, because the yield
                 // formulas divide by it.
-                if (!global::DateValue.ᜁ((double)settlement, use1904) || !global::DateValue.ᜁ((double)maturity, use1904) || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+                if (!global::DateValue.IsInDateRange((double)settlement, use1904) || !global::DateValue.IsInDateRange((double)maturity, use1904) || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
                 {
-                    builder.ᜀ(SpreadsheetGear.ValueError.Num);
+                    builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
                 else
                 {
@@ -182,75 +182,75 @@ class RegularBondYield : BondFunctions.ArgumentEvaluator
                         {
                             yieldRate = this.YieldFromPrice(ref builder, rate, price, redemption, ref schedule);
                         }
-                        return builder.ᜇ(yieldRate);
+                        return NumericUnaryFunction.Checked(ref builder, yieldRate);
                     }
-                    builder.ᜀ(SpreadsheetGear.ValueError.Num);
+                    builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
             }
             return 0.0;
         }
         internal override double PriceFromYield(ref global::CalculationEngine.EvalState builder, double rate, double yieldRate, double redemption, ref BondFunctions.CouponSchedule schedule)
         {
-            return BondFunctions.RegularBondPrice.PriceFromYieldCore(ref builder, rate, yieldRate, redemption, ref schedule);
+            return BondFunctions.PriceFunction.PriceFromYieldCore(ref builder, rate, yieldRate, redemption, ref schedule);
         }
     }
     /// <summary>
     /// Bond price for a security with an odd first period.
     /// </summary>
     internal
-class OddFirstBondPrice : BondFunctions.ArgumentEvaluator
+class OddFPriceFunction : BondFunctions.BondCalculator
     {
-        internal OddFirstBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
+        internal OddFPriceFunction(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
+            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
             // Takes eight or nine arguments. When only eight are given, the basis defaults to 0.
-            if (this.ᜁ(ref builder, 8, 9) && !builder.fra())
+            if (this.CheckCountRange(ref builder, 8, 9) && !builder.HasError())
             {
-                sink.ᜁ(this.CalculatePrice(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜂ(ref builder, builder.ᜧ()[index + 2]), this.ᜂ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜄ(ref builder, builder.ᜧ()[index + 5]), this.ᜄ(ref builder, builder.ᜧ()[index + 6]), this.ᜂ(ref builder, builder.ᜧ()[index + 7]), this.ᜍ() == 9 ? this.ᜂ(ref builder, builder.ᜧ()[index + 8]) : 0));
+                sink.SetNumber(this.CalculatePrice(ref builder, this.ReadIntValue(ref builder, builder.GetFrames()[index]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 1]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 2]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 3]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 4]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 5]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 6]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 7]), this.ᜍ() == 9 ? this.ReadIntValue(ref builder, builder.GetFrames()[index + 8]) : 0));
             }
         }
         internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (this.ᜁ(ref builder, 8, 9))
+            if (this.CheckCountRange(ref builder, 8, 9))
             {
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
-                    result.ᜀ(ref builder, this.CalculatePrice(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[7]), this.ᜍ() == 9 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[8]) : 0));
+                    result.SetNumber(ref builder, this.CalculatePrice(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadInt(ref builder, this.Arguments[2]), this.ReadInt(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadNumber(ref builder, this.Arguments[5]), this.ReadNumber(ref builder, this.Arguments[6]), this.ReadInt(ref builder, this.Arguments[7]), this.ᜍ() == 9 ? this.ReadInt(ref builder, this.Arguments[8]) : 0));
                 }
                 else
                 {
-                    builder.ᜃ(ref result);
+                    builder.WriteError(ref result);
                 }
             }
             else
             {
-                builder.ᜃ(ref result);
+                builder.WriteError(ref result);
             }
         }
         internal override double EvaluateAsDoubleValue(ref global::CalculationEngine.EvalState builder)
         {
-            if (this.ᜁ(ref builder, 8, 9))
+            if (this.CheckCountRange(ref builder, 8, 9))
             {
-                return this.CalculatePrice(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[7]), this.ᜍ() == 9 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[8]) : 0);
+                return this.CalculatePrice(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadInt(ref builder, this.Arguments[2]), this.ReadInt(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadNumber(ref builder, this.Arguments[5]), this.ReadNumber(ref builder, this.Arguments[6]), this.ReadInt(ref builder, this.Arguments[7]), this.ᜍ() == 9 ? this.ReadInt(ref builder, this.Arguments[8]) : 0);
             }
             return 0.0;
         }
         internal double CalculatePrice(ref global::CalculationEngine.EvalState builder, int settlement, int maturity, int issue, int firstCoupon, double rate, double yieldRate, double redemption, int frequency, int basis)
         {
-            if (!builder.fra())
+            if (!builder.HasError())
             {
-                bool use1904 = this.ᜀ();
+                bool use1904 = this.FlagValue();
                 // The dates must run issue < settlement < first coupon < maturity. Otherwise the
                 // odd first period cannot be laid out.
-                if (!global::DateValue.ᜁ((double)settlement, use1904) || !global::DateValue.ᜁ((double)maturity, use1904) || !global::DateValue.ᜁ((double)issue, use1904) || !global::DateValue.ᜁ((double)firstCoupon, use1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+                if (!global::DateValue.IsInDateRange((double)settlement, use1904) || !global::DateValue.IsInDateRange((double)maturity, use1904) || !global::DateValue.IsInDateRange((double)issue, use1904) || !global::DateValue.IsInDateRange((double)firstCoupon, use1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
                 {
-                    builder.ᜀ(SpreadsheetGear.ValueError.Num);
+                    builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
                 else
                 {
@@ -258,9 +258,9 @@ class OddFirstBondPrice : BondFunctions.ArgumentEvaluator
                     if (this.BuildCouponSchedule(ref builder, settlement, maturity, issue, firstCoupon, frequency, basis, ref schedule))
                     {
                         double price = this.PriceFromYield(ref builder, rate, yieldRate, redemption, ref schedule);
-                        return builder.ᜇ(price);
+                        return NumericUnaryFunction.Checked(ref builder, price);
                     }
-                    builder.ᜀ(SpreadsheetGear.ValueError.Num);
+                    builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
             }
             return 0.0;
@@ -297,63 +297,63 @@ class OddFirstBondPrice : BondFunctions.ArgumentEvaluator
         }
         internal override double PriceFromYield(ref global::CalculationEngine.EvalState builder, double rate, double yieldRate, double redemption, ref BondFunctions.CouponSchedule schedule)
         {
-            return BondFunctions.OddFirstBondPrice.PriceFromYieldCore(ref builder, rate, yieldRate, redemption, ref schedule);
+            return BondFunctions.OddFPriceFunction.PriceFromYieldCore(ref builder, rate, yieldRate, redemption, ref schedule);
         }
     }
     /// <summary>
     /// Bond yield for a security with an odd first period, found iteratively from the price.
     /// </summary>
     internal
-class OddFirstBondYield : BondFunctions.ArgumentEvaluator
+class OddFYieldFunction : BondFunctions.BondCalculator
     {
-        internal OddFirstBondYield(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
+        internal OddFYieldFunction(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
+            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
-            if (this.ᜁ(ref builder, 8, 9) && !builder.fra())
+            if (this.CheckCountRange(ref builder, 8, 9) && !builder.HasError())
             {
-                sink.ᜁ(this.CalculateYield(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜂ(ref builder, builder.ᜧ()[index + 2]), this.ᜂ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜄ(ref builder, builder.ᜧ()[index + 5]), this.ᜄ(ref builder, builder.ᜧ()[index + 6]), this.ᜂ(ref builder, builder.ᜧ()[index + 7]), this.ᜍ() == 9 ? this.ᜂ(ref builder, builder.ᜧ()[index + 8]) : 0));
+                sink.SetNumber(this.CalculateYield(ref builder, this.ReadIntValue(ref builder, builder.GetFrames()[index]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 1]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 2]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 3]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 4]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 5]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 6]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 7]), this.ᜍ() == 9 ? this.ReadIntValue(ref builder, builder.GetFrames()[index + 8]) : 0));
             }
         }
         internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (this.ᜁ(ref builder, 8, 9))
+            if (this.CheckCountRange(ref builder, 8, 9))
             {
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
-                    result.ᜀ(ref builder, this.CalculateYield(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[7]), this.ᜍ() == 9 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[8]) : 0));
+                    result.SetNumber(ref builder, this.CalculateYield(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadInt(ref builder, this.Arguments[2]), this.ReadInt(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadNumber(ref builder, this.Arguments[5]), this.ReadNumber(ref builder, this.Arguments[6]), this.ReadInt(ref builder, this.Arguments[7]), this.ᜍ() == 9 ? this.ReadInt(ref builder, this.Arguments[8]) : 0));
                 }
                 else
                 {
-                    builder.ᜃ(ref result);
+                    builder.WriteError(ref result);
                 }
             }
             else
             {
-                builder.ᜃ(ref result);
+                builder.WriteError(ref result);
             }
         }
         internal override double EvaluateAsDoubleValue(ref global::CalculationEngine.EvalState builder)
         {
-            if (this.ᜁ(ref builder, 8, 9))
+            if (this.CheckCountRange(ref builder, 8, 9))
             {
-                return this.CalculateYield(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[7]), this.ᜍ() == 9 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[8]) : 0);
+                return this.CalculateYield(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadInt(ref builder, this.Arguments[2]), this.ReadInt(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadNumber(ref builder, this.Arguments[5]), this.ReadNumber(ref builder, this.Arguments[6]), this.ReadInt(ref builder, this.Arguments[7]), this.ᜍ() == 9 ? this.ReadInt(ref builder, this.Arguments[8]) : 0);
             }
             return 0.0;
         }
         internal double CalculateYield(ref global::CalculationEngine.EvalState builder, int settlement, int maturity, int issue, int firstCoupon, double rate, double price, double redemption, int frequency, int basis)
         {
-            if (!builder.fra())
+            if (!builder.HasError())
             {
-                bool use1904 = this.ᜀ();
-                if (!global::DateValue.ᜁ((double)settlement, use1904) || !global::DateValue.ᜁ((double)maturity, use1904) || !global::DateValue.ᜁ((double)issue, use1904) || !global::DateValue.ᜁ((double)firstCoupon, use1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+                bool use1904 = this.FlagValue();
+                if (!global::DateValue.IsInDateRange((double)settlement, use1904) || !global::DateValue.IsInDateRange((double)maturity, use1904) || !global::DateValue.IsInDateRange((double)issue, use1904) || !global::DateValue.IsInDateRange((double)firstCoupon, use1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
                 {
-                    builder.ᜀ(SpreadsheetGear.ValueError.Num);
+                    builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
                 else
                 {
@@ -362,56 +362,56 @@ class OddFirstBondYield : BondFunctions.ArgumentEvaluator
                     {
                         double yieldRate = 0.0;
                         yieldRate = this.YieldFromPrice(ref builder, rate, price, redemption, ref schedule);
-                        return builder.ᜇ(yieldRate);
+                        return NumericUnaryFunction.Checked(ref builder, yieldRate);
                     }
-                    builder.ᜀ(SpreadsheetGear.ValueError.Num);
+                    builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
             }
             return 0.0;
         }
         internal override double PriceFromYield(ref global::CalculationEngine.EvalState builder, double rate, double yieldRate, double redemption, ref BondFunctions.CouponSchedule schedule)
         {
-            return BondFunctions.OddFirstBondPrice.PriceFromYieldCore(ref builder, rate, yieldRate, redemption, ref schedule);
+            return BondFunctions.OddFPriceFunction.PriceFromYieldCore(ref builder, rate, yieldRate, redemption, ref schedule);
         }
     }
     /// <summary>
     /// Bond price for a security with an odd last period.
     /// </summary>
     internal
-partial class OddLastBondPrice : BondFunctions.ArgumentEvaluator
+partial class OddLYieldFunction : BondFunctions.BondCalculator
     {
-        internal OddLastBondPrice(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, 
+        internal OddLYieldFunction(global::CalculationEngine A_0, BondFunctions.Criteria.CriteriaOperator A_1, BondFunctions.Expression[] A_2, BondFunctions.Expression A_3, 
         bool A_4) : base(A_0, A_1, BondFunctions.FunctionFlags.ValueOnly | BondFunctions.FunctionFlags.ᜏ, A_2, A_3, A_4)
         {
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref builder));
+            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
             // Takes seven or eight arguments. When only seven are given, the basis defaults to 0.
-            if (this.ᜁ(ref builder, 7, 8) && !builder.fra())
+            if (this.CheckCountRange(ref builder, 7, 8) && !builder.HasError())
             {
-                sink.ᜁ(this.ComputeSettlementPrice(ref builder, this.ᜂ(ref builder, builder.ᜧ()[index]), this.ᜂ(ref builder, builder.ᜧ()[index + 1]), this.ᜂ(ref builder, builder.ᜧ()[index + 2]), this.ᜄ(ref builder, builder.ᜧ()[index + 3]), this.ᜄ(ref builder, builder.ᜧ()[index + 4]), this.ᜄ(ref builder, builder.ᜧ()[index + 5]), this.ᜂ(ref builder, builder.ᜧ()[index + 6]), this.ᜍ() == 8 ? this.ᜂ(ref builder, builder.ᜧ()[index + 7]) : 0));
+                sink.SetNumber(this.ComputeSettlementPrice(ref builder, this.ReadIntValue(ref builder, builder.GetFrames()[index]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 1]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 2]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 3]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 4]), this.ReadNumberValue(ref builder, builder.GetFrames()[index + 5]), this.ReadIntValue(ref builder, builder.GetFrames()[index + 6]), this.ᜍ() == 8 ? this.ReadIntValue(ref builder, builder.GetFrames()[index + 7]) : 0));
             }
         }
         internal override void EvaluateAsRecord(ref global::CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
         {
-            if (this.ᜁ(ref builder, 7, 8))
+            if (this.CheckCountRange(ref builder, 7, 8))
             {
-                if (!builder.fra())
+                if (!builder.HasError())
                 {
-                    result.ᜀ(ref builder, this.ComputeSettlementPrice(ref builder, this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[0]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[1]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[2]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[3]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[4]), this.ᜂ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[5]), this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[6]), this.ᜍ() == 8 ? this.ᜀ(ref builder, BondFunctions.ArgumentEvaluator.Arguments[7]) : 0));
+                    result.SetNumber(ref builder, this.ComputeSettlementPrice(ref builder, this.ReadInt(ref builder, this.Arguments[0]), this.ReadInt(ref builder, this.Arguments[1]), this.ReadInt(ref builder, this.Arguments[2]), this.ReadNumber(ref builder, this.Arguments[3]), this.ReadNumber(ref builder, this.Arguments[4]), this.ReadNumber(ref builder, this.Arguments[5]), this.ReadInt(ref builder, this.Arguments[6]), this.ᜍ() == 8 ? this.ReadInt(ref builder, this.Arguments[7]) : 0));
                 }
                 else
                 {
-                    builder.ᜃ(ref result);
+                    builder.WriteError(ref result);
                 }
             }
             else
             {
-                builder.ᜃ(ref result);
+                builder.WriteError(ref result);
             }
         }
     }

@@ -9,7 +9,7 @@ internal abstract class ShapeNavigationHandler : KeyHandlerBase {
         : base(interaction) {
     }
 
-    internal override void ProcessKeyDown(ViewState keyEvent) {
+    internal override void DispatchKey(ViewState keyEvent) {
         // The event is marked handled first; each branch below then overwrites that with its own
         // result.
         keyEvent.ᜂ(true);
@@ -22,11 +22,11 @@ internal abstract class ShapeNavigationHandler : KeyHandlerBase {
             break;
 
         case Key.PageUp:
-            keyEvent.ᜂ(this.HandlePageKey(keyEvent));
+            keyEvent.ᜂ(this.TryHandlePageKey(keyEvent));
             break;
 
         case Key.PageDown:
-            keyEvent.ᜂ(this.HandlePageKey(keyEvent));
+            keyEvent.ᜂ(this.TryHandlePageKey(keyEvent));
             break;
 
         case Key.F2:
@@ -34,7 +34,7 @@ internal abstract class ShapeNavigationHandler : KeyHandlerBase {
         case Key.F6:
         case Key.F9:
         case Key.F12:
-            keyEvent.ᜂ(this.HandleShapeExplorerKey(keyEvent));
+            keyEvent.ᜂ(this.TryHandleFunctionKey(keyEvent));
             break;
 
         default:
@@ -44,10 +44,10 @@ internal abstract class ShapeNavigationHandler : KeyHandlerBase {
         }
     }
 
-    internal override void ProcessPointer(TextToken command) {
+    internal override void OnCommand(TextToken command) {
     }
 
-    internal override void ProcessKeyUp(ViewState keyEvent) {
+    internal override void HandleShiftKey(ViewState keyEvent) {
         // Key-up is always reported as handled, for every key.
         keyEvent.ᜂ(true);
     }
@@ -63,26 +63,26 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         this.controller = controller;
     }
 
-    internal override bool HandleDeleteKey(ViewState keyEvent) {
-        bool isHandled = base.HandleDeleteKey(keyEvent);
+    internal override bool TryHandleEditKey(ViewState keyEvent) {
+        bool isHandled = base.TryHandleEditKey(keyEvent);
         // The base handler gets the first chance; shape deletion is tried only when it declined
         // and edit commands are allowed.
-        if (!isHandled && !this.ᜉ() && this.cic().AllowEditCommands) {
+        if (!isHandled && !this.IsAltPressed() && this.WorkbookControl().AllowEditCommands) {
             switch (keyEvent.ᜃ()) {
             case Key.Delete:
             // Backspace deletes the same as Delete, and only when the selection check passes;
             // otherwise the key stays unhandled.
             case Key.Back:
                 // Delete the selected shapes.
-                if (this.ᜈ().ᜫ()) {
+                if (this.SheetState().CanFormatShapes) {
                     Command cmdDelete = new ShapeCommands.DeleteShapesCommand(this.GetShapeRange());
-                    this.ᜀ(cmdDelete, true);
+                    this.ExecuteCommand(cmdDelete, true);
                     isHandled = true;
                 }
                 break;
             case Key.D:
                 // For D the key is only consumed; no command is issued.
-                if (this.ᜋ() && !this.cia() && this.ᜈ().ᜫ()) {
+                if (this.IsControlPressed() && !this.IsShiftPressed() && this.SheetState().CanFormatShapes) {
                     isHandled = true;
                 }
                 break;
@@ -93,12 +93,12 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return isHandled;
     }
 
-    internal override bool HandleShapeExplorerKey(ViewState keyEvent) {
-        bool isHandled = base.HandleShapeExplorerKey(keyEvent);
+    internal override bool TryHandleFunctionKey(ViewState keyEvent) {
+        bool isHandled = base.TryHandleFunctionKey(keyEvent);
         if (!isHandled) {
             // F6 is taken only when every condition holds, including that a "ShapeExplorer" lookup
             // returns something.
-            if (keyEvent.ᜃ() == Key.F6 && !this.ᜉ() && !this.ᜋ() && this.cia() && this.cic().AllowShapeExplorer && this.ᜀ("ShapeExplorer") != null) {
+            if (keyEvent.ᜃ() == Key.F6 && !this.IsAltPressed() && !this.IsControlPressed() && this.IsShiftPressed() && this.WorkbookControl().AllowShapeExplorer && this.ShowDialog(WorkbookHelpers.ShapeExplorerName) != null) {
                 isHandled = true;
             }
         }
@@ -106,14 +106,14 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return isHandled;
     }
 
-    internal override void ProcessKeyDown(ViewState keyEvent) {
+    internal override void DispatchKey(ViewState keyEvent) {
         // The event is marked handled first; each branch below replaces that with its own result.
         keyEvent.ᜂ(true);
 
         switch (keyEvent.ᜃ()) {
         case Key.PageUp:
         case Key.PageDown:
-            keyEvent.ᜂ(this.HandlePageKey(keyEvent));
+            keyEvent.ᜂ(this.TryHandlePageKey(keyEvent));
             break;
         case Key.F2:
         case Key.F3:
@@ -121,7 +121,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         case Key.F6:
         case Key.F9:
         case Key.F12:
-            keyEvent.ᜂ(this.HandleShapeExplorerKey(keyEvent));
+            keyEvent.ᜂ(this.TryHandleFunctionKey(keyEvent));
             break;
         case Key.Enter:
         case Key.Tab:
@@ -144,13 +144,13 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         case Key.Y:
         case Key.Z:
         case Key.V:
-            keyEvent.ᜂ(this.HandleDeleteKey(keyEvent));
+            keyEvent.ᜂ(this.TryHandleEditKey(keyEvent));
             break;
         case Key.Escape:
             keyEvent.ᜂ(this.HandleEscapeKey(keyEvent));
             break;
         case Key.ProcessKey:
-            keyEvent.ᜂ(this.ᜇ(keyEvent));
+            keyEvent.ᜂ(this.HandleImeKey(keyEvent));
             break;
         default:
             keyEvent.ᜂ(false);
@@ -158,19 +158,19 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         }
     }
 
-    internal override void ProcessKeyUp(ViewState keyEvent) {
+    internal override void HandleShiftKey(ViewState keyEvent) {
         keyEvent.ᜂ(true);
     }
 
-    internal override bool HandlePageKey(ViewState keyEvent) {
+    internal override bool TryHandlePageKey(ViewState keyEvent) {
         // When the base handler declines, the page key is always consumed here after scrolling one
         // page.
-        bool isHandled = base.HandlePageKey(keyEvent);
+        bool isHandled = base.TryHandlePageKey(keyEvent);
         if (!isHandled) {
             // Scroll by a page up or down.
-            bool shouldScrollIntoView = !this.ᜉ();
+            bool shouldScrollIntoView = !this.IsAltPressed();
             bool down = keyEvent.ᜃ() == Key.PageDown;
-            this.ᜐ().ᜀ(shouldScrollIntoView, down ? ScrollHandler.Direction.Down : ScrollHandler.Direction.Up, true, 1);
+            this.ScrollModel().Update(shouldScrollIntoView, down ? ScrollHandler.ScrollDirection.Increment : ScrollHandler.ScrollDirection.Decrement, true, 1);
 
             isHandled = true;
         }
@@ -178,16 +178,16 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return isHandled;
     }
 
-    private CommentCollection GetCommentCollection() {
-        return this.GetController().ᜇ();
+    private SelectionModel GetCommentCollection() {
+        return this.GetController().GetSelection();
     }
 
     private ShapeToolBase GetController() {
         return this.controller;
     }
 
-    private IShapeSelector GetShapeSelector() {
-        return this.GetController().com();
+    private ShapeHost GetShapeSelector() {
+        return this.GetController().GetHost();
     }
 
     private IShapes GetShapes() {
@@ -204,7 +204,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
     }
 
     private void DeselectActiveShape() {
-        this.ᜍ().cay();
+        this.Editor().Cancel();
 
         IShapeRange range = this.GetShapeRange();
         bool isShapeSelected, isInAnchorBox;
@@ -219,7 +219,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
     // Private Methods
     private bool HandleArrowKey(ViewState keyEvent) {
         // Arrow keys are left unhandled under either of these states, so nothing is nudged.
-        if (this.ᜉ() || this.cia()) {
+        if (this.IsAltPressed() || this.IsShiftPressed()) {
             return false;
         }
 
@@ -256,7 +256,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         }
 
         // If we have a shape selection, remove the selection.
-        if (this.ᜍ().cam()) {
+        if (this.Editor().IsEditing) {
             this.DeselectActiveShape();
         } else {
             // Otherwise, select the next visible shape.  We only
@@ -267,15 +267,15 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
             // With zero or one shape there is nothing to cycle to, yet the key is still reported
             // as handled.
             if (shapeCount > 1) {
-                IShape current = this.GetCommentCollection().ᜆ();
-                int initialIndex = ShapeLocator.ᜁ(shapes, current);
+                IShape current = this.GetCommentCollection().HasShapes ? this.GetCommentCollection().Last : null;
+                int initialIndex = IndexOf(shapes, current);
                 int index = initialIndex;
                 // The index moves before the first check, so the current shape is looked at only
                 // after a full lap; with four shapes starting at 3, a forward Tab tries 0, 1, 2
                 // and then 3 and wraps at the end.
                 do {
                     // Shift + Tab backwards through the collection.
-                    if (this.cia()) {
+                    if (this.IsShiftPressed()) {
                         index--;
                         if (index < 0)
                             index = shapeCount - 1;
@@ -300,7 +300,7 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
 
     private bool HandleEscapeKey(ViewState keyEvent) {
         // Turn off an active shape.
-        if (this.ᜍ().cam()) {
+        if (this.Editor().IsEditing) {
             this.DeselectActiveShape();
         } else {
             // With no active shape, Escape clears the whole selection; either way the key is
@@ -311,8 +311,22 @@ internal abstract class ShapeEditHandler : KeyHandlerBase {
         return true;
     }
 
+    /// <summary>
+    /// The position of the shape in the collection; without a current shape the last position, so
+    /// a forward Tab starts at the first shape and a lap still ends.
+    /// </summary>
+    private static int IndexOf(IShapes shapes, IShape shape) {
+        if (shape != null) {
+            for (int index = 0; index < shapes.Count; index++) {
+                if (object.ReferenceEquals(shapes[index], shape))
+                    return index;
+            }
+        }
+        return shapes.Count - 1;
+    }
+
     private void SelectShape(IShape shape, SelectionTarget target, SelectionFlag flag) {
-        this.GetController().ᜀ(shape, target, flag, UpdateFlags.Objects | UpdateFlags.Contents);
-        this.GetController().cow();
+        this.GetController().ApplyShape(shape, flag == SelectionFlag.Clear ? ShapeFilter2.Value4 : ShapeFilter2.Value1, target == SelectionTarget.Shape ? Modifiers.Value1 : Modifiers.Value0, UpdateFlags.Objects | UpdateFlags.Contents);
+        this.GetController().ApplySelectionChange();
     }
 }

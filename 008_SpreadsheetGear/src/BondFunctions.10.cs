@@ -115,7 +115,7 @@ internal partial class BondFunctions {
 				// occurred. The count passed is the number of frames added since frameBase was
 				// read. The value saved from ᝁ() is handed back afterwards.
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
@@ -252,7 +252,7 @@ internal partial class BondFunctions {
 					A_1.ᜃ(A_0.GetError());
 				}
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
@@ -395,7 +395,7 @@ internal partial class BondFunctions {
 					A_1.ᜃ(A_0.GetError());
 				}
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
@@ -509,7 +509,7 @@ internal partial class BondFunctions {
 					A_1.ᜃ(A_0.GetError());
 				}
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
@@ -623,7 +623,7 @@ internal partial class BondFunctions {
 					A_1.ᜃ(A_0.GetError());
 				}
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
@@ -776,7 +776,7 @@ internal partial class BondFunctions {
 					A_1.ᜃ(A_0.GetError());
 				}
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
@@ -916,7 +916,7 @@ internal partial class BondFunctions {
 					A_1.ᜃ(A_0.GetError());
 				}
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
@@ -1002,7 +1002,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(A_0.ᜀ(BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
+				((BondFunctions.NumericResult)A_1).ᜁ(wt.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());
@@ -1056,7 +1056,7 @@ internal partial class BondFunctions {
 					A_1.ᜃ(A_0.GetError());
 				}
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
@@ -1071,7 +1071,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				A_2.ᜁ(A_0.ᜀ(BondFunctions.EvaluateDouble(ref A_0, A_0.GetFrames()[A_1]), BondFunctions.EvaluateInt(ref A_0, A_0.GetFrames()[A_1 + 1])));
+				A_2.ᜁ(wt.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, A_0.GetFrames()[A_1]), BondFunctions.EvaluateInt(ref A_0, A_0.GetFrames()[A_1 + 1])));
 				return;
 			}
 			A_2.ᜃ(A_0.GetError());
@@ -1081,7 +1081,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				A_1.ᜀ(ref A_0, A_0.ᜀ(BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
+				A_1.ᜀ(ref A_0, wt.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
 				return;
 			}
 			A_0.ᜃ(ref A_1);
@@ -1091,7 +1091,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				return A_0.ᜀ(BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1]));
+				return wt.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1]));
 			}
 			return 0.0;
 		}
@@ -1170,7 +1170,7 @@ internal partial class BondFunctions {
 					A_1.ᜃ(A_0.GetError());
 				}
 				A_0.ᜆ(A_0.GetFrameIndex() - frameBase);
-				A_0.ᜀ(savedFlag);
+				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
 			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());

@@ -16,7 +16,7 @@ internal partial class BondFunctions {
                 // Folds the probability onto the smaller tail and doubles it: 0.3 gives 0.6 and
                 // 0.8 gives 0.4. The sign is then set from which side of 0.5 the input was on.
                 double factor = 2 * (tail_prob < 0.5 ? tail_prob : 1.0 - tail_prob);
-                double result = eval.ᜀ(factor, degrees_freedom);
+                double result = wt.InverseT(ref eval, factor, degrees_freedom);
                 if (tail_prob < 0.5)
                     result = -result;
                 double abs_result = Math.Abs(result);
@@ -73,7 +73,7 @@ internal partial class BondFunctions {
                         if (changed_arg) {
                             // first_arg is the frame index before any push, so the first argument
                             // sits at first_arg + 1.
-                            this.ᜃ(ref eval, first_arg + 1);
+                            this.ApplyArrayArguments(ref eval, first_arg + 1);
                             result.ᜀ(ref eval, eval.GetFrames()[first_arg + 1], false);
                         }
                         else
@@ -84,7 +84,7 @@ internal partial class BondFunctions {
                     // Pops exactly the frames the loop pushed, on both the success and error
                     // paths, then restores the saved argument context.
                     eval.ᜆ(eval.GetFrameIndex() - first_arg);
-                    eval.ᜀ(save_arg_context);
+                    eval.RestoreArrayMode(save_arg_context);
                 }
                 else
                     ((NumericResult)result).ᜁ(ref eval, eval.GetError());
@@ -136,79 +136,6 @@ internal partial class BondFunctions {
         }
         internal override bool IsArgumentLazy(int argi) {
             return false;
-        }
-        protected virtual void OnIterate(ref CalculationEngine.EvalState eval) {
-        }
-        /// <summary>
-        /// Each argument is evaluated into its own new frame. Every frame is then fed through ᜇ
-        /// once per pass, with eha as the pass number. Before returning, the frames are popped and
-        /// eha is restored, so a nested call leaves its caller's pass unchanged.
-        /// </summary>
-        protected void RunPasses(ref CalculationEngine.EvalState eval, bool evaluateEach, int passes, bool useLags) {
-            int savedStatsPass = eval.FormulaResult.eha;
-            eval.FormulaResult.eha = 0;
-            // This is computed before any push, so the first argument frame lands one above the
-            // current index.
-            int firstArg = eval.GetFrameIndex() + 1;
-            if (evaluateEach) {
-                for (int i = 0; i < ᜍ(); i++) {
-                    eval.ᝀ();
-                    Operand result = eval.GetCurrentFrame();
-                    epd[i].PrepareOperand(ref eval, result);
-                    if (useLags) {
-                        if (eval.HasError())
-                            result.ᜢ(ref eval);
-                        eval.ᜯ();
-                    }
-                }
-            }
-            else {
-                for (int i = 0; i < ᜍ(); i++) {
-                    eval.ᝀ();
-                    Operand result = eval.GetCurrentFrame();
-                    epd[i].Evaluate(ref eval, result);
-                    if (useLags) {
-                        if (eval.HasError())
-                            result.ᜢ(ref eval);
-                        eval.ᜯ();
-                    }
-                }
-            }
-            // The loop runs at least once, even when passes is 1 or less. OnIterate is called
-            // before every pass, including the first, but only when passes > 1. Overrides test eha
-            // to tell the passes apart.
-            do {
-                if (passes > 1) {
-                    OnIterate(ref eval);
-                }
-                for (int i = 0; i < ᜍ(); i++) {
-                    eval.GetFrames()[firstArg + i].ᜇ(ref eval);
-                    if (useLags) {
-                        eval.ᜯ();
-                    }
-                }
-                eval.FormulaResult.eha++;
-            } while (eval.FormulaResult.eha < passes);
-            eval.ᜆ(ᜍ());
-            eval.FormulaResult.eha = savedStatsPass;
-        }
-        /// <summary>
-        /// Unlike RunPasses, this pushes and pops nothing. The argument frames must already start
-        /// at the current frame index.
-        /// </summary>
-        protected void RunIterations(ref CalculationEngine.EvalState eval, int passes) {
-            int savedStatsPass = eval.FormulaResult.eha;
-            eval.FormulaResult.eha = 0;
-            do {
-                if (passes > 1) {
-                    OnIterate(ref eval);
-                }
-                for (int i = 0; i < ᜍ(); i++) {
-                    eval.GetFrames()[eval.GetFrameIndex() + i].ᜇ(ref eval);
-                }
-                eval.FormulaResult.eha++;
-            } while (eval.FormulaResult.eha < passes);
-            eval.FormulaResult.eha = savedStatsPass;
         }
     }
 
@@ -663,7 +590,7 @@ internal partial class BondFunctions {
                     }
                     if (eval.HasNoError()) {
                         if (changed_arg) {
-                            this.ᜃ(ref eval, first_arg + 1);
+                            this.ApplyArrayArguments(ref eval, first_arg + 1);
                             result.ᜀ(ref eval, eval.GetFrames()[first_arg + 1], false);
                         }
                         else
@@ -672,7 +599,7 @@ internal partial class BondFunctions {
                     else
                         result.ᜃ(eval.GetError());
                     eval.ᜆ(eval.GetFrameIndex() - first_arg);
-                    eval.ᜀ(save_arg_context);
+                    eval.RestoreArrayMode(save_arg_context);
                 }
                 else
                     ((NumericResult)result).ᜁ(ref eval, eval.GetError());

@@ -29,7 +29,7 @@ internal partial class BondFunctions {
      } else {
       argument.PushOperand(ref state, hypothesized);
      }
-     bool needsArray = this.NeedsArrayEvaluation(ref state, this.Arguments[1], hypothesized);
+     bool needsArray = this.IsArrayOperand(ref state, this.Arguments[1], hypothesized);
      if (this.ArgumentCount() == 3) {
       state.PushFrame();
       Operand sigma = state.GetCurrentFrame();
@@ -39,7 +39,7 @@ internal partial class BondFunctions {
       } else {
        argument.PushOperand(ref state, sigma);
       }
-      if (this.NeedsArrayEvaluation(ref state, this.Arguments[1], sigma)) {
+      if (this.IsArrayOperand(ref state, this.Arguments[1], sigma)) {
        needsArray = true;
       }
      }
@@ -455,7 +455,7 @@ internal partial class BondFunctions {
      } else {
       argument.PushOperand(ref state, percent);
      }
-     bool needsArray = this.NeedsArrayEvaluation(ref state, this.Arguments[1], percent);
+     bool needsArray = this.IsArrayOperand(ref state, this.Arguments[1], percent);
      if (state.HasNoError()) {
       if (needsArray) {
        this.ApplyArrayArguments(ref state, frameIndex + 1);
@@ -605,7 +605,7 @@ internal partial class BondFunctions {
      } else {
       argument.PushOperand(ref state, x);
      }
-     bool needsArray = this.NeedsArrayEvaluation(ref state, argument, x);
+     bool needsArray = this.IsArrayOperand(ref state, argument, x);
      Operand significance = null;
      if (this.ArgumentCount() == 3) {
       state.PushFrame();
@@ -616,7 +616,7 @@ internal partial class BondFunctions {
       } else {
        argument.PushOperand(ref state, significance);
       }
-      if (this.NeedsArrayEvaluation(ref state, argument, significance)) {
+      if (this.IsArrayOperand(ref state, argument, significance)) {
        needsArray = true;
       }
      }
@@ -803,7 +803,7 @@ internal partial class BondFunctions {
       state.RestoreArrayMode(arrayMode);
       return;
      }
-     bool needsArray = this.NeedsArrayEvaluation(ref state, argument, number);
+     bool needsArray = this.IsArrayOperand(ref state, argument, number);
      state.PushFrame();
      Operand reference = state.GetCurrentFrame();
      this.Arguments[1].PushOperand(ref state, reference);
@@ -817,7 +817,7 @@ internal partial class BondFunctions {
       } else {
        argument.PushOperand(ref state, order);
       }
-      if (this.NeedsArrayEvaluation(ref state, argument, order)) {
+      if (this.IsArrayOperand(ref state, argument, order)) {
        needsArray = true;
       }
      }

@@ -548,7 +548,7 @@ internal partial class BondFunctions
 				case BondFunctions.OperandKind.Area:
 					operand.Dereference(ref state);
 					return;
-				case BondFunctions.OperandKind.Empty3:
+				case BondFunctions.OperandKind.Empty2:
 					operand.SetBoolean(ref state, false);
 					return;
 				}
@@ -567,7 +567,7 @@ internal partial class BondFunctions
 			if (state.HasNoError())
 			{
 				bool arrayMode = state.EnterArrayMode();
-				operand.GetDimensions(ref columns, ref rows);
+				operand.GetSize(ref rows, ref columns);
 				BondFunctions.ArrayResult array = operand.CreateArray(columns, rows);
 				state.PushFrame();
 				BondFunctions.Operand element = state.GetCurrentFrame();
@@ -605,7 +605,7 @@ internal partial class BondFunctions
 			operand.StoreError(state.GetError());
 		}
 		/// <summary>
-		/// Two-argument version of the spread. If both operands are arrays, the later GetDimensions
+		/// Two-argument version of the spread. If both operands are arrays, the later GetSize
 		/// call decides the size, so the second operand's shape wins. A scalar operand is used as
 		/// it stands for every cell. With an error pending on entry, both operands are left
 		/// untouched.
@@ -624,13 +624,13 @@ internal partial class BondFunctions
 				bool arrayMode = state.EnterArrayMode();
 				if (firstElement.IsArray)
 				{
-					firstElement.GetDimensions(ref columns, ref rows);
+					firstElement.GetSize(ref rows, ref columns);
 					state.PushFrame();
 					firstElement = state.GetCurrentFrame();
 				}
 				if (secondElement.IsArray)
 				{
-					secondElement.GetDimensions(ref columns, ref rows);
+					secondElement.GetSize(ref rows, ref columns);
 					state.PushFrame();
 					secondElement = state.GetCurrentFrame();
 				}
@@ -714,7 +714,7 @@ internal partial class BondFunctions
 					BondFunctions.Operand argument = state.GetFrames()[frameIndex + i];
 					if (argument.IsArray)
 					{
-						argument.GetDimensions(ref columns, ref rows);
+						argument.GetSize(ref rows, ref columns);
 					}
 					else
 					{

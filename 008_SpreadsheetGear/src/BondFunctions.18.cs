@@ -41,9 +41,9 @@ internal partial class BondFunctions
 
 				// Array arguments are applied element by element. A single value goes to
 				// EvaluateTo with result standing in as the operand too.
-				if (ApplyChildFlags(ref state, gmn, result, 0))
+				if (NeedsArrayEvaluation(ref state, gmn, result, 0))
 				{
-					EmitArray(ref state, result);
+					ApplyArrayFunction(ref state, result);
 					return;
 				}
 
@@ -710,9 +710,9 @@ internal partial class BondFunctions
 		{
 			Argument.Evaluate(ref state, result);
 
-			if (ApplyChildFlags(ref state, Argument, result, 0))
+			if (NeedsArrayEvaluation(ref state, Argument, result, 0))
 			{
-				EmitArray(ref state, result);
+				ApplyArrayFunction(ref state, result);
 				return;
 			}
 

@@ -24,14 +24,15 @@ internal partial class BondFunctions
                     // aggregate sees its own state.
                     BondFunctions.Expression savedOwner = state.FormulaResult.Owner;
                     BondFunctions.FrameStack.FrameKind savedMode = state.FormulaResult.Mode;
-                    int start = state.FormulaResult.Count();
+                    int start = state.FormulaResult.GetValueCount();
                     // The target is read before the values are collected, because the collection
                     // changes the collector's count.
                     double target = result.ToNumber(ref state);
                     state.FormulaResult.Mode = BondFunctions.FrameStack.FrameKind.Default;
                     state.FormulaResult.Owner = this;
                     values.CollectValues(ref state);
-                    state.FormulaResult.Count();
+                    // The binary search below needs the collected values in ascending order.
+                    System.Array.Sort(state.FormulaResult.GetValues(), start, state.FormulaResult.GetValueCount() - start);
                     // The order flag counts as ascending only when the argument is present and
                     // nonzero. A missing argument ranks from the end.
                     bool ascending = order != null && order.ToNumber(ref state) != 0.0;
@@ -39,7 +40,7 @@ internal partial class BondFunctions
                     {
                         double[] sorted = state.FormulaResult.GetValues();
                         int low = start;
-                        int high = state.FormulaResult.Count() - 1;
+                        int high = state.FormulaResult.GetValueCount() - 1;
                         int middle = (low + high) / 2;
                         while (true)
                         {
@@ -87,7 +88,7 @@ internal partial class BondFunctions
                                 }
                                 else
                                 {
-                                    ((BondFunctions.NumericResult)result).SetNumber((double)(state.FormulaResult.Count() - middle));
+                                    ((BondFunctions.NumericResult)result).SetNumber((double)(state.FormulaResult.GetValueCount() - middle));
                                     break;
                                 }
                             }

@@ -7,7 +7,7 @@ internal partial class BondFunctions
 	{
 		public override int GetHashCode()
 		{
-			return HashUtil.Combine(base.GetHashCode(), this.Reference.GetBaseHashCode());
+			return HashUtil.CombineTwo(base.GetHashCode(), this.Reference.GetBaseHashCode());
 		}
 
 		internal ReferenceNode(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.FunctionFlags flags, BondFunctions.Expression[] arguments, BondFunctions.Expression reference) : base(op, flags, arguments, 255)
@@ -132,7 +132,7 @@ internal partial class BondFunctions
 		public override int GetHashCode()
 		{
 			// 1 and 3 are distinct salts so the flag changes the hash.
-			return HashUtil.Combine(base.GetHashCode(), this.FlagValue() ? 1 : 3);
+			return HashUtil.CombineTwo(base.GetHashCode(), this.FlagValue() ? 1 : 3);
 		}
 
 		internal FunctionBase(CalculationEngine engine, BondFunctions.Criteria.CriteriaOperator op, BondFunctions.FunctionFlags flags, BondFunctions.Expression[] arguments, BondFunctions.Expression reference, bool flagValue) : base(engine, op, flags, arguments, reference)
@@ -711,9 +711,9 @@ internal partial class BondFunctions
 			{
 				DateValue date = default(DateValue);
 				date.AssignDays(serial, flagValue);
-				int month = date.Month() - 1;
-				int day = date.DayOfMonth();
-				int year = date.Year();
+				int month = date.Month - 1;
+				int day = date.DayOfMonth;
+				int year = date.Year;
 				bool fromZeroDate;
 				// The zero serial decodes as month 0, day 0 of 1900; it is re-expressed as 31
 				// December 1899 so month arithmetic has a real date to start from.
@@ -834,12 +834,12 @@ internal partial class BondFunctions
 			{
 				DateValue date = default(DateValue);
 				date.AssignDays(serial, flagValue);
-				int month = date.Month() - 1 + (int)months;
+				int month = date.Month - 1 + (int)months;
 				// Same floored year shift as in the month-add path; month index -1 maps to
 				// December of the prior year.
 				int yearShift = ((month >= 0) ? month : (month - 11)) / 12;
 				month -= yearShift * 12;
-				int year = date.Year() + yearShift;
+				int year = date.Year + yearShift;
 				month++;
 				// Picks the month length from one of two tables by leap status, treating 1900 as a
 				// non-leap year here.
@@ -934,12 +934,12 @@ internal partial class BondFunctions
 				bool simpleMode = returnType != 21;
 				DateValue date = default(DateValue);
 				date.AssignDays(serial, flagValue);
-				int year = date.Year();
-				int dayOfWeek = date.DayOfWeek();
+				int year = date.Year;
+				int dayOfWeek = date.DayOfWeek;
 				int yearStart = DateValue.ToDayCount(year, 1, 1, flagValue);
 				int dayOfYear = (int)serial - yearStart;
 				date.AssignDays((double)yearStart, flagValue);
-				int firstDayOfWeek = date.DayOfWeek();
+				int firstDayOfWeek = date.DayOfWeek;
 				if (simpleMode)
 				{
 					week = dayOfYear / 7 + 1;
@@ -1048,7 +1048,7 @@ internal partial class BondFunctions
 			{
 				// Dates and basis are read as integers, so fractional parts of the serials do not
 				// affect the fraction; basis defaults to 0 when there are only two arguments.
-				result.SetNumber(this.CalculateYearFraction(ref state, this.ReadIntValue(ref state, state.Operands()[index]), this.ReadIntValue(ref state, state.Operands()[index + 1]), (this.ArgumentCount() == 3) ? this.ReadIntValue(ref state, state.Operands()[index + 2]) : 0, this.FlagValue()));
+				result.SetNumber(YearFracFunction.CalculateYearFraction(ref state, this.ReadIntValue(ref state, state.Operands()[index]), this.ReadIntValue(ref state, state.Operands()[index + 1]), (this.ArgumentCount() == 3) ? this.ReadIntValue(ref state, state.Operands()[index + 2]) : 0, this.FlagValue()));
 			}
 		}
 
@@ -1058,7 +1058,7 @@ internal partial class BondFunctions
 			{
 				if (!state.HasError())
 				{
-					sink.SetNumber(ref state, this.CalculateYearFraction(ref state, this.ReadInt(ref state, this.Arguments[0]), this.ReadInt(ref state, this.Arguments[1]), (this.ArgumentCount() == 3) ? this.ReadInt(ref state, this.Arguments[2]) : 0, this.FlagValue()));
+					sink.SetNumber(ref state, YearFracFunction.CalculateYearFraction(ref state, this.ReadInt(ref state, this.Arguments[0]), this.ReadInt(ref state, this.Arguments[1]), (this.ArgumentCount() == 3) ? this.ReadInt(ref state, this.Arguments[2]) : 0, this.FlagValue()));
 					return;
 				}
 				state.WriteError(ref sink);
@@ -1074,7 +1074,7 @@ internal partial class BondFunctions
 		{
 			if (this.CheckCountRange(ref state, 2, 3))
 			{
-				return this.CalculateYearFraction(ref state, this.ReadInt(ref state, this.Arguments[0]), this.ReadInt(ref state, this.Arguments[1]), (this.ArgumentCount() == 3) ? this.ReadInt(ref state, this.Arguments[2]) : 0, this.FlagValue());
+				return YearFracFunction.CalculateYearFraction(ref state, this.ReadInt(ref state, this.Arguments[0]), this.ReadInt(ref state, this.Arguments[1]), (this.ArgumentCount() == 3) ? this.ReadInt(ref state, this.Arguments[2]) : 0, this.FlagValue());
 			}
 			return 0.0;
 		}

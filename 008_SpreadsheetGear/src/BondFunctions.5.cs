@@ -19,14 +19,15 @@ internal partial class BondFunctions {
                         case 0:
                             {
                                 /* 30/360 */
-                                state.dateValue.SetSerial((double)startDate, use1904);
-                                int startMonth = state.dateValue.Month();
-                                int startDay = state.dateValue.Day();
-                                int startYear = state.dateValue.Year();
-                                state.dateValue.SetSerial((double)endDate, use1904);
-                                int endMonth = state.dateValue.Month();
-                                int endDay = state.dateValue.Day();
-                                int endYear = state.dateValue.Year();
+                                DateValue date = default(DateValue);
+                                date.AssignDays((double)startDate, use1904);
+                                int startMonth = date.Month;
+                                int startDay = date.DayOfMonth;
+                                int startYear = date.Year;
+                                date.AssignDays((double)endDate, use1904);
+                                int endMonth = date.Month;
+                                int endDay = date.DayOfMonth;
+                                int endYear = date.Year;
                                 // On 30/360, a start on the last day of February is treated as day
                                 // 30. If the end is the 31st, or is also the last day of February,
                                 // the end becomes 30 as well and the result is returned at once.
@@ -69,10 +70,10 @@ internal partial class BondFunctions {
                                 int commonDays = endDate - startDate;
                                 DateValue dateSerial1 = new DateValue();
                                 dateSerial1.AssignDays((double)startDate, use1904);
-                                int startingYear = dateSerial1.Year();
+                                int startingYear = dateSerial1.Year;
                                 DateValue dateSerial2 = new DateValue();
                                 dateSerial2.AssignDays((double)endDate, use1904);
-                                int endingYear = dateSerial2.Year();
+                                int endingYear = dateSerial2.Year;
                                 // Actual/actual: within one calendar year the divisor is that
                                 // year's length.
                                 if (startingYear == endingYear) {
@@ -83,8 +84,8 @@ internal partial class BondFunctions {
                                         // at most a year uses 366 only when the start is before
                                         // March, which is while Feb 29 is still ahead. A longer
                                         // gap averages to 365.5.
-                                        if (commonDays <= 365 || (commonDays == 366 && dateSerial2.Month() < 3)) {
-                                            divisor = dateSerial1.Month() >= 3 ? 365 : 366;
+                                        if (commonDays <= 365 || (commonDays == 366 && dateSerial2.Month < 3)) {
+                                            divisor = dateSerial1.Month >= 3 ? 365 : 366;
                                         } else {
                                             divisor = 365.5;
                                         }
@@ -92,8 +93,8 @@ internal partial class BondFunctions {
                                         // When only the end year is a leap year, 366 applies once
                                         // the end reaches Feb 29 or later. A gap over a year
                                         // averages to 365.5.
-                                        if (commonDays <= 365 || (commonDays == 366 && dateSerial1.Month() >= 3)) {
-                                            divisor = dateSerial2.Month() > 2 || (dateSerial2.Month() == 2 && dateSerial2.DayOfMonth() == 29) ? 366 : 365;
+                                        if (commonDays <= 365 || (commonDays == 366 && dateSerial1.Month >= 3)) {
+                                            divisor = dateSerial2.Month > 2 || (dateSerial2.Month == 2 && dateSerial2.DayOfMonth == 29) ? 366 : 365;
                                         } else {
                                             divisor = 365.5;
                                         }
@@ -125,7 +126,7 @@ internal partial class BondFunctions {
                             break;
                         case 4:
                             /* European 30/360 */
-                            result = Days360Function.Days360(ref state, (double)startDate, (double)endDate, true, use1904) / 360.0;
+                            result = DayCounter.Days360(ref state, (double)startDate, (double)endDate, true, use1904) / 360.0;
                             break;
                     }
                     return state.CheckNumber(result);
@@ -222,11 +223,11 @@ internal partial class BondFunctions {
                     DateValue issueDate = new DateValue(), maturityDate = new DateValue();
                     issueDate.AssignDays(maturitySerial, u1904);
                     maturityDate.AssignDays(issueSerial, u1904);
-                    int odds = issueDate.Year();
+                    int odds = issueDate.Year;
                     // A negative day count means the rebuilt month/day does not exist in that
                     // year, so the call reports a numeric error instead of carrying on with a bad
                     // date.
-                    int ster = DateValue.ToDayCount(maturityDate.Year(), issueDate.Month(), issueDate.DayOfMonth(), u1904);
+                    int ster = DateValue.ToDayCount(maturityDate.Year, issueDate.Month, issueDate.DayOfMonth, u1904);
                     if (ster < 0) {
                         state.SetError(SpreadsheetGear.ValueError.Num);
                         return 0;
@@ -234,9 +235,9 @@ internal partial class BondFunctions {
                     issueDate.AssignDays((double)ster, u1904);
                     // If maturity's month/day already fell before issue's month/day in the issue
                     // year, the anchor moves one year on so it lands after issue.
-                    if (issueDate.Month() < maturityDate.Month() ||
-                        (issueDate.Month() == maturityDate.Month() && issueDate.DayOfMonth() < maturityDate.DayOfMonth())) {
-                        ster = DateValue.ToDayCount(maturityDate.Year() + 1, issueDate.Month(), issueDate.DayOfMonth(), u1904);
+                    if (issueDate.Month < maturityDate.Month ||
+                        (issueDate.Month == maturityDate.Month && issueDate.DayOfMonth < maturityDate.DayOfMonth)) {
+                        ster = DateValue.ToDayCount(maturityDate.Year + 1, issueDate.Month, issueDate.DayOfMonth, u1904);
                         if (ster < 0) {
                             state.SetError(SpreadsheetGear.ValueError.Num);
                             return 0;
@@ -245,13 +246,13 @@ internal partial class BondFunctions {
                     }
                     // A Feb 29 maturity taken from a leap year is walked forward until it reaches
                     // a leap year again, so the rebuilt date keeps the 29th.
-                    if (issueDate.Month() == 2 &&
-                        issueDate.DayOfMonth() == 29 &&
+                    if (issueDate.Month == 2 &&
+                        issueDate.DayOfMonth == 29 &&
                         DateValue.IsLegacyLeapYear(odds)) {
                         // This loop always ends because some later year is a leap year; each step
                         // re-reads the year from the rebuilt date.
-                        while (!DateValue.IsLegacyLeapYear(issueDate.Year())) {
-                            ster = DateValue.ToDayCount(issueDate.Year() + 1, issueDate.Month(), issueDate.DayOfMonth(), u1904);
+                        while (!DateValue.IsLegacyLeapYear(issueDate.Year)) {
+                            ster = DateValue.ToDayCount(issueDate.Year + 1, issueDate.Month, issueDate.DayOfMonth, u1904);
                             if (ster < 0) {
                                 state.SetError(SpreadsheetGear.ValueError.Num);
                                 return 0;
@@ -259,7 +260,7 @@ internal partial class BondFunctions {
                             issueDate.AssignDays((double)ster, u1904);
                         }
                     }
-                    maturity = DateValue.ToDayCount(issueDate.Year(), issueDate.Month(), issueDate.DayOfMonth(), u1904);
+                    maturity = DateValue.ToDayCount(issueDate.Year, issueDate.Month, issueDate.DayOfMonth, u1904);
                     if (maturity < 0) {
                         state.SetError(SpreadsheetGear.ValueError.Num);
                         return 0;
@@ -272,7 +273,7 @@ internal partial class BondFunctions {
                 // Coupon periods are walked forward from the one containing settlement. Each pass
                 // adds the fraction of that period that counts and then steps both cursors to the
                 // next coupon date.
-                int numOfDaysPrevThanMaturity = (int)DateCalculator.ComputePreviousCouponDate(ref state, settlement, maturity, frequency, basis, u1904);
+                int numOfDaysPrevThanMaturity = (int)CouponPcdFunction.ComputePreviousCouponDate(ref state, settlement, maturity, frequency, basis, u1904);
                 while (numOfDaysPrevThanMaturity < issue) {
                     double bottom = 0;
                     double numOfDaysInCurrentCoupon = CouponDaysFunction.ComputeCouponDays(ref state, numOfDaysPrevThanMaturity, maturity, frequency, basis, u1904);
@@ -456,7 +457,7 @@ internal partial class BondFunctions {
             }
             // Payment per period for a loan with no future value. Its sign comes from
             // ComputePayment, and the interest below follows that sign.
-            double coupper = PaymentFunction.ComputePayment(ref state, nominal, itr, value, 0.0, yto);
+            double coupper = PaymentFunction.ComputeAnnuity(ref state, nominal, itr, value, 0.0, yto);
             if (state.HasError())
                 return 0.0;
             double retVal = 0.0;
@@ -592,7 +593,7 @@ internal partial class BondFunctions {
                 if (!DateValue.IsInDateRange((double)settlementSerial, use1904) || !DateValue.IsInDateRange((double)maturitySerial, use1904) || settlementSerial >= maturitySerial || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4) {
                     state.SetError(SpreadsheetGear.ValueError.Num);
                 } else {
-                    int settlement = (int)DateCalculator.ComputePreviousCouponDate(ref state, settlementSerial, maturitySerial, frequency, basis, use1904);
+                    int settlement = (int)CouponPcdFunction.ComputePreviousCouponDate(ref state, settlementSerial, maturitySerial, frequency, basis, use1904);
                     int result = 0;
                     // On the 30/360 bases, the days run from the previous coupon to settlement on
                     // the 30-day calendar. European rules are chosen when the basis is 4.
@@ -600,14 +601,14 @@ internal partial class BondFunctions {
                         //30/360
                         DateValue serialDate1 = new DateValue();
                         serialDate1.AssignDays((double)settlementSerial, use1904);
-                        result = (int)Days360Function.Days360(ref state, (double)settlement, (double)settlementSerial, basis == 4, use1904);
+                        result = (int)DayCounter.Days360(ref state, (double)settlement, (double)settlementSerial, basis == 4, use1904);
                         DateValue serialDate2 = new DateValue();
                         serialDate2.AssignDays((double)maturitySerial, use1904);
                         // With annual coupons on basis 0, a maturity at the end of February and a
                         // settlement on the 31st add one day, because Days360 has turned that 31st
                         // into 30.
-                        if (basis == 0 && frequency == 1 && serialDate2.Month() == 2 &&
-                            serialDate2.DayOfMonth() >= 28 && serialDate1.DayOfMonth() == 31)
+                        if (basis == 0 && frequency == 1 && serialDate2.Month == 2 &&
+                            serialDate2.DayOfMonth >= 28 && serialDate1.DayOfMonth == 31)
                             result++;
                         // The count is clamped so a 30-day adjustment can never turn it negative.
                         if (result < 0)
@@ -750,12 +751,12 @@ internal partial class BondFunctions {
                         int previousCoupon = (int)CouponPcdFunction.ComputePreviousCouponDate(ref state, settlementSerial, maturitySerial, frequency, basis, use1904);
                         settlementDate.AssignDays((double)settlementSerial, use1904);
                         nextCouponDate.AssignDays((double)nextCoupon, use1904);
-                        int startDay = settlementDate.DayOfMonth();
-                        int startMonth = settlementDate.Month();
-                        int startYear = settlementDate.Year();
-                        int endDay = nextCouponDate.DayOfMonth();
-                        int endMonth = nextCouponDate.Month();
-                        int endYear = nextCouponDate.Year();
+                        int startDay = settlementDate.DayOfMonth;
+                        int startMonth = settlementDate.Month;
+                        int startYear = settlementDate.Year;
+                        int endDay = nextCouponDate.DayOfMonth;
+                        int endMonth = nextCouponDate.Month;
+                        int endYear = nextCouponDate.Year;
                         int months = endMonth - startMonth + 12 * (endYear - startYear);
                         if (basis == 0) {
                             // US 30/360: a settlement on the 31st counts as the 30th only when it

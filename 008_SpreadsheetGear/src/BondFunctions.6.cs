@@ -430,13 +430,13 @@ internal partial class BondFunctions
                     // Each argument goes through one of two evaluation paths chosen by emx().
                     // Either way it ends up in the slot pushed for it, so the slot order matches
                     // the argument order.
-                    if (this.epd[i].gld())
+                    if (this.epd[i].emx())
                     {
-                        this.epd[i].ᢴ(ref state, operand);
+                        this.epd[i].PrepareOperand(ref state, operand);
                     }
                     else
                     {
-                        this.epd[i].Calculate(ref state, operand);
+                        this.epd[i].Evaluate(ref state, operand);
                     }
                 }
                 // The result slot is pushed after all argument slots, so it does not overlap the
@@ -477,13 +477,13 @@ internal partial class BondFunctions
                 {
                     state.ᝀ();
                     BondFunctions.Operand operand = state.ᜍ();
-                    if (this.epd[i].gld())
+                    if (this.epd[i].emx())
                     {
-                        this.epd[i].ᢴ(ref state, operand);
+                        this.epd[i].PrepareOperand(ref state, operand);
                     }
                     else
                     {
-                        this.epd[i].Calculate(ref state, operand);
+                        this.epd[i].Evaluate(ref state, operand);
                     }
                 }
                 // Argument slots begin one past stackBase, matching the pushes made in the loop
@@ -524,13 +524,13 @@ internal partial class BondFunctions
                 {
                     state.ᝀ();
                     BondFunctions.Operand operand = state.ᜍ();
-                    if (this.epd[i].gld())
+                    if (this.epd[i].emx())
                     {
-                        this.epd[i].ᢴ(ref state, operand);
+                        this.epd[i].PrepareOperand(ref state, operand);
                     }
                     else
                     {
-                        this.epd[i].Calculate(ref state, operand);
+                        this.epd[i].Evaluate(ref state, operand);
                     }
                 }
                 result.emb();
@@ -903,13 +903,13 @@ internal partial class BondFunctions
                 {
                     state.ᝀ();
                     BondFunctions.Operand operand = state.ᜍ();
-                    if (this.epd[i].gld())
+                    if (this.epd[i].emx())
                     {
-                        this.epd[i].ᢴ(ref state, operand);
+                        this.epd[i].PrepareOperand(ref state, operand);
                     }
                     else
                     {
-                        this.epd[i].Calculate(ref state, operand);
+                        this.epd[i].Evaluate(ref state, operand);
                     }
                 }
                 // The result slot is pushed after the arguments, so it does not overlap the range
@@ -942,13 +942,13 @@ internal partial class BondFunctions
                 {
                     state.ᝀ();
                     BondFunctions.Operand operand = state.ᜍ();
-                    if (this.epd[i].gld())
+                    if (this.epd[i].emx())
                     {
-                        this.epd[i].ᢴ(ref state, operand);
+                        this.epd[i].PrepareOperand(ref state, operand);
                     }
                     else
                     {
-                        this.epd[i].Calculate(ref state, operand);
+                        this.epd[i].Evaluate(ref state, operand);
                     }
                 }
                 // Text form. Only argument slots were pushed, so the release covers just those.
@@ -982,13 +982,13 @@ internal partial class BondFunctions
                 {
                     state.ᝀ();
                     BondFunctions.Operand operand = state.ᜍ();
-                    if (this.epd[i].gld())
+                    if (this.epd[i].emx())
                     {
-                        this.epd[i].ᢴ(ref state, operand);
+                        this.epd[i].PrepareOperand(ref state, operand);
                     }
                     else
                     {
-                        this.epd[i].Calculate(ref state, operand);
+                        this.epd[i].Evaluate(ref state, operand);
                     }
                 }
                 result.emb();
@@ -1027,7 +1027,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 1))
             {
-                if (this.epd[0].gld())
+                if (this.epd[0].emx())
                 {
                     state.ᜀ(global::SpreadsheetGear.ValueError.Value);
                     return;
@@ -1036,7 +1036,7 @@ internal partial class BondFunctions
                 // and state.frn() releases it afterwards.
                 state.ᝀ();
                 BondFunctions.Operand operand = state.ᜍ();
-                this.epd[0].Calculate(ref state, operand);
+                this.epd[0].Evaluate(ref state, operand);
                 // ComputeValue is called only when evaluating the argument raised no error.
                 if (!state.fra())
                 {
@@ -1068,7 +1068,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 1))
             {
-                if (this.epd[0].gld())
+                if (this.epd[0].emx())
                 {
                     state.ᜀ(global::SpreadsheetGear.ValueError.Value);
                 }
@@ -1076,7 +1076,7 @@ internal partial class BondFunctions
                 {
                     state.ᝀ();
                     BondFunctions.Operand operand = state.ᜍ();
-                    this.epd[0].Calculate(ref state, operand);
+                    this.epd[0].Evaluate(ref state, operand);
                     // The result is captured before the slot is released, so state.frn() cannot
                     // disturb it.
                     double result = this.ComputeValue(ref state, operand);
@@ -1145,7 +1145,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountRange(ref state, 1, 2))
             {
-                if (this.epd[0].gld() || (this.ᜍ() == 2 && this.epd[1].gld()))
+                if (this.epd[0].emx() || (this.ᜍ() == 2 && this.epd[1].emx()))
                 {
                     state.ᜀ(global::SpreadsheetGear.ValueError.Value);
                     state.ᜃ(ref sink);
@@ -1162,7 +1162,7 @@ internal partial class BondFunctions
                     }
                     // Here the first argument is evaluated after places is read, so an error from
                     // the places argument is raised first.
-                    this.epd[0].Calculate(ref state, operand);
+                    this.epd[0].Evaluate(ref state, operand);
                     this.ComputeValueWith(ref state, operand, places, ref operand.elt);
                     if (!state.fra())
                     {
@@ -1188,7 +1188,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountRange(ref state, 1, 2))
             {
-                if (this.epd[0].gld() || (this.ᜍ() == 2 && this.epd[1].gld()))
+                if (this.epd[0].emx() || (this.ᜍ() == 2 && this.epd[1].emx()))
                 {
                     state.ᜀ(global::SpreadsheetGear.ValueError.Value);
                 }
@@ -1197,7 +1197,7 @@ internal partial class BondFunctions
                     state.ᝀ();
                     BondFunctions.Operand operand = state.ᜍ();
                     // In this path the first argument is evaluated before places is read.
-                    this.epd[0].Calculate(ref state, operand);
+                    this.epd[0].Evaluate(ref state, operand);
                     int places = 0;
                     if (this.ᜍ() == 2)
                     {
@@ -1216,13 +1216,13 @@ internal partial class BondFunctions
         {
             if (this.CheckCountRange(ref state, 1, 2))
             {
-                if (this.epd[0].gld() || (this.ᜍ() == 2 && this.epd[1].gld()))
+                if (this.epd[0].emx() || (this.ᜍ() == 2 && this.epd[1].emx()))
                 {
                     state.ᜀ(global::SpreadsheetGear.ValueError.Value);
                 }
                 else
                 {
-                    this.epd[0].Calculate(ref state, result);
+                    this.epd[0].Evaluate(ref state, result);
                     result.ᜑ(ref state);
                     int places = 0;
                     if (this.ᜍ() == 2)

@@ -187,7 +187,7 @@ internal partial class BondFunctions
                     // both the error and the success branch, and is followed by restoring the flag
                     // taken from ᝁ().
                     state.ᜆ(state.GetFrameIndex() - frameIndex);
-                    state.ᜀ(savedFlag);
+                    state.RestoreArrayMode(savedFlag);
                     return;
                 }
                 ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
@@ -353,7 +353,7 @@ internal partial class BondFunctions
                     // Given the frames gained since frameIndex was read, on both the error and the
                     // success branch.
                     state.ᜆ(state.GetFrameIndex() - frameIndex);
-                    state.ᜀ(savedFlag);
+                    state.RestoreArrayMode(savedFlag);
                     return;
                 }
                 ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
@@ -461,7 +461,7 @@ internal partial class BondFunctions
                     }
                     // Given the frames gained since frameIndex was read, on both branches.
                     state.ᜆ(state.GetFrameIndex() - frameIndex);
-                    state.ᜀ(savedFlag);
+                    state.RestoreArrayMode(savedFlag);
                     return;
                 }
                 ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
@@ -577,7 +577,7 @@ internal partial class BondFunctions
                     }
                     // Given the frames gained since frameIndex was read, on both branches.
                     state.ᜆ(state.GetFrameIndex() - frameIndex);
-                    state.ᜀ(savedFlag);
+                    state.RestoreArrayMode(savedFlag);
                     return;
                 }
                 ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
@@ -709,7 +709,7 @@ internal partial class BondFunctions
                     }
                     // Given the frames gained since frameIndex was read, on both branches.
                     state.ᜆ(state.GetFrameIndex() - frameIndex);
-                    state.ᜀ(savedFlag);
+                    state.RestoreArrayMode(savedFlag);
                     return;
                 }
                 ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
@@ -823,7 +823,7 @@ internal partial class BondFunctions
                     }
                     // Given the frames gained since frameIndex was read, on both branches.
                     state.ᜆ(state.GetFrameIndex() - frameIndex);
-                    state.ᜀ(savedFlag);
+                    state.RestoreArrayMode(savedFlag);
                     return;
                 }
                 ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
@@ -937,7 +937,7 @@ internal partial class BondFunctions
                     }
                     // Given the frames gained since frameIndex was read, on both branches.
                     state.ᜆ(state.GetFrameIndex() - frameIndex);
-                    state.ᜀ(savedFlag);
+                    state.RestoreArrayMode(savedFlag);
                     return;
                 }
                 ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
@@ -1071,7 +1071,7 @@ internal partial class BondFunctions
                     }
                     // Given the frames gained since frameIndex was read, on both branches.
                     state.ᜆ(state.GetFrameIndex() - frameIndex);
-                    state.ᜀ(savedFlag);
+                    state.RestoreArrayMode(savedFlag);
                     return;
                 }
                 ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());

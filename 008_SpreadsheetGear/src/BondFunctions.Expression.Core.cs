@@ -195,6 +195,24 @@ internal partial class BondFunctions
 			return this.EvaluateAsLogical(ref state);
 		}
 
+		/// <summary>The kind of the node's value (an error comes back in error; see EvaluateWithError).</summary>
+		internal RangeState EvaluateKind(ref CalculationEngine.EvalState state, out ValueError error, bool asArray)
+		{
+			return (RangeState)this.EvaluateWithError(ref state, out error, asArray);
+		}
+
+		/// <summary>The node's value as a whole number in minimum..maximum (EvaluateAtPosition).</summary>
+		internal int GetIntRange(ref CalculationEngine.EvalState state, int minimum, int maximum)
+		{
+			return this.EvaluateAtPosition(ref state, minimum, maximum);
+		}
+
+		/// <summary>The node's value as text, written into text.</summary>
+		internal void EvaluateReference(ref CalculationEngine.EvalState state, ref CharBuffer text)
+		{
+			this.ApplyReferenceResult(ref state, ref text);
+		}
+
 		/// <summary>
 		/// Whether argument index must be spread element by element: a value-class position whose
 		/// operand is an array, or, in an array formula, a reference to more than one cell.
@@ -205,6 +223,15 @@ internal partial class BondFunctions
 			{
 				return false;
 			}
+			return this.IsArrayOperand(ref state, argument, operand);
+		}
+
+		/// <summary>
+		/// Whether an argument's operand makes the function spread over it: an array, or, in an
+		/// array formula, a reference to more than one cell.
+		/// </summary>
+		internal bool IsArrayOperand(ref CalculationEngine.EvalState state, Expression argument, Operand operand)
+		{
 			if (operand.IsArray)
 			{
 				return true;
@@ -222,6 +249,17 @@ internal partial class BondFunctions
 		internal bool ᜂ(ref CalculationEngine.EvalState state, Expression argument, Operand operand)
 		{
 			return this.NeedsArrayEvaluation(ref state, argument, operand, 0);
+		}
+
+		/// <summary>Some argument below may be an array (the array-operand flag of the node).</summary>
+		internal bool HasArrayArguments()
+		{
+			return this.IsArrayOperand();
+		}
+
+		internal bool IsArrayFormula()
+		{
+			return this.IsArrayOperand();
 		}
 
 		/// <summary>
@@ -508,6 +546,26 @@ internal partial class BondFunctions
 
 		internal static void AppendSuffix(Expression parent, ref CharBuffer text)
 		{
+		}
+
+		protected void BeginFormat(Expression parent, ref CharBuffer text)
+		{
+			AppendPrefix(parent, ref text);
+		}
+
+		protected void EndFormat(Expression parent, ref CharBuffer text)
+		{
+			AppendSuffix(parent, ref text);
+		}
+
+		protected void WritePrefix(Expression parent, ref CharBuffer text)
+		{
+			AppendPrefix(parent, ref text);
+		}
+
+		protected void WriteSuffix(Expression parent, ref CharBuffer text)
+		{
+			AppendSuffix(parent, ref text);
 		}
 
 		/// <summary>Two nodes are equivalent when they have the same type, token and children.</summary>

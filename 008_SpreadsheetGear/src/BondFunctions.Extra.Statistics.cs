@@ -614,7 +614,7 @@ internal partial class BondFunctions
 				{
 					if (cumulative)
 					{
-						result = 1.0 - Math.Exp(-DoubleBits.Pow(x / beta, alpha));
+						result = 1.0 - Math.Exp(-DoubleMath.Pow(x / beta, alpha));
 						if (result < 1E-08)
 						{
 							result = Density(x, alpha, beta) * x / alpha;
@@ -633,7 +633,7 @@ internal partial class BondFunctions
 
 		private static double Density(double x, double alpha, double beta)
 		{
-			return alpha / DoubleBits.Pow(beta, alpha) * DoubleBits.Pow(x, alpha - 1.0) * Math.Exp(-DoubleBits.Pow(x / beta, alpha));
+			return alpha / DoubleMath.Pow(beta, alpha) * DoubleMath.Pow(x, alpha - 1.0) * Math.Exp(-DoubleMath.Pow(x / beta, alpha));
 		}
 	}
 

@@ -145,4 +145,44 @@ internal partial class BondFunctions
 			return this.oddPeriod;
 		}
 	}
+
+	internal sealed partial class Criteria
+	{
+		internal partial struct FormulaWriter
+		{
+			/// <summary>The last row index the target file format holds (65535 or 1048575).</summary>
+			internal int MaxRow
+			{
+				get { return this.Tag; }
+				set { this.Tag = value; }
+			}
+
+			/// <summary>The last column index the target file format holds (255 or 16383).</summary>
+			internal int MaxColumn
+			{
+				get { return this.Code; }
+				set { this.Code = (short)value; }
+			}
+
+			/// <summary>A token's kind: its first byte.</summary>
+			internal void WriteToken(CriteriaOperator kind)
+			{
+				this.WriteByte((int)kind);
+			}
+
+			internal void WriteTokenKind(CriteriaOperator kind)
+			{
+				this.WriteToken(kind);
+			}
+
+			/// <summary>Zero bytes where a token has room it does not use.</summary>
+			internal void WritePadding(int count)
+			{
+				for (int i = 0; i < count; i++)
+				{
+					this.WriteByte(0);
+				}
+			}
+		}
+	}
 }

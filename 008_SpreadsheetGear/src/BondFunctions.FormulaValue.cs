@@ -278,6 +278,12 @@ internal partial class BondFunctions
 			return this.frequencyCount;
 		}
 
+		/// <summary>Drops the frequencies after the first length (those a finished call added).</summary>
+		internal void SetFrequencyCount(int length)
+		{
+			this.frequencyCount = length;
+		}
+
 		/// <summary>
 		/// When nothing is collected any more, lists that grew large are dropped so an evaluation
 		/// does not hold on to them.

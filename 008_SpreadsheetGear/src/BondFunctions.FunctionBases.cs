@@ -92,6 +92,105 @@ internal partial class BondFunctions
 			}
 			this.ApplyArgumentArray(ref state, result, this.epd);
 		}
+
+		protected virtual void OnIterate(ref CalculationEngine.EvalState eval) {
+		}
+		/// <summary>
+		/// Each argument is evaluated into its own new frame. Every frame is then fed through ᜇ
+		/// once per pass, with eha as the pass number. Before returning, the frames are popped and
+		/// eha is restored, so a nested call leaves its caller's pass unchanged.
+		/// </summary>
+		protected void RunPasses(ref CalculationEngine.EvalState eval, bool evaluateEach, int passes, bool useLags) {
+			int savedStatsPass = eval.FormulaResult.eha;
+			eval.FormulaResult.eha = 0;
+			// This is computed before any push, so the first argument frame lands one above the
+			// current index.
+			int firstArg = eval.GetFrameIndex() + 1;
+			if (evaluateEach) {
+				for (int i = 0; i < ᜍ(); i++) {
+					eval.ᝀ();
+					Operand result = eval.GetCurrentFrame();
+					epd[i].PrepareOperand(ref eval, result);
+					if (useLags) {
+						if (eval.HasError())
+							result.ᜢ(ref eval);
+						eval.ᜯ();
+					}
+				}
+			}
+			else {
+				for (int i = 0; i < ᜍ(); i++) {
+					eval.ᝀ();
+					Operand result = eval.GetCurrentFrame();
+					epd[i].Evaluate(ref eval, result);
+					if (useLags) {
+						if (eval.HasError())
+							result.ᜢ(ref eval);
+						eval.ᜯ();
+					}
+				}
+			}
+			// The loop runs at least once, even when passes is 1 or less. OnIterate is called
+			// before every pass, including the first, but only when passes > 1. Overrides test eha
+			// to tell the passes apart.
+			do {
+				if (passes > 1) {
+					OnIterate(ref eval);
+				}
+				for (int i = 0; i < ᜍ(); i++) {
+					eval.GetFrames()[firstArg + i].ᜇ(ref eval);
+					if (useLags) {
+						eval.ᜯ();
+					}
+				}
+				eval.FormulaResult.eha++;
+			} while (eval.FormulaResult.eha < passes);
+			eval.ᜆ(ᜍ());
+			eval.FormulaResult.eha = savedStatsPass;
+		}
+		/// <summary>
+		/// Unlike RunPasses, this pushes and pops nothing. The argument frames must already start
+		/// at the current frame index.
+		/// </summary>
+		protected void RunIterations(ref CalculationEngine.EvalState eval, int passes) {
+			int savedStatsPass = eval.FormulaResult.eha;
+			eval.FormulaResult.eha = 0;
+			do {
+				if (passes > 1) {
+					OnIterate(ref eval);
+				}
+				for (int i = 0; i < ᜍ(); i++) {
+					eval.GetFrames()[eval.GetFrameIndex() + i].ᜇ(ref eval);
+				}
+				eval.FormulaResult.eha++;
+			} while (eval.FormulaResult.eha < passes);
+			eval.FormulaResult.eha = savedStatsPass;
+		}
+
+		protected void ᜀ(ref CalculationEngine.EvalState state, bool evaluateEach, int passes, bool useLags)
+		{
+			this.RunPasses(ref state, evaluateEach, passes, useLags);
+		}
+
+		protected void ᜁ(ref CalculationEngine.EvalState state, int passes)
+		{
+			this.RunIterations(ref state, passes);
+		}
+
+		protected void EvaluateChildren(ref CalculationEngine.EvalState state, bool evaluateEach, int passes, bool useLags)
+		{
+			this.RunPasses(ref state, evaluateEach, passes, useLags);
+		}
+
+		protected void IterateChildren(ref CalculationEngine.EvalState state, int passes)
+		{
+			this.RunIterations(ref state, passes);
+		}
+
+		protected bool BeginIteration(ref CalculationEngine.EvalState state, bool popToFirst)
+		{
+			return this.TryBeginAggregate(ref state, popToFirst);
+		}
 	}
 
 	/// <summary>A function or operator of one argument.</summary>

@@ -126,8 +126,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		/// <summary>The same as GetSize with the counts the other way round: columns, then rows.</summary>
-		internal void GetDimensions(ref int columns, ref int rows)
+		internal void GetDimensions(ref int rows, ref int columns)
 		{
 			this.GetSize(ref rows, ref columns);
 		}
@@ -188,6 +187,39 @@ internal partial class BondFunctions
 			this.source = target;
 			this.SetBounds(state.EvalDepth, state.Counter, state.RecursionLevel, state.FnNesting);
 			this.SetState(this.erw == this.erx && this.ers == this.ert ? RangeState.UnresolvedCell : RangeState.UnresolvedArea);
+		}
+
+		/// <summary>
+		/// A reference to rows top..bottom and columns left..right of the sheet (or the 3-D
+		/// reference) another reference points into: what INDEX and OFFSET give.
+		/// </summary>
+		internal void SetReference(Operand like, int top, int left, int bottom, int right)
+		{
+			WorksheetBase target = like.sheet;
+			AreaReference through = like.source;
+			this.areas = null;
+			this.areaCount = 0;
+			this.sheet = target;
+			this.source = through;
+			this.SetBounds(top, left, bottom, right);
+			bool cell = this.erw == this.erx && this.ers == this.ert;
+			if (target == null && through != null)
+			{
+				this.SetState(cell ? RangeState.UnresolvedCell : RangeState.UnresolvedArea);
+				return;
+			}
+			this.SetState(cell ? RangeState.Cell : RangeState.Area);
+		}
+
+		/// <summary>A reference to rows top..bottom and columns left..right of sheet.</summary>
+		internal void SetReference(WorksheetBase target, int top, int left, int bottom, int right)
+		{
+			this.areas = null;
+			this.areaCount = 0;
+			this.sheet = target;
+			this.source = null;
+			this.SetBounds(top, left, bottom, right);
+			this.SetState(this.erw == this.erx && this.ers == this.ert ? RangeState.Cell : RangeState.Area);
 		}
 
 		private void SetBounds(int top, int left, int bottom, int right)
@@ -451,14 +483,16 @@ internal partial class BondFunctions
 			this.ᜑ(ref state);
 		}
 
+		/// <summary>Hands every value to the collecting function (AccumulateValues).</summary>
 		internal void ᜇ(ref CalculationEngine.EvalState state)
 		{
-			this.ᜑ(ref state);
+			this.AccumulateValues(ref state);
 		}
 
+		/// <summary>An argument that failed keeps the error as its value (ApplyError).</summary>
 		internal void ᜢ(ref CalculationEngine.EvalState state)
 		{
-			this.ᜑ(ref state);
+			this.ApplyError(ref state);
 		}
 
 		/// <summary>An error the evaluation raised replaces the value.</summary>
@@ -1311,7 +1345,7 @@ internal partial class BondFunctions
 						part.SetBounds(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
 						part.SetState(RangeState.Area);
 						part.ConvertToValues(ref state);
-						part.AccumulateArray(ref state, owner, false);
+						part.AccumulateArray(ref state, owner, !state.FormulaResult.IsNumericOnly());
 					}
 					return;
 				}
@@ -1319,7 +1353,7 @@ internal partial class BondFunctions
 				case RangeState.Ranges:
 				case RangeState.Cells:
 				case RangeState.Grid:
-					this.AccumulateArray(ref state, owner, false);
+					this.AccumulateArray(ref state, owner, !state.FormulaResult.IsNumericOnly());
 					return;
 				case RangeState.Number:
 					owner.PushNumber(ref state, this.els);
@@ -1348,8 +1382,8 @@ internal partial class BondFunctions
 		}
 
 		/// <summary>
-		/// Values of an array or of a read reference go to owner: numbers always, truth values and
-		/// text only when given directly (withText); errors stop with the error.
+		/// Values of an array or of a read reference go to owner: numbers always; with withText (the
+		/// A functions) truth values as 1 or 0 and text as 0; errors stop with the error.
 		/// </summary>
 		private void AccumulateArray(ref CalculationEngine.EvalState state, Expression owner, bool withText)
 		{
@@ -1391,6 +1425,10 @@ internal partial class BondFunctions
 							else if (item.IsEmpty())
 							{
 								owner.PushBlank(ref state);
+							}
+							else if (withText)
+							{
+								owner.PushNumber(ref state, item.IsBoolean() && item.GetBoolean() ? 1.0 : 0.0);
 							}
 						}
 					}

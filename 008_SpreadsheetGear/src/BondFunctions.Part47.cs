@@ -499,12 +499,12 @@ internal partial class BondFunctions {
 			FrameStack.FrameKind mode = state.FormulaResult.Mode;
 			double minimum = state.FormulaResult.Value1;
 			int count = state.FormulaResult.Count;
-			if (PrepareArguments(ref state, true)) {
+			if (BeginIteration(ref state, true)) {
 				state.FormulaResult.Value1 = 0d;
 				state.FormulaResult.Count = 0;
 				state.FormulaResult.Mode = functionId == 363 ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 				state.FormulaResult.Owner = this;
-				VisitArguments(ref state, 1);
+				IterateChildren(ref state, 1);
 				((NumericResult)state.GetCurrentFrame()).SetNumber(state.FormulaResult.Value1);
 				state.FormulaResult.Value1 = minimum;
 				state.FormulaResult.Count = count;
@@ -575,7 +575,7 @@ internal partial class BondFunctions {
 			if (state.HasNoError()) {
 				value.ConvertToArray(ref state);
 				if (state.HasNoError()) {
-					RangeShape matrix = value.GetArray();
+					RangeShape matrix = value.GetNumberArray();
 					if (matrix.ᜈ() == matrix.ᜀ()) {
 						int sign;
 						// No cursor is passed, since only the sign and the decomposed matrix feed
@@ -627,7 +627,7 @@ internal partial class BondFunctions {
 			if (state.HasNoError()) {
 				value.ConvertToArray(ref state);
 				if (state.HasNoError()) {
-					RangeShape matrix = value.GetArray();
+					RangeShape matrix = value.GetNumberArray();
 					int size = matrix.ᜀ();
 					if (matrix.ᜈ() == size) {
 						int sign;

@@ -127,7 +127,7 @@ internal partial class BondFunctions
 					// steps must run on every path through this block, or the operand stack falls
 					// out of balance.
 					state.ᜆ(state.ᜫ() - baseIndex);
-					state.ᜀ(savedMode);
+					state.RestoreArrayMode(savedMode);
 					return;
 				}
 				((NumericResult)target).ᜁ(ref state, state.fqu());
@@ -232,7 +232,7 @@ internal partial class BondFunctions
 						target.ᜃ(state.fqu());
 					}
 					state.ᜆ(state.ᜫ() - baseIndex);
-					state.ᜀ(savedMode);
+					state.RestoreArrayMode(savedMode);
 					return;
 				}
 				((NumericResult)target).ᜁ(ref state, state.fqu());
@@ -549,7 +549,7 @@ internal partial class BondFunctions
 						target.ᜃ(state.fqu());
 					}
 					state.ᜆ(state.ᜫ() - baseIndex);
-					state.ᜀ(savedMode);
+					state.RestoreArrayMode(savedMode);
 					return;
 				}
 				((NumericResult)target).ᜁ(ref state, state.fqu());
@@ -659,7 +659,7 @@ internal partial class BondFunctions
 						target.ᜃ(state.fqu());
 					}
 					state.ᜆ(state.ᜫ() - baseIndex);
-					state.ᜀ(savedMode);
+					state.RestoreArrayMode(savedMode);
 					return;
 				}
 				((NumericResult)target).ᜁ(ref state, state.fqu());
@@ -793,7 +793,7 @@ internal partial class BondFunctions
 						target.ᜃ(state.fqu());
 					}
 					state.ᜆ(state.ᜫ() - baseIndex);
-					state.ᜀ(savedMode);
+					state.RestoreArrayMode(savedMode);
 					return;
 				}
 				((NumericResult)target).ᜁ(ref state, state.fqu());
@@ -938,7 +938,7 @@ internal partial class BondFunctions
 						target.ᜃ(state.fqu());
 					}
 					state.ᜆ(state.ᜫ() - baseIndex);
-					state.ᜀ(savedMode);
+					state.RestoreArrayMode(savedMode);
 					return;
 				}
 				((NumericResult)target).ᜁ(ref state, state.fqu());
@@ -1088,7 +1088,7 @@ internal partial class BondFunctions
 						target.ᜃ(state.fqu());
 					}
 					state.ᜆ(state.ᜫ() - baseIndex);
-					state.ᜀ(savedMode);
+					state.RestoreArrayMode(savedMode);
 					return;
 				}
 				((NumericResult)target).ᜁ(ref state, state.fqu());

@@ -5,6 +5,30 @@ internal partial class BondFunctions
 
 internal sealed partial class PercentRankFunction2 : BondFunctions.AggregateFunctionBase
 {
+internal PercentRankFunction2(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.Expression[] arguments)
+:base(op, arguments, 329)
+{
+}
+
+internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+{
+this.EvaluateArgument(ref state, target, false);
+}
+
+internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
+{
+this.EvaluateArgument(ref state, target, true);
+}
+
+/// <summary>
+/// The values (first argument) are taken as a whole; the value to rank and the digits are single
+/// values.
+/// </summary>
+internal override bool IsArgumentLazy(int index)
+{
+return index > 0;
+}
+
 internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state)
 {
 // Arguments sit in the top ᜍ() frames, oldest first. The result goes into the first of them and
@@ -62,9 +86,9 @@ if (state.HasError()) {
 // end. This keeps a percent rank nested inside another aggregate from disturbing that aggregate's
 // collected values.
 BondFunctions.Expression savedFunction = state.FormulaResult.egz;
-BondFunctions.ឯ.ErrorMode savedMode = state.FormulaResult.ehc;
+BondFunctions.FrameStack.ErrorMode savedMode = state.FormulaResult.ehc;
 int start = state.FormulaResult.ᜍ();
-state.FormulaResult.ehc = BondFunctions.ឯ.ErrorMode.ᜀ;
+state.FormulaResult.ehc = BondFunctions.FrameStack.ErrorMode.ᜀ;
 state.FormulaResult.egz = this;
 values.ᜆ(ref state);
 // Values gathered by this call are appended after start and dropped again by ᜈ(start).
@@ -76,6 +100,7 @@ int digits = (significance != null) ? significance.bzm(ref state) : 3;
 if (state.HasNoError() && count != 0 && digits > 0) {
 	// The search below relies on the values from start onward being in ascending order.
 	double[] sorted = state.FormulaResult.ᜌ();
+	System.Array.Sort(sorted, start, count);
 	int high = state.FormulaResult.ᜍ() - 1;
 	int low = start;
 	int middle = (low + high) / 2;
@@ -317,7 +342,7 @@ return 300;
 
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
+((BondFunctions.NumericResult)target).ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.First.GetIntResult(ref state), this.Second.GetDouble(ref state), this.Third.EvaluateAsLogical(ref state)));
 }
 
 internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -327,17 +352,17 @@ result.ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, sta
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 {
-sink.ᜀ(ref state, BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
+sink.ᜀ(ref state, BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.First.GetIntResult(ref state), this.Second.GetDouble(ref state), this.Third.EvaluateAsLogical(ref state)));
 }
 
 internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 {
-return BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state));
+return BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.First.GetIntResult(ref state), this.Second.GetDouble(ref state), this.Third.EvaluateAsLogical(ref state));
 }
 
 internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 {
-state.RangeState.ᜀ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.epo.GetIntResult(ref state), this.epp.GetDouble(ref state), this.ᜂ.EvaluateAsLogical(ref state)));
+state.RangeState.ᜀ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.First.GetIntResult(ref state), this.Second.GetDouble(ref state), this.Third.EvaluateAsLogical(ref state)));
 }
 
 internal static double ComputeDistribution(ref CalculationEngine.EvalState state, int count, double mean, bool cumulative)
@@ -604,14 +629,14 @@ return state.Accumulator;
 internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state)
 {
 BondFunctions.Expression savedFunction = state.FormulaResult.egz;
-BondFunctions.ឯ.ErrorMode savedMode = state.FormulaResult.ehc;
+BondFunctions.FrameStack.ErrorMode savedMode = state.FormulaResult.ehc;
 double savedProduct = state.FormulaResult.egn;
 bool savedStarted = state.FormulaResult.ehb;
 // State is changed and restored only inside this branch, so a false ᜂ leaves everything untouched.
 if (this.ᜂ(ref state, true)) {
 	state.FormulaResult.egn = 0d;
 	state.FormulaResult.ehb = false;
-	state.FormulaResult.ehc = BondFunctions.ឯ.ErrorMode.ᜀ;
+	state.FormulaResult.ehc = BondFunctions.FrameStack.ErrorMode.ᜀ;
 	state.FormulaResult.egz = this;
 	this.ᜁ(ref state, 1);
 	double magnitude = System.Math.Abs(state.FormulaResult.egn);
@@ -638,12 +663,12 @@ if (this.ᜂ(ref state, true)) {
 private void ComputeProduct(ref CalculationEngine.EvalState state, bool lazy)
 {
 BondFunctions.Expression savedFunction = state.FormulaResult.egz;
-BondFunctions.ឯ.ErrorMode savedMode = state.FormulaResult.ehc;
+BondFunctions.FrameStack.ErrorMode savedMode = state.FormulaResult.ehc;
 double savedProduct = state.FormulaResult.egn;
 bool savedStarted = state.FormulaResult.ehb;
 state.FormulaResult.egn = 0d;
 state.FormulaResult.ehb = false;
-state.FormulaResult.ehc = BondFunctions.ឯ.ErrorMode.ᜀ;
+state.FormulaResult.ehc = BondFunctions.FrameStack.ErrorMode.ᜀ;
 state.FormulaResult.egz = this;
 // The eager path evaluates each argument with EvaluateAndStore; the lazy path uses ᜀ.
 if (!lazy) {
@@ -688,7 +713,7 @@ return 114;
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 // The child writes its reference into target.elt, which then receives the current book context.
-this.epg.EvaluateReference(ref state, ref target.elt);
+this.gmn.EvaluateReference(ref state, ref target.elt);
 target.elt.Attach(state.GetBookContext());
 target.emd();
 }
@@ -699,7 +724,7 @@ operand.esq(ref state);
 operand.elt.Attach(state.GetBookContext());
 // The copy is skipped when result and operand are the same object.
 if ((object)result != (object)operand)
-	result.ᜂ(ref operand.elt);
+	result.SetText(ref operand.elt);
 }
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -707,7 +732,7 @@ internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, r
 // Uses a scratch frame, which frn() pops after the record is written.
 state.ᝀ();
 BondFunctions.Operand scratch = state.GetCurrentFrame();
-this.epg.EvaluateReference(ref state, ref scratch.elt);
+this.gmn.EvaluateReference(ref state, ref scratch.elt);
 scratch.elt.Attach(state.GetBookContext());
 state.ᜀ(ref sink, ref scratch.elt);
 state.frn();
@@ -715,13 +740,13 @@ state.frn();
 
 internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer text)
 {
-this.epg.EvaluateReference(ref state, ref text);
+this.gmn.EvaluateReference(ref state, ref text);
 text.ᜁ(state.GetBookContext());
 }
 
 internal override void Attach(CalculationEngine engine)
 {
-this.SetFlagsFromChild(engine, (BondFunctions.FunctionFlags)16640, this.epg);
+this.SetFlagsFromChild(engine, (BondFunctions.FunctionFlags)16640, this.gmn);
 }
 }
 
@@ -808,7 +833,7 @@ return 342;
 /// </summary>
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.fqy(this.epg.GetDouble(ref state)));
+((BondFunctions.NumericResult)target).ᜁ(state.fqy(this.gmn.GetDouble(ref state)));
 }
 
 internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
@@ -818,17 +843,17 @@ result.ᜁ(state.fqy(operand.ᜎ(ref state)));
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 {
-sink.ᜀ(ref state, state.fqy(this.epg.GetDouble(ref state)));
+sink.ᜀ(ref state, state.fqy(this.gmn.GetDouble(ref state)));
 }
 
 internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 {
-return state.fqy(this.epg.GetDouble(ref state));
+return state.fqy(this.gmn.GetDouble(ref state));
 }
 
 internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 {
-state.RangeState.ᜀ(state.fqy(this.epg.GetDouble(ref state)));
+state.RangeState.ᜀ(state.fqy(this.gmn.GetDouble(ref state)));
 }
 }
 

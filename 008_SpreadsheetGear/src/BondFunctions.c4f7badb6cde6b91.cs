@@ -10,7 +10,7 @@ internal partial class BondFunctions
       // Requires exactly three arguments: the probability, then the numerator and denominator
       // degrees, both read as integers.
       if (this.CheckCountExact(ref state, 3))
-        sink.SetNumber(ref state, this.InverseFDist(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[2])));
+        sink.SetNumber(ref state, this.InverseFDist(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateInt(ref state, this.Arguments[2])));
       else
         state.WriteErrorTo(ref sink);
     }
@@ -18,7 +18,7 @@ internal partial class BondFunctions
     internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 3))
-        return this.InverseFDist(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]));
+        return this.InverseFDist(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateInt(ref state, this.Arguments[2]));
       // The 0.0 carries no value. CheckCountExact has already left the failure in state.
       return 0.0;
     }
@@ -71,7 +71,7 @@ internal partial class BondFunctions
     {
       // The caller must pass a NumericResult, because the cast throws for any other operand.
       if (this.CheckCountExact(ref state, 4))
-        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
+        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         result.SetError(state.GetError());
     }
@@ -103,7 +103,7 @@ internal partial class BondFunctions
             // order to find argument k at index + k.
             state.PushFrame();
             BondFunctions.Operand operand = state.GetCurrentFrame();
-            BondFunctions.Expression argument = BondFunctions.ArgumentEvaluator.Arguments[index];
+            BondFunctions.Expression argument = this.Arguments[index];
             // Arguments with a boolean result are evaluated into their frame. All others push
             // their operand, which may still be an array.
             if (argument.IsBooleanResult())
@@ -167,7 +167,7 @@ internal partial class BondFunctions
     internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 4))
-        sink.SetNumber(ref state, BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
+        sink.SetNumber(ref state, BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         state.WriteErrorTo(ref sink);
     }
@@ -175,7 +175,7 @@ internal partial class BondFunctions
     internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 4))
-        return BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]));
+        return BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3]));
       // The 0.0 carries no value here. The count failure is left in state for the caller to
       // report.
       return 0.0;
@@ -200,7 +200,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 3))
-        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2])));
+        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2])));
       else
         result.SetError(state.GetError());
     }
@@ -224,7 +224,7 @@ internal partial class BondFunctions
           {
             state.PushFrame();
             BondFunctions.Operand operand = state.GetCurrentFrame();
-            BondFunctions.Expression argument = BondFunctions.ArgumentEvaluator.Arguments[index];
+            BondFunctions.Expression argument = this.Arguments[index];
             if (argument.IsBooleanResult())
               argument.Evaluate(ref state, operand);
             else
@@ -271,7 +271,7 @@ internal partial class BondFunctions
     internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 3))
-        sink.SetNumber(ref state, BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2])));
+        sink.SetNumber(ref state, BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2])));
       else
         state.WriteErrorTo(ref sink);
     }
@@ -279,7 +279,7 @@ internal partial class BondFunctions
     internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 3))
-        return BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]));
+        return BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]));
       return 0.0;
     }
   }
@@ -303,7 +303,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 1))
-        ((BondFunctions.NumericResult) result).SetNumber(state.LogGamma(BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0])));
+        ((BondFunctions.NumericResult) result).SetNumber(state.LogGamma(BondFunctions.EvaluateDouble(ref state, this.Arguments[0])));
       else
         result.SetError(state.GetError());
     }
@@ -327,7 +327,7 @@ internal partial class BondFunctions
           {
             state.PushFrame();
             BondFunctions.Operand operand = state.GetCurrentFrame();
-            BondFunctions.Expression argument = BondFunctions.ArgumentEvaluator.Arguments[index];
+            BondFunctions.Expression argument = this.Arguments[index];
             if (argument.IsBooleanResult())
               argument.Evaluate(ref state, operand);
             else
@@ -371,7 +371,7 @@ internal partial class BondFunctions
     internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 1))
-        sink.SetNumber(ref state, state.LogGamma(BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0])));
+        sink.SetNumber(ref state, state.LogGamma(BondFunctions.EvaluateDouble(ref state, this.Arguments[0])));
       else
         state.WriteErrorTo(ref sink);
     }
@@ -379,7 +379,7 @@ internal partial class BondFunctions
     internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 1))
-        return state.LogGamma(BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]));
+        return state.LogGamma(BondFunctions.EvaluateDouble(ref state, this.Arguments[0]));
       return 0.0;
     }
   }
@@ -403,7 +403,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 5))
-        ((BondFunctions.NumericResult) result).SetNumber(HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[4])));
+        ((BondFunctions.NumericResult) result).SetNumber(HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateInt(ref state, this.Arguments[2]), BondFunctions.EvaluateInt(ref state, this.Arguments[3]), BondFunctions.EvaluateBool(ref state, this.Arguments[4])));
       else
         result.SetError(state.GetError());
     }
@@ -426,7 +426,7 @@ internal partial class BondFunctions
           {
             state.PushFrame();
             BondFunctions.Operand operand = state.GetCurrentFrame();
-            BondFunctions.Expression argument = BondFunctions.ArgumentEvaluator.Arguments[index];
+            BondFunctions.Expression argument = this.Arguments[index];
             if (argument.IsBooleanResult())
               argument.Evaluate(ref state, operand);
             else
@@ -473,7 +473,7 @@ internal partial class BondFunctions
     internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 5))
-        sink.SetNumber(ref state, HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[4])));
+        sink.SetNumber(ref state, HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateInt(ref state, this.Arguments[2]), BondFunctions.EvaluateInt(ref state, this.Arguments[3]), BondFunctions.EvaluateBool(ref state, this.Arguments[4])));
       else
         state.WriteErrorTo(ref sink);
     }
@@ -481,7 +481,7 @@ internal partial class BondFunctions
     internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 5))
-        return HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[4]));
+        return HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateInt(ref state, this.Arguments[2]), BondFunctions.EvaluateInt(ref state, this.Arguments[3]), BondFunctions.EvaluateBool(ref state, this.Arguments[4]));
       return 0.0;
     }
 
@@ -531,7 +531,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 4))
-        ((BondFunctions.NumericResult) result).SetNumber(LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
+        ((BondFunctions.NumericResult) result).SetNumber(LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         result.SetError(state.GetError());
     }
@@ -554,7 +554,7 @@ internal partial class BondFunctions
           {
             state.PushFrame();
             BondFunctions.Operand operand = state.GetCurrentFrame();
-            BondFunctions.Expression argument = BondFunctions.ArgumentEvaluator.Arguments[index];
+            BondFunctions.Expression argument = this.Arguments[index];
             if (argument.IsBooleanResult())
               argument.Evaluate(ref state, operand);
             else
@@ -598,7 +598,7 @@ internal partial class BondFunctions
     internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 4))
-        sink.SetNumber(ref state, LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
+        sink.SetNumber(ref state, LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         state.WriteErrorTo(ref sink);
     }
@@ -606,7 +606,7 @@ internal partial class BondFunctions
     internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 4))
-        return LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]));
+        return LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3]));
       return 0.0;
     }
 
@@ -652,7 +652,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 3))
-        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2])));
+        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2])));
       else
         result.SetError(state.GetError());
     }
@@ -675,7 +675,7 @@ internal partial class BondFunctions
           {
             state.PushFrame();
             BondFunctions.Operand operand = state.GetCurrentFrame();
-            BondFunctions.Expression argument = BondFunctions.ArgumentEvaluator.Arguments[index];
+            BondFunctions.Expression argument = this.Arguments[index];
             if (argument.IsBooleanResult())
               argument.Evaluate(ref state, operand);
             else
@@ -719,7 +719,7 @@ internal partial class BondFunctions
     internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 3))
-        sink.SetNumber(ref state, BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2])));
+        sink.SetNumber(ref state, BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2])));
       else
         state.WriteErrorTo(ref sink);
     }
@@ -727,7 +727,7 @@ internal partial class BondFunctions
     internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 3))
-        return BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]));
+        return BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]));
       return 0.0;
     }
   }
@@ -751,7 +751,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 4))
-        ((BondFunctions.NumericResult) result).SetNumber(NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
+        ((BondFunctions.NumericResult) result).SetNumber(NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         result.SetError(state.GetError());
     }
@@ -774,7 +774,7 @@ internal partial class BondFunctions
           {
             state.PushFrame();
             BondFunctions.Operand operand = state.GetCurrentFrame();
-            BondFunctions.Expression argument = BondFunctions.ArgumentEvaluator.Arguments[index];
+            BondFunctions.Expression argument = this.Arguments[index];
             if (argument.IsBooleanResult())
               argument.Evaluate(ref state, operand);
             else
@@ -820,7 +820,7 @@ internal partial class BondFunctions
     internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 4))
-        sink.SetNumber(ref state, NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
+        sink.SetNumber(ref state, NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         state.WriteErrorTo(ref sink);
     }
@@ -828,7 +828,7 @@ internal partial class BondFunctions
     internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
     {
       if (this.CheckCountExact(ref state, 4))
-        return NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateInt(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3]));
+        return NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3]));
       return 0.0;
     }
 
@@ -878,7 +878,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 4))
-        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.CumulativeDistributionFunction.ComputeCumulative(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
+        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.CumulativeDistributionFunction.ComputeCumulative(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         result.SetError(state.GetError());
     }
@@ -901,7 +901,7 @@ internal partial class BondFunctions
           {
             state.PushFrame();
             BondFunctions.Operand operand = state.GetCurrentFrame();
-            BondFunctions.Expression argument = BondFunctions.ArgumentEvaluator.Arguments[index];
+            BondFunctions.Expression argument = this.Arguments[index];
             if (argument.IsBooleanResult())
               argument.Evaluate(ref state, operand);
             else
@@ -945,7 +945,7 @@ internal partial class BondFunctions
     internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
     {
       if (this.CheckCountExact(ref state, 4))
-        sink.SetNumber(ref state, BondFunctions.CumulativeDistributionFunction.ComputeCumulative(ref state, BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[0]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[1]), BondFunctions.EvaluateDouble(ref state, BondFunctions.ArgumentEvaluator.Arguments[2]), BondFunctions.EvaluateBool(ref state, BondFunctions.ArgumentEvaluator.Arguments[3])));
+        sink.SetNumber(ref state, BondFunctions.CumulativeDistributionFunction.ComputeCumulative(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         state.WriteErrorTo(ref sink);
     }

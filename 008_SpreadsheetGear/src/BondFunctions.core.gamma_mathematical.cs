@@ -686,7 +686,7 @@ internal partial class BondFunctions
 					((NumericResult)result).ᜁ(ComputeDistribution(ref state, lower, upper));
 					// Unwinds whatever was pushed while evaluating the arguments.
 					state.ᜆ(state.ᜫ() - savedDepth);
-					state.ᜀ(savedFlag);
+					state.RestoreArrayMode(savedFlag);
 				}
 				else
 				{
@@ -876,7 +876,7 @@ internal partial class BondFunctions
 					// Restores the evaluation state pushed above before putting back the saved
 					// flag.
 					state.frn();
-					state.ᜀ(savedFlag);
+					state.RestoreArrayMode(savedFlag);
 				}
 				else
 				{

@@ -5,21 +5,21 @@ internal sealed partial class CalculationEngine : CalcBase {
 
 	// process a formula from a reader
 	//
-	internal BondFunctions.Expression ReadFormula(int length, RecordWriter reader, BondFunctions.rm extra, bool nameFlag, bool shared, ItemState mode, Worksheet2 sheet, bool rewind, bool skipMemAreaData, bool relaxed, bool refFlag) {
-		if(((xl)reader).ᜃ) this.AttachNames(reader);
+	internal BondFunctions.Expression ReadFormula(int length, RecordWriter reader, BondFunctions.DefinedName extra, bool nameFlag, bool shared, ItemState mode, Worksheet2 sheet, bool rewind, bool skipMemAreaData, bool relaxed, bool refFlag) {
+		if(((IFormulaReader)reader).ᜃ) this.AttachNames(reader);
 		BondFunctions.Expression[] stack = OperandStack;
 		int top = -1;
 		Context.fnc.ᜀ(reader.eui());
 		try {
 			if(rewind) reader.ᜣ();
-			BondFunctions.Criteria.ᜂ tokens;
+			BondFunctions.Criteria.FormulaReader tokens;
 			reader.ᜀ(length, out tokens, extra);
 			ushort spacing = 0xFFFF;
 			ushort closingSpacing = 0xFFFF;
 			BondFunctions.Criteria.CriteriaOperator memFuncType = BondFunctions.Criteria.CriteriaOperator.MemFunc;
 			BondFunctions.Expression result;
 			do{
-				BondFunctions.Criteria.CriteriaOperator token = tokens.ᜄ();
+				BondFunctions.Criteria.CriteriaOperator token = tokens.ReadTokenKind();
 				BondFunctions.Expression node = null;
 				switch(token){
 				case BondFunctions.Criteria.CriteriaOperator.UnaryPlus: {
@@ -39,12 +39,12 @@ internal sealed partial class CalculationEngine : CalcBase {
 					this.NormalizeOperands(top, 2);
 					// When more tokens follow, CreateAddition is given the stack position so that
 					// it can fold constants. The final token always builds a plain node.
-					node= tokens.ᜀ()>0 ? this.CreateAddition(stack[top],stack[top+1],top): new BondFunctions.AddExpr(stack[top],stack[top+1]);
+					node= tokens.Remaining()>0 ? this.CreateAddition(stack[top],stack[top+1],top): new BondFunctions.AddExpr(stack[top],stack[top+1]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.ᜄ: {
 					--top;
 					this.NormalizeOperands(top, 2);
-					node= tokens.ᜀ()>0 ? this.CreateArithmeticNode(stack[top],stack[top+1],top): new BondFunctions.SubtractExpr(stack[top],stack[top+1]);
+					node= tokens.Remaining()>0 ? this.CreateArithmeticNode(stack[top],stack[top+1],top): new BondFunctions.SubtractExpr(stack[top],stack[top+1]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Multiply: {
 					--top;
@@ -89,22 +89,22 @@ internal sealed partial class CalculationEngine : CalcBase {
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Intersect: {
 					--top;
-					node= new BondFunctions.ᢗ(memFuncType,stack[top],stack[top+1]);
+					node= new BondFunctions.IntersectionNode(memFuncType,stack[top],stack[top+1]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.ᜐ: {
 					--top;
-					node= new BondFunctions.ᣆ(memFuncType,stack[top],stack[top+1]);
+					node= new BondFunctions.ReferenceNode2(memFuncType,stack[top],stack[top+1]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.ᜑ: {
 					--top;
-					node= new BondFunctions.ᢳ(memFuncType,stack[top],stack[top+1]);
+					node= new BondFunctions.RangeNode(memFuncType,stack[top],stack[top+1]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.MissingArg: {
 					++top;
 					node= MissingArgument;
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.String: {
-					tokens.ᜀ( Book, ref Book.gli );
+					tokens.ReadString(Book, ref Book.gli);
 					++top;
 					node= this.CreateEmptyOrValueNode(ref Book.gli,reader.eui());
 					}break;
@@ -112,7 +112,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					reader.etm = true;
 					++top;
 					int skip;
-					switch(tokens.ᜁ()){
+					switch(tokens.ReadByte()){
 					case 0x01:
 					case 0x02:
 					case 0x03:
@@ -124,30 +124,30 @@ internal sealed partial class CalculationEngine : CalcBase {
 						// is used to skip its payload. Either way, a name error constant stands in
 						// for the operand.
 						top = -1;
-						skip = tokens.ᜀ();
+						skip = tokens.Remaining();
 						break;
 					}
-					tokens.ᜀ(skip);
+					tokens.Skip(skip);
 					node= this.GetErrorNode(SpreadsheetGear.ValueError.Name);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Error: {
 					++top;
-					node= this.GetErrorNode(Worksheet2.ᜀ((ByteOffsets)(int)tokens.ᜁ()));
+					node= this.GetErrorNode(Worksheet2.ᜀ((ByteOffsets)(int)tokens.ReadByte()));
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Bool: {
 					++top;
-					node= this.GetBoolNode(tokens.ᜁ()!=0);
+					node= this.GetBoolNode(tokens.ReadByte()!=0);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Integer: {
 					++top;
-					int value = tokens.ᜅ();
+					int value = tokens.ReadUInt16();
 					node= this.GetIntNode(value);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Number: {
 					++top;
-					node= tokens.ᜀ( this);
+					node= tokens.ReadNumber(this);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.ᜀ:
+				case BondFunctions.Criteria.CriteriaOperator.Array:
 				case BondFunctions.Criteria.CriteriaOperator.ArrayV:
 				case BondFunctions.Criteria.CriteriaOperator.ArrayA: {
 					// The dimensions are stored minus one, so a stored 0 means one row or one
@@ -155,28 +155,28 @@ internal sealed partial class CalculationEngine : CalcBase {
 					// token payload are then skipped.
 					int columns = reader.eup()+1;
 					int rows = reader.ᜠ()+1;
-					BondFunctions.ᣉ array = new BondFunctions.ᣉ(rows,columns);
+					BondFunctions.ArrayResult array = new BondFunctions.ArrayResult(rows,columns);
 					for(int row=0;row<rows;++row)
 						for(int col=0;col<columns;++col)
 							array.ᜀ(row,col,reader);
-					array.ᜀ(true);
+					array.SetFixed(true);
 					++top;
-					node= new BondFunctions.te(token,array);
-					tokens.ᜀ(7);
+					node= new BondFunctions.ArrayConstantNode(token,array);
+					tokens.Skip(7);
 					}break;
-				case BondFunctions.Criteria.CriteriaOperator.ᜍ:
+				case BondFunctions.Criteria.CriteriaOperator.Name:
 				case BondFunctions.Criteria.CriteriaOperator.NameV:
 				case BondFunctions.Criteria.CriteriaOperator.NameA: {
 					++top;
 					// Name indices are stored 1-based and are converted to 0-based here.
-					node= new BondFunctions.CellReferenceNode(token, reader.eui().dcb().ᜀ(reader.etd.ᜃ, tokens.ᜅ()-1, nameFlag), sheet);
-					tokens.ᜀ(2);
+					node= new BondFunctions.CellReferenceNode(token, reader.eui().dcb().ᜀ(reader.etd.ᜃ, tokens.ReadUInt16()-1, nameFlag), sheet);
+					tokens.Skip(2);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Ref:
 				case BondFunctions.Criteria.CriteriaOperator.RefV:
 				case BondFunctions.Criteria.CriteriaOperator.RefA: {
-					int row = tokens.ᜅ();
-					int col = tokens.ᜅ();
+					int row = tokens.ReadUInt16();
+					int col = tokens.ReadUInt16();
 					// The high bits of the column word carry the relative-row flag (0x8000) and
 					// the relative-column flag (0x4000). Only the low 8 bits are the column.
 					bool row_rel =( col & 0x8000 )!=0;
@@ -192,10 +192,10 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.Area:
 				case BondFunctions.Criteria.CriteriaOperator.AreaV:
 				case BondFunctions.Criteria.CriteriaOperator.AreaA: {
-					int firstrow = tokens.ᜅ();
-					int lastrow = tokens.ᜅ();
-					int firstcol = tokens.ᜅ();
-					int lastcol = tokens.ᜅ();
+					int firstrow = tokens.ReadUInt16();
+					int lastrow = tokens.ReadUInt16();
+					int firstcol = tokens.ReadUInt16();
+					int lastcol = tokens.ReadUInt16();
 					bool firstrow_rel =( firstcol & 0x8000 )!=0;
 					bool firstcol_rel =( firstcol & 0x4000 )!=0;
 					firstcol &= 0xFF;
@@ -237,7 +237,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					// Each mem-area variant maps to the operator three codes later. Later
 					// Intersect, Union and Range nodes are built with that operator.
 					memFuncType = (BondFunctions.Criteria.CriteriaOperator)((int)token + 3);
-					tokens.ᜀ(6);
+					tokens.Skip(6);
 					if(!skipMemAreaData) {
 						int count = reader.ᜠ();
 						// Skips count eight-byte entries of trailing area data unless the caller
@@ -248,27 +248,27 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.MemErr:
 				case BondFunctions.Criteria.CriteriaOperator.MemErrV:
 				case BondFunctions.Criteria.CriteriaOperator.MemErrA: {
-					tokens.ᜀ(6);
+					tokens.Skip(6);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.RefErr:
 				case BondFunctions.Criteria.CriteriaOperator.RefErrV:
 				case BondFunctions.Criteria.CriteriaOperator.RefErrA: {
-					tokens.ᜀ(4);
+					tokens.Skip(4);
 					++top;
-					node= new BondFunctions.ᢼ(token);
+					node= new BondFunctions.RefErrorExpr(token);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.AreaErr:
 				case BondFunctions.Criteria.CriteriaOperator.AreaErrV:
 				case BondFunctions.Criteria.CriteriaOperator.AreaErrA: {
-					tokens.ᜀ(8);
+					tokens.Skip(8);
 					++top;
-					node= new BondFunctions.tc(token);
+					node= new BondFunctions.RefErrorOperand(token);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.RefN:
 				case BondFunctions.Criteria.CriteriaOperator.RefNV:
 				case BondFunctions.Criteria.CriteriaOperator.RefNA: {
-					int row = tokens.ᜅ();
-					int col = tokens.ᜅ();
+					int row = tokens.ReadUInt16();
+					int col = tokens.ReadUInt16();
 					bool row_rel =( col & 0x8000 )!=0;
 					bool col_rel =( col & 0x4000 )!=0;
 					col &= 0xFF;
@@ -295,10 +295,10 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.AreaN:
 				case BondFunctions.Criteria.CriteriaOperator.AreaNV:
 				case BondFunctions.Criteria.CriteriaOperator.AreaNA: {
-					int firstrow = tokens.ᜅ();
-					int lastrow = tokens.ᜅ();
-					int firstcol = tokens.ᜅ();
-					int lastcol = tokens.ᜅ();
+					int firstrow = tokens.ReadUInt16();
+					int lastrow = tokens.ReadUInt16();
+					int firstcol = tokens.ReadUInt16();
+					int lastcol = tokens.ReadUInt16();
 
 					bool firstrow_rel =( firstcol & 0x8000 )!=0;
 					bool firstcol_rel =( firstcol & 0x4000 )!=0;
@@ -344,18 +344,18 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.NameX:
 				case BondFunctions.Criteria.CriteriaOperator.NameXV:
 				case BondFunctions.Criteria.CriteriaOperator.NameXA: {
-					BondFunctions.AreaReference externalSheet = tokens.ᜀ(reader);
-					int nameIndex = tokens.ᜅ() - 1;
-					tokens.ᜀ(2);
-					BondFunctions.rm externalName = null;
+					BondFunctions.AreaReference externalSheet = tokens.ReadRef(reader);
+					int nameIndex = tokens.ReadUInt16() - 1;
+					tokens.Skip(2);
+					BondFunctions.DefinedName externalName = null;
 					BondFunctions.NameReference localName = null;
 					// A name is looked up in the external sheet's name list only when that list
 					// exists and is non-empty. Otherwise the index refers to a workbook-local
 					// name.
-					if(externalSheet != null && externalSheet.ᜅ().ᜂ() != null && externalSheet.ᜅ().ᜂ().Count != 0) {
-						if(externalSheet.ᜅ().UpperCase() && !externalSheet.ᜅ().ᜄ())
+					if(externalSheet != null && externalSheet.GetRange().GetDefinedNames() != null && externalSheet.GetRange().GetDefinedNames().Count != 0) {
+						if(externalSheet.GetRange().IsExternal() && !externalSheet.GetRange().IsAvailable())
 							reader.euv();
-						externalName = externalSheet.ᜅ().ᜂ().ᜀ((xl)reader, nameIndex);
+						externalName = externalSheet.GetRange().GetDefinedNames().GetEntryRelative((IFormulaReader)reader, nameIndex);
 					} else {
 						localName = reader.eui().dcb().ᜀ(reader.etd.ᜃ, nameIndex, nameFlag);
 					}
@@ -365,9 +365,9 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.Ref3d:
 				case BondFunctions.Criteria.CriteriaOperator.Ref3dV:
 				case BondFunctions.Criteria.CriteriaOperator.Ref3dA: {
-					BondFunctions.AreaReference externalSheet = tokens.ᜀ(reader);
-					int row = tokens.ᜅ();
-					int col = tokens.ᜅ();
+					BondFunctions.AreaReference externalSheet = tokens.ReadRef(reader);
+					int row = tokens.ReadUInt16();
+					int col = tokens.ReadUInt16();
 					bool row_rel =( col & 0x8000 )!=0;
 					bool col_rel =( col & 0x4000 )!=0;
 					col &= 0xFF;
@@ -381,11 +381,11 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.Area3d:
 				case BondFunctions.Criteria.CriteriaOperator.Area3dV:
 				case BondFunctions.Criteria.CriteriaOperator.Area3dA: {
-					BondFunctions.AreaReference externalSheet = tokens.ᜀ(reader);
-					int firstrow = tokens.ᜅ();
-					int lastrow = tokens.ᜅ();
-					int firstcol = tokens.ᜅ();
-					int lastcol = tokens.ᜅ();
+					BondFunctions.AreaReference externalSheet = tokens.ReadRef(reader);
+					int firstrow = tokens.ReadUInt16();
+					int lastrow = tokens.ReadUInt16();
+					int firstcol = tokens.ReadUInt16();
+					int lastcol = tokens.ReadUInt16();
 					bool firstrow_rel =( firstcol & 0x8000 )!=0;
 					bool firstcol_rel =( firstcol & 0x4000 )!=0;
 					firstcol &= 0xFF;
@@ -420,15 +420,15 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.RefErr3dV:
 				case BondFunctions.Criteria.CriteriaOperator.RefErr3dA: {
 					++top;
-					node= new BondFunctions.ᢽ(token, tokens.ᜀ( reader));
-					tokens.ᜀ(4);
+					node= new BondFunctions.AreaErrorExpr(token, tokens.ReadRef(reader));
+					tokens.Skip(4);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.AreaErr3d:
 				case BondFunctions.Criteria.CriteriaOperator.AreaErr3dV:
 				case BondFunctions.Criteria.CriteriaOperator.AreaErr3dA: {
 					++top;
-					node= new BondFunctions.td(token, tokens.ᜀ( reader));
-					tokens.ᜀ(8);
+					node= new BondFunctions.RefErrorSeedExpr(token, tokens.ReadRef(reader));
+					tokens.Skip(8);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Exp: {
 					reader.euv();
@@ -437,20 +437,20 @@ internal sealed partial class CalculationEngine : CalcBase {
 					reader.euv();
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Paren: {
-					node= new BondFunctions.wz(stack[top]);
+					node= new BondFunctions.ParenthesesNode(stack[top]);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Attribute: {
-					BondFunctions.Criteria.ᜀ attributes=(BondFunctions.Criteria.ᜀ)tokens.ᜁ();
-					ushort data=tokens.ᜅ();
+					BondFunctions.Criteria.AttributeFlags attributes=(BondFunctions.Criteria.AttributeFlags)tokens.ReadByte();
+					ushort data=tokens.ReadUInt16();
 					// This attribute carries a jump table of data+1 two-byte entries, which is
 					// skipped. For example, data 2 skips 6 bytes.
-					if( (attributes & BondFunctions.Criteria.ᜀ.ᜁ )!=0) {
-						tokens.ᜀ((data+1)*2);
-					}else if( (attributes & BondFunctions.Criteria.ᜀ.ᜃ )!=0) {
+					if( (attributes & BondFunctions.Criteria.AttributeFlags.Choose )!=0) {
+						tokens.Skip((data+1)*2);
+					}else if( (attributes & BondFunctions.Criteria.AttributeFlags.Sum )!=0) {
 						// Turns the operand on top into a call node in place, so the stack depth
 						// does not change.
 						node= new BondFunctions.ᡵ(BondFunctions.Criteria.CriteriaOperator.FuncVarV,stack[top]);
-					}else if( (attributes & BondFunctions.Criteria.ᜀ.ᜄ )!=0) {
+					}else if( (attributes & BondFunctions.Criteria.AttributeFlags.Space )!=0) {
 						// Spacing attributes are only remembered here. Bit 0x04 in data selects
 						// the closing kind, which waits for a suitable node below, while the other
 						// kind is applied to the very next node built.
@@ -463,28 +463,28 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.MemNoMem:
 				case BondFunctions.Criteria.CriteriaOperator.MemNoMemV:
 				case BondFunctions.Criteria.CriteriaOperator.MemNoMemA: {
-					tokens.ᜀ(6);
+					tokens.Skip(6);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.MemFunc:
 				case BondFunctions.Criteria.CriteriaOperator.MemFuncV:
 				case BondFunctions.Criteria.CriteriaOperator.MemFuncA: {
 					memFuncType= token;
-					tokens.ᜀ(2);
+					tokens.Skip(2);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.MemAreaN:
 				case BondFunctions.Criteria.CriteriaOperator.MemAreaNV:
 				case BondFunctions.Criteria.CriteriaOperator.MemAreaNA: {
-					tokens.ᜀ(2);
+					tokens.Skip(2);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.MemNoMemN:
 				case BondFunctions.Criteria.CriteriaOperator.MemNoMemNV:
 				case BondFunctions.Criteria.CriteriaOperator.MemNoMemNA: {
-					tokens.ᜀ(2);
+					tokens.Skip(2);
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Func:
 				case BondFunctions.Criteria.CriteriaOperator.FuncV:
 				case BondFunctions.Criteria.CriteriaOperator.FuncA: {
-					int index=tokens.ᜅ(); //Function code index.
+					int index=tokens.ReadUInt16(); //Function code index.
 					BondFunctions.FunctionEntry entry=this.GetFunctionEntry(reader,index);
 					// A fixed-arity function always takes MinArgs operands. An entry whose minimum
 					// and maximum differ cannot be read from a Func token, and euv is called.
@@ -499,7 +499,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 				case BondFunctions.Criteria.CriteriaOperator.FuncVar:
 				case BondFunctions.Criteria.CriteriaOperator.FuncVarV:
 				case BondFunctions.Criteria.CriteriaOperator.FuncVarA: {
-					int argCount=tokens.ᜁ(), index=tokens.ᜅ();
+					int argCount=tokens.ReadByte(), index=tokens.ReadUInt16();
 					// Index 0xFF means the function is named by the first operand, so that operand
 					// is not counted as an argument. Taking one more off top afterwards makes the
 					// name slot hold the call.
@@ -534,7 +534,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 						// such a node appears, the value stays pending.
 						BondFunctions.Expression inner=node;
 						if(inner is BondFunctions.DependencyCollector) inner=inner.emm(0);
-						if(inner is BondFunctions.tt && !inner.ᜬ() || inner is BondFunctions.wz) {
+						if(inner is BondFunctions.tt && !inner.ᜬ() || inner is BondFunctions.ParenthesesNode) {
 							node= this.Intern( new BondFunctions.DependencyCollector( closingSpacing, node));
 							closingSpacing=0xFFFF;
 						}
@@ -543,10 +543,10 @@ internal sealed partial class CalculationEngine : CalcBase {
 					// Table, leave the stack untouched.
 					stack[top]=node;
 				}
-			}while(tokens.ᜀ()>0);
+			}while(tokens.Remaining()>0);
 			// A well-formed formula consumes all of its tokens and leaves exactly one operand on
 			// the stack. Anything else causes euv to be called.
-			if(tokens.ᜀ()!=0 || top!=0) reader.euv();
+			if(tokens.Remaining()!=0 || top!=0) reader.euv();
 			this.NormalizeOperands(0, 1);
 			result=stack[0];
 			result= this.FinishFormula(result, mode, relaxed);
@@ -567,14 +567,14 @@ internal sealed partial class CalculationEngine : CalcBase {
 
 	/// <summary>
 	/// Wraps the finished tree at most twice, in a fixed order: first the relaxed wrapper, which
-	/// applies only when both the caller's flag and the book's flag are set, then the tf wrapper
+	/// applies only when both the caller's flag and the book's flag are set, then the implicit intersection
 	/// unless the mode is Option2. Each wrapper is interned so that equal formulas share it.
 	/// </summary>
 	internal BondFunctions.Expression FinishFormula(BondFunctions.Expression expression,ItemState mode,bool relaxed) {
 		if(relaxed & Book.MarkRoots)
 			expression= this.Intern(new BondFunctions.ui(expression));
-		if(expression.ᜐ() && mode!=ItemState.Option2)
-			expression= this.Intern(new BondFunctions.tf(expression));
+		if(expression.ReturnsReference() && mode!=ItemState.Option2)
+			expression= this.Intern(new BondFunctions.ImplicitIntersectionNode(expression));
 		return expression;
 	}
 	/// <summary>
@@ -601,7 +601,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 	{
 		return this.cellSubscribers.AddIfNeeded(expression);
 	}
-	internal BondFunctions.sj Intern(BondFunctions.sj expression) 
+	internal BondFunctions.RefCountedReference Intern(BondFunctions.RefCountedReference expression) 
 	{
 		return this.rangeSubscribers.AddIfNeeded(expression);
 	}
@@ -629,22 +629,22 @@ internal sealed partial class CalculationEngine : CalcBase {
 									 int lastcol,bool lastcol_rel,ItemState mode) {
 		if(sheet==null) {
 			if(token!=BondFunctions.Criteria.CriteriaOperator.AreaV)
-				return new BondFunctions.sw(token,firstrow,firstrow_rel,
+				return new BondFunctions.ArrayNode2(token,firstrow,firstrow_rel,
 													 firstcol,firstcol_rel,
 													 lastrow,lastrow_rel,
 													 lastcol,lastcol_rel);
 			else
-				return new BondFunctions.sx(firstrow,firstrow_rel,
+				return new BondFunctions.AreaValueNode(firstrow,firstrow_rel,
 													 firstcol,firstcol_rel,
 													 lastrow,lastrow_rel,
 													 lastcol,lastcol_rel);
 		}
 		if(token!=BondFunctions.Criteria.CriteriaOperator.AreaV)
-			return new BondFunctions.sy(token,sheet,firstrow,firstrow_rel,
+			return new BondFunctions.SheetAreaNode(token,sheet,firstrow,firstrow_rel,
 													 firstcol,firstcol_rel,
 													 lastrow,lastrow_rel,
 													 lastcol,lastcol_rel,mode);
-		return new BondFunctions.sz(sheet,firstrow,firstrow_rel,
+		return new BondFunctions.SheetAreaValueNode(sheet,firstrow,firstrow_rel,
 												 firstcol,firstcol_rel,
 												 lastrow,lastrow_rel,
 												 lastcol,lastcol_rel,mode);
@@ -655,12 +655,12 @@ internal sealed partial class CalculationEngine : CalcBase {
 									 int lastrow,bool lastrow_rel,
 									 int lastcol,bool lastcol_rel,ItemState mode) {
 		if(token!=BondFunctions.Criteria.CriteriaOperator.Area3dV)
-			return new BondFunctions.ta(token,external_reference,firstrow,firstrow_rel,
+			return new BondFunctions.SheetRef(token,external_reference,firstrow,firstrow_rel,
 													 firstcol,firstcol_rel,
 													 lastrow,lastrow_rel,
 													 lastcol,lastcol_rel,mode);
 		else
-			return new BondFunctions.tb(external_reference,
+			return new BondFunctions.SheetRefValueNode(external_reference,
 													 firstrow,firstrow_rel,
 													 firstcol,firstcol_rel,
 													 lastrow,lastrow_rel,

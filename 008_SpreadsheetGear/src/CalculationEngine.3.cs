@@ -806,7 +806,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 			{
 				return new BondFunctions.NameNode(op, row, rowRelative, column, columnRelative);
 			}
-			return new BondFunctions.ᢵ(row, rowRelative, column, columnRelative);
+			return new BondFunctions.CellValueNode(row, rowRelative, column, columnRelative);
 		}
 		else if (rowRelative && columnRelative)
 		{
@@ -814,17 +814,17 @@ internal sealed partial class CalculationEngine : CalcBase {
 			// on.
 			if ((int) (op) != 68)
 			{
-				return new BondFunctions.ᢷ(op, sheet, row, column, extra);
+				return new BondFunctions.SheetCellNode(op, sheet, row, true, column, true, extra);
 			}
-			return new BondFunctions.ᢹ(sheet, row, column, extra);
+			return new BondFunctions.SheetCellValueNode(sheet, row, true, column, true, extra);
 		}
 		else
 		{
 			if ((int) (op) != 68)
 			{
-				return new BondFunctions.ᢶ(op, sheet, row, rowRelative, column, columnRelative, extra);
+				return new BondFunctions.SheetCellNode(op, sheet, row, rowRelative, column, columnRelative, extra);
 			}
-			return new BondFunctions.ᢸ(sheet, row, rowRelative, column, columnRelative, extra);
+			return new BondFunctions.SheetCellValueNode(sheet, row, rowRelative, column, columnRelative, extra);
 		}
 	}
 
@@ -835,7 +835,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		{
 			return new BondFunctions.RangeToken(op, area, row, rowRelative, column, columnRelative, extra);
 		}
-		return new BondFunctions.ᢻ(area, row, rowRelative, column, columnRelative, extra);
+		return new BondFunctions.RangeTokenValueNode(area, row, rowRelative, column, columnRelative, extra);
 	}
 
 	internal BondFunctions.Expression CreateEmptyOrValueNode(ref CharBuffer buffer, global::EvaluationContext context)

@@ -13,10 +13,10 @@ internal sealed partial class CalculationEngine : CalcBase
 
 	internal void NotifySubscriber(BondFunctions.Expression expression)
 	{
-		BondFunctions.tr target = expression as BondFunctions.tr;
+		BondFunctions.RefWrapNode target = expression as BondFunctions.RefWrapNode;
 		if (target != null)
 		{
-			target.ᜂ();
+			target.Refresh();
 		}
 	}
 
@@ -84,7 +84,7 @@ internal sealed partial class CalculationEngine : CalcBase
 		// afterwards.
 		state.ᜂ(cell);
 		state.fpn = referenceStyle;
-		expression.eeb(ref state, null, ref buffer);
+		expression.Compare(ref state, null, ref buffer);
 		state.ᜰ();
 	}
 
@@ -96,7 +96,7 @@ internal sealed partial class CalculationEngine : CalcBase
 		state.ᜁ(column);
 		state.ᜃ(column);
 		state.fpn = referenceStyle;
-		expression.eeb(ref state, null, ref buffer);
+		expression.Compare(ref state, null, ref buffer);
 		// Clears the sheet again so the state does not keep it after formatting.
 		state.ᜀ((Worksheet2)null);
 	}
@@ -132,30 +132,30 @@ internal sealed partial class CalculationEngine : CalcBase
 	private void ComputeStylesCore(BondFunctions.Expression expression, bool primaryFlag, bool secondaryFlag, bool legacyLimits, out BondFunctions.Criteria.FormulaWriter criteria, out BondFunctions.Criteria.FormulaWriter alternate)
 	{
 		Context.fnc.HasPendingToken = secondaryFlag;
-		Context.fnc.TokenKind.ᜀ(primaryFlag);
+		Context.fnc.PreviousToken.Reset(primaryFlag);
 		if (!legacyLimits)
 		{
-			Context.fnc.TokenKind.MaxRow = 1048575;
-			Context.fnc.TokenKind.MaxColumn = 16383;
+			Context.fnc.PreviousToken.MaxRow = 1048575;
+			Context.fnc.PreviousToken.MaxColumn = 16383;
 		}
 		else
 		{
-			Context.fnc.TokenKind.MaxRow = 65535;
-			Context.fnc.TokenKind.MaxColumn = 255;
+			Context.fnc.PreviousToken.MaxRow = 65535;
+			Context.fnc.PreviousToken.MaxColumn = 255;
 		}
-		Context.fnc.PreviousToken.ᜀ(false);
+		Context.fnc.TokenKind.Reset(false);
 		Context.fnc.FormulaBuilder.ᜅ(0);
 		// When this check passes, the criteria are switched to the array operator before
 		// evaluation.
-		if (expression.ᜤ())
+		if (expression.IsVolatileLeaf())
 		{
-			Context.fnc.TokenKind.ᜀ(BondFunctions.Criteria.CriteriaOperator.ArrayResult);
-			Context.fnc.TokenKind.Attach(1);
-			Context.fnc.TokenKind.SetRow(2);
+			Context.fnc.PreviousToken.ᜀ(BondFunctions.Criteria.CriteriaOperator.ArrayResult);
+			Context.fnc.PreviousToken.Attach(1);
+			Context.fnc.PreviousToken.SetRow(2);
 		}
-		expression.eec(ref Context.fnc);
+		expression.WriteBinary(ref Context.fnc);
 		// Both outputs are read from the shared context, so a later call overwrites its fields.
-		criteria = Context.fnc.TokenKind;
-		alternate = Context.fnc.PreviousToken;
+		criteria = Context.fnc.PreviousToken;
+		alternate = Context.fnc.TokenKind;
 	}
 }

@@ -598,7 +598,7 @@ internal partial struct EvalState
 
 	private int cellCapacity;
 
-	private PackageContext cacheFrame;
+	private Binding cacheFrame;
 
 	private BondFunctions.ResolvedRef dependencyNode;
 
@@ -903,13 +903,13 @@ internal partial struct EvalState
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal PackageContext GetCacheFrame()
+	internal Binding GetCacheFrame()
 	{
 		return cacheFrame;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetCacheFrame(PackageContext frame)
+	internal void SetCacheFrame(Binding frame)
 	{
 		cacheFrame = frame;
 	}

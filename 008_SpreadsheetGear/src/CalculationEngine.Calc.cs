@@ -59,6 +59,41 @@ internal sealed class HashAccumulator
 }
 
 /// <summary>
+/// Items of a workbook collection (TColl) in the order a file lists them: the file's formulas
+/// refer to them by that position.
+/// </summary>
+internal sealed class RangeCollection<TItem, TColl> where TItem : class
+{
+	private readonly TColl collection;
+	private readonly List<TItem> items = new List<TItem>();
+
+	internal RangeCollection(TColl collection)
+	{
+		this.collection = collection;
+	}
+
+	internal TColl Collection
+	{
+		get { return this.collection; }
+	}
+
+	internal int Count
+	{
+		get { return this.items.Count; }
+	}
+
+	internal TItem ᜀ(int index)
+	{
+		return this.items[index];
+	}
+
+	internal void Add(TItem item)
+	{
+		this.items.Add(item);
+	}
+}
+
+/// <summary>
 /// What a formula being parsed created on the way (references, defined names): it is kept while
 /// the parse runs and let go at its end (EndSession).
 /// </summary>
@@ -96,6 +131,13 @@ internal struct CalcSlot
 		this.Add(name);
 	}
 
+	/// <summary>A linked book the parse looked up: it is held until the parse ends.</summary>
+	internal void ᜀ(IBufferedCounter counter)
+	{
+		counter.Reserve();
+		this.Add(counter);
+	}
+
 	private void Add(object item)
 	{
 		if (this.items == null)
@@ -109,6 +151,14 @@ internal struct CalcSlot
 	{
 		if (this.items != null)
 		{
+			for (int i = 0; i < this.items.Count; i++)
+			{
+				IBufferedCounter counter = this.items[i] as IBufferedCounter;
+				if (counter != null)
+				{
+					counter.Release();
+				}
+			}
 			this.items.Clear();
 		}
 	}
@@ -149,6 +199,19 @@ internal sealed partial class CalculationEngine : CalcBase
 	{
 		this.MarkAncestorsEnabled();
 		this.ClearHighSlots();
+	}
+
+	/// <summary>A parse begins: what an earlier parse left tracked is let go.</summary>
+	internal void ᜎ()
+	{
+		this.Session.ᜁ();
+	}
+
+	/// <summary>A parse begins after calculation was suspended: pending refreshes are brought up to date first.</summary>
+	internal void ᜍ()
+	{
+		this.RefreshPending();
+		this.ᜎ();
 	}
 
 	/// <summary>Whether something waits to be calculated.</summary>

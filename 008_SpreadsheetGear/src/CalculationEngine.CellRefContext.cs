@@ -506,7 +506,7 @@ internal sealed partial class CalculationEngine : CalcBase
 				BondFunctions.ArrayResult array = new BondFunctions.ArrayResult(row + 1, columns);
 				array.CopyFrom(scratch);
 				array.SetFixed(true);
-				nodeStack[++nodeCount] = new BondFunctions.ArrayExpr(ArgumentContext.Array, array);
+				nodeStack[++nodeCount] = new BondFunctions.ArrayConstantNode(ArgumentContext.Array, array);
 				AppendShift(spaces);
 				return true;
 			}
@@ -519,7 +519,7 @@ internal sealed partial class CalculationEngine : CalcBase
 			BondFunctions.NameReference localDependant = null;
 			BondFunctions.DefinedName resolvedDependant = null;
 
-			bool asyncExists = Calculator.Context.Context.Binding() != null;
+			bool asyncExists = Calculator.Context.Context.GetCacheFrame() != null;
 
 			if (currentOp == ArgumentContext.Name)
 			{
@@ -958,7 +958,7 @@ internal sealed partial class CalculationEngine : CalcBase
 						parseMode = auxOld;
 						if (closed)
 						{
-							nodeStack[nodeCount] = new BondFunctions.ReferenceWrapperNode(nodeStack[nodeCount]);
+							nodeStack[nodeCount] = new BondFunctions.ParenthesesNode(nodeStack[nodeCount]);
 
 							AppendShiftAlt(stackDepthOld);
 

@@ -17,6 +17,21 @@ internal sealed partial class CalculationEngine : CalcBase
 		{
 			get { return ref this.Context; }
 		}
+
+		internal ref EvalState evalContext
+		{
+			get { return ref this.Context; }
+		}
+
+		internal ref EvalState Current
+		{
+			get { return ref this.Context; }
+		}
+
+		internal ref EvalState compareOptions
+		{
+			get { return ref this.Context; }
+		}
 	}
 
 	internal partial struct EvalState

@@ -53,6 +53,60 @@ internal sealed partial class CalculationEngine : CalcBase
 		}
 		#endregion
 
+		#region operations waiting for their operands
+		/// <summary>An operation waits for its operands (see Expression.ApplyOperatorResult).</summary>
+		internal void PushNode(BondFunctions.Expression node)
+		{
+			if (this.operandStack == null || this.operandCount == this.operandStack.Length)
+			{
+				Array.Resize<BondFunctions.Expression>(ref this.operandStack, Math.Max(8, this.operandCount * 2));
+			}
+			this.operandStack[this.operandCount++] = node;
+		}
+
+		/// <summary>The waiting operation on top has its operands and is done.</summary>
+		internal void FinishOperation()
+		{
+			if (this.operandCount > 0)
+			{
+				this.operandStack[--this.operandCount] = null;
+			}
+			this.OperationCount++;
+		}
+
+		internal void PrepareResultSlot()
+		{
+			this.FinishOperation();
+		}
+
+		/// <summary>While formula tokens are written: relative references go out as relative (N) tokens, as a shared formula has them.</summary>
+		internal bool UseRelativeTokens
+		{
+			get { return this.HasPendingToken; }
+		}
+
+		/// <summary>A reference that does not fit the file's grid is written as #REF! (an area's room kept).</summary>
+		internal void WriteRefError()
+		{
+			this.PreviousToken.WriteByte((int)BondFunctions.Criteria.CriteriaOperator.AreaErr);
+			for (int i = 0; i < 4; i++)
+			{
+				this.PreviousToken.WriteWord(0);
+			}
+		}
+
+		/// <summary>The same for an area of a 3-D reference: the sheet part stays in the token.</summary>
+		internal void WriteAreaError(BondFunctions.AreaReference area)
+		{
+			this.PreviousToken.WriteByte((int)BondFunctions.Criteria.CriteriaOperator.AreaErr3d);
+			this.PreviousToken.WriteRef(area);
+			for (int i = 0; i < 4; i++)
+			{
+				this.PreviousToken.WriteWord(0);
+			}
+		}
+		#endregion
+
 		#region array mode: an array formula spreads functions over the cells of references
 		internal bool fqv()
 		{

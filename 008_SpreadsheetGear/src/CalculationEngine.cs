@@ -437,7 +437,7 @@ internal sealed partial class CalculationEngine : CalcBase
             this.Recalculating = false;
             this.deferredQueue.ᜬ();
             this.ᝢ();
-            this.ddb.Attach(true);
+            this.Primary.SetDirty(true);
         }
         else if (isCalculated)
         {

@@ -294,6 +294,29 @@ internal sealed class CodeMap
 		get { return "The sheet is protected."; }
 	}
 
+	internal string InvalidCellRange
+	{
+		get { return "The cell is outside the sheet."; }
+	}
+
+	/// <summary>The built-in name of a sheet's print area.</summary>
+	internal string PrintAreaName
+	{
+		get { return "Print_Area"; }
+	}
+
+	/// <summary>The built-in name of a sheet's print titles.</summary>
+	internal string PrintTitlesName
+	{
+		get { return "Print_Titles"; }
+	}
+
+	/// <summary>A code letter of a page header or footer (after '&amp;') as the layout matches it: in capitals.</summary>
+	internal char MapCode(char code)
+	{
+		return this.text.ToUpper(code);
+	}
+
 	/// <summary>Number format texts are the same when they differ in case only.</summary>
 	internal static bool ᜀ(string a, string b)
 	{

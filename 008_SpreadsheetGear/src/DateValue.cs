@@ -334,6 +334,12 @@ internal struct DateValue
 		return (true);
 	}
 
+	/// <summary>A time of day, or a date and time, that the date system can hold: not negative.</summary>
+	internal static bool IsValidTime(double value, bool use1904)
+	{
+		return value >= 0.0 && IsInDateRange(value, use1904);
+	}
+
 	internal static bool IsInDateRange(double value, bool use1904)
 	{
 		if (use1904)

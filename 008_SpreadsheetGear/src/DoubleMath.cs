@@ -62,11 +62,6 @@ internal static class DoubleMath
 		internal const double MaxTruncatable = 9007199254740992.0;
 	}
 
-	/// <summary>Running hash of the numbers an evaluation has seen.</summary>
-	internal sealed class HashAccumulator
-	{
-	}
-
 	/// <summary>
 	/// A double taken apart: its bits are loaded (ᜅ), rounded to a number of decimals (ᜐ) and read
 	/// back as a whole number (ᜡ).

@@ -196,6 +196,12 @@ internal struct FormatCursor
 		return text.Substring(index, count);
 	}
 
+	/// <summary>The text from the reading position to the end of the part.</summary>
+	public override string ToString()
+	{
+		return position < end ? text.Substring(position, end - position) : string.Empty;
+	}
+
 	/// <summary>Skips spaces and returns how many there were.</summary>
 	internal int SkipSpaces()
 	{

@@ -91,16 +91,16 @@ internal interface IFormControlHost
 	/// </summary>
 	void GetControlSize(SpreadsheetGear.Shapes.FormControlType formControlType, out double raisedBorderWidth, out double sunkenBorderWidth);
 	CellBounds GetSelection();
-	ConfirmationResult FindControl(co control);
+	SheetState FindControl(co control);
 	void Clear();
-	ConfirmationResult AddControl(string name, ConfirmationEvent confirmation);
+	SheetState AddControl(string name, ConfirmationEvent confirmation);
 	void RemoveControl(string name);
-	ConfirmationResult GetControlByKind(ᜍ kind);
+	SheetState GetControlByKind(ᜍ kind);
 	/// <summary>
 	/// On failure the out message carries the text to report; overwrite decides whether an existing
 	/// file at path may be replaced.
 	/// </summary>
-	ConfirmationResult ExportControl(cr control, string path, bool overwrite, out string message);
+	SheetState ExportControl(cr control, string path, bool overwrite, out string message);
 	IApplicationWindow CreateBinding(object source);
 	IApplicationWindow CreateLink(object source, object target);
 }
@@ -123,35 +123,14 @@ internal interface IDocumentView
 
 internal interface INodeCollection
 {
-	System.Collections.Generic.List<ᝣ> Children { get; set; }
+	System.Collections.Generic.List<INodeCollection> Children { get; set; }
 	string Name { get; set; }
-	ᝣ Parent { get; }
-	void SetParent(ᝣ parent);
+	INodeCollection Parent { get; }
+	void SetParent(INodeCollection parent);
 }
 
 #endregion
 
-//****************************************************************
-#region internal interface IMenuItem
-
-internal interface IMenuItem
-{
-	object Icon { get; set; }
-	bool IsChecked { get; set; }
-	bool IsEnabled { get; set; }
-	/// <summary>
-	/// IsVisible has no setter; visibility is changed through Hidden, whose argument is the
-	/// opposite of the resulting IsVisible.
-	/// </summary>
-	bool IsVisible { get; }
-	void Hidden(bool hidden);
-	string Name { get; set; }
-	object Tag { get; set; }
-	string Text { get; set; }
-	void AddSubItems(IMenuItem[] children);
-}
-
-#endregion
 
 //****************************************************************
 #region internal interface ITextEditor
@@ -210,7 +189,7 @@ internal interface IShapeSelector
 	/// The second coordinate is an out parameter, so only x is an input to the hit test.
 	/// </summary>
 	CellBounds HitTest(SpreadsheetGear.Shapes.IShape shape, int x, out int y);
-	List<ᣝ> ListShapes(SpreadsheetGear.Shapes.IShapeRange shapeRange);
+	List<ShapeSnapshot> ListShapes(SpreadsheetGear.Shapes.IShapeRange shapeRange);
 	/// <summary>
 	/// Both lock states are reported for the shape in one call.
 	/// </summary>
@@ -225,7 +204,7 @@ internal interface IShapeSelector
 	/// Returns false when the move does not happen; button and clicks carry the mouse state that
 	/// started the move.
 	/// </summary>
-	bool TryMove(SpreadsheetGear.Shapes.IShapeRange shapeRange, List<ᣝ> items, int x, int y, int button, int clicks, MoveMode moveMode);
+	bool TryMove(SpreadsheetGear.Shapes.IShapeRange shapeRange, List<ShapeSnapshot> items, int x, int y, int button, int clicks, MoveMode moveMode);
 }
 
 #endregion

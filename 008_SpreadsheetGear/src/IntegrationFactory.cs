@@ -24,7 +24,7 @@ internal abstract class IntegrationFactory
 	/// <exclude/>
 	internal abstract void Attach(CommandHost commandHost);
 	/// <exclude/>
-	internal abstract ConfirmationResult GetProxy(ProxySource source);
+	internal abstract SheetState GetProxy(ProxySource source);
 
 	/// <exclude/>
 	internal static IntegrationFactory GetFactory(CommandHost commandHost)
@@ -85,7 +85,7 @@ internal abstract class IntegrationFactory
 	/// <exclude/>
 	internal abstract bool IsSupported(object source);
 	/// <exclude/>
-	internal abstract ConfirmationResult LoadComponent(ComponentSource source, string name, bool flag, out string message);
+	internal abstract SheetState LoadComponent(ComponentSource source, string name, bool flag, out string message);
 	/// <exclude/>
 	internal abstract IApplicationWindow Invoke(IWorkbookWindow context, object first, object second);
 }

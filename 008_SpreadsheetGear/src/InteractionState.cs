@@ -3,17 +3,20 @@ using System.Diagnostics;
 
 /// <summary>
 /// Holds interaction state as separate flag sets plus a cell cache. Each Set or Clear method
-/// changes only the bits passed to it and leaves all others untouched.
+/// changes only the bits passed to it and leaves all others untouched. A window's view model and
+/// its sheet tab strip keep here which parts of the view wait for a new layout or a repaint
+/// (Set, Clear and the Is...Pending checks).
 /// </summary>
-class InteractionState
+class RefreshTracker
 {
     InteractionFlags flags;
     StyleFlags viewFlags;
     ModeFlags modeFlags;
     SelectionFlags selectionFlags;
     CellCache history;
+    RefreshFlags pending;
 
-    internal InteractionState()
+    internal RefreshTracker()
     {
         this.history = new CellCache();
     }
@@ -213,5 +216,61 @@ class InteractionState
     {
         // Only the cache is emptied. The flag sets are left unchanged.
         this.history.Clear();
+    }
+
+    internal bool IsLayoutPending()
+    {
+        return (this.pending & RefreshFlags.Layout) != 0;
+    }
+
+    internal bool IsPositionPending()
+    {
+        return (this.pending & RefreshFlags.Position) != 0;
+    }
+
+    internal bool IsSelectionPending()
+    {
+        return (this.pending & RefreshFlags.Selection) != 0;
+    }
+
+    internal bool IsScrollPending()
+    {
+        return (this.pending & RefreshFlags.Scroll) != 0;
+    }
+
+    internal void Set(RefreshFlags parts)
+    {
+        this.pending |= parts;
+    }
+
+    internal void Clear(RefreshFlags parts)
+    {
+        this.pending &= ~parts;
+    }
+
+    internal void SetPending(RefreshFlags parts)
+    {
+        this.Set(parts);
+    }
+
+    internal void ClearPending(RefreshFlags parts)
+    {
+        this.Clear(parts);
+    }
+
+    /// <summary>
+    /// The selection flags under their view names: Value1 marks the selection active.
+    /// </summary>
+    internal void Set(ColorMask mask)
+    {
+        this.SetSelectionFlags((SelectionFlags)(int)mask);
+    }
+
+    /// <summary>
+    /// Empties the cell cache; the pending parts stay.
+    /// </summary>
+    internal void Reset()
+    {
+        this.ResetHistory();
     }
 }

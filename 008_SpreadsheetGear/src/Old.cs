@@ -378,7 +378,7 @@ internal abstract class DecimalToBaseFunction : ArgumentEvaluator
         state.ᜃ(ref sink);
     }
 
-    internal override void WriteResultString(ref CalculationEngine.EvalState state, ref CharBuffer result)
+    internal override void ApplyReferenceResult(ref CalculationEngine.EvalState state, ref CharBuffer result)
     {
         if (CheckCountRange(ref state, 1, 2))
         {
@@ -1094,6 +1094,27 @@ internal class BesselIFunction : ArgumentEvaluator
     /// </summary>
     private static double Epsilon = 1.1102230246251565e-16;
     private static double SqrtTwoPi = 2.5066282746310007;
+}
+
+internal partial class BesselJFunction
+{
+    /// <summary>
+    /// J of whole order n at x: (1/pi) times the integral over 0..pi of cos(n t - x sin t). The
+    /// integrand is smooth and periodic, so the trapezoid rule is exact to rounding once it has
+    /// more points than |x| + n.
+    /// </summary>
+    private static double ᜂ(ref CalculationEngine.EvalState state, double order, double x)
+    {
+        int points = (int)Math.Min(200000.0, Math.Max(64.0, 2.0 * (Math.Abs(x) + order) + 64.0));
+        double step = Math.PI / points;
+        double sum = 0.5 * (1.0 + Math.Cos(order * Math.PI));
+        for (int i = 1; i < points; i++)
+        {
+            double t = i * step;
+            sum += Math.Cos(order * t - x * Math.Sin(t));
+        }
+        return sum / points;
+    }
 }
 
 internal partial class BesselJFunction : ArgumentEvaluator

@@ -152,9 +152,9 @@ internal struct ParsedReference
             cursor.ᜃ(index + 1);
 
             // Fast path for a numeric index into a book of the current package.
-            PackageContext package;
+            Binding package;
 
-            package = info.glc.fjx.fnc.fqr();
+            package = info.glc.Context.State.GetCacheFrame();
             if (!this.IsResolved && package != null)
             {
                 int mark, bookIndex;
@@ -325,7 +325,7 @@ internal struct ParsedReference
             refs = context.ᜁ(this.bookName, false);
             if (refs == null)
                 return null;
-            context.czp.glc.fjv.ᜀ((IBufferedCounter)refs);
+            context.czp.glc.Session.ᜀ((IBufferedCounter)refs);
 
             if (!this.startPart.ᜅ())
             {
@@ -348,11 +348,11 @@ internal struct ParsedReference
         }
         else
         {
-            refs = context.czp.glc.fjx.fnc.fqq();
+            refs = context.czp.glc.Context.State.GetDependencyNode();
             if (refs == null)
             {
                 refs = context.ᜂ(false);
-                context.czp.glc.fjv.ᜀ((IBufferedCounter)refs);
+                context.czp.glc.Session.ᜀ((IBufferedCounter)refs);
             }
 
             first = refs.ᜀ(this.startPart);
@@ -377,7 +377,7 @@ internal struct ParsedReference
                 refs = context.ᜁ(this.startPart, false);
                 if (refs == null)
                     return null;
-                context.czp.glc.fjv.ᜀ((IBufferedCounter)refs);
+                context.czp.glc.Session.ᜀ((IBufferedCounter)refs);
             }
         }
         return refs;

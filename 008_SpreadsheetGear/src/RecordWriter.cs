@@ -449,6 +449,20 @@ internal class RecordWriter : RecordWriterBase
 		position = 0;
 	}
 
+	/// <summary>
+	/// Moves the stream to the record at a stream offset, such as the start of a sheet.
+	/// </summary>
+	internal void SeekStream(int offset)
+	{
+		if (offset < 0 || offset > inputEnd)
+		{
+			ThrowCorrupt();
+		}
+		inputPosition = offset;
+		recordLength = 0;
+		position = 0;
+	}
+
 	internal int Remaining()
 	{
 		return recordLength - position;
@@ -676,8 +690,9 @@ internal class RecordWriter : RecordWriterBase
 	}
 
 	/// <summary>
-	/// Reads the row and column of a cell record at the offset; its format index follows them.
-	/// Formulas read after it are relative to this cell.
+	/// Reads the row and column of a cell record at the offset and gives the cell of the sheet
+	/// being read the format whose index follows them. Formulas read after it are relative to
+	/// this cell.
 	/// </summary>
 	internal void ReadCellAddress(int offset)
 	{
@@ -687,6 +702,14 @@ internal class RecordWriter : RecordWriterBase
 		styleOffset = offset + 4;
 		baseRow = row;
 		baseColumn = column;
+		if (!RangeUtil.IsValidRow(row) || !RangeUtil.IsValidColumn(column))
+		{
+			ThrowCorrupt();
+		}
+		if (sheet != null)
+		{
+			sheet.SetCellFormatIfNotDefault(row, column, ReadStyleIndex());
+		}
 	}
 
 	internal int Row()
@@ -1133,6 +1156,17 @@ internal class RecordWriter : RecordWriterBase
 			offset += chunk;
 			count -= chunk;
 		}
+	}
+
+	/// <summary>
+	/// Appends whole records written by another writer after the records of this one.
+	/// </summary>
+	internal void AppendRecords(byte[] records)
+	{
+		EndRecord();
+		Grow(records.Length);
+		System.Buffer.BlockCopy(records, 0, output, outputLength, records.Length);
+		outputLength += records.Length;
 	}
 
 	internal void Write(byte[] bytes)

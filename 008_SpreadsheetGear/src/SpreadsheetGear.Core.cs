@@ -1294,7 +1294,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return A_0.formulaCache.GetItems();
 		}
 
-		private CachedList<CharBuffer> GetFormulaCache(Worksheet2 A_0)
+		private ValuePool<CharBuffer> GetFormulaCache(Worksheet2 A_0)
 		{
 			return A_0.formulaCache;
 		}
@@ -1407,7 +1407,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return blockIndex;
 		}
 
-		internal void Attach(Calculation2.CellFormat[] A_0, int A_1)
+		internal void Attach(Calculation2.CellNode[] A_0, int A_1)
 		{
 			blockIndex = A_1;
 			if (IsReference())

@@ -84,7 +84,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 		EnsureReady();
 		// Margins are stored as unsigned integers and converted to points here; SetMargin converts
 		// back with FromPoints.
-		return GradientStopHelpers.ToPoints(ShapeList.Item2(0).Properties.GetProperty(propertyId).AsUInt32());
+		return GradientStopHelpers.ToPoints(ShapeList.Item2(0).Properties.GetProperty(propertyId).RawValue());
 	}
 
 	private void SetMargin(GradientStopHelpers.PropertyId propertyId, double value)

@@ -131,6 +131,18 @@ internal partial class Worksheet2
 			return info.GetCellBlocks()[this.blockIndex].Owner;
 		}
 
+		/// <summary>The cell belongs to another block (see Calculation2.CellNode).</summary>
+		internal void SetBlock(int index)
+		{
+			this.blockIndex = index;
+		}
+
+		/// <summary>The block notified when the cell's rows change (see Calculation2.NotifyDependents).</summary>
+		internal int DependentIndex()
+		{
+			return this.blockIndex;
+		}
+
 		internal int GetColumn(CalcEngine info)
 		{
 			return this.GetContext(info).contextId;

@@ -4,7 +4,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 {
     internal void SerializeImpl(RecordWriter writer)
     {
-        this.PrepareForSave();
+        this.NormalizeDefaults();
         // One shared-formula slot per column, capped at 256 because the binary format addresses at
         // most 256 columns and the cell loop never looks past this array.
         SharedFormulaSlot[] slots = new SharedFormulaSlot[Math.Min(this.Columns.Length, 256)];
@@ -19,29 +19,29 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             this.GetChart().Write(writer, false);
             return;
         }
-        CalcEngine.CalcOptions calcOptions = this.BookSettings.GetCalcOptions();
+        CalcEngine.CalculationSettings calcOptions = this.Workbook.GetSettings();
         RangeCache windowSettings = this.CellGrid;
         // Chart sheets are written entirely by the chart and return early, so none of the records
         // below are emitted for them.
         PageSetupInternals pageSetup = this.GetPageSetup();
         CalculationEngine engine = this.GetCalculationEngine();
         writer.BeginRecord(RecordWriterMode.CalcMode);
-        writer.WriteUInt16((short)calcOptions.Mode);
+        writer.WriteUInt16((short)calcOptions.Calculation);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.CalcCount);
         writer.WriteUInt16(calcOptions.MaxIterations());
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.RefMode);
-        writer.WriteUInt16((short)calcOptions.ReferenceMode);
+        writer.WriteUInt16((short)calcOptions.ReferenceStyle);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.Iteration);
-        writer.Write(calcOptions.Iteration);
+        writer.Write(calcOptions.Iteration2);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.Delta);
-        writer.WriteDouble(calcOptions.MaxChange);
+        writer.WriteDouble(this.Workbook.MaxChange);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.SaveRecalc);
-        writer.Write(calcOptions.SaveRecalc);
+        writer.Write(calcOptions.CalculateBeforeSave2);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.PrintHeaders);
         writer.Write(pageSetup.PrintHeadings);
@@ -50,10 +50,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         writer.Write(pageSetup.PrintGridlines);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.GridSet);
-        writer.Write(pageSetup.GridSet);
+        writer.Write(pageSetup.DraftFlag);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.Guts);
-        this.DisplayOptions.WriteGuts(writer);
+        this.DisplayOptions.Write(writer);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.DefaultRowHeight);
         int value = 0;
@@ -87,23 +87,23 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         {
             value |= 1;
         }
-        if (this.DisplayOptions.ApplyStyles)
+        if (this.DisplayOptions.Enabled)
         {
             value |= 32;
         }
-        if (this.DisplayOptions.SummaryBelow)
+        if (this.DisplayOptions.SummaryRowBelow)
         {
             value |= 64;
         }
-        if (this.DisplayOptions.SummaryRight)
+        if (this.DisplayOptions.SummaryColumnRight)
         {
             value |= 128;
         }
-        if (pageSetup.FitToPage)
+        if (pageSetup.FitEnabled)
         {
             value |= 256;
         }
-        if (windowSettings.ShowOutlineSymbols())
+        if (windowSettings.IsShowOutlineSymbols())
         {
             value |= 1024;
         }
@@ -111,7 +111,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         writer.EndRecord();
         this.PrintSetup.Write(writer);
         this.PrintHeaderFooter.Write(writer);
-        pageSetup.BuildHeader(ref writer.Buffer);
+        pageSetup.WriteHeaderTexts(ref writer.Buffer);
         writer.BeginRecord(RecordWriterMode.Header);
         // An empty header or footer buffer gives a record with no body.
         if (writer.Buffer.Length() != 0)
@@ -119,7 +119,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             writer.WriteBuffer(ref writer.Buffer);
         }
         writer.EndRecord();
-        pageSetup.BuildFooter(ref writer.Buffer);
+        pageSetup.WriteFooterTexts(ref writer.Buffer);
         writer.BeginRecord(RecordWriterMode.Footer);
         if (writer.Buffer.Length() != 0)
         {
@@ -133,34 +133,34 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         writer.Write(pageSetup.CenterVertically);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.LeftMargin);
-        writer.Write(pageSetup.LeftMargin);
+        writer.Write(pageSetup.LeftMargin2);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.RightMargin);
-        writer.Write(pageSetup.RightMargin);
+        writer.Write(pageSetup.RightMarginInches);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.TopMargin);
-        writer.Write(pageSetup.TopMargin);
+        writer.Write(pageSetup.TopMarginInches);
         writer.EndRecord();
         writer.BeginRecord(RecordWriterMode.BottomMargin);
-        writer.Write(pageSetup.BottomMargin);
+        writer.Write(pageSetup.BottomMargin2);
         writer.EndRecord();
-        if (pageSetup.PrinterSettings != null)
+        if (pageSetup.PrinterData != null)
         {
             writer.BeginRecord(RecordWriterMode.PrinterSettings);
-            writer.Write(pageSetup.PrinterSettings);
+            writer.Write(pageSetup.PrinterData);
             writer.EndRecord();
         }
         writer.BeginRecord(RecordWriterMode.Setup);
         writer.WriteUInt16((ushort)pageSetup.PaperSize);
-        writer.WriteUInt16(pageSetup.Scale);
-        writer.WriteUInt16(pageSetup.StartPage);
-        writer.WriteUInt16(pageSetup.FitWidth);
-        writer.WriteUInt16(pageSetup.FitHeight);
-        writer.WriteUInt16(pageSetup.Options);
-        writer.WriteUInt16(pageSetup.HorizontalDpi);
-        writer.WriteUInt16(pageSetup.VerticalDpi);
-        writer.Write(pageSetup.HeaderMargin);
-        writer.Write(pageSetup.FooterMargin);
+        writer.WriteUInt16(pageSetup.PrintScaleMode);
+        writer.WriteUInt16(pageSetup.FirstPageNumber2);
+        writer.WriteUInt16(pageSetup.FitToWidth);
+        writer.WriteUInt16(pageSetup.FitToHeight);
+        writer.WriteUInt16(pageSetup.ScaleFactor);
+        writer.WriteUInt16(pageSetup.HorizontalDpiValue);
+        writer.WriteUInt16(pageSetup.VerticalDpiValue);
+        writer.Write(pageSetup.HeaderMargin2);
+        writer.Write(pageSetup.FooterMargin2);
         writer.WriteUInt16(pageSetup.Copies);
         writer.EndRecord();
         // The three protection records are written together, and only when HasAutoFilter is set.
@@ -191,7 +191,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         {
             this.Extension.Write(writer);
         }
-        this.UpdateDimensions();
+        this.RefreshBounds();
         writer.BeginRecord(RecordWriterMode.Dimensions);
         Range2 usedRange = this.SelectionRange;
         // A used range that cannot be clamped to the sheet limits is written as an empty range,
@@ -224,24 +224,24 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         RowFlags defaultOptions = (RowFlags)(ushort)(this.CellFlags.DefaultValue() & 65279);
         int firstColumn = usedRange.FirstColumn();
         int lastColumn = usedRange.LastColumn();
-        Calculation2.Cursor cursor = default(Calculation2.Cursor);
-        Calculation2.FormulaCell formula = Calculation2.FormulaCell.Create();
+        Calculation2.Cursor2 cursor = default(Calculation2.Cursor2);
+        Calculation2.CellCalculation formula = Calculation2.CellCalculation.Create();
         int nextExtentRow = rowRange.FirstRow();
         int nextBlankRow = nextExtentRow;
         int rowFirstColumn = 1;
         int rowLastColumn = 0;
-        BlankRunTracker blanks = default(BlankRunTracker);
+        CellCursor blanks = default(CellCursor);
         blanks.Reset(false, 16383);
         // 65536 is the row limit of this format. Rows beyond it are never written.
         for (; row < 65536; row++)
         {
             if (row >= nextExtentRow)
             {
-                this.ComputeRowExtent(ref firstColumn, ref lastColumn, ref nextExtentRow, ref rowFirstColumn, ref rowLastColumn, row);
+                this.FindCellRange(ref firstColumn, ref lastColumn, ref nextExtentRow, ref rowFirstColumn, ref rowLastColumn, row);
             }
             if (row >= nextBlankRow)
             {
-                this.ComputeBlankRuns(firstColumn, lastColumn, ref nextBlankRow, ref blanks, row);
+                this.CollectFormatRuns(firstColumn, lastColumn, ref nextBlankRow, ref blanks, row);
             }
             int column = rowFirstColumn;
             int endColumn = rowLastColumn;
@@ -351,7 +351,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         break;
                                     default:
                                         writer.WriteUInt16(2);
-                                        writer.WriteByte((int)this.ErrorCode(formula.ErrorValue()));
+                                        writer.WriteByte((int)ToErrorCode(formula.ErrorValue()));
                                         writer.WriteZeros(3);
                                         writer.WriteUInt16(65535);
                                         break;
@@ -568,7 +568,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         // its place that evaluates to the #N/A error.
                                         writer.WriteUInt16(2);
                                         writer.WriteByte(28);
-                                        writer.WriteByte((int)this.ErrorCode(SpreadsheetGear.ValueError.NA));
+                                        writer.WriteByte((int)ToErrorCode(SpreadsheetGear.ValueError.NA));
                                     }
                                 }
                                 // A text result cannot fit in the 8-byte result field. That field
@@ -683,7 +683,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         }
                                         else
                                         {
-                                            writer.WriteByte((int)this.ErrorCode(writer.CurrentValue.ErrorValue()));
+                                            writer.WriteByte((int)ToErrorCode(writer.CurrentValue.ErrorValue()));
                                             writer.WriteByte(1);
                                         }
                                         break;
@@ -695,7 +695,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     }
                     // Cells without a value are written from the blank-format runs. When there is
                     // no run at this column, runEnd tells how far to skip.
-                    if ((format = this.GetBlankRun(row, column, out runEnd, ref blanks)) != null)
+                    if ((format = this.FindFormatRun(row, column, out runEnd, ref blanks)) != null)
                     {
                         if (endColumn < runEnd)
                         {
@@ -706,7 +706,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         // MULBLANK is used when the run covers more than one column, or when the
                         // next column has no value but does carry a trailing format. A single
                         // formatted blank without either condition becomes a BLANK record.
-                        if (runEnd < endColumn && !this.HasValue(row, runEnd + 1) && (trailing = this.GetTrailingFormat(row, runEnd + 1, out level)) != null || column < runEnd)
+                        if (runEnd < endColumn && !this.HasCellValue(row, runEnd + 1) && (trailing = this.GetTrailingFormat(row, runEnd + 1, out level)) != null || column < runEnd)
                         {
                             writer.BeginRecord(RecordWriterMode.MulBlank);
                             writer.WriteUInt16(row);
@@ -719,7 +719,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                             {
                                 writer.WriteXfIndex(trailing);
                                 column++;
-                                if (column > endColumn || this.HasValue(row, column))
+                                if (column > endColumn || this.HasCellValue(row, column))
                                 {
                                     break;
                                 }
@@ -758,7 +758,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
         if (this.ShapeCollection != null && this.ShapeCollection.Count != 0)
         {
-            DrawingContainer.ShapeImpl.ShapeCollection.Serializer.Write(this.ShapeCollection, writer.DrawingStream());
+            DrawingContainer.ShapeImpl.ShapeCollection.ShapeSerializer2.Write(this.ShapeCollection, writer.DrawingStream());
             if (windowSettings.SelectedShapes != null)
             {
                 int count = windowSettings.SelectedShapes.Count;
@@ -782,19 +782,19 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             }
         }
         writer.BeginRecord(RecordWriterMode.Window2);
-        RangeCache.WindowFlags windowFlags = windowSettings.Flags;
+        RangeCache.PaneFlags windowFlags = windowSettings.ViewFlags;
         // The active sheet is always marked as selected and paged, whatever its stored flags say.
-        if (this.OwnerBook.WindowInfo.ActiveSheet() == this.Index)
+        if (this.WorkbookContext2.GetActiveSheetIndex() == this.Index)
         {
-            windowFlags |= RangeCache.WindowFlags.Selected | RangeCache.WindowFlags.Paged;
+            windowFlags |= RangeCache.PaneFlags.Selected | RangeCache.PaneFlags.Paged;
         }
         writer.WriteUInt16((ushort)windowFlags);
         // Positions are clamped to the 65536-row and 256-column limits of the format.
-        writer.WriteUInt16(Math.Min(windowSettings.TopRow(), 65535));
-        writer.WriteUInt16(Math.Min(windowSettings.LeftColumn(), 255));
-        writer.WriteUInt16(windowSettings.UsesDefaultGridColor() ? 64 : windowSettings.GridColor);
+        writer.WriteUInt16(Math.Min(windowSettings.GetTopRow(), 65535));
+        writer.WriteUInt16(Math.Min(windowSettings.GetLeftColumn(), 255));
+        writer.WriteUInt16(windowSettings.IsDefaultGridColor() ? 64 : windowSettings.HeaderWidth);
         writer.WriteZeros(2);
-        writer.WriteUInt16(windowSettings.PageBreakZoom);
+        writer.WriteUInt16(windowSettings.TabColorIndex);
         writer.WriteUInt16(windowSettings.Zoom);
         writer.WriteZeros(4);
         writer.EndRecord();
@@ -812,28 +812,28 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         if (paneCount != 1)
         {
             writer.BeginRecord(RecordWriterMode.Pane);
-            writer.WriteUInt16(windowSettings.PaneInfo.SplitX);
-            writer.WriteUInt16(windowSettings.PaneInfo.SplitY);
-            writer.WriteUInt16(Math.Min(windowSettings.PaneInfo.TopRow(), 65535));
-            writer.WriteUInt16(Math.Min(windowSettings.PaneInfo.LeftColumn(), 255));
-            writer.WriteUInt16((int)windowSettings.ActiveSelection.Pane());
+            writer.WriteUInt16(windowSettings.Split.XSplit);
+            writer.WriteUInt16(windowSettings.Split.YSplit);
+            writer.WriteUInt16(Math.Min(windowSettings.Split.GetTopLeftRow(), 65535));
+            writer.WriteUInt16(Math.Min(windowSettings.Split.GetTopLeftColumn(), 255));
+            writer.WriteUInt16((int)windowSettings.ActivePane2.GetPosition());
             writer.EndRecord();
         }
         for (int j = 0; j < paneCount; j++)
         {
-            RangeCache.PaneId pane = windowSettings.PaneAt(j);
-            RangeCache.PaneSelection selection = windowSettings.SelectionFor(pane);
+            RangeCache.ChartFlagKind pane = windowSettings.PaneFromSplitMode(j);
+            RangeCache.Pane selection = windowSettings.PaneFor(pane);
             writer.BeginRecord(RecordWriterMode.Selection);
             writer.WriteByte((int)pane);
-            RangeImpl selected = selection.ActiveCell();
+            RangeImpl selected = selection.GetEffectiveRange();
             writer.WriteUInt16(Math.Min(selected.Row, 65535));
             writer.WriteUInt16(Math.Min(selected.Column, 255));
-            writer.WriteUInt16(selection.ActiveCellIndex());
-            selected = selection.Range();
-            writer.WriteUInt16(selected.AreaCount());
-            for (int k = 0; k < selected.AreaCount(); k++)
+            writer.WriteUInt16(selection.GetActiveAreaIndex());
+            selected = selection.GetMergedRange();
+            writer.WriteUInt16(selected.AreaCount);
+            for (int k = 0; k < selected.AreaCount; k++)
             {
-                Range2 area = selected.Area(k);
+                Range2 area = selected.GetArea2(k);
                 int areaFirstRow = Math.Min(area.FirstRow(), 65535);
                 int areaLastRow = Math.Min(area.LastRow(), 65535);
                 // A selection covering every row is written with 16383 as its last row in place of
@@ -851,7 +851,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
         // A forced calculation-mode override writes the record with a value of 0 in place of the
         // stored default.
-        bool forced = (this.GetCalcModeOverride() & CalcModeOverride.Forced) != 0;
+        bool forced = (this.GetDefaultColumnFlags() & ColumnFlags.Hidden3) != 0;
         if (this.HasProtectionRecord | forced)
         {
             writer.BeginRecord(RecordWriterMode.StandardWidth);
@@ -898,7 +898,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 writer.EndRecord();
             }
         }
-        this.Hyperlinks.Write(writer);
+        this.Hyperlinks.WriteBinary(writer);
         this.Comments.Write(writer);
         this.PivotTables.Write(writer);
         if (this.Scenarios.Length() != 0)
@@ -931,13 +931,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     /// that expression over the same rows. On success it returns true, sets the extent and claims
     /// the slots. On failure it returns false and sets the extent to the single cell.
     /// </summary>
-    private bool ResizeShared2DConstant(Calculation2.FormulaCell formula, int row, int column, int maxRow, out int lastRow, out int lastColumn, SharedFormulaSlot[] slots, int anchorRow, int minCells, int maxCells)
+    private bool ResizeShared2DConstant(Calculation2.CellCalculation formula, int row, int column, int maxRow, out int lastRow, out int lastColumn, SharedFormulaSlot[] slots, int anchorRow, int minCells, int maxCells)
     {
         int index = formula.SharedIndex();
         Calculation2.SharedEntry[] entries = this.SharedFormulas().Nodes();
         BondFunctions.Expression expression = entries[index].Expression();
         int entryLastRow = entries[index].LastRow;
-        if (!this.BookSettings.SharingDisabled)
+        if (!this.Workbook.SharingDisabled)
         {
             // Sharing is attempted only when the shared entry continues below this row or the
             // expression is used more than once. A single-use formula that ends here stays on its
@@ -972,7 +972,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     entryLastRow = entries[index].LastRow;
                 }
                 int endColumn = column;
-                Calculation2.Cursor cursor = default(Calculation2.Cursor);
+                Calculation2.Cursor2 cursor = default(Calculation2.Cursor2);
                 // Columns are added only while the block stays under maxCells cells, and never
                 // past the slot array.
                 for (; endColumn + 1 < slots.Length && (endColumn - column + 2) * (endRow - row + 1) < maxCells; endColumn++)

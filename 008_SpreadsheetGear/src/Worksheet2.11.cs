@@ -8,7 +8,7 @@ using SpreadsheetGear.Advanced.Cells;
 
 internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintable, IValues, IWorksheetExtras, ITab, IEqualityKey<Worksheet2>
 {
-    private static ItemUpdateHandler defaultCellStyle = new ItemUpdateHandler(HandleItemUpdate);
+    private static ItemUpdateHandler defaultCellStyle = new ItemUpdateHandler(ThrowIfArrayFormula);
     private static ColumnStore[] defaultColumnArray = new ColumnStore[0];
 
     internal void WriteSheetData(PartWriter writer)
@@ -275,7 +275,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 xml.WriteElementString("v", value.GetBoolean() ? "1" : "0");
                                 break;
                             case BondFunctions.OperandKind.Error2:
-                                xml.WriteElementString("v", GetResources().GetErrorText(value.GetError()));
+                                xml.WriteElementString("v", GetLocale().GetErrorText(value.GetError()));
                                 break;
                             }
                             xml.WriteEndElement();
@@ -502,7 +502,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         ColumnStore[] NewArray = new ColumnStore[WorksheetBase.GrowSize(
             column, 
             columns.Length, 
-            columnGrowth,
+            GrowthLimit,
             0x4000)];
         ArrayCopy.Copy(columns, NewArray, columns.Length);
         for(int i=columns.Length; i<NewArray.Length; i++)
@@ -684,7 +684,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         Extension = null;
         hasHyperlinks = false;
 
-        IName filter_name = Names[this.GetResources().FilterDatabaseName];
+        IName filter_name = Names[this.GetLocale().FilterDatabaseName];
         if(filter_name!=null)
             filter_name.Delete();
 
@@ -694,7 +694,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
     private bool TryGetFilterDatabase(out BondFunctions.NameReference name, out Range2 range)
     {
-        name = (BondFunctions.NameReference)Names[this.GetResources().FilterDatabaseName];
+        name = (BondFunctions.NameReference)Names[this.GetLocale().FilterDatabaseName];
         if(name!=null)
         {
             // Returns true only when the name exists and its formula is a SheetRef; otherwise
@@ -840,14 +840,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 while(true)
                 {
                     int j = Table.FindBlock(Start_1+1);
-                    Calculation2.CellKind m = Table.GetKind(Start_1+1, j);
+                    Calculation2.BlockKind m = Table.GetKind(Start_1+1, j);
                     if(m==Calculation2.BlockKind.Empty)
                         break;
                     else
                     if(m==Calculation2.BlockKind.Formula)
                     {
                         int k = Table.Cells.GetByIndex(Table.Blocks.Items[j].Offset+(Start_1+1 - Table.Blocks.Items[j].Start)).FormulaIndex();
-                        Calculation2.CellFormat[] Code = Table.GetFormulas();
+                        Calculation2.CellNode[] Code = Table.GetFormulas();
                         if(Code[k].GetExpression().IsSpanning())
                             break;
                         Start_1 = Code[k].EndRow;

@@ -844,7 +844,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					this.EnsurePopupShape();
 					double h = 19;
 					popupShape.Height = h;
-					double d = owner.GetRowHeight(row);
+					double d = owner.GetRowHeightPoints(row);
 					double p = window.RowToPoints(row);
 					// The button sits on the bottom of the row but never above the row top plus 1.
 					// For a row at 100 pt, a height of 15 gives max(101, 96) = 101, and a height
@@ -872,7 +872,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			if (objectId != -1)
 			{
 				if (popupShape == null)
-					popupShape = owner.GetDrawingHost().FindShape(objectId);
+					popupShape = owner.GetShapes().FindShape(objectId);
 				if (popupShape != null)
 				{
 					if (delete)
@@ -904,7 +904,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				return null;
 			// The id is resolved to a shape on first use. A shape that no longer exists clears the
 			// id and window offsets.
-			popupShape = owner.GetDrawingHost().FindShape(objectId);
+			popupShape = owner.GetShapes().FindShape(objectId);
 			if (popupShape != null)
 				return popupShape;
 			objectId = -1;
@@ -924,7 +924,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				return popupShape;
 			// A new button is created only when no shape with the stored id is found, and its id
 			// is recorded for saving.
-			popupShape = owner.GetDrawingHost().AddDropDownShape();
+			popupShape = owner.GetShapes().AddDropDownShape();
 			objectId = popupShape.ObjID;
 			return popupShape;
 		}
@@ -988,17 +988,17 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			internal int CachedVersion;
 			internal bool ListHasBlankItems;
 			internal string[] ListItems;
-			internal NumericResult[] ListItemSources;
+			internal BondFunctions.NumericResult[] ListItemSources;
 			uint Flags;
 			string PromptTitle;
 			string ErrorTitle3;
 			string PromptMessage;
 			string ErrorMessage2;
-			FormulaHolder formula1;
-			FormulaHolder formula2;
+			BondFunctions.FormulaHolder formula1;
+			BondFunctions.FormulaHolder formula2;
 			AreaSet2 Ranges;
 			Worksheet2 Owner;
-			NumericResult ListSource;
+			BondFunctions.NumericResult ListSource;
 
 			internal DataValidation(Worksheet2 owner)
 			{
@@ -1007,11 +1007,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				// also take the column before the row.
 				Ranges = new AreaSet2(16383, 1048575);
 				ErrorMessage2 = ErrorTitle3 = PromptMessage = PromptTitle = "";
-				formula1 = new FormulaHolder();
-				formula2 = new FormulaHolder();
+				formula1 = new BondFunctions.FormulaHolder();
+				formula2 = new BondFunctions.FormulaHolder();
 			}
 
-			internal DataValidation(Worksheet2 owner, SpreadsheetGear.ValidationType validationType, SpreadsheetGear.ValidationAlertStyle alertStyle, SpreadsheetGear.ValidationOperator validationOperator, Expression expression1, Expression expression2)
+			internal DataValidation(Worksheet2 owner, SpreadsheetGear.ValidationType validationType, SpreadsheetGear.ValidationAlertStyle alertStyle, SpreadsheetGear.ValidationOperator validationOperator, BondFunctions.Expression expression1, BondFunctions.Expression expression2)
 				: this(owner)
 			{
 				// 786688 = 524288 + 262144 + 256. These bits set ShowInputMessage, ShowDropdown
@@ -1086,12 +1086,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 			internal string Formula1Text(int row, int column)
 			{
-				return this.FormatFormula(Owner.GetFormulaContext(), formula1.GetExpression(), row, column, false);
+				return this.FormatFormula(Owner.GetCodeMap(), formula1.GetExpression(), row, column, false);
 			}
 
 			internal string Formula2Text(int row, int column)
 			{
-				return this.FormatFormula(Owner.GetFormulaContext(), formula2.GetExpression(), row, column, false);
+				return this.FormatFormula(Owner.GetCodeMap(), formula2.GetExpression(), row, column, false);
 			}
 
 			[SpecialName]
@@ -1252,7 +1252,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			{
 				// The EvaluateFormula bit is set only for List validations whose formula1 is an
 				// ArrayFormula.
-				this.EvaluateFormula(this.ValidationType() == SpreadsheetGear.ValidationType.List && formula1.GetExpression() is ArrayFormula);
+				this.EvaluateFormula(this.ValidationType() == SpreadsheetGear.ValidationType.List && formula1.GetExpression() is BondFunctions.ArrayFormula);
 			}
 
 			internal void NotifyChanged()

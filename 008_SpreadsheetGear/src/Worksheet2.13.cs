@@ -151,7 +151,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							formulaWriter = default(BondFunctions.Criteria.FormulaWriter);
 							BondFunctions.Criteria.FormulaWriter secondWriter;
 							secondWriter = default(BondFunctions.Criteria.FormulaWriter);
-							writer.GetWorkbook().CalcEngine.ComputeRangeStyles(area.FirstRow(), area.FirstColumn(), expression, false, true, out formulaWriter, out secondWriter);
+							writer.GetWorkbook().GetCalculationEngine().ComputeRangeStyles(area.FirstRow(), area.FirstColumn(), expression, false, true, out formulaWriter, out secondWriter);
 							// Each formula slot is a byte length, a zero word, then the encoded
 							// bytes. A missing formula is written as four zero bytes, so both
 							// slots are always present.
@@ -285,12 +285,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 			set {
 				this.EnsureCalculated();
-				 this.worksheet.CheckProtection();
+				 this.worksheet.CheckNotProtected();
 				// Any nonzero enum value counts as Right. The change event fires only when the
 				// setting actually flips.
 				if (SummaryColumnRight != ((int) value != 0)) {
 					SummaryColumnRight = !SummaryColumnRight;
-					 this.worksheet.RaiseChanged(AlignKind.Detail);
+					 this.worksheet.RaiseChanged(AlignKind.Align3);
 				}
 			}
 		}
@@ -304,24 +304,24 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 			set {
 				this.EnsureCalculated();
-				 this.worksheet.CheckProtection();
+				 this.worksheet.CheckNotProtected();
 				// Any nonzero enum value counts as Below. The change event fires only when the
 				// setting actually flips.
 				if (SummaryRowBelow != ((int) value != 0)) {
 					SummaryRowBelow = !SummaryRowBelow;
-					 this.worksheet.RaiseChanged(AlignKind.Detail);
+					 this.worksheet.RaiseChanged(AlignKind.Align3);
 				}
 			}
 		}
 		public void ShowLevels(int rowLevels, int columnLevels)
 		{
 			this.EnsureCalculated();
-			 this.worksheet.CheckProtection();
+			 this.worksheet.CheckNotProtected();
 			// The non-short-circuit | expands both rows and columns even when the row call already
 			// reports a change.
 			if ( this.worksheet.ExpandHiddenRuns(ref this.worksheet.CellFlags, rowLevels, this.worksheet.DisplayOptions.SummaryRowBelow) | this.worksheet.ExpandHiddenRuns(ref this.worksheet.flags, columnLevels, this.worksheet.DisplayOptions.SummaryColumnRight)) {
 				 this.worksheet.InvalidateOutline();
-				 this.worksheet.RaiseChanged(AlignKind.Detail);
+				 this.worksheet.RaiseChanged(AlignKind.Align3);
 			}
 		}
 		[System.Runtime.CompilerServices.SpecialName]
@@ -971,7 +971,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		}
 		private void NotifyChanged()
 		{
-			worksheet.RaiseChanged(AlignKind.Detail);
+			worksheet.RaiseChanged(AlignKind.Align3);
 		}
 	}
 	internal sealed partial class PageSetupInternals : SpreadsheetGear.IPageSetup
@@ -1136,7 +1136,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 			set {
 				this.EnsureLoaded();
-				this.ValidateFitToPages(value);
+				ValidateFitToPages(value);
 				bool fit = FitEnabled;
 				// A nonzero value turns fitting on. 0 turns it off only when the width is also 0;
 				// otherwise the current setting stays.
@@ -1159,7 +1159,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 			set {
 				this.EnsureLoaded();
-				this.ValidateFitToPages(value);
+				ValidateFitToPages(value);
 				bool fit = FitEnabled;
 				// A nonzero value turns fitting on. 0 turns it off only when the height is also 0;
 				// otherwise the current setting stays.

@@ -159,7 +159,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					// Any failure while evaluating the name makes the getter return "" rather than
 					// throw.
-					IRange iRange = this.OwnerSheet.EvaluateRange(this.OwnerSheet.GetLocaleInfo().PrintAreaName);
+					IRange iRange = this.OwnerSheet.EvaluateRange(this.OwnerSheet.GetLocale().PrintAreaName);
 					if (iRange != null)
 					{
 						return iRange.Address;
@@ -180,12 +180,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					IRange iRange = this.OwnerSheet.ParseRange(value, ReferenceStyle.R1C1);
 					if (iRange != null)
 					{
-						this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocaleInfo().PrintAreaName, "=" + iRange.Address, ReferenceStyle.R1C1);
+						this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintAreaName, "=" + iRange.Address, ReferenceStyle.R1C1);
 						return;
 					}
 					throw new ArgumentException("Invalid print area: '" + value + "'.");
 				}
-				IName name = this.OwnerSheet.Names[this.OwnerSheet.GetLocaleInfo().PrintAreaName];
+				IName name = this.OwnerSheet.Names[this.OwnerSheet.GetLocale().PrintAreaName];
 				if (name != null)
 				{
 					name.Delete();
@@ -200,7 +200,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				this.EnsureLoaded();
 				try
 				{
-					IRange iRange = this.OwnerSheet.ParseRange(this.OwnerSheet.GetLocaleInfo().PrintTitlesName, ReferenceStyle.R1C1);
+					IRange iRange = this.OwnerSheet.ParseRange(this.OwnerSheet.GetLocale().PrintTitlesName, ReferenceStyle.R1C1);
 					if (iRange != null)
 					{
 						StringBuilder stringBuilder = new StringBuilder();
@@ -213,7 +213,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							{
 								if (stringBuilder.Length != 0)
 								{
-									stringBuilder.Append(this.OwnerSheet.GetLocaleInfo().ListSeparator());
+									stringBuilder.Append(this.OwnerSheet.GetLocale().ListSeparator());
 								}
 								stringBuilder.Append(area.Address);
 							}
@@ -265,10 +265,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 				if (stringBuilder.Length > 1)
 				{
-					this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocaleInfo().PrintTitlesName, stringBuilder.ToString(), ReferenceStyle.R1C1);
+					this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintTitlesName, stringBuilder.ToString(), ReferenceStyle.R1C1);
 					return;
 				}
-				IName name = this.OwnerSheet.Names[this.OwnerSheet.GetLocaleInfo().PrintTitlesName];
+				IName name = this.OwnerSheet.Names[this.OwnerSheet.GetLocale().PrintTitlesName];
 				if (name != null)
 				{
 					name.Delete();
@@ -283,7 +283,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				this.EnsureLoaded();
 				try
 				{
-					IRange iRange = this.OwnerSheet.ParseRange(this.OwnerSheet.GetLocaleInfo().PrintTitlesName, ReferenceStyle.R1C1);
+					IRange iRange = this.OwnerSheet.ParseRange(this.OwnerSheet.GetLocale().PrintTitlesName, ReferenceStyle.R1C1);
 					if (iRange != null)
 					{
 						StringBuilder stringBuilder = new StringBuilder();
@@ -294,7 +294,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							{
 								if (stringBuilder.Length != 0)
 								{
-									stringBuilder.Append(this.OwnerSheet.GetLocaleInfo().ListSeparator());
+									stringBuilder.Append(this.OwnerSheet.GetLocale().ListSeparator());
 								}
 								stringBuilder.Append(area.Address);
 							}
@@ -339,10 +339,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 				if (stringBuilder.Length > 1)
 				{
-					this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocaleInfo().PrintTitlesName, stringBuilder.ToString(), ReferenceStyle.R1C1);
+					this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintTitlesName, stringBuilder.ToString(), ReferenceStyle.R1C1);
 					return;
 				}
-				IName name = this.OwnerSheet.Names[this.OwnerSheet.GetLocaleInfo().PrintTitlesName];
+				IName name = this.OwnerSheet.Names[this.OwnerSheet.GetLocale().PrintTitlesName];
 				if (name != null)
 				{
 					name.Delete();
@@ -355,12 +355,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			get
 			{
 				this.EnsureLoaded();
-				return this.dot[2];
+				return this.FooterTexts[2];
 			}
 			set
 			{
 				this.EnsureLoaded();
-				this.SetIfChanged(ref this.dot[2], value);
+				this.SetIfChanged(ref this.FooterTexts[2], value);
 			}
 		}
 
@@ -458,8 +458,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			this.HeaderTexts[0] = (this.HeaderTexts[1] = (this.HeaderTexts[2] = ""));
 			this.FitToWidth = 1;
 			this.FirstPageNumber2 = (this.FitToHeight = 1);
-			this.dot = new string[3];
-			this.dot[0] = (this.dot[1] = (this.dot[2] = ""));
+			this.FooterTexts = new string[3];
+			this.FooterTexts[0] = (this.FooterTexts[1] = (this.FooterTexts[2] = ""));
 			this.BottomMargin2 = (this.TopMarginInches = 0.75);
 			this.LeftMargin2 = (this.RightMarginInches = 0.7);
 			this.HeaderMargin2 = (this.FooterMargin2 = 0.3);
@@ -647,7 +647,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 		internal void EnsureLoaded()
 		{
-			this.OwnerSheet.EnsureLoaded();
+			this.OwnerSheet.EnsureCalculated();
 		}
 
 		internal void CopyFrom(PageSetupInternals A_0)
@@ -656,7 +656,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			this.BottomMargin2 = A_0.BottomMargin2;
 			this.CenterOnPageHorizontal = A_0.CenterOnPageHorizontal;
 			this.CenterOnPageVertical = A_0.CenterOnPageVertical;
-			this.dom = A_0.dom;
+			this.Options = A_0.Options;
 			this.Copies = A_0.Copies;
 			this.DraftFlag = A_0.DraftFlag;
 			this.FirstPageNumber2 = A_0.FirstPageNumber2;
@@ -665,12 +665,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			this.FitToWidth = A_0.FitToWidth;
 			// New arrays are created so that later edits to one page setup's header or footer
 			// sections do not show up in the other.
-			this.dot = new string[A_0.dot.Length];
-			for (int i = 0; i < this.dot.Length; i++)
+			this.FooterTexts = new string[A_0.FooterTexts.Length];
+			for (int i = 0; i < this.FooterTexts.Length; i++)
 			{
-				this.dot[i] = A_0.dot[i];
+				this.FooterTexts[i] = A_0.FooterTexts[i];
 			}
-			this.FooterMargin = A_0.FooterMargin;
+			this.FooterMargin2 = A_0.FooterMargin2;
 			this.HeaderTexts = new string[A_0.HeaderTexts.Length];
 			for (int j = 0; j < this.HeaderTexts.Length; j++)
 			{
@@ -691,7 +691,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 		internal void WriteFooterTexts(ref CharBuffer A_0)
 		{
-			this.WriteTexts(ref A_0, this.dot);
+			this.WriteTexts(ref A_0, this.FooterTexts);
 		}
 
 		internal void WriteHeaderTexts(ref CharBuffer A_0)
@@ -712,7 +712,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 		internal void ReadFlags(RecordWriter A_0)
 		{
-			this.dom = A_0.ReadUInt16();
+			this.Options = A_0.ReadUInt16();
 		}
 
 		internal void ReadHeaderTexts(RecordWriter A_0)
@@ -1102,7 +1102,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		internal void WriteHeaderFooter(PartWriter A_0, string A_1)
 		{
 			bool flag = this.HasAnyText(this.HeaderTexts);
-			bool flag2 = this.HasAnyText(this.dot);
+			bool flag2 = this.HasAnyText(this.FooterTexts);
 			// The element is written only when at least one section has text.
 			if (flag || flag2)
 			{
@@ -1113,7 +1113,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 				if (flag2)
 				{
-					this.WriteTexts(A_0, A_1, "oddFooter", this.dot);
+					this.WriteTexts(A_0, A_1, "oddFooter", this.FooterTexts);
 				}
 				A_0.EndElement();
 			}
@@ -1149,7 +1149,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 		internal void ParseFooters(ref CharBuffer A_0)
 		{
-			this.ReadHeaderFooterTexts(ref A_0, this.dot);
+			this.ReadHeaderFooterTexts(ref A_0, this.FooterTexts);
 		}
 
 		internal void ParseHeaders(ref CharBuffer A_0)
@@ -1165,10 +1165,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		internal void ReadHeaderFooterTexts(ref CharBuffer A_0, string[] A_1)
 		{
 			A_1[0] = (A_1[1] = (A_1[2] = ""));
-			FormatCursor cursor = new FormatCursor(this.OwnerSheet.GetLocaleInfo(), A_0);
+			FormatCursor cursor = new FormatCursor(this.OwnerSheet.GetLocale(), A_0);
 			int num = 1;
 			int i = 0;
-			CodeMap codeMap = this.OwnerSheet.GetLocaleInfo();
+			CodeMap codeMap = this.OwnerSheet.GetLocale();
 			while (!cursor.IsAtEnd())
 			{
 				// A lone '&' as the last character is not a code and is kept as text.
@@ -1280,7 +1280,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 		private void MarkDirty()
 		{
-			this.OwnerSheet.NotifyChanged(AlignKind.Align5);
+			this.OwnerSheet.RaiseChanged(AlignKind.Align5);
 		}
 
 		private void SetIfChanged(ref string A_0, string A_1)

@@ -573,7 +573,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				MergeCells2();
 				Range2 rect = new Range2(area.FirstRow(), area.FirstColumn());
-				sheet.GetCurrentRegion(ref rect);
+				sheet.ExpandToCurrentRegion(ref rect);
 				// This same instance is returned when the region equals the first area.
 				return !rect.MatchesExactly(area) ? new RangeImpl(sheet, rect) : this;
 			}
@@ -699,7 +699,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			get
 			{
 				MergeCells2();
-				return sheet.GetText(area.FirstRow(), area.FirstColumn(), false);
+				return sheet.GetResultText(area.FirstRow(), area.FirstColumn(), false);
 			}
 		}
 
@@ -968,7 +968,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			get
 			{
 				MergeCells2();
-				return sheet.GetRowsHeight(area.FirstRow(), area.LastRow());
+				return sheet.GetRowsHeightPoints(area.FirstRow(), area.LastRow());
 			}
 		}
 
@@ -997,7 +997,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				MergeCells2();
 				CheckRowsOrColumns();
-				sheet.ThrowIfNotSupported();
+				sheet.ThrowIfProtected();
 
 				bool columns = IsEntireColumn();
 				// Listeners are notified before any row or column changes.
@@ -1572,7 +1572,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 
 				CheckRowsOrColumns();
-				sheet.ThrowIfNotSupported();
+				sheet.ThrowIfProtected();
 				// Levels are stored zero-based: the public 1 to 8 map to 0 to 7, and the getter
 				// adds 1 back.
 				SetIndent(value - 1);
@@ -1842,7 +1842,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				MergeCells2();
 				CheckRowsOrColumns();
-				sheet.ThrowIfNotSupported();
+				sheet.ThrowIfProtected();
 				bool entireRows = IsEntireRow();
 				// The layout is updated for the whole sheet, for rows or columns according to the
 				// range, before the outline state changes.
@@ -1859,7 +1859,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					sheet.ToggleOutlineDetail(ref sheet.flags, area.FirstColumn(), sheet.DisplayOptions.SummaryColumnRight, value);
 				}
 
-				sheet.MarkDirty(AlignKind.Align3);
+				sheet.RaiseChanged(AlignKind.Align3);
 			}
 		}
 

@@ -45,7 +45,7 @@ internal partial class Worksheet2
       {
         CheckValid();
         if (IsSingleCellArea())
-          return sheet.GetCellText(area.FirstRow(), area.FirstColumn());
+          return sheet.GetResultText(area.FirstRow(), area.FirstColumn(), true);
         return null;
       }
     }
@@ -107,7 +107,7 @@ internal partial class Worksheet2
                 int runEnd = firstRow - 1;
                 while (runEnd < lastRow)
                 {
-                  if (!sheet.NextVisibleRun(runEnd + 1, lastRow, ref runStart, ref runEnd))
+                  if (!sheet.TryScanColumnsForward(runEnd + 1, lastRow, ref runStart, ref runEnd))
                     break;
                   sheet.CopyCells(sheet, row, column, row, column, runStart, target.FirstColumn(), runEnd, target.LastColumn(), false, isFormula, false, true, true, false, false, PasteOperation.None, false, ref action, false, false, false, false, false);
                 }
@@ -160,7 +160,7 @@ internal partial class Worksheet2
         bool isFormula;
         if (IsSingleCellArea())
         {
-          sheet.SetCellValue(row, column, value, out isFormula, this);
+          sheet.SetObjectValue(row, column, value, out isFormula, this);
         }
         else
         {
@@ -174,14 +174,14 @@ internal partial class Worksheet2
             for (int index1 = 0; index1 < area.RowCount(); ++index1)
             {
               for (int index2 = 0; index2 < area.ColumnCount(); ++index2)
-                sheet.SetCellValue(row + index1, column + index2, objArray[index1, index2], out isFormula, this);
+                sheet.SetObjectValue(row + index1, column + index2, objArray[index1, index2], out isFormula, this);
             }
           }
           else
           {
             // The isFormula result for the first cell is passed to WriteCells, so the copies are
             // made as formulas or as values to match it.
-            sheet.SetCellValue(row, column, value, out isFormula, this);
+            sheet.SetObjectValue(row, column, value, out isFormula, this);
             WriteCells(isFormula, ref action);
           }
         }
@@ -244,7 +244,7 @@ internal partial class Worksheet2
       get
       {
         CheckValid();
-        return sheet.GetColumnsWidth(GetTextMetrics(), area.FirstColumn(), area.LastColumn());
+        return sheet.GetColumnsWidthExact(GetTextMetrics(), area.FirstColumn(), area.LastColumn());
       }
     }
 
@@ -354,7 +354,7 @@ internal partial class Worksheet2
       double top;
       double width;
       double height;
-      sheet.GetCellBounds(row, col, out left, out top, out width, out height);
+      sheet.GetCommentBounds(row, col, out left, out top, out width, out height);
       return sheet.GetShapes().CreateCommentShape(text, row, col, left, top, width, height);
     }
 
@@ -416,7 +416,7 @@ internal partial class Worksheet2
       }
       else
       {
-        sheet.CheckMergedCells(true, false, false, true, arange.FirstRow(), arange.FirstColumn(), arange.LastRow(), arange.LastColumn());
+        sheet.CheckRangeEdit(true, false, false, true, arange.FirstRow(), arange.FirstColumn(), arange.LastRow(), arange.LastColumn());
         sheet.InvalidateRange(arange.FirstRow(), arange.FirstColumn(), arange.LastRow(), arange.LastColumn());
       }
       DataSeriesType type = DataSeriesType.AutoFill;
@@ -523,7 +523,7 @@ internal partial class Worksheet2
       }
       // Refreshes the columns of the full destination passed in (range.area), not the trimmed
       // arange.
-      sheet.RefreshColumns(range.area.FirstColumn(), range.area.LastColumn(), false);
+      sheet.SetRangeFlag(range.area.FirstColumn(), range.area.LastColumn(), false);
       range._DoAction(PageState.Value1);
     }
 
@@ -542,7 +542,7 @@ internal partial class Worksheet2
       sheet.InvalidateRange(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
       FillSeriesOp dataSeriesCalc = default(FillSeriesOp);
       dataSeriesCalc.Execute(sheet, area, fillDown ? FillSeriesOp.FillDirection.Down : FillSeriesOp.FillDirection.Right2, type, date, step, stop, trend);
-      sheet.RefreshColumns(area.FirstColumn(), area.LastColumn(), false);
+      sheet.SetRangeFlag(area.FirstColumn(), area.LastColumn(), false);
       _DoAction(PageState.Value1);
     }
 
@@ -612,11 +612,11 @@ internal partial class Worksheet2
       // failure.
       if (sheet.Extension != null)
       {
-        sheet.ToggleAutoFilter(true);
+        sheet.RemoveAutoFilter(true);
         return;
       }
       _OnlySingleSelectionAcceptable();
-      sheet.ApplyAutoFilter(area);
+      sheet.CreateAutoFilter(area);
       if (sheet.Extension != null)
       {
         sheet.Extension.Refresh();
@@ -777,11 +777,11 @@ internal partial class Worksheet2
       {
         // Order matters: values, then formats, merges, hyperlinks and notes are cleared per area.
         // Autofilters are told only after the action is raised.
-        sheet.ClearCells(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), true);
+        sheet.ClearCellRange(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), true);
         sheet.ClearFormats(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), _CompleteRows || aRange.IsFullRow(), _CompleteColumns || aRange.IsFullColumn(), true, false, true);
-        sheet.ClearMerges(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
-        sheet.ClearHyperlinks(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
-        sheet.ClearComments(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
+        sheet.RemoveMergesWithin(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
+        sheet.ApplyValidationShift(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
+        sheet.RemoveCommentRange(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
       }
       _DoAction(PageState.Value1);
       NotifyFilterChanged();
@@ -801,7 +801,7 @@ internal partial class Worksheet2
       AreaEnumerator raIterator = new AreaEnumerator(this);
       Range2 aRange;
       while (raIterator.Step(out aRange))
-        sheet.ClearComments(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
+        sheet.RemoveCommentRange(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
     }
 
     public void ClearOutline()
@@ -829,13 +829,13 @@ internal partial class Worksheet2
       }
       if (flag1 || !flag2)
       {
-        sheet.ChangeOutline(ref sheet.CellFlags, row, rowLast, sheet.DisplayOptions.RowLevelUnset);
-        sheet.DisplayOptions.DirtyRows();
+        sheet.ClearOutlineFlags(ref sheet.CellFlags, row, rowLast, sheet.DisplayOptions.SummaryRowBelow);
+        sheet.DisplayOptions.MarkRowsDirty();
       }
       if (flag2 || !flag1)
       {
-        sheet.ChangeOutline(ref sheet.flags, column, columnLast, sheet.DisplayOptions.ColumnLevelUnset);
-        sheet.DisplayOptions.DirtyColumns();
+        sheet.ClearOutlineFlags(ref sheet.flags, column, columnLast, sheet.DisplayOptions.SummaryColumnRight);
+        sheet.DisplayOptions.MarkColumnsDirty();
       }
       sheet.RaiseChanged(AlignKind.Align3);
     }
@@ -855,10 +855,10 @@ internal partial class Worksheet2
       while (++index < AreaCount2());
     }
 
-    internal CellSet BuildCellSet()
+    internal AreaSet2 BuildCellSet()
     {
       // The set is sized to the sheet's largest column and row indexes.
-      CellSet range = new CellSet(16383, 1048575);
+      AreaSet2 range = new AreaSet2(16383, 1048575);
       range.Add(this);
       return range;
     }
@@ -891,7 +891,7 @@ internal partial class Worksheet2
       AreaEnumerator raIterator = new AreaEnumerator(this);
       Range2 aRange;
       while (raIterator.Step(out aRange))
-        sheet.ClearCells(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), true);
+        sheet.ClearCellRange(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), true);
     }
 
     public void ClearFormats()
@@ -902,7 +902,7 @@ internal partial class Worksheet2
       Range2 aRange;
       while (raIterator.Step(out aRange))
       {
-        sheet.ClearMerges(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
+        sheet.RemoveMergesWithin(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
         sheet.ClearFormats(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), _CompleteRows || aRange.IsFullRow(), _CompleteColumns || aRange.IsFullColumn(), true, false, true);
       }
       _DoAction(PageState.Value2);

@@ -68,7 +68,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         {
                             // Checks are made on the destination's sheet, which need not be this
                             // sheet.
-                            target.GetWorksheet2().CheckRange(true, pasteOperation != PasteOperation.None, true, true,
+                            target.GetWorksheet2().CheckRangeEdit(true, pasteOperation != PasteOperation.None, true, true,
                                 dstRef.FirstRow(), dstRef.FirstColumn(), dstRef.LastRow(), dstRef.LastColumn());
                             continue;
                         }
@@ -124,7 +124,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 break;
                         }
                         if (expanded)
-                            dstSheet.ShrinkToGrid(ref dstRef, false);
+                            dstSheet.ClampBounds(ref dstRef);
                     }
                     if (!checkPass)
                         break;
@@ -150,8 +150,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         internal void ApplyRegion(int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn, bool keepSource)
         {
             CheckSingleArea();
-            sheet.CheckRange(true, false, true, false, srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn);
-            sheet.CheckRange(true, true, true, true, dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn);
+            sheet.CheckRangeEdit(true, false, true, false, srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn);
+            sheet.CheckRangeEdit(true, true, true, true, dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn);
             PageState change = PageState.Value1;
             sheet.book.BeginUpdate();
             try
@@ -272,9 +272,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             // With InsertCells only the template, headers plus two rows, is checked, since that is
             // all that exists before the shift.
             if (insertCells)
-                dstSheet.CheckRange(true, false, true, true, rowMin, colMin, rowMin + columnHeaderCount + 1, colMin + columnCount - 1);
+                dstSheet.CheckRangeEdit(true, false, true, true, rowMin, colMin, rowMin + columnHeaderCount + 1, colMin + columnCount - 1);
             else
-                dstSheet.CheckRange(true, false, true, true, rowMin, colMin, rowMin + columnHeaderCount + rowCount - 1, colMin + columnCount - 1);
+                dstSheet.CheckRangeEdit(true, false, true, true, rowMin, colMin, rowMin + columnHeaderCount + rowCount - 1, colMin + columnCount - 1);
             // InsertCells cannot be combined with wrapping, so in that mode this loop runs once.
             while (true)
             {
@@ -294,12 +294,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             // Already set.
                             break;
                         case 0:
-                            dstSheet.DeleteShift(rowMin, colMin, rowMax0, colMax0, DeleteShiftDirection.Up);
+                            dstSheet.DeleteCells(rowMin, colMin, rowMax0, colMax0, DeleteShiftDirection.Up);
                             break;
                         // Deleting the first template row moves the second one up to rowMin, where
                         // the single data row is written.
                         case 1: // Just one row, delete the other.
-                            dstSheet.DeleteShift(rowMin, colMin, rowMin, colMax0, DeleteShiftDirection.Up);
+                            dstSheet.DeleteCells(rowMin, colMin, rowMin, colMax0, DeleteShiftDirection.Up);
                             break;
                         // With more than two rows, rowCount - 2 rows are inserted between the
                         // template rows across colMin to colMax0. Example: 5 rows inserts rows
@@ -345,10 +345,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         else if (value != null)
                             dstSheet.SetText(rowMin + i, colMin + j, value.ToString());
                         else
-                            dstSheet.SetNull(rowMin + i, colMin + j);
+                            dstSheet.ClearCell(rowMin + i, colMin + j);
                     }
                 }
-                dstSheet.FinishChange(AlignKind.Align3);
+                dstSheet.RaiseChanged(AlignKind.Align3);
                 if (dstRows == 0)
                     break;
                 // Moving to another worksheet, every worksheet after the first one
@@ -424,7 +424,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 if (t.IsFullColumn() | t.IsFullRow())
                 {
                     if (usedRange == null)
-                        usedRange = (RangeImpl)sheet.UsedRange;
+                        usedRange = (RangeImpl)sheet.get_UsedRange();
                     if (t.IsFullColumn())
                         t.ExtendColumns(usedRange.area.FirstRow(), usedRange.area.LastRow());
                     if (t.IsFullRow())
@@ -498,9 +498,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             if (CanShiftCells())
             {
                 if (templating)
-                    sheet.BreakReferences(true);
+                    sheet.RemoveAutoFilter(true);
                 ShiftCellsForDelete(row0, col0, row1, col1, shiftDirection);
-                sheet.DeleteShift(row0, col0, row1, col1, shiftDirection);
+                sheet.DeleteCells(row0, col0, row1, col1, shiftDirection);
                 return;
             }
             List<Range2> rangeList = SplitIntoAreas(ref sheet.CellFlags);
@@ -510,11 +510,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 ShiftCellsForDelete(r.FirstRow(), r.FirstColumn(), r.LastRow(), r.LastColumn(), shiftDirection);
             }
             if (templating)
-                sheet.BreakReferences(true);
+                sheet.RemoveAutoFilter(true);
             for (int i = 0; i < rangeList.Count; i++)
             {
                 Range2 r = rangeList[i];
-                sheet.DeleteShift(r.FirstRow(), r.FirstColumn(), r.LastRow(), r.LastColumn(), shiftDirection);
+                sheet.DeleteCells(r.FirstRow(), r.FirstColumn(), r.LastRow(), r.LastColumn(), shiftDirection);
             }
         }
 
@@ -532,20 +532,20 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     if (!MetricsProvider.SpansAllRows(r0, r1))
                     {
                         single = false;
-                        sheet.CheckRange(true, false, true, false, r0, c0, r1, 16383);
+                        sheet.CheckRangeEdit(true, false, true, false, r0, c0, r1, 16383);
                     }
                     break;
                 case DeleteShiftDirection.Up:
                     if (!MetricsProvider.SpansAllColumns(c0, c1))
                     {
                         single = false;
-                        sheet.CheckRange(true, false, true, false, r0, c0, 1048575, c1);
+                        sheet.CheckRangeEdit(true, false, true, false, r0, c0, 1048575, c1);
                     }
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("Invalid DeleteShiftDirection");
             }
-            sheet.CheckRange(single, false, single, true, r0, c0, r1, c1);
+            sheet.CheckRangeEdit(single, false, single, true, r0, c0, r1, c1);
         }
 
         /// <summary>
@@ -741,7 +741,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     int foundBefore = found;
                     Calculation2 column = sheet.ColumnAt(col0);
                     int cellIndex = column.FindIndex(row0);
-                    Calculation2.CellKind cellType = sheet.ColumnAt(col0).GetKind(row0, cellIndex);
+                    Calculation2.BlockKind cellType = sheet.ColumnAt(col0).GetKind(row0, cellIndex);
                     if (cellType != Calculation2.BlockKind.Empty)
                     {
                         CharBuffer bufStrValue = CharBuffer.EmptyText;
@@ -758,7 +758,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                     sheet.TryGetValue2(row0, col0, out bufStrValue);
                             }
                             int matchEnd = 0;
-                            int matchStart = sheet.GetComparer().IndexOf(ref bufStrValue, startPos, out matchEnd, ref pattern.text, 0, caseSensitive);
+                            int matchStart = sheet.GetLocale().IndexOf(ref bufStrValue, startPos, out matchEnd, ref pattern.text, 0, caseSensitive);
                             // For LookAt.Whole the match must start at 0 and end at the text
                             // length; for LookAt.Part any match position counts. A failed match
                             // also ends the loop after earlier replacements in the same cell.

@@ -125,7 +125,7 @@ internal partial class Worksheet2
 				sheet.SetRangeFlag(area.FirstColumn(), area.LastColumn(), changed);
 				RaiseChange(PageState.Value1);
 				if (upd)
-					GetWorksheet().RaiseUpdated(AlignKind.Align6);
+					GetWorksheet().RaiseChanged(AlignKind.Align6);
 			}
 			finally
 			{
@@ -725,16 +725,16 @@ internal partial class Worksheet2
 
 					if (rectangleI.RowCount() > 1)
 					{
-						sheet.ClearValues(rectangleI.FirstRow() + 1, rectangleI.FirstColumn(), rectangleI.LastRow(), rectangleI.FirstColumn());
+						sheet.ClearCellRange(rectangleI.FirstRow() + 1, rectangleI.FirstColumn(), rectangleI.LastRow(), rectangleI.FirstColumn(), false);
 						sheet.ClearNotes(rectangleI.FirstRow() + 1, rectangleI.FirstColumn(), rectangleI.LastRow(), rectangleI.FirstColumn());
-						sheet.ClearLinks(rectangleI.FirstRow() + 1, rectangleI.FirstColumn(), rectangleI.LastRow(), rectangleI.FirstColumn());
+						sheet.ClearStoredFormats(rectangleI.FirstRow() + 1, rectangleI.FirstColumn(), rectangleI.LastRow(), rectangleI.FirstColumn());
 					}
 
 					if (rectangleI.ColumnCount() > 1)
 					{
-						sheet.ClearValues(rectangleI.FirstRow(), rectangleI.FirstColumn() + 1, rectangleI.LastRow(), rectangleI.LastColumn());
+						sheet.ClearCellRange(rectangleI.FirstRow(), rectangleI.FirstColumn() + 1, rectangleI.LastRow(), rectangleI.LastColumn(), false);
 						sheet.ClearNotes(rectangleI.FirstRow(), rectangleI.FirstColumn() + 1, rectangleI.LastRow(), rectangleI.LastColumn());
-						sheet.ClearLinks(rectangleI.FirstRow(), rectangleI.FirstColumn() + 1, rectangleI.LastRow(), rectangleI.LastColumn());
+						sheet.ClearStoredFormats(rectangleI.FirstRow(), rectangleI.FirstColumn() + 1, rectangleI.LastRow(), rectangleI.LastColumn());
 					}
 
 					PageState excludeDirections;
@@ -764,7 +764,7 @@ internal partial class Worksheet2
 					if (rectangleI.ColumnCount() > 1)
 						sheet.MarkMerged(rectangleI.FirstRow(), rectangleI.FirstColumn() + 1, rectangleI.LastRow(), rectangleI.LastColumn(), true);
 
-					sheet.RefreshMergeArea(rectangleI.FirstRow(), rectangleI.FirstColumn(), rectangleI.LastRow(), rectangleI.LastColumn());
+					sheet.SpreadMergedFormat(rectangleI.FirstRow(), rectangleI.FirstColumn(), rectangleI.LastRow(), rectangleI.LastColumn());
 				}
 
 			} while (++i < AreaCount2());

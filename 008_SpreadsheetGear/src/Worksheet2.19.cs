@@ -918,7 +918,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 Calculation2.CellValueRef value;
                 value = default(Calculation2.CellValueRef);
                 Worksheet2 sheet = sourceRange.Owner().sheet;
-                if (!sheet.TryGetCell(currentRow, currentColumn, ref value) || sheet.Recorder.GetEntries()[value.GetIndex()].GetRichText(sheet.Recorder, value.GetIndex()) == null) {
+                if (!sheet.TryGetCell(currentRow, currentColumn, ref value) || sheet.Recorder.GetEntries()[value.GetIndex()].GetSections(sheet.Recorder, value.GetIndex()) == null) {
                     return false;
                 }
                 RangeImpl cellRange = new RangeImpl(sheet, currentRow, currentColumn);

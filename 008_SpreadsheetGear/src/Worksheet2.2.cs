@@ -18,7 +18,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 if ((runFlags & 296) == 0)
                 {
                     // The end is passed both clamped to lastRow and unclamped.
-                    RefreshRowRange(row, Math.Min(lastRow, runEnd), runEnd);
+                    AutoFitRows(row, Math.Min(lastRow, runEnd), runEnd);
                 }
                 row = runEnd + 1;
             }
@@ -87,7 +87,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         // The protection check runs before the merge checks.
         if (checkProtection && ((SpreadsheetGear.IWorksheet)this).ProtectContents && ContainsLockedCells(guard.FirstRow, guard.FirstColumn, guard.LastRow, guard.LastColumn))
         {
-            throw new InvalidOperationException(GetResources().ProtectedCellMessage);
+            throw new InvalidOperationException(GetLocale().ProtectedCellMessage);
         }
         if (checkMerges)
         {
@@ -831,11 +831,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         // The pending updates are reset only after both refresh steps have run.
         if (pendingUpdates != 0)
         {
-            if (HasDirtyLayout())
+            if (IsLayoutDirty())
             {
                 UpdateDropDown(refresh);
             }
-            if (HasLockedLayout())
+            if (IsLayoutLocked())
             {
                 RefreshAutoFilter();
             }
@@ -879,7 +879,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         {
             Extension.Refresh();
         }
-        ApplyFilterVisibility();
+        RefreshHyperlinkFlag();
     }
 
     internal void CopyTiled(Worksheet2 source, int firstRow, int firstColumn, int lastRow, int lastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, CopyOptions options, PasteOperation operation, ref PageState change)
@@ -907,7 +907,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         end = targetLastColumn;
                         runEnd = runStart + (targetLastColumn - targetFirstColumn);
                     }
-                    CopyBlock(source, runStart, firstColumn, runEnd, lastColumn, targetFirstRow, targetFirstColumn, targetLastRow, end, options, operation, ref change);
+                    PasteSpecialHelper(source, runStart, firstColumn, runEnd, lastColumn, targetFirstRow, targetFirstColumn, targetLastRow, end, options, operation, ref change);
                     targetFirstColumn = end + 1;
                 }
             }
@@ -925,7 +925,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         end = targetLastRow;
                         runEnd = runStart + (targetLastRow - targetFirstRow);
                     }
-                    CopyBlock(source, runStart, firstColumn, runEnd, lastColumn, targetFirstRow, targetFirstColumn, end, targetLastColumn, options, operation, ref change);
+                    PasteSpecialHelper(source, runStart, firstColumn, runEnd, lastColumn, targetFirstRow, targetFirstColumn, end, targetLastColumn, options, operation, ref change);
                     targetFirstRow = end + 1;
                 }
             }
@@ -993,7 +993,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         {
             options |= CopyOptions.Option13;
         }
-        CopyBlock(source, firstRow, firstColumn, lastRow, lastColumn, targetFirstRow, targetFirstColumn, targetLastRow, targetLastColumn, options, operation, ref change);
+        PasteSpecialHelper(source, firstRow, firstColumn, lastRow, lastColumn, targetFirstRow, targetFirstColumn, targetLastRow, targetLastColumn, options, operation, ref change);
     }
 
     internal bool CopyColumnCells(Worksheet2 source, int firstRow, int firstColumn, int lastRow, int lastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, bool copyFormulas, BondFunctions.RangeShiftVisitor shifter)

@@ -819,7 +819,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					Load();
 			}
 
-			private void Apply(CellRecord record, Calculation2.CellKind kind)
+			private void Apply(CellRecord record, Calculation2.BlockKind kind)
 			{
 				// marker is renewed on every Load, so a record instance shared by many cells is
 				// compared only once per load.
@@ -939,7 +939,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						{
 							CellRecord record = sheet.GetCell(row, column);
 							CharBuffer.NumberSection[] runs = null;
-							Calculation2.CellKind kind = Calculation2.BlockKind.Empty;
+							Calculation2.BlockKind kind = Calculation2.BlockKind.Empty;
 							bool wasLoaded;
 							if (row <= lastStoredRow)
 							{
@@ -969,7 +969,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 									{
 										ValueRecorder recorder = sheet.Recorder;
 										int textIndex = columnContext.TextIndices.GetAt(cursor.Index);
-										runs = recorder.Entries()[textIndex].GetRuns(recorder, textIndex);
+										runs = recorder.Entries()[textIndex].GetSections(recorder, textIndex);
 										break;
 									}
 									case Calculation2.BlockKind.Empty:
@@ -1101,7 +1101,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							// gives an empty result.
 							if (textIndex < 0)
 								throw new InvalidOperationException("Cell must be a text cell.");
-							range.sheet.Recorder.Entries()[textIndex].CopyText(range.sheet.Recorder, ref range.GetWorkbookSet().refBuffer);
+							range.sheet.Recorder.Entries()[textIndex].CopyTo(range.sheet.Recorder, ref range.GetWorkbookSet().refBuffer);
 							int textLength = range.GetWorkbookSet().refBuffer.Length();
 							if (start < textLength)
 								return range.GetWorkbookSet().refBuffer.Substring(start, Math.Min(length, textLength - start));
@@ -1120,8 +1120,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							throw new InvalidOperationException();
 						CharBuffer text = CharBuffer.EmptyText;
 						ValueRecorder recorder = range.sheet.Recorder;
-						recorder.Entries()[textIndex].CopyText(recorder, ref text);
-						CharBuffer.NumberSection[] runs = recorder.Entries()[textIndex].GetRuns(recorder, textIndex);
+						recorder.Entries()[textIndex].CopyTo(recorder, ref text);
+						CharBuffer.NumberSection[] runs = recorder.Entries()[textIndex].GetSections(recorder, textIndex);
 						// Both the offset and the count are clipped to the current text. Example:
 						// with 8 characters, start 3, length 2 and a 3-character value, the first
 						// 3 characters are kept, the value follows, then the last 3 characters,
@@ -1229,12 +1229,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					// or the row lies past the run's stored entries.
 					Calculation2 columnContext = range.sheet.ColumnAt(range.Column);
 					int runIndex = columnContext.IndexOfRow(range.Row);
-					Calculation2.CellRun run = columnContext.Runs.Items[runIndex];
+					Calculation2.Segment run = columnContext.Runs.Items[runIndex];
 					if (run.Kind == Calculation2.BlockKind.Text)
 					{
-						int offset = range.Row - run.StartRow;
+						int offset = range.Row - run.FirstRow;
 						if (offset < run.Count)
-							return columnContext.TextIndices.Items[run.FirstIndex + offset];
+							return columnContext.TextIndices.Items[run.Offset + offset];
 					}
 					return -1;
 				}

@@ -630,7 +630,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					int rowEnd = area.LastRow() - this.firstRow;
 					if ((options & ApplyOptions.Value2) != 0)
 					{
-						context.Sheet.ClearValues(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), false, false, false, false, false);
+						context.Sheet.ClearFormats(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn(), false, false, false, false, false);
 						if (columnBlocks != null)
 						{
 							// The upper bound stops at the last saved block, so columns beyond the
@@ -690,7 +690,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					// put back only after the loop, so removing one area cannot delete what was
 					// restored for another.
 					if ((options & ApplyOptions.Borders3) != 0)
-						context.Sheet.RemoveMergesInRange(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+						context.Sheet.RemoveMergesWithin(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
 					if ((options & ApplyOptions.Format) != 0)
 						context.Sheet.PivotTables.RemoveInRange(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
 					if ((options & ApplyOptions.Comments) != 0)
@@ -698,7 +698,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					if ((options & ApplyOptions.Protection) != 0)
 						context.Sheet.Comments.RemoveInRange(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
 					if ((options & ApplyOptions.Hyperlinks2) != 0)
-						context.Sheet.RemoveValidationsInRange(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+						context.Sheet.ApplyValidationShift(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
 					areaIndex++;
 				} while (areaIndex < this.owner.AreaCount2());
 				if (this.adjustments != null)
@@ -755,7 +755,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					}
 					else if (context.Sheet.Extension != null)
 					{
-						context.Sheet.UpdateAutoFilter(true);
+						context.Sheet.RefreshAutoFilter();
 					}
 				}
 				if (this.pendingValidations != null)
@@ -924,7 +924,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						}
 						else
 						{
-							Calculation2.CellFormat[] formats = calcCell.GetFormats();
+							Calculation2.CellNode[] formats = calcCell.GetFormats();
 							int formatIndex = calcCell.GetFormatIndex();
 							done += formats[formatIndex].lastRow - calcCell.GetRow() + 1;
 						}
@@ -963,7 +963,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				private Worksheet2 sheet;
 				private BondFunctions.Expression pendingReference;
 				private Cell position;
-				private Calculation2.CellKind mode;
+				private Calculation2.BlockKind mode;
 			}
 		}
 	}

@@ -340,7 +340,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				{
 					int row = this.range.Row;
 					int column = this.range.Column;
-					CodeMap culture = sheet.GetCulture();
+					CodeMap culture = sheet.GetLocale();
 					// Both formulas are built relative to the top-left cell of the range.
 					first = Worksheet2.RangeImpl.ValidationImpl.BuildFormula(sheet, row, column, type, op, formula1, 1, false, culture);
 					second = Worksheet2.RangeImpl.ValidationImpl.BuildFormula(sheet, row, column, type, op, formula2, 2, false, culture);
@@ -373,7 +373,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				{
 					int row = this.range.Row;
 					int column = this.range.Column;
-					CodeMap culture = sheet.GetCulture();
+					CodeMap culture = sheet.GetLocale();
 					first = Worksheet2.RangeImpl.ValidationImpl.BuildFormula(sheet, row, column, type, op, formula1, 1, false, culture);
 					second = Worksheet2.RangeImpl.ValidationImpl.BuildFormula(sheet, row, column, type, op, formula2, 2, false, culture);
 					// The rule changes only when the new settings differ, so an unchanged Modify
@@ -535,7 +535,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 				for (int i = 0; i < this.range.AreaCount2(); i++)
 				{
 					Range2 area = this.range.GetArea2(i);
-					this.range.sheet.RemoveValidation(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+					this.range.sheet.ApplyValidationShift(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
 				}
 				this.range.Notify();
 			}
@@ -800,7 +800,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 								CharBuffer rightText = rightStore.segments.Blocks[rightCursor.blockIndex].GetText(rightStore, rightCursor.offset, ref work.secondOrder, false);
 								// With custom keys the exact culture comparison is used instead of
 								// the ordinary text comparison.
-								int textResult = this.hasCustomKeys ? sheet.GetCulture().CompareCaseSensitive(ref leftText, ref rightText) : sheet.GetCulture().CompareIgnoreCase(ref leftText, ref rightText);
+								int textResult = this.hasCustomKeys ? sheet.GetLocale().CompareCaseSensitive(ref leftText, ref rightText) : sheet.GetLocale().CompareIgnoreCase(ref leftText, ref rightText);
 								if (textResult != 0)
 								{
 									return textResult * sortKey.KeySign;
@@ -839,17 +839,17 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 						// before comparing, so text that parses as a number orders among numbers.
 						if (work.firstKeyRange.IsText())
 						{
-							work.firstKeyRange.ParseText(sheet.GetCulture(), sheet.Book.Date1904, BondFunctions.NumericResult.CoercionMode.Coerce, -1);
+							work.firstKeyRange.ParseText(sheet.GetLocale(), sheet.Book.Date1904, BondFunctions.NumericResult.CoercionMode.Coerce, -1);
 						}
 						if (work.secondKeyRange.IsText())
 						{
-							work.secondKeyRange.ParseText(sheet.GetCulture(), sheet.Book.Date1904, BondFunctions.NumericResult.CoercionMode.Coerce, -1);
+							work.secondKeyRange.ParseText(sheet.GetLocale(), sheet.Book.Date1904, BondFunctions.NumericResult.CoercionMode.Coerce, -1);
 						}
 					}
 					int result;
 					if (this.hasCustomKeys && work.firstKeyRange.IsText() && work.secondKeyRange.IsText())
 					{
-						result = sheet.GetCulture().CompareCaseSensitive(ref work.firstKeyRange.text, ref work.secondKeyRange.text);
+						result = sheet.GetLocale().CompareCaseSensitive(ref work.firstKeyRange.text, ref work.secondKeyRange.text);
 					}
 					else
 					{

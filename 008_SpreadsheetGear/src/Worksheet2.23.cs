@@ -23,7 +23,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				CellRecord[] formats;
 				bool formatsMoved;
 				bool changed;
-				if (!this.sheet.ᝌ() || this.orientation != SortOrientation.Rows)
+				if (!this.sheet.hasHyperlinks || this.orientation != SortOrientation.Rows)
 				{
 					for (int x = 0; x < order.Length; x++)
 					{
@@ -342,7 +342,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 									CellRecord moved = target.GetCell(firstRow + n, sourceColumn);
 									CellRecord current = target.GetCell(firstRow + n, targetColumn);
 									CellRecord released = this.MergeSegment(ref moved, current);
-									target.ᜁ(firstRow + n, targetColumn, moved);
+									target.SetCellFormat(firstRow + n, targetColumn, moved);
 									if (released != null)
 									{
 										released.ᝬ();
@@ -358,7 +358,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								CellRecord saved = formats[r];
 								CellRecord current = target.GetCell(firstRow + r, targetColumn);
 								CellRecord released = this.MergeSegment(ref saved, current);
-								target.ᜁ(firstRow + r, targetColumn, saved);
+								target.SetCellFormat(firstRow + r, targetColumn, saved);
 								saved.ᝬ();
 								if (released != null)
 								{

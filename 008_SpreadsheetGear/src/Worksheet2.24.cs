@@ -44,7 +44,7 @@ internal partial class Worksheet2
 					if (!IsFreezePanes())
 						return metrics.ToPointGap(Math.Max(Split.YSplit - ComputeFrozenColumnOffset(), 20));
 					// Frozen: the height of YSplit rows starting at the top row.
-					return metrics.ToPointGapFromTwips(sheet.GetRowRangeHeight(metrics, GetTopRow(), GetTopRow() + Split.YSplit - 1));
+					return metrics.ToPointGapFromTwips(sheet.GetRowsHeightPixels(metrics, GetTopRow(), GetTopRow() + Split.YSplit - 1));
 				}
 				return 0;
 			}
@@ -113,12 +113,12 @@ internal partial class Worksheet2
 			if (c != 0)
 			{
 				RangeUtil.ValidateColumn(c - 1);
-				ret = sheet.ColumnRangeToPoints(metrics, 0, c - 1);
+				ret = sheet.GetColumnsWidthExact(metrics, 0, c - 1);
 			}
 			if (col != 0)
 			{
 				RangeUtil.ValidateColumn(c);
-				ret += sheet.ColumnWidthToPoints(metrics, c) * col;
+				ret += sheet.GetColumnWidthExact(metrics, c) * col;
 			}
 			return ret;
 		}
@@ -126,13 +126,13 @@ internal partial class Worksheet2
 		public double PointsToColumn(double x)
 		{
 			EnsureInitialized();
-			return sheet.PointsToColumnPosition(GetPaneMetrics(), x);
+			return sheet.GetColumnAtOffsetExact(GetPaneMetrics(), x);
 		}
 
 		public double PointsToRow(double y)
 		{
 			EnsureInitialized();
-			return sheet.PointsToRowPosition(y);
+			return sheet.GetRowAtPoints(y);
 		}
 
 		/// <summary>
@@ -147,12 +147,12 @@ internal partial class Worksheet2
 			if (r != 0)
 			{
 				RangeUtil.ValidateRow(r - 1);
-				ret = sheet.RowRangeToPoints(0, r - 1);
+				ret = sheet.GetRowsHeightPoints(0, r - 1);
 			}
 			if (row != 0)
 			{
 				RangeUtil.ValidateRow(r);
-				ret += sheet.RowHeightToPoints(r) * row;
+				ret += sheet.GetRowHeightPoints(r) * row;
 			}
 			return ret;
 		}
@@ -322,7 +322,7 @@ internal partial class Worksheet2
 
 		internal void EnsureInitialized()
 		{
-			sheet.CheckValid();
+			sheet.EnsureCalculated();
 		}
 
 		internal void RemoveLockedShapes()
@@ -434,7 +434,7 @@ internal partial class Worksheet2
 				{
 					// If any listed shape is selected, the whole shape selection is cleared. A_1
 					// decides whether that is notified.
-					if (SelectedShapes.ContainsShape(A_0.Item2(i)))
+					if (SelectedShapes.ContainsShape(A_0[i]))
 					{
 						SelectedShapes = null;
 						if (!A_1)
@@ -491,7 +491,7 @@ internal partial class Worksheet2
 			int req = wa.ToPixelSpacing(Math.Max(Split.XSplit - ComputeFrozenRowOffset(), 20));
 			while (index < 16383)
 			{
-				twips += width = sheet.GetColumnWidthUnits(wa, index);
+				twips += width = sheet.GetColumnWidthPixels(wa, index);
 				int delta = twips - req;
 				if (delta < 0)
 					++index;
@@ -528,7 +528,7 @@ internal partial class Worksheet2
 			int req = wa.ToEmuOffset(Math.Max(Split.YSplit - ComputeFrozenColumnOffset(), 20));
 			while (index < 1048575)
 			{
-				twips += height = sheet.GetRowHeightUnits(wa, index);
+				twips += height = sheet.GetRowHeightPixels(wa, index);
 				int delta = twips - req;
 				if (delta < 0)
 					++index;
@@ -595,7 +595,7 @@ internal partial class Worksheet2
 
 		internal void RegisterWindow()
 		{
-			sheet.CellGrid.RegisterWindow(this);
+			sheet.CellGrid.CopyFrom(this);
 		}
 
 		internal int GetColumnSpanHint() { return columnSpanHint; }
@@ -631,7 +631,7 @@ internal partial class Worksheet2
 			if (A_0 != 0)
 			{
 				TextMetrics wa = GetPaneMetrics();
-				A_0 = wa.ToTwips(sheet.GetColumnRangeWidth(wa, GetLeftColumn(), twips - 1)) + ComputeFrozenRowOffset();
+				A_0 = wa.ToTwips(sheet.GetColumnsWidthPixels(wa, GetLeftColumn(), twips - 1)) + ComputeFrozenRowOffset();
 			}
 			// The top-left column of the right panes only ever moves forward here.
 			if (Split.XSplit != A_0 || twips > Split.GetTopLeftColumn() || IsFreezePanes())
@@ -661,7 +661,7 @@ internal partial class Worksheet2
 			if (A_0 != 0)
 			{
 				TextMetrics wa = GetPaneMetrics();
-				A_0 = wa.ToTwipsHeight(sheet.GetRowRangeHeight(wa, GetTopRow(), GetTopRow() + A_0 - 1)) + ComputeFrozenColumnOffset();
+				A_0 = wa.ToTwipsHeight(sheet.GetRowsHeightPixels(wa, GetTopRow(), GetTopRow() + A_0 - 1)) + ComputeFrozenColumnOffset();
 			}
 			if (Split.YSplit != A_0 || twips > Split.GetTopLeftRow() || IsFreezePanes())
 			{
@@ -810,8 +810,8 @@ internal partial class Worksheet2
 				}
 				else
 				{
-					SetCurrentRange(A_0.GetCurrentRange().CloneForSheet(owner.sheet));
-					activeRange = A_0.activeRange.CloneForSheet(owner.sheet);
+					SetCurrentRange(A_0.GetCurrentRange().CloneFor(owner.sheet));
+					activeRange = A_0.activeRange.CloneFor(owner.sheet);
 				}
 				activeAreaIndex = A_0.activeAreaIndex;
 			}

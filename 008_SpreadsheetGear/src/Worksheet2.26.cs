@@ -48,11 +48,11 @@ this.Context |= Worksheet2.RowFlags.ThickBottom;
 return;
 case "outlineLevelRow":
 Reader.ReadInt(0, 7);
-this.Owner.DisplayOptions.ᜄ();
+this.Owner.DisplayOptions.MarkRowsDirty();
 return;
 case "outlineLevelCol":
 Reader.ReadInt(0, 7);
-this.Owner.DisplayOptions.ᜃ();
+this.Owner.DisplayOptions.MarkColumnsDirty();
 return;
 default:
 Reader.UnknownAttribute();
@@ -98,7 +98,7 @@ this.owner.DefaultFormat.ᜁ(a.min, a.max, b);
 if (a.width > 0 && a.width != this.owner.ProtectionOptions.ᜆ()) {
 this.owner.ProtectionOptions.ᜂ(a.min, a.max, a.width);
 }
-if (a.flags != this.owner.ᜥ()) {
+if (a.flags != this.owner.GetDefaultColumnFlags()) {
 this.owner.flags.ᜂ(a.min, a.max, (int)(ushort)a.flags);
 }
 // The gap filling relies on col elements arriving in ascending order.
@@ -159,7 +159,7 @@ return;
 case "outlineLevel":
 // An outline level from 0 to 7 fits the three OutlineMask bits.
 this.flags = (Worksheet2.ColumnFlags)(ushort)((ushort)this.flags | (ushort)this.parent.reader.ReadInt(0, 7));
-this.parent.owner.DisplayOptions.ᜃ();
+this.parent.owner.DisplayOptions.MarkColumnsDirty();
 return;
 case "collapsed":
 if (!this.parent.reader.bbo()) {
@@ -182,7 +182,7 @@ internal void Read() {
 if (reader.ElementName() == "mergeCell") {
 // The array is grown before the write when it is full.
 if (this.owner.MergeAreaCount == this.owner.MergeAreas.Length) {
-this.owner.dia();
+this.owner.GrowMergeAreas();
 }
 reader.GetXmlReader().MoveToAttribute("ref");
 reader.ReadRange(out this.owner.MergeAreas[this.owner.MergeAreaCount]);
@@ -294,5 +294,12 @@ Kind2 = 2,
 Kind3 = 3,
 Kind4 = 4,
 Kind5 = 5,
+// The kinds under the names the binary writer gives them.
+Empty = Kind0,
+Number = Kind1,
+Text = Kind2,
+Logical = Kind3,
+Error = Kind4,
+EmptyText = Kind5,
 }
 }

@@ -38,7 +38,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			int visibleCount = from.CountVisibleRange(ref from.CellFlags, fromTop, fromBottom);
 			if (visibleCount != 0 && visibleCount != fromRowCount)
 			{
-				PasteSpecialByRows(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight, options, pasteOperation, ref change);
+				CopyTiled(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight, options, pasteOperation, ref change);
 				return;
 			}
 		}
@@ -73,28 +73,28 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		{
 			if ((options & CopyOptions.Option13) == 0)
 			{
-				ClearComments(destTop, destLeft, destBottom, destRight);
+				RemoveCommentRange(destTop, destLeft, destBottom, destRight);
 				PasteComments(shifter, from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight);
 			}
 			if ((options & CopyOptions.Option12) == 0)
 			{
-				ClearMergeAreas(destTop, destLeft, destBottom, destRight);
+				RemoveMergesWithin(destTop, destLeft, destBottom, destRight);
 				PasteMergeAreas(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight);
 			}
 		}
 		if ((options & CopyOptions.Option5) != 0)
 		{
-			ClearPivotTables(destTop, destLeft, destBottom, destRight);
+			ClearStoredFormats(destTop, destLeft, destBottom, destRight);
 			PastePivotTables(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight);
 		}
 		if ((options & CopyOptions.Option10) != 0)
 		{
-			ClearHyperlinks(destTop, destLeft, destBottom, destRight);
+			ApplyValidationShift(destTop, destLeft, destBottom, destRight);
 			PasteHyperlinks(shifter, from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight);
 		}
 		if ((options & CopyOptions.Option11) != 0)
 		{
-			ClearShapes(destTop, destLeft, destBottom, destRight);
+			RemoveShapesInRange(destTop, destLeft, destBottom, destRight);
 			PasteShapes(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight, (options & CopyOptions.Option7) != 0);
 		}
 
@@ -163,9 +163,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		if ((options & (CopyOptions.Option2 | CopyOptions.Option3 | CopyOptions.Option6 | CopyOptions.Option7)) == 0 && !withOperation)
 		{
 			if ((options & CopyOptions.Option5) != 0)
-				formulasChanged = PasteCellValues(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight, (options & CopyOptions.Option4) != 0, shifter);
+				formulasChanged = CopyColumnCells(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight, (options & CopyOptions.Option4) != 0, shifter);
 			if ((options & CopyOptions.Option1) != 0)
-				PasteCellFormats(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight);
+				CopyFormats(from, fromTop, fromLeft, fromBottom, fromRight, destTop, destLeft, destBottom, destRight);
 		}
 		else
 		{
@@ -403,7 +403,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								destExpression = Ranges().Intern(destExpression);
 								operands[0] = operands[1] = null;
 								destExpression = Ranges().Wrap(destExpression, ItemState.Option0, true);
-								SetExpression(destRow, destCol, destExpression);
+								SetFormula(destRow, destCol, destExpression);
 								formulasChanged = true;
 							}
 						}
@@ -433,7 +433,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								run = span;
 						}
 						if ((options & CopyOptions.Option1) != 0 && !skipCell)
-							SetCellFormatRange(destRow, destCol, destRow + run - 1, pendingFormat);
+							SetColumnFormatRange(destRow, destCol, destRow + run - 1, pendingFormat);
 						r += run - 1;
 						// If the run covers every destination row, sets no format, and both
 						// columns lie beyond the stored column arrays, then the following columns
@@ -692,7 +692,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					replacement = format.WithBorders(edges);
 				}
 				if ((object)current != (object)replacement)
-					SetCellFormatArea(row, column, runEnd, column, replacement);
+					SetFormatRange(row, column, runEnd, column, replacement);
 				row = runEnd + 1;
 			} while (row <= lastRow);
 		}
@@ -723,10 +723,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		int columnDelta = 0;
 		// Contents, comments, links and shapes in the deleted block are cleared before anything
 		// shifts into it.
-		ClearCells(firstRow, firstColumn, lastRow, lastColumn, false);
-		ClearComments(firstRow, firstColumn, lastRow, lastColumn);
-		ClearHyperlinks(firstRow, firstColumn, lastRow, lastColumn);
-		ClearShapes(firstRow, firstColumn, lastRow, lastColumn);
+		ClearCellRange(firstRow, firstColumn, lastRow, lastColumn, false);
+		RemoveCommentRange(firstRow, firstColumn, lastRow, lastColumn);
+		ApplyValidationShift(firstRow, firstColumn, lastRow, lastColumn);
+		RemoveShapesInRange(firstRow, firstColumn, lastRow, lastColumn);
 		int kept, lastUsedColumn;
 		if (direction == DeleteShiftDirection.Left)
 		{
@@ -815,7 +815,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							// A partial-row delete moves formats cell by cell, each cell taking
 							// the format of the cell columnCount to its right. Only differences
 							// are stored.
-							CellRecord shifted = column <= 16383 ? GetCell(row, column + columnCount) : GetEmptyFormat();
+							CellRecord shifted = column <= 16383 ? GetCell(row, column + columnCount) : DefaultFormat.DefaultRecord();
 							if ((object)GetCell(row, column) != (object)shifted)
 							{
 								EnsureColumn(column);

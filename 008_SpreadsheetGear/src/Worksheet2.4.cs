@@ -181,7 +181,7 @@ internal partial class Worksheet2
 
     internal int ColumnOutlineLevelCount()
     {
-        return DisplayOptions.ColumnLevelCount();
+        return DisplayOptions.GetColumnExtent();
     }
 
     /// <summary>
@@ -434,7 +434,7 @@ internal partial class Worksheet2
                             state.Row2 = rowEnd;
                             state.Column1 = columnStart;
                             state.Column2 = columnEnd;
-                            EvaluateBlock(ref state, operand.Values(), rowOffset, columnOffset);
+                            FillRange(ref state, operand.Values(), rowOffset, columnOffset);
                             columnOffset += columnEnd - columnStart + 1;
                         }
                         column = columnEnd + 1;
@@ -513,12 +513,12 @@ internal partial class Worksheet2
 
     internal NumberFormat2 GetDisplayNumberFormat(int row, int column)
     {
-        return GetDisplayRecord(row, column).GetNumberFormat();
+        return GetCell(row, column).GetNumberFormat();
     }
 
     internal void CreateFormatCursor(out FormatCursor cursor)
     {
-        cursor = new FormatCursor(SetImpl.GetLocale(), dgc);
+        cursor = new FormatCursor(SetImpl.GetLocale(), formatCache);
     }
 
     internal int RowOutlineLevel(int row)
@@ -528,14 +528,14 @@ internal partial class Worksheet2
 
     internal int RowOutlineLevelCount()
     {
-        return DisplayOptions.RowLevelCount();
+        return DisplayOptions.GetRowExtent();
     }
 
     internal int GetRowHeightTwips(int row)
     {
         // EnsureRowHeights must run before CellLevels is read, so stale or unfitted heights are
         // not returned.
-        EnsureRowHeights(row, row);
+        RefreshRows(row, row);
         if (!IsHiddenColumn(row))
             return CellLevels.GetValue(row);
         return 0;
@@ -546,7 +546,7 @@ internal partial class Worksheet2
         // 1048576 is one past the last row index and gives a height of 0.
         if (row != 1048576)
         {
-            EnsureRowHeights(row, row);
+            RefreshRows(row, row);
             if (!IsHiddenColumn(row))
                 return metrics.ToEmuOffset(CellLevels.GetValue(row));
         }
@@ -559,7 +559,7 @@ internal partial class Worksheet2
     /// </summary>
     internal int GetRowsHeightPixels(TextMetrics metrics, int firstRow, int lastRow)
     {
-        EnsureRowHeights(firstRow, lastRow);
+        RefreshRows(firstRow, lastRow);
         int total = 0;
         int next, start, end, height, rowFlags, current;
         do
@@ -583,7 +583,7 @@ internal partial class Worksheet2
     {
         if (row != 1048576)
         {
-            EnsureRowHeights(row, row);
+            RefreshRows(row, row);
             if (!IsHiddenColumn(row))
                 return CellLevels.GetValue(row) / 20d;
         }
@@ -594,7 +594,7 @@ internal partial class Worksheet2
     {
         if (row != 1048576)
         {
-            EnsureRowHeights(row, row);
+            RefreshRows(row, row);
             return CellLevels.GetValue(row) / 20d;
         }
         return 0d;
@@ -730,7 +730,7 @@ internal partial class Worksheet2
             // Rows are auto-fitted when none of bits 8, 32 or 256 (mask 296) is set. 'row' does
             // not move in that case, so the same run is read again with its new height.
             // AutoFitRows sets bit 256, and that ends this repeat.
-            if (!dgo && (rowFlags & 296) == 0)
+            if (!isDrawingUpdating && (rowFlags & 296) == 0)
             {
                 AutoFitRows(row, next - 1, end);
             }
@@ -792,7 +792,7 @@ internal partial class Worksheet2
             CellFlags.GetRun(row, out start, out end, out rowFlags);
             if (next > end + 1)
                 next = end + 1;
-            if (!dgo && (rowFlags & 296) == 0)
+            if (!isDrawingUpdating && (rowFlags & 296) == 0)
             {
                 AutoFitRows(row, next - 1, end);
             }
@@ -838,7 +838,7 @@ internal partial class Worksheet2
 
     internal double GetRowsHeightPoints(int firstRow, int lastRow)
     {
-        EnsureRowHeights(firstRow, lastRow);
+        RefreshRows(firstRow, lastRow);
         double total = 0d;
         int next, start, end, height, rowFlags, current;
         do
@@ -861,7 +861,7 @@ internal partial class Worksheet2
 
     internal int GetVisibleRowHeightTwips(int row)
     {
-        EnsureRowHeights(row, row);
+        RefreshRows(row, row);
         if (!IsHiddenColumn(row))
             return CellLevels.GetValue(row);
         return 0;
@@ -869,7 +869,7 @@ internal partial class Worksheet2
 
     internal int GetRowsHeightTwips(int firstRow, int lastRow)
     {
-        EnsureRowHeights(firstRow, lastRow);
+        RefreshRows(firstRow, lastRow);
         int total = 0;
         int next, start, end, height, rowFlags, current;
         do
@@ -899,7 +899,7 @@ internal partial class Worksheet2
     internal void GetCommentBounds(int row, int column, out double left, out double top, out double width, out double height)
     {
         Range2 area = new Range2(row, column);
-        ExpandToMergeArea(ref area);
+        TryGetMergeArea(ref area);
         // The box sits 9 points to the right of the merge area's right edge. Its top is 5 points
         // above the row's top, but never less than 2. Its size is always the same.
         left = CellGrid.ColumnToPoints(area.LastColumn() + 1) + 9d;
@@ -1143,7 +1143,7 @@ internal partial class Worksheet2
     {
         SetImpl.TextBuffer.Assign(text);
         FormatCursor cursor = new FormatCursor(GetLocale(), SetImpl.TextBuffer);
-        IRange range = ParseRange(ref cursor, CalculationEngine.ParseInfo.ParseTarget.Reference, style);
+        IRange range = ParseRange(ref cursor, CalculationEngine.CellRefContext.ParseState.Read, style);
         if (range != null)
         {
             cursor.SkipWhitespace();
@@ -1153,14 +1153,14 @@ internal partial class Worksheet2
         return range;
     }
 
-    private IRange ParseRange(ref FormatCursor cursor, CalculationEngine.ParseInfo.ParseTarget target, ReferenceStyle style)
+    private IRange ParseRange(ref FormatCursor cursor, CalculationEngine.CellRefContext.ParseState target, ReferenceStyle style)
     {
         BondFunctions.Expression expression = null;
         CalculationEngine engine = GetEngine();
         try
         {
             int row, column;
-            GetActiveCell(out row, out column);
+            GetActiveCellPosition(out row, out column);
             expression = engine.Parse(ref cursor, this, row, column, ItemState.Option1, style, this, target, true, false, false, false);
             if (expression != null)
             {
@@ -1177,14 +1177,14 @@ internal partial class Worksheet2
         return null;
     }
 
-    private object EvaluateText(ref FormatCursor cursor, CalculationEngine.ParseInfo.ParseTarget target)
+    private object EvaluateText(ref FormatCursor cursor, CalculationEngine.CellRefContext.ParseState target)
     {
         BondFunctions.Expression expression = null;
         CalculationEngine engine = GetEngine();
         try
         {
             int row, column;
-            GetActiveCell(out row, out column);
+            GetActiveCellPosition(out row, out column);
             expression = engine.Parse(ref cursor, this, row, column, ItemState.Option0, SetImpl.GetReferenceStyle(), this, target, true, false, false, false);
             if (expression != null)
             {

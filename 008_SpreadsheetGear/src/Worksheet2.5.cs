@@ -275,8 +275,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		}
 		while (index >= 0 && index <= ptrs.ᜈ());
 		// Notification happens only when some hidden state actually flipped.
-		if (changed && ᜀ(ref ptrs))
-			ᜊ();
+		if (changed && IsRowStore(ref ptrs))
+			OnRowsChanged();
 		return index;
 	}
 
@@ -792,7 +792,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					lastRow = shapeLastRow;
 				if (shapeLastCol > lastCol)
 					lastCol = shapeLastCol;
-				if ((int)PageSetup.PrintComments == 0)
+				if ((int)get_PageSetup().PrintComments == 0)
 					drawingBounds.ExpandToRect(shapeFirstRow, shapeFirstCol, shapeLastRow, shapeLastCol);
 				if (dir.DisplayDrawingObjects != SpreadsheetGear.DisplayDrawingObjects.Hide)
 					ShapeCollection.ᜀ(ref drawingBounds);

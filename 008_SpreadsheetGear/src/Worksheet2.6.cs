@@ -19,7 +19,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         int columnShift = 0;
         if (direction == InsertShiftDirection.Right)
         {
-            this.ᜀ(firstRow, firstColumn, lastRow, 32767, false, true, true);
+            this.ApplyDrawingLayout(firstRow, firstColumn, lastRow, 32767, false, true, true);
             columnShift = columnCount;
             // A block spanning all 1048576 rows is a whole-column insert, so per-column stores
             // shift wholesale instead of cell by cell.
@@ -28,7 +28,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 this.ProtectionOptions.ᜇ(firstColumn, columnCount);
                 this.flags.ᜇ(firstColumn, columnCount);
                 this.flags.ᜀ(firstColumn, lastColumn, 8, false);
-                this.DisplayOptions.ᜃ();
+                this.DisplayOptions.MarkColumnsDirty();
                 this.DefaultFormat.ᜀ(firstColumn, columnCount, dir.GetStyleCache(), this.DefaultFormat.ᜇ(firstColumn));
                 this.CellGrid.ᜂ(firstColumn, columnCount);
                 this.PrintHeaderFooter.ᜁ(firstColumn, columnCount);
@@ -61,7 +61,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 bool copyPrevious = false;
                 if (firstColumn != 0 && firstColumn <= this.columns.Length && !this.columns[firstColumn - 1].ᜎ())
                 {
-                    this.ᜁ(lastColumn);
+                    this.EnsureColumnCapacity(lastColumn);
                     copyPrevious = true;
                 }
                 int lastMoved = this.columns.Length - 1;
@@ -81,7 +81,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 {
                     // The store must first reach the highest destination index, lastColumn + 1 +
                     // (lastMoved - firstColumn), before the block copy.
-                    this.ᜁ(lastColumn + (1 + (lastMoved - firstColumn)));
+                    this.EnsureColumnCapacity(lastColumn + (1 + (lastMoved - firstColumn)));
                     ArrayCopy.ᜀ(this.columns, firstColumn, this.columns, lastColumn + 1, lastMoved - firstColumn + 1);
                 }
                 int lastCleared = Math.Min(this.columns.Length - 1, lastColumn);
@@ -101,9 +101,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             while (row <= 1048575)
                             {
                                 int runEnd;
-                                CellRecord current = this.ᜀ(row, 1048575, k, out runEnd);
+                                CellRecord current = this.GetFormatForSpan(row, 1048575, k, out runEnd);
                                 int nextRunEnd;
-                                CellRecord next = this.ᜀ(row, 1048575, lastColumn + 1, out nextRunEnd);
+                                CellRecord next = this.GetFormatForSpan(row, 1048575, lastColumn + 1, out nextRunEnd);
                                 runEnd = Math.Min(runEnd, nextRunEnd);
                                 CellRecord merged = current.ᜃ(next);
                                 if (merged != current)
@@ -135,7 +135,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     if (sourceEnd >= firstRow && source.ᜂ(firstRow, sourceEnd))
                     {
                         copied = sourceEnd - firstRow + 1;
-                        Calculation2 target = this.djc(column)[column];
+                        Calculation2 target = this.GetColumns(column)[column];
                         target.CopyCells(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
                         target.ᜉ(firstRow, sourceEnd);
                     }
@@ -156,9 +156,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     for (int row = firstRow; row <= lastRow; row = runEnd)
                     {
                         int targetEnd = row;
-                        this.ᜀ(ref targetEnd, column);
+                        this.ClampToMaxExtent(ref targetEnd, column);
                         int sourceEnd = row;
-                        this.ᜀ(ref sourceEnd, column - columnCount);
+                        this.ClampToMaxExtent(ref sourceEnd, column - columnCount);
                         // Formats are copied in runs, each stopping where either the destination
                         // or the source run ends. A run is written only when the format differs,
                         // so unchanged stores stay untouched.
@@ -166,7 +166,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         CellRecord format = this.bzl(row, column - columnCount);
                         if (this.bzl(row, column) != format)
                         {
-                            this.ᜁ(column);
+                            this.EnsureColumnCapacity(column);
                             this.columns[column].ᜁ(row, Math.Min(runEnd - 1, lastRow), format);
                         }
                     }
@@ -205,7 +205,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         }
                         if (this.bzl(row, column) != format)
                         {
-                            this.ᜁ(column);
+                            this.EnsureColumnCapacity(column);
                             this.columns[column].ᜀ(row, format);
                         }
                     }
@@ -230,7 +230,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         }
         else
         {
-            this.ᜀ(firstRow, firstColumn, 1048575, lastColumn, true, false, true);
+            this.ApplyDrawingLayout(firstRow, firstColumn, 1048575, lastColumn, true, false, true);
             rowShift = rowCount;
             // A block spanning all 16384 columns is a whole-row insert, so the per-row stores
             // shift and the new rows take the first row's format or a fallback.
@@ -239,11 +239,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 this.CellLevels.ᜇ(firstRow, rowCount);
                 this.CellFlags.ᜇ(firstRow, rowCount);
                 this.CellFlags.ᜀ(firstRow, lastRow, 8, false);
-                this.DisplayOptions.ᜄ();
+                this.DisplayOptions.MarkRowsDirty();
                 CellRecord format = this.CellValues.ᜇ(firstRow);
                 if (format == null)
                 {
-                    format = this.ᜠ();
+                    format = this.DefaultFormat.DefaultRecord();
                 }
                 this.CellValues.ᜀ(firstRow, rowCount, dir.GetStyleCache(), format);
                 this.CellGrid.ᜀ(firstRow, rowCount);
@@ -274,7 +274,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     }
                     if (row >= firstRow)
                     {
-                        this.ᜁ(column);
+                        this.EnsureColumnCapacity(column);
                         do
                         {
                             CellRecord format = this.bzl(row, column);
@@ -300,7 +300,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     {
                         if (this.bzl(row, column) != fillFormat)
                         {
-                            this.ᜁ(column);
+                            this.EnsureColumnCapacity(column);
                             this.columns[column].ᜀ(row, fillFormat);
                         }
                     }

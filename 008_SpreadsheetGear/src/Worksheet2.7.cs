@@ -139,6 +139,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						reader.ThrowCorrupt();
 					}
+					WorkbookContext2.SetUsesR1C1(referenceStyle == SpreadsheetGear.ReferenceStyle.R1C1);
 					if (settings == null)
 					{
 						continue;
@@ -190,28 +191,28 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						continue;
 					}
-					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().LeftMargin);
+					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().LeftMargin2);
 					continue;
 				case 39:
 					if (reader.RecordType() != RecordWriterMode.RightMargin)
 					{
 						continue;
 					}
-					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().RightMargin2);
+					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().RightMarginInches);
 					continue;
 				case 40:
 					if (reader.RecordType() != RecordWriterMode.TopMargin)
 					{
 						continue;
 					}
-					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().TopMargin2);
+					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().TopMarginInches);
 					continue;
 				case 41:
 					if (reader.RecordType() != RecordWriterMode.BottomMargin)
 					{
 						continue;
 					}
-					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().BottomMargin);
+					((IFormulaReader)reader).ReadDouble(ref this.GetPageSetup().BottomMargin2);
 					continue;
 				case 42:
 					if (reader.RecordType() != RecordWriterMode.PrintHeaders)
@@ -294,7 +295,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					DisplayOptions.Enabled = (sheetOptions & 32) != 0;
 					DisplayOptions.SummaryRowBelow = (sheetOptions & 64) != 0;
 					DisplayOptions.SummaryColumnRight = (sheetOptions & 128) != 0;
-					this.GetPageSetup().UseDefaultZoom = (sheetOptions & 256) != 0;
+					this.GetPageSetup().FitEnabled = (sheetOptions & 256) != 0;
 					// This is true only when bit 1024 is set and bit 512 is clear.
 					CellGrid.SetShowOutlineSymbols((sheetOptions & 1536) == 1024);
 					continue;
@@ -434,7 +435,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					reader.ReadInt16At(8);
 					int usedColumns = reader.ReadInt16At(10);
 					MaxCapacity = usedRows;
-					MaxColumns = usedColumns;
+					GrowthLimit = usedColumns;
 					continue;
 				case 8:
 					if (reader.RecordType() != RecordWriterMode.Row)
@@ -558,7 +559,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					for (; mulRkColumn <= mulRkLastColumn; ++mulRkColumn, mulRkOffset += 6)
 					{
 						reader.SetStyleOffset(mulRkOffset);
-						this.SetCellStyle(mulRkRow, mulRkColumn, reader.ReadStyleIndex());
+						this.SetCellFormatIfNotDefault(mulRkRow, mulRkColumn, reader.ReadStyleIndex());
 						if ((int)reader.DecodeRk(mulRkOffset + 2) == 0)
 						{
 							base.SetNumber(mulRkRow, mulRkColumn, reader.Number, false);
@@ -595,7 +596,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						for (; mulBlankColumn <= mulBlankLastColumn; ++mulBlankColumn, mulBlankOffset += 2)
 						{
 							reader.SetStyleOffset(mulBlankOffset);
-							this.SetCellStyle(mulBlankRow, mulBlankColumn, reader.ReadStyleIndex());
+							this.SetCellFormatIfNotDefault(mulBlankRow, mulBlankColumn, reader.ReadStyleIndex());
 						}
 						continue;
 					}
@@ -855,7 +856,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						continue;
 					}
-					this.ReadSheetExtension(reader);
+					this.ReadTabColor(reader);
 					continue;
 				case 62:
 					if (reader.RecordType() != RecordWriterMode.Window2)
@@ -1146,8 +1147,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						continue;
 					}
-					CellGrid.Split.HorizontalPosition = reader.ReadUInt16();
-					CellGrid.Split.VerticalPosition = reader.ReadUInt16();
+					CellGrid.Split.XSplit = reader.ReadUInt16();
+					CellGrid.Split.YSplit = reader.ReadUInt16();
 					CellGrid.Split.SetTopLeftRow((int)reader.ReadUInt16());
 					CellGrid.Split.SetTopLeftColumn((int)reader.ReadByte());
 					reader.Skip(1);
@@ -1255,13 +1256,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			// sheet is read.
 			Workbook.SetSettings(settings);
 		}
-		if (commentSet != null && commentSet.Data != null && commentSet.Data.Length == 8224)
+		if (commentSet != null && commentSet.PrinterData != null && commentSet.PrinterData.Length == 8224)
 		{
-			commentSet.Data = null;
+			commentSet.PrinterData = null;
 		}
 		// With no split in either direction, flag value 8 is cleared. This waits until all records
 		// are read because the Window2 and Pane records may come in either order.
-		if ((CellGrid.Split.HorizontalPosition | CellGrid.Split.VerticalPosition) == 0)
+		if ((CellGrid.Split.XSplit | CellGrid.Split.YSplit) == 0)
 		{
 			CellGrid.ViewFlags &= (RangeCache.PaneFlags)65527;
 		}

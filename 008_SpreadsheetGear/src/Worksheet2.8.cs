@@ -41,7 +41,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         WritePageMargins(tw);
         GetPageSetup().WritePageSetup(tw, null, true);
         GetPageSetup().WriteHeaderFooter(tw, null);
-        WriteDrawing(tw);
+        WriteDrawingElement(tw);
 
         w.WriteEndElement();
     }
@@ -88,7 +88,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         GetPageSetup().WriteHeaderFooter(tw, null);
         PrintSetup.WriteTo(tw, true);
         PrintHeaderFooter.WriteTo(tw, false);
-        WriteDrawing(tw);
+        WriteDrawingElement(tw);
 
         w.WriteEndElement();
     }
@@ -140,8 +140,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     private void WriteSheetPr(PartWriter tw) {
         bool haveColor = !(WebExtension.ᜉ() | WebExtension.ᜆ());
 
-        bool haveOutline = DisplayOptions.Enabled || !(DisplayOptions.SummaryRowBelow & DisplayOptions.dns & CellGrid.IsShowOutlineSymbols());
-        bool havePageSetup = !IsSelected || GetPageSetup().UseDefaultZoom;
+        bool haveOutline = DisplayOptions.Enabled || !(DisplayOptions.SummaryRowBelow & DisplayOptions.SummaryColumnRight & CellGrid.IsShowOutlineSymbols());
+        bool havePageSetup = !IsSelected || GetPageSetup().FitEnabled;
 
         if (IsRightToLeft | IsFrozenRange | haveColor | haveOutline | havePageSetup | (!Scenarios.ᜄ() && tw.OwnerContext().WritesCodeNames())) {
             tw.StartElement("sheetPr");
@@ -168,7 +168,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     private void WritePageSetUpPr(PartWriter tw) {
         tw.StartElement("pageSetUpPr");
         tw.WriteBoolAttributeIfFalse("autoPageBreaks", IsSelected);
-        tw.WriteBoolAttributeIfTrue("fitToPage", GetPageSetup().UseDefaultZoom);
+        tw.WriteBoolAttributeIfTrue("fitToPage", GetPageSetup().FitEnabled);
         tw.EndElement();
     }
 
@@ -183,7 +183,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         tw.StartElement("outlinePr");
         tw.WriteBoolAttributeIfTrue("applyStyles", DisplayOptions.Enabled);
         tw.WriteBoolAttributeIfFalse("summaryBelow", DisplayOptions.SummaryRowBelow);
-        tw.WriteBoolAttributeIfFalse("summaryRight", DisplayOptions.dns);
+        tw.WriteBoolAttributeIfFalse("summaryRight", DisplayOptions.SummaryColumnRight);
         tw.WriteBoolAttributeIfFalse("showOutlineSymbols", CellGrid.IsShowOutlineSymbols());
         tw.EndElement();
     }
@@ -233,7 +233,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         tr.ReadRange(out r);
 
         MaxCapacity = r.LastRow();
-        dimensionLastColumn = r.LastColumn();
+        GrowthLimit = r.LastColumn();
     }
 
     private void WriteDimension(PartWriter tw) {
@@ -251,12 +251,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
     private void WritePageMargins(PartWriter tw) {
         tw.StartElement("pageMargins");
-        tw.WriteDoubleAttribute("left", GetPageSetup().LeftMargin);
-        tw.WriteDoubleAttribute("right", GetPageSetup().RightMargin2);
-        tw.WriteDoubleAttribute("top", GetPageSetup().TopMargin2);
-        tw.WriteDoubleAttribute("bottom", GetPageSetup().BottomMargin);
-        tw.WriteDoubleAttribute("header", GetPageSetup().HeaderMargin);
-        tw.WriteDoubleAttribute("footer", GetPageSetup().FooterMargin);
+        tw.WriteDoubleAttribute("left", GetPageSetup().LeftMargin2);
+        tw.WriteDoubleAttribute("right", GetPageSetup().RightMarginInches);
+        tw.WriteDoubleAttribute("top", GetPageSetup().TopMarginInches);
+        tw.WriteDoubleAttribute("bottom", GetPageSetup().BottomMargin2);
+        tw.WriteDoubleAttribute("header", GetPageSetup().HeaderMargin2);
+        tw.WriteDoubleAttribute("footer", GetPageSetup().FooterMargin2);
         tw.EndElement();
     }
 
@@ -268,12 +268,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         s.Reader.ᜱ();
     }
 
-    private void WriteDrawing(PartWriter tw) {
+    private void WriteDrawingElement(PartWriter tw) {
         if (ShapeCollection != null && ShapeCollection.Count != 0) {
             tw.StartElement("drawing");
             string rId = tw.NextRelationshipId();
             tw.OutputWriter.WriteAttributeString("r", "id", null, rId);
-            tw.AddRelatedPart(tw.OwnerContext().NextDrawingPath(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", rId, new Action<PartWriter>(WriteDrawingPart));
+            tw.AddRelatedPart(tw.OwnerContext().NextDrawingPath(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", rId, new Action<PartWriter>(WriteDrawing));
             tw.EndElement();
         }
     }
@@ -355,7 +355,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             if (styleLast < last) last = styleLast;
             if (widthLast < last) last = widthLast;
 
-            if (colFlags != (ushort)dfltFlags || width != dfltWidth || style.ede() != dfltStyle || (cudaRec != null && last >= 255 && (object)style != (object)WorkbookContext2.dda())) {
+            if (colFlags != (ushort)dfltFlags || width != dfltWidth || style.ede() != dfltStyle || (cudaRec != null && last >= 255 && (object)style != (object)WorkbookContext2.GetNormalFormat())) {
                 if (tw != null) {
                     if (!started) {
                         tw.StartElement("cols");
@@ -458,7 +458,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             case 's':
                 if (((XmlIntReader)tr).Value.GetLength() == 1)
                     return CellValueType.Stage5;
-                if (((XmlIntReader)tr).Value.Matches("str")) {
+                if (((XmlIntReader)tr).Value.EqualsText("str")) {
                     sfc.emb();
                     return CellValueType.Stage6;
                 }
@@ -472,7 +472,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     return CellValueType.Stage3;
                 break;
             case 'i':
-                if (((XmlIntReader)tr).Value.Matches("inlineStr")) {
+                if (((XmlIntReader)tr).Value.EqualsText("inlineStr")) {
                     sfc.emb();
                     return CellValueType.Stage4;
                 }
@@ -626,7 +626,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                 style = DefaultFormat.ᜇ(col);
                             CellRecord hardCellStyle = tr.GetContext().StyleSheet.CellFormats.ᜀ(xfIdx);
                             if ((object)hardCellStyle != (object)style)
-                                SetCellStyle(row, col, hardCellStyle);
+                                SetCellFormatIfNotDefault(row, col, hardCellStyle);
 
                             if (!rowEmptyElement) {
                                 tr.MoveToNextElement();
@@ -768,7 +768,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         tr.ThrowInvalid();
 
                                     CharBuffer.NumberSection[] ifr;
-                                    WorkbookContext2.dce().ReadInlineString(tr, ref sfc.elt, out ifr);
+                                    tr.GetContext().ReadInlineString(tr, ref sfc.elt, out ifr);
                                     int slIdx = WorkbookContext2.ᜡ().ᜀ(ref sfc.elt, ifr);
                                     SetIndexed(row, col, slIdx);
                                 } else {
@@ -907,14 +907,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     /// <param name="path">The path of the file to write.</param>
     /// <param name="fileFormat">The file format to write.</param>
     public void SaveAs(string path, SpreadsheetGear.FileFormat fileFormat) {
-        WorkbookContext2.ᜀ(this, (RangeImpl)null, path, fileFormat);
+        WorkbookFile.SaveSheet(this, (RangeImpl)null, path, fileFormat);
     }
 
     /// <summary>Saves this sheet to a byte array in the specified format.</summary>
     /// <param name="fileFormat">The file format to write.</param>
     /// <returns>The saved file contents.</returns>
     public byte[] SaveToMemory(SpreadsheetGear.FileFormat fileFormat) {
-        return WorkbookContext2.ᜀ(this, (RangeImpl)null, fileFormat);
+        return WorkbookFile.SaveSheet(this, (RangeImpl)null, fileFormat);
     }
 
     /// <summary>
@@ -923,7 +923,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     /// <param name="stream">Stream object in which the output is written.</param>
     /// <param name="fileFormat">The file format to write.</param>
     public void SaveToStream(System.IO.Stream stream, SpreadsheetGear.FileFormat fileFormat) {
-        WorkbookContext2.ᜀ(this, (RangeImpl)null, stream, fileFormat);
+        WorkbookFile.SaveSheet(this, (RangeImpl)null, stream, fileFormat);
     }
     #endregion IWorksheet Method Implementations (partial)
     #endregion

@@ -91,7 +91,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			return;
 		}
 		this.Workbook.ParserBuffer.SetChar(character);
-		this.SetTextValue(row, column, ref this.Workbook.ParserBuffer);
+		this.StoreText(row, column, ref this.Workbook.ParserBuffer);
 	}
 
 	internal bool ParseAndSetText(int row, int column, string text, ReferenceStyle refStyle, out bool isIllegal, bool createUndo)
@@ -124,7 +124,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					if (newFormat == cellFormat)
 						newFormat = null;
 				}
-				this.SetCellRecords(rowBegin, column, rowEnd, newFormat);
+				this.SetColumnFormatRange(rowBegin, column, rowEnd, newFormat);
 			}
 			rowBegin = rowAfter + 1;
 		}
@@ -141,7 +141,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		// A result equal to GetCellFormat is stored as null.
 		if (cellFormat == this.GetCellFormat(row, column))
 			cellFormat = null;
-		this.SetCellRecord(row, column, cellFormat);
+		this.SetCellFormat(row, column, cellFormat);
 	}
 
 	internal void SetCellFlag(int row, int column, bool value)
@@ -151,7 +151,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		{
 			CellRecord newFormat = WorkbookContext2.Formats().Clone(cellFormat);
 			newFormat.SetPrefixCharacter(value);
-			this.SetCellRecord(row, column, WorkbookContext2.Formats().Intern(newFormat));
+			this.SetCellFormat(row, column, WorkbookContext2.Formats().Intern(newFormat));
 		}
 	}
 
@@ -270,7 +270,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			}
 			if (newFormat != null)
 			{
-				this.SetCellRecord(row, column, WorkbookContext2.Formats().Intern(newFormat));
+				this.SetCellFormat(row, column, WorkbookContext2.Formats().Intern(newFormat));
 				// isIllegal is set exactly when a new cell record is written.
 				isIllegal = true;
 			}
@@ -321,7 +321,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				try
 				{
 					PageState kind = PageState.Value1;
-					this.UpdateCopiedCells(this, rowBegin, colBegin, rowBegin, colBegin, rowBegin, colBegin, rowEnd, colEnd, false, isIllegal, false, true, true, false, false, PasteOperation.None, false, ref kind, false, false, false, false, false);
+					this.CopyCells(this, rowBegin, colBegin, rowBegin, colBegin, rowBegin, colBegin, rowEnd, colEnd, false, isIllegal, false, true, true, false, false, PasteOperation.None, false, ref kind, false, false, false, false, false);
 					this.SetRangeFlag(colBegin, colEnd, false);
 				}
 				finally
@@ -346,7 +346,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 	internal void ApplyRowStyles(int rowBegin, int colBegin, int rowEnd, int colEnd)
 	{
-		this.EnsureColumns();
+		this.EnsureLock();
 		Calculation2[] columns = this.Columns2;
 		// colEnd is clamped to the columns that exist, so full-sheet bounds such as those in
 		// ResetFormatting are allowed.
@@ -550,7 +550,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					base.SetNumber(row, col, v.Number, true);
 					break;
 				case BondFunctions.OperandKind.Text2:
-					this.SetTextValue(row, col, ref v.Text);
+					this.StoreText(row, col, ref v.Text);
 					break;
 				case BondFunctions.OperandKind.Invalid:
 					this.SetBool(row, col, v.GetBoolean());

@@ -273,11 +273,11 @@ internal partial class Worksheet2
                                 {
                                     case SpreadsheetGear.ValidationType.Date:
                                         CharBuffer dateText;
-                                        this.Owner.FormatNumber(this.Owner.WorkbookImpl.Copy().GetBuiltIn(14), number, out dateText);
+                                        this.Owner.GetTextFromNumber(this.Owner.WorkbookImpl.Copy().GetBuiltIn(14), number, out dateText);
                                         return dateText.ToString();
                                     case SpreadsheetGear.ValidationType.Time:
                                         CharBuffer timeText;
-                                        this.Owner.FormatNumber(this.Owner.WorkbookImpl.Copy().GetBuiltIn(19), number, out timeText);
+                                        this.Owner.GetTextFromNumber(this.Owner.WorkbookImpl.Copy().GetBuiltIn(19), number, out timeText);
                                         return timeText.ToString();
                                 }
                             }
@@ -1092,7 +1092,7 @@ internal partial class Worksheet2
                                     return true;
                                 }
                             }
-                            else if (this.Owner.Comparer().TextEquals(ref this.ListSource.Text, item))
+                            else if (this.Owner.GetLocale().TextEquals(ref this.ListSource.Text, item))
                             {
                                 return true;
                             }

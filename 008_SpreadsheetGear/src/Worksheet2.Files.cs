@@ -41,4 +41,45 @@ internal partial class Worksheet2
 	{
 		SetCellFormula(row, column, formula);
 	}
+
+	/// <summary>
+	/// The format of a cell when it is the cell's own rather than its row's or column's, else
+	/// null; lastColumn is the cell's column.
+	/// </summary>
+	internal CellRecord GetTrailingFormat(int row, int column, out int lastColumn)
+	{
+		lastColumn = column;
+		CellRecord format = GetCellRecord(row, column);
+		CellRecord inherited = CellValues.GetFormat(row);
+		if (inherited == null)
+		{
+			inherited = DefaultFormat.GetFormat(column);
+		}
+		return object.ReferenceEquals(format, inherited) ? null : format;
+	}
+
+	/// <summary>
+	/// A list validation changed: the drop-down lists drawn for it are stale.
+	/// </summary>
+	internal void InvalidateValidationLists()
+	{
+		version = 0L;
+	}
+
+	/// <summary>
+	/// The sheet's window changed its active pane: what was drawn from the old state is stale.
+	/// </summary>
+	internal void OnActivePaneChanged()
+	{
+		version = 0L;
+	}
+
+	/// <summary>
+	/// A pane of the sheet's window changed its selection: what was drawn from the old state is
+	/// stale.
+	/// </summary>
+	internal void OnSelectionChanged()
+	{
+		version = 0L;
+	}
 }

@@ -73,7 +73,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             ((WorksheetBase)sheet).SetNumber(row, column, pendingValue, false);
                             break;
                         case Calculation2.BlockKind.ᜁ:
-                            sheet.ᜀ(row, column, pendingReference);
+                            sheet.SetFormula(row, column, pendingReference);
                             break;
                         case Calculation2.BlockKind.ᜂ:
                             ((WorksheetBase)sheet).SetStyle(row, column, Column3);
@@ -266,7 +266,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             {
                 EnsureLoaded();
                 range.GetCellState(false, false, true, true);
-                range.sheet.ᜀ(range);
+                range.sheet.RemoveComments(range);
                 range.RaiseChange(PageState.Value2);
             }
 
@@ -356,7 +356,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 Worksheet2 worksheet = Range2.sheet;
                 try
                 {
-                    CodeMap namedFormulasHandler = worksheet.ᜬ();
+                    CodeMap namedFormulasHandler = worksheet.GetLocale();
                     f1SourceRef = worksheet.Comments.ᜀ(type, op, formula1, 1, Range2.Row, Range2.Column, false, namedFormulasHandler);
                     f2SourceRef = worksheet.Comments.ᜀ(type, op, formula2, 2, Range2.Row, Range2.Column, false, namedFormulasHandler);
                     // When type, operator and both formulas match the original, no working block
@@ -1114,7 +1114,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 /// </summary>
                 int SpreadsheetGear.IBorders.Count { get { return 4; } }
 
-                private xy GetLineStyle()
+                private BorderLineKind GetLineStyle()
                 {
                     RowLinks.ConditionalFormatBlock formatCondition = format.GetConditionEntry();
                     switch (edge)
@@ -1142,25 +1142,25 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         // an earlier edge has been written to the working block.
                         if (HasEdge())
                         {
-                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜐ()));
+                            BorderLineKind _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜐ()));
                             if (!cce.Original.ᜎ() || cce.Original.ᜐ() != _sl)
                                 cce.GetWorking().ᜂ(_sl);
                         }
                         if (HasTop())
                         {
-                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜊ()));
+                            BorderLineKind _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜊ()));
                             if (!cce.Original.ᜇ() || cce.Original.ᜊ() != _sl)
                                 cce.GetWorking().ᜀ(_sl);
                         }
                         if (HasBottom())
                         {
-                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.dlr()));
+                            BorderLineKind _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.dlr()));
                             if (!cce.Original.ᜑ() || cce.Original.dlr() != _sl)
                                 cce.GetWorking().ᜃ(_sl);
                         }
                         if (HasRight())
                         {
-                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜍ()));
+                            BorderLineKind _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜀ(cce.Original.ᜍ()));
                             if (!cce.Original.ᜋ() || cce.Original.ᜍ() != _sl)
                                 cce.GetWorking().ᜁ(_sl);
                         }
@@ -1198,28 +1198,28 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         // the weight keeps the style.
                         if (HasEdge())
                         {
-                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜐ()));
+                            BorderLineKind _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜐ()));
                             if (!cce.Original.ᜎ() || cce.Original.ᜐ() != _sl)
                                 cce.GetWorking().ᜂ(_sl);
                         }
 
                         if (HasTop())
                         {
-                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜊ()));
+                            BorderLineKind _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜊ()));
                             if (!cce.Original.ᜇ() || cce.Original.ᜊ() != _sl)
                                 cce.GetWorking().ᜀ(_sl);
                         }
 
                         if (HasBottom())
                         {
-                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.dlr()));
+                            BorderLineKind _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.dlr()));
                             if (!cce.Original.ᜑ() || cce.Original.dlr() != _sl)
                                 cce.GetWorking().ᜃ(_sl);
                         }
 
                         if (HasRight())
                         {
-                            xy _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜍ()));
+                            BorderLineKind _sl = BorderStyleConverter.ᜀ(value, BorderStyleConverter.ᜁ(cce.Original.ᜍ()));
                             if (!cce.Original.ᜋ() || cce.Original.ᜍ() != _sl)
                                 cce.GetWorking().ᜁ(_sl);
                         }

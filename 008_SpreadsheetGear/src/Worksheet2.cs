@@ -85,7 +85,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			valueStore.ForEachUnordered(relay.Forward);
 		}
 	}
-	internal void Style(int col, int row, CellStyleSource style, bool replace_null)
+	internal void Style(int col, int row, RevisionInfo style, bool replace_null)
 	{
 		// The second null check inside the lock stops two callers from each creating a store and
 		// one of them losing its cells.
@@ -366,7 +366,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		switch (this.Type)
 		{
 			case SpreadsheetGear.SheetType.Chart:
-				sheetView = new ChartSheet(this, this.GetChart());
+				sheetView = new ChartSheet(this, this.GetOrCreateChart());
 				break;
 			case SpreadsheetGear.SheetType.VisualBasicModule:
 				sheetView = new ModuleSheet(this);
@@ -1034,7 +1034,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		workbook.EnsureEditable();
 		workbook.BeginChange(WorkbookFlag.Default);
 		Worksheet2 copy = workbook.InsertSheet(sheet.Index + 1, Type);
-		copy.CopySheetFrom(this);
+		copy.CopyFrom(this);
 		workbook.EndChange(WorkbookAction.Save);
 		return EvaluationContext.SheetWrapper.Wrap(copy);
 	}
@@ -1045,7 +1045,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		workbook.EnsureEditable();
 		workbook.BeginChange(WorkbookFlag.Default);
 		Worksheet2 copy = workbook.InsertSheet(sheet.Index, Type);
-		copy.CopySheetFrom(this);
+		copy.CopyFrom(this);
 		workbook.EndChange(WorkbookAction.Save);
 		return EvaluationContext.SheetWrapper.Wrap(copy);
 	}
@@ -1053,7 +1053,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		this.EnsureLock();
 		RangeUtil.ValidateFormulaLength(formula.Length);
-		return this.EvaluateRangeText(formula, Workbook.GetReferenceStyle());
+		return this.ParseRange(formula, Workbook.GetReferenceStyle());
 	}
 	public SpreadsheetGear.IRange[] EvaluateRanges(string formula)
 	{
@@ -1067,7 +1067,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		// array.
 		do
 		{
-			SpreadsheetGear.IRange range = this.EvaluateRangeCore(ref cursor, CalculationEngine.CellRefContext.ParseState.Read, Workbook.GetReferenceStyle());
+			SpreadsheetGear.IRange range = this.ParseRange(ref cursor, CalculationEngine.CellRefContext.ParseState.Read, Workbook.GetReferenceStyle());
 			if (range == null)
 			{
 				break;
@@ -1088,7 +1088,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		RangeUtil.ValidateFormulaLength(formula.Length);
 		Workbook.formulaBuffer.Assign(formula);
 		FormatCursor cursor = new FormatCursor(this.GetLocale(), Workbook.formulaBuffer);
-		object value = this.EvaluateValueCore(ref cursor, CalculationEngine.CellRefContext.ParseState.Write);
+		object value = this.EvaluateText(ref cursor, CalculationEngine.CellRefContext.ParseState.Write);
 		// A value followed by anything other than whitespace gives null, so the whole string must
 		// be consumed.
 		if (value != null)
@@ -1110,7 +1110,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		List<object> values = new List<object>();
 		do
 		{
-			object value = this.EvaluateValueCore(ref cursor, CalculationEngine.CellRefContext.ParseState.Read);
+			object value = this.EvaluateText(ref cursor, CalculationEngine.CellRefContext.ParseState.Read);
 			if (value == null)
 			{
 				break;
@@ -1139,7 +1139,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	public SpreadsheetGear.ISheet MoveAfter(SpreadsheetGear.ISheet sheet)
 	{
 		this.EnsureLock();
-		this.CheckSameWorkbook(sheet, "Move sheet");
+		this.ThrowIfOtherWorkbook(sheet, "Move sheet");
 		WorkbookContext2.EnsureEditable();
 		int target = sheet.Index;
 		// Moving a sheet onto its own index does nothing and opens no change bracket.
@@ -1161,7 +1161,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	public SpreadsheetGear.ISheet MoveBefore(SpreadsheetGear.ISheet sheet)
 	{
 		this.EnsureLock();
-		this.CheckSameWorkbook(sheet, "Move sheet");
+		this.ThrowIfOtherWorkbook(sheet, "Move sheet");
 		WorkbookContext2.EnsureEditable();
 		int target = sheet.Index;
 		if (target != Index)

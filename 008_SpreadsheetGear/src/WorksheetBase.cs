@@ -578,7 +578,7 @@ internal class WorksheetBase : CellStoreBase
 			visitor.ᜀ(sheet, state.EvalDepth, state.Counter, state.RecursionLevel, state.FnNesting);
 			if (useSheet)
 			{
-				sheet.ᜀ(ref state, operand);
+				sheet.EvaluateVisible(ref state, operand);
 				return;
 			}
 		}
@@ -799,7 +799,7 @@ internal class WorksheetBase : CellStoreBase
 							case BondFunctions.OperandKind.Error2:
 							{
 								writer.eul(16);
-								writer.eul((int)Worksheet2.ᜀ(operand.ᜦ()));
+								writer.eul((int)Worksheet2.ToErrorCode(operand.ᜦ()));
 								writer.eur(7);
 								break;
 							}
@@ -907,7 +907,7 @@ internal class WorksheetBase : CellStoreBase
 		}
 	}
 
-	internal Calculation2.CellFormat[] Styles()
+	internal Calculation2.CellNode[] Styles()
 	{
 		return this.Workbook.GetCellBlocks();
 	}

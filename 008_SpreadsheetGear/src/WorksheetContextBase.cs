@@ -64,7 +64,7 @@ internal abstract class WorksheetContextBase : SheetToolBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ColumnInfo2 GetColumnInfo()
+	internal LayoutInfo GetColumnInfo()
 	{
 		return ActiveRange().GetLayoutInfo();
 	}

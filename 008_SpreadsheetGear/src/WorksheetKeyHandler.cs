@@ -29,7 +29,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			{
 				case Key.B:
 				{
-					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells())
+					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells)
 					{
 						CellCommands.CellFormatCommand boldCommand = new CellCommands.CellFormatCommand(this.SelectedRange);
 						// The new bold state is the opposite of the active cell's state, and it is
@@ -43,7 +43,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 				case Key.I:
 				{
-					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells())
+					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells)
 					{
 						CellCommands.CellFormatCommand italicCommand = new CellCommands.CellFormatCommand(this.SelectedRange);
 						italicCommand.GetFontState().SetItalic(this.ActiveRange.Font.Italic == false);
@@ -54,7 +54,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 				case Key.U:
 				{
-					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells())
+					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanFormatCells)
 					{
 						CellCommands.CellFormatCommand underlineCommand = new CellCommands.CellFormatCommand(this.SelectedRange);
 
@@ -76,7 +76,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 				case Key.D:
 				{
-					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanEditContents())
+					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanClearRange)
 					{
 						Command fillDownCommand = new CellCommands.FillDownCommand(this.SelectedRange);
 						this.ExecuteCommand(fillDownCommand, true);
@@ -86,7 +86,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 				case Key.R:
 				{
-					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanEditContents())
+					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanClearRange)
 					{
 						Command fillRight2Command = new CellCommands.FillRightCommand(this.SelectedRange);
 						this.ExecuteCommand(fillRight2Command, true);
@@ -96,7 +96,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 				case Key.F:
 				{
-					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanEditContents())
+					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanClearRange)
 					{
 						// ShowDialog can return null. The key counts as handled only when a dialog
 						// was actually returned.
@@ -112,7 +112,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 				case Key.H:
 				{
-					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanEditContents())
+					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanClearRange)
 					{
 						IRunnable formReplace = (IRunnable)this.ShowDialog("FindReplaceDialog");
 
@@ -128,7 +128,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					// Ctrl is not checked here, so Ctrl+Delete also clears contents. Shift+Delete
 					// is passed on.
-					if (!IsShiftPressed() && this.SheetState().CanEditContents())
+					if (!IsShiftPressed() && this.SheetState().CanClearRange)
 					{
 						Command deleteCommand = this.Commands().CreateCommandClearContents(this.SelectedRange);
 						this.ExecuteCommand(deleteCommand, true);
@@ -145,9 +145,9 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 						string text = this.ActiveRange.Text;
 						if (text != null && text.Equals("SpreadsheetGear Easter Egg"))
 						{
-							WorkbookControl().Dialogs().Show(
-								DialogIcon.Information,
-								DialogButtons.OK,
+							WorkbookControl().ToolTipHost.Show(
+								PriorityLevel.Value0,
+								AnchorKind.Value1,
 								"Performance Spreadsheet Components",
 								"\nContributors to SpreadsheetGear® 2012 have included:\n" +
 								"    Alex Brooks\n" + 
@@ -199,7 +199,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					// The conditions short-circuit, so the dialog is opened only after every
 					// modifier and permission check passes.
-					if (this.IsAltPressed() == false && this.IsControlPressed() == false && IsShiftPressed() && WorkbookControl().AllowEditCommands && this.SheetState().CanEditContents() && this.ShowDialog("FindReplaceDialog") != null)
+					if (this.IsAltPressed() == false && this.IsControlPressed() == false && IsShiftPressed() && WorkbookControl().AllowEditCommands && this.SheetState().CanClearRange && this.ShowDialog("FindReplaceDialog") != null)
 					{
 						handled = true;
 					}
@@ -336,7 +336,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			case Key.RightShift:
 			case Key.ShiftKey:
 			{
-				SelectionTracker().EndShiftSelection();					
+				this.View.FinishSelection();					
 				break;
 			}
 			default:
@@ -357,19 +357,19 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			
 			// If the current edit cannot be ended, the key is consumed so that paging does not
 			// move away from the cell being edited.
-			if (!this.Editor().TryEndEdit())
+			if (!this.Editor().TryCommit())
 				return true;
 
 			// The scroll model's previous active state is saved, turned off while paging, and
 			// restored in finally. The early returns inside try also go through that restore.
-			bool b = this.ScrollModel().HasData();
-			this.ScrollModel().SetLayoutReady(false);
+			bool b = this.ScrollModel().IsBusy;
+			this.ScrollModel().SetBusy(false);
 			try
 			{				
 				Range2 activeRange = this.ActiveAddress;
 				int firstRow = activeRange.FirstRow();
 				int firstColumn = activeRange.FirstColumn();				
-				Range2 selectedRange = this.Selection.ActiveArea();				
+				Range2 selectedRange = this.Selection[this.View.GetSelectionRow()];				
 				int selectedRow = selectedRange.FirstRow();
 				int selectedColumn = selectedRange.FirstColumn();
 				int selectedBottom = selectedRange.LastRow();
@@ -388,7 +388,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					bool usedFirst = selectedRow < firstRow;
 					int fromRow = IsShiftPressed() ? (usedFirst ? selectedRow : selectedBottom) : firstRow;
 
-					WorksheetPane pane = this.Panes().FindPaneForKind(fromRow, firstColumn, ListKind.Scrollable, true);
+					WorksheetPane pane = this.Panes().FindPaneForKind(fromRow, firstColumn, ListKind.Value1, true);
 					CellLayout range = pane.GetVisibleRange();
 
 					// A pane with no rows per page has nothing to page through, so the key is
@@ -403,11 +403,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					// the distance from the old top.
 					int firstAxis = range.TopRow();
 
-					activeLocationSet = this.ScrollModel().TryRender(vertical, down ? ScrollHandler.Direction.Increment : ScrollHandler.Direction.Decrement, true, 1);
+					activeLocationSet = this.ScrollModel().Update(vertical, down ? ScrollHandler.ScrollDirection.Increment : ScrollHandler.ScrollDirection.Decrement, true, 1);
 
 					// From a frozen row, the cursor jumps to the top of the first scrollable pane
 					// rather than keeping a screen offset.
-					if (this.View.IsFixedRow(fromRow))
+					if (this.View.IsColumnVisible(fromRow))
 					{
 						if (IsShiftPressed() && !down)
 							newRow = firstAxis;
@@ -429,9 +429,9 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 						// Inside the visible span the row snaps forward past hidden rows. Outside
 						// it, the row is clamped into the span.
 						if (newRow >= firstRowAxis && newRow <= lastRowAxis)
-							newRow = this.View.VisibleRowAtOrAfter(newRow);
+							newRow = this.View.SnapColumnFromPrevious(newRow);
 						else
-							newRow = CellClamp.Clamp(firstRowAxis, newRow, lastRowAxis);
+							newRow = WorkbookHelpers.Clamp(firstRowAxis, newRow, lastRowAxis);
 					
 						bool inRange = (fromRow >= firstRowAxis) && !(fromRow > lastMaxRowAxis);
 						
@@ -460,7 +460,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					bool usedFirst = selectedColumn < firstColumn;
 					int fromColumn = IsShiftPressed() ? (usedFirst ? selectedColumn : selectedRight) : firstColumn;
 
-					WorksheetPane pane = this.Panes().FindPaneForKind(firstRow, fromColumn, ListKind.Scrollable, true);
+					WorksheetPane pane = this.Panes().FindPaneForKind(firstRow, fromColumn, ListKind.Value1, true);
 					CellLayout range = pane.GetVisibleRange();
 
 					if (pane.Viewport().ColumnPageSize() <= 0)
@@ -470,9 +470,9 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 
 					int firstAxis = range.LeftColumn();
 
-					activeLocationSet = this.ScrollModel().TryRender(vertical, down ? ScrollHandler.Direction.Increment : ScrollHandler.Direction.Decrement, true, 1);
+					activeLocationSet = this.ScrollModel().Update(vertical, down ? ScrollHandler.ScrollDirection.Increment : ScrollHandler.ScrollDirection.Decrement, true, 1);
 					
-					if (this.View.IsFixedColumn(fromColumn))
+					if (this.View.IsRowVisible(fromColumn))
 					{
 						if (IsShiftPressed() && !down)
 							newColumn = firstAxis;
@@ -489,9 +489,9 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 						newColumn = firstColumnAxis + offset;
 
 						if (newColumn >= firstColumnAxis && newColumn <= lastColumnAxis)
-							newColumn = this.View.VisibleColumnAtOrAfter(newColumn);
+							newColumn = this.View.SnapRowFromPrevious(newColumn);
 						else
-							newColumn = CellClamp.Clamp(firstColumnAxis, newColumn, lastColumnAxis);
+							newColumn = WorkbookHelpers.Clamp(firstColumnAxis, newColumn, lastColumnAxis);
 
 						bool inColumnRange = (fromColumn >= firstColumnAxis) && !(fromColumn > lastMaxColumnAxis);
 						
@@ -513,7 +513,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				if (IsShiftPressed())
 					linkMode = PasteOperationKind.Value3;
 				else
-					linkMode = PasteOperationKind.Move;
+					linkMode = PasteOperationKind.Value1;
 
 				selected = this.SelectCells(newRow, newColumn, linkMode, SelectionOptions.None);
 		
@@ -524,7 +524,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			}
 			finally
 			{
-				this.ScrollModel().SetLayoutReady(b);
+				this.ScrollModel().SetBusy(b);
 			}
 
 			handled = true;
@@ -553,12 +553,12 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 	{
 		get
 		{
-			return this.View.TabAreaIndex();
+			return this.View.GetSelectionRow();
 		}
 
 		set
 		{
-			this.View.SetTabAreaIndex(value);
+			this.View.SetSelectionRow(value);
 		}
 	}
 
@@ -566,7 +566,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 	{
 		get
 		{
-			return this.View.GetSelectionRanges();
+			return this.View.SelectionAddresses();
 		}
 	}
 
@@ -574,7 +574,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 	{
 		get
 		{
-			return this.View.RangeSelection();
+			return this.View.SelectionRange();
 		}
 	}
 
@@ -582,7 +582,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 	{
 		get
 		{
-			return this.View.GetWorksheet();
+			return this.View.Worksheet();
 		}
 	}
 
@@ -596,7 +596,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 
 	private WorksheetPane.PaneList Panes()
 	{
-		return this.View.GetPanes();
+		return this.View.GetLayoutPanes();
 	}
 
 	private bool IsAutoFilterHandled(ViewState key)
@@ -608,17 +608,17 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		{
 			if (IsShiftPressed() && !this.IsAltPressed())
 			{
-				if (this.SheetState().HasAutoFilter() || this.SheetState().CanAddAutoFilter())
+				if (this.SheetState().HasAutoFilter || this.SheetState().CanFilterRange)
 				{
-					CellCommands.AutoFilterToggleCommand toggleCommand = new CellCommands.AutoFilterToggleCommand(this.SelectedRange, this.SheetState().HasAutoFilter());
+					CellCommands.AutoFilterToggleCommand toggleCommand = new CellCommands.AutoFilterToggleCommand(this.SelectedRange, this.SheetState().HasAutoFilter);
 					this.ExecuteCommand(toggleCommand, true);
 					handled = true;
 				}
 			}
 
-			if (this.IsAltPressed() && !IsShiftPressed() && this.SheetState().HasAppliedFilter())
+			if (this.IsAltPressed() && !IsShiftPressed() && this.SheetState().IsAutoFilterActive)
 			{
-				CellCommands.AutoFilterApplyCommand applyCommand = new CellCommands.AutoFilterApplyCommand(this.SheetState().GetAutoFilter(), true);
+				CellCommands.AutoFilterApplyCommand applyCommand = new CellCommands.AutoFilterApplyCommand(this.SheetState().GetAutoFilterRange(), true);
 				this.ExecuteCommand(applyCommand, true);
 				handled = true;
 			}
@@ -649,11 +649,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			if (IsShiftPressed())
 				return false;
 
-			this.ScrollModel().TryRender(vertical, incrementing ? ScrollHandler.Direction.Increment : ScrollHandler.Direction.Decrement, this.IsControlPressed(), 1);
+			this.ScrollModel().Update(vertical, incrementing ? ScrollHandler.ScrollDirection.Increment : ScrollHandler.ScrollDirection.Decrement, this.IsControlPressed(), 1);
 		}
 		else
 		{
-			if (!this.Editor().TryEndEdit())
+			if (!this.Editor().TryCommit())
 				return true;
 
 			Range2 location = this.ActiveAddress;
@@ -661,7 +661,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			int activeCol = location.FirstColumn();
 			int activeBottom = location.LastRow();
 			int activeRight = location.LastColumn();
-			Range2 region = this.Selection.ActiveArea();
+			Range2 region = this.Selection[this.View.GetSelectionRow()];
 			int selectedRow = region.FirstRow();
 			int selectedCol = region.FirstColumn();
 			int selectedBottom = region.LastRow();
@@ -685,7 +685,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					if (this.IsControlPressed())
 						newRow = this.Worksheet.Cells[newRow, activeCol].EndDown.Row;
 					else
-						newRow = this.View.NextVisibleRow(newRow);
+						newRow = this.View.SnapColumnForward(newRow);
 				}
 				else
 				{
@@ -695,7 +695,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					if (this.IsControlPressed())
 						newRow = this.Worksheet.Cells[newRow, activeCol].EndUp.Row;
 					else
-						newRow = this.View.PreviousVisibleRow(newRow);
+						newRow = this.View.SnapColumnBackward(newRow);
 				}
 
 				// With Shift, the far column of the selection is kept, so the selection grows only
@@ -717,7 +717,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					if (this.IsControlPressed())
 						newColumn = this.Worksheet.Cells[activeRow, newColumn].EndRight.Column;
 					else
-						newColumn = this.View.NextVisibleColumn(newColumn);
+						newColumn = this.View.SnapRowForward(newColumn);
 				}
 				else
 				{
@@ -727,7 +727,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					if (this.IsControlPressed())
 						newColumn = this.Worksheet.Cells[activeRow, newColumn].EndLeft.Column;
 					else
-						newColumn = this.View.PreviousVisibleColumn(newColumn);
+						newColumn = this.View.SnapRowBackward(newColumn);
 				}
 
 				if (IsShiftPressed())
@@ -739,7 +739,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			if (IsShiftPressed())
 				linkMode = PasteOperationKind.Value3;
 			else
-				linkMode = PasteOperationKind.Move;
+				linkMode = PasteOperationKind.Value1;
 
 			this.SelectCells(newRow, newColumn, linkMode, SelectionOptions.ScrollIntoView);
 		}
@@ -756,7 +756,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		// Backspace starts an edit with empty text.
 		if (this.IsControlPressed() || IsShiftPressed())
 		{
-			this.View.ShowActiveCell(UpdateFlags.Scroll | UpdateFlags.Selection);
+			this.View.ScrollToActiveCell(UpdateFlags.Scroll | UpdateFlags.Selection);
 		}
 		else
 		{
@@ -780,7 +780,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			else if (this.IsControlPressed())
 			{
 				// Ctrl+Enter commits the edit. Shift chooses between the two commit modes.
-				this.Editor().CommitEdit(IsShiftPressed() ? PanelKind2.Value1 : PanelKind2.Value2, KeyFlags.None);
+				this.Editor().TryCommit(IsShiftPressed() ? PanelKind2.Value1 : PanelKind2.Value2);
 				return true;
 			}
 		}
@@ -789,7 +789,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			return false;
 		}
 			
-		if (!this.Editor().TryEndEditForEntry())
+		if (!this.Editor().TryCommit())
 			return true;
 
 		CellSpanList tabRangeX = this.Selection;
@@ -797,7 +797,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 
 		// If the selection is just the active cell, Tab and Enter move freely. Otherwise the
 		// cursor cycles inside the selection.
-		bool same = (tabRangeX.AreaCount() == 1) && tabRangeX.FirstArea().MatchesExactly(region);
+		bool same = (tabRangeX.Count() == 1) && tabRangeX.First().MatchesExactly(region);
 
 		int activeRow = region.FirstRow();
 		int activeColumn = region.FirstColumn();
@@ -805,7 +805,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		int activeRight = region.LastColumn();
 		int newRow = activeRow;
 		int newColumn = activeColumn;
-		Worksheet2 mergedRangeX = this.View.GetSheetModel();
+		Worksheet2 mergedRangeX = this.View.WorksheetView();
 			
 		// If the active position cannot take the cursor, the key is consumed without moving.
 		if (!mergedRangeX.CanSetSpan(newRow, newColumn))
@@ -816,11 +816,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		{
 			if (enter)
 			{
-				newRow = IsShiftPressed() ? this.View.PreviousVisibleRow(activeRow) : this.View.NextVisibleRow(activeBottom);
+				newRow = IsShiftPressed() ? this.View.SnapColumnBackward(activeRow) : this.View.SnapColumnForward(activeBottom);
 			}
 			else
 			{
-				newColumn = IsShiftPressed() ? this.View.PreviousVisibleColumn(activeColumn) : this.View.NextVisibleColumn(activeRight);
+				newColumn = IsShiftPressed() ? this.View.SnapRowBackward(activeColumn) : this.View.SnapRowForward(activeRight);
 			}
 		}
 		else
@@ -828,7 +828,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			// The index of the area being cycled through is kept on the view, so that successive
 			// key presses continue across the areas of the selection.
 			int tabRangeProcessed = this.TabRangeProcessed;
-			Range2 nextRange = tabRangeX.GetAt(tabRangeProcessed);
+			Range2 nextRange = tabRangeX[tabRangeProcessed];
 			
 			while (true)
 			{
@@ -840,21 +840,21 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					if (IsShiftPressed())
 					{
-						newRow = mergedRangeX.PreviousRow(newRow, nextRange.FirstRow());
+						newRow = this.View.SnapColumnBackward(newRow);
 					
 						if (newRow < nextRange.FirstRow())
 						{
 							newRow = nextRange.LastRow();
-							newColumn = mergedRangeX.PreviousColumn(newColumn, nextRange.FirstColumn());
+							newColumn = this.View.SnapRowBackward(newColumn);
 
 							if (newColumn < nextRange.FirstColumn())
 							{
 								tabRangeProcessed--;
 
 								if (tabRangeProcessed < 0)
-									tabRangeProcessed = tabRangeX.AreaCount() - 1;
+									tabRangeProcessed = tabRangeX.Count() - 1;
 
-								nextRange = tabRangeX.GetAt(tabRangeProcessed);
+								nextRange = tabRangeX[tabRangeProcessed];
 								
 								newRow = nextRange.LastRow();
 								newColumn = nextRange.LastColumn();
@@ -863,21 +863,21 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					}
 					else
 					{
-						newRow = mergedRangeX.NextRow(newRow, nextRange.LastRow());
+						newRow = this.View.SnapColumnForward(newRow);
 
 						if (newRow > nextRange.LastRow())
 						{
 							newRow = nextRange.FirstRow();
-							newColumn = mergedRangeX.NextColumn(newColumn, nextRange.LastColumn());
+							newColumn = this.View.SnapRowForward(newColumn);
 						
 							if (newColumn > nextRange.LastColumn())
 							{
 								tabRangeProcessed++;
 
-								if (tabRangeProcessed >= tabRangeX.AreaCount())
+								if (tabRangeProcessed >= tabRangeX.Count())
 									tabRangeProcessed = 0;
 
-								nextRange = tabRangeX.GetAt(tabRangeProcessed);
+								nextRange = tabRangeX[tabRangeProcessed];
 								
 								newRow = nextRange.FirstRow();
 								newColumn = nextRange.FirstColumn();
@@ -887,21 +887,21 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 				else if (IsShiftPressed())
 				{
-					newColumn = mergedRangeX.PreviousColumn(newColumn, nextRange.FirstColumn());
+					newColumn = this.View.SnapRowBackward(newColumn);
 					
 					if (newColumn < nextRange.FirstColumn())
 					{
 						newColumn = nextRange.LastColumn();
-						newRow = mergedRangeX.PreviousRow(newRow, nextRange.FirstRow());
+						newRow = this.View.SnapColumnBackward(newRow);
 
 						if (newRow < nextRange.FirstRow())
 						{
 							tabRangeProcessed--;
 
 							if (tabRangeProcessed < 0)
-								tabRangeProcessed = tabRangeX.AreaCount() - 1;
+								tabRangeProcessed = tabRangeX.Count() - 1;
 
-							nextRange = tabRangeX.GetAt(tabRangeProcessed);
+							nextRange = tabRangeX[tabRangeProcessed];
 							
 							newRow = nextRange.LastRow();
 							newColumn = nextRange.LastColumn();
@@ -910,21 +910,21 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				}
 				else
 				{
-					newColumn = mergedRangeX.NextColumn(newColumn, nextRange.LastColumn());
+					newColumn = this.View.SnapRowForward(newColumn);
 					
 					if (newColumn > nextRange.LastColumn())
 					{
 						newColumn = nextRange.FirstColumn();
-						newRow = mergedRangeX.NextRow(newRow, nextRange.LastRow());
+						newRow = this.View.SnapColumnForward(newRow);
 
 						if (newRow > nextRange.LastRow())
 						{
 							tabRangeProcessed++;
 
-							if (tabRangeProcessed >= tabRangeX.AreaCount())
+							if (tabRangeProcessed >= tabRangeX.Count())
 								tabRangeProcessed = 0;
 
-							nextRange = tabRangeX.GetAt(tabRangeProcessed);
+							nextRange = tabRangeX[tabRangeProcessed];
 							
 							newRow = nextRange.FirstRow();
 							newColumn = nextRange.FirstColumn();
@@ -935,10 +935,10 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				// The loop stops only on a position that can take the cursor: either a plain cell,
 				// or the entry corner of a merged area for the current direction. Any other cell
 				// of a merged area jumps to that area's far edge so the next step leaves it.
-				if (this.View.GetSheetModel().CanSetSpan(newRow, newColumn))
+				if (this.View.WorksheetView().CanSetSpan(newRow, newColumn))
 				{
 					Range2 mergedRegion2 = new Range2(newRow, newColumn);
-					Range2 mergedRegion = this.View.GetMergedArea(mergedRegion2);
+					Range2 mergedRegion = this.View.ResolveCellAddress(mergedRegion2);
 					
 					if (mergedRegion2.MatchesExactly(mergedRegion))
 						break;
@@ -983,12 +983,12 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		
 		if (same)
 		{
-			linkMode = PasteOperationKind.Move;
+			linkMode = PasteOperationKind.Value1;
 		}
 		else
 		{
 			// MoveInSelection moves the active cell while keeping the multi-area selection intact.
-			linkMode = PasteOperationKind.MoveInSelection;
+			linkMode = PasteOperationKind.Value5;
 		}
 		
 		this.SelectCells(newRow, newColumn, linkMode, SelectionOptions.ScrollIntoView);
@@ -999,8 +999,8 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 	private bool IsEscapeHandled(ViewState key)
 	{
 		// Escape leaves copy mode as well as cancelling the edit, and it is always consumed.
-		this.View.SetCopyMode(false);
-		this.Editor().CancelEdit();
+		ClipboardFormats.CutSourceRange = null;
+		this.Editor().Cancel();
 		return true;
 	}
 
@@ -1011,7 +1011,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		if (this.IsAltPressed())
 			return false;
 
-		if (!this.Editor().TryEndEdit())
+		if (!this.Editor().TryCommit())
 			return true;
 
 		end = key.Key == Key.End;
@@ -1029,8 +1029,8 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		{
 			if (end)
 			{
-				newRow = this.View.LastUsedRow();
-				newColumn = this.View.LastUsedColumn();
+				newRow = this.View.SelectionLastRow();
+				newColumn = this.View.SelectionLastColumn();
 			}
 			else
 			{
@@ -1070,23 +1070,23 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		// forward, so neither one goes past the range it aimed at.
 		if (end)
 		{
-			newRow = this.View.VisibleRowAtOrBefore(newRow);
-			newColumn = this.View.VisibleColumnAtOrBefore(newColumn);
+			newRow = this.View.SnapColumnFromNext(newRow);
+			newColumn = this.View.SnapRowFromNext(newColumn);
 		}
 		else
 		{
-			newRow = this.View.VisibleRowAtOrAfter(newRow);
-			newColumn = this.View.VisibleColumnAtOrAfter(newColumn);
+			newRow = this.View.SnapColumnFromPrevious(newRow);
+			newColumn = this.View.SnapRowFromPrevious(newColumn);
 		}
 		
 		if (IsShiftPressed())
 		{
 			// With Shift, the selection extends to the edge rather than just to the target cell.
-			mode = PasteOperationKind.ExtendToEdge;
+			mode = PasteOperationKind.Value3;
 		}
 		else
 		{
-			mode = PasteOperationKind.Move;
+			mode = PasteOperationKind.Value1;
 		}
 		
 		this.SelectCells(newRow, newColumn, mode, SelectionOptions.ScrollIntoView);
@@ -1101,7 +1101,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			return false;
 		}
 
-		if (!this.Editor().TryEndEdit())
+		if (!this.Editor().TryCommit())
 		{
 			return true;
 		}
@@ -1113,7 +1113,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			case Key.Space:
 				if (this.IsControlPressed() || IsShiftPressed())
 				{
-					Range2 selectedRegion = this.Selection.ActiveArea();
+					Range2 selectedRegion = this.Selection[this.View.GetSelectionRow()];
 					selectionRange = RangeHelpers.GetRegionRange(this.Worksheet, selectedRegion);
 					// Ctrl+Space selects entire columns and Shift+Space selects entire rows. With
 					// both held, entire columns and then entire rows gives the whole sheet.
@@ -1160,9 +1160,9 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		if (IsShiftPressed())
 			SelectionMode |= SelectionOptions.KeepAnchor;
 
-		bool handled = this.View.Select(Region, LinkMode, SelectionMode, UpdateFlags.Scroll | UpdateFlags.Selection);
+		bool handled = this.View.SelectAddress(Region, LinkMode, SelectionMode, UpdateFlags.Scroll | UpdateFlags.Selection);
 		// CompleteSelection runs even when Select reports no change.
-		this.View.CompleteSelection();
+		this.View.FinishSelection();
 		return handled;
 	}
 }

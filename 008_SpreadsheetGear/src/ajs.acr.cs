@@ -515,25 +515,25 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			switch (Reader.ElementName())
 			{
 			case "sheetPr":
-				Owner.ᜎ(Reader);
+				Owner.ReadChartSheetPr(Reader);
 				break;
 			case "sheetViews":
-				Owner.ᜍ(Reader);
+				Owner.ReadChartSheetViews(Reader);
 				break;
 			case "sheetProtection":
-				Owner.ᜌ(Reader);
+				Owner.ReadChartSheetProtection(Reader);
 				break;
 			case "pageMargins":
-				Owner.ᜅ(Reader);
+				Owner.ReadPageMargins(Reader);
 				break;
 			case "pageSetup":
-				Owner.ᜋ().ReadPageSetup(Reader);
+				Owner.GetPageSetup().ReadPageSetup(Reader);
 				break;
 			case "headerFooter":
-				Owner.ᜋ().ReadHeaderFooter(Reader);
+				Owner.GetPageSetup().ReadHeaderFooter(Reader);
 				break;
 			case "drawing":
-				Owner.ᜄ(Reader);
+				Owner.ReadDrawing(Reader);
 				break;
 			case "customSheetViews":
 			case "legacyDrawing":
@@ -563,19 +563,19 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			switch (Reader.ElementName())
 			{
 			case "sheetPr":
-				Owner.ᜋ(Reader);
+				Owner.ReadSheetPr(Reader);
 				break;
 			case "dimension":
-				Owner.ᜆ(Reader);
+				Owner.ReadDimension(Reader);
 				break;
 			case "sheetViews":
-				Owner.ᜃ(Reader);
+				Owner.ReadSheetViews(Reader);
 				break;
 			case "sheetFormatPr":
-				Owner.ᜂ(Reader);
+				Owner.ReadSheetFormatPr(Reader);
 				break;
 			case "cols":
-				Owner.ᜁ(Reader);
+				Owner.ReadCols(Reader);
 				break;
 			case "sheetData":
 				// An empty sheetData element has no rows, so neither the row reader nor Compact
@@ -608,14 +608,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				Reader.SkipElement();
 				break;
 			case "sheetProtection":
-				Owner.ᜈ(Reader);
+				Owner.ReadSheetProtection(Reader);
 				break;
 			case "autoFilter":
 				// Until BuildInfo.startupComplete is set, the whole autoFilter element is skipped
 				// instead of being read.
 				if (CalcEngine.startupComplete)
 				{
-					Owner.ᜇ(Reader);
+					Owner.ReadAutoFilter(Reader);
 				}
 				else
 				{
@@ -623,37 +623,37 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				}
 				break;
 			case "mergeCells":
-				Owner.ᜀ(Reader);
+				Owner.ReadMergeCells(Reader);
 				break;
 			case "conditionalFormatting":
 				Owner.Comments.ᜀ(Reader, (Flags & EvaluationContext.ParseOptions.ᜂ) != 0);
 				break;
 			case "dataValidations":
-				Owner.Hyperlinks.ᜀ(Reader, (Flags & EvaluationContext.ParseOptions.ᜂ) != 0);
+				Owner.Hyperlinks.ReadFromXml(Reader, (Flags & EvaluationContext.ParseOptions.ᜂ) != 0);
 				break;
 			case "hyperlinks":
 				Owner.PivotTables.ᜀ(Reader);
 				break;
 			case "printOptions":
-				Owner.ᜋ().ReadPrintOptions(Reader);
+				Owner.GetPageSetup().ReadPrintOptions(Reader);
 				break;
 			case "pageMargins":
-				Owner.ᜅ(Reader);
+				Owner.ReadPageMargins(Reader);
 				break;
 			case "pageSetup":
-				Owner.ᜋ().ReadPageSetup(Reader);
+				Owner.GetPageSetup().ReadPageSetup(Reader);
 				break;
 			case "headerFooter":
-				Owner.ᜋ().ReadHeaderFooter(Reader);
+				Owner.GetPageSetup().ReadHeaderFooter(Reader);
 				break;
 			case "rowBreaks":
-				Owner.PrintSetup.ᜀ(Reader, true);
+				Owner.PrintSetup.ReadFrom(Reader, true);
 				break;
 			case "colBreaks":
-				Owner.PrintHeaderFooter.ᜀ(Reader, false);
+				Owner.PrintHeaderFooter.ReadFrom(Reader, false);
 				break;
 			case "drawing":
-				Owner.ᜄ(Reader);
+				Owner.ReadDrawing(Reader);
 				break;
 			default:
 				Reader.ThrowInvalid();
@@ -779,10 +779,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				Owner.WebExtension = Reader.ReadCellAddress(false, false);
 				break;
 			case "outlinePr":
-				Owner.ᜉ(Reader);
+				Owner.ReadOutlinePr(Reader);
 				break;
 			case "pageSetUpPr":
-				Owner.ᜊ(Reader);
+				Owner.ReadPageSetUpPr(Reader);
 				break;
 			default:
 				Reader.UnknownElement();
@@ -805,7 +805,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				Owner.IsSelected = Reader.bbo();
 				break;
 			case "fitToPage":
-				Owner.ᜋ().UseDefaultZoom = Reader.bbo();
+				Owner.GetPageSetup().FitEnabled = Reader.bbo();
 				break;
 			default:
 				Reader.UnknownAttribute();
@@ -831,7 +831,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				Owner.DisplayOptions.SummaryRowBelow = Reader.bbo();
 				break;
 			case "summaryRight":
-				Owner.DisplayOptions.dns = Reader.bbo();
+				Owner.DisplayOptions.SummaryColumnRight = Reader.bbo();
 				break;
 			case "showOutlineSymbols":
 				Owner.CellGrid.SetShowOutlineSymbols(Reader.bbo());
@@ -946,22 +946,22 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			switch (Reader.AttributeName())
 			{
 			case "left":
-				Owner.ᜋ().LeftMargin = Reader.ReadDouble();
+				Owner.GetPageSetup().LeftMargin2 = Reader.ReadDouble();
 				break;
 			case "right":
-				Owner.ᜋ().RightMargin2 = Reader.ReadDouble();
+				Owner.GetPageSetup().RightMarginInches = Reader.ReadDouble();
 				break;
 			case "top":
-				Owner.ᜋ().TopMargin2 = Reader.ReadDouble();
+				Owner.GetPageSetup().TopMarginInches = Reader.ReadDouble();
 				break;
 			case "bottom":
-				Owner.ᜋ().BottomMargin = Reader.ReadDouble();
+				Owner.GetPageSetup().BottomMargin2 = Reader.ReadDouble();
 				break;
 			case "header":
-				Owner.ᜋ().HeaderMargin = Reader.ReadDouble();
+				Owner.GetPageSetup().HeaderMargin2 = Reader.ReadDouble();
 				break;
 			case "footer":
-				Owner.ᜋ().FooterMargin = Reader.ReadDouble();
+				Owner.GetPageSetup().FooterMargin2 = Reader.ReadDouble();
 				break;
 			default:
 				Reader.UnknownAttribute();
@@ -988,7 +988,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					IAnchorValue drawingReader = Reader.ReadElements(relationshipId);
 					using (drawingReader)
 					{
-						DrawingContainer.ShapeImpl.ShapeCollection.ajp.ᜀ(Owner.ᝂ(), drawingReader);
+						DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.ReadDrawing(Owner.GetShapes(), drawingReader);
 					}
 				}
 			}

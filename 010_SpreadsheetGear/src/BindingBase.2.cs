@@ -35,7 +35,7 @@ internal abstract partial class BindingBase
 
 		// Bind()
 		internal void Bind
-			(ᝥ.BorderFormat A_1, 
+			(BorderFormatting.BorderOptions A_1, 
 			 BorderEdges A_2)
 		{
 			borderFormat = A_1;

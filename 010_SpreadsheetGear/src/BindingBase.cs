@@ -249,7 +249,7 @@ internal abstract partial class BindingBase
 
 	internal class AlignmentBinding : BindingBase
 	{
-		private AlignmentState.AlignmentChoices alignmentModel;
+		private AlignmentFormatting.AlignmentModelBase alignmentModel;
 		private ListControl horizontalCombo;
 		private ListControl verticalCombo;
 		private CheckBox wrapTextCheck;
@@ -308,7 +308,7 @@ internal abstract partial class BindingBase
 				GetBoundControl().Enabled = alignmentModel.IsEnabled();
 		}
 
-		internal void SetModel(AlignmentState.AlignmentChoices state)
+		internal void SetModel(AlignmentFormatting.AlignmentModelBase state)
 		{
 			this.alignmentModel = state;
 			RefreshFromModel();
@@ -409,7 +409,7 @@ internal abstract partial class BindingBase
 			if (alignmentModel.IsCommandExecutable())
 			{
 				Command command;
-				AlignmentState.AlignmentUpdate edit;
+				AlignmentFormatting.AlignmentState edit;
 				alignmentModel.GetEditCommand(out command, out edit);
 				if (control == horizontalCombo)
 					edit.SetHAlign(SpreadsheetUiHelpers.ParseHorizontalAlign(horizontalCombo.Text));
@@ -458,7 +458,7 @@ internal abstract partial class BindingBase
 
 	internal class FontBinding : BindingBase
 	{
-		private FontState.FontFormat fontModel;
+		private FormatOperations.FormatTarget fontModel;
 		private Label fontNameLabel;
 		private Label fontSizeLabel;
 		private ListControl fontNameList;
@@ -536,7 +536,7 @@ internal abstract partial class BindingBase
 			}
 		}
 
-		internal void SetModel(FontState.FontFormat state)
+		internal void SetModel(FormatOperations.FormatTarget state)
 		{
 			this.fontModel = state;
 			// Color mode is set before the refresh so that the theme colors of the current
@@ -661,7 +661,7 @@ internal abstract partial class BindingBase
 			if (fontModel.IsCommandExecutable())
 			{
 				Command command;
-				FontState.FontUpdate edit;
+				FormatOperations.FontFormat edit;
 				fontModel.GetEditCommand(out command, out edit);
 				if (control == fontNameList)
 					edit.SetFontName(fontNameList.Text);
@@ -722,7 +722,7 @@ internal abstract partial class BindingBase
 
 	internal class FillBinding : BindingBase
 	{
-		private FillState.FillModel fillModel;
+		private InteriorFormatting.InteriorTarget fillModel;
 		private ColorPaletteList fillColorButton;
 		private ColorPaletteList patternColorButton;
 		private PatternButton patternButton;
@@ -750,7 +750,7 @@ internal abstract partial class BindingBase
 				GetBoundControl().Enabled = fillModel.IsEnabled();
 		}
 
-		internal void SetModel(FillState.FillModel state)
+		internal void SetModel(InteriorFormatting.InteriorTarget state)
 		{
 			this.fillModel = state;
 			// The fill picker is set with false and the pattern picker with true;
@@ -846,7 +846,7 @@ internal abstract partial class BindingBase
 				}
 
 				Command command;
-				FillState.FillUpdate edit;
+				InteriorFormatting.InteriorFormat edit;
 				fillModel.GetEditCommand(out command, out edit);
 				// Only the parts that are defined, or were just touched, are written, so a mixed
 				// selection keeps its other values per cell.

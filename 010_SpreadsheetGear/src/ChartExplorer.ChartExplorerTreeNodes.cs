@@ -12,7 +12,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	internal class ChartRootNode : ChartElementNode
 	{
-		private ChartCommands.ChartTypeCommandSet.ChartTarget chartTypeCommands;
+		private ChartTypeFormatting.ChartTypeInfo.ChartObjectTypeTarget chartTypeCommands;
 		private ChartDataNode dataNode;
 		private ChartAreaNode chartAreaNode;
 		private BarGroupNode plotAreaNode;
@@ -27,7 +27,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		internal ChartRootNode(TreeNavigationForm owner)
 			:base(owner)
 		{
-			this.chartTypeCommands = new ChartCommands.ChartTypeCommandSet.ChartTarget(GetWorkbook());
+			this.chartTypeCommands = new ChartTypeFormatting.ChartTypeInfo.ChartObjectTypeTarget(GetWorkbook());
 			this.BuildChildren();
 		}
 		#endregion
@@ -57,10 +57,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(ChartTypeEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartTypePanel));
 			if(retval == null)
 			{
-				retval = new ChartTypeEditor(GetWorkbook(),ShowsAllCategories());
+				retval = new ChartTypePanel(GetWorkbook(),ShowsAllCategories());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -83,7 +83,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as ChartTypeEditor).SetCommandSet(this.chartTypeCommands);
+			(panel as ChartTypePanel).SetSelection(this.chartTypeCommands);
 		}
 		#endregion
 
@@ -153,8 +153,8 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			if((categoryFlags & ChartExplorerCategoryFlags.PlotArea)!=0)
 				this.Nodes.Add(this.plotAreaNode = new BarGroupNode.PlotAreaNode(Owner(),
-					new FillState.FillFormat.FillFormatEdit(Owner().GetHost(),ChartElementId.PlotArea),
-					new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),ChartElementId.PlotArea)));
+					new FillCommandContainer.ShapeSelection.ChartFillCommand(Owner().GetHost(),ChartElementId.PlotArea),
+					new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartElementId.PlotArea)));
 
 			if((categoryFlags & ChartExplorerCategoryFlags.Legend)!=0)
 				this.Nodes.Add(this.legendNode = new LegendNode(Owner()));
@@ -183,14 +183,14 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	private class AlignmentNode : ChartElementNode
 	{
-		private AlignmentState.AlignmentChoices alignment;
+		private AlignmentFormatting.AlignmentModelBase alignment;
 
 		internal AlignmentNode(TreeNavigationForm owner)
 			:base(owner)
 		{
 			this.InitializeNode();
 		}
-		internal AlignmentNode(TreeNavigationForm owner,AlignmentState.AlignmentChoices alignment)
+		internal AlignmentNode(TreeNavigationForm owner,AlignmentFormatting.AlignmentModelBase alignment)
 			:this(owner)
 		{
 			this.SetAlignment(alignment);
@@ -209,10 +209,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		}
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(AlignmentEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(AlignmentPanel));
 			if(retval == null)
 			{
-				retval = new AlignmentEditor(GetWorkbook());
+				retval = new AlignmentPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -221,10 +221,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as AlignmentEditor).SetAlignment(this.alignment);
+			(panel as AlignmentPanel).ApplyOptions(this.alignment);
 		}
 
-		internal void SetAlignment(AlignmentState.AlignmentChoices alignment)
+		internal void SetAlignment(AlignmentFormatting.AlignmentModelBase alignment)
 		{
 			this.alignment = alignment;
 		}
@@ -235,10 +235,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	private abstract class BarGroupNode : ChartElementNode
 	{
-		private FillState.FillFormat fill;
-		private LineState.LineFormat line;
+		private FillCommandContainer.ShapeSelection fill;
+		private LineFormatting.LineTarget line;
 
-		internal BarGroupNode(TreeNavigationForm owner, FillState.FillFormat fill, LineState.LineFormat line)
+		internal BarGroupNode(TreeNavigationForm owner, FillCommandContainer.ShapeSelection fill, LineFormatting.LineTarget line)
 			:base(owner)
 		{
 			this.fill		= fill;
@@ -279,7 +279,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal class DownBarsNode : ChartElementNode.BarGroupNode
 		{
-			internal DownBarsNode(TreeNavigationForm owner, FillState.FillFormat fill, LineState.LineFormat line):base(owner, fill, line){}
+			internal DownBarsNode(TreeNavigationForm owner, FillCommandContainer.ShapeSelection fill, LineFormatting.LineTarget line):base(owner, fill, line){}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override string CreateNodeName()
@@ -296,7 +296,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal class PlotAreaNode : ChartElementNode.BarGroupNode
 		{
-			internal PlotAreaNode(TreeNavigationForm owner, FillState.FillFormat fill, LineState.LineFormat line):base(owner, fill, line){}
+			internal PlotAreaNode(TreeNavigationForm owner, FillCommandContainer.ShapeSelection fill, LineFormatting.LineTarget line):base(owner, fill, line){}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override string CreateNodeName()
@@ -314,7 +314,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal class UpBarsNode : ChartElementNode.BarGroupNode
 		{
-			internal UpBarsNode(TreeNavigationForm owner, FillState.FillFormat fill, LineState.LineFormat line):base(owner, fill, line){}
+			internal UpBarsNode(TreeNavigationForm owner, FillCommandContainer.ShapeSelection fill, LineFormatting.LineTarget line):base(owner, fill, line){}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override string CreateNodeName()
@@ -358,10 +358,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(AxesEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartAxesPanel));
 			if(retval == null)
 			{
-				retval = new AxesEditor(GetWorkbook());
+				retval = new ChartAxesPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -502,18 +502,18 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			switch(GetAxisKind())
 			{
 				case AxisKind.Category:
-					retval = pool.FindByType(typeof(CategoryAxisEditor));
+					retval = pool.FindByType(typeof(CategoryAxisPanel));
 					if(retval == null)
 					{
-						retval = new CategoryAxisEditor(GetWorkbook());
+						retval = new CategoryAxisPanel(GetWorkbook());
 						pool.Add(retval);
 					}
 					break;
 				case AxisKind.Value:
-					retval = pool.FindByType(typeof(ValueAxisEditor));
+					retval = pool.FindByType(typeof(AxisValuePanel));
 					if(retval == null)
 					{
-						retval = new ValueAxisEditor(GetWorkbook());
+						retval = new AxisValuePanel(GetWorkbook());
 						pool.Add(retval);
 					}
 					break;
@@ -537,10 +537,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			switch(GetAxisKind())
 			{
 				case AxisKind.Category:
-					(panel as CategoryAxisEditor).SetAxis(this.axis);
+					(panel as CategoryAxisPanel).SetAxis(this.axis);
 					break;
 				case AxisKind.Value:
-					(panel as ValueAxisEditor).SetAxis(this.axis);
+					(panel as AxisValuePanel).SetAxis(this.axis);
 					break;
 				case AxisKind.Series:
 				default:
@@ -555,12 +555,12 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
-			this.Nodes.Add(new AlignmentNode(Owner(),new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
-			this.Nodes.Add(new FontNode(Owner(),new FontState.FontFormat.FontFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
-			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Axis,axis))));
-			this.Nodes.Add(new LineNode.GridlinesNode.MajorGridlinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.MajorGridlines,axis))));
-			this.Nodes.Add(new LineNode.GridlinesNode.MinorGridlinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.MinorGridlines,axis))));
+			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new AlignmentNode(Owner(),new AlignmentFormatting.AlignmentModelBase.ChartAlignmentTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new FontNode(Owner(),new FormatOperations.FormatTarget.ChartFormatTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new LineNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new LineNode.GridlinesNode.MajorGridlinesNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.MajorGridlines,axis))));
+			this.Nodes.Add(new LineNode.GridlinesNode.MinorGridlinesNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.MinorGridlines,axis))));
 			if(this.GetTypedAxis().AxisGroupModel().SupportsAxisTitle())
 				this.Nodes.Add(new AxisTitleNode(Owner(),axis));
 		}
@@ -594,10 +594,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(AxisTitleEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(AxisTitlePanel));
 			if(retval == null)
 			{
-				retval = new AxisTitleEditor(GetWorkbook());
+				retval = new AxisTitlePanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -606,7 +606,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as AxisTitleEditor).SetAxis(this.axis);
+			(panel as AxisTitlePanel).SetAxis(this.axis);
 		}
 
 		private void BuildChildren()
@@ -615,10 +615,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
-			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
-			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
-			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.AxisTitle, axis))));
+			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentFormatting.AlignmentModelBase.ChartAlignmentTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.AxisTitle, axis))));
+			this.Nodes.Add(new FontNode(Owner(),		new FormatOperations.FormatTarget.ChartFormatTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.AxisTitle, axis))));
+			this.Nodes.Add(new FillNode(Owner(),		new FillCommandContainer.ShapeSelection.ChartFillCommand(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.AxisTitle, axis))));
+			this.Nodes.Add(new LineNode(Owner(),		new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.AxisTitle, axis))));
 		}
 	}
 	#endregion
@@ -649,10 +649,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(ChartAreaEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartAreaPanel));
 			if(retval == null)
 			{
-				retval = new ChartAreaEditor(GetWorkbook());
+				retval = new ChartAreaPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -668,9 +668,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 			
-			this.Nodes.Add(new FontNode(Owner(),new FontState.FontFormat.FontFormatEdit(Owner().GetHost(),ChartElementId.ChartArea)));
-			this.Nodes.Add(new FillNode(Owner(),new FillState.FillFormat.FillFormatEdit(Owner().GetHost(),ChartElementId.ChartArea)));
-			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),ChartElementId.ChartArea)));
+			this.Nodes.Add(new FontNode(Owner(),new FormatOperations.FormatTarget.ChartFormatTarget(Owner().GetHost(),ChartElementId.ChartArea)));
+			this.Nodes.Add(new FillNode(Owner(),new FillCommandContainer.ShapeSelection.ChartFillCommand(Owner().GetHost(),ChartElementId.ChartArea)));
+			this.Nodes.Add(new LineNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartElementId.ChartArea)));
 		}
 
 		#endregion
@@ -703,10 +703,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(ChartDataEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartDataPanel));
 			if(retval == null)
 			{
-				retval = new ChartDataEditor(GetWorkbook());
+				retval = new ChartDataPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -749,10 +749,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(ChartTitleEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartTitlePanel));
 			if(retval == null)
 			{
-				retval = new ChartTitleEditor(GetWorkbook());
+				retval = new ChartTitlePanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -766,10 +766,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().GetHost(), ChartElementId.ChartTitle)));
-			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().GetHost(), ChartElementId.ChartTitle)));
-			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), ChartElementId.ChartTitle)));
-			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), ChartElementId.ChartTitle)));
+			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentFormatting.AlignmentModelBase.ChartAlignmentTarget(Owner().GetHost(), ChartElementId.ChartTitle)));
+			this.Nodes.Add(new FontNode(Owner(),		new FormatOperations.FormatTarget.ChartFormatTarget(Owner().GetHost(), ChartElementId.ChartTitle)));
+			this.Nodes.Add(new FillNode(Owner(),		new FillCommandContainer.ShapeSelection.ChartFillCommand(Owner().GetHost(), ChartElementId.ChartTitle)));
+			this.Nodes.Add(new LineNode(Owner(),		new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(), ChartElementId.ChartTitle)));
 		}
 	}
 	#endregion
@@ -778,14 +778,14 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	private class FillNode : ChartElementNode
 	{
-		private FillState.FillFormat fill;
+		private FillCommandContainer.ShapeSelection fill;
 
 		internal FillNode(TreeNavigationForm owner)
 			:base(owner)
 		{
 			this.InitializeNode();
 		}
-		internal FillNode(TreeNavigationForm owner,FillState.FillFormat fill)
+		internal FillNode(TreeNavigationForm owner,FillCommandContainer.ShapeSelection fill)
 			:this(owner)
 		{
 			this.SetFill(fill);
@@ -805,10 +805,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(FillEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(FillPanel));
 			if(retval == null)
 			{
-				retval = new FillEditor(GetWorkbook());
+				retval = new FillPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -817,10 +817,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as FillEditor).SetFill(this.fill);
+			(panel as FillPanel).SetSelection(this.fill);
 		}
 
-		internal void SetFill(FillState.FillFormat fill)
+		internal void SetFill(FillCommandContainer.ShapeSelection fill)
 		{
 			this.fill = fill;
 		}
@@ -831,14 +831,14 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	private class FontNode : ChartElementNode
 	{
-		private FontState.FontFormat font;
+		private FormatOperations.FormatTarget font;
 
 		internal FontNode(TreeNavigationForm owner)
 			:base(owner)
 		{
 			this.InitializeNode();
 		}
-		internal FontNode(TreeNavigationForm owner,FontState.FontFormat font)
+		internal FontNode(TreeNavigationForm owner,FormatOperations.FormatTarget font)
 			:this(owner)
 		{
 			this.SetFont(font);
@@ -880,7 +880,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			(panel as FontOptionsPanel).ApplyChanges(this.font);
 		}
 
-		internal void SetFont(FontState.FontFormat font)
+		internal void SetFont(FormatOperations.FormatTarget font)
 		{
 			this.font = font;
 		}
@@ -913,10 +913,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(LegendEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartLegendPanel));
 			if(retval == null)
 			{
-				retval = new LegendEditor(GetWorkbook());
+				retval = new ChartLegendPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -930,9 +930,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().GetHost(), ChartElementId.Legend)));
-			this.Nodes.Add(new FillNode(Owner(),		new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), ChartElementId.Legend)));
-			this.Nodes.Add(new LineNode(Owner(),		new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), ChartElementId.Legend)));
+			this.Nodes.Add(new FontNode(Owner(),		new FormatOperations.FormatTarget.ChartFormatTarget(Owner().GetHost(), ChartElementId.Legend)));
+			this.Nodes.Add(new FillNode(Owner(),		new FillCommandContainer.ShapeSelection.ChartFillCommand(Owner().GetHost(), ChartElementId.Legend)));
+			this.Nodes.Add(new LineNode(Owner(),		new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(), ChartElementId.Legend)));
 		}
 	}
 	#endregion
@@ -941,7 +941,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	private class LineNode : ChartElementNode
 	{
-		private LineState.LineFormat line;
+		private LineFormatting.LineTarget line;
 
 		#region Constructor
 
@@ -951,7 +951,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			this.InitializeNode();
 		}
 
-		internal LineNode(TreeNavigationForm owner,LineState.LineFormat line)
+		internal LineNode(TreeNavigationForm owner,LineFormatting.LineTarget line)
 			:this(owner)
 		{
 			this.SetLine(line);
@@ -988,10 +988,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as LineOptionsPanel).SetLine(line);
+			(panel as LineOptionsPanel).LoadSelection(line);
 		}
 
-		internal void SetLine(LineState.LineFormat line)
+		internal void SetLine(LineFormatting.LineTarget line)
 		{
 			this.line = line;
 		}
@@ -1004,7 +1004,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal class DropLinesNode : LineNode
 		{
-			internal DropLinesNode(TreeNavigationForm owner,LineState.LineFormat line):base(owner,line){}
+			internal DropLinesNode(TreeNavigationForm owner,LineFormatting.LineTarget line):base(owner,line){}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override string DisplayText()
@@ -1021,7 +1021,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal abstract class GridlinesNode : LineNode
 		{
-			internal GridlinesNode(TreeNavigationForm owner,LineState.LineFormat line):base(owner,line){}
+			internal GridlinesNode(TreeNavigationForm owner,LineFormatting.LineTarget line):base(owner,line){}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override string CreateNodeName()
@@ -1031,7 +1031,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			internal class MajorGridlinesNode : ChartElementNode.LineNode.GridlinesNode
 			{
-				internal MajorGridlinesNode(TreeNavigationForm owner,LineState.LineFormat line):base(owner,line){}
+				internal MajorGridlinesNode(TreeNavigationForm owner,LineFormatting.LineTarget line):base(owner,line){}
 
 				[System.Runtime.CompilerServices.SpecialName]
 				internal override string DisplayText()
@@ -1042,7 +1042,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			internal class MinorGridlinesNode : ChartElementNode.LineNode.GridlinesNode
 			{
-				internal MinorGridlinesNode(TreeNavigationForm owner,LineState.LineFormat line):base(owner,line){}
+				internal MinorGridlinesNode(TreeNavigationForm owner,LineFormatting.LineTarget line):base(owner,line){}
 
 				[System.Runtime.CompilerServices.SpecialName]
 				internal override string DisplayText()
@@ -1054,7 +1054,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal class HighLowLinesNode : LineNode
 		{
-			internal HighLowLinesNode(TreeNavigationForm owner,LineState.LineFormat line):base(owner,line){}
+			internal HighLowLinesNode(TreeNavigationForm owner,LineFormatting.LineTarget line):base(owner,line){}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override string DisplayText()
@@ -1265,10 +1265,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(PageSetupFooterPanel));
+			OptionsPanelBase retval = pool.FindByType(typeof(PanelPageSetupHeader));
 			if(retval == null)
 			{
-				retval = new PageSetupFooterPanel(GetWorkbook());
+				retval = new PanelPageSetupHeader(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -1277,7 +1277,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			((PageSetupFooterPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
+			((PanelPageSetupHeader)panel).SetPrintable((IPrintable)this.ActiveChart());
 		}
 
 		internal void InitializeNode()
@@ -1315,10 +1315,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(FooterEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(PageSetupFooterPanel));
 			if(retval == null)
 			{
-				retval = new FooterEditor(GetWorkbook());
+				retval = new PageSetupFooterPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -1327,7 +1327,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			((FooterEditor)panel).SetPrintable((IPrintable)this.ActiveChart());
+			((PageSetupFooterPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
 		}
 
 
@@ -1435,9 +1435,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
-			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentState.AlignmentChoices.AlignmentChoicesEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
-			this.Nodes.Add(new FontNode(Owner(),		new FontState.FontFormat.FontFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.RadarAxisLabels,series))));
+			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.RadarAxisLabels,series))));
+			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentFormatting.AlignmentModelBase.ChartAlignmentTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.RadarAxisLabels,series))));
+			this.Nodes.Add(new FontNode(Owner(),		new FormatOperations.FormatTarget.ChartFormatTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.RadarAxisLabels,series))));
 		}
 	}
 	#endregion
@@ -1525,10 +1525,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(SeriesEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(SeriesOptionsPanel));
 			if(retval == null)
 			{
-				retval = new SeriesEditor(GetWorkbook());
+				retval = new SeriesOptionsPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -1537,7 +1537,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as SeriesEditor).SetSeries(this.series);
+			(panel as SeriesOptionsPanel).SetSeries(this.series);
 		}
 
 		internal void RefreshTrendlines()
@@ -1582,17 +1582,17 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			bool hasRadarAxisLabels = (this.displayFlags & SeriesDisplayFlags.RadarAxisLabels	)!=0;
 
 			if(hasFill)
-				this.Nodes.Add(new FillNode(Owner(),new FillState.FillFormat.FillFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Series,this.series))));
+				this.Nodes.Add(new FillNode(Owner(),new FillCommandContainer.ShapeSelection.ChartFillCommand(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Series,this.series))));
 			if(hasLine)
-				this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Series,this.series))));
+				this.Nodes.Add(new LineNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Series,this.series))));
 			if(hasDropLines)
-				this.Nodes.Add(new LineNode.DropLinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.DropLines,this.series))));
+				this.Nodes.Add(new LineNode.DropLinesNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.DropLines,this.series))));
 			if(hasHiLoLines)
-				this.Nodes.Add(new LineNode.HighLowLinesNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.HighLowLines,this.series))));
+				this.Nodes.Add(new LineNode.HighLowLinesNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.HighLowLines,this.series))));
 			if(hasUpDownBars)
 			{
-				this.Nodes.Add(new BarGroupNode.UpBarsNode(Owner(), new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.UpBars,this.series)), new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.UpBars,this.series))));
-				this.Nodes.Add(new BarGroupNode.DownBarsNode(Owner(), new FillState.FillFormat.FillFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.DownBars,this.series)), new LineState.LineFormat.LineFormatEdit(Owner().GetHost(), PropertyBinder.Bind(ChartElementId.DownBars,this.series))));
+				this.Nodes.Add(new BarGroupNode.UpBarsNode(Owner(), new FillCommandContainer.ShapeSelection.ChartFillCommand(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.UpBars,this.series)), new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.UpBars,this.series))));
+				this.Nodes.Add(new BarGroupNode.DownBarsNode(Owner(), new FillCommandContainer.ShapeSelection.ChartFillCommand(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.DownBars,this.series)), new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.DownBars,this.series))));
 			}
 			if(hasTrendlines)
 				this.Nodes.Add(this.trendlinesNode = new TrendlinesNode(Owner(),this.series));
@@ -1652,12 +1652,12 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	private class SeriesChartTypeNode : ChartElementNode
 	{
-		private ChartCommands.ChartTypeCommandSet.SeriesTarget chartType;
+		private ChartTypeFormatting.ChartTypeInfo.SeriesTypeTarget chartType;
 
 		internal SeriesChartTypeNode(TreeNavigationForm owner,ISeries series)
 			:base(owner)
 		{
-			this.chartType = new ChartCommands.ChartTypeCommandSet.SeriesTarget(GetWorkbook(),series);
+			this.chartType = new ChartTypeFormatting.ChartTypeInfo.SeriesTypeTarget(GetWorkbook(),series);
 			this.InitializeNode();
 		}
 
@@ -1669,10 +1669,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(ChartTypeEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ChartTypePanel));
 			if(retval == null)
 			{
-				retval = new ChartTypeEditor(GetWorkbook(),true);
+				retval = new ChartTypePanel(GetWorkbook(),true);
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -1681,7 +1681,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as ChartTypeEditor).SetCommandSet(this.chartType);
+			(panel as ChartTypePanel).SetSelection(this.chartType);
 		}
 
 		private void InitializeNode()
@@ -1767,10 +1767,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(ErrorBarsEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(ErrorBarsPanel));
 			if(retval == null)
 			{
-				retval = new ErrorBarsEditor(GetWorkbook());
+				retval = new ErrorBarsPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -1779,7 +1779,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as ErrorBarsEditor).SetErrorBars(series,this.direction);
+			(panel as ErrorBarsPanel).SetSeries(series,this.direction);
 		}
 
 		private void BuildChildren()
@@ -1802,7 +1802,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(seriesElement,series))));
+			this.Nodes.Add(new LineNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(seriesElement,series))));
 		}
 	}
 	#endregion
@@ -1852,10 +1852,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(SeriesCollectionEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(SeriesCollectionPanel));
 			if(retval == null)
 			{
-				retval = new SeriesCollectionEditor(GetWorkbook());
+				retval = new SeriesCollectionPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -2036,10 +2036,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry pool)
 		{
-			OptionsPanelBase retval = pool.FindByType(typeof(TrendlineEditor));
+			OptionsPanelBase retval = pool.FindByType(typeof(TrendlineOptionsPanel));
 			if(retval == null)
 			{
-				retval = new TrendlineEditor(GetWorkbook());
+				retval = new TrendlineOptionsPanel(GetWorkbook());
 				pool.Add(retval);
 			}
 			PopulateMenu(retval);
@@ -2048,7 +2048,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as TrendlineEditor).SetTrendline(this.trendline);
+			(panel as TrendlineOptionsPanel).SetTrendline(this.trendline);
 		}
 
 		private void AssignTrendline(ITrendline trendline)
@@ -2059,7 +2059,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new LineNode(Owner(),new LineState.LineFormat.LineFormatEdit(Owner().GetHost(),PropertyBinder.Bind(ChartElementId.Trendline,this.trendline))));
+			this.Nodes.Add(new LineNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Trendline,this.trendline))));
 		}
 	}
 	#endregion

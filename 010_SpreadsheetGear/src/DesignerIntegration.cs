@@ -52,10 +52,10 @@ internal enum ValueKey
 /// </summary>
 internal class DesignerIntegration
 {
-	private PanelHost _module;
+	private PanelContext _module;
 	private PanelContext _uiManager;
 
-	internal void SetModule(PanelHost module)
+	internal void SetModule(PanelContext module)
 	{
 		_module = module;
 	}

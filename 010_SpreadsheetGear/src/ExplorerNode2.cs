@@ -91,7 +91,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 	private class AlignmentNode : ExplorerNode2
 	{
-		private AlignmentState.AlignmentChoices alignment;
+		private AlignmentFormatting.AlignmentModelBase alignment;
 
 		[SpecialName]
 		internal override string CreateNodeName()
@@ -107,10 +107,10 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(AlignmentEditor)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(AlignmentPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
-				val = new AlignmentEditor(GetWorkbook());
+				val = new AlignmentPanel(GetWorkbook());
 				children.Add(val);
 			}
 			PopulateMenu(val);
@@ -119,20 +119,20 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase control)
 		{
-			(control as AlignmentEditor).ᜀ(alignment);
+			(control as AlignmentPanel).ᜀ(alignment);
 		}
 
 		internal AlignmentNode(TreeNavigationForm owner)
 			: base(owner)
 		{
-			alignment = new AlignmentState.AlignmentChoices.AlignmentChoicesList(GetWorkbook());
+			alignment = new AlignmentFormatting.AlignmentModelBase.AlignmentModel(GetWorkbook());
 			Reset();
 		}
 	}
 
 	private class FontNode : ExplorerNode2
 	{
-		private FontState.FontFormat font;
+		private FormatOperations.FormatTarget font;
 
 		[SpecialName]
 		internal override string CreateNodeName()
@@ -146,7 +146,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			Nodes.Clear();
 		}
 
-		internal void SetFormat(FontState.FontFormat format)
+		internal void SetFormat(FormatOperations.FormatTarget format)
 		{
 			font = format;
 		}
@@ -177,7 +177,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 		/// <summary>
 		/// The chained constructor calls Reset first, then stores the format.
 		/// </summary>
-		internal FontNode(TreeNavigationForm owner, FontState.FontFormat format)
+		internal FontNode(TreeNavigationForm owner, FormatOperations.FormatTarget format)
 			: this(owner)
 		{
 			SetFormat(format);
@@ -186,7 +186,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 	private class BordersNode : ExplorerNode2
 	{
-		private BorderState.BorderFormat borderFormat;
+		private BorderFormatting.BorderOptions borderFormat;
 
 		private BorderEdges edges;
 
@@ -240,7 +240,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 		/// <summary>
 		/// Call after Populate, because only the children that exist at this point get the format.
 		/// </summary>
-		internal void SetFormat(BorderState.BorderFormat format)
+		internal void SetFormat(BorderFormatting.BorderOptions format)
 		{
 			borderFormat = format;
 			// Children are all BordersEdgeNode, created by Populate, so the cast holds. Each child
@@ -253,10 +253,10 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(BorderOptionsPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(BorderPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
-				val = new BorderOptionsPanel(GetWorkbook());
+				val = new BorderPanel(GetWorkbook());
 				children.Add(val);
 			}
 			PopulateMenu(val);
@@ -265,7 +265,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase control)
 		{
-			(control as BorderOptionsPanel).ApplyBorderSelection(borderFormat, edges);
+			(control as BorderPanel).ApplyBorderOptions(borderFormat, edges);
 		}
 
 		internal BordersNode(TreeNavigationForm owner, BorderEdges borderEdges)
@@ -279,7 +279,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 		/// Populate builds the edge children before SetFormat runs, so those children receive the
 		/// format too.
 		/// </summary>
-		internal BordersNode(TreeNavigationForm owner, BorderEdges borderEdges, BorderState.BorderFormat format)
+		internal BordersNode(TreeNavigationForm owner, BorderEdges borderEdges, BorderFormatting.BorderOptions format)
 			: this(owner, borderEdges)
 		{
 			SetFormat(format);
@@ -288,7 +288,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 	private class BordersEdgeNode : ExplorerNode2
 	{
-		private BorderState.BorderFormat borderFormat;
+		private BorderFormatting.BorderOptions borderFormat;
 
 		private BorderEdges edges;
 
@@ -330,17 +330,17 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			Nodes.Clear();
 		}
 
-		internal void SetFormat(BorderState.BorderFormat format)
+		internal void SetFormat(BorderFormatting.BorderOptions format)
 		{
 			borderFormat = format;
 		}
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(BorderOptionsPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(BorderPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
-				val = new BorderOptionsPanel(GetWorkbook());
+				val = new BorderPanel(GetWorkbook());
 				children.Add(val);
 			}
 			PopulateMenu(val);
@@ -349,7 +349,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase control)
 		{
-			(control as BorderOptionsPanel).ApplyBorderSelection(borderFormat, edges);
+			(control as BorderPanel).ApplyBorderOptions(borderFormat, edges);
 		}
 
 		internal BordersEdgeNode(TreeNavigationForm owner, BorderEdges borderEdges)
@@ -362,7 +362,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 	private class InteriorNode : ExplorerNode2
 	{
-		private FillState.FillModel interior;
+		private InteriorFormatting.InteriorTarget interior;
 
 		[SpecialName]
 		internal override string CreateNodeName()
@@ -376,17 +376,17 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			Nodes.Clear();
 		}
 
-		internal void SetFormat(FillState.FillModel format)
+		internal void SetFormat(InteriorFormatting.InteriorTarget format)
 		{
 			interior = format;
 		}
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(InteriorOptions)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(PatternOptionsPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
-				val = new InteriorOptions(GetWorkbook());
+				val = new PatternOptionsPanel(GetWorkbook());
 				children.Add(val);
 			}
 			PopulateMenu(val);
@@ -395,7 +395,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase control)
 		{
-			(control as InteriorOptions).ᜀ(interior);
+			(control as PatternOptionsPanel).Bind(interior);
 		}
 
 		internal InteriorNode(TreeNavigationForm owner)
@@ -404,7 +404,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			Reset();
 		}
 
-		internal InteriorNode(TreeNavigationForm owner, FillState.FillModel format)
+		internal InteriorNode(TreeNavigationForm owner, InteriorFormatting.InteriorTarget format)
 			: this(owner)
 		{
 			SetFormat(format);
@@ -493,10 +493,10 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(ValidationOptions)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(ValidationPanel)) as OptionsPanelBase;
 			if (val == null)
 			{
-				val = new ValidationOptions(GetWorkbook());
+				val = new ValidationPanel(GetWorkbook());
 				children.Add(val);
 			}
 			PopulateMenu(val);
@@ -546,15 +546,15 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			}
 			if ((categoryFlags & RangeExplorerCategoryFlags.Font) != 0)
 			{
-				Nodes.Add(new FontNode(Owner(), new FontState.FontFormat.FontChoicesList(Owner().GetHost())));
+				Nodes.Add(new FontNode(Owner(), new FormatOperations.FormatTarget.CellFormatTarget(Owner().GetHost())));
 			}
 			if ((categoryFlags & RangeExplorerCategoryFlags.Borders) != 0)
 			{
-				Nodes.Add(new BordersNode(Owner(), BorderEdges.All, new BorderState.BorderFormat.BorderFormatSource(Owner().GetHost())));
+				Nodes.Add(new BordersNode(Owner(), BorderEdges.All, new BorderFormatting.BorderOptions.RangeBorderTarget(Owner().GetHost())));
 			}
 			if ((categoryFlags & RangeExplorerCategoryFlags.Interior) != 0)
 			{
-				Nodes.Add(new InteriorNode(Owner(), new FillState.FillModel.InteriorChoicesList(Owner().GetHost())));
+				Nodes.Add(new InteriorNode(Owner(), new InteriorFormatting.InteriorTarget.RangeInteriorTarget(Owner().GetHost())));
 			}
 			if ((categoryFlags & RangeExplorerCategoryFlags.Protection) != 0)
 			{
@@ -687,7 +687,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			// command fails, Tag is cleared so a later sync does not treat an unrelated growth as
 			// this add.
 			Tag = "AddConditionalFormat";
-			if (!ExecuteCommand(new CommandHost.AddConditionalFormatCommand(GetDataRange(), GetActiveRange(), FormatConditionType.CellValue, FormatConditionOperator.Between, null, null)))
+			if (!ExecuteCommand(new CellCommands.AddConditionalFormatCommand(GetDataRange(), GetActiveRange(), FormatConditionType.CellValue, FormatConditionOperator.Between, null, null)))
 			{
 				Tag = null;
 			}
@@ -823,7 +823,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 		/// </summary>
 		internal override void OnDeactivated()
 		{
-			ExecuteCommand(new CommandHost.FormatConditionCommand(GetDataRange(), condition));
+			ExecuteCommand(new CellCommands.FormatConditionCommand(GetDataRange(), condition));
 		}
 
 		/// <summary>
@@ -854,9 +854,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 			}
 			// New format sources are created on every rebind, so the child panels always read the
 			// condition currently at this index.
-			fontNode.SetFormat(new FontState.FontFormat.FontFormatSource(GetWorkbook(), condition));
-			bordersNode.SetFormat(new BorderState.BorderFormat.BorderFormatEdge(GetWorkbook(), condition));
-			interiorNode.SetFormat(new FillState.FillModel.InteriorFormatEdit(GetWorkbook(), condition));
+			fontNode.SetFormat(new FormatOperations.FormatTarget.FormatConditionTarget(GetWorkbook(), condition));
+			bordersNode.SetFormat(new BorderFormatting.BorderOptions.ConditionBorderTarget(GetWorkbook(), condition));
+			interiorNode.SetFormat(new InteriorFormatting.InteriorTarget.FormatConditionTarget(GetWorkbook(), condition));
 		}
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
@@ -873,7 +873,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase control)
 		{
-			(control as ConditionalFormatPanel).SetCondition(condition);
+			(control as ConditionalFormatPanel).SetFormatCondition(condition);
 		}
 
 		internal ConditionalFormatNode(TreeNavigationForm owner)

@@ -59,7 +59,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			bool by;
 			// The out flag tells whether a workbook was actually added; if not, the pending Tag
 			// must be dropped or a later refresh would act on a stale request.
-			ReplaceCommands.AddWorkbookCommand command = GetWorkbook().AddWorkbook(A_0, out by);
+			ReplaceCommands.AddWorkbookCommand command = GetWorkbook().NewWorkbook(A_0, out by);
 			if (!by)
 			{
 				Tag = null;
@@ -379,10 +379,10 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.FindByType(typeof(WorkbookEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(WorkbookOptionsPanel));
 			if (control == null)
 			{
-				control = new WorkbookEditor(GetWorkbook());
+				control = new WorkbookOptionsPanel(GetWorkbook());
 				A_0.Add(control);
 			}
 			PopulateMenu(control);
@@ -391,7 +391,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
-			((WorkbookEditor)A_0).SetWorkbook(yc);
+			((WorkbookOptionsPanel)A_0).SetWorkbook(yc);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -755,27 +755,27 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		}
 
 		/// <summary>
-		/// Worksheets open the WorksheetEditor; any other sheet type falls back to the generic
-		/// SheetEditor.
+		/// Worksheets open the WorksheetOptionsPanel; any other sheet type falls back to the generic
+		/// ChartSheetOptionsPanel.
 		/// </summary>
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
 			OptionsPanelBase control;
 			if (Worksheet() != null)
 			{
-				control = A_0.FindByType(typeof(WorksheetEditor));
+				control = A_0.FindByType(typeof(WorksheetOptionsPanel));
 				if (control == null)
 				{
-					control = new WorksheetEditor(GetWorkbook());
+					control = new WorksheetOptionsPanel(GetWorkbook());
 					A_0.Add(control);
 				}
 				PopulateMenu(control);
 				return control;
 			}
-			OptionsPanelBase sheetControl = A_0.FindByType(typeof(SheetEditor));
+			OptionsPanelBase sheetControl = A_0.FindByType(typeof(ChartSheetOptionsPanel));
 			if (sheetControl == null)
 			{
-				sheetControl = new SheetEditor(GetWorkbook());
+				sheetControl = new ChartSheetOptionsPanel(GetWorkbook());
 				A_0.Add(sheetControl);
 			}
 			PopulateMenu(sheetControl);
@@ -786,13 +786,13 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		{
 			// The editor type chosen in CreateDragData decides which setter runs, so the two must
 			// stay in step.
-			if (A_0 is WorksheetEditor)
+			if (A_0 is WorksheetOptionsPanel)
 			{
-				((WorksheetEditor)A_0).SetWorksheet(Worksheet());
+				((WorksheetOptionsPanel)A_0).SetWorksheet(Worksheet());
 			}
 			else
 			{
-				((SheetEditor)A_0).SetSheet(Sheet());
+				((ChartSheetOptionsPanel)A_0).SetSheet(Sheet());
 			}
 		}
 
@@ -957,10 +957,10 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.FindByType(typeof(DefinedNamesEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(DefinedNamesPanel));
 			if (control == null)
 			{
-				control = new DefinedNamesEditor(GetWorkbook());
+				control = new DefinedNamesPanel(GetWorkbook());
 				A_0.Add(control);
 			}
 			PopulateMenu(control);
@@ -969,7 +969,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
-			((DefinedNamesEditor)A_0).SetNames(yf);
+			((DefinedNamesPanel)A_0).SetDefinedNames(yf);
 		}
 
 		internal void LoadNames(INames A_0)
@@ -1179,10 +1179,10 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.FindByType(typeof(DefinedNameEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(DefinedNameEditorPanel));
 			if (control == null)
 			{
-				control = new DefinedNameEditor(GetWorkbook());
+				control = new DefinedNameEditorPanel(GetWorkbook());
 				A_0.Add(control);
 			}
 			PopulateMenu(control);
@@ -1191,7 +1191,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
-			((DefinedNameEditor)A_0).SetName(yj);
+			((DefinedNameEditorPanel)A_0).SetDefinedName(yj);
 		}
 
 		internal void LoadName(IName A_0)
@@ -1392,10 +1392,10 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.FindByType(typeof(PageSetupFooterPanel));
+			OptionsPanelBase control = A_0.FindByType(typeof(PanelPageSetupHeader));
 			if (control == null)
 			{
-				control = new PageSetupFooterPanel(GetWorkbook());
+				control = new PanelPageSetupHeader(GetWorkbook());
 				A_0.Add(control);
 			}
 			PopulateMenu(control);
@@ -1404,7 +1404,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
-			((PageSetupFooterPanel)A_0).SetPrintable(yn);
+			((PanelPageSetupHeader)A_0).SetPrintable(yn);
 		}
 
 		internal void LoadHeader(IWorksheet A_0)
@@ -1438,10 +1438,10 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry A_0)
 		{
-			OptionsPanelBase control = A_0.FindByType(typeof(FooterEditor));
+			OptionsPanelBase control = A_0.FindByType(typeof(PageSetupFooterPanel));
 			if (control == null)
 			{
-				control = new FooterEditor(GetWorkbook());
+				control = new PageSetupFooterPanel(GetWorkbook());
 				A_0.Add(control);
 			}
 			PopulateMenu(control);
@@ -1450,7 +1450,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase A_0)
 		{
-			((FooterEditor)A_0).SetPrintable(yo);
+			((PageSetupFooterPanel)A_0).SetPrintable(yo);
 		}
 
 		internal void LoadFooter(IWorksheet A_0)

@@ -2,7 +2,7 @@
 /// Edits the left, center and right header texts of the page setup of the printable set through
 /// SetPrintable; with none set the panel shows empty boxes and stays disabled.
 /// </summary>
-internal class PanelPageSetupHeader : CommandHostControl
+internal class PanelPageSetupHeader : OptionsPanelBase
 {
   private SpreadsheetGear.IPrintable printable;
   private ControlBinding leftBinding;
@@ -20,21 +20,21 @@ internal class PanelPageSetupHeader : CommandHostControl
   private System.Windows.Forms.TextBox MiddleTextBox;
   private System.Windows.Forms.TextBox RightTextBox;
 
-  public PanelPageSetupHeader() : this((PanelHost)null)
+  public PanelPageSetupHeader() : this((PanelContext)null)
   {
   }
 
-  internal PanelPageSetupHeader(PanelHost owner) : base(owner)
+  internal PanelPageSetupHeader(PanelContext owner) : base(owner)
   {
     this.InitializeComponent();
-    this.leftBinding = this.CreateFieldBinding(this.LeftTextBox, false);
-    this.centerBinding = this.CreateFieldBinding(this.MiddleTextBox, false);
-    this.rightBinding = this.CreateFieldBinding(this.RightTextBox, false);
+    this.leftBinding = this.CreateControlBinding(this.LeftTextBox, false);
+    this.centerBinding = this.CreateControlBinding(this.MiddleTextBox, false);
+    this.rightBinding = this.CreateControlBinding(this.RightTextBox, false);
   }
 
-  internal override void UpdateEnabledState()
+  internal override void RefreshEnabled()
   {
-    base.UpdateEnabledState();
+    base.RefreshEnabled();
     // &= keeps any disabled state chosen by the base class and only adds the extra condition that
     // a printable is set.
     this.Enabled &= this.HasPrintable();
@@ -45,10 +45,10 @@ internal class PanelPageSetupHeader : CommandHostControl
     this.printable = printable;
     // Runs under the busy guard so the refresh that follows is not written back through the field
     // bindings as user edits.
-    base.RunWithBusyGuard();
+    base.Commit();
   }
 
-  internal override void RefreshContent()
+  internal override void ApplyChangesCore()
   {
     string text;
     string text2;
@@ -95,12 +95,12 @@ internal class PanelPageSetupHeader : CommandHostControl
     }
   }
 
-  internal override bool Validate(object sender)
+  internal override bool IsValid(object sender)
   {
     return true;
   }
 
-  internal override string GetStatusText()
+  internal override string GetTitle()
   {
     return "Select or enter page setup options";
   }

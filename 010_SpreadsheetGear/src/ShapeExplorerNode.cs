@@ -41,7 +41,7 @@ abstract class ShapeExplorerNode : ExplorerNode
         return (ShapeExplorer)this.Owner();
     }
 
-    internal ShapeFlags GetFlags()
+    internal ReadFlags2 GetFlags()
     {
         return this.GetValidator().GetShapeFlags();
     }
@@ -140,20 +140,20 @@ abstract class ShapeExplorerNode : ExplorerNode
         {
             if (forceUpdate || this.GetShapes() != null)
             {
-                ShapeFlags flags = this.GetFlags();
+                ReadFlags2 flags = this.GetFlags();
                 // With no flags reported, Fill, Line and protection are shown as the default set.
-                if (flags == ShapeFlags.None)
-                    flags = ShapeFlags.Fill | ShapeFlags.Line | ShapeFlags.Locked;
+                if (flags == ReadFlags2.None)
+                    flags = ReadFlags2.Flag9 | ReadFlags2.Flag12 | ReadFlags2.Flag13;
 
-                this.UpdateCategory(this.alignmentNode, (flags & ShapeFlags.Alignment) != 0);
-                this.UpdateCategory(this.fontNode, (flags & ShapeFlags.Font) != 0);
-                this.UpdateCategory(this.fillNode, (flags & ShapeFlags.Fill) != 0);
-                this.UpdateCategory(this.lineNode, (flags & ShapeFlags.Line) != 0);
+                this.UpdateCategory(this.alignmentNode, (flags & ReadFlags2.Flag0) != 0);
+                this.UpdateCategory(this.fontNode, (flags & ReadFlags2.Flag11) != 0);
+                this.UpdateCategory(this.fillNode, (flags & ReadFlags2.Flag9) != 0);
+                this.UpdateCategory(this.lineNode, (flags & ReadFlags2.Flag12) != 0);
                 // Either lock flag is enough to show the protection category.
-                this.UpdateCategory(this.protectionNode, (flags & (ShapeFlags.Locked | ShapeFlags.LockText)) != 0);
-                this.UpdateCategory(this.autoShapeNode, (flags & ShapeFlags.AutoShape) != 0);
+                this.UpdateCategory(this.protectionNode, (flags & ReadFlags2.CombinedFlagsB) != 0);
+                this.UpdateCategory(this.autoShapeNode, (flags & ReadFlags2.Flag19) != 0);
                 // Any one of the form control kinds shows the control category.
-                this.UpdateCategory(this.controlNode, (flags & (ShapeFlags.Button | ShapeFlags.CheckBox | ShapeFlags.DropDown | ShapeFlags.ListBox | ShapeFlags.OptionButton | ShapeFlags.ScrollBar)) != 0);
+                this.UpdateCategory(this.controlNode, (flags & ReadFlags2.CombinedFlagsA) != 0);
             }
         }
 
@@ -252,11 +252,11 @@ abstract class ShapeExplorerNode : ExplorerNode
     /// </summary>
     private class AlignmentNode : ShapeExplorerNode
     {
-        private AlignmentState.AlignmentChoices.AlignmentSource alignmentSource;
+        private AlignmentFormatting.AlignmentModelBase.ShapeAlignmentTarget alignmentSource;
 
         internal AlignmentNode(TreeNavigationForm form, int order) : base(form, order)
         {
-            this.alignmentSource = new AlignmentState.AlignmentChoices.AlignmentSource(this.GetWorkbook());
+            this.alignmentSource = new AlignmentFormatting.AlignmentModelBase.ShapeAlignmentTarget(this.GetWorkbook());
 
             this.Update();
         }
@@ -268,10 +268,10 @@ abstract class ShapeExplorerNode : ExplorerNode
 
         internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            OptionsPanelBase pe = children.FindByType(typeof(AlignmentEditor));
+            OptionsPanelBase pe = children.FindByType(typeof(AlignmentPanel));
             if (pe == null)
             {
-                pe = new AlignmentEditor(this.GetWorkbook());
+                pe = new AlignmentPanel(this.GetWorkbook());
                 children.Add(pe);
             }
 
@@ -281,12 +281,12 @@ abstract class ShapeExplorerNode : ExplorerNode
         }
 
         /// <summary>
-        /// The host must be an AlignmentEditor; any other type makes the cast null and the call
+        /// The host must be an AlignmentPanel; any other type makes the cast null and the call
         /// throws.
         /// </summary>
         internal override void PopulateMenu(OptionsPanelBase host)
         {
-            (host as AlignmentEditor).ApplyChanges(this.alignmentSource);
+            (host as AlignmentPanel).ApplyOptions(this.alignmentSource);
         }
 
         private void Update()
@@ -312,10 +312,10 @@ abstract class ShapeExplorerNode : ExplorerNode
 
         internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            OptionsPanelBase pe = children.FindByType(typeof(AutoShapeState));
+            OptionsPanelBase pe = children.FindByType(typeof(AutoShapePanel));
             if (pe == null)
             {
-                pe = new AutoShapeState(this.GetWorkbook());
+                pe = new AutoShapePanel(this.GetWorkbook());
                 children.Add(pe);
             }
 
@@ -347,10 +347,10 @@ abstract class ShapeExplorerNode : ExplorerNode
 
         internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            OptionsPanelBase pe = children.FindByType(typeof(ControlState));
+            OptionsPanelBase pe = children.FindByType(typeof(ShapeRangeControlPanel));
             if (pe == null)
             {
-                pe = new ControlState(this.GetWorkbook());
+                pe = new ShapeRangeControlPanel(this.GetWorkbook());
                 children.Add(pe);
             }
 
@@ -370,11 +370,11 @@ abstract class ShapeExplorerNode : ExplorerNode
     #region Fill Class
     private class FillNode : ShapeExplorerNode
     {
-        private FillState.FillFormat.FillSource fillSource;
+        private FillCommandContainer.ShapeSelection.ShapeFillCommand fillSource;
 
         internal FillNode(TreeNavigationForm form, int order) : base(form, order)
         {
-            this.fillSource = new FillState.FillFormat.FillSource(this.GetWorkbook());
+            this.fillSource = new FillCommandContainer.ShapeSelection.ShapeFillCommand(this.GetWorkbook());
 
             this.Update();
         }
@@ -386,10 +386,10 @@ abstract class ShapeExplorerNode : ExplorerNode
 
         internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            OptionsPanelBase pe = children.FindByType(typeof(FillEditor));
+            OptionsPanelBase pe = children.FindByType(typeof(FillPanel));
             if (pe == null)
             {
-                pe = new FillEditor(this.GetWorkbook());
+                pe = new FillPanel(this.GetWorkbook());
                 children.Add(pe);
             }
 
@@ -399,11 +399,11 @@ abstract class ShapeExplorerNode : ExplorerNode
         }
 
         /// <summary>
-        /// The host must be a FillEditor, as created in CreateDragData.
+        /// The host must be a FillPanel, as created in CreateDragData.
         /// </summary>
         internal override void PopulateMenu(OptionsPanelBase host)
         {
-            (host as FillEditor).ApplyChanges(this.fillSource);
+            (host as FillPanel).SetSelection(this.fillSource);
         }
 
         private void Update()
@@ -417,11 +417,11 @@ abstract class ShapeExplorerNode : ExplorerNode
     #region Font Class
     private class FontNode : ShapeExplorerNode
     {
-        private FontState.FontFormat.FontSource fontSource;
+        private FormatOperations.FormatTarget.ShapeFormatTarget fontSource;
 
         internal FontNode(TreeNavigationForm form, int order) : base(form, order)
         {
-            this.fontSource = new FontState.FontFormat.FontSource(this.GetWorkbook());
+            this.fontSource = new FormatOperations.FormatTarget.ShapeFormatTarget(this.GetWorkbook());
 
             this.Update();
         }
@@ -464,11 +464,11 @@ abstract class ShapeExplorerNode : ExplorerNode
     #region Line Class
     private class LineNode : ShapeExplorerNode
     {
-        private LineState.LineFormat.LineSource lineSource;
+        private LineFormatting.LineTarget.ShapeLineTarget lineSource;
 
         internal LineNode(TreeNavigationForm form, int order) : base(form, order)
         {
-            this.lineSource = new LineState.LineFormat.LineSource(this.GetWorkbook());
+            this.lineSource = new LineFormatting.LineTarget.ShapeLineTarget(this.GetWorkbook());
 
             this.Update();
         }
@@ -497,7 +497,7 @@ abstract class ShapeExplorerNode : ExplorerNode
         /// </summary>
         internal override void PopulateMenu(OptionsPanelBase host)
         {
-            (host as LineOptionsPanel).ApplyChanges(this.lineSource);
+            (host as LineOptionsPanel).LoadSelection(this.lineSource);
         }
 
         private void Update()
@@ -523,10 +523,10 @@ abstract class ShapeExplorerNode : ExplorerNode
 
         internal override OptionsPanelBase CreateDragData(PanelRegistry children)
         {
-            OptionsPanelBase pe = children.FindByType(typeof(ProtectionState));
+            OptionsPanelBase pe = children.FindByType(typeof(ShapeRangeProtectionPanel));
             if (pe == null)
             {
-                pe = new ProtectionState(this.GetWorkbook());
+                pe = new ShapeRangeProtectionPanel(this.GetWorkbook());
                 children.Add(pe);
             }
 

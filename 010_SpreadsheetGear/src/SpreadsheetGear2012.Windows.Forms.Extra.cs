@@ -10,11 +10,11 @@ using SpreadsheetGear.Commands;
 
 internal abstract class ChartTypeEditorBase : BindingBase
 {
-  internal ChartTypeEditorBase(PanelHost host, Control control) : base(host, control)
+  internal ChartTypeEditorBase(PanelContext host, Control control) : base(host, control)
   {
   }
 
-  internal ChartTypeEditorBase(PanelHost host, Control control, ErrorProvider errorProvider) : base(host, control, errorProvider)
+  internal ChartTypeEditorBase(PanelContext host, Control control, ErrorProvider errorProvider) : base(host, control, errorProvider)
   {
   }
 
@@ -42,7 +42,7 @@ internal abstract class ChartTypeEditorBase : BindingBase
     ListBox categoryList;
     ChartCommands.ChartTypeCommandSet commands;
 
-    internal ChartTypeListEditor(PanelHost host, Control control, ListBox categoryList, IChartTypeSelector selector) : base(host, control)
+    internal ChartTypeListEditor(PanelContext host, Control control, ListBox categoryList, IChartTypeSelector selector) : base(host, control)
     {
       this.categoryList = categoryList;
       this.selector = selector;

@@ -1220,7 +1220,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     /// forms are disposed after the settings are saved. Office mode ends only when the close came
     /// from the user or had no stated reason.
     /// </summary>
-    internal static void SaveFormBoundsOnClose(PanelHost module, object s, FormClosedEventArgs ea)
+    internal static void SaveFormBoundsOnClose(PanelContext module, object s, FormClosedEventArgs ea)
     {
         Form form = s as Form;
         DesignerDialog settingsSaveLoad = s as DesignerDialog;
@@ -1241,7 +1241,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     /// Both ways use the resolved owner window so the dialog is tied to the host and not left alone
     /// on the taskbar.
     /// </summary>
-    internal static void ShowFormWithOptions(PanelHost module, object parent, Form form, CommandFactory helper1)
+    internal static void ShowFormWithOptions(PanelContext module, object parent, Form form, EditCommandFactory helper1)
     {
         DesignerIntegration helper2 = new DesignerIntegration();
         helper2.SetModule(module);
@@ -1256,7 +1256,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     /// Closes and disposes the form after it returns, so callers must not use the form afterwards;
     /// only the result is kept.
     /// </summary>
-    internal static DialogResult ShowFormDialog(PanelHost module, object parent, Form form)
+    internal static DialogResult ShowFormDialog(PanelContext module, object parent, Form form)
     {
         DesignerIntegration helper = new DesignerIntegration();
         helper.SetModule(module);

@@ -4,6 +4,8 @@ namespace SpreadsheetGear
 	{
 		int Count {get;}
 		
+		IRange this[int index] {get;}
+		
 		IWorkbookSet WorkbookSet {get;}
 	}
 	

@@ -10,6 +10,8 @@ namespace SpreadsheetGear.Shapes {
 		bool AutoShapeTypeDefined { get; }
 		///<summary>Returns the number of shapes in a shape range.</summary>
 		int Count { get; }
+		///<summary>Returns the shape at the zero-based index in this range.</summary>
+		IShape this[int index] { get; }
 		///<summary>Determines how the object is filled.</summary>
 		IFillFormat Fill { get; }
 		///<summary>Specifies the height of the objects represented by this instance.</summary>

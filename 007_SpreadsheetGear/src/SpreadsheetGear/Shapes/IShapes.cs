@@ -6,6 +6,8 @@ namespace SpreadsheetGear.Shapes {
 	public interface IShapes : IEnumerable {
 		///<summary>Returns the number of objects in the object container.</summary>
 		int Count { get; }
+		///<summary>Returns the shape at the zero-based index in this collection.</summary>
+		IShape this[int index] { get; }
 		///<summary>Returns an IShapes instance for an ISheet.</summary>
 		ISheet Sheet { get; }
 		///<summary>Create a chart embedded in the sheet.</summary>

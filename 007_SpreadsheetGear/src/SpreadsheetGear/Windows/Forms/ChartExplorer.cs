@@ -313,7 +313,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void Menu_Opened(object sender, EventArgs e) 
 		{
-			ContextMenuHelper.ShowKeyboardCues(((ContextMenuStrip)sender).Items);
+			SpreadsheetUiHelpers.HideTrailingSeparators(((ContextMenuStrip)sender).Items);
 		}
 
 		private void Menu_Opening(Object sender, CancelEventArgs e) 

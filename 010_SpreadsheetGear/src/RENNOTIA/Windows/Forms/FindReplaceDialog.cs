@@ -10,7 +10,7 @@ namespace RENNOTIA.Windows.Forms
 	using SpreadsheetGear.Drawing;
 	using SpreadsheetGear.Commands;
 	
-	internal partial class FindReplaceDialog : DialogFormBase, IFindReplaceDialog
+	internal partial class FindReplaceDialog : DialogFormBase, SpreadsheetGear.Windows.Forms.IDialogManagerFind
 	{
 		#region Constructor
 
@@ -91,62 +91,62 @@ namespace RENNOTIA.Windows.Forms
 		/// clear the result list, because the stored sheets may be gone; other changes rebuild only
 		/// the cached row text.
 		/// </summary>
-		internal override bool CheckUIStateChange(KeyInputArgs e)
+		internal override bool CheckUIStateChange(WorkbookEventArgs e)
 		{
-			switch (e.GetCode())
+			switch (e.Session())
 			{
-				case KeyCode2.Selection:
+				case ActionKind.Value3:
 					InvalidateFlagRangeListText();
 					return true;
-				case KeyCode2.ActiveCell:
-					switch (e.GetSourceKind())
+				case ActionKind.Value7:
+					switch (e.Style())
 					{
-						case UiStateSourceKind.Left:
-						case UiStateSourceKind.Right:
-						case UiStateSourceKind.Home:
-						case UiStateSourceKind.End:
+						case SheetOperation.Option0:
+						case SheetOperation.Option1:
+						case SheetOperation.Option2:
+						case SheetOperation.Option4:
 							InvalidateFlagRangeListText();
 							return true;
 					}
 					break;
-				case KeyCode2.ActiveSheet:
-					switch (e.GetFocusKind())
+				case ActionKind.Value14:
+					switch (e.Pane())
 					{
-						case UiStateFocusKind.Change:
+						case PaneInfo.Value1:
 							InvalidateFlagRangeListText();
 							return true;
-						case UiStateFocusKind.Close:
+						case PaneInfo.Value3:
 							InvalidateFlagRangeListClear();
 							return true;
 					}
 					break;
-				case KeyCode2.ExcelState:
+				case ActionKind.Value13:
 					InvalidateFlagRangeListText();
 					return true;
-				case KeyCode2.Protection:
-					switch (e.GetEditKind())
+				case ActionKind.Value10:
+					switch (e.Formatting())
 					{
-						case UiStateEditKind.SheetContents:
-						case UiStateEditKind.SheetObjects:
+						case WorkbookOperation.Option3:
+						case WorkbookOperation.Option4:
 							InvalidateFlagRangeListText();
 							return true;
-						case UiStateEditKind.WorkbookWindow:
+						case WorkbookOperation.Option0:
 							InvalidateFlagRangeListClear();
 							return true;
 					}
 					break;
-				case KeyCode2.WorkbookClose:
+				case ActionKind.Value2:
 					InvalidateFlagRangeListClear();
 					return true;
-				case KeyCode2.Api:
-				case KeyCode2.SelectionControl:
-				case KeyCode2.System:
-				case KeyCode2.Undo:
-				case KeyCode2.View:
-				case KeyCode2.WorkbookSet:
+				case ActionKind.Value17:
+				case ActionKind.Extra19:
+				case ActionKind.Extra22:
+				case ActionKind.Extra23:
+				case ActionKind.Extra28:
+				case ActionKind.Value31:
 					return true;
-				case KeyCode2.CellChange:
-					if (e.GetModifiers() == KeyModifiers.None)
+				case ActionKind.Value15:
+					if (e.Filter() == CheckState2.Value0)
 					{
 						return true;
 					}
@@ -170,7 +170,7 @@ namespace RENNOTIA.Windows.Forms
 		{
 			EnableCommandsFromValidator();
 
-			bool bEnabled = GetUIValidator().HasActiveSheet();
+			bool bEnabled = GetActiveValidator().HasWorksheet;
 			bool bSetEnabled = listViewRanges.Enabled != bEnabled;
 			bool bUpdateText;
 			bool bClear;
@@ -278,7 +278,7 @@ namespace RENNOTIA.Windows.Forms
 			}
 			if (!backgroundWorkerFindAll.IsBusy)
 			{
-				LockWorkbookSet();
+				BeginValidation();
 				try
 				{
 					// Old results are cleared and the list view is resized to zero before the new
@@ -308,7 +308,7 @@ namespace RENNOTIA.Windows.Forms
 				}
 				finally
 				{
-					UnlockWorkbookSet();
+					EndValidation();
 				}
 			}
 		}
@@ -431,7 +431,7 @@ namespace RENNOTIA.Windows.Forms
 		{
 			ClearAllErrors();
 			
-			LockWorkbookSet();
+			BeginValidation();
 			try
 			{
 				IRange range = _findAll.GetRange(e.ItemIndex);
@@ -442,7 +442,7 @@ namespace RENNOTIA.Windows.Forms
 			}
 			finally
 			{
-				UnlockWorkbookSet();
+				EndValidation();
 			}
 		}
 		/// <summary>
@@ -463,7 +463,7 @@ namespace RENNOTIA.Windows.Forms
 		/// </summary>
 		private void listViewRanges_RetrieveVirtualItem(object sender, RetrieveVirtualItemEventArgs e)
 		{
-			LockWorkbookSet();
+			BeginValidation();
 			try
 			{
 				ListViewItem item = _findAll.GetListViewItem(e.ItemIndex);
@@ -487,7 +487,7 @@ namespace RENNOTIA.Windows.Forms
 			}
 			finally
 			{
-				UnlockWorkbookSet();
+				EndValidation();
 			}
 		}
 		/// <summary>
@@ -558,7 +558,7 @@ namespace RENNOTIA.Windows.Forms
 		/// </summary>
 		private void AutoSizeRangeList(int startIndex, int endIndex)
 		{
-			LockWorkbookSet();
+			BeginValidation();
 			listViewRanges.BeginUpdate();
 			try
 			{
@@ -607,7 +607,7 @@ namespace RENNOTIA.Windows.Forms
 			finally
 			{
 				listViewRanges.EndUpdate();
-				UnlockWorkbookSet();
+				EndValidation();
 			}
 		}
 
@@ -640,13 +640,13 @@ namespace RENNOTIA.Windows.Forms
 		}
 		private void EnableCommandsFromValidator()
 		{
-			bool bEnabled = GetUIValidator().HasActiveSheet();
+			bool bEnabled = GetActiveValidator().HasWorksheet;
 			EnableCommands(bEnabled, bEnabled, bEnabled, bEnabled, true);
 		}
 
 		private void FindNext(bool showError)
 		{
-			LockWorkbookSet();
+			BeginValidation();
 			try
 			{
 				IRange findRange = null;
@@ -655,7 +655,7 @@ namespace RENNOTIA.Windows.Forms
 				{
 					case Within.Sheet:
 					{
-						findRange = FindNext(GetSelectedSheetRange(), GetActiveCellRange());
+						findRange = FindNext(GetSelectedSheetRange(), GetWorksheetRange());
 						checkInCurrentSheet = true;
 						break;
 					}
@@ -663,7 +663,7 @@ namespace RENNOTIA.Windows.Forms
 					case Within.WorkbookSet:
 					{
 						IRange entireSheetRange = GetEntireSheetRange();
-						IRange activeCellRange = GetActiveCellRange();
+						IRange activeCellRange = GetWorksheetRange();
 						findRange = FindNext(entireSheetRange, activeCellRange);
 						bool bFindNextInAllWorkbooks = true;
 						// When the match is at or after the active cell in search order, it is
@@ -712,17 +712,17 @@ namespace RENNOTIA.Windows.Forms
 							{
 								// Within one workbook the sheet search wraps back to the first
 								// sheet, ending at the start sheet.
-								findRange = FindNext(GetSelectedWorkbook(), GetSelectedWorksheet(), false);
+								findRange = FindNext(GetActiveWorkbook(), GetActiveWorksheet(), false);
 							}
 							else
 							{
 								// For all workbooks, stop at the last sheet so the search can
 								// carry on into the next workbook instead of wrapping inside this
 								// one.
-								findRange = FindNext(GetSelectedWorkbook(), GetSelectedWorksheet(), true);
+								findRange = FindNext(GetActiveWorkbook(), GetActiveWorksheet(), true);
 								if (findRange == null || findRange.Equals(activeCellRange))
 								{
-									findRange = FindNext(GetSelectedWorkbookSet(), GetSelectedWorkbook());
+									findRange = FindNext(GetWorkbookSet(), GetActiveWorkbook());
 								}
 							}
 						}
@@ -741,7 +741,7 @@ namespace RENNOTIA.Windows.Forms
 			}
 			finally
 			{
-				UnlockWorkbookSet();
+				EndValidation();
 			}
 		}
 		private IRange FindNext(IRange searchRange, IRange afterRange)
@@ -756,7 +756,7 @@ namespace RENNOTIA.Windows.Forms
 
 			if (afterRange == null)
 			{
-				afterRange = RangeHelper.GetFirstCell(searchRange);
+				afterRange = RangeHelper.GetLastCell(searchRange);
 			}
 
 			return searchRange.Find(
@@ -874,7 +874,7 @@ namespace RENNOTIA.Windows.Forms
 			{
 				return activeContext.GetActiveTab().GetCells();
 			}
-			return GetSelectedWorksheet().Cells;
+			return GetActiveWorksheet().Cells;
 		}
 		/// <summary>
 		/// A single cell, or a selection that is exactly one merged area, means search the whole
@@ -882,7 +882,7 @@ namespace RENNOTIA.Windows.Forms
 		/// </summary>
 		private IRange GetSelectedSheetRange()
 		{
-			IRange range = GetSelectedRange();
+			IRange range = GetActiveRange();
 			if (range.AreaCount == 1)
 			{
 				if (range.RowCount == 1 && range.ColumnCount == 1)
@@ -904,7 +904,7 @@ namespace RENNOTIA.Windows.Forms
 		{
 			bool bAdded = false;
 			List<IRange> listAll = new List<IRange>();
-			LockWorkbookSet();
+			BeginValidation();
 			try
 			{
 				switch (SelectedWithin)
@@ -916,19 +916,19 @@ namespace RENNOTIA.Windows.Forms
 					}
 					case Within.Workbook:
 					{
-						bAdded = AddAllRanges(listAll, GetSelectedWorkbook(), checkLocked);
+						bAdded = AddAllRanges(listAll, GetActiveWorkbook(), checkLocked);
 						break;
 					}
 					case Within.WorkbookSet:
 					{
-						bAdded = AddAllRanges(listAll, GetSelectedWorkbookSet(), checkLocked);
+						bAdded = AddAllRanges(listAll, GetWorkbookSet(), checkLocked);
 						break;
 					}
 				}
 			}
 			finally
 			{
-				UnlockWorkbookSet();
+				EndValidation();
 			}
 
 			// A partial list is thrown away so Replace All never updates only some sheets.
@@ -996,7 +996,7 @@ namespace RENNOTIA.Windows.Forms
 
 		private void GoTo(IRange range, bool activate)
 		{
-			LockWorkbookSet();
+			BeginValidation();
 			try
 			{
 				AppContext activeContext = GetViewManager().ActivateWorkbook(range.Worksheet.Workbook, true);
@@ -1206,7 +1206,7 @@ namespace RENNOTIA.Windows.Forms
 			}
 			finally
 			{
-				UnlockWorkbookSet();
+				EndValidation();
 			}
 		}
 		/// <summary>
@@ -1216,27 +1216,27 @@ namespace RENNOTIA.Windows.Forms
 		private void Replace()
 		{
 			List<IRange> ranges = new List<IRange>();
-			LockWorkbookSet();
+			BeginValidation();
 			try
 			{
-				AddRange(ranges, GetActiveCellRange(), true);
+				AddRange(ranges, GetWorksheetRange(), true);
 			}
 			finally
 			{
-				UnlockWorkbookSet();
+				EndValidation();
 			}
 			if (ranges.Count > 0)
 			{
 				ReplaceCommands.ReplaceCommand command = new ReplaceCommands.ReplaceCommand(
 					ranges,
-					GetSelectedRange(),
-					GetActiveCellRange(),
+					GetActiveRange(),
+					GetWorksheetRange(),
 					FindText,
 					ReplaceText,
 					SelectedLookAt,
 					SelectedSearchOrder,
 					SelectedCaseSensitive);
-				if (ExecuteAction(command))
+				if (ExecuteCommand(command))
 				{
 					FindNext(false); // do not show error!
 				}
@@ -1261,14 +1261,14 @@ namespace RENNOTIA.Windows.Forms
 			{
 				ReplaceCommands.ReplaceCommand command = new ReplaceCommands.ReplaceCommand(
 					ranges,
-					GetSelectedRange(),
-					GetActiveCellRange(),
+					GetActiveRange(),
+					GetWorksheetRange(),
 					FindText,
 					ReplaceText,
 					SelectedLookAt,
 					SelectedSearchOrder,
 					SelectedCaseSensitive);
-				if (!ExecuteAction(command))
+				if (!ExecuteCommand(command))
 				{
 					ShowReplaceError("No match was found.");				
 				}
@@ -1290,457 +1290,20 @@ namespace RENNOTIA.Windows.Forms
 
 		#endregion
 
-		#region IFindReplaceDialog Members
+		#region IDialogManagerFind Members
 
-		void IFindReplaceDialog.ShowFind()
+		void SpreadsheetGear.Windows.Forms.IDialogManagerFind.FindDialog()
 		{
 			comboBoxReplace.Text = "";
 			comboBoxFind.SelectAll();
 			comboBoxFind.Focus();
 		}
-		void IFindReplaceDialog.ShowReplace()
+		void SpreadsheetGear.Windows.Forms.IDialogManagerFind.ReplaceDialog()
 		{
 			comboBoxFind.SelectAll();
 			comboBoxFind.Focus();
 		}
 
-		#endregion
-
-		#region Windows Form Designer generated code
-		/// <summary>
-		/// The timer is created in code, not in components, so it is disposed here by hand.
-		/// </summary>
-		protected override void Dispose( bool disposing )
-		{
-			if (disposing)
-			{
-				timerFindAll.Dispose();
-			}
-
-			if( disposing && components != null )
-			{
-				components.Dispose();
-			}
-			base.Dispose( disposing );
-		}
-
-		private void InitializeComponent()
-		{
-			tableLayoutPanelMain = new TableLayoutPanel();
-			labelFind = new Label();
-			listViewRanges = new ListView();
-			columnHeader1 = new ColumnHeader();
-			columnHeader2 = new ColumnHeader();
-			columnHeader3 = new ColumnHeader();
-			columnHeader4 = new ColumnHeader();
-			columnHeader5 = new ColumnHeader();
-			columnHeader6 = new ColumnHeader();
-			tableLayoutPanelButtons = new TableLayoutPanel();
-			buttonReplace = new Button();
-			buttonFindNext = new Button();
-			buttonFindAll = new Button();
-			buttonReplaceAll = new Button();
-			buttonClose = new Button();
-			labelReplace = new Label();
-			comboBoxFind = new ComboBox();
-			comboBoxReplace = new ComboBox();
-			tableLayoutPanelOptions = new TableLayoutPanel();
-			checkBoxEntireCells = new CheckBox();
-			checkBoxCaseSensitive = new CheckBox();
-			labelSearchOrder = new Label();
-			comboBoxSearchOrder = new ComboBox();
-			labelLookIn = new Label();
-			comboBoxLookIn = new ComboBox();
-			labelWithin = new Label();
-			comboBoxWithin = new ComboBox();
-			labelFindAllCount = new Label();
-			tableLayoutPanelMain.SuspendLayout();
-			tableLayoutPanelButtons.SuspendLayout();
-			tableLayoutPanelOptions.SuspendLayout();
-			this.SuspendLayout();
-			// 
-			// tableLayoutPanelMain
-			// 
-			tableLayoutPanelMain.ColumnCount = 6;
-			tableLayoutPanelMain.ColumnStyles.Add(new ColumnStyle());
-			tableLayoutPanelMain.ColumnStyles.Add(new ColumnStyle());
-			tableLayoutPanelMain.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 10F));
-			tableLayoutPanelMain.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
-			tableLayoutPanelMain.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 10F));
-			tableLayoutPanelMain.ColumnStyles.Add(new ColumnStyle());
-			tableLayoutPanelMain.Controls.Add(labelFind, 0, 0);
-			tableLayoutPanelMain.Controls.Add(listViewRanges, 0, 7);
-			tableLayoutPanelMain.Controls.Add(tableLayoutPanelButtons, 5, 0);
-			tableLayoutPanelMain.Controls.Add(labelReplace, 0, 1);
-			tableLayoutPanelMain.Controls.Add(comboBoxFind, 1, 0);
-			tableLayoutPanelMain.Controls.Add(comboBoxReplace, 1, 1);
-			tableLayoutPanelMain.Controls.Add(tableLayoutPanelOptions, 3, 3);
-			tableLayoutPanelMain.Controls.Add(labelSearchOrder, 0, 5);
-			tableLayoutPanelMain.Controls.Add(comboBoxSearchOrder, 1, 5);
-			tableLayoutPanelMain.Controls.Add(labelLookIn, 0, 4);
-			tableLayoutPanelMain.Controls.Add(comboBoxLookIn, 1, 4);
-			tableLayoutPanelMain.Controls.Add(labelWithin, 0, 3);
-			tableLayoutPanelMain.Controls.Add(comboBoxWithin, 1, 3);
-			tableLayoutPanelMain.Controls.Add(labelFindAllCount, 3, 5);
-			tableLayoutPanelMain.Dock = DockStyle.Fill;
-			tableLayoutPanelMain.Location = new System.Drawing.Point(10, 10);
-			tableLayoutPanelMain.Margin = new Padding(0);
-			tableLayoutPanelMain.Name = "tableLayoutPanelMain";
-			tableLayoutPanelMain.RowCount = 8;
-			tableLayoutPanelMain.RowStyles.Add(new RowStyle());
-			tableLayoutPanelMain.RowStyles.Add(new RowStyle());
-			tableLayoutPanelMain.RowStyles.Add(new RowStyle(SizeType.Absolute, 5F));
-			tableLayoutPanelMain.RowStyles.Add(new RowStyle());
-			tableLayoutPanelMain.RowStyles.Add(new RowStyle());
-			tableLayoutPanelMain.RowStyles.Add(new RowStyle());
-			tableLayoutPanelMain.RowStyles.Add(new RowStyle());
-			tableLayoutPanelMain.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
-			tableLayoutPanelMain.Size = new System.Drawing.Size(452, 211);
-			tableLayoutPanelMain.TabIndex = 0;
-			// 
-			// labelFind
-			// 
-			labelFind.Anchor = AnchorStyles.Left;
-			labelFind.AutoSize = true;
-			labelFind.Location = new System.Drawing.Point(3, 7);
-			labelFind.Name = "labelFind";
-			labelFind.Size = new System.Drawing.Size(30, 13);
-			labelFind.TabIndex = 0;
-			labelFind.Text = "Fi&nd:";
-			// 
-			// listViewRanges
-			// 
-			listViewRanges.Activation = ItemActivation.OneClick;
-			listViewRanges.Columns.AddRange(new ColumnHeader[] {
-																	columnHeader1,
-																	columnHeader2,
-																	columnHeader3,
-																	columnHeader4,
-																	columnHeader5,
-																	columnHeader6});
-			tableLayoutPanelMain.SetColumnSpan(listViewRanges, 6);
-			listViewRanges.Dock = DockStyle.Fill;
-			listViewRanges.FullRowSelect = true;
-			listViewRanges.HeaderStyle = ColumnHeaderStyle.Nonclickable;
-			listViewRanges.Location = new System.Drawing.Point(3, 151);
-			listViewRanges.MultiSelect = false;
-			listViewRanges.Name = "listViewRanges";
-			listViewRanges.Size = new System.Drawing.Size(446, 57);
-			listViewRanges.TabIndex = 12;
-			listViewRanges.UseCompatibleStateImageBehavior = false;
-			listViewRanges.View = System.Windows.Forms.View.Details;
-			listViewRanges.VirtualMode = true;
-			listViewRanges.RetrieveVirtualItem += new RetrieveVirtualItemEventHandler(listViewRanges_RetrieveVirtualItem);
-			listViewRanges.ItemSelectionChanged += new ListViewItemSelectionChangedEventHandler(listViewRanges_ItemSelectionChanged);
-			listViewRanges.CacheVirtualItems += new CacheVirtualItemsEventHandler(listViewRanges_CacheVirtualItems);
-			// 
-			// columnHeader1
-			// 
-			columnHeader1.Text = "Book";
-			columnHeader1.Width = 70;
-			// 
-			// columnHeader2
-			// 
-			columnHeader2.Text = "Sheet";
-			columnHeader2.Width = 70;
-			// 
-			// columnHeader3
-			// 
-			columnHeader3.Text = "Name";
-			columnHeader3.Width = 75;
-			// 
-			// columnHeader4
-			// 
-			columnHeader4.Text = "Address";
-			columnHeader4.Width = 75;
-			// 
-			// columnHeader5
-			// 
-			columnHeader5.Text = "Value";
-			columnHeader5.Width = 75;
-			// 
-			// columnHeader6
-			// 
-			columnHeader6.Text = "Formula";
-			columnHeader6.Width = 75;
-			// 
-			// tableLayoutPanelButtons
-			// 
-			tableLayoutPanelButtons.AutoSize = true;
-			tableLayoutPanelButtons.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			tableLayoutPanelButtons.ColumnCount = 1;
-			tableLayoutPanelButtons.ColumnStyles.Add(new ColumnStyle());
-			tableLayoutPanelButtons.Controls.Add(buttonReplace, 0, 2);
-			tableLayoutPanelButtons.Controls.Add(buttonFindNext, 0, 0);
-			tableLayoutPanelButtons.Controls.Add(buttonFindAll, 0, 1);
-			tableLayoutPanelButtons.Controls.Add(buttonReplaceAll, 0, 3);
-			tableLayoutPanelButtons.Controls.Add(buttonClose, 0, 4);
-			tableLayoutPanelButtons.Location = new System.Drawing.Point(371, 0);
-			tableLayoutPanelButtons.Margin = new Padding(3, 0, 0, 3);
-			tableLayoutPanelButtons.Name = "tableLayoutPanelButtons";
-			tableLayoutPanelButtons.RowCount = 5;
-			tableLayoutPanelMain.SetRowSpan(tableLayoutPanelButtons, 7);
-			tableLayoutPanelButtons.RowStyles.Add(new RowStyle());
-			tableLayoutPanelButtons.RowStyles.Add(new RowStyle());
-			tableLayoutPanelButtons.RowStyles.Add(new RowStyle());
-			tableLayoutPanelButtons.RowStyles.Add(new RowStyle());
-			tableLayoutPanelButtons.RowStyles.Add(new RowStyle());
-			tableLayoutPanelButtons.RowStyles.Add(new RowStyle(SizeType.Absolute, 20F));
-			tableLayoutPanelButtons.RowStyles.Add(new RowStyle(SizeType.Absolute, 20F));
-			tableLayoutPanelButtons.Size = new System.Drawing.Size(81, 145);
-			tableLayoutPanelButtons.TabIndex = 11;
-			// 
-			// buttonReplace
-			// 
-			buttonReplace.AutoSize = true;
-			buttonReplace.Location = new System.Drawing.Point(3, 61);
-			buttonReplace.MinimumSize = new System.Drawing.Size(75, 0);
-			buttonReplace.Name = "buttonReplace";
-			buttonReplace.Size = new System.Drawing.Size(75, 23);
-			buttonReplace.TabIndex = 2;
-			buttonReplace.Text = "&Replace";
-			buttonReplace.UseVisualStyleBackColor = true;
-			buttonReplace.Click += new EventHandler(Replace_Click);
-			// 
-			// buttonFindNext
-			// 
-			buttonFindNext.AutoSize = true;
-			buttonFindNext.Location = new System.Drawing.Point(3, 3);
-			buttonFindNext.MinimumSize = new System.Drawing.Size(75, 0);
-			buttonFindNext.Name = "buttonFindNext";
-			buttonFindNext.Size = new System.Drawing.Size(75, 23);
-			buttonFindNext.TabIndex = 0;
-			buttonFindNext.Text = "&Find Next";
-			buttonFindNext.UseVisualStyleBackColor = true;
-			buttonFindNext.Click += new EventHandler(FindNext_Click);
-			// 
-			// buttonFindAll
-			// 
-			buttonFindAll.AutoSize = true;
-			buttonFindAll.Location = new System.Drawing.Point(3, 32);
-			buttonFindAll.MinimumSize = new System.Drawing.Size(75, 0);
-			buttonFindAll.Name = "buttonFindAll";
-			buttonFindAll.Size = new System.Drawing.Size(75, 23);
-			buttonFindAll.TabIndex = 1;
-			buttonFindAll.Text = "F&ind All";
-			buttonFindAll.UseVisualStyleBackColor = true;
-			buttonFindAll.Click += new EventHandler(FindAll_Click);
-			// 
-			// buttonReplaceAll
-			// 
-			buttonReplaceAll.AutoSize = true;
-			buttonReplaceAll.Location = new System.Drawing.Point(3, 90);
-			buttonReplaceAll.MinimumSize = new System.Drawing.Size(75, 0);
-			buttonReplaceAll.Name = "buttonReplaceAll";
-			buttonReplaceAll.Size = new System.Drawing.Size(75, 23);
-			buttonReplaceAll.TabIndex = 3;
-			buttonReplaceAll.Text = "Replace &All";
-			buttonReplaceAll.UseVisualStyleBackColor = true;
-			buttonReplaceAll.Click += new EventHandler(ReplaceAll_Click);
-			// 
-			// buttonClose
-			// 
-			buttonClose.AutoSize = true;
-			buttonClose.DialogResult = DialogResult.Cancel;
-			buttonClose.Location = new System.Drawing.Point(3, 119);
-			buttonClose.MinimumSize = new System.Drawing.Size(75, 0);
-			buttonClose.Name = "buttonClose";
-			buttonClose.Size = new System.Drawing.Size(75, 23);
-			buttonClose.TabIndex = 4;
-			buttonClose.Text = "Close";
-			buttonClose.UseVisualStyleBackColor = true;
-			buttonClose.Click += new EventHandler(Close_Click);
-			// 
-			// labelReplace
-			// 
-			labelReplace.Anchor = AnchorStyles.Left;
-			labelReplace.AutoSize = true;
-			labelReplace.Location = new System.Drawing.Point(3, 34);
-			labelReplace.Name = "labelReplace";
-			labelReplace.Size = new System.Drawing.Size(50, 13);
-			labelReplace.TabIndex = 2;
-			labelReplace.Text = "R&eplace:";
-			// 
-			// comboBoxFind
-			// 
-			comboBoxFind.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) 
-				| AnchorStyles.Right));
-			tableLayoutPanelMain.SetColumnSpan(comboBoxFind, 3);
-			comboBoxFind.FormattingEnabled = true;
-			comboBoxFind.Location = new System.Drawing.Point(59, 3);
-			comboBoxFind.MaxDropDownItems = 10;
-			comboBoxFind.Name = "comboBoxFind";
-			comboBoxFind.Size = new System.Drawing.Size(296, 21);
-			comboBoxFind.TabIndex = 1;
-			comboBoxFind.TextChanged += new EventHandler(TextValueChanged);
-			// 
-			// comboBoxReplace
-			// 
-			comboBoxReplace.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) 
-				| AnchorStyles.Right));
-			tableLayoutPanelMain.SetColumnSpan(comboBoxReplace, 3);
-			comboBoxReplace.FormattingEnabled = true;
-			comboBoxReplace.Location = new System.Drawing.Point(59, 30);
-			comboBoxReplace.MaxDropDownItems = 10;
-			comboBoxReplace.Name = "comboBoxReplace";
-			comboBoxReplace.Size = new System.Drawing.Size(296, 21);
-			comboBoxReplace.TabIndex = 3;
-			comboBoxReplace.TextChanged += new EventHandler(TextValueChanged);
-			// 
-			// tableLayoutPanelOptions
-			// 
-			tableLayoutPanelOptions.AutoSize = true;
-			tableLayoutPanelOptions.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			tableLayoutPanelOptions.ColumnCount = 1;
-			tableLayoutPanelOptions.ColumnStyles.Add(new ColumnStyle());
-			tableLayoutPanelOptions.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 20F));
-			tableLayoutPanelOptions.Controls.Add(checkBoxEntireCells, 0, 1);
-			tableLayoutPanelOptions.Controls.Add(checkBoxCaseSensitive, 0, 0);
-			tableLayoutPanelOptions.Location = new System.Drawing.Point(196, 62);
-			tableLayoutPanelOptions.Name = "tableLayoutPanelOptions";
-			tableLayoutPanelOptions.RowCount = 2;
-			tableLayoutPanelMain.SetRowSpan(tableLayoutPanelOptions, 2);
-			tableLayoutPanelOptions.RowStyles.Add(new RowStyle());
-			tableLayoutPanelOptions.RowStyles.Add(new RowStyle());
-			tableLayoutPanelOptions.Size = new System.Drawing.Size(137, 46);
-			tableLayoutPanelOptions.TabIndex = 10;
-			// 
-			// checkBoxEntireCells
-			// 
-			checkBoxEntireCells.AutoSize = true;
-			checkBoxEntireCells.Location = new System.Drawing.Point(3, 26);
-			checkBoxEntireCells.Name = "checkBoxEntireCells";
-			checkBoxEntireCells.Size = new System.Drawing.Size(131, 17);
-			checkBoxEntireCells.TabIndex = 1;
-			checkBoxEntireCells.Text = "Match entire cells &only";
-			checkBoxEntireCells.UseVisualStyleBackColor = true;
-			checkBoxEntireCells.CheckedChanged += new EventHandler(CheckedChanged);
-			// 
-			// checkBoxCaseSensitive
-			// 
-			checkBoxCaseSensitive.AutoSize = true;
-			checkBoxCaseSensitive.Location = new System.Drawing.Point(3, 3);
-			checkBoxCaseSensitive.Name = "checkBoxCaseSensitive";
-			checkBoxCaseSensitive.Size = new System.Drawing.Size(82, 17);
-			checkBoxCaseSensitive.TabIndex = 0;
-			checkBoxCaseSensitive.Text = "Match &case";
-			checkBoxCaseSensitive.UseVisualStyleBackColor = true;
-			checkBoxCaseSensitive.CheckedChanged += new EventHandler(CheckedChanged);
-			// 
-			// labelSearchOrder
-			// 
-			labelSearchOrder.Anchor = AnchorStyles.Left;
-			labelSearchOrder.AutoSize = true;
-			labelSearchOrder.Location = new System.Drawing.Point(3, 120);
-			labelSearchOrder.Name = "labelSearchOrder";
-			labelSearchOrder.Size = new System.Drawing.Size(44, 13);
-			labelSearchOrder.TabIndex = 8;
-			labelSearchOrder.Text = "&Search:";
-			// 
-			// comboBoxSearchOrder
-			// 
-			comboBoxSearchOrder.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) 
-				| AnchorStyles.Right));
-			comboBoxSearchOrder.DropDownStyle = ComboBoxStyle.DropDownList;
-			comboBoxSearchOrder.FormattingEnabled = true;
-			comboBoxSearchOrder.Items.AddRange(new object[] {
-																"By Rows",
-																"By Columns"});
-			comboBoxSearchOrder.Location = new System.Drawing.Point(59, 116);
-			comboBoxSearchOrder.Name = "comboBoxSearchOrder";
-			comboBoxSearchOrder.Size = new System.Drawing.Size(121, 21);
-			comboBoxSearchOrder.TabIndex = 9;
-			comboBoxSearchOrder.TextChanged += new EventHandler(TextValueChanged);
-			// 
-			// labelLookIn
-			// 
-			labelLookIn.Anchor = AnchorStyles.Left;
-			labelLookIn.AutoSize = true;
-			labelLookIn.Location = new System.Drawing.Point(3, 93);
-			labelLookIn.Name = "labelLookIn";
-			labelLookIn.Size = new System.Drawing.Size(45, 13);
-			labelLookIn.TabIndex = 6;
-			labelLookIn.Text = "&Look in:";
-			// 
-			// comboBoxLookIn
-			// 
-			comboBoxLookIn.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) 
-				| AnchorStyles.Right));
-			comboBoxLookIn.DropDownStyle = ComboBoxStyle.DropDownList;
-			comboBoxLookIn.FormattingEnabled = true;
-			comboBoxLookIn.Items.AddRange(new object[] {
-															"Formulas",
-															"Values"});
-			comboBoxLookIn.Location = new System.Drawing.Point(59, 89);
-			comboBoxLookIn.Name = "comboBoxLookIn";
-			comboBoxLookIn.Size = new System.Drawing.Size(121, 21);
-			comboBoxLookIn.TabIndex = 7;
-			comboBoxLookIn.TextChanged += new EventHandler(TextValueChanged);
-			// 
-			// labelWithin
-			// 
-			labelWithin.Anchor = AnchorStyles.Left;
-			labelWithin.AutoSize = true;
-			labelWithin.Location = new System.Drawing.Point(3, 66);
-			labelWithin.Name = "labelWithin";
-			labelWithin.Size = new System.Drawing.Size(40, 13);
-			labelWithin.TabIndex = 4;
-			labelWithin.Text = "Wit&hin:";
-			// 
-			// comboBoxWithin
-			// 
-			comboBoxWithin.DropDownStyle = ComboBoxStyle.DropDownList;
-			comboBoxWithin.FormattingEnabled = true;
-			comboBoxWithin.Items.AddRange(new object[] {
-														  "Sheet",
-														  "Workbook",
-														  "All Workbooks"});
-			comboBoxWithin.Location = new System.Drawing.Point(59, 62);
-			comboBoxWithin.Name = "comboBoxWithin";
-			comboBoxWithin.Size = new System.Drawing.Size(121, 21);
-			comboBoxWithin.TabIndex = 5;
-			comboBoxWithin.TextChanged += new EventHandler(TextValueChanged);
-			// 
-			// labelFindAllCount
-			// 
-			labelFindAllCount.Anchor = AnchorStyles.Left;
-			labelFindAllCount.AutoSize = true;
-			labelFindAllCount.Location = new System.Drawing.Point(196, 120);
-			labelFindAllCount.Name = "labelFindAllCount";
-			labelFindAllCount.Size = new System.Drawing.Size(70, 13);
-			labelFindAllCount.TabIndex = 13;
-			labelFindAllCount.Text = "Find all count";
-			labelFindAllCount.Visible = false;
-			// 
-			// FindReplaceDialog
-			// 
-			this.AcceptButton = buttonFindNext;
-			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-			this.AutoScaleMode = AutoScaleMode.Font;
-			this.CancelButton = buttonClose;
-			this.ClientSize = new System.Drawing.Size(472, 231);
-			this.Controls.Add(tableLayoutPanelMain);
-			this.DataBindings.Add(new System.Windows.Forms.Binding("Location", SpreadsheetGear.Windows.Forms.Properties.Settings.Default, "FindReplaceDialogLocation", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
-			this.Location = SpreadsheetGear.Windows.Forms.Properties.Settings.Default.FindReplaceDialogLocation;
-			this.Margin = new Padding(2);
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
-			this.MinimumSize = new System.Drawing.Size(240, 75);
-			this.Name = "FindReplaceDialog";
-			this.Padding = new Padding(10);
-			this.ShowIcon = false;
-			this.ShowInTaskbar = false;
-			this.SizeGripStyle = SizeGripStyle.Show;
-			this.StartPosition = FormStartPosition.Manual;
-			this.Text = "Find and Replace";
-			tableLayoutPanelMain.ResumeLayout(false);
-			tableLayoutPanelMain.PerformLayout();
-			tableLayoutPanelButtons.ResumeLayout(false);
-			tableLayoutPanelButtons.PerformLayout();
-			tableLayoutPanelOptions.ResumeLayout(false);
-			tableLayoutPanelOptions.PerformLayout();
-			this.ResumeLayout(false);
-		}
 		#endregion
 
 		#region Helper classes
@@ -1836,7 +1399,7 @@ namespace RENNOTIA.Windows.Forms
 					for (int si = 0; si < _searchRanges.Count; si++)
 					{
 						IRange searchRange = _searchRanges[si];
-						IRange afterRange = RangeHelper.GetFirstCell(searchRange);
+						IRange afterRange = RangeHelper.GetLastCell(searchRange);
 
 						IRange foundRange = Find(
 							searchRange,

@@ -115,7 +115,7 @@ namespace SpreadsheetGear.Windows.Forms
 			EditManager manager = GetEditManager();
 			if (manager == null)
 				return;
-			if (!manager.IsEditing && !manager.BeginEdit(true))
+			if (!manager.IsEditing && !manager.BeginEdit(StatusArea.FormulaBar, EditMode.Edit, KeyFlags.Keyboard, null))
 				return;
 			manager.OnTextEditorOperationCompleted(_textEditor, new EditState(sender.GetContent(), true, sender.SelectionStart));
 		}

@@ -227,7 +227,7 @@ namespace SpreadsheetGear.Windows.Forms
 			EditManager manager = _session.GetEditManager();
 			if (!manager.IsEditing)
 				return true;
-			if (manager.TryCommit(second))
+			if (manager.TryCommit(second ? PanelKind2.Value2 : PanelKind2.Value0))
 				return true;
 			if (!first)
 				manager.Cancel();

@@ -31,6 +31,9 @@ namespace SpreadsheetGear.Windows.Forms
 			_integration = new DesignerIntegration();
 			_editorHost = new EditorHost(this);
 			_interaction = new CursorTracker(this);
+			_sheetStrip = new SheetTabs(this);
+			_sheetStrip.SetActive(true);
+			_primaryView = new ឮ(this);
 			_allowEditCommands = true;
 			_allowChartExplorer = true;
 			_allowRangeExplorer = true;
@@ -602,6 +605,11 @@ namespace SpreadsheetGear.Windows.Forms
 		/// </summary>
 		public void RefreshView()
 		{
+			PanTracker model = _session == null ? null : _session.PanTracker;
+			if (model != null)
+				model.RefreshPanes(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
+			if (_sheetStrip != null)
+				_sheetStrip.MarkDirty();
 			if (_updateCount == 0)
 				Invalidate(true);
 			if (_formulaBar != null)
@@ -695,23 +703,26 @@ namespace SpreadsheetGear.Windows.Forms
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
-			if (_session == null || _session.PanTracker == null)
+			if (_session == null)
 				return;
 			ShapeOwner sheetOwner = _session.PanTracker as ShapeOwner;
-			if (sheetOwner == null)
-				return;
 			GetLock();
 			try
 			{
-				using (ShapeRenderer renderer = _session.CreateRenderer())
+				using (ShapeRenderer renderer = _session.CreateRenderer(e.Graphics))
 				{
-					WorksheetPane.PaneList panes = sheetOwner.GetLayoutPanes();
-					for (int i = 0; i < panes.Count; i++)
+					if (sheetOwner != null)
 					{
-						WorksheetPane pane = panes[i];
-						pane.PaintBackground(renderer);
-						pane.RenderPane(renderer);
+						WorksheetPane.PaneList panes = sheetOwner.GetLayoutPanes();
+						for (int i = 0; i < panes.Count; i++)
+						{
+							WorksheetPane pane = panes[i];
+							pane.PaintBackground(renderer);
+							pane.RenderPane(renderer);
+						}
 					}
+					_sheetStrip.RebuildIfDirty();
+					_sheetStrip.Draw(renderer);
 				}
 			}
 			finally
@@ -742,27 +753,31 @@ namespace SpreadsheetGear.Windows.Forms
 			base.OnMouseDown(e);
 			if (!Focused)
 				Focus();
-			_interaction.CompleteGesture(InputEventArgs.FromMouse(e));
+			if (HasSheetModel)
+				_interaction.CompleteGesture(InputEventArgs.FromMouse(e));
 			CheckSelectionChanged();
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
-			_interaction.HandleMove(InputEventArgs.FromMouse(e));
+			if (HasSheetModel)
+				_interaction.HandleMove(InputEventArgs.FromMouse(e));
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
-			_interaction.HandleCancel(InputEventArgs.FromMouse(e));
+			if (HasSheetModel)
+				_interaction.HandleCancel(InputEventArgs.FromMouse(e));
 			CheckSelectionChanged();
 		}
 
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
 			base.OnMouseWheel(e);
-			_interaction.HandleWheel(InputEventArgs.FromMouse(e));
+			if (HasSheetModel)
+				_interaction.HandleWheel(InputEventArgs.FromMouse(e));
 		}
 
 		protected override void OnMouseCaptureChanged(EventArgs e)
@@ -776,8 +791,11 @@ namespace SpreadsheetGear.Windows.Forms
 			ViewState key = SpreadsheetUiHelpers.ToKeyEventState(e);
 			if (_session != null)
 			{
-				_interaction.HandleLayoutChanged(key);
-				if (!key.GetHandled())
+				if (_session.GetEditManager().IsEditing)
+					_session.GetEditManager().OnKeyDown(this, key);
+				else if (HasSheetModel)
+					_session.GetKeyRouter().ForwardKeyDown(key);
+				else
 					HandleKey(key);
 			}
 			SpreadsheetUiHelpers.ApplyKeyEventState(e, key);
@@ -789,14 +807,16 @@ namespace SpreadsheetGear.Windows.Forms
 		protected override void OnKeyUp(KeyEventArgs e)
 		{
 			ViewState key = SpreadsheetUiHelpers.ToKeyEventState(e);
-			_interaction.HandleLayoutChanged(key);
+			if (HasSheetModel)
+				_session.GetKeyRouter().ForwardKeyUp(key);
 			SpreadsheetUiHelpers.ApplyKeyEventState(e, key);
 			if (!e.Handled)
 				base.OnKeyUp(e);
 		}
 
 		/// <summary>
-		/// A typed character starts an edit of the active cell with that character.
+		/// A typed character starts an edit of the active cell with that character; while the
+		/// view itself holds the edit, further characters go to the end of its text.
 		/// </summary>
 		protected override void OnKeyPress(KeyPressEventArgs e)
 		{
@@ -804,11 +824,13 @@ namespace SpreadsheetGear.Windows.Forms
 			if (e.Handled || _session == null || char.IsControl(e.KeyChar) || !_allowEditCommands)
 				return;
 			EditManager manager = _session.GetEditManager();
-			if (!manager.IsEditing && manager.BeginEdit(false))
-			{
+			if (manager.IsEditing)
+				manager.OnTextEditorOperationCompleted(this, new EditState(manager.Text + e.KeyChar, true, -1));
+			else if (HasSheetModel)
+				_session.GetKeyRouter().ForwardCommand(new TextToken(e.KeyChar.ToString()));
+			else if (manager.BeginEdit(false))
 				manager.OnTextEditorOperationCompleted(this, new EditState(e.KeyChar.ToString(), true, -1));
-				e.Handled = true;
-			}
+			e.Handled = manager.IsEditing;
 		}
 
 		protected override bool IsInputKey(Keys keyData)
@@ -880,9 +902,47 @@ namespace SpreadsheetGear.Windows.Forms
 				_session.GetEditManager().CellEditor = new CellEditor(_session.GetEditManager());
 				if (_formulaBar != null)
 					_session.GetEditManager().LinkedEditor = _formulaBar;
-				LayoutGrid();
 			}
 			OnViewChanged();
+		}
+
+		private bool HasSheetModel
+		{
+			get { return _session != null && _session.PanTracker != null; }
+		}
+
+		/// <summary>
+		/// The view model follows the active sheet: a worksheet gets a worksheet model with its
+		/// scroll bars, laid out at once; any other sheet shows no grid.
+		/// </summary>
+		private void UpdateSheetModel()
+		{
+			if (_session == null)
+				return;
+			IWorksheet worksheet = ActiveWorksheet;
+			WorksheetWindow model = _session.PanTracker as WorksheetWindow;
+			if (worksheet == null)
+			{
+				_session.PanTracker = null;
+				_sheetWindows = null;
+				return;
+			}
+			if (model != null && _sheetWindows != null && _sheetWindows.GetSheet() == worksheet)
+				return;
+			GetLock();
+			try
+			{
+				_sheetWindows = new SheetWindowMap(this, worksheet);
+				model = new WorksheetWindow(_session);
+				model.SetScrollHandler(new WorksheetScroller(_editorHost));
+				_session.PanTracker = model;
+				LayoutGrid();
+				model.RestoreViewState(_sheetWindows, new CellBounds(_session.GetLeft(), _session.GetTop(), _session.GetTotalWidth(), _session.GetBottom() - _session.GetTop()));
+			}
+			finally
+			{
+				ReleaseLock();
+			}
 		}
 
 		private static CommandManager ActiveCommandManagerFor(IWorkbookSet workbookSet)
@@ -911,6 +971,7 @@ namespace SpreadsheetGear.Windows.Forms
 			_lastSelection = null;
 			if (_session != null)
 				_session.GetEditManager().Cancel();
+			UpdateSheetModel();
 			RefreshView();
 			CheckSelectionChanged();
 		}

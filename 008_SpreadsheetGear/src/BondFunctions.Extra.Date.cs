@@ -1,0 +1,660 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class BondFunctions
+{
+
+	/// <summary>Days in each month of a common year (eaf) and of a leap year (eag).</summary>
+	private static readonly int[] eaf = new int[] { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+
+	private static readonly int[] eag = new int[] { 31, 29, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+
+	/// <summary>The last day of the month (1 to 12), with leap years by the legacy rule (1900 is one).</summary>
+	internal static int ReadLowTable(int year, int month)
+	{
+		return LookupMonthTableLegacy(year, month - 1);
+	}
+
+	/// <summary>The last day of the month (1 to 12), with leap years by the Gregorian rule.</summary>
+	internal static int ReadHighTable(int year, int month)
+	{
+		return LookupMonthTable(year, month - 1);
+	}
+	/// <summary>
+	/// DATE(year, month, day): the serial of the date. Years below 1900 count from 1900, and
+	/// months and days past their ends carry over (DATE(2020, 13, 1) is 1 January 2021).
+	/// </summary>
+	internal sealed class vi : ExtendedFormula
+	{
+		internal vi(Criteria.CriteriaOperator op, Expression year, Expression month, Expression day, bool uses1904)
+			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, year, month, day, uses1904)
+		{
+			this.code = 65;
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		{
+			Operand[] frames = state.GetFrames();
+			result.SetNumber(this.Compute(ref state, frames[index].ToNumber(ref state), frames[index + 1].ToNumber(ref state), frames[index + 2].ToNumber(ref state)));
+		}
+
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		{
+			sink.SetNumber(ref state, this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
+		{
+			return this.Compute(ref state, this.First.GetDouble(ref state), this.Second.GetDouble(ref state), this.Third.GetDouble(ref state));
+		}
+
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
+		{
+			state.RangeState.PushNumber(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		/// <summary>
+		/// The year and month must lie strictly within ±32767 and the day within the int range, so
+		/// that their whole parts can be taken; outside them, or for a date out of the date
+		/// system's range, the result is #NUM!.
+		/// </summary>
+		private double Compute(ref CalculationEngine.EvalState state, double year, double month, double day)
+		{
+			if (year > -32768.0 && year < 32767.0 && month > -32768.0 && month < 32767.0 && day > -2147483648.0 && day < 2147483647.0)
+			{
+				int serial = DateValue.NormalizeDayCount((int)year, (int)month, (int)day, this.Uses1904DateSystem());
+				if (serial >= 0)
+				{
+					return serial;
+				}
+			}
+			state.SetError(ValueError.Num);
+			return 0.0;
+		}
+	}
+
+	/// <summary>
+	/// DATEDIF(start, end, unit): whole years ("Y"), months ("M") or days ("D") from start to
+	/// end, or the months ("YM") or days ("YD") besides the whole years, or the days besides the
+	/// whole months ("MD"). The unit's case does not matter; an end before the start, an invalid
+	/// date or an unknown unit is #NUM!.
+	/// </summary>
+	internal sealed class vj : ExtendedFormula
+	{
+		private static readonly int[] DaysInMonth = new int[] { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+
+		internal vj(Criteria.CriteriaOperator op, Expression start, Expression end, Expression unit, bool uses1904)
+			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, start, end, unit, uses1904)
+		{
+			this.code = 351;
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		{
+			Operand[] frames = state.GetFrames();
+			Operand unit = frames[index + 2];
+			unit.Resolve(ref state);
+			unit.ConvertToText(ref state);
+			result.SetNumber(this.Compute(ref state, (int)frames[index].ToNumber(ref state), (int)frames[index + 1].ToNumber(ref state), unit));
+		}
+
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		{
+			sink.SetNumber(ref state, this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
+		{
+			// The unit is evaluated into a frame of its own, popped once the difference is known.
+			state.PushFrame();
+			Operand unit = state.GetCurrentFrame();
+			this.Third.Evaluate(ref state, unit);
+			unit.Resolve(ref state);
+			double result = this.Compute(ref state, (int)this.First.GetDouble(ref state), (int)this.Second.GetDouble(ref state), unit);
+			state.PopFrame();
+			return result;
+		}
+
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
+		{
+			state.RangeState.PushNumber(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		private double Compute(ref CalculationEngine.EvalState state, int startSerial, int endSerial, Operand unit)
+		{
+			bool uses1904 = this.Uses1904DateSystem();
+			if (state.HasError() || !DateValue.IsInDateRange(startSerial, uses1904) || !DateValue.IsInDateRange(endSerial, uses1904) || endSerial < startSerial || !unit.IsText())
+			{
+				state.SetError(ValueError.Num);
+				return 0.0;
+			}
+			DateValue start = default(DateValue);
+			start.AssignDays(startSerial, uses1904);
+			DateValue end = default(DateValue);
+			end.AssignDays(endSerial, uses1904);
+			string text = unit.Text.ToString().ToUpperInvariant();
+			int result;
+			switch (text)
+			{
+				case "M":
+					// Day 31 of month 1 to day 30 of month 3 is 2 months less 1, as day 30 comes
+					// before day 31.
+					result = (end.Year - start.Year) * 12 + end.Month - start.Month;
+					if (end.DayOfMonth < start.DayOfMonth)
+					{
+						result--;
+					}
+					break;
+				case "D":
+					result = endSerial - startSerial;
+					break;
+				case "Y":
+					result = end.Year - start.Year;
+					if (end.Month < start.Month || (end.Month == start.Month && end.DayOfMonth < start.DayOfMonth))
+					{
+						result--;
+					}
+					break;
+				case "YM":
+					result = (end.Month < start.Month) ? end.Month + 12 - start.Month : end.Month - start.Month;
+					if (end.DayOfMonth < start.DayOfMonth)
+					{
+						// The same month with an earlier end day is a year less a part of a month: 11.
+						result = (start.Month != end.Month) ? result - 1 : 11;
+					}
+					break;
+				case "YD":
+					result = DaysBesidesYears(ref start, ref end);
+					break;
+				case "MD":
+					// Start day 25 and end day 5 in a 30-day end month give 10.
+					result = (start.DayOfMonth <= end.DayOfMonth) ? end.DayOfMonth - start.DayOfMonth : end.DayOfMonth + (end.DaysInMonth - start.DayOfMonth);
+					break;
+				default:
+					state.SetError(ValueError.Num);
+					return 0.0;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// The days from start to end as if they were in the same year, running through the end of
+		/// the year when the end falls earlier in the year than the start.
+		/// </summary>
+		private static int DaysBesidesYears(ref DateValue start, ref DateValue end)
+		{
+			if (end.Month == start.Month && end.DayOfMonth >= start.DayOfMonth)
+			{
+				return end.DayOfMonth - start.DayOfMonth;
+			}
+			int result = start.DaysInMonth - start.DayOfMonth + end.DayOfMonth;
+			if (end.Month > start.Month)
+			{
+				for (int month = start.Month + 1; month < end.Month; month++)
+				{
+					result += MonthLength(month, start.Year);
+				}
+				return result;
+			}
+			for (int month = start.Month + 1; month <= 12; month++)
+			{
+				result += MonthLength(month, start.Year);
+			}
+			for (int month = 1; month < end.Month; month++)
+			{
+				result += MonthLength(month, end.Year);
+			}
+			return result;
+		}
+
+		private static int MonthLength(int month, int year)
+		{
+			return (month == 2 && DateValue.IsLegacyLeapYear(year)) ? 29 : DaysInMonth[month - 1];
+		}
+	}
+
+	/// <summary>
+	/// DAY (67), MONTH (68), YEAR (69), HOUR (71), MINUTE (72) and SECOND (73) of a date serial;
+	/// a serial out of the date system's range is #NUM!.
+	/// </summary>
+	internal sealed class vk : UnaryFunction
+	{
+		private readonly bool uses1904DateSystem;
+
+		internal vk(Criteria.CriteriaOperator op, Expression argument, int code, bool uses1904)
+			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, argument)
+		{
+			this.code = (short)code;
+			this.uses1904DateSystem = uses1904;
+		}
+
+		internal override bool IsEquivalentTo(Expression other)
+		{
+			return base.IsEquivalentTo(other) && this.uses1904DateSystem == ((vk)other).uses1904DateSystem;
+		}
+
+		public override int GetHashCode()
+		{
+			return HashUtil.CombineTwo(base.GetHashCode(), this.uses1904DateSystem ? 1 : 3);
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).SetNumber(this.Compute(ref state, this.gmn.GetDouble(ref state)));
+		}
+
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		{
+			result.SetNumber(this.Compute(ref state, operand.ToNumber(ref state)));
+		}
+
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		{
+			sink.SetNumber(ref state, this.Compute(ref state, this.gmn.GetDouble(ref state)));
+		}
+
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
+		{
+			return this.Compute(ref state, this.gmn.GetDouble(ref state));
+		}
+
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
+		{
+			state.RangeState.PushNumber(this.Compute(ref state, this.gmn.GetDouble(ref state)));
+		}
+
+		private double Compute(ref CalculationEngine.EvalState state, double serial)
+		{
+			if (DateValue.IsInDateRange(serial, this.uses1904DateSystem))
+			{
+				DateValue date = default(DateValue);
+				date.AssignDays(serial, this.uses1904DateSystem);
+				switch (this.code)
+				{
+					case 67:
+						return date.DayOfMonth;
+					case 68:
+						return date.Month;
+					case 71:
+						return date.Hour;
+					case 72:
+						return date.Minute;
+					case 73:
+						return date.Second;
+					default:
+						return date.Year;
+				}
+			}
+			state.SetError(ValueError.Num);
+			return 0.0;
+		}
+	}
+
+	/// <summary>
+	/// DATEVALUE(text): the serial of the date a text gives, without its time; text that is no
+	/// date, and a value that is no text, is #VALUE!.
+	/// </summary>
+	internal sealed class vl : UnaryFunction
+	{
+		internal vl(Criteria.CriteriaOperator op, Expression argument)
+			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, argument)
+		{
+			this.code = 140;
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			this.gmn.Evaluate(ref state, result);
+			Convert(ref state, result, result);
+		}
+
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
+		{
+			Convert(ref state, operand, result);
+		}
+
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		{
+			state.PushFrame();
+			Operand frame = state.GetCurrentFrame();
+			this.Evaluate(ref state, frame);
+			if (frame.IsNumber())
+			{
+				sink.SetNumber(ref state, frame.GetNumber());
+			}
+			else
+			{
+				state.SetError(frame.GetErrorValue());
+				state.WriteError(ref sink);
+			}
+			state.PopFrame();
+		}
+
+		private static void Convert(ref CalculationEngine.EvalState state, Operand value, NumericResult result)
+		{
+			value.Resolve(ref state);
+			double serial;
+			if (!state.HasError() && value.IsText() && NumericResult.TryParseNumber(state.GetBookContext(), ref value.Text, state.IsDate1904(), out serial) && DateValue.IsInDateRange(serial, state.IsDate1904()))
+			{
+				result.SetNumber(Math.Floor(serial));
+				return;
+			}
+			result.SetError(ref state, ValueError.Value);
+		}
+	}
+
+	/// <summary>
+	/// TODAY() (code 221) and NOW() (code 74): the serial of the current date, and of the date
+	/// and time, by the computer's clock.
+	/// </summary>
+	internal abstract class ClockFunction : NullaryFunction
+	{
+		protected ClockFunction(Criteria.CriteriaOperator op)
+			: base(op, FunctionFlags.ᜆ | FunctionFlags.ᜈ | FunctionFlags.ᜎ | FunctionFlags.Deferred)
+		{
+		}
+
+		protected abstract double Serial(ref CalculationEngine.EvalState state);
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).SetNumber(this.Serial(ref state));
+		}
+
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).SetNumber(this.Serial(ref state));
+		}
+
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		{
+			sink.SetNumber(ref state, this.Serial(ref state));
+		}
+
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
+		{
+			return this.Serial(ref state);
+		}
+
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state)
+		{
+			state.PrepareFrame();
+			state.PushFrame();
+			((NumericResult)state.GetCurrentFrame()).SetNumber(this.Serial(ref state));
+		}
+
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
+		{
+			state.RangeState.PushNumber(this.Serial(ref state));
+		}
+
+		protected static double NowSerial(ref CalculationEngine.EvalState state)
+		{
+			return DateValue.FromTicks(DateTime.Now.Ticks, state.IsDate1904());
+		}
+	}
+
+	internal sealed class ᢉ : ClockFunction
+	{
+		internal ᢉ(Criteria.CriteriaOperator op)
+			: base(op)
+		{
+		}
+
+		internal override int Code()
+		{
+			return 221;
+		}
+
+		protected override double Serial(ref CalculationEngine.EvalState state)
+		{
+			return Math.Floor(NowSerial(ref state));
+		}
+	}
+
+	internal sealed class ᡍ : ClockFunction
+	{
+		internal ᡍ(Criteria.CriteriaOperator op)
+			: base(op)
+		{
+		}
+
+		internal override int Code()
+		{
+			return 74;
+		}
+
+		protected override double Serial(ref CalculationEngine.EvalState state)
+		{
+			return NowSerial(ref state);
+		}
+	}
+
+	/// <summary>
+	/// WEEKDAY(serial, [type]): the day of the week, Sunday 1 to Saturday 7 (type 1), Monday 1 to
+	/// Sunday 7 (type 2) or Monday 0 to Sunday 6 (type 3).
+	/// </summary>
+	internal sealed class ᢑ : ExpressionBase
+	{
+		private readonly bool uses1904DateSystem;
+
+		internal ᢑ(Criteria.CriteriaOperator op, Expression[] arguments, bool uses1904)
+			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, arguments, 70)
+		{
+			this.uses1904DateSystem = uses1904;
+		}
+
+		internal override bool IsEquivalentTo(Expression other)
+		{
+			return base.IsEquivalentTo(other) && this.uses1904DateSystem == ((ᢑ)other).uses1904DateSystem;
+		}
+
+		public override int GetHashCode()
+		{
+			return HashUtil.CombineTwo(base.GetHashCode(), this.uses1904DateSystem ? 1 : 3);
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		{
+			Operand[] frames = state.GetFrames();
+			int type = (this.epd.Length > 1) ? frames[index + 1].ToIntInRange(ref state, 1, 3) : 1;
+			result.SetNumber(this.Compute(ref state, frames[index].ToNumber(ref state), type));
+		}
+
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		{
+			sink.SetNumber(ref state, this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
+		{
+			double serial = this.epd[0].GetDouble(ref state);
+			int type = (this.epd.Length > 1) ? this.epd[1].EvaluateAtPosition(ref state, 1, 3) : 1;
+			return this.Compute(ref state, serial, type);
+		}
+
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
+		{
+			state.RangeState.PushNumber(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		private double Compute(ref CalculationEngine.EvalState state, double serial, int type)
+		{
+			if (DateValue.IsInDateRange(serial, this.uses1904DateSystem))
+			{
+				DateValue date = default(DateValue);
+				date.AssignDays(serial, this.uses1904DateSystem);
+				int day = date.DayOfWeek;
+				switch (type)
+				{
+					case 2:
+						return (day + 5) % 7 + 1;
+					case 3:
+						return (day + 5) % 7;
+					default:
+						return day;
+				}
+			}
+			state.SetError(ValueError.Num);
+			return 0.0;
+		}
+	}
+
+	/// <summary>
+	/// DAYS360(start, end, [european]): the days between two dates on a calendar of twelve
+	/// 30-day months, by the US (NASD) rules or, when the third argument is TRUE, the European
+	/// ones.
+	/// </summary>
+	internal sealed class DayCounter : ExpressionBase
+	{
+		private readonly bool uses1904DateSystem;
+
+		internal DayCounter(Criteria.CriteriaOperator op, Expression[] arguments, bool uses1904)
+			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, arguments, 220)
+		{
+			this.uses1904DateSystem = uses1904;
+		}
+
+		internal override bool IsEquivalentTo(Expression other)
+		{
+			return base.IsEquivalentTo(other) && this.uses1904DateSystem == ((DayCounter)other).uses1904DateSystem;
+		}
+
+		public override int GetHashCode()
+		{
+			return HashUtil.CombineTwo(base.GetHashCode(), this.uses1904DateSystem ? 1 : 3);
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		{
+			Operand[] frames = state.GetFrames();
+			bool european = this.epd.Length > 2 && frames[index + 2].ReadBoolean(ref state);
+			result.SetNumber(Days360(ref state, frames[index].ToNumber(ref state), frames[index + 1].ToNumber(ref state), european, this.uses1904DateSystem));
+		}
+
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		{
+			sink.SetNumber(ref state, this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
+		{
+			double start = this.epd[0].GetDouble(ref state);
+			double end = this.epd[1].GetDouble(ref state);
+			bool european = this.epd.Length > 2 && this.epd[2].EvaluateAsLogical(ref state);
+			return Days360(ref state, start, end, european, this.uses1904DateSystem);
+		}
+
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
+		{
+			state.RangeState.PushNumber(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		/// <summary>
+		/// European: a 31st counts as the 30th at either end. US: a start on the last day of its
+		/// month counts as the 30th; an end on the last day of its month counts as the 1st of the
+		/// next month when the start is before the 30th, else as the 30th. Dates out of range are
+		/// #NUM!.
+		/// </summary>
+		internal static double Days360(ref CalculationEngine.EvalState state, double startSerial, double endSerial, bool european, bool uses1904)
+		{
+			if (!DateValue.IsInDateRange(startSerial, uses1904) || !DateValue.IsInDateRange(endSerial, uses1904))
+			{
+				state.SetError(ValueError.Num);
+				return 0.0;
+			}
+			DateValue start = default(DateValue);
+			start.AssignDays(Math.Floor(startSerial), uses1904);
+			DateValue end = default(DateValue);
+			end.AssignDays(Math.Floor(endSerial), uses1904);
+			int startDay = start.DayOfMonth;
+			int endDay = end.DayOfMonth;
+			int endMonth = end.Month;
+			int endYear = end.Year;
+			if (european)
+			{
+				if (startDay == 31)
+				{
+					startDay = 30;
+				}
+				if (endDay == 31)
+				{
+					endDay = 30;
+				}
+			}
+			else
+			{
+				if (start.IsLastDayOfMonth)
+				{
+					startDay = 30;
+				}
+				if (end.IsLastDayOfMonth)
+				{
+					if (startDay < 30)
+					{
+						endDay = 1;
+						endMonth++;
+					}
+					else
+					{
+						endDay = 30;
+					}
+				}
+			}
+			return (endYear - start.Year) * 360 + (endMonth - start.Month) * 30 + (endDay - startDay);
+		}
+	}
+
+	/// <summary>
+	/// TIMEVALUE(text): the time of day a text gives, as a fraction of a day (the date part is
+	/// dropped); text that is no time, and a value that is no text, is #VALUE!.
+	/// </summary>
+	internal sealed partial class ᢂ
+	{
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand value, NumericResult result)
+		{
+			// The value is copied into the result only when they are different objects.
+			if ((object)result != (object)value)
+			{
+				value.CopyTo(ref builder, result);
+			}
+			ApplyScalar(ref builder, result);
+		}
+
+		internal override void Attach(CalculationEngine engine)
+		{
+			this.RegisterChild(engine, FunctionFlags.ᜈ | FunctionFlags.Deferred, this.gmn);
+		}
+
+		private static void ApplyScalar(ref CalculationEngine.EvalState builder, NumericResult result)
+		{
+			double serial;
+			if (!builder.HasError() && result.IsText() && NumericResult.TryParseNumber(builder.GetBookContext(), ref result.Text, builder.IsDate1904(), out serial) && DateValue.IsValidTime(serial, builder.IsDate1904()))
+			{
+				result.SetNumber(serial - Math.Floor(serial));
+				return;
+			}
+			result.SetError(ref builder, ValueError.Value);
+		}
+	}
+}

@@ -1,0 +1,61 @@
+using System;
+
+// The argument types of the integration contracts (IWindow, IFormControlHost, IEditorControl and
+// IntegrationFactory, whose implementation lives in the separate integration assembly the factory
+// loads). No code of this assembly reads their members.
+
+/// <summary>
+/// Where a window stands on its owner (IWindow.Placement).
+/// </summary>
+internal partial class dt
+{
+}
+
+/// <summary>
+/// Arguments of IWindow.Attach.
+/// </summary>
+internal sealed class ឬ : EventArgs
+{
+}
+
+/// <summary>
+/// Arguments of IWindow.Detach and IEditorControl.Bind.
+/// </summary>
+internal sealed class ឯ : EventArgs
+{
+}
+
+/// <summary>
+/// The control IFormControlHost.FindControl looks for.
+/// </summary>
+internal sealed class co
+{
+}
+
+/// <summary>
+/// The control IFormControlHost.ExportControl writes to a file.
+/// </summary>
+internal sealed class cr
+{
+}
+
+/// <summary>
+/// The host whose selection a view opened through IntegrationFactory shows.
+/// </summary>
+internal sealed class SelectionHost
+{
+}
+
+/// <summary>
+/// What IntegrationFactory.GetProxy makes a proxy for.
+/// </summary>
+internal sealed class ProxySource
+{
+}
+
+/// <summary>
+/// Where IntegrationFactory.LoadComponent loads a component from.
+/// </summary>
+internal sealed class ComponentSource
+{
+}
