@@ -51,7 +51,7 @@ internal abstract class AlignmentFormatting
 
     internal SpreadsheetGear.Commands.CommandManager CommandManager
     {
-      get { return Owner.CommandManager; }
+      get { return Owner.GetCommandManager(); }
     }
 
     /// <summary>

@@ -133,13 +133,13 @@ internal class AxisTitlePanel : OptionsPanelBase
 		if (A_0 == buttonApply)
 		{
 			string externalTitle = textBoxText.Text;
-			AxisCommands.SetAxisTitleTextCommand @object = new AxisCommands.SetAxisTitleTextCommand(GetChart(), GetAxis(), externalTitle);
+			ChartCommand.AxisTitleCommand @object = new ChartCommand.AxisTitleCommand(GetChart(), GetAxis(), externalTitle);
 			ExecuteCommand(@object);
 		}
 		else if (A_0 == checkBoxIncludeInLayout)
 		{
 			bool includeInLayout = checkBoxIncludeInLayout.Checked;
-			AxisCommands.SetAxisTitleVisibilityCommand object2 = new AxisCommands.SetAxisTitleVisibilityCommand(GetChart(), GetAxis(), includeInLayout);
+			ChartCommand.AxisTitleLayoutCommand object2 = new ChartCommand.AxisTitleLayoutCommand(GetChart(), GetAxis(), includeInLayout);
 			ExecuteCommand(object2);
 		}
 	}

@@ -256,69 +256,69 @@ internal class AxisValuePanel : OptionsPanelBase
 		// therefore sets one property on the command.
 		if (flag | flag2 | flag3 | flag4 | flag5 | flag6 | flag7)
 		{
-			AxisCommands.AxisPropertyCommand command = new AxisCommands.AxisPropertyCommand(GetChart(), GetAxis());
+			ChartCommand.AxisOptionsCommand command = new ChartCommand.AxisOptionsCommand(GetChart(), GetAxis());
 			if (flag)
 			{
-				command.ᜀ(checkBoxHasAxis.Checked);
+				command.SetHasAxis(checkBoxHasAxis.Checked);
 			}
 			else if (flag2)
 			{
-				command.ᜁ(checkBoxHasMajorGridlines.Checked);
+				command.SetMajorGridlines(checkBoxHasMajorGridlines.Checked);
 			}
 			else if (flag3)
 			{
-				command.ᜂ(checkBoxHasMinorGridlines.Checked);
+				command.SetMinorGridlines(checkBoxHasMinorGridlines.Checked);
 			}
 			else if (flag4)
 			{
-				command.ᜃ(checkBoxReversed.Checked);
+				command.SetReversePlotOrder(checkBoxReversed.Checked);
 			}
 			else if (flag5)
 			{
 				// Same index-to-enum mapping as in ApplyChangesCore: item order must follow the
 				// enum order.
-				command.ᜀ((TickMark)comboBoxMajorTickMark.SelectedIndex);
+				command.SetMajorTickMark((TickMark)comboBoxMajorTickMark.SelectedIndex);
 			}
 			else if (flag6)
 			{
-				command.ᜁ((TickMark)comboBoxMinorTickMark.SelectedIndex);
+				command.SetMinorTickMark((TickMark)comboBoxMinorTickMark.SelectedIndex);
 			}
 			else if (flag7)
 			{
-				command.ᜀ((TickLabelPosition)comboBoxTickLabelPosition.SelectedIndex);
+				command.SetTickLabelPosition((TickLabelPosition)comboBoxTickLabelPosition.SelectedIndex);
 			}
 			ExecuteCommand(command);
 		}
 		else if (flag8 | flag9 | flag10 | flag11 | flag12)
 		{
-			AxisCommands.AxisScaleCommand col = new AxisCommands.AxisScaleCommand(GetChart(), GetAxis());
+			ChartCommand.AxisValueScaleCommand col = new ChartCommand.AxisValueScaleCommand(GetChart(), GetAxis());
 			// These are independent ifs, but since source is one control only one block runs. Each
 			// block reads its validator's value after calling elv on it.
 			if (flag8)
 			{
 				minimumValidator.Validate();
-				col.ᜀ(minimumValidator.GetValue(), radioButtonMinAuto.Checked);
+				col.SetMinimumScale(minimumValidator.GetValue(), radioButtonMinAuto.Checked);
 			}
 			if (flag9)
 			{
 				maximumValidator.Validate();
-				col.ᜁ(maximumValidator.GetValue(), radioButtonMaxAuto.Checked);
+				col.SetMaximumScale(maximumValidator.GetValue(), radioButtonMaxAuto.Checked);
 			}
 			if (flag10)
 			{
 				majorUnitValidator.Validate();
-				col.ᜂ(majorUnitValidator.GetValue(), radioButtonMajorAuto.Checked);
+				col.SetMajorUnit(majorUnitValidator.GetValue(), radioButtonMajorAuto.Checked);
 			}
 			if (flag11)
 			{
 				minorUnitValidator.Validate();
-				col.ᜃ(minorUnitValidator.GetValue(), radioButtonMinorAuto.Checked);
+				col.SetMinorUnit(minorUnitValidator.GetValue(), radioButtonMinorAuto.Checked);
 			}
 			if (flag12)
 			{
 				logBaseValidator.Validate();
 				// Unchecking Logarithmic still passes the base value along with ScaleType.Linear.
-				col.ᜀ(checkBoxLogarithmic.Checked ? ScaleType.Logarithmic : ScaleType.Linear, logBaseValidator.GetValue());
+				col.SetScaleType(checkBoxLogarithmic.Checked ? ScaleType.Logarithmic : ScaleType.Linear, logBaseValidator.GetValue());
 			}
 			ExecuteCommand(col);
 			// Scale and crosses changes can flip the manual/auto state or the log checkbox.
@@ -349,7 +349,7 @@ internal class AxisValuePanel : OptionsPanelBase
 			}
 			// The crossesAt value is sent whatever mode is chosen, including the non-Custom modes.
 			double crossesAt = crossesAtValidator.GetValue();
-			AxisCommands.AxisCrossesCommand cmd = new AxisCommands.AxisCrossesCommand(GetChart(), GetAxis(), crosses, crossesAt);
+			ChartCommand.AxisCrossesCommand cmd = new ChartCommand.AxisCrossesCommand(GetChart(), GetAxis(), crosses, crossesAt);
 			ExecuteCommand(cmd);
 			UpdateControlStates();
 		}

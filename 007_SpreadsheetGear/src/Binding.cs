@@ -81,6 +81,29 @@ internal class Binding : IDisposable
 		internal readonly RecordWriter.EntryList<BondFunctions.DefinedName> ᜄ = new RecordWriter.EntryList<BondFunctions.DefinedName>();
 
 		internal readonly RecordWriter.EntryList<StyleBuilder> ᜊ = new RecordWriter.EntryList<StyleBuilder>();
+
+		/// <summary>
+		/// The differential formats (dxfs) of the styles part: read before the sheets, which
+		/// refer to them by index; while writing, those the sheets used, in that order.
+		/// </summary>
+		internal readonly RecordWriter.EntryList<DifferentialFormat> DifferentialFormats = new RecordWriter.EntryList<DifferentialFormat>();
+	}
+
+	/// <summary>
+	/// The index in the dxfs of the styles part being written of a format equal to format.
+	/// </summary>
+	internal int AddDifferentialFormat(DifferentialFormat format)
+	{
+		RecordWriter.EntryList<DifferentialFormat> formats = StyleSheet.DifferentialFormats;
+		for (int i = 0; i < formats.Count; i++)
+		{
+			if (formats.ᜀ(i).SameAs(format))
+			{
+				return i;
+			}
+		}
+		formats.ᜀ(format);
+		return formats.Count - 1;
 	}
 
 	/// <summary>

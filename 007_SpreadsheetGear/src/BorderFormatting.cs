@@ -36,7 +36,7 @@ internal abstract class BorderFormatting
 
     internal SpreadsheetGear.Commands.CommandManager CommandManager
     {
-      get { return Owner.CommandManager; }
+      get { return Owner.GetCommandManager(); }
     }
 
     internal virtual bool CanApplyToRows

@@ -1221,7 +1221,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         if (changeListener != null)
         {
             Calculation2.CellFormula cell = default(Calculation2.CellFormula);
-            ((WorksheetBase)sheet).ᜀ(ref cell, row, column);
+            ((WorksheetBase)sheet).TryReadCell(ref cell, row, column);
             changeListener.AddFormat(sheet, row, column, ref cell);
         }
     }

@@ -124,7 +124,7 @@ internal class CategoryAxisPanel : OptionsPanelBase {
         bool isCrossBetween = sender == this.checkBoxCrossBetween;
         if (isHasAxis || isMajorGridlines || isMinorGridlines || isReversed || isMajorTickMark || isMinorTickMark || isTickLabelPosition)
         {
-            AxisCommands.AxisPropertyCommand command = new AxisCommands.AxisPropertyCommand(this.GetChart(), this.GetAxis());
+            ChartCommand.AxisOptionsCommand command = new ChartCommand.AxisOptionsCommand(this.GetChart(), this.GetAxis());
             if (isHasAxis)
             {
                 command.SetHasAxis(this.checkBoxHasAxis.Checked);
@@ -133,13 +133,13 @@ internal class CategoryAxisPanel : OptionsPanelBase {
             {
                 if (isMajorGridlines)
                 {
-                    command.SetHasMajorGridlines(this.checkBoxHasMajorGridlines.Checked);
+                    command.SetMajorGridlines(this.checkBoxHasMajorGridlines.Checked);
                 }
                 else
                 {
                     if (isMinorGridlines)
                     {
-                        command.SetHasMinorGridlines(this.checkBoxHasMinorGridlines.Checked);
+                        command.SetMinorGridlines(this.checkBoxHasMinorGridlines.Checked);
                     }
                     else
                     {
@@ -177,7 +177,7 @@ internal class CategoryAxisPanel : OptionsPanelBase {
         {
             if (isTickMarkSpacing || isTickLabelSpacing)
             {
-                AxisCommands.AxisSpacingCommand command = new AxisCommands.AxisSpacingCommand(this.GetChart(), this.GetAxis());
+                ChartCommand.AxisCategoryScaleCommand command = new ChartCommand.AxisCategoryScaleCommand(this.GetChart(), this.GetAxis());
                 if (isTickMarkSpacing)
                 {
                     this.tickMarkSpacingValidator.Validate();
@@ -220,10 +220,10 @@ internal class CategoryAxisPanel : OptionsPanelBase {
                         }
                     }
                     double crossesAt = this.crossesAtValidator.GetValue();
-                    AxisCommands.AxisCrossesCommand command = new AxisCommands.AxisCrossesCommand(this.GetChart(), this.GetAxis(), crosses, crossesAt);
+                    ChartCommand.AxisCrossesCommand command = new ChartCommand.AxisCrossesCommand(this.GetChart(), this.GetAxis(), crosses, crossesAt);
                     if (isCrossBetween)
                     {
-                        command.SetAxisBetweenCategories(this.checkBoxCrossBetween.Checked);
+                        command.SetBetweenCategories(this.checkBoxCrossBetween.Checked);
                     }
                     base.ExecuteCommand(command);
                     this.UpdateEnabledState();

@@ -174,7 +174,7 @@ internal class CellSpanList
 		if (capacity > this.items.Length)
 		{
 			Range2[] array = new Range2[Math.Max(capacity, this.items.Length * 2)];
-			ArrayHelper.Copy(this.items, array, this.items.Length);
+			ArrayCopy.Copy(this.items, array, this.items.Length);
 			this.items = array;
 		}
 	}

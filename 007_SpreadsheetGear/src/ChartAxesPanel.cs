@@ -37,7 +37,7 @@ internal partial class ChartAxesPanel : OptionsPanelBase
             bool showAxis = checkBoxPrimaryX.Checked;
             bool showMajorGridlines = checkBoxPrimaryXMajorGridlines.Checked;
             bool showMinorGridlines = checkBoxPrimaryXMinorGridlines.Checked;
-            AxisCommands.ShowAxisCommand command = new AxisCommands.ShowAxisCommand(Chart, AxisGroup.Primary, AxisType.Category, showAxis, showMajorGridlines, showMinorGridlines);
+            ChartCommand.AxisGridlinesCommand command = new ChartCommand.AxisGridlinesCommand(Chart, AxisGroup.Primary, AxisType.Category, showAxis, showMajorGridlines, showMinorGridlines);
             ExecuteCommand(command);
         }
         else if (sender == checkBoxPrimaryY || sender == checkBoxPrimaryYMajorGridlines || sender == checkBoxPrimaryYMinorGridlines)
@@ -45,7 +45,7 @@ internal partial class ChartAxesPanel : OptionsPanelBase
             bool showAxis = checkBoxPrimaryY.Checked;
             bool showMajorGridlines = checkBoxPrimaryYMajorGridlines.Checked;
             bool showMinorGridlines = checkBoxPrimaryYMinorGridlines.Checked;
-            AxisCommands.ShowAxisCommand command = new AxisCommands.ShowAxisCommand(Chart, AxisGroup.Primary, AxisType.Value, showAxis, showMajorGridlines, showMinorGridlines);
+            ChartCommand.AxisGridlinesCommand command = new ChartCommand.AxisGridlinesCommand(Chart, AxisGroup.Primary, AxisType.Value, showAxis, showMajorGridlines, showMinorGridlines);
             ExecuteCommand(command);
         }
         else if (sender == radioButtonPrimaryXTypeAuto || sender == radioButtonPrimaryXTypeCategory || sender == radioButtonPrimaryXTypeTime)
@@ -57,7 +57,7 @@ internal partial class ChartAxesPanel : OptionsPanelBase
                 categoryType = CategoryType.CategoryScale;
             else
                 categoryType = CategoryType.TimeScale;
-            AxisCommands.CategoryTypeCommand command = new AxisCommands.CategoryTypeCommand(Chart, AxisGroup.Primary, AxisType.Category, categoryType);
+            ChartCommand.AxisTypeCommand command = new ChartCommand.AxisTypeCommand(Chart, AxisGroup.Primary, AxisType.Category, categoryType);
             ExecuteCommand(command);
         }
     }

@@ -119,7 +119,7 @@ internal class ChartDataPanel : OptionsPanelBase
 				IRange range = this.GetCorrectedRange(formula);
 				RowCol plotDataBy = this.radioButtonPlotByRows.Checked
 					? RowCol.Rows : RowCol.Columns;
-				AxisCommands.PlotSeriesByCommand command = new AxisCommands.PlotSeriesByCommand(
+				ChartCommand.ChartDataSourceCommand command = new ChartCommand.ChartDataSourceCommand(
 					this.GetChart()
 					,range
 					,plotDataBy
@@ -142,7 +142,7 @@ internal class ChartDataPanel : OptionsPanelBase
 			else
 				displayBlanksAs = DisplayBlanksAs.Zero;
 			bool plotVisibleOnly = this.checkBoxPlotVisibleOnly.Checked;
-			AxisCommands.SetDisplayBlanksCommand command = new AxisCommands.SetDisplayBlanksCommand(
+			ChartCommand.ChartDataOptionsCommand command = new ChartCommand.ChartDataOptionsCommand(
 				this.GetChart()
 				,displayBlanksAs
 				,plotVisibleOnly

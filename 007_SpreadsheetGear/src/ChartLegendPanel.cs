@@ -100,13 +100,13 @@ class ChartLegendPanel : OptionsPanelBase
 				position = LegendPosition.Corner;
 			else
 				position = LegendPosition.Right;
-			AxisCommands.SetLegendCommand command = new AxisCommands.SetLegendCommand( this.Chart, position, hasLegend );
+			ChartCommand.LegendPositionCommand command = new ChartCommand.LegendPositionCommand( this.Chart, position, hasLegend );
 			this.ExecuteCommand( command );
 		}
 		else if (sender == this.checkBoxIncludeInLayout)
 		{
 			bool include = this.checkBoxIncludeInLayout.Checked;
-			AxisCommands.SetLegendLayoutCommand command = new AxisCommands.SetLegendLayoutCommand( this.Chart, include );
+			ChartCommand.LegendLayoutCommand command = new ChartCommand.LegendLayoutCommand( this.Chart, include );
 			this.ExecuteCommand( command );
 		}
 	}

@@ -57,14 +57,14 @@ partial class ChartTitlePanel : OptionsPanelBase
 		if (value == buttonApply)
 		{
 			string text = textBoxText.Text;
-			AxisCommands.SetChartTitleTextCommand command = new AxisCommands.SetChartTitleTextCommand(Chart, text);
+			ChartCommand.ChartTitleCommand command = new ChartCommand.ChartTitleCommand(Chart, text);
 			ExecuteCommand(command);
 			return;
 		}
 		if (value == checkBoxIncludeInLayout)
 		{
 			bool includeInLayout = checkBoxIncludeInLayout.Checked;
-			AxisCommands.SetChartTitleVisibleCommand command = new AxisCommands.SetChartTitleVisibleCommand(Chart, includeInLayout);
+			ChartCommand.ChartTitleLayoutCommand command = new ChartCommand.ChartTitleLayoutCommand(Chart, includeInLayout);
 			ExecuteCommand(command);
 		}
 	}

@@ -29,7 +29,7 @@ internal abstract class ChartTypeFormatting
 
     internal API.Commands.CommandManager CommandManager
     {
-      get { return Owner.CommandManager; }
+      get { return Owner.GetCommandManager(); }
     }
 
     internal PanelContext Owner

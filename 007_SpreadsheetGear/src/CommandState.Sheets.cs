@@ -56,7 +56,7 @@ internal partial class Validator
 
 	internal Validator(IWorkbookSet workbookSet)
 	{
-		_context = PanelContext.FromWorkbookSet(workbookSet);
+		_context = PanelContext.GetUIManager(workbookSet);
 		// Marks the cache stale so the first query reads the live state.
 		this.RequestRefresh();
 	}
@@ -194,7 +194,7 @@ internal partial class Validator
 
 	internal IPrintCommands GetSheetPermissions()
 	{
-		return this.CommandContext.HostOperations;
+		return this.CommandContext.GetCommandManagerDelegate();
 	}
 
 	internal bool CanCopySheet { get { FetchState(); return CanModifyStructure && !IsEditing; } }
@@ -367,7 +367,7 @@ internal partial class Validator
 	{
 		get
 		{
-			return this.CommandContext.EditManager;
+			return this.CommandContext.GetEditManager();
 		}
 	}
 
@@ -447,13 +447,13 @@ internal partial class Validator
 		if(_changed)
 		{
 			_changed = false;
-			// ExecuteCommand runs before CommandContextData is read. The finally block below
+			// BeginUpdate runs before the active window is read. The finally block below
 			// releases the context data on every exit path.
-			this.CommandContext.ExecuteCommand();
+			this.CommandContext.BeginUpdate();
 
 			try
 			{
-				IWorkbookWindow data = this.CommandContext.CommandContextData;
+				IWorkbookWindow data = this.CommandContext.GetActiveWindow();
 				if(data != null)
 				{
 					_book = data.WorkbookCore;
@@ -642,7 +642,7 @@ internal partial class Validator
 			}
 			finally
 			{
-				this.CommandContext.DoneWithCommandContextData();
+				this.CommandContext.EndUpdate();
 			}
 		}
 	}

@@ -217,18 +217,18 @@ internal class DateAxisOptionsPanel : OptionsPanelBase
 		// properties.
 		if (hasAxisChanged || majorGridlinesChanged || minorGridlinesChanged || reversedChanged || majorTickMarkChanged || minorTickMarkChanged || tickLabelPositionChanged)
 		{
-			AxisCommands.AxisPropertyCommand propertyCommand = new AxisCommands.AxisPropertyCommand(GetChart(), GetAxis());
+			ChartCommand.AxisOptionsCommand propertyCommand = new ChartCommand.AxisOptionsCommand(GetChart(), GetAxis());
 			if (hasAxisChanged)
 			{
 				propertyCommand.SetHasAxis(checkBoxHasAxis.Checked);
 			}
 			else if (majorGridlinesChanged)
 			{
-				propertyCommand.SetHasMajorGridlines(checkBoxHasMajorGridlines.Checked);
+				propertyCommand.SetMajorGridlines(checkBoxHasMajorGridlines.Checked);
 			}
 			else if (minorGridlinesChanged)
 			{
-				propertyCommand.SetHasMinorGridlines(checkBoxHasMinorGridlines.Checked);
+				propertyCommand.SetMinorGridlines(checkBoxHasMinorGridlines.Checked);
 			}
 			else if (reversedChanged)
 			{
@@ -250,17 +250,17 @@ internal class DateAxisOptionsPanel : OptionsPanelBase
 		}
 		else if (minimumChanged || maximumChanged || majorUnitChanged || minorUnitChanged || baseUnitChanged)
 		{
-			AxisCommands.DateScaleCommand scaleCommand = new AxisCommands.DateScaleCommand(GetChart(), GetAxis());
+			ChartCommand.AxisDateScaleCommand scaleCommand = new ChartCommand.AxisDateScaleCommand(GetChart(), GetAxis());
 			// The scale setters are independent ifs, not an else-if chain, so one command could
 			// carry several parts. In practice only the part whose control raised the change is
 			// set; the others keep their values on the axis.
 			if (minimumChanged)
 			{
-				scaleCommand.SetMinimum(GetChangeEvent().DateTimeToNumber(dateTimeMin.Value), radioButtonMinAuto.Checked);
+				scaleCommand.SetMinimumScale(GetChangeEvent().DateTimeToNumber(dateTimeMin.Value), radioButtonMinAuto.Checked);
 			}
 			if (maximumChanged)
 			{
-				scaleCommand.SetMaximum(GetChangeEvent().DateTimeToNumber(dateTimeMax.Value), radioButtonMaxAuto.Checked);
+				scaleCommand.SetMaximumScale(GetChangeEvent().DateTimeToNumber(dateTimeMax.Value), radioButtonMaxAuto.Checked);
 			}
 			if (majorUnitChanged)
 			{
@@ -291,12 +291,12 @@ internal class DateAxisOptionsPanel : OptionsPanelBase
 			// The crossing date is always read and sent, even when Custom is not chosen. The
 			// picker keeps its last value, and that value is stored along with the choice.
 			double crossesAt = GetChangeEvent().DateTimeToNumber(dateTimeCrosses.Value);
-			AxisCommands.AxisCrossesCommand crossesCommand = new AxisCommands.AxisCrossesCommand(GetChart(), GetAxis(), crosses, crossesAt);
+			ChartCommand.AxisCrossesCommand crossesCommand = new ChartCommand.AxisCrossesCommand(GetChart(), GetAxis(), crosses, crossesAt);
 			// Cross-between is set only when its own check box raised the change. Otherwise the
 			// command carries only the crossing choice and the date.
 			if (crossBetweenChanged)
 			{
-				crossesCommand.SetAxisBetweenCategories(checkBoxCrossBetween.Checked);
+				crossesCommand.SetBetweenCategories(checkBoxCrossBetween.Checked);
 			}
 			ExecuteCommand(crossesCommand);
 			// Choosing Custom enables the crossing date, and the cross-between box may appear or

@@ -106,7 +106,7 @@ public class DialogFormBase : Form, IDialogForm
 
 	internal IRange GetActiveRange()
 	{
-		return this.GetActiveValidator().GetSelectedArea();
+		return this.GetActiveValidator().GetActiveCell();
 	}
 
 	internal Validator GetActiveValidator()
@@ -146,7 +146,7 @@ public class DialogFormBase : Form, IDialogForm
 
 	internal IRange GetWorksheetRange()
 	{
-		return this.GetActiveValidator().GetActiveCell();
+		return this.GetActiveValidator().GetSelectedArea();
 	}
 
 	internal PanelContext GetValidationHost()

@@ -532,3 +532,18 @@ internal enum LineRole
     Line = 8,
     Text = 9,
 }
+
+/// <summary>
+/// Which pane of a window a point or cell conversion uses: the pane index (0 to 3) in the low two
+/// bits, and whether the headers and the outline bar count as part of the pane.
+/// </summary>
+[System.Flags]
+internal enum PaneRegion
+{
+    Pane0 = 0,
+    Pane1 = 1,
+    Pane2 = 2,
+    Pane3 = 3,
+    IncludeHeaders = 4,
+    IncludeOutline = 8,
+}

@@ -377,13 +377,13 @@ internal class DrawingObject
 	internal void RefreshState(bool refreshItems, bool refreshLink)
 	{
 		var decoder = worksheet.fly();
-		if (decoder.Generation() != this.changeStamp)
+		if (decoder.Generation != this.changeStamp)
 		{
-			if (!decoder.ᜆ() || (short)decoder.Engine.ᜇ() == 0 || this.changeStamp != -1)
+			if (!decoder.IsEnabled() || decoder.Book.CalculationState() == 0 || this.changeStamp != -1)
 			{
 				AddUInt16Record(refreshItems, refreshLink);
 				this.changeStamp = -1;
-				if (!decoder.ᜆ() || (short)decoder.Engine.ᜇ() == 0)
+				if (!decoder.IsEnabled() || decoder.Book.CalculationState() == 0)
 					this.changeStamp = decoder.ConsumeGeneration();
 			}
 		}
@@ -466,7 +466,7 @@ internal class DrawingObject
 					// If the cell rejects the value, the control is reloaded from the cell before
 					// the exception is passed on.
 					this.AddUInt16Record(false, true);
-					shape.Select2(ShapeAction.Option7);
+					shape.Select2(DrawingContainer.ShapeAction.Value7);
 					throw;
 				}
 			}
@@ -507,7 +507,7 @@ internal class DrawingObject
 					if (!this.refreshing)
 					{
 						this.refreshing = true;
-						Worksheet().ᜁ(this.shape);
+						Worksheet().UpdateInternalShape(this.shape);
 						this.refreshing = false;
 					}
 				}
@@ -520,11 +520,11 @@ internal class DrawingObject
 
 		if (refreshLink)
 		{
-			BondFunctions.ArgumentRange formula = this.GetValueFormula();
+			BondFunctions.Operand formula = this.GetValueFormula();
 			if (formula != null)
 			{
 				CalculationEngine decoder = worksheet.fly();
-				formula.gpj(ref decoder.Context.evalContext);
+				formula.Calculate(ref decoder.Context.evalContext);
 				// int.MinValue marks that no usable value was read. When it is still set below,
 				// the control is left as it is, for example when a check box's cell holds an error
 				// other than #N/A.
@@ -539,12 +539,12 @@ internal class DrawingObject
 					if (objectType == ObjType.ComboBox)
 					{
 						CharBuffer search;
-						if (formula.ᜮ())
-							search = formula.gkc;
+						if (formula.IsText())
+							search = formula.text;
 						else
 						{
 							search = new CharBuffer(0);
-							formula.ᜁ(ref decoder.Context.evalContext, ref search);
+							formula.GetText(ref decoder.Context.evalContext, ref search);
 						}
 						string[] items = this.ItemList();
 						if (items != null)
@@ -553,7 +553,7 @@ internal class DrawingObject
 							for (int i = 0; i < items.Length; i++)
 							{
 								if (
-									(styles != null && styles[i] != null && formula.ᜀ(ref decoder.Context.evalContext, styles[i]) == 0) ||
+									(styles != null && styles[i] != null && formula.CompareTo(ref decoder.Context.evalContext, styles[i]) == 0) ||
 									(items[i] != null && search.EqualsText(items[i])))
 								{
 									value = i;
@@ -604,16 +604,16 @@ internal class DrawingObject
 
 	internal bool TryGetCellRef(out Worksheet2 sheet, out int row, out int column)
 	{
-		BondFunctions.ArgumentRange link = this.GetFormulaLink();
+		BondFunctions.Operand link = this.GetFormulaLink();
 		if (link != null)
-			return link.TryGetFormula(out sheet, out row, out column);
+			return link.TryGetCell(out sheet, out row, out column);
 		sheet = null;
 		row = 0;
 		column = 0;
 		return false;
 	}
 
-	internal BondFunctions.ArgumentRange GetFormulaLink()
+	internal BondFunctions.Operand GetFormulaLink()
 	{
 		var record = this.GetLinkRecord();
 		if (record != null)
@@ -649,7 +649,7 @@ internal class DrawingObject
 	/// <summary>
 	/// Unlike GetLinkRecord, this returns null instead of throwing for types with no link.
 	/// </summary>
-	internal BondFunctions.ArgumentRange GetValueFormula()
+	internal BondFunctions.Operand GetValueFormula()
 	{
 		DrawingObject.ControlRecord.CellLinkRecord record = null;
 		switch (objectType)
@@ -1007,7 +1007,7 @@ internal class DrawingObject
 	internal DrawingObject Clone(DrawingContainer.ShapeImpl target, int id)
 	{
 		Worksheet2 sheet = target.Worksheet;
-		var ca = new BondFunctions.CloneContext(worksheet, sheet, false, default(Range2), default(Range2), true, false);
+		var ca = new BondFunctions.RangeShiftVisitor(worksheet, sheet, false, default(Range2), default(Range2), true, false);
 		var result = new DrawingObject(target);
 
 		result.objectType = this.objectType;
@@ -1034,7 +1034,7 @@ internal class DrawingObject
 			this.records[i].Release();
 	}
 
-	internal void RebindRecords(BondFunctions.FormulaBinder binder)
+	internal void RebindRecords(BondFunctions.NodeVisitor binder)
 	{
 		int i, count;
 		count = this.records.Count;
@@ -1295,7 +1295,7 @@ internal class DrawingObject
 			this.WriteWord(10, value);
 		}
 
-		internal virtual DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, Worksheet2 sheet)
+		internal virtual DrawingObject.ControlRecord CloneFor(BondFunctions.RangeShiftVisitor context, Worksheet2 sheet)
 		{
 			return new DrawingObject.ControlRecord(this.kind, (byte[])this.data.Clone());
 		}
@@ -1304,7 +1304,7 @@ internal class DrawingObject
 		{
 		}
 
-		internal virtual void Rebind(BondFunctions.FormulaBinder binder)
+		internal virtual void Rebind(BondFunctions.NodeVisitor binder)
 		{
 		}
 
@@ -1337,14 +1337,14 @@ internal class DrawingObject
 		/// </summary>
 		internal struct FormulaSlot
 		{
-			private System.Nullable<BondFunctions.Criteria.ResultStore> store;
+			private System.Nullable<BondFunctions.Criteria.FormulaWriter> store;
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal ushort Length()
 			{
 				if (!this.store.HasValue)
 					return 0;
-				return (ushort)this.store.Value.ᜁ();
+				return (ushort)this.store.Value.Position();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -1357,13 +1357,13 @@ internal class DrawingObject
 			{
 				if (formula != null)
 				{
-					BondFunctions.Criteria.ResultStore a;
-					BondFunctions.Criteria.ResultStore data_writer;
+					BondFunctions.Criteria.FormulaWriter a;
+					BondFunctions.Criteria.FormulaWriter data_writer;
 					writer.GetBuildInfo().calcEngine.ComputeStyles(formula, false, false, out a, out data_writer);
-					this.store = new System.Nullable<BondFunctions.Criteria.ResultStore>(a);
+					this.store = new System.Nullable<BondFunctions.Criteria.FormulaWriter>(a);
 				}
 				else
-					this.store = new System.Nullable<BondFunctions.Criteria.ResultStore>();
+					this.store = new System.Nullable<BondFunctions.Criteria.FormulaWriter>();
 			}
 
 			internal void Write(RecordWriter writer)
@@ -1371,7 +1371,7 @@ internal class DrawingObject
 				writer.WriteUInt16(this.Length() & 0x7fff);
 				writer.WriteZeros(4);
 				if (this.store.HasValue)
-					writer.WriteBytes(this.store.Value.ᜀ(), 0, this.store.Value.ᜁ());
+					writer.WriteBytes(this.store.Value.Buffer(), 0, this.store.Value.Position());
 			}
 		}
 
@@ -1404,22 +1404,22 @@ internal class DrawingObject
 				this.formula = null;
 			}
 
-			internal ControlRecord.FormulaRef Clone(BondFunctions.CloneContext context, Worksheet2 sheet)
+			internal ControlRecord.FormulaRef Clone(BondFunctions.RangeShiftVisitor context, Worksheet2 sheet)
 			{
 				BondFunctions.Expression new_formula = null;
 				if (this.formula != null)
 				{
-					new_formula = context.ᜀ(this.formula, 0, 0, 0, 0, ItemState.Option1, sheet, false);
+					new_formula = context.Rebase(this.formula, 0, 0, 0, 0, ItemState.Option1, sheet, false);
 					new_formula.Prepare();
-					context.ᜁ().EndSession();
+					context.GetSourceSheet().EndSession();
 				}
 				return new FormulaRef(new_formula);
 			}
 
-			internal void Rebind(BondFunctions.FormulaBinder binder, Worksheet2 sheet)
+			internal void Rebind(BondFunctions.NodeVisitor binder, Worksheet2 sheet)
 			{
 				if (this.formula != null)
-					this.Assign(binder.ᢃ(sheet, 0, 0, 1, false, ItemState.Option1, this.formula), sheet.fly());
+					this.Assign(binder.RewriteAfterMove(sheet, 0, 0, 1, false, ItemState.Option1, this.formula), sheet.fly());
 			}
 
 			internal void Assign(BondFunctions.Expression value, CalculationEngine decoder)
@@ -1517,28 +1517,28 @@ internal class DrawingObject
 				}
 			}
 
-			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, Worksheet2 sheet)
+			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.RangeShiftVisitor context, Worksheet2 sheet)
 			{
 				BondFunctions.Expression new_formula = null;
 				if (this.formula != null)
 				{
-					new_formula = context.ᜀ(this.formula, 0, 0, 0, 0, ItemState.Option1, sheet, false);
+					new_formula = context.Rebase(this.formula, 0, 0, 0, 0, ItemState.Option1, sheet, false);
 					new_formula.Prepare();
-					context.ᜁ().EndSession();
+					context.GetSourceSheet().EndSession();
 				}
 				return new CellLinkRecord(this.RecordKind(), new_formula, sheet);
 			}
 
-			internal override void Rebind(BondFunctions.FormulaBinder binder)
+			internal override void Rebind(BondFunctions.NodeVisitor binder)
 			{
 				if (this.formula != null)
-					this.SetFormula(binder.ᢃ(this.worksheet, 0, 0, 1, false, ItemState.Option1, this.formula));
+					this.SetFormula(binder.RewriteAfterMove(this.worksheet, 0, 0, 1, false, ItemState.Option1, this.formula));
 			}
 
-			internal BondFunctions.ArgumentRange Evaluate()
+			internal BondFunctions.Operand Evaluate()
 			{
 				if (this.formula != null)
-					return this.worksheet.fly().ᜀ(this.worksheet, this.formula, 0, 0, false);
+					return this.worksheet.fly().ResolveOperand(this.worksheet, this.formula, 0, 0, false);
 				return null;
 			}
 
@@ -1570,15 +1570,15 @@ internal class DrawingObject
 				if (this.formula != null && !owner.IsInternal())
 				{
 					writer.WriteUInt16((int)this.RecordKind());
-					BondFunctions.Criteria.ResultStore bytes = new BondFunctions.Criteria.ResultStore();
-					BondFunctions.Criteria.ResultStore fake_data = new BondFunctions.Criteria.ResultStore();
+					BondFunctions.Criteria.FormulaWriter bytes = new BondFunctions.Criteria.FormulaWriter();
+					BondFunctions.Criteria.FormulaWriter fake_data = new BondFunctions.Criteria.FormulaWriter();
 					writer.GetBuildInfo().calcEngine.ComputeStyles(this.formula, false, false, out bytes, out fake_data);
 					// The size covers the 2-byte formula length, 4 unused bytes, the formula and 1
 					// padding byte: formula + 7.
-					writer.WriteUInt16(bytes.ᜁ() + 7); // size
-					writer.WriteUInt16(bytes.ᜁ()); // formula size
+					writer.WriteUInt16(bytes.Position() + 7); // size
+					writer.WriteUInt16(bytes.Position()); // formula size
 					writer.WriteZeros(4); // unused.
-					writer.WriteBytes(bytes.ᜀ(), 0, bytes.ᜁ()); // formula bytes
+					writer.WriteBytes(bytes.Buffer(), 0, bytes.Position()); // formula bytes
 					writer.WriteZeros(1); // padding.
 				}
 				return false;
@@ -1665,11 +1665,11 @@ internal class DrawingObject
 					switch (this.valueKind)
 					{
 						case DrawingObject.ComboBoxKind.Range:
-							if (!this.worksheet.ᜀ(shape))
+							if (!this.worksheet.TryAttachFilterDropDown(shape))
 								shape.Commit();
 							break;
 						case DrawingObject.ComboBoxKind.Text2:
-							if (!this.worksheet.ᜂ(shape))
+							if (!this.worksheet.TryAttachValidationShape(shape))
 								shape.Commit();
 							break;
 						case DrawingObject.ComboBoxKind.Empty:
@@ -1871,20 +1871,20 @@ internal class DrawingObject
 				this.itemsFormula.Release(this.worksheet.fly());
 			}
 
-			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.CloneContext context, Worksheet2 sheet)
+			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.RangeShiftVisitor context, Worksheet2 sheet)
 			{
 				return new DrawingObject.ControlRecord.ListRecord(sheet, this.itemsFormula.Clone(context, sheet), (int)this.dropLines, this.itemCount, (int)this.selectedItem, this.items, this.selectionMode, this.selectedFlags, this.valueKind);
 			}
 
-			internal override void Rebind(BondFunctions.FormulaBinder binder)
+			internal override void Rebind(BondFunctions.NodeVisitor binder)
 			{
 				this.itemsFormula.Rebind(binder, this.worksheet);
 			}
 
-			internal BondFunctions.ArgumentRange Evaluate()
+			internal BondFunctions.Operand Evaluate()
 			{
 				if (this.itemsFormula.formula != null)
-					return this.worksheet.fly().ᜀ(this.worksheet, this.itemsFormula.formula, 0, 0, false);
+					return this.worksheet.fly().ResolveOperand(this.worksheet, this.itemsFormula.formula, 0, 0, false);
 				return null;
 			}
 
@@ -1904,15 +1904,15 @@ internal class DrawingObject
 				}
 				var count = 0;
 				var column_count = 0;
-				BondFunctions.ArgumentRange value = null;
+				BondFunctions.Operand value = null;
 				BondFunctions.NumericResult src = null;
 
 				var engine = this.worksheet.flm;
 				var decoder = engine.calcEngine;
 				if (this.itemsFormula.formula != null)
 				{
-					value = decoder.ᜀ(this.worksheet, this.itemsFormula.formula, 0, 0, false);
-					value.ᜀ(ref count, ref column_count);
+					value = decoder.ResolveOperand(this.worksheet, this.itemsFormula.formula, 0, 0, false);
+					value.GetSize(ref count, ref column_count);
 					src = new BondFunctions.NumericResult(false);
 				}
 
@@ -1923,13 +1923,13 @@ internal class DrawingObject
 				// into its display text.
 				for (var row = 0; row < count; row++)
 				{
-					value.ᜁ(ref decoder.Scope.ᜀ, row, 0, src);
+					value.GetItem(ref decoder.Context.evalContext, row, 0, src);
 					var result = "";
-					if (src.ᜮ())
-						result = src.gkc.ToString();
+					if (src.IsText())
+						result = src.text.ToString();
 					else
 					{
-						src.FormatTo(ref decoder.Scope.ᜀ, ref engine.refBuffer);
+						src.FormatTo(ref decoder.Context.evalContext, ref engine.refBuffer);
 						if (!src.IsError())
 							result = engine.refBuffer.ToString();
 						else
@@ -2029,8 +2029,8 @@ internal class DrawingObject
 					int tail;
 					if (this.valueKind == DrawingObject.ComboBoxKind.Range)
 					{
-						int anchor = owner.shape.GetClientAnchor().ᜇ();
-						Worksheet2.SharedFormula.CellInfo options = this.worksheet.ᜂ(anchor);
+						int anchor = owner.shape.GetClientAnchor().FromColumn();
+						Worksheet2.AutoFilterState.FilterColumn options = this.worksheet.GetFilterColumn(anchor);
 						str_data = 4;
 						item_count = 2;
 						if (options.On)

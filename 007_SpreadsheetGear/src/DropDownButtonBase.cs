@@ -17,7 +17,7 @@ internal abstract class DropDownButtonBase : Control
 	internal DropDownButtonBase(ISheet sheet)
 	{
 		_worksheet = sheet as IWorksheet;
-		_services = PanelContext.Get(sheet.WorkbookSet);
+		_services = PanelContext.GetUIManager(sheet.WorkbookSet);
 		components = new System.ComponentModel.Container();
 		// CreateDropDown is virtual and runs here before subclass constructor bodies, so overrides
 		// must not rely on subclass fields set later.
@@ -56,7 +56,7 @@ internal abstract class DropDownButtonBase : Control
 		}
 	}
 
-	protected CommandManager Commands { get { return this.Services.CommandManager; } }
+	protected CommandManager Commands { get { return this.Services.GetCommandManager(); } }
 
 	protected bool IsOpen { get { return _isOpen; } }
 
@@ -492,7 +492,7 @@ internal abstract class DropDownButtonBase : Control
 		internal DropDownButtonBase Owner { get { return _owner; } }
 
 		/// <summary>
-		/// Populate errors go to HandleError rather than propagating; IsPopulating stays true
+		/// Populate errors go to ReportError rather than propagating; IsPopulating stays true
 		/// throughout so item events raised during filling are ignored.
 		/// </summary>
 		internal void Reload()
@@ -501,7 +501,7 @@ internal abstract class DropDownButtonBase : Control
 			this.SuspendLayout();
 			this.BeginBatch();
 			try { this.Populate(); }
-			catch (Exception e) { this.Context.HandleError(e); }
+			catch (Exception e) { this.Context.ReportError(e); }
 			finally { _isPopulating = false; this.EndBatch(); this.ResumeLayout(); }
 		}
 
@@ -539,7 +539,7 @@ internal abstract class DropDownButtonBase : Control
 
 		protected PanelContext Context { get { return this.Owner.Services; } }
 
-		protected IWorkbookSet WorkbookSet { get { return this.Context.WorkbookSet; } }
+		protected IWorkbookSet WorkbookSet { get { return this.Context.GetWorkbookSet(); } }
 
 		protected IWorksheet Worksheet { get { return this.Owner.Worksheet; } }
 
@@ -568,9 +568,9 @@ internal abstract class DropDownButtonBase : Control
 		protected virtual void DrawItem(Graphics graphics, ToolStripMenuItem item) { }
 
 		/// <summary>
-		/// Action errors go to HandleError, and the command group is always ended.
+		/// Action errors go to ReportError, and the command group is always ended.
 		/// </summary>
-		protected void RunAction(object sender) { this.BeginBatch(); try { this.HandleAction(sender); } catch (Exception e) { this.Context.HandleError(e); } finally { this.EndBatch(); } }
+		protected void RunAction(object sender) { this.BeginBatch(); try { this.HandleAction(sender); } catch (Exception e) { this.Context.ReportError(e); } finally { this.EndBatch(); } }
 
 		protected virtual void HandleAction(object sender) { }
 

@@ -510,7 +510,8 @@ internal class EditManager
     }
 
     /// <summary>
-    /// Enter and Tab commit and move, Ctrl+Enter fills the selection, Escape drops the edit.
+    /// Enter and Tab commit and move, Ctrl+Enter fills the selection, Escape drops the edit; in
+    /// Enter mode an arrow key commits and moves that way.
     /// </summary>
     internal void OnKeyDown(object sender, ViewState key)
     {
@@ -536,6 +537,21 @@ internal class EditManager
                 Cancel();
                 key.Handled(true);
                 key.SuppressKeyPress(true);
+                break;
+            case Key.Left:
+            case Key.Right:
+            case Key.Up:
+            case Key.Down:
+                if (editMode != EditMode.Enter || editArea != StatusArea.Cell)
+                    return;
+                if (TryCommit())
+                {
+                    if (key.Key == Key.Left || key.Key == Key.Right)
+                        MoveActiveCell(0, key.Key == Key.Left ? -1 : 1);
+                    else
+                        MoveActiveCell(key.Key == Key.Up ? -1 : 1, 0);
+                }
+                key.Handled(true);
                 break;
         }
     }

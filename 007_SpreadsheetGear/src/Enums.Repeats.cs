@@ -15,3 +15,15 @@ internal enum Permissions
   Admin = 16,
 }
 
+
+internal enum StyleFlags
+{
+  None = 0,
+  Flag0 = 1,
+  Flag1 = 2,
+  Flag2 = 4,
+  Flag3 = 8,
+  Flag4 = 16,
+  Flag5 = 32,
+  Flag6 = 64,
+}

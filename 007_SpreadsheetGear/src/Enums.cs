@@ -147,6 +147,7 @@ internal enum ScopeKind : byte
   Option0 = 0,
   Option1 = 1,
   Option2 = 2,
+  Changed = Option1,
 }
 
 internal enum AlignmentKind
@@ -331,17 +332,6 @@ internal enum StageKind
 }
 
 [Flags]
-internal enum StyleFlags
-{
-  None = 0,
-  Flag0 = 1,
-  Flag1 = 2,
-  Flag2 = 4,
-  Flag3 = 8,
-  Flag4 = 16,
-  Flag5 = 32,
-  Flag6 = 64,
-}
 
 internal enum Priority
 {

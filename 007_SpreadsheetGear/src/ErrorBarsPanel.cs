@@ -312,7 +312,7 @@ class ErrorBarsPanel : OptionsPanelBase
 			}
 		}
 
-		Command command = new AxisCommands.ApplyErrorBarsCommand(myIChart, Series, _errorBarDirection, errorBarInclude, errorBarType, endStyleCap, value, customPlus, customMinus);
+		Command command = new ChartCommand.FormatErrorBarsCommand(myIChart, Series, _errorBarDirection, errorBarInclude, errorBarType, endStyleCap, value, customPlus, customMinus);
 		if (suppressException)
 			command.DisplayException = false;
 

@@ -31,12 +31,12 @@ internal abstract class FormatOperations
 		[System.Runtime.CompilerServices.SpecialName]
 		internal CommandManager CommandManager()
 		{
-			return this.Context().ᜌ();
+			return this.Context().GetCommandManager();
 		}
 		[System.Runtime.CompilerServices.SpecialName]
 		internal EditManager Document()
 		{
-			return this.Context().ᜐ();
+			return this.Context().GetEditManager();
 		}
 		[System.Runtime.CompilerServices.SpecialName]
 		internal virtual bool SupportsFormatting()
@@ -51,7 +51,7 @@ internal abstract class FormatOperations
 		[System.Runtime.CompilerServices.SpecialName]
 		internal bool HasSelection()
 		{
-			return this.Context().ᜡ();
+			return this.Context().IsEditing;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
 		internal PanelContext Context()

@@ -79,16 +79,16 @@ internal abstract class HyperlinkOperations
 		/// </summary>
 		internal bool UpdateFromContext(PanelContext context)
 		{
-			var newKind = HyperlinkKind.ᜀ;
+			var newKind = HyperlinkKind.None;
 			string newAddress = "";
 			string newSubAddress = "";
 			string newScreenTip = "";
 			string newTextToDisplay = "";
 			var newEnabled = false;
-			var validator = context.ᜌ().ActiveValidator;
-			if (validator.bzl())
+			var validator = context.GetCommandManager().ActiveValidator;
+			if (validator.HasRange)
 			{
-				var range = validator.bzm();
+				var range = validator.GetSelectedArea();
 				var hyperlinks = range.Hyperlinks;
 				var count = hyperlinks.Count;
 				var hyperlink = count > 0? hyperlinks[0]: null;
@@ -100,13 +100,13 @@ internal abstract class HyperlinkOperations
 				}
 				else if (count == 1)
 				{
-					var cells = HyperlinkLookup.ᜁ(range);
-					newEnabled = HyperlinkLookup.ᜁ(hyperlink.Range).ᜁ(cells);
+					var cells = HyperlinkLookup.ToCellRange(range);
+					newEnabled = HyperlinkLookup.ToCellRange(hyperlink.Range).MatchesExactly(cells);
 				}
 				if (newEnabled)
 				{
 					// The kind lookup also runs with a null hyperlink when no link exists yet.
-					newKind = context.ᜟ().ᜀ(hyperlink);
+					newKind = context.GetLinkData().ᜀ(hyperlink);
 					if (hyperlink != null)
 					{
 						newAddress = hyperlink.Address;
@@ -139,21 +139,21 @@ internal abstract class HyperlinkOperations
 		internal void CopyToRange(IRange range)
 		{
 			var hyperlinks = range.Hyperlinks;
-			var cells = HyperlinkLookup.ᜁ(range);
+			var cells = HyperlinkLookup.ToCellRange(range);
 			IRange formats = null;
 			var index = hyperlinks.Count;
 			// Goes backward because Delete removes items from the collection being walked.
 			while (index-- > 0)
 			{
 				var hyperlink = hyperlinks[index];
-				var linkCells = HyperlinkLookup.ᜁ(hyperlink.Range);
-				if (cells.ᜀ(linkCells))
+				var linkCells = HyperlinkLookup.ToCellRange(hyperlink.Range);
+				if (cells.OverlapsRange(linkCells))
 				{
 					if (formats == null)
 					{
 						// A scratch workbook with the range's culture holds a copy of the formats.
 						// It is made only once, before the first delete.
-						formats = HyperlinkLookup.ᜁ(Factory.GetWorkbook(range.WorkbookSet.Culture).Worksheets[0], cells);
+						formats = HyperlinkLookup.ToRange(Factory.GetWorkbook(range.WorkbookSet.Culture).Worksheets[0], cells);
 						range.Copy(formats, PasteType.Formats, PasteOperation.None, false, false);
 					}
 					hyperlink.Delete();

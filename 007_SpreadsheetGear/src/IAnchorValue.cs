@@ -66,17 +66,17 @@ internal abstract class IAnchorValue : IDisposable
 	/// </summary>
 	internal CodeMap FormulaContext()
 	{
-		return CodeMap.hzx;
+		return CodeMap.ᝠ;
 	}
 
 	internal CodeMap GetFormulaContext()
 	{
-		return CodeMap.hzx;
+		return CodeMap.ᝠ;
 	}
 
 	internal CodeMap GetReferenceContext()
 	{
-		return CodeMap.hzx;
+		return CodeMap.ᝠ;
 	}
 
 	internal XmlReader GetXmlReader()

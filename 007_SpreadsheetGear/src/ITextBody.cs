@@ -912,6 +912,11 @@ internal sealed class TextCharacters : SpreadsheetGear.ICharacters
 			set { this.Change(delegate(FontSpec font) { return font.WithColor(ColorValue.FromTheme(value, font.hsh().GetTint())); }); }
 		}
 
+		public SpreadsheetGear.IWorkbookSet WorkbookSet
+		{
+			get { return this.body.Shape().Workbook.WorkbookSet; }
+		}
+
 		public double TintAndShade
 		{
 			get { return this.First().hsh().GetTintAndShade(); }

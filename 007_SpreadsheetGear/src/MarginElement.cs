@@ -13,12 +13,9 @@ internal class MarginElement : UIElement
         }
     }
 
-    internal override ElementKind Kind
+    internal override ElementKind GetKind()
     {
-        get
-        {
-            return ElementKind.Margin;
-        }
+        return ElementKind.Margin;
     }
 
     internal int Left

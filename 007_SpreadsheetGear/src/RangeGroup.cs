@@ -53,7 +53,7 @@ internal class RangeGroup
 	{
 		for (int i = 0; i < this.AreaCount(); i++)
 		{
-			if (this.selection.GetAt(i).Contains(this.activeArea))
+			if (this.selection[i].Contains(this.activeArea))
 			{
 				return true;
 			}
@@ -169,7 +169,7 @@ internal class RangeGroup
 
 	internal bool UpdateArea(int A_0, int A_1, int A_2, int A_3, int A_4)
 	{
-		bool num = !this.selection.GetAt(A_0).Matches(A_1, A_2, A_3, A_4);
+		bool num = !this.selection[A_0].Matches(A_1, A_2, A_3, A_4);
 		if (num)
 		{
 			this.previousSelection.CopyFrom(this.selection);

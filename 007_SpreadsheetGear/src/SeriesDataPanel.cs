@@ -119,22 +119,22 @@ internal class SeriesDataPanel : OptionsPanelBase
 		{
 			TextBox textBox = control as TextBox;
 			string text = textBox.Text;
-			AxisCommands.SeriesEditCommand command = new AxisCommands.SeriesEditCommand(GetChart(), GetSeries());
+			ChartCommand.SeriesDataCommand command = new ChartCommand.SeriesDataCommand(GetChart(), GetSeries());
 			if (textBox == textBoxSeriesName)
 			{
-				command.SetName(text);
+				command.SetSeriesName(text);
 			}
 			else if (control == textBoxSeriesXValues)
 			{
-				command.SetXValues(text);
+				command.SetCategoryFormula(text);
 			}
 			else if (control == textBoxSeriesYValues)
 			{
-				command.SetValues(text);
+				command.SetValuesFormula(text);
 			}
 			else if (control == textBoxSeriesBubbleSizes)
 			{
-				command.SetBubbleSizes(text);
+				command.SetXValuesFormula(text);
 			}
 			// Failures are reported as a false result instead of a message box, since this runs on
 			// every change.

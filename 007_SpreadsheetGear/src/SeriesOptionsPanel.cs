@@ -120,7 +120,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
             axisGroup = AxisGroup.Primary;
          else
             axisGroup = AxisGroup.Secondary;
-         AxisCommands.SetAxisGroupCommand command = new AxisCommands.SetAxisGroupCommand(Chart, _series, axisGroup);
+         ChartCommand.SeriesAxisGroupCommand command = new ChartCommand.SeriesAxisGroupCommand(Chart, _series, axisGroup);
          // If the axis group command does not succeed, Commit reloads the panel from the series,
          // so the radio buttons return to the group actually in effect.
          if (!ExecuteCommand(command))
@@ -130,7 +130,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       if (control == trackBarOverlap)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetOverlap(trackBarOverlap.Value);
          ExecuteCommand(command);
          return;
@@ -138,7 +138,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       if (control == trackBarGapWidth)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetGapWidth(trackBarGapWidth.Value);
          ExecuteCommand(command);
          return;
@@ -146,7 +146,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       if (control == trackBarGapDepth)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetGapDepth(trackBarGapDepth.Value);
          ExecuteCommand(command);
          return;
@@ -154,7 +154,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       if (control == trackBarFirstSliceAngle)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetFirstSliceAngle(trackBarFirstSliceAngle.Value);
          ExecuteCommand(command);
          return;
@@ -164,7 +164,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
       {
          // Explosion and smoothing are series settings and use SeriesCommand. Every other option
          // here applies to the whole chart group.
-         AxisCommands.SeriesCommand command = new AxisCommands.SeriesCommand(Chart, _series);
+         ChartCommand.SeriesOptionsCommand command = new ChartCommand.SeriesOptionsCommand(Chart, _series);
          command.SetExplosion(trackBarExplosion.Value);
          ExecuteCommand(command);
          return;
@@ -172,7 +172,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       if (control == trackBarDoughnutHoleSize)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetDoughnutHoleSize(trackBarDoughnutHoleSize.Value);
          ExecuteCommand(command);
          return;
@@ -180,39 +180,39 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       if (control == checkBoxDropLines)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
-         command.SetDropLines(checkBoxDropLines.Checked);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
+         command.SetHasDropLines(checkBoxDropLines.Checked);
          ExecuteCommand(command);
          return;
       }
 
       if (control == checkBoxHighLowLines)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
-         command.SetHiLoLines(checkBoxHighLowLines.Checked);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
+         command.SetHasHiLoLines(checkBoxHighLowLines.Checked);
          ExecuteCommand(command);
          return;
       }
 
       if (control == checkBoxUpDownBars)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
-         command.SetUpDownBars(checkBoxUpDownBars.Checked);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
+         command.SetHasUpDownBars(checkBoxUpDownBars.Checked);
          ExecuteCommand(command);
          return;
       }
 
       if (control == checkBoxRadarAxisLabels)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
-         command.SetRadarAxisLabels(checkBoxRadarAxisLabels.Checked);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
+         command.SetHasRadarAxisLabels(checkBoxRadarAxisLabels.Checked);
          ExecuteCommand(command);
          return;
       }
 
       if (control == checkBoxVaryByCategories)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetVaryByCategories(checkBoxVaryByCategories.Checked);
          ExecuteCommand(command);
          return;
@@ -220,7 +220,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       if (control == checkBoxBubbleShowNegative)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetShowNegativeBubbles(checkBoxBubbleShowNegative.Checked);
          ExecuteCommand(command);
          return;
@@ -233,7 +233,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
             sizeRepresents = SizeRepresents.Area;
          else
             sizeRepresents = SizeRepresents.Width;
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetSizeRepresents(sizeRepresents);
          ExecuteCommand(command);
          return;
@@ -241,7 +241,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       if (control == trackBarBubbleScale)
       {
-         AxisCommands.ChartGroupCommand command = new AxisCommands.ChartGroupCommand(ChartGroup);
+         ChartCommand.ChartGroupOptionsCommand command = new ChartCommand.ChartGroupOptionsCommand(ChartGroup);
          command.SetBubbleScale(trackBarBubbleScale.Value);
          ExecuteCommand(command);
          return;
@@ -250,7 +250,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
       // This is the last case, so it needs no return. Controls not matched above cause no command.
       if (control == checkBoxSmooth)
       {
-         AxisCommands.SeriesCommand command = new AxisCommands.SeriesCommand(Chart, _series);
+         ChartCommand.SeriesOptionsCommand command = new ChartCommand.SeriesOptionsCommand(Chart, _series);
          command.SetSmooth(checkBoxSmooth.Checked);
          ExecuteCommand(command);
       }

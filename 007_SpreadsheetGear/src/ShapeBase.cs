@@ -64,9 +64,11 @@ internal abstract class ShapeBase : UIElement.RendererBase
 	internal float Rotation {get {return 0f;}}
 	internal SelectionModel Context {get {return owner.GetContext();}}
 	internal IShape Shape {get {return shape;}}
+	internal IShape GetShape() {return shape;}
 	internal DrawingContainer.ShapeImpl ShapeInterop {get {return (DrawingContainer.ShapeImpl)Shape;}}
 	internal ShapeCommand Owner {get {return owner;}}
 	internal ShapeType ShapeType {get {return shapeType;}}
+	internal ShapeType GetShapeType() {return shapeType;}
 
 	internal ITextFrame TextFrame
 	{

@@ -761,7 +761,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				// The layout flag is cleared before SetMaxHeaderRow, because that call can set it
 				// again and re-enter LayoutPanes. That nested pass stops once the stored header
 				// row matches the widest visible row.
-				State().ClearViewFlags(CommandKind.Layout);
+				State().ClearViewFlags(StyleFlags.Layout);
 				if (maxRow != headerRow)
 				{
 					this.SetMaxHeaderRow(maxRow);
@@ -826,7 +826,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				selectionState.ActiveCellAreaIndex(this.SheetView().SelectionSource());
 				selectionState.CaptureWindow(WindowInfo());
 			}
-			State().ClearViewFlags(CommandKind.Selection);
+			State().ClearViewFlags(StyleFlags.Selection);
 		}
 		if (captured)
 		{
@@ -1181,7 +1181,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	{
 		base.RestoreViewState(map, bounds);
 		State().Set(ColorMask.Value1);
-		ApplyRefreshFlags(CommandKind.Layout | CommandKind.Selection | CommandKind.Scroll);
+		ApplyRefreshFlags(StyleFlags.Layout | StyleFlags.Selection | StyleFlags.Scroll);
 		this.RefreshPanes(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
 		DeferredUpdates().Reset();
 		DeferredUpdates().ResetShapes();
@@ -1195,21 +1195,21 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	/// A pending layout also forces a full repaint. Pending selection and scroll also repaint their
 	/// visuals.
 	/// </summary>
-	internal override void ApplyRefreshFlags(CommandKind kind)
+	internal override void ApplyRefreshFlags(StyleFlags kind)
 	{
 		RefreshTracker tracker = State();
 		tracker.Set(kind);
 		if (tracker.IsLayoutPending())
 		{
-			tracker.Set(CommandKind.FullRepaint);
+			tracker.Set(StyleFlags.FullRepaint);
 		}
 		if (tracker.IsSelectionPending())
 		{
-			tracker.Set(CommandKind.SelectionVisual);
+			tracker.Set(StyleFlags.SelectionVisual);
 		}
 		if (tracker.IsScrollPending())
 		{
-			tracker.Set(CommandKind.ScrollVisual);
+			tracker.Set(StyleFlags.ScrollVisual);
 		}
 	}
 
@@ -1222,15 +1222,15 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			state.SetAllFlags(dirty, display, options);
 			if (state.HasDirtyFlags())
 			{
-				ApplyRefreshFlags(CommandKind.Cells);
+				ApplyRefreshFlags(StyleFlags.Cells);
 			}
 			if (state.HasFormatFlags())
 			{
-				ApplyRefreshFlags(CommandKind.Shapes | CommandKind.ScrollVisual);
+				ApplyRefreshFlags(StyleFlags.Shapes | StyleFlags.ScrollVisual);
 			}
 			if (state.HasValueFlags() && pane.GetRenderTarget().HasChart())
 			{
-				ApplyRefreshFlags(CommandKind.Shapes);
+				ApplyRefreshFlags(StyleFlags.Shapes);
 			}
 		}
 	}
@@ -1238,7 +1238,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal override void ClearPendingState()
 	{
 		State().Reset();
-		ApplyRefreshFlags(CommandKind.Layout | CommandKind.Headers);
+		ApplyRefreshFlags(StyleFlags.Layout | StyleFlags.Headers);
 		this.RefreshPanes(DirtyFlags.All, DisplayFlags.Flag2, ViewOptions.Value0);
 	}
 
@@ -1251,12 +1251,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			if (target.HasFormControl())
 			{
 				pane.GetViewInfo().SetFormatFlags(DisplayFlags.Flag0);
-				ApplyRefreshFlags(CommandKind.Shapes);
+				ApplyRefreshFlags(StyleFlags.Shapes);
 			}
 			if (target.HasChart())
 			{
 				pane.GetViewInfo().SetValueFlags(ViewOptions.Combined755);
-				ApplyRefreshFlags(CommandKind.Shapes);
+				ApplyRefreshFlags(StyleFlags.Shapes);
 			}
 		}
 	}
@@ -1284,7 +1284,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 					if (model.Refresh(renderer))
 					{
 						model.State().InvalidateRegion(DirtyFlags.Content);
-						ApplyRefreshFlags(CommandKind.Cells);
+						ApplyRefreshFlags(StyleFlags.Cells);
 					}
 				}
 			}
@@ -1305,7 +1305,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			if (model.HasDirtyCells())
 			{
 				model.State().InvalidateRegion(DirtyFlags.Content);
-				ApplyRefreshFlags(CommandKind.Cells);
+				ApplyRefreshFlags(StyleFlags.Cells);
 			}
 		}
 		layer.EndBatch();
@@ -1328,7 +1328,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			if (layout.InvalidateRange(layer, range.Row(), range.Column(), range.LastRow(), range.LastColumn(), force))
 			{
 				model.State().InvalidateRegion(DirtyFlags.Content);
-				ApplyRefreshFlags(CommandKind.Cells);
+				ApplyRefreshFlags(StyleFlags.Cells);
 			}
 			else if (updateRows)
 			{
@@ -1379,7 +1379,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				ViewOptions options = ViewOptions.Value0;
 				model.State().Invalidate(dirty, display, options);
 			}
-			ApplyRefreshFlags(CommandKind.FullRepaint);
+			ApplyRefreshFlags(StyleFlags.FullRepaint);
 		}
 		return hit;
 	}
@@ -1837,7 +1837,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	{
 		this.SyncWindowOwner(pasteOperation == PasteOperationKind.Value1);
 		Notifier().SelectionChanged();
-		base.Invalidate(update, CommandKind.SelectionVisual | CommandKind.ScrollVisual);
+		base.Invalidate(update, StyleFlags.SelectionVisual | StyleFlags.ScrollVisual);
 		this.UpdateValidationPopup(true);
 	}
 
@@ -1910,7 +1910,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		{
 			if (rowHeaderWidth != metrics.GetNumberWidth(row))
 			{
-				State().Set(CommandKind.Layout);
+				State().Set(StyleFlags.Layout);
 				State().Reset();
 				for (int i = 0; i < panes.Count; i++)
 				{
@@ -1941,8 +1941,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		}
 		pane = list[index];
 		pane.ResetVisibleRange();
-		includeHeaders = (region & PaneFlags.IncludeHeaders) != 0;
-		includeOutline = (region & PaneFlags.IncludeOutline) != 0;
+		includeHeaders = (region & PaneRegion.IncludeHeaders) != 0;
+		includeOutline = (region & PaneRegion.IncludeOutline) != 0;
 	}
 
 	/// <summary>
@@ -1998,7 +1998,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			// Resetting the header selection makes EnsureHeaderSelection rebuild it from the
 			// active cell.
 			HeaderSelectionState().ResetSelection();
-			base.Invalidate(UpdateFlags.Invalidate, CommandKind.SelectionVisual);
+			base.Invalidate(UpdateFlags.Invalidate, StyleFlags.SelectionVisual);
 		}
 	}
 
@@ -2008,7 +2008,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		{
 			windowOwner = owner;
 			HeaderSelectionState().ResetSelection();
-			base.Invalidate(UpdateFlags.Invalidate, CommandKind.SelectionVisual);
+			base.Invalidate(UpdateFlags.Invalidate, StyleFlags.SelectionVisual);
 		}
 	}
 

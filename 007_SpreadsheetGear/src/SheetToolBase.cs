@@ -14,7 +14,7 @@ internal abstract class SheetToolBase {
     }
 
     internal SpreadsheetGear.Commands.CommandManager GetCommandManager() {
-        return this.GetWorkbook().ᜌ();
+        return this.GetWorkbook().GetCommandManager();
     }
 
     /// <summary>

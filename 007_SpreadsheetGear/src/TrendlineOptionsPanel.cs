@@ -224,7 +224,7 @@ class TrendlineOptionsPanel : OptionsPanelBase
 
     internal override void ApplyValue(object sender)
     {
-        AxisCommands.TrendlineChangeCommand command = new AxisCommands.TrendlineChangeCommand(LocalChart, _trendline);
+        ChartCommand.TrendlineOptionsCommand command = new ChartCommand.TrendlineOptionsCommand(LocalChart, _trendline);
         // All six type buttons share one branch; the type is read from whichever button is now
         // checked, with Power as the fallback when none of the first five is.
         if (sender == radioButtonExponential ||
@@ -247,7 +247,7 @@ class TrendlineOptionsPanel : OptionsPanelBase
                 type = TrendlineType.Polynomial;
             else
                 type = TrendlineType.Power;
-            command.SetType(type);
+            command.SetTrendlineType(type);
         }
         else if (sender == numericUpDownOrder)
             command.SetOrder(panelUpDownOrder.GetInt());

@@ -31,6 +31,25 @@ internal static class WorkbookFile
     private const string SharedStringsType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml";
     private const string RelationshipBase = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/";
 
+    /// <summary>
+    /// A defined name read from a file, added once every sheet exists: its formula may refer to
+    /// any of them.
+    /// </summary>
+    private sealed class NameEntry
+    {
+        internal string Name;
+        internal string Formula;
+        internal int LocalSheet = -1;
+        internal bool Hidden;
+        internal string Comment;
+    }
+
+    /// <summary>
+    /// The names the files mark as built in (_xlnm. in the Open XML files, a one-character code
+    /// in the binary files, which is the position in this list).
+    /// </summary>
+    private static readonly string[] BuiltInNames = { "Consolidate_Area", "Auto_Open", "Auto_Close", "Extract", "Database", "Criteria", "Print_Area", "Print_Titles", "Recorder", "Data_Form", "Auto_Activate", "Auto_Deactivate", "Sheet_Title", "_FilterDatabase" };
+
     private sealed class SheetEntry
     {
         internal string Name;
@@ -84,6 +103,97 @@ internal static class WorkbookFile
             SaveSheet(sheet, range, stream, format);
             return stream.ToArray();
         }
+    }
+
+    #endregion
+
+    #region defined names
+
+    /// <summary>
+    /// Adds the names read from a file to the workbook, or to their sheet when they are local.
+    /// The formulas are in A1 style, without their '='.
+    /// </summary>
+    private static void AddNames(EvaluationContext workbook, List<NameEntry> names)
+    {
+        for (int i = 0; i < names.Count; i++)
+        {
+            NameEntry entry = names[i];
+            INames target = entry.LocalSheet >= 0 && entry.LocalSheet < workbook.GetSheetCount() ? ((IWorksheet)workbook.GetSheet(entry.LocalSheet)).Names : ((IWorkbook)workbook).Names;
+            IName name = target.Add(entry.Name, "=" + entry.Formula, ReferenceStyle.A1);
+            if (entry.Hidden)
+            {
+                name.Visible = false;
+            }
+            if (entry.Comment != null)
+            {
+                name.Comment = entry.Comment;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The names of the workbook to be written: those local to a sheet first, with the sheet's
+    /// position, then the others.
+    /// </summary>
+    private static List<NameEntry> CollectNames(EvaluationContext workbook)
+    {
+        List<NameEntry> names = new List<NameEntry>();
+        List<IName> local = new List<IName>();
+        for (int i = 0; i < workbook.GetSheetCount(); i++)
+        {
+            foreach (IName name in ((IWorksheet)workbook.GetSheet(i)).Names)
+            {
+                local.Add(name);
+                names.Add(NameEntryOf(name, i));
+            }
+        }
+        foreach (IName name in ((IWorkbook)workbook).Names)
+        {
+            if (!local.Contains(name))
+            {
+                names.Add(NameEntryOf(name, -1));
+            }
+        }
+        return names;
+    }
+
+    private static NameEntry NameEntryOf(IName name, int localSheet)
+    {
+        NameEntry entry = new NameEntry();
+        entry.Name = name.Name;
+        string formula = name.RefersTo;
+        entry.Formula = formula.StartsWith("=", StringComparison.Ordinal) ? formula.Substring(1) : formula;
+        entry.LocalSheet = localSheet;
+        entry.Hidden = !name.Visible;
+        entry.Comment = name.Comment;
+        return entry;
+    }
+
+    private static void WriteNames(PartWriter writer, List<NameEntry> names)
+    {
+        if (names.Count == 0)
+        {
+            return;
+        }
+        writer.StartElement("definedNames");
+        for (int i = 0; i < names.Count; i++)
+        {
+            NameEntry entry = names[i];
+            writer.StartElement("definedName");
+            writer.WriteEscapedAttribute("name", Array.IndexOf(BuiltInNames, entry.Name) >= 0 ? "_xlnm." + entry.Name : entry.Name);
+            if (entry.Comment != null && entry.Comment.Length != 0)
+            {
+                writer.WriteEscapedAttribute("comment", entry.Comment);
+            }
+            if (entry.LocalSheet >= 0)
+            {
+                writer.WriteIntAttribute("localSheetId", entry.LocalSheet);
+            }
+            writer.WriteBoolAttributeIfTrue("hidden", entry.Hidden);
+            writer.OutputWriter.WriteString(entry.Formula);
+            writer.EndElement();
+        }
+        writer.EndElement();
     }
 
     #endregion
@@ -240,16 +350,41 @@ internal static class WorkbookFile
     }
 
     /// <summary>
-    /// A font of the binary format. Only the name and the height are kept: a FontSpec is built
-    /// from those two.
+    /// A font of the binary format: height, italic and strikeout bits, colour, weight, underline,
+    /// character set and name.
     /// </summary>
     private static FontSpec ReadFont(RecordWriter reader, EvaluationContext workbook)
     {
         reader.RequireLength(16);
-        int height = reader.ReadUInt16At(0);
-        reader.Skip(14);
+        int height = reader.ReadUInt16();
+        int options = reader.ReadUInt16();
+        int color = reader.ReadUInt16();
+        int weight = reader.ReadUInt16();
+        reader.Skip(2);
+        int underline = reader.ReadByte();
+        reader.Skip(1);
+        int charSet = reader.ReadByte();
+        reader.Skip(1);
         string name = ReadShortString(reader);
-        return workbook.FontTable().FontFor(new FontSpec(name, height));
+        FontSpec.FontFlags flags = (weight >= 700 ? FontSpec.FontFlags.Bold : 0) | ((options & 2) != 0 ? FontSpec.FontFlags.Italic : 0) | ((options & 8) != 0 ? FontSpec.FontFlags.Strikeout : 0);
+        return workbook.FontTable().FontFor(new FontSpec(name, height, flags, UnderlineOf(underline), charSet, DifferentialFormat.FromPaletteEntry(color)));
+    }
+
+    private static SpreadsheetGear.UnderlineStyle UnderlineOf(int uls)
+    {
+        switch (uls)
+        {
+            case 1:
+                return SpreadsheetGear.UnderlineStyle.Single;
+            case 2:
+                return SpreadsheetGear.UnderlineStyle.Double;
+            case 0x21:
+                return SpreadsheetGear.UnderlineStyle.SingleAccounting;
+            case 0x22:
+                return SpreadsheetGear.UnderlineStyle.DoubleAccounting;
+            default:
+                return SpreadsheetGear.UnderlineStyle.None;
+        }
     }
 
     /// <summary>
@@ -282,10 +417,21 @@ internal static class WorkbookFile
         int rotation = reader.ReadByte();
         int indent = reader.ReadByte();
         int used = reader.ReadByte();
-        reader.Skip(10);
+        uint lines = (uint)reader.ReadInt32();
+        uint lines2 = (uint)reader.ReadInt32();
+        int colors = reader.ReadUInt16();
         CellRecord.CellReferenceKind table = workbook.GetFormatTable();
         CellRecord format = table.CreateDefault(font, numberFormat);
         bool styleFormat = (type & 4) != 0;
+        SetEdge(format, SpreadsheetGear.BordersIndex.EdgeLeft, (int)(lines & 15), (int)(lines >> 16 & 127));
+        SetEdge(format, SpreadsheetGear.BordersIndex.EdgeRight, (int)(lines >> 4 & 15), (int)(lines >> 23 & 127));
+        SetEdge(format, SpreadsheetGear.BordersIndex.EdgeTop, (int)(lines >> 8 & 15), (int)(lines2 & 127));
+        SetEdge(format, SpreadsheetGear.BordersIndex.EdgeBottom, (int)(lines >> 12 & 15), (int)(lines2 >> 7 & 127));
+        int diagonalKind = (int)(lines2 >> 21 & 15);
+        int diagonalColor = (int)(lines2 >> 14 & 127);
+        SetEdge(format, SpreadsheetGear.BordersIndex.DiagonalDown, (lines & 1u << 30) != 0 ? diagonalKind : 0, diagonalColor);
+        SetEdge(format, SpreadsheetGear.BordersIndex.DiagonalUp, (lines & 1u << 31) != 0 ? diagonalKind : 0, diagonalColor);
+        SetFill(format, table, (SpreadsheetGear.Pattern)(lines2 >> 26 & 63), DifferentialFormat.FromPaletteEntry(colors & 127), DifferentialFormat.FromPaletteEntry(colors >> 7 & 127));
         format.SetLocked((type & 1) != 0);
         format.SetFormulaHidden((type & 2) != 0);
         format.SetPrefix((type & 8) != 0);
@@ -299,8 +445,51 @@ internal static class WorkbookFile
         format.SetNumberFormatDefined(styleFormat || (used & 4) != 0);
         format.SetAlignmentDefined(styleFormat || (used & 16) != 0);
         format.SetProtectionDefined(styleFormat || (used & 128) != 0);
+        format.SetModified(styleFormat || (used & 8) != 0);
+        format.SetBordersChanged(styleFormat || (used & 32) != 0);
+        format.SetFillChanged(styleFormat || (used & 64) != 0);
         format.SetStyle(workbook.GetStyleMapper().Normal());
         return table.Intern(format);
+    }
+
+    private static void SetEdge(CellRecord format, SpreadsheetGear.BordersIndex index, int kind, int icv)
+    {
+        if (kind != 0)
+        {
+            format.SetEdge(index, MakeEdge((BorderLineKind)kind, DifferentialFormat.FromPaletteEntry(icv)));
+        }
+    }
+
+    private static BorderEdge MakeEdge(BorderLineKind kind, ColorValue color)
+    {
+        BorderEdge edge = BorderEdge.Empty;
+        edge.SetLineKind(kind);
+        edge.SetColor(color);
+        return edge;
+    }
+
+    /// <summary>
+    /// A fill as the files store it: a solid fill is drawn in its foreground colour; a pattern is
+    /// drawn in the foreground colour over the background, which is the cell's colour.
+    /// </summary>
+    private static void SetFill(CellRecord format, CellRecord.CellReferenceKind table, SpreadsheetGear.Pattern pattern, ColorValue fore, ColorValue back)
+    {
+        if (pattern == SpreadsheetGear.Pattern.None)
+        {
+            return;
+        }
+        bool solid = pattern == SpreadsheetGear.Pattern.Solid;
+        format.SetFill(table.Register(new PatternInfo(pattern, solid ? fore : back, solid ? back : fore)));
+    }
+
+    /// <summary>
+    /// The two colours a fill is stored with, foreground first.
+    /// </summary>
+    private static void FillColors(PatternInfo fill, out ColorValue fore, out ColorValue back)
+    {
+        bool solid = fill.Pattern() == SpreadsheetGear.Pattern.Solid;
+        fore = solid ? fill.ᜃ() : fill.ᜄ();
+        back = solid ? fill.ᜄ() : fill.ᜃ();
     }
 
     /// <summary>
@@ -437,13 +626,13 @@ internal static class WorkbookFile
         writer.WriteUInt16(workbook.PrecisionAsDisplayed ? 0 : 1);
         for (int i = 0; i < fonts.Count; i++)
         {
-            WriteFont(writer, fonts[i]);
+            WriteFont(writer, fonts[i], workbook);
             if (i == 0)
             {
                 // Indexes 1 to 3 repeat the default font; index 4 is never written.
-                WriteFont(writer, fonts[0]);
-                WriteFont(writer, fonts[0]);
-                WriteFont(writer, fonts[0]);
+                WriteFont(writer, fonts[0], workbook);
+                WriteFont(writer, fonts[0], workbook);
+                WriteFont(writer, fonts[0], workbook);
             }
         }
         writer.EndRecord();
@@ -455,7 +644,7 @@ internal static class WorkbookFile
         }
         for (int i = 0; i < table.Count(); i++)
         {
-            WriteXf(writer, table.GetAt(i), fonts);
+            WriteXf(writer, table.GetAt(i), fonts, workbook);
         }
         writer.BeginRecord(RecordWriterMode.Style);
         writer.WriteUInt16(0x8000);
@@ -534,15 +723,16 @@ internal static class WorkbookFile
         return -1;
     }
 
-    private static void WriteFont(RecordWriter writer, FontSpec font)
+    private static void WriteFont(RecordWriter writer, FontSpec font, EvaluationContext workbook)
     {
         writer.BeginRecord(RecordWriterMode.Font);
         writer.WriteUInt16((int)font.FontSizeTwips());
         writer.WriteUInt16((font.ᜑ() ? 2 : 0) | (font.hsj() ? 8 : 0));
-        writer.WriteUInt16(0x7FFF);
+        ColorValue color = font.hsh();
+        writer.WriteUInt16(color.IsEmpty() || color.IsAutomatic() ? 0x7FFF : DifferentialFormat.PaletteEntry(color, workbook, true));
         writer.WriteUInt16(font.ᜍ() ? 700 : 400);
         writer.WriteUInt16(0);
-        writer.WriteByte(0);
+        writer.WriteByte(DifferentialFormat.ToBiffUnderline(font.hsn()));
         writer.WriteByte(0);
         writer.WriteByte(font.ᜎ());
         writer.WriteByte(0);
@@ -587,9 +777,11 @@ internal static class WorkbookFile
         writer.WriteUInt16(0x20C0);
     }
 
-    private static void WriteXf(RecordWriter writer, CellRecord format, List<FontSpec> fonts)
+    private static void WriteXf(RecordWriter writer, CellRecord format, List<FontSpec> fonts, EvaluationContext workbook)
     {
         int font = IndexOfFont(fonts, format.GetFontSpec());
+        CellBorders borders = format.GetBorders();
+        PatternInfo fill = format.GetFill();
         writer.BeginRecord(RecordWriterMode.Xf);
         writer.WriteUInt16(font <= 0 ? 0 : font + 4);
         writer.WriteUInt16(format.GetNumberFormat().Id());
@@ -597,9 +789,44 @@ internal static class WorkbookFile
         writer.WriteByte((int)format.HorizontalAlignment() | (format.WrapText() ? 8 : 0) | (int)format.VerticalAlignment() << 4);
         writer.WriteByte(FromOrientation(format.Orientation()));
         writer.WriteByte(format.IndentLevel() & 15 | (format.ShrinkToFit() ? 16 : 0));
-        writer.WriteByte((format.NumberFormatDefined() ? 4 : 0) | 8 | (format.AlignmentDefined() ? 16 : 0) | (format.ProtectionDefined() ? 128 : 0));
-        writer.WriteZeros(8);
-        writer.WriteUInt16(0x20C0);
+        bool hasBorders = borders.DefinedMask() != 0;
+        bool hasFill = fill.Pattern() != SpreadsheetGear.Pattern.None;
+        writer.WriteByte((format.NumberFormatDefined() ? 4 : 0) | 8 | (format.AlignmentDefined() ? 16 : 0) | (hasBorders ? 32 : 0) | (hasFill ? 64 : 0) | (format.ProtectionDefined() ? 128 : 0));
+        BorderEdge down = borders.GetEdge(4);
+        BorderEdge up = borders.GetEdge(5);
+        BorderEdge diagonal = up.IsEmpty() ? down : up;
+        uint lines = (uint)(EdgeKind(borders, 0) | EdgeKind(borders, 1) << 4 | EdgeKind(borders, 2) << 8 | EdgeKind(borders, 3) << 12 | EdgeColor(borders, 0, workbook) << 16 | EdgeColor(borders, 1, workbook) << 23);
+        if (!down.IsEmpty())
+        {
+            lines |= 1u << 30;
+        }
+        if (!up.IsEmpty())
+        {
+            lines |= 1u << 31;
+        }
+        writer.WriteInt32((int)lines);
+        uint lines2 = (uint)(EdgeColor(borders, 2, workbook) | EdgeColor(borders, 3, workbook) << 7);
+        if (!diagonal.IsEmpty())
+        {
+            lines2 |= (uint)((DifferentialFormat.PaletteEntry(diagonal.GetColor(), workbook, true) & 127) << 14 | ((int)diagonal.GetLineKind() & 15) << 21);
+        }
+        lines2 |= (uint)((int)fill.Pattern() & 63) << 26;
+        writer.WriteInt32((int)lines2);
+        ColorValue fore;
+        ColorValue back;
+        FillColors(fill, out fore, out back);
+        writer.WriteUInt16(hasFill ? (DifferentialFormat.PaletteEntry(fore, workbook, true) & 127) | (DifferentialFormat.PaletteEntry(back, workbook, false) & 127) << 7 : 0x20C0);
+    }
+
+    private static int EdgeKind(CellBorders borders, int slot)
+    {
+        return (int)borders.GetEdge(slot).GetLineKind() & 15;
+    }
+
+    private static int EdgeColor(CellBorders borders, int slot, EvaluationContext workbook)
+    {
+        BorderEdge edge = borders.GetEdge(slot);
+        return edge.IsEmpty() ? 0 : DifferentialFormat.PaletteEntry(edge.GetColor(), workbook, true) & 127;
     }
 
     /// <summary>
@@ -638,6 +865,7 @@ internal static class WorkbookFile
             Binding.ThrowInvalidPackage();
         }
         List<SheetEntry> sheets = new List<SheetEntry>();
+        List<NameEntry> names = new List<NameEntry>();
         int activeSheet = 0;
         using (XmlIntReader reader = package.OpenPart(workbookPart))
         {
@@ -707,6 +935,45 @@ internal static class WorkbookFile
                                 sheets.Add(entry);
                             });
                             break;
+                        case "definedNames":
+                            reader.ReadChildren(delegate
+                            {
+                                if (reader.ElementName() != "definedName")
+                                {
+                                    reader.SkipElement();
+                                    return;
+                                }
+                                NameEntry name = new NameEntry();
+                                reader.ReadAttributes(delegate
+                                {
+                                    switch (reader.AttributeName())
+                                    {
+                                        case "name":
+                                            name.Name = reader.AttributeValue();
+                                            break;
+                                        case "localSheetId":
+                                            name.LocalSheet = reader.ReadInt();
+                                            break;
+                                        case "hidden":
+                                            name.Hidden = reader.ReadBool();
+                                            break;
+                                        case "comment":
+                                            name.Comment = reader.AttributeValue();
+                                            break;
+                                    }
+                                });
+                                name.Formula = reader.ReadElementText();
+                                if (name.Name == null)
+                                {
+                                    reader.ThrowInvalid();
+                                }
+                                if (name.Name.StartsWith("_xlnm.", StringComparison.Ordinal))
+                                {
+                                    name.Name = name.Name.Substring(6);
+                                }
+                                names.Add(name);
+                            });
+                            break;
                         case "calcPr":
                             reader.ReadAttributes(delegate
                             {
@@ -741,21 +1008,30 @@ internal static class WorkbookFile
         {
             ReadSharedStrings(workbook, package, stringsPart);
         }
+        string[] partNames = new string[sheets.Count];
         for (int i = 0; i < sheets.Count; i++)
         {
             SheetEntry entry = sheets[i];
-            string partName = package.RelatedPartName(workbookPart, entry.Target);
-            XmlIntReader reader = partName != null ? package.OpenPart(partName) : null;
+            partNames[i] = package.RelatedPartName(workbookPart, entry.Target);
+            if (partNames[i] == null)
+            {
+                Binding.ThrowInvalidPackage();
+            }
+            entry.Type = package.ContentTypeOf(partNames[i]) == ChartsheetType ? SheetType.Chart : SheetType.Worksheet;
+            workbook.InsertSheet(i, entry.Type).Name = entry.Name;
+        }
+        AddNames(workbook, names);
+        for (int i = 0; i < sheets.Count; i++)
+        {
+            XmlIntReader reader = package.OpenPart(partNames[i]);
             if (reader == null)
             {
                 Binding.ThrowInvalidPackage();
             }
             using (reader)
             {
-                entry.Type = package.ContentTypeOf(partName) == ChartsheetType ? SheetType.Chart : SheetType.Worksheet;
-                Worksheet2 sheet = workbook.InsertSheet(i, entry.Type);
-                sheet.Name = entry.Name;
-                if (entry.Type == SheetType.Chart)
+                Worksheet2 sheet = workbook.GetSheet(i);
+                if (sheets[i].Type == SheetType.Chart)
                 {
                     sheet.ReadChartsheet(reader);
                 }
@@ -769,12 +1045,15 @@ internal static class WorkbookFile
     }
 
     /// <summary>
-    /// The number formats, the fonts and the cell formats (cellXfs) of the styles part; the cell
-    /// formats go to the package's table in file order, where the sheets find them by index.
+    /// The number formats, fonts, fills, borders, cell formats (cellXfs) and differential formats
+    /// (dxfs) of the styles part; the cell and differential formats go to the package's tables in
+    /// file order, where the sheets find them by index.
     /// </summary>
     private static void ReadStyles(EvaluationContext workbook, Binding package, string partName)
     {
         List<FontSpec> fonts = new List<FontSpec>();
+        List<PatternInfo> fills = new List<PatternInfo>();
+        List<BorderEdge[]> borders = new List<BorderEdge[]>();
         using (XmlIntReader reader = package.OpenPart(partName))
         {
             if (reader == null)
@@ -796,10 +1075,30 @@ internal static class WorkbookFile
                                 fonts.Add(ReadFontElement(reader, workbook));
                             });
                             break;
+                        case "fills":
+                            reader.ReadChildren(delegate
+                            {
+                                fills.Add(ReadFillElement(reader, workbook));
+                            });
+                            break;
+                        case "borders":
+                            reader.ReadChildren(delegate
+                            {
+                                borders.Add(ReadBorderElement(reader));
+                            });
+                            break;
                         case "cellXfs":
                             reader.ReadChildren(delegate
                             {
-                                package.StyleSheet.CellFormats.ᜀ(ReadXfElement(reader, workbook, fonts));
+                                package.StyleSheet.CellFormats.ᜀ(ReadXfElement(reader, workbook, fonts, fills, borders));
+                            });
+                            break;
+                        case "dxfs":
+                            reader.ReadChildren(delegate
+                            {
+                                DifferentialFormat format = new DifferentialFormat();
+                                format.ReadXml(reader);
+                                package.StyleSheet.DifferentialFormats.ᜀ(format);
                             });
                             break;
                         default:
@@ -812,45 +1111,166 @@ internal static class WorkbookFile
     }
 
     /// <summary>
-    /// A font element; as in the binary format, only the name and the size are kept.
+    /// A font element: name, size, bold, italic, strikeout, underline, colour and character set.
     /// </summary>
     private static FontSpec ReadFontElement(IAnchorValue reader, EvaluationContext workbook)
     {
         FontSpec defaultFont = workbook.FontTable().Default();
         string name = defaultFont.FontName();
         int height = (int)defaultFont.FontSizeTwips();
+        FontSpec.FontFlags flags = FontSpec.FontFlags.None;
+        SpreadsheetGear.UnderlineStyle underline = SpreadsheetGear.UnderlineStyle.None;
+        int charSet = defaultFont.ᜎ();
+        ColorValue color = ColorValue.Automatic;
         reader.ReadChildren(delegate
         {
+            XmlReader xml = reader.GetXmlReader();
+            string value = xml.GetAttribute("val");
+            bool on = value == null || value == "1" || value == "true";
             switch (reader.ElementName())
             {
                 case "name":
-                    name = reader.GetXmlReader().GetAttribute("val") ?? name;
-                    reader.SkipElement();
+                    name = value ?? name;
                     break;
                 case "sz":
-                    string size = reader.GetXmlReader().GetAttribute("val");
-                    if (size != null)
+                    if (value != null)
                     {
-                        height = (int)Math.Round(double.Parse(size, CultureInfo.InvariantCulture) * 20.0);
+                        height = (int)Math.Round(double.Parse(value, CultureInfo.InvariantCulture) * 20.0);
                     }
-                    reader.SkipElement();
                     break;
-                default:
-                    reader.SkipElement();
+                case "b":
+                    flags = on ? flags | FontSpec.FontFlags.Bold : flags;
+                    break;
+                case "i":
+                    flags = on ? flags | FontSpec.FontFlags.Italic : flags;
+                    break;
+                case "strike":
+                    flags = on ? flags | FontSpec.FontFlags.Strikeout : flags;
+                    break;
+                case "u":
+                    underline = DifferentialFormat.ParseUnderline(value);
+                    break;
+                case "charset":
+                    if (value != null)
+                    {
+                        charSet = int.Parse(value, CultureInfo.InvariantCulture);
+                    }
+                    break;
+                case "color":
+                    color = reader.ReadCellAddress(true, true);
                     break;
             }
+            reader.SkipElement();
         });
-        return workbook.FontTable().FontFor(new FontSpec(name, height));
+        return workbook.FontTable().FontFor(new FontSpec(name, height, flags, underline, charSet, color));
     }
 
-    private static CellRecord ReadXfElement(IAnchorValue reader, EvaluationContext workbook, List<FontSpec> fonts)
+    /// <summary>
+    /// A fill element: a pattern and its colours, the cell's colour in fgColor for a solid fill
+    /// and in bgColor under a pattern.
+    /// </summary>
+    private static PatternInfo ReadFillElement(IAnchorValue reader, EvaluationContext workbook)
+    {
+        SpreadsheetGear.Pattern pattern = SpreadsheetGear.Pattern.None;
+        ColorValue fore = ColorValue.Automatic;
+        ColorValue back = ColorValue.Window;
+        reader.ReadChildren(delegate
+        {
+            if (reader.ElementName() != "patternFill")
+            {
+                reader.SkipElement();
+                return;
+            }
+            string type = reader.GetXmlReader().GetAttribute("patternType");
+            pattern = type == null ? SpreadsheetGear.Pattern.Solid : DifferentialFormat.ParsePattern(type);
+            reader.ReadChildren(delegate
+            {
+                if (reader.ElementName() == "fgColor")
+                {
+                    fore = reader.ReadCellAddress(true, true);
+                }
+                else if (reader.ElementName() == "bgColor")
+                {
+                    back = reader.ReadCellAddress(true, true);
+                }
+                reader.SkipElement();
+            });
+        });
+        if (pattern == SpreadsheetGear.Pattern.None)
+        {
+            return PatternInfo.None;
+        }
+        bool solid = pattern == SpreadsheetGear.Pattern.Solid;
+        return workbook.GetFormatTable().Register(new PatternInfo(pattern, solid ? fore : back, solid ? back : fore));
+    }
+
+    private static readonly string[] BorderNames = { "left", "right", "top", "bottom" };
+
+    /// <summary>
+    /// A border element as the six edges of a format: left, right, top, bottom and the two
+    /// diagonals, which share the diagonal element.
+    /// </summary>
+    private static BorderEdge[] ReadBorderElement(IAnchorValue reader)
+    {
+        BorderEdge[] edges = new BorderEdge[6];
+        for (int i = 0; i < edges.Length; i++)
+        {
+            edges[i] = BorderEdge.Empty;
+        }
+        XmlReader xml = reader.GetXmlReader();
+        bool down = xml.GetAttribute("diagonalDown") == "1" || xml.GetAttribute("diagonalDown") == "true";
+        bool up = xml.GetAttribute("diagonalUp") == "1" || xml.GetAttribute("diagonalUp") == "true";
+        reader.ReadChildren(delegate
+        {
+            string element = reader.ElementName();
+            int slot = element == "start" ? 0 : element == "end" ? 1 : element == "diagonal" ? 4 : Array.IndexOf(BorderNames, element);
+            string style = reader.GetXmlReader().GetAttribute("style");
+            ColorValue color = ColorValue.Automatic;
+            reader.ReadChildren(delegate
+            {
+                if (reader.ElementName() == "color")
+                {
+                    color = reader.ReadCellAddress(true, true);
+                }
+                reader.SkipElement();
+            });
+            if (slot < 0 || style == null || style == "none")
+            {
+                return;
+            }
+            BorderEdge edge = MakeEdge(DifferentialFormat.ParseLine(style), color);
+            if (slot != 4)
+            {
+                edges[slot] = edge;
+                return;
+            }
+            if (down)
+            {
+                edges[4] = edge;
+            }
+            if (up)
+            {
+                edges[5] = edge;
+            }
+        });
+        return edges;
+    }
+
+    private static readonly SpreadsheetGear.BordersIndex[] EdgeIndexes = { SpreadsheetGear.BordersIndex.EdgeLeft, SpreadsheetGear.BordersIndex.EdgeRight, SpreadsheetGear.BordersIndex.EdgeTop, SpreadsheetGear.BordersIndex.EdgeBottom, SpreadsheetGear.BordersIndex.DiagonalDown, SpreadsheetGear.BordersIndex.DiagonalUp };
+
+    private static CellRecord ReadXfElement(IAnchorValue reader, EvaluationContext workbook, List<FontSpec> fonts, List<PatternInfo> fills, List<BorderEdge[]> borders)
     {
         CellRecord.CellReferenceKind table = workbook.GetFormatTable();
         FontSpec font = workbook.FontTable().Default();
         NumberFormat2 numberFormat = workbook.NumberFormats().GeneralFormat();
+        PatternInfo fill = PatternInfo.None;
+        BorderEdge[] edges = null;
         bool applyNumberFormat = false;
         bool applyAlignment = false;
         bool applyProtection = false;
+        bool applyFont = false;
+        bool applyFill = false;
+        bool applyBorder = false;
         reader.ReadAttributes(delegate
         {
             switch (reader.AttributeName())
@@ -865,6 +1285,20 @@ internal static class WorkbookFile
                         font = fonts[index];
                     }
                     break;
+                case "fillId":
+                    int fillIndex = reader.ReadInt();
+                    if (fillIndex >= 0 && fillIndex < fills.Count)
+                    {
+                        fill = fills[fillIndex];
+                    }
+                    break;
+                case "borderId":
+                    int borderIndex = reader.ReadInt();
+                    if (borderIndex >= 0 && borderIndex < borders.Count)
+                    {
+                        edges = borders[borderIndex];
+                    }
+                    break;
                 case "applyNumberFormat":
                     applyNumberFormat = reader.ReadBool();
                     break;
@@ -873,6 +1307,15 @@ internal static class WorkbookFile
                     break;
                 case "applyProtection":
                     applyProtection = reader.ReadBool();
+                    break;
+                case "applyFont":
+                    applyFont = reader.ReadBool();
+                    break;
+                case "applyFill":
+                    applyFill = reader.ReadBool();
+                    break;
+                case "applyBorder":
+                    applyBorder = reader.ReadBool();
                     break;
             }
         });
@@ -926,9 +1369,23 @@ internal static class WorkbookFile
                     break;
             }
         });
+        format.SetFill(fill);
+        if (edges != null)
+        {
+            for (int slot = 0; slot < edges.Length; slot++)
+            {
+                if (!edges[slot].IsEmpty())
+                {
+                    format.SetEdge(EdgeIndexes[slot], edges[slot]);
+                }
+            }
+        }
         format.SetNumberFormatDefined(applyNumberFormat);
         format.SetAlignmentDefined(applyAlignment);
         format.SetProtectionDefined(applyProtection);
+        format.SetModified(applyFont);
+        format.SetFillChanged(applyFill);
+        format.SetBordersChanged(applyBorder);
         format.SetStyle(workbook.GetStyleMapper().Normal());
         return table.Intern(format);
     }
@@ -1045,6 +1502,7 @@ internal static class WorkbookFile
             writer.EndElement();
         }
         writer.EndElement();
+        WriteNames(writer, CollectNames(workbook));
         writer.StartElement("calcPr");
         if (workbook.ffx())
         {
@@ -1070,6 +1528,24 @@ internal static class WorkbookFile
     {
         CellRecord.CellReferenceKind table = workbook.GetFormatTable();
         List<FontSpec> fonts = CollectFonts(workbook);
+        // Fills 0 and 1 are the two every styles part starts with: none and gray125.
+        List<PatternInfo> fills = new List<PatternInfo>();
+        fills.Add(PatternInfo.None);
+        fills.Add(new PatternInfo(SpreadsheetGear.Pattern.Gray16, ColorValue.Window, ColorValue.Automatic));
+        List<CellBorders> borders = new List<CellBorders>();
+        borders.Add(CellBorders.Empty);
+        for (int i = 0; i < table.Count(); i++)
+        {
+            CellRecord format = table.GetAt(i);
+            if (IndexOfFill(fills, format.GetFill()) < 0)
+            {
+                fills.Add(format.GetFill());
+            }
+            if (IndexOfBorders(borders, format.GetBorders()) < 0)
+            {
+                borders.Add(format.GetBorders());
+            }
+        }
         XmlWriter xml = writer.OutputWriter;
         xml.WriteStartElement("styleSheet", Binding.MainNamespace);
         workbook.NumberFormats().WriteFormats(writer);
@@ -1077,46 +1553,22 @@ internal static class WorkbookFile
         writer.WriteIntAttribute("count", fonts.Count);
         for (int i = 0; i < fonts.Count; i++)
         {
-            FontSpec font = fonts[i];
-            writer.StartElement("font");
-            if (font.ᜍ())
-            {
-                writer.StartElement("b");
-                writer.EndElement();
-            }
-            if (font.ᜑ())
-            {
-                writer.StartElement("i");
-                writer.EndElement();
-            }
-            if (font.hsj())
-            {
-                writer.StartElement("strike");
-                writer.EndElement();
-            }
-            writer.StartElement("sz");
-            writer.WriteDoubleAttribute("val", font.FontSizeTwips() / 20.0);
-            writer.EndElement();
-            writer.StartElement("name");
-            writer.WriteStringAttribute("val", font.FontName());
-            writer.EndElement();
-            writer.EndElement();
+            WriteFontElement(writer, fonts[i]);
         }
         writer.EndElement();
         writer.StartElement("fills");
-        writer.WriteIntAttribute("count", 2);
-        WritePatternFill(writer, "none");
-        WritePatternFill(writer, "gray125");
-        writer.EndElement();
-        writer.StartElement("borders");
-        writer.WriteIntAttribute("count", 1);
-        writer.StartElement("border");
-        foreach (string edge in new string[] { "left", "right", "top", "bottom", "diagonal" })
+        writer.WriteIntAttribute("count", fills.Count);
+        for (int i = 0; i < fills.Count; i++)
         {
-            writer.StartElement(edge);
-            writer.EndElement();
+            WriteFillElement(writer, fills[i]);
         }
         writer.EndElement();
+        writer.StartElement("borders");
+        writer.WriteIntAttribute("count", borders.Count);
+        for (int i = 0; i < borders.Count; i++)
+        {
+            WriteBorderElement(writer, borders[i]);
+        }
         writer.EndElement();
         writer.StartElement("cellStyleXfs");
         writer.WriteIntAttribute("count", 1);
@@ -1131,7 +1583,8 @@ internal static class WorkbookFile
         writer.WriteIntAttribute("count", table.Count());
         for (int i = 0; i < table.Count(); i++)
         {
-            WriteXfElement(writer, table.GetAt(i), fonts);
+            CellRecord format = table.GetAt(i);
+            WriteXfElement(writer, format, Math.Max(0, IndexOfFont(fonts, format.GetFontSpec())), IndexOfFill(fills, format.GetFill()), IndexOfBorders(borders, format.GetBorders()));
         }
         writer.EndElement();
         writer.StartElement("cellStyles");
@@ -1142,27 +1595,129 @@ internal static class WorkbookFile
         writer.WriteIntAttribute("builtinId", 0);
         writer.EndElement();
         writer.EndElement();
+        // The differential formats the sheets' conditional formats took while they were written.
+        RecordWriter.EntryList<DifferentialFormat> differential = writer.OwnerContext().StyleSheet.DifferentialFormats;
+        writer.StartElement("dxfs");
+        writer.WriteIntAttribute("count", differential.Count);
+        for (int i = 0; i < differential.Count; i++)
+        {
+            differential.ᜀ(i).WriteXml(writer);
+        }
+        writer.EndElement();
         xml.WriteEndElement();
     }
 
-    private static void WritePatternFill(PartWriter writer, string pattern)
+    private static int IndexOfFill(List<PatternInfo> fills, PatternInfo fill)
+    {
+        for (int i = 0; i < fills.Count; i++)
+        {
+            if (fills[i].SameAs(fill))
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    private static int IndexOfBorders(List<CellBorders> borders, CellBorders value)
+    {
+        for (int i = 0; i < borders.Count; i++)
+        {
+            if (borders[i].SameAs(value))
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    private static void WriteFontElement(PartWriter writer, FontSpec font)
+    {
+        writer.StartElement("font");
+        if (font.ᜍ())
+        {
+            writer.WriteBoolElement("b", true);
+        }
+        if (font.ᜑ())
+        {
+            writer.WriteBoolElement("i", true);
+        }
+        if (font.hsj())
+        {
+            writer.WriteBoolElement("strike", true);
+        }
+        if (font.hsn() != SpreadsheetGear.UnderlineStyle.None)
+        {
+            writer.WriteUnderline(font.hsn());
+        }
+        writer.WriteSize(font.FontSizeTwips() / 20.0);
+        if (!font.hsh().IsEmpty())
+        {
+            writer.WriteColorElement("color", font.hsh(), true, false);
+        }
+        writer.WriteStringElement("name", font.FontName());
+        if (font.ᜎ() != 1)
+        {
+            writer.WriteIntElement("charset", font.ᜎ());
+        }
+        writer.EndElement();
+    }
+
+    private static void WriteFillElement(PartWriter writer, PatternInfo fill)
     {
         writer.StartElement("fill");
         writer.StartElement("patternFill");
-        writer.WriteStringAttribute("patternType", pattern);
+        writer.WriteStringAttribute("patternType", DifferentialFormat.PatternName(fill.Pattern()));
+        if (fill.Pattern() != SpreadsheetGear.Pattern.None)
+        {
+            ColorValue fore;
+            ColorValue back;
+            FillColors(fill, out fore, out back);
+            writer.WriteColorElement("fgColor", fore, true, false);
+            writer.WriteColorElement("bgColor", back, true, false);
+        }
         writer.EndElement();
         writer.EndElement();
     }
 
-    private static void WriteXfElement(PartWriter writer, CellRecord format, List<FontSpec> fonts)
+    private static void WriteBorderElement(PartWriter writer, CellBorders borders)
+    {
+        writer.StartElement("border");
+        BorderEdge down = borders.GetEdge(4);
+        BorderEdge up = borders.GetEdge(5);
+        writer.WriteBoolAttributeIfTrue("diagonalUp", !up.IsEmpty());
+        writer.WriteBoolAttributeIfTrue("diagonalDown", !down.IsEmpty());
+        for (int slot = 0; slot < 4; slot++)
+        {
+            WriteEdgeElement(writer, BorderNames[slot], borders.GetEdge(slot));
+        }
+        WriteEdgeElement(writer, "diagonal", up.IsEmpty() ? down : up);
+        writer.EndElement();
+    }
+
+    private static void WriteEdgeElement(PartWriter writer, string name, BorderEdge edge)
+    {
+        writer.StartElement(name);
+        if (!edge.IsEmpty())
+        {
+            writer.WriteStringAttribute("style", DifferentialFormat.LineName(edge.GetLineKind()));
+            writer.WriteColorElement("color", edge.GetColor(), true, false);
+        }
+        writer.EndElement();
+    }
+
+    private static void WriteXfElement(PartWriter writer, CellRecord format, int fontId, int fillId, int borderId)
     {
         writer.StartElement("xf");
         writer.WriteIntAttribute("numFmtId", format.GetNumberFormat().Id());
-        writer.WriteIntAttribute("fontId", Math.Max(0, IndexOfFont(fonts, format.GetFontSpec())));
-        writer.WriteIntAttribute("fillId", 0);
-        writer.WriteIntAttribute("borderId", 0);
+        writer.WriteIntAttribute("fontId", fontId);
+        writer.WriteIntAttribute("fillId", Math.Max(0, fillId));
+        writer.WriteIntAttribute("borderId", Math.Max(0, borderId));
         writer.WriteIntAttribute("xfId", 0);
         writer.WriteBoolAttributeIfTrue("applyNumberFormat", format.NumberFormatDefined());
+        writer.WriteBoolAttributeIfTrue("applyFont", fontId != 0);
+        writer.WriteBoolAttributeIfTrue("applyFill", fillId > 0);
+        writer.WriteBoolAttributeIfTrue("applyBorder", borderId > 0);
         writer.WriteBoolAttributeIfTrue("applyAlignment", format.AlignmentDefined());
         writer.WriteBoolAttributeIfTrue("applyProtection", format.ProtectionDefined());
         bool aligned = format.HorizontalAlignment() != HAlign.General || format.VerticalAlignment() != VAlign.Bottom || format.WrapText() || format.ShrinkToFit() || format.IndentLevel() != 0 || format.Orientation() != 0;

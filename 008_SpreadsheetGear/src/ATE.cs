@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 
-internal class LegendRenderer : UIElement.PrintElement.ChartObjectBase, IChartElement
+internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartElement
 {
 	private readonly ChartRenderer chartRenderer;
 

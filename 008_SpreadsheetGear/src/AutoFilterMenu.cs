@@ -66,7 +66,7 @@ internal class AutoFilterData
 		return this.filterRange;
 	}
 	private SpreadsheetGear.IRange filterRange;
-	private ᜢ valueKind;
+	private FilterValueItem.Kind valueKind;
 	private SpreadsheetGear.AutoFilterOperator filterOperator;
 	private SpreadsheetGear.AutoFilterOperator secondOperator;
 	private FilterCondition firstCondition;
@@ -75,8 +75,8 @@ internal class AutoFilterData
 	private FilterCondition pendingSecondCondition;
 	private SpreadsheetGear.DynamicFilterCriteria dynamicCriteria;
 	private FilterValueItem.FilterValueCollector valueCollector;
-	private ColorItem.ColorPalette cellColors;
-	private ColorItem.ColorPalette fontColors;
+	private ColorEntry.ColorCollector cellColors;
+	private ColorEntry.ColorCollector fontColors;
 	private SpreadsheetGear.Color cellColor;
 	private SpreadsheetGear.Color fontColor;
 	private Dictionary<string, string> selectedValues;
@@ -110,12 +110,12 @@ internal class AutoFilterData
 	private bool blanksSelected;
 
 	#region Public Properties
-	internal ColorItem.ColorPalette CellColors()
+	internal ColorEntry.ColorCollector CellColors()
 	{
 		return this.cellColors;
 	}
 
-	internal ColorItem.ColorPalette FontColors()
+	internal ColorEntry.ColorCollector FontColors()
 	{
 		return this.fontColors;
 	}
@@ -135,7 +135,7 @@ internal class AutoFilterData
 		return this.valueCollector;
 	}
 
-	internal ᜢ ValueKind()
+	internal FilterValueItem.Kind ValueKind()
 	{
 		return this.valueKind;
 	}
@@ -269,7 +269,7 @@ internal class AutoFilterData
 
 	internal SpreadsheetGear.IWorkbookSet WorkbookSet()
 	{
-		return this.Cache().ᜫ();
+		return this.Cache().GetWorkbookSet();
 	}
 
 	internal SpreadsheetGear.IWorksheet Worksheet()
@@ -290,7 +290,7 @@ internal class AutoFilterData
 
 	internal SpreadsheetGear.Commands.CommandManager CommandManager()
 	{
-		return this.Cache().ᜌ();
+		return this.Cache().GetCommandManager();
 	}
 
 	internal Dictionary<string, string> SelectedValues()
@@ -666,13 +666,13 @@ internal class AutoFilterData
 					this.ShowTop10Dialog(SpreadsheetGear.AutoFilterOperator.Bottom10Percent, 10);
 					return;
 				case "filterCellColorMenuItem":
-					this.FilterByColor(item, (ColorItem)item.Tag, SpreadsheetGear.AutoFilterOperator.CellColor);
+					this.FilterByColor(item, (ColorEntry)item.Tag, SpreadsheetGear.AutoFilterOperator.CellColor);
 					return;
 				case "filterCellColorDefaultMenuItem":
 					this.FilterByDefaultColor(item, SpreadsheetGear.AutoFilterOperator.NoFill);
 					return;
 				case "filterFontColorMenuItem":
-					this.FilterByColor(item, (ColorItem)item.Tag, SpreadsheetGear.AutoFilterOperator.FontColor);
+					this.FilterByColor(item, (ColorEntry)item.Tag, SpreadsheetGear.AutoFilterOperator.FontColor);
 					return;
 				case "filterFontColorDefaultMenuItem":
 					this.FilterByDefaultColor(item, SpreadsheetGear.AutoFilterOperator.AutomaticFontColor);
@@ -741,10 +741,10 @@ internal class AutoFilterData
 		CheckableItem customItem = this.CreateMenuItem("filterCustomMenuItem", "Custom &Filter...");
 		CheckableItem[] items;
 		string text;
-		ᜢ kind = this.ValueKind();
+		FilterValueItem.Kind kind = this.ValueKind();
 		switch (kind)
 		{
-			case ᜢ.Date2:
+			case FilterValueItem.Kind.Date2:
 				{
 					text = "Date";
 					CheckableItem greaterThanItem = this.CreateMenuItem("filterGreaterThanMenuItem", "&Greater Than...");
@@ -873,7 +873,7 @@ internal class AutoFilterData
 					};
 				}
 				break;
-			case ᜢ.Number2:
+			case FilterValueItem.Kind.Number2:
 				{
 					text = "Number";
 
@@ -1094,8 +1094,8 @@ internal class AutoFilterData
 		#region Checks and Hiding Items
 
 		// This is evaluated after the per-kind switch has set its checks. With any criteria
-		// present and CellClamp.ᜀ(items) false, Custom Filter is checked.
-		if (hasCriteria && !CellClamp.ᜀ(items))
+		// present and no item checked, Custom Filter is checked.
+		if (hasCriteria && !WorkbookHelpers.AnyChecked(items))
 		{
 			customItem.IsChecked = true;
 		}
@@ -1126,8 +1126,8 @@ internal class AutoFilterData
 		switch (kind)
 		{
 			// Dates and numbers share the numeric sort wording.
-			case ᜢ.Date2:
-			case ᜢ.Number2:
+			case FilterValueItem.Kind.Date2:
+			case FilterValueItem.Kind.Number2:
 				ascendingText = "Least to Greatest";
 				descendingText = "Greatest to Least";
 				break;
@@ -1150,7 +1150,7 @@ internal class AutoFilterData
 		string labelText, itemName, defaultItemName;
 		string defaultText, pickerName;
 		bool isDefault;
-		ColorItem.ColorPalette palette;
+		ColorEntry.ColorCollector palette;
 		SpreadsheetGear.Color color;
 		if (colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
 		{
@@ -1202,7 +1202,7 @@ internal class AutoFilterData
 		items.Add(labelItem);
 		for (int i = 0; i < shown; i++)
 		{
-			ColorItem colorItem = palette.ᜀ(i);
+			ColorEntry colorItem = palette.ᜀ(i);
 			CheckableItem item = this.CreateMenuItem(MenuItemKind.Checkable, MenuItemMode.Selectable, itemName, "");
 			item.Tag = colorItem;
 			items.Add(item);
@@ -1210,7 +1210,7 @@ internal class AutoFilterData
 			// Only the first inline color whose ARGB matches the active filter color is checked.
 			if (isCurrent && !found)
 			{
-				if (colorItem.ᜁ().ᜀ().ToArgb() == color.ToArgb())
+				if (colorItem.ᜀ().ToArgb() == color.ToArgb())
 				{
 					item.IsChecked = true;
 					found = true;
@@ -1224,7 +1224,7 @@ internal class AutoFilterData
 			List<ColorEntry> colors = new List<ColorEntry>(count);
 			for (int i = 0; i < count; i++)
 			{
-				ColorEntry entry = palette.ᜀ(i).GetActiveSheetIndex();
+				ColorEntry entry = palette.ᜀ(i);
 				colors.Add(entry);
 			}
 			picker.Name = pickerName;
@@ -1303,7 +1303,7 @@ internal class AutoFilterData
 			FilterValueItem value = this.ValueCollector().ᜀ(i);
 			switch (value.ᜀ())
 			{
-				case ᜢ.Date2:
+				case FilterValueItem.Kind.Date2:
 					DateTime date = value.ᜁ();
 					string year, month, day;
 					value.ᜁ(this.TempRange(), out year, out month, out day);
@@ -1355,8 +1355,8 @@ internal class AutoFilterData
 
 		if (!all)
 		{
-			// CellClamp.ᜂ runs on the finished tree only when a filter is on.
-			CellClamp.ᜂ(this.rootNode);
+			// The branch states are recomputed on the finished tree only when a filter is on.
+			WorkbookHelpers.RefreshChildStates(this.rootNode);
 		}
 
 		// Expand all items at or below our expansion threshold.
@@ -1604,7 +1604,7 @@ internal class AutoFilterData
 		this.ApplyFilter(null, null, SpreadsheetGear.AutoFilterOperator.Custom);
 	}
 
-	private void FilterByColor(CheckableItem item, ColorItem color, SpreadsheetGear.AutoFilterOperator colorOperator)
+	private void FilterByColor(CheckableItem item, ColorEntry color, SpreadsheetGear.AutoFilterOperator colorOperator)
 	{
 		// Picking an item that is already checked clears the column filter instead of applying it
 		// again. The same toggle applies to every preset below.
@@ -1614,7 +1614,7 @@ internal class AutoFilterData
 		}
 		else
 		{
-			this.FilterByColor(color.ᜁ(), colorOperator);
+			this.FilterByColor(color, colorOperator);
 		}
 	}
 	private void FilterByColor(ColorEntry color, SpreadsheetGear.AutoFilterOperator colorOperator)
@@ -2013,12 +2013,12 @@ internal class AutoFilterData
 
 		if (this.cellColors == null)
 		{
-			this.cellColors = new ColorItem.ColorPalette();
+			this.cellColors = new ColorEntry.ColorCollector();
 		}
 
 		if (this.fontColors == null)
 		{
-			this.fontColors = new ColorItem.ColorPalette();
+			this.fontColors = new ColorEntry.ColorCollector();
 		}
 
 		this.valueCollector.ᜈ();

@@ -51,6 +51,16 @@ internal partial class BondFunctions
         {
             return this.IsCrossSheet;
         }
+        /// <summary>The engine the rewritten nodes are made by (that of the target book).</summary>
+        internal CalculationEngine Engine()
+        {
+            return this.SourceSheet;
+        }
+        /// <summary>Nodes are rebuilt even when nothing in them moves (a copy into another book).</summary>
+        internal bool MustCopy()
+        {
+            return this.IsCrossSheet;
+        }
         [System.Runtime.CompilerServices.SpecialName]
         internal ItemState GetContextFormat()
         {

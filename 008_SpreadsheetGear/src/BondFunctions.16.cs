@@ -56,7 +56,7 @@ internal partial class BondFunctions
 				}
 				for (int i = 0; i < this.ChildCount(); i++)
 				{
-					if (this.GetChild(i).HasDefinedName())
+					if (this.GetChild(i).ContainsVolatile())
 					{
 						return true;
 					}
@@ -1143,7 +1143,7 @@ internal partial class BondFunctions
 		{
 			for (int i = 0; i < this.ChildCount(); i++)
 			{
-				this.GetChild(i).VisitChildren(ref state);
+				this.GetChild(i).ApplyToChildren(ref state);
 			}
 		}
 		internal virtual BondFunctions.AreaReference GetSubexpression()

@@ -573,7 +573,7 @@ internal partial class BondFunctions
                             rows = new Range2(state.GetBaseIndex(), 0);
                         }
                         int count = rows.RowCount();
-                        RangeShape positions = result.CreateArray(count, 1);
+                        RangeShape positions = result.CreateNumberArray(count, 1);
                         for (int i = 0; i < count; i++)
                         {
                             // Row numbers are 1-based. For example, an area whose FirstRow is 4

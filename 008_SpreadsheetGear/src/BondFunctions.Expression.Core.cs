@@ -484,7 +484,7 @@ internal partial class BondFunctions
 
 		internal void ៗ(CalculationEngine engine)
 		{
-			this.Initialize(engine);
+			this.Release(engine);
 		}
 
 		/// <summary>The node is no longer used by a formula; at the last use its children are released too.</summary>

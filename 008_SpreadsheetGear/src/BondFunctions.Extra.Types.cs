@@ -175,6 +175,19 @@ internal partial class BondFunctions
 				this.WriteToken(kind);
 			}
 
+			/// <summary>Room for count more bytes: the buffer doubles while it is too small.</summary>
+			internal void EnsureCapacity(int count)
+			{
+				if (this.buffer == null)
+				{
+					this.buffer = new byte[Math.Max(128, count)];
+				}
+				if (this.position + count > this.buffer.Length)
+				{
+					Array.Resize(ref this.buffer, Math.Max(this.buffer.Length * 2, this.position + count));
+				}
+			}
+
 			/// <summary>Zero bytes where a token has room it does not use.</summary>
 			internal void WritePadding(int count)
 			{

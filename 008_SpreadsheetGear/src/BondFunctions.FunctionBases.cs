@@ -34,6 +34,11 @@ internal partial class BondFunctions
 			get { return this.epd; }
 		}
 
+		internal Expression[] argumentNodes
+		{
+			get { return this.epd; }
+		}
+
 		internal int ArgumentCount()
 		{
 			return this.epd.Length;

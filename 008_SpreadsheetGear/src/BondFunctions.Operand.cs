@@ -1383,7 +1383,8 @@ internal partial class BondFunctions
 
 		/// <summary>
 		/// Values of an array or of a read reference go to owner: numbers always; with withText (the
-		/// A functions) truth values as 1 or 0 and text as 0; errors stop with the error.
+		/// A functions) truth values as 1 or 0 and text as 0; empty cells never (PushBlank is for an
+		/// empty argument); errors stop with the error.
 		/// </summary>
 		private void AccumulateArray(ref CalculationEngine.EvalState state, Expression owner, bool withText)
 		{
@@ -1422,11 +1423,7 @@ internal partial class BondFunctions
 								state.SetError(item.GetError());
 								return;
 							}
-							else if (item.IsEmpty())
-							{
-								owner.PushBlank(ref state);
-							}
-							else if (withText)
+							else if (withText && !item.IsEmpty())
 							{
 								owner.PushNumber(ref state, item.IsBoolean() && item.GetBoolean() ? 1.0 : 0.0);
 							}
@@ -1470,25 +1467,39 @@ internal partial class BondFunctions
 		}
 
 		/// <summary>
-		/// For MATCH and LOOKUP with an array: positions 1..count of the elements that are TRUE (or,
-		/// for a number array, not 0) become a column of numbers.
+		/// ROW (asColumn) and COLUMN of a reference: the row numbers of its area as a column, or its
+		/// column numbers as a row, counted from 1; without all only the first one. A value that is
+		/// no reference is #VALUE!; an error stays.
 		/// </summary>
-		internal void ConvertToPositions(ref CalculationEngine.EvalState state, bool asColumn, bool booleans)
+		internal void ConvertToPositions(ref CalculationEngine.EvalState state, bool asColumn, bool all)
 		{
-			int rows = 1;
-			int columns = 1;
-			this.GetSize(ref rows, ref columns);
-			int count = rows * columns;
-			RangeShape positions = asColumn ? new RangeShape(count, 1) : new RangeShape(1, count);
+			if (!this.IsReference())
+			{
+				if (!this.IsError())
+				{
+					((NumericResult)this).SetError(ref state, ValueError.Value);
+				}
+				return;
+			}
+			int first = asColumn ? this.erw : this.ers;
+			int last = asColumn ? this.erx : this.ert;
+			if (!all || first == last)
+			{
+				this.ᜁ((double)(first + 1));
+				return;
+			}
+			int count = last - first + 1;
+			RangeShape positions = asColumn ? this.CreateNumberArray(count, 1) : this.CreateNumberArray(1, count);
 			for (int i = 0; i < count; i++)
 			{
-				int row = asColumn ? i : 0;
-				int column = asColumn ? 0 : i;
-				positions.SetNumber(row, column, i + 1);
+				positions.SetNumber(asColumn ? i : 0, asColumn ? 0 : i, first + i + 1);
 			}
-			this.numbers = positions;
-			this.ownsValue = true;
-			this.SetState(RangeState.Cells);
+		}
+
+		/// <summary>Makes this an owned array of rows x columns numbers and returns it to be filled.</summary>
+		internal RangeShape CreateNumberArray(int rows, int columns)
+		{
+			return this.GetNumberShape(rows, columns);
 		}
 
 		/// <summary>The number text of a value for BIN2DEC-style conversions.</summary>

@@ -1123,7 +1123,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			int current = state.Engine.Generation;
+			int current = state.Engine.Generation();
 			if (current != this.generation || this.row != state.GetFirstIndex() || this.column != state.GetLastIndex() || !object.ReferenceEquals(this.sheet, state.GetSheet()))
 			{
 				state.PushFrame();

@@ -657,9 +657,9 @@ internal sealed partial class CalculationEngine : CalcBase
         return false;
     }
 
-    internal int Generation
+    internal int Generation()
     {
-        get { return this.lastCount; }
+        return this.lastCount;
     }
 
     /// <summary>

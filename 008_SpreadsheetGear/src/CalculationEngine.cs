@@ -554,19 +554,19 @@ internal sealed partial class CalculationEngine : CalcBase
         return i_Value == value ? this.GetIntNode(i_Value) : (BondFunctions.Expression)new BondFunctions.NumberExpr(value);
     }
 
-    internal BondFunctions.Expression CreateAreaToken(Worksheet2 sheet, int index1, int index2, int row1, int column1, int row2, int column2, Cell firstCell, Cell lastCell, bool flag1, bool flag2, bool flag3, bool flag4)
+    internal BondFunctions.Expression CreateDataTable(Worksheet2 sheet, int index1, int index2, int row1, int column1, int row2, int column2, Cell firstCell, Cell lastCell, bool flag1, bool flag2, bool flag3, bool flag4)
     {
         return new BondFunctions.Area3DToken(sheet, row1, column1, row2, column2, firstCell, lastCell, flag1, flag2, flag3, flag4);
     }
 
-    internal BondFunctions.Expression CreateMemArea(int index, RecordWriter writer, Range2 range)
+    internal BondFunctions.Expression ReadArrayFormula(int index, RecordWriter writer, Range2 range)
     {
         BondFunctions.Expression i_SpRef = this.ReadFormula(index, writer, null, false, false, ItemState.Option2, writer.euh(), false, false, true, !range.IsSingleCell());
 
         return new BondFunctions.MemAreaExpr(writer.euh(), range, i_SpRef);
     }
 
-    internal BondFunctions.Expression CreateRecordReference(int index, RecordWriter writer, bool flag1, Worksheet2 sheet, bool flag2, bool flag3)
+    internal BondFunctions.Expression ReadFormula(int index, RecordWriter writer, bool flag1, Worksheet2 sheet, bool flag2, bool flag3)
     {
         return this.ReadFormula(index, writer, null, flag1, false, ItemState.Option0, sheet, false, false, flag2, flag3);
     }

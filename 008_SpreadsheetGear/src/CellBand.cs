@@ -155,7 +155,7 @@ internal sealed class CellBand : IHyperlink
 	/// <summary>
 	/// The hyperlinks of one worksheet, in the order they were added.
 	/// </summary>
-	internal sealed class FormatStore
+	internal sealed class FormatStore : IHyperlinks
 	{
 		internal readonly Worksheet2 Sheet;
 		private readonly List<CellBand> links = new List<CellBand>();
@@ -242,6 +242,29 @@ internal sealed class CellBand : IHyperlink
 		{
 			links.Remove(link);
 		}
+
+		#region the sheet's hyperlinks (IWorksheet.Hyperlinks)
+		IHyperlink IHyperlinks.this[int index]
+		{
+			get { return links[index]; }
+		}
+
+		int IHyperlinks.Count
+		{
+			get { return links.Count; }
+		}
+
+		IHyperlink IHyperlinks.Add(IRange anchor, string address, string subAddress, string screenTip, string textToDisplay)
+		{
+			return Add(anchor, address, subAddress, screenTip, textToDisplay);
+		}
+
+		void IHyperlinks.Delete()
+		{
+			for (int i = links.Count - 1; i >= 0; i--)
+				links[i].Delete();
+		}
+		#endregion
 
 		/// <summary>
 		/// Removes the links that touch the area.

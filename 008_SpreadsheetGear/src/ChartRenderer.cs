@@ -1,4 +1,4 @@
-internal class ChartRenderer : UIElement.PrintElement.ChartObjectBase, IChartElement
+internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartElement
 {
 	private readonly IChartHost host;
 	private readonly RefreshContext refreshContext;

@@ -535,7 +535,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             // includes an empty token, a caret at 0, and a mode that does not allow it.
             if (!handled)
             {
-                CellClamp.ᜁ();
+                WorkbookHelpers.Reserved();
             }
         }
         finally

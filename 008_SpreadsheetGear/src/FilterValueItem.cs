@@ -96,7 +96,7 @@ internal class FilterValueItem
 		/// </summary>
 		internal void ᜀ(IRange cell, IValue value)
 		{
-			if (value == null || value.Type == SpreadsheetGear.Advanced.Cells.ValueType.Empty)
+			if (value == null)
 			{
 				blanks = true;
 				return;

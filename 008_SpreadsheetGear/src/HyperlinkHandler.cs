@@ -2,9 +2,9 @@ using System;
 using SpreadsheetGear;
 
 internal class HyperlinkHandler {
-    private CommandHost owner; // Owner
+    private PanelContext owner; // Owner
 
-    internal HyperlinkHandler(CommandHost host) {
+    internal HyperlinkHandler(PanelContext host) {
         this.owner = host;
     }
 
@@ -13,7 +13,7 @@ internal class HyperlinkHandler {
         // failed link never propagates out of this method.
         try {
             switch (this.ClassifyHyperlink(hyperlink)) {
-            case HyperlinkKind.WebPage:
+            case HyperlinkKind.WebAddress:
                 {
                     // For HTTP and HTTPS addresses, just launch it and let the browser
                     // handle things.
@@ -21,17 +21,17 @@ internal class HyperlinkHandler {
                     string subaddr = hyperlink.SubAddress;
                     if (subaddr != null)
                         addr += "#" + subaddr;
-                    CellClamp.ᜀ(addr);
+                    WorkbookHelpers.OpenFile(addr);
                     break;
                 }
-            case HyperlinkKind.PlaceInDocument:
+            case HyperlinkKind.PlaceInWorkbook:
                 {
                     this.GetHost().ᜁ(hyperlink.SubAddress);
                     break;
                 }
             case HyperlinkKind.EmailAddress:
                 {
-                    CellClamp.ᜀ(hyperlink.Address);
+                    WorkbookHelpers.OpenFile(hyperlink.Address);
                     break;
                 }
             case HyperlinkKind.ExistingFile:
@@ -43,7 +43,7 @@ internal class HyperlinkHandler {
                     // A null address is skipped without any message; the host check must also pass
                     // before any workbook is looked up or opened.
                     if (address != null && this.GetHost().ᜊ()) {
-                        IWorkbook wbRef = RangeHelpers.GetWorkbookByName(this.GetHost().ᜪ(), address);
+                        IWorkbook wbRef = RangeHelpers.GetWorkbookByName(this.GetHost().GetWorkbookSet().Workbooks, address);
                         // Only when no open workbook matches the address is an open attempted, so
                         // an already open workbook is reused rather than opened twice.
                         if (wbRef == null) {
@@ -66,14 +66,14 @@ internal class HyperlinkHandler {
                             // The subaddress is always applied to the first worksheet, and only
                             // when the workbook has at least one.
                             if (subaddr != null && wbRef.Worksheets.Count > 0)
-                                this.GetHost().ᜀ(wbRef.Worksheets[0], subaddr, PasteOperationKind.Activate);
+                                this.GetHost().ᜀ(wbRef.Worksheets[0], subaddr, PasteOperationKind.Value1);
                         }
                     }
                     break;
                 }
             } // switch
         } catch (Exception ex) {
-            this.GetHost().ᜀ(ex);
+            this.GetHost().ReportError(ex);
         }
     } // OpenHyperlink
 
@@ -99,7 +99,7 @@ internal class HyperlinkHandler {
 
         // If we just have the SubAddress, then the link points within the workbook.
         if (subaddr != null && (addr == null || addr.Length == 0))
-            return HyperlinkKind.PlaceInDocument;
+            return HyperlinkKind.PlaceInWorkbook;
 
         // The mailto: email address.
         if (addr != null && addr.StartsWith("MAILTO:"))
@@ -108,7 +108,7 @@ internal class HyperlinkHandler {
         // Use the URL address.  This hyperlink is either "http" or "https".
         // In either case, launch it in the browser.
         if (addr != null && (addr.StartsWith("HTTP:") || addr.StartsWith("HTTPS:")))
-            return HyperlinkKind.WebPage;
+            return HyperlinkKind.WebAddress;
 
         // Otherwise we have a file or a file plus sub-address.
         return HyperlinkKind.ExistingFile;
@@ -189,7 +189,7 @@ internal class HyperlinkHandler {
         return value;
     }
 
-    private CommandHost GetHost() {
+    private PanelContext GetHost() {
         return this.owner;
     }
 

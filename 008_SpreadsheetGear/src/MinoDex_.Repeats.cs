@@ -192,3 +192,10 @@ internal interface IShapeList : IShapeCollection
 DrawingShapes.ShapeImpl GetShapeItem(int index);
 void SetShapeLayer(LayerKind layer);}
 
+
+internal enum ToggleKind{Off, 
+On,}
+
+internal enum RoleKind{Role0, 
+Role1, 
+Role2,}

@@ -34,13 +34,20 @@ BasicMask = 1984,
 /// AllMask covers every defined bit, 1 through 1024 (2^11 - 1 = 2047); a value ANDed with it keeps
 /// only defined flags.
 /// </summary>
-AllMask = 2047,}
+AllMask = 2047,
+/// <summary>
+/// The names the window's refresh code uses for the same bits.
+/// </summary>
+Layout = Flag2, 
+Headers = Flag4, 
+Selection = Flag16, 
+Scroll = Flag32, 
+Cells = Flag64, 
+SelectionVisual = Flag128, 
+Shapes = Flag256, 
+ScrollVisual = Flag512, 
+FullRepaint = BasicMask,}
 
-internal enum ToggleKind{Off, 
-On,}
-internal enum RoleKind{Role0, 
-Role1, 
-Role2,}
 
 internal enum PhaseKind{Phase0, 
 Phase1, 

@@ -215,7 +215,7 @@ internal class PartWriter : IDisposable
         info.gli.ᜅ(0);
         // The range goes out as an A1 reference with no sheet offsets. The shared gli buffer is
         // reset first so that text from an earlier call is not appended to.
-        info.ᜀ(range.FirstRow(), range.FirstColumn(), range.LastRow(), range.LastColumn(), 0, 0, false, false, false, false, false, true, SpreadsheetGear.ReferenceStyle.A1, ref info.gli);
+        info.AppendAreaReference(range.FirstRow(), range.FirstColumn(), range.LastRow(), range.LastColumn(), 0, 0, false, false, false, false, false, true, SpreadsheetGear.ReferenceStyle.A1, ref info.gli);
         WriteBufferAttribute2(name, ref info.gli);
     }
 
@@ -225,7 +225,7 @@ internal class PartWriter : IDisposable
         // The same shared buffer as in WriteRangeAttribute is reset here before the cell address
         // is built into it.
         info.gli.ᜅ(0);
-        info.ᜀ(cell, 0, 0, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref info.gli);
+        info.AppendReference(cell, 0, 0, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref info.gli);
         WriteBufferAttribute2(name, ref info.gli);
     }
 

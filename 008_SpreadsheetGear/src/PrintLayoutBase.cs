@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 using FontStyle = System.Drawing.FontStyle;
 
 /// <summary>Abstract base class for page printing.</summary>
-internal abstract class PrintLayoutBase : UIElement.PrintElement
+internal abstract class PrintLayoutBase : UIElement.RendererBase
 {
     private const double PointFactor = 0.013888888888888888;
 

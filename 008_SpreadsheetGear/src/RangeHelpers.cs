@@ -92,7 +92,7 @@ internal class RangeHelpers : HelperBase {
 	/// GetSheetPageSetup.
 	/// </summary>
 	static internal IPageSetup EnablePageSetup(IPageSetup p) {
-		((Worksheet2.PageSetupInternals)p).SetModified(true);
+		((Worksheet2.PageSetupInternals)p).ResetIfUsingPrinterDefaults(true);
 		return p;
 	}
 
@@ -176,7 +176,7 @@ internal class RangeHelpers : HelperBase {
 	static internal void CollectAreas(IRange r, CellSpanList clo) {
 		int areaCount = r.AreaCount;
 		// Init receives the area count before any Add call.
-		clo.Init(areaCount);
+		clo.Reset(areaCount);
 		for (int area = 0; area < areaCount; area++)
 			clo.Add(GetRegion(r.GetArea(area)));
 	}
@@ -201,7 +201,7 @@ internal class RangeHelpers : HelperBase {
 				// never before the first one.
 				sDefn += ((CalcEngine)wbs).Locale().ListSeparator().ToString();
 			}
-			sDefn += FormatRegion(wbs, wsDefault, clo.Get(area), includeBook, absRows, absCols);
+			sDefn += FormatRegion(wbs, wsDefault, clo[area], includeBook, absRows, absCols);
 		}
 		return sDefn;
 	}

@@ -440,13 +440,12 @@ internal class RecordWriter : RecordWriterBase
 	}
 
 	/// <summary>
-	/// Rewinds the stream to its first record.
+	/// Before a formula that belongs to no cell (a control's linked cell or list range): its
+	/// references count from A1.
 	/// </summary>
 	internal void ᜣ()
 	{
-		inputPosition = 0;
-		recordLength = 0;
-		position = 0;
+		SetBase(0, 0);
 	}
 
 	/// <summary>
@@ -837,9 +836,10 @@ internal class RecordWriter : RecordWriterBase
 	/// Hands the next length bytes to a token reader for a formula; the data after the tokens
 	/// (array constants, area lists) is read from the stream after them.
 	/// </summary>
-	internal void ᜀ(int length, out BondFunctions.Criteria.ᜂ tokens, BondFunctions.rm extra)
+	internal void ᜀ(int length, out BondFunctions.Criteria.FormulaReader tokens, BondFunctions.DefinedName extra)
 	{
-		tokens = new BondFunctions.Criteria.ᜂ(record, Next(length), length, extra);
+		int start = Next(length);
+		tokens = new BondFunctions.Criteria.FormulaReader(record, length, start, extra);
 	}
 
 	/// <summary>
@@ -1135,14 +1135,11 @@ internal class RecordWriter : RecordWriterBase
 	}
 
 	/// <summary>
-	/// Pads the record to an even length.
+	/// Keeps a range list's count and its first range (ten bytes) in one record.
 	/// </summary>
 	internal void Align()
 	{
-		if ((ᜏ() & 1) != 0)
-		{
-			WriteByte(0);
-		}
+		Reserve(10);
 	}
 
 	internal void WriteBytes(byte[] bytes, int offset, int count)

@@ -75,6 +75,7 @@ internal enum RecordWriterMode : ushort
 	GroupEnd = 0x01AB,
 	CondFmt = 0x01B0,
 	ConditionalFormatting = CondFmt,
+	ConditionalFormat = 0x01B1,
 	DataValidations = 0x01B2,
 	Txo = 0x01B6,
 	Hyperlink = 0x01B8,

@@ -1,7 +1,7 @@
 /// <summary>
 /// Empty node. All of its behaviour comes from ChartObjectBase.
 /// </summary>
-internal class SceneNode : UIElement.PrintElement.ChartObjectBase
+internal class SceneNode : UIElement.RendererBase.ChartObjectBase
 {
     public SceneNode() 
 	{

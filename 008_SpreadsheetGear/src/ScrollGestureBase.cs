@@ -29,9 +29,9 @@ internal abstract class ScrollGestureBase : SheetToolBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal IShapeSelector GetScrollState()
+	internal ShapeHost GetScrollState()
 	{
-		return GetScrollController().com();
+		return GetScrollController().GetHost();
 	}
 
 	/// <summary>
@@ -40,7 +40,7 @@ internal abstract class ScrollGestureBase : SheetToolBase
 	internal void EndScroll()
 	{
 		GetScrollController().ᜠ();
-		GetScrollState().Deselect();
+		GetScrollState().ClearTrackedPane();
 		scrollStarted = false;
 	}
 
@@ -56,7 +56,7 @@ internal abstract class ScrollGestureBase : SheetToolBase
 	/// </summary>
 	internal void ScrollBy(int left, int top, int right, int bottom, MoveMode mode)
 	{
-		if (scrollStarted && System.Math.Abs(cje()) < DragThreshold && System.Math.Abs(cjg()) < DragThreshold)
+		if (scrollStarted && System.Math.Abs(GetRowOffset()) < DragThreshold && System.Math.Abs(GetSheetIndex()) < DragThreshold)
 		{
 			return;
 		}

@@ -3,11 +3,11 @@
 /// </summary>
 class TargetState
   {
-  private readonly AxisSet model;
+  private readonly EditSession model;
   private LockState state;
   private ShapeRenderer target;
 
-  internal TargetState(AxisSet A_0)
+  internal TargetState(EditSession A_0)
     {
     this.model = A_0;
     // Starts with no target and state None, the same as after Clear.

@@ -164,7 +164,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							case "sqref":
 								// Parsing sqref fills rowIndex and columnIndex. These are later
 								// passed to each rule as the anchor cell for its formulas.
-								this.parentBlock.cellArea.ParseReferences(this.parentBlock.Owner().get_WorkbookSet2(), reader.GetReferenceContext(), reader.ReportInvalidValue(), ref rowIndex, ref columnIndex, hasRef);
+								this.parentBlock.cellArea.Parse(this.parentBlock.Owner().get_WorkbookSet2(), reader.GetReferenceContext(), reader.ReportInvalidValue(), ref rowIndex, ref columnIndex, hasRef);
 								break;
 							default:
 								reader.ReportUnknownAttribute();
@@ -293,7 +293,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						case "dxfId":
 							// The rule holds a counted reference to the shared differential
 							// format, so the count is raised as soon as it is assigned.
-							this.rule.differentialFormat = reader.GetWorkbook().styleSheet.differentialFormats.GetByIndex(reader.AttributeInt());
+							this.rule.differentialFormat = reader.GetContext().StyleSheet.DifferentialFormats.ᜀ(reader.AttributeInt());
 							this.rule.differentialFormat.AddRef();
 							break;
 						case "priority":
@@ -559,7 +559,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				// Last row and column index of a full sheet. Mapping that range onto itself keeps
 				// every reference in place and only changes the owning sheet.
 				Range2 range = new Range2(0, 0, 1048575, 16383);
-				RangeShiftVisitor visitor = new RangeShiftVisitor(source.owner, owner, false, range, range, true, false);
+				BondFunctions.RangeShiftVisitor visitor = new BondFunctions.RangeShiftVisitor(source.owner, owner, false, range, range, true, false);
 				for (int i = 0; i < source.count; i++)
 				{
 					validations[i] = new DataValidation(owner);
@@ -569,7 +569,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 		}
 
-		internal void CopyRange(RangeShiftVisitor visitor, ColumnLinks source, int sourceFirstRow, int sourceFirstColumn, int sourceLastRow, int sourceLastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn)
+		internal void CopyRange(BondFunctions.RangeShiftVisitor visitor, ColumnLinks source, int sourceFirstRow, int sourceFirstColumn, int sourceLastRow, int sourceLastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn)
 		{
 			// The count is taken once, so validations added to this collection during the loop are
 			// not revisited.
@@ -578,7 +578,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			{
 				if (visitor == null)
 				{
-					visitor = new RangeShiftVisitor(source.owner, owner, false, new Range2(sourceFirstRow, sourceFirstColumn, sourceLastRow, sourceLastColumn), new Range2(targetFirstRow, targetFirstColumn, targetLastRow, targetLastColumn), false, false);
+					visitor = new BondFunctions.RangeShiftVisitor(source.owner, owner, false, new Range2(sourceFirstRow, sourceFirstColumn, sourceLastRow, sourceLastColumn), new Range2(targetFirstRow, targetFirstColumn, targetLastRow, targetLastColumn), false, false);
 				}
 				for (int i = 0; i < n; i++)
 				{
@@ -625,7 +625,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			}
 		}
 
-		internal void ApplyFormulaUpdate(NodeVisitor visitor)
+		internal void ApplyFormulaUpdate(BondFunctions.NodeVisitor visitor)
 		{
 			AreaSet2 removed = null;
 			for (int i = 0; i < count; i++)

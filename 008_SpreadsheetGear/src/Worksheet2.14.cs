@@ -1269,7 +1269,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					try
 					{
-						this.OwnerSheet.GetPrinterSettings().LoadPrinterSettings(this);
+						this.OwnerSheet.GetMetrics().ApplyPageSetup(this);
 					}
 					catch (Exception)
 					{

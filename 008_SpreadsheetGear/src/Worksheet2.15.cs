@@ -18,7 +18,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		void SpreadsheetGear.IHyperlinks.Delete()
 		{
 			MergeCells2();
-			FormatStore links = sheet.PivotTables;
+			CellBand.FormatStore links = sheet.PivotTables;
 			int count = links.Count();
 			// Counting down from the last index means deleting an item never moves one still to be
 			// visited, if removal shifts the items after it.
@@ -116,7 +116,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					// and any areas already parsed. A name with no target is rejected.
 					if (!e.GetNextRange(anchorRow, anchorColumn, out r, ReferenceStyle.A1, true, false) || !r.IsFullColumn() && !MetricsProvider.IsValidRows(r.FirstRow() + anchorRow, r.LastRow() + anchorRow) || !r.IsFullRow() && !MetricsProvider.IsValidColumns(r.FirstColumn() + anchorColumn, r.LastColumn() + anchorColumn))
 					{
-						NameReference name = sheet.Book.GetNames().Find(ref e, sheet, true);
+						BondFunctions.NameReference name = sheet.Book.GetNames().Find(ref e, sheet, true);
 						if (name == null)
 							name = sheet.Book.GetNames().Find(workbook.refBuffer, null);
 						if (name != null && name.GetTarget() != null)
@@ -1353,7 +1353,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// order wins.
 				if (AreaCount2() == 1)
 				{
-					foreach (NameReference name in sheet.Book.GetNames().GetAllNames())
+					foreach (BondFunctions.NameReference name in sheet.Book.GetNames().GetAllNames())
 					{
 						if (name.RefersTo(sheet, ref area))
 						{

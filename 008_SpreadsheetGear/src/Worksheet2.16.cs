@@ -16,17 +16,17 @@ internal partial class Worksheet2
       CellCursor cursor = new CellCursor(this, false);
       while (true)
       {
-        CellRecord record = cursor.Current();
+        CellRecord record = cursor.GetCurrentCell();
         if (record == null)
           break;
         if (!record.ProtectionEquals(template))
         {
-          record = cursor.CurrentForWrite();
+          record = cursor.CurrentArea();
           record.CopyProtection(template);
           record.SetProtectionInherited(false);
           changed = true;
         }
-        cursor.MoveNext();
+        cursor.Flush();
       }
       return changed;
     }
@@ -35,7 +35,7 @@ internal partial class Worksheet2
     {
       get
       {
-        return _GetFormat().StyleDefined();
+        return _GetFormat().Dirty();
       }
     }
 
@@ -64,7 +64,7 @@ internal partial class Worksheet2
       {
         CheckValid();
         // Checks the sheet's Hyperlinks collection.
-        return sheet.Hyperlinks.Contains(this);
+        return sheet.Hyperlinks.ContainsAll(this);
       }
     }
 
@@ -80,7 +80,7 @@ internal partial class Worksheet2
       int index = 0;
       do
       {
-        Range2 target = GetArea(index);
+        Range2 target = GetArea2(index);
         if (target.FirstRow() != row || target.LastRow() != row || target.FirstColumn() != column || target.LastColumn() != column)
         {
           sheet.Changes.BeginUpdate();
@@ -202,7 +202,7 @@ internal partial class Worksheet2
     {
       get
       {
-        return _GetFormat().GetVAlign();
+        return _GetFormat().VerticalAlignment();
       }
       set
       {
@@ -214,16 +214,16 @@ internal partial class Worksheet2
         CellCursor cursor = new CellCursor(this, false);
         // A cell is written only when its value differs or alignment is not yet marked as defined,
         // so setting the current value on an already-defined range raises no format action.
-        while (cursor.Current() != null)
+        while (cursor.GetCurrentCell() != null)
         {
-          if (cursor.Current().VerticalAlignment() != value || !cursor.Current().AlignmentDefined())
+          if (cursor.GetCurrentCell().VerticalAlignment() != value || !cursor.GetCurrentCell().AlignmentDefined())
           {
-            CellRecord record = cursor.CurrentForWrite();
+            CellRecord record = cursor.CurrentArea();
             record.SetVerticalAlignment(value);
             record.SetAlignmentDefined(true);
             flag = true;
           }
-          cursor.MoveNext();
+          cursor.Flush();
         }
         if (!flag)
           return;
@@ -235,7 +235,7 @@ internal partial class Worksheet2
     {
       get
       {
-        return _GetFormat().VAlignDefined();
+        return _GetFormat().Wrapping();
       }
     }
 
@@ -278,7 +278,7 @@ internal partial class Worksheet2
     {
       get
       {
-        return _GetFormat().GetWrapText();
+        return _GetFormat().Rotated();
       }
       set
       {
@@ -286,16 +286,16 @@ internal partial class Worksheet2
         _CheckModifyOrFormat(false, false, false, true);
         bool flag = false;
         CellCursor cursor = new CellCursor(this, false);
-        while (cursor.Current() != null)
+        while (cursor.GetCurrentCell() != null)
         {
-          if (cursor.Current().WrapText() != value || !cursor.Current().AlignmentDefined())
+          if (cursor.GetCurrentCell().WrapText() != value || !cursor.GetCurrentCell().AlignmentDefined())
           {
-            CellRecord record = cursor.CurrentForWrite();
+            CellRecord record = cursor.CurrentArea();
             record.SetWrapText(value);
             record.SetAlignmentDefined(true);
             flag = true;
           }
-          cursor.MoveNext();
+          cursor.Flush();
         }
         if (!flag)
           return;
@@ -310,7 +310,7 @@ internal partial class Worksheet2
     {
       get
       {
-        return _GetFormat().WrapTextDefined();
+        return _GetFormat().Vertical();
       }
     }
 
@@ -639,8 +639,8 @@ internal partial class Worksheet2
     {
       CheckValid();
       sheet.CheckDirty();
-      _CheckCutMerge();
-      _UndoRowHeights(_CompleteRows, _CompleteColumns, false);
+      CheckRowsOrColumns();
+      NotifyRangeChanged(_CompleteRows, _CompleteColumns, false);
       CalculationEngine engine = sheet.Owner.Engine;
       engine.Context.AutoFitFonts.Reset();
       BondFunctions.NumericResult fontPi = engine.Context.AutoFitFonts.Acquire();
@@ -763,7 +763,7 @@ internal partial class Worksheet2
         sheet.RefreshArea(rangeFirst.FirstRow(), rangeFirst.FirstColumn(), rangeFirst.LastRow(), rangeFirst.LastColumn());
         if (++index == AreaCount2())
           break;
-        rangeFirst = GetArea(index);
+        rangeFirst = GetArea2(index);
       }
     }
 
@@ -773,7 +773,7 @@ internal partial class Worksheet2
       _CheckModifyOrFormat(true, false, true, true);
       AreaEnumerator raIterator = new AreaEnumerator(this);
       Range2 aRange;
-      while (raIterator.Step(out aRange))
+      while (raIterator.TryGetNext(out aRange))
       {
         // Order matters: values, then formats, merges, hyperlinks and notes are cleared per area.
         // Autofilters are told only after the action is raised.
@@ -800,7 +800,7 @@ internal partial class Worksheet2
       CheckValid();
       AreaEnumerator raIterator = new AreaEnumerator(this);
       Range2 aRange;
-      while (raIterator.Step(out aRange))
+      while (raIterator.TryGetNext(out aRange))
         sheet.RemoveCommentRange(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
     }
 
@@ -849,7 +849,7 @@ internal partial class Worksheet2
       int index = 0;
       do
       {
-        Range2 rangeFirst = GetArea(index);
+        Range2 rangeFirst = GetArea2(index);
         shapes.GetEmbeddedChartSecurityRequirements(rangeFirst.FirstRow(), rangeFirst.FirstColumn(), rangeFirst.LastRow(), rangeFirst.LastColumn(), ref hasLocksOrMacros, ref hasEditableElements);
       }
       while (++index < AreaCount2());
@@ -871,7 +871,7 @@ internal partial class Worksheet2
       int index = 0;
       do
       {
-        Range2 rangeFirst = GetArea(index);
+        Range2 rangeFirst = GetArea2(index);
         shapes.SetEmbeddedChartSecurity(rangeFirst.FirstRow(), rangeFirst.FirstColumn(), rangeFirst.LastRow(), rangeFirst.LastColumn(), formulaProtection);
       }
       while (++index < AreaCount2());
@@ -890,7 +890,7 @@ internal partial class Worksheet2
       _CheckModifyOrFormat(true, false, true, true);
       AreaEnumerator raIterator = new AreaEnumerator(this);
       Range2 aRange;
-      while (raIterator.Step(out aRange))
+      while (raIterator.TryGetNext(out aRange))
         sheet.ClearCellRange(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), true);
     }
 
@@ -900,7 +900,7 @@ internal partial class Worksheet2
       _CheckModifyOrFormat(false, false, false, true);
       AreaEnumerator raIterator = new AreaEnumerator(this);
       Range2 aRange;
-      while (raIterator.Step(out aRange))
+      while (raIterator.TryGetNext(out aRange))
       {
         sheet.RemoveMergesWithin(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn());
         sheet.ClearFormats(aRange.FirstRow(), aRange.FirstColumn(), aRange.LastRow(), aRange.LastColumn(), _CompleteRows || aRange.IsFullRow(), _CompleteColumns || aRange.IsFullColumn(), true, false, true);
@@ -964,7 +964,7 @@ internal partial class Worksheet2
       bool transpose)
     {
       CheckValid();
-      CopyInternal(destination, pasteType, pasteOperation, skipBlanks, transpose, null);
+      PasteFrom(destination, pasteType, pasteOperation, skipBlanks, transpose, null);
     }
 
     private void RefreshDisplay(bool force)

@@ -616,7 +616,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             throw new ArgumentException("Find: 'after' is not contained by the range being searched.");
                     }
                 }
-                advRange.scanAll = true;
+                advRange.wrapAround = true;
                 sheet.RefreshBounds();
                 Range2 globalRef = sheet.usedBounds;
                 // r grows to its union with the used bounds when they overlap, and collapses to

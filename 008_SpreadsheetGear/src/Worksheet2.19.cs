@@ -434,7 +434,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     this.MergeBorder(edge);
                 }
             }
-            private sealed class Border : BorderBase, SpreadsheetGear.IBorder {
+            private sealed class Border : IBorderWithColor, SpreadsheetGear.IBorder {
                 internal bool isDefined;
                 private readonly BorderCollection parent;
                 private ColorValue colorValue;
@@ -462,6 +462,21 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         update.SetColorValue(ColorValue.FromColor(value, true));
                         update.Apply(parent.owner);
                     }
+                }
+                /// <summary>
+                /// The colour as stored (palette, theme or RGB), as the format dialogs set it.
+                /// </summary>
+                public ColorValue Color3() {
+                    this.EnsureLoaded();
+                    return this.colorValue;
+                }
+                public void Color2(ColorValue value) {
+                    this.Save();
+                    BorderUpdate update;
+                    update = default(BorderUpdate);
+                    update.MarkChanged(this.edgeKind);
+                    update.SetColorValue(value);
+                    update.Apply(parent.owner);
                 }
                 public bool ColorDefined {
                     get {
@@ -801,7 +816,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 if (format != null) {
                     format.Owner().GetCellState(false, false, false, true);
                 } else {
-                    characters.GetRange().GetCellState(false, false, false, true);
+                    characters.OwnerRange().GetCellState(false, false, false, true);
                 }
                 isWalkingArea = false;
                 areaWalker = default(CellCursor);
@@ -810,9 +825,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 currentRow = 0;
                 currentColumn = 0;
                 this.areaIndex = 0;
-                if (format != null || characters.GetStart() == 0) {
+                if (format != null || characters.StartIndex() == 0) {
                     isWalkingArea = true;
-                    areaWalker = new CellCursor(format != null ? format.Owner() : characters.GetRange(), false);
+                    areaWalker = new CellCursor(format != null ? format.Owner() : characters.OwnerRange(), false);
                 }
                 if (characters != null) {
                     cellCursor = new CellFormat.CellCharacters.RunCursor(characters);

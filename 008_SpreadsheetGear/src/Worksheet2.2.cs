@@ -1134,7 +1134,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         span = limit;
                     }
                 }
-                SetFormatRange(row, column, row + span - 1, format);
+                SetColumnFormatRange(row, column, row + span - 1, format);
                 // Together with the loop's own ++, this skips the span - 1 rows that
                 // SetFormatRange has already written.
                 rowOffset += span - 1;

@@ -1199,7 +1199,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							}
 						}
 						StoreText(ref workbook.refBuffer, runs, runCount);
-						range.RaiseChange(PageState.Default2);
+						range.RaiseChange(PageState.Value1);
 					}
 				}
 

@@ -14,9 +14,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					this.EnsureWritable();
 					if (!color.IsEmpty())
 					{
-						this.host.fwt.GetCellState(false, false, false, true);
+						this.host.Owner().GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.fwt, false);
+						CellCursor cursor = new CellCursor(this.host.Owner(), false);
 						while (cursor.GetCurrentCell() != null)
 						{
 							// A cell is rewritten only when its pattern colour differs or when it
@@ -69,10 +69,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						// ApplyColor, it removes the pattern.
 						if (value != -2)
 						{
-							this.host.fwt.GetCellState(false, false, false, true);
+							this.host.Owner().GetCellState(false, false, false, true);
 							bool changed = false;
 							ColorValue color = ColorValue.FromIndex(value);
-							CellCursor cursor = new CellCursor(this.host.fwt, false);
+							CellCursor cursor = new CellCursor(this.host.Owner(), false);
 							while (cursor.GetCurrentCell() != null)
 							{
 								if (ColorValue.Differs(cursor.GetCurrentCell().GetFill().GetPatternColor(), color) || !cursor.GetCurrentCell().HasOwnFormat())
@@ -106,9 +106,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					set
 					{
 						this.EnsureWritable();
-						this.host.fwt.GetCellState(false, false, false, true);
+						this.host.Owner().GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.fwt, false);
+						CellCursor cursor = new CellCursor(this.host.Owner(), false);
 						while (cursor.GetCurrentCell() != null)
 						{
 							PatternInfo fill = cursor.GetCurrentCell().GetFill();
@@ -143,9 +143,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					set
 					{
 						this.EnsureWritable();
-						this.host.fwt.GetCellState(false, false, false, true);
+						this.host.Owner().GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.fwt, false);
+						CellCursor cursor = new CellCursor(this.host.Owner(), false);
 						while (cursor.GetCurrentCell() != null)
 						{
 							PatternInfo fill = cursor.GetCurrentCell().GetFill();
@@ -185,9 +185,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					set
 					{
 						this.EnsureWritable();
-						this.host.fwt.GetCellState(false, false, false, true);
+						this.host.Owner().GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.fwt, false);
+						CellCursor cursor = new CellCursor(this.host.Owner(), false);
 						while (cursor.GetCurrentCell() != null)
 						{
 							PatternInfo fill = cursor.GetCurrentCell().GetFill();
@@ -220,9 +220,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					set
 					{
 						this.EnsureWritable();
-						this.host.fwt.GetCellState(false, false, false, true);
+						this.host.Owner().GetCellState(false, false, false, true);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.host.fwt, false);
+						CellCursor cursor = new CellCursor(this.host.Owner(), false);
 						while (cursor.GetCurrentCell() != null)
 						{
 							PatternInfo fill = cursor.GetCurrentCell().GetFill();
@@ -272,7 +272,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 				internal void CommitChanges()
 				{
-					this.host.fwt.RaiseChange(PageState.Value2);
+					this.host.Owner().RaiseChange(PageState.Value2);
 				}
 
 				/// <summary>

@@ -62,7 +62,13 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 					/// <summary>
 					/// The union of the four edge bits.
 					/// </summary>
-					All = 0xf
+					All = 0xf,
+					// The names the format-condition border code uses.
+					Left2 = Left,
+					Top2 = Top,
+					Bottom2 = Bottom,
+					Right2 = Right,
+					All2 = All
 				}
 			}
 		}

@@ -780,18 +780,18 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         if (!f.ᜅ()) {
                                             switch (type) {
                                                 case FormulaKind.Start:
-                                                    BondFunctions.Expression sf = Ranges().ᜀ(ref f, this, row, col, SpreadsheetGear.ReferenceStyle.A1, this, true, false);
+                                                    BondFunctions.Expression sf = Ranges().ParseReference(ref f, this, row, col, SpreadsheetGear.ReferenceStyle.A1, this, true, false);
                                                     if (sf == null)
                                                         tr.ThrowInvalid();
                                                     SetCellFormula(row, col, sf);
-                                                    Ranges().ᜑ();
+                                                    Ranges().EndSession();
                                                     break;
                                                 case FormulaKind.Second:
                                                     if ((mask & FormulaFlags.Flag256) == 0)
                                                         tr.ThrowInvalid();
                                                     BondFunctions.Expression storesf;
                                                     if (attrF) {
-                                                        storesf = Ranges().ᜀ(ref f, this, row, col, SpreadsheetGear.ReferenceStyle.A1, this, true, false);
+                                                        storesf = Ranges().ParseReference(ref f, this, row, col, SpreadsheetGear.ReferenceStyle.A1, this, true, false);
                                                         if (storesf == null)
                                                             tr.ThrowInvalid();
 
@@ -808,7 +808,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                                 shareForms[shareFormIdx] = storesf;
                                                         }
 
-                                                        Ranges().ᜑ();
+                                                        Ranges().EndSession();
                                                     } else if (!chart && (mask & FormulaFlags.Flag256) != 0) {
                                                         storesf = shareForms[shareFormIdx];
                                                         SetCellFormula(row, col, storesf);
@@ -816,12 +816,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                     break;
                                                 case FormulaKind.Third:
                                                     if (!attrF) break;
-                                                    BondFunctions.Expression arrsf = Ranges().ᜀ(ref f, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
+                                                    BondFunctions.Expression arrsf = Ranges().ParseMemArea(ref f, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
                                                     if (arrsf == null)
                                                         tr.ThrowInvalid();
 
                                                     StoreRangeFormula(arrsf, refRange.FirstRow(), refRange.FirstColumn(), refRange.FirstRow(), refRange.FirstColumn(), refRange.LastRow(), refRange.LastColumn(), true);
-                                                    Ranges().ᜑ();
+                                                    Ranges().EndSession();
                                                     break;
                                                 default:
                                                     tr.ThrowInvalid();
@@ -832,7 +832,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                             if (!attrF || row != refRange.FirstRow() || col != refRange.FirstColumn())
                                                 tr.ThrowInvalid(); // must be a data table at row, col.
 
-                                            BondFunctions.Expression tablesf = Ranges().ᜀ(this, row, col, row, col, refRange.LastRow(), refRange.LastColumn(), input1, input2, (mask & FormulaFlags.Flag4) != 0 || (mask & FormulaFlags.Flag8) != 0,
+                                            BondFunctions.Expression tablesf = Ranges().CreateDataTable(this, row, col, row, col, refRange.LastRow(), refRange.LastColumn(), input1, input2, (mask & FormulaFlags.Flag4) != 0 || (mask & FormulaFlags.Flag8) != 0,
                                                 (mask & FormulaFlags.Flag4) != 0 || (mask & FormulaFlags.Flag8) == 0, (mask & FormulaFlags.Flag16) != 0, (mask & FormulaFlags.Flag32) != 0);
                                             StoreRangeFormula(tablesf, row, col, row, col, refRange.LastRow(), refRange.LastColumn(), true);
                                         } else if (!chart && (mask & FormulaFlags.Flag256) != 0) {

@@ -38,9 +38,9 @@ internal partial class Worksheet2
 				private void ApplyFill(Func<CellRecord, bool> differs, Action<PatternInfo> change)
 				{
 					this.EnsureWritable();
-					this.host.fwt.GetCellState(false, false, false, true);
+					this.host.Owner().GetCellState(false, false, false, true);
 					bool changed = false;
-					CellCursor cursor = new CellCursor(this.host.fwt, false);
+					CellCursor cursor = new CellCursor(this.host.Owner(), false);
 					while (cursor.GetCurrentCell() != null)
 					{
 						if (differs(cursor.GetCurrentCell()) || !cursor.GetCurrentCell().HasOwnFormat())

@@ -82,4 +82,32 @@ internal partial class Worksheet2
 	{
 		version = 0L;
 	}
+
+	/// <summary>
+	/// An internal drop-down (a validation's list) asks for its items again.
+	/// </summary>
+	internal void UpdateInternalShape(DrawingContainer.ShapeImpl shape)
+	{
+		if (Hyperlinks.IsPopupShape(shape))
+			Hyperlinks.UpdateDropDown(false);
+	}
+
+	/// <summary>
+	/// A filter drop-down read from a file joins the sheet's filter; false when the sheet has no
+	/// filter to take it.
+	/// </summary>
+	internal bool TryAttachFilterDropDown(DrawingContainer.ShapeImpl shape)
+	{
+		return Extension != null && Extension.TryAttachShape(shape);
+	}
+
+	/// <summary>
+	/// After the last record of a sheet: the filter read from its AutoFilterInfo and AutoFilter
+	/// records is finished as the xlsx reader finishes the one it reads.
+	/// </summary>
+	internal void FinishReading()
+	{
+		if (Extension != null)
+			FinishAutoFilter();
+	}
 }

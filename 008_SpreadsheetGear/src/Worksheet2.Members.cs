@@ -190,7 +190,7 @@ internal partial class Worksheet2
 			{
 				IComment comment = ShapeCollection.GetComment(row, column);
 				if (comment != null)
-					comment.Delete();
+					comment.Shape.Delete();
 			}
 		}
 	}
@@ -421,7 +421,7 @@ internal partial class Worksheet2
 	/// </summary>
 	internal void ClearSequenceCache()
 	{
-		MarkChanged(true);
+		SetFlagsUpward(true);
 	}
 
 	internal bool IsDefaultRowFormat(CellRecord format)
@@ -503,4 +503,29 @@ internal partial class Worksheet2
 		}
 	}
 	#endregion
+	internal partial class RangeImpl
+	{
+		/// <summary>
+		/// Wrapped text lays out on more lines: the rows of the range are fitted again when next
+		/// read.
+		/// </summary>
+		private void _RemoteDependentUpdate()
+		{
+			for (int i = 0; i < AreaCount2(); i++)
+			{
+				Range2 range = GetArea2(i);
+				sheet.CellFlags.SetBits(range.FirstRow(), range.LastRow(), 256, false);
+			}
+			sheet.InvalidateVersion(false);
+		}
+
+		/// <summary>
+		/// Only a range of a sheet that is still in its workbook can become the active cell.
+		/// </summary>
+		private void _CheckActivatable()
+		{
+			if (!sheet.IsAttached())
+				throw new InvalidOperationException("The worksheet is no longer part of a workbook.");
+		}
+	}
 }

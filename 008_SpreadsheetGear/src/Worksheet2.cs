@@ -33,7 +33,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	private int rangeVersion;
 	private long version;
 	private CharBuffer formatCache;
-	internal BondFunctions.NameReference.DefinedNameCollection.PivotCache namesCollection;
+	internal BondFunctions.NameReference.DefinedNameCollection namesCollection;
 	private MergeTracker DisplayOptions;
 	private PageSetupInternals commentSet;
 	private bool isDirty;
@@ -1294,7 +1294,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	}
 	internal TextMetrics GetMetrics(bool showFormulas, int zoom)
 	{
-		columnInfoCache = Workbook.GetMetrics(columnInfoCache, WorkbookContext2, showFormulas, zoom);
+		columnInfoCache = Workbook.FindOrCreateSelection(columnInfoCache, WorkbookContext2, showFormulas, zoom);
 		this.ApplyMetrics(columnInfoCache);
 		return columnInfoCache;
 	}

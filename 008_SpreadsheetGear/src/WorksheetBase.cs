@@ -978,6 +978,15 @@ internal class WorksheetBase : CellStoreBase
 		return grown;
 	}
 
+	/// <summary>
+	/// The sheet holds cells to calculate: the sheet, its workbook and the workbook set are marked
+	/// so that the next calculation reaches it; with recalc its chains are flagged too.
+	/// </summary>
+	internal void MarkChanged(bool recalc)
+	{
+		SetFlagsUpward(recalc);
+	}
+
 	protected void MarkChanged(int row, int column)
 	{
 		Calculation2[] columns = this.Columns2;

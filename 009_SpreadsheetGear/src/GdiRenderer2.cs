@@ -411,7 +411,7 @@ internal class GraphicsContext : ShapeRenderer
 
 	internal override void DrawOutline(UIElement drawable, ChartItem fill, LineFormat pen)
 	{
-		ElementKind kind = drawable.Kind();
+		ElementKind kind = drawable.GetKind();
 		switch (kind)
 		{
 		case ElementKind.Arrow:

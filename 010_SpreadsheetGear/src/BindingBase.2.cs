@@ -272,9 +272,9 @@ internal abstract partial class BindingBase
 
 	internal partial class ListBinding : BindingBase
 	{
-		private partial class EnumListItem : RENNOTIA.Windows.Forms.EnumDetail<NumberFormatItem.NumberFormatCategory> 
+		private partial class EnumListItem : RENNOTIA.Windows.Forms.EnumDetail<NumberFormatCategory> 
 		{
-			internal EnumListItem(string A_1, NumberFormatItem.NumberFormatCategory A_2) 
+			internal EnumListItem(string A_1, NumberFormatCategory A_2) 
 				: base(A_1, A_2)
 			{
 				items = new System.Collections.Generic.List<string>();
@@ -282,14 +282,14 @@ internal abstract partial class BindingBase
 
 			internal void AddIfMatches
 				(string name, 
-			 	 NumberFormatItem.NumberFormatCategory targets)
+			 	 NumberFormatCategory targets)
 			{
 				bool okay;
 				// All accepts every format. Custom needs an exact match. The other categories
 				// accept any format that shares one of their flag bits.
-				if(Value == NumberFormatItem.NumberFormatCategory.All)
+				if(Value == NumberFormatCategory.All)
 					okay = true;
-				else if(Value == NumberFormatItem.NumberFormatCategory.Custom)
+				else if(Value == NumberFormatCategory.Custom)
 					okay = targets == Value;
 				else
 					okay = ((targets & Value) != 0);

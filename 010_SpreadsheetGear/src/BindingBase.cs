@@ -79,9 +79,9 @@ internal abstract partial class BindingBase
 		return GetActiveValidator().GetWorkbook();
 	}
 
-	internal InternalWorkbook GetWorkbookView()
+	internal EvaluationContext GetWorkbookView()
 	{
-		return GetWorkbook() as InternalWorkbook;
+		return GetWorkbook() as EvaluationContext;
 	}
 
 	internal IColors GetColors()
@@ -305,7 +305,7 @@ internal abstract partial class BindingBase
 		internal override void UpdateEnabledState()
 		{
 			if (GetBoundControl() != null)
-				GetBoundControl().Enabled = alignmentModel.IsEnabled();
+				GetBoundControl().Enabled = alignmentModel.CanApplyAll;
 		}
 
 		internal void SetModel(AlignmentFormatting.AlignmentModelBase state)
@@ -316,9 +316,9 @@ internal abstract partial class BindingBase
 
 		internal override void ApplyModel()
 		{
-			HAlign[] hAligns = alignmentModel.GetAvailableHAligns();
+			HAlign[] hAligns = alignmentModel.HorizontalAlignmentOptions;
 			SpreadsheetUiHelpers.SyncListItems(horizontalCombo, SpreadsheetUiHelpers.HorizontalAlignTexts(hAligns));
-			VAlign[] vAligns = alignmentModel.GetAvailableVAligns();
+			VAlign[] vAligns = alignmentModel.VerticalAlignmentOptions;
 			SpreadsheetUiHelpers.SyncListItems(verticalCombo, SpreadsheetUiHelpers.VerticalAlignTexts(vAligns));
 
 			HAlign hAlign;
@@ -333,18 +333,18 @@ internal abstract partial class BindingBase
 			bool orientationDefined;
 			// When no command can run, fixed neutral values are shown so the controls do not keep
 			// a previous selection.
-			if (alignmentModel.IsCommandExecutable())
+			if (alignmentModel.CanApply)
 			{
-				hAlign = alignmentModel.GetHAlign();
-				hAlignDefined = alignmentModel.IsHAlignDefined();
-				vAlign = alignmentModel.GetVAlign();
-				vAlignDefined = alignmentModel.IsVAlignDefined();
-				wrapText = alignmentModel.GetWrapText();
-				wrapTextDefined = alignmentModel.IsWrapTextDefined();
-				mergeCells = alignmentModel.GetMergeCells();
-				mergeCellsDefined = alignmentModel.IsMergeCellsDefined();
-				orientation = alignmentModel.GetOrientation();
-				orientationDefined = alignmentModel.IsOrientationDefined();
+				hAlign = alignmentModel.HorizontalAlignment;
+				hAlignDefined = alignmentModel.HorizontalAlignmentDefined;
+				vAlign = alignmentModel.VerticalAlignment;
+				vAlignDefined = alignmentModel.VerticalAlignmentDefined;
+				wrapText = alignmentModel.WrapText;
+				wrapTextDefined = alignmentModel.WrapTextDefined;
+				mergeCells = alignmentModel.MergeCells;
+				mergeCellsDefined = alignmentModel.MergeCellsDefined;
+				orientation = alignmentModel.Orientation;
+				orientationDefined = alignmentModel.OrientationDefined;
 			}
 			else
 			{
@@ -406,29 +406,29 @@ internal abstract partial class BindingBase
 
 		internal override void WriteValue(object control)
 		{
-			if (alignmentModel.IsCommandExecutable())
+			if (alignmentModel.CanApply)
 			{
 				Command command;
 				AlignmentFormatting.AlignmentState edit;
-				alignmentModel.GetEditCommand(out command, out edit);
+				alignmentModel.CreateCommand(out command, out edit);
 				if (control == horizontalCombo)
-					edit.SetHAlign(SpreadsheetUiHelpers.ParseHorizontalAlign(horizontalCombo.Text));
+					edit.SetHorizontalAlignment(SpreadsheetUiHelpers.ParseHorizontalAlign(horizontalCombo.Text));
 				else if (control == verticalCombo)
-					edit.SetVAlign(SpreadsheetUiHelpers.ParseVerticalAlign(verticalCombo.Text));
+					edit.SetVerticalAlignment(SpreadsheetUiHelpers.ParseVerticalAlign(verticalCombo.Text));
 				else if (control == wrapTextCheck)
 					edit.SetWrapText(wrapTextCheck.Checked);
 				else if (control == mergeCellsCheck)
 					edit.SetMergeCells(mergeCellsCheck.Checked);
 				else if (control == rotationZeroRadio)
-					edit.SetRotation(0);
+					edit.SetOrientation(0);
 				else if (control == rotation90Radio)
-					edit.SetRotation(90);
+					edit.SetOrientation(90);
 				else if (control == rotationMinus90Radio)
-					edit.SetRotation(-90);
+					edit.SetOrientation(-90);
 				else if (control == rotationStackedRadio)
-					edit.SetRotation(255);
+					edit.SetOrientation(255);
 				else if (control == rotationNumeric)
-					edit.SetRotation(angleBinding.GetInt());
+					edit.SetOrientation(angleBinding.GetInt());
 
 				// A rejected command re-reads the model; commandFailed is still set at this point,
 				// which forces the compare in ApplyModel to rewrite the controls.
@@ -479,7 +479,7 @@ internal abstract partial class BindingBase
 		private bool lastItalicDefined;
 		private UnderlineStyle lastUnderline;
 		private bool lastUnderlineDefined;
-		private ColorSpec lastColor;
+		private ColorValue lastColor;
 		private bool lastColorDefined;
 		private bool lastStrikethrough;
 		private bool lastStrikethroughDefined;
@@ -506,7 +506,7 @@ internal abstract partial class BindingBase
 			SetMaxDropDownItems(fontSizeList, 8);
 			SetMaxDropDownItems(underlineList, 8);
 			// The font color picker does not allow None, since a font always has a color.
-			this.colorPicker.SetPaletteColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColumnNames.DefaultFontColor));
+			this.colorPicker.SetPaletteColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColorIndexes.DefaultFontColor));
 			this.colorPicker.SetAllowNone(false);
 
 			fontNameList.SelectedValueChanged += new EventHandler(OnListSelectionChanged);
@@ -523,15 +523,15 @@ internal abstract partial class BindingBase
 		{
 			if (GetBoundControl() != null)
 			{
-				GetBoundControl().Enabled = fontModel.IsEnabled();
+				GetBoundControl().Enabled = fontModel.CanApply();
 				// The name and size controls are only adjusted while the panel is enabled; a
 				// disabled parent already disables them.
 				if (GetBoundControl().Enabled)
 				{
-					this.fontNameLabel.Enabled = fontModel.IsFontNameEditable();
-					fontNameList.Enabled = fontModel.IsFontNameEditable();
-					this.fontSizeLabel.Enabled = fontModel.IsFontSizeEditable();
-					fontSizeList.Enabled = fontModel.IsFontSizeEditable();
+					this.fontNameLabel.Enabled = fontModel.SupportsFormatting();
+					fontNameList.Enabled = fontModel.SupportsFormatting();
+					this.fontSizeLabel.Enabled = fontModel.SupportsStyle();
+					fontSizeList.Enabled = fontModel.SupportsStyle();
 				}
 			}
 		}
@@ -547,7 +547,7 @@ internal abstract partial class BindingBase
 
 		internal override void ApplyModel()
 		{
-			UnderlineStyle[] underlineOptions = fontModel.GetUnderlineOptions();
+			UnderlineStyle[] underlineOptions = fontModel.UnderlineStyles();
 			SpreadsheetUiHelpers.SyncListItems(underlineList, SpreadsheetUiHelpers.UnderlineStyleTexts(underlineOptions));
 			string fontName;
 			bool fontNameDefined;
@@ -559,19 +559,19 @@ internal abstract partial class BindingBase
 			bool italicDefined;
 			UnderlineStyle underline;
 			bool underlineDefined;
-			ColorSpec color;
+			ColorValue color;
 			bool colorDefined;
 			bool strikethrough;
 			bool strikethroughDefined;
-			if (fontModel.IsCommandExecutable())
+			if (fontModel.HasFormat())
 			{
-				// The color comes from FontWrapper, so GetFont is expected to return one here; a
-				// different IFont would give null at GetColorSpec.
+				// The color comes from IFontWithColor, so GetFont is expected to return one here; a
+				// different IFont would give null at Color5.
 				IFont font = fontModel.GetFont();
-				FontWrapper nativeFont = font as FontWrapper;
+				IFontWithColor nativeFont = font as IFontWithColor;
 				// A name or size that cannot be edited is cached as null or 0 with an undefined
 				// flag, so the combo shows nothing.
-				if (fontModel.IsFontNameEditable())
+				if (fontModel.SupportsFormatting())
 				{
 					fontName = font.Name;
 					fontNameDefined = font.NameDefined;
@@ -581,7 +581,7 @@ internal abstract partial class BindingBase
 					fontName = null;
 					fontNameDefined = false;
 				}
-				if (fontModel.IsFontSizeEditable())
+				if (fontModel.SupportsStyle())
 				{
 					fontSize = font.Size;
 					fontSizeDefined = font.SizeDefined;
@@ -597,7 +597,7 @@ internal abstract partial class BindingBase
 				italicDefined = font.ItalicDefined;
 				underline = font.Underline;
 				underlineDefined = font.UnderlineDefined;
-				color = nativeFont.GetColorSpec();
+				color = nativeFont.Color5();
 				colorDefined = font.ColorDefined;
 				strikethrough = font.Strikethrough;
 				strikethroughDefined = font.StrikethroughDefined;
@@ -616,7 +616,7 @@ internal abstract partial class BindingBase
 				italicDefined = true;
 				underline = UnderlineStyle.None;
 				underlineDefined = true;
-				color = ColorSpec.Automatic;
+				color = ColorValue.Automatic;
 				colorDefined = true;
 				strikethrough = false;
 				strikethroughDefined = true;
@@ -624,7 +624,7 @@ internal abstract partial class BindingBase
 
 			if (fontName != this.lastFontName || fontNameDefined != this.lastFontNameDefined || fontSize != this.lastFontSize || fontSizeDefined != this.lastFontSizeDefined ||
 				bold != lastBold || boldDefined != this.lastBoldDefined || italic != this.lastItalic || italicDefined != lastItalicDefined || underline != lastUnderline || underlineDefined != lastUnderlineDefined ||
-				ColorSpec.Differs(color, lastColor) || colorDefined != lastColorDefined || strikethrough != lastStrikethrough || strikethroughDefined != lastStrikethroughDefined)
+				ColorValue.Differs(color, lastColor) || colorDefined != lastColorDefined || strikethrough != lastStrikethrough || strikethroughDefined != lastStrikethroughDefined)
 			{
 				this.lastFontName = fontName;
 				this.lastFontNameDefined = fontNameDefined;
@@ -658,11 +658,11 @@ internal abstract partial class BindingBase
 
 		internal override void WriteValue(object control)
 		{
-			if (fontModel.IsCommandExecutable())
+			if (fontModel.HasFormat())
 			{
 				Command command;
 				FormatOperations.FontFormat edit;
-				fontModel.GetEditCommand(out command, out edit);
+				fontModel.CreateCommand(out command, out edit);
 				if (control == fontNameList)
 					edit.SetFontName(fontNameList.Text);
 				else if (control == fontStyleList)
@@ -679,7 +679,7 @@ internal abstract partial class BindingBase
 					// Text that does not parse as a number leaves the size unchanged, but the
 					// command still runs.
 					if (Double.TryParse(fontSizeList.Text, out size))
-						edit.SetSize(size);
+						edit.SetFontSize(size);
 				}
 				else if (control == underlineList)
 					edit.SetUnderline(SpreadsheetUiHelpers.ParseUnderlineStyle(underlineList.Text));
@@ -894,7 +894,7 @@ internal abstract partial class BindingBase
 
 	internal partial class ListBinding : BindingBase
 	{
-		private Messaging.FormatChangedArgs numberFormatModel;
+		private FormatCategory numberFormatModel;
 		private ListControl categoryList;
 		private ListControl formatList;
 		private TextBox formatTextBox;
@@ -938,7 +938,7 @@ internal abstract partial class BindingBase
 				GetBoundControl().Enabled = numberFormatModel.IsEnabled();
 		}
 
-		internal void SetModel(Messaging.FormatChangedArgs state)
+		internal void SetModel(FormatCategory state)
 		{
 			this.numberFormatModel = state;
 			RefreshFromModel();
@@ -989,12 +989,12 @@ internal abstract partial class BindingBase
 			if (numberFormatModel.IsCommandExecutable())
 			{
 				Command command;
-				Messaging.NumberFormatUpdate edit;
+				NumberFormatState.NumberFormatOptions edit;
 				numberFormatModel.GetEditCommand(out command, out edit);
 				if (control == sourceLinkedCheck)
 					edit.SetLinkedCell(sourceLinkedCheck.Checked);
 				else if (control == formatList || control == formatTextBox)
-					edit.SetDisplayFormat(GetFormatText());
+					edit.SetNumberFormat(GetFormatText());
 
 				if (!ExecuteCommand(command))
 					RefreshFromModel();
@@ -1003,9 +1003,9 @@ internal abstract partial class BindingBase
 
 		internal override bool CanValidate(object control)
 		{
-			NumberFormatList formats = GetFormatCatalog();
+			NumberFormat2.NumberFormatTable formats = GetFormatCatalog();
 			// With no workbook there is no catalog to check against, so any text is accepted.
-			return formats == null || formats.IsValidFormat(GetFormatText());
+			return formats == null || formats.TryParse(GetFormatText());
 		}
 
 		private void OnLinkedChanged(object sender, EventArgs e)
@@ -1037,11 +1037,11 @@ internal abstract partial class BindingBase
 
 		private void RebuildFormatItems()
 		{
-			NumberFormatList formats = GetFormatCatalog();
+			NumberFormat2.NumberFormatTable formats = GetFormatCatalog();
 			// With a catalog, at least 164 indices are walked even if it reports fewer; GetItem
 			// may return null for a gap, which the loop skips. Without a workbook the length is 0,
 			// which clears every category once and then keeps them empty.
-			int length = formats == null ? 0 : Math.Max(164, formats.GetCount());
+			int length = formats == null ? 0 : Math.Max(164, formats.CustomCount());
 			// The category lists are rebuilt only when the catalog size changes; a catalog that
 			// changes content while keeping the same count is not re-read here.
 			if (length != lastItemCount)
@@ -1051,11 +1051,11 @@ internal abstract partial class BindingBase
 					categoryItems[i].ClearItems();
 				for (int i = 0; i < length; i++)
 				{
-					NumberFormatItem numberFormat = formats.GetItem(i);
+					NumberFormat2 numberFormat = formats.GetBuiltinOrLoad(i);
 					if (numberFormat != null)
 					{
 						NumberFormatCategory category = numberFormat.GetCategory();
-						string formatCode = numberFormat.GetFormatCode(false);
+						string formatCode = numberFormat.ToText(false);
 						if (formatCode != null && formatCode.Length > 0)
 						{
 							for (int j = 0; j < categoryItems.Count; j++)
@@ -1066,9 +1066,9 @@ internal abstract partial class BindingBase
 			}
 		}
 
-		private NumberFormatList GetFormatCatalog()
+		private NumberFormat2.NumberFormatTable GetFormatCatalog()
 		{
-			InternalWorkbook workbook = GetWorkbookView();
+			EvaluationContext workbook = GetWorkbookView();
 			if (workbook != null)
 				return workbook.GetNumberFormats();
 			return null;
@@ -1126,7 +1126,7 @@ internal abstract partial class BindingBase
 		{
 			if (GetSelectedCategory() == null)
 				return null;
-			return GetSelectedCategory().Items;
+			return GetSelectedCategory().Items();
 		}
 
 		private void RefreshFormatList()

@@ -591,6 +591,11 @@ internal static class DrawingHelpers
     {
         return SystemInformation.HighContrast;
     }
+
+    internal static GridRectangle ToGridRectangle(Rectangle rectangle)
+    {
+        return new GridRectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
+    }
 }
 
 /// <summary>

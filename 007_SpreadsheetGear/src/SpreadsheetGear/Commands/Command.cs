@@ -10,6 +10,7 @@ namespace SpreadsheetGear.Commands
 	public abstract class Command
 	{
 		private IWorkbook _workbook;
+		private IWorkbookSet _workbookSet;
 		private IWorkbookWindow _workbookView;
 		private Exception _exception;
 		private bool _displayException;
@@ -27,6 +28,18 @@ namespace SpreadsheetGear.Commands
 			: this()
 		{
 			Init(workbook);
+		}
+
+		/// <summary>
+		/// A command that makes its workbook (a new or opened one) runs under the set's lock until
+		/// it calls Init.
+		/// </summary>
+		protected Command(IWorkbookSet workbookSet)
+			: this()
+		{
+			if (workbookSet == null)
+				throw new ArgumentNullException("workbookSet");
+			_workbookSet = workbookSet;
 		}
 
 		public abstract string DisplayText { get; }
@@ -64,7 +77,7 @@ namespace SpreadsheetGear.Commands
 
 		internal IWorkbookSet WorkbookSet
 		{
-			get { return _workbook.WorkbookSet; }
+			get { return _workbook == null ? _workbookSet : _workbook.WorkbookSet; }
 		}
 
 		internal PanelContext UIManager

@@ -316,12 +316,12 @@ namespace SpreadsheetGear.Commands
 		{
 			// Stays enabled while the workbook set UI is suspended only if edit checks are being
 			// suppressed.
-			get { return CanRedo && (!UIManager.IsWorkbookSetUISuspended() || EditManager.IsSuppressingEditChecks()); }
+			get { return CanRedo && (!UIManager.IsEditing || EditManager.IsSuppressingEditChecks()); }
 		}
 	
 		internal bool UndoEnabled
 		{
-			get { return CanUndo && (!UIManager.IsWorkbookSetUISuspended() || EditManager.IsSuppressingEditChecks()); }
+			get { return CanUndo && (!UIManager.IsEditing || EditManager.IsSuppressingEditChecks()); }
 		}
 	
 		internal bool UndoSupported

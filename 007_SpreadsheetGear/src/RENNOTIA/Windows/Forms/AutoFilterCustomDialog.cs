@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace RENNOTIA.Windows.Forms
 {
-	internal class AutoFilterCustomDialog : WorkbookDialogBase
+	internal class AutoFilterCustomDialog : DialogFormBase
 	{
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.TableLayoutPanel tableLayoutPanelMain;
@@ -61,13 +61,13 @@ namespace RENNOTIA.Windows.Forms
 		/// Both value boxes are cleared first and then get the same items in the same order, so a
 		/// repeated call never duplicates entries.
 		/// </summary>
-		private void AddCriteriaItems(ICriteriaCollection items)
+		private void AddCriteriaItems(FilterValueItem.FilterValueCollector items)
 		{
 			comboBoxCriteria1.Items.Clear();
 			comboBoxCriteria2.Items.Clear();
-			for (int count = items.GetCount(), i = 0; i < count; i++)
+			for (int count = items.ᜁ(), i = 0; i < count; i++)
 			{
-				string text = items.GetItem(i).GetValueText();
+				string text = items.ᜀ(i).ᜃ();
 				comboBoxCriteria1.Items.Add(text);
 				comboBoxCriteria2.Items.Add(text);
 			}
@@ -365,7 +365,7 @@ namespace RENNOTIA.Windows.Forms
 			// keep their defaults.
 			if (GetFormSettings() != null)
 			{
-				var autoFilterInfo = GetFormSettings().GetAutoFilterInfo() as AutoFilterData;
+				var autoFilterInfo = GetFormSettings().GetTarget() as AutoFilterData;
 				if (autoFilterInfo != null)
 					InitFields(autoFilterInfo);
 			}
@@ -374,32 +374,32 @@ namespace RENNOTIA.Windows.Forms
 			{
 				// Any operator other than Or checks And, so one radio button is always set once
 				// filter info exists.
-				if (AutoFilterInfo.GetOperator() == SpreadsheetGear.AutoFilterOperator.Or)
+				if (AutoFilterInfo.Operator() == SpreadsheetGear.AutoFilterOperator.Or)
 					IsCheckedOr = true;
 				else
 					IsCheckedAnd = true;
 
-				ConditionOperator op1 = AutoFilterInfo.GetOperator1();
-				ConditionOperator op2 = AutoFilterInfo.GetOperator2();
+				ConditionOperator op1 = (ConditionOperator)AutoFilterInfo.PendingFirstCondition();
+				ConditionOperator op2 = (ConditionOperator)AutoFilterInfo.PendingSecondCondition();
 				string val1 = "";
 				string val2 = "";
 
-				SpreadsheetGear.AutoFilterOperator operatorValue = AutoFilterInfo.GetOperator();
+				SpreadsheetGear.AutoFilterOperator operatorValue = AutoFilterInfo.Operator();
 				// None counts here as well, so a single-condition filter still loads its stored
 				// criteria.
-				if (operatorValue == SpreadsheetGear.AutoFilterOperator.None || operatorValue == SpreadsheetGear.AutoFilterOperator.And || operatorValue == SpreadsheetGear.AutoFilterOperator.Or)
+				if (operatorValue == SpreadsheetGear.AutoFilterOperator.Custom || operatorValue == SpreadsheetGear.AutoFilterOperator.And || operatorValue == SpreadsheetGear.AutoFilterOperator.Or)
 				{
-					if (AutoFilterInfo.GetNewCriteria1() != null)
+					if (AutoFilterInfo.Criteria1Text() != null)
 					{
 						// The stored new criteria replace the plain operators only when the filter
 						// is Excel compatible or the new operators match op1 and op2. Otherwise
 						// both value boxes stay empty and the plain operators are shown.
-						if (AutoFilterInfo.IsExcelCompatible() || (AutoFilterInfo.GetNewOperator1() == op1 && AutoFilterInfo.GetNewOperator2() == op2))
+						if (AutoFilterInfo.IgnoreChanges() || ((ConditionOperator)AutoFilterInfo.FirstCondition() == op1 && (ConditionOperator)AutoFilterInfo.SecondCondition() == op2))
 						{
-							op1 = AutoFilterInfo.GetNewOperator1();
-							op2 = AutoFilterInfo.GetNewOperator2();
-							val1 = AutoFilterInfo.GetNewCriteria1();
-							val2 = AutoFilterInfo.GetNewCriteria2();
+							op1 = (ConditionOperator)AutoFilterInfo.FirstCondition();
+							op2 = (ConditionOperator)AutoFilterInfo.SecondCondition();
+							val1 = AutoFilterInfo.Criteria1Text();
+							val2 = AutoFilterInfo.Criteria2Text();
 						}
 					}
 				}
@@ -415,9 +415,9 @@ namespace RENNOTIA.Windows.Forms
 		{
 			_autoFilterInfo = autoFilterInfo;
 			// The column header text is appended to the title, separated by " - ".
-			SetTitle("Custom Filter" + " - " + AutoFilterInfo.GetHeaderText());
+			SetTitle("Custom Filter" + " - " + AutoFilterInfo.ColumnHeaderText());
 
-			AddCriteriaItems(AutoFilterInfo.GetCriteriaList());
+			AddCriteriaItems(AutoFilterInfo.ValueCollector());
 		}
 
 		internal override void SetEx(object sender)
@@ -430,7 +430,7 @@ namespace RENNOTIA.Windows.Forms
 			// conditions are joined with And.
 			var filterOperator = IsCheckedOr ? SpreadsheetGear.AutoFilterOperator.Or : SpreadsheetGear.AutoFilterOperator.And;
 			Command command = new CellCommands.FilterCommand(AutoFilterRange,
-				AutoFilterInfo.GetFilterColumn(), criteria1, criteria2, filterOperator);
+				AutoFilterInfo.ColumnOffset(), criteria1, criteria2, filterOperator);
 			ExecuteCommand(command);
 		}
 
@@ -440,7 +440,7 @@ namespace RENNOTIA.Windows.Forms
 
 		private SpreadsheetGear.IAutoFilter AutoFilter { get { return GetActiveValidator().GetAutoFilter(); } }
 		private SpreadsheetGear.IRange AutoFilterRange { get { return GetActiveValidator().GetAutoFilterRange(); } }
-		private SpreadsheetGear.IFilter Filter { get { return AutoFilter.Filters[AutoFilterInfo.GetFilterColumn()]; } }
+		private SpreadsheetGear.IFilter Filter { get { return AutoFilter.Filters[AutoFilterInfo.ColumnOffset()]; } }
 
 		/// <summary>
 		/// These read and write the operator through its display text, so the combo items must be

@@ -8,7 +8,7 @@ namespace RENNOTIA.Windows.Forms
 	using SpreadsheetGear.Windows.Forms;
 
 	/// <summary> Dialog for the UI for the data series commands </summary>
-	internal class DataSeriesDialog : WorkbookDialogBase
+	internal class DataSeriesDialog : DialogFormBase
 	{
 		InputValidator _validatorStep;
 		InputValidator _validatorStop;
@@ -19,9 +19,9 @@ namespace RENNOTIA.Windows.Forms
 			InitializeComponent();
 			// Both boxes accept fixed-point numbers and may be left empty; an empty value is given
 			// a meaning in Step and Stop.
-			_validatorStep = AddValidator(textBoxStep, ValidationRules.Fixed, 0d, 0d);
+			_validatorStep = CreateSliderBinding(textBoxStep, ValidationRules.Fixed, 0d, 0d);
 			_validatorStep.SetCanBeEmpty(true);
-			_validatorStop = AddValidator(textBoxStop, ValidationRules.Fixed, 0d, 0d);
+			_validatorStop = CreateSliderBinding(textBoxStop, ValidationRules.Fixed, 0d, 0d);
 			_validatorStop.SetCanBeEmpty(true);
 		}
 
@@ -31,7 +31,7 @@ namespace RENNOTIA.Windows.Forms
 			radioButtonTypeLinear.Checked = true;
 			radioButtonDateDay.Checked = true;
 			// Step starts at 1, matching the value used when it is empty or not applicable.
-			_validatorStep.SetValue("1");
+			_validatorStep.SetText("1");
 		}
 
 		internal override void SetEx(object sender)
@@ -46,7 +46,7 @@ namespace RENNOTIA.Windows.Forms
 
 		internal override void ValidateUIStateEx()
 		{
-			bool hasSelected = GetActiveValidator().HasSelectedRange();
+			bool hasSelected = GetActiveValidator().HasRange;
 			bool enabled = hasSelected && UsesDate;
 			bool usesStepStop = hasSelected && UsesStepStop;
 
@@ -75,7 +75,7 @@ namespace RENNOTIA.Windows.Forms
 		{
 			// A single area wider than it is tall defaults to filling across, e.g. 1 row by 5
 			// columns; multiple areas, no active range or a square or tall range fill down.
-			if (GetActiveValidator().HasActiveRange() && GetWorksheetRange().AreaCount == 1 && GetWorksheetRange().RowCount < GetWorksheetRange().ColumnCount)
+			if (GetActiveValidator().HasSelectionRange && GetWorksheetRange().AreaCount == 1 && GetWorksheetRange().RowCount < GetWorksheetRange().ColumnCount)
 			{
 				radioButtonFillAcross.Checked = true;
 			}

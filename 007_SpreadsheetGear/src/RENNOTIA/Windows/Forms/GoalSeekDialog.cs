@@ -107,10 +107,10 @@ namespace RENNOTIA.Windows.Forms
 		{
 			if (this.IsSeeking)
 			{
-				if (false == _goalSeeker.Worksheet.IsProtected())
+				if (false == _goalSeeker.Worksheet.ProtectContents)
 				{
 					CalcEngine e = _goalSeeker.Engine;
-					if (e.GetCalculationState() != CalculationState.Idle && e.BackgroundCalculation)
+					if (!e.IsLockIdle() && e.BackgroundCalculation)
 						return;
 				}
 				this.StartStopGoalSeeking();
@@ -125,7 +125,7 @@ namespace RENNOTIA.Windows.Forms
 
 			if (_updateControls)
 			{
-				bool haveData = this.GetActiveValidator().HaveData();
+				bool haveData = this.GetActiveValidator().CanGoalSeek;
 				this.labelChangingCell.Enabled = haveData;
 				this.labelCurrentValue.Enabled = haveData;
 				this.labelCurrentValueInfo.Enabled = haveData;
@@ -151,7 +151,7 @@ namespace RENNOTIA.Windows.Forms
 			}
 		}
 
-		void CellCommands.RangeCommand.ICancelable.Undone()
+		void CellCommands.RangeCommand.ICancelable.Restore()
 		{
 			this.StopSeeking();
 		}
@@ -161,7 +161,7 @@ namespace RENNOTIA.Windows.Forms
 			get
 			{
 				CellCommands.RangeCommand c = this.ValidatedCommand;
-				return c != null ? c.GetChangingCell() : this.EvaluateRange(textBoxChangingCell.Text);
+				return c != null ? c.GetGoalRange() : this.EvaluateRange(textBoxChangingCell.Text);
 			}
 		}
 		
@@ -203,7 +203,7 @@ namespace RENNOTIA.Windows.Forms
 			get
 			{
 				CellCommands.RangeCommand c = this.ValidatedCommand;
-				return c != null ? c.GetTargetCell() : this.EvaluateRange(textBoxTargetCell.Text);
+				return c != null ? c.GetChangingRange() : this.EvaluateRange(textBoxTargetCell.Text);
 			}
 		}
 		
@@ -237,7 +237,7 @@ namespace RENNOTIA.Windows.Forms
 
 		private IRange EvaluateRange(string formula)
 		{
-			if (this.GetActiveValidator().HaveWorkbookSet())
+			if (this.GetActiveValidator().HasWorksheet)
 				return this.GetActiveWorksheet().EvaluateRange(formula);
 			return null;
 		}
@@ -259,7 +259,7 @@ namespace RENNOTIA.Windows.Forms
 		private void InitTargetCell()
 		{
 			if (textBoxTargetCell.Text.Length == 0)
-				textBoxTargetCell.Text = this.GetActiveValidator().HaveActiveCell()
+				textBoxTargetCell.Text = this.GetActiveValidator().HasSelectionRange
 					? this.GetAddress(this.GetActiveRange()) : "";
 		}
 
@@ -338,7 +338,7 @@ namespace RENNOTIA.Windows.Forms
 				CellCommands.RangeCommand c = _command;
 				if (c != null)
 				{
-					if (((Worksheet2)c.GetTargetCell().Worksheet).IsProtected() == false && (object)this.GetCommandManager().CurrentUndo == (object)c)
+					if (((Worksheet2)c.GetChangingRange().Worksheet).ProtectContents == false && (object)this.GetCommandManager().CurrentUndo == (object)c)
 						return c;
 					else
 						_command = null;
@@ -369,7 +369,7 @@ namespace RENNOTIA.Windows.Forms
 				CellCommands.RangeCommand c = this.ValidatedCommand;
 				if (c != null)
 				{
-					c.End();
+					c.CaptureOriginalValue();
 					_command = null;
 				}
 			}
@@ -423,12 +423,12 @@ namespace RENNOTIA.Windows.Forms
 				e.GetLock();
 				try
 				{
-					if (e.GetCalculationState() != CalculationState.Idle && e.BackgroundCalculation)
+					if (!e.IsLockIdle() && e.BackgroundCalculation)
 					{
-						e.EngineEventSink = gs;
+						e.recalcScheduler = gs;
 						// The calculation thread is resumed here unless an iteration is already
 						// starting.
-						if (false == e.State.IsIterationStarting())
+						if (false == e.IsBackgroundQueued())
 							gs.ContinueCalculationThread();
 						return true;
 					}

@@ -9,7 +9,7 @@ namespace RENNOTIA.Windows.Forms
 	/// This is the Paste Special dialog. It maps the user's choices onto a SpreadsheetGear paste
 	/// into the active worksheet.
 	/// </summary>
-	internal class PasteSpecialDialog : WorkbookDialogBase
+	internal class PasteSpecialDialog : DialogFormBase
 	{
 // Dispose of resources.
 		protected override void 			Dispose(bool 		disposing)
@@ -485,7 +485,7 @@ this.PerformLayout();
 		// Only OK and Paste perform the paste. Any other sender, such as Close, leaves the
 		// worksheet untouched. Both buttons paste the same selection into the active worksheet.
 		if (sender == buttonOK || sender == buttonPaste)
-			this.GetValidationHost().GetActiveWorksheet().PasteSpecial(
+			this.GetValidationHost().GetActiveWindow().PasteSpecial(
 				this.SelectedPasteType, 
 				this.SelectedPasteOperation, 
 				this.checkBoxSkipBlanks.Checked, this.checkBoxTranspose.Checked);
@@ -495,7 +495,7 @@ this.PerformLayout();
 		{
 		// Without a workbook there is nothing to paste into, so every input and both paste buttons
 		// are disabled. Close stays enabled so the dialog can still be dismissed.
-		bool 															hasWorkbook = this.GetActiveValidator().HasWorkbook();
+		bool 															hasWorkbook = this.GetActiveValidator().GetWorkbook() != null;
 
 		this.lineLabelPasteType.Enabled = hasWorkbook;
 		this.lineLabelOtherOptions.Enabled = hasWorkbook;

@@ -20,7 +20,7 @@ namespace SpreadsheetGear.Windows.Forms
 		/// <exclude/>
 		protected UIManager(IWorkbookSet workbookSet)
 		{
-			_uiManager = PanelContext.Create(workbookSet);
+			_uiManager = PanelContext.GetUIManager(workbookSet);
 			// Registration happens under the workbook set's lock; the finally block releases it
 			// even if registration throws.
 			workbookSet.GetLock();

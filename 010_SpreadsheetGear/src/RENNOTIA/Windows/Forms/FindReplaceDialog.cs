@@ -655,7 +655,7 @@ namespace RENNOTIA.Windows.Forms
 				{
 					case Within.Sheet:
 					{
-						findRange = FindNext(GetSelectedSheetRange(), GetWorksheetRange());
+						findRange = FindNext(GetSelectedSheetRange(), GetActiveRange());
 						checkInCurrentSheet = true;
 						break;
 					}
@@ -663,7 +663,7 @@ namespace RENNOTIA.Windows.Forms
 					case Within.WorkbookSet:
 					{
 						IRange entireSheetRange = GetEntireSheetRange();
-						IRange activeCellRange = GetWorksheetRange();
+						IRange activeCellRange = GetActiveRange();
 						findRange = FindNext(entireSheetRange, activeCellRange);
 						bool bFindNextInAllWorkbooks = true;
 						// When the match is at or after the active cell in search order, it is
@@ -882,7 +882,7 @@ namespace RENNOTIA.Windows.Forms
 		/// </summary>
 		private IRange GetSelectedSheetRange()
 		{
-			IRange range = GetActiveRange();
+			IRange range = GetWorksheetRange();
 			if (range.AreaCount == 1)
 			{
 				if (range.RowCount == 1 && range.ColumnCount == 1)
@@ -1219,7 +1219,7 @@ namespace RENNOTIA.Windows.Forms
 			BeginValidation();
 			try
 			{
-				AddRange(ranges, GetWorksheetRange(), true);
+				AddRange(ranges, GetActiveRange(), true);
 			}
 			finally
 			{
@@ -1229,8 +1229,8 @@ namespace RENNOTIA.Windows.Forms
 			{
 				ReplaceCommands.ReplaceCommand command = new ReplaceCommands.ReplaceCommand(
 					ranges,
-					GetActiveRange(),
 					GetWorksheetRange(),
+					GetActiveRange(),
 					FindText,
 					ReplaceText,
 					SelectedLookAt,
@@ -1261,8 +1261,8 @@ namespace RENNOTIA.Windows.Forms
 			{
 				ReplaceCommands.ReplaceCommand command = new ReplaceCommands.ReplaceCommand(
 					ranges,
-					GetActiveRange(),
 					GetWorksheetRange(),
+					GetActiveRange(),
 					FindText,
 					ReplaceText,
 					SelectedLookAt,

@@ -86,6 +86,7 @@ namespace SpreadsheetGear.Windows.Forms
 		void RemoveStartupWorkbook();
 		List<IWorkbookWindow> GetWindows();
 		void InvalidateUndo();
+		void ValidateUndo();
 		void LayoutMdi(MdiLayout state);
 		void NewWorkbook(string filename);
 		void RecentFileListAdd(string filename);

@@ -114,7 +114,7 @@ namespace SpreadsheetGear.Windows.Forms
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public IWorkbookSet ActiveWorkbookSet {get {return UIManager.ActiveWorkbookSet;}}
+		public IWorkbookSet ActiveWorkbookSet {get {return UIManager.GetWorkbookSet();}}
 
 		/// <summary>
 		/// Returns a <see cref="SpreadsheetGear.IWorksheet"/> object that represents the active worksheet. If the active sheet is not a worksheet, a null reference is returned.
@@ -167,7 +167,7 @@ namespace SpreadsheetGear.Windows.Forms
 			set{ActiveWorkbookSet.AltStartupPath = value;}
 		}
 
-		internal CommandManager CommandManager {get{return UIManager.CommandManager;}}
+		internal CommandManager CommandManager {get{return UIManager.GetCommandManager();}}
 
 		/// <summary>
 		/// The stored name is always saved. The literal "Default" leaves the workbook set's font
@@ -210,7 +210,7 @@ namespace SpreadsheetGear.Windows.Forms
 			}
 		}
 
-		internal DialogManager DialogManager{get{return UIManager.DialogManager;}}
+		internal DialogManager DialogManager{get{return UIManager.GetDialogManager();}}
 		internal WorkbookAdapter DialogManagerDelegate{get{return _dialogManagerDelegate;}}
 		internal DesignerIntegration Integration{get{_integration.Init(UIManager);return _integration;}}
 		internal RecentFileList RecentFileList{get{return _recentFileList;}}
@@ -343,7 +343,7 @@ namespace SpreadsheetGear.Windows.Forms
 		{
 			if(workbook.WorkbookSet != ActiveWorkbookSet)
 				throw new InvalidOperationException("New Workbooks must be in the same WorkbookSet.");
-			if(UIManager.ReadOnly)
+			if(UIManager.IsReadOnly())
 				Text = "SpreadsheetGear Evaluation Version";
 			// The saved child window state is read before the window is shown and written back
 			// afterwards. Showing an MDI child can change the stored state through its own
@@ -393,7 +393,7 @@ namespace SpreadsheetGear.Windows.Forms
 			workbookSet.GetLock();
 			try
 			{
-				_uiManager = PanelContext.Create(workbookSet);
+				_uiManager = PanelContext.GetUIManager(workbookSet);
 				// UIManager is initialised twice: first as a bare manager, then with this designer
 				// as its host at the end. Event callbacks therefore reach the form only after its
 				// fields and settings are ready.
@@ -1920,7 +1920,7 @@ namespace SpreadsheetGear.Windows.Forms
 				helpContentsMenuItem.Visible = false;
 				helpIndexMenuItem.Visible = false;
 				helpSearchMenuItem.Visible = false;
-				helpBuyNowMenuItem.Visible = UIManager.ReadOnly;
+				helpBuyNowMenuItem.Visible = UIManager.IsReadOnly();
 				helpAboutMenuItem.Enabled = true;
 			}
 		}
@@ -2064,6 +2064,7 @@ namespace SpreadsheetGear.Windows.Forms
 		}
 		List<IWorkbookWindow> IIWB.GetWindows(){return GetWindows();}
 		void IIWB.InvalidateUndo(){InvalidateUndo();}
+		void IIWB.ValidateUndo(){ValidateUndo();}
 		void IIWB.LayoutMdi(MdiLayout state){LayoutMdi(state);}
 		void IIWB.NewWorkbook(string filename){NewWorkbook(filename);}
 		void IIWB.RecentFileListAdd(string filename){RecentFileList.Add(filename);}

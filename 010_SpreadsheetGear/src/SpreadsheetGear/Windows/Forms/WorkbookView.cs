@@ -601,10 +601,12 @@ namespace SpreadsheetGear.Windows.Forms
 		}
 
 		/// <summary>
-		/// Repaints the view unless an update is open.
+		/// Repaints the view unless an update is open; a new active sheet gets its view model
+		/// first.
 		/// </summary>
 		public void RefreshView()
 		{
+			UpdateSheetModel();
 			PanTracker model = _session == null ? null : _session.PanTracker;
 			if (model != null)
 				model.RefreshPanes(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
@@ -971,7 +973,6 @@ namespace SpreadsheetGear.Windows.Forms
 			_lastSelection = null;
 			if (_session != null)
 				_session.GetEditManager().Cancel();
-			UpdateSheetModel();
 			RefreshView();
 			CheckSelectionChanged();
 		}
