@@ -146,9 +146,9 @@ internal abstract class AlignmentFormatting
       }
 
       /// <summary>
-      /// Builds the provider from the error code, then uses the same path as the provider overload.
+      /// Builds the provider from the element, then uses the same path as the provider overload.
       /// </summary>
-      internal ChartAlignmentTarget(PanelContext owner, ErrorCode errorCode) : this(owner, ChartFormatProvider.Create(errorCode))
+      internal ChartAlignmentTarget(PanelContext owner, ChartElementId element) : this(owner, ChartFormatProvider.Create(element))
       {
       }
 
@@ -204,7 +204,7 @@ internal abstract class AlignmentFormatting
       {
         // The command is bound to the chart selected right now. The panel's initial state comes
         // from that command.
-        AxisCommands.ChartAlignmentCommand alignmentCommand = new AxisCommands.ChartAlignmentCommand(Chart, _provider);
+        ChartCommand.ChartAlignmentCommand alignmentCommand = new ChartCommand.ChartAlignmentCommand(Chart, _provider);
         command = alignmentCommand;
         alignmentState = alignmentCommand.GetAlignmentState();
       }

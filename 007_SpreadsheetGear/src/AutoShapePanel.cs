@@ -30,13 +30,13 @@ internal class AutoShapePanel : OptionsPanelBase {
 	}
 
 	/// <summary>
-	/// All three binders always exist after construction, so no null checks are needed; each writes
-	/// back only its own picker's choice.
+	/// All three binders always exist after construction, so no null checks are needed; each shows
+	/// the selected shapes' type in its own picker.
 	/// </summary>
 	internal override void Commit() {
-		this.basicShapesBinder.Apply();
-		this.arrowsBinder.Apply();
-		this.flowchartBinder.Apply();
+		this.basicShapesBinder.RefreshFromModel();
+		this.arrowsBinder.RefreshFromModel();
+		this.flowchartBinder.RefreshFromModel();
 	}
 
 	internal override string GetTitle() {

@@ -7,7 +7,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
 {
     private DropDownPicker<T0> popupHost;
 
-    private PickerBase<T0> model;
+    private DrawableGroup<T0> model;
 
     private System.ComponentModel.IContainer components;
 
@@ -28,7 +28,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
 
     private event System.EventHandler SelectionChanged;
 
-    internal abstract PickerBase<T0> CreateItemSource();
+    internal abstract DrawableGroup<T0> CreateItemSource();
 
     protected abstract override System.Drawing.Size DefaultSize { get; }
 
@@ -37,6 +37,10 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
         // Abstract CreateItemSource runs from the base constructor, before derived constructors,
         // so overrides must not depend on derived fields.
         this.model = this.CreateItemSource();
+        foreach (T0 item in this.model.Items)
+        {
+            item.ValueChanged += new System.EventHandler(this.OnItemValueChanged);
+        }
         this.components = new System.ComponentModel.Container();
         this.toolTip = new System.Windows.Forms.ToolTip(this.components);
         this.showBorder = true;
@@ -115,7 +119,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
         this.showBorder = value;
     }
 
-    private PickerBase<T0> GetModel()
+    private DrawableGroup<T0> GetModel()
     {
         return this.model;
     }
@@ -147,7 +151,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
             }
             if (this.model != null)
             {
-                this.model.Dispose();
+                this.model.Release();
             }
         }
         base.Dispose(disposing);
@@ -268,7 +272,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
         }
         if (this.IsValidIndex(num))
         {
-            num = this.GetModel().FindAdjacentIndex(num, isKeyUp, isKeyDown);
+            num = this.GetModel().FindNextIndex(num, isKeyUp, isKeyDown);
         }
         else
         {
@@ -322,7 +326,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
         {
             graphics.FillRectangle(solidBrush, clientRectangle);
         }
-        this.GetModel().Draw(graphics, flag);
+        this.GetModel().Paint(graphics, flag);
         if (this.ShouldDrawBorder())
         {
             System.Drawing.Rectangle rectangle = clientRectangle;
@@ -354,6 +358,12 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
         {
             this.SelectionChanged(this, e);
         }
+    }
+
+    private void OnItemValueChanged(object sender, System.EventArgs e)
+    {
+        this.Invalidate((T0)sender);
+        this.OnSelectionChanged(System.EventArgs.Empty);
     }
 
     private void ModelSelectedIndexChanged()
@@ -441,7 +451,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
                 {
                     // Clicking an unselectable item keeps the current selection instead of
                     // clearing it.
-                    target = ((!t.SelectableItem) ? this.GetSelectedItem() : t);
+                    target = ((!t.ShowColorPicker()) ? this.GetSelectedItem() : t);
                     break;
                 }
             }
@@ -457,7 +467,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
         {
             if (t.GetIndex() == Index)
             {
-                target = ((!t.SelectableItem) ? this.GetSelectedItem() : t);
+                target = ((!t.ShowColorPicker()) ? this.GetSelectedItem() : t);
                 break;
             }
         }
@@ -479,7 +489,7 @@ internal abstract class AutoShapePickerBase<T0> : System.Windows.Forms.Control
         foreach (T0 t in this.GetModel().Items)
         {
             bool flag = Match(t);
-            if (flag != t.IsSelected)
+            if (flag != t.IsSelected())
             {
                 t.SetSelected(flag);
                 this.Invalidate(t);

@@ -64,7 +64,7 @@ internal class AxisTitlePanel : OptionsPanelBase
 	[SpecialName]
 	private bool IsPanelEnabled()
 	{
-		return GetValidator().ᜭ();
+		return GetValidator().CanFormatCharts;
 	}
 
 	[SpecialName]

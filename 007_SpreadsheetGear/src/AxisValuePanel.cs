@@ -384,7 +384,7 @@ internal class AxisValuePanel : OptionsPanelBase
 
 	private bool CanEdit()
 	{
-		return GetValidator().ᜭ();
+		return GetValidator().CanFormatCharts;
 	}
 
 	private bool HasCrossesOptions()
@@ -413,7 +413,7 @@ internal class AxisValuePanel : OptionsPanelBase
 	private void SetScaleValue(InputValidator validator, RadioButton autoButton, RadioButton manualButton, double value, bool isAuto)
 	{
 		// The text is set even in auto mode, so the box shows the current automatic value.
-		validator.ᜁ(value.ToString());
+		validator.SetText(value.ToString());
 		if (isAuto)
 		{
 			autoButton.Checked = true;

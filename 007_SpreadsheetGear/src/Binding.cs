@@ -55,6 +55,11 @@ internal class Binding : IDisposable
 	internal readonly Tables StyleSheet = new Tables();
 
 	/// <summary>
+	/// The external books of the package being read; a formula's [n] refers to entry n - 1.
+	/// </summary>
+	internal readonly RecordWriter.LinkTable ieb = new RecordWriter.LinkTable();
+
+	/// <summary>
 	/// Set by the workbook's writer when the sheets' code names are to be written.
 	/// </summary>
 	internal bool writeCodeNames;

@@ -16,6 +16,7 @@ internal partial class CalcEngine
     internal CharBuffer gli = new CharBuffer(255);
     internal CharBuffer glg = new CharBuffer(255);
     internal CharBuffer addressBuffer = new CharBuffer(127);
+    internal CharBuffer TextBuffer = new CharBuffer(255);
     /// <summary>
     /// Number formatting state for cell text and for text export.
     /// </summary>

@@ -1758,7 +1758,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
                 // Otherwise it repeats while recalcScheduler reports more work.
                 interrupted = IsBackgroundCalcRequested() && calcEngine.ddg();
             }
-            while (!interrupted && recalcScheduler != null && recalcScheduler.ᜌ());
+            while (!interrupted && recalcScheduler != null && recalcScheduler.Next());
         }
         finally
         {

@@ -77,6 +77,11 @@ internal partial class Calculation2
 			return this.context;
 		}
 
+		internal Calculation2 GetOwner()
+		{
+			return this.context;
+		}
+
 		internal Calculation2 GetContainer()
 		{
 			return this.context;
@@ -291,6 +296,65 @@ internal partial class Calculation2
 		{
 			CellChain chain = this.hek();
 			return chain != null && chain.IsVolatile();
+		}
+
+		/// <summary>The cell at the cursor's row of context (a file writer walking a column).</summary>
+		internal void Load(Calculation2 context, ref Cursor2 cursor)
+		{
+			this.Attach(context, ref cursor);
+		}
+
+		/// <summary>The chain the cell's block is calculated on.</summary>
+		internal CellChain Owner()
+		{
+			return this.hek();
+		}
+
+		internal int SharedIndex()
+		{
+			return this.format;
+		}
+
+		internal Worksheet2.CalcResult ResultKind()
+		{
+			return this.context.cells.values[this.offset].ValueKind();
+		}
+
+		internal double NumberValue()
+		{
+			return this.context.cells.values[this.offset].NumberValue;
+		}
+
+		internal bool BoolValue()
+		{
+			return this.context.cells.values[this.offset].GetBoolean();
+		}
+
+		internal SpreadsheetGear.ValueError ErrorValue()
+		{
+			return this.context.cells.values[this.offset].ReadError();
+		}
+
+		/// <summary>The cell's text result.</summary>
+		internal void GetText(out CharBuffer text)
+		{
+			text = new CharBuffer(ref Worksheet2.ValueSink.SheetTexts(this.context.context)[this.context.cells.values[this.offset].TextSlot()]);
+		}
+
+		/// <summary>The cell is not calculated yet: a file asks the reader to calculate it on loading.</summary>
+		internal bool CalcOnLoad()
+		{
+			return this.IsDirty();
+		}
+
+		internal bool IsCalcOnLoad()
+		{
+			return this.IsDirty();
+		}
+
+		internal bool ArrayCalcOnLoad()
+		{
+			return this.IsDirty() && this.GetFormula().IsVolatileLeaf();
 		}
 
 		internal void WriteFormula(ref CalculationEngine.EvalState state, ref CharBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool asArray)

@@ -119,6 +119,21 @@ internal partial class Calculation2
 			return this.reference;
 		}
 
+		internal void MarkReferenced()
+		{
+			this.reference = true;
+		}
+
+		internal int EndRow
+		{
+			get { return this.Last; }
+		}
+
+		internal int lastRow
+		{
+			get { return this.Last; }
+		}
+
 		/// <summary>The row of the block last calculated on its own (see CalculateCell).</summary>
 		internal void SetChar(int row)
 		{

@@ -102,7 +102,7 @@ internal partial class Calculation2
 	}
 
 	/// <summary>A run of rows of one kind.</summary>
-	internal struct Segment
+	internal partial struct Segment
 	{
 		internal int FirstRow;
 		internal int Count;
@@ -194,7 +194,7 @@ internal partial class Calculation2
 	}
 
 	/// <summary>The segments of a column, in row order (index 0 is the sentinel).</summary>
-	internal sealed class SegmentList
+	internal sealed partial class SegmentList
 	{
 		internal Segment[] items;
 
@@ -515,6 +515,51 @@ internal partial class Calculation2
 		{
 			int block = this.cells.values[offset + i].Index2();
 			book.GetCellBlocks()[block].RemoveRow(block, row + i);
+		}
+	}
+
+	/// <summary>What a cell holds as its column keeps it, to be put in a cell or back (a data table's what-if values).</summary>
+	internal struct HeldCell
+	{
+		internal BlockKind Kind;
+		internal double Number;
+		internal int Code;
+	}
+
+	/// <summary>The number, code, shared text or emptiness at row; false for a formula cell.</summary>
+	internal bool HoldCell(int row, out HeldCell held)
+	{
+		Cursor2 cursor = new Cursor2(row, 0);
+		held = default(HeldCell);
+		held.Kind = this.LocateCursor(ref cursor);
+		switch (held.Kind)
+		{
+		case BlockKind.Number:
+			held.Number = this.doubles.values[cursor.Offset];
+			return true;
+		case BlockKind.Code:
+		case BlockKind.Shared:
+			held.Code = this.ints.values[cursor.Offset];
+			return true;
+		case BlockKind.Empty:
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>Row takes what held keeps (see HoldCell).</summary>
+	internal void PutCell(int row, ref HeldCell held)
+	{
+		this.ClearRange(row, row);
+		switch (held.Kind)
+		{
+		case BlockKind.Number:
+			this.doubles.values[this.Allocate<double, Chunk<double>>(ref this.doubles, row, 1, BlockKind.Number, false, true)] = held.Number;
+			break;
+		case BlockKind.Code:
+		case BlockKind.Shared:
+			this.ints.values[this.Allocate<int, Chunk<int>>(ref this.ints, row, 1, held.Kind, false, true)] = held.Code;
+			break;
 		}
 	}
 

@@ -10,7 +10,7 @@ internal partial class Calculation2 : StoreBase
 	/// range's target, or -1. Shared runs are checked only for an empty target. Kinds not listed
 	/// are compared as int codes, and only in the Any, Boolean and Error states.
 	/// </summary>
-	internal int FindMatch(ref CalculationEngine.EvalState builder, BondFunctions.ArgumentRange range)
+	internal int FindMatch(ref CalculationEngine.EvalState builder, BondFunctions.Operand range)
 	{
 		for (int count = this.CountRun(ref builder); count != 0; count = this.NextRun(ref builder))
 		{

@@ -259,7 +259,7 @@ internal class CategoryAxisPanel : OptionsPanelBase {
 
     private bool IsEditable()
     {
-        return this.GetValidator().IsEnabled();
+        return this.GetValidator().CanFormatCharts;
     }
 
     private bool CanCrossBetween()

@@ -62,7 +62,7 @@ internal abstract class CellLinkTool : SheetToolBase {
             WorkbookHelpers.Reserved();
             return;
         }
-        if (!this.GetViewOptions().ᜟ()) {
+        if (!this.GetViewOptions().IsActive()) {
             return;
         }
         // The earlier state is read before the link is marked true, so the opening check below

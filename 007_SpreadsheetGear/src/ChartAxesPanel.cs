@@ -68,7 +68,7 @@ internal partial class ChartAxesPanel : OptionsPanelBase
     /// The chart is fetched from the validator on every access rather than cached.
     /// </summary>
     IChart Chart { get { return GetValidator().GetChart(); } }
-    bool IsEditable() { return GetValidator().IsEditable(); }
+    bool IsEditable() { return GetValidator().CanFormatCharts; }
 
     void UpdateAxis(int axisIndex, AxisType axisType, TableLayoutPanel tableLayoutPanel, LineLabel lineLabel, CheckBox checkBoxShow, CheckBox checkBoxMajorGridlines, CheckBox checkBoxMinorGridlines, bool showDisabled)
     {

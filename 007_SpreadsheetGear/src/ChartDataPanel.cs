@@ -56,7 +56,7 @@ internal class ChartDataPanel : OptionsPanelBase
 
 	internal override void RefreshEnabled()
 	{
-		this.Enabled = this.GetValidator().IsDataChartType;
+		this.Enabled = this.GetValidator().CanFormatCharts;
 	}
 
 	/// <summary>
@@ -193,13 +193,13 @@ internal class ChartDataPanel : OptionsPanelBase
 	{
 		get
 		{
-			return this.GetValidator().HaveChart;
+			return this.GetValidator().HasChart;
 		}
 	}
 
 	private IChart GetChart()
 	{
-		return this.GetValidator().Chart;
+		return this.GetValidator().GetChart();
 	}
 
 	#endregion

@@ -32,7 +32,7 @@ class ChartLegendPanel : OptionsPanelBase
 
 	internal override void RefreshEnabled()
 	{
-		this.Enabled = this.GetValidator().HaveChart;
+		this.Enabled = this.GetValidator().HasChart;
 		if (this.Enabled)
 		{
 			// Position and layout controls follow the chart's current legend state, not the
@@ -118,7 +118,7 @@ class ChartLegendPanel : OptionsPanelBase
 
 	bool HasChart
 	{
-		get { return this.GetValidator().HasChartInterface; }
+		get { return this.GetValidator().HasChart; }
 	}
 
 	SpreadsheetGear.Charts.IChart Chart

@@ -13,7 +13,7 @@ partial class ChartSheetOptionsPanel
   LineLabel lineLabelTabOptions;
   LineLabel lineLabelSeparator1;
   System.Windows.Forms.Label labelTabColor;
-  ColorPicker3 colorPickerDropDownTabs;
+  ColorSelector colorPickerDropDownTabs;
 
   /// <summary>
   /// Clean up any resources being used.
@@ -44,7 +44,7 @@ partial class ChartSheetOptionsPanel
     this.lineLabelTabOptions = new LineLabel();
     this.labelTabColor = new System.Windows.Forms.Label();
     this.tableLayoutPanelTabColor = new System.Windows.Forms.TableLayoutPanel();
-    this.colorPickerDropDownTabs = new ColorPicker3();
+    this.colorPickerDropDownTabs = new ColorSelector();
     this.labelNotes = new System.Windows.Forms.Label();
     tableLayoutPanelMain.SuspendLayout();
     tableLayoutPanelProtection.SuspendLayout();
@@ -166,7 +166,7 @@ partial class ChartSheetOptionsPanel
     this.colorPickerDropDownTabs.Size = new System.Drawing.Size(155, 21);
     this.colorPickerDropDownTabs.TabIndex = 2;
     this.colorPickerDropDownTabs.Text = "themeColorPickerDropDown1";
-    this.colorPickerDropDownTabs.ColorChanged += new System.EventHandler(this.colorPickerDropDownTabs_ColorChanged);
+    this.colorPickerDropDownTabs.Selected += new System.EventHandler(this.colorPickerDropDownTabs_ColorChanged);
     // 
     // labelNotes
     // 

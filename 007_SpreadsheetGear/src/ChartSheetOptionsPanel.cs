@@ -47,9 +47,9 @@ partial class ChartSheetOptionsPanel : OptionsPanelBase
 	internal override void ApplyChangesCore()
 	{
 		checkBoxHidden.Checked = sheet.Visible == SheetVisibility.Hidden;
-		colorPickerDropDownTabs.SetColorSource((EvaluationContext)Workbook, false);
+		colorPickerDropDownTabs.SetColorMode((EvaluationContext)Workbook, false);
 		colorPickerDropDownTabs.SetShowAutomatic(false);
-		colorPickerDropDownTabs.SetSelectedColor(((ISheetLayout)sheet.Tab).SelectedTab());
+		colorPickerDropDownTabs.SetColorSpec(((ISheetLayout)sheet.Tab).SelectedTab());
 	}
 
 	internal override void ApplyValue(object value)
@@ -57,7 +57,7 @@ partial class ChartSheetOptionsPanel : OptionsPanelBase
 		if (value == checkBoxHidden)
 		{
 			SheetVisibility visibility = checkBoxHidden.Checked ? SheetVisibility.Hidden : SheetVisibility.Visible;
-			SheetCommands.SetVisibilityCommand command = new SheetCommands.SetVisibilityCommand(sheet, visibility);
+			SheetCommand.SetVisibilityCommand command = new SheetCommand.SetVisibilityCommand(sheet, visibility);
 			if (!base.ExecuteCommand(command))
 			{
 				// A failed command leaves the sheet unchanged, so the box is reset from the
@@ -66,9 +66,9 @@ partial class ChartSheetOptionsPanel : OptionsPanelBase
 				return;
 			}
 		}
-		else if (value == colorPickerDropDownTabs && colorPickerDropDownTabs.IsColorSelected())
+		else if (value == colorPickerDropDownTabs && colorPickerDropDownTabs.PickerHasSelection)
 		{
-			SheetCommands.SetTabColorCommand command = new SheetCommands.SetTabColorCommand(sheet, colorPickerDropDownTabs.GetSelectedColor());
+			SheetCommand.SetTabColorCommand command = new SheetCommand.SetTabColorCommand(sheet, colorPickerDropDownTabs.GetColorSpec());
 			base.ExecuteCommand(command);
 		}
 	}

@@ -5,14 +5,14 @@ using SpreadsheetGear.Charts;
 
 partial class ChartTitlePanel : OptionsPanelBase
 {
-	IChart Chart { get { return GetValidator().GetActiveChart(); } }
+	IChart Chart { get { return GetValidator().GetChart(); } }
 	IChartTitle ChartTitle { get { return Chart.ChartTitle; } }
 	/// <summary>
 	/// This cast throws InvalidCastException if the title object is not a TitleOptions.
 	/// </summary>
 	AxisSettings.TitleOptions NamedAndOrientedTextObject { get { return (AxisSettings.TitleOptions)ChartTitle; } }
-	bool EnableChartTitle { get { return GetValidator().IsIdle(); } }
-	bool HasActiveChart { get { return GetValidator().HasActiveChart(); } }
+	bool EnableChartTitle { get { return GetValidator().CanFormatCharts; } }
+	bool HasActiveChart { get { return GetValidator().HasChart; } }
 	bool HasValidChartTitle { get { return HasActiveChart && Chart.HasTitle; } }
 
 	public ChartTitlePanel() : this(null)

@@ -66,7 +66,7 @@ internal abstract class ChartTypeFormatting
       /// </summary>
       internal override API.Commands.Command CreateCommand(API.Charts.ChartType value)
       {
-        return new AxisCommands.ChartTypeCommand(Chart, value);
+        return new ChartCommand.ChartTypeCommand(Chart, value);
       }
 
       API.Charts.IChart Chart
@@ -101,7 +101,7 @@ internal abstract class ChartTypeFormatting
 
       internal override API.Commands.Command CreateCommand(API.Charts.ChartType value)
       {
-        AxisCommands.ChartTypeCommand command = new AxisCommands.ChartTypeCommand(Chart, value);
+        ChartCommand.ChartTypeCommand command = new ChartCommand.ChartTypeCommand(Chart, value);
         // Without SetSeries, this would be the same chart-wide command the chart target builds.
         command.SetSeries(_series);
         return command;

@@ -8,7 +8,7 @@ using SpreadsheetGear.Charts;
 /// Grid of chart-subtype buttons for one chart group. The group decides how many buttons there are,
 /// how they wrap into rows, and which chart type each index yields.
 /// </summary>
-internal class ChartTypePicker2 : PickerBase<PickerItem>
+internal class ChartTypePicker2 : DrawableGroup<PickerItem>
 {
 	//===================================================================================================
 	#region Variables
@@ -32,7 +32,7 @@ internal class ChartTypePicker2 : PickerBase<PickerItem>
 	//===================================================================================================
 	#region Internal Properties
 
-	internal LayoutKind Group { get { return fType; } set { fType = value; this.ResetSize(); this.MergeAndValidateLayout(); } }
+	internal LayoutKind Group { get { return fType; } set { fType = value; this.ResetSize(); this.RecreateItems(); } }
 
 	/// <summary>
 	/// Groups not listed here get zero items. ColumnsPerRow is then also zero, and RowCount would
@@ -141,7 +141,7 @@ internal class ChartTypePicker2 : PickerBase<PickerItem>
 		{
 			PickerItem button = new PickerItem(this, i);
 
-			button.InitRectangle(new Rectangle(x, y, SpreadsheetUiHelpers.ChartTypePickerButtonSize, SpreadsheetUiHelpers.ChartTypePickerButtonSize));
+			button.Bounds = (new Rectangle(x, y, SpreadsheetUiHelpers.ChartTypePickerButtonSize, SpreadsheetUiHelpers.ChartTypePickerButtonSize));
 
 			x += SpreadsheetUiHelpers.ChartTypePickerButtonSize;
 
@@ -246,7 +246,7 @@ internal class ChartTypePicker2 : PickerBase<PickerItem>
 	/// The helper may return an index past the last button when the final row is partial. Moving
 	/// down wraps to the first button; any other move clamps to the last one.
 	/// </summary>
-	internal override int NormalizeIndex(int i, bool up, bool down)
+	internal override int FindNextIndex(int i, bool up, bool down)
 	{
 		i = SpreadsheetUiHelpers.WrapCellIndex(i, this.RowCount, this.ColumnsPerRow, up, down);
 		Int32 upperLimit = this.ItemCount - 1;

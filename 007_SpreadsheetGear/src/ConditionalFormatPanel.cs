@@ -50,7 +50,7 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 	{
 		// The panel stays enabled only while the validator reports a chart selected; the UI is
 		// refreshed only then.
-		Enabled = GetValidator().IsChartSelected();
+		Enabled = GetValidator().HasChart;
 		if(Enabled)
 			UpdateUIFromCondition();
 	}
@@ -106,7 +106,7 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 		string newValue2 = use_f2 ? textBoxFormula2.Text : null;
 
 		CellCommands.UpdateFormatConditionCommand command 
-			= new CellCommands.UpdateFormatConditionCommand(GetValidator().GetWorkbookSet(), formatCondition, 
+			= new CellCommands.UpdateFormatConditionCommand(GetHost().GetWorkbookSet(), formatCondition, 
 			newType, newOp, newValue1, newValue2);
 
 		// When the command fails, Commit reloads the controls from the condition.

@@ -5,6 +5,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using Color = System.Drawing.Color;
 
 #region class DashStylePicker
 /// <summary>
@@ -26,7 +27,7 @@ internal class DashStylePicker : AutoShapePickerBase<DashStyleItem>
 	/// Keeps the model in a field so the line color accessors can reach it; they fail if called
 	/// before the base has created the item source.
 	/// </summary>
-	internal override PickerBase<DashStyleItem> CreateItemSource()
+	internal override DrawableGroup<DashStyleItem> CreateItemSource()
 	{	
 		return this.picker = new DashStylePickerModel();
 	}
@@ -111,7 +112,7 @@ internal class DashStyleItem : PickerItemBase
 	}
 	#endregion DashStyle
 	#region DisplayName
-	internal override string GetDisplayName()
+	internal override string GetToolTipText()
 	{
 		string name;
 		switch (this.GetDashStyle())
@@ -159,7 +160,7 @@ internal class DashStyleItem : PickerItemBase
 	#region methods
 
 	#region DrawItem override
-	internal override void DrawItem(System.Drawing.Graphics graphics, System.Drawing.Rectangle rect, bool pressed, bool selected)
+	internal override void DrawShape(System.Drawing.Graphics graphics, System.Drawing.Rectangle rect, bool pressed, bool selected)
 	{
 		Color dashColor = this.picker.GetLineColor();
 		// Leaves a 7 pixel inset at each end so the sample line stays clear of the item frame.
@@ -185,7 +186,7 @@ internal class DashStyleItem : PickerItemBase
 /// <summary>
 /// Holds the dash style items in a single column of ten rows and the color used to draw them.
 /// </summary>
-internal class DashStylePickerModel : PickerBase<DashStyleItem>
+internal class DashStylePickerModel : DrawableGroup<DashStyleItem>
 {
 	#region constants
 	const int DashStylePickerColumnCount = 1;
@@ -210,7 +211,7 @@ internal class DashStylePickerModel : PickerBase<DashStyleItem>
 
 	#region methods
 	#region BuildItems override
-	internal override List<DashStyleItem> BuildItems()
+	internal override List<DashStyleItem> CreateItems()
 	{
 		List<DashStyleItem> buttons = new List<DashStyleItem>(DashStylePickerRowCount);
 		
@@ -239,7 +240,7 @@ internal class DashStylePickerModel : PickerBase<DashStyleItem>
 				default: dashStyle = LineDashStyle.Solid; break;
 			}
 			DashStyleItem button = new DashStyleItem(this, index, dashStyle);
-			button.Rect = new Rectangle(x, y, SpreadsheetUiHelpers.DashStylePickerButtonWidth, SpreadsheetUiHelpers.DashStylePickerButtonHeight);
+			button.Bounds = new Rectangle(x, y, SpreadsheetUiHelpers.DashStylePickerButtonWidth, SpreadsheetUiHelpers.DashStylePickerButtonHeight);
 			x += SpreadsheetUiHelpers.DashStylePickerButtonWidth;
 			col++;
 			// With one column this wraps after every item, so each button starts at the left
@@ -256,7 +257,7 @@ internal class DashStylePickerModel : PickerBase<DashStyleItem>
 	}
 	#endregion BuildItems override
 	#region GetNextIndex override
-	internal override int GetNextIndex(int buttonSize, bool vertical, bool horizontal)
+	internal override int FindNextIndex(int buttonSize, bool vertical, bool horizontal)
 	{
 		// Row and column counts must match the layout built above or arrow-key movement will step
 		// to wrong items.
@@ -361,10 +362,10 @@ internal class DashStyleHost : DropDownButtonBase
 		return this.dropDown.List;
 	}
 
-	protected override bool IsDropDownEnabled()
+	protected override bool IsDropDownEnabled
 	{
 		// The list cannot open while the workbook is read-only.
-		return !this.Services.IsReadOnly();
+		get { return !this.Services.IsReadOnly(); }
 	}
 
 	protected override ToolStripDropDown CreateDropDown()

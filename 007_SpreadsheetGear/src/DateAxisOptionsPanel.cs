@@ -332,7 +332,7 @@ internal class DateAxisOptionsPanel : OptionsPanelBase
 
 	private bool CanEdit()
 	{
-		return GetValidator().IsEditable();
+		return GetValidator().CanFormatCharts;
 	}
 
 	private bool ShowCrossBetween()

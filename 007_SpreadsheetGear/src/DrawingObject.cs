@@ -377,7 +377,7 @@ internal class DrawingObject
 	internal void RefreshState(bool refreshItems, bool refreshLink)
 	{
 		var decoder = worksheet.fly();
-		if (decoder.Generation != this.changeStamp)
+		if (decoder.Generation() != this.changeStamp)
 		{
 			if (!decoder.IsEnabled() || decoder.Book.CalculationState() == 0 || this.changeStamp != -1)
 			{
@@ -2098,6 +2098,13 @@ internal class DrawingObject
 		Sealed = 8192,
 		Printed = 16384,
 		/// <summary>
+		/// The names of the file format's object flags for 16, 8192 and 16384: printed, fill and
+		/// line drawn automatically.
+		/// </summary>
+		Print = Hidden,
+		AutoFill = Sealed,
+		AutoLine = Printed,
+		/// <summary>
 		/// Printed | Sealed | Hidden | Locked: 16384 + 8192 + 16 + 1 = 24593.
 		/// </summary>
 		ProtectedFlags = 24593,
@@ -2114,6 +2121,11 @@ internal class DrawingObject
 		Range = 3,
 		Reference = 5,
 		Text2 = 6,
+		/// <summary>
+		/// The drop-down kinds the sheet draws itself: a filter's (3) and a list validation's (6).
+		/// </summary>
+		AutoFilter = Range,
+		DataValidation = Text2,
 		Error = 7,
 		Boolean = 9,
 	}

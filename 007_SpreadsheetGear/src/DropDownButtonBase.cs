@@ -124,7 +124,7 @@ internal abstract class DropDownButtonBase : Control
 	{
 		Rectangle r2 = new Rectangle(r.X, r.Y, r.Width - 1, r.Height - 1);
 		if (IsOpen)
-			ContextMenuHelper.DrawHighlight(graphics, r2);
+			SpreadsheetUiHelpers.DrawSelectionHighlight(graphics, r2);
 		else
 		{
 			graphics.FillRectangle(SystemBrushes.ButtonFace, r2);
@@ -133,7 +133,7 @@ internal abstract class DropDownButtonBase : Control
 
 		// Draw triangle.
 		Rectangle triangleRect = r;
-		Brush blackBrush = new SolidBrush(SystemColors.ControlText);
+		Brush blackBrush = new SolidBrush(System.Drawing.SystemColors.ControlText);
 		PointF[] points = new PointF[] { new PointF(-.5f, -.25f), new PointF(.5f, -.25f), new PointF(0, .25f) };
 		GraphicsPath triangle = new GraphicsPath();
 		triangle.AddPolygon(points);
@@ -243,7 +243,7 @@ internal abstract class DropDownButtonBase : Control
 			{
 				Rectangle checkRect = ((CheckMenuRenderer)this.Renderer).GetCheckBounds();
 				checkRect.Y = y1;
-				ContextMenuHelper.DrawHighlight(g, checkRect);
+				SpreadsheetUiHelpers.DrawSelectionHighlight(g, checkRect);
 				using (Pen pen = new Pen(System.Drawing.Color.Black, 2f))
 				{
 					// Check mark drawn as two strokes meeting 3 px below the centre.
@@ -445,10 +445,10 @@ internal abstract class DropDownButtonBase : Control
 						int count = o.Count;
 						for (int i = 0; i < count; i++)
 							items.Add(o[i].ToString());
-						int maxTextWidth = ContextMenuHelper.MeasureMaxWidth(g, Font, items, count);
-						maxTextWidth += ContextMenuHelper.DefaultListBoxPadding;
+						int maxTextWidth = SpreadsheetUiHelpers.MeasureMaxTextWidth(g, Font, items, count);
+						maxTextWidth += SpreadsheetUiHelpers.DefaultListBoxPadding;
 						if (count > this.MaxVisibleItems)
-							maxTextWidth += ContextMenuHelper.DefaultScrollBarWidth;
+							maxTextWidth += SpreadsheetUiHelpers.DefaultScrollBarWidth;
 						int maxWidth = Math.Min(maxTextWidth, 320);
 						int width = Math.Max(_minWidth - 2, maxWidth);
 						width = Math.Max(width, DefaultMinWidth);

@@ -83,6 +83,16 @@ internal interface ILinkedEditor
 {
     ITextEditor TextEditor { get; }
     void OnTextEditorOperationCompleted(EditState state);
+
+    /// <summary>
+    /// The edit has ended: the editor shows the active cell's entry again.
+    /// </summary>
+    void ᜅ();
+
+    /// <summary>
+    /// The edit's text was changed by the edit itself: the editor shows it.
+    /// </summary>
+    void ᜆ();
 }
 
 /// <summary>
@@ -298,14 +308,91 @@ internal abstract class ShapeEditorBase : ElementBase
     internal class ShapeEditorContext : ElementContext
     {
         private SpreadsheetGear.Shapes.IShape drawingObject;
+        private ShapeOwner sheetOwner;
 
-        internal ShapeEditorContext(SpreadsheetGear.Shapes.IShape drawingObject, EditState state)
+        internal ShapeEditorContext(SpreadsheetGear.Shapes.IShape drawingObject, ShapeOwner sheetOwner, EditState state)
             : base(state)
         {
             this.drawingObject = drawingObject;
+            this.sheetOwner = sheetOwner;
         }
 
         internal SpreadsheetGear.Shapes.IShape DrawingObject { get { return drawingObject; } }
+
+        /// <summary>
+        /// The shape's fill, or the window colour when the shape is not filled.
+        /// </summary>
+        internal SpreadsheetGear.Color InteriorColor
+        {
+            get
+            {
+                SpreadsheetGear.Shapes.IFillFormat fill = drawingObject.Fill;
+                return fill.Visible ? fill.ForeColor.RGB : SpreadsheetGear.SystemColors.Window;
+            }
+        }
+
+        internal SpreadsheetGear.Color TextColor { get { return TextFont.Color; } }
+
+        internal string TextToEdit { get { return drawingObject.TextFrame.Characters.Text; } }
+
+        /// <summary>
+        /// The text measurer that makes the editor's font; ReleaseCellFontInfo gives it back.
+        /// </summary>
+        internal TextMetrics CellFont { get { return sheetOwner.AcquireMetrics(); } }
+
+        internal void ReleaseCellFontInfo()
+        {
+            sheetOwner.ReleaseMetrics();
+        }
+
+        /// <summary>
+        /// The font of the shape's text at the sheet's zoom.
+        /// </summary>
+        internal FontSpec SkCellFont
+        {
+            get
+            {
+                IFont font = TextFont;
+                FontSpec.FontFlags flags = FontSpec.FontFlags.None;
+                if (font.Bold)
+                    flags |= FontSpec.FontFlags.Bold;
+                if (font.Italic)
+                    flags |= FontSpec.FontFlags.Italic;
+                if (font.Strikethrough)
+                    flags |= FontSpec.FontFlags.Strikeout;
+                int zoom = ((IWorksheet)drawingObject.Sheet).WindowInfo.Zoom;
+                int sizeTwips = (int)Math.Round(font.Size * 20d * zoom / 100d);
+                return new FontSpec(font.Name, sizeTwips, flags, font.Underline, 1, ColorValue.Automatic);
+            }
+        }
+
+        /// <summary>
+        /// The edit laid out over the shape: the editor covers the shape in the window, and the text
+        /// box sits inside the text frame's margins. An editor that is not visible takes no room.
+        /// </summary>
+        internal EditState GetLayout(bool visible, bool includeMargins)
+        {
+            CellBounds bounds = new CellBounds(0, 0, 0, 0);
+            CellBounds textBounds = new CellBounds(0, 0, 0, 0);
+            SpreadsheetGear.Shapes.ITextFrame frame = drawingObject.TextFrame;
+            if (visible)
+            {
+                IWorksheetWindowInfo windowInfo = ((IWorksheet)drawingObject.Sheet).WindowInfo;
+                double left, top, right, bottom;
+                sheetOwner.ConvertCellToPoint(windowInfo.PointsToRow(drawingObject.Top), windowInfo.PointsToColumn(drawingObject.Left), out left, out top, PaneRegion.Pane0);
+                sheetOwner.ConvertCellToPoint(windowInfo.PointsToRow(drawingObject.Top + drawingObject.Height), windowInfo.PointsToColumn(drawingObject.Left + drawingObject.Width), out right, out bottom, PaneRegion.Pane0);
+                bounds = new CellBounds((int)left, (int)top, (int)(right - left), (int)(bottom - top));
+                double scale = drawingObject.Width > 0 ? (right - left) / drawingObject.Width : 1d;
+                int marginLeft = includeMargins ? (int)(frame.MarginLeft * scale) : 0;
+                int marginTop = includeMargins ? (int)(frame.MarginTop * scale) : 0;
+                int marginRight = includeMargins ? (int)(frame.MarginRight * scale) : 0;
+                int marginBottom = includeMargins ? (int)(frame.MarginBottom * scale) : 0;
+                textBounds = new CellBounds(marginLeft, marginTop, Math.Max(0, bounds.Width() - marginLeft - marginRight), Math.Max(0, bounds.Height() - marginTop - marginBottom));
+            }
+            return State.WithLayout(bounds, textBounds, frame.HorizontalAlignment);
+        }
+
+        private IFont TextFont { get { return drawingObject.TextFrame.Characters.Font; } }
     }
 
     internal ShapeEditorBase(EditManager manager)
@@ -342,57 +429,28 @@ internal abstract class ShapeEditorBase : ElementBase
 }
 
 /// <summary>
-/// Runs in-place editing for one window: starts an edit of the active cell, keeps the cell editor
-/// and the linked editor showing the same text, and commits the text as an entry command or drops
-/// it.
+/// Runs in-place editing for one window: begins an edit of the active cell, keeps the cell editor
+/// and the linked editor showing the same text, and enters the text through an entry command or
+/// drops it (the edit's rules are EditableCell's).
 /// </summary>
-internal class EditManager
+internal class EditManager : EditableCell
 {
-    private EditSession session;
-    private CellEditorBase cellEditor;
-    private ILinkedEditor linkedEditor;
-    private bool linkedEditorHasFocus;
-    private EditState state;
-    private IRange editCell;
-    private StatusArea editArea;
-    private EditMode editMode;
-    private bool editing;
     private bool suppressEditChecks;
     private ToolKind tool;
 
     internal EditManager(EditSession session)
+        : base(session)
     {
-        this.session = session;
     }
 
-    internal IWorkbookWindow Window { get { return session.GetWindow(); } }
+    internal bool IsEditing { get { return byr(); } }
 
-    internal CellEditorBase CellEditor
-    {
-        get { return cellEditor; }
-        set { cellEditor = value; }
-    }
-
-    internal ILinkedEditor LinkedEditor
-    {
-        get { return linkedEditor; }
-        set { linkedEditor = value; }
-    }
-
-    internal bool LinkedEditorHasFocus
-    {
-        get { return linkedEditorHasFocus; }
-        set { linkedEditorHasFocus = value; }
-    }
-
-    internal bool IsEditing { get { return editing; } }
-
-    internal string Text { get { return state == null ? "" : state.Text; } }
+    internal string Text { get { return ᜐ(); } }
 
     /// <summary>
     /// An entry beginning with '=' is a formula and edits left-aligned.
     /// </summary>
-    internal bool IsFormulaType { get { return editing && state.Text.StartsWith("="); } }
+    internal bool IsFormulaType { get { return byr() && ᜐ().StartsWith("="); } }
 
     internal bool IsSuppressingEditChecks() { return suppressEditChecks; }
 
@@ -402,26 +460,24 @@ internal class EditManager
 
     internal void SetTool(ToolKind kind) { tool = kind; }
 
-    internal bool IsActive() { return !editing; }
+    internal bool IsActive() { return !byr(); }
 
-    internal bool chz() { return editing; }
+    internal bool chz() { return byr(); }
 
-    internal bool ᜟ() { return !editing; }
+    internal bool CanCut() { return !byr(); }
 
-    internal bool CanCut() { return !editing; }
+    internal bool CanCopy() { return !byr(); }
 
-    internal bool CanCopy() { return !editing; }
+    internal bool CanPaste() { return !byr(); }
 
-    internal bool CanPaste() { return !editing; }
-
-    internal bool CanClear() { return !editing; }
+    internal bool CanClear() { return !byr(); }
 
     /// <summary>
     /// The font of the cell being edited, or of the active cell.
     /// </summary>
     internal IFont ᜇ()
     {
-        IRange cell = editing ? editCell : Window.ActiveCell;
+        IRange cell = Window.ActiveCell;
         return cell == null ? null : cell.Font;
     }
 
@@ -436,164 +492,40 @@ internal class EditManager
 
     /// <summary>
     /// Starts editing the active cell in the cell or in the formula bar. Null text starts from
-    /// the cell's formula or value; other text replaces the entry, with the caret after it. In
-    /// Enter mode the arrow keys end the entry, in Edit mode they move the caret.
+    /// the cell's formula or value; other text replaces the entry, with the caret after it.
     /// </summary>
-    internal bool BeginEdit(StatusArea area, EditMode mode, KeyFlags source, string text)
+    internal override bool BeginEdit(StatusArea area, EditMode mode, KeyFlags source, string text)
     {
-        if (editing)
+        if (byr())
             return true;
-        IRange cell = Window.ActiveCell;
-        if (cell == null || Window.ActiveWorksheet == null)
+        ShapeOwner owner = ᜉ();
+        if (owner == null || Window.ActiveWorksheet == null || Window.ActiveCell == null)
             return false;
-        editCell = cell;
-        editArea = area;
-        editMode = mode;
-        state = new EditState(text == null ? cell.Formula : text, true, -1);
-        editing = true;
-        if (cellEditor != null)
-        {
-            cellEditor.Attach(new CellEditorBase.CellEditorContext(session.GetPanTracker() as ShapeOwner, cell, session.GetPanelContext(), state));
-            cellEditor.Show();
-        }
-        if (linkedEditor != null)
-            linkedEditor.OnTextEditorOperationCompleted(state);
-        return true;
+        SetBeginSource(source);
+        return TrySetValue(new CellState(this, owner, area, mode, text));
     }
 
-    internal StatusArea EditArea { get { return editArea; } }
-
-    internal EditMode Mode { get { return editMode; } }
-
     /// <summary>
-    /// Commits the text to the edited cell through an entry command: Value0 enters it in the
-    /// cell, Value1 as an array formula over the selection, Value2 in every cell of the
-    /// selection. False when the command fails, in which case editing goes on.
+    /// Enters the text in the edited cell: Value0 in the cell, Value1 as an array formula over
+    /// the selection, Value2 in every cell of the selection. False while the edit goes on.
     /// </summary>
     internal bool TryCommit(PanelKind2 kind)
     {
-        if (!editing)
-            return true;
-        IRange selection = Window.RangeSelection;
-        CellCommands.EnterEntryCommand command = new CellCommands.EnterEntryCommand(selection == null ? editCell : selection, editCell, state.Text, kind);
-        if (!Window.ExecuteCommand(command))
-            return false;
-        EndEdit();
-        return true;
+        return CommitEdit(kind, KeyFlags.None) != SizeLevel.Level3;
     }
 
     internal bool TryCommit()
     {
-        return TryCommit(PanelKind2.Value0);
+        return TryEndEditForEntry();
     }
 
+    /// <summary>
+    /// Drops the edit without asking (the window turns to another sheet or closes).
+    /// </summary>
     internal void Cancel()
     {
-        if (editing)
-            EndEdit();
-    }
-
-    private void EndEdit()
-    {
-        editing = false;
-        editCell = null;
-        state = null;
-        if (cellEditor != null)
-        {
-            cellEditor.ResetEditor();
-            if (cellEditor.IsAttached)
-                cellEditor.Detach();
-        }
-        if (linkedEditor != null)
-            linkedEditor.OnTextEditorOperationCompleted(new EditState(Window.ActiveCell == null ? "" : Window.ActiveCell.Formula, false, 0));
-        session.Update(UpdateFlags.Invalidate);
-    }
-
-    /// <summary>
-    /// Enter and Tab commit and move, Ctrl+Enter fills the selection, Escape drops the edit; in
-    /// Enter mode an arrow key commits and moves that way.
-    /// </summary>
-    internal void OnKeyDown(object sender, ViewState key)
-    {
-        if (!editing)
-            return;
-        switch (key.Key)
-        {
-            case Key.Enter:
-                if (key.ᜀ())
-                    return;
-                if (TryCommit(key.ᜁ() ? PanelKind2.Value2 : PanelKind2.Value0) && !key.ᜁ())
-                    MoveActiveCell(key.ᜄ() ? -1 : 1, 0);
-                key.Handled(true);
-                key.SuppressKeyPress(true);
-                break;
-            case Key.Tab:
-                if (TryCommit())
-                    MoveActiveCell(0, key.ᜄ() ? -1 : 1);
-                key.Handled(true);
-                key.SuppressKeyPress(true);
-                break;
-            case Key.Escape:
-                Cancel();
-                key.Handled(true);
-                key.SuppressKeyPress(true);
-                break;
-            case Key.Left:
-            case Key.Right:
-            case Key.Up:
-            case Key.Down:
-                if (editMode != EditMode.Enter || editArea != StatusArea.Cell)
-                    return;
-                if (TryCommit())
-                {
-                    if (key.Key == Key.Left || key.Key == Key.Right)
-                        MoveActiveCell(0, key.Key == Key.Left ? -1 : 1);
-                    else
-                        MoveActiveCell(key.Key == Key.Up ? -1 : 1, 0);
-                }
-                key.Handled(true);
-                break;
-        }
-    }
-
-    internal void OnKeyUp(object sender, ViewState key)
-    {
-    }
-
-    internal void OnKeyPress(object sender, TextToken keyPress)
-    {
-    }
-
-    internal void OnEditorMouseDown(object sender, MouseState mouse)
-    {
-        linkedEditorHasFocus = linkedEditor != null && object.ReferenceEquals(sender, linkedEditor.TextEditor);
-    }
-
-    /// <summary>
-    /// A change in one editor is shown in the other: the sender is never rewritten.
-    /// </summary>
-    internal void OnTextEditorOperationCompleted(object sender, EditState changed)
-    {
-        if (!editing)
-            BeginEdit(false);
-        if (!editing)
-            return;
-        state = changed;
-        if (cellEditor != null && cellEditor.IsAttached && !cellEditor.OwnsSender(sender))
-            cellEditor.SetEditState(sender, changed);
-        if (linkedEditor != null && !object.ReferenceEquals(sender, linkedEditor.TextEditor))
-            linkedEditor.OnTextEditorOperationCompleted(changed);
-    }
-
-    private void MoveActiveCell(int rows, int columns)
-    {
-        IRange cell = Window.ActiveCell;
-        if (cell == null)
-            return;
-        IWorksheet sheet = cell.Worksheet;
-        int row = Math.Max(0, Math.Min(sheet.Workbook.WorkbookSet.MaxRows - 1, cell.Row + rows));
-        int column = Math.Max(0, Math.Min(sheet.Workbook.WorkbookSet.MaxColumns - 1, cell.Column + columns));
-        sheet.Cells[row, column].Select();
+        if (byr())
+            TryCommitKey(KeyFlags.ᜂ);
     }
 }
 
@@ -604,7 +536,7 @@ internal class CommandDispatcher
 {
     private EditSession session;
     private bool pending;
-    private RefreshFlags pendingKind;
+    private StyleFlags pendingKind;
 
     internal CommandDispatcher(EditSession session)
     {
@@ -613,7 +545,7 @@ internal class CommandDispatcher
 
     internal bool IsPending() { return pending; }
 
-    internal void SetPending(RefreshFlags kind)
+    internal void SetPending(StyleFlags kind)
     {
         pending = true;
         pendingKind = pendingKind | kind;
@@ -622,9 +554,9 @@ internal class CommandDispatcher
     /// <summary>
     /// Runs the postponed refresh with the given kind added, and clears it.
     /// </summary>
-    internal void Execute(RefreshFlags kind)
+    internal void Execute(StyleFlags kind)
     {
-        RefreshFlags run = pendingKind | kind;
+        StyleFlags run = pendingKind | kind;
         pending = false;
         pendingKind = 0;
         session.Update(UpdateFlags.Invalidate, run);
@@ -676,15 +608,15 @@ internal class EditSession
     /// </summary>
     internal class ChangeState
     {
-        private RefreshFlags dirty;
+        private StyleFlags dirty;
 
         internal bool IsDirty() { return dirty != 0; }
 
-        internal bool IsDirty(RefreshFlags kind) { return (dirty & kind) != 0; }
+        internal bool IsDirty(StyleFlags kind) { return (dirty & kind) != 0; }
 
-        internal void SetFlag(RefreshFlags kind) { dirty = dirty | kind; }
+        internal void SetFlag(StyleFlags kind) { dirty = dirty | kind; }
 
-        internal void ClearFlag(RefreshFlags kind) { dirty = dirty & ~kind; }
+        internal void ClearFlag(StyleFlags kind) { dirty = dirty & ~kind; }
     }
 
     internal EditSession(IWorkbookWindow window, PanelContext panelContext)
@@ -811,7 +743,53 @@ internal class EditSession
         Update(flags);
     }
 
-    internal void ᜀ(UpdateFlags flags, RefreshFlags kind)
+    /// <summary>
+    /// Tells the user why an edit cannot go on.
+    /// </summary>
+    internal void ᜀ(string message)
+    {
+        SpreadsheetUiHelpers.ShowMessageBox(message, "SpreadsheetGear", LookupOptions.OK);
+    }
+
+    /// <summary>
+    /// Whether a failed entry is edited again: only while the editor is still this window's and
+    /// the window is there.
+    /// </summary>
+    internal bool ᜀ(CellBase editor)
+    {
+        System.Windows.Forms.Control control = window as System.Windows.Forms.Control;
+        return object.ReferenceEquals(editor, editManager) && (control == null || !control.IsDisposed);
+    }
+
+    /// <summary>
+    /// Raises the window's CellBeginEdit; false when a handler cancels the edit. The handler may
+    /// change the entry.
+    /// </summary>
+    internal bool ᜀ(SpreadsheetGear.Windows.Forms.CellBeginEditReason reason, ref string entry)
+    {
+        SpreadsheetGear.Windows.Forms.WorkbookView view = window as SpreadsheetGear.Windows.Forms.WorkbookView;
+        return view == null || view.RaiseCellBeginEdit(reason, ref entry);
+    }
+
+    /// <summary>
+    /// Raises the window's CellCancelEdit; false when a handler keeps the edit going.
+    /// </summary>
+    internal bool ᜀ(IRange rangeSelection, IRange activeCell, ref string entry)
+    {
+        SpreadsheetGear.Windows.Forms.WorkbookView view = window as SpreadsheetGear.Windows.Forms.WorkbookView;
+        return view == null || view.RaiseCellCancelEdit(rangeSelection, activeCell, ref entry);
+    }
+
+    /// <summary>
+    /// Raises the window's CellEndEdit; false when a handler refuses the entry.
+    /// </summary>
+    internal bool ᜁ(IRange rangeSelection, IRange activeCell, ref string entry)
+    {
+        SpreadsheetGear.Windows.Forms.WorkbookView view = window as SpreadsheetGear.Windows.Forms.WorkbookView;
+        return view == null || view.RaiseCellEndEdit(rangeSelection, activeCell, ref entry);
+    }
+
+    internal void ᜀ(UpdateFlags flags, StyleFlags kind)
     {
         Update(flags, kind);
     }
@@ -823,7 +801,7 @@ internal class EditSession
         window.Refresh();
     }
 
-    internal void Update(UpdateFlags flags, RefreshFlags kind)
+    internal void Update(UpdateFlags flags, StyleFlags kind)
     {
         changeState.SetFlag(kind);
         if (panTracker != null)

@@ -183,7 +183,7 @@ class ErrorBarsPanel : OptionsPanelBase
 
 	bool enableState
 	{
-		get {return GetValidator().IsValid;}
+		get {return GetValidator().CanFormatCharts;}
 	}
 
 	IChart myIChart {get {return ChartFormatBag.Chart;}}

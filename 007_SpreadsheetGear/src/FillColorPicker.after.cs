@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-internal class FillColorPicker : PickerBase<FillPickerButton> {
+internal class FillColorPicker : DrawableGroup<FillPickerButton> {
 	private List<ColorSwatch> _colors;
 	private Size _size;
 	const int MaxVisibleColumns = 4;
@@ -37,7 +37,7 @@ internal class FillColorPicker : PickerBase<FillPickerButton> {
 		// keeps its old dimensions.
 		this._colors = colors;
 		this.UpdateSize();
-		this.InvalidateVisual();
+		this.RecreateItems();
 	}
 	internal int ListRowCount {
 		get {
@@ -60,7 +60,7 @@ internal class FillColorPicker : PickerBase<FillPickerButton> {
 	internal Size GetPickerSize() {
 		return this._size;
 	}
-	internal override List<FillPickerButton> GetPickerItems() {
+	internal override List<FillPickerButton> CreateItems() {
 		List<FillPickerButton> list = new List<FillPickerButton>(this.ColorCount);
 		int num = SpreadsheetUiHelpers.DefaultPickerMargin;
 		int y = SpreadsheetUiHelpers.DefaultPickerMargin;
@@ -68,7 +68,7 @@ internal class FillColorPicker : PickerBase<FillPickerButton> {
 		int shownColumnCount = this.ShownColumnCount;
 		for (int i = 0; i < this.ColorCount; i++) {
 			FillPickerButton colorPickerItem = new FillPickerButton(this, i, this.Colors[i]);
-			colorPickerItem.SetButtonBounds(new Rectangle(num, y, SpreadsheetUiHelpers.FillPickerButtonWidth, SpreadsheetUiHelpers.FillPickerButtonHeight));
+			colorPickerItem.Bounds = (new Rectangle(num, y, SpreadsheetUiHelpers.FillPickerButtonWidth, SpreadsheetUiHelpers.FillPickerButtonHeight));
 			num += SpreadsheetUiHelpers.FillPickerButtonWidth;
 			num2++;
 			// After the fourth button in a row, x returns to the margin and y drops one button
@@ -82,7 +82,7 @@ internal class FillColorPicker : PickerBase<FillPickerButton> {
 		}
 		return list;
 	}
-	internal override int MoveFocus(int currentIndex, bool canWrap, bool forward) {
+	internal override int FindNextIndex(int currentIndex, bool canWrap, bool forward) {
 		// The helper steps over a full rows-by-columns grid, so on a short last row it can land
 		// past the final color; forward moves then restart at 0 and backward moves clamp to the
 		// last color.

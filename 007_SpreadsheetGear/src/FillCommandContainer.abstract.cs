@@ -62,8 +62,8 @@ internal abstract class FillCommandContainer
         this.formatProvider = formatProvider;
       }
 
-      internal ChartFillCommand(PanelContext host, ErrorCode errorCode)
-        : this(host, ChartFormatProvider.Create(errorCode))
+      internal ChartFillCommand(PanelContext host, ChartElementId element)
+        : this(host, ChartFormatProvider.Create(element))
       {
       }
 
@@ -88,9 +88,9 @@ internal abstract class FillCommandContainer
 
       internal override void CreateCommand(out Command command, out FillCommandContainer.CommandTarget target)
       {
-        AxisCommands.ChartFormatCommand chartCommand = new AxisCommands.ChartFormatCommand(this.GetChart(), this.GetChartFormat());
+        ChartCommand.FillFormatCommand chartCommand = new ChartCommand.FillFormatCommand(this.GetChart(), this.GetChartFormat());
         command = (Command)chartCommand;
-        target = chartCommand.GetTarget();
+        target = chartCommand.Options;
       }
 
       internal override void GetFillFormat(out IFillFormat fill, out bool isAutomatic, out bool isDefined)

@@ -28,7 +28,7 @@ internal class FillPanel : OptionsPanelBase
     private System.Windows.Forms.Button buttonGradientStopAdd;
     private System.Windows.Forms.Button buttonGradientStopDelete;
     private System.Windows.Forms.Label labelGradientStopColor;
-    private ColorPicker3 colorPickerGradientStop;
+    private ColorSelector colorPickerGradientStop;
     private System.Windows.Forms.Label labelGradientStopPosition;
     private System.Windows.Forms.NumericUpDown numericUpDownGradientStopPosition;
     private LineLabel lineLabelGradientStops;
@@ -38,7 +38,7 @@ internal class FillPanel : OptionsPanelBase
     private System.Windows.Forms.Label labelSolidTransparency;
     private System.Windows.Forms.Label labelSolidColor;
     private LineLabel lineLabelSolidOptions;
-    private ColorPicker3 colorPickerSolid;
+    private ColorSelector colorPickerSolid;
     private System.Windows.Forms.Label labelGradientPreset;
     private GradientPresetPicker gradientPresetPicker;
     private GradientDirectionPicker gradientDirectionPicker;
@@ -338,7 +338,7 @@ internal class FillPanel : OptionsPanelBase
                     var solidTransparency = this.trackBarSolidTransparency.Value / 100.0;
                     if (source == this.radioButtonFillSolid)
                     {
-                        if (this.colorPickerSolid.IsColorSet())
+                        if (this.colorPickerSolid.PickerHasSelection)
                             solidFlags |= FillUpdateFlags.Color;
                         solidFlags |= FillUpdateFlags.Transparency;
                         // Switching to solid sends transparency with value 0 whatever the trackbar
@@ -513,15 +513,15 @@ internal class FillPanel : OptionsPanelBase
         this.tableLayoutPanelMain.ResumeLayout();
     }
 
-    private void SetPickerColor(ColorPicker3 picker, ThemeColor2 color, bool hasColor)
+    private void SetPickerColor(ColorSelector picker, ThemeColor2 color, bool hasColor)
     {
-        var dropDown = picker.GetDropDown();
+        var dropDown = picker.GetList();
         // Attach the drop-down to the panel's change event before setting or clearing its colour.
-        dropDown.Attach((EvaluationContext)this.GetValidator().GetChangeEvent(), true);
+        dropDown.SetColorMode((EvaluationContext)this.GetValidator().GetWorkbook(), true);
         if (hasColor)
-            dropDown.SetColor(color);
+            dropDown.SetColorValue(color);
         else
-            dropDown.ClearColor();
+            dropDown.DeselectAll();
     }
 
     private void SetTrackBarValue(System.Windows.Forms.TrackBar trackBar, double value, bool hasValue)
@@ -604,7 +604,7 @@ internal class FillPanel : OptionsPanelBase
         this.trackBarGradientStopTransparency = new System.Windows.Forms.TrackBar();
         this.labelGradientStopTransparency = new System.Windows.Forms.Label();
         this.labelGradientStopColor = new System.Windows.Forms.Label();
-        this.colorPickerGradientStop = new ColorPicker3();
+        this.colorPickerGradientStop = new ColorSelector();
         this.labelGradientStopPosition = new System.Windows.Forms.Label();
         this.numericUpDownGradientStopPosition = new System.Windows.Forms.NumericUpDown();
         this.lineLabelGradientStops = new LineLabel();
@@ -618,7 +618,7 @@ internal class FillPanel : OptionsPanelBase
         this.labelSolidTransparency = new System.Windows.Forms.Label();
         this.labelSolidColor = new System.Windows.Forms.Label();
         this.lineLabelSolidOptions = new LineLabel();
-        this.colorPickerSolid = new ColorPicker3();
+        this.colorPickerSolid = new ColorSelector();
         this.tableLayoutPanelMain.SuspendLayout();
         this.tableLayoutPanelFillType.SuspendLayout();
         this.tableLayoutPanelGradient.SuspendLayout();
@@ -924,7 +924,7 @@ internal class FillPanel : OptionsPanelBase
         this.colorPickerGradientStop.Size = new System.Drawing.Size(160, 21);
         this.colorPickerGradientStop.TabIndex = 3;
         this.colorPickerGradientStop.Text = "colorPickerDropDown1";
-        this.colorPickerGradientStop.AddValueChanged(new System.EventHandler(this.OnPickerValueChanged));
+        this.colorPickerGradientStop.Selected += new System.EventHandler(this.OnPickerValueChanged);
         //
         //labelGradientStopPosition
         //
@@ -1084,7 +1084,7 @@ internal class FillPanel : OptionsPanelBase
         this.colorPickerSolid.Size = new System.Drawing.Size(160, 21);
         this.colorPickerSolid.TabIndex = 2;
         this.colorPickerSolid.Text = "colorPickerSolid";
-        this.colorPickerSolid.AddValueChanged(new System.EventHandler(this.OnPickerValueChanged));
+        this.colorPickerSolid.Selected += new System.EventHandler(this.OnPickerValueChanged);
         //
         //FillPanel
         //

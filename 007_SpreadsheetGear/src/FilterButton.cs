@@ -44,7 +44,7 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 	{
 		Rectangle r2 = new Rectangle(r.X, r.Y, r.Width - 1, r.Height - 1);
 		if (IsOpen)
-			ContextMenuHelper.DrawHighlight(g, r2);
+			SpreadsheetUiHelpers.DrawSelectionHighlight(g, r2);
 		else
 		{
 			g.FillRectangle(SystemBrushes.ButtonFace, r2);
@@ -192,8 +192,8 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 					{
 						string text = item.Text;
 						Rectangle labelRect = new Rectangle(x, y - 1, width, height + 1);
-						ContextMenuHelper.DrawHighlight(g, labelRect);
-						ContextMenuHelper.DrawText(g, FontStyle.Bold, r, text, true);
+						SpreadsheetUiHelpers.DrawSelectionHighlight(g, labelRect);
+						SpreadsheetUiHelpers.DrawCenteredText(g, FontStyle.Bold, r, text, true);
 						return;
 					}
 				case "filterCellColorMenuItem":
@@ -207,7 +207,7 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 						int swatchHeight = height - 5;
 						int swatchY = y + (height - swatchHeight) / 2;
 						Rectangle swatchRect = new Rectangle(swatchX, swatchY, swatchWidth, swatchHeight);
-						Brush brush = ContextMenuHelper.CreateBrush(((FilterItemTag)item.Tag).Color);
+						Brush brush = new SolidBrush(SpreadsheetGear.Drawing.Color.GetDrawingColor(((ColorEntry)item.Tag).ᜀ()));
 						using (brush)
 						{
 							g.FillRectangle(brush, swatchRect);

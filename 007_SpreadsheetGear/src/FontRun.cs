@@ -7,7 +7,7 @@ using SpreadsheetGear;
 /// </summary>
 internal class FontRun
 {
-	private readonly string text;
+	private string text;
 	private readonly string fontName;
 	private readonly double size;
 	private readonly bool bold;
@@ -31,7 +31,36 @@ internal class FontRun
 		color = font.Color;
 	}
 
+	/// <summary>
+	/// A run shown in the cell's own font.
+	/// </summary>
+	internal FontRun(string text)
+	{
+		this.text = text;
+	}
+
+	private FontRun(FontRun other)
+	{
+		text = other.text;
+		fontName = other.fontName;
+		size = other.size;
+		bold = other.bold;
+		italic = other.italic;
+		strikethrough = other.strikethrough;
+		underline = other.underline;
+		color = other.color;
+	}
+
+	internal FontRun Copy() { return new FontRun(this); }
+
+	/// <summary>
+	/// False for a run in the cell's own font, which an entry leaves as it is.
+	/// </summary>
+	internal bool HasFont() { return fontName != null; }
+
 	internal string GetText() { return text; }
+	internal string ᜊ() { return text; }
+	internal void ᜁ(string value) { text = value; }
 	internal string GetFontName() { return fontName; }
 	internal double GetSize() { return size; }
 	internal bool GetBold() { return bold; }
@@ -48,7 +77,36 @@ internal class FontRun
 		private readonly List<FontRun> runs = new List<FontRun>();
 
 		internal void Add(FontRun run) { runs.Add(run); }
-		internal bool HasItems() { return runs.Count > 0; }
+
+		/// <summary>
+		/// Whether a run carries a font of its own, so an entry has formatting to apply.
+		/// </summary>
+		internal bool HasItems()
+		{
+			for (int i = 0; i < runs.Count; i++)
+				if (runs[i].HasFont())
+					return true;
+			return false;
+		}
+
+		/// <summary>
+		/// The last run, which text typed at the end extends; an empty run is added when there is
+		/// none.
+		/// </summary>
+		internal FontRun ᜇ()
+		{
+			if (runs.Count == 0)
+				runs.Add(new FontRun(""));
+			return runs[runs.Count - 1];
+		}
+
+		internal string GetText()
+		{
+			System.Text.StringBuilder text = new System.Text.StringBuilder();
+			for (int i = 0; i < runs.Count; i++)
+				text.Append(runs[i].GetText());
+			return text.ToString();
+		}
 		internal int GetCount() { return runs.Count; }
 		internal FontRun GetItem(int index) { return runs[index]; }
 	}

@@ -84,8 +84,8 @@ internal abstract class FormatOperations
 			{
 				formatProvider = provider;
 			}
-			internal ChartFormatTarget(PanelContext context, ErrorCode errorCode)
-				: this(context, ChartFormatProvider.ᜀ(errorCode))
+			internal ChartFormatTarget(PanelContext context, ChartElementId element)
+				: this(context, ChartFormatProvider.Create(element))
 
 			{
 			}
@@ -110,7 +110,7 @@ internal abstract class FormatOperations
 				{
 					return null;
 				}
-				return formatProvider.mgw(this.Chart());
+				return formatProvider.GetFont(this.Chart());
 			}
 			[System.Runtime.CompilerServices.SpecialName]
 			private IChart Chart()
@@ -129,10 +129,10 @@ internal abstract class FormatOperations
 			}
 			internal override void CreateCommand(out Command command, out FormatOperations.FontFormat fontFormat)
 			{
-				var ured = new AxisCommands.ChartFontCommand(this.Chart(), this.GetFont());
+				var ured = new ChartCommand.FontFormatCommand(this.Chart(), this.GetFont());
 				
 				command = ured;
-				fontFormat = ured.ᜀ();
+				fontFormat = ured.Options;
 			}
 		}
 
@@ -183,7 +183,7 @@ internal abstract class FormatOperations
 				var ured = new CellCommands.FormatConditionCommand(this.Range(), formatCondition);
 				
 				command = ured;
-				fontFormat = ured.ᜀ();
+				fontFormat = ured.Options;
 			}
 		}
 
@@ -261,7 +261,7 @@ internal abstract class FormatOperations
 					ured = new ShapeCommands.ShapeFormatCommand(this.Document().ᜇ());
 					
 					command = ured;
-					fontFormat = ured.ᜀ();
+					fontFormat = ured.Options;
 				}
 				else
 				{
@@ -335,7 +335,7 @@ internal abstract class FormatOperations
 					ured = new ShapeCommands.ShapeFormatCommand(this.Document().ᜇ());
 					
 					command = ured;
-					fontFormat = ured.ᜀ();
+					fontFormat = ured.Options;
 					// Return early so the shape-range command does not replace the selection
 					// command.
 					return;

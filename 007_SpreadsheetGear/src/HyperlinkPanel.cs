@@ -224,7 +224,7 @@ partial class HyperlinkPanel
     }
     private SpreadsheetGear.IRange GetRange()
     {
-        return this.GetValidator().GetRange();
+        return this.GetValidator().GetSelectedArea();
     }
     /// <summary>
     /// Index order must match the combo's item list: None, Web Address, Email Address, Existing

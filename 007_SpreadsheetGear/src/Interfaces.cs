@@ -47,7 +47,7 @@ internal interface IWorkbookEventSink
 
   bool IsActive { set; }
 
-  void Apply(CommentInfo comment);
+  void Apply(StateKind comment);
 
   void ApplyChart(IChart chart, ChartFormatSpec spec);
 

@@ -37,7 +37,7 @@ internal abstract class LineFormatting {
             internal ChartLineTarget(PanelContext context, ChartFormatProvider formatProvider) : base(context) {
                 this.formatProvider = formatProvider;
             }
-            internal ChartLineTarget(PanelContext context, ErrorCode element) : this(context, ChartFormatProvider.FromElement(element)) {
+            internal ChartLineTarget(PanelContext context, ChartElementId element) : this(context, ChartFormatProvider.Create(element)) {
             }
             internal override bool UsesChart() {
                 return true;
@@ -51,9 +51,9 @@ internal abstract class LineFormatting {
                 return this.Validator().CanFormatCharts && this.HasLineFormat();
             }
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out LineFormatting.LineFormat format) {
-                AxisCommands.ChartLineCommand lineCommand = new AxisCommands.ChartLineCommand(this.GetChart(), this.GetChartFormat());
+                ChartCommand.LineFormatCommand lineCommand = new ChartCommand.LineFormatCommand(this.GetChart(), this.GetChartFormat());
                 command = lineCommand;
-                format = lineCommand.GetFormat();
+                format = lineCommand.Options;
             }
             internal override void GetLineFormat(out SpreadsheetGear.Shapes.ILineFormat lineFormat, out double defaultWeight, out bool isAutomatic, out bool visibleDefined) {
                 SpreadsheetGear.Charts.IChartFormat chartFormat = this.GetChartFormat();
@@ -107,7 +107,7 @@ internal abstract class LineFormatting {
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out LineFormatting.LineFormat format) {
                 ShapeTextCommands.ShapeLineCommand lineCommand = new ShapeTextCommands.ShapeLineCommand(this.GetShapes());
                 command = lineCommand;
-                format = lineCommand.GetFormat();
+                format = lineCommand.Options;
             }
             internal override void GetLineFormat(out SpreadsheetGear.Shapes.ILineFormat lineFormat, out double defaultWeight, out bool isAutomatic, out bool visibleDefined) {
                 lineFormat = this.GetShapes().Line;

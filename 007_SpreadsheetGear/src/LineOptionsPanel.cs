@@ -18,7 +18,7 @@ internal class LineOptionsPanel : OptionsPanelBase
     private System.Windows.Forms.Label labelSolidTransparency;
     private System.Windows.Forms.Label labelSolidColor;
     private LineLabel lineLabelSolidOptions;
-    private ColorPicker3 colorPickerSolid;
+    private ColorSelector colorPickerSolid;
     private System.Windows.Forms.Label labelSolidWeight;
     private System.Windows.Forms.NumericUpDown numericUpDownSolidWeight;
     private DashStyleEditor dashStylePicker;
@@ -33,8 +33,8 @@ internal class LineOptionsPanel : OptionsPanelBase
         this.InitializeComponent();
         // The None and Automatic choices come from the line-type radio buttons, so the color
         // picker hides its own versions of them.
-        colorPickerSolid.SetAutomaticVisible(false);
-        colorPickerSolid.SetNoneVisible(false);
+        colorPickerSolid.SetShowAutomatic(false);
+        colorPickerSolid.SetShowNone(false);
         weightValidator = this.CreateSliderBinding(numericUpDownSolidWeight, ValidationRules.Weight, 0d, 0d);
     }
     
@@ -144,11 +144,11 @@ internal class LineOptionsPanel : OptionsPanelBase
                         transparency = 0d;
                         weight = defaultWeight;
                         flags |= ReportFlags.Value4 | ReportFlags.Value8;
-                        if (this.colorPickerSolid.PickerHasSelection())
+                        if (this.colorPickerSolid.PickerHasSelection)
                         {
                             flags |= ReportFlags.Value1;
                         }
-                        if (this.dashStylePicker.PickerHasSelection())
+                        if (this.dashStylePicker.PickerHasSelection)
                         {
                             flags |= ReportFlags.Value2;
                         }
@@ -216,17 +216,17 @@ internal class LineOptionsPanel : OptionsPanelBase
         this.tableLayoutPanelMain.ResumeLayout();
     }
     
-    private void LoadColor(ColorPicker3 A_0, ThemeColor2 A_1, bool A_2)
+    private void LoadColor(ColorSelector A_0, ThemeColor2 A_1, bool A_2)
     {
-        ColorPicker2 picker = A_0.GetPicker();
-        picker.SetColorScheme((EvaluationContext)this.GetValidator().GetColorSource(), true);
+        ColorPaletteList picker = A_0.GetList();
+        picker.SetColorMode((EvaluationContext)this.GetValidator().GetWorkbook(), true);
         if (A_2)
         {
-            picker.SetColor(A_1);
+            picker.SetColorValue(A_1);
         }
         else
         {
-            picker.ClearColor();
+            picker.DeselectAll();
         }
     }
     
@@ -271,9 +271,9 @@ internal class LineOptionsPanel : OptionsPanelBase
     
     private void UpdateDashStyleColor()
     {
-        EvaluationContext colorSource = (EvaluationContext)this.GetValidator().GetColorSource();
+        EvaluationContext colorSource = (EvaluationContext)this.GetValidator().GetWorkbook();
         // Without a color source there is nothing to resolve against, so the color stays empty.
-        SpreadsheetGear.Drawing.Color color = (SpreadsheetGear.Drawing.Color)(colorSource == null ? SpreadsheetGear.Colors.Empty : this.colorPickerSolid.GetColors().Resolve(colorSource, true));
+        SpreadsheetGear.Drawing.Color color = (SpreadsheetGear.Drawing.Color)(colorSource == null ? SpreadsheetGear.Colors.Empty : this.colorPickerSolid.GetColorSpec().ToColor(colorSource, true));
         // An empty color falls back to the window text color so that the dash preview stays
         // visible.
         if (color.IsEmpty)
@@ -326,7 +326,7 @@ internal class LineOptionsPanel : OptionsPanelBase
         this.labelSolidTransparency = new System.Windows.Forms.Label();
         this.labelSolidColor = new System.Windows.Forms.Label();
         this.lineLabelSolidOptions = new LineLabel();
-        this.colorPickerSolid = new ColorPicker3();
+        this.colorPickerSolid = new ColorSelector();
         this.labelSolidWeight = new System.Windows.Forms.Label();
         this.numericUpDownSolidWeight = new System.Windows.Forms.NumericUpDown();
         this.dashStylePicker = new DashStyleEditor();

@@ -55,12 +55,12 @@ internal abstract class PanTracker
     /// </summary>
     internal void Invalidate(UpdateFlags flags)
     {
-        Invalidate(flags, default(RefreshFlags));
+        Invalidate(flags, default(StyleFlags));
     }
 
-    internal void Invalidate(UpdateFlags flags, RefreshFlags kind)
+    internal void Invalidate(UpdateFlags flags, StyleFlags kind)
     {
-        if (kind != default(RefreshFlags))
+        if (kind != default(StyleFlags))
         {
             ApplyRefreshFlags(kind);
             session.GetChangeState().SetFlag(kind);
@@ -124,7 +124,7 @@ internal abstract class PanTracker
     /// </summary>
     internal virtual void RestoreViewState(SheetWindowMap map, CellBounds bounds)
     {
-        session.GetChangeState().SetFlag(default(RefreshFlags));
+        session.GetChangeState().SetFlag(default(StyleFlags));
     }
 
     internal abstract IWorksheetWindowInfo ActiveWindowInfo();
@@ -137,7 +137,7 @@ internal abstract class PanTracker
     internal abstract SheetToolBase FindElementHandler(InputEventArgs e);
     internal abstract IRange GetSelectionRange(out bool entireRows, out bool entireColumns);
     internal abstract IRange GetActiveCellRange();
-    internal abstract void ApplyRefreshFlags(RefreshFlags kind);
+    internal abstract void ApplyRefreshFlags(StyleFlags kind);
     internal abstract void RefreshPanes(DirtyFlags dirty, DisplayFlags display, ViewOptions options);
     internal abstract void ClearPendingState();
     internal abstract void ApplyPaneChanges();

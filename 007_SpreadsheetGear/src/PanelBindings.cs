@@ -102,7 +102,7 @@ internal class ControlBinding : IInputValidator
 	private bool readOnly;
 	private bool required;
 	private bool referenceOnly;
-	private string requiredErrorMessage = "A value is required.";
+	private string requiredErrorMessage;
 	private string error;
 
 	internal ControlBinding(PanelContext host, ErrorProvider errorProvider, Control control, Control errorControl, CancelEventHandler validating, EventHandlerAdapter changed, bool applyOnValidated)
@@ -128,6 +128,10 @@ internal class ControlBinding : IInputValidator
 
 	internal bool Required { set { required = value; } }
 
+	/// <summary>
+	/// The owner's message for text that is missing or fails its check; without one a general
+	/// message is shown.
+	/// </summary>
 	internal string RequiredErrorMessage { set { requiredErrorMessage = value; } }
 
 	/// <summary>
@@ -210,14 +214,14 @@ internal class ControlBinding : IInputValidator
 		if (text.Length == 0)
 		{
 			if (required || !allowEmpty)
-				error = requiredErrorMessage;
+				error = requiredErrorMessage ?? "A value is required.";
 		}
 		else if (validating != null)
 		{
 			CancelEventArgs e = new CancelEventArgs(false);
 			validating(sender, e);
 			if (e.Cancel)
-				error = "The value is not valid.";
+				error = requiredErrorMessage ?? "The value is not valid.";
 		}
 		valid = error == null;
 		if (errorProvider != null && errorControl != null)

@@ -152,3 +152,14 @@ internal enum SeriesAuxFlags
 	Trendlines = 1,
 	ErrorBars = 2
 }
+
+/// <summary>
+/// The tab colour of a sheet as the file keeps it: a palette entry, an RGB value or a theme colour
+/// with a tint.
+/// </summary>
+internal interface ISheetLayout
+{
+	ColorValue SelectedTab();
+
+	void SelectedTab(ColorValue value);
+}

@@ -9,8 +9,8 @@ internal class PatternOptionsPanel : OptionsPanelBase
     private System.Windows.Forms.Label labelPatternColor;
     private System.Windows.Forms.Label labelPattern;
     private PatternPicker patternPickerPattern;
-    private ColorPicker2 colorPickerColor;
-    private ColorPicker2 colorPickerPatternColor;
+    private ColorPaletteList colorPickerColor;
+    private ColorPaletteList colorPickerPatternColor;
     
     public PatternOptionsPanel() : this(null)
     {
@@ -57,8 +57,8 @@ internal class PatternOptionsPanel : OptionsPanelBase
         this.labelPatternColor = new System.Windows.Forms.Label();
         this.labelPattern = new System.Windows.Forms.Label();
         this.patternPickerPattern = new PatternPicker();
-        this.colorPickerColor = new ColorPicker2();
-        this.colorPickerPatternColor = new ColorPicker2();
+        this.colorPickerColor = new ColorPaletteList();
+        this.colorPickerPatternColor = new ColorPaletteList();
         this.tableLayoutPanelMain.SuspendLayout();
         this.SuspendLayout();
         

@@ -47,8 +47,8 @@ internal class RangeFormatPanel : OptionsPanelBase
     private LineLabel lineLabelFont;
     private LineLabel lineLabelInterior;
     private LineLabel lineLabelNumberFormat;
-    private ColorPicker3 colorPickerInteriorColor;
-    private ColorPicker3 colorPickerInteriorPatternColor;
+    private ColorSelector colorPickerInteriorColor;
+    private ColorSelector colorPickerInteriorPatternColor;
 
     /// <summary>
     /// Passes a null context and enables every category, so all four sections are built.
@@ -77,10 +77,10 @@ internal class RangeFormatPanel : OptionsPanelBase
             this.alignmentController = new BindingBase.AlignmentBinding(GetHost(), this, GetErrorProvider(), this.comboBoxHorizontal, this.comboBoxVertical, new RadioButton(), new RadioButton(), new RadioButton(), new RadioButton(), new NumericUpDown(), new CheckBox(), new CheckBox());
             // Only name, style and size are shown. The extra combo box, colour picker and check
             // boxes stay hidden from the user.
-            this.fontController = new BindingBase.FontBinding(this.GetHost(), this, this.labelFontName, this.labelFontSize, this.comboBoxFontName, this.comboBoxFontStyle, this.comboBoxFontSize, new ComboBox(), new ColorPicker3(), new CheckBox(), new CheckBox(), new CheckBox());
+            this.fontController = new BindingBase.FontBinding(this.GetHost(), this, this.labelFontName, this.labelFontSize, this.comboBoxFontName, this.comboBoxFontStyle, this.comboBoxFontSize, new ComboBox(), new ColorSelector(), new CheckBox(), new CheckBox(), new CheckBox());
             // The interior panel is handed the drop-downs inside the pickers, not the pickers
             // themselves.
-            this.interiorPanel = new BindingBase.FillBinding(this.GetHost(), this, this.colorPickerInteriorColor.GetDropDown(), this.colorPickerInteriorPatternColor.GetDropDown(), this.patternPickerInterior.GetDropDown());
+            this.interiorPanel = new BindingBase.FillBinding(this.GetHost(), this, this.colorPickerInteriorColor.GetList(), this.colorPickerInteriorPatternColor.GetList(), this.patternPickerInterior.GetDropDown());
             // The text box and check box are never added to the panel, so only category and list
             // selection reach the binder.
             this.numberFormatBinder = new BindingBase.ListBinding(this.GetHost(), this, this.GetErrorProvider(), this.comboBoxNumberFormatCategory, this.listBoxFormat, new TextBox(), new CheckBox());
@@ -157,8 +157,8 @@ internal class RangeFormatPanel : OptionsPanelBase
         this.labelFormatCategory = new Label();
         this.labelFormat = new Label();
         this.comboBoxNumberFormatCategory = new ComboBox();
-        this.colorPickerInteriorColor = new ColorPicker3();
-        this.colorPickerInteriorPatternColor = new ColorPicker3();
+        this.colorPickerInteriorColor = new ColorSelector();
+        this.colorPickerInteriorPatternColor = new ColorSelector();
         this.tableLayoutPanelMain.SuspendLayout();
         this.tableLayoutPanelAlignment.SuspendLayout();
         this.tableLayoutPanelFont.SuspendLayout();

@@ -29,7 +29,7 @@ abstract class ScrollHandler {
     internal enum ScrollDirection { Decrement, Increment, Thumb }
 
     internal void FinishScroll() {
-        if (this.GetVerticalScroll().IsPending()) { this.ResetScroll(); this.GetVerticalScroll().Execute(RefreshFlags.Scroll); }
+        if (this.GetVerticalScroll().IsPending()) { this.ResetScroll(); this.GetVerticalScroll().Execute(StyleFlags.Scroll); }
     }
 
     /// <summary>

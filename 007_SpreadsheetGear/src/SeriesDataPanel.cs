@@ -78,7 +78,7 @@ internal class SeriesDataPanel : OptionsPanelBase
 	{
 		// The whole panel is disabled when the validator refuses edits, so no command runs on a
 		// read-only series.
-		Enabled = GetValidator().CanEdit();
+		Enabled = GetValidator().CanFormatCharts;
 	}
 
 	internal void SetSeries(ISeries value)

@@ -43,7 +43,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
    /// </summary>
    internal override void RefreshEnabled()
    {
-      Enabled = GetValidator().IsSeriesChartType();
+      Enabled = GetValidator().CanFormatCharts;
    }
 
    internal void SetSeries(ISeries series)

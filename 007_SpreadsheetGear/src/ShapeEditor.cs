@@ -173,8 +173,8 @@ class ShapeEditor : ShapeEditorBase
 			HAlign halign = layout.HorizontalAlignment;
 			layout.Release();
 
-			SetBounds(bounds.Left, bounds.Top, bounds.Width, bounds.Height);
-			textBox.SetBounds(textBoxBounds.Left, textBoxBounds.Top, textBoxBounds.Width, textBoxBounds.Height);
+			SetBounds(bounds.Left(), bounds.Top(), bounds.Width(), bounds.Height());
+			textBox.SetBounds(textBoxBounds.Left(), textBoxBounds.Top(), textBoxBounds.Width(), textBoxBounds.Height());
 
 			// Alignment is applied only while visible; an alignment outside the three listed
 			// values leaves the current one unchanged.
@@ -278,18 +278,18 @@ class ShapeEditor : ShapeEditorBase
 
 			protected override void OnKeyDown(KeyEventArgs e)
 			{
-				ViewState keyPressEventArgs = ContextMenuHelper.CreateKeyEventArgs(e);
+				ViewState keyPressEventArgs = SpreadsheetUiHelpers.ToKeyEventState(e);
 				host.Owner.Manager.OnKeyDown(this, keyPressEventArgs);
-				ContextMenuHelper.UpdateKeyEventArgs(e, keyPressEventArgs);
+				SpreadsheetUiHelpers.ApplyKeyEventState(e, keyPressEventArgs);
 				if (!e.Handled)
 					base.OnKeyDown(e);
 			}
 
 			protected override void OnKeyUp(KeyEventArgs e)
 			{
-				ViewState keyPressEventArgs = ContextMenuHelper.CreateKeyEventArgs(e);
+				ViewState keyPressEventArgs = SpreadsheetUiHelpers.ToKeyEventState(e);
 				host.Owner.Manager.OnKeyUp(this, keyPressEventArgs);
-				ContextMenuHelper.UpdateKeyEventArgs(e, keyPressEventArgs);
+				SpreadsheetUiHelpers.ApplyKeyEventState(e, keyPressEventArgs);
 				if (!e.Handled)
 					base.OnKeyUp(e);
 			}

@@ -22,8 +22,8 @@ internal partial class ShapeRangeControlPanel : OptionsPanelBase {
     internal override void Commit() {
         // When the validator is unavailable the field visibility is left as it was, but the
         // controller still refreshes below.
-        if (this.GetValidator().IsAvailable()) {
-            ReadFlags2 flags = this.GetValidator().GetControlFlags();
+        if (this.GetValidator().HasShapes) {
+            ReadFlags2 flags = this.GetValidator().GetShapeFlags();
             bool hasText = (flags & ReadFlags2.Flag8) != 0;
             bool hasLinkedCell = (flags & ReadFlags2.Flag4) != 0;
             bool hasListFillRange = (flags & ReadFlags2.Flag5) != 0;

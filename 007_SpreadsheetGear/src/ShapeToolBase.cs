@@ -144,7 +144,7 @@ internal abstract class ShapeToolBase : IShapeTool
 			}
 			// Clearing the flag after the rebuild keeps later reads from rebuilding again until
 			// another change.
-			this.GetOwner().GetChangeState().ClearFlag(RefreshFlags.Shapes);
+			this.GetOwner().GetChangeState().ClearFlag(StyleFlags.Shapes);
 		}
 	}
 

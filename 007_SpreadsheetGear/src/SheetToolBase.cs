@@ -152,7 +152,7 @@ internal abstract class SheetToolBase {
         this.GetCommandRouter().ᜀ(A_0);
     }
 
-    internal void RunOperationWithOptions(UpdateFlags A_0, RefreshFlags A_1) {
+    internal void RunOperationWithOptions(UpdateFlags A_0, StyleFlags A_1) {
         this.GetCommandRouter().ᜀ(A_0, A_1);
     }
 

@@ -30,7 +30,7 @@ internal class SortKeyPanel : OptionsPanelBase
 
 	override internal void RefreshEnabled()
 	{
-		Enabled = GetValidator().IsRangeAssigned();
+		Enabled = GetValidator().HasRange;
 	}
 
 	override internal void ApplyChangesCore()
@@ -116,7 +116,7 @@ internal class SortKeyPanel : OptionsPanelBase
     private void UpdateList()
     {
 		// Without an assigned range, no header text is read and the list shows bare labels.
-		SpreadsheetGear.IRange sortRange = GetValidator().IsRangeAssigned() ? GetValidator().GetRange().Cells : null;
+		SpreadsheetGear.IRange sortRange = GetValidator().HasRange ? GetValidator().GetSelectedArea().Cells : null;
 
 		Range2 address = m_sortDefinition.GetBounds();
 		int row = address.GetBeginRow();

@@ -17,7 +17,7 @@ internal abstract class SortNodeBase : ExplorerNode
 
     internal bool HasSortState()
     {
-        return this.GetValidator().byu();
+        return this.GetValidator().CanSortRange;
     }
 
     internal virtual bool CanMoveUp()

@@ -26,7 +26,7 @@ internal class SortPanel : OptionsPanelBase
 	/// </summary>
 	override internal void RefreshEnabled()
 	{
-		Enabled = GetValidator().IsRangeAssigned();
+		Enabled = GetValidator().HasRange;
 	}
 
 	override internal void ApplyChangesCore()

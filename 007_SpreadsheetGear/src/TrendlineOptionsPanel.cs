@@ -106,7 +106,7 @@ class TrendlineOptionsPanel : OptionsPanelBase
 
     bool PanelEnabled
     {
-        get { return GetValidator().IsEditable(); }
+        get { return GetValidator().CanFormatCharts; }
     }
 
     SeriesAdapter.TrendlineModel Model

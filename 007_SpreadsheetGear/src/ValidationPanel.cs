@@ -617,7 +617,7 @@ internal class ValidationPanel : OptionsPanelBase
 	internal override void RefreshEnabled()
 	{
 		// Disable this panel if the worksheet is protected...
-		this.Enabled = this.GetValidator().ActiveWorksheetContentExistsAndUnprotected;
+		this.Enabled = this.GetValidator().CanFormatCells;
 		// Passing false marks this as a refresh, not a user edit, so Apply is not forced on.
 		if (this.Enabled)
 			this.HandleEvent(false);
@@ -746,9 +746,9 @@ internal class ValidationPanel : OptionsPanelBase
 	#region Private Helpers...
 	private IRange ActiveCell { get { return this.GetValidator().ActiveCell; } }
 
-	private bool ActiveUnprotectedWorksheetContentExists { get { return this.GetValidator().ActiveUnprotectedWorksheetContentExists; } }
+	private bool ActiveUnprotectedWorksheetContentExists { get { return this.GetValidator().ConfirmResult; } }
 
-	private IRange SelectionRange { get { return this.GetValidator().Selection; } }
+	private IRange SelectionRange { get { return this.GetValidator().RangeSelection; } }
 
 	private void HandleEvent(bool enableInvoke)
 	{

@@ -73,28 +73,31 @@ internal enum StatusArea
 }
 
 /// <summary>
-/// What started an edit: nothing yet, the keyboard, or a mouse double click (ᜂ).
+/// What started an edit, or how an edit ends: nothing (the program), the keyboard, the mouse; ᜂ
+/// forces an end of the edit that asks nothing and raises no prompt.
 /// </summary>
+[Flags]
 internal enum KeyFlags
 {
-    None,
-    Keyboard,
-    ᜂ,
+    None = 0,
+    Keyboard = 1,
+    ᜂ = 2,
+    Mouse = 4,
 }
 
 /// <summary>
-/// The mode of an edit: Enter types a new entry (arrow keys leave the cell), Edit changes an
-/// entry in place (arrow keys move the caret); ᜀ to ᜃ are the point modes of a formula being
-/// typed: no point, pointing, pointed, and pointing again after an operator.
+/// The mode of an edit: ᜀ while nothing is edited; Edit changes an entry in place (the arrow keys
+/// move the caret); Enter types an entry (the arrow keys end it, or point at cells after an
+/// operator of a formula); ᜃ points at cells for the formula. ᜁ and ᜂ are Edit and Enter.
 /// </summary>
 internal enum EditMode
 {
-    Enter,
-    Edit,
     ᜀ,
-    ᜁ,
-    ᜂ,
+    Edit,
+    Enter,
     ᜃ,
+    ᜁ = Edit,
+    ᜂ = Enter,
 }
 
 /// <summary>

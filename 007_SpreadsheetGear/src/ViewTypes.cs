@@ -116,39 +116,84 @@ internal class ScrollEventInfo
 }
 
 /// <summary>
-/// Text with its character runs, as an edit hands it to the text editor.
+/// Text with its character runs, as an edit holds it, hands it to the text editor and lays it out
+/// over the cell. Plain text has no runs until they are asked for; then one run without a font of
+/// its own covers it.
 /// </summary>
-internal class CellValue
+internal class CellValue : CenterableCell
 {
     private string text;
     private int caret;
+    private FontRun.RichTextCollection runs;
 
     internal CellValue()
     {
         text = "";
+        caret = -1;
     }
 
     internal CellValue(string text)
     {
         this.text = text == null ? "" : text;
+        caret = -1;
     }
 
     /// <summary>
     /// The plain text.
     /// </summary>
-    internal string ᝍ() { return text; }
+    internal string ᝍ() { return runs == null ? text : runs.GetText(); }
 
     /// <summary>
-    /// Appends the text of another value.
+    /// A value of the given text; with keepRuns this value's runs stay when the text is the same.
     /// </summary>
-    internal void ᜁ(CellValue other)
+    internal CellValue ᜀ(string newText, bool keepRuns)
     {
-        if (other != null)
-            text = text + other.text;
+        CellValue value = new CellValue(newText);
+        if (keepRuns && runs != null && string.Equals(value.text, ᝍ()))
+            value.ᜁ(this);
+        return value;
     }
 
     /// <summary>
-    /// Sets where the caret goes after the value is inserted.
+    /// The runs of the text.
+    /// </summary>
+    internal FontRun.RichTextCollection ᜭ()
+    {
+        if (runs == null)
+        {
+            runs = new FontRun.RichTextCollection();
+            if (text.Length > 0)
+                runs.Add(new FontRun(text));
+            text = "";
+        }
+        return runs;
+    }
+
+    /// <summary>
+    /// Appends the text of another value, with its runs.
+    /// </summary>
+    internal void ᜁ(CellValue other)
+    {
+        if (other == null)
+            return;
+        if (other.runs == null && runs == null)
+        {
+            text = text + other.text;
+            return;
+        }
+        FontRun.RichTextCollection own = ᜭ();
+        FontRun.RichTextCollection added = other.runs;
+        if (added == null)
+        {
+            own.Add(new FontRun(other.text));
+            return;
+        }
+        for (int i = 0; i < added.GetCount(); i++)
+            own.Add(added.GetItem(i).Copy());
+    }
+
+    /// <summary>
+    /// Sets where the caret goes after the value is shown; -1 is after the last character.
     /// </summary>
     internal void ᜁ(int position) { caret = position; }
 

@@ -42,6 +42,7 @@ internal static class WorkbookFile
         internal int LocalSheet = -1;
         internal bool Hidden;
         internal string Comment;
+        internal IName Source;
     }
 
     /// <summary>
@@ -166,6 +167,7 @@ internal static class WorkbookFile
         entry.LocalSheet = localSheet;
         entry.Hidden = !name.Visible;
         entry.Comment = name.Comment;
+        entry.Source = name;
         return entry;
     }
 
@@ -214,6 +216,7 @@ internal static class WorkbookFile
             reader.ThrowCorrupt();
         }
         List<SheetEntry> sheets = new List<SheetEntry>();
+        List<NameEntry> names = new List<NameEntry>();
         int activeSheet = 0;
         bool done = false;
         while (!done)
@@ -244,7 +247,12 @@ internal static class WorkbookFile
                     reader.Context.Styles.Add(ReadXf(reader, workbook));
                     break;
                 case RecordWriterMode.BoundSheet:
-                    sheets.Add(ReadBoundSheet(reader));
+                    SheetEntry entry = ReadBoundSheet(reader);
+                    workbook.InsertSheet(sheets.Count, entry.Type).Name = entry.Name;
+                    sheets.Add(entry);
+                    break;
+                case RecordWriterMode.Name:
+                    ReadName(reader, workbook, names);
                     break;
                 case RecordWriterMode.Sst:
                     ReadSst(reader, workbook.SharedStrings());
@@ -261,12 +269,12 @@ internal static class WorkbookFile
         {
             reader.ThrowCorrupt();
         }
+        AddNames(workbook, names);
         reader.Prepared = true;
         for (int i = 0; i < sheets.Count; i++)
         {
             SheetEntry entry = sheets[i];
-            Worksheet2 sheet = workbook.InsertSheet(i, entry.Type);
-            sheet.Name = entry.Name;
+            Worksheet2 sheet = workbook.GetSheet(i);
             reader.SeekStream(entry.Position);
             reader.ReadRecord();
             if (reader.RecordType() != RecordWriterMode.Bof || reader.ReadUInt16() != BiffVersion)
@@ -303,6 +311,94 @@ internal static class WorkbookFile
         if (activeSheet >= 0 && activeSheet < sheets.Count && workbook.GetSheet(activeSheet).Visible == SheetVisibility.Visible)
         {
             workbook.Activate(workbook.GetSheet(activeSheet));
+        }
+    }
+
+    /// <summary>
+    /// A NAME record: options, name length, formula length, the sheet a local name belongs to
+    /// (1-based, 0 for the workbook), the name and its formula. A built-in name is a one-character
+    /// code; names of macros are not kept.
+    /// </summary>
+    private static void ReadName(IFormulaReader reader, EvaluationContext workbook, List<NameEntry> names)
+    {
+        int options = reader.ReadUInt16();
+        reader.ReadByte();
+        int length = reader.ReadByte();
+        int formulaLength = reader.ReadUInt16();
+        reader.Skip(2);
+        int sheetIndex = reader.ReadUInt16();
+        reader.Skip(4);
+        int highByte = reader.ReadByte();
+        CharBuffer text = new CharBuffer(length + 1);
+        reader.ᜀ(length, highByte & 1, ref text);
+        if ((options & 0x0E) != 0 || formulaLength == 0)
+        {
+            return;
+        }
+        NameEntry entry = new NameEntry();
+        entry.Name = text.ToString();
+        if ((options & 0x20) != 0 && entry.Name.Length == 1 && entry.Name[0] < BuiltInNames.Length)
+        {
+            entry.Name = BuiltInNames[entry.Name[0]];
+        }
+        entry.Hidden = (options & 1) != 0;
+        entry.LocalSheet = sheetIndex - 1;
+        Worksheet2 sheet = workbook.GetSheet(entry.LocalSheet >= 0 && entry.LocalSheet < workbook.GetSheetCount() ? entry.LocalSheet : 0);
+        CalcEngine info = reader.GetBuildInfo();
+        CalculationEngine engine = info.calcEngine;
+        reader.SetBaseCell(0, 0);
+        BondFunctions.Expression formula = engine.ReadFormula(formulaLength, reader, (BondFunctions.DefinedName)null, true, false, ItemState.Option1, sheet, false, false, false, false);
+        info.formulaBuffer.SetLength(0);
+        engine.FormatRangeReference(ref engine.Context.Current, sheet, 0, 0, formula, ReferenceStyle.A1, ref info.formulaBuffer);
+        entry.Formula = info.formulaBuffer.ToString();
+        engine.EndSession();
+        names.Add(entry);
+    }
+
+    /// <summary>
+    /// The NAME records of the names; their formulas refer to the EXTERNSHEET entries written
+    /// before them.
+    /// </summary>
+    private static void WriteNameRecords(RecordWriter writer, EvaluationContext workbook, List<NameEntry> names)
+    {
+        for (int i = 0; i < names.Count; i++)
+        {
+            NameEntry entry = names[i];
+            BondFunctions.Expression formula = ((BondFunctions.NameReference)entry.Source).GetExpression();
+            if (formula == null)
+            {
+                continue;
+            }
+            BondFunctions.Criteria.FormulaWriter tokens;
+            BondFunctions.Criteria.FormulaWriter extra;
+            workbook.GetSheet(0).GetCalculationEngine().ComputeStyles(formula, false, false, out tokens, out extra);
+            int builtIn = Array.IndexOf(BuiltInNames, entry.Name);
+            CharBuffer text = new CharBuffer(builtIn >= 0 ? ((char)builtIn).ToString() : entry.Name);
+            bool compressed = text.IsCompressible();
+            writer.BeginRecord(RecordWriterMode.Name);
+            writer.WriteUInt16((entry.Hidden ? 1 : 0) | (builtIn >= 0 ? 0x20 : 0));
+            writer.WriteByte(0);
+            writer.WriteByte(text.Length());
+            writer.WriteUInt16(tokens.Position());
+            writer.WriteUInt16(0);
+            writer.WriteUInt16(entry.LocalSheet + 1);
+            writer.WriteZeros(4);
+            writer.WriteByte(compressed ? 0 : 1);
+            char[] chars = text.Chars();
+            for (int c = 1; c <= text.Length(); c++)
+            {
+                if (compressed)
+                {
+                    writer.WriteByte(chars[c]);
+                }
+                else
+                {
+                    writer.WriteUInt16(chars[c]);
+                }
+            }
+            writer.WriteBytes(tokens.Buffer(), 0, tokens.Position());
+            writer.WriteBytes(extra.Buffer(), 0, extra.Position());
+            writer.EndRecord();
         }
     }
 
@@ -367,24 +463,7 @@ internal static class WorkbookFile
         reader.Skip(1);
         string name = ReadShortString(reader);
         FontSpec.FontFlags flags = (weight >= 700 ? FontSpec.FontFlags.Bold : 0) | ((options & 2) != 0 ? FontSpec.FontFlags.Italic : 0) | ((options & 8) != 0 ? FontSpec.FontFlags.Strikeout : 0);
-        return workbook.FontTable().FontFor(new FontSpec(name, height, flags, UnderlineOf(underline), charSet, DifferentialFormat.FromPaletteEntry(color)));
-    }
-
-    private static SpreadsheetGear.UnderlineStyle UnderlineOf(int uls)
-    {
-        switch (uls)
-        {
-            case 1:
-                return SpreadsheetGear.UnderlineStyle.Single;
-            case 2:
-                return SpreadsheetGear.UnderlineStyle.Double;
-            case 0x21:
-                return SpreadsheetGear.UnderlineStyle.SingleAccounting;
-            case 0x22:
-                return SpreadsheetGear.UnderlineStyle.DoubleAccounting;
-            default:
-                return SpreadsheetGear.UnderlineStyle.None;
-        }
+        return workbook.FontTable().FontFor(new FontSpec(name, height, flags, DifferentialFormat.FromBiffUnderline(underline), charSet, DifferentialFormat.FromPaletteEntry(color)));
     }
 
     /// <summary>
@@ -583,6 +662,12 @@ internal static class WorkbookFile
         {
             table.GetAt(i).SetIndex(FirstCellXf + i);
         }
+        // Writing the EXTERNSHEET record numbers the sheet references the formulas of the sheets
+        // and names are then written with.
+        IFormulaReader links = new IFormulaReader(workbook.czp);
+        links.SetWorkbook(workbook);
+        workbook.GetAreaReferences().WriteAreas(links);
+        links.EndRecord();
         IFormulaReader sheetWriter = new IFormulaReader(workbook.czp);
         sheetWriter.SetWorkbook(workbook);
         int[] positions = new int[workbook.GetSheetCount()];
@@ -607,6 +692,10 @@ internal static class WorkbookFile
             }
         }
         byte[] sheetBytes = sheetWriter.GetBytes();
+        IFormulaReader nameWriter = new IFormulaReader(workbook.czp);
+        nameWriter.SetWorkbook(workbook);
+        WriteNameRecords(nameWriter, workbook, CollectNames(workbook));
+        byte[] linkBytes = links.GetBytes();
 
         IFormulaReader writer = new IFormulaReader(workbook.czp);
         writer.SetWorkbook(workbook);
@@ -661,6 +750,15 @@ internal static class WorkbookFile
             writer.WriteByte(sheet.Type == SheetType.Chart ? 2 : 0);
             WriteShortString(writer, sheet.Name);
         }
+        if (linkBytes.Length != 0)
+        {
+            // The workbook's own SUPBOOK: the sheet count and the self-reference marker.
+            writer.BeginRecord(RecordWriterMode.SupBook);
+            writer.WriteUInt16(positions.Length);
+            writer.WriteUInt16(0x0401);
+            writer.AppendRecords(linkBytes);
+        }
+        writer.AppendRecords(nameWriter.GetBytes());
         WriteSst(writer, workbook.SharedStrings(), sheetWriter.Context.SharedStrings);
         writer.BeginRecord(RecordWriterMode.Eof);
         writer.EndRecord();
@@ -1453,7 +1551,11 @@ internal static class WorkbookFile
         {
             table.GetAt(i).SetIndex(i);
         }
-        package.ᜀ((IPackagePart)null, "/xl/workbook.xml", (format ?? CalcStates.Xlsx).ContentType, Binding.OfficeDocumentType, "rId1", new Action<PartWriter>(delegate(PartWriter writer)
+        if (format == null || format.ContentType == null)
+        {
+            format = CalcStates.Xlsx;
+        }
+        package.ᜀ((IPackagePart)null, "/xl/workbook.xml", format.ContentType, Binding.OfficeDocumentType, "rId1", new Action<PartWriter>(delegate(PartWriter writer)
         {
             WriteWorkbookPart(workbook, writer);
         }));

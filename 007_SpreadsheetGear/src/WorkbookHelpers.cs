@@ -528,12 +528,12 @@ internal class WorkbookHelpers
 	/// </summary>
 	internal static void PropagateChecked(IMenuItem item)
 	{
-		bool flag = item.IsEnabled();
-		int num = item.Depth();
+		bool flag = item.IsEnabled;
+		int num = item.Depth;
 		for (int i = 0; i < num; i++)
 		{
 			IMenuItem child = item.GetChildAt(i);
-			child.IsEnabled(flag);
+			child.IsEnabled = flag;
 			WorkbookHelpers.PropagateChecked(child);
 		}
 	}
@@ -545,11 +545,11 @@ internal class WorkbookHelpers
 	internal static void RefreshChildStates(IMenuItem item)
 	{
 		bool flag = false;
-		int num = item.Depth();
+		int num = item.Depth;
 		for (int i = 0; i < num; i++)
 		{
 			IMenuItem child = item.GetChildAt(i);
-			if (child.Depth() > 0)
+			if (child.Depth > 0)
 			{
 				flag = true;
 				WorkbookHelpers.RefreshChildStates(child);
@@ -563,7 +563,7 @@ internal class WorkbookHelpers
 		for (int j = 0; j < num; j++)
 		{
 			IMenuItem child = item.GetChildAt(j);
-			if (child.Depth() > 0)
+			if (child.Depth > 0)
 			{
 				WorkbookHelpers.UpdateParentChecked(child);
 			}
@@ -576,16 +576,16 @@ internal class WorkbookHelpers
 	internal static void UpdateParentChecked(IMenuItem item)
 	{
 		bool flag = true;
-		int num = item.Depth();
+		int num = item.Depth;
 		for (int i = 0; i < num; i++)
 		{
-			if (!item.GetChildAt(i).IsEnabled())
+			if (!item.GetChildAt(i).IsEnabled)
 			{
 				flag = false;
 				break;
 			}
 		}
-		item.IsEnabled(flag);
+		item.IsEnabled = flag;
 	}
 
 	/// <summary>
@@ -593,7 +593,7 @@ internal class WorkbookHelpers
 	/// </summary>
 	internal static void UpdateTreeState(IMenuItem item)
 	{
-		IMenuItem parent = item.Parent();
+		IMenuItem parent = item.Parent;
 		if (parent != null)
 		{
 			WorkbookHelpers.UpdateParentChecked(parent);
@@ -659,7 +659,7 @@ internal class WorkbookHelpers
 		for (int i = 0; i < items.Length; i++)
 		{
 			CheckableItem item = items[i];
-			if (item != null && item.IsChecked())
+			if (item != null && item.IsChecked)
 			{
 				return true;
 			}

@@ -39,7 +39,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 	private System.Windows.Forms.RadioButton _radioButtonZoom75;
 	private System.Windows.Forms.RadioButton _radioButtonZoom50;
 	private System.Windows.Forms.RadioButton _radioButtonZoomCustom;
-	private ColorPicker3 _tabColor;
+	private ColorSelector _tabColor;
 
 	public WorksheetOptionsPanel() : this(null)
 	{
@@ -90,9 +90,9 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 		_gridlineColor.ᜀ(this.GetColors());
 		_gridlineColor.ᜁ(false);
 		_gridlineColor.ᜀ(this.GetWindowInfo().GridlineColorIndex);
-		_tabColor.ᜀ((EvaluationContext)this.GetWorkbook(), false);
-		_tabColor.ᜀ(false);
-		_tabColor.ᜀ(((ISheetLayout)_worksheet.Tab).ᜀ());
+		_tabColor.SetColorMode((EvaluationContext)this.GetWorkbook(), false);
+		_tabColor.SetShowAutomatic(false);
+		_tabColor.SetColorSpec(((ISheetLayout)_worksheet.Tab).SelectedTab());
 		// Only 200, 100, 75 and 50 map to preset buttons. Any other value, for example 120,
 		// selects Custom and puts "120" in the spinner.
 		int zoom = this.GetWindowInfo().Zoom;
@@ -179,7 +179,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 		}
 		else if (source.Equals(_checkBoxProtectContents))
 		{
-			dy.SetProtectContentsCommand _operation = new dy.SetProtectContentsCommand(_worksheet, _checkBoxProtectContents.Checked);
+			WorksheetCommands.SetProtectContentsCommand _operation = new WorksheetCommands.SetProtectContentsCommand(_worksheet, _checkBoxProtectContents.Checked);
 			// The command can fail or be refused. In that case the checkbox is reset from the
 			// worksheet, so the control never shows a state the sheet does not have.
 			if (!base.ExecuteCommand(_operation))
@@ -188,14 +188,14 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 		else if (source.Equals(_checkBoxHidden))
 		{
 			SpreadsheetGear.SheetVisibility _value = _checkBoxHidden.Checked ? SpreadsheetGear.SheetVisibility.Hidden : SpreadsheetGear.SheetVisibility.Visible;
-			dt.SetVisibilityCommand _operation = new dt.SetVisibilityCommand(_worksheet, _value);
+			SheetCommand.SetVisibilityCommand _operation = new SheetCommand.SetVisibilityCommand(_worksheet, _value);
 			// A failed visibility change puts the checkbox back to the sheet's actual visibility.
 			if (!base.ExecuteCommand(_operation))
 				_checkBoxHidden.Checked = _worksheet.Visible == SpreadsheetGear.SheetVisibility.Hidden;
 		}
-		else if (source.Equals(_tabColor) && _tabColor.ᜉ())
+		else if (source.Equals(_tabColor) && _tabColor.PickerHasSelection)
 		{
-			dt.SetTabColorCommand operation = new dt.SetTabColorCommand(_worksheet, _tabColor.ᜁ());
+			SheetCommand.SetTabColorCommand operation = new SheetCommand.SetTabColorCommand(_worksheet, _tabColor.GetColorSpec());
 			base.ExecuteCommand(operation);
 		}
 	}
@@ -304,7 +304,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 			this._gridlineColor = new GridlineColorPicker();
 			this._labelGridlineColor = new System.Windows.Forms.Label();
 			this._lineLabelWindowOptions = new LineLabel();
-			this._tabColor = new ColorPicker3();
+			this._tabColor = new ColorSelector();
 			this._tableLayoutPanelMain.SuspendLayout();
 			this._tableLayoutPanelWindowOptions.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this._numericUpDownZoom)).BeginInit();
@@ -665,7 +665,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 			this._tabColor.Size = new System.Drawing.Size(161, 21);
 			this._tabColor.TabIndex = 2;
 			this._tabColor.Text = "themeColorPickerDropDown1";
-			this._tabColor.ᜀ(new System.EventHandler(this.OnPickerSelected));
+			this._tabColor.Selected += new System.EventHandler(this.OnPickerSelected);
 			// 
 			// PanelWorksheet
 			// 

@@ -262,8 +262,8 @@ internal class WorksheetScroller : RangeEditorBase
 	{
 		for (int i = 0; i < items.Count; i++)
 			items[i].Invalidate();
-		Document.ApplyRefreshFlags(resized ? RefreshFlags.Layout | RefreshFlags.Scroll : RefreshFlags.Scroll);
-		GetPaneState().Update(UpdateFlags.Invalidate, RefreshFlags.ScrollVisual);
+		Document.ApplyRefreshFlags(resized ? StyleFlags.Layout | StyleFlags.Scroll : StyleFlags.Scroll);
+		GetPaneState().Update(UpdateFlags.Invalidate, StyleFlags.ScrollVisual);
 	}
 }
 

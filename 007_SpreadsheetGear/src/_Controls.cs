@@ -49,22 +49,22 @@ internal class AlignmentPanel : OptionsPanelBase {
     }
 
     internal void ApplyOptions( AlignmentFormatting.AlignmentModelBase aao ) {
-        this.labelHorizontal.Visible = aao.SingleCell;
-        this.labelVertical.Visible = aao.SingleCell;
-        this.listBoxHorizontal.Visible = aao.SingleCell;
-        this.listBoxVertical.Visible = aao.SingleCell;
+        this.labelHorizontal.Visible = aao.HasCellLayout;
+        this.labelVertical.Visible = aao.HasCellLayout;
+        this.listBoxHorizontal.Visible = aao.HasCellLayout;
+        this.listBoxVertical.Visible = aao.HasCellLayout;
         // Hiding the list boxes alone would still reserve the fixed 10-pixel spacer row below
-        // them, so its height is zeroed to pull the orientation section up when more than one cell
-        // is selected.
-        if ( !aao.SingleCell )
+        // them, so its height is zeroed to pull the orientation section up for a target without
+        // horizontal and vertical alignment (a chart element).
+        if ( !aao.HasCellLayout )
             this.tableLayoutPanelMain.RowStyles[2].Height = 0;
 
-        this.tableLayoutPanelOrientCustom.Visible = aao.Custom;
-        this.checkBoxMergeCells.Visible = aao.CanMerge;
-        this.checkBoxWrapText.Visible = aao.CanWrapText;
+        this.tableLayoutPanelOrientCustom.Visible = aao.SupportsOrientation;
+        this.checkBoxMergeCells.Visible = aao.CanMergeCells;
+        this.checkBoxWrapText.Visible = aao.SupportsWrapText;
         // The "Text options" heading is shown only when at least one of its two check boxes is
         // visible.
-        this.lineLabelTextOptions.Visible = aao.CanMerge || aao.CanWrapText;
+        this.lineLabelTextOptions.Visible = aao.CanMergeCells || aao.SupportsWrapText;
         // Visibility is set before Initialize so the controller works with the final layout.
         _panelComboBoxController.SetModel( aao );
     }
@@ -556,7 +556,7 @@ internal class BorderPanel : OptionsPanelBase {
     private System.Windows.Forms.Label labelStyle;
     private System.Windows.Forms.Label labelColor;
     private BorderStylePicker borderPickerStyle;
-    private ColorPicker2 themeColorPickerColor;
+    private ColorPaletteList themeColorPickerColor;
 
     public BorderPanel() :
         this( null ) {
@@ -585,7 +585,7 @@ internal class BorderPanel : OptionsPanelBase {
         this.labelColor = new System.Windows.Forms.Label();
         this.labelStyle = new System.Windows.Forms.Label();
         this.borderPickerStyle = new BorderStylePicker();
-        this.themeColorPickerColor = new ColorPicker2();
+        this.themeColorPickerColor = new ColorPaletteList();
         this.tableLayoutPanelMain.SuspendLayout();
         this.SuspendLayout();
         // 

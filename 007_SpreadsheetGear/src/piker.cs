@@ -3,73 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// A palette entry whose meaning (automatic, none or a plain colour) is decided by ColorPalette,
-/// not by the fill colour stored here.
-/// </summary>
-internal class ColorItem : PickerItemBase
-{
-    private Color fillColor = Color.Empty;
-
-    internal ColorItem(int id) : base(id)
-    {
-    }
-
-    internal Color FillColor
-    {
-        get { return fillColor; }
-        set { fillColor = value; }
-    }
-
-    internal int Index => ColorPalette.GetIndex(this);
-
-    internal override string Label => ColorPalette.GetLabel(this);
-
-    internal override bool IsSelectable
-    {
-        get { return false; }
-    }
-
-    /// <summary>
-    /// The drop-down control calls this with paintSelection true when it draws its current choice,
-    /// so "Automatic" and "None" show as words there. In the list they get the compact forms: a
-    /// bold "A", or a red diagonal on a window background.
-    /// </summary>
-    internal override void DrawItem(Graphics g, Rectangle r, bool paintSelection, bool paintFocus)
-    {
-        if (ColorPalette.IsAutomatic(this))
-        {
-            if (paintSelection)
-            {
-                SpreadsheetUiHelpers.DrawCenteredText(g, FontStyle.Regular, r, "Automatic", paintFocus);
-            }
-            else
-            {
-                g.FillRectangle(SystemBrushes.Window, r);
-                SpreadsheetUiHelpers.DrawCenteredText(g, FontStyle.Bold, r, "A", paintFocus);
-            }
-        }
-        else if (ColorPalette.IsNone(this))
-        {
-            if (paintSelection)
-            {
-                SpreadsheetUiHelpers.DrawCenteredText(g, FontStyle.Regular, r, "None", paintFocus);
-            }
-            else
-            {
-                g.FillRectangle(SystemBrushes.Window, r);
-                using (Pen pen = new Pen(Color.Red, 2)) g.DrawLine(pen, r.X, r.Bottom - 1, r.Right - 1, r.Top);
-            }
-        }
-        else
-        {
-            using (SolidBrush brush = new SolidBrush(FillColor)) g.FillRectangle(brush, r);
-            DrawSelection(g, r, paintSelection, paintFocus);
-        }
-    }
-}
-
-
-/// <summary>
 /// Combo-style control showing the picker's current item and opening the picker in a drop-down
 /// below it. The open state changes only through the drop-down's Opened and Closed events, never
 /// directly from Show or Hide.
@@ -312,7 +245,7 @@ internal abstract class DropDownPicker<T> : Control where T : PickerItemBase
         T selected = CurrentItem;
         // paintSelection is passed as true and paintFocus takes the enabled flag, so a disabled
         // control draws its item without the focus look.
-        if (null != selected) selected.DrawItem(g, r, true, enabled);
+        if (null != selected) selected.DrawShape(g, r, true, enabled);
     }
 
     protected override void OnPaintBackground(PaintEventArgs pe)

@@ -1695,6 +1695,50 @@ internal abstract class ChartCommand : Command
 		string plus_value, minus_value;
 	}
 
+	/// <summary>
+	/// Sets the text orientation of one chart element, as the alignment panel records it.
+	/// </summary>
+	internal class ChartAlignmentCommand : ChartCommand
+	{
+		ChartFormatProvider provider;
+		AlignmentFormatting.AlignmentState state;
+
+		internal ChartAlignmentCommand(IChart chart, ChartFormatProvider provider)
+			: base(chart)
+		{
+			this.provider = provider;
+			state = new AlignmentFormatting.AlignmentState();
+		}
+
+		public override string DisplayText
+		{
+			get
+			{
+				return state.CommandName;
+			}
+		}
+
+		public override CommandUndoSupport UndoSupport
+		{
+			get
+			{
+				return CommandUndoSupport.None;
+			}
+		}
+
+		internal AlignmentFormatting.AlignmentState GetAlignmentState()
+		{
+			return state;
+		}
+
+		protected override bool Execute()
+		{
+			if (state.HasOrientation())
+				provider.SetOrientation(Chart, state.GetOrientation());
+			return true;
+		}
+	}
+
 	internal class ChartFormatCommand : ChartCommand
 	{
 		IChartObjectTarget target;
@@ -1746,24 +1790,24 @@ internal abstract class ChartCommand : Command
 	internal class FillFormatCommand : ChartCommand
 	{
 		IChartFormat chartFormat;
-		FillFormats2.FillFormatOptions options;
+		FillCommandContainer.CommandTarget options;
 
 		internal FillFormatCommand(IChart chart, IChartFormat chartFormat)
 			: base(chart)
 		{
 			this.chartFormat = chartFormat;
-			options = new FillFormats2.FillFormatOptions();
+			options = new FillCommandContainer.CommandTarget();
 		}
 
 		public override string DisplayText
 		{
 			get
 			{
-				return Options.DisplayName;
+				return Options.DisplayName();
 			}
 		}
 
-		internal FillFormats2.FillFormatOptions Options
+		internal FillCommandContainer.CommandTarget Options
 		{
 			get
 			{
@@ -1783,15 +1827,15 @@ internal abstract class ChartCommand : Command
 		{
 			// An automatic fill is set through the concrete view type. The graphic view is tested
 			// first. A format that is neither type gets no change at all.
-			if (Options.Automatic)
+			if (Options.IsNoFill())
 			{
-                if ((object)chartFormat is ChartFormatView.ChartFormatGraphicView)
-                    ((ChartFormatView.ChartFormatGraphicView)chartFormat).SetAutomaticFill(true);
-                else if ((object)chartFormat is ChartFormatView)
-                    ((ChartFormatView)chartFormat).SetAutomaticFill(true);
+                if ((object)chartFormat is CellFormat2.ChartFormatWrapper)
+                    ((CellFormat2.ChartFormatWrapper)chartFormat).SetAutomaticFill(true);
+                else if ((object)chartFormat is CellFormat2)
+                    ((CellFormat2)chartFormat).SetAutomaticFill(true);
 			}
 			else
-				Options.Set(chartFormat.Fill);
+				Options.Apply(chartFormat.Fill);
 
 			return true;
 		}
@@ -1813,7 +1857,7 @@ internal abstract class ChartCommand : Command
 		{
 			get
 			{
-				return Options.DisplayName;
+				return Options.Title();
 			}
 		}
 
@@ -1837,7 +1881,7 @@ internal abstract class ChartCommand : Command
 		{
 			// All recorded font options are copied to the font. There is no changed-only check
 			// here.
-			Options.Set(font);
+			Options.ApplyTo(font);
 			return true;
 		}
 	}
@@ -1845,24 +1889,24 @@ internal abstract class ChartCommand : Command
 	internal class LineFormatCommand : ChartCommand
 	{
 		IChartFormat chartFormat;
-		LineFormats.LineFormatOptions options;
+		LineFormatting.LineFormat options;
 
 		internal LineFormatCommand(IChart chart, IChartFormat chartFormat)
 			: base(chart)
 		{
 			this.chartFormat = chartFormat;
-			options = new LineFormats.LineFormatOptions();
+			options = new LineFormatting.LineFormat();
 		}
 
 		public override string DisplayText
 		{
 			get
 			{
-				return Options.DisplayName;
+				return Options.DisplayName();
 			}
 		}
 
-		internal LineFormats.LineFormatOptions Options
+		internal LineFormatting.LineFormat Options
 		{
 			get
 			{
@@ -1882,15 +1926,15 @@ internal abstract class ChartCommand : Command
 		{
             // An automatic line follows the same type tests as the fill command. A format of
             // another type is left unchanged.
-            if (Options.AutomaticLine)
+            if (Options.IsDefault())
             {
-                if ((object)chartFormat is ChartFormatView.ChartFormatGraphicView)
-                    ((ChartFormatView.ChartFormatGraphicView)chartFormat).SetAutomaticLine(true);
-                else if ((object)chartFormat is ChartFormatView)
-                    ((ChartFormatView)chartFormat).SetAutomaticLine(true);
+                if ((object)chartFormat is CellFormat2.ChartFormatWrapper)
+                    ((CellFormat2.ChartFormatWrapper)chartFormat).SetAutomaticLine(true);
+                else if ((object)chartFormat is CellFormat2)
+                    ((CellFormat2)chartFormat).SetAutomaticLine(true);
             }
 			else
-				Options.Set(chartFormat.Line);
+				Options.Apply(chartFormat.Line);
 			return true;
 		}
 	}

@@ -1228,7 +1228,7 @@ internal class AutoFilterData
 				colors.Add(entry);
 			}
 			picker.Name = pickerName;
-			picker.ᜀ(colors);
+			picker.Children = colors;
 
 			if (isCurrent)
 			{
@@ -1995,7 +1995,7 @@ internal class AutoFilterData
 
 		if (String.IsNullOrEmpty(this.columnHeaderText))
 		{
-			this.columnHeaderText = "Column " + HelperBase.ᜀ(workbookSet, c1);
+			this.columnHeaderText = "Column " + ColorIndexes.GetWorkbookSetItemName(workbookSet, c1);
 		}
 
 		// Long headers are cut to 20 characters in total. Example: a 25-character header becomes

@@ -61,6 +61,38 @@ internal partial class BondFunctions
         {
             return this.IsCrossSheet;
         }
+        internal bool IsRewriting()
+        {
+            return this.MustCopy();
+        }
+        /// <summary>The arguments of a call as the visitor rewrites them (RewriteNodeArray).</summary>
+        internal Expression[] VisitAll(Expression[] nodes)
+        {
+            return this.RewriteNodeArray(nodes);
+        }
+        internal Expression[] ᜀ(Expression[] nodes)
+        {
+            return this.RewriteNodeArray(nodes);
+        }
+        /// <summary>A node made by the rewrite (RewriteNode).</summary>
+        internal Expression Register(Expression node)
+        {
+            return this.RewriteNode(node);
+        }
+        internal Expression ᜁ(Expression node)
+        {
+            return this.RewriteNode(node);
+        }
+        /// <summary>The workbook the rewritten formulas belong to.</summary>
+        internal EvaluationContext ᜂ()
+        {
+            return this.TargetSheet;
+        }
+        /// <summary>The engine that makes the new nodes (Engine).</summary>
+        internal CalculationEngine GetFactory()
+        {
+            return this.Engine();
+        }
         [System.Runtime.CompilerServices.SpecialName]
         internal ItemState GetContextFormat()
         {
@@ -383,7 +415,7 @@ internal partial class BondFunctions
                 name = this.ResolveCell(name, true);
                 Worksheet2 sheet = name.ecp();
                 // -1 is used for a name with no sheet.
-                int index = (sheet != null) ? sheet.get_Index() : -1;
+                int index = (sheet != null) ? sheet.Index : -1;
                 area = context.dcc().CreateForSheet(name.ᝥ(), null, null, false, area.HasWholeSheet());
                 this.GetSourceSheet().Session.ᜀ(area);
                 if (name.ᝥ() != this.TargetCell.dir)
@@ -704,7 +736,7 @@ internal partial class BondFunctions
                                         {
                                             // The mapped pair is ordered by index so the first
                                             // sheet never comes after the last.
-                                            if (mappedFirst.get_Index() <= mappedLast.get_Index())
+                                            if (mappedFirst.Index <= mappedLast.Index)
                                             {
                                                 firstSheet = mappedFirst;
                                                 lastSheet = mappedLast;

@@ -18,7 +18,7 @@ internal partial class BondFunctions
 			}
 			if ((this.GetFlags() & BondFunctions.FunctionFlags.Deferred) != 0)
 			{
-				if (this.ChildCount() == 2 && this is BondFunctions.BinaryNode)
+				if (this.ChildCount() == 2 && this is BondFunctions.OperatorNode)
 				{
 					return this.GetChild(0).IsStaticReference() && this.GetChild(1).IsStaticReference();
 				}

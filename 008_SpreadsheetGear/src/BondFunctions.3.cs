@@ -35,7 +35,7 @@ internal partial class BondFunctions
         if (CodeMap.ᜇ(text.ᜄ(start + 1)))
         {
           var cursor = new FormatCursor(map, text, start + 1, start + length);
-          if (cursor.ᜀ(out var number))
+          if (cursor.ᜀ(out int number))
           {
             // The parsed number is one-based and the MetricsProvider checks take it zero-based. R
             // tests it as a row and C as a column.

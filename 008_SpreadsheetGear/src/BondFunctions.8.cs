@@ -44,7 +44,7 @@ internal partial class BondFunctions {
 						name = name.Read(reader);
 						// The name is registered before its expression is checked, so it is kept
 						// even when reading stops here.
-						reader.GetContext().ajb.Names.Register(name);
+						reader.GetWorkbook().GetNames().Register(name);
 						BondFunctions.Expression expression = name.GetExpression();
 						// An unresolved reference sets found and ends this element.
 						if (expression != null && expression.HasUnresolvedReference()) {
@@ -96,7 +96,7 @@ internal partial class BondFunctions {
 				case "localSheetId":
 					// localSheetId is a sheet position in the workbook; setting it also makes the
 					// name sheet-scoped.
-					this.owner.localSheet = this.owner.GetWorkbook().GetSheetAt(reader.ReadInt32());
+					this.owner.localSheet = this.owner.GetWorkbook().GetSheet(reader.ReadInt());
 					this.owner.SetLocalScope(true);
 					return;
 				case "hidden":

@@ -548,6 +548,14 @@ internal partial class BondFunctions
 		{
 		}
 
+		/// <summary>
+		/// What a reference writes after itself: a table reference its index; the error, array and
+		/// reference nodes here write none (as ArrayNode2.WriteCollectionIndexer).
+		/// </summary>
+		protected void FormatSuffix(ref CalculationEngine.EvalState state, ref CharBuffer text)
+		{
+		}
+
 		protected void BeginFormat(Expression parent, ref CharBuffer text)
 		{
 			AppendPrefix(parent, ref text);
@@ -611,9 +619,10 @@ internal partial class BondFunctions
 			return -1;
 		}
 
+		/// <summary>The function number a node of the fixed-arity classes names instead of setting code.</summary>
 		internal virtual int FunctionId
 		{
-			get { return this.Code(); }
+			get { return -1; }
 		}
 	}
 }

@@ -136,6 +136,41 @@ internal partial class BondFunctions
 			return true;
 		}
 
+		/// <summary>The node is evaluated as part of an array formula (its token is of the array class).</summary>
+		internal bool IsArrayContext()
+		{
+			return this.IsBooleanResult();
+		}
+
+		/// <summary>A 3-D reference below goes through sheet (its sheets include it).</summary>
+		internal bool ᜀ(Worksheet2 sheet)
+		{
+			AreaReference area = this.GetSubexpression();
+			if (area != null && sheet != null)
+			{
+				Worksheet2 first = area.GetFirstLocation();
+				Worksheet2 last = area.GetLastLocation();
+				if (first != null && last != null && (object)first.Workbook == (object)sheet.Workbook && sheet.Index >= Math.Min(first.Index, last.Index) && sheet.Index <= Math.Max(first.Index, last.Index))
+				{
+					return true;
+				}
+			}
+			for (int i = 0; i < this.ChildCount(); i++)
+			{
+				if (this.GetChild(i).ᜀ(sheet))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>Spreads the function over the array arguments in frames frameIndex.. (ApplyArrayArguments).</summary>
+		internal void ᜃ(ref CalculationEngine.EvalState state, int frameIndex)
+		{
+			this.ApplyArrayArguments(ref state, frameIndex);
+		}
+
 		/// <summary>The node writes parentheses of its own.</summary>
 		internal bool ᜬ()
 		{

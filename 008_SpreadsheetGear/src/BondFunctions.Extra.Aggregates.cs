@@ -400,4 +400,188 @@ internal partial class BondFunctions
 			state.FormulaResult.Owner = owner;
 		}
 	}
+
+	/// <summary>
+	/// LARGE (code 325), SMALL (326), QUARTILE (327), PERCENTILE (328) and TRIMMEAN (331)(array, k):
+	/// the k-th largest or smallest number (k rounded up, 1..count), the quartile (0..4, of the
+	/// whole part) or percentile (0..1) between the sorted numbers, and the mean without the
+	/// fraction k (0 to below 1) of the numbers, half at each end, rounded down to an even count.
+	/// No numbers, or k out of range, is #NUM!. An array of k gives an array of results.
+	/// </summary>
+	internal sealed partial class ChooseFunction
+	{
+		internal bool TryEvaluateArguments(ref CalculationEngine.EvalState state, bool popToFirst)
+		{
+			return this.TryBeginAggregate(ref state, popToFirst);
+		}
+
+		private void ApplyChoice(ref CalculationEngine.EvalState state, Operand result, Expression values, Expression position)
+		{
+			values.PrepareOperand(ref state, result);
+			state.PushFrame();
+			Operand k = state.GetCurrentFrame();
+			position.PrepareOperand(ref state, k);
+			if (!this.NeedsArrayEvaluation(ref state, position, k, 1))
+			{
+				this.ApplyChoice(ref state, result, k, result);
+				state.PopFrame();
+				return;
+			}
+			int rows;
+			int columns;
+			Operand positions = BondFunctions.ReadGrid(ref state, k, out rows, out columns);
+			ArrayResult answers = new ArrayResult(rows, columns);
+			state.PushFrame();
+			Operand element = state.GetCurrentFrame();
+			for (int r = 0; r < rows; r++)
+			{
+				for (int c = 0; c < columns; c++)
+				{
+					state.ClearError();
+					positions.CopyElementTo(ref state, r, c, element);
+					this.ApplyChoice(ref state, result, element, answers.GetItem(r, c));
+					if (state.HasError())
+					{
+						answers.GetItem(r, c).SetError(state.GetError());
+					}
+				}
+			}
+			state.ClearError();
+			state.PopFrames(2);
+			result.SetArray(answers);
+		}
+
+		private void ApplyChoice(ref CalculationEngine.EvalState state, Operand values, Operand position, NumericResult result)
+		{
+			double k = position.ReadNumber(ref state);
+			if (state.HasError())
+			{
+				result.SetError(state.GetError());
+				return;
+			}
+			Expression owner = state.FormulaResult.Owner;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
+			int start = state.FormulaResult.ValueCount();
+			state.FormulaResult.Owner = this;
+			state.FormulaResult.Mode = FrameStack.FrameKind.Default;
+			values.AccumulateValues(ref state);
+			int count = state.FormulaResult.ValueCount() - start;
+			double[] sorted = state.FormulaResult.GetValues();
+			Array.Sort(sorted, start, count);
+			double answer = 0.0;
+			bool found = false;
+			if (!state.HasError() && count > 0)
+			{
+				switch (this.FunctionNumber)
+				{
+					case 325:
+					case 326:
+					{
+						double rank = Math.Ceiling(k);
+						if (rank >= 1.0 && rank <= count)
+						{
+							answer = sorted[this.FunctionNumber == 325 ? start + count - (int)rank : start + (int)rank - 1];
+							found = true;
+						}
+						break;
+					}
+					case 327:
+					case 328:
+					{
+						double p = this.FunctionNumber == 327 ? Math.Truncate(k) / 4.0 : k;
+						if (p >= 0.0 && p <= 1.0)
+						{
+							double place = p * (count - 1);
+							int below = (int)Math.Floor(place);
+							answer = below + 1 < count ? sorted[start + below] + (place - below) * (sorted[start + below + 1] - sorted[start + below]) : sorted[start + below];
+							found = true;
+						}
+						break;
+					}
+					default:
+						if (k >= 0.0 && k < 1.0)
+						{
+							int trimmed = (int)Math.Floor(count * k / 2.0);
+							double sum = 0.0;
+							for (int i = start + trimmed; i < start + count - trimmed; i++)
+							{
+								sum += sorted[i];
+							}
+							answer = sum / (count - 2 * trimmed);
+							found = true;
+						}
+						break;
+				}
+			}
+			state.FormulaResult.SetValueCount(start);
+			state.FormulaResult.Owner = owner;
+			state.FormulaResult.Mode = mode;
+			if (state.HasError())
+			{
+				result.SetError(state.GetError());
+				return;
+			}
+			if (!found)
+			{
+				result.SetError(ref state, ValueError.Num);
+				return;
+			}
+			result.SetCheckedNumber(ref state, answer);
+		}
+	}
+
+	/// <summary>
+	/// RANK.EQ (139) and RANK.AVG (138)(number, reference, [order]): the place of the number among
+	/// the numbers of the reference, from the largest (order 0, the default) or the smallest;
+	/// equal numbers share the best place (RANK.EQ) or the mean of their places (RANK.AVG). A
+	/// number that is not there is #N/A.
+	/// </summary>
+	internal sealed partial class RankFunction
+	{
+		private void ComputeRank(ref CalculationEngine.EvalState state, NumericResult result, Operand number, Operand reference, Operand order)
+		{
+			double target = number.ReadNumber(ref state);
+			bool ascending = order != null && !order.IsEmpty() && order.ReadNumber(ref state) != 0.0;
+			if (state.HasError())
+			{
+				result.SetError(state.GetError());
+				return;
+			}
+			Expression owner = state.FormulaResult.Owner;
+			FrameStack.FrameKind mode = state.FormulaResult.Mode;
+			int start = state.FormulaResult.ValueCount();
+			state.FormulaResult.Owner = this;
+			state.FormulaResult.Mode = FrameStack.FrameKind.Default;
+			reference.AccumulateValues(ref state);
+			int count = state.FormulaResult.ValueCount() - start;
+			double[] values = state.FormulaResult.GetValues();
+			int before = 0;
+			int equal = 0;
+			for (int i = start; i < start + count; i++)
+			{
+				if (values[i] == target)
+				{
+					equal++;
+				}
+				else if (ascending ? values[i] < target : values[i] > target)
+				{
+					before++;
+				}
+			}
+			state.FormulaResult.SetValueCount(start);
+			state.FormulaResult.Owner = owner;
+			state.FormulaResult.Mode = mode;
+			if (state.HasError())
+			{
+				result.SetError(state.GetError());
+				return;
+			}
+			if (equal == 0)
+			{
+				result.SetError(ref state, ValueError.NA);
+				return;
+			}
+			result.SetNumber(this.countKind == 138 ? before + (equal + 1) / 2.0 : before + 1.0);
+		}
+	}
 }

@@ -1431,4 +1431,173 @@ internal partial class BondFunctions
 			array.CopyElementTo(ref state, 0, 0, result);
 		}
 	}
+
+	/// <summary>IMEXP(complex): e to the power of the complex number, as text.</summary>
+	internal partial class ImExpFunction
+	{
+		internal ImExpFunction(CalculationEngine engine, Criteria.CriteriaOperator op, Expression[] arguments, Expression reference)
+			: base(engine, op, FunctionFlags.ReturnsText | FunctionFlags.Deferred, arguments, reference)
+		{
+		}
+	}
+
+	/// <summary>BESSELK(x, n): the modified Bessel function of the second kind.</summary>
+	internal partial class BesselK
+	{
+		internal BesselK(CalculationEngine engine, Criteria.CriteriaOperator op, Expression[] arguments, Expression reference)
+			: base(engine, op, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, reference)
+		{
+		}
+	}
+
+	/// <summary>PRICEMAT(settlement, maturity, issue, rate, yield, [basis]).</summary>
+	internal partial class AccruedYieldFunction
+	{
+		internal AccruedYieldFunction(CalculationEngine engine, Criteria.CriteriaOperator op, Expression[] arguments, Expression reference, bool date1904)
+			: base(engine, op, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, reference, date1904)
+		{
+		}
+	}
+
+	/// <summary>
+	/// F.INV(probability, degrees1, degrees2): the x at which the F distribution's cumulative
+	/// probability is the given one (through the inverse beta distribution). A probability outside
+	/// 0..1 or degrees below 1 is #NUM!.
+	/// </summary>
+	internal sealed partial class FInvFunction
+	{
+		private double ᜀ(ref CalculationEngine.EvalState state, double probability, int degrees1, int degrees2)
+		{
+			if (state.HasError())
+			{
+				return 0.0;
+			}
+			if (probability < 0.0 || probability > 1.0 || degrees1 < 1 || degrees2 < 1)
+			{
+				state.SetError(ValueError.Num);
+				return 0.0;
+			}
+			if (probability == 0.0)
+			{
+				return 0.0;
+			}
+			if (probability == 1.0)
+			{
+				state.SetError(ValueError.Num);
+				return 0.0;
+			}
+			double beta = BetaDistributionMath.InverseBeta(probability, 0.5 * degrees1, 0.5 * degrees2);
+			return state.CheckNumber(degrees2 * beta / (degrees1 * (1.0 - beta)));
+		}
+	}
+
+	/// <summary>
+	/// AMORDEGRC(cost, purchased, first period end, salvage, period, rate, [basis]): the French
+	/// degressive depreciation of a period: the rate scaled by the life (1.5 below 5 years, 2 up to
+	/// 6, 2.5 above), the first period prorated by the year fraction from the purchase and rounded,
+	/// half the rest in the last two years. A life between 0-1, 1-2, 2-3 or 4-5 years, basis 2, a
+	/// negative cost or salvage or a rate not above 0 is #NUM!.
+	/// </summary>
+	internal partial class AmorDegrcFunction
+	{
+		private double ᜀ(ref CalculationEngine.EvalState state, double cost, int purchased, int firstPeriod, double salvage, int period, double rate, int basis)
+		{
+			if (state.HasError())
+			{
+				return 0.0;
+			}
+			if (cost < 0.0 || salvage < 0.0 || salvage > cost || period < 0 || rate <= 0.0 || basis < 0 || basis > 4 || basis == 2 || purchased > firstPeriod)
+			{
+				state.SetError(ValueError.Num);
+				return 0.0;
+			}
+			double life = 1.0 / rate;
+			double coefficient;
+			if (life < 3.0)
+			{
+				coefficient = 1.0;
+			}
+			else if (life < 5.0)
+			{
+				coefficient = 1.5;
+			}
+			else if (life <= 6.0)
+			{
+				coefficient = 2.0;
+			}
+			else
+			{
+				coefficient = 2.5;
+			}
+			if ((life > 0.0 && life < 1.0) || (life > 1.0 && life < 2.0) || (life > 2.0 && life < 3.0) || (life > 4.0 && life < 5.0))
+			{
+				state.SetError(ValueError.Num);
+				return 0.0;
+			}
+			rate *= coefficient;
+			double depreciation = Math.Round(YearFracFunction.CalculateYearFraction(ref state, purchased, firstPeriod, basis, this.FlagValue()) * rate * cost, MidpointRounding.AwayFromZero);
+			if (state.HasError())
+			{
+				return 0.0;
+			}
+			cost -= depreciation;
+			double rest = cost - salvage;
+			for (int n = 0; n < period; n++)
+			{
+				depreciation = Math.Round(rate * cost, MidpointRounding.AwayFromZero);
+				rest -= depreciation;
+				if (rest < 0.0)
+				{
+					// The year the value falls below salvage: the last two years share what is left.
+					if (period - n == 0 || period - n == 1)
+					{
+						return Math.Round(cost * 0.5, MidpointRounding.AwayFromZero);
+					}
+					return 0.0;
+				}
+				cost -= depreciation;
+			}
+			return depreciation;
+		}
+	}
+
+	internal sealed partial class CouponNumFunction
+	{
+		/// <summary>The number of coupons from settlement to maturity (ComputeCouponCount).</summary>
+		internal static double ᜀ(ref CalculationEngine.EvalState state, int settlement, int maturity, int frequency, int basis, bool use1904)
+		{
+			return CouponNumFunction.ComputeCouponCount(ref state, settlement, maturity, frequency, basis, use1904);
+		}
+	}
+
+	internal partial class BesselJFunction
+	{
+		/// <summary>J0(x), the Bessel function of the first kind of order 0.</summary>
+		internal static double ᜂ(double x)
+		{
+			return BesselJFunction.OfWholeOrder(0, x);
+		}
+
+		/// <summary>J1(x), the Bessel function of the first kind of order 1.</summary>
+		internal static double ᜁ(double x)
+		{
+			return BesselJFunction.OfWholeOrder(1, x);
+		}
+
+		/// <summary>
+		/// J of whole order n at x: (1/pi) times the integral over 0..pi of cos(n t - x sin t), by
+		/// the midpoint rule, exact to rounding once it has more points than |x| + n.
+		/// </summary>
+		private static double OfWholeOrder(int n, double x)
+		{
+			int points = (int)(Math.Abs(x) + n) + 32;
+			double sum = 0.0;
+			for (int k = 0; k < points; k++)
+			{
+				double t = (k + 0.5) * Math.PI / points;
+				sum += Math.Cos(n * t - x * Math.Sin(t));
+			}
+			return sum / points;
+		}
+	}
 }

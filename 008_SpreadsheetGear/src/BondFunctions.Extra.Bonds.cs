@@ -169,7 +169,7 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>COUPNUM: how many coupons are paid after settlement up to maturity.</summary>
-	internal sealed class CouponNumFunction : CouponScheduleFunction
+	internal sealed partial class CouponNumFunction : CouponScheduleFunction
 	{
 		internal CouponNumFunction(CalculationEngine engine, Criteria.CriteriaOperator functionId, Expression[] args, Expression returnType, bool flag)
 			: base(engine, functionId, args, returnType, flag)

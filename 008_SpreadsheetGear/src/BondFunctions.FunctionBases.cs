@@ -4,11 +4,67 @@ using SpreadsheetGear;
 internal partial class BondFunctions
 {
 	/// <summary>
+	/// A call as formula text: the function's name, then the arguments in parentheses separated
+	/// by the list separator of the formula's language.
+	/// </summary>
+	internal static void WriteCall(ref CalculationEngine.EvalState state, Expression call, Expression parent, ref CharBuffer text)
+	{
+		ExpressionBase withName = call as ExpressionBase;
+		if (withName != null)
+		{
+			withName.WriteName(ref state, ref text);
+		}
+		else
+		{
+			BondFunctions.WriteFunctionName(call.Code(), ref text);
+		}
+		text.Append('(');
+		char separator = state.GetFormulaContext().ListSeparator();
+		for (int i = 0; i < call.ChildCount(); i++)
+		{
+			if (i > 0)
+			{
+				text.Append(separator);
+			}
+			call.GetChild(i).Compare(ref state, call, ref text);
+		}
+		text.Append(')');
+	}
+
+	/// <summary>The name of function code from the engine's function table.</summary>
+	internal static void WriteFunctionName(int code, ref CharBuffer text)
+	{
+		FunctionEntry[] functions = CalculationEngine.Functions;
+		if (functions != null && code >= 0 && code < functions.Length && functions[code] != null)
+		{
+			text.Append(ref functions[code].DisplayName);
+		}
+	}
+
+	/// <summary>
 	/// A function call with any number of arguments (the arguments are its children) and the
 	/// number of the function it calls.
 	/// </summary>
 	internal abstract class ExpressionBase : Expression
 	{
+		/// <summary>The function's name in formula text; an add-in call writes the name node it calls (Dereference).</summary>
+		protected virtual void Dereference(ref CalculationEngine.EvalState state, ref CharBuffer text)
+		{
+			BondFunctions.WriteFunctionName(this.code, ref text);
+		}
+
+		internal void WriteName(ref CalculationEngine.EvalState state, ref CharBuffer text)
+		{
+			this.Dereference(ref state, ref text);
+		}
+
+		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			this.BeginFormat(parent, ref text);
+			BondFunctions.WriteCall(ref state, this, parent, ref text);
+			this.EndFormat(parent, ref text);
+		}
+
 		internal Expression[] epd;
 		protected short code;
 
@@ -201,6 +257,13 @@ internal partial class BondFunctions
 	/// <summary>A function or operator of one argument.</summary>
 	internal abstract class UnaryFunction : Expression
 	{
+		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			this.BeginFormat(parent, ref text);
+			BondFunctions.WriteCall(ref state, this, parent, ref text);
+			this.EndFormat(parent, ref text);
+		}
+
 		internal Expression gmn;
 		protected short code;
 
@@ -250,7 +313,7 @@ internal partial class BondFunctions
 
 		internal override int Code()
 		{
-			return this.code;
+			return this.code != 0 ? this.code : Math.Max(this.FunctionId, 0);
 		}
 
 		internal override void Attach(CalculationEngine engine)
@@ -280,6 +343,13 @@ internal partial class BondFunctions
 	/// <summary>A function or operator of two arguments.</summary>
 	internal abstract class BinaryFunction : Expression
 	{
+		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			this.BeginFormat(parent, ref text);
+			BondFunctions.WriteCall(ref state, this, parent, ref text);
+			this.EndFormat(parent, ref text);
+		}
+
 		internal Expression epk;
 		internal Expression epl;
 		protected short code;
@@ -328,7 +398,7 @@ internal partial class BondFunctions
 
 		internal override int Code()
 		{
-			return this.code;
+			return this.code != 0 ? this.code : Math.Max(this.FunctionId, 0);
 		}
 
 		internal override void Attach(CalculationEngine engine)
@@ -360,6 +430,13 @@ internal partial class BondFunctions
 	/// <summary>A function of three arguments.</summary>
 	internal abstract class TernaryFunction : Expression
 	{
+		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			this.BeginFormat(parent, ref text);
+			BondFunctions.WriteCall(ref state, this, parent, ref text);
+			this.EndFormat(parent, ref text);
+		}
+
 		internal Expression gmu;
 		internal Expression gmv;
 		internal Expression third;
@@ -414,7 +491,7 @@ internal partial class BondFunctions
 
 		internal override int Code()
 		{
-			return this.code;
+			return this.code != 0 ? this.code : Math.Max(this.FunctionId, 0);
 		}
 
 		internal override void Attach(CalculationEngine engine)
@@ -448,6 +525,13 @@ internal partial class BondFunctions
 	/// <summary>A function of four arguments.</summary>
 	internal abstract class FixedArgFunction : Expression
 	{
+		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			this.BeginFormat(parent, ref text);
+			BondFunctions.WriteCall(ref state, this, parent, ref text);
+			this.EndFormat(parent, ref text);
+		}
+
 		internal Expression First;
 		internal Expression Second;
 		internal Expression Third;
@@ -509,7 +593,7 @@ internal partial class BondFunctions
 
 		internal override int Code()
 		{
-			return this.code;
+			return this.code != 0 ? this.code : Math.Max(this.FunctionId, 0);
 		}
 
 		internal override void Attach(CalculationEngine engine)

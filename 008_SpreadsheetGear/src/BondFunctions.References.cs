@@ -1099,6 +1099,27 @@ internal partial class BondFunctions
 			this.areaCount = count;
 			this.SetState(RangeState.MultiArea);
 		}
+
+		/// <summary>A lookup value against a cell's code (a truth value or an error, see Calculation2.ToCode).</summary>
+		internal int CompareCode(ref CalculationEngine.EvalState state, int code)
+		{
+			if (Calculation2.IsBooleanCode(code))
+			{
+				return this.CompareBoolean(ref state, Calculation2.ToBoolean(code));
+			}
+			return this.CompareError(ref state, Calculation2.ToError(code));
+		}
+
+		/// <summary>The lookup value is empty (only empty cells match it).</summary>
+		internal bool IsEmptyTarget()
+		{
+			return this.IsEmpty();
+		}
+
+		internal OperandKind GetState()
+		{
+			return this.GetKind();
+		}
 	}
 	#endregion
 

@@ -61,6 +61,11 @@ internal partial class BondFunctions
 			return this.bookName != null;
 		}
 
+		internal bool ᜇ()
+		{
+			return this.IsExternal();
+		}
+
 		/// <summary>Whether the book's cells can be read (the book is open).</summary>
 		internal bool IsAvailable()
 		{
@@ -156,6 +161,128 @@ internal partial class BondFunctions
 			return this.holds;
 		}
 
+		/// <summary>
+		/// A SUPBOOK record: the workbook itself (marker 0x0401), the add-in functions (0x3A01), or
+		/// another book by its path with the names of its sheets. The reference joins the stream's
+		/// list, which EXTERNSHEET entries and formulas index.
+		/// </summary>
+		internal static void Read(RecordWriter reader)
+		{
+			global::EvaluationContext owner = reader.GetWorkbook();
+			int sheets = reader.ReadUInt16();
+			int length = reader.ReadUInt16();
+			ResolvedRef reference;
+			if (length == 0x0401)
+			{
+				reference = new ResolvedRef(owner, owner, null);
+			}
+			else if (length == 0x3A01)
+			{
+				reference = new ResolvedRef(owner, null, string.Empty);
+			}
+			else
+			{
+				CharBuffer text = new CharBuffer(length);
+				reader.ᜀ(length, reader.ReadByte(), ref text);
+				string path = text.ToString();
+				// A path that starts with the character 1 is encoded; the book's name follows it.
+				reference = new ResolvedRef(owner, null, path.Length != 0 && path[0] == '\u0001' ? path.Substring(1) : path);
+				for (int i = 0; i < sheets; i++)
+				{
+					CharBuffer name = new CharBuffer(0);
+					reader.ReadString(ref name);
+					reference.GetPart(i).SetName(name.ToString());
+				}
+			}
+			reader.State.ᜅ.ᜀ(reference);
+		}
+
+		/// <summary>An area over the book lets go of it.</summary>
+		internal void ᝧ()
+		{
+			this.Release();
+		}
+
+		internal void ᝬ()
+		{
+			this.Release();
+		}
+
+		/// <summary>The book is the workbook the formulas are in.</summary>
+		internal bool ᜊ()
+		{
+			return !this.IsExternal();
+		}
+
+		internal bool ᜄ()
+		{
+			return this.IsAvailable();
+		}
+
+		internal bool ᜅ()
+		{
+			return this.IsExternal();
+		}
+
+		/// <summary>The workbook set of the open book (null while it is not open).</summary>
+		internal CalcEngine ᝦ()
+		{
+			return this.book == null ? null : this.book.czp;
+		}
+
+		// ---- an area over the sheets first..last (the state holds its rows and columns) ----
+
+		internal void ᜀ(ref CalculationEngine.EvalState state, int first, int last)
+		{
+			for (int i = first; i <= last; i++)
+			{
+				this.GetPart(i).ᜀ(ref state);
+			}
+		}
+
+		internal void ᜁ(ref CalculationEngine.EvalState state, int first, int last)
+		{
+			for (int i = first; i <= last; i++)
+			{
+				this.GetPart(i).ᜁ(ref state);
+			}
+		}
+
+		internal void ᜂ(ref CalculationEngine.EvalState state, int first, int last)
+		{
+			for (int i = first; i <= last; i++)
+			{
+				this.GetPart(i).ᜂ(ref state);
+			}
+		}
+
+		/// <summary>The cells of every sheet are calculated; false while one of them is not done.</summary>
+		internal bool ᜀ(ref CalculationEngine.EvalState state, int first, int last, Operand operand)
+		{
+			for (int i = first; i <= last; i++)
+			{
+				if (!this.GetPart(i).ᜁ(ref state, operand))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>The cells an argument reads are calculated on each sheet; true when one of them took over.</summary>
+		internal bool ᜀ(ref CalculationEngine.EvalState state, int first, int last, Expression expression, OperandRank rank)
+		{
+			for (int i = first; i <= last; i++)
+			{
+				Worksheet2 sheet = this.GetPart(i).GetSheet();
+				if (sheet != null && sheet.EvaluateColumns(ref state, expression, rank))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		/// <summary>A sheet of the book, as a part of a 3-D reference (Sheet1:Sheet3!A1 has two).</summary>
 		internal class Binding
 		{
@@ -216,6 +343,32 @@ internal partial class BondFunctions
 			{
 				this.name = value;
 			}
+
+			internal Worksheet2 GetLength()
+			{
+				return this.GetSheet();
+			}
+
+			internal ResolvedRef ᜈ()
+			{
+				return this.owner;
+			}
+
+			/// <summary>The sheet the part reads (null while the book is not open).</summary>
+			internal WorksheetBase ᜄ()
+			{
+				return this.GetCellRef();
+			}
+
+			internal CharBuffer ᜇ()
+			{
+				return new CharBuffer(this.GetName() ?? string.Empty);
+			}
+
+			internal int ᜃ()
+			{
+				return HashUtil.CombineTwo(this.owner.GetBaseHashCode(), this.index);
+			}
 		}
 
 		internal sealed class ResolvedRefPart : Binding
@@ -223,6 +376,71 @@ internal partial class BondFunctions
 			internal ResolvedRefPart(ResolvedRef owner, int index)
 				: base(owner, index)
 			{
+			}
+
+			// ---- the area of the state (rows EvalDepth..RecursionLevel, columns Counter..FnNesting) on the part's sheet; #REF! without it ----
+
+			/// <summary>The values of the area into the state's running result.</summary>
+			internal void ᜀ(ref CalculationEngine.EvalState state)
+			{
+				WorksheetBase sheet = this.GetCellRef();
+				if (sheet == null)
+				{
+					state.SetError(SpreadsheetGear.ValueError.Ref);
+					return;
+				}
+				sheet.ForEachCell(ref state);
+			}
+
+			/// <summary>The area's cells take the state's value (see WorksheetBase.ApplyToRange).</summary>
+			internal void ᜁ(ref CalculationEngine.EvalState state)
+			{
+				WorksheetBase sheet = this.GetCellRef();
+				if (sheet != null)
+				{
+					sheet.ApplyToRange(ref state);
+				}
+			}
+
+			internal void ᜂ(ref CalculationEngine.EvalState state)
+			{
+				WorksheetBase sheet = this.GetCellRef();
+				if (sheet == null)
+				{
+					state.SetError(SpreadsheetGear.ValueError.Ref);
+					return;
+				}
+				sheet.ClearRange(ref state);
+			}
+
+			internal void ᜀ(ref CalculationEngine.EvalState state, RangeShape areas)
+			{
+				WorksheetBase sheet = this.GetCellRef();
+				if (sheet == null)
+				{
+					state.SetError(SpreadsheetGear.ValueError.Ref);
+					return;
+				}
+				sheet.WriteRange(ref state, areas);
+			}
+
+			/// <summary>The area's values into operand.</summary>
+			internal void ᜀ(ref CalculationEngine.EvalState state, Operand operand)
+			{
+				WorksheetBase sheet = this.GetCellRef();
+				if (sheet == null)
+				{
+					state.SetError(SpreadsheetGear.ValueError.Ref);
+					((NumericResult)operand).SetError(SpreadsheetGear.ValueError.Ref);
+					return;
+				}
+				sheet.Calculate(ref state, operand);
+			}
+
+			internal bool ᜁ(ref CalculationEngine.EvalState state, Operand operand)
+			{
+				WorksheetBase sheet = this.GetCellRef();
+				return sheet == null || sheet.TryCalculate(ref state, operand);
 			}
 
 			/// <summary>A sheet position as the file format stores it: 0xFFFF (no sheet) is -1.</summary>

@@ -3,190 +3,12 @@ using System;
 using SpreadsheetGear;
 
 /// <summary>
-/// The formulas that stand over a range: an array formula (MemAreaExpr, {=A1:A3*2} in B1:B3),
-/// a data table (Area3DToken, =TABLE(row input, column input)), and the root a cell formula gets
-/// while a workbook shows precision as displayed (ui).
+/// A data table (Area3DToken, =TABLE(row input, column input)), the formula over a range of
+/// what-if results, and the root a cell formula gets while a workbook shows precision as
+/// displayed (ui).
 /// </summary>
 internal partial class BondFunctions
 {
-	/// <summary>
-	/// An array formula: one formula entered over area, every cell of the area holding this node.
-	/// The formula is evaluated in array mode with its references relative to the area's first
-	/// cell; a cell takes the item of the result at its place in the area (a one-row or
-	/// one-column result repeats, a place past the result is #N/A, a single value fills all).
-	/// </summary>
-	internal sealed class MemAreaExpr : UnaryNode
-	{
-		private readonly Worksheet2 sheet;
-		private Range2 area;
-		private byte mode;
-
-		internal MemAreaExpr(Worksheet2 sheet, Range2 area, Expression inner)
-			: base(inner.GetNodeKind(), inner)
-		{
-			this.sheet = sheet;
-			this.area = area;
-		}
-
-		internal Range2 GetArea()
-		{
-			return this.area;
-		}
-
-		internal Range2 emo()
-		{
-			return this.area;
-		}
-
-		/// <summary>The area moved (rows or columns inserted or deleted before it).</summary>
-		internal void ៜ(Range2 area)
-		{
-			this.area = area;
-		}
-
-		internal bool Contains(int row, int column)
-		{
-			return this.area.Contains(row, column);
-		}
-
-		/// <summary>The formula stands in one cell only (its references then need no spreading).</summary>
-		internal bool IsEmpty()
-		{
-			return this.area.IsSingleCell();
-		}
-
-		/// <summary>The mode of the visitor that last rewrote the formula: a shared formula is rewritten once a visit.</summary>
-		internal byte Mode
-		{
-			get { return this.mode; }
-			set { this.mode = value; }
-		}
-
-		internal byte eou
-		{
-			get { return this.mode; }
-			set { this.mode = value; }
-		}
-
-		internal void emn(int index, Expression child)
-		{
-			this.SetChild(index, child);
-		}
-
-		internal override bool IsVolatileLeaf()
-		{
-			return true;
-		}
-
-		internal override Range2 GetArrayRange()
-		{
-			return this.area;
-		}
-
-		/// <summary>The whole result of the formula (an array, a reference or one value).</summary>
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
-		{
-			int row = state.FirstIndex;
-			int column = state.LastIndex;
-			bool previous = state.EnterArrayMode();
-			state.FirstIndex = this.area.FirstRow();
-			state.LastIndex = this.area.FirstColumn();
-			try
-			{
-				this.inner.PrepareOperand(ref state, operand);
-			}
-			finally
-			{
-				state.FirstIndex = row;
-				state.LastIndex = column;
-				state.RestoreArrayMode(previous);
-			}
-		}
-
-		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
-		{
-			this.Evaluate(ref state, operand);
-		}
-
-		/// <summary>The value of the cell at the state's row and column.</summary>
-		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
-		{
-			int row = state.FirstIndex - this.area.FirstRow();
-			int column = state.LastIndex - this.area.FirstColumn();
-			state.PushFrame();
-			Operand result = state.GetCurrentFrame();
-			state.PushFrame();
-			Operand item = state.GetCurrentFrame();
-			try
-			{
-				this.Evaluate(ref state, result);
-				if (state.HasError())
-				{
-					state.WriteError(ref sink);
-					return;
-				}
-				int rows = 1;
-				int columns = 1;
-				result.GetDimensions(ref rows, ref columns);
-				if (rows == 1)
-				{
-					row = 0;
-				}
-				if (columns == 1)
-				{
-					column = 0;
-				}
-				if (row >= rows || column >= columns)
-				{
-					state.StoreValue(ref sink, ValueError.NA);
-					return;
-				}
-				result.GetElement(ref state, row, column, item);
-				item.WriteRecord(ref state, ref sink);
-			}
-			finally
-			{
-				state.PopFrames(2);
-			}
-		}
-
-		internal override bool KeyEquals(Expression other)
-		{
-			MemAreaExpr node = other as MemAreaExpr;
-			return node != null && object.ReferenceEquals(node.inner, this.inner) && object.ReferenceEquals(node.sheet, this.sheet)
-				&& node.area.FirstRow() == this.area.FirstRow() && node.area.FirstColumn() == this.area.FirstColumn()
-				&& node.area.LastRow() == this.area.LastRow() && node.area.LastColumn() == this.area.LastColumn();
-		}
-
-		public override int GetHashCode()
-		{
-			int hash = HashUtil.CombineTwo(this.inner.GetHashCode(), this.area.FirstRow() * 16384 + this.area.FirstColumn());
-			return HashUtil.CombineTwo(hash, this.area.LastRow() * 16384 + this.area.LastColumn());
-		}
-
-		internal override Expression Visit(NodeVisitor visitor)
-		{
-			return visitor.VisitFormulaResult(this);
-		}
-
-		/// <summary>The formula's text (the braces are the cell's, see ValueSink.WriteReference).</summary>
-		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
-		{
-			int row = state.FirstIndex;
-			int column = state.LastIndex;
-			state.FirstIndex = this.area.FirstRow();
-			state.LastIndex = this.area.FirstColumn();
-			this.inner.Compare(ref state, parent, ref text);
-			state.FirstIndex = row;
-			state.LastIndex = column;
-		}
-
-		internal override void WriteBinary(ref CalculationEngine.EvalState state)
-		{
-			this.inner.WriteBinary(ref state);
-		}
-	}
-
 	/// <summary>
 	/// A data table: the results area of a what-if table, every cell of it holding this node. For
 	/// a table of two inputs the formula stands in the corner above and left of the area, the
@@ -273,6 +95,12 @@ internal partial class BondFunctions
 		internal bool SecondCellInvalid { get { return this.erk; } }
 
 		internal override bool IsTable()
+		{
+			return true;
+		}
+
+		/// <summary>The formula stands over a range (as an array formula does): its cells change only together.</summary>
+		internal override bool IsConstantLeaf()
 		{
 			return true;
 		}

@@ -132,7 +132,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Error: {
 					++top;
-					node= this.GetErrorNode(Worksheet2.ᜀ((ByteOffsets)(int)tokens.ReadByte()));
+					node= this.GetErrorNode(Worksheet2.ToValueError((ByteOffsets)(int)tokens.ReadByte()));
 					}break;
 				case BondFunctions.Criteria.CriteriaOperator.Bool: {
 					++top;
@@ -529,12 +529,12 @@ internal sealed partial class CalculationEngine : CalcBase {
 						spacing=0xFFFF;
 					}
 					if(closingSpacing!=0xFFFF) {
-						// Closing spacing attaches only to a parenthesis or to a tt node whose ᜬ()
+						// Closing spacing attaches only to a parenthesis or to a function call whose ᜬ()
 						// is false. The check looks through any leading-spacing wrapper. Until
 						// such a node appears, the value stays pending.
 						BondFunctions.Expression inner=node;
 						if(inner is BondFunctions.DependencyCollector) inner=inner.emm(0);
-						if(inner is BondFunctions.tt && !inner.ᜬ() || inner is BondFunctions.ParenthesesNode) {
+						if(inner is BondFunctions.ExpressionBase && !inner.ᜬ() || inner is BondFunctions.ParenthesesNode) {
 							node= this.Intern( new BondFunctions.DependencyCollector( closingSpacing, node));
 							closingSpacing=0xFFFF;
 						}

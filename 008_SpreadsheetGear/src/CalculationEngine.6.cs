@@ -988,6 +988,17 @@ internal sealed partial class CalculationEngine : CalcBase
                 this.currentSegment.Set(segment, true);
             }
 
+            /// <summary>Counting starts over: rows of columns count cells, none set yet (see SetSegmentCount).</summary>
+            internal void Reset(int rows, int columns)
+            {
+                this.SetSegmentCount(rows, columns);
+            }
+
+            internal double GetTotal()
+            {
+                return this.CountAllCells();
+            }
+
             internal void SelectSegment(int segment)
             {
                 this.segmentIndex = segment;
@@ -1130,6 +1141,22 @@ internal sealed partial class CalculationEngine : CalcBase
             this.compareAsText = criteria.IsText();
             this.compareAsNumber = criteria.IsNumber();
             this.UpdateMatch();
+        }
+
+        internal void ᜀ(ref EvalState state, BondFunctions.Operand criteria, bool strictEmpty, CodeMap.EvalOptions options)
+        {
+            this.Initialize(ref state, criteria, strictEmpty, options);
+        }
+
+        /// <summary>An empty cell meets the criterion.</summary>
+        internal bool includesBlanks
+        {
+            get { return this.isMatched; }
+        }
+
+        internal bool ᜆ
+        {
+            get { return this.isMatched; }
         }
 
         internal void UpdateMatch()

@@ -592,6 +592,12 @@ internal partial struct EvalState
 
 	private NumberFormat2 nameCache;
 
+	internal CharBuffer ParsedFormat;
+
+	internal NumberFormat2.RenderState FormattedText;
+
+	private NumberFormat2 textFormat;
+
 	private CellEntry[] cellEntries;
 
 	private int cellCount;
@@ -717,6 +723,10 @@ internal partial struct EvalState
 		frames = null;
 		frameIndex = -1;
 		frameMark = 0;
+		maxRecursions = 0;
+		ParsedFormat = CharBuffer.EmptyText;
+		FormattedText = default(NumberFormat2.RenderState);
+		textFormat = null;
 		FormulaBuilder = CharBuffer.EmptyText;
 		IsR1C1 = false;
 		StackFrame = new BondFunctions.Operand();

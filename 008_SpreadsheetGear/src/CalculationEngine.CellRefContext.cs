@@ -546,7 +546,7 @@ internal sealed partial class CalculationEngine : CalcBase
 						{
 							if (gnWorking.IsExcel2010Function)
 							{
-								CharBuffer origName = gnWorking.Name();
+								CharBuffer origName = gnWorking.Name;
 								CharBuffer newName = new CharBuffer(6 + origName.Length());
 								newName.Append("");
 								newName.Append(ref origName);
@@ -565,7 +565,7 @@ internal sealed partial class CalculationEngine : CalcBase
 							}
 							else
 							{
-								CreateUndefinedName(ref resolvedReferencesee, ref resolvedDependant, new FormatCursor(HostBook.GetCodeMap(), gnWorking.Name()));
+								CreateUndefinedName(ref resolvedReferencesee, ref resolvedDependant, new FormatCursor(HostBook.GetCodeMap(), gnWorking.Name));
 							}
 						}
 						else if (refScanner.sheetPrefix.Matches(""))

@@ -43,7 +43,7 @@ internal sealed partial class CalculationEngine : CalcBase
 		/// The running total of a sum over cells (SUM and its kin): the total and the last value
 		/// added, to tell a true small total from what is left when large values cancel.
 		/// </summary>
-		internal struct RangeAccumulator
+		internal partial struct RangeAccumulator
 		{
 			private double total;
 			private double last;

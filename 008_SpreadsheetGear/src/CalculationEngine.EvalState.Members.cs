@@ -42,6 +42,19 @@ internal sealed partial class CalculationEngine : CalcBase
 
 		private int maxRecursions;
 
+		internal partial struct RangeAccumulator
+		{
+			internal void Accumulate(double value)
+			{
+				this.Add(value);
+			}
+
+			internal void SetNumber(double value)
+			{
+				this.Add(value);
+			}
+		}
+
 		#region frames
 		internal void PushFramePair()
 		{
@@ -61,16 +74,6 @@ internal sealed partial class CalculationEngine : CalcBase
 		internal void frk()
 		{
 			this.PopFrames(2);
-		}
-
-		internal void hql()
-		{
-			this.PushFrame();
-		}
-
-		internal void hqh()
-		{
-			this.PopFrame();
 		}
 
 		internal void Push()
@@ -181,6 +184,11 @@ internal sealed partial class CalculationEngine : CalcBase
 		internal void CheckAccumulator()
 		{
 			this.Accumulator = this.ᜇ(this.Accumulator);
+		}
+
+		internal void ᜭ()
+		{
+			this.CheckAccumulator();
 		}
 
 		/// <summary>A constant pushed as the range result (PI() in a sum).</summary>
@@ -358,6 +366,33 @@ internal sealed partial class CalculationEngine : CalcBase
 		}
 		#endregion
 
+		#region TEXT
+		/// <summary>The format TEXT parses its format text into (one for the state, used again).</summary>
+		internal NumberFormat2 GetCellFormat()
+		{
+			if (this.textFormat == null)
+			{
+				this.textFormat = new NumberFormat2();
+			}
+			return this.textFormat;
+		}
+
+		internal CodeMap GetContext()
+		{
+			return this.GetBookContext();
+		}
+
+		internal CalcEngine FormatSettings
+		{
+			get { return this.Book; }
+		}
+
+		internal global::EvaluationContext GetCulture()
+		{
+			return this.GetSheetBook();
+		}
+		#endregion
+
 		#region numeric functions
 		/// <summary>PERMUT: n!/(n-k)! of the truncated arguments; n below 1, k below 0 or above n is #NUM!.</summary>
 		internal double ᜈ(double number, double chosen)
@@ -434,8 +469,8 @@ internal sealed partial class CalculationEngine : CalcBase
 			array.GetDimensions(ref rows, ref columns);
 			int count = vertical ? rows : columns;
 			value.ᜑ(ref this);
-			RangeState kind = value.esm();
-			if (kind == RangeState.Error)
+			BondFunctions.RangeState kind = value.esm();
+			if (kind == BondFunctions.RangeState.Error)
 			{
 				this.SetError(value.GetError());
 				return -1;

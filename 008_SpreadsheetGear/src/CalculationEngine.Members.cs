@@ -216,6 +216,31 @@ internal sealed partial class CalculationEngine : CalcBase
 		return this.EvaluateFormula(sheet, expression, row, column, finish);
 	}
 
+	internal BondFunctions.Operand ResolveOperand(Worksheet2 sheet, BondFunctions.Expression expression, int row, int column, bool finish)
+	{
+		return this.EvaluateFormula(sheet, expression, row, column, finish);
+	}
+
+	internal BondFunctions.Expression CreateAreaRangeNode(BondFunctions.Criteria.CriteriaOperator op, Worksheet2 sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, ItemState mode)
+	{
+		return this.CreateArea(op, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, mode);
+	}
+
+	internal BondFunctions.Expression CreateAreaRangeNode(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.AreaReference area, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, ItemState mode)
+	{
+		return this.CreateArea3d(op, area, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, mode);
+	}
+
+	/// <summary>
+	/// A relocation of references over the whole set: besides the sheets' chains, the formula
+	/// blocks still waiting on the engine's queues are rewritten.
+	/// </summary>
+	internal void AddRelocator(BondFunctions.NodeVisitor visitor)
+	{
+		this.mainQueue.Accept(visitor);
+		this.deferredQueue.Accept(visitor);
+	}
+
 	/// <summary>The address a HYPERLINK formula at row, column links to (null when it is an error).</summary>
 	internal string GetHyperlinkAddress(Worksheet2 sheet, BondFunctions.Expression formula, int row, int column)
 	{

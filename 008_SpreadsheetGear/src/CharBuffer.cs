@@ -629,6 +629,23 @@ internal partial struct CharBuffer
 		ᜀ(ref other, start, count);
 	}
 
+	internal void AssignRange(string text, int start, int count)
+	{
+		Assign(text.Substring(start, count));
+	}
+
+	internal void SetSpan(ref CharBuffer other, int start, int count)
+	{
+		AssignFrom(ref other, start, count);
+	}
+
+	/// <summary>The text as an error value (#N/A, #DIV/0!, ... as a file writes them).</summary>
+	internal bool ᜀ(out SpreadsheetGear.ValueError error)
+	{
+		FormatCursor cursor = new FormatCursor(CodeMap.ᝠ, this);
+		return cursor.TryReadError(out error) && cursor.AtEnd();
+	}
+
 	internal void AssignChar(char c)
 	{
 		length = 0;

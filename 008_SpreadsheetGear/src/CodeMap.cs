@@ -299,6 +299,22 @@ internal sealed class CodeMap
 		get { return "The cell is outside the sheet."; }
 	}
 
+	/// <summary>The built-in name of a sheet's autofilter range.</summary>
+	internal string FilterDatabaseName
+	{
+		get { return "_FilterDatabase"; }
+	}
+
+	internal string ProtectedCellMessage
+	{
+		get { return "The cell is on a protected sheet and cannot be changed."; }
+	}
+
+	internal string GetErrorText(ValueError error)
+	{
+		return ErrorText(error);
+	}
+
 	/// <summary>The built-in name of a sheet's print area.</summary>
 	internal string PrintAreaName
 	{
@@ -431,6 +447,83 @@ internal sealed class CodeMap
 	internal int Compare(ref CharBuffer a, ref CharBuffer b)
 	{
 		return Math.Sign(compare.Compare(Text(ref a), Text(ref b), CompareOptions.IgnoreCase));
+	}
+
+	/// <summary>Texts in the language's order, capitals and small letters told apart.</summary>
+	internal int CompareCaseSensitive(ref CharBuffer a, ref CharBuffer b)
+	{
+		return Math.Sign(compare.Compare(Text(ref a), Text(ref b), CompareOptions.None));
+	}
+
+	internal int CompareIgnoreCase(ref CharBuffer a, ref CharBuffer b)
+	{
+		return Compare(ref a, ref b);
+	}
+
+	internal bool TextEquals(ref CharBuffer a, string b)
+	{
+		return compare.Compare(Text(ref a), b, CompareOptions.IgnoreCase) == 0;
+	}
+
+	/// <summary>
+	/// Where pattern (from patternStart) is first found in text at or after start: its first
+	/// index, or -1. * stands for any run of characters (as long as it can be), ? for one, ~
+	/// takes the next as it is. end is where the match stops.
+	/// </summary>
+	internal int IndexOf(ref CharBuffer text, int start, out int end, ref CharBuffer pattern, int patternStart, bool caseSensitive)
+	{
+		for (int i = Math.Max(start, 0); i <= text.Length(); i++)
+		{
+			end = MatchAt(ref text, i, ref pattern, patternStart, caseSensitive);
+			if (end >= 0)
+			{
+				return i;
+			}
+		}
+		end = -1;
+		return -1;
+	}
+
+	private int MatchAt(ref CharBuffer text, int v, ref CharBuffer pattern, int p, bool caseSensitive)
+	{
+		while (p < pattern.Length())
+		{
+			char wanted = pattern.CharAt(p);
+			if (wanted == '*')
+			{
+				for (int last = text.Length(); last >= v; last--)
+				{
+					int end = MatchAt(ref text, last, ref pattern, p + 1, caseSensitive);
+					if (end >= 0)
+					{
+						return end;
+					}
+				}
+				return -1;
+			}
+			if (v >= text.Length())
+			{
+				return -1;
+			}
+			if (wanted == '~' && p + 1 < pattern.Length())
+			{
+				wanted = pattern.CharAt(++p);
+			}
+			else if (wanted == '?')
+			{
+				p++;
+				v++;
+				continue;
+			}
+			char c = text.CharAt(v);
+			if (c != wanted && (caseSensitive || !SameLetter(c, wanted)))
+			{
+				return -1;
+			}
+			p++;
+			v++;
+		}
+		return v;
 	}
 
 	internal int CompareText(ref CharBuffer a, ref CharBuffer b)

@@ -399,7 +399,7 @@ internal sealed class DifferentialFormat
 			SetFontColor(FromPaletteEntry(icv));
 	}
 
-	private static UnderlineStyle FromBiffUnderline(int uls)
+	internal static UnderlineStyle FromBiffUnderline(int uls)
 	{
 		switch (uls)
 		{
@@ -466,7 +466,7 @@ internal sealed class DifferentialFormat
 		if (fill)
 			flags |= 1u << 29;
 		writer.WriteInt32((int)flags);
-		writer.WriteUInt16(1 << 2);
+		writer.WriteUInt16(0x8002);
 		if (font)
 		{
 			writer.WriteZeros(64);
@@ -483,8 +483,9 @@ internal sealed class DifferentialFormat
 			writer.WriteInt32(IsDefined(Parts.Underline) ? 0 : 1);
 			writer.WriteInt32(IsDefined(Parts.Bold) ? 0 : 1);
 			writer.WriteInt32(0);
+			// The run the font applies to: from the first character, of any length.
 			writer.WriteInt32(0);
-			writer.WriteInt32(0);
+			writer.WriteInt32(0x7FFFFFFF);
 			writer.WriteUInt16(1);
 		}
 		if (borders)

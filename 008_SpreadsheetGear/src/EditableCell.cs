@@ -4,7 +4,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 {
     private InlineEditor inlineEditor;
 
-    internal EditableCell(LayoutInfo A_0)
+    internal EditableCell(EditSession A_0)
         : base(A_0)
     {
         this.inlineEditor = new InlineEditor(this);
@@ -42,7 +42,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
     {
         if (A_0.CanEdit())
         {
-            (A_0 as CellState).GetWorksheetHost().ᜀ(UpdateFlags.ᜁ | UpdateFlags.ᜂ);
+            (A_0 as CellState).GetWorksheetHost().ScrollToActiveCell(UpdateFlags.Scroll | UpdateFlags.Selection);
             string text = A_0.ᜏ();
             bool valid = A_0.bze().ᜀ(A_0.ᜋ(), ref text);
             if (!string.Equals(text, A_0.ᜏ()))
@@ -87,10 +87,10 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         // The false argument on the forced path keeps that commit from prompting.
         if (valid | force)
         {
-            this.ᜍ().SetRow(!force);
+            this.ᜍ().ᜄ(!force);
             if (!force)
             {
-                this.GetCell().GetWorksheetHost().ᜀ(UpdateFlags.ᜁ);
+                this.GetCell().GetWorksheetHost().ScrollToActiveCell(UpdateFlags.Scroll);
             }
             this.SetEditMode(EditMode.ᜀ);
             return true;
@@ -103,7 +103,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         bool force = (A_1 & KeyFlags.ᜂ) != 0;
         ITextEditor editor = this.ᥜ();
         string text = this.ᜐ();
-        bool valid = this.bym().ReadInlineString(this.GetCell().GetDisplayRange(), this.GetCell().GetCellRange(), ref text);
+        bool valid = this.bym().ᜁ(this.GetCell().GetDisplayRange(), this.GetCell().GetCellRange(), ref text);
         if (!this.byr())
         {
             return SizeLevel.Level0;
@@ -141,7 +141,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         // whatever the result.
         if (this.byr())
         {
-            this.ᜍ().SetRow(true);
+            this.ᜍ().ᜄ(true);
         }
         switch (result)
         {
@@ -152,7 +152,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 
             case SizeLevel.Level3:
                 this.SetEditMode(EditMode.ᜁ);
-                editor.ᜂ();
+                editor.SelectAll();
                 break;
         }
         return result;
@@ -278,7 +278,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 
     private InlineEditor.SelectionRange CurrentSelection()
     {
-        return this.ᜉ().cdq().cpr();
+        return this.ᜉ();
     }
 
     private bool IsCaretAfterOperator()
@@ -330,7 +330,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                 case Key.Tab:
                 case Key.Enter:
                 case Key.Escape:
-                    this.bym().byu().ᜀ(A_0);
+                    this.bym().GetKeyRouter().ForwardKeyDown(A_0);
                     break;
 
                 case Key.Space:
@@ -342,7 +342,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                 case Key.Up:
                 case Key.Right:
                 case Key.Down:
-                    this.ᜉ().byu().ᜀ(A_0);
+                    this.ᜉ().GetViewport().OnKeyDown(A_0);
                     break;
             }
         }
@@ -414,7 +414,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
     {
         // The character returned by the call above counts as an operator in addition to the fixed
         // set below.
-        if (A_0 == this.ᜣ().ᜃ())
+        if (A_0 == this.ᜣ().ListSeparator())
         {
             return true;
         }
@@ -570,11 +570,11 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         private bool percentDisplay;
 
         internal CellState(CellBase A_0, ShapeOwner A_1, StatusArea A_2, EditMode A_3, string A_4)
-            : base(A_0, A_1.ᝠ())
+            : base(A_0, A_1.GetEditSession())
         {
             this.host = A_1;
-            this.displayRange = A_1.cxh();
-            this.cellRange = A_1.ᜉ();
+            this.displayRange = A_1.SelectionRange();
+            this.cellRange = A_1.ActiveCell();
             if (A_4 == null)
             {
                 A_4 = RangeHelpers.GetRangeText(this.cellRange, false);
@@ -605,7 +605,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 
         internal override SpreadsheetGear.Color GetBackColor()
         {
-            SpreadsheetGear.Color background = HelperBase.ᜁ(this.GetCellRange().Interior);
+            SpreadsheetGear.Color background = ColorIndexes.GetInteriorColor(this.GetCellRange().Interior);
             // Only a fully opaque interior color is used. Anything translucent falls back to the
             // window background.
             if (background.A == 0xff)
@@ -622,7 +622,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 
         internal override SpreadsheetGear.Color GetFontColor()
         {
-            return HelperBase.ᜁ(this.GetCellRange().Font);
+            return ColorIndexes.GetFontColor(this.GetCellRange().Font);
         }
 
         internal override FontSpec GetFormatInfo()
@@ -716,7 +716,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         internal override void GetValidationRules(out CharBuffer.NumberSection[] A_0)
         {
             SpreadsheetGear.IRange range = this.GetCellRange();
-            HelperBase.ᜀ(this.GetHostControl(), range.Row, range.Column, out A_0);
+            ColorIndexes.GetCellRuns(this.GetHostControl(), range.Row, range.Column, out A_0);
         }
 
         internal override bool CanEdit()
@@ -752,7 +752,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 
         internal SpreadsheetGear.IWorksheet GetWorksheet()
         {
-            return this.bzf().cvg();
+            return this.bze().GetWindow().ActiveWorksheet;
         }
 
         internal Worksheet2 GetHostControl()
@@ -767,7 +767,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 
         internal SpreadsheetGear.IWorksheetWindowInfo GetWindowInfo()
         {
-            return this.bzf().cvi();
+            return this.bze().GetWindow().ActiveWorksheetWindowInfo;
         }
 
         internal CellCommands.EnterEntryCommand CreateEditRequest(PanelKind2 A_0, string A_1)
@@ -800,18 +800,18 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                 {
                     ShapeOwner worksheetHost = this.GetWorksheetHost();
                     SpreadsheetGear.IRange range = this.GetCellRange().MergeArea;
-                    WorksheetPane pane = worksheetHost.cxt().ᜀ(range.Row, range.Column, ListKind.ᜂ, true);
+                    WorksheetPane pane = worksheetHost.GetLayoutPanes().FindPaneForKind(range.Row, range.Column, ListKind.Value2, true);
                     CellLayout content = pane.GetVisibleRange();
                     Range2 region = RangeHelpers.GetRegion(range);
                     // Layout only happens when the top-left cell of the region is visible in the
                     // pane. Otherwise the editor keeps its previous bounds.
-                    if (content.ᜀ(region.FirstRow(), region.FirstColumn(), region.FirstRow(), region.FirstColumn()))
+                    if (content.Intersects(region.FirstRow(), region.FirstColumn(), region.FirstRow(), region.FirstColumn()))
                     {
-                        CellBounds bounds = content.ᜀ(region, true);
-                        int left = bounds.ᜀ();
-                        int top = bounds.ᜁ();
-                        int right = bounds.ᜅ();
-                        int bottom = bounds.ᜇ();
+                        CellBounds bounds = content.Intersect(region, true);
+                        int left = bounds.Left();
+                        int top = bounds.Top();
+                        int right = bounds.Right();
+                        int bottom = bounds.Bottom();
                         SpreadsheetGear.HAlign hAlign;
                         SpreadsheetGear.VAlign vAlign;
                         bool wrap;
@@ -819,13 +819,13 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         // Wrapped text stays inside its own cell columns, so the cell's left edge
                         // limits it. Unwrapped text may spill left as far as the visible content
                         // edge.
-                        int minLeft = wrap ? left : content.ᜂ();
-                        int minTop = content.ᜃ();
+                        int minLeft = wrap ? left : content.MinLeft;
+                        int minTop = content.MinTop;
                         // The right and bottom limits are the nearer of the content edge and the
                         // pane's selection end. A non-wrapped cell may spill right up to that
                         // limit.
-                        int maxRight = Math.Min(wrap ? right : content.ᜇ(), pane.RangeHeaderColumns());
-                        int maxBottom = Math.Min(content.ᜆ(), pane.RangeHeaderRows());
+                        int maxRight = Math.Min(wrap ? right : content.MaxRight, pane.RangeHeaderColumns);
+                        int maxBottom = Math.Min(content.MaxBottom, pane.RangeHeaderRows);
                         left = Math.Max(left, minLeft);
                         top = Math.Max(top, minTop);
                         right = Math.Min(right, maxRight);
@@ -920,13 +920,13 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                             // the text stays put on screen.
                             if (top > textTop)
                             {
-                                Cell topCell = content.ᜃ(left, textTop);
+                                Cell topCell = content.HitTest(left, textTop);
                                 region.FirstRow(topCell.Row());
-                                CellBounds grown = content.ᜀ(region, true);
-                                int shift = top - grown.ᜁ();
+                                CellBounds grown = content.Intersect(region, true);
+                                int shift = top - grown.Top();
                                 offsetY += shift;
-                                top = grown.ᜁ();
-                                bottom = grown.ᜇ();
+                                top = grown.Top();
+                                bottom = grown.Bottom();
                             }
                         }
                         int textBottom = (top + offsetY) + wrappedHeight;
@@ -934,11 +934,11 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         // text overflows the bottom edge.
                         if (bottom < textBottom)
                         {
-                            Cell bottomCell = content.ᜃ(left, textBottom);
+                            Cell bottomCell = content.HitTest(left, textBottom);
                             region.LastRow(bottomCell.Row());
-                            CellBounds grown = content.ᜀ(region, true);
-                            top = grown.ᜁ();
-                            bottom = grown.ᜇ();
+                            CellBounds grown = content.Intersect(region, true);
+                            top = grown.Top();
+                            bottom = grown.Bottom();
                         }
                         if (!wrap)
                         {
@@ -956,13 +956,13 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                                         int textRight = centerX + halfExtent;
                                         if ((left > textLeft) || (right < textRight))
                                         {
-                                            Cell leftCell = content.ᜃ(textLeft, top);
-                                            Cell rightCell = content.ᜃ(textRight, top);
+                                            Cell leftCell = content.HitTest(textLeft, top);
+                                            Cell rightCell = content.HitTest(textRight, top);
                                             region.FirstColumn(leftCell.Column());
                                             region.LastColumn(rightCell.Column());
-                                            CellBounds grown = content.ᜀ(region, true);
-                                            int grownLeft = Math.Max(grown.ᜀ(), minLeft);
-                                            int grownRight = Math.Min(grown.ᜅ(), maxRight);
+                                            CellBounds grown = content.Intersect(region, true);
+                                            int grownLeft = Math.Max(grown.Left(), minLeft);
+                                            int grownRight = Math.Min(grown.Right(), maxRight);
                                             int leftSpan = centerX - grownLeft;
                                             int rightSpan = grownRight - centerX;
                                             int halfSpan = Math.Min(leftSpan, rightSpan);
@@ -979,11 +979,11 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                                         int textLeft = right - textExtent;
                                         if (left > textLeft)
                                         {
-                                            Cell leftCell = content.ᜃ(textLeft, top);
+                                            Cell leftCell = content.HitTest(textLeft, top);
                                             region.FirstColumn(leftCell.Column());
-                                            CellBounds grown = content.ᜀ(region, true);
-                                            left = grown.ᜀ();
-                                            right = grown.ᜅ();
+                                            CellBounds grown = content.Intersect(region, true);
+                                            left = grown.Left();
+                                            right = grown.Right();
                                             offsetX = minLeft - left;
                                         }
                                         break;
@@ -993,11 +993,11 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                                         int textRight = left + textExtent;
                                         if (right < textRight)
                                         {
-                                            Cell rightCell = content.ᜃ(textRight, top);
+                                            Cell rightCell = content.HitTest(textRight, top);
                                             region.LastColumn(rightCell.Column());
-                                            CellBounds grown = content.ᜀ(region, true);
-                                            left = grown.ᜀ();
-                                            right = grown.ᜅ();
+                                            CellBounds grown = content.Intersect(region, true);
+                                            left = grown.Left();
+                                            right = grown.Right();
                                         }
                                         break;
                                     }
@@ -1045,12 +1045,12 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
 
         internal TextMetrics GetRangeHelper()
         {
-            return this.bzc().ᜀ(this.bze().ᜯ(), this.GetWindowInfo());
+            return this.GetWorksheetHost().AcquireMetrics();
         }
 
         internal void ReleaseRange()
         {
-            this.bzc().ctq();
+            this.GetWorksheetHost().ReleaseMetrics();
         }
 
         internal override void ApplyText(CellValue A_0)
@@ -1068,7 +1068,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                 {
                     this.SetPercentCell(false);
                 }
-                else if (!this.ᜍ().cam() || (this.ᜌ().ᥜ().SelectionStart == length))
+                else if (!this.ᜌ().cam() || (this.ᜌ().ᥜ().SelectionStart == length))
                 {
                     double number;
                     if (double.TryParse(str, out number))
@@ -1076,7 +1076,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         CellValue value = new CellValue();
                         value.ᜁ(A_0);
                         FontRun style = value.ᜭ().ᜇ();
-                        style.GetColor(style.ᜊ() + "%");
+                        style.ᜁ(style.ᜊ() + "%");
                         value.ᜁ(length);
                         A_0 = value;
                         this.SetPercentCell(false);

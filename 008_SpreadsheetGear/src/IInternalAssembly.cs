@@ -151,6 +151,10 @@ internal interface ITextEditor : IUiThreadTarget
 	/// </summary>
 	void Select(int start, int length);
 	void Insert(CellValue value);
+	bool ReadOnly { get; }
+	void InsertNewLine();
+	void SelectAll();
+	void SetTextFromEditor(EditState state);
 }
 
 #endregion

@@ -218,9 +218,12 @@ class RefreshTracker
         this.history.Clear();
     }
 
+    /// <summary>
+    /// Layout is pending as a view flag (the sheet's panes) or a strip flag (the sheet tabs).
+    /// </summary>
     internal bool IsLayoutPending()
     {
-        return (this.pending & RefreshFlags.Layout) != 0;
+        return (this.pending & RefreshFlags.Layout) != 0 || (this.viewFlags & StyleFlags.Layout) != 0;
     }
 
     internal bool IsPositionPending()
@@ -230,32 +233,32 @@ class RefreshTracker
 
     internal bool IsSelectionPending()
     {
-        return (this.pending & RefreshFlags.Selection) != 0;
+        return (this.viewFlags & StyleFlags.Selection) != 0;
     }
 
     internal bool IsScrollPending()
     {
-        return (this.pending & RefreshFlags.Scroll) != 0;
+        return (this.viewFlags & StyleFlags.Scroll) != 0;
     }
 
-    internal void Set(RefreshFlags parts)
+    internal void Set(StyleFlags parts)
     {
-        this.pending |= parts;
+        this.SetViewFlags(parts);
     }
 
-    internal void Clear(RefreshFlags parts)
+    internal void Clear(StyleFlags parts)
     {
-        this.pending &= ~parts;
+        this.ClearViewFlags(parts);
     }
 
     internal void SetPending(RefreshFlags parts)
     {
-        this.Set(parts);
+        this.pending |= parts;
     }
 
     internal void ClearPending(RefreshFlags parts)
     {
-        this.Clear(parts);
+        this.pending &= ~parts;
     }
 
     /// <summary>

@@ -178,6 +178,12 @@ internal abstract class NodeCollection<TItem, TColl> : ObjectBase
 		return this.index;
 	}
 
+	/// <summary>How many formulas use the item.</summary>
+	internal uint GetUseCount()
+	{
+		return this.useCount;
+	}
+
 	internal void ᜈ(int value)
 	{
 		this.index = value;

@@ -331,7 +331,7 @@ internal partial class NumberFormat2 : IRefreshable
 
 	internal void WriteXml(RecordWriter writer)
 	{
-		writer.ᜀ(RecordWriter.RecordWriterMode.Format);
+		writer.ᜀ(RecordWriterMode.Format);
 		writer.etl.ᜅ(0);
 		WriteSections(ref writer.etl, true);
 		writer.euq(Id());
@@ -400,7 +400,7 @@ internal partial class NumberFormat2 : IRefreshable
 		}
 	}
 
-	internal class NumberFormatTable
+	internal partial class NumberFormatTable
 	{
 		private const int FirstCustomId = 164;
 
@@ -742,7 +742,7 @@ internal partial class NumberFormat2 : IRefreshable
 
 		internal void WriteFormats(PartWriter writer)
 		{
-			writer.StartElement("");
+			writer.StartElement("numFmts");
 			int next = FirstCustomId;
 			int written = 0;
 			EnsureBuiltinsLoaded();

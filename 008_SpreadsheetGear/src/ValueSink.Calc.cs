@@ -116,6 +116,59 @@ internal partial class Worksheet2
 			this.SetNumber(ref state, value);
 		}
 
+		/// <summary>A number a function computed, unless an error is pending (then the error).</summary>
+		internal void StoreNumber(ref CalculationEngine.EvalState state, double value)
+		{
+			if (state.HasError())
+			{
+				state.ᜃ(ref this);
+				return;
+			}
+			this.SetNumber(ref state, value);
+		}
+
+		internal void SetCheckedNumber(ref CalculationEngine.EvalState state, double value)
+		{
+			this.StoreNumber(ref state, value);
+		}
+
+		internal void SetNumberChecked(ref CalculationEngine.EvalState state, double value)
+		{
+			this.StoreNumber(ref state, value);
+		}
+
+		internal void ᜂ(ref CalculationEngine.EvalState state, double value)
+		{
+			this.StoreNumber(ref state, value);
+		}
+
+		internal void ᜃ(ref CalculationEngine.EvalState state, double value)
+		{
+			this.StoreNumber(ref state, value);
+		}
+
+		/// <summary>The aggregate a function left in the state's accumulator (or its pending error).</summary>
+		internal void SetFromAccumulator(ref CalculationEngine.EvalState state)
+		{
+			this.StoreNumber(ref state, state.Accumulator);
+		}
+
+		internal void StoreResult(ref CalculationEngine.EvalState state)
+		{
+			this.StoreNumber(ref state, state.Accumulator);
+		}
+
+		internal void ᜏ(ref CalculationEngine.EvalState state)
+		{
+			this.StoreNumber(ref state, state.Accumulator);
+		}
+
+		/// <summary>Text as the result, kept in the sheet's texts.</summary>
+		internal void SetText(Worksheet2 sheet, ref CharBuffer text)
+		{
+			this.StoreText(sheet.formulaCache, ref text);
+		}
+
 		/// <summary>Stores text in the sheet's texts; the cell keeps its slot.</summary>
 		internal void StoreText(ValuePool<CharBuffer> store, ref CharBuffer text)
 		{
@@ -129,6 +182,34 @@ internal partial class Worksheet2
 		internal Calculation2 GetContext(CalcEngine info)
 		{
 			return info.GetCellBlocks()[this.blockIndex].Owner;
+		}
+
+		/// <summary>The block of the cell's formula.</summary>
+		internal int FormulaIndex()
+		{
+			return this.blockIndex;
+		}
+
+		/// <summary>The cell's formula: an array formula is read as a whole (Option2; relative when it covers more than one cell).</summary>
+		internal ItemState GetMode(CalcEngine info, out bool relative)
+		{
+			return this.GetBooleanResultOf(info, out relative);
+		}
+
+		internal BondFunctions.Expression ᜄ(CalcEngine info)
+		{
+			return this.GetExpression(info);
+		}
+
+		/// <summary>The cell's formula was rewritten: its result is calculated again.</summary>
+		internal void Detach()
+		{
+			this.SetDirty(true);
+		}
+
+		internal void dkp()
+		{
+			this.SetDirty(true);
 		}
 
 		/// <summary>The cell belongs to another block (see Calculation2.CellNode).</summary>
@@ -168,6 +249,42 @@ internal partial class Worksheet2
 			return sheet.formulaCache.GetItems();
 		}
 		#endregion
+
+		/// <summary>The result as a column keeps a constant (a number, a truth value or an error); false for text.</summary>
+		internal bool HoldResult(out Calculation2.HeldCell held)
+		{
+			held = default(Calculation2.HeldCell);
+			switch (this.ValueKind())
+			{
+			case Worksheet2.CalcResult.Number:
+				held.Kind = Calculation2.BlockKind.Number;
+				held.Number = this.NumberValue;
+				return true;
+			case Worksheet2.CalcResult.Logical:
+				held.Kind = Calculation2.BlockKind.Code;
+				held.Code = this.NumberValue != 0.0 ? 1 : 0;
+				return true;
+			case Worksheet2.CalcResult.Error:
+				held.Kind = Calculation2.BlockKind.Code;
+				held.Code = Calculation2.ToCode(this.ReadError());
+				return true;
+			case Worksheet2.CalcResult.Empty:
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Precision as displayed was switched on: a formula cell of a sheet with number formats is
+		/// calculated again, so that its result is rounded as shown (see BondFunctions.ui).
+		/// </summary>
+		internal void ApplyFormat(bool hasFormats)
+		{
+			if (hasFormats)
+			{
+				this.SetDirty(true);
+			}
+		}
 
 		#region calculation state
 		internal bool IsDirty()
@@ -348,7 +465,7 @@ internal partial class Worksheet2
 		}
 
 		/// <summary>0 when the cell equals the range's target (numbers, booleans and errors by their codes).</summary>
-		internal int Match(ref CalculationEngine.EvalState state, BondFunctions.ArgumentRange range)
+		internal int Match(ref CalculationEngine.EvalState state, BondFunctions.Operand range)
 		{
 			this.EnsureCalculated(ref state);
 			switch (this.ValueKind())

@@ -678,7 +678,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         writer.WriteXfIndex(format);
                                         if (writer.CurrentValue.IsBoolean())
                                         {
-                                            writer.WriteByte(writer.CurrentValue.BoolValue() ? 1 : 0);
+                                            writer.WriteByte(writer.CurrentValue.GetBoolean() ? 1 : 0);
                                             writer.WriteByte(0);
                                         }
                                         else

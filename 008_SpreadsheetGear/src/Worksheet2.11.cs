@@ -58,7 +58,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 rowFormat = null;
 
             if (column <= last ||
-                (rowFlags & RowFlags.CustomHeight2) != 0 && height != CellLevels.GetDefault() ||
+                (rowFlags & RowFlags.CustomHeight) != 0 && height != CellLevels.GetDefault() ||
                 rowFlags != defaultRowFlags || rowFormat != null)
             {
                 xml.WriteStartElement("row");
@@ -74,18 +74,18 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 // flags.
                 if (height != CellLevels.GetDefault() || ((int)(rowFlags | defaultRowFlags) & 32) != 0)
                     writer.WriteDoubleAttribute("ht", height / 20d);
-                if ((rowFlags & RowFlags.Hidden2) != 0)
+                if ((rowFlags & RowFlags.ZeroHeight) != 0)
                     writer.WriteBoolAttribute("hidden", true);
-                if ((rowFlags & RowFlags.CustomHeight2) != 0)
+                if ((rowFlags & RowFlags.CustomHeight) != 0)
                     writer.WriteBoolAttribute("customHeight", true);
                 // The outline level is the low three bits of the flags, 0 to 7.
-                if ((rowFlags & RowFlags.OutlineLevel2) != 0)
+                if ((rowFlags & RowFlags.OutlineMask) != 0)
                     writer.WriteIntAttribute("outlineLevel", (int)rowFlags & 7);
-                if ((rowFlags & RowFlags.Collapsed2) != 0)
+                if ((rowFlags & RowFlags.Collapsed) != 0)
                     writer.WriteBoolAttribute("collapsed", true);
-                if ((rowFlags & RowFlags.ThickTop2) != 0)
+                if ((rowFlags & RowFlags.ThickTop) != 0)
                     writer.WriteBoolAttribute("thickTop", true);
-                if ((rowFlags & RowFlags.ThickBottom2) != 0)
+                if ((rowFlags & RowFlags.ThickBottom) != 0)
                     writer.WriteBoolAttribute("thickBot", true);
                 if (rowFormat != null)
                 {
@@ -469,15 +469,15 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
     {
         switch(error)
         {
-        case ValueError.Div0: return ByteOffsets.Div02;
-        case ValueError.NA: return ByteOffsets.NA2;
-        case ValueError.Name: return ByteOffsets.Name2;
-        case ValueError.Null: return ByteOffsets.Null2;
-        case ValueError.Num: return ByteOffsets.Num2;
-        case ValueError.Ref: return ByteOffsets.Ref2;
-        case ValueError.Value: return ByteOffsets.Value2;
+        case ValueError.Div0: return ByteOffsets.Offset7;
+        case ValueError.NA: return ByteOffsets.Offset42;
+        case ValueError.Name: return ByteOffsets.Offset29;
+        case ValueError.Null: return ByteOffsets.Offset0;
+        case ValueError.Num: return ByteOffsets.Offset36;
+        case ValueError.Ref: return ByteOffsets.Offset23;
+        case ValueError.Value: return ByteOffsets.Offset15;
         // Any other error is written as NA2.
-        default: return ByteOffsets.NA2;
+        default: return ByteOffsets.Offset42;
         }
     }
 
@@ -529,16 +529,16 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         hasConditionalFormats = true;
     }
 
-    private bool IsLayoutDirty(){return (pendingUpdates & LayoutFlags.Dirty)!=0;}
-    private void MarkLayoutDirty(){pendingUpdates |= LayoutFlags.Dirty;}
+    private bool IsLayoutDirty(){return (pendingUpdates & LayoutFlags.First)!=0;}
+    private void MarkLayoutDirty(){pendingUpdates |= LayoutFlags.First;}
     /// <summary>
     /// This assigns rather than ORs, so any other pending flags are cleared.
     /// </summary>
-    private void MarkLayoutDirtyAndLocked(){pendingUpdates = LayoutFlags.Dirty|LayoutFlags.Locked2;}
-    private void ClearLayoutDirty(){pendingUpdates &= ~LayoutFlags.Dirty;}
-    private bool IsLayoutLocked(){return (pendingUpdates & LayoutFlags.Locked2)!=0;}
-    private void MarkLayoutLocked(){pendingUpdates |= LayoutFlags.Locked2;}
-    private void ClearLayoutLocked(){pendingUpdates &= ~LayoutFlags.Locked2;}
+    private void MarkLayoutDirtyAndLocked(){pendingUpdates = LayoutFlags.First|LayoutFlags.Second;}
+    private void ClearLayoutDirty(){pendingUpdates &= ~LayoutFlags.First;}
+    private bool IsLayoutLocked(){return (pendingUpdates & LayoutFlags.Second)!=0;}
+    private void MarkLayoutLocked(){pendingUpdates |= LayoutFlags.Second;}
+    private void ClearLayoutLocked(){pendingUpdates &= ~LayoutFlags.Second;}
 
     internal Range2 GetUsedBounds()
     {

@@ -864,7 +864,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						drawing.ApplyFormula(((IWorkbookSet)workbookSet).GetAddress(row, column, row, column, 0, 0, true, true, true, true, false, workbookSet.GetReferenceStyle()), false);
 						popupShape.Select2(DrawingContainer.ShapeAction.Value7);
 					}
-					popupShape.ObjID = DrawingContainer.ShapeImpl.PopupState.Shown;
+					popupShape.PoppedUp = DrawingContainer.ShapeImpl.ChangeKind.Shown;
 					return;
 				}
 			}
@@ -883,7 +883,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					else
 					{
 						popupShape.Visible = false;
-						popupShape.ObjID = DrawingContainer.ShapeImpl.PopupState.Hidden;
+						popupShape.PoppedUp = DrawingContainer.ShapeImpl.ChangeKind.Hidden;
 					}
 				}
 				// With no shape left, the stored id and window offsets are forgotten, so a later

@@ -319,24 +319,24 @@ internal partial class Worksheet2
       CheckValid();
       _CheckActivatable();
       RangeCache windowInfo = sheet.CellGrid;
-      RangeImpl sel = windowInfo.GetSelectedCells();
+      RangeImpl sel = windowInfo.ActiveCellRange();
       int row = Row;
       int column = Column;
       // The selection is rebuilt only when the active cell moves or a chart is selected. If the
       // new cell lies inside the current active selection, that selection is kept and _ContainsRef
       // updates the active index to the cell. Otherwise the selection collapses to the single cell
       // with index 0.
-      if (sel.Row != row || sel.Column != column || windowInfo.SelectedChart != null)
+      if (sel.Row != row || sel.Column != column || windowInfo.SelectedShapes != null)
       {
         sel = IsSingleCellArea() ? this : new RangeImpl(sheet, row, column);
-        RangeImpl range = windowInfo.GetActiveSelection();
-        int active = windowInfo.GetActiveCellIndex();
+        RangeImpl range = windowInfo.GetPaneRange();
+        int active = windowInfo.ActiveAreaIndex();
         if (!range._ContainsRef(row, column, ref active))
         {
           range = sel;
           active = 0;
         }
-        windowInfo.Selections.Set(sel, active, range, true);
+        windowInfo.ApplySelection(range, sel, active, true);
       }
       sheet.SetWindowInfo(windowInfo, WorksheetWindowAction.Show);
     }

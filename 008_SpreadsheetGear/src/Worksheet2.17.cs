@@ -989,8 +989,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
         public bool GoalSeek(double goal, IRange changingCell)
         {
-            CalcScheduler goalSeeker = new CalcScheduler(this, goal, changingCell, new CalcScheduler.GoalSeekOptions());
-            return goalSeeker.GoalSeek();
+            GoalSeekerBase goalSeeker = new GoalSeekerBase(this, goal, changingCell, new GoalSeekerBase.SeekIterator());
+            goalSeeker.CalculateSynchronously();
+            return goalSeeker.EpsilonReached;
         }
 
         public void Group()

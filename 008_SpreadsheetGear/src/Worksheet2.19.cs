@@ -20,8 +20,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             while (true) {
                 // Both boundaries are computed from the flags as they are before this area's
                 // Update, and are stored only after it.
-                int first = sheet.FindHiddenBoundary(ref sheet.CellFlags, firstRow, lastRow, twips == 0, sheet.CellGrid.GetFirstBoundary());
-                int last = sheet.FindHiddenBoundary(ref sheet.CellFlags, firstRow, lastRow, twips == 0, sheet.CellGrid.GetLastBoundary());
+                int first = sheet.FindHiddenBoundary(ref sheet.CellFlags, firstRow, lastRow, twips == 0, sheet.CellGrid.GetUnfrozenScrollRow());
+                int last = sheet.FindHiddenBoundary(ref sheet.CellFlags, firstRow, lastRow, twips == 0, sheet.CellGrid.GetLastPaneScrollRow());
                 // A selection of every row, 0 through 1048575, changes the sheet defaults instead
                 // of per-row values. In that case stored per-row levels are cleared so the new
                 // default applies everywhere.
@@ -39,8 +39,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     }
                 }
                 sheet.CellFlags.Update(firstRow, lastRow, mask, flags);
-                sheet.CellGrid.SetFirstBoundary(first);
-                sheet.CellGrid.SetLastBoundary(last);
+                sheet.CellGrid.SetUnfrozenScrollRow(first);
+                sheet.CellGrid.SetLastPaneScrollRow(last);
                 // A null result means a single area, so only the primary area is processed.
                 // Otherwise areas 1..n-1 follow area 0, which was read from this.area.
                 Range2[] areas = this.GetAreas();

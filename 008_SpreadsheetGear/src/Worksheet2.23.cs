@@ -444,7 +444,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		{
 			get
 			{
-				return (this.Split.ᜂ != 0 ? 2 : 1) * (this.Split.ᜃ != 0 ? 2 : 1);
+				return (this.Split.XSplit != 0 ? 2 : 1) * (this.Split.YSplit != 0 ? 2 : 1);
 			}
 		}
 
@@ -654,11 +654,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		{
 			// Written only when a split exists. Flag ᜃ alone becomes "frozenSplit" and ᜃ with ᜈ
 			// becomes "frozen". Any other combination writes no state, leaving a plain split.
-			if ((this.Split.ᜂ | this.Split.ᜃ) != 0)
+			if ((this.Split.XSplit | this.Split.YSplit) != 0)
 			{
 				writer.StartElement("pane");
-				writer.WriteIntAttribute("xSplit", this.Split.ᜂ);
-				writer.WriteIntAttribute("ySplit", this.Split.ᜃ);
+				writer.WriteIntAttribute("xSplit", this.Split.XSplit);
+				writer.WriteIntAttribute("ySplit", this.Split.YSplit);
 				writer.WriteAddressAttribute("topLeftCell", new Cell(this.Split.GetTopLeftRow(), this.Split.GetTopLeftColumn()));
 				if (this.ActivePane2.GetPosition() != Worksheet2.RangeCache.ChartFlagKind.ᜃ)
 				{
@@ -783,13 +783,13 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			}
 			// Frozen rows grow when rows are inserted at or above the last frozen row. Example:
 			// top 0, 3 frozen rows, 2 inserted at row 1: bottom 2 gives 5 frozen rows.
-			if (this.IsFreezePanes() && this.Split.ᜃ != 0)
+			if (this.IsFreezePanes() && this.Split.YSplit != 0)
 			{
 				int top = this.ScrollRow;
-				int bottom = top + this.Split.ᜃ - 1;
+				int bottom = top + this.Split.YSplit - 1;
 				if (bottom >= row)
 				{
-					this.Split.ᜃ = Math.Min(bottom + count, 1048574) - top + 1;
+					this.Split.YSplit = Math.Min(bottom + count, 1048574) - top + 1;
 				}
 			}
 		}
@@ -803,16 +803,16 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// While rows are frozen, GetUnfrozenScrollRow returns -1, so the floor becomes 0.
 				this.SetLastPaneScrollRow(updated = Math.Max(lastScrollRow - count, this.GetUnfrozenScrollRow() + 1));
 			}
-			if (this.IsFreezePanes() && this.Split.ᜃ != 0)
+			if (this.IsFreezePanes() && this.Split.YSplit != 0)
 			{
 				int top = this.ScrollRow;
-				int bottom = top + this.Split.ᜃ - 1;
+				int bottom = top + this.Split.YSplit - 1;
 				if (bottom >= row)
 				{
 					// At least one frozen row always remains. Example: top 0, 5 frozen, 2 deleted
 					// at row 1 gives 3.
-					this.Split.ᜃ = Math.Max(bottom - count, top) - top + 1;
-					bottom = top + this.Split.ᜃ - 1;
+					this.Split.YSplit = Math.Max(bottom - count, top) - top + 1;
+					bottom = top + this.Split.YSplit - 1;
 				}
 				// If deleting pulled the scroll row into the frozen area, it is pushed back to the
 				// first row below it.
@@ -830,12 +830,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				this.SetSecondPaneScrollColumn(Math.Min(secondScrollColumn + count, 16383));
 			}
-			if (this.IsFreezePanes() && this.Split.ᜂ != 0)
+			if (this.IsFreezePanes() && this.Split.XSplit != 0)
 			{
-				int right = this.ScrollColumn + this.Split.ᜂ - 1;
+				int right = this.ScrollColumn + this.Split.XSplit - 1;
 				if (right >= column)
 				{
-					this.Split.ᜂ = Math.Min(right + count, 16382) - this.GetLeftColumn() + 1;
+					this.Split.XSplit = Math.Min(right + count, 16382) - this.GetLeftColumn() + 1;
 				}
 			}
 		}
@@ -848,14 +848,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			{
 				this.SetSecondPaneScrollColumn(updated = Math.Max(secondScrollColumn - count, this.GetUnfrozenScrollColumn() + 1));
 			}
-			if (this.IsFreezePanes() && this.Split.ᜂ != 0)
+			if (this.IsFreezePanes() && this.Split.XSplit != 0)
 			{
 				int left = this.ScrollColumn;
-				int right = left + this.Split.ᜂ - 1;
+				int right = left + this.Split.XSplit - 1;
 				if (right >= column)
 				{
-					this.Split.ᜂ = Math.Max(right - count, left) - this.GetLeftColumn() + 1;
-					right = left + this.Split.ᜂ - 1;
+					this.Split.XSplit = Math.Max(right - count, left) - this.GetLeftColumn() + 1;
+					right = left + this.Split.XSplit - 1;
 				}
 				if (updated <= right && secondScrollColumn > right)
 				{
@@ -876,7 +876,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					// Freezing with no split cuts at the given cell relative to the top-left cell,
 					// keeping at least one row or column on each non-zero side. Cell (0,0) gives a
 					// 1x1 freeze. SetSplitFrozen records that the split came from freezing.
-					if (this.Split.ᜂ == 0 && this.Split.ᜃ == 0)
+					if (this.Split.XSplit == 0 && this.Split.YSplit == 0)
 					{
 						int splitColumns = column;
 						int splitRows = row;
@@ -892,25 +892,25 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						{
 							splitColumns = splitRows = 1;
 						}
-						this.Split.ᜂ = (ushort)splitColumns;
-						this.Split.ᜃ = (ushort)splitRows;
+						this.Split.XSplit = (ushort)splitColumns;
+						this.Split.YSplit = (ushort)splitRows;
 						this.SetSplitFrozen(true);
 					}
 					else
 					{
-						if (this.Split.ᜂ != 0)
+						if (this.Split.XSplit != 0)
 						{
-							this.Split.ᜂ = (ushort)Math.Max(this.SplitColumns, 1);
+							this.Split.XSplit = (ushort)Math.Max(this.SplitColumns, 1);
 						}
-						if (this.Split.ᜃ != 0)
+						if (this.Split.YSplit != 0)
 						{
-							this.Split.ᜃ = (ushort)Math.Max(this.SplitRows, 1);
+							this.Split.YSplit = (ushort)Math.Max(this.SplitRows, 1);
 						}
 					}
 					// Keeps the scrolling pane's top-left at or beyond the frozen area.
-					if (this.Split.ᜂ != 0)
+					if (this.Split.XSplit != 0)
 					{
-						int leftColumn = this.GetLeftColumn() + this.Split.ᜂ;
+						int leftColumn = this.GetLeftColumn() + this.Split.XSplit;
 						if (leftColumn > 16383)
 						{
 							leftColumn = 16383;
@@ -920,9 +920,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							this.Split.SetTopLeftColumn(leftColumn);
 						}
 					}
-					if (this.Split.ᜃ != 0)
+					if (this.Split.YSplit != 0)
 					{
-						int topRow = this.GetTopRow() + this.Split.ᜃ;
+						int topRow = this.GetTopRow() + this.Split.YSplit;
 						if (topRow > 1048575)
 						{
 							topRow = 1048575;
@@ -943,8 +943,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 				else
 				{
-					columns = this.Split.ᜂ;
-					rows = this.Split.ᜃ;
+					columns = this.Split.XSplit;
+					rows = this.Split.YSplit;
 					// A split created by freezing is removed entirely. A split that existed before
 					// is restored as an unfrozen split through SetSplitColumns and SetSplitRows.
 					if (this.IsSplitFrozen())
@@ -954,8 +954,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						this.Split.SetTopLeftRow(0);
 						this.SetSplitFrozen(false);
 					}
-					this.Split.ᜂ = 0;
-					this.Split.ᜃ = 0;
+					this.Split.XSplit = 0;
+					this.Split.YSplit = 0;
 					this.Split.SetTopLeftRow(0);
 					this.Split.SetTopLeftColumn(0);
 					this.SetFreezePanes(false);
@@ -1092,7 +1092,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					throw new ArgumentOutOfRangeException();
 				}
-				if (!this.IsFreezePanes() || this.Split.ᜂ == 0)
+				if (!this.IsFreezePanes() || this.Split.XSplit == 0)
 				{
 					if (this.GetLeftColumn() != value)
 					{
@@ -1124,7 +1124,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		/// </summary>
 		internal int GetUnfrozenScrollColumn()
 		{
-			if (!this.IsFreezePanes() || this.Split.ᜂ == 0)
+			if (!this.IsFreezePanes() || this.Split.XSplit == 0)
 			{
 				return this.GetLeftColumn();
 			}
@@ -1177,7 +1177,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					throw new ArgumentOutOfRangeException();
 				}
-				if (!this.IsFreezePanes() || this.Split.ᜃ == 0)
+				if (!this.IsFreezePanes() || this.Split.YSplit == 0)
 				{
 					if (this.GetTopRow() != value)
 					{
@@ -1208,7 +1208,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 		internal int GetUnfrozenScrollRow()
 		{
-			if (!this.IsFreezePanes() || this.Split.ᜃ == 0)
+			if (!this.IsFreezePanes() || this.Split.YSplit == 0)
 			{
 				return this.GetTopRow();
 			}
@@ -1229,20 +1229,20 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 		/// </summary>
 		internal int GetSplitColumnEdge()
 		{
-			if (!this.IsFreezePanes() || this.Split.ᜂ == 0)
+			if (!this.IsFreezePanes() || this.Split.XSplit == 0)
 			{
 				return 0;
 			}
-			return this.GetLeftColumn() + this.Split.ᜂ;
+			return this.GetLeftColumn() + this.Split.XSplit;
 		}
 
 		internal int GetSplitRowEdge()
 		{
-			if (!this.IsFreezePanes() || this.Split.ᜃ == 0)
+			if (!this.IsFreezePanes() || this.Split.YSplit == 0)
 			{
 				return 0;
 			}
-			return this.GetTopRow() + this.Split.ᜃ;
+			return this.GetTopRow() + this.Split.YSplit;
 		}
 
 		internal int GetLastPaneScrollRow()
@@ -1272,11 +1272,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			get
 			{
 				this.EnsureInitialized();
-				// When frozen, Split.ᜂ is a column count. When only split, it holds the value from
+				// When frozen, Split.XSplit is a column count. When only split, it holds the value from
 				// ToRoundedTwentieths and is converted here.
-				if (this.IsFreezePanes() || this.Split.ᜂ == 0)
+				if (this.IsFreezePanes() || this.Split.XSplit == 0)
 				{
-					return this.Split.ᜂ;
+					return this.Split.XSplit;
 				}
 				int count, column;
 				return this.PointsToColumnCount(out count, out column);
@@ -1298,16 +1298,16 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			get
 			{
 				this.EnsureInitialized();
-				if (this.Split.ᜂ != 0)
+				if (this.Split.XSplit != 0)
 				{
 					TextMetrics metrics = this.GetPaneMetrics();
 					if (!this.IsFreezePanes())
 					{
 						// Reading removes the offset added by the setter, using at least 20 before
 						// converting to points.
-						return metrics.ToPointMargin(Math.Max(this.Split.ᜂ - this.ComputeFrozenRowOffset(), 20));
+						return metrics.ToPointMargin(Math.Max(this.Split.XSplit - this.ComputeFrozenRowOffset(), 20));
 					}
-					return metrics.ToPointSize(this.sheet.ᜀ(metrics, this.GetLeftColumn(), this.GetLeftColumn() + this.Split.ᜂ - 1));
+					return metrics.ToPointSize(this.sheet.ᜀ(metrics, this.GetLeftColumn(), this.GetLeftColumn() + this.Split.XSplit - 1));
 				}
 				return 0d;
 			}
@@ -1319,7 +1319,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					split += this.ComputeFrozenRowOffset();
 				}
-				if (this.Split.ᜂ != split || this.IsFreezePanes())
+				if (this.Split.XSplit != split || this.IsFreezePanes())
 				{
 					// Values that do not fit in a ushort throw. Setting a split always unfreezes
 					// first.
@@ -1327,8 +1327,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					{
 						this.SetFreezePanes(false);
 						this.SetSplitFrozen(false);
-						this.Split.ᜂ = (ushort)split;
-						if (this.Split.ᜂ != 0)
+						this.Split.XSplit = (ushort)split;
+						if (this.Split.XSplit != 0)
 						{
 							int count, column;
 							this.PointsToColumnCount(out count, out column);

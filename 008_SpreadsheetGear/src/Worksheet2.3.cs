@@ -951,19 +951,19 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 	{
 		switch (code)
 		{
-			case ByteOffsets.Div02:
+			case ByteOffsets.Offset7:
 				return ValueError.Div0;
-			case ByteOffsets.NA2:
+			case ByteOffsets.Offset42:
 				return ValueError.NA;
-			case ByteOffsets.Name2:
+			case ByteOffsets.Offset29:
 				return ValueError.Name;
-			case ByteOffsets.Null2:
+			case ByteOffsets.Offset0:
 				return ValueError.Null;
-			case ByteOffsets.Num2:
+			case ByteOffsets.Offset36:
 				return ValueError.Num;
-			case ByteOffsets.Ref2:
+			case ByteOffsets.Offset23:
 				return ValueError.Ref;
-			case ByteOffsets.Value2:
+			case ByteOffsets.Offset15:
 				return ValueError.Value;
 			// Unknown codes map to NA.
 			default:

@@ -30,7 +30,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 this.flags.ᜀ(firstColumn, lastColumn, 8, false);
                 this.DisplayOptions.MarkColumnsDirty();
                 this.DefaultFormat.ᜀ(firstColumn, columnCount, dir.GetStyleCache(), this.DefaultFormat.ᜇ(firstColumn));
-                this.CellGrid.ᜂ(firstColumn, columnCount);
+                this.CellGrid.InsertColumns(firstColumn, columnCount);
                 this.PrintHeaderFooter.ᜁ(firstColumn, columnCount);
                 // Scan from the right for the last column holding cells, then move it and every
                 // column left of it down to firstColumn by columnCount, growing the array first if
@@ -215,14 +215,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             // columnShift. Then the cells of the inserted block take copies of the comments and
             // hyperlinks from the column just left of it.
             this.Comments.ᜁ(firstRow, firstColumn, lastRow, 16383, rowShift, columnShift);
-            this.Hyperlinks.ᜁ(firstRow, firstColumn, lastRow, 16383, rowShift, columnShift);
+            this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, lastRow, 16383, rowShift, columnShift);
             new BondFunctions.sg(this, firstRow, firstColumn, lastRow, 16383, rowShift, columnShift).ᜀ();
             if (firstColumn > 0)
             {
                 this.Comments.ᜀ(firstRow, firstColumn, lastRow, lastColumn);
                 this.Comments.ᜀ(null, this.Comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
-                this.Hyperlinks.ᜀ(firstRow, firstColumn, lastRow, lastColumn);
-                this.Hyperlinks.ᜀ(null, this.Hyperlinks, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+                this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, lastRow, lastColumn);
+                this.Hyperlinks.CopyRange(null, this.Hyperlinks, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
             }
             // From here on the affected area reaches the right edge, so merges and pivots across
             // the whole shifted band are updated.
@@ -246,7 +246,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     format = this.DefaultFormat.DefaultRecord();
                 }
                 this.CellValues.ᜀ(firstRow, rowCount, dir.GetStyleCache(), format);
-                this.CellGrid.ᜀ(firstRow, rowCount);
+                this.CellGrid.InsertRows(firstRow, rowCount);
                 this.PrintSetup.ᜀ(firstRow, rowCount);
             }
             int lastValueRow = this.CellValues.ᜇ();
@@ -311,14 +311,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 }
             }
             this.Comments.ᜁ(firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift);
-            this.Hyperlinks.ᜁ(firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift);
+            this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift);
             new BondFunctions.sg(this, firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift).ᜀ();
             if (firstRow > 0)
             {
                 this.Comments.ᜀ(firstRow, firstColumn, lastRow, lastColumn);
                 this.Comments.ᜀ(null, this.Comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
-                this.Hyperlinks.ᜀ(firstRow, firstColumn, lastRow, lastColumn);
-                this.Hyperlinks.ᜀ(null, this.Hyperlinks, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+                this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, lastRow, lastColumn);
+                this.Hyperlinks.CopyRange(null, this.Hyperlinks, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
             }
             lastRow = 1048575;
         }
@@ -522,7 +522,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
     internal void UpdateShapeCache(ISelectableShapeCollection shapes, bool value)
     {
-        this.CellGrid.ᜀ(shapes, value);
+        this.CellGrid.RemoveShapes(shapes, value);
     }
 
     internal void OnRangeChanged(IRange range, PageState kind)

@@ -715,7 +715,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					// parsed in place.
 					if (formulaLength != 5 || (reader.ReadIntAt(0) != 1 && reader.ReadIntAt(0) != 2))
 					{
-						this.SetFormula(reader.Row(), reader.Column(), engine.CreateRecordReference(formulaLength, reader, false, reader.Worksheet(), true, false));
+						this.SetFormula(reader.Row(), reader.Column(), engine.ReadFormula(formulaLength, reader, false, reader.Worksheet(), true, false));
 					}
 					else
 					{
@@ -827,7 +827,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								}
 								else
 								{
-									sharedExpression = engine.CreateRecordReference(formulaLength, reader, false, reader.Worksheet(), true, false);
+									sharedExpression = engine.ReadFormula(formulaLength, reader, false, reader.Worksheet(), true, false);
 								}
 								this.SetFormula(reader.Row(), reader.Column(), sharedExpression);
 							}

@@ -76,6 +76,14 @@ internal partial class Worksheet2
 		get { return Context; }
 	}
 
+	/// <summary>
+	/// The workbook set, whose shared buffers the sheet formats text into.
+	/// </summary>
+	internal CalcEngine SetImpl
+	{
+		get { return Workbook; }
+	}
+
 	internal CalcEngine GetWorkbookSet()
 	{
 		return Workbook;

@@ -357,7 +357,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			
 			// If the current edit cannot be ended, the key is consumed so that paging does not
 			// move away from the cell being edited.
-			if (!this.Editor().TryCommit())
+			if (!this.Editor().TryEndEdit())
 				return true;
 
 			// The scroll model's previous active state is saved, turned off while paging, and
@@ -653,7 +653,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		}
 		else
 		{
-			if (!this.Editor().TryCommit())
+			if (!this.Editor().TryEndEdit())
 				return true;
 
 			Range2 location = this.ActiveAddress;
@@ -780,7 +780,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			else if (this.IsControlPressed())
 			{
 				// Ctrl+Enter commits the edit. Shift chooses between the two commit modes.
-				this.Editor().TryCommit(IsShiftPressed() ? PanelKind2.Value1 : PanelKind2.Value2);
+				this.Editor().CommitEdit(IsShiftPressed() ? PanelKind2.Value1 : PanelKind2.Value2, KeyFlags.None);
 				return true;
 			}
 		}
@@ -789,7 +789,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			return false;
 		}
 			
-		if (!this.Editor().TryCommit())
+		if (!this.Editor().TryEndEditForEntry())
 			return true;
 
 		CellSpanList tabRangeX = this.Selection;
@@ -1000,7 +1000,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 	{
 		// Escape leaves copy mode as well as cancelling the edit, and it is always consumed.
 		ClipboardFormats.CutSourceRange = null;
-		this.Editor().Cancel();
+		this.Editor().CancelEdit();
 		return true;
 	}
 
@@ -1011,7 +1011,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 		if (this.IsAltPressed())
 			return false;
 
-		if (!this.Editor().TryCommit())
+		if (!this.Editor().TryEndEdit())
 			return true;
 
 		end = key.Key == Key.End;
@@ -1101,7 +1101,7 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 			return false;
 		}
 
-		if (!this.Editor().TryCommit())
+		if (!this.Editor().TryEndEdit())
 		{
 			return true;
 		}

@@ -17,12 +17,12 @@ internal abstract partial class BindingBase
 		{
 			borderState = new BorderState();
 			colorButton = A_3;
-			((ChangeNotifier<ᦂ>)colorButton).ᜀ(new EventHandler(OnControlChanged));
+			colorButton.AddSelectionChangedHandler(new EventHandler(OnControlChanged));
 			lineStyleControl = A_4;
-			lineStyleControl.PaletteColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColumnNames.ᜊ));
-			lineStyleControl.ᜁ(false);
+			lineStyleControl.PaletteColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColorIndexes.DefaultBorderColor));
+			lineStyleControl.SetShowNone(false);
 			lineStyleControl.SetEnabledFlag(true);
-			((ChangeNotifier<ColorItem>)lineStyleControl).ᜀ(new EventHandler(OnControlChanged));
+			lineStyleControl.AddSelectionChangedHandler(new EventHandler(OnControlChanged));
 			borderFlags = BorderEdges.All;
 		}
 
@@ -30,7 +30,7 @@ internal abstract partial class BindingBase
 		internal override void UpdateEnabledState()
 		{
 			if(GetBoundControl() != null)
-				GetBoundControl().Enabled = borderFormat.__n69c78427b02d2df401a01d7b();
+				GetBoundControl().Enabled = borderFormat.IsBorderSupported;
 		}
 
 		// Bind()
@@ -49,9 +49,9 @@ internal abstract partial class BindingBase
 		// ApplyModel()
 		internal override void ApplyModel()
 		{
-			if(borderFormat.__n19d038114b8b41930381dd60())
+			if(borderFormat.HasBorders)
 			{
-				IBorders borders = borderFormat.__nc88af6188d74664f0fe4e959();
+				IBorders borders = borderFormat.Borders;
 				// Inside edges are dropped when the range has no interior in that direction, for
 				// example a single row has no inside horizontal edge.
 				BorderEdges @defined = GetEffectiveFlags(true);
@@ -62,20 +62,20 @@ internal abstract partial class BindingBase
 			
 			if(borderState.colorDefined)
 			{
-				if(borderState.color.ᜉ())
-					lineStyleControl.ᜀ(ColorSpec.ᜀ);
+				if(borderState.color.IsAutomatic())
+					lineStyleControl.SetColorSpec(ColorValue.Automatic);
 				else
-					lineStyleControl.ᜀ(borderState.color);
+					lineStyleControl.SetColorSpec(borderState.color);
 			}
 			else
 			{
-				lineStyleControl.ᜊ();
+				lineStyleControl.DeselectAll();
 			}
 			
 			if(borderState.lineStyleDefined)
-				colorButton.ᜀ(borderState.lineStyle);
+				colorButton.SetLineStyle(borderState.lineStyle);
 			else
-				colorButton.ᜊ();
+				colorButton.DeselectAll();
 			
 			RefreshEnabled();
 		}
@@ -84,17 +84,17 @@ internal abstract partial class BindingBase
 		internal override void WriteValue
 			(object A_1)
 		{
-			if(borderFormat.__n19d038114b8b41930381dd60())
+			if(borderFormat.HasBorders)
 			{
 				borderState.color = lineStyleControl.ColorSpec();
-				borderState.lineStyle = colorButton.ᜂ();
+				borderState.lineStyle = colorButton.GetLineStyle();
 				// Picking a colour while the border has no line style gives it a Continuous line,
 				// so the colour becomes visible.
 				if(A_1 == (object)lineStyleControl)
 				{
 					borderState.colorDefined = true;
-					if(borderState.lineStyleDefined && borderState.lineStyle == __n655ce1df40d5a811119ee812.None)
-						borderState.lineStyle = __n655ce1df40d5a811119ee812.Continuous;
+					if(borderState.lineStyleDefined && borderState.lineStyle == BorderLineStyle.None)
+						borderState.lineStyle = BorderLineStyle.Thin;
 				}
 				else if(A_1 == (object)colorButton)
 				{
@@ -102,15 +102,15 @@ internal abstract partial class BindingBase
 				}
 
 				SpreadsheetGear.Commands.Command command;
-				borderFormat.ᝀ(out command, 
-					 out ᝥ.ᜁ edit);
-				edit.ᜀ(GetEffectiveFlags(true));
+				borderFormat.CreateCommand(out command, 
+					 out BorderFormatting.BorderState edit);
+				edit.SetEdges((BorderSelection)GetEffectiveFlags(true));
 				if(borderState.colorDefined)
-					edit.ᜀ(borderState.color);
+					edit.SetColor(borderState.color);
 				if(borderState.lineStyleDefined)
 				{
-					edit.ᜀ(__n751bbac5556fdc1cdc5e32bb.ᜁ(borderState.lineStyle));
-					edit.ᜀ(__n751bbac5556fdc1cdc5e32bb.ᜀ(borderState.lineStyle));
+					edit.SetLineStyle(BorderLineStyles.GetLineStyle(borderState.lineStyle));
+					edit.SetWeight(BorderLineStyles.GetWeight(borderState.lineStyle));
 				}
 
 				// When the command is refused, the controls are reloaded from the model so they do
@@ -125,21 +125,21 @@ internal abstract partial class BindingBase
 			(object A_1, 
 			 EventArgs A_2)
 		{
-			WriteValue(A_1);
+			CommitValue(A_1);
 		}
 
 		// RefreshEnabled()
 		private void RefreshEnabled()
 		{
 			SpreadsheetGear.Color backColor = (GetWorkbook() != null)
-				? lineStyleControl.ColorSpec().ᜀ(GetWorkbookView(), true)
+				? lineStyleControl.ColorSpec().ToColor(GetWorkbookView(), true)
 				: SpreadsheetGear.Colors.Transparent;
 			// An empty or transparent colour is replaced by a fallback so the line-style preview
 			// stays visible.
 			if(backColor.IsEmptyOrTransparent)
-				backColor = ColumnNames.ᜊ;
-			colorButton.ᜀ(SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
-			bool enabled = borderFormat.__n69c78427b02d2df401a01d7b();
+				backColor = ColorIndexes.DefaultBorderColor;
+			colorButton.SetLineColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(backColor));
+			bool enabled = borderFormat.IsBorderSupported;
 
 			BorderEdges visible = GetEffectiveFlags(false);
 			// For inside-only selections, the controls are enabled only if the range has that
@@ -148,17 +148,17 @@ internal abstract partial class BindingBase
 			{
 				if(visible == (BorderEdges.InsideHorizontal | BorderEdges.InsideVertical))
 				{
-					if(!borderFormat.ᝁ() && !borderFormat.ᝂ())
+					if(!borderFormat.CanApplyToColumns && !borderFormat.CanApplyToRows)
 						enabled = false;
 				}
 				else if(visible == BorderEdges.InsideHorizontal)
 				{
-					if(!borderFormat.ᝂ())
+					if(!borderFormat.CanApplyToRows)
 						enabled = false;
 				}
 				else if(visible == BorderEdges.InsideVertical)
 				{
-					if(!borderFormat.ᝁ())
+					if(!borderFormat.CanApplyToColumns)
 						enabled = false;
 				}
 			}
@@ -174,9 +174,9 @@ internal abstract partial class BindingBase
 			BorderEdges visible = borderFlags;
 			if(A_1)
 			{
-				if(!borderFormat.ᝁ())
+				if(!borderFormat.CanApplyToColumns)
 					visible &= ~BorderEdges.InsideVertical;
-				if(!borderFormat.ᝂ())
+				if(!borderFormat.CanApplyToRows)
 					visible &= ~BorderEdges.InsideHorizontal;
 			}
 			return visible;
@@ -187,8 +187,8 @@ internal abstract partial class BindingBase
 		{
 			internal void LoadFromBorders(SpreadsheetGear.IBorders A_1, BorderEdges A_2)
 			{
-				color = ColorSpec.ᜀ;
-				lineStyle = __n655ce1df40d5a811119ee812.None;
+				color = ColorValue.Automatic;
+				lineStyle = BorderLineStyle.None;
 				// With no edges selected, both colour and line style are undefined, so the
 				// controls show no value.
 				colorDefined = lineStyleDefined = ((int)A_2 != 0);
@@ -210,34 +210,34 @@ internal abstract partial class BindingBase
 			// LoadBorder()
 			private void LoadBorder(SpreadsheetGear.IBorder A_1)
 			{
-				LoadBorderItem((__n607adf750c85afacc69d3926)A_1);
+				LoadBorderItem((IBorderWithColor)A_1);
 			}
 
 			// LoadBorderItem()
-			private void LoadBorderItem(__n607adf750c85afacc69d3926 A_1)
+			private void LoadBorderItem(IBorderWithColor A_1)
 			{
 				if(colorDefined)
 				{
 					// Color.
 
-					ColorSpec border_color = A_1.ណ();
+					ColorValue border_color = A_1.Color3();
 					colorDefined = ((IBorder)A_1).ColorDefined;
 					// A value stays defined only while every edge agrees with the first one; one
 					// mismatch makes it undefined, for example a red top edge and a blue left
 					// edge.
 					if(!isFirst && colorDefined)
-						colorDefined = ColorSpec.ᜁ(color, border_color);
+						colorDefined = !ColorValue.Differ(color, border_color);
 					color = border_color;
 				}
 				else
-					color = ColorSpec.ᜀ;
+					color = ColorValue.Automatic;
 
 				if(lineStyleDefined)
 				{
 					// Line Style.
 					// -----------
 
-					__n655ce1df40d5a811119ee812 border_ls = __n751bbac5556fdc1cdc5e32bb.ᜀ(((IBorder)A_1).LineStyle, ((IBorder)A_1).Weight);
+					BorderLineStyle border_ls = BorderLineStyles.FromBorder(((IBorder)A_1).LineStyle, ((IBorder)A_1).Weight);
 
 					// Look for a line weight that is undefined.
 					lineStyleDefined = (((IBorder)A_1).LineStyleDefined && ((IBorder)A_1).WeightDefined);
@@ -246,15 +246,15 @@ internal abstract partial class BindingBase
 					lineStyle = border_ls;
 				}
 				else
-					lineStyle = __n655ce1df40d5a811119ee812.None;
+					lineStyle = BorderLineStyle.None;
 
 				isFirst = false;
 			}
 
 			#region Data
 
-			internal ColorSpec color;
-			internal __n655ce1df40d5a811119ee812 lineStyle;
+			internal ColorValue color;
+			internal BorderLineStyle lineStyle;
 			internal bool colorDefined;
 			internal bool lineStyleDefined;
 

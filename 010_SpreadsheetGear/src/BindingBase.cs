@@ -507,13 +507,13 @@ internal abstract partial class BindingBase
 			SetMaxDropDownItems(underlineList, 8);
 			// The font color picker does not allow None, since a font always has a color.
 			this.colorPicker.SetPaletteColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColorIndexes.DefaultFontColor));
-			this.colorPicker.SetAllowNone(false);
+			this.colorPicker.SetShowNone(false);
 
 			fontNameList.SelectedValueChanged += new EventHandler(OnListSelectionChanged);
 			fontStyleList.SelectedValueChanged += new EventHandler(OnListSelectionChanged);
 			fontSizeList.SelectedValueChanged += new EventHandler(OnListSelectionChanged);
 			underlineList.SelectedValueChanged += new EventHandler(OnListSelectionChanged);
-			colorPicker.SelectionChanged += new EventHandler(OnColorChanged);
+			colorPicker.Selected += new EventHandler(OnColorChanged);
 			strikethroughCheck.CheckStateChanged += new EventHandler(OnCheckChanged);
 			this.boldCheck.CheckStateChanged += new EventHandler(OnCheckChanged);
 			this.italicCheck.CheckStateChanged += new EventHandler(OnCheckChanged);
@@ -649,7 +649,7 @@ internal abstract partial class BindingBase
 				SpreadsheetUiHelpers.ApplyComboText(underlineList, SpreadsheetUiHelpers.UnderlineStyleText(underline), underlineDefined);
 				// An undefined color only repaints the picker and keeps its previous color.
 				if (colorDefined)
-					colorPicker.SetColor(color);
+					colorPicker.SetColorSpec(color);
 				else
 					colorPicker.RefreshPicker();
 				SpreadsheetUiHelpers.ApplyCheckBoxState(strikethroughCheck, strikethrough, strikethroughDefined, true);
@@ -725,29 +725,29 @@ internal abstract partial class BindingBase
 		private InteriorFormatting.InteriorTarget fillModel;
 		private ColorPaletteList fillColorButton;
 		private ColorPaletteList patternColorButton;
-		private PatternButton patternButton;
+		private PatternPicker patternButton;
 		private bool hasFill;
 		private bool hasPatternColor;
 		private bool hasPattern;
 
-		internal FillBinding(PanelContext host, Control control, ColorPaletteList fillColorButton, ColorPaletteList patternColorButton, PatternButton patternButton)
+		internal FillBinding(PanelContext host, Control control, ColorPaletteList fillColorButton, ColorPaletteList patternColorButton, PatternPicker patternButton)
 			: base(host, control)
 		{
 			this.fillColorButton = fillColorButton;
 			this.patternColorButton = patternColorButton;
 			this.patternButton = patternButton;
-			this.fillColorButton.PaletteColor = SpreadsheetGear.Drawing.Color.GetDrawingColor(ColumnNames.DefaultFillColor);
-			this.patternColorButton.AllowNone = false;
-			this.patternColorButton.PaletteColor = SpreadsheetGear.Drawing.Color.GetDrawingColor(ColumnNames.DefaultPatternColor);
-			this.fillColorButton.Changed += new EventHandler(OnColorChanged);
-			this.patternColorButton.Changed += new EventHandler(OnColorChanged);
-			this.patternButton.Changed += new EventHandler(OnColorChanged);
+			this.fillColorButton.PaletteColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColorIndexes.DefaultInteriorColor));
+			this.patternColorButton.SetShowNone(false);
+			this.patternColorButton.PaletteColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColorIndexes.DefaultPatternColor));
+			this.fillColorButton.AddSelectionChangedHandler(new EventHandler(OnColorChanged));
+			this.patternColorButton.AddSelectionChangedHandler(new EventHandler(OnColorChanged));
+			this.patternButton.AddSelectionChangedHandler(new EventHandler(OnColorChanged));
 		}
 
 		internal override void UpdateEnabledState()
 		{
 			if (GetBoundControl() != null)
-				GetBoundControl().Enabled = fillModel.IsEnabled();
+				GetBoundControl().Enabled = fillModel.CanApply();
 		}
 
 		internal void SetModel(InteriorFormatting.InteriorTarget state)
@@ -762,17 +762,17 @@ internal abstract partial class BindingBase
 
 		internal override void ApplyModel()
 		{
-			ColorSpec color;
-			ColorSpec patternColor;
+			ColorValue color;
+			ColorValue patternColor;
 			Pattern pattern;
-			if (fillModel.IsCommandExecutable())
+			if (fillModel.HasFormat())
 			{
 				IInterior interior = fillModel.GetInterior();
 				this.hasFill = interior.ColorDefined;
 				this.hasPatternColor = interior.PatternColorDefined;
 				this.hasPattern = interior.PatternDefined;
-				color = ((InteriorWrapper)interior).GetColorSpec();
-				patternColor = ((InteriorWrapper)interior).GetPatternColorSpec();
+				color = ((InteriorBorderAccess)interior).GetFillColorValue();
+				patternColor = ((InteriorBorderAccess)interior).GetPatternColorValue();
 				pattern = interior.Pattern;
 			}
 			else
@@ -780,30 +780,30 @@ internal abstract partial class BindingBase
 				// With no command available, all three parts count as undefined and the buttons
 				// are cleared.
 				this.hasFill = this.hasPatternColor = this.hasPattern = false;
-				color = patternColor = ColorSpec.None;
+				color = patternColor = ColorValue.Empty;
 				pattern = Pattern.None;
 			}
 
 			// A defined pattern of None means no fill, so the fill color is shown as None whatever
 			// color is stored.
 			if (this.hasPattern && pattern == Pattern.None)
-				color = ColorSpec.None;
+				color = ColorValue.Empty;
 
 			if (this.hasFill)
-				fillColorButton.SetColorValue(color);
+				fillColorButton.SetColorSpec(color);
 			else
-				fillColorButton.ClearValue();
+				fillColorButton.DeselectAll();
 
 			if (this.hasPatternColor)
 			{
 				// The pattern color picker does not allow None, so a None value is shown as
 				// Automatic.
-				if (patternColor.IsNone())
-					patternColor = ColorSpec.Automatic;
-				patternColorButton.SetColorValue(patternColor);
+				if (patternColor.IsEmpty())
+					patternColor = ColorValue.Automatic;
+				patternColorButton.SetColorSpec(patternColor);
 			}
 			else
-				patternColorButton.ClearValue();
+				patternColorButton.DeselectAll();
 
 			if (this.hasPattern)
 				patternButton.SetPattern(pattern);
@@ -815,21 +815,21 @@ internal abstract partial class BindingBase
 
 		internal override void WriteValue(object control)
 		{
-			if (fillModel.IsCommandExecutable())
+			if (fillModel.HasFormat())
 			{
-				ColorSpec color = fillColorButton.ColorSpec;
-				ColorSpec patternColor = patternColorButton.ColorSpec;
+				ColorValue color = fillColorButton.ColorSpec();
+				ColorValue patternColor = patternColorButton.ColorSpec();
 				Pattern pattern = patternButton.GetPattern();
 				if (control == fillColorButton)
 				{
 					this.hasFill = true;
 					// Picking no fill is written as pattern None with an Automatic color rather
 					// than as a None color, and it forces the pattern to be written too.
-					if (color.IsNone())
+					if (color.IsEmpty())
 					{
 						this.hasPattern = true;
 						pattern = Pattern.None;
-						color = ColorSpec.Automatic;
+						color = ColorValue.Automatic;
 					}
 					else if (this.hasPattern && pattern == Pattern.None)
 						pattern = Pattern.Solid;
@@ -841,19 +841,19 @@ internal abstract partial class BindingBase
 					this.hasPattern = true;
 					// A new pattern over a None fill color would be invisible, so the color is
 					// raised to Automatic.
-					if (this.hasFill && color.IsNone())
-						color = ColorSpec.Automatic;
+					if (this.hasFill && color.IsEmpty())
+						color = ColorValue.Automatic;
 				}
 
 				Command command;
 				InteriorFormatting.InteriorFormat edit;
-				fillModel.GetEditCommand(out command, out edit);
+				fillModel.CreateCommand(out command, out edit);
 				// Only the parts that are defined, or were just touched, are written, so a mixed
 				// selection keeps its other values per cell.
 				if (this.hasFill)
-					edit.SetColor(color);
+					edit.SetPrimaryBorder(color);
 				if (this.hasPatternColor)
-					edit.SetPatternColor(patternColor);
+					edit.SetSecondaryBorder(patternColor);
 				if (this.hasPattern)
 					edit.SetPattern(pattern);
 
@@ -871,17 +871,17 @@ internal abstract partial class BindingBase
 		{
 			// Without a workbook, or when a color resolves to empty, the default fill and pattern
 			// colors are used for the swatches.
-			System.Drawing.Color foreColor = GetWorkbook() == null ? System.Drawing.Color.Empty : SpreadsheetGear.Drawing.Color.GetDrawingColor(fillColorButton.ColorSpec.Resolve(GetWorkbookView(), false));
+			System.Drawing.Color foreColor = GetWorkbook() == null ? System.Drawing.Color.Empty : SpreadsheetGear.Drawing.Color.GetDrawingColor(fillColorButton.ColorSpec().ToColor(GetWorkbookView(), false));
 			if (foreColor.IsEmpty)
-				foreColor = SpreadsheetGear.Drawing.Color.GetDrawingColor(ColumnNames.DefaultFillColor);
-			System.Drawing.Color backColor = GetWorkbook() == null ? System.Drawing.Color.Empty : SpreadsheetGear.Drawing.Color.GetDrawingColor(patternColorButton.ColorSpec.Resolve(GetWorkbookView(), true));
+				foreColor = SpreadsheetGear.Drawing.Color.GetDrawingColor(ColorIndexes.DefaultInteriorColor);
+			System.Drawing.Color backColor = GetWorkbook() == null ? System.Drawing.Color.Empty : SpreadsheetGear.Drawing.Color.GetDrawingColor(patternColorButton.ColorSpec().ToColor(GetWorkbookView(), true));
 			if (backColor.IsEmpty)
-				backColor = SpreadsheetGear.Drawing.Color.GetDrawingColor(ColumnNames.DefaultPatternColor);
+				backColor = SpreadsheetGear.Drawing.Color.GetDrawingColor(ColorIndexes.DefaultPatternColor);
 
 			// When the pattern editor is open it gets the colors instead of the button.
 			if (patternButton.HasEditor())
 			{
-				PatternEditor editor = (PatternEditor)patternButton.GetEditor();
+				PatternPicker2 editor = (PatternPicker2)patternButton.GetEditor();
 				editor.SetForeColor(foreColor);
 				editor.SetBackColor(backColor);
 				editor.SetPatternDefined(this.hasPattern);

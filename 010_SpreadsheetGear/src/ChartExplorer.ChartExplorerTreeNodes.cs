@@ -1075,7 +1075,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	private class NumberFormatNode : ChartElementNode
 	{
-		private Messaging.FormatChangedArgs numberFormat;
+		private FormatCategory numberFormat;
 
 		internal NumberFormatNode(TreeNavigationForm owner)
 			:base(owner)
@@ -1083,7 +1083,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			this.InitializeNode();
 		}
 
-		internal NumberFormatNode(TreeNavigationForm owner,Messaging.FormatChangedArgs numberFormat)
+		internal NumberFormatNode(TreeNavigationForm owner,FormatCategory numberFormat)
 			:this(owner)
 		{
 			this.SetNumberFormat(numberFormat);
@@ -1120,10 +1120,10 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			(panel as NumberFormatPanel).ApplyState(this.numberFormat);
+			(panel as NumberFormatPanel).LoadNumberFormat(this.numberFormat);
 		}
 
-		internal void SetNumberFormat(Messaging.FormatChangedArgs format)
+		internal void SetNumberFormat(FormatCategory format)
 		{
 			this.numberFormat = format;
 		}
@@ -1475,7 +1475,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void OnDeactivated()
 		{
-			base.ExecuteCommand(new ExplorerCommands.SeriesCommand(this.ActiveChart(),series));
+			base.ExecuteCommand(new ChartCommand.DeleteSeriesCommand(this.ActiveChart(),series));
 		}
 
 		#region stringFor
@@ -1845,7 +1845,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		internal override void OnActivate()
 		{
 			this.Tag = "AddSeries";
-			ExplorerCommands.AddSeriesCommand command = new ExplorerCommands.AddSeriesCommand(this.ActiveChart());
+			ChartCommand.AddSeriesCommand command = new ChartCommand.AddSeriesCommand(this.ActiveChart());
 			if(!ExecuteCommand(command))
 				this.Tag = null;
 		}
@@ -1995,7 +1995,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void OnDeactivated()
 		{
-			base.ExecuteCommand(new ExplorerCommands.TrendlineCommand(this.ActiveChart(),trendline));
+			base.ExecuteCommand(new ChartCommand.DeleteTrendlineCommand(this.ActiveChart(),trendline));
 		}
 
 		#region stringFor
@@ -2102,7 +2102,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		internal override void OnDeactivate()
 		{
 			this.Tag = "AddTrendline";
-			ExplorerCommands.AddTrendlineCommand command = new ExplorerCommands.AddTrendlineCommand(this.ActiveChart(),series);
+			ChartCommand.AddTrendlineCommand command = new ChartCommand.AddTrendlineCommand(this.ActiveChart(),series);
 			if(!ExecuteCommand(command))
 				this.Tag = null;
 		}

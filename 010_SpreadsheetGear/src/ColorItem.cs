@@ -1,12 +1,13 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using SpreadsheetGear.Themes;
 using SpreadsheetGear.Windows.Forms.Properties;
 
 /// <summary>
 /// A single color entry of a color palette.
 /// </summary>
-internal class ColorItem : ColorItemBase
+internal class ColorItem : PickerItemBase
 {
 	private ColorPalette _picker;
 	internal enum ValueKind { Direct, Indexed }
@@ -15,7 +16,7 @@ internal class ColorItem : ColorItemBase
 	/// current palette on each read.
 	/// </summary>
 	ValueKind _itemType = ValueKind.Direct;
-	ColorFormula _rgb = new ColorFormula(SpreadsheetGear.Colors.Empty);
+	ThemeColor2 _rgb = new ThemeColor2(SpreadsheetGear.Colors.Empty);
 	int _colorIndex;
 
 	internal ColorItem(int text, ColorPalette picker)
@@ -24,7 +25,7 @@ internal class ColorItem : ColorItemBase
 		_picker = picker;
 	}
 
-	private PaletteScheme Palette
+	private EvaluationContext Palette
 	{
 		get { return _picker.ColorScheme(); }
 	}
@@ -32,7 +33,7 @@ internal class ColorItem : ColorItemBase
 	/// <summary>
 	/// The more-colors item opens a dialog instead of acting as a normal colour cell.
 	/// </summary>
-	internal override bool IsEnabled()
+	internal override bool IsSelectable()
 	{
 		return !ColorPalette.IsMoreColorsItem(this);
 	}
@@ -48,16 +49,16 @@ internal class ColorItem : ColorItemBase
 		{
 			ColorDialog dialog = new ColorDialog();
 
-			ColorItem selectedItem = _picker.GetSelectedItem();
+			ColorItem selectedItem = _picker.SelectedItem;
 			// The dialog opens at the current selection resolved against the palette colours.
 			if (selectedItem != null)
-				dialog.Color = SpreadsheetGear.Drawing.Color.GetDrawingColor(selectedItem.GetColor().ToColor(this.Palette.GetColors()));
+				dialog.Color = SpreadsheetGear.Drawing.Color.GetDrawingColor(selectedItem.GetColor().ToColor(this.Palette.ColorContext()));
 
 			dialog.FullOpen = true;
 			if (dialog.ShowDialog() != DialogResult.OK)
 				return false;
 
-			ColorFormula value = new ColorFormula(SpreadsheetGear.Drawing.Color.GetSpreadsheetGearColor(dialog.Color));
+			ThemeColor2 value = new ThemeColor2(SpreadsheetGear.Drawing.Color.GetSpreadsheetGearColor(dialog.Color));
 			// The item is updated and a change raised only when the chosen colour differs; the
 			// dialog still returns true on an unchanged pick.
 			if (!value.Equals(GetColor()))
@@ -72,18 +73,18 @@ internal class ColorItem : ColorItemBase
 			return base.ShowColorPicker();
 	}
 
-	internal ColorFormula GetColor()
+	internal ThemeColor2 GetColor()
 	{
 		if (_itemType == ValueKind.Direct)
 			return _rgb;
 		else
-			return new ColorFormula(Palette.GetThemeColor(_colorIndex));
+			return new ThemeColor2((ColorSchemeIndex)_colorIndex);
 	}
 
 	/// <summary>
 	/// Sets the color for this item.
 	/// </summary>
-	internal void SetColor(ColorFormula rgb)
+	internal void SetColor(ThemeColor2 rgb)
 	{
 		// Setting a direct colour switches the item out of theme-index mode; the old index is left
 		// but no longer read.
@@ -91,33 +92,33 @@ internal class ColorItem : ColorItemBase
 		_rgb = rgb;
 	}
 
-	internal ColorSpec GetColorSpec()
+	internal ColorValue GetColorSpec()
 	{
 		if (_itemType == ValueKind.Direct)
 		{
 			float tint;
 			// A tinted colour is reported as its base colour with the tint converted to an index.
 			if (ColorPalette.TryGetTintValue(_rgb, out tint))
-				return ColorSpec.Create(_rgb.GetBaseColor(), (int)ColorSpec.Tint.ToIndex(ColorSpec.Tint.FromValue((double)tint)));
+				return ColorValue.FromTheme(_rgb.SchemeIndex(), (double)tint);
 			if (Palette != null)
-				return _rgb.ToColorSpec(Palette.GetColors());
+				return _rgb.ToColorType(Palette.ColorContext());
 			// With no palette a direct colour cannot be resolved and is reported as automatic.
-			return ColorSpec.Automatic;
+			return ColorValue.Automatic;
 		}
-		return ColorSpec.FromThemeIndex(_colorIndex);
+		return ColorValue.FromTheme((ColorSchemeIndex)_colorIndex, 0.0);
 	}
 
-	internal void SetColorSpec(ColorSpec value)
+	internal void SetColorSpec(ColorValue value)
 	{
 		// Theme specs keep only the index, so the colour follows later palette changes.
-		if (value.GetKind() == ColorSpec.Kind.Theme)
+		if (value.GetKind() == ColorValue.ColorKind.Theme && value.GetTint() == 0)
 		{
 			_itemType = ValueKind.Indexed;
-			_colorIndex = value.GetThemeIndex();
+			_colorIndex = (int)value.GetThemeColor(false);
 			return;
 		}
 		_itemType = ValueKind.Direct;
-		_rgb = value.ToColorFormula(Palette, ThemeColors);
+		_rgb = new ThemeColor2(value.ToColor(Palette, ThemeColors));
 	}
 
 	internal int GetThemeIndex()
@@ -131,9 +132,9 @@ internal class ColorItem : ColorItemBase
 		_colorIndex = value;
 	}
 
-	internal override string GetLabel()
+	internal override string GetToolTipText()
 	{
-		return ColorPalette.GetItemName(this, Palette.GetColors());
+		return ColorPalette.GetItemName(this, Palette.ColorContext());
 	}
 
 	internal override bool IsSeparator()
@@ -141,7 +142,7 @@ internal class ColorItem : ColorItemBase
 		return false;
 	}
 
-	internal override void PaintItem(Graphics graphics, Rectangle bounds, bool selected, bool enabled)
+	internal override void DrawShape(Graphics graphics, Rectangle bounds, bool selected, bool enabled)
 	{
 		// Automatic and none items show their name when selected and a symbol when not.
 		if (ColorPalette.IsAutomaticItem(this))
@@ -176,10 +177,10 @@ internal class ColorItem : ColorItemBase
 			}
 			if (Palette != null)
 			{
-				ColorFormula color = GetColor();
+				ThemeColor2 color = GetColor();
 				// Fill is skipped when no palette or colour exists, but the frame is still drawn.
 				if (color != null)
-					using (SolidBrush brush = new SolidBrush(SpreadsheetGear.Drawing.Color.GetDrawingColor(color.ToColor(Palette.GetColors()))))
+					using (SolidBrush brush = new SolidBrush(SpreadsheetGear.Drawing.Color.GetDrawingColor(color.ToColor(Palette.ColorContext()))))
 						graphics.FillRectangle(brush, bounds);
 			}
 			DrawFrame(graphics, bounds, selected, enabled);

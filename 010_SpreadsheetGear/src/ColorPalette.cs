@@ -55,6 +55,7 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
     Rectangle themeHeaderBounds;
     Rectangle standardHeaderBounds;
     bool usesThemeColors;
+    EvaluationContext aka;                  // Workbook whose theme and palette the colors resolve against
     #endregion
 
     #region Constructor
@@ -90,8 +91,8 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
                 items.Add(new ColorItem(((row + 1) * ColumnCount) + i, this));
                 // Shade cells start with the plain scheme colour; UpdateThemeShades later adds the
                 // luminance tokens once a scheme is set.
-                items[items.Count - 1].SetColor(new ColorFormula(SchemeIndices[i]));
-                items[items.Count - 1].ᜀ(new Rectangle(x, y, CellWidth, CellHeight));
+                items[items.Count - 1].SetColor(new ThemeColor2(SchemeIndices[i]));
+                items[items.Count - 1].Bounds = new Rectangle(x, y, CellWidth, CellHeight);
 
                 x += CellStepX;
             }
@@ -108,8 +109,8 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
         for (int i = 0; i < ColumnCount; i++)
         {
             items.Add(new ColorItem(StandardColorBase + i, this));
-            items[items.Count - 1].SetColor(new ColorFormula((SpreadsheetGear.Color)StandardColors[i]));
-            items[items.Count - 1].ᜀ(new Rectangle(x, y, CellWidth, CellHeight));
+            items[items.Count - 1].SetColor(new ThemeColor2((SpreadsheetGear.Color)StandardColors[i]));
+            items[items.Count - 1].Bounds = new Rectangle(x, y, CellWidth, CellHeight);
 
             x += CellStepX;
         }
@@ -120,19 +121,19 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
         y = EdgePadding;
 
         items.Add(new ColorItem(AutomaticIndex, this));
-        items[items.Count - 1].ᜀ(ColorSpec.ᜀ);
-        items[items.Count - 1].ᜀ(new Rectangle(x, y, CellWidth, CellHeight));
+        items[items.Count - 1].SetColorSpec(ColorValue.Automatic);
+        items[items.Count - 1].Bounds = new Rectangle(x, y, CellWidth, CellHeight);
 
         x += CellStepX;
 
         items.Add(new ColorItem(NoneIndex, this));
-        items[items.Count - 1].ᜀ(ColorSpec.ᜁ);
-        items[items.Count - 1].ᜀ(new Rectangle(x, y, CellWidth, CellHeight));
+        items[items.Count - 1].SetColorSpec(ColorValue.Empty);
+        items[items.Count - 1].Bounds = new Rectangle(x, y, CellWidth, CellHeight);
 
         x += CellStepX;
 
         items.Add(new ColorItem(MoreColorsIndex, this));
-        items[items.Count - 1].ᜀ(new Rectangle(x, y, CellWidth, CellHeight));
+        items[items.Count - 1].Bounds = new Rectangle(x, y, CellWidth, CellHeight);
 
         return items;
     }
@@ -144,7 +145,7 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
             for (int i = 0; i < ColumnCount; i++)
             {
                 float[] tints;
-                Color color = SpreadsheetGear.Drawing.Color.GetDrawingColor(aka.ᜉ().ᜀ(SchemeIndices[i]).RGB);
+                Color color = SpreadsheetGear.Drawing.Color.GetDrawingColor(aka.ColorContext()[SchemeIndices[i]].RGB);
                 float brightness = color.GetBrightness();
 
                 // Shade table is chosen by base brightness so that pure black gets only lighter
@@ -164,8 +165,8 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
                 for (int row = 0; row < ShadeCount; row++)
                 {
                     // Row 0 of the shades is list position 10, past the ten base colours.
-                    ColorItem item = ᜋ()[(ColumnCount * (row + 1)) + i];
-                    var builder = new ColorFormula.ColorFormulaBuilder(SchemeIndices[i]);
+                    ColorItem item = Items[(ColumnCount * (row + 1)) + i];
+                    var builder = new ThemeColor2.ThemeColorBuilder(SchemeIndices[i]);
 
                     float k = tints[row];
 
@@ -173,14 +174,14 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
                     // k lightens: LumMod 1 - k plus LumOff k, e.g. 0.4 gives LumMod 0.6, LumOff
                     // 0.4. Zero adds no token.
                     if (k < 0)
-                        builder.ᜀ(new ColorFormula.FormulaToken(ColorFormula.FormulaToken.FormulaTokenKind.LumMod, 1 + k));
+                        builder.AddTransform(new ThemeColor2.ColorTransform(ThemeColor2.ColorTransform.TransformKind.LumMod, 1 + k));
                     else if (k > 0)
                     {
-                        builder.ᜀ(new ColorFormula.FormulaToken(ColorFormula.FormulaToken.FormulaTokenKind.LumMod, 1 - k));
-                        builder.ᜀ(new ColorFormula.FormulaToken(ColorFormula.FormulaToken.FormulaTokenKind.LumOff, k));
+                        builder.AddTransform(new ThemeColor2.ColorTransform(ThemeColor2.ColorTransform.TransformKind.LumMod, 1 - k));
+                        builder.AddTransform(new ThemeColor2.ColorTransform(ThemeColor2.ColorTransform.TransformKind.LumOff, k));
                     }
 
-                    item.SetColor(builder.ᜊ());
+                    item.SetColor(builder.ToValue());
                 }
             }
         }
@@ -189,20 +190,20 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
     /// <summary>
     /// Reverses the token layout built in UpdateThemeShades; any other layout reads as 0 (no tint).
     /// </summary>
-    static double GetTint(ColorFormula formula)
+    static double GetTint(ThemeColor2 formula)
     {
-        if (formula.ᜐ() == 1 && formula.ᜀ(0) == ColorFormula.FormulaToken.FormulaTokenKind.LumMod)
-            return formula.ᜁ(0) - 1;
-        else if (formula.ᜐ() == 2 && formula.ᜀ(0) == ColorFormula.FormulaToken.FormulaTokenKind.LumMod && formula.ᜀ(1) == ColorFormula.FormulaToken.FormulaTokenKind.LumOff)
-            return formula.ᜁ(1);
+        if (formula.TransformCount() == 1 && formula.GetTransformKind(0) == ThemeColor2.ColorTransform.TransformKind.LumMod)
+            return formula.GetTransformAmount(0) - 1;
+        else if (formula.TransformCount() == 2 && formula.GetTransformKind(0) == ThemeColor2.ColorTransform.TransformKind.LumMod && formula.GetTransformKind(1) == ThemeColor2.ColorTransform.TransformKind.LumOff)
+            return formula.GetTransformAmount(1);
         return 0;
     }
 
     internal override int FindNextIndex(int index, bool horizontal, bool forward)
     {
-        bool automaticVisible = AutomaticItem().ᜈ();
-        bool noneVisible = NoneItem().ᜈ();
-        bool moreColorsVisible = MoreColorsItem().ᜈ();
+        bool automaticVisible = AutomaticItem().IsVisible();
+        bool noneVisible = NoneItem().IsVisible();
+        bool moreColorsVisible = MoreColorsItem().IsVisible();
 
         // When any special item is visible, the header row acts as an extra navigation row 0 whose
         // right-hand columns hold the visible specials.
@@ -229,7 +230,7 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
             {
                 // A special item's own index (70-72) is mapped to its header-row column, e.g. with
                 // all three visible, None at 71 becomes column 8.
-                if (index == (specials[i].ᜅ() + ColumnCount))
+                if (index == (specials[i].GetIndex() + ColumnCount))
                     index = firstSpecial + i;
             }
 
@@ -240,7 +241,7 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
                 // Landing on a header column that holds a special returns that special's real
                 // index.
                 if (index >= firstSpecial)
-                    return specials[index - firstSpecial].ᜅ();
+                    return specials[index - firstSpecial].GetIndex();
 
                 if (horizontal)
                 {
@@ -254,7 +255,7 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
                         // Moving down into an empty part of the header row jumps to the first
                         // visible special; moving up goes to cell 0 instead.
                         if (index < firstSpecial)
-                            return specials[0].ᜅ();
+                            return specials[0].GetIndex();
                     }
                     else
                         index = 0;
@@ -276,15 +277,15 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
         // The theme header line stops short of any visible special item so it does not run under
         // it.
         if (AutomaticSelected())
-            right = System.Math.Min(right, AutomaticItem().ᜊ() - EdgePadding - 1);
+            right = System.Math.Min(right, AutomaticItem().GetLeft() - EdgePadding - 1);
         if (NoneSelected())
-            right = System.Math.Min(right, NoneItem().ᜊ() - EdgePadding - 1);
+            right = System.Math.Min(right, NoneItem().GetLeft() - EdgePadding - 1);
 
         DrawHeader(graphics, themeHeaderBounds, "Theme colors", right, enabled);
         DrawHeader(graphics, standardHeaderBounds, "Standard colors", standardHeaderBounds.Right, enabled);
 
-        foreach (ColorItem item in ᜋ())
-            item.ᜀ(graphics, enabled);
+        foreach (ColorItem item in Items)
+            item.Paint(graphics, enabled);
     }
 
     void DrawHeader(Graphics graphics, Rectangle bounds, String text, int right, bool enabled)
@@ -313,13 +314,13 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
     {
         // Reads the Automatic item's colour resolved against the current scheme, so it depends on
         // SetColorScheme having been called.
-        get { return SpreadsheetGear.Drawing.Color.GetDrawingColor(AutomaticItem().GetColor().ᜁ(ColorScheme().ᜉ())); }
-        set { AutomaticItem().SetColor(new ColorFormula(SpreadsheetGear.Drawing.Color.GetSpreadsheetGearColor(value))); }
+        get { return SpreadsheetGear.Drawing.Color.GetDrawingColor(AutomaticItem().GetColor().ToColor(ColorScheme().ColorContext())); }
+        set { AutomaticItem().SetColor(new ThemeColor2(SpreadsheetGear.Drawing.Color.GetSpreadsheetGearColor(value))); }
     }
 
-    internal __n8730cabbe881fdfb13a99009 ColorScheme() { return aka; }
+    internal EvaluationContext ColorScheme() { return aka; }
     internal bool UsesThemeColors() { return usesThemeColors; }
-    internal void SetColorScheme(__n8730cabbe881fdfb13a99009 colorScheme, bool useThemeColors)
+    internal void SetColorScheme(EvaluationContext colorScheme, bool useThemeColors)
     {
         aka = colorScheme;
         usesThemeColors = useThemeColors;
@@ -330,31 +331,31 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
 
     internal bool AutomaticSelected()
     {
-        return AutomaticItem().ᜈ();
+        return AutomaticItem().IsVisible();
     }
     internal void SetAutomaticSelected(bool value)
     {
-        AutomaticItem().ᜂ(value);
+        AutomaticItem().SetVisible(value);
         LayoutSpecialItems();
     }
 
     internal bool NoneSelected()
     {
-        return NoneItem().ᜈ();
+        return NoneItem().IsVisible();
     }
     internal void SetNoneSelected(bool value)
     {
-        NoneItem().ᜂ(value);
+        NoneItem().SetVisible(value);
         LayoutSpecialItems();
     }
 
     internal bool MoreColorsSelected()
     {
-        return MoreColorsItem().ᜈ();
+        return MoreColorsItem().IsVisible();
     }
     internal void SetMoreColorsSelected(bool value)
     {
-        MoreColorsItem().ᜂ(value);
+        MoreColorsItem().SetVisible(value);
         LayoutSpecialItems();
     }
 
@@ -362,31 +363,31 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
     {
         // Right-aligns the specials: More Colors sits in column 9 and each visible item pushes the
         // one before it one cell to the left.
-        MoreColorsItem().ᜂ(EdgePadding + CellStepX * 9);
-        NoneItem().ᜂ(MoreColorsItem().ᜊ() - (MoreColorsItem().ᜈ() ? CellStepX : 0));
-        AutomaticItem().ᜂ(NoneItem().ᜊ() - (NoneItem().ᜈ() ? CellStepX : 0));
+        MoreColorsItem().SetLeft(EdgePadding + CellStepX * 9);
+        NoneItem().SetLeft(MoreColorsItem().GetLeft() - (MoreColorsItem().IsVisible() ? CellStepX : 0));
+        AutomaticItem().SetLeft(NoneItem().GetLeft() - (NoneItem().IsVisible() ? CellStepX : 0));
     }
 
-    ColorItem AutomaticItem() { return ᜋ()[AutomaticIndex]; }
-    ColorItem NoneItem() { return ᜋ()[NoneIndex]; }
-    ColorItem MoreColorsItem() { return ᜋ()[MoreColorsIndex]; }
+    ColorItem AutomaticItem() { return Items[AutomaticIndex]; }
+    ColorItem NoneItem() { return Items[NoneIndex]; }
+    ColorItem MoreColorsItem() { return Items[MoreColorsIndex]; }
     #endregion
 
     #region Internal Static Functions
     public static bool IsAutomaticItem(ColorItem item)
     {
         // 70, 71 and 72 equal AutomaticIndex, NoneIndex and MoreColorsIndex.
-        return (item.ᜅ() == 70);
+        return (item.GetIndex() == 70);
     }
 
     public static bool IsNoneItem(ColorItem item)
     {
-        return (item.ᜅ() == 71);
+        return (item.GetIndex() == 71);
     }
 
     public static bool IsMoreColorsItem(ColorItem item)
     {
-        return (item.ᜅ() == 72);
+        return (item.GetIndex() == 72);
     }
 
     internal static int ColorDistance(Color c, Color d)
@@ -454,7 +455,7 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
         return name;
     }
     
-    internal static string GetItemName(ColorItem item, ColorContext context)
+    internal static string GetItemName(ColorItem item, IColorScheme context)
     {
         if (IsAutomaticItem(item))
             return "Automatic";
@@ -463,15 +464,15 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
         if (IsMoreColorsItem(item))
             return "More Colors...";
 
-        ColorFormula formula = item.GetColor();
+        ThemeColor2 formula = item.GetColor();
 
-        if (item.ᜅ() < ThemeColorCount)
+        if (item.GetIndex() < ThemeColorCount)
         {
             // The column picks the theme slot name, since every theme row repeats the same ten
             // scheme slots.
-            string s = SplitWords(FindNearestKnownColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(context.ᜀ(formula.ᜋ()).RGB)).ToString()) + ", " + SpreadsheetUiHelpers.ThemeColorNames[item.ᜅ() % ColumnCount];
+            string s = SplitWords(FindNearestKnownColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(context[formula.SchemeIndex()].RGB)).ToString()) + ", " + SpreadsheetUiHelpers.ThemeColorNames[item.GetIndex() % ColumnCount];
 
-            if (item.ᜅ() >= FirstShadeIndex)
+            if (item.GetIndex() >= FirstShadeIndex)
             {
                 // Rounds half away from zero before truncating, e.g. tint -0.25 gives -25.5,
                 // truncated to -25, shown as "Darker 25%".
@@ -487,28 +488,28 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
             return s;
         }
 
-        return SplitWords(FindNearestKnownColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(formula.ᜁ(context))).ToString());
+        return SplitWords(FindNearestKnownColor(SpreadsheetGear.Drawing.Color.GetDrawingColor(formula.ToColor(context))).ToString());
     }
 
-    internal static bool TryGetTintValue(ColorFormula formula, out float tint)
+    internal static bool TryGetTintValue(ThemeColor2 formula, out float tint)
     {
         tint = 0;
 
-        if (formula.ᜊ() != ColorFormula.FormulaValueKind.Theme)
+        if (formula.Kind() != ThemeColor2.ColorKind.Scheme)
             return false;
 
-        if (formula.ᜏ())
+        if (formula.HasTransforms())
         {
-            int count = formula.ᜐ();
+            int count = formula.TransformCount();
 
             switch (count)
             {
                 case 1:
                 {
-                    if (formula.ᜀ(0) != ColorFormula.FormulaToken.FormulaTokenKind.LumMod)
+                    if (formula.GetTransformKind(0) != ThemeColor2.ColorTransform.TransformKind.LumMod)
                         return false;
 
-                    float lumMod = formula.ᜁ(0);
+                    float lumMod = formula.GetTransformAmount(0);
 
                     if (lumMod < 0 || lumMod > 1)
                         return false;
@@ -519,15 +520,15 @@ internal partial class ColorPalette : DrawableGroup<ColorItem>
                 }
                 case 2:
                 {
-                    if (formula.ᜀ(0) != ColorFormula.FormulaToken.FormulaTokenKind.LumMod || formula.ᜀ(1) != ColorFormula.FormulaToken.FormulaTokenKind.LumOff)
+                    if (formula.GetTransformKind(0) != ThemeColor2.ColorTransform.TransformKind.LumMod || formula.GetTransformKind(1) != ThemeColor2.ColorTransform.TransformKind.LumOff)
                         return false;
 
-                    float lumMod = formula.ᜁ(0);
+                    float lumMod = formula.GetTransformAmount(0);
 
                     if (lumMod < 0 || lumMod > 1)
                         return false;
 
-                    float lumOff = formula.ᜁ(1);
+                    float lumOff = formula.GetTransformAmount(1);
                     
                     // A lighten formula is accepted only when LumOff equals 1 - LumMod to five
                     // decimals, the form UpdateThemeShades writes.

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// <summary>
 /// List of palette colors shown in a color drop-down.
 /// </summary>
-internal class ColorPaletteList : ChangeNotifier<ColorItem>
+internal class ColorPaletteList : AutoShapePickerBase<ColorItem>
 {
 	private ColorPalette _picker;
 
@@ -14,7 +14,7 @@ internal class ColorPaletteList : ChangeNotifier<ColorItem>
 	{
 	}
 
-	internal override DrawableGroup<ColorItem> CreateGroup()
+	internal override DrawableGroup<ColorItem> CreateItemSource()
 	{
 		// Keeps the created group so the palette accessors can reach it; they assume CreateGroup
 		// has already run.
@@ -26,15 +26,15 @@ internal class ColorPaletteList : ChangeNotifier<ColorItem>
 	/// </summary>
 	internal System.Drawing.Color PaletteColor()
 	{
-		return _picker.SelectedColor();
+		return _picker.SelectedColor;
 	}
 
 	internal void PaletteColor(System.Drawing.Color value)
 	{
-		_picker.SelectedColor(value);
+		_picker.SelectedColor = value;
 	}
 
-	internal PaletteScheme ColorMode()
+	internal EvaluationContext ColorMode()
 	{
 		return _picker.ColorScheme();
 	}
@@ -45,7 +45,7 @@ internal class ColorPaletteList : ChangeNotifier<ColorItem>
 		return _picker.UsesThemeColors();
 	}
 
-	internal void SetColorMode(PaletteScheme value, bool useThemeColors)
+	internal void SetColorMode(EvaluationContext value, bool useThemeColors)
 	{
 		// Rebuilds and repaints only when the scheme or theme setting actually changes.
 		if (this.ColorMode() != value
@@ -56,20 +56,20 @@ internal class ColorPaletteList : ChangeNotifier<ColorItem>
 		}
 	}
 
-	internal ColorFormula ColorValue()
+	internal ThemeColor2 ColorValue()
 	{
 		ColorItem selectedItem = this.Selected;
 		// With nothing selected an empty colour is returned instead of null.
 		if (selectedItem == null)
-			return new ColorFormula(SpreadsheetGear.Colors.Empty);
+			return new ThemeColor2(SpreadsheetGear.Colors.Empty);
 		return selectedItem.GetColor();
 	}
 
-	internal void SetColorValue(ColorFormula value)
+	internal void SetColorValue(ThemeColor2 value)
 	{
 		bool found = false;
 		bool changed = false;
-		base.SelectMatching(item =>
+		base.SelectWhere(item =>
 		{
 			bool match = false;
 			bool isMoreColors = ColorPalette.IsMoreColorsItem(item);
@@ -91,22 +91,22 @@ internal class ColorPaletteList : ChangeNotifier<ColorItem>
 			return match;
 		});
 		if (changed)
-			this.RaiseChanged();
+			this.OnSelectionChanged(EventArgs.Empty);
 	}
 
-	internal ColorSpec ColorSpec()
+	internal ColorValue ColorSpec()
 	{
 		ColorItem selectedItem = this.Selected;
 		if (selectedItem == null)
-			return global::ColorSpec.Create(SpreadsheetGear.Colors.Empty, this.AllowNone());
+			return global::ColorValue.FromColor(SpreadsheetGear.Colors.Empty, this.AllowNone());
 		return selectedItem.GetColorSpec();
 	}
 
-	internal void SetColorSpec(ColorSpec value)
+	internal void SetColorSpec(ColorValue value)
 	{
 		bool found = false;
 		bool changed = false;
-		base.SelectMatching(item =>
+		base.SelectWhere(item =>
 		{
 			bool match = false;
 			bool isMoreColors = ColorPalette.IsMoreColorsItem(item);
@@ -124,7 +124,7 @@ internal class ColorPaletteList : ChangeNotifier<ColorItem>
 			return match;
 		});
 		if (changed)
-			this.RaiseChanged();
+			this.OnSelectionChanged(EventArgs.Empty);
 	}
 
 	internal bool ShowAutomatic()

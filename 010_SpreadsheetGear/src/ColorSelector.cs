@@ -6,51 +6,49 @@ internal class ColorSelector : DropDownPicker<ColorItem>
     ColorPaletteList _colorPicker;
     public ColorSelector() { }
 
-    internal override ChangeNotifier<ColorItem> CreatePicker()
+    internal override AutoShapePickerBase<ColorItem> CreatePicker()
     {
         // The list is kept so every accessor below can reach it; they assume CreatePicker has
         // already run.
         return _colorPicker = new ColorPaletteList();
     }
 
-    internal ColorFormula GetColor()
+    internal ThemeColor2 GetColor()
     {
         return _colorPicker.ColorValue();
     }
 
-    internal void SetColor(ColorFormula value)
+    internal void SetColor(ThemeColor2 value)
     {
         _colorPicker.SetColorValue(value);
     }
 
-    internal ColorSpec GetColorSpec()
+    internal ColorValue GetColorSpec()
     {
         return _colorPicker.ColorSpec();
     }
 
-    internal void SetColorSpec(ColorSpec value)
+    internal void SetColorSpec(ColorValue value)
     {
         _colorPicker.SetColorSpec(value);
     }
 
-    internal bool GetShowNone()
+    internal bool GetShowAutomatic()
     {
-        // Get and SetShowNone map to the automatic flag and Get and SetAllowNone to the none flag
-        // of the list.
         return _colorPicker.ShowAutomatic();
     }
 
-    internal void SetShowNone(bool value)
+    internal void SetShowAutomatic(bool value)
     {
         _colorPicker.SetShowAutomatic(value);
     }
 
-    internal bool GetAllowNone()
+    internal bool GetShowNone()
     {
         return _colorPicker.ShowNone();
     }
 
-    internal void SetAllowNone(bool value)
+    internal void SetShowNone(bool value)
     {
         _colorPicker.SetShowNone(value);
     }
@@ -70,7 +68,7 @@ internal class ColorSelector : DropDownPicker<ColorItem>
         return _colorPicker;
     }
 
-    internal void SetColorMode(PaletteScheme value, bool useThemeColors)
+    internal void SetColorMode(EvaluationContext value, bool useThemeColors)
     {
         _colorPicker.SetColorMode(value, useThemeColors);
     }

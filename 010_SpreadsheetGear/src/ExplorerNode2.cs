@@ -46,7 +46,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 	private class NumberFormatNode : ExplorerNode2
 	{
-		private Messaging.FormatChangedArgs numberFormat;
+		private FormatCategory numberFormat;
 
 		[SpecialName]
 		internal override string CreateNodeName()
@@ -78,13 +78,13 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase control)
 		{
-			(control as NumberFormatPanel).ApplyState(numberFormat);
+			(control as NumberFormatPanel).LoadNumberFormat(numberFormat);
 		}
 
 		internal NumberFormatNode(TreeNavigationForm owner)
 			: base(owner)
 		{
-			numberFormat = new Messaging.FormatChangedArgs.NumberFormatChoicesList(GetWorkbook());
+			numberFormat = new NumberFormatModel(GetWorkbook());
 			Reset();
 		}
 	}

@@ -269,7 +269,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			// Tag marks the pending add for RefreshSheetNodes, which replaces it with the new
 			// sheet node; it is cleared if the command did not run.
 			Tag = "AddWorksheet";
-			if (!ExecuteCommand(new WorksheetNameCommands.AddWorksheetCommand(Workbook(), null)))
+			if (!ExecuteCommand(new CommandWorkbook.AddSheet(Workbook(), null)))
 			{
 				Tag = null;
 			}
@@ -354,7 +354,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 					// For a move the Tag is the dragged node itself rather than a string, so the
 					// refresh can act on the node being moved.
 					Tag = sheetNode;
-					SheetCommands.MoveSheetCommand A_3 = new SheetCommands.MoveSheetCommand(A_, A_2, false);
+					SheetCommand.MoveSheetCommand A_3 = new SheetCommand.MoveSheetCommand(A_, A_2, false);
 					if (!ExecuteCommand(A_3))
 					{
 						Tag = null;
@@ -363,7 +363,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 				else if (A_1 == DragDropEffects.Copy)
 				{
 					Tag = "CopySheet";
-					SheetCommands.CopySheetCommand A_4 = new SheetCommands.CopySheetCommand(A_, A_2, false);
+					SheetCommand.CopySheetCommand A_4 = new SheetCommand.CopySheetCommand(A_, A_2, false);
 					if (!ExecuteCommand(A_4))
 					{
 						Tag = null;
@@ -580,7 +580,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		/// </summary>
 		internal override void OnDeactivated()
 		{
-			ExecuteCommand(new SheetCommands.DeleteSheetCommand(yd));
+			ExecuteCommand(new SheetCommand.DeleteSheetCommand(yd));
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -602,7 +602,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			Parent.Tag = "CopySheet";
 			// Source and target are the same sheet, so the copy lands directly before the
 			// original.
-			SheetCommands.CopySheetCommand A_0 = new SheetCommands.CopySheetCommand(yd, yd, false);
+			SheetCommand.CopySheetCommand A_0 = new SheetCommand.CopySheetCommand(yd, yd, false);
 			if (!ExecuteCommand(A_0))
 			{
 				Parent.Tag = null;
@@ -624,7 +624,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		internal override void InsertWorksheet()
 		{
 			Parent.Tag = "InsertWorksheet";
-			if (!ExecuteCommand(new WorksheetNameCommands.AddWorksheetCommand(ParentWorkbook(), Sheet())))
+			if (!ExecuteCommand(new CommandWorkbook.AddSheet(ParentWorkbook(), Sheet())))
 			{
 				Parent.Tag = null;
 			}
@@ -646,7 +646,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 		{
 			// Hides as VeryHidden, so the refresh removes this node from the tree rather than
 			// keeping a hidden entry.
-			ExecuteCommand(new SheetCommands.HideSheetCommand(yd, SheetVisibility.VeryHidden));
+			ExecuteCommand(new SheetCommand.SetVisibilityCommand(yd, SheetVisibility.VeryHidden));
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -671,7 +671,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 			{
 				return false;
 			}
-			return ExecuteCommand(new SheetCommands.RenameSheetCommand(yd, A_0));
+			return ExecuteCommand(new SheetCommand.RenameSheetCommand(yd, A_0));
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -731,7 +731,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 					Parent.Tag = sheetNode;
 					// The true flag places the dragged sheet before this one, unlike the
 					// workbook-node drop, which appends.
-					SheetCommands.MoveSheetCommand A_3 = new SheetCommands.MoveSheetCommand(A_2, yd, true);
+					SheetCommand.MoveSheetCommand A_3 = new SheetCommand.MoveSheetCommand(A_2, yd, true);
 					if (!ExecuteCommand(A_3))
 					{
 						Parent.Tag = null;
@@ -740,7 +740,7 @@ internal abstract class ExplorerNode3 : ExplorerNode
 				else if (A_1 == DragDropEffects.Copy)
 				{
 					Parent.Tag = "CopySheet";
-					SheetCommands.CopySheetCommand A_4 = new SheetCommands.CopySheetCommand(A_2, yd, true);
+					SheetCommand.CopySheetCommand A_4 = new SheetCommand.CopySheetCommand(A_2, yd, true);
 					if (!ExecuteCommand(A_4))
 					{
 						Parent.Tag = null;

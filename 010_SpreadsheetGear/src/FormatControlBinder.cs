@@ -18,20 +18,20 @@ internal abstract class FormatControlBinder : BindingBase
     [System.Runtime.CompilerServices.SpecialName]
     internal bool HasCell()
     {
-        return GetActiveValidator().__n69c78427b02d2df401a01d7b();
+        return GetActiveValidator().HasRange;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal IRange TargetRange()
     {
-        return GetActiveValidator().__n65fca5c24c56332dea9bb77d();
+        return GetActiveValidator().GetSelectedArea();
     }
 
     internal override void UpdateEnabledState()
     {
         // The bound control may be absent, in which case there is nothing to enable or disable.
         if (GetBoundControl() != null)
-            GetBoundControl().Enabled = GetActiveValidator().ᜯ();
+            GetBoundControl().Enabled = GetActiveValidator().CanFormatCells;
     }
 
     internal class ProtectionCheckBoxes : FormatControlBinder

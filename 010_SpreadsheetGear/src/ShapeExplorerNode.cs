@@ -33,7 +33,7 @@ abstract class ShapeExplorerNode : ExplorerNode
 
     internal bool IsSelected()
     {
-        return this.GetValidator().IsShapeSelected();
+        return this.GetValidator().HasShapeSelection;
     }
 
     internal ShapeExplorer GetExplorer()

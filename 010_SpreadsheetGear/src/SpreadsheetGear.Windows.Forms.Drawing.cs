@@ -262,17 +262,17 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 	internal IChart ActiveChart()
 	{
-		return this.GetValidator().ᜑ();
+		return this.GetValidator().GetChart();
 	}
 
 	internal bool IsChartActive()
 	{
-		return this.GetValidator().ᜭ();
+		return this.GetValidator().CanFormatCharts;
 	}
 
 	internal bool CanUsePageSetup()
 	{
-		return this.GetValidator().__ne2b4ca2484e9486a5fed8934();
+		return this.GetValidator().HasChart;
 	}
 
 	internal IPageSetup PageSetup()
@@ -504,22 +504,22 @@ internal abstract partial class ExplorerNode : TreeNode
 
 	internal IRange GetActiveRange()
 	{
-		return GetValidator().ᜊ();
+		return GetValidator().GetActiveCell();
 	}
 
 	internal bool CanEditRange()
 	{
-		return GetValidator().ᜯ();
+		return GetValidator().CanFormatCells;
 	}
 
 	internal bool IsReadOnlyRange()
 	{
-		return GetValidator().__n69c78427b02d2df401a01d7b();
+		return GetValidator().HasRange;
 	}
 
 	internal IRange GetDataRange()
 	{
-		return GetValidator().__n65fca5c24c56332dea9bb77d();
+		return GetValidator().GetSelectedArea();
 	}
 
 	internal bool ExecuteCommand(Command command)

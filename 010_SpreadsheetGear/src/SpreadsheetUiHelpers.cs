@@ -55,7 +55,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
         ValidationTypeList = 
             new ValidationType[]
             {
-                ValidationType.AnyValue,
+                ValidationType.InputOnly,
                 ValidationType.WholeNumber,
                 ValidationType.Decimal,
                 ValidationType.List,
@@ -72,10 +72,10 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
                 ValidationOperator.NotBetween,
                 ValidationOperator.Equal,
                 ValidationOperator.NotEqual,
-                ValidationOperator.GreaterThan,
-                ValidationOperator.LessThan,
-                ValidationOperator.GreaterThanOrEqual,
-                ValidationOperator.LessThanOrEqual
+                ValidationOperator.Greater,
+                ValidationOperator.Less,
+                ValidationOperator.GreaterEqual,
+                ValidationOperator.LessEqual
             };
 
         GradientTypeList = 
@@ -101,10 +101,10 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
                 FormatConditionOperator.NotBetween, 
                 FormatConditionOperator.Equal, 
                 FormatConditionOperator.NotEqual, 
-                FormatConditionOperator.GreaterThan, 
-                FormatConditionOperator.LessThan, 
-                FormatConditionOperator.GreaterThanOrEqual, 
-                FormatConditionOperator.LessThanOrEqual
+                FormatConditionOperator.Greater, 
+                FormatConditionOperator.Less, 
+                FormatConditionOperator.GreaterEqual, 
+                FormatConditionOperator.LessEqual
             };
 
         ChartTypeCategoryList =
@@ -353,7 +353,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     {
         switch (type)
         {
-            case ValidationType.AnyValue: return "Any value";
+            case ValidationType.InputOnly: return "Any value";
             case ValidationType.WholeNumber: return "Whole number";
             case ValidationType.Decimal: return "Decimal";
             case ValidationType.List: return "List";
@@ -383,7 +383,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
             if (string.Equals(ValidationTypeText(type), s))
                 return type;
         }
-        return ValidationType.AnyValue;
+        return ValidationType.InputOnly;
     }
     #endregion ValidationType
 
@@ -400,10 +400,10 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
             case ValidationOperator.NotBetween: return "Not between";
             case ValidationOperator.Equal: return "Equal";
             case ValidationOperator.NotEqual: return "Not equal";
-            case ValidationOperator.GreaterThan: return "Greater than";
-            case ValidationOperator.LessThan: return "Less than";
-            case ValidationOperator.GreaterThanOrEqual: return "Greater than or equal";
-            case ValidationOperator.LessThanOrEqual: return "Less than or equal";
+            case ValidationOperator.Greater: return "Greater than";
+            case ValidationOperator.Less: return "Less than";
+            case ValidationOperator.GreaterEqual: return "Greater than or equal";
+            case ValidationOperator.LessEqual: return "Less than or equal";
         }
         return "Between";
     }
@@ -536,11 +536,11 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
         switch (type)
         {
             case PresetGradientType.CalmWater: return "Calm Water";
-            case PresetGradientType.Chrome2: return "Chrome II";
+            case PresetGradientType.ChromeII: return "Chrome II";
             case PresetGradientType.EarlySunset: return "Early Sunset";
-            case PresetGradientType.Gold2: return "Gold II";
+            case PresetGradientType.GoldII: return "Gold II";
             case PresetGradientType.LateSunset: return "Late Sunset";
-            case PresetGradientType.Rainbow2: return "Rainbow II";
+            case PresetGradientType.RainbowII: return "Rainbow II";
         }
         return type.ToString();
     }
@@ -593,10 +593,10 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
             case FormatConditionOperator.NotBetween: return "Not between";
             case FormatConditionOperator.Equal: return "Equal";
             case FormatConditionOperator.NotEqual: return "Not equal";
-            case FormatConditionOperator.GreaterThan: return "Greater than";
-            case FormatConditionOperator.LessThan: return "Less than";
-            case FormatConditionOperator.GreaterThanOrEqual: return "Greater than or equal";
-            case FormatConditionOperator.LessThanOrEqual: return "Less than or equal";
+            case FormatConditionOperator.Greater: return "Greater than";
+            case FormatConditionOperator.Less: return "Less than";
+            case FormatConditionOperator.GreaterEqual: return "Greater than or equal";
+            case FormatConditionOperator.LessEqual: return "Less than or equal";
         }
         return "Between";
     }
@@ -1128,7 +1128,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
             return trendline.Name;
         switch (trendline.Type)
         {
-            case TrendlineType.MovingAverage: return "Moving Avg";
+            case TrendlineType.MovingAvg: return "Moving Avg";
         }
         return trendline.Type.ToString();
     }

@@ -69,6 +69,7 @@ namespace SpreadsheetGear
 	
 	public interface IBorders
 	{
+		IBorder this[BordersIndex index] {get;}
 		IWorkbookSet WorkbookSet {get;}
 		Color Color {get;set;}
 		bool ColorDefined {get;}

@@ -35,7 +35,7 @@ namespace SpreadsheetGear.Windows.Forms
         /// Cached validation details for the panel; null forces CheckValidation to rebuild it and
         /// report a change.
         /// </summary>
-        ValidationOperations.ValidationModel _propsValidation;
+        ValidationModel _propsValidation;
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.SplitContainer splitContainerMain;
         private System.Windows.Forms.TreeView treeViewMain;
@@ -328,7 +328,7 @@ namespace SpreadsheetGear.Windows.Forms
             {
                 if (_propsValidation == null)
                 {
-                    _propsValidation = new ValidationOperations.ValidationModel();
+                    _propsValidation = new ValidationModel();
                     retval = true;
                 }
 

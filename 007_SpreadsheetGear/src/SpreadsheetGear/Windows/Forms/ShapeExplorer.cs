@@ -206,7 +206,7 @@ namespace SpreadsheetGear.Windows.Forms
                 // Compares the active window's format flags with the previous value; if they are
                 // unchanged the FormatNodes flag is dropped, so repeated events rebuild the nodes
                 // only once per real change.
-                ReadFlags2 lastFormatFlags = GetActiveValidator().GetShapeSelection();
+                ReadFlags2 lastFormatFlags = GetActiveValidator().GetShapeFlags();
 
                 if (lastFormatFlags == _lastFormatFlags)
                 {

@@ -235,6 +235,18 @@ namespace SpreadsheetGear.Windows.Forms
 			}
 		}
 
+		void ILinkedEditor.ᜅ()
+		{
+			UpdateFromView();
+		}
+
+		void ILinkedEditor.ᜆ()
+		{
+			EditManager manager = GetEditManager();
+			if (manager != null && manager.IsEditing)
+				((ILinkedEditor)this).OnTextEditorOperationCompleted(new EditState(manager.Text, false, -1));
+		}
+
 		#endregion
 
 		private EditManager GetEditManager()

@@ -66,6 +66,9 @@ namespace SpreadsheetGear.Windows.Forms
 
 		public event ActiveTabChangedEventHandler ActiveTabChanged;
 		public event ActiveTabChangingEventHandler ActiveTabChanging;
+		public event CellBeginEditEventHandler CellBeginEdit;
+		public event CellCancelEditEventHandler CellCancelEdit;
+		public event CellEndEditEventHandler CellEndEdit;
 		public event RangeSelectionChangedEventHandler RangeSelectionChanged;
 		public event RangeSelectionChangingEventHandler RangeSelectionChanging;
 		public event ShapeActionEventHandler ShapeAction;
@@ -679,6 +682,48 @@ namespace SpreadsheetGear.Windows.Forms
 		internal void HandleMouseDown(MouseEventArgs e)
 		{
 			OnMouseDown(e);
+		}
+
+		/// <summary>
+		/// Raises CellBeginEdit; false when a handler cancels the edit. The entry is the handler's.
+		/// </summary>
+		internal bool RaiseCellBeginEdit(CellBeginEditReason reason, ref string entry)
+		{
+			if (CellBeginEdit == null)
+				return true;
+			CellBeginEditEventArgs e = new CellBeginEditEventArgs(reason);
+			e.Entry = entry;
+			CellBeginEdit(this, e);
+			entry = e.Entry;
+			return !e.Cancel;
+		}
+
+		/// <summary>
+		/// Raises CellCancelEdit; false when a handler keeps the edit going.
+		/// </summary>
+		internal bool RaiseCellCancelEdit(IRange rangeSelection, IRange activeCell, ref string entry)
+		{
+			if (CellCancelEdit == null)
+				return true;
+			CellCancelEditEventArgs e = new CellCancelEditEventArgs(rangeSelection, activeCell);
+			e.Entry = entry;
+			CellCancelEdit(this, e);
+			entry = e.Entry;
+			return !e.Cancel;
+		}
+
+		/// <summary>
+		/// Raises CellEndEdit; false when a handler refuses the entry, which stays in the editor.
+		/// </summary>
+		internal bool RaiseCellEndEdit(IRange rangeSelection, IRange activeCell, ref string entry)
+		{
+			if (CellEndEdit == null)
+				return true;
+			CellEndEditEventArgs e = new CellEndEditEventArgs(rangeSelection, activeCell);
+			e.Entry = entry;
+			CellEndEdit(this, e);
+			entry = e.Entry;
+			return !e.Cancel;
 		}
 
 		/// <summary>

@@ -1,0 +1,128 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class BondFunctions
+{
+	/// <summary>
+	/// What the workbook, the sort and the form controls read from an evaluated formula: the
+	/// range a reference stands for, its value as an object, one element, the first cell.
+	/// </summary>
+	internal partial class Operand
+	{
+		/// <summary>The range a reference to one area of a sheet stands for; null for anything else.</summary>
+		internal IRange ToRange()
+		{
+			Worksheet2 target = this.sheet as Worksheet2;
+			if (target == null || !this.IsReference() || this.GetAreaCount() > 1)
+			{
+				return null;
+			}
+			return new Worksheet2.RangeImpl(target, new Range2(this.erw, this.ers, this.erx, this.ert));
+		}
+
+		/// <summary>
+		/// The value as the public interfaces give it: a number (double), text (string), a truth
+		/// value (bool), an error (ValueError), null for empty; an array or a reference to several
+		/// cells as object[rows, columns].
+		/// </summary>
+		internal object ToValue(ref CalculationEngine.EvalState state)
+		{
+			if (this.IsScalar() || (this.IsReference() && this.erw == this.erx && this.ers == this.ert))
+			{
+				NumericResult value = new NumericResult();
+				this.CopyTo(ref state, value);
+				return Operand.ToObject(value);
+			}
+			int rows;
+			int columns;
+			Operand grid = BondFunctions.ReadGrid(ref state, this, out rows, out columns);
+			object[,] values = new object[rows, columns];
+			NumericResult item = new NumericResult();
+			for (int r = 0; r < rows; r++)
+			{
+				for (int c = 0; c < columns; c++)
+				{
+					grid.CopyElementTo(ref state, r, c, item);
+					values[r, c] = Operand.ToObject(item);
+				}
+			}
+			return values;
+		}
+
+		private static object ToObject(NumericResult value)
+		{
+			if (value.IsNumber())
+			{
+				return value.GetNumber();
+			}
+			if (value.IsText())
+			{
+				return value.elt.ToString();
+			}
+			if (value.IsBoolean())
+			{
+				return value.GetBoolean();
+			}
+			if (value.IsError())
+			{
+				return value.GetError();
+			}
+			return null;
+		}
+
+		/// <summary>The truth value held (false for anything else).</summary>
+		internal bool BoolValue()
+		{
+			return this.IsBoolean() && this.GetBoolean();
+		}
+
+		/// <summary>Makes the operand a single value: a reference is read, an array gives its first element.</summary>
+		internal void Calculate(ref CalculationEngine.EvalState state)
+		{
+			this.ᜑ(ref state);
+		}
+
+		/// <summary>The text of the value (ToText).</summary>
+		internal void GetText(ref CalculationEngine.EvalState state, ref CharBuffer text)
+		{
+			this.ApplyReference(ref state, ref text);
+		}
+
+		/// <summary>Element row, column of an array or a reference (CopyElementTo).</summary>
+		internal void GetItem(ref CalculationEngine.EvalState state, int row, int column, NumericResult target)
+		{
+			this.CopyElementTo(ref state, row, column, target);
+		}
+
+		/// <summary>Orders the value against another value as the lookups do (CompareTo).</summary>
+		internal int CompareTo(ref CalculationEngine.EvalState state, NumericResult other)
+		{
+			Operand value = new Operand();
+			other.CopyValueTo(value);
+			return this.CompareTo(ref state, value);
+		}
+
+		/// <summary>The first cell of a reference to a sheet: false for anything else.</summary>
+		internal bool TryGetCell(out Worksheet2 target, out int row, out int column)
+		{
+			target = this.IsReference() ? this.sheet as Worksheet2 : null;
+			row = this.erw;
+			column = this.ers;
+			return target != null;
+		}
+
+		/// <summary>Text keys of a sort are read as the sort compares them (see ParseText with a culture).</summary>
+		internal void ParseText(CodeMap map, bool date1904, CoercionMode mode, int formatIndex)
+		{
+			if (!this.IsText())
+			{
+				return;
+			}
+			double value;
+			if (NumericResult.TryParseNumber(map, ref this.elt, date1904, out value))
+			{
+				this.ᜁ(value);
+			}
+		}
+	}
+}
