@@ -99,7 +99,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
         SpreadsheetGear.Color gridlineColor;
         int gridlineColorIndex;
         bool showGridlines;
-        host.GetGridlineSettings(out gridlineColor, out gridlineColorIndex, out showGridlines);
+        host.GetGridlineInfo(out gridlineColor, out gridlineColorIndex, out showGridlines);
         // An index of -1 means the gridline color comes from the renderer's role brush; if none
         // exists, gridlines are turned off rather than drawn in an empty color.
         if (showGridlines && gridlineColorIndex == -1)
@@ -135,16 +135,16 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
             // column are those of the printed layout.
             if (!printing)
             {
-                minRow = host.FirstRow();
-                minColumn = host.FirstColumn();
-                maxRow = host.LastRow();
-                maxColumn = host.LastColumn();
+                minRow = host.GetFirstVisibleRow();
+                minColumn = host.GetFirstVisibleColumn();
+                maxRow = host.GetVisibleRowCount();
+                maxColumn = host.GetVisibleColumnCount();
             }
             else
             {
-                minRow = host.PrintFirstRow();
+                minRow = host.GetFirstVisibleRow();
                 maxRow = rows.ItemAt(rowCount - 2).Index();
-                minColumn = host.PrintFirstColumn();
+                minColumn = host.GetFirstVisibleColumn();
                 maxColumn = columns.ItemAt(columnCount - 2).Index();
             }
 

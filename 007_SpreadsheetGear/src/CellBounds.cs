@@ -95,6 +95,14 @@ internal struct CellBounds
     internal int OffsetX { get { return x; } }
     internal int OffsetY { get { return y; } }
 
+    /// <summary>
+    /// A rectangle of cells keeps its first column in X and its first row in Y.
+    /// </summary>
+    internal int Row() { return y; }
+    internal int Column() { return x; }
+    internal void SetRow(int value) { y = value; }
+    internal void SetColumn(int value) { x = value; }
+
     internal int GetLeft() { return x; }
     internal int GetTop() { return y; }
     internal int GetRight() { return Right(); }

@@ -117,11 +117,11 @@ internal class CellRenderer : UIElement.RendererBase
 		// The loop counts with the group's count, not the span list's count, so both must agree.
 		for (int index = 0; index < ranges.GetCount(); index++)
 		{
-			Range2 range = spans.GetAt(index);
+			Range2 range = spans[index];
 			CellBounds bounds = this.GetCellRange(range, outline);
 			if (outline)
 			{
-				renderer.DrawBoundedEdge(bounds, renderer.GetEdgePen(BorderEdge.Value4));
+				renderer.DrawBoundedEdge(bounds, renderer.GetEdgePen(BorderSide.Value4));
 				continue;
 			}
 			renderer.DrawCellBorders(bounds, renderer.GetRoleBrush(ValueKind.Option9), renderer.GetRoleBrush(ValueKind.Option10));
@@ -151,7 +151,7 @@ internal class CellRenderer : UIElement.RendererBase
 		GeometryHandle geometry;
 		for (int index = 0; index < count; index++)
 		{
-			this.regions.Add(spans.GetAt(index));
+			this.regions.Add(spans[index]);
 		}
 		if (hasSelectionPane)
 		{

@@ -29,6 +29,37 @@ internal class ChartShape : ShapeBase, IChartHolder
 		}
 	}
 
+	/// <summary>
+	/// The chart is activated while the view's selection is inside it (its layout is in use).
+	/// </summary>
+	internal bool IsActivated()
+	{
+		return this.ChartData != null;
+	}
+
+	/// <summary>
+	/// A locked chart on a protected sheet cannot be selected into.
+	/// </summary>
+	internal bool IsLocked()
+	{
+		bool locked, textLocked;
+		AutoShapeGeometry.GetLockState (this.Shape.TopLeftCell.Worksheet, this.Shape, out locked, out textLocked);
+		return locked;
+	}
+
+	/// <summary>
+	/// Where the chart's own coordinates start in the pane.
+	/// </summary>
+	internal int GetOffsetX()
+	{
+		return this.Left;
+	}
+
+	internal int GetOffsetY()
+	{
+		return this.Top;
+	}
+
 	internal override void Release()
 	{
 		this.controller.Release();
@@ -81,7 +112,7 @@ internal class ChartShape : ShapeBase, IChartHolder
 	{
 		base.SetRect (location);
 		// Keeps the controller's size in step with the element's rectangle.
-		this.controller.SetSize (location.Width, location.Height);
+		this.controller.SetSize (location.Width(), location.Height());
 	}
 
 	private ChartLayout ControllerLayout

@@ -899,7 +899,7 @@ internal partial class BondFunctions
 					}
 					if (cellFormat.TryFormat(builder.GetCulture(), value, ref builder.FormattedText, 10, true))
 					{
-						target.SetText(ref builder.FormattedText.Buffer);
+						target.SetText(ref builder.FormattedText.Output2);
 						return;
 					}
 				}

@@ -888,7 +888,7 @@ internal class ContextMenuItems
     // ==============================================================================
     internal void SetShapeName(string name)
     {
-        ShapePropertyCommands.SetName command = new ShapePropertyCommands.SetName(SelectedShape, name);
+        ShapeCommand.RenameShape command = new ShapeCommand.RenameShape(SelectedShape, name);
         Execute(command);
     }
 

@@ -167,6 +167,8 @@ internal enum LinePaintMode
     Full = 5,
     Immediate = 6,
     Unused = 7,
+    Value1 = ᜁ,
+    Value2 = Recycle,
 }
 
 internal enum SourceKind
@@ -178,14 +180,22 @@ internal enum SourceKind
 }
 
 [System.Flags]
+/// <summary>
+/// What of a pane must be laid out again: the rows and columns in view (Layout), the cell borders
+/// (ᜁ), the scroll anchors (ᜂ), the headers (ᜃ), the outline band (ᜄ), the cell contents; All is
+/// every part.
+/// </summary>
+[System.Flags]
 internal enum DirtyFlags
 {
-    All = 1,
+    None = 0,
+    Layout = 1,
     ᜁ = 2,
     ᜂ = 4,
     ᜃ = 8,
     ᜄ = 16,
     Content = 32,
+    All = Layout | ᜁ | ᜂ | ᜃ | ᜄ | Content,
 }
 
 internal enum RenderStage
@@ -331,7 +341,7 @@ internal enum MarkerCollectionFlags
     ᜄ = 16,
 }
 
-internal enum BorderEdge
+internal enum BorderSide
 {
     ᜀ = 0,
     ᜁ = 1,
@@ -343,8 +353,6 @@ internal enum BorderEdge
     Outline = 7,
     Selected = 8,
     Normal = 9,
-    Empty = 10,
-    ToLineKind = 11,
 }
 
 [System.Flags]

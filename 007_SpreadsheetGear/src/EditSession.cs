@@ -473,10 +473,14 @@ internal class EditManager : EditableCell
     internal bool CanClear() { return !byr(); }
 
     /// <summary>
-    /// The font of the cell being edited, or of the active cell.
+    /// The font of the text selected in the editor while editing (when the editor has one), else
+    /// of the active cell.
     /// </summary>
     internal IFont ᜇ()
     {
+        ITextEditor editor = byr() ? ᥜ() : null;
+        if (editor != null && editor.Font != null)
+            return editor.Font;
         IRange cell = Window.ActiveCell;
         return cell == null ? null : cell.Font;
     }

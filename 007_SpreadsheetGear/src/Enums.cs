@@ -130,6 +130,10 @@ internal enum ArrowKind
   Option0 = 0,
   Option1 = 1,
   Option2 = 2,
+  // The line cap each value stands for, as the renderers map them (011 names them).
+  Round = 0,
+  Square = 1,
+  Flat = 2,
 }
 
 internal enum FlipKind
@@ -137,6 +141,10 @@ internal enum FlipKind
   Option0 = 0,
   Option1 = 1,
   Option2 = 2,
+  // The line join each value stands for, as the renderers map them (011 names them).
+  Miter = 0,
+  Bevel = 1,
+  Round = 2,
 }
 
 /// <summary>

@@ -20,7 +20,7 @@ internal abstract class FormControlShape : ShapeBase2
     /// </summary>
     internal static FormControlShape CreateFromControl(ShapeToolBase tool, ShapeBase.ShapeCommand command, SpreadsheetGear.Shapes.IShape shape, int index)
     {
-        if ((tool != null) && (!AutoShapeGeometry.IsSpecialDropDown(shape)))
+        if ((tool != null) && (!AutoShapeGeometry.HasSpecialKind(shape)))
         {
             if ((object)tool.GetSession().GetUIManager() is SpreadsheetGear.Windows.Forms.UIManager)
             {
@@ -50,14 +50,14 @@ internal abstract class FormControlShape : ShapeBase2
                 return new CheckBoxShape(tool, command, index);
 
             case SpreadsheetGear.Shapes.FormControlType.DropDown:
-                if (AutoShapeGeometry.IsSpecialDropDown(shape))
+                if (AutoShapeGeometry.HasSpecialKind(shape))
                 {
-                    switch (AutoShapeGeometry.GetComboBoxKind(shape))
+                    switch (AutoShapeGeometry.GetShapeObject(shape))
                     {
                         case DrawingObject.ComboBoxKind.AutoFilter:
                             return new ToolStripDropDownShape(tool, command, index);
 
-                        case DrawingObject.ComboBoxKind.ValidationList:
+                        case DrawingObject.ComboBoxKind.DataValidation:
                             return new ListDropDownShape(tool, command, index);
                     }
                 }

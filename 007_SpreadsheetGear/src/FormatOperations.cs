@@ -183,7 +183,7 @@ internal abstract class FormatOperations
 				var ured = new CellCommands.FormatConditionCommand(this.Range(), formatCondition);
 				
 				command = ured;
-				fontFormat = ured.Options;
+				fontFormat = ured.GetFontState();
 			}
 		}
 
@@ -258,7 +258,7 @@ internal abstract class FormatOperations
 				// the selection's font and not to the range.
 				if (this.HasSelection())
 				{
-					ured = new ShapeCommands.ShapeFormatCommand(this.Document().ᜇ());
+					ured = new ShapeCommands.ShapeFormatCommand(this.Document().Window.ActiveWorkbook, this.Document().ᜇ());
 					
 					command = ured;
 					fontFormat = ured.Options;
@@ -268,7 +268,7 @@ internal abstract class FormatOperations
 					var red = new CellCommands.CellFormatCommand(this.Range());
 					
 					command = red;
-					fontFormat = red.ᜀ();
+					fontFormat = red.GetFontState();
 				}
 			}
 		}
@@ -332,7 +332,7 @@ internal abstract class FormatOperations
 				ShapeCommands.ShapeFormatCommand ured;
 				if (this.HasSelection())
 				{
-					ured = new ShapeCommands.ShapeFormatCommand(this.Document().ᜇ());
+					ured = new ShapeCommands.ShapeFormatCommand(this.Document().Window.ActiveWorkbook, this.Document().ᜇ());
 					
 					command = ured;
 					fontFormat = ured.Options;

@@ -59,7 +59,7 @@ internal abstract class InteriorFormatting {
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out InteriorFormatting.InteriorFormat format) {
                 CellCommands.FormatConditionInteriorCommand interiorCommand = new CellCommands.FormatConditionInteriorCommand(this.GetRange(), this.formatCondition);
                 command = interiorCommand;
-                format = interiorCommand.GetFormat();
+                format = interiorCommand.GetInteriorState();
             }
             private SpreadsheetGear.IRange GetRange() {
                 return this.Validator().GetSelectedArea();
@@ -84,7 +84,7 @@ internal abstract class InteriorFormatting {
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out InteriorFormatting.InteriorFormat format) {
                 CellCommands.RangeInteriorCommand interiorCommand = new CellCommands.RangeInteriorCommand(this.GetRange());
                 command = interiorCommand;
-                format = interiorCommand.GetFormat();
+                format = interiorCommand.GetInteriorState();
             }
             private SpreadsheetGear.IRange GetRange() {
                 return this.Validator().GetSelectedArea();

@@ -226,8 +226,8 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
     if (this.HasWidth() || this.HasHeight())
     {
       this.SetBackground(A_0.GetRoleBrush(ValueKind.Option5));
-      this.SetBorderLine(A_0.GetEdgePen(BorderEdge.ᜀ));
-      this.SetLinePen(A_0.GetEdgePen(BorderEdge.ᜃ));
+      this.SetBorderLine(A_0.GetEdgePen(BorderSide.ᜀ));
+      this.SetLinePen(A_0.GetEdgePen(BorderSide.ᜃ));
       // Button marks are drawn with the same pen as the bracket lines.
       this.SetMarkLine(this.GetLinePen());
       this.rowAxis.PaintAxis(A_0);

@@ -294,7 +294,7 @@ internal class PageLayout : UIElement.RendererBase
         ChartItem rowBrush = renderer.GetRoleBrush(
             ValueKind.Option11);
         LineFormat pen = renderer.GetEdgePen(
-            BorderEdge.Start);
+            BorderSide.Start);
         // Painting happens without highlight, and the corner is always treated as selected.
         PaintHeaders(
             renderer,
@@ -308,13 +308,13 @@ internal class PageLayout : UIElement.RendererBase
 
     internal void RefreshFromOptions(ShapeRenderer renderer)
     {
-        RangeGroup group = GetPaneHost().ᜌ();
+        RangeGroup group = GetPaneHost().GetRangeGroup();
         ChartItem columnBrush = renderer.GetRoleBrush(
             ValueKind.Option4);
         ChartItem rowBrush = renderer.GetRoleBrush(
             ValueKind.Option12);
         LineFormat pen = renderer.GetEdgePen(
-            BorderEdge.ᜂ);
+            BorderSide.ᜂ);
         bool hasSelection = group.IsDirty();
         // A clean range group yields no selection, so no row, column or corner is drawn as
         // selected.
@@ -567,13 +567,13 @@ internal class PageLayout : UIElement.RendererBase
             // The workbook set lock is released in finally, so a return or an exception inside the
             // try always releases it. ᜑ runs on every exit after ᜐ.
             worksheet.WorkbookSet.GetLock();
-            TextMetrics textMetrics = GetPaneHost().ᜐ();
+            TextMetrics textMetrics = GetPaneHost().AcquireDrawContext();
             try
             {
                 // A column of -1 means the divider at the strip's end, resolved from the pane host
                 // as ᜅ() + 1.
                 if (column == -1)
-                    column = GetPaneHost().ᜅ() + 1;
+                    column = GetPaneHost().GetVisibleColumnCount() + 1;
                 ListMetrics result = GetCellLayout().ᜂ(
                     textMetrics,
                     column);
@@ -585,7 +585,7 @@ internal class PageLayout : UIElement.RendererBase
             }
             finally
             {
-                GetPaneHost().ᜑ();
+                GetPaneHost().ReleaseDrawContext();
                 worksheet.WorkbookSet.ReleaseLock();
             }
         }
@@ -600,12 +600,12 @@ internal class PageLayout : UIElement.RendererBase
         if (y >= position + 2 && y <= position + 4)
         {
             worksheet.WorkbookSet.GetLock();
-            TextMetrics textMetrics = GetPaneHost().ᜐ();
+            TextMetrics textMetrics = GetPaneHost().AcquireDrawContext();
             try
             {
                 // A row of -1 resolves to the pane host's ᜆ() + 1, as for columns.
                 if (row == -1)
-                    row = GetPaneHost().ᜆ() + 1;
+                    row = GetPaneHost().GetVisibleRowCount() + 1;
                 ListMetrics result = GetCellLayout().ᜃ(
                     textMetrics,
                     row);
@@ -617,7 +617,7 @@ internal class PageLayout : UIElement.RendererBase
             }
             finally
             {
-                GetPaneHost().ᜑ();
+                GetPaneHost().ReleaseDrawContext();
                 worksheet.WorkbookSet.ReleaseLock();
             }
         }

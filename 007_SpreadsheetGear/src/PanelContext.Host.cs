@@ -302,16 +302,6 @@ internal partial class PanelContext
 		return ShowForm(owner, typeof(WorkbookExplorer), EditCommandFactory.CreateNode(target, focusControlName, expand, edit, true, false));
 	}
 
-	internal IDialogForm ShowRangeExplorer(object owner, object target, string focusControlName, bool expand, bool edit)
-	{
-		return ShowForm(owner, typeof(RangeExplorer), EditCommandFactory.CreateNode(target, focusControlName, expand, edit, true, false));
-	}
-
-	internal IDialogForm ShowShapeExplorer(object owner, object target, string focusControlName, bool expand, bool edit)
-	{
-		return ShowForm(owner, typeof(ShapeExplorer), EditCommandFactory.CreateNode(target, focusControlName, expand, edit, true, false));
-	}
-
 	private IDialogForm ShowForm(object owner, Type type, EditCommandFactory request)
 	{
 		IDialogForm dialog = dialogManager.Find(type);
@@ -322,6 +312,8 @@ internal partial class PanelContext
 		Form form = (Form)dialog;
 		if (form.Visible)
 			dialog.ActivateDialog();
+		else if (request != null && request.CanShowModal())
+			form.ShowDialog(owner as IWin32Window);
 		else
 			form.Show(owner as IWin32Window);
 		return dialog;

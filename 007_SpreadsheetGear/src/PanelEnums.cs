@@ -28,6 +28,21 @@ internal enum ShapeLayoutFlags
 }
 
 /// <summary>
+/// The parts of the sort explorer that are out of date until the next refresh; ᜃ (Reload) loads the
+/// selected range's sort definition again.
+/// </summary>
+[System.Flags]
+internal enum LayoutFlags
+{
+	None = 0,
+	CurrentPanel = 1,
+	KeyNodes = 2,
+	Reload = 4,
+	ᜃ = Reload,
+	All = CurrentPanel | KeyNodes | Reload
+}
+
+/// <summary>
 /// What a hyperlink points at, as the hyperlink panel offers it.
 /// </summary>
 internal enum HyperlinkKind

@@ -111,6 +111,32 @@ internal class RenderState
         return (DirtyFlags.ᜁ & dirtyFlags) != 0;
     }
 
+    /// <summary>
+    /// The rows and columns in view must be laid out again (a scroll anchor moved too).
+    /// </summary>
+    internal bool NeedsRebuild()
+    {
+        return (DirtyFlags.Layout & dirtyFlags) != 0 || HasAnchor();
+    }
+
+    internal bool NeedsRefresh()
+    {
+        return NeedsRebuild();
+    }
+
+    /// <summary>
+    /// The outline band must be laid out again.
+    /// </summary>
+    internal bool SkipSpaces()
+    {
+        return HasDirtyFlag2();
+    }
+
+    internal void ᜀ(DirtyFlags flags)
+    {
+        ClearDirtyFlags(flags);
+    }
+
     internal bool HasAnchor()
     {
         if (!HasRowAnchor())

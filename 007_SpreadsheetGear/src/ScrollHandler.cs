@@ -24,7 +24,7 @@ abstract class ScrollHandler {
     internal bool IsTrackingActive() { return this.trackingActive; }
     internal void SetTrackingActive(bool value) { this.trackingActive = value; }
     internal PanelContext GetRangeState() { return this.GetModel().PanelContext; }
-    internal IWorkbookWindow GetModel() { return this.GetOwner().Owner(); }
+    internal IWorkbookWindow GetModel() { return this.GetOwner().Owner; }
 
     internal enum ScrollDirection { Decrement, Increment, Thumb }
 

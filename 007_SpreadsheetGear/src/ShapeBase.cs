@@ -31,10 +31,10 @@ internal abstract class ShapeBase : UIElement.RendererBase
 
 	internal CellBounds Bounds {get {return location;}}
 	internal CellBounds ZeroBasedBounds {get {return new CellBounds (0, 0, Width, Height);}}
-	internal int Left {get {return location.Left;}}
-	internal int Top {get {return location.Top;}}
-	internal int Width {get {return location.Width;}}
-	internal int Height {get {return location.Height;}}
+	internal int Left {get {return location.Left();}}
+	internal int Top {get {return location.Top();}}
+	internal int Width {get {return location.Width();}}
+	internal int Height {get {return location.Height();}}
 	internal int OffsetX {get {return location.OffsetX;}}
 	internal int OffsetY {get {return location.OffsetY;}}
 
@@ -237,10 +237,10 @@ internal abstract class ShapeBase : UIElement.RendererBase
 			CellBounds bounds = location;
 			if( shapesLocationNeedsUpdating )
 			{
-				bounds.Left++;
-				bounds.Top++;
-				bounds.Width--;
-				bounds.Height--;
+				bounds.X(bounds.X() + 1);
+				bounds.Y(bounds.Y() + 1);
+				bounds.Width(bounds.Width() - 1);
+				bounds.Height(bounds.Height() - 1);
 			}
 			return bounds;
 		}
@@ -255,12 +255,12 @@ internal abstract class ShapeBase : UIElement.RendererBase
 		}
 
 		internal ShapeRenderer CurrentContext {get {return renderer;}}
-		internal bool HasChart {get {return this.containsChart;}}
-		internal bool HasFormControl {get {return this.containsControl;}}
-		internal int RectLeft {get {return location.Left;}}
-		internal int RectTop {get {return location.Top;}}
-		internal int RectWidth {get {return location.Width;}}
-		internal int RectHeight {get {return location.Height;}}
+		internal bool HasChart() {return this.containsChart;}
+		internal bool HasFormControl() {return this.containsControl;}
+		internal int RectLeft() {return location.Left();}
+		internal int RectTop() {return location.Top();}
+		internal int RectWidth {get {return location.Width();}}
+		internal int RectHeight {get {return location.Height();}}
 		internal SelectionModel GetContext() {return drawable.GetBounds();}
 		internal ElementIndex Index {get {return elementIndex;}}
 		internal IShapeHost Host {get {return drawable;}}
@@ -340,8 +340,8 @@ internal abstract class ShapeBase : UIElement.RendererBase
 			newDrawingObject.Prepare (CurrentContext, flags);
 			// Incoming rectangles are relative to this command's area and are shifted into
 			// renderer coordinates.
-			newLocation.Offset (RectLeft, RectTop);
-			newAbsoluteLocation.Offset (RectLeft, RectTop);
+			newLocation.Offset (RectLeft(), RectTop());
+			newAbsoluteLocation.Offset (RectLeft(), RectTop());
 			newDrawingObject.SetRect (newLocation);
 			newDrawingObject.SetPreviousBounds (newAbsoluteLocation);
 			// Marks the element as visited in this pass. After a Flag2 rebuild, Refresh drops any
@@ -416,7 +416,7 @@ internal abstract class ShapeBase : UIElement.RendererBase
 			// them.
 			if (options != 0)
 			{
-				if (HasChart)
+				if (HasChart())
 				{
 					for (int i = 0; i < Count; i++)
 						drawingObjectsList[i].NotifyChange (options);
@@ -537,10 +537,10 @@ internal abstract class ShapeBase : UIElement.RendererBase
 
 		internal void SetBounds (int left, int top, int width, int height)
 		{
-			location.Left = left;
-			location.Top = top;
-			location.Width = width;
-			location.Height = height;
+			location.X(left);
+			location.Y(top);
+			location.Width(width);
+			location.Height(height);
 		}
 
 		/// <summary>
@@ -549,10 +549,22 @@ internal abstract class ShapeBase : UIElement.RendererBase
 		/// </summary>
 		internal bool HasPendingRedraw()
 		{
-			if (HasFormControl)
+			if (HasFormControl())
 				for (int i = 0; i < Count; i++)
 					if (drawingObjectsList[i].IsOverlapping())
 						return true;
+			return false;
+		}
+
+		/// <summary>
+		/// Alt+Up or Alt+Down opens an in-cell drop-down (an AutoFilter or a validation list) when
+		/// the layer holds one.
+		/// </summary>
+		internal bool HandlesVerticalArrow()
+		{
+			for (int i = 0; i < Count; i++)
+				if (drawingObjectsList[i] is FormControlShape && AutoShapeGeometry.HasSpecialKind (drawingObjectsList[i].Shape))
+					return true;
 			return false;
 		}
 

@@ -194,7 +194,7 @@ internal class ShapeDrawing : ShapeBase
             textState.ᜀ(textFrame);
             textState.ᜀ(textFrame.HorizontalAlignment);
             textState.ᜀ(textFrame.VerticalAlignment);
-            textState.ᜅ(AutoShapeGeometry.ᜀ(textFrame.Orientation));
+            textState.ᜅ(AutoShapeGeometry.ToRotationAngle(textFrame.Orientation));
         }
         // Only text that is not anchored to a comment gets this flag; comments report the Comment
         // anchor from the nested class below.
@@ -248,7 +248,7 @@ internal class ShapeDrawing : ShapeBase
 
     private bool UsesCustomGeometry ( )
     {
-        return kpx() == ShapeType.AutoShape && AutoShapeGeometry.ᜁ(kpu().AutoShapeType);
+        return kpx() == ShapeType.AutoShape && AutoShapeGeometry.GetVertices(kpu().AutoShapeType) != null;
     }
 
     /// <summary>
@@ -357,7 +357,7 @@ internal class ShapeDrawing : ShapeBase
                         endY = bottom;
                     }
                 }
-                Color color = AutoShapeGeometry.ᜀ(kpu().Line, true);
+                Color color = AutoShapeGeometry.GetLineColor(kpu().Line, true);
                 LineFormat pen = renderer.CreatePenWidth(color, 1f);
                 int arrowSize = renderer.GetOwner().ToPixelSpacingFromValue(3.0);
                 // Passing the negated left and top sets the offset for the line; the arrow size is

@@ -24,6 +24,6 @@ internal abstract class ShapeFilter3 : ShapeBase {
         base.SetShape(shape);
         // The lock state is read once here, so changes made to the shape afterwards are not seen
         // until SetShape runs again.
-        this.isLocked = AutoShapeGeometry.IsLockedShape(shape);
+        this.isLocked = AutoShapeGeometry.IsLockedObject(shape);
     }
 }

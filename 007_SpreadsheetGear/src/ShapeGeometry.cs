@@ -220,7 +220,7 @@ internal class ShapeGeometry : ColorIndexes {
             return ellipse;
         }
 
-        Offset[] points = AutoShapeGeometry.GetPolygonPoints(shapeType);
+        Offset[] points = AutoShapeGeometry.GetVertices(shapeType);
         GraphicsPath path = new GraphicsPath();
         path.AddPolygon(ToPointFs(points));
         return path;

@@ -29,7 +29,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal abstract KeyHandlerBase CreateDefaultViewport();
 
-	internal abstract SheetToolBase CreateElementHandler(ShapeKind2 kind);
+	internal abstract SheetToolBase CreateElementHandler(ComponentKind kind);
 
 	internal abstract WorksheetPane CreatePaneCollection();
 
@@ -153,7 +153,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	{
 		for (int i = 0; i < this.Panes().Count; i++)
 		{
-			if (this.Panes()[i].ViewOptions().IsDirty())
+			if (this.Panes()[i].GetViewInfo().IsDirty())
 			{
 				return true;
 			}
@@ -184,7 +184,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			}
 			else
 			{
-				selected = !Control().IsInteractive() || !Host().IsCapturing();
+				selected = !Control().IsInteractive || !Host().IsCapturing();
 			}
 		}
 		return selected;
@@ -484,8 +484,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal void ScrollToRevealCell(int x, int y, bool horizontal, bool vertical)
 	{
 		bool scrolled = false;
-		bool wasTracking = Scroller().IsAnimated();
-		Scroller().SetAnimated(false);
+		bool wasTracking = Scroller().IsTrackingActive();
+		Scroller().SetTrackingActive(false);
 		try
 		{
 			if (horizontal && this.FindFrozenPane() != null)
@@ -493,11 +493,11 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				CellBounds bounds = this.FindFrozenPane().Viewport().VisibleBounds();
 				if (x < bounds.Left())
 				{
-					scrolled |= Scroller().Scroll(false, ScrollHandler.ScrollDirection.Decrement, false, 1);
+					scrolled |= Scroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Decrement, false, 1);
 				}
 				else if (x > bounds.Right())
 				{
-					scrolled |= Scroller().Scroll(false, ScrollHandler.ScrollDirection.Increment, false, 1);
+					scrolled |= Scroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Increment, false, 1);
 				}
 			}
 			if (vertical && this.FindSplitPane() != null)
@@ -505,17 +505,17 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				CellBounds bounds = this.FindSplitPane().Viewport().VisibleBounds();
 				if (y < bounds.Top())
 				{
-					scrolled |= Scroller().Scroll(true, ScrollHandler.ScrollDirection.Decrement, false, 1);
+					scrolled |= Scroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Decrement, false, 1);
 				}
 				else if (y > bounds.Bottom())
 				{
-					scrolled |= Scroller().Scroll(true, ScrollHandler.ScrollDirection.Increment, false, 1);
+					scrolled |= Scroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Increment, false, 1);
 				}
 			}
 		}
 		finally
 		{
-			Scroller().SetAnimated(wasTracking);
+			Scroller().SetTrackingActive(wasTracking);
 		}
 		if (scrolled)
 		{
@@ -537,7 +537,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal WorksheetPane.PaneList LayoutPanes()
 	{
-		if (State().IsHovered())
+		if (State().IsLayoutPending())
 		{
 			TextMetrics metrics = this.AcquireMetrics();
 			try
@@ -580,7 +580,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 						// counted in the frozen width.
 						int startColumn = Math.Max(firstColumn, scrollColumn);
 						int endColumn = scrollColumn + splitColumns - 1;
-						frozenWidth = sheet.ColumnsWidth(metrics, startColumn, endColumn);
+						frozenWidth = sheet.GetColumnsWidthPixels(metrics, startColumn, endColumn);
 					}
 					FrozenRowSplit = splitRows > 0;
 					if (FrozenRowSplit)
@@ -589,7 +589,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 						int scrollRow = firstPane.ScrollRow;
 						int startRow = Math.Max(firstRow, scrollRow);
 						int endRow = scrollRow + splitRows - 1;
-						frozenHeight = sheet.RowsHeight(metrics, startRow, endRow);
+						frozenHeight = sheet.GetRowsHeightPixels(metrics, startRow, endRow);
 					}
 				}
 				else
@@ -614,7 +614,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				int rowOutlineWidth = 0;
 				if (showRowOutline)
 				{
-					int levels = sheet.RowOutlineLevels();
+					int levels = sheet.RowOutlineLevelCount();
 					// The outline band is reserved only for two or more levels. Example: 3 levels
 					// give 3 steps plus padding on both sides.
 					if (levels > 1)
@@ -625,7 +625,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				int columnOutlineHeight = 0;
 				if (showColumnOutline)
 				{
-					int levels = sheet.ColumnOutlineLevels();
+					int levels = sheet.ColumnOutlineLevelCount();
 					if (levels > 1)
 					{
 						columnOutlineHeight = outlineStep * levels + outlinePadding * 2;
@@ -761,7 +761,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				// The layout flag is cleared before SetMaxHeaderRow, because that call can set it
 				// again and re-enter LayoutPanes. That nested pass stops once the stored header
 				// row matches the widest visible row.
-				State().ClearViewFlags(StyleFlags.Layout);
+				State().Clear(StyleFlags.Layout);
 				if (maxRow != headerRow)
 				{
 					this.SetMaxHeaderRow(maxRow);
@@ -784,7 +784,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	/// </summary>
 	internal WorksheetPane.PaneList GetLayoutPanes()
 	{
-		if (State().IsHovered())
+		if (State().IsLayoutPending())
 		{
 			this.AcquireLock();
 			try
@@ -818,15 +818,15 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal RangeGroup EnsureSelection()
 	{
 		bool captured = false;
-		if (State().IsBordered())
+		if (State().IsSelectionPending())
 		{
 			if (!this.HasPendingAction())
 			{
 				captured = true;
-				selectionState.ActiveCellAreaIndex(this.SheetView().SelectionSource());
+				selectionState.ActiveCellAreaIndex(this.SheetView().ActiveAreaIndex());
 				selectionState.CaptureWindow(WindowInfo());
 			}
-			State().ClearViewFlags(StyleFlags.Selection);
+			State().Clear(StyleFlags.Selection);
 		}
 		if (captured)
 		{
@@ -847,7 +847,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			return;
 		}
 		bool shown = false;
-		if (showPopup && CanMoveSelection() && Control().IsInteractive() && ((IControlHost)Control()).ShowsInputMessages())
+		if (showPopup && CanMoveSelection() && Control().IsInteractive && ((IControlHost)Control()).ShowsInputMessages())
 		{
 			Range2 address = ActiveCellAddress();
 			IRange cell = Worksheet().Cells[address.Row(), address.Column()];
@@ -865,7 +865,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 							string title = validation.InputTitle;
 							int x = (bounds.Left() + bounds.Right()) / 2;
 							int y = bounds.Bottom() + 5;
-							Control().ToolTip().Show(PriorityLevel.Value4, AnchorKind.Value0, title, message, x, y, 1000000, false);
+							Control().ToolTipHost.Show(PriorityLevel.Value4, AnchorKind.Value0, title, message, x, y, 1000000, false);
 							shown = true;
 						}
 					}
@@ -874,7 +874,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		}
 		if (!shown)
 		{
-			Control().ToolTip().Hide(PriorityLevel.Value4);
+			Control().ToolTipHost.Hide(PriorityLevel.Value4);
 		}
 	}
 
@@ -1007,7 +1007,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				this.CommitSelection(this.CurrentSelection(), true);
 			}
 			this.ResetSelectionState();
-			if (!hasOwner && !Events().IsSuspended())
+			if (!hasOwner && !Events().IsEditing)
 			{
 				Notifier().SelectionChanged();
 			}
@@ -1032,12 +1032,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		bool paneChanged = oldPaneIndex != newPaneIndex && !IsFreezePanes();
 		if (paneChanged)
 		{
-			Control().Raise(ActionKind.Value21);
+			Control().PerformAction(ActionKind.Value21);
 			WindowInfo().Panes[newPaneIndex].Activate();
-			Control().Raise(ActionKind.Value20);
+			Control().PerformAction(ActionKind.Value20);
 			if (notify)
 			{
-				Control().Raise(ActionKind.Value16);
+				Control().PerformAction(ActionKind.Value16);
 			}
 			else
 			{
@@ -1050,27 +1050,27 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		if (selectionChanged | paneChanged)
 		{
 			bool raise = notify & selectionChanged;
-			if (!raise || Control().ConfirmSelection(newSelection))
+			if (!raise || Control().CanSelectRange(newSelection))
 			{
-				Control().Raise(ActionKind.Value21);
+				Control().PerformAction(ActionKind.Value21);
 				((Worksheet2.RangeCache)WindowInfo()).ApplySelection(newSelection, newActiveCell, newAreaIndex, false);
-				Control().Raise(ActionKind.Value20);
+				Control().PerformAction(ActionKind.Value20);
 				if (raise)
 				{
-					Control().Raise(ActionKind.Value28);
+					Control().PerformAction(ActionKind.Value28);
 				}
 			}
 			else
 			{
-				Control().Raise(ActionKind.Value29);
+				Control().PerformAction(ActionKind.Value29);
 			}
 		}
 		else if (notify && this.HasShapeSelection())
 		{
-			Control().Raise(ActionKind.Value21);
+			Control().PerformAction(ActionKind.Value21);
 			WindowInfo().SetSelection((IShapeRange)null, true);
-			Control().Raise(ActionKind.Value20);
-			Control().Raise(ActionKind.Value31);
+			Control().PerformAction(ActionKind.Value20);
+			Control().PerformAction(ActionKind.Value31);
 		}
 	}
 
@@ -1125,8 +1125,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal Range2 ResolveCellAddress(Range2 range)
 	{
-		bool entireColumns = this.SheetView().IsEntireRows(range);
-		bool entireRows = this.SheetView().IsEntireColumns(range);
+		bool entireColumns = this.SheetView().IsEntireColumns(range);
+		bool entireRows = this.SheetView().IsEntireRows(range);
 		if (!entireColumns && !entireRows)
 		{
 			range = HyperlinkLookup.ExpandMerged(Worksheet(), range);
@@ -1263,7 +1263,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal override void ApplyWorksheetDefaults()
 	{
-		WorksheetView().SetViewActive(false);
+		WorksheetView().SetRecalcPending(false);
 	}
 
 	internal override void RefreshFormulaCells()
@@ -1276,11 +1276,11 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		// Skipped while formulas are displayed. The renderer is disposed after all panes.
 		if (count > 0 && !WindowInfo().DisplayFormulas)
 		{
-			using (ShapeRenderer renderer = GraphicsProvider().CreateContext())
+			using (ShapeRenderer renderer = GraphicsProvider().CreateRenderer())
 			{
 				for (int i = 0; i < count; i++)
 				{
-					PaneModel model = panes[i].ViewScroller();
+					PaneModel model = panes[i].Viewport();
 					if (model.Refresh(renderer))
 					{
 						model.State().InvalidateRegion(DirtyFlags.Content);
@@ -1301,7 +1301,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		layer.BeginBatch();
 		for (int i = 0; i < panes.Count; i++)
 		{
-			PaneModel model = panes[i].ViewScroller();
+			PaneModel model = panes[i].Viewport();
 			if (model.HasDirtyCells())
 			{
 				model.State().InvalidateRegion(DirtyFlags.Content);
@@ -1322,7 +1322,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		{
 			// A fresh range is built for each pane because Clip narrows it in place.
 			Range2 range = new Range2(row, column, lastRow, lastColumn);
-			PaneModel model = panes[i].ViewScroller();
+			PaneModel model = panes[i].Viewport();
 			model.Clipping().Adjust(ref range);
 			CellLayout layout = model.Layout();
 			if (layout.InvalidateRange(layer, range.Row(), range.Column(), range.LastRow(), range.LastColumn(), force))
@@ -1346,11 +1346,11 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		// rows.
 		for (int i = 0; i < panes.Count; i++)
 		{
-			PaneModel model = panes[i].ViewScroller();
+			PaneModel model = panes[i].Viewport();
 			if (!model.State().IsInvalid())
 			{
 				CellLayout layout = model.Layout();
-				if (layout.HitTest(x, y))
+				if (layout.HitTestOutline(x, y))
 				{
 					TextMetrics metrics = this.AcquireMetrics();
 					try
@@ -1373,7 +1373,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		{
 			for (int i = 0; i < panes.Count; i++)
 			{
-				PaneModel model = panes[i].ViewScroller();
+				PaneModel model = panes[i].Viewport();
 				DirtyFlags dirty = DirtyFlags.All;
 				DisplayFlags display = DisplayFlags.Flag2;
 				ViewOptions options = ViewOptions.Value0;
@@ -1575,8 +1575,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		selectionFlags = flags;
 		first.Normalize();
 		last.Normalize();
-		first = this.SheetView().Clamp(first);
-		last = this.SheetView().Clamp(last);
+		first = this.SheetView().ClampRange(first);
+		last = this.SheetView().ClampRange(last);
 		bool changed;
 		switch (kind)
 		{
@@ -1624,8 +1624,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			// rows or columns turn this off.
 			if (kind == PasteOperationKind.Value3 || kind == PasteOperationKind.Value4)
 			{
-				bool keepRow = !this.SheetView().AnchorsRows() && this.SheetView().IsEntireRows(first);
-				bool keepColumn = !this.SheetView().AnchorsColumns() && this.SheetView().IsEntireColumns(first);
+				bool keepRow = !this.SheetView().RowsLocked() && this.SheetView().IsEntireColumns(first);
+				bool keepColumn = !this.SheetView().ColumnsLocked() && this.SheetView().IsEntireRows(first);
 				if (keepRow)
 				{
 					row = this.CurrentSelection().CurrentArea().Row();
@@ -1670,7 +1670,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		{
 			for (int i = 0; i < count; i++)
 			{
-				Range2 area = spans.ItemAt(i);
+				Range2 area = spans[i];
 				bool isFirst = i == 0;
 				bool isLast = i == count - 1;
 				if (additive && !isFirst)
@@ -1706,7 +1706,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	{
 		// The active cell is the area's top-left cell, clamped together with the area.
 		Range2 activeCell = new Range2(area.Row(), area.Column());
-		this.SheetView().Clamp(ref area, ref activeCell);
+		this.SheetView().ClampActiveCell(ref area, ref activeCell);
 		return this.ApplySelectionRange(area, activeCell, kind, flags, update);
 	}
 
@@ -1735,15 +1735,15 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 
 	internal void ScrollToCellAt(int row, int column, UpdateFlags update)
 	{
-		if (Control().HasHistory())
+		if (Control().IsUpdating())
 		{
 			return;
 		}
 		bool scrolled = false;
 		// Scroll tracking is turned off while stepping and restored in finally, even if a step
 		// throws.
-		bool wasTracking = Scroller().IsAnimated();
-		Scroller().SetAnimated(false);
+		bool wasTracking = Scroller().IsTrackingActive();
+		Scroller().SetTrackingActive(false);
 		try
 		{
 			WorksheetPane pane = LayoutPanes().FindPaneForKind(row, column, ListKind.Value1, true);
@@ -1752,7 +1752,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			// -1 means no row is fully visible. One step back gives a full row to measure from.
 			if (firstRow == -1)
 			{
-				scrolled = PageScroller().Scroll(true, ScrollHandler.ScrollDirection.Decrement, true, 1);
+				scrolled = PageScroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Decrement, true, 1);
 				layout = pane.GetVisibleRange();
 				firstRow = layout.FirstFullRow();
 			}
@@ -1760,7 +1760,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			{
 				// Example: first full row 10 and target row 4 scroll up six steps.
 				int steps = firstRow - row;
-				scrolled |= Scroller().Scroll(true, ScrollHandler.ScrollDirection.Decrement, false, steps);
+				scrolled |= Scroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Decrement, false, steps);
 			}
 			else
 			{
@@ -1775,7 +1775,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 						int steps = layout.TopRowFor(metrics, row) - firstRow;
 						if (steps > 0)
 						{
-							scrolled |= Scroller().Scroll(true, ScrollHandler.ScrollDirection.Increment, false, steps);
+							scrolled |= Scroller().TryScrollStep(true, ScrollHandler.ScrollDirection.Increment, false, steps);
 						}
 					}
 					finally
@@ -1787,14 +1787,14 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			int firstColumn = layout.FirstFullColumn();
 			if (firstColumn == -1)
 			{
-				scrolled = PageScroller().Scroll(false, ScrollHandler.ScrollDirection.Decrement, true, 1);
+				scrolled = PageScroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Decrement, true, 1);
 				layout = pane.GetVisibleRange();
 				firstColumn = layout.FirstFullColumn();
 			}
 			if (column < firstColumn)
 			{
 				int steps = firstColumn - column;
-				scrolled |= Scroller().Scroll(false, ScrollHandler.ScrollDirection.Decrement, false, steps);
+				scrolled |= Scroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Decrement, false, steps);
 			}
 			else
 			{
@@ -1807,7 +1807,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 						int steps = layout.LeftColumnFor(metrics, column) - firstColumn;
 						if (steps > 0)
 						{
-							scrolled |= Scroller().Scroll(false, ScrollHandler.ScrollDirection.Increment, false, steps);
+							scrolled |= Scroller().TryScrollStep(false, ScrollHandler.ScrollDirection.Increment, false, steps);
 						}
 					}
 					finally
@@ -1819,7 +1819,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		}
 		finally
 		{
-			Scroller().SetAnimated(wasTracking);
+			Scroller().SetTrackingActive(wasTracking);
 		}
 		if (scrolled)
 		{
@@ -1970,7 +1970,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			CellSpanList areas = new CellSpanList(source.Count());
 			for (int i = 0; i < source.Count(); i++)
 			{
-				Range2 area = source.ItemAt(i);
+				Range2 area = source[i];
 				if (!area.IsEmpty())
 				{
 					IRange range = HyperlinkLookup.ToRange(Worksheet(), area);
@@ -2078,12 +2078,12 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			{
 				IRange activeCell = this.ActiveCell();
 				cells = activeCell.MergeArea;
-				cellIndex = sheet.GetAnchorPane(metrics, activeCell.Row, activeCell.Column, true);
+				cellIndex = sheet.GetCellBoxSize(metrics, activeCell.Row, activeCell.Column, true);
 			}
 			else
 			{
 				cells = shape.TopLeftCell;
-				cellIndex = sheet.GetAnchorPane(metrics, cells.Row, cells.Column, false);
+				cellIndex = sheet.GetCellBoxSize(metrics, cells.Row, cells.Column, false);
 			}
 			int row = cells.Row;
 			int column = cells.Column;
@@ -2091,9 +2091,9 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			int topRow = layout.TopRow();
 			int leftColumn = layout.LeftColumn();
 			double left = metrics.GetVerticalOffset(sheet, leftColumn, (double)column) + layout.Left();
-			double right = left + sheet.ColumnsWidth(metrics, column, lastColumn);
+			double right = left + sheet.GetColumnsWidthPixels(metrics, column, lastColumn);
 			double top = metrics.GetHorizontalOffset(sheet, topRow, (double)row) + layout.Top();
-			double bottom = top + sheet.RowHeight(metrics, row);
+			double bottom = top + sheet.GetRowHeightPixels(metrics, row);
 			return new CellBounds((int)left, (int)top, (int)(right - left), (int)(bottom - top));
 		}
 		finally
@@ -2186,14 +2186,14 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				if (topRow > 0)
 				{
 					int firstRow = this.SheetView().FirstRow();
-					int hiddenHeight = sheet.RowsHeight(metrics, firstRow, topRow - 1);
+					int hiddenHeight = sheet.GetRowsHeightPixels(metrics, firstRow, topRow - 1);
 					minTop -= hiddenHeight;
 				}
 				int minLeft = target.RectLeft();
 				if (leftColumn > 0)
 				{
 					int firstColumn = this.SheetView().FirstColumn();
-					int hiddenWidth = sheet.ColumnsWidth(metrics, firstColumn, leftColumn - 1);
+					int hiddenWidth = sheet.GetColumnsWidthPixels(metrics, firstColumn, leftColumn - 1);
 					minLeft -= hiddenWidth;
 				}
 				for (int i = 0; i < shapes.Count; i++)

@@ -182,9 +182,9 @@ internal abstract class ShapeRenderer : System.IDisposable
         }
     }
 
-    internal virtual LineFormat GetEdgePen(BorderEdge edge)
+    internal virtual LineFormat GetEdgePen(BorderSide edge)
     {
-        if (edge == BorderEdge.Start || edge == BorderEdge.End2)
+        if (edge == BorderSide.Start || edge == BorderSide.End2)
             return this.CreatePen(SpreadsheetGear.SystemColors.WindowText);
 
         return null;

@@ -78,7 +78,7 @@ abstract class SheetCommand : Command
 			// The sheet is deleted only when the confirmation returns SheetState.Value1. Any other
 			// answer returns false and leaves the workbook unchanged. Undo is not supported, so
 			// this prompt is the only guard.
-			if(ShowConfirmationWithEvent("This sheet will be permanently deleted from the workbook.", PanDirection.Left) == SheetState.Value1)
+			if(ShowConfirmationWithEvent("This sheet will be permanently deleted from the workbook.", ConfirmationEvent.Left) == SheetState.Value1)
 			{
 				GetSheet().Delete();
 				return true;
@@ -207,7 +207,7 @@ abstract class SheetCommand : Command
 			// Only VeryHidden asks for confirmation. The condition short-circuits, so Visible and
 			// Hidden are applied without a prompt. A declined prompt returns false and changes
 			// nothing.
-			if(_visibility != SheetVisibility.VeryHidden || ShowConfirmationWithEvent("Making the sheet very hidden will make it inaccessible from the user interface.", PanDirection.Left) == SheetState.Value1)
+			if(_visibility != SheetVisibility.VeryHidden || ShowConfirmationWithEvent("Making the sheet very hidden will make it inaccessible from the user interface.", ConfirmationEvent.Left) == SheetState.Value1)
 			{
 				GetSheet().Visible = _visibility;
 				return true;

@@ -17,6 +17,8 @@ internal abstract class SheetStrip : UIElement.RendererBase
 
 	private bool isActive;
 
+	private SheetWindowList sheetWindows;
+
 	[System.Runtime.CompilerServices.SpecialName]
 	internal abstract bool IsHorizontal();
 
@@ -108,7 +110,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal WindowInteractionBase GetSheetView()
 	{
-		return this.Context().GetInteraction();
+		return this.Context().Interaction;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -145,6 +147,18 @@ internal abstract class SheetStrip : UIElement.RendererBase
 	internal IWorkbookWindow Context()
 	{
 		return this.workbookWindow;
+	}
+
+	/// <summary>
+	/// The window's sheets in tab order, brought up to date on each call.
+	/// </summary>
+	internal SheetWindowList GetSheetWindows()
+	{
+		if (this.sheetWindows == null)
+		{
+			this.sheetWindows = new SheetWindowList(this.workbookWindow);
+		}
+		return this.sheetWindows.Refresh();
 	}
 
 	/// <summary>
@@ -217,7 +231,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 				this.selection.RebuildCells(renderer);
 				if (!this.IsHorizontal())
 				{
-					LineFormat outline = renderer.GetEdgePen(BorderEdge.Outline);
+					LineFormat outline = renderer.GetEdgePen(BorderSide.Outline);
 					renderer.DrawSegment(outline, this.Left(), this.Top(), this.Width() - 1, this.Height() - 1);
 				}
 
@@ -226,7 +240,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 				if (!this.IsHorizontal())
 				{
 					int cellsLeft = this.selection.LayoutBounds().Left();
-					LineFormat outline = renderer.GetEdgePen(BorderEdge.Outline);
+					LineFormat outline = renderer.GetEdgePen(BorderSide.Outline);
 					renderer.DrawArc(outline, this.Left(), this.Top(), cellsLeft, this.Top());
 					renderer.DrawArc(outline, cellsLeft, this.Top(), cellsLeft, this.Right());
 				}
@@ -252,7 +266,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 	{
 		if (this.IsActive())
 		{
-			if (this.GetEditManager().IsEditing())
+			if (this.GetEditManager().IsEditing)
 			{
 				SheetWindowMap target = forward ? this.selection.GetNextItem() : this.selection.GetPreviousItem();
 				if (target != null && !target.CanActivate())
@@ -292,13 +306,13 @@ internal abstract class SheetStrip : UIElement.RendererBase
 	[System.Runtime.CompilerServices.SpecialName]
 	private EditSession GetEditSession()
 	{
-		return this.Context().GetEditSession();
+		return this.Context().EditSession;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	private PanelContext GetPanelContext()
 	{
-		return this.Context().GetPanelContext();
+		return this.Context().PanelContext;
 	}
 
 	private void CreateParts()
@@ -320,7 +334,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 	{
 		if (this.IsActive())
 		{
-			this.Context().Invalidate(bounds, ViewUpdate.Strip, flags);
+			this.Context().InvalidateBounds(bounds, ViewUpdate.Strip, flags);
 		}
 	}
 
@@ -424,7 +438,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 		/// </summary>
 		internal SheetWindowMap GetNextItem()
 		{
-			SheetWindowList windows = this.owner.Context().GetSheetWindows();
+			SheetWindowList windows = this.owner.GetSheetWindows();
 			int activeIndex = windows.ActiveIndex();
 			if (activeIndex < windows.Count() - 1)
 			{
@@ -439,7 +453,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 		/// </summary>
 		internal SheetWindowMap GetPreviousItem()
 		{
-			SheetWindowList windows = this.owner.Context().GetSheetWindows();
+			SheetWindowList windows = this.owner.GetSheetWindows();
 			int activeIndex = windows.ActiveIndex();
 			if (activeIndex > 0)
 			{
@@ -503,7 +517,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 		internal bool MoveCurrent(bool forward, bool toEnd, UpdateFlags flags)
 		{
 			int first = 0;
-			int last = this.owner.Context().GetSheetWindows().ᜄ() - 1;
+			int last = this.owner.GetSheetWindows().Count() - 1;
 			int index = this.firstIndex;
 			if (forward)
 			{
@@ -572,7 +586,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 
 		internal void SetCurrentSheet(SpreadsheetGear.ISheet sheet, UpdateFlags flags)
 		{
-			int index = this.owner.Context().GetSheetWindows().IndexOf(sheet);
+			int index = this.owner.GetSheetWindows().IndexOf(sheet);
 			if (index >= 0)
 			{
 				this.ScrollToIndex(index, flags);
@@ -614,7 +628,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 			if (this.CellCount() != 0)
 			{
 				SheetStrip.StripCell lastCell = this.cells[this.CellCount() - 1];
-				SheetWindowList windows = this.owner.Context().GetSheetWindows();
+				SheetWindowList windows = this.owner.GetSheetWindows();
 				if (
 					object.ReferenceEquals(lastCell.GetContent(), windows.GetAt(windows.Count() - 1)) &&
 				    lastCell.Left() + lastCell.Width() <= this.layoutBounds.Left() + this.layoutBounds.Width())
@@ -638,7 +652,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 				try
 				{
 					IWorkbookWindow window = this.owner.Context();
-					SheetWindowList windows = window.GetSheetWindows();
+					SheetWindowList windows = this.owner.GetSheetWindows();
 					// Position pass: moves firstIndex so the active sheet's tab is in view. Where
 					// it changes firstIndex, it also requests a layout pass, which runs below in
 					// this same call.
@@ -864,7 +878,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 			if (this.IsHighlighted())
 			{
 				background = renderer.GetRoleBrush(ValueKind.Option15);
-				border = renderer.GetEdgePen(BorderEdge.Selected);
+				border = renderer.GetEdgePen(BorderSide.Selected);
 			}
 			else
 			{
@@ -891,7 +905,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 					}
 				}
 
-				border = renderer.GetEdgePen(BorderEdge.Normal);
+				border = renderer.GetEdgePen(BorderSide.Normal);
 			}
 
 			this.DrawFrame(renderer, background, border);

@@ -12,6 +12,20 @@ internal abstract class UIElement
 {
 	private bool hovered;
 	private bool pressed;
+	private object tag;
+
+	/// <summary>
+	/// What the element stands for to its renderer (the surface a pane list draws on, say).
+	/// </summary>
+	internal object GetTag()
+	{
+		return this.tag;
+	}
+
+	internal void SetTag(object value)
+	{
+		this.tag = value;
+	}
 
 	internal virtual ElementKind GetKind()
 	{

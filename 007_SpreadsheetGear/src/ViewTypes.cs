@@ -488,6 +488,44 @@ internal abstract class ShapeCommands : Command
 
     protected abstract IShape AddShape();
 
+    /// <summary>
+    /// Formats the font of the text being edited (the editor's selection), as the font panel
+    /// records it.
+    /// </summary>
+    internal class ShapeFormatCommand : Command
+    {
+        private IFont font;
+        private FormatOperations.FontFormat options;
+
+        internal ShapeFormatCommand(IWorkbook workbook, IFont font)
+            : base(workbook)
+        {
+            this.font = font;
+            options = new FormatOperations.FontFormat();
+        }
+
+        public override string DisplayText
+        {
+            get { return options.Title(); }
+        }
+
+        public override CommandUndoSupport UndoSupport
+        {
+            get { return CommandUndoSupport.None; }
+        }
+
+        internal FormatOperations.FontFormat Options
+        {
+            get { return options; }
+        }
+
+        protected override bool Execute()
+        {
+            options.ApplyTo(font);
+            return true;
+        }
+    }
+
     internal class AddTextBox : ShapeCommands
     {
         private double left, top, right, bottom;

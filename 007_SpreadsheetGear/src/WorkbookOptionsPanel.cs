@@ -218,7 +218,7 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
         IWorkbookWindow workbookView = this.GetHost().ᜭ().ᜀ(_workbook);
         if (workbookView != null)
         {
-            SpreadsheetGear.IWorkbookWindowInfo workbookWindowInfo = workbookView.ᜡ();
+            SpreadsheetGear.IWorkbookWindowInfo workbookWindowInfo = workbookView.ActiveWorkbookWindowInfo;
             // Returns null when no view is open or the view already shares the workbook's window
             // info object, so callers copy the setting only when there is a separate object.
             if ((object)workbookWindowInfo != (object)this.Window)

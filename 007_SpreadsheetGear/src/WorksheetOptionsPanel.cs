@@ -261,7 +261,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 		SheetWindowMap window = this.GetHost().ᜭ().ᜀ((SpreadsheetGear.ISheet)_worksheet);
 		if (window != null)
 		{
-			SpreadsheetGear.IWorksheetWindowInfo _windowInfo = window.ddg();
+			SpreadsheetGear.IWorksheetWindowInfo _windowInfo = window.WindowInfo();
 			if (_windowInfo != this.GetWindowInfo())
 				return _windowInfo;
 		}

@@ -60,7 +60,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
 
     internal int FrozenColumnIndex() { return GetWindow().FrozenColumnIndex(); }
     internal int FrozenRowIndex() { return GetWindow().FrozenRowIndex(); }
-    internal ViewInfo GetViewInfo() { return this.Viewport().GetViewInfo(); }
+    internal RenderState GetViewInfo() { return this.Viewport().GetViewInfo(); }
     internal bool CanScrollColumns() { return !IsRightFrozenPane(); }
     internal bool CanScrollRows() { return !IsBottomFrozenPane(); }
     /// <summary>
@@ -236,8 +236,8 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         if (GetWindow().GetPanes().Count == 1) return true;
 
         switch (kind) {
-        case ListKind.Value1: return GetWindow().GetSelectionInfo().PaneIndex() == this.GetPaneIndex();
-        case ListKind.Value2: return GetWindow().GetRangeGroup().PaneIndex() == this.GetPaneIndex();
+        case ListKind.Value1: return GetWindow().GetSelectionInfo().ActivePaneIndex() == this.GetPaneIndex();
+        case ListKind.Value2: return GetWindow().GetRangeGroup().ActivePaneIndex() == this.GetPaneIndex();
         default: return GetWindowInfo().ActivePane == this.GetPane();
         }
     }
@@ -279,9 +279,9 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
     /// RenderPane prepares every layer first; each step then paints its own layer, and only when
     /// the layout is ready.
     /// </summary>
-    internal void ProcessCommand(RenderRequest request) {
-        var renderer = request.GetRenderer(); this.RenderPane(renderer); this.EnterRender(renderer, true);
-        switch (request.GetStepMode()) {
+    internal void ProcessCommand(ElementChangeArgs request) {
+        var renderer = request.Renderer(); this.RenderPane(renderer); this.EnterRender(renderer, true);
+        switch (request.Mode()) {
             case StepMode.Value1:
                 if (this.IsLayoutReady()) { renderer.SetClip(this.GetPaneRange()); this.Viewport().PaintGridlines(renderer); this.PaintOutsideRange(renderer); renderer.ResetClip(); }
                 break;
@@ -292,7 +292,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
                 if (this.IsLayoutReady()) this.GetRenderTarget().Paint(renderer);
                 break;
             case StepMode.Value4:
-                if (this.IsLayoutReady()) this.GetRenderTarget().GetOverlay().Draw(renderer);
+                if (this.IsLayoutReady()) this.GetRenderTarget().GetOverlay().Paint(renderer);
                 break;
         }
         this.ExitRender(renderer, true);
@@ -322,7 +322,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
                 }
             }
         }
-        extentRenderer.RemoveUIElements(renderer, DetachMode.Value1);
+        extentRenderer.RemoveUIElements(renderer, LinePaintMode.Value1);
     }
 
     private ShapeBase FindShape(ShapeRenderer renderer, IShape shape) {
@@ -352,7 +352,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         internal ShapeBase FindShapeOwner(IShape shape) {
             using (var renderer = this.GetSession().CreateRenderer()) {
                 renderer.BeginDraw(this.Surface);
-                renderer.SetTag(this.Surface.BindingSource());
+                renderer.SetTag(this.Surface.GetTag());
 
                 var activePane = this.GetPaneOfKind(ListKind.Value2);
                 var found = activePane.FindShape(renderer, shape);
@@ -374,11 +374,11 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         internal override UIElement CreateUIElement() { return owner.CreatePaneElement(); }
 
         internal void InvalidateAll() {
-            for (var index = 0; index < Count; index ++) this[index].ResetScroll();
+            for (var index = 0; index < Count; index ++) this[index].Invalidate();
         }
 
         internal void ClearAllPanes() {
-            for (var index = 0; index < Count; index ++) this[index].PaintOverlay(null);
+            for (var index = 0; index < Count; index ++) this[index].PaintBackground(null);
         }
 
         internal WorksheetPane GetPaneOfKind(ListKind kind) {
@@ -445,7 +445,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
             else {
                 for (var index = 0; index < Count; index ++) {
                     var pane = this[index];
-                    if (pane.IsPaneVisible(scrollable, vertical)) panes.Add(pane);
+                    if (pane.IsPaneActive(scrollable, vertical)) panes.Add(pane);
                 }
             }
         }
@@ -465,25 +465,25 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         internal WorksheetPane GetPaneForState(bool scrollable, bool vertical) {
             for (var index = 0; index < Count; index ++) {
                 var pane = this[index];
-                if (pane.IsPaneVisible(scrollable, vertical)) return pane;
+                if (pane.IsPaneActive(scrollable, vertical)) return pane;
             }
             return this.First;
         }
 
-        internal void HandleCommand(RenderRequest request) {
-            var renderer = request.GetRenderer();
+        internal void HandleCommand(ElementChangeArgs request) {
+            var renderer = request.Renderer();
             this.SetUIElementSurface(renderer, true);
             int index;
-            for (index = 0; index < Count; index ++) this[index].Render(request);
+            for (index = 0; index < Count; index ++) this[index].ProcessCommand(request);
 
-            var mode = request.GetStepMode();
+            var mode = request.Mode();
             // The shared UI elements are cleared only after the first step has run in every pane.
-            if (mode == StepMode.Value1) this.RemoveUIElements(renderer, DetachMode.Value2);
+            if (mode == StepMode.Value1) this.RemoveUIElements(renderer, LinePaintMode.Value2);
 
             this.ResetUIElementSurface(renderer, true);
         }
 
-        internal void SetPanesEnabled(bool value) { for (var index = 0; index < Count; index ++) this[index].SetActive(value); }
+        internal void SetPanesEnabled(bool value) { for (var index = 0; index < Count; index ++) this[index].SetLayoutReady(value); }
 
         private EditSession GetSession() { return owner.GetEditSession(); }
 
@@ -517,16 +517,16 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
                 if (!this.IsSplitPane() && GetWindowInfo().ScrollColumn != column) {
                     // Notifications wrap the change, Value21 before it and Value20 and Value30
                     // after it.
-                    GetRedrawLock().Notify(ActionKind.Value21);
+                    GetRedrawLock().PerformAction(ActionKind.Value21);
                     GetWindowInfo().ScrollColumn = column;
-                    GetRedrawLock().Notify(ActionKind.Value20);
-                    GetRedrawLock().Notify(ActionKind.Value30);
+                    GetRedrawLock().PerformAction(ActionKind.Value20);
+                    GetRedrawLock().PerformAction(ActionKind.Value30);
                 }
             } else if (column >= this.GetFirstVisibleColumn() && this.GetPane().ScrollColumn != column) {
-                GetRedrawLock().Notify(ActionKind.Value21);
+                GetRedrawLock().PerformAction(ActionKind.Value21);
                 this.GetPane().ScrollColumn = column;
-                GetRedrawLock().Notify(ActionKind.Value20);
-                GetRedrawLock().Notify(ActionKind.Value30);
+                GetRedrawLock().PerformAction(ActionKind.Value20);
+                GetRedrawLock().PerformAction(ActionKind.Value30);
             }
         }
     }
@@ -541,16 +541,16 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
             if (HasFrozenPanes() && !IsBottomFrozenPane()) {
                 // Unlike the column case, this checks HasSplitPanes rather than IsSplitPane.
                 if (!HasSplitPanes() && GetWindowInfo().ScrollRow != row) {
-                    GetRedrawLock().Notify(ActionKind.Value21);
+                    GetRedrawLock().PerformAction(ActionKind.Value21);
                     GetWindowInfo().ScrollRow = row;
-                    GetRedrawLock().Notify(ActionKind.Value20);
-                    GetRedrawLock().Notify(ActionKind.Value30);
+                    GetRedrawLock().PerformAction(ActionKind.Value20);
+                    GetRedrawLock().PerformAction(ActionKind.Value30);
                 }
             } else if (row >= this.GetFirstVisibleRow() && this.GetPane().ScrollRow != row) {
-                GetRedrawLock().Notify(ActionKind.Value21);
+                GetRedrawLock().PerformAction(ActionKind.Value21);
                 this.GetPane().ScrollRow = row;
-                GetRedrawLock().Notify(ActionKind.Value20);
-                GetRedrawLock().Notify(ActionKind.Value30);
+                GetRedrawLock().PerformAction(ActionKind.Value20);
+                GetRedrawLock().PerformAction(ActionKind.Value30);
             }
         }
     }
@@ -577,10 +577,10 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
     ShapeFilter3 IPaneHost.BuildShapeHandle(ShapeBase.ShapeCommand command, IShape shape) { return this.BuildShapeHandle(command, shape); }
 
     bool IPaneHost.IsShapeVisible(IShape shape) {
-        if (AutoShapeGeometry.IsFormControl(shape)) {
-            switch (AutoShapeGeometry.GetFormControlKind(shape)) {
-                case DrawingObject.ComboBoxKind.Value2: return true;
-                case DrawingObject.ComboBoxKind.Value4: return this.HasSelectionPane();
+        if (AutoShapeGeometry.HasSpecialKind(shape)) {
+            switch (AutoShapeGeometry.GetShapeObject(shape)) {
+                case DrawingObject.ComboBoxKind.AutoFilter: return true;
+                case DrawingObject.ComboBoxKind.DataValidation: return this.HasSelectionPane();
             }
         }
         return false;

@@ -421,7 +421,7 @@ internal class CellSelectionTool : SheetToolBase
 		owner.ClearTrackedPane();
 		owner.FinishSelection();
 		if (editOnRelease && GetSession().AllowEditCommands)
-			GetViewOptions().BeginEdit(true);
+			GetViewOptions().BeginEdit(StatusArea.Cell, EditMode.Edit, KeyFlags.Mouse, null);
 		editOnRelease = false;
 	}
 

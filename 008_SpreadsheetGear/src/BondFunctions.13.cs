@@ -182,7 +182,7 @@ internal partial class BondFunctions {
 			internal void ReadDefinedNames(global::IAnchorValue reader) {
 				CalculationEngine engine = ᜇ();
 				// fnc holds Sheet only while the names are read. It is cleared again at the end.
-				engine.Context.fnc.ᜀ(Sheet);
+				engine.Context.fnc.SetDependencyNode(Sheet);
 				reader.ReadElements(delegate {
 					if (reader.ElementName() == "definedName") {
 						BondFunctions.DefinedName entry = ᜐ();
@@ -195,20 +195,20 @@ internal partial class BondFunctions {
 						reader.UnknownElement();
 					}
 				});
-				engine.Context.fnc.ᜀ((BondFunctions.ResolvedRef)null);
+				engine.Context.fnc.SetDependencyNode(null);
 			}
 
 			internal void WriteDefinedNames(global::PartWriter writer) {
 				// An empty collection writes no definedNames element at all.
 				if (Count != 0) {
 					CalculationEngine engine = ᜇ();
-					engine.Context.fnc.ᜀ(Sheet);
+					engine.Context.fnc.SetDependencyNode(Sheet);
 					writer.StartElement("definedNames");
 					ᜀ(new Action<BondFunctions.DefinedName>(delegate(BondFunctions.DefinedName entry) {
 						entry.ᜂ(writer);
 					}));
 					writer.EndElement();
-					engine.Context.fnc.ᜀ((BondFunctions.ResolvedRef)null);
+					engine.Context.fnc.SetDependencyNode(null);
 				}
 			}
 		}
@@ -429,7 +429,7 @@ internal partial class BondFunctions {
 				return new BondFunctions.AreaReference(this);
 			}
 
-			internal void ReadAreas(RecordWriter record, BondFunctions.ResolvedRef.qo unused) {
+			internal void ReadAreas(RecordWriter record) {
 				int num = record.ᜠ();
 				record.etd.ᜋ.Capacity = num;
 				for (int i = 0; i < num; i++) {
@@ -465,7 +465,7 @@ internal partial class BondFunctions {
 
 			internal void WriteAreas(RecordWriter writer) {
 				if (Count != 0) {
-					writer.ᜀ(RecordWriter.RecordWriterMode.ᜭ);
+					writer.ᜀ(RecordWriterMode.ExternSheet);
 					writer.euq(Count);
 					int index = 0;
 					ᜀ(new Action<BondFunctions.AreaReference>(delegate(BondFunctions.AreaReference area) {
@@ -729,7 +729,7 @@ internal partial class BondFunctions {
 		internal bool TryFill(ref CalculationEngine.EvalState state, BondFunctions.Expression expression, BondFunctions.OperandRank rank) {
 			if (GetFirstCell() != null) {
 				if ((object)GetFirstCell() == (object)GetLastCell()) {
-					return GetFirstCell().ᜉ() != null && GetFirstCell().ᜉ().ᜀ(ref state, expression, rank);
+					return GetFirstCell().ᜉ() != null && GetFirstCell().ᜉ().EvaluateColumns(ref state, expression, rank);
 				}
 				return Range.ᜀ(ref state, GetFirstCell().ᜆ(), GetLastCell().ᜆ(), expression, rank);
 			}

@@ -554,9 +554,9 @@ internal partial class BondFunctions
                     {
                         Worksheet2 target = this.TargetCell;
                         // Without byIndex the lookup uses the target sheet. With byIndex it runs
-                        // only across workbooks, on the target sheet matched by ᜯ, which is
+                        // only across workbooks, on the target sheet matched by name (GetNameBuffer), which is
                         // assigned inside the condition. Otherwise the name is kept.
-                        if (!byIndex || ((sourceContext != targetContext) && ((target = targetContext.ᜀ(sheet.ᜯ())) != null)))
+                        if (!byIndex || ((sourceContext != targetContext) && ((target = targetContext.ᜀ(sheet.GetNameBuffer())) != null)))
                         {
                             result = targetContext.dcb().ᜀ(name.eco(), target, false);
                             if (result == null)
@@ -671,8 +671,8 @@ internal partial class BondFunctions
             AreaReference.AreaCollection areas = this.IsVisiting2 ? context.dcd() : context.dcc();
             CalcEngine info = context.czp;
             ResolvedRef range = area.GetRange();
-            ResolvedRef.Binding firstRef = area.GetFirstCellRef();
-            ResolvedRef.Binding lastRef = area.GetLastCellRef();
+            ResolvedRef.ResolvedRefPart firstRef = area.GetFirstCellRef();
+            ResolvedRef.ResolvedRefPart lastRef = area.GetLastCellRef();
             bool wholeSheet = area.HasWholeSheet();
             Worksheet2 firstSheet = null;
             Worksheet2 lastSheet = null;
@@ -718,11 +718,11 @@ internal partial class BondFunctions
                     {
                         if ((firstSheet != null) && (this.GetSourceSheet() == this.GetOriginalSheet()))
                         {
-                            // Inside a reference, sheets are mapped into the target workbook by ᜯ.
+                            // Inside a reference, sheets are mapped into the target workbook by name.
                             // When a mapping fails, the source sheets are kept.
                             if (this.IsInsideReference && !this.ExtendsToEnd)
                             {
-                                Worksheet2 mappedFirst = context.ᜀ(firstSheet.ᜯ());
+                                Worksheet2 mappedFirst = context.ᜀ(firstSheet.GetNameBuffer());
                                 if (mappedFirst != null)
                                 {
                                     if (firstSheet == lastSheet)
@@ -731,7 +731,7 @@ internal partial class BondFunctions
                                     }
                                     else
                                     {
-                                        Worksheet2 mappedLast = context.ᜀ(lastSheet.ᜯ());
+                                        Worksheet2 mappedLast = context.ᜀ(lastSheet.GetNameBuffer());
                                         if (mappedLast != null)
                                         {
                                             // The mapped pair is ordered by index so the first
@@ -1004,14 +1004,14 @@ internal partial class BondFunctions
         // Methods
         internal void ApplySpan()
         {
-            this.GetSourceSheet().Book.ᜀ(this);
+            this.GetSourceSheet().Book.AddVisitor(this);
             this.TargetSheetRef.Workbook.calcEngine.MergeQueues();
             this.TargetSheetRef.Workbook.calcEngine.deferredQueue.ᜀ(this);
             int index = 0;
             CellChain[] sequences;
             do
             {
-                sequences = this.TargetSheetRef.ddh();
+                sequences = this.TargetSheetRef.GetSequences();
                 // index is not reset when the sequence array is re-read, so positions already
                 // visited are skipped. This relies on a newly returned array keeping earlier
                 // entries at the same positions. The loop repeats until the array instance stops
@@ -1021,8 +1021,8 @@ internal partial class BondFunctions
                     sequences[index].ᜀ(this);
                 }
             }
-            while (sequences != this.TargetSheetRef.ddh());
-            this.TargetSheetRef.ᜂ(this);
+            while (sequences != this.TargetSheetRef.GetSequences());
+            this.TargetSheetRef.AddRelocator(this);
             // Pending steps run last, after every sequence and the sheet have been visited.
             this.FlushPendingSteps();
         }
@@ -1033,11 +1033,11 @@ internal partial class BondFunctions
             this.SpanStartColumn = this.AdjustedStart = cell.ᜨ();
             this.SpanStartRow = this.ColumnOffset = cell.ᜪ();
             this.CurrentSheet = cell.fec();
-            Calculation2.CellFormat[] formats = this.CurrentSheet.Styles();
+            Calculation2.CellNode[] formats = this.CurrentSheet.Styles();
             int formatIndex = sinks[index].Index2();
             // The run length comes from the format's end value. Example: start 5 with end 20 gives
             // 16 cells.
-            this.RepeatCount = (formats[formatIndex].fey - this.SpanStartColumn) + 1;
+            this.RepeatCount = (formats[formatIndex].EndRow - this.SpanStartColumn) + 1;
             Calculation2.CellCalculation updated = cell;
             bool changed = false;
             if ((this.CurrentSheet == this.TargetSheetRef) && this.DeletedArea.ContainsRow(this.SpanStartRow))
@@ -1063,7 +1063,7 @@ internal partial class BondFunctions
                     this.RepeatCount = this.DeletedArea.FirstRow() - this.SpanStartColumn;
                 }
             }
-            Expression expression = formats[formatIndex].ᜏ();
+            Expression expression = formats[formatIndex].GetExpression();
             // ContextFormat and IsDeferred must be set before the visit, because the visit methods
             // pass them into rebuilt nodes.
             this.ContextFormat = Worksheet2.ValueSink.GetBooleanResult(expression, out this.IsDeferred);
@@ -1074,7 +1074,7 @@ internal partial class BondFunctions
             {
                 // The workbook is given the old expression and the adjusted start before the cells
                 // are filled with the rewritten one.
-                this.CurrentSheet.Workbook.ᜀ(this.CurrentSheet, this.AdjustedStart, this.ColumnOffset, this.RepeatCount, expression);
+                this.CurrentSheet.Workbook.NotifyMoved(this.CurrentSheet, this.AdjustedStart, this.ColumnOffset, this.RepeatCount, expression);
                 sinks[index].FillRange(this.CurrentSheet.Workbook, sinks, index, this.SpanStartColumn, this.RepeatCount, rewritten);
                 // The style array and index are read again, so the steps below use the values as
                 // they stand after FillRange.

@@ -458,7 +458,7 @@ internal partial class BondFunctions
 
 		internal RangeRelocator(Worksheet2 sourceSheet, int sourceFirstRow, int sourceFirstColumn, int sourceLastRow, int sourceLastColumn,
 			Worksheet2 targetSheet, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn)
-			: base(sourceSheet.Ranges(), sourceSheet.Owner)
+			: base(sourceSheet.Ranges(), sourceSheet.Context)
 		{
 			this.sourceSheet = sourceSheet;
 			this.sourceArea = new Range2(sourceFirstRow, sourceFirstColumn, sourceLastRow, sourceLastColumn);
@@ -505,7 +505,7 @@ internal partial class BondFunctions
 			this.originRow = this.currentRow = cell.Row();
 			this.originColumn = this.currentColumn = cell.Column();
 			this.currentSheet = cell.Sheet();
-			Calculation2.CellFormat[] formats = this.currentSheet.Styles();
+			Calculation2.CellNode[] formats = this.currentSheet.Styles();
 			int formatIndex = values[index].Index2();
 			// The run starts as the cells from this row to the end of the format block, and later
 			// clamps only shrink it.
@@ -556,7 +556,7 @@ internal partial class BondFunctions
 				{
 					for (int offset = 0; offset < RepeatCount; offset++)
 					{
-						values[index + offset].Invalidate();
+						values[index + offset].dkp();
 					}
 				}
 				sequence.Update(cell, RepeatCount);
@@ -605,7 +605,7 @@ internal partial class BondFunctions
 				Expression child = node.GetChild(0);
 				Expression rewritten = child.Visit(this);
 				rewritten.Prepare();
-				child.Release(this.ReleaseContext());
+				child.Release(this.GetSourceSheet());
 				node.SetChild(0, rewritten);
 				node.Mode = WorkbookMode;
 			}
@@ -703,12 +703,12 @@ internal partial class BondFunctions
 				{
 					if (area == null)
 					{
-						newArea = this.targetSheet.Owner.Areas().CreateFromRef(resolvedSheet);
+						newArea = this.targetSheet.Context.GetAreaReferences().CreateFromRef(resolvedSheet);
 						kind = kind + 22;
 					}
 					else
 					{
-						newArea = this.targetSheet.Owner.Areas().CreateFromRef(this.targetSheet);
+						newArea = this.targetSheet.Context.GetAreaReferences().CreateFromRef(this.targetSheet);
 					}
 				}
 				// A new node is built only when something changed. Otherwise the same node is
@@ -886,12 +886,12 @@ internal partial class BondFunctions
 				{
 					if (area == null)
 					{
-						newArea = this.targetSheet.Owner.Areas().CreateFromRef(resolvedSheet);
+						newArea = this.targetSheet.Context.GetAreaReferences().CreateFromRef(resolvedSheet);
 						kind = kind + 22;
 					}
 					else
 					{
-						newArea = this.targetSheet.Owner.Areas().CreateFromRef(this.targetSheet);
+						newArea = this.targetSheet.Context.GetAreaReferences().CreateFromRef(this.targetSheet);
 					}
 				}
 				if (firstRow != node.FirstRow() || firstColumn != node.FirstColumn() || lastRow != node.LastRow() ||
@@ -1159,6 +1159,9 @@ internal partial class BondFunctions
 				}
 				this.useWide = wide;
 				this.position = 0;
+				this.rootClass = CriteriaOperator.ᜀ;
+				this.attached = 0;
+				this.row = 0;
 			}
 
 			internal void WriteByte(int value)

@@ -1075,8 +1075,8 @@ internal partial class BondFunctions
 		}
 		/// <summary>
 		/// Looks through single-child unary nodes, but stops at parentheses. It returns this node
-		/// itself, or a registered wrapper around it when the walk ends on a two-child
-		/// ReferenceNode2.
+		/// itself, or a registered ParenthesesNode around it when the walk ends on a two-child
+		/// ReferenceNode2 (a union or range operator, which needs the parentheses as an argument).
 		/// </summary>
 		internal BondFunctions.Expression GetOperandNode(CalculationEngine engine)
 		{
@@ -1095,7 +1095,7 @@ internal partial class BondFunctions
 				}
 				if (count == 2 && node is BondFunctions.ReferenceNode2)
 				{
-					return engine.RegisterNode(new BondFunctions.ReferenceWrapperNode(this));
+					return engine.RegisterNode(new BondFunctions.ParenthesesNode(this));
 				}
 				return this;
 			}

@@ -87,8 +87,8 @@ internal partial class BondFunctions
 				}
 			}
 
-			// AppendRangeText takes absolute flags, so each relative flag is negated.
-			state.Book.AppendRangeText(resultR1, resultC1, resultR2, resultC2, state.GetBaseIndex(), state.GetCurrentRow(), !firstRowRelative, !firstColumnRelative, !lastRowRelative, !lastColumnRelative, true, false, state.RefStyle, ref text);
+			// AppendAreaReference takes absolute flags, so each relative flag is negated.
+			state.Book.AppendAreaReference(resultR1, resultC1, resultR2, resultC2, state.GetBaseIndex(), state.GetCurrentRow(), !firstRowRelative, !firstColumnRelative, !lastRowRelative, !lastColumnRelative, true, false, state.RefStyle, ref text);
 			WriteCollectionIndexer(ref state, ref text);
 			WriteSuffix(parent, ref text);
 		}
@@ -187,9 +187,9 @@ internal partial class BondFunctions
 					return state.CursorInfo.GetCell(sheet.GetColumn(column), row);
 				}
 				state.IncrementErrorCount();
-				return WorksheetBase.ErrorCell(ref state, ValueError.NA);
+				return WorksheetBase.ErrorColumn(ref state, ValueError.NA);
 			}
-			return WorksheetBase.ErrorCell(ref state, ValueError.Value);
+			return WorksheetBase.ErrorColumn(ref state, ValueError.Value);
 		}
 
 		/// <summary>
@@ -270,7 +270,7 @@ internal partial class BondFunctions
 		/// </summary>
 		protected override Expression CloneWithKind(ref CalculationEngine.CellRefContext context, Criteria.CriteriaOperator kind)
 		{
-			return context.Calculator().CreateRangeNode(kind, context.Target(), RowStart, IsRowStartRelative(), ColStart, IsColStartRelative(), RowEnd, IsRowEndRelative(), ColEnd, IsColEndRelative(), context.Reference());
+			return context.Calculator.CreateRangeNode(kind, context.Target, RowStart, IsRowStartRelative(), ColStart, IsColStartRelative(), RowEnd, IsRowEndRelative(), ColEnd, IsColEndRelative(), context.Reference);
 		}
 	}
 
@@ -565,9 +565,9 @@ internal partial class BondFunctions
 		}
 		internal override Expression.ExpressionResult EvaluateArguments(ref CalculationEngine.EvalState state, int index, OperandRank rank)
 		{
-			SetArgumentIndex(ref state, index);
-			// When the area cannot fill directly, the caller is asked for both array and cell
-			// handling.
+			ResolveBounds(ref state);
+			// The bounds are resolved as for ApplyRangeResult. When the area cannot fill directly,
+			// the caller is asked for both array and cell handling.
 			if (area.TryFill(ref state, this, rank))
 			{
 				return Expression.ExpressionResult.Complete;
@@ -680,12 +680,12 @@ internal partial class BondFunctions
 					return GetCellFromSheet(ref state, sheet);
 				}
 			}
-			return WorksheetBase.ErrorCell(ref state, ValueError.Ref);
+			return WorksheetBase.ErrorColumn(ref state, ValueError.Ref);
 		}
 
 		protected override Expression CloneWithKind(ref CalculationEngine.CellRefContext context, Criteria.CriteriaOperator kind)
 		{
-			return context.Calculator().CreateRangeNode(kind, area, GetRowStart(), IsRowStartRelative(), GetColStart(), IsColStartRelative(), GetRowEnd(), IsRowEndRelative(), GetColEnd(), IsColEndRelative(), context.Reference());
+			return context.Calculator.CreateRangeNode(kind, area, GetRowStart(), IsRowStartRelative(), GetColStart(), IsColStartRelative(), GetRowEnd(), IsRowEndRelative(), GetColEnd(), IsColEndRelative(), context.Reference);
 		}
 	}
 

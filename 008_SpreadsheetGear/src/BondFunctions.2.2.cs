@@ -250,7 +250,8 @@ internal partial class BondFunctions
 				result.WriteRecord(ref state, ref sink);
 				return;
 			}
-			state.SetError(ref sink, ValueError.NA);
+			state.SetError(ValueError.NA);
+			state.ᜃ(ref sink);
 		}
 		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
@@ -378,9 +379,22 @@ internal partial class BondFunctions
 		{
 			return HashUtil.CombineTwo(inner.GetHashCode(), 29);
 		}
+		/// <summary>
+		/// The file format's parenthesis token follows its operand and carries no value class, so
+		/// type conversions pass through to the operand (ConvertOperandType).
+		/// </summary>
 		internal ParenthesesNode(Expression inner)
-			: base(inner.GetNodeKind(), inner)
+			: base(Criteria.CriteriaOperator.Paren, inner)
 		{
+		}
+
+		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			this.BeginFormat(parent, ref text);
+			text.Append('(');
+			inner.Compare(ref state, this, ref text);
+			text.Append(')');
+			this.EndFormat(parent, ref text);
 		}
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{

@@ -39,7 +39,7 @@ internal partial class BondFunctions {
       // follows the loop and is not made before it.
       cursor.ᜋ();
       // The function is resolved from the cursor, not from a name in args.
-      ExtendedFunction function = CalculationEngine.fju.ean(cursor);
+      ExtendedFunction function = CalculationEngine.fju.Lookup(cursor);
       if (function == null)
         return null;
       // MinArgs and MaxArgs are both inclusive. The count check runs before the switch, so no

@@ -321,6 +321,12 @@ internal partial class BondFunctions
         }
       }
 
+      /// <summary>The function whose name stands at the cursor, or null (the indexer).</summary>
+      internal ExtendedFunction Lookup(FormatCursor cursor)
+      {
+        return this[cursor];
+      }
+
       internal void Add(ATFuncNum id, Int32 minArgs, Int32 maxArgs, ChannelIndex returnClass, ChannelIndex repeatArgClass, ChannelIndex[] argClasses)
       {
         Add(new ExtendedFunction(id, minArgs, maxArgs, returnClass, repeatArgClass, argClasses));
@@ -413,6 +419,12 @@ internal partial class BondFunctions
           cursor.ᜂ(start);
           return null;
         }
+      }
+
+      /// <summary>The built-in function whose name stands at the cursor, or null (the indexer).</summary>
+      internal FunctionEntry Lookup(FormatCursor cursor)
+      {
+        return this[cursor];
       }
 
       internal void Add(FunctionEntry entry)

@@ -95,19 +95,31 @@ internal partial class BondFunctions
 			{
 				collector.Collect(ref state);
 			}
-			state.Tokens.AddOperator(this.Operator());
-			// The reference counts as one more argument on top of the explicit ones.
-			state.Tokens.AddArgumentCount(this.ArgumentCount() + 1);
-			state.Tokens.AddFlags(this.TokenFlags());
+		}
+
+		/// <summary>
+		/// The file format's add-in call: the name the call goes to (Reference), the arguments,
+		/// then the variable call token with function number 255. The name counts as one more
+		/// argument on top of the explicit ones.
+		/// </summary>
+		internal override void WriteBinary(ref CalculationEngine.EvalState state)
+		{
+			this.Reference.WriteBinary(ref state);
+			int count = this.ArgumentCount();
+			for (int index = 0; index < count; index++)
+			{
+				this.GetArgument(index).WriteBinary(ref state);
+			}
+			BondFunctions.Expression.WriteFunctionToken(ref state, this.Operator(), count + 1, 255);
 		}
 
 		protected override void Dereference(ref CalculationEngine.EvalState state, ref CharBuffer buffer)
 		{
 			// The current reference node is set only while the reference writes its value and is
 			// cleared afterwards, so nested writes can see which node is dereferencing.
-			state.CurrentReferenceNode = this;
+			state.LastOperand = this;
 			this.Reference.WriteValue(ref state, null, ref buffer);
-			state.CurrentReferenceNode = null;
+			state.LastOperand = null;
 		}
 	}
 

@@ -381,7 +381,7 @@ internal partial class BondFunctions {
 		internal override void WriteBinary(ref CalculationEngine.EvalState state) {
 			state.PreviousToken.WriteTokenKind(this.GetNodeKind());
 			// After the token kind, the error is written as a single byte code.
-			state.PreviousToken.WriteByte((int)Worksheet2.GetErrorCode(this.error));
+			state.PreviousToken.WriteByte(BondFunctions.ArrayResult.ErrorCode(this.error));
 		}
 	}
 	

@@ -4,94 +4,76 @@ internal partial class BondFunctions
     {
         /// <summary>
         /// Averages the cells of range whose entries meet criteriaOperand, taking the values from
-        /// averageRange when it is given, and writes either the mean or a Div0 error into result.
-        /// state.RangeState is reset for the call and put back before returning, on every path.
+        /// averageRange when it is given (it takes the size of range from its own first cell,
+        /// clamped to the sheet edge), and writes either the mean or #DIV/0! into result. Only
+        /// numbers are averaged; with no matched number the result is #DIV/0!.
         /// </summary>
         private void AccumulateRange(ref CalculationEngine.EvalState state, BondFunctions.Operand range, BondFunctions.Operand criteriaOperand, BondFunctions.Operand averageRange, BondFunctions.NumericResult result)
         {
-            // Saved because both the reset below and the accumulation during the column visits
-            // change RangeState.
-            CalculationEngine.EvalState.aac savedState = state.RangeState;
-            state.RangeState.ᜀ();
-            // The bounds are inclusive, so a range with erw 4 and erx 6 spans 3 rows.
-            int rows = range.erx - range.erw + 1;
-            int columns = range.ert - range.ers + 1;
-            // The average range takes its size from range but starts at its own corner, so its
-            // extent is clamped to the sheet edge of 1048576 rows and 16384 columns.
+            if (state.HasError())
+            {
+                return;
+            }
+            CalculationEngine.CriteriaMatcher matcher = BondFunctions.PrepareCriteria(ref state, criteriaOperand);
+            state.ClearError();
+            int rows;
+            int columns;
+            BondFunctions.Operand cells = BondFunctions.ReadGrid(ref state, range, out rows, out columns);
+            BondFunctions.Operand values = null;
             if (averageRange != null)
             {
-                if (averageRange.erw + rows > 0x100000)
+                BondFunctions.Operand sized = averageRange;
+                if (averageRange.IsReference())
                 {
-                    // Example: an averageRange.erw of 1048570 with 10 rows gives 1048576 - 1048570
-                    // = 6 rows, the last one at index 1048575.
-                    rows = 1048576 - averageRange.erw;
+                    sized = new BondFunctions.Operand();
+                    sized.SetReference(averageRange, averageRange.erw, averageRange.ers, System.Math.Min(averageRange.erw + rows - 1, BondFunctions.LastRowIndex), System.Math.Min(averageRange.ers + columns - 1, BondFunctions.LastColumnIndex));
                 }
-                if (averageRange.ers + columns > 0x4000)
-                {
-                    // The same clamp for columns: an ers of 16380 with 10 columns leaves 4.
-                    columns = 16384 - averageRange.ers;
-                }
+                int valueRows;
+                int valueColumns;
+                values = BondFunctions.ReadGrid(ref state, sized, out valueRows, out valueColumns);
+                rows = System.Math.Min(rows, valueRows);
+                columns = System.Math.Min(columns, valueColumns);
             }
-            // After an earlier error nothing is written to result here; only RangeState is put
-            // back.
-            if (state.HasNoError())
+            if (state.HasError())
             {
-                // The visitor is a value type. It is passed by ref to every column visit below, so
-                // its count and offset persist in this local. Passing it by value would drop
-                // everything it counted.
-                CalculationEngine.RangeVisitor visitor = default(CalculationEngine.RangeVisitor);
-                visitor.criteria.ᜀ(ref state, criteriaOperand, false, (CodeMap.EvalOptions)2);
-                visitor.Initialize(range, averageRange, false, true);
-                int skipped = range.esn();
-                // The column count shrinks by range.esn() only when the criteria's ᜆ flag is
-                // false.
-                if ((skipped != 0) && !visitor.criteria.ᜆ)
+                result.SetError(state.GetError());
+                return;
+            }
+            BondFunctions.NumericResult cell = new BondFunctions.NumericResult();
+            BondFunctions.NumericResult value = new BondFunctions.NumericResult();
+            double count = 0.0;
+            double sum = 0.0;
+            for (int r = 0; r < rows; r++)
+            {
+                for (int c = 0; c < columns; c++)
                 {
-                    columns -= skipped;
-                    if (averageRange != null)
+                    cells.CopyElementTo(ref state, r, c, cell);
+                    if (!BondFunctions.MeetsCriteria(ref state, ref matcher, cell))
                     {
-                        // available is the average range's width, capped at the remaining columns,
-                        // less what FindLastMatch reports over that span. columns then takes the
-                        // smaller of the two. For example, ers 2 and ert 9 give 8, capped to 5; a
-                        // FindLastMatch result of 2 leaves 3 columns.
-                        int start = averageRange.ers;
-                        int available = (averageRange.ert - start) + 1;
-                        if (available > columns)
-                        {
-                            available = columns;
-                        }
-                        available -= averageRange.ᜀ().FindLastMatch(averageRange.erw, start, averageRange.erx, (start + available) - 1);
-                        if (available < columns)
-                        {
-                            columns = available;
-                        }
+                        continue;
+                    }
+                    if (values != null)
+                    {
+                        values.CopyElementTo(ref state, r, c, value);
+                    }
+                    else
+                    {
+                        cell.CopyValueTo(value);
+                    }
+                    if (value.IsNumber())
+                    {
+                        sum += value.GetNumber();
+                        count++;
                     }
                 }
-                // Both are set once, from the range's row bounds, before any column is visited.
-                state.EvalDepth = range.erw;
-                state.RecursionLevel = range.erx;
-                // The loop writes visitor.offset itself, so each visit sees its column's offset
-                // from range.ers.
-                for (visitor.offset = 0; visitor.offset < columns; visitor.offset++)
-                {
-                    range.ᜀ().dix(range.ers + visitor.offset).ᜀ(ref state, ref visitor);
-                }
-                // A zero count gives Div0 instead of a double division by zero, which would
-                // produce NaN or infinity.
-                if (visitor.count > 0.0)
-                {
-                    // The mean is the value of RangeState.ᜀ divided by the number of matched
-                    // cells.
-                    result.ᜁ(state.RangeState.ᜀ(ref state) / visitor.count);
-                }
-                else
-                {
-                    state.SetError(SpreadsheetGear.ValueError.Div0);
-                    result.ᜃ(state.GetError());
-                }
             }
-            // Reached from both the success branch and the error branch.
-            state.RangeState = savedState;
+            if (count > 0.0)
+            {
+                result.SetCheckedNumber(ref state, sum / count);
+                return;
+            }
+            state.SetError(SpreadsheetGear.ValueError.Div0);
+            result.SetError(state.GetError());
         }
     }
 
@@ -499,8 +481,9 @@ internal partial class BondFunctions
         }
     }
     /// <summary>
-    /// Takes exactly 3 arguments. A true third argument selects state.SafeAtan2 and a false one
-    /// selects state.ᜂ. The second argument always passes through state.ᜍ first.
+    /// CHISQ.DIST(x, degrees, cumulative). Takes exactly 3 arguments. A true third argument
+    /// selects the left tail and a false one the density. The degrees always pass through
+    /// ChiSquare.Degrees first.
     /// </summary>
     internal class ChiSqDistFunction : BondFunctions.ArgumentEvaluator
     {
@@ -525,10 +508,10 @@ internal partial class BondFunctions
                 // The flag in the third argument is evaluated before the first two arguments.
                 if (BondFunctions.EvaluateBool(ref state, this.epd[2]))
                 {
-                    ((BondFunctions.NumericResult)target).ᜁ(state.SafeAtan2(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                    ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.LeftTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(state.ᜂ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.Density(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
         }
 
@@ -600,10 +583,10 @@ internal partial class BondFunctions
                 // The flag frame is index + 2 and is read before the other two frames.
                 if (BondFunctions.EvaluateCriteriaBool(ref state, state.GetFrames()[index + 2]))
                 {
-                    result.ᜁ(state.SafeAtan2(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), state.ᜍ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
+                    result.ᜁ(BondFunctions.ChiSquare.LeftTail(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
                     return;
                 }
-                result.ᜁ(state.ᜂ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), state.ᜍ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
+                result.ᜁ(BondFunctions.ChiSquare.Density(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
             }
         }
 
@@ -613,11 +596,11 @@ internal partial class BondFunctions
             {
                 if (BondFunctions.EvaluateBool(ref state, this.epd[2]))
                 {
-                    sink.ᜀ(ref state, state.SafeAtan2(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                    sink.ᜀ(ref state, BondFunctions.ChiSquare.LeftTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
                 }
                 else
                 {
-                    sink.ᜀ(ref state, state.ᜂ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                    sink.ᜀ(ref state, BondFunctions.ChiSquare.Density(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
                 }
             }
             else
@@ -632,16 +615,16 @@ internal partial class BondFunctions
             {
                 if (BondFunctions.EvaluateBool(ref state, this.epd[2]))
                 {
-                    return state.SafeAtan2(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1])));
+                    return BondFunctions.ChiSquare.LeftTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1])));
                 }
-                return state.ᜂ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1])));
+                return BondFunctions.ChiSquare.Density(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1])));
             }
             return 0.0;
         }
     }
     /// <summary>
-    /// Takes exactly 2 arguments: the first is passed as is and the second through state.ᜍ, both to
-    /// state.ᜀ.
+    /// CHISQ.DIST.RT(x, degrees): takes exactly 2 arguments, the x as is and the degrees through
+    /// ChiSquare.Degrees, both to ChiSquare.RightTail.
     /// </summary>
     internal class ChiSqDistRtFunction : BondFunctions.ArgumentEvaluator
     {
@@ -660,7 +643,7 @@ internal partial class BondFunctions
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
             {
-                ((BondFunctions.NumericResult)target).ᜁ(state.ᜀ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.RightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
         }
 
@@ -729,7 +712,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                result.ᜁ(state.ᜀ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), state.ᜍ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
+                result.ᜁ(BondFunctions.ChiSquare.RightTail(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
             }
         }
 
@@ -737,7 +720,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                sink.ᜀ(ref state, state.ᜀ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                sink.ᜀ(ref state, BondFunctions.ChiSquare.RightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
             else
             {
@@ -749,13 +732,13 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                return state.ᜀ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1])));
+                return BondFunctions.ChiSquare.RightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1])));
             }
             return 0.0;
         }
     }
     /// <summary>
-    /// Takes exactly 2 arguments, passed to state.ᜄ, with the second going through state.ᜍ first.
+    /// CHISQ.INV(probability, degrees): ChiSquare.Inverse, with the degrees through ChiSquare.Degrees first.
     /// </summary>
     internal class ChiSqInvFunction : BondFunctions.ArgumentEvaluator
     {
@@ -774,7 +757,7 @@ internal partial class BondFunctions
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
             {
-                ((BondFunctions.NumericResult)target).ᜁ(state.ᜄ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.Inverse(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
         }
 
@@ -843,7 +826,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                result.ᜁ(state.ᜄ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), state.ᜍ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
+                result.ᜁ(BondFunctions.ChiSquare.Inverse(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
             }
         }
 
@@ -851,7 +834,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                sink.ᜀ(ref state, state.ᜄ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                sink.ᜀ(ref state, BondFunctions.ChiSquare.Inverse(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
             else
             {
@@ -863,13 +846,13 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                return state.ᜄ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1])));
+                return BondFunctions.ChiSquare.Inverse(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1])));
             }
             return 0.0;
         }
     }
     /// <summary>
-    /// Takes exactly 2 arguments, passed to state.ᜃ, with the second going through state.ᜍ first.
+    /// CHISQ.INV.RT(probability, degrees): ChiSquare.InverseRightTail, with the degrees through ChiSquare.Degrees first.
     /// </summary>
     internal class ChiSqInvRtFunction : BondFunctions.ArgumentEvaluator
     {
@@ -888,7 +871,7 @@ internal partial class BondFunctions
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
             {
-                ((BondFunctions.NumericResult)target).ᜁ(state.ᜃ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.InverseRightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
         }
 
@@ -957,7 +940,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                result.ᜁ(state.ᜃ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), state.ᜍ(BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
+                result.ᜁ(BondFunctions.ChiSquare.InverseRightTail(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]))));
             }
         }
 
@@ -965,7 +948,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                sink.ᜀ(ref state, state.ᜃ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                sink.ᜀ(ref state, BondFunctions.ChiSquare.InverseRightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
             else
             {
@@ -977,7 +960,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 2))
             {
-                return state.ᜃ(BondFunctions.EvaluateDouble(ref state, this.epd[0]), state.ᜍ(BondFunctions.EvaluateDouble(ref state, this.epd[1])));
+                return BondFunctions.ChiSquare.InverseRightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1])));
             }
             return 0.0;
         }

@@ -220,6 +220,63 @@ internal partial class BondFunctions
 			}
 		}
 
+		/// <summary>
+		/// Reads element (row, column) as WriteItem writes it: a type byte (0 empty, 1 number, 2
+		/// text of 16-bit length, 4 truth value, 16 error) and its data, eight bytes or the text.
+		/// </summary>
+		internal void ᜀ(int row, int column, RecordWriter reader)
+		{
+			NumericResult item = this.GetItem(row, column);
+			int type = reader.ReadByte();
+			switch (type)
+			{
+				case 1:
+					item.SetNumber(reader.ReadDoubleValue());
+					return;
+				case 2:
+				{
+					CharBuffer text = new CharBuffer();
+					reader.ᜀ(ref text);
+					item.SetText(ref text);
+					return;
+				}
+				case 4:
+					item.SetBoolean(reader.ReadByte() != 0);
+					reader.Skip(7);
+					return;
+				case 16:
+					item.SetError(ArrayResult.FromErrorCode(reader.ReadByte()));
+					reader.Skip(7);
+					return;
+				default:
+					item.SetEmpty();
+					reader.Skip(8);
+					return;
+			}
+		}
+
+		/// <summary>The error value of a file-format error code (ErrorCode); an unknown code is #N/A.</summary>
+		internal static ValueError FromErrorCode(int code)
+		{
+			switch (code)
+			{
+				case 0:
+					return ValueError.Null;
+				case 7:
+					return ValueError.Div0;
+				case 15:
+					return ValueError.Value;
+				case 23:
+					return ValueError.Ref;
+				case 29:
+					return ValueError.Name;
+				case 36:
+					return ValueError.Num;
+				default:
+					return ValueError.NA;
+			}
+		}
+
 		/// <summary>The file format's code of an error value (#NULL! 0, #DIV/0! 7 ... #N/A 42).</summary>
 		internal static int ErrorCode(ValueError error)
 		{

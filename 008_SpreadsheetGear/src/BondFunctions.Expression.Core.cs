@@ -452,7 +452,8 @@ internal partial class BondFunctions
 
 		/// <summary>
 		/// Writes the node in the file format's token order: the operands first, then the node's
-		/// own token.
+		/// own token. A function call (a node with a function number, Code) writes its call token
+		/// (WriteFunctionToken).
 		/// </summary>
 		internal virtual void WriteBinary(ref CalculationEngine.EvalState state)
 		{
@@ -460,7 +461,46 @@ internal partial class BondFunctions
 			{
 				this.GetChild(i).WriteBinary(ref state);
 			}
+			int code = this.Code();
+			if (code >= 0)
+			{
+				Expression.WriteFunctionToken(ref state, this.GetToken(), this.ChildCount(), code);
+				return;
+			}
 			state.PreviousToken.WriteToken(this.GetToken());
+		}
+
+		/// <summary>
+		/// The call token of function code with argumentCount operands before it, in the class of
+		/// token (value class when token has none): the fixed-argument form (the class bits with 1,
+		/// then the function number in two bytes) for a function the engine's table gives exactly
+		/// that many arguments, else the variable form (the class bits with 2, the argument count
+		/// in one byte, then the number). Add-in and ToolPak calls use number 255, their name being
+		/// the first operand.
+		/// </summary>
+		internal static void WriteFunctionToken(ref CalculationEngine.EvalState state, Criteria.CriteriaOperator token, int argumentCount, int code)
+		{
+			int valueClass = (int)token & 0x60;
+			if (valueClass == 0)
+			{
+				valueClass = 0x40;
+			}
+			bool fixedArguments = false;
+			FunctionEntry[] functions = CalculationEngine.Functions;
+			if (code != 255 && functions != null && code < functions.Length && functions[code] != null)
+			{
+				FunctionEntry entry = functions[code];
+				fixedArguments = entry.MinArgs == entry.MaxArgs && entry.MinArgs == argumentCount;
+			}
+			if (fixedArguments)
+			{
+				state.PreviousToken.WriteByte(valueClass | 0x01);
+				state.PreviousToken.WriteWord(code);
+				return;
+			}
+			state.PreviousToken.WriteByte(valueClass | 0x02);
+			state.PreviousToken.WriteByte(argumentCount & 0x7F);
+			state.PreviousToken.WriteWord(code);
 		}
 
 		/// <summary>A node taken into the engine's shared nodes: binds what it refers to.</summary>

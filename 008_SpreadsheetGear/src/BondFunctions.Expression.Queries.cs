@@ -36,6 +36,15 @@ internal partial class BondFunctions
 			return false;
 		}
 
+		/// <summary>
+		/// The formula is a data table over two inputs, a row and a column (the data table node
+		/// answers; see Area3DToken.IsTwoInput). A cell region is not extended across one.
+		/// </summary>
+		internal virtual bool IsSpanning()
+		{
+			return false;
+		}
+
 		/// <summary>The range of a data table's formula.</summary>
 		internal virtual Range2 Range()
 		{

@@ -435,6 +435,16 @@ internal partial class BondFunctions
 	/// </summary>
 	internal sealed class RangeVisitor : ExpressionBase
 	{
+		/// <summary>
+		/// What a walk over the cells gathers (Worksheet2.VisitCells): the numbers (functions 1, 2
+		/// and 4 to 11) or every cell that is not empty (3, COUNTA).
+		/// </summary>
+		internal enum VisitorMode
+		{
+			Numbers,
+			NonEmpty
+		}
+
 		private readonly CalcEngine book;
 
 		internal RangeVisitor(CalcEngine book, Criteria.CriteriaOperator op, Expression[] arguments)

@@ -683,3 +683,73 @@ internal partial class BondFunctions
 		}
 	}
 }
+
+internal partial class BondFunctions
+{
+	/// <summary>
+	/// The chi-squared distribution behind CHISQ.DIST, CHISQ.DIST.RT, CHISQ.INV and CHISQ.INV.RT.
+	/// Degrees are truncated first; fewer than 1 or more than 10^10 degrees is #NUM!.
+	/// </summary>
+	internal static class ChiSquare
+	{
+		internal static double Degrees(ref CalculationEngine.EvalState state, double degrees)
+		{
+			degrees = Math.Floor(degrees);
+			if (degrees >= 1.0 && degrees <= 1E10)
+			{
+				return degrees;
+			}
+			state.SetError(ValueError.Num);
+			return 1.0;
+		}
+
+		/// <summary>P(df / 2, x / 2); a negative x is #NUM!.</summary>
+		internal static double LeftTail(ref CalculationEngine.EvalState state, double x, double degrees)
+		{
+			if (x >= 0.0)
+			{
+				return NumericUnaryFunction.Checked(ref state, LogGamma.RegularizedGammaP(0.5 * x, 0.5 * degrees));
+			}
+			state.SetError(ValueError.Num);
+			return 0.0;
+		}
+
+		/// <summary>The density x^(df/2-1) e^(-x/2) / (2^(df/2) Gamma(df/2)); a negative x is #NUM!, as is x = 0 with 1 degree.</summary>
+		internal static double Density(ref CalculationEngine.EvalState state, double x, double degrees)
+		{
+			if (x >= 0.0)
+			{
+				return NumericUnaryFunction.Checked(ref state, LogGamma.GeneralizedGammaDensity(x, 0.5 * degrees, 2.0));
+			}
+			state.SetError(ValueError.Num);
+			return 0.0;
+		}
+
+		internal static double RightTail(ref CalculationEngine.EvalState state, double x, double degrees)
+		{
+			return up.RightTail(ref state, x, degrees);
+		}
+
+		/// <summary>The x whose left tail is probability; a probability outside [0, 1) is #NUM!.</summary>
+		internal static double Inverse(ref CalculationEngine.EvalState state, double probability, double degrees)
+		{
+			if (probability >= 0.0 && probability < 1.0)
+			{
+				return NumericUnaryFunction.Checked(ref state, 2.0 * LogGamma.InverseRegularizedGammaP(probability, 0.5 * degrees));
+			}
+			state.SetError(ValueError.Num);
+			return 0.0;
+		}
+
+		/// <summary>The x whose right tail is probability; a probability outside (0, 1] is #NUM!.</summary>
+		internal static double InverseRightTail(ref CalculationEngine.EvalState state, double probability, double degrees)
+		{
+			if (probability > 0.0 && probability <= 1.0)
+			{
+				return NumericUnaryFunction.Checked(ref state, 2.0 * LogGamma.InverseRegularizedGammaP(1.0 - probability, 0.5 * degrees));
+			}
+			state.SetError(ValueError.Num);
+			return 0.0;
+		}
+	}
+}

@@ -164,6 +164,47 @@ internal partial class BondFunctions
 				set { this.Code = (short)value; }
 			}
 
+			private CriteriaOperator rootClass;
+			private int attached;
+			private int row;
+
+			/// <summary>
+			/// The class the engine gives the root of an array formula before its tokens are
+			/// written (ArrayResult, the array class bits). Kept with the writer, not written: the
+			/// ARRAY record holds the formula's tokens as they are (see ReadArrayFormula).
+			/// </summary>
+			internal void ᜀ(CriteriaOperator rootClass)
+			{
+				this.rootClass = rootClass;
+			}
+
+			internal CriteriaOperator RootClass()
+			{
+				return this.rootClass;
+			}
+
+			/// <summary>The first of the two values the engine sets up for an array formula (1); kept, not written.</summary>
+			internal void Attach(int value)
+			{
+				this.attached = value;
+			}
+
+			internal int Attached()
+			{
+				return this.attached;
+			}
+
+			/// <summary>The second of the two values the engine sets up for an array formula (2); kept, not written.</summary>
+			internal void SetRow(int value)
+			{
+				this.row = value;
+			}
+
+			internal int Row()
+			{
+				return this.row;
+			}
+
 			/// <summary>A token's kind: its first byte.</summary>
 			internal void WriteToken(CriteriaOperator kind)
 			{

@@ -68,6 +68,23 @@ internal partial class BondFunctions
 		internal Expression[] epd;
 		protected short code;
 
+		/// <summary>
+		/// What the arguments need to be evaluated at rank: the argument at argumentIndex is asked
+		/// at argumentRank, the others at rank, and their answers are combined.
+		/// </summary>
+		internal Expression.ExpressionResult CollectReferences(ref CalculationEngine.EvalState state, int index, OperandRank rank, int argumentIndex, OperandRank argumentRank)
+		{
+			Expression.ExpressionResult result = Expression.ExpressionResult.Handled;
+			for (int i = 0; i < this.epd.Length; i++)
+			{
+				if (this.epd[i] != null)
+				{
+					result |= this.epd[i].EvaluateArguments(ref state, index, i == argumentIndex ? argumentRank : rank);
+				}
+			}
+			return result;
+		}
+
 		protected ExpressionBase(Criteria.CriteriaOperator op, FunctionFlags flags, Expression[] arguments, int code)
 			: base(op, flags, arguments.Length)
 		{

@@ -710,6 +710,20 @@ internal partial class BondFunctions
 				}
 			}
 
+			/// <summary>The index-th (from 0) of the names INames lists, in the order they are listed.</summary>
+			IName INames.this[int index]
+			{
+				get
+				{
+					List<NameReference> names = this.Listed();
+					if (index < 0 || index >= names.Count)
+					{
+						throw new ArgumentOutOfRangeException("index");
+					}
+					return names[index];
+				}
+			}
+
 			int INames.Count
 			{
 				get { return this.Listed().Count; }

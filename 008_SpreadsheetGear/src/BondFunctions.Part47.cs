@@ -807,7 +807,7 @@ internal partial class BondFunctions {
 						for (int column = 0; column < columns; column++) {
 							values.GetElement(ref state, row, column, (NumericResult)element);
 							if (element.IsNumber()) {
-								state.AccumulateNumber(element.Number);
+								this.PushNumber(ref state, element.Number);
 							}
 						}
 					}

@@ -278,9 +278,9 @@ internal partial class BondFunctions
 			if (alpha > 0.0 && alpha < 1.0 && standardDeviation > 0.0 && size > 0)
 			{
 				// Uses size - 1 degrees of freedom and scales by the standard error. For a
-				// deviation of 2 and a size of 4 this is the state factor times 2 / 2, with 3
+				// deviation of 2 and a size of 4 this is the two-tailed t quantile times 2 / 2, with 3
 				// degrees of freedom.
-				double interval = state.ᜀ(alpha, size - 1) * standardDeviation / Math.Sqrt((double)size);
+				double interval = wt.InverseT(ref state, alpha, size - 1) * standardDeviation / Math.Sqrt((double)size);
 				double magnitude = Math.Abs(interval);
 				if (magnitude <= 1.7976931348623157E+308)
 				{

@@ -297,11 +297,12 @@ double denominator;
 if (rate != 0d) {
 	double factor = global::DoubleMath.ᜁ(rate + 1d, periods);
 	denominator = ((type == 0d)?(1d - factor):((1d + rate) * (1d - factor)));
-	numerator = rate * state.ᜃ(futureValue, presentValue * factor);
+	// state.ᜌ(a, -b) is the sum a + b, 0 where it cancels to a residue of rounding.
+	numerator = rate * state.ᜌ(futureValue, -(presentValue * factor));
 }
 else {
 	denominator = periods;
-	numerator = - state.ᜃ(presentValue, futureValue);
+	numerator = - state.ᜌ(presentValue, -futureValue);
 }
 // A zero denominator gives Div0, for example rate 0 with periods 0, or a factor of exactly 1.
 if (denominator != 0d) {
@@ -800,7 +801,7 @@ if (rate != 0d) {
 	}
 }
 else {
-	result = - state.ᜃ(futureValue, payment * periods);
+	result = - state.ᜌ(futureValue, -(payment * periods));
 }
 double magnitude = System.Math.Abs(result);
 // Infinity and NaN become Num, and subnormal results become 0, as in ComputeAnnuity.

@@ -298,6 +298,33 @@ internal partial class BondFunctions
 			return 0.0;
 		}
 
+		/// <summary>
+		/// J of a non-integer order v at x &gt; 0 by its power series: the sum over k of (-1)^k
+		/// (x/2)^(2k+v) / (k! Gamma(k+v+1)), each term taken through logarithms so that large
+		/// factorials do not overflow.
+		/// </summary>
+		private static double FractionalJ(double order, double x)
+		{
+			double logHalfX = Math.Log(0.5 * x);
+			double sum = 0.0;
+			for (int k = 0; k < 500; k++)
+			{
+				int sign;
+				double logGamma = LogGamma.LogGammaWithSign(k + order + 1.0, out sign);
+				double term = Math.Exp((2.0 * k + order) * logHalfX - LogGamma.LogGamma2(k + 1.0) - logGamma) * sign;
+				if ((k & 1) == 1)
+				{
+					term = -term;
+				}
+				sum += term;
+				if (k > x && Math.Abs(term) <= 1E-17 * Math.Abs(sum))
+				{
+					break;
+				}
+			}
+			return sum;
+		}
+
 		private double ComputeYFractional(ref CalculationEngine.EvalState state, double order, double x)
 		{
 			// Integer orders go through Y0/Y1 and recurrence. Non-integer orders use (cos(pi v)
@@ -307,7 +334,7 @@ internal partial class BondFunctions
 				return ComputeYInteger(ref state, (int)order, x);
 			}
 			double angle = Math.PI * order;
-			return (Math.Cos(angle) * BesselJFunction.ᜂ(ref state, order, x) - BesselJFunction.ᜂ(ref state, 0.0 - order, x)) / Math.Sin(angle);
+			return (Math.Cos(angle) * FractionalJ(order, x) - FractionalJ(0.0 - order, x)) / Math.Sin(angle);
 		}
 
 		/// <summary>

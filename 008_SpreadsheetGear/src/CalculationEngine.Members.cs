@@ -293,6 +293,15 @@ internal sealed partial class CalculationEngine : CalcBase
 		this.RequestRecalculation(all);
 	}
 
+	/// <summary>
+	/// What formulas looked up by name (a sheet's name in INDIRECT text): after a rename they are
+	/// calculated again (Invalidate).
+	/// </summary>
+	internal CalculationEngine NameIndex
+	{
+		get { return this; }
+	}
+
 	/// <summary>A workbook joined the set: its formulas are calculated at the next refresh.</summary>
 	internal void ᜋ()
 	{

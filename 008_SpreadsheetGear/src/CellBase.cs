@@ -83,11 +83,6 @@ internal abstract class CellBase
             this.area = area;
         }
 
-        internal StatusArea GetArea()
-        {
-            return area;
-        }
-
         internal void ᜀ(EditMode mode)
         {
             this.mode = mode;
@@ -347,13 +342,21 @@ internal abstract class CellBase
         EditState state = new EditState(context.ᜏ(), true, -1);
         ShapeOwner owner = ᜉ();
         IRange cell = Window.ActiveCell;
-        if (cellEditor != null && owner != null && cell != null)
+        ᜩ();
+        try
         {
-            cellEditor.Attach(new CellEditorBase.CellEditorContext(owner, cell, session.GetPanelContext(), state));
-            cellEditor.Show();
+            if (cellEditor != null && owner != null && cell != null)
+            {
+                cellEditor.Attach(new CellEditorBase.CellEditorContext(owner, cell, session.GetPanelContext(), state));
+                cellEditor.Show();
+            }
+            if (linkedEditor != null)
+                linkedEditor.OnTextEditorOperationCompleted(state);
         }
-        if (linkedEditor != null)
-            linkedEditor.OnTextEditorOperationCompleted(state);
+        finally
+        {
+            ᜪ();
+        }
     }
 
     /// <summary>
@@ -362,11 +365,19 @@ internal abstract class CellBase
     internal void ᥠ()
     {
         shown = false;
-        if (cellEditor != null)
+        ᜩ();
+        try
         {
-            cellEditor.ResetEditor();
-            if (cellEditor.IsAttached)
-                cellEditor.Detach();
+            if (cellEditor != null)
+            {
+                cellEditor.ResetEditor();
+                if (cellEditor.IsAttached)
+                    cellEditor.Detach();
+            }
+        }
+        finally
+        {
+            ᜪ();
         }
         CellContext ended = context;
         context = null;
@@ -422,10 +433,19 @@ internal abstract class CellBase
             sender = null;
         int caret = context.ᜎ().GetCaret();
         EditState state = new EditState(context.ᜏ(), true, caret);
-        if (cellEditor != null && cellEditor.IsAttached)
-            cellEditor.SetEditState(sender, state);
-        if (linkedEditor != null && !object.ReferenceEquals(sender, linkedEditor.TextEditor))
-            linkedEditor.OnTextEditorOperationCompleted(state);
+        // The editors echo the text they are given; the echo is not typing.
+        ᜩ();
+        try
+        {
+            if (cellEditor != null && cellEditor.IsAttached)
+                cellEditor.SetEditState(sender, state);
+            if (linkedEditor != null && !object.ReferenceEquals(sender, linkedEditor.TextEditor))
+                linkedEditor.OnTextEditorOperationCompleted(state);
+        }
+        finally
+        {
+            ᜪ();
+        }
     }
 
     internal CommandManager ᜊ()

@@ -120,11 +120,10 @@ internal class InlineEditor
             attached.Detach();
     }
 
-    internal bool IsAttached()
-    {
-        return source != null;
-    }
-
+    /// <summary>
+    /// How the sheet shows the cells pointed at: dimmed while its window is inactive, highlighted
+    /// while the window is active but another control has the focus, with or without the headers.
+    /// </summary>
     internal void SetInactive(bool value)
     {
         inactive = value;
@@ -148,11 +147,11 @@ internal class InlineEditor
     /// <summary>
     /// The cells pointed at: their reference (relative, with the sheet's name when it is not the
     /// sheet the formula is typed on, areas joined by the list separator) replaces the token, and
-    /// the caret goes after it. Nothing is written while the window is inactive.
+    /// the caret goes after it.
     /// </summary>
     internal void SetSelection(CellSpanList areas)
     {
-        if (source == null || inactive || areas == null || areas.Count() == 0)
+        if (source == null || areas == null || areas.Count() == 0)
             return;
         IWorksheet sheet = source.Worksheet();
         if (sheet == null)

@@ -825,7 +825,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
     /// <summary>Prints a worksheet range over one or more pages.</summary>
     internal class RangePrinter :
         PrintLayoutBase,
-        IGridView
+        IPaneHost
     {
         private readonly List<PaneModel> _slots;
         private readonly CellCache _cellCache;
@@ -1406,211 +1406,193 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
             this.CurrentSlot.Render(graphics);
         }
 
-        TextMetrics IGridView.GetTextMetrics()
+        TextMetrics IPaneHost.AcquireDrawContext()
         {
             return base.DrawingSurface.GetOwner();
         }
 
-        void IGridView.Invalidate()
+        void IPaneHost.ReleaseDrawContext()
         {
         }
 
-        bool IGridView.DisplayFormulas
-        {
-            get { return false; }
-        }
-
-        bool IGridView.DisplayZeros
-        {
-            get { return this.Worksheet.WindowInfo.DisplayZeros; }
-        }
-
-        int IGridView.LeftColumn
-        {
-            get
-            {
-                switch (_area)
-                {
-                    case PageArea.Corner:
-                    case PageArea.TitleColumns:
-                        return _titleColumn;
-                    default:
-                        // Body pages never repeat title columns. From the title columns onward,
-                        // the body skips past them. Before them, it shows everything from the
-                        // current column.
-                        if (_column >= _titleColumn)
-                        {
-                            return Math.Max(_column, _titleColumn + _titleColumnCount);
-                        }
-
-                        return _column;
-                }
-            }
-
-            set
-            {
-            }
-        }
-
-        int IGridView.TopRow
-        {
-            get
-            {
-                switch (_area)
-                {
-                    case PageArea.Corner:
-                    case PageArea.TitleRows:
-                        return _titleRow;
-                    default:
-                        // Body pages likewise skip the title rows unless the page starts above
-                        // them.
-                        if (_row >= _titleRow)
-                        {
-                            return Math.Max(_row, _titleRow + _titleRowCount);
-                        }
-
-                        return _row;
-                }
-            }
-
-            set
-            {
-            }
-        }
-
-        bool IGridView.IsPrinting
-        {
-            get { return true; }
-        }
-
-        int IGridView.RightColumn
-        {
-            get
-            {
-                switch (_area)
-                {
-                    case PageArea.Corner:
-                    case PageArea.TitleColumns:
-                        return _titleColumn + _titleColumnCount - 1;
-                    default:
-                        // Manual column breaks end a page only when the width is not being fitted.
-                        // When it is fitted, the whole range is offered and zoom decides where it
-                        // splits.
-                        if (!this.PageSetup.FitToPages || this.PageSetup.FitToPagesWide == 0)
-                        {
-                            // The 16384 is passed as the search limit, which is the sheet's column
-                            // count, so a missing break falls back to the range's last column.
-                            return Math.Min(((Worksheet2)this.Worksheet).GetColumnBreaks().NextBreak(_column, 16384) - 1, _printRange.LastColumn());
-                        }
-
-                        return _printRange.LastColumn();
-                }
-            }
-        }
-
-        int IGridView.BottomRow
-        {
-            get
-            {
-                switch (_area)
-                {
-                    case PageArea.Corner:
-                    case PageArea.TitleRows:
-                        return _titleRow + _titleRowCount - 1;
-                    default:
-                        // The same applies to rows: breaks are honoured only when the height is
-                        // not being fitted, and 1048576 is the sheet's row count.
-                        if (!this.PageSetup.FitToPages || this.PageSetup.FitToPagesTall == 0)
-                        {
-                            return Math.Min(((Worksheet2)this.Worksheet).GetRowBreaks().NextBreak(_row, 1048576) - 1, _printRange.LastRow());
-                        }
-
-                        return _printRange.LastRow();
-                }
-            }
-        }
-
-        int IGridView.OriginColumn
-        {
-            get
-            {
-                switch (_area)
-                {
-                    case PageArea.Corner:
-                    case PageArea.TitleColumns:
-                        return _titleColumn;
-                    default:
-                        return _printRange.FirstColumn();
-                }
-            }
-        }
-
-        int IGridView.OriginRow
-        {
-            get
-            {
-                switch (_area)
-                {
-                    case PageArea.Corner:
-                    case PageArea.TitleRows:
-                        return _titleRow;
-                    default:
-                        return _printRange.FirstRow();
-                }
-            }
-        }
-
-        bool IGridView.ShowSelection
-        {
-            get { return false; }
-        }
-
-        CellCache IGridView.Cache
-        {
-            get { return _cellCache; }
-        }
-
-        CommentCollection IGridView.Comments
-        {
-            get { return null; }
-        }
-
-        RangeGroup IGridView.Selection
-        {
-            get { return null; }
-        }
-
-        IWorksheet IGridView.Worksheet
-        {
-            get { return this.Worksheet; }
-        }
-
-        IWorksheetWindowInfo IGridView.WindowInfo
-        {
-            get { return base.WindowInfo; }
-        }
-
-        int IGridView.Zoom
-        {
-            get { return _zoom; }
-        }
-
-        ShapeDecoration IGridView.CreateShapeDecoration(ShapeBase.ShapeCommand metrics, IShape shape)
-        {
-            return null;
-        }
-
-        ShapeDecoration IGridView.CreateShapeOverlay(ShapeBase.ShapeCommand metrics, IShape shape)
-        {
-            return null;
-        }
-
-        bool IGridView.IsShapeSelected(IShape shape)
+        bool IPaneHost.DisplayFormulas()
         {
             return false;
         }
 
-        void IGridView.GetGridlineSettings(out Color color, out int weight, out bool visible)
+        bool IPaneHost.DisplayZeros()
+        {
+            return this.Worksheet.WindowInfo.DisplayZeros;
+        }
+
+        int IPaneHost.GetScrollColumn()
+        {
+            switch (_area)
+            {
+                case PageArea.Corner:
+                case PageArea.TitleColumns:
+                    return _titleColumn;
+                default:
+                    // Body pages never repeat title columns. From the title columns onward,
+                    // the body skips past them. Before them, it shows everything from the
+                    // current column.
+                    if (_column >= _titleColumn)
+                    {
+                        return Math.Max(_column, _titleColumn + _titleColumnCount);
+                    }
+
+                    return _column;
+            }
+        }
+
+        void IPaneHost.SetScrollColumn(int column)
+        {
+        }
+
+        int IPaneHost.GetScrollRow()
+        {
+            switch (_area)
+            {
+                case PageArea.Corner:
+                case PageArea.TitleRows:
+                    return _titleRow;
+                default:
+                    // Body pages likewise skip the title rows unless the page starts above
+                    // them.
+                    if (_row >= _titleRow)
+                    {
+                        return Math.Max(_row, _titleRow + _titleRowCount);
+                    }
+
+                    return _row;
+            }
+        }
+
+        void IPaneHost.SetScrollRow(int row)
+        {
+        }
+
+        bool IPaneHost.CanScrollRows()
+        {
+            return true;
+        }
+
+        int IPaneHost.GetVisibleColumnCount()
+        {
+            switch (_area)
+            {
+                case PageArea.Corner:
+                case PageArea.TitleColumns:
+                    return _titleColumn + _titleColumnCount - 1;
+                default:
+                    // Manual column breaks end a page only when the width is not being fitted.
+                    // When it is fitted, the whole range is offered and zoom decides where it
+                    // splits.
+                    if (!this.PageSetup.FitToPages || this.PageSetup.FitToPagesWide == 0)
+                    {
+                        // The 16384 is passed as the search limit, which is the sheet's column
+                        // count, so a missing break falls back to the range's last column.
+                        return Math.Min(((Worksheet2)this.Worksheet).GetColumnBreaks().NextBreak(_column, 16384) - 1, _printRange.LastColumn());
+                    }
+
+                    return _printRange.LastColumn();
+            }
+        }
+
+        int IPaneHost.GetVisibleRowCount()
+        {
+            switch (_area)
+            {
+                case PageArea.Corner:
+                case PageArea.TitleRows:
+                    return _titleRow + _titleRowCount - 1;
+                default:
+                    // The same applies to rows: breaks are honoured only when the height is
+                    // not being fitted, and 1048576 is the sheet's row count.
+                    if (!this.PageSetup.FitToPages || this.PageSetup.FitToPagesTall == 0)
+                    {
+                        return Math.Min(((Worksheet2)this.Worksheet).GetRowBreaks().NextBreak(_row, 1048576) - 1, _printRange.LastRow());
+                    }
+
+                    return _printRange.LastRow();
+            }
+        }
+
+        int IPaneHost.GetFirstVisibleColumn()
+        {
+            switch (_area)
+            {
+                case PageArea.Corner:
+                case PageArea.TitleColumns:
+                    return _titleColumn;
+                default:
+                    return _printRange.FirstColumn();
+            }
+        }
+
+        int IPaneHost.GetFirstVisibleRow()
+        {
+            switch (_area)
+            {
+                case PageArea.Corner:
+                case PageArea.TitleRows:
+                    return _titleRow;
+                default:
+                    return _printRange.FirstRow();
+            }
+        }
+
+        bool IPaneHost.IsActive()
+        {
+            return false;
+        }
+
+        CellCache IPaneHost.GetSheetLayer()
+        {
+            return _cellCache;
+        }
+
+        SelectionModel IPaneHost.GetSelectionModel()
+        {
+            return null;
+        }
+
+        RangeGroup IPaneHost.GetRangeGroup()
+        {
+            return null;
+        }
+
+        IWorksheet IPaneHost.GetWorksheet()
+        {
+            return this.Worksheet;
+        }
+
+        IWorksheetWindowInfo IPaneHost.GetWindowInfo()
+        {
+            return base.WindowInfo;
+        }
+
+        int IPaneHost.GetZoom()
+        {
+            return _zoom;
+        }
+
+        ShapeFilter3 IPaneHost.BuildShapeLayer(ShapeBase.ShapeCommand metrics, IShape shape)
+        {
+            return null;
+        }
+
+        ShapeFilter3 IPaneHost.BuildShapeHandle(ShapeBase.ShapeCommand metrics, IShape shape)
+        {
+            return null;
+        }
+
+        bool IPaneHost.IsShapeVisible(IShape shape)
+        {
+            return false;
+        }
+
+        void IPaneHost.GetGridlineInfo(out Color color, out int weight, out bool visible)
         {
             color = SystemColors.WindowText;
             weight = -1;

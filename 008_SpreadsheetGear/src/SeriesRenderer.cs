@@ -795,9 +795,9 @@ internal abstract class SeriesRenderer
 				PointCollection points = this.SeriesOptions;
 				bool blanksAsZero = this.BlanksAsZero;
 				CellBounds bounds = this.ChartStyle.InnerBounds;
-				int centerX = (bounds.Left + bounds.Right) / 2;
-				int centerY = (bounds.Top + bounds.Bottom) / 2;
-				int radius = ArrayCopy.Abs(centerX - bounds.Left);
+				int centerX = (bounds.Left() + bounds.Right()) / 2;
+				int centerY = (bounds.Top() + bounds.Bottom()) / 2;
+				int radius = ArrayCopy.Abs(centerX - bounds.Left());
 				double explosion = view.Explosion;
 				// The pie shrinks so that a slice exploded by the series' percentage still fits in
 				// the plot. Example: explosion 25 gives scale 0.8, so a radius of 100 becomes 80.
@@ -1862,10 +1862,10 @@ internal abstract class SeriesRenderer
 								_label.SetPoint(labelView);
 								IFont font = textInfo.GetFont();
 								CellBounds bounds = plot.InnerBounds;
-								int top = bounds.Top;
-								int maxWidth = bounds.Width;
-								int maxHeight = bounds.Height;
-								int bottom = bounds.Bottom;
+								int top = bounds.Top();
+								int maxWidth = bounds.Width();
+								int maxHeight = bounds.Height();
+								int bottom = bounds.Bottom();
 								int orientation = labelView.Orientation;
 								_label.SetText(canvas, font, text, orientation, maxWidth, maxHeight, TextPass.DataLabel);
 								if (!textColor.IsEmpty)

@@ -485,7 +485,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		{
 			get
 			{
-				return run.GetRecorder().Segments()[run.GetIndex()].GetString(run.GetRecorder());
+				return run.GetRecorder().Entries()[run.GetIndex()].GetString(run.GetRecorder());
 			}
 		}
 
@@ -504,7 +504,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 		void IValue.GetText(StringBuilder sb)
 		{
-			run.GetRecorder().Segments()[run.GetIndex()].CopyTo(run.GetRecorder(), sb);
+			run.GetRecorder().Entries()[run.GetIndex()].CopyTo(run.GetRecorder(), sb);
 		}
 	}
 
@@ -693,6 +693,18 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				{
 					worksheet.RefreshCellShapes(A_1, A_0.Column);
 				}
+			}
+		}
+
+		/// <summary>
+		/// One reference less to the entry, from the cell at row of the column (see AddRef); a queued
+		/// change that held it is dropped.
+		/// </summary>
+		internal void ᜁ(Calculation2 A_0, int A_1, int A_2)
+		{
+			if (lockCount != 0)
+			{
+				lockCount--;
 			}
 		}
 
@@ -1396,7 +1408,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		}
 
 		[SpecialName]
-		internal DisplayFlags Kind()
+		internal CellFlags Kind()
 		{
 			return (CellFlags)kindFlag;
 		}

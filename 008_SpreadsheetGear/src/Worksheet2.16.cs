@@ -677,7 +677,7 @@ internal partial class Worksheet2
                   if (format.HorizontalAlignment() != HAlign.CenterAcrossSelection)
                   {
                     step.Load(columnKind, row);
-                    if (format.WrapText() && step.Kind != Calculation2.Down.Error && columnKind.Evaluate(ref step) == CalcResult.Text)
+                    if (format.WrapText() && step.Kind != Calculation2.EntryKind.Error && columnKind.Evaluate(ref step) == CalcResult.Text)
                     {
                       int angle = format.Rotation();
                       bool flag = Math.Abs(angle) == 90;

@@ -776,7 +776,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             {
                                 if (cellType == Calculation2.BlockKind.Formula)
                                 {
-                                    BondFunctions.Expression expression = column.store.formulas[cellIndex].GetExpression(column, row0);
+                                    BondFunctions.Expression expression = column.GetFormula(row0);
                                     if (isArrayFormula = expression.IsVolatileLeaf())
                                     {
                                         arrayRange = expression.GetArrayRange();

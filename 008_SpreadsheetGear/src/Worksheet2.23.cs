@@ -180,7 +180,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 									if (column < target.Count2())
 									{
 										beyond = false;
-										target.Columns2[column].InvalidateRange(firstRow + k, this.bounds.LastRow());
+										target.Columns2[column].ᜃ(firstRow + k, this.bounds.LastRow());
 									}
 									// Stops at the first column past both the columns array and
 									// Count2, since every later column is further past them.
@@ -277,7 +277,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							int column = firstColumn + k;
 							if (column < target.Columns2.Length)
 							{
-								target.Columns2[column].RemoveRange(firstRow, this.bounds.LastRow());
+								target.Columns2[column].ᜅ(firstRow, this.bounds.LastRow());
 							}
 							int slot, targetColumn, source;
 							// Column sort: the destination column's formulas and formats are saved
@@ -329,7 +329,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								}
 								if (sourceColumn < target.Columns2.Length)
 								{
-									target.Columns2[sourceColumn].RemoveRange(firstRow, this.bounds.LastRow());
+									target.Columns2[sourceColumn].ᜅ(firstRow, this.bounds.LastRow());
 								}
 								Calculation2 context = target.GetColumns(targetColumn)[targetColumn];
 								if (context.CopyCells(target.dix(sourceColumn), firstRow, firstRow, rowCount, rowCount, false, true, (BondFunctions.RangeShiftVisitor)null, false, false, true))

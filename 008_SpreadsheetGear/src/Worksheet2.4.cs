@@ -935,7 +935,7 @@ internal partial class Worksheet2
         while (columnCount != 0 && columns[columnCount - 1].LastIndex() < firstRow)
             columnCount--;
         int contextColumn = CellContexts.Length - 1;
-        Calculation2.MeasureState state = default(Calculation2.MeasureState);
+        Calculation2.CellPosition state = default(Calculation2.CellPosition);
         bool measureFormulas = metrics.IsAutoSized() && RenderSettings.MeasureFormulas();
         int next;
         do

@@ -537,7 +537,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	private int FindNearestVisibleColumn(int row, int col, int dir)
 	{
 		Calculation2 layout = dix(col);
-		bool startFlagged = layout.MoveCell(row);
+		bool startFlagged = layout.ᜈ(row);
 		bool firstTime = true;
 		int num1 = row;
 		for (;;)
@@ -549,7 +549,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				CellFlags.ᜀ(num2, out c1, out c2, out extra);
 				if ((extra & HiddenBit) == 0)
 				{
-					if (layout.MoveCell(num2))
+					if (layout.ᜈ(num2))
 					{
 						if (!startFlagged)
 						{
@@ -862,7 +862,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				{
 					if (c2 > Columns2.Length - 1)
 						c2 = Columns2.Length - 1;
-					while (i < c2 && !Columns2[i + 1].MoveCell(row))
+					while (i < c2 && !Columns2[i + 1].ᜈ(row))
 					{
 						if (object.ReferenceEquals(cell, columns[i + 1].ᜇ(row)))
 							++i;
@@ -886,7 +886,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				if (c2 > Columns2.Length - 1)
 					c2 = Columns2.Length - 1;
 				Calculation2.Cursor2 cs = default(Calculation2.Cursor2);
-				while (i < c2 && !Columns2[i + 1].SetResult(ref cs, row))
+				while (i < c2 && !Columns2[i + 1].ᜀ(ref cs, row))
 					++i;
 			}
 			lastCol = i;
@@ -1064,7 +1064,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	private bool IsRowFlagged(int row, int col)
 	{
 		if (col < Columns2.Length)
-			return Columns2[col].MoveCell(row);
+			return Columns2[col].ᜈ(row);
 		return false;
 	}
 

@@ -37,7 +37,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 // needed.
                 for (int j = this.dit.Length - 1; j >= firstColumn; j--)
                 {
-                    if (this.dit[j].GetLength() != 0)
+                    if (this.dit[j].ᜉ() != 0)
                     {
                         if (j + columnCount >= this.dit.Length)
                         {
@@ -305,7 +305,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         }
                     }
                 }
-                if (column < this.dit.Length && firstRow < this.dit[column].GetLength())
+                if (column < this.dit.Length && firstRow < this.dit[column].ᜉ())
                 {
                     this.dit[column].ᜋ(firstRow, rowShift);
                 }

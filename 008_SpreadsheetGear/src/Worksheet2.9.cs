@@ -300,7 +300,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// then copied into every column of the range.
 				this.GetColumns(colBegin)[colBegin].SetFormula(rowBegin, expression, true);
 				for (int i = colBegin; i <= colEnd; i++)
-					this.GetColumns(i)[i].FillFormula(expression, rowBegin, colBegin, true, rowBegin, rowEnd);
+					this.GetColumns(i)[i].FillRange(expression, rowBegin, colBegin, true, rowBegin, rowEnd);
 				this.SetRangeFlag(colBegin, colEnd, true);
 			}
 			finally

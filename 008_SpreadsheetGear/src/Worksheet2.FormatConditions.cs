@@ -52,7 +52,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             pendingReference.ៗ(context.ᜅ());
                             break;
                         case Calculation2.BlockKind.ᜂ:
-                            context.InvalidateRange()[Column3].ReadInlineString(context, position.Row(), Column3);
+                            context.ᜃ()[Column3].ᜁ(context, position.Row(), Column3);
                             break;
                         case Calculation2.BlockKind.ᜀ:
                             break;

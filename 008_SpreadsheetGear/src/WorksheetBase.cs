@@ -119,7 +119,7 @@ internal class WorksheetBase : CellStoreBase
 		{
 			return false;
 		}
-		return columns[column].SetResult(row, ref value);
+		return columns[column].ᜀ(row, ref value);
 	}
 
 	internal BondFunctions.Expression GetFormula(int row, int column)
@@ -136,7 +136,7 @@ internal class WorksheetBase : CellStoreBase
 	{
 		if (column < this.Columns2.Length)
 		{
-			return this.Columns2[column].SetValue(row, result, option);
+			return this.Columns2[column].ᜀ(row, result, option);
 		}
 		result.ema();
 		return false;
@@ -156,7 +156,7 @@ internal class WorksheetBase : CellStoreBase
 		{
 			return false;
 		}
-		return this.Columns2[column].SetValue(row, ref value, option);
+		return this.Columns2[column].ᜀ(row, ref value, option);
 	}
 
 	/// <summary>
@@ -220,7 +220,7 @@ internal class WorksheetBase : CellStoreBase
 		Calculation2[] columns = this.Columns2;
 		if (column < columns.Length)
 		{
-			return columns[column].SetResult(ref formula, row);
+			return columns[column].ᜀ(ref formula, row);
 		}
 		formula.fft = Calculation2.BlockKind.ᜄ;
 		return false;
@@ -348,7 +348,7 @@ internal class WorksheetBase : CellStoreBase
 		{
 			return false;
 		}
-		return this.Columns2[column].MoveCell(row);
+		return this.Columns2[column].ᜈ(row);
 	}
 
 	/// <summary>
@@ -370,7 +370,7 @@ internal class WorksheetBase : CellStoreBase
 		// Recording runs after the store, so it refers to the slot just written.
 		if (record && this.SheetHost.ᜮ())
 		{
-			this.SheetHost.ᜏ(row, column).ᜀ(ref cells.fck.igp[cells.ᜆ(row)]);
+			this.SheetHost.ᜏ(row, column).ᜀ(ref cells.Numbers.Items[cells.ᜆ(row)]);
 		}
 	}
 
@@ -388,7 +388,7 @@ internal class WorksheetBase : CellStoreBase
 				cells.SetValue(row, value, true);
 				if (record && this.SheetHost.ᜮ())
 				{
-					this.SheetHost.ᜏ(row, column).ᜀ(ref cells.fck.igp[cells.ᜆ(row)]);
+					this.SheetHost.ᜏ(row, column).ᜀ(ref cells.Numbers.Items[cells.ᜆ(row)]);
 				}
 			}
 			else
@@ -613,7 +613,7 @@ internal class WorksheetBase : CellStoreBase
 	{
 		if (column < this.Columns2.Length)
 		{
-			return this.Columns2[column].SetResult<T>(row, accessor);
+			return this.Columns2[column].ᜀ<T>(row, accessor);
 		}
 		return default(T);
 	}
@@ -622,7 +622,7 @@ internal class WorksheetBase : CellStoreBase
 	{
 		if (column < this.Columns2.Length)
 		{
-			this.Columns2[column].SetResult(row, handler);
+			this.Columns2[column].ᜀ(row, handler);
 		}
 	}
 
@@ -764,25 +764,25 @@ internal class WorksheetBase : CellStoreBase
 			{
 				BondFunctions.Operand operand = writer.etn;
 				Calculation2 cells = columns[column];
-				if (cells.SetValue(row, (BondFunctions.NumericResult)operand, false))
+				if (cells.ᜀ(row, (BondFunctions.NumericResult)operand, false))
 				{
 					// Adjacent columns for which ᜈ(row) holds are packed into this record. It
 					// holds the last column, the first column and the row, then a tagged value for
 					// each cell.
 					int lastColumn = column;
-					while (lastColumn + 1 < columnLimit && columns[lastColumn + 1].MoveCell(row))
+					while (lastColumn + 1 < columnLimit && columns[lastColumn + 1].ᜈ(row))
 					{
 						lastColumn++;
 					}
 					// count is the number of records written and is returned.
 					count++;
-					writer.ᜀ((RecordWriter.RecordWriterMode)90);
+					writer.ᜀ((RecordWriterMode)90);
 					writer.eul(lastColumn);
 					writer.eul(column);
 					writer.euq(row);
 					while (true)
 					{
-						switch (operand.esm())
+						switch (operand.GetKind())
 						{
 							case BondFunctions.OperandKind.Number2:
 							{
@@ -816,7 +816,7 @@ internal class WorksheetBase : CellStoreBase
 						{
 							break;
 						}
-						columns[column].SetValue(row, (BondFunctions.NumericResult)operand, false);
+						columns[column].ᜀ(row, (BondFunctions.NumericResult)operand, false);
 					}
 					writer.ᜊ();
 				}
@@ -854,7 +854,7 @@ internal class WorksheetBase : CellStoreBase
 			bool rowStarted = false;
 			for (int column = firstColumn; column < columnLimit; column++)
 			{
-				if (columns[column].SetValue(row, (BondFunctions.NumericResult)operand, false))
+				if (columns[column].ᜀ(row, (BondFunctions.NumericResult)operand, false))
 				{
 					// The row element opens on the row's first value, so rows without values emit
 					// nothing; its number is 1-based.
@@ -867,7 +867,7 @@ internal class WorksheetBase : CellStoreBase
 					writer.StartElement("cell");
 					reference = new Range2(row, column);
 					writer.WriteRangeAttribute("r", ref reference);
-					switch (operand.esm())
+					switch (operand.GetKind())
 					{
 						case BondFunctions.OperandKind.Number2:
 						{

@@ -119,7 +119,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase control)
 		{
-			(control as AlignmentPanel).ᜀ(alignment);
+			(control as AlignmentPanel).ApplyOptions(alignment);
 		}
 
 		internal AlignmentNode(TreeNavigationForm owner)

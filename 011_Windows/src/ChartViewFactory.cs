@@ -16,11 +16,11 @@ internal class ChartViewFactory : ChartViewBase
   /// <summary>
   /// Each call builds a new renderer and keeps no reference to it.
   /// </summary>
-  internal override IChartView CreateChartView( ChartDataSource dataSource )
+  internal override ShapeRenderer CreateChartView( TextMetrics dataSource )
   {
-    ShapeRenderer frameworkElement = new ShapeRenderer();
+    WpfShapeRenderer frameworkElement = new WpfShapeRenderer();
     // Both flags false keep the default scaling.
-    frameworkElement.ApplyDpi( dataSource, false, false );
+    frameworkElement.Attach( dataSource, false, false );
     return frameworkElement;
   }
 

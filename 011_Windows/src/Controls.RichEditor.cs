@@ -264,7 +264,7 @@ internal partial class CellEditor : ContentControl
 				TextFormatter formatter = context.GetTextFormatter();
 				TextRunWriter.ParagraphList paragraphs = ((DocumentSource)document).GetParagraphs();
 				TextFormat.TextFormatList formats = context.GetTextFormats(paragraphs);
-				FillFormat.FillFormatList fills = context.GetFillFormats(paragraphs);
+				ChartItem.ItemCollection fills = context.GetFillFormats(paragraphs);
 				SetTextOffset(context.GetTextOffset());
 				SetHandlingEvent(true);
 				if (IsRichText())

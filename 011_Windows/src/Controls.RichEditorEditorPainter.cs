@@ -38,7 +38,7 @@ internal partial class EditorPainter
 		if (GetWorkbookView().HasSheetPresenter && !GetWorkbookView().SheetPresenterElement.IsArrangeOverride)
 		{
 			GetLayoutContext().MarkDirty(LayoutChanges.Text);
-			GetWorkbookView().InvalidateGUI(CanvasClip.Full, InvalidateLayers.Editor, InvalidateOptions.None);
+			GetWorkbookView().InvalidateGUI(CellBounds.Full, InvalidateLayers.Editor, InvalidateOptions.None);
 		}
 	}
 
@@ -54,10 +54,10 @@ internal partial class EditorPainter
 		workbookView = null;
 	}
 
-	internal void SetEditState(CanvasClip clip)
+	internal void SetEditState(CellBounds clip)
 	{
 		// A relayout happens only when the clip actually changes.
-		if (CanEdit() && CanvasClip.AreDifferent(editClip, clip))
+		if (CanEdit() && CellBounds.AreDifferent(editClip, clip))
 		{
 			editClip = clip;
 			RefreshLayout();
@@ -70,8 +70,8 @@ internal partial class EditorPainter
 		// cleared and every dirty flag dropped.
 		if (CanEdit() && GetEditManager().GetActiveView() == GetWorkbookView())
 		{
-			FillFormat fill = null;
-			ILineFormat line = null;
+			ChartItem fill = null;
+			LineFormat line = null;
 			TextEditorCore textEditor = GetEditManager().GetTextEditor();
 			TextEditorCore.EditTarget editTarget = GetEditManager().GetEditTarget();
 			((IDocumentController)GetDocument()).Reset();

@@ -20,11 +20,11 @@ internal class BrushColorSource : BrushWrapper
 
     internal override SpreadsheetGear.Color Color
     {
-        get { return BrushConverter.ToColor(this.Brush); }
+        get { return SpreadsheetWpfConverter.ToSpreadsheetColor(this.Brush); }
     }
 }
 
-internal class WpfRenderer : ChartDataSource
+internal class WpfRenderer : TextMetrics
 {
     private FontInfo.FontInfoList textRuns;
     private FontInfo.TextRunKey runKey;
@@ -132,34 +132,34 @@ internal class WpfRenderer : ChartDataSource
         }
     }
 
-    internal override RenderState CreateState()
+    internal override ShapeData CreateLayout()
     {
-        return new TransformMatrix();
+        return new PathTransformBuilder();
     }
 
     /// <summary>
     /// After Release the measuring blocks and caches are null, so the renderer must not be used to
     /// measure again.
     /// </summary>
-    internal override void Release()
+    internal override void ReleaseLayout()
     {
-        base.Release();
+        base.ReleaseLayout();
         this.textRuns = null;
         this.runCache = null;
         this.measureBlock = null;
         this.altMeasureBlock = null;
     }
 
-    internal override int GetKnownColorIndex(SpreadsheetGear.Color.KnownColor knownColor)
+    internal override int GetColorIndex(SpreadsheetGear.Color.KnownColor knownColor)
     {
-        return BrushConverter.ToArgb(BrushConverter.FromKnownColor(knownColor));
+        return SpreadsheetWpfConverter.ToArgb(SpreadsheetWpfConverter.KnownColorToWpfColor(knownColor));
     }
 
     /// <summary>
     /// A sink on the context is reused only if it is a RunCapture owned by this renderer. Any other
     /// sink is detached and replaced, so the font is never read from another renderer's capture.
     /// </summary>
-    internal FontInfo GetTextRun(RunContext context)
+    internal FontInfo GetTextRun(FontSpec context)
     {
         RunSink sink = context.GetSink();
         if (sink != null)
@@ -174,65 +174,65 @@ internal class WpfRenderer : ChartDataSource
         return capture.GetFont();
     }
 
-    internal override int MeasureLineHeight(ElementKind kind, RunContext context)
+    internal override int GetTextWidth(ElementKind kind, FontSpec context)
     {
         FontInfo font = this.GetTextRun(context);
         // Insets always come from the cell metrics, whatever kind is passed in.
-        RunMetrics metrics = BrushConverter.GetRunMetrics(this, ElementKind.Cell, font);
+        RunMetrics metrics = SpreadsheetWpfConverter.GetRunMetrics(this, ElementKind.Cell, font);
         // Line height includes the top and bottom insets before conversion to pixels.
         double height = font.LineHeight() + (metrics.TopInset() + metrics.BottomInset());
         return base.ToPixels(height);
     }
 
-    internal override PictureData CreatePictureState(IPictureFormat pictureFormat)
+    internal override IImageHandle CreatePictureFill(IPictureFormat pictureFormat)
     {
-        System.Windows.Media.Imaging.BitmapSource bitmap = BrushConverter.GetBitmapSource(pictureFormat);
+        System.Windows.Media.Imaging.BitmapSource bitmap = SpreadsheetWpfConverter.CreateBitmapSource(pictureFormat);
         if (bitmap == null)
             return null;
-        return new BitmapPicture(bitmap);
+        return new ShapeAdapter(bitmap);
     }
 
-    internal override bool TryReadMetrics(byte[] data, out float left, out float top, out float right, out float bottom, out float horizontalDpi, out float verticalDpi)
+    internal override bool TryReadImageBounds(byte[] data, out float left, out float top, out float right, out float bottom, out float horizontalDpi, out float verticalDpi)
     {
         left = top = right = bottom = horizontalDpi = verticalDpi = 0f;
         // Metrics are never read from picture data here. Callers always get zeros and false.
         return false;
     }
 
-    internal override ShapeElement CreatePathShape()
+    internal override GeometryHandle CreateShape()
     {
         return this.WrapPath(new System.Windows.Shapes.Path());
     }
 
-    internal override ShapeElement CreateAutoShape(AutoShapeType autoShapeType)
+    internal override GeometryHandle CreateAutoShape(AutoShapeType autoShapeType)
     {
-        return this.WrapPath(BrushConverter.CreateAutoShapePath(autoShapeType));
+        return this.WrapPath(SpreadsheetWpfConverter.CreatePresetShapePath(autoShapeType));
     }
 
-    internal override ShapeElement CreateAutoShapeWithFlag(AutoShapeType autoShapeType, bool flag)
+    internal override GeometryHandle CreateAutoShapeOriented(AutoShapeType autoShapeType, bool flag)
     {
-        return this.WrapPath(BrushConverter.CreateAutoShapePath(autoShapeType, flag));
+        return this.WrapPath(SpreadsheetWpfConverter.CreateArcShapePath(autoShapeType, flag));
     }
 
-    internal override ShapeElement CreateShape(ShapeType shapeType)
+    internal override GeometryHandle CreateShapeOfType(ShapeType shapeType)
     {
-        return this.WrapPath(BrushConverter.CreateShapePath(shapeType));
+        return this.WrapPath(SpreadsheetWpfConverter.CreateLinePath(shapeType));
     }
 
     /// <summary>
     /// This assumes a bitmap can be built from the format. A null result would throw here, unlike
     /// CreatePictureState, which returns null instead.
     /// </summary>
-    internal override void GetPictureSize(IPictureFormat pictureFormat, out float width, out float height, out float horizontalDpi, out float verticalDpi)
+    internal override void GetPictureCrop(IPictureFormat pictureFormat, out float width, out float height, out float horizontalDpi, out float verticalDpi)
     {
-        System.Windows.Media.Imaging.BitmapSource bitmap = BrushConverter.GetBitmapSource(pictureFormat);
+        System.Windows.Media.Imaging.BitmapSource bitmap = SpreadsheetWpfConverter.CreateBitmapSource(pictureFormat);
         width = (float)bitmap.Width;
         height = (float)bitmap.Height;
         // WPF bitmap sizes are in device-independent units, so the DPI is always reported as 96.
         horizontalDpi = verticalDpi = 96f;
     }
 
-    internal override byte[] ConvertToPng(byte[] data)
+    internal override byte[] TransformImageBytes(byte[] data)
     {
         using (System.IO.MemoryStream input = new System.IO.MemoryStream(data))
         using (System.IO.MemoryStream output = new System.IO.MemoryStream())
@@ -247,7 +247,7 @@ internal class WpfRenderer : ChartDataSource
     }
 
     [System.Security.SecuritySafeCritical]
-    internal override void ApplyDefaultPrintSettings(IPageSetup iPageSetup)
+    internal override void ApplyPageSetup(IPageSetup iPageSetup)
     {
         // The cast yields null for any other IPageSetup implementation, and the calls below would
         // then throw, so callers must pass a PrintSettings.PageSetup.
@@ -283,32 +283,32 @@ internal class WpfRenderer : ChartDataSource
             pageSetup.Dpi = (ushort)defaultPrintQueue.DefaultPrintTicket.PageResolution.Y.Value;
     }
 
-    internal override void DrawTextRuns(TextDrawingContext drawingContext, bool flag, int index)
+    internal override void ApplyWorkbookItem(EvaluationContext drawingContext, bool flag, int index)
     {
         // Runs are always drawn at 96 DPI on both axes.
-        base.DrawRuns(drawingContext, flag, index, 96d, 96d);
+        base.Configure(drawingContext, flag, index, 96d, 96d);
     }
 
-    internal override void RenderChart(IChart chart)
+    internal override void ApplyChart(IChart chart)
     {
         new ChartViewFactory(chart).Render(this);
     }
 
-    internal override void MeasureText(ElementKind kind, string text, RunContext context, out double width, out double height)
+    internal override void MeasureText(ElementKind kind, string text, FontSpec context, out double width, out double height)
     {
         FontInfo font = this.GetTextRun(context);
         this.MeasureString(kind, font, text, false, false, 0d, 0d, out width, out height);
     }
 
-    internal override void MeasureTextWithWidth(ElementKind kind, string text, RunContext context, double constraintWidth, out double width, out double height)
+    internal override void MeasureTextAtWidth(ElementKind kind, string text, FontSpec context, double constraintWidth, out double width, out double height)
     {
         FontInfo font = this.GetTextRun(context);
         this.MeasureString(kind, font, text, false, true, constraintWidth, 0d, out width, out height);
     }
 
-    internal override MeasureResult LayoutText(ElementKind kind, TextStyle.Run[] runs, ref TextStyle style, TextLayoutRequest request, double maxWidth)
+    internal override TextSize MeasureRichText(ElementKind kind, CharBuffer.NumberSection[] runs, ref CharBuffer style, CellRecord request, double maxWidth)
     {
-        RunContext context = request.GetContext();
+        FontSpec context = request.GetContext();
         int flags = request.GetFlags();
         // The builder is created once and reused, with its cache kept between calls. Reset must
         // run before the new style, width and flags are applied.
@@ -321,11 +321,11 @@ internal class WpfRenderer : ChartDataSource
         this.runBuilder.SetStyle(ref style, runs, context);
         this.runBuilder.SetWidth(maxWidth);
         this.runBuilder.SetFlags(flags);
-        this.LayoutRunTarget(this.runBuilder);
-        return new MeasureResult(this.runBuilder.GetWidth(), this.runBuilder.GetHeight());
+        this.ApplyLineStyle(this.runBuilder);
+        return new TextSize(this.runBuilder.GetWidth(), this.runBuilder.GetHeight());
     }
 
-    internal override void LayoutRunTarget(RunLayoutTarget target)
+    internal override void ApplyLineStyle(CenterableCell target)
     {
         TextRun.Collection runs = target.GetRuns();
         // In a text frame, only rich cell text keeps a layout cache. Any other tag is removed, so
@@ -344,18 +344,18 @@ internal class WpfRenderer : ChartDataSource
         this.LayoutRun(target, fonts);
     }
 
-    internal override void MeasureTextBounds(ElementKind kind, string text, RunContext context, out double width, out double height)
+    internal override void MeasureTextExtent(ElementKind kind, string text, FontSpec context, out double width, out double height)
     {
         FontInfo font = this.GetTextRun(context);
         this.MeasureString(kind, font, text, true, true, 0d, 0d, out width, out height);
     }
 
-    internal void LayoutRun(RunLayoutTarget target, FontInfo.FontInfoList fonts)
+    internal void LayoutRun(CenterableCell target, FontInfo.FontInfoList fonts)
     {
         ElementKind kind = target.GetElementKind();
         TextRun.Collection runs = target.GetRuns();
-        FontInfo font = BrushConverter.GetLayoutFont(fonts);
-        RunMetrics metrics = BrushConverter.GetRunMetrics(this, kind, font);
+        FontInfo font = SpreadsheetWpfConverter.GetLayoutFont(fonts);
+        RunMetrics metrics = SpreadsheetWpfConverter.GetRunMetrics(this, kind, font);
         double horizontalInsets = metrics.LeftInset() + metrics.RightInset();
         double verticalInsets = metrics.TopInset() + metrics.BottomInset();
         double lineHeight = font.LineHeight();
@@ -412,7 +412,7 @@ internal class WpfRenderer : ChartDataSource
                         // A rotated box is shrunk so the rotated text still fits inside the
                         // unrotated bounds, unless the target keeps its bounds as given.
                         if (rotated && !target.KeepsBounds())
-                            GradientMath.FitRotated(rotation, ref availableWidth, ref availableHeight);
+                            ColorIndexes.FitRotated(rotation, ref availableWidth, ref availableHeight);
                     }
                     this.MeasureRuns(target, fonts, availableWidth, availableHeight, out textWidth, out textHeight);
                 }
@@ -514,15 +514,15 @@ internal class WpfRenderer : ChartDataSource
         target.SetDirty(false);
     }
 
-    internal void RenderRunBlock(TextRun.Collection runs, FontInfo.FontInfoList fonts, BrushHandle.Source brushSource, bool stacked, System.Windows.Controls.TextBlock textBlock)
+    internal void RenderRunBlock(TextRun.Collection runs, FontInfo.FontInfoList fonts, ChartItem.Source brushSource, bool stacked, System.Windows.Controls.TextBlock textBlock)
     {
         // Rich text is handed off whole. Plain text uses only the primary font.
         if (runs.IsRich())
         {
-            BrushConverter.SetRichText(this, runs, fonts, brushSource, stacked, textBlock);
+            SpreadsheetWpfConverter.SetRichText(this, runs, fonts, brushSource, stacked, textBlock);
             return;
         }
-        BrushHandle brush;
+        ChartItem brush;
         string text;
         // Passing a brush source means drawing, which uses the formatted display text. Measuring
         // passes null and uses the raw source text.
@@ -537,24 +537,24 @@ internal class WpfRenderer : ChartDataSource
             text = runs.GetSource().GetText();
         }
         FontInfo font = fonts.Primary();
-        BrushConverter.SetText(this, font, brush, text, stacked, textBlock);
+        SpreadsheetWpfConverter.SetText(this, font, brush, text, stacked, textBlock);
     }
 
-    internal override bool IsWpfRenderer
+    internal override bool IsAutoSized()
     {
-        get { return true; }
+        return true;
     }
 
-    internal override void DrawPath(ShapeElement shape, RectangleSpec bounds, float lineWidth, bool fill, bool stroke)
+    internal override void ApplyShapeStyle(GeometryHandle shape, CellBounds bounds, float lineWidth, bool fill, bool stroke)
     {
-        System.Windows.Shapes.Path path = BrushConverter.GetPath(shape);
-        System.Windows.Rect rect = BrushConverter.ToRect(bounds);
-        BrushConverter.DrawPath(path, rect, lineWidth, fill, stroke);
+        System.Windows.Shapes.Path path = SpreadsheetWpfConverter.GetPathOrNull(shape);
+        System.Windows.Rect rect = SpreadsheetWpfConverter.ToWpfRectFromInt(bounds);
+        SpreadsheetWpfConverter.ApplyPathTransform(path, rect, lineWidth, fill, stroke);
     }
 
-    private ShapeElement WrapPath(System.Windows.Shapes.Path path)
+    private GeometryHandle WrapPath(System.Windows.Shapes.Path path)
     {
-        return new PathShapeAdapter(path);
+        return new PathShape(path);
     }
 
     private FontInfo.FontInfoList BuildFontList(TextRun.Collection runs)
@@ -577,7 +577,7 @@ internal class WpfRenderer : ChartDataSource
         return this.textRuns;
     }
 
-    private void MeasureRuns(RunLayoutTarget target, FontInfo.FontInfoList fonts, double constraintWidth, double constraintHeight, out double width, out double height)
+    private void MeasureRuns(CenterableCell target, FontInfo.FontInfoList fonts, double constraintWidth, double constraintHeight, out double width, out double height)
     {
         TextRun.Collection runs = target.GetRuns();
         bool rich = runs.IsRich();
@@ -625,7 +625,7 @@ internal class WpfRenderer : ChartDataSource
                 if (holder != null)
                 {
                     textBlock = holder.GetTextBlock();
-                    BrushConverter.PrepareTextBlock(textBlock);
+                    SpreadsheetWpfConverter.PrepareTextBlock(textBlock);
                 }
             }
             if (textBlock == null)
@@ -659,14 +659,14 @@ internal class WpfRenderer : ChartDataSource
             constraintWidth = double.PositiveInfinity;
         if (stacked || !font.TryMeasureSimple(text, out width, out height, constraintWidth))
         {
-            BrushConverter.SetText(this, font, null, text, stacked, this.measureBlock);
+            SpreadsheetWpfConverter.SetText(this, font, null, text, stacked, this.measureBlock);
             if (!haveWidth)
                 constraintWidth = double.PositiveInfinity;
             if (!haveHeight)
                 constraintHeight = double.PositiveInfinity;
             this.MeasureBlock(this.measureBlock, measuredHeight, constraintWidth, constraintHeight, out width, out height);
         }
-        RunMetrics metrics = BrushConverter.GetRunMetrics(this, kind, font);
+        RunMetrics metrics = SpreadsheetWpfConverter.GetRunMetrics(this, kind, font);
         double horizontalInsets = metrics.LeftInset() + metrics.RightInset();
         double verticalInsets = metrics.TopInset() + metrics.BottomInset();
         if (stacked)
@@ -683,7 +683,7 @@ internal class WpfRenderer : ChartDataSource
 
     private void MeasureBlock(System.Windows.Controls.TextBlock textBlock, bool measuredHeight, double constraintWidth, double constraintHeight, out double width, out double height)
     {
-        BrushConverter.ConfigureMeasure(textBlock, measuredHeight);
+        SpreadsheetWpfConverter.ConfigureMeasure(textBlock, measuredHeight);
         textBlock.Measure(new System.Windows.Size(constraintWidth, constraintHeight));
         System.Windows.Size desiredSize = textBlock.DesiredSize;
         width = desiredSize.Width;

@@ -9,34 +9,34 @@ internal class LinearGradientFill : GradientFillBase
 {
 	private readonly LinearGradientBrush linearGradientBrush;
 	
-	private LinearGradientFill(LinearGradientBrush workbookBrush, FillContext gradient) : base(gradient)
+	private LinearGradientFill(LinearGradientBrush workbookBrush, FillSettings gradient) : base(gradient)
 	{
 		this.linearGradientBrush = workbookBrush;
 	}
-	internal override Brush FillBrush()
+	internal override Brush Brush
 	{
-		return this.linearGradientBrush;
+		get { return this.linearGradientBrush; }
 	}
 	internal class LinearGradientFillBuilder : GradientFillBase.GradientFillBuilderBase
 	{
-		internal LinearGradientFillBuilder(IFillFormat format, bool isFontGradient, FillFormatHost.FillFormatOwner renderer)
-			: base(format, isFontGradient ? GradientKind.Font : GradientKind.Shape, renderer)
+		internal LinearGradientFillBuilder(IFillFormat format, bool isFontGradient, ShapeFormatting.ShapeFormat renderer)
+			: base(format, isFontGradient ? FillFlipMode.Font : FillFlipMode.None, renderer)
 		{
 		}
-		protected override FillFormat BuildBrush(GradientStopCollection gradientCollection)
+		protected override ChartItem BuildBrush(System.Windows.Media.GradientStopCollection gradientCollection)
 		{
 			var linearGradientBrushTransformation = new PathTransformBuilder();
 			LinearGradientBrush linearGradientBrush = new LinearGradientBrush();
-			var gradient = base.Context();
-			float angle = gradient.Angle();
-			var point = base.Bounds();
-			FloatPoint horizontalVector;
+			var gradient = base.ᜅ();
+			float angle = gradient.ᜀ();
+			var point = base.Context().Bounds();
+			Offset horizontalVector;
 			// The bounds are realigned for the angle. horizontalVector is the point the rotation
 			// turns around.
-			point = DashArrays.AlignToAngle(point, angle, out horizontalVector);
+			point = ColorIndexes.GetRotatedBounds(point, angle, out horizontalVector);
 			linearGradientBrushTransformation.Scale((double)point.Width(), (double)point.Height());
-			linearGradientBrushTransformation.Translate((double)point.Left(), (double)point.Top());
-			linearGradientBrushTransformation.Rotate((double)angle, (double)horizontalVector.X(), (double)horizontalVector.Y());
+			linearGradientBrushTransformation.Translate((double)point.GetLeft(), (double)point.GetTop());
+			linearGradientBrushTransformation.RotateAt2((double)angle, (double)horizontalVector.GetX(), (double)horizontalVector.GetY());
 			// With Absolute mapping, these points are in the target's own units, not fractions of
 			// its bounds. The transform stretches the unit line to Width by Height, moves it to
 			// Left/Top, then rotates it. For example, with width 200, height 50, left 10 and top

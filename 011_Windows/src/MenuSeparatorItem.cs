@@ -54,17 +54,17 @@ internal class MenuSeparatorItem : Separator
   {
     get
     {
-      return BrushConverter.IsVisible( this );
+      return SpreadsheetWpfConverter.IsVisible( this );
     }
   }
 
   /// <summary>
-  /// Visibility is read and written only through BrushConverter, so both directions stay in step.
+  /// Visibility is read and written only through SpreadsheetWpfConverter, so both directions stay in step.
   /// </summary>
   [SpecialName]
   void IMenuItem.SetIsVisible( bool value )
   {
-    BrushConverter.SetIsVisible( this, value );
+    SpreadsheetWpfConverter.SetVisible( this, value );
   }
 
   string IMenuItem.Name

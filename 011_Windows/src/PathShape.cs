@@ -3,7 +3,7 @@ using System.Windows.Shapes;
 using System.Windows.Media;
 using System.Windows;
 
-class PathShape : IGeometrySource
+class PathShape : GeometryHandle
 {
   readonly System.Windows.Shapes.Path m_path;
   Geometry m_geometry;
@@ -54,7 +54,7 @@ class PathShape : IGeometrySource
       this.GetPath().Data = geometry;
   }
 
-  internal override void AddPie(int x, int y, int width, int height, float startAngle, float sweepAngle)
+  internal override void AddPie2(int x, int y, int width, int height, float startAngle, float sweepAngle)
   {
     double num_1 = startAngle + sweepAngle;
     double num_2 = width / 2;
@@ -78,7 +78,7 @@ class PathShape : IGeometrySource
       PathSegmentCollection segmentCollection = ((PathFigure)pathFigure).Segments;
       Point startPoint = new Point(x_1, y_1);
       ((PathFigure)pathFigure).StartPoint = startPoint;
-      LineSegment lineSegment = new LineSegment();
+      System.Windows.Media.LineSegment lineSegment = new System.Windows.Media.LineSegment();
       lineSegment.Point = this.GetArcPoint(x_1, y_1, (double)startAngle, num_2);
       ((PathSegmentCollection)segmentCollection).Add((PathSegment)lineSegment);
       ArcSegment arcSegment = new ArcSegment();
@@ -90,7 +90,7 @@ class PathShape : IGeometrySource
       ((ArcSegment)arcSegment).SweepDirection = SweepDirection.Clockwise;
       ((PathSegmentCollection)segmentCollection).Add((PathSegment)arcSegment);
       // A closing line back to the centre makes the wedge's outline complete.
-      lineSegment = new LineSegment();
+      lineSegment = new System.Windows.Media.LineSegment();
       lineSegment.Point = startPoint;
       ((PathSegmentCollection)segmentCollection).Add((PathSegment)lineSegment);
       ((PathGeometry)pathGeometry).Figures.Add(pathFigure);
@@ -106,7 +106,7 @@ class PathShape : IGeometrySource
     return new Point(x + Math.Cos(theta * 3.1415926535897931 / 180.0) * r, y + Math.Sin(theta * 3.1415926535897931 / 180.0) * r);
   }
 
-  internal override void AddRectangle(CanvasClip rectangle)
+  internal override void AddRectangle2(CellBounds rectangle)
   {
     // Rectangles pile up in the existing group across calls, and Nonzero keeps overlapping areas
     // filled rather than cancelling them.
@@ -124,9 +124,25 @@ class PathShape : IGeometrySource
   }
 
   /// <summary>
-  /// Unlike AddRectangle, this replaces any earlier geometry.
+  /// Adds the closed polygon to the geometry group, as AddRectangle2 adds rectangles.
   /// </summary>
-  internal override void SetRectangle(FloatRect rect)
+  internal override void AddPolygon2(IntPoint[] points)
+  {
+    GeometryGroup geometryGroup = GetPathData() as GeometryGroup;
+    if (geometryGroup == null)
+    {
+      geometryGroup = new GeometryGroup();
+      geometryGroup.FillRule = FillRule.Nonzero;
+    }
+    geometryGroup.Children.Add(SpreadsheetWpfConverter.CreatePathGeometry(points, true));
+    this.SetPathData((Geometry)geometryGroup);
+    this.m_geometry = (Geometry)geometryGroup;
+  }
+
+  /// <summary>
+  /// Unlike AddRectangle2, this replaces any earlier geometry.
+  /// </summary>
+  internal override void AddRectangleF(RectFModel rect)
   {
     RectangleGeometry rectangleGeometry = new RectangleGeometry();
     rectangleGeometry.Rect = SpreadsheetWpfConverter.ToWpfRectFromFloat(rect);
@@ -134,7 +150,7 @@ class PathShape : IGeometrySource
     this.m_geometry = (Geometry)rectangleGeometry;
   }
 
-  internal override void CloseFigure()
+  internal override void DisposePath()
   {
   }
 
@@ -142,18 +158,18 @@ class PathShape : IGeometrySource
   /// Needs a geometry. After Reset, or with none set, this and the hit tests below have nothing to
   /// read.
   /// </summary>
-  internal override FloatRect GetBounds()
+  internal override RectFModel GetBounds2()
   {
     System.Windows.Rect bounds = this.GetGeometry().Bounds;
     return SpreadsheetWpfConverter.ToFloatRect(bounds);
   }
 
-  internal override bool IsVisible(int x, int y)
+  internal override bool IsPointVisible(int x, int y)
   {
     return this.GetGeometry().FillContains(new Point((double)x, (double)y));
   }
 
-  internal override bool IsOutlineVisible(int x, int y, int width)
+  internal override bool IsOutlineVisible2(int x, int y, int width)
   {
     // The stroke is centred on the outline, so a point hits within width/2 on either side. The
     // brush colour does not affect the test.
@@ -162,7 +178,7 @@ class PathShape : IGeometrySource
     return this.GetGeometry().StrokeContains(pen, point);
   }
 
-  internal override void Reset()
+  internal override void ResetFill()
   {
     // Clears both the cached geometry and the path, keeping them in step.
     this.m_geometry = (Geometry)null;

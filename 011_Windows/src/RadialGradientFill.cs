@@ -4,27 +4,27 @@ using SpreadsheetGear.Shapes;
 internal class RadialGradientFill : GradientFillBase
 {
 	private readonly RadialGradientBrush radialGradientBrush;
-	private RadialGradientFill(RadialGradientBrush radialGradientBrush, FillContext gradient) : base(gradient)
+	private RadialGradientFill(RadialGradientBrush radialGradientBrush, FillSettings gradient) : base(gradient)
 	{
 		this.radialGradientBrush = radialGradientBrush;
 	}
-	internal override Brush FillBrush()
+	internal override Brush Brush
 	{
-		return this.radialGradientBrush;
+		get { return this.radialGradientBrush; }
 	}
 	internal class RadialGradientFillBuilder : GradientFillBase.GradientFillBuilderBase
 	{
-		internal RadialGradientFillBuilder(IFillFormat format, bool isFontGradient, FillFormatHost.FillFormatOwner renderer)
-			: base(format, isFontGradient ? GradientKind.Font : GradientKind.Shape, renderer)
+		internal RadialGradientFillBuilder(IFillFormat format, bool isFontGradient, ShapeFormatting.ShapeFormat renderer)
+			: base(format, isFontGradient ? FillFlipMode.Font : FillFlipMode.None, renderer)
 		{
 		}
-		protected override FillFormat BuildBrush(GradientStopCollection gradientCollection)
+		protected override ChartItem BuildBrush(System.Windows.Media.GradientStopCollection gradientCollection)
 		{
 			RadialGradientBrush radialGradientBrush = new RadialGradientBrush();
-			var gradient = base.Context();
-			ThemeColor2 direction = gradient.Direction();
-			var point = base.Bounds();
-			point = DashArrays.AlignToDirection(point, direction);
+			var gradient = base.ᜅ();
+			GradientRect direction = gradient.ᜅ();
+			var point = base.Context().Bounds();
+			point = ColorIndexes.InsetRectangle(point, direction);
 			float width = point.Width();
 			float height = point.Height();
 			// The radius is the box diagonal. For a 30 by 40 box, radius = 50, halfRadius = 25,
@@ -35,7 +35,7 @@ internal class RadialGradientFill : GradientFillBase
 			float deltaX = (radius - width) / 2;
 			float deltaY = (radius - height) / 2;
 			point.Inflate(deltaX, deltaY);
-			var center = SpreadsheetWpfConverter.ToWpfPointFromFloat(DashArrays.GetCenter(point));
+			var center = SpreadsheetWpfConverter.ToWpfPointFromFloat(ColorIndexes.CenterOf(point));
 			radialGradientBrush.Center = center;
 			// The origin equals the center, so the rings are concentric.
 			radialGradientBrush.GradientOrigin = center;

@@ -73,35 +73,37 @@ internal class SheetTabPeer : SheetPeerBase
 	#endregion
 }
 
-internal abstract class BrushWrapper : FillFormat
+internal abstract class BrushWrapper : ChartItem
 {
 	#region Methods
 
-	internal override void Reset()
+	internal override void ResetState()
 	{
 	}
 
 	/// <summary>
 	/// Comparison goes through SpreadsheetWpfConverter.BrushesEqual rather than by reference.
 	/// </summary>
-	internal virtual bool IsSameBrush(Brush brush)
+	internal virtual bool MatchesBrush(Brush brush)
 	{
-		return SpreadsheetWpfConverter.BrushesEqual(brush, this.FillBrush);
+		return SpreadsheetWpfConverter.BrushesEqual(brush, this.Brush);
 	}
 
 	/// <summary>
-	/// A frozen brush can no longer be modified. Freeze throws if the brush cannot be frozen.
+	/// The renderer is done with the brush, but the drawn elements keep using it, so it is frozen
+	/// rather than released. A frozen brush can no longer be modified. Freeze throws if the brush
+	/// cannot be frozen.
 	/// </summary>
-	internal override void FreezeResources()
+	internal override void Dispose()
 	{
-		this.FillBrush.Freeze();
+		this.Brush.Freeze();
 	}
 
 	#endregion
 
 	#region Properties
 
-	internal abstract Brush FillBrush
+	internal abstract Brush Brush
 	{
 		get;
 	}
@@ -115,7 +117,7 @@ internal class FillFormatFactory
 	{
 		#region Constructors
 
-		internal FillFormatAdapter(SpreadsheetGear.Shapes.IFillFormat x, bool horiz, FillFormatHost.FillFormatOwner fc) : base(x, horiz, fc)
+		internal FillFormatAdapter(SpreadsheetGear.Shapes.IFillFormat x, bool horiz, ShapeFormatting.ShapeFormat fc) : base(x, horiz, fc)
 		{
 		}
 

@@ -7,7 +7,7 @@ internal class ShapeFormatFactory
 	{
 		#region Constructor
 
-		internal FormatAdapter(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool horiz, FillFormatHost.FillFormatOwner format)
+		internal FormatAdapter(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool horiz, ShapeFormatting.ShapeFormat format)
 		: base(fillFormat, horiz, format)
 		{
 		}

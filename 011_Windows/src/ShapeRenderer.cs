@@ -8,7 +8,7 @@ using Color = SpreadsheetGear.Color;
 using Pen = System.Windows.Media.Pen;
 using DrawingContext = System.Windows.Media.DrawingContext;
 
-internal class ShapeRenderer : IChartView
+internal class WpfShapeRenderer : ShapeRenderer
 {
   private SpreadsheetGear.Windows.Controls.WorkbookView workbookView;
   private BrushFactory brushFactory;
@@ -18,17 +18,17 @@ internal class ShapeRenderer : IChartView
   private UIElementCollection children;
   private Stack<FrameworkElement> elementStack;
   private FontInfo.FontInfoList fontInfoList;
-  private BrushHandle.BrushList brushList;
+  private ChartItem.ItemCollection brushList;
   private SheetCanvas currentSheet;
   private DrawingContext drawingContext;
 
-  internal ShapeRenderer()
+  internal WpfShapeRenderer()
   {
     brushFactory = new BrushFactory(this);
     decorator = new ShapeDecorator(this);
     elementStack = new Stack<FrameworkElement>();
     fontInfoList = new FontInfo.FontInfoList();
-    brushList = new BrushHandle.BrushList();
+    brushList = new ChartItem.ItemCollection();
   }
 
   /// <summary>
@@ -53,7 +53,7 @@ internal class ShapeRenderer : IChartView
 
   internal WpfRenderer Host()
   {
-    return (WpfRenderer)base.Renderer();
+    return (WpfRenderer)base.GetOwner();
   }
 
   internal DrawingContext ActiveContext()
@@ -111,7 +111,7 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal void AddChild(UIElement element)
+  internal void AddChild(System.Windows.UIElement element)
   {
     Children().Add(element);
   }
@@ -125,16 +125,16 @@ internal class ShapeRenderer : IChartView
     {
       switch (color.KnownColorValue)
       {
-        case Color.KnownColor.Window: color = BrushConverter.ToColor(WorkbookView().WindowBrush); break;
-        case Color.KnownColor.WindowText: color = BrushConverter.ToColor(WorkbookView().WindowTextBrush); break;
-        case Color.KnownColor.ControlLightLight: color = BrushConverter.ToColor(WorkbookView().ControlBrush); break;
+        case Color.KnownColor.Window: color = SpreadsheetWpfConverter.ToSpreadsheetColor(WorkbookView().WindowBrush); break;
+        case Color.KnownColor.WindowText: color = SpreadsheetWpfConverter.ToSpreadsheetColor(WorkbookView().WindowTextBrush); break;
+        case Color.KnownColor.ControlLightLight: color = SpreadsheetWpfConverter.ToSpreadsheetColor(WorkbookView().ControlBrush); break;
       }
     }
 
     return color;
   }
 
-  internal void RenderShape(ShapeNode node)
+  internal void RenderShape(UIElement node)
   {
     // An element is created only once per node. Later calls reuse the existing element.
     if (!node.HasElement())
@@ -154,7 +154,7 @@ internal class ShapeRenderer : IChartView
             {
               ImageBrush ib = new ImageBrush();
 
-              ib.ImageSource = BrushConverter.ToBitmap(picture.Image()).Source();
+              ib.ImageSource = SpreadsheetWpfConverter.AsShapeAdapter(picture.Image()).Source();
               ib.Stretch = System.Windows.Media.Stretch.Fill;
               rectangle.Fill = ib;
             }
@@ -195,7 +195,7 @@ internal class ShapeRenderer : IChartView
             node.SetElement(sheetTab);
             return;
           }
-        case ElementKind.SheetTabScrollButton:
+        case ElementKind.TabScrollButton:
           {
             var buttonNode = node as TabStripNode.ScrollButtonNode;
             var scrollButton = new SpreadsheetGear.Windows.Controls.SheetTabScrollButton();
@@ -258,7 +258,7 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal ElementKind GetElementKind(ShapeNode node)
+  internal ElementKind GetElementKind(UIElement node)
   {
     ElementKind kind = node.Kind();
     switch (kind)
@@ -266,7 +266,7 @@ internal class ShapeRenderer : IChartView
       case ElementKind.ColumnHeader:
       case ElementKind.RowHeader:
       case ElementKind.SheetTab:
-      case ElementKind.SheetTabScrollButton:
+      case ElementKind.TabScrollButton:
       case ElementKind.FrozenColumnHeader:
         // When printing, or when there is no WorkbookView, interactive header and tab kinds are
         // rendered as ColumnDividerTop. This means they use the text-holder path instead of
@@ -278,15 +278,15 @@ internal class ShapeRenderer : IChartView
     return kind;
   }
 
-  internal void ApplyFill(BrushHandle brush, Shape shape)
+  internal void ApplyFill(ChartItem brush, Shape shape)
   {
-    BrushWrapper wrapper = BrushConverter.ToBrushWrapper(brush);
+    BrushWrapper wrapper = SpreadsheetWpfConverter.AsBrushWrapper(brush);
     if (wrapper != null)
     {
       // The fill is reassigned only when it differs, for the same reason. A null brush clears any
       // fill left from an earlier draw.
       if (!wrapper.MatchesBrush(shape.Fill))
-        shape.Fill = wrapper.Brush();
+        shape.Fill = wrapper.Brush;
     }
     else if (shape.Fill != null)
     {
@@ -294,25 +294,25 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal void ApplyStroke(PenHandle pen, Shape shape)
+  internal void ApplyStroke(LineFormat pen, Shape shape)
   {
-    PenWrapper wrapper = BrushConverter.ToPenWrapper(pen);
+    LineFormatAdapter wrapper = SpreadsheetWpfConverter.AsLineFormatAdapter(pen);
     if (wrapper != null)
     {
       // The stroke properties are written only when the shape does not already match the pen. This
       // avoids re-setting dependency properties on every redraw of an element that is kept.
       if (!wrapper.MatchesShape(shape))
       {
-        PenSettings settings = wrapper.Settings();
-        DoubleCollection dashes = settings.DashArray();
-        shape.Stroke = settings.Brush();
+        StrokeStyle settings = wrapper.Settings();
+        DoubleCollection dashes = settings.Dashes;
+        shape.Stroke = settings.Brush;
         if (dashes != null && dashes.Count > 0)
         {
           // The dash array is cloned so each shape owns its collection. A frozen or shared
           // collection from the pen settings is never attached directly.
-          shape.StrokeDashArray = BrushConverter.CloneDashes(dashes);
-          shape.StrokeDashCap = settings.DashCap();
-          shape.StrokeDashOffset = settings.DashOffset();
+          shape.StrokeDashArray = SpreadsheetWpfConverter.PassThroughDashes(dashes);
+          shape.StrokeDashCap = settings.DashCap;
+          shape.StrokeDashOffset = settings.DashOffset;
         }
         else
         {
@@ -322,11 +322,11 @@ internal class ShapeRenderer : IChartView
           if (dashes != null && dashes.Count > 0)
             shape.StrokeDashArray = null;
         }
-        shape.StrokeEndLineCap = settings.EndLineCap();
-        shape.StrokeLineJoin = settings.LineJoin();
-        shape.StrokeMiterLimit = settings.MiterLimit();
-        shape.StrokeStartLineCap = settings.StartLineCap();
-        shape.StrokeThickness = settings.Thickness();
+        shape.StrokeEndLineCap = settings.EndCap;
+        shape.StrokeLineJoin = settings.LineJoin;
+        shape.StrokeMiterLimit = settings.MiterLimit;
+        shape.StrokeStartLineCap = settings.StartCap;
+        shape.StrokeThickness = settings.Thickness;
       }
     }
     else if (shape.Stroke != null)
@@ -353,7 +353,7 @@ internal class ShapeRenderer : IChartView
   {
     var name = run.FontName();
     // Font size is scaled by the zoom percentage, so a size of 10 at zoom 150 becomes 15.
-    var size = run.FontSize() * base.Zoom() * 0.01;
+    var size = run.FontSize() * base.ZoomPercent() * 0.01;
     var style = run.Style();
     return Factory().CreateFontInfo(name, size, style);
   }
@@ -369,7 +369,7 @@ internal class ShapeRenderer : IChartView
     return ToBrush(color, true);
   }
 
-  internal BrushHandle.BrushList BuildBrushList(TextRunFormat.List runs)
+  internal ChartItem.ItemCollection BuildBrushList(TextRunFormat.List runs)
   {
     var count = runs.Count();
     // The same shared-list rule as BuildFontInfoList applies to this brush list.
@@ -387,32 +387,32 @@ internal class ShapeRenderer : IChartView
     return ToBrushDefault(run.TextColor());
   }
 
-  internal override void ApplyDpi(ChartDataSource source, bool applyZoom, bool applyScale)
+  internal override void Attach(TextMetrics source, bool applyZoom, bool applyScale)
   {
-    base.ApplyDpi(source, applyZoom, applyScale);
+    base.Attach(source, applyZoom, applyScale);
     // After the base DPI handling, the resolution is forced to 96x96, the WPF device-independent
     // unit.
-    base.SetResolution(96f, 96f);
+    base.SetOrigin(96f, 96f);
   }
 
-  internal void RemoveChild(UIElement element)
+  internal void RemoveChild(System.Windows.UIElement element)
   {
     Children().Remove(element);
   }
 
-  internal override void OpenNode(ShapeNode node)
+  internal override void BeginDraw(UIElement node)
   {
     RenderShape(node);
     // This attaches the element to the current panel the first time only, so repeated draws do not
     // add duplicates. CloseNode reverses this.
     if (!node.IsAttached())
     {
-      AddChild(node.Element() as UIElement);
+      AddChild(node.Element() as System.Windows.UIElement);
       node.SetAttached(true);
     }
   }
 
-  internal override void DrawNode(ShapeNode node, BrushHandle brush, PenHandle pen)
+  internal override void DrawOutline(UIElement node, ChartItem brush, LineFormat pen)
   {
     switch (node.Kind())
     {
@@ -420,7 +420,7 @@ internal class ShapeRenderer : IChartView
         {
           if (pen == null)
             return;
-          OpenNode(node);
+          BeginDraw(node);
           ArrowNode arrow = node as ArrowNode;
           LineNode line = node as LineNode;
           Path path = node.Element() as Path;
@@ -452,20 +452,20 @@ internal class ShapeRenderer : IChartView
           PathGeometry geometry = new PathGeometry();
           PathFigure shaft = new PathFigure();
           shaft.StartPoint = end;
-          LineSegment segment = new LineSegment();
+          System.Windows.Media.LineSegment segment = new System.Windows.Media.LineSegment();
           segment.Point = tip;
           shaft.Segments.Add(segment);
           geometry.Figures.Add(shaft);
 
           PathFigure head = new PathFigure();
           head.StartPoint = tip;
-          segment = new LineSegment();
+          segment = new System.Windows.Media.LineSegment();
           segment.Point = wing1;
           head.Segments.Add(segment);
-          segment = new LineSegment();
+          segment = new System.Windows.Media.LineSegment();
           segment.Point = wing2;
           head.Segments.Add(segment);
-          segment = new LineSegment();
+          segment = new System.Windows.Media.LineSegment();
           segment.Point = tip;
           head.Segments.Add(segment);
           geometry.Figures.Add(head);
@@ -483,11 +483,11 @@ internal class ShapeRenderer : IChartView
         }
       case ElementKind.Picture:
         {
-          OpenNode(node);
+          BeginDraw(node);
           PictureNode picture = node as PictureNode;
           BoxNode box = node as BoxNode;
           Rectangle rectangle = node.Element() as Rectangle;
-          BrushConverter.SetBounds(rectangle, box.Bounds());
+          SpreadsheetWpfConverter.SetBoundsFromIntRect(rectangle, box.Bounds());
           if (!picture.HasImage())
             ApplyFill(brush, rectangle);
           ApplyStroke(pen, rectangle);
@@ -497,10 +497,10 @@ internal class ShapeRenderer : IChartView
         {
           if (pen == null)
             return;
-          OpenNode(node);
+          BeginDraw(node);
           LineNode lineNode = node as LineNode;
           Line line = node.Element() as Line;
-          BrushConverter.SetLine(line, lineNode.X1(), lineNode.Y1(), lineNode.X2(), lineNode.Y2());
+          SpreadsheetWpfConverter.SetLinePoints(line, lineNode.X1(), lineNode.Y1(), lineNode.X2(), lineNode.Y2());
           ApplyStroke(pen, line);
           return;
         }
@@ -508,10 +508,10 @@ internal class ShapeRenderer : IChartView
         {
           if (brush == null && pen == null)
             return;
-          OpenNode(node);
+          BeginDraw(node);
           PolygonNode polygonNode = node as PolygonNode;
           Polygon polygon = node.Element() as Polygon;
-          BrushConverter.SetPoints(polygon, polygonNode.Points());
+          SpreadsheetWpfConverter.SetPolygonPoints(polygon, polygonNode.Points());
           ApplyFill(brush, polygon);
           ApplyStroke(pen, polygon);
           return;
@@ -530,10 +530,10 @@ internal class ShapeRenderer : IChartView
           // No Rectangle element is created or attached, so the node stays without an element.
           if (HasDrawingContext())
           {
-            StrokeFillRect(brush, pen, left, top, width, height);
+            FillOutlinedRoundRect(brush, pen, left, top, width, height);
             return;
           }
-          OpenNode(node);
+          BeginDraw(node);
           Rectangle rectangle = node.Element() as Rectangle;
           // Only stroked rectangles are widened by one pixel. A fill on its own keeps the exact
           // bounds, which matches the extra pixel StrokeFillRect adds for a pen.
@@ -542,7 +542,7 @@ internal class ShapeRenderer : IChartView
             width++;
             height++;
           }
-          BrushConverter.SetBounds(rectangle, left, top, width, height);
+          SpreadsheetWpfConverter.SetCanvasBounds(rectangle, left, top, width, height);
           ApplyFill(brush, rectangle);
           ApplyStroke(pen, rectangle);
           return;
@@ -559,24 +559,24 @@ internal class ShapeRenderer : IChartView
       case ElementKind.RowDividerMiddle:
       case ElementKind.FrozenColumnHeader:
         {
-          RunLayoutTarget target = node as RunLayoutTarget;
+          CenterableCell target = node as CenterableCell;
           Decorator().Draw(target, brush, pen);
           return;
         }
-      case ElementKind.SheetTabScrollButton:
+      case ElementKind.TabScrollButton:
         {
-          OpenNode(node);
+          BeginDraw(node);
           BoxNode box = node as BoxNode;
           var scrollButton = node.Element() as SpreadsheetGear.Windows.Controls.SheetTabScrollButton;
           scrollButton.IsPressed = node.IsPressed();
           // Both sizes get one extra pixel, the same as stroked rectangles, so neighbouring
           // buttons share their border pixel.
-          BrushConverter.SetBounds(scrollButton, box.Left(), box.Top(), box.Width() + 1, box.Height() + 1);
+          SpreadsheetWpfConverter.SetCanvasBounds(scrollButton, box.Left(), box.Top(), box.Width() + 1, box.Height() + 1);
           return;
         }
       case ElementKind.Band:
         {
-          OpenNode(node);
+          BeginDraw(node);
           BandNode band = node as BandNode;
           double top = band.Top();
           // A band spans the full width of the current element and takes its vertical extent from
@@ -584,7 +584,7 @@ internal class ShapeRenderer : IChartView
           double width = currentElement.Width;
           double height = band.Height();
           SheetCanvas sheet = node.Element() as SheetCanvas;
-          BrushConverter.SetBounds(sheet, 0d, top, width, height);
+          SpreadsheetWpfConverter.SetCanvasBounds(sheet, 0d, top, width, height);
           return;
         }
       case ElementKind.Panes:
@@ -592,7 +592,7 @@ internal class ShapeRenderer : IChartView
           PaneNode pane = node as PaneNode;
           PaneHost host = node.Element() as PaneHost;
           Canvas canvas = host.MainCanvas();
-          BrushConverter.SetOffset(canvas, pane.ScrollX(), pane.ScrollY());
+          SpreadsheetWpfConverter.SetCanvasPosition(canvas, pane.ScrollX(), pane.ScrollY());
           return;
         }
       default:
@@ -600,7 +600,7 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override NodeClass ClassifyNode(ShapeNode node)
+  internal override ᤆ CreateState(UIElement node)
   {
     switch (node.Kind())
     {
@@ -608,36 +608,36 @@ internal class ShapeRenderer : IChartView
       case ElementKind.Cursor:
       case ElementKind.Band:
       case ElementKind.Page:
-        return NodeClass.Canvas;
+        return ᤆ.Canvas;
     }
-    return NodeClass.Element;
+    return ᤆ.Element;
   }
 
-  internal override int ChildCount()
+  internal override int SaveState()
   {
     return HasChildren() ? Children().Count : 0;
   }
 
-  internal override void CloseNode(ShapeNode node)
+  internal override void EndDraw(UIElement node)
   {
     if (node.IsAttached())
     {
-      RemoveChild(node.Element() as UIElement);
+      RemoveChild(node.Element() as System.Windows.UIElement);
       node.SetAttached(false);
     }
   }
 
-  internal override void ClearChildren()
+  internal override void Flush()
   {
     if (HasChildren())
       Children().Clear();
   }
 
-  internal override void NotifyRange(int first, int last)
+  internal override void MoveOrigin(int first, int last)
   {
   }
 
-  internal override void PopElement()
+  internal override void ResetDrawing()
   {
     if (elementStack.Count > 0)
     {
@@ -654,7 +654,7 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override void InvalidateNode(ShapeNode node)
+  internal override void BeginGroup(UIElement node)
   {
     switch (node.Kind())
     {
@@ -674,10 +674,10 @@ internal class ShapeRenderer : IChartView
 
     // Every invalidated node pops one element. This pairs with the push made in LayoutNode for
     // container kinds.
-    PopElement();
+    ResetDrawing();
   }
 
-  internal override void LayoutNode(ShapeNode node)
+  internal override void EndGroup(UIElement node)
   {
     RenderShape(node);
     switch (node.Kind())
@@ -685,19 +685,19 @@ internal class ShapeRenderer : IChartView
       case ElementKind.Worksheet:
         {
           SheetNode sheetNode = node as SheetNode;
-          RectangleSpec bounds = sheetNode.Bounds();
+          CellBounds bounds = sheetNode.Bounds();
           SheetCanvas sheet = node.Element() as SheetCanvas;
-          BrushConverter.SetBounds(sheet, bounds);
-          PushElement(sheet, node.AppendsContent());
+          SpreadsheetWpfConverter.SetBoundsFromIntRect(sheet, bounds);
+          SetTag(sheet, node.AppendsContent());
           return;
         }
       case ElementKind.Cursor:
         {
           CursorNode cursorNode = node as CursorNode;
-          RectangleSpec bounds = cursorNode.Bounds();
+          CellBounds bounds = cursorNode.Bounds();
           SheetCanvas sheet = node.Element() as SheetCanvas;
-          BrushConverter.SetBounds(sheet, bounds);
-          PushElement(sheet, node.AppendsContent());
+          SpreadsheetWpfConverter.SetBoundsFromIntRect(sheet, bounds);
+          SetTag(sheet, node.AppendsContent());
           return;
         }
       case ElementKind.Panes:
@@ -705,39 +705,39 @@ internal class ShapeRenderer : IChartView
           PaneNode pane = node as PaneNode;
           PaneHost host = node.Element() as PaneHost;
           PaneLayer layer = pane.Layer();
-          RectangleSpec bounds = pane.Bounds();
-          RectangleSpec clip = pane.ClipBounds();
+          CellBounds bounds = pane.Bounds();
+          CellBounds clip = pane.ClipBounds();
           switch (layer)
           {
             case PaneLayer.Main:
               {
                 Canvas canvas = host.MainCanvas();
-                BrushConverter.SetBounds(canvas, bounds);
+                SpreadsheetWpfConverter.SetBoundsFromIntRect(canvas, bounds);
                 // Only frozen main panes are clipped. Other main panes rely on the host's clip.
                 if (node is PaneNode.FrozenPane)
-                  BrushConverter.SetClip(canvas, clip);
-                PushElement(canvas);
+                  SpreadsheetWpfConverter.SetElementBoundsFromIntRect(canvas, clip);
+                SetTag(canvas);
                 return;
               }
             case PaneLayer.Left:
               {
                 Canvas canvas = host.LeftCanvas();
-                BrushConverter.SetBounds(canvas, bounds);
-                PushElement(canvas);
+                SpreadsheetWpfConverter.SetBoundsFromIntRect(canvas, bounds);
+                SetTag(canvas);
                 return;
               }
             case PaneLayer.Top:
               {
                 Canvas canvas = host.TopCanvas();
-                BrushConverter.SetBounds(canvas, bounds);
-                PushElement(canvas);
+                SpreadsheetWpfConverter.SetBoundsFromIntRect(canvas, bounds);
+                SetTag(canvas);
                 return;
               }
             case PaneLayer.Whole:
               {
-                BrushConverter.SetBounds(host, bounds);
-                BrushConverter.SetClip(host, bounds);
-                PushElement(host);
+                SpreadsheetWpfConverter.SetBoundsFromIntRect(host, bounds);
+                SpreadsheetWpfConverter.SetElementBoundsFromIntRect(host, bounds);
+                SetTag(host);
                 return;
               }
           }
@@ -746,50 +746,50 @@ internal class ShapeRenderer : IChartView
       case ElementKind.Band:
         {
           SheetCanvas sheet = node.Element() as SheetCanvas;
-          PushElement(sheet, node.AppendsContent());
+          SetTag(sheet, node.AppendsContent());
           return;
         }
       case ElementKind.Region:
         {
           RegionNode region = node as RegionNode;
           Panel panel = node.Element() as Panel;
-          RectangleSpec bounds = region.Bounds();
-          BrushConverter.SetBounds(panel, bounds);
-          PushElement(panel);
+          CellBounds bounds = region.Bounds();
+          SpreadsheetWpfConverter.SetBoundsFromIntRect(panel, bounds);
+          SetTag(panel);
           return;
         }
       case ElementKind.Overlay:
         {
           Panel panel = node.Element() as Panel;
-          BrushConverter.SetBounds(panel, 0d, 0d, currentElement.Width, currentElement.Height);
-          PushElement(panel);
+          SpreadsheetWpfConverter.SetCanvasBounds(panel, 0d, 0d, currentElement.Width, currentElement.Height);
+          SetTag(panel);
           return;
         }
       case ElementKind.Page:
         {
           SheetCanvas sheet = node.Element() as SheetCanvas;
-          BrushConverter.SetBounds(sheet, 0d, 0d, currentElement.Width, currentElement.Height);
-          PushElement(sheet, node.AppendsContent());
+          SpreadsheetWpfConverter.SetCanvasBounds(sheet, 0d, 0d, currentElement.Width, currentElement.Height);
+          SetTag(sheet, node.AppendsContent());
           return;
         }
       case ElementKind.TabStrip:
         {
           TabStripNode strip = node as TabStripNode;
           Panel panel = node.Element() as Panel;
-          BrushConverter.SetBounds(panel, strip.Bounds());
-          BrushConverter.SetClip(panel, strip.Bounds());
-          PushElement(panel);
+          SpreadsheetWpfConverter.SetBoundsFromIntRect(panel, strip.Bounds());
+          SpreadsheetWpfConverter.SetElementBoundsFromIntRect(panel, strip.Bounds());
+          SetTag(panel);
           return;
         }
     }
   }
 
-  internal override void PushElement(object element)
+  internal override void SetTag(object element)
   {
-    PushElement(element, false);
+    SetTag(element, false);
   }
 
-  private void PushElement(object element, bool appendContent)
+  private void SetTag(object element, bool appendContent)
   {
     // The previous element is saved first so PopElement can restore it. The first push therefore
     // stores a null current element.
@@ -805,29 +805,29 @@ internal class ShapeRenderer : IChartView
       drawingContext = null;
   }
 
-  internal override void AddPending(RunLayoutTarget target)
+  internal override void ApplyShapeFormat(CenterableCell target)
   {
     Decorator().Add(target);
   }
 
   internal override void ConvertPoint(float angle, ref double x, ref double y)
   {
-    GradientMath.Rotate(angle, ref x, ref y);
+    ColorIndexes.Rotate(angle, ref x, ref y);
   }
 
-  internal override double ConvertLength(float angle, double width, double height)
+  internal override double ComputeScale(float angle, double width, double height)
   {
-    return GradientMath.Scale(angle, width, height);
+    return ColorIndexes.Scale(angle, width, height);
   }
 
-  internal override double MeasureText(RunLayoutTarget target)
+  internal override double MeasureShape(CenterableCell target)
   {
     FontInfo.FontInfoList fonts = BuildFontInfoList(target.Runs());
-    FontInfo font = BrushConverter.PrimaryFont(fonts);
+    FontInfo font = SpreadsheetWpfConverter.PrimaryFont(fonts);
     return font.LineHeight();
   }
 
-  internal override BrushHandle ResolveDefaultBrush(ViewBrushKind kind)
+  internal override ChartItem ResolveDefaultBrush(ViewBrushKind kind)
   {
     if (MethodIsProcessingWorkbookView())
     {
@@ -865,64 +865,64 @@ internal class ShapeRenderer : IChartView
     return base.ResolveDefaultBrush(kind);
   }
 
-  internal override BrushHandle CreateFillFromPattern(SpreadsheetGear.Shapes.IFillFormat fill, ShapeElement shape)
+  internal override ChartItem CreateFillBrush(SpreadsheetGear.Shapes.IFillFormat fill, GeometryHandle shape)
   {
-    return CreateFill(fill, new FillOptions.Context(shape, true, false));
+    return CreateFill(fill, new ShapeFormatting.ShapeFormat(shape, true, false));
   }
 
-  internal override BrushHandle CreateFillFromSpec(SpreadsheetGear.Shapes.IFillFormat fill, FillOptions options)
+  internal override ChartItem CreateFillBrushStyled(SpreadsheetGear.Shapes.IFillFormat fill, ShapeFormatting options)
   {
-    return CreateFill(fill, new FillOptions.Context(options));
+    return CreateFill(fill, new ShapeFormatting.ShapeFormat(options));
   }
 
-  internal override BrushHandle CreateFillFromGradient(SpreadsheetGear.Shapes.IFillFormat fill, DevicePoint[] points, bool stretch)
+  internal override ChartItem CreateGradientBrush(SpreadsheetGear.Shapes.IFillFormat fill, IntPoint[] points, bool stretch)
   {
-    return CreateFill(fill, new FillOptions.Context(points, stretch));
+    return CreateFill(fill, new ShapeFormatting.ShapeFormat(points, stretch));
   }
 
-  internal override BrushHandle CreateFillFromRect(SpreadsheetGear.Shapes.IFillFormat fill, RectangleSpec rectangle, bool grayScale, bool blackAndWhite, bool color_tint_and_shade)
+  internal override ChartItem CreatePatternBrush(SpreadsheetGear.Shapes.IFillFormat fill, CellBounds rectangle, bool grayScale, bool blackAndWhite, bool color_tint_and_shade)
   {
-    return CreateFill(fill, color_tint_and_shade, new FillOptions.Context(new BoundingBox(rectangle), grayScale, blackAndWhite));
+    return CreateFill(fill, color_tint_and_shade, new ShapeFormatting.ShapeFormat(new RectFModel(rectangle), grayScale, blackAndWhite));
   }
 
-  internal override BrushHandle CreateGradientBrush(GradientStyleInfo style, Color foreColor, Color backColor)
+  internal override ChartItem CreateLinearBrush(HatchCode style, Color foreColor, Color backColor)
   {
     // Gradient styles are drawn as a solid fill in the back colour, and the fore colour is
     // ignored.
     return CreateSolidBrush(backColor);
   }
 
-  internal override BrushHandle CreateAltGradientBrush(GradientStyleInfo style, Color foreColor, Color backColor)
+  internal override ChartItem CreateRadialBrush(HatchCode style, Color foreColor, Color backColor)
   {
-    return CreateSolidBrushOpaque(backColor);
+    return CreateTransparentBrush(backColor);
   }
 
-  internal override BrushHandle CreateSolidBrush(Color color)
+  internal override ChartItem CreateSolidBrush(Color color)
   {
     return ToBrush(color, false);
   }
 
-  internal override BrushHandle CreateSolidBrushOpaque(Color color)
+  internal override ChartItem CreateTransparentBrush(Color color)
   {
     return ToBrush(color, true);
   }
 
-  internal override TextFormat CreateTextFormat(double size, BoundingBox bounds)
+  internal override ShapeData CreateLayoutFor(double size, RectFModel bounds)
   {
-    return base.Renderer().CreateTextFormat(size, bounds);
+    return base.GetOwner().GetLayoutFor(size, bounds);
   }
 
-  internal override ShapeElement CreateTextContext()
+  internal override GeometryHandle CreateDefaultStyle()
   {
     // When drawing into a context, text gets a path adapter. Otherwise it gets a real path shape
     // from the renderer.
     if (HasDrawingContext())
-      return new PathShapeAdapter(null);
+      return new PathShape(null);
 
-    return base.Renderer().CreatePathShape();
+    return base.GetOwner().CreateShape();
   }
 
-  internal override PenHandle ResolveBorderPen(ViewPenKind kind)
+  internal override LineFormat ResolveBorderPen(ViewPenKind kind)
   {
     if (MethodIsProcessingWorkbookView())
     {
@@ -950,39 +950,39 @@ internal class ShapeRenderer : IChartView
     return base.ResolveBorderPen(kind);
   }
 
-  internal override PenHandle CreateDefaultPen(Color color)
+  internal override LineFormat CreatePen(Color color)
   {
-    return CreatePen(color, 1f);
+    return CreatePenWidth(color, 1f);
   }
 
-  internal override PenHandle CreatePen(Color color, float width)
+  internal override LineFormat CreatePenWidth(Color color, float width)
   {
     return MethodWPFPen(color, width, PenLineCap.Flat, PenLineJoin.Miter, SpreadsheetGear.Shapes.LineDashStyle.Solid);
   }
 
-  internal override PenHandle CreateLinePen(SpreadsheetGear.Shapes.ILineFormat lineFormat)
+  internal override LineFormat CreatePenFromLine(SpreadsheetGear.Shapes.ILineFormat lineFormat)
   {
     return MethodWPFPen(lineFormat);
   }
 
-  internal override PenHandle CreateStyledPen(SpreadsheetGear.Shapes.ILineFormat lineFormat, float maximumWeight, LineCapStyle lineCap, LineJoinStyle lineJoin)
+  internal override LineFormat CreateDashedPen(SpreadsheetGear.Shapes.ILineFormat lineFormat, float maximumWeight, ArrowKind lineCap, FlipKind lineJoin)
   {
-    return MethodWPFPen(lineFormat, maximumWeight, BrushConverter.ToLineCap(lineCap), BrushConverter.ToLineJoin(lineJoin));
+    return MethodWPFPen(lineFormat, maximumWeight, SpreadsheetWpfConverter.ToPenLineCap(lineCap), SpreadsheetWpfConverter.ToPenLineJoin(lineJoin));
   }
 
-  internal override bool IsAntialiased()
+  internal override bool SupportsAlpha()
   {
-    return BrushConverter.IsAntialiased();
+    return SpreadsheetWpfConverter.IsAntialiased();
   }
 
-  internal override void DrawPolyline(PenHandle pen, DevicePoint[] points, int startIndex, int numPoints, float tension)
+  internal override void DrawPolyline(LineFormat pen, IntPoint[] points, int startIndex, int numPoints, float tension)
   {
     if (pen != null)
     {
       if (HasDrawingContext())
       {
-        Pen wpfPen = BrushConverter.ToPen(pen);
-        PathGeometry geometry = BrushConverter.ToPathGeometry(points, startIndex, numPoints, false);
+        Pen wpfPen = SpreadsheetWpfConverter.CreateLinePen(pen);
+        PathGeometry geometry = SpreadsheetWpfConverter.CreatePathGeometryRange(points, startIndex, numPoints, false);
         MethodWPFDrawGeometry(null, wpfPen, geometry);
         return;
       }
@@ -991,18 +991,18 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override void FillEllipseRect(BrushHandle brush, RectangleSpec rectangle)
+  internal override void FillRegion(ChartItem brush, CellBounds rectangle)
   {
     FillEllipse(brush, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
   }
 
-  internal override void FillEllipse(BrushHandle brush, int left, int top, int width, int height)
+  internal override void FillEllipse(ChartItem brush, int left, int top, int width, int height)
   {
     if (brush != null)
     {
       if (HasDrawingContext())
       {
-        MethodWPFDrawEllipse(BrushConverter.ToBrush(brush), null, left, top, width, height);
+        MethodWPFDrawEllipse(SpreadsheetWpfConverter.GetFillBrush(brush), null, left, top, width, height);
         return;
       }
       Ellipse ellipse = MethodWPFEllipse(left, top, width, height);
@@ -1010,18 +1010,18 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override void StrokeFillEllipseRect(BrushHandle brush, PenHandle pen, RectangleSpec rectangle)
+  internal override void FillOutlined(ChartItem brush, LineFormat pen, CellBounds rectangle)
   {
-    StrokeFillEllipse(brush, pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+    FillRoundedRect(brush, pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
   }
 
-  internal override void StrokeFillEllipse(BrushHandle brush, PenHandle pen, int left, int top, int width, int height)
+  internal override void FillRoundedRect(ChartItem brush, LineFormat pen, int left, int top, int width, int height)
   {
     if (brush != null && pen != null)
     {
       if (HasDrawingContext())
       {
-        MethodWPFDrawEllipse(BrushConverter.ToBrush(brush), BrushConverter.ToPen(pen), left, top, width, height);
+        MethodWPFDrawEllipse(SpreadsheetWpfConverter.GetFillBrush(brush), SpreadsheetWpfConverter.CreateLinePen(pen), left, top, width, height);
         return;
       }
       Ellipse ellipse = MethodWPFEllipse(left, top, width, height);
@@ -1032,21 +1032,21 @@ internal class ShapeRenderer : IChartView
     // When brush and pen are not both set, each part is drawn on its own. Either one may be null
     // and is skipped.
     FillEllipse(brush, left, top, width, height);
-    StrokeEllipse(pen, left, top, width, height);
+    DrawEllipse(pen, left, top, width, height);
   }
 
-  internal override void StrokeEllipseRect(PenHandle pen, RectangleSpec rectangle)
+  internal override void DrawRect(LineFormat pen, CellBounds rectangle)
   {
-    StrokeEllipse(pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+    DrawEllipse(pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
   }
 
-  internal override void StrokeEllipse(PenHandle pen, int left, int top, int width, int height)
+  internal override void DrawEllipse(LineFormat pen, int left, int top, int width, int height)
   {
     if (pen != null)
     {
       if (HasDrawingContext())
       {
-        MethodWPFDrawEllipse(null, BrushConverter.ToPen(pen), left, top, width, height);
+        MethodWPFDrawEllipse(null, SpreadsheetWpfConverter.CreateLinePen(pen), left, top, width, height);
         return;
       }
       Ellipse ellipse = MethodWPFEllipse(left, top, width, height);
@@ -1054,61 +1054,61 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override void DrawLineSegment(PenHandle pen, LineSegmentSpec segment)
+  internal override void DrawPath(LineFormat pen, LineSegment segment)
   {
-    DrawLine2(pen, segment.X1(), segment.Y1(), segment.X2(), segment.Y2());
+    DrawArc(pen, segment.ᜀ(), segment.ᜂ(), segment.ᜁ(), segment.ᜃ());
   }
 
-  internal override void DrawLine2(PenHandle pen, int x1, int y1, int x2, int y2)
+  internal override void DrawArc(LineFormat pen, int x1, int y1, int x2, int y2)
   {
     if (pen != null)
     {
       if (HasDrawingContext())
       {
-        MethodWPFDrawLine(BrushConverter.ToPen(pen), x1, y1, x2, y2);
+        MethodWPFDrawLine(SpreadsheetWpfConverter.CreateLinePen(pen), x1, y1, x2, y2);
         return;
       }
-      PenSettings settings = BrushConverter.ToPenWrapper(pen).Settings();
+      StrokeStyle settings = SpreadsheetWpfConverter.AsLineFormatAdapter(pen).Settings();
       Line line = new Line();
-      DoubleCollection dashes = settings.DashArray();
+      DoubleCollection dashes = settings.Dashes;
       line.X1 = x1;
       line.Y1 = y1;
       line.X2 = x2;
       line.Y2 = y2;
-      line.Stroke = settings.Brush();
+      line.Stroke = settings.Brush;
       if (dashes != null && dashes.Count > 0)
       {
-        line.StrokeDashArray = BrushConverter.CloneDashes(dashes);
-        line.StrokeDashCap = settings.DashCap();
-        line.StrokeDashOffset = settings.DashOffset();
+        line.StrokeDashArray = SpreadsheetWpfConverter.PassThroughDashes(dashes);
+        line.StrokeDashCap = settings.DashCap;
+        line.StrokeDashOffset = settings.DashOffset;
       }
       // Only properties that differ from the WPF Shape defaults (Flat caps, Miter join, miter
       // limit 10, thickness 1) are assigned. Default-valued dependency properties are therefore
       // never set on the many line elements this creates.
-      if (settings.EndLineCap() != PenLineCap.Flat)
-        line.StrokeEndLineCap = settings.EndLineCap();
-      if (settings.StartLineCap() != PenLineCap.Flat)
-        line.StrokeStartLineCap = settings.StartLineCap();
+      if (settings.EndCap != PenLineCap.Flat)
+        line.StrokeEndLineCap = settings.EndCap;
+      if (settings.StartCap != PenLineCap.Flat)
+        line.StrokeStartLineCap = settings.StartCap;
       // The miter limit only matters for a Miter join. It is assigned only when the join is left
       // at Miter and the limit differs from 10.
-      if (settings.LineJoin() != PenLineJoin.Miter)
-        line.StrokeLineJoin = settings.LineJoin();
-      else if (settings.MiterLimit() != 10d)
-        line.StrokeMiterLimit = settings.MiterLimit();
-      if (settings.Thickness() != 1d)
-        line.StrokeThickness = settings.Thickness();
+      if (settings.LineJoin != PenLineJoin.Miter)
+        line.StrokeLineJoin = settings.LineJoin;
+      else if (settings.MiterLimit != 10d)
+        line.StrokeMiterLimit = settings.MiterLimit;
+      if (settings.Thickness != 1d)
+        line.StrokeThickness = settings.Thickness;
       AddChild(line);
     }
   }
 
-  internal override void StrokePolyline(PenHandle pen, DevicePoint[] points)
+  internal override void DrawCurve(LineFormat pen, IntPoint[] points)
   {
     if (pen != null)
     {
       if (HasDrawingContext())
       {
-        Pen wpfPen = BrushConverter.ToPen(pen);
-        PathGeometry geometry = BrushConverter.ToPathGeometry(points, false);
+        Pen wpfPen = SpreadsheetWpfConverter.CreateLinePen(pen);
+        PathGeometry geometry = SpreadsheetWpfConverter.CreatePathGeometry(points, false);
         MethodWPFDrawGeometry(null, wpfPen, geometry);
         return;
       }
@@ -1117,50 +1117,50 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override void FillPath(BrushHandle brush, ShapeElement path)
+  internal override void FillShape(ChartItem brush, GeometryHandle path)
   {
     if (HasDrawingContext())
     {
-      MethodWPFDrawGeometry(BrushConverter.ToBrush(brush), null, BrushConverter.ToGeometry(path));
+      MethodWPFDrawGeometry(SpreadsheetWpfConverter.GetFillBrush(brush), null, SpreadsheetWpfConverter.GetFrozenGeometry(path));
       return;
     }
-    Path wpfPath = BrushConverter.ToPath(path);
+    Path wpfPath = SpreadsheetWpfConverter.GetPathOrNull(path);
     AddChild(wpfPath);
     ApplyFill(brush, wpfPath);
   }
 
-  internal override void StrokeFillPath(BrushHandle brush, PenHandle pen, ShapeElement path)
+  internal override void FillAndOutlineShape(ChartItem brush, LineFormat pen, GeometryHandle path)
   {
     if (HasDrawingContext())
     {
-      MethodWPFDrawGeometry(BrushConverter.ToBrush(brush), BrushConverter.ToPen(pen), BrushConverter.ToGeometry(path));
+      MethodWPFDrawGeometry(SpreadsheetWpfConverter.GetFillBrush(brush), SpreadsheetWpfConverter.CreateLinePen(pen), SpreadsheetWpfConverter.GetFrozenGeometry(path));
       return;
     }
-    Path wpfPath = BrushConverter.ToPath(path);
+    Path wpfPath = SpreadsheetWpfConverter.GetPathOrNull(path);
     AddChild(wpfPath);
     ApplyFill(brush, wpfPath);
     ApplyStroke(pen, wpfPath);
   }
 
-  internal override void StrokePath(PenHandle pen, ShapeElement path)
+  internal override void OutlineShape(LineFormat pen, GeometryHandle path)
   {
     if (HasDrawingContext())
     {
-      MethodWPFDrawGeometry(null, BrushConverter.ToPen(pen), BrushConverter.ToGeometry(path));
+      MethodWPFDrawGeometry(null, SpreadsheetWpfConverter.CreateLinePen(pen), SpreadsheetWpfConverter.GetFrozenGeometry(path));
       return;
     }
-    Path wpfPath = BrushConverter.ToPath(path);
+    Path wpfPath = SpreadsheetWpfConverter.GetPathOrNull(path);
     AddChild(wpfPath);
     ApplyStroke(pen, wpfPath);
   }
 
-  internal override void FillPolygon(BrushHandle brush, DevicePoint[] points)
+  internal override void FillPolygon(ChartItem brush, IntPoint[] points)
   {
     if (brush != null)
     {
       if (HasDrawingContext())
       {
-        MethodWPFDrawGeometry(BrushConverter.ToBrush(brush), null, BrushConverter.ToPathGeometry(points, true));
+        MethodWPFDrawGeometry(SpreadsheetWpfConverter.GetFillBrush(brush), null, SpreadsheetWpfConverter.CreatePathGeometry(points, true));
         return;
       }
       Polygon polygon = MethodWPFPolygon(points);
@@ -1168,13 +1168,13 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override void StrokeFillPolygon(BrushHandle brush, PenHandle pen, DevicePoint[] points)
+  internal override void FillOutlinedPolygon(ChartItem brush, LineFormat pen, IntPoint[] points)
   {
     if (brush != null && pen != null)
     {
       if (HasDrawingContext())
       {
-        MethodWPFDrawGeometry(BrushConverter.ToBrush(brush), BrushConverter.ToPen(pen), BrushConverter.ToPathGeometry(points, true));
+        MethodWPFDrawGeometry(SpreadsheetWpfConverter.GetFillBrush(brush), SpreadsheetWpfConverter.CreateLinePen(pen), SpreadsheetWpfConverter.CreatePathGeometry(points, true));
         return;
       }
       Polygon polygon = MethodWPFPolygon(points);
@@ -1183,16 +1183,16 @@ internal class ShapeRenderer : IChartView
       return;
     }
     FillPolygon(brush, points);
-    StrokePolygon(pen, points);
+    DrawPolygon(pen, points);
   }
 
-  internal override void StrokePolygon(PenHandle pen, DevicePoint[] points)
+  internal override void DrawPolygon(LineFormat pen, IntPoint[] points)
   {
     if (pen != null)
     {
       if (HasDrawingContext())
       {
-        MethodWPFDrawGeometry(null, BrushConverter.ToPen(pen), BrushConverter.ToPathGeometry(points, true));
+        MethodWPFDrawGeometry(null, SpreadsheetWpfConverter.CreateLinePen(pen), SpreadsheetWpfConverter.CreatePathGeometry(points, true));
         return;
       }
       Polygon polygon = MethodWPFPolygon(points);
@@ -1200,18 +1200,18 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override void FillRectBounds(BrushHandle brush, RectangleSpec rectangle)
+  internal override void FillBounds(ChartItem brush, CellBounds rectangle)
   {
-    FillRect(brush, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+    FillSegment(brush, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
   }
 
-  internal override void FillRect(BrushHandle brush, int left, int top, int width, int height)
+  internal override void FillSegment(ChartItem brush, int left, int top, int width, int height)
   {
     if (brush != null)
     {
       if (HasDrawingContext())
       {
-        MethodWPFDrawRectangle(BrushConverter.ToBrush(brush), null, left, top, width, height);
+        MethodWPFDrawRectangle(SpreadsheetWpfConverter.GetFillBrush(brush), null, left, top, width, height);
         return;
       }
       Rectangle rectangle = MethodWPFRectangle(left, top, width, height);
@@ -1219,12 +1219,12 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override void StrokeFillRectBounds(BrushHandle brush, PenHandle pen, RectangleSpec rectangle)
+  internal override void FillOutlinedRect(ChartItem brush, LineFormat pen, CellBounds rectangle)
   {
-    StrokeFillRect(brush, pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+    FillOutlinedRoundRect(brush, pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
   }
 
-  internal override void StrokeFillRect(BrushHandle brush, PenHandle pen, int left, int top, int width, int height)
+  internal override void FillOutlinedRoundRect(ChartItem brush, LineFormat pen, int left, int top, int width, int height)
   {
     if (brush != null && pen != null)
     {
@@ -1236,7 +1236,7 @@ internal class ShapeRenderer : IChartView
       height++;
       if (HasDrawingContext())
       {
-        MethodWPFDrawRectangle(BrushConverter.ToBrush(brush), BrushConverter.ToPen(pen), left, top, width, height);
+        MethodWPFDrawRectangle(SpreadsheetWpfConverter.GetFillBrush(brush), SpreadsheetWpfConverter.CreateLinePen(pen), left, top, width, height);
         return;
       }
       Rectangle rectangle = MethodWPFRectangle(left, top, width, height);
@@ -1244,16 +1244,16 @@ internal class ShapeRenderer : IChartView
       ApplyStroke(pen, rectangle);
       return;
     }
-    FillRect(brush, left, top, width, height);
-    StrokeRect(pen, left, top, width, height);
+    FillSegment(brush, left, top, width, height);
+    DrawSegment(pen, left, top, width, height);
   }
 
-  internal override void StrokeRectBounds(PenHandle pen, RectangleSpec rectangle)
+  internal override void DrawBounds(LineFormat pen, CellBounds rectangle)
   {
-    StrokeRect(pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
+    DrawSegment(pen, rectangle.Left(), rectangle.Top(), rectangle.Width(), rectangle.Height());
   }
 
-  internal override void StrokeRect(PenHandle pen, int left, int top, int width, int height)
+  internal override void DrawSegment(LineFormat pen, int left, int top, int width, int height)
   {
     if (pen != null)
     {
@@ -1261,7 +1261,7 @@ internal class ShapeRenderer : IChartView
       height++;
       if (HasDrawingContext())
       {
-        MethodWPFDrawRectangle(null, BrushConverter.ToPen(pen), left, top, width, height);
+        MethodWPFDrawRectangle(null, SpreadsheetWpfConverter.CreateLinePen(pen), left, top, width, height);
         return;
       }
       Rectangle rectangle = MethodWPFRectangle(left, top, width, height);
@@ -1269,44 +1269,44 @@ internal class ShapeRenderer : IChartView
     }
   }
 
-  internal override bool CanClip(RectangleSpec rectangle)
+  internal override bool IsClipped(CellBounds rectangle)
   {
     return true;
   }
 
-  internal override void PushClip2(RectangleSpec rectangle)
+  internal override void ClipTo(CellBounds rectangle)
   {
     // Clips apply only to an open drawing context. Each PushClip2 must be matched by PopClip on
     // that same context.
     if (HasDrawingContext())
     {
       RectangleGeometry clip = new RectangleGeometry();
-      clip.Rect = BrushConverter.ToRect(rectangle);
+      clip.Rect = SpreadsheetWpfConverter.ToWpfRectFromInt(rectangle);
       clip.Freeze();
       ActiveContext().PushClip(clip);
     }
   }
 
-  internal override void SetClipRegions(List<RectangleSpec> regions)
+  internal override void ClipToAll(List<CellBounds> regions)
   {
   }
 
-  internal override void PopClip()
+  internal override void ResetClip()
   {
     if (HasDrawingContext())
       ActiveContext().Pop();
   }
 
-  internal override void ClipToRect(RectangleSpec rectangle)
+  internal override void SetClip(CellBounds rectangle)
   {
     if (HasDrawingContext())
     {
-      PushClip2(rectangle);
+      ClipTo(rectangle);
       return;
     }
     // Without a drawing context, clipping is applied to the current element itself.
     if (currentElement != null)
-      BrushConverter.SetClip(currentElement, rectangle);
+      SpreadsheetWpfConverter.SetElementBoundsFromIntRect(currentElement, rectangle);
   }
 
   internal override void SetOffset(float x, float y, bool relative)
@@ -1346,31 +1346,31 @@ internal class ShapeRenderer : IChartView
   private System.Windows.Shapes.Ellipse MethodWPFEllipse(int left, int top, int width, int height)
   {
     var ellipse = new System.Windows.Shapes.Ellipse();
-    BrushConverter.SetBounds(ellipse, left, top, width, height);
+    SpreadsheetWpfConverter.SetCanvasBounds(ellipse, left, top, width, height);
     AddChild(ellipse);
     return ellipse;
   }
 
-  System.Windows.Shapes.Polyline MethodWPFPolyline(DevicePoint[] points)
+  System.Windows.Shapes.Polyline MethodWPFPolyline(IntPoint[] points)
   {
     var polyline = new System.Windows.Shapes.Polyline();
-    BrushConverter.SetPoints(polyline, points);
+    SpreadsheetWpfConverter.SetPolylinePoints(polyline, points);
     AddChild(polyline);
     return polyline;
   }
 
-  System.Windows.Shapes.Polyline MethodWPFPolyline(DevicePoint[] points, int startIndex, int numPoints)
+  System.Windows.Shapes.Polyline MethodWPFPolyline(IntPoint[] points, int startIndex, int numPoints)
   {
     var polyline = new System.Windows.Shapes.Polyline();
-    polyline.Points = BrushConverter.ToPointCollection(points, startIndex, numPoints);
+    polyline.Points = SpreadsheetWpfConverter.CreatePointCollectionRange(points, startIndex, numPoints);
     AddChild(polyline);
     return polyline;
   }
 
-  System.Windows.Shapes.Polygon MethodWPFPolygon(DevicePoint[] points)
+  System.Windows.Shapes.Polygon MethodWPFPolygon(IntPoint[] points)
   {
     var polygon = new System.Windows.Shapes.Polygon();
-    BrushConverter.SetPoints(polygon, points);
+    SpreadsheetWpfConverter.SetPolygonPoints(polygon, points);
     AddChild(polygon);
     return polygon;
   }
@@ -1378,7 +1378,7 @@ internal class ShapeRenderer : IChartView
   private System.Windows.Shapes.Rectangle MethodWPFRectangle(int left, int top, int width, int height)
   {
     var rectangle = new System.Windows.Shapes.Rectangle();
-    BrushConverter.SetBounds(rectangle, left, top, width, height);
+    SpreadsheetWpfConverter.SetCanvasBounds(rectangle, left, top, width, height);
     AddChild(rectangle);
     return rectangle;
   }
@@ -1429,7 +1429,7 @@ internal class ShapeRenderer : IChartView
 
   void MethodWPFDrawRectangle(System.Windows.Media.Brush brush, System.Windows.Media.Pen pen, int left, int top, int width, int height)
   {
-    var rect = BrushConverter.ToRect(left, top, width, height);
+    var rect = SpreadsheetWpfConverter.CreateClampedRect(left, top, width, height);
     if (pen != null)
     {
       if (FirstPixelOfLine() == LinePixelMode.Centered)
@@ -1451,12 +1451,12 @@ internal class ShapeRenderer : IChartView
     ActiveContext().DrawRectangle(brush, pen, rect);
   }
 
-  private BrushHandle CreateFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, FillOptions.Context context)
+  private ChartItem CreateFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, ShapeFormatting.ShapeFormat context)
   {
     return CreateFill(fillFormat, false, context);
   }
 
-  private BrushHandle CreateFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool apply_tint_and_shade, FillOptions.Context context)
+  private ChartItem CreateFill(SpreadsheetGear.Shapes.IFillFormat fillFormat, bool apply_tint_and_shade, ShapeFormatting.ShapeFormat context)
   {
     // An invisible fill, an unhandled fill type or a transparent colour all return null. Callers
     // treat a null brush as "no fill".
@@ -1471,7 +1471,7 @@ internal class ShapeRenderer : IChartView
 
             // A rectangular gradient falls back to radial when the fill context does not allow
             // rectangular gradients.
-            if (style == GradientSpec.Kind.Rectangular && !context.AllowsRectangular())
+            if (style == GradientSpec.Kind.Rectangular && !context.HasShapePath())
             {
               style = GradientSpec.Kind.Radial;
             }
@@ -1508,45 +1508,45 @@ internal class ShapeRenderer : IChartView
     return null;
   }
 
-  private BrushHandle MethodWPFBrush(System.Windows.Media.Brush brush)
+  private ChartItem MethodWPFBrush(System.Windows.Media.Brush brush)
   {
     if (brush != null)
     {
       var be = new BrushColorSource(brush);
-      be.FreezeBrush();
+      be.Dispose();
       return be;
     }
     return null; 
   }
 
-  private PenHandle MethodWPFPen(System.Windows.Media.Brush brush)
+  private LineFormat MethodWPFPen(System.Windows.Media.Brush brush)
   {
     return MethodWPFPen(brush, 1.0);
   }
 
-  private PenHandle MethodWPFPen(System.Windows.Media.Brush brush, double thickness)
+  private LineFormat MethodWPFPen(System.Windows.Media.Brush brush, double thickness)
   {
     if (brush != null)
     {
-      var ape = new PenWrapper(brush, thickness);
+      var ape = new LineFormatAdapter(brush, thickness);
       ape.FreezePen();
       return ape;
     }
     return null;
   }
 
-  private PenHandle MethodWPFPen(Color color, double width, System.Windows.Media.PenLineCap lineCap, System.Windows.Media.PenLineJoin lineJoin, SpreadsheetGear.Shapes.LineDashStyle dashStyle)
+  private LineFormat MethodWPFPen(Color color, double width, System.Windows.Media.PenLineCap lineCap, System.Windows.Media.PenLineJoin lineJoin, SpreadsheetGear.Shapes.LineDashStyle dashStyle)
   {
     color = ResolveColor(color, true);
     return Factory().CreatePen(color, width, lineCap, lineJoin, dashStyle);
   }
 
-  private PenHandle MethodWPFPen(SpreadsheetGear.Shapes.ILineFormat fill)
+  private LineFormat MethodWPFPen(SpreadsheetGear.Shapes.ILineFormat fill)
   {      
     return MethodWPFPen(fill, 1584f, PenLineCap.Flat, PenLineJoin.Miter);
   }
 
-  private PenHandle MethodWPFPen(SpreadsheetGear.Shapes.ILineFormat lineFormat, float maximumWeight, PenLineCap startLineCap, PenLineJoin lineJoin)
+  private LineFormat MethodWPFPen(SpreadsheetGear.Shapes.ILineFormat lineFormat, float maximumWeight, PenLineCap startLineCap, PenLineJoin lineJoin)
   {
     if (lineFormat.Visible)
     {
@@ -1560,7 +1560,7 @@ internal class ShapeRenderer : IChartView
         double max = Math.Min(maximumWeight, weight);
 
         // Make sure we don't floor to 0.
-        int thickness = base.Renderer().ToPixels(max);
+        int thickness = base.GetOwner().ToPixels(max);
         // Any visible line with non-zero alpha is drawn at least one pixel wide, even when the
         // weight rounds to zero pixels.
         thickness = Math.Max(thickness, 1);

@@ -7,7 +7,7 @@ internal class SolidFill : BrushWrapper
 
 	private SWM.SolidColorBrush brush;
 
-	internal override Color __n9f707ebaab8b519da904cdfe
+	internal override Color Color
 	{
 		get
 		{
@@ -26,12 +26,12 @@ internal class SolidFill : BrushWrapper
 	internal SolidFill(Color color)
 	{
 		this.color = color;
-		brush = new SWM.SolidColorBrush(SpreadsheetWpfConverter.ToArgb(color));
+		brush = new SWM.SolidColorBrush(SpreadsheetWpfConverter.ToWpfColor(color));
 	}
 
-	internal override bool Matches(SWM.Brush other)
+	internal override bool MatchesBrush(SWM.Brush other)
 	{
 		// Only solid brushes whose colour matches the wrapped colour count as a match.
-		return other is SWM.SolidColorBrush solidColorBrush && SpreadsheetWpfConverter.ColorEqualsArgb(solidColorBrush.Color, __n9f707ebaab8b519da904cdfe);
+		return other is SWM.SolidColorBrush solidColorBrush && SpreadsheetWpfConverter.ColorEqualsArgb(solidColorBrush.Color, Color);
 	}
 }

@@ -769,7 +769,7 @@ internal ToggleOptionRow(ShapeOwner A_0, ViewFactoryBase A_1) : base(A_0, A_1) {
 /// <summary>
 /// A highlight is kept only while tracking. Any other tracking callback clears it.
 /// </summary>
-protected override void OnTrack(IntegerPoint A_0, IntegerPoint A_1) {
+protected override void OnTrack(IntPoint A_0, IntPoint A_1) {
 if (base.IsTracking()) {
 this.UpdateHighlight(A_0, A_1);
 }
@@ -784,9 +784,9 @@ base.Reset();
 this.ClearHighlight();
 }
 private void ClearHighlight() {
-UpdateHighlight(IntegerPoint.Empty, IntegerPoint.Empty);
+UpdateHighlight(IntPoint.Empty, IntPoint.Empty);
 }
-private void UpdateHighlight(IntegerPoint A_0, IntegerPoint A_1) {
+private void UpdateHighlight(IntPoint A_0, IntPoint A_1) {
 var tracker = base.GetView().GetTracker();
 // The region is redrawn only when the tracker reports a change, which avoids repaints while the
 // pointer stays put.
@@ -801,7 +801,7 @@ internal ToggleOptionColumn(ShapeOwner A_0, ViewFactoryBase A_1) : base(A_0, A_1
 /// <summary>
 /// A highlight is kept only while tracking. Any other tracking callback clears it.
 /// </summary>
-protected override void OnTrack(IntegerPoint A_0, IntegerPoint A_1) {
+protected override void OnTrack(IntPoint A_0, IntPoint A_1) {
 if (base.IsTracking()) {
 this.UpdateHighlight(A_0, A_1);
 }
@@ -816,9 +816,9 @@ base.Reset();
 this.ClearHighlight();
 }
 private void ClearHighlight() {
-UpdateHighlight(IntegerPoint.Empty, IntegerPoint.Empty);
+UpdateHighlight(IntPoint.Empty, IntPoint.Empty);
 }
-private void UpdateHighlight(IntegerPoint A_0, IntegerPoint A_1) {
+private void UpdateHighlight(IntPoint A_0, IntPoint A_1) {
 var tracker = base.GetView().GetTracker();
 // The region is redrawn only when the tracker reports a change, which avoids repaints while the
 // pointer stays put.
@@ -840,12 +840,12 @@ internal ShapeElementFactory(ViewFactoryBase A_0) : base(A_0) {
 internal override System.Boolean SupportsText() {
 return false;
 }
-internal override ShapeElement CreateElement(ShapeRendering.Mode A_0, SpreadsheetGear.Shapes.IShape A_1) {
+internal override GeometryHandle CreateElement(ShapeRendering.Mode A_0, SpreadsheetGear.Shapes.IShape A_1) {
 // Elements are placed on the host canvas at the factory's current scale.
 var overlay = ShapeElementBuilder.CreateElement(base.GetHost().GetCanvas(), A_0, A_1, base.GetScale());
 return overlay;
 }
-internal override ShapeElement CreatePreviewElement(ShapeRendering.Mode A_0, SpreadsheetGear.Shapes.IShape A_1) {
+internal override GeometryHandle CreatePreviewElement(ShapeRendering.Mode A_0, SpreadsheetGear.Shapes.IShape A_1) {
 var overlay = ShapeElementBuilder.CreatePreviewElement(base.GetHost().GetCanvas(), A_0, A_1, base.GetScale());
 return overlay;
 }

@@ -5,7 +5,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 
-internal class SpreadsheetWpfConverter : DashArrays
+internal partial class SpreadsheetWpfConverter : ColorIndexes
 {
 	internal static Path CreateArcShapePath(SpreadsheetGear.Shapes.AutoShapeType autoShapeType, bool closed)
 	{
@@ -146,15 +146,15 @@ internal class SpreadsheetWpfConverter : DashArrays
 			(Brush)new System.Windows.Media.SolidColorBrush(backColor);
 	}
 
-	internal static BrushWrapper AsBrushWrapper(FillFormat fillFormat)
+	internal static BrushWrapper AsBrushWrapper(ChartItem fillFormat)
 	{
 		return (BrushWrapper)fillFormat;
 	}
 
-	internal static Brush GetFillBrush(FillFormat fillFormat)
+	internal static Brush GetFillBrush(ChartItem fillFormat)
 	{
 		if (fillFormat != null)
-			return AsBrushWrapper(fillFormat).GetBrush();
+			return AsBrushWrapper(fillFormat).Brush;
 		else
 			return null;
 	}
@@ -342,7 +342,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 		}
 	}
 
-	internal static ShapeAdapter AsShapeAdapter(IShapeSource shapeSource)
+	internal static ShapeAdapter AsShapeAdapter(IImageHandle shapeSource)
 	{
 		return (ShapeAdapter)shapeSource;
 	}
@@ -371,7 +371,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 		{
 			if (SpreadsheetWpfConverter.IsRenderablePicture(pictureFormat))
 			{
-				var stream = DashArrays.GetImageStream(pictureFormat);
+				var stream = ColorIndexes.GetPictureStream(pictureFormat);
 				if (stream != null)
 				{
 					var bitmap = new BitmapImage();
@@ -390,45 +390,45 @@ internal class SpreadsheetWpfConverter : DashArrays
 		return null;
 	}
 
-	internal static PenLineCap ToPenLineCap(LineCapStyle lineCap)
+	internal static PenLineCap ToPenLineCap(ArrowKind lineCap)
 	{
 		switch (lineCap)
 		{
-			case LineCapStyle.Round:
+			case ArrowKind.Round:
 				return PenLineCap.Round;
-			case LineCapStyle.Square:
+			case ArrowKind.Square:
 				return PenLineCap.Square;
-			case LineCapStyle.Flat:
+			case ArrowKind.Flat:
 			// Flat and any unknown cap style both fall to a flat cap.
 			default:
 				return PenLineCap.Flat;
 		}
 	}
 
-	internal static PenLineJoin ToPenLineJoin(LineJoinStyle lineJoin)
+	internal static PenLineJoin ToPenLineJoin(FlipKind lineJoin)
 	{
 		switch (lineJoin)
 		{
-			case LineJoinStyle.Round:
+			case FlipKind.Round:
 				return PenLineJoin.Round;
-			case LineJoinStyle.Bevel:
+			case FlipKind.Bevel:
 			// Bevel and any unknown join fall to a bevel join; miter is listed after default but
 			// still matches its own case.
 			default:
 				return PenLineJoin.Bevel;
-			case LineJoinStyle.Miter:
+			case FlipKind.Miter:
 				return PenLineJoin.Miter;
 		}
 	}
 
-	internal static Path GetPathOrNull(IGeometrySource shapeGeometry)
+	internal static Path GetPathOrNull(GeometryHandle shapeGeometry)
 	{
 		if (shapeGeometry == null)
 			return null;
-		return ((PathShape)shapeGeometry).GetPathSafe();
+		return ((PathShape)shapeGeometry).GetPath();
 	}
 
-	internal static Geometry GetFrozenGeometry(IGeometrySource shapeGeometry)
+	internal static Geometry GetFrozenGeometry(GeometryHandle shapeGeometry)
 	{
 		if (shapeGeometry != null)
 		{
@@ -442,7 +442,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 		return null;
 	}
 
-	internal static PathGeometry CreatePathGeometry(IntegerPoint[] pts, bool closed)
+	internal static PathGeometry CreatePathGeometry(IntPoint[] pts, bool closed)
 	{
 		// Converts the whole array; an empty array makes the count -1 and the first index read
 		// fails.
@@ -453,19 +453,19 @@ internal class SpreadsheetWpfConverter : DashArrays
 	/// The third argument is the index distance to the last point, not a count: offset 2 with count
 	/// 3 uses points 2 through 5.
 	/// </summary>
-	internal static PathGeometry CreatePathGeometryRange(IntegerPoint[] pts, int offsetInclusive, int countInclusive, bool closed)
+	internal static PathGeometry CreatePathGeometryRange(IntPoint[] pts, int offsetInclusive, int countInclusive, bool closed)
 	{
 		int pointIndex = offsetInclusive;
 		int lastPointIndex = pointIndex + countInclusive;
 		PathGeometry pathGeometry = new PathGeometry();
 		PathFigure pathFigure = new PathFigure();
 		PathSegmentCollection segments = pathFigure.Segments;
-		System.Windows.Point point = new System.Windows.Point((double)pts[pointIndex].X, (double)pts[pointIndex].Y);
+		System.Windows.Point point = new System.Windows.Point((double)pts[pointIndex].X(), (double)pts[pointIndex].Y());
 		pathFigure.StartPoint = point;
 		pointIndex++;
 		while (pointIndex <= lastPointIndex)
 		{
-			System.Windows.Point point1 = new System.Windows.Point((double)pts[pointIndex].X, (double)pts[pointIndex].Y);
+			System.Windows.Point point1 = new System.Windows.Point((double)pts[pointIndex].X(), (double)pts[pointIndex].Y());
 			LineSegment lineSegment = new LineSegment();
 			lineSegment.Point = point1;
 			segments.Add(lineSegment);
@@ -485,75 +485,75 @@ internal class SpreadsheetWpfConverter : DashArrays
 		return pathGeometry;
 	}
 
-	internal static LineFormatAdapter AsLineFormatAdapter(ILineFormat lineFormat)
+	internal static LineFormatAdapter AsLineFormatAdapter(LineFormat lineFormat)
 	{
 		return (LineFormatAdapter)lineFormat;
 	}
 
-	internal static StrokeStyle GetLineStyle(ILineFormat lineFormat)
+	internal static StrokeStyle GetLineStyle(LineFormat lineFormat)
 	{
 		return AsLineFormatAdapter(lineFormat).GetStrokeStyle();
 	}
 
-	internal static System.Windows.Media.Pen CreateLinePen(ILineFormat lineFormat)
+	internal static System.Windows.Media.Pen CreateLinePen(LineFormat lineFormat)
 	{
 		if (lineFormat != null)
 			return AsLineFormatAdapter(lineFormat).GetPen();
 		return null;
 	}
 
-	internal static System.Windows.Point ToWpfPointFromInteger(IntegerPoint geomPoint)
+	internal static System.Windows.Point ToWpfPointFromInteger(IntPoint geomPoint)
 	{
-		return new System.Windows.Point((double)geomPoint.X, (double)geomPoint.Y);
+		return new System.Windows.Point((double)geomPoint.X(), (double)geomPoint.Y());
 	}
 
-	internal static System.Windows.Point ToWpfPointFromFloat(FloatPoint point)
+	internal static System.Windows.Point ToWpfPointFromFloat(Offset point)
 	{
-		return new System.Windows.Point((double)point.X, (double)point.Y);
+		return new System.Windows.Point((double)point.GetX(), (double)point.GetY());
 	}
 
-	internal static IntegerPoint ToIntegerPoint(System.Windows.Point wpfPoint)
+	internal static IntPoint ToIntPoint(System.Windows.Point wpfPoint)
 	{
-		return new IntegerPoint((int)wpfPoint.X, (int)wpfPoint.Y);
+		return new IntPoint((int)wpfPoint.X, (int)wpfPoint.Y);
 	}
 
-	internal static FloatPoint ToFloatPoint(System.Windows.Point wpfPoint)
+	internal static Offset ToFloatPoint(System.Windows.Point wpfPoint)
 	{
-		return new FloatPoint((float)wpfPoint.X, (float)wpfPoint.Y);
+		return new Offset((float)wpfPoint.X, (float)wpfPoint.Y);
 	}
 
-	internal static System.Windows.Media.PointCollection CreatePointCollection(IntegerPoint[] points)
+	internal static System.Windows.Media.PointCollection CreatePointCollection(IntPoint[] points)
 	{
 		return CreatePointCollectionRange(points, 0, points.Length - 1);
 	}
 
-	internal static System.Windows.Media.PointCollection CreatePointCollectionRange(IntegerPoint[] geomPoints, int offsetInclusive, int countInclusive)
+	internal static System.Windows.Media.PointCollection CreatePointCollectionRange(IntPoint[] geomPoints, int offsetInclusive, int countInclusive)
 	{
 		int geomPointIndex = offsetInclusive;
 		int lastGeomPointIndex = geomPointIndex + countInclusive;
 		// Capacity is the exact number of points in the inclusive range, avoiding resizes.
 		var points = new System.Windows.Media.PointCollection(lastGeomPointIndex - geomPointIndex + 1);
 		for (; geomPointIndex <= lastGeomPointIndex; geomPointIndex++)
-			points.Add(new System.Windows.Point((double)geomPoints[geomPointIndex].X, (double)geomPoints[geomPointIndex].Y));
+			points.Add(new System.Windows.Point((double)geomPoints[geomPointIndex].X(), (double)geomPoints[geomPointIndex].Y()));
 		return points;
 	}
 
-	internal static System.Windows.Media.PointCollection CreatePointCollectionFromList(List<IntegerPoint> points)
+	internal static System.Windows.Media.PointCollection CreatePointCollectionFromList(List<IntPoint> points)
 	{
 		var pointsOut = new System.Windows.Media.PointCollection(points.Count);
 		for (int i = 0; i < points.Count; i++)
-			pointsOut.Add(new System.Windows.Point(points[i].X, (double)points[i].Y));
+			pointsOut.Add(new System.Windows.Point(points[i].X(), (double)points[i].Y()));
 		return pointsOut;
 	}
 
-	internal static CanvasClip ToIntRect(System.Windows.Rect rect)
+	internal static CellBounds ToIntRect(System.Windows.Rect rect)
 	{
-		return new CanvasClip((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+		return new CellBounds((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
 	}
 
-	internal static FloatRect ToFloatRect(System.Windows.Rect rect)
+	internal static RectFModel ToRectFModel(System.Windows.Rect rect)
 	{
-		return new FloatRect((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height);
+		return new RectFModel((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height);
 	}
 
 	internal static System.Windows.Rect EmptyRect()
@@ -561,20 +561,20 @@ internal class SpreadsheetWpfConverter : DashArrays
 		return default(System.Windows.Rect);
 	}
 
-	internal static System.Windows.Rect ToWpfRectFromInt(CanvasClip rect)
+	internal static System.Windows.Rect ToWpfRectFromInt(CellBounds rect)
 	{
 		// Negative sizes are clamped to zero because WPF rects and sizes reject negative
 		// dimensions.
-		int width = Math.Max(0, rect.Width);
-		int height = Math.Max(0, rect.Height);
-		return new System.Windows.Rect((double)rect.X, (double)rect.Y, (double)width, (double)height);
+		int width = Math.Max(0, rect.Width());
+		int height = Math.Max(0, rect.Height());
+		return new System.Windows.Rect((double)rect.X(), (double)rect.Y(), (double)width, (double)height);
 	}
 
-	internal static System.Windows.Rect ToWpfRectFromFloat(FloatRect rect)
+	internal static System.Windows.Rect ToWpfRectFromFloat(RectFModel rect)
 	{
-		float width = Math.Max(0f, rect.Width);
-		float height = Math.Max(0f, rect.Height);
-		return new System.Windows.Rect((double)rect.X, (double)rect.Y, (double)width, (double)height);
+		float width = Math.Max(0f, rect.Width());
+		float height = Math.Max(0f, rect.Height());
+		return new System.Windows.Rect((double)rect.GetLeft(), (double)rect.GetTop(), (double)width, (double)height);
 	}
 
 	internal static System.Windows.Rect CreateClampedRect(double x, double y, double width, double height)
@@ -584,10 +584,10 @@ internal class SpreadsheetWpfConverter : DashArrays
 		return new System.Windows.Rect(x, y, width, height);
 	}
 
-	internal static System.Windows.Size ToWpfSize(IntSize sz)
+	internal static System.Windows.Size ToWpfSize(SizeModel sz)
 	{
-		int width = Math.Max(0, sz.Width);
-		int height = Math.Max(0, sz.Height);
+		int width = Math.Max(0, sz.GetWidth());
+		int height = Math.Max(0, sz.GetHeight());
 		return new System.Windows.Size((double)width, (double)height);
 	}
 
@@ -610,28 +610,28 @@ internal class SpreadsheetWpfConverter : DashArrays
 		return largestFormat;
 	}
 
-	internal static PaddingValues CreateArrowInsets(ArrowBuilder arrowBuilder, ArrowKind arrowKind, TextFormat.TextFormatList textFormats)
+	internal static PaddingValues CreateArrowInsets(ArrowBuilder arrowBuilder, TextInsetKind arrowKind, TextFormat.TextFormatList textFormats)
 	{
 		TextFormat largestFormat = GetLargestTextFormat(textFormats);
 		return CreateArrowInsetsForFormat(arrowBuilder, arrowKind, largestFormat);
 	}
 
-	internal static PaddingValues CreateArrowInsetsForFormat(ArrowBuilder arrowBuilder, ArrowKind arrowKind, TextFormat textFormat)
+	internal static PaddingValues CreateArrowInsetsForFormat(ArrowBuilder arrowBuilder, TextInsetKind arrowKind, TextFormat textFormat)
 	{
 		double left, top, right, bottom;
 		switch (arrowKind)
 		{
-			case ArrowKind.Large:
+			case TextInsetKind.Large:
 				// Fixed point insets are converted to pixels per axis so they follow the
 				// horizontal and vertical resolution separately.
 				left = right = arrowBuilder.PointsToPixelsX(7.2);
 				top = bottom = arrowBuilder.PointsToPixelsY(3.6);
 				break;
-			case ArrowKind.Thin:
+			case TextInsetKind.Thin:
 				left = right = arrowBuilder.PointsToPixelsX(1.8);
 				top = bottom = arrowBuilder.PointsToPixelsY(0.0);
 				break;
-			case ArrowKind.Proportional:
+			case TextInsetKind.Proportional:
 				// Insets scale with text height, 25% sideways and 10% vertically, rounded, with
 				// minimums of 3 and 1 pixels. A 20 pixel height gives 5 and 2.
 				int horizontalInset = (int)Math.Round(textFormat.Height * 25.0 / 100.0);
@@ -639,11 +639,11 @@ internal class SpreadsheetWpfConverter : DashArrays
 				left = right = Math.Max(horizontalInset, 3);
 				top = bottom = Math.Max(verticalInset, 1);
 				break;
-			case ArrowKind.Compact:
+			case TextInsetKind.Compact:
 				left = right = 3.0;
 				top = bottom = 2.0;
 				break;
-			case ArrowKind.Flat:
+			case TextInsetKind.Flat:
 				left = right = 3.0;
 				top = bottom = 0.0;
 				break;
@@ -690,7 +690,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 		}
 	}
 
-	internal static void SetPolygonPointsFromList(System.Windows.Shapes.Polygon polygon, List<IntegerPoint> points)
+	internal static void SetPolygonPointsFromList(System.Windows.Shapes.Polygon polygon, List<IntPoint> points)
 	{
 		var pointCollection = polygon.Points;
 		// When counts match, points are updated in place and only the changed ones are replaced,
@@ -699,8 +699,8 @@ internal class SpreadsheetWpfConverter : DashArrays
 		{
 			for (int i = 0; i < pointCollection.Count; i++)
 			{
-				double newPointX = points[i].X;
-				double newPointY = points[i].Y;
+				double newPointX = points[i].X();
+				double newPointY = points[i].Y();
 				double oldPointX = pointCollection[i].X;
 				double oldPointY = pointCollection[i].Y;
 				if (newPointX != oldPointX || newPointY != oldPointY)
@@ -714,15 +714,15 @@ internal class SpreadsheetWpfConverter : DashArrays
 		}
 	}
 
-	internal static void SetPolygonPoints(System.Windows.Shapes.Polygon polygon, IntegerPoint[] newPoints)
+	internal static void SetPolygonPoints(System.Windows.Shapes.Polygon polygon, IntPoint[] newPoints)
 	{
 		var pointCollection = polygon.Points;
 		if (pointCollection != null && pointCollection.Count == newPoints.Length)
 		{
 			for (int i = 0; i < pointCollection.Count; i++)
 			{
-				double newPointX = newPoints[i].X;
-				double newPointY = newPoints[i].Y;
+				double newPointX = newPoints[i].X();
+				double newPointY = newPoints[i].Y();
 				double oldPointX = pointCollection[i].X;
 				double oldPointY = pointCollection[i].Y;
 				if (newPointX != oldPointX || newPointY != oldPointY)
@@ -736,15 +736,15 @@ internal class SpreadsheetWpfConverter : DashArrays
 		}
 	}
 
-	internal static void SetPolylinePoints(System.Windows.Shapes.Polyline polyline, IntegerPoint[] newPoints)
+	internal static void SetPolylinePoints(System.Windows.Shapes.Polyline polyline, IntPoint[] newPoints)
 	{
 		var pointCollection = polyline.Points;
 		if (pointCollection != null && pointCollection.Count == newPoints.Length)
 		{
 			for (int i = 0; i < pointCollection.Count; i++)
 			{
-				double newPointX = newPoints[i].X;
-				double newPointY = newPoints[i].Y;
+				double newPointX = newPoints[i].X();
+				double newPointY = newPoints[i].Y();
 				double oldPointX = pointCollection[i].X;
 				double oldPointY = pointCollection[i].Y;
 				if (newPointX != oldPointX || newPointY != oldPointY)
@@ -796,9 +796,9 @@ internal class SpreadsheetWpfConverter : DashArrays
 		SetTextBoxAlignment(tb, textAlignment);
 	}
 
-	internal static void SetBoundsFromIntRect(System.Windows.FrameworkElement fe, CanvasClip rect)
+	internal static void SetBoundsFromIntRect(System.Windows.FrameworkElement fe, CellBounds rect)
 	{
-		SetCanvasBounds(fe, rect.X, rect.Y, rect.Width, rect.Height);
+		SetCanvasBounds(fe, rect.X(), rect.Y(), rect.Width(), rect.Height());
 	}
 
 	internal static bool SetCanvasBounds(System.Windows.FrameworkElement fe,
@@ -830,7 +830,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 	internal static void ResetCanvasBounds(System.Windows.FrameworkElement fe)
 	{
 		// Resets position and size to the empty clip rect values.
-		SetBoundsFromIntRect(fe, CanvasClip.Empty);
+		SetBoundsFromIntRect(fe, CellBounds.Empty);
 	}
 
 	internal static void SetCanvasPosition(System.Windows.FrameworkElement fe, double x, double y)
@@ -869,12 +869,12 @@ internal class SpreadsheetWpfConverter : DashArrays
 		SetClipRect(uiElement, CreateClampedRect(x, y, width, height));
 	}
 
-	internal static void SetElementBoundsFromIntRect(System.Windows.UIElement uiElement, CanvasClip rect)
+	internal static void SetElementBoundsFromIntRect(System.Windows.UIElement uiElement, CellBounds rect)
 	{
 		SetClipRect(uiElement, SpreadsheetWpfConverter.ToWpfRectFromInt(rect));
 	}
 
-	internal static void SetElementBoundsFromFloatRect(System.Windows.UIElement uiElement, FloatRect rect)
+	internal static void SetElementBoundsFromRectFModel(System.Windows.UIElement uiElement, RectFModel rect)
 	{
 		SetClipRect(uiElement, SpreadsheetWpfConverter.ToWpfRectFromFloat(rect));
 	}
@@ -1078,7 +1078,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 		}
 	}
 
-	internal static void WriteRun(TextFormatter textFormatter, TextFormat textFormat, FillFormat fillFormat, string text, bool removeTrailingCR, bool notLast, System.Windows.Documents.Run run)
+	internal static void WriteRun(TextFormatter textFormatter, TextFormat textFormat, ChartItem fillFormat, string text, bool removeTrailingCR, bool notLast, System.Windows.Documents.Run run)
 	{
 		ApplyRunStyle(textFormat, run);
 		ApplyRunForeground(run, fillFormat);
@@ -1087,7 +1087,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 		run.Text = text;
 	}
 
-	internal static void WriteTextBlock(TextFormatter textFormatter, TextFormat textFormat, FillFormat fillFormat, string text, bool removeTrailingCR, System.Windows.Controls.TextBlock textBlock)
+	internal static void WriteTextBlock(TextFormatter textFormatter, TextFormat textFormat, ChartItem fillFormat, string text, bool removeTrailingCR, System.Windows.Controls.TextBlock textBlock)
 	{
 		ApplyTextBlockDecorations(textFormat, textBlock);
 		ApplyTextBlockForeground(textBlock, fillFormat);
@@ -1101,7 +1101,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 		}
 	}
 
-	internal static void WriteTextBox(TextFormatter textFormatter, TextFormat textFormat, FillFormat fillFormat, string text, bool removeTrailingCR, System.Windows.Controls.TextBox textBox)
+	internal static void WriteTextBox(TextFormatter textFormatter, TextFormat textFormat, ChartItem fillFormat, string text, bool removeTrailingCR, System.Windows.Controls.TextBox textBox)
 	{
 		ApplyTextBoxStyle(textFormat, textBox);
 		ApplyControlForeground(textBox, fillFormat);
@@ -1113,14 +1113,14 @@ internal class SpreadsheetWpfConverter : DashArrays
 		}
 	}
 
-	internal static void WriteTextBoxParagraphs(TextFormatter textFormatter, TextRunWriter.ParagraphList paragraphs, TextFormat.TextFormatList textFormats, FillFormat.FillFormatList fillFormats, bool removeTrailingCR, System.Windows.Controls.TextBox textBox)
+	internal static void WriteTextBoxParagraphs(TextFormatter textFormatter, TextRunWriter.ParagraphList paragraphs, TextFormat.TextFormatList textFormats, ChartItem.ItemCollection fillFormats, bool removeTrailingCR, System.Windows.Controls.TextBox textBox)
 	{
 		// A plain text box has one style, so only the first text format and fill are used for all
 		// text.
 		WriteTextBox(textFormatter, textFormats.First, fillFormats.First, paragraphs.Text, removeTrailingCR, textBox);
 	}
 
-	internal static void WriteRichTextBoxParagraphs(TextFormatter textFormatter, TextRunWriter.ParagraphList paragraphs, TextFormat.TextFormatList textFormats, FillFormat.FillFormatList fillFormats, bool removeTrailingCR, System.Windows.Controls.RichTextBox richTextBox)
+	internal static void WriteRichTextBoxParagraphs(TextFormatter textFormatter, TextRunWriter.ParagraphList paragraphs, TextFormat.TextFormatList textFormats, ChartItem.ItemCollection fillFormats, bool removeTrailingCR, System.Windows.Controls.RichTextBox richTextBox)
 	{
 		var blocks = richTextBox.Document.Blocks;
 		// All blocks are dropped and rebuilt as one paragraph holding every run.
@@ -1130,17 +1130,17 @@ internal class SpreadsheetWpfConverter : DashArrays
 		blocks.Add(paragraph);
 	}
 
-	internal static void WriteTextBlockParagraphs(TextFormatter textFormatter, TextRunWriter.ParagraphList paragraphs, TextFormat.TextFormatList textFormats, FillFormat.FillFormatList fillFormats, bool removeTrailingCR, System.Windows.Controls.TextBlock tb)
+	internal static void WriteTextBlockParagraphs(TextFormatter textFormatter, TextRunWriter.ParagraphList paragraphs, TextFormat.TextFormatList textFormats, ChartItem.ItemCollection fillFormats, bool removeTrailingCR, System.Windows.Controls.TextBlock tb)
 	{
 		int lastRunIndex = paragraphs.Count - 1;
 		bool meaningfulColors = fillFormats != null;
 		// The block itself takes the last run's format as its default, then each run sets its own
 		// style.
-		WriteTextBlock(textFormatter, textFormats.GetAt(lastRunIndex), meaningfulColors ? fillFormats.GetAt(lastRunIndex) : null, null, removeTrailingCR, tb);
+		WriteTextBlock(textFormatter, textFormats.GetAt(lastRunIndex), meaningfulColors ? fillFormats[lastRunIndex] : null, null, removeTrailingCR, tb);
 		WriteInlineRuns(textFormatter, paragraphs, textFormats, fillFormats, removeTrailingCR, tb.Inlines);
 	}
 
-	internal static void WriteInlineRuns(TextFormatter textFormatter, TextRunWriter.ParagraphList paragraphs, TextFormat.TextFormatList textFormats, FillFormat.FillFormatList fillFormats, bool removeTrailingCR, System.Windows.Documents.InlineCollection inlines)
+	internal static void WriteInlineRuns(TextFormatter textFormatter, TextRunWriter.ParagraphList paragraphs, TextFormat.TextFormatList textFormats, ChartItem.ItemCollection fillFormats, bool removeTrailingCR, System.Windows.Documents.InlineCollection inlines)
 	{
 		int runsCount = paragraphs.Count;
 		int lastRunIndex = runsCount - 1;
@@ -1153,7 +1153,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 			var inline = new System.Windows.Documents.Run();
 			TextRunWriter runWriter = paragraphs.GetAt(runIndex);
 			TextFormat textFormat = textFormats.GetAt(runIndex);
-			FillFormat colors = meaningfulColors ? fillFormats.GetAt(runIndex) : null;
+			ChartItem colors = meaningfulColors ? fillFormats[runIndex] : null;
 			string text = runWriter.Text;
 			// Only the last run is told it is last, so trailing CR removal can treat it
 			// differently from inner runs.
@@ -1164,7 +1164,7 @@ internal class SpreadsheetWpfConverter : DashArrays
 		}
 	}
 
-	internal static void ApplyBorderBackground(System.Windows.Controls.Border border, FillFormat fillFormat)
+	internal static void ApplyBorderBackground(System.Windows.Controls.Border border, ChartItem fillFormat)
 	{
 		if (fillFormat != null)
 		{
@@ -1172,38 +1172,38 @@ internal class SpreadsheetWpfConverter : DashArrays
 			// The brush is rebuilt only when the current one no longer matches, so repeated
 			// updates keep the same brush instance.
 			if (!brushWrapper.MatchesBrush(border.Background))
-				border.Background = brushWrapper.GetBrush();
+				border.Background = brushWrapper.Brush;
 		}
 	}
 
-	internal static void ApplyRunForeground(System.Windows.Documents.Run run, FillFormat fillFormat)
+	internal static void ApplyRunForeground(System.Windows.Documents.Run run, ChartItem fillFormat)
 	{
 		// A null fill leaves the current foreground untouched rather than clearing it.
 		if (fillFormat != null)
 		{
 			var brushWrapper = AsBrushWrapper(fillFormat);
 			if (!brushWrapper.MatchesBrush(run.Foreground))
-				run.Foreground = brushWrapper.GetBrush();
+				run.Foreground = brushWrapper.Brush;
 		}
 	}
 
-	internal static void ApplyTextBlockForeground(System.Windows.Controls.TextBlock textBlock, FillFormat fillFormat)
+	internal static void ApplyTextBlockForeground(System.Windows.Controls.TextBlock textBlock, ChartItem fillFormat)
 	{
 		if (fillFormat != null)
 		{
 			var brushWrapper = AsBrushWrapper(fillFormat);
 			if (!brushWrapper.MatchesBrush(textBlock.Foreground))
-				textBlock.Foreground = brushWrapper.GetBrush();
+				textBlock.Foreground = brushWrapper.Brush;
 		}
 	}
 
-	internal static void ApplyControlForeground(System.Windows.Controls.Control control, FillFormat fillFormat)
+	internal static void ApplyControlForeground(System.Windows.Controls.Control control, ChartItem fillFormat)
 	{
 		if (fillFormat != null)
 		{
 			var brushWrapper = AsBrushWrapper(fillFormat);
 			if (!brushWrapper.MatchesBrush(control.Foreground))
-				control.Foreground = brushWrapper.GetBrush();
+				control.Foreground = brushWrapper.Brush;
 		}
 	}
 
@@ -1423,18 +1423,6 @@ internal class SpreadsheetWpfConverter : DashArrays
 
 	internal static void SetRichTextWrappingMode(System.Windows.Controls.RichTextBox richTextBox, System.Windows.TextWrapping value)
 	{
-	}
-
-	internal static void SetVisible(System.Windows.UIElement uiElement, bool visible)
-	{
-		// Hidden elements are collapsed, so they also take no layout space.
-		SetVisibility(uiElement, visible ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
-	}
-
-	internal static void SetVisibility(System.Windows.UIElement uiElement, System.Windows.Visibility value)
-	{
-		if (uiElement.Visibility != value)
-			uiElement.Visibility = value;
 	}
 
 	internal static void SetWidth(System.Windows.FrameworkElement frameworkElement, double width)

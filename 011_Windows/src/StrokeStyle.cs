@@ -173,7 +173,7 @@ internal class StrokeStyle
 		DashCap = PenLineCap.Flat;
 		DashOffset = 0;
 		DashStyle = style;
-		float[] array = DashArrays.GetDashPattern(style);
+		float[] array = ColorIndexes.GetDashPattern(style);
 		// A null pattern means a solid line: Dashes stays empty and DashCap stays flat.
 		if (array == null)
 		{

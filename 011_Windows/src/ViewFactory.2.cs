@@ -1,6 +1,6 @@
-internal class ViewFactory : ViewFactoryBase
+internal class PaneViewFactory : ViewFactoryBase
 {
-	internal ViewFactory(SheetPaneBase pane) : base(pane)
+	internal PaneViewFactory(SheetPaneBase pane) : base(pane)
 	{
 	}
 

@@ -15,21 +15,21 @@ internal class WorkbookSheetPane : SheetPaneBase
 	/// Without a data source, a WpfRenderer is created and primed before its DPI settings are
 	/// applied.
 	/// </summary>
-	internal override IChartView CreateDrawingSurface()
+	internal override ShapeRenderer CreateDrawingSurface()
 	{
-		ShapeRenderer renderer = new ShapeRenderer();
-		ChartDataSource source = GetDataSource();
+		WpfShapeRenderer renderer = new WpfShapeRenderer();
+		TextMetrics source = GetDataSource();
 		if (source == null)
 		{
 			source = new WpfRenderer();
 			source.DrawTextRuns(null, false, 100);
 		}
-		renderer.ApplyDpi(source, false, false);
+		renderer.Attach(source, false, false);
 		renderer.SetWorkbookView(GetWorkbookView());
 		return renderer;
 	}
 
-	internal override void PaintSurface(IChartView surface)
+	internal override void PaintSurface(ShapeRenderer surface)
 	{
 		// Layers paint in fixed order 1 to 5, each only while dirty; the cell writer is flushed
 		// after EndPaint.
@@ -50,7 +50,7 @@ internal class WorkbookSheetPane : SheetPaneBase
 		// presenter; the surface is attached for the paint, detached after, then disposed.
 		if (GetLayerState().IsLayer1Dirty() && GetWorkbookView().HasSheetPresenter)
 		{
-			using (IChartView surface = CreateDrawingSurface())
+			using (ShapeRenderer surface = CreateDrawingSurface())
 			{
 				SheetPresenter sheetPresenterElement = GetWorkbookView().SheetPresenterElement;
 				sheetPresenterElement.SetUIElementSurface(surface);
@@ -72,14 +72,14 @@ internal class WorkbookSheetPane : SheetPaneBase
 
 	protected override PaneFactory CreateViewBinder()
 	{
-		return new ViewFactory(this);
+		return new PaneViewFactory(this);
 	}
 
 	/// <summary>
 	/// The dirty flag is cleared only after rendering, so a render that throws leaves the layer
 	/// dirty.
 	/// </summary>
-	private void PaintLayer1(IChartView surface)
+	private void PaintLayer1(ShapeRenderer surface)
 	{
 		if (GetLayerState().IsLayer1Dirty())
 		{
@@ -88,7 +88,7 @@ internal class WorkbookSheetPane : SheetPaneBase
 		}
 	}
 
-	private void PaintLayer2(IChartView surface)
+	private void PaintLayer2(ShapeRenderer surface)
 	{
 		if (GetLayerState().IsLayer2Dirty())
 		{
@@ -97,7 +97,7 @@ internal class WorkbookSheetPane : SheetPaneBase
 		}
 	}
 
-	private void PaintLayer3(IChartView surface)
+	private void PaintLayer3(ShapeRenderer surface)
 	{
 		if (GetLayerState().IsLayer3Dirty())
 		{
@@ -106,7 +106,7 @@ internal class WorkbookSheetPane : SheetPaneBase
 		}
 	}
 
-	private void PaintLayer4(IChartView surface)
+	private void PaintLayer4(ShapeRenderer surface)
 	{
 		if (GetLayerState().IsLayer4Dirty())
 		{
@@ -115,7 +115,7 @@ internal class WorkbookSheetPane : SheetPaneBase
 		}
 	}
 
-	private void PaintLayer5(IChartView surface)
+	private void PaintLayer5(ShapeRenderer surface)
 	{
 		if (GetLayerState().IsLayer5Dirty())
 		{

@@ -6,12 +6,12 @@ internal partial class MessageDialog : Window
 {
 	private Button initialFocusButton;
 
-	private MessageResult result;
+	private DialogChoice result;
 
 	/// <summary>
 	/// Blocks until the dialog closes and returns the chosen result, never None.
 	/// </summary>
-	internal static MessageResult ShowMessage(Window owner, string message, string title, MessageButtons buttons, MessageIcon icon, DefaultButton defaultButton)
+	internal static DialogChoice ShowMessage(Window owner, string message, string title, LookupOptions buttons, MessageIcon icon, DefaultButton defaultButton)
 	{
 		MessageDialog w = new MessageDialog();
 		w.Initialize(owner, message, title, buttons, icon, defaultButton);
@@ -32,9 +32,9 @@ internal partial class MessageDialog : Window
 	protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
 	{
 		base.OnClosing(e);
-		if (this.Result == MessageResult.None)
+		if (this.Result == DialogChoice.None)
 		{
-			this.Result = MessageResult.Cancel;
+			this.Result = DialogChoice.Cancel;
 		}
 	}
 
@@ -63,7 +63,7 @@ internal partial class MessageDialog : Window
 		}
 	}
 
-	private MessageResult Result
+	private DialogChoice Result
 	{
 		get
 		{
@@ -75,7 +75,7 @@ internal partial class MessageDialog : Window
 		}
 	}
 
-	private void Initialize(Window owner, string message, string title, MessageButtons buttons, MessageIcon icon, DefaultButton defaultButton)
+	private void Initialize(Window owner, string message, string title, LookupOptions buttons, MessageIcon icon, DefaultButton defaultButton)
 	{
 		base.Owner = owner;
 		this.MessageText.Text = message;
@@ -112,21 +112,21 @@ internal partial class MessageDialog : Window
 		// falls back to a lone OK button.
 		switch (buttons)
 		{
-		case MessageButtons.OKCancel:
+		case LookupOptions.OKCancel:
 			flag = (flag5 = true);
 			// In two-button sets, any default other than Button1 focuses the second button, so
 			// Button3 acts as Button2.
 			this.InitialFocusButton = (defaultButton == DefaultButton.Button1) ? this.OkButton : this.CancelButton;
 			break;
-		case MessageButtons.RetryCancel:
+		case LookupOptions.RetryCancel:
 			flag2 = (flag5 = true);
 			this.InitialFocusButton = (defaultButton == DefaultButton.Button1) ? this.RetryButton : this.CancelButton;
 			break;
-		case MessageButtons.YesNo:
+		case LookupOptions.YesNo:
 			flag3 = (flag4 = true);
 			this.InitialFocusButton = (defaultButton == DefaultButton.Button1) ? this.YesButton : this.NoButton;
 			break;
-		case MessageButtons.YesNoCancel:
+		case LookupOptions.YesNoCancel:
 			flag3 = (flag4 = (flag5 = true));
 			// Button1 and any unlisted value focus Yes.
 			switch (defaultButton)
@@ -190,31 +190,31 @@ internal partial class MessageDialog : Window
 
 	private void CloseWithOk()
 	{
-		this.Result = MessageResult.OK;
+		this.Result = DialogChoice.OK;
 		base.Close();
 	}
 
 	private void CloseWithRetry()
 	{
-		this.Result = MessageResult.Retry;
+		this.Result = DialogChoice.Retry;
 		base.Close();
 	}
 
 	private void CloseWithYes()
 	{
-		this.Result = MessageResult.Yes;
+		this.Result = DialogChoice.Yes;
 		base.Close();
 	}
 
 	private void CloseWithNo()
 	{
-		this.Result = MessageResult.No;
+		this.Result = DialogChoice.No;
 		base.Close();
 	}
 
 	private void CloseWithCancel()
 	{
-		this.Result = MessageResult.Cancel;
+		this.Result = DialogChoice.Cancel;
 		base.Close();
 	}
 }

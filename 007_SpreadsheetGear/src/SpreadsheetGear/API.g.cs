@@ -103,6 +103,7 @@ namespace SpreadsheetGear
 	public interface IColors
 	{
 		int Count {get;}
+		Color this[int index] {get;set;}
 	}
 	public enum Calculation : short
 	{
@@ -271,6 +272,7 @@ namespace SpreadsheetGear
 	public interface IFormatConditions
 	{
 		int Count {get;}
+		IFormatCondition this[int index] {get;}
 		
 		IFormatCondition Add(FormatConditionType type, FormatConditionOperator formatConditionOperator, string formula1, string formula2);
 		
@@ -342,6 +344,7 @@ namespace SpreadsheetGear
 	public interface INames : System.Collections.IEnumerable
 	{
 		IName this[string index] {get;}
+		IName this[int index] {get;}
 		int Count {get;}
 		IName Add(string name, string formula);
 		IName Add(string name, string formula, ReferenceStyle referenceStyle);
@@ -366,6 +369,7 @@ namespace SpreadsheetGear
 	public interface IPanes
 	{
 		int Count {get;}
+		IPane this[int index] {get;}
 	}
 	public interface IRange : System.Collections.IEnumerable, IPrintable
 	{

@@ -279,6 +279,10 @@ namespace SpreadsheetGear.Windows.Forms
 			void ITextEditor.Delete() { box.SelectedText = ""; }
 			void ITextEditor.Select(int start, int length) { box.Select(start, length); }
 			void ITextEditor.Insert(CellValue value) { box.SelectedText = value.ᝍ(); }
+			bool ITextEditor.ReadOnly { get { return box.ReadOnly; } }
+			void ITextEditor.InsertNewLine() { box.SelectedText = "\r\n"; }
+			void ITextEditor.SelectAll() { box.SelectAll(); }
+			void ITextEditor.SetTextFromEditor(EditState state) { ((IFormulaBarEditor)box).ApplyTextBoxState(state); }
 			bool IUiThreadTarget.IsThreadBound() { return false; }
 			bool IUiThreadTarget.IsFocused { get { return box.Focused; } }
 			bool IUiThreadTarget.InvokeRequired { get { return box.InvokeRequired; } }

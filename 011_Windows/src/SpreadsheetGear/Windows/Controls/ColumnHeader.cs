@@ -120,7 +120,7 @@ namespace SpreadsheetGear.Windows.Controls
 			{
 				return;
 			}
-			FilterStyles.SetStyle(this, (HasWorkbookView)
+			FilterStyles.ApplyStyle(this, (HasWorkbookView)
 				? WorkbookView.ColumnHeaderStyle
 				: null);
 		}

@@ -129,7 +129,7 @@ namespace SpreadsheetGear.Windows.Controls
 
 			// The stepped value goes through Clamp with Minimum and Maximum. It is assigned only
 			// when it differs from Value, so a step that ends on the same value changes nothing.
-			newValue = DashArrays.Clamp(Minimum, newValue, Maximum);
+			newValue = ColorIndexes.ClampDouble(Minimum, newValue, Maximum);
 
 			if (Value != newValue)
 			{

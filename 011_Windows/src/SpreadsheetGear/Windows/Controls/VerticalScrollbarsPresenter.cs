@@ -50,7 +50,7 @@ namespace SpreadsheetGear.Windows.Controls
                     double width = Math.Max(0.0, finalSize.Width);
                     double height = Math.Max(0.0, finalSize.Height);
                     Rect rect = SpreadsheetWpfConverter.CreateClampedRect(0.0, 0.0, width, height);
-                    CanvasClip clip = SpreadsheetWpfConverter.ToIntRect(rect);
+                    CellBounds clip = SpreadsheetWpfConverter.ToIntRect(rect);
                     SpreadsheetWpfConverter.SetCanvasBounds(this.Canvas, 0.0, 0.0, width, height);
                     SpreadsheetWpfConverter.SetElementBoundsFromIntRect(this.Canvas, clip);
 
