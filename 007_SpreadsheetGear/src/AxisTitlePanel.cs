@@ -58,7 +58,7 @@ internal class AxisTitlePanel : OptionsPanelBase
 	[SpecialName]
 	private AxisSettings GetAxisSettings()
 	{
-		return GetAxisAdapter().ᜆ();
+		return GetAxisAdapter().GetChart();
 	}
 
 	[SpecialName]
@@ -119,7 +119,7 @@ internal class AxisTitlePanel : OptionsPanelBase
 		// With no title, the controls show empty text and an unchecked box.
 		if (HasTitle())
 		{
-			text = GetAxisTitleWrapper().ᜃ();
+			text = GetAxisTitleWrapper().Text;
 			flag = GetAxisTitle().IncludeInLayout;
 		}
 		textBoxText.Text = text;

@@ -191,7 +191,7 @@ internal class AxisValuePanel : OptionsPanelBase
 
 	internal override void ApplyChangesCore()
 	{
-		checkBoxHasAxis.Checked = GetAxisAdapter().ᜎ();
+		checkBoxHasAxis.Checked = GetAxisAdapter().HasAxis();
 		checkBoxHasMajorGridlines.Checked = GetAxis().HasMajorGridlines;
 		checkBoxHasMinorGridlines.Checked = GetAxis().HasMinorGridlines;
 		checkBoxReversed.Checked = GetAxis().ReversePlotOrder;
@@ -379,7 +379,7 @@ internal class AxisValuePanel : OptionsPanelBase
 
 	private AxisSettings GetAxisSettings()
 	{
-		return GetAxisAdapter().ᜆ();
+		return GetAxisAdapter().GetChart();
 	}
 
 	private bool CanEdit()

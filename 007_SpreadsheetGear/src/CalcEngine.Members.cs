@@ -279,6 +279,105 @@ internal partial class CalcEngine
     }
     #endregion
 
+    #region calculation settings as the file readers and writers take them
+    /// <summary>
+    /// The set's calculation options (CellStyleInfo) as a file's calculation records read and
+    /// write them: a view of one options object. A new view holds fresh default options.
+    /// </summary>
+    internal sealed class CalculationSettings
+    {
+        internal readonly CellStyleInfo Options;
+
+        internal CalculationSettings()
+            : this(new CellStyleInfo())
+        {
+        }
+
+        internal CalculationSettings(CellStyleInfo options)
+        {
+            Options = options;
+        }
+
+        internal Calculation Calculation
+        {
+            get { return Options.calculation; }
+            set { Options.calculation = value; }
+        }
+
+        internal ReferenceStyle ReferenceStyle
+        {
+            get { return Options.referenceStyle; }
+            set { Options.referenceStyle = value; }
+        }
+
+        internal bool Iteration2
+        {
+            get { return Options.iterationEnabled; }
+            set { Options.iterationEnabled = value; }
+        }
+
+        internal bool CalculateBeforeSave2
+        {
+            get { return Options.calculateBeforeSave; }
+            set { Options.calculateBeforeSave = value; }
+        }
+
+        internal int MaxIterations()
+        {
+            return Options.GetMaxIterations();
+        }
+
+        internal void SetMaxIterations(int value)
+        {
+            Options.SetMaxIterations(value);
+        }
+    }
+
+    internal CalculationSettings GetSettings()
+    {
+        return new CalculationSettings(GetCalcOptions());
+    }
+
+    internal void SetSettings(CalculationSettings settings)
+    {
+        SetCalcOptions(settings.Options);
+    }
+
+    /// <summary>The set still shares the default options (no setting was changed).</summary>
+    internal bool IsDefaultSettings()
+    {
+        return HasDefaultCalcOptions();
+    }
+
+    /// <summary>The calculation mode changed: whether callers must hold the lock follows it.</summary>
+    internal void UpdateCalcFlags()
+    {
+        UpdateLockRequirement();
+    }
+    #endregion
+
+    #region lock checks suspended (a control disposed from another thread)
+    private int checkScopes;
+
+    internal void EnterCheckID()
+    {
+        checkScopes++;
+        requiresLock = false;
+    }
+
+    internal void LeaveCheckID()
+    {
+        if (checkScopes > 0 && --checkScopes == 0)
+            UpdateLockRequirement();
+    }
+    #endregion
+
+    /// <summary>The version of the component (its assembly's).</summary>
+    internal static Version Version
+    {
+        get { return typeof(CalcEngine).Assembly.GetName().Version; }
+    }
+
     /// <summary>
     /// Sheet names compared as the set's locale compares them: case ignored.
     /// </summary>

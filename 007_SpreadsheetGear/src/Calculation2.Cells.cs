@@ -121,7 +121,7 @@ internal partial class Calculation2
 			{
 				if (!formulas)
 				{
-					cell.ToResult(from);
+					cell.ToResult(from, dest);
 				}
 				else if (shifter != null && fromRow >= 0)
 				{
@@ -130,12 +130,18 @@ internal partial class Calculation2
 					cell.formula = shifter.Rebase(cell.formula, fromRow, from.contextId, destRow, dest.contextId, mode, dest.context, relative);
 				}
 			}
+			else if (cell.fft == BlockKind.Shared && from.SheetBase.Recorder != dest.SheetBase.Recorder)
+			{
+				// Another workbook's text table: the text is entered in the target's.
+				CharBuffer text = new CharBuffer(from.TextAt(cell.ffs));
+				cell.ffs = dest.SheetBase.Recorder.AddString(ref text);
+			}
 			dest.ᜀ(destRow, ref cell, false, false, notify);
 			return cell.fft == BlockKind.Formula;
 		}
 
-		/// <summary>A formula cell becomes the constant it last calculated.</summary>
-		internal void ToResult(Calculation2 owner)
+		/// <summary>A formula cell of source becomes the constant it last calculated (a text in target's text table).</summary>
+		internal void ToResult(Calculation2 source, Calculation2 target)
 		{
 			switch (ffr.ValueKind())
 			{
@@ -151,9 +157,9 @@ internal partial class Calculation2
 				break;
 			case Worksheet2.CalcResult.Text:
 			case Worksheet2.CalcResult.EmptyText:
-				CharBuffer text = ffr.ValueKind() == Worksheet2.CalcResult.Text ? new CharBuffer(ref Worksheet2.ValueSink.SheetTexts(owner.context)[ffr.TextSlot()]) : new CharBuffer(0);
+				CharBuffer text = ffr.ValueKind() == Worksheet2.CalcResult.Text ? new CharBuffer(ref Worksheet2.ValueSink.SheetTexts(source.context)[ffr.TextSlot()]) : new CharBuffer(0);
 				fft = BlockKind.Shared;
-				ffs = owner.SheetBase.Recorder.AddString(ref text);
+				ffs = target.SheetBase.Recorder.AddString(ref text);
 				break;
 			default:
 				fft = BlockKind.Empty;
@@ -1054,6 +1060,7 @@ internal partial class Calculation2
 			Worksheet2.ValueSink cell = formula.ffr;
 			cell.SetBlock(this.cells.values[offset].Index2());
 			cell.SetDirty(true);
+			cell.SetPendingChange(false);
 			this.cells.values[offset] = cell;
 			return;
 		}

@@ -29,27 +29,6 @@ internal partial class Calculation2
 		}
 	}
 
-	/// <summary>The texts of the column's text runs, by the offset of a cell in its run.</summary>
-	internal sealed class TextView
-	{
-		private readonly Calculation2 owner;
-
-		internal TextView(Calculation2 owner)
-		{
-			this.owner = owner;
-		}
-
-		internal TextView Items
-		{
-			get { return this; }
-		}
-
-		internal CharBuffer this[int offset]
-		{
-			get { return this.owner.GetSharedValues()[this.owner.ints.values[offset]]; }
-		}
-	}
-
 	internal partial struct Segment
 	{
 		internal int Start
@@ -239,9 +218,10 @@ internal partial class Calculation2
 		get { return new ValueView<int>(this.ints.values); }
 	}
 
-	internal TextView Strings
+	/// <summary>The text runs' indices into the sheet's texts (as TextIndices).</summary>
+	internal ValueView<int> Strings
 	{
-		get { return new TextView(this); }
+		get { return new ValueView<int>(this.ints.values); }
 	}
 
 	internal ValueView<Worksheet2.ValueSink> FormulaRefs

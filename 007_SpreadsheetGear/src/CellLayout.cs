@@ -288,6 +288,11 @@ internal class CellLayout
 		return CellBounds.ᜀ(x1, y1, Math.Max(x1, x2), Math.Max(y1, y2));
 	}
 
+	internal CellBounds GetBounds(Range2 range, bool clip)
+	{
+		return this.GetCellBounds(range, clip);
+	}
+
 	internal CellBounds GetBounds(IRange range, bool clip)
 	{
 		return this.GetCellBounds(HyperlinkLookup.ToCellRange(range), clip);

@@ -128,12 +128,12 @@ internal class CellLayoutElement : UIElement.RendererBase.SurfaceElement
 			ShiftChange change = layout.GetShiftChange();
 			// The surface is set before elements move so that offsets apply to the live surface.
 			this.SetUIElementSurface(renderer, false);
-			if (change.HasShift())
+			if (change.IsVerticalMoving())
 			{
-				ShiftChange.ShiftSpec spec = change.Spec();
-				if (spec.IsValid())
+				ShiftChange.ShiftSpec spec = change.VerticalAxis();
+				if (spec.HasDelta())
 				{
-					int shift = spec.Count();
+					int shift = spec.Direction();
 					int offset = spec.Offset();
 					if (offset < 0)
 					{
@@ -230,7 +230,7 @@ internal class CellLayoutElement : UIElement.RendererBase.SurfaceElement
 		{
 			ShapeRenderer renderer = context.Renderer();
 			this.SetUIElementSurface(renderer, true);
-			this.Pane().Overlay().Refresh(context);
+			this.Pane().Overlay().ReleaseItems(context);
 			for (int i = 0; i < base.Count; i++)
 			{
 				this[i].Render(context);
@@ -318,9 +318,9 @@ internal class CellLayoutElement : UIElement.RendererBase.SurfaceElement
 		this.columnStart = columnStart;
 		this.columnEnd = columnEnd;
 		this.needsInvalidate = false;
-		// The centre list range comes from the current shift change, so the overflow boundaries
-		// below compare against it.
-		this.centerCells.SetRange(context.Layout().GetShiftChange().ColumnRange());
+		// The centre list covers the columns the layout shows, so the overflow boundaries below
+		// compare against them.
+		this.centerCells.SetRange(context.Layout().LeftColumn(), context.Layout().LastColumn());
 		context.SetColumnSpan(this.centerCells.StartColumn(), this.centerCells.EndColumn(), columnEnd);
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using SpreadsheetGear;
+using Margins = System.Drawing.Printing.Margins;
 
 class CellTextRenderer
 {

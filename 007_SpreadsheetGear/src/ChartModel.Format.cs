@@ -81,7 +81,7 @@ internal class CellFormat2 : IChartFormat, IShapeCollection, IScopeApplier
 		get
 		{
 			AxisSettings chart = this.Chart;
-			return chart != null ? chart.llx() : null;
+			return chart != null ? chart.GetChangeEvent() : null;
 		}
 	}
 

@@ -239,7 +239,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
     }
     internal void ApplyMarkerSettings(bool automaticLine, bool smooth, SpreadsheetGear.Charts.MarkerStyle symbol) {
         if (automaticLine) {
-            fill.ᜆ(true);
+            fill.SetAutomaticLine(true);
         } else {
             fill.ᜀ(2.25);
             fill.lpe();
@@ -303,7 +303,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                 count = varying;
             } else {
                 index = seriesIndex;
-                count = this.Settings.llt().ᜌ();
+                count = this.Settings.SeriesList.Count;
             }
             // Six accents repeat: index 6 wraps back to Accent1 and differs from index 0 only by
             // the lightness shift.
@@ -327,10 +327,10 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         get { return host.StyleSource; }
     }
     private EvaluationContext Changes {
-        get { return this.Settings.llx(); }
+        get { return this.Settings.GetChangeEvent(); }
     }
     private void Refresh() {
-        this.Settings.ᜉ();
+        this.Settings.ᜤ();
     }
     private SpreadsheetGear.Color GetAutomaticColor(bool isFill) {
         int paletteIndex;
@@ -689,8 +689,8 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             this.MarkAutomaticPending();
         }
         internal void SetSymbolAndSize(SpreadsheetGear.Charts.MarkerStyle value) {
-            format.ᜅ(true);
-            format.ᜆ(true);
+            format.SetAutomaticFill(true);
+            format.SetAutomaticLine(true);
             this.SetSymbol(value, false);
             // Dot markers get 60 (3 points) and all others 140 (7 points). SetSymbol was called
             // without resize, so this size always wins.
@@ -798,15 +798,15 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                 reader.Skip(4);
             } else {
                 pending = Scale.Option0;
-                format.ᜅ(false);
-                format.ᜆ(false);
+                format.SetAutomaticFill(false);
+                format.SetAutomaticLine(false);
                 // Line colour comes before fill colour, the same order as the index fields in
                 // WriteTo.
                 SpreadsheetGear.Color lineColor = reader.ᜟ();
                 SpreadsheetGear.Color fillColor = reader.ᜟ();
                 DirectionKind lineStyle = noLine ? DirectionKind.Value5 : DirectionKind.Value0;
                 Switch fillSwitch = noFill ? Switch.Off : Switch.On;
-                ((GradientStopHelpers.Item)format).ᜀ(lineColor, lineStyle, OffsetKind.ᜀ);
+                format.ᜀ(lineColor, lineStyle, OffsetKind.ᜀ);
                 format.ᜀ(fillColor, fillSwitch);
             }
             size = (short)reader.ᜡ();
@@ -853,7 +853,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             get {
                 short result;
                 CellFormat2 seriesFill = this.SeriesFill;
-                if (seriesFill.ᜑ()) {
+                if (seriesFill.IsAutomaticLine()) {
                     result = 140;
                 } else {
                     // Size is kept in twentieths of a point. lox() is doubled, truncated, raised
@@ -941,7 +941,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                     break;
                 case Scale.Option2:
                     symbol = this.DefaultSymbol;
-                    if (this.SeriesFill.los()) {
+                    if (this.SeriesFill.IsAutomatic()) {
                         // 100 is 5 points.
                         size = 100;
                     } else {

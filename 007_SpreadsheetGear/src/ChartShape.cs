@@ -24,7 +24,7 @@ internal class ChartShape : ShapeBase, IChartHolder
 			SelectionModel context = Context;
 			// A layout is returned only when the current selection holds this same chart.
 			if (context != null && context.MatchesChart (this.Layout))
-				return context.Chart.GetLayout();
+				return context.Chart.GetSelection();
 			return null;
 		}
 	}

@@ -8,9 +8,9 @@ partial class ChartTitlePanel : OptionsPanelBase
 	IChart Chart { get { return GetValidator().GetChart(); } }
 	IChartTitle ChartTitle { get { return Chart.ChartTitle; } }
 	/// <summary>
-	/// This cast throws InvalidCastException if the title object is not a TitleOptions.
+	/// This cast throws InvalidCastException if the title object is not a ChartTitleView.
 	/// </summary>
-	AxisSettings.TitleOptions NamedAndOrientedTextObject { get { return (AxisSettings.TitleOptions)ChartTitle; } }
+	ChartTitleView NamedAndOrientedTextObject { get { return (ChartTitleView)ChartTitle; } }
 	bool EnableChartTitle { get { return GetValidator().CanFormatCharts; } }
 	bool HasActiveChart { get { return GetValidator().HasChart; } }
 	bool HasValidChartTitle { get { return HasActiveChart && Chart.HasTitle; } }
@@ -43,7 +43,7 @@ partial class ChartTitlePanel : OptionsPanelBase
 		// and unchecked.
 		if (HasValidChartTitle)
 		{
-			text = NamedAndOrientedTextObject.GetText();
+			text = NamedAndOrientedTextObject.Text;
 			includeInLayout = ChartTitle.IncludeInLayout;
 		}
 		textBoxText.Text = text;

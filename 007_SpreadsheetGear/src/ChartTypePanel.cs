@@ -43,7 +43,7 @@ internal class ChartTypePanel : OptionsPanelBase
 	{
 		if (chartTypeController != null)
 		{
-			lineLabelChartType.Text = chartType.GetLabel();
+			lineLabelChartType.Text = chartType.DisplayName;
 			chartTypeController.Initialize(chartType);
 		}
 	}

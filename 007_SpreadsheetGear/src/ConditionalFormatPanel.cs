@@ -106,7 +106,7 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 		string newValue2 = use_f2 ? textBoxFormula2.Text : null;
 
 		CellCommands.UpdateFormatConditionCommand command 
-			= new CellCommands.UpdateFormatConditionCommand(GetHost().GetWorkbookSet(), formatCondition, 
+			= new CellCommands.UpdateFormatConditionCommand(GetValidator().GetSelectedArea(), formatCondition, 
 			newType, newOp, newValue1, newValue2);
 
 		// When the command fails, Commit reloads the controls from the condition.
@@ -128,7 +128,7 @@ internal class ConditionalFormatPanel : OptionsPanelBase
 					value = value.Remove(0, 1);
 
 				// A null result from EvaluateValue marks the text as not a valid formula.
-				if (GetValidator().GetWorkbook().EvaluateValue(value) == null)
+				if (GetValidator().GetSheet().EvaluateValue(value) == null)
 				{
 					return false;
 				}

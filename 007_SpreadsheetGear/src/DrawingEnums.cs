@@ -179,7 +179,6 @@ internal enum SourceKind
     ᜅ = 5,
 }
 
-[System.Flags]
 /// <summary>
 /// What of a pane must be laid out again: the rows and columns in view (Layout), the cell borders
 /// (ᜁ), the scroll anchors (ᜂ), the headers (ᜃ), the outline band (ᜄ), the cell contents; All is

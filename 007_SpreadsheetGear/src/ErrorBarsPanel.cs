@@ -187,7 +187,7 @@ class ErrorBarsPanel : OptionsPanelBase
 	}
 
 	IChart myIChart {get {return ChartFormatBag.Chart;}}
-	ErrorBarOptions ChartFormatBag {get {return Series_ChartSeries.ChartFormatBag;}}
+	Series2 ChartFormatBag {get {return Series_ChartSeries.ChartGroup;}}
 
 	bool customIsMinusVisible
 	{
@@ -232,7 +232,7 @@ class ErrorBarsPanel : OptionsPanelBase
 	}
 
 	ISeries Series {get {return _series;}}
-	SeriesAdapter Series_ChartSeries {get {return (SeriesAdapter)_series;}}
+	ChartSeriesView Series_ChartSeries {get {return (ChartSeriesView)_series;}}
 
 	void EnableDisable()
 	{

@@ -394,6 +394,24 @@ internal partial class EvaluationContext
             get { return ColorIndexTable.PaletteSize; }
         }
 
+        public Color this[int index]
+        {
+            get
+            {
+                owner.workbookSet.RequireLock();
+                if (index < 0 || index >= ColorIndexTable.PaletteSize)
+                    throw new ArgumentOutOfRangeException("index");
+                return owner.ᜄ(index);
+            }
+            set
+            {
+                owner.workbookSet.RequireLock();
+                if (index < 0 || index >= ColorIndexTable.PaletteSize)
+                    throw new ArgumentOutOfRangeException("index");
+                owner.SetPaletteColor(index, value);
+            }
+        }
+
         internal int GetActiveSheetIndex()
         {
             return owner.activeSheet;

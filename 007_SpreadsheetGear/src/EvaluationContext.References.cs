@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 /// <summary>
 /// The books the formulas of a workbook refer to (BondFunctions.ResolvedRef): the workbook itself
 /// and other books by the name a formula spells ([Book.xlsx]Sheet1!A1). A reference to another book
-/// reads its cells while that book is open in the workbook set.
+/// reads its cells while that book is open in the workbook set. Beside them: the folder of the
+/// workbook's file, its last paste, its drawing store and the text formats its shapes start with.
 /// </summary>
 internal partial class EvaluationContext
 {
@@ -100,5 +102,78 @@ internal partial class EvaluationContext
     internal BondFunctions.ResolvedRef GetExternalReference(FormatCursor bookName, bool create)
     {
         return ᜁ(bookName, create);
+    }
+
+    /// <summary>
+    /// The folder of the workbook's file with its separator ("" for a workbook not saved yet): the
+    /// path a reference to another book without a folder is taken in.
+    /// </summary>
+    internal string ᜟ()
+    {
+        string folder = Path.GetDirectoryName(fullName ?? string.Empty);
+        return string.IsNullOrEmpty(folder) ? string.Empty : folder + Path.DirectorySeparatorChar;
+    }
+
+    /// <summary>The workbook is open in its set (not closed).</summary>
+    internal bool HasBook()
+    {
+        return !isClosed;
+    }
+
+    /// <summary>The last paste of the workbook: where it came from, where it went and how references moved.</summary>
+    internal sealed class PasteRecord
+    {
+        internal Worksheet2 Source;
+        internal Worksheet2 Target;
+        internal BondFunctions.RangeShiftVisitor Shifter;
+
+        internal void Register(Worksheet2 source, Worksheet2 target, BondFunctions.RangeShiftVisitor shifter)
+        {
+            Source = source;
+            Target = target;
+            Shifter = shifter;
+        }
+    }
+
+    private readonly PasteRecord lastPaste = new PasteRecord();
+
+    internal PasteRecord GetLastPaste()
+    {
+        return lastPaste;
+    }
+
+    private DrawingContainer drawingContainer;
+
+    /// <summary>The workbook's drawing store (pictures shared by its sheets), made when create is set.</summary>
+    internal DrawingContainer GetDrawingContainer(bool create)
+    {
+        if (drawingContainer == null && create)
+            drawingContainer = new DrawingContainer(this, true);
+        return drawingContainer;
+    }
+
+    private FontSpec commentFont;
+    private FontSpec controlFont;
+
+    /// <summary>The text format shapes and buttons start with: the workbook's default font.</summary>
+    internal FontSpec GetShapeTextFormat()
+    {
+        return GetDefaultFormat();
+    }
+
+    /// <summary>The text format of comments: 9 point Tahoma.</summary>
+    internal FontSpec GetCommentTextFormat()
+    {
+        if (commentFont == null)
+            commentFont = new FontSpec("Tahoma", 180);
+        return commentFont;
+    }
+
+    /// <summary>The text format of form controls other than buttons: 8 point Tahoma.</summary>
+    internal FontSpec GetControlTextFormat()
+    {
+        if (controlFont == null)
+            controlFont = new FontSpec("Tahoma", 160);
+        return controlFont;
     }
 }

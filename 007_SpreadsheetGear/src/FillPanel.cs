@@ -67,7 +67,7 @@ internal class FillPanel : OptionsPanelBase
     // Other methods...
     internal override void RefreshEnabled()
     {
-        this.Enabled = this.selection.IsEnabled();
+        this.Enabled = this.selection.CanExecute();
     }
 
     internal void SetSelection(FillCommandContainer.ShapeSelection shapeSelection)
@@ -75,7 +75,7 @@ internal class FillPanel : OptionsPanelBase
         this.selection = shapeSelection;
         // Automatic is shown only when the selection supports it, and Commit loads the selection's
         // current fill into the controls.
-        this.radioButtonFillAuto.Visible = shapeSelection.SupportsAutomatic();
+        this.radioButtonFillAuto.Visible = shapeSelection.IsChartFill();
         base.Commit();
     }
 
@@ -88,7 +88,7 @@ internal class FillPanel : OptionsPanelBase
         {
             SpreadsheetGear.Shapes.IFillFormat fill;
             bool isAutomatic, isDefined;
-            this.selection.GetFill(out fill, out isAutomatic, out isDefined);
+            this.selection.GetFillFormat(out fill, out isAutomatic, out isDefined);
             if (isDefined)
             {
                 if (isAutomatic)
@@ -110,10 +110,10 @@ internal class FillPanel : OptionsPanelBase
                             double angle;
                             bool hasAngle;
                             var styleEnabled = true;
-                            var variant = FillTypes.GradientVariant.Unspecified;
+                            var variant = FillTypes.GradientVariant.Default;
                             var directionKind = ToggleKind.Value0;
                             var angleEnabled = false;
-                            if (gradientFill.HasGradient())
+                            if (gradientFill.HasGradient)
                             {
                                 preset = fill.PresetGradientType;
                                 // A mixed preset across the selection shows no preset rather than
@@ -123,13 +123,13 @@ internal class FillPanel : OptionsPanelBase
                                 style = gradientFill.GradientStyle3();
                                 hasStyle = true;
                                 styleEnabled = true;
-                                variant = gradientFill.GradientVariant();
+                                variant = gradientFill.GradientVariant;
                                 directionKind = style == FillTypes.GradientStyle.Linear ? ToggleKind.Value0 : ToggleKind.Value1;
                                 // Direction applies to linear, radial and rectangular gradients
                                 // only; the angle box is active only for linear.
-                                showDirection = (directionEnabled = (style == FillTypes.GradientStyle.Linear || style == FillTypes.GradientStyle.Radial || style == FillTypes.GradientStyle.Rectangular));
+                                showDirection = (directionEnabled = (style == FillTypes.GradientStyle.Linear || style == FillTypes.GradientStyle.Circle || style == FillTypes.GradientStyle.Rect));
                                 angleEnabled = (style == FillTypes.GradientStyle.Linear);
-                                angle = gradientFill.Angle();
+                                angle = gradientFill.Angle;
                                 hasAngle = angleEnabled;
                             }
                             else
@@ -142,7 +142,7 @@ internal class FillPanel : OptionsPanelBase
                                 style = FillTypes.GradientStyle.Linear;
                                 hasStyle = false;
                                 styleEnabled = true;
-                                variant = FillTypes.GradientVariant.Unspecified;
+                                variant = FillTypes.GradientVariant.Default;
                                 directionKind = ToggleKind.Value0;
                                 showDirection = false;
                                 directionEnabled = false;
@@ -164,7 +164,7 @@ internal class FillPanel : OptionsPanelBase
                             var stopTransparency = 0.0;
                             var hasStopTransparency = false;
                             var stopTransparencyEnabled = false;
-                            if (gradientFill.IsTextured())
+                            if (gradientFill.IsTextured)
                             {
                                 // A pending index set by an Add or Delete click wins over the
                                 // combo's selection, so after the command re-reads the fill the
@@ -183,7 +183,7 @@ internal class FillPanel : OptionsPanelBase
                                 for (var i = 0; i < stopCount; i++)
                                 {
                                     var stop = stops[i];
-                                    var color = ((IShapeColorFormat)stop.Color).ForeColor();
+                                    var color = ((IShapeColorFormat)stop.Color).ForeColor;
                                     var position = stop.Position;
                                     var transparency = stop.Transparency;
                                     this.gradientStops.Add(FillTypes.GradientStop.Create(position, color, transparency));
@@ -207,7 +207,7 @@ internal class FillPanel : OptionsPanelBase
                                 var currentColorFormat = (IShapeColorFormat)currentColor;
                                 stopPosition = currentStop.Position;
                                 hasStopPosition = (stopPositionEnabled = true);
-                                stopColor = currentColorFormat.ForeColor();
+                                stopColor = currentColorFormat.ForeColor;
                                 hasStopColor = currentColor.SchemeColorDefined;
                                 stopColorEnabled = true;
                                 stopTransparency = currentStop.Transparency;
@@ -292,7 +292,7 @@ internal class FillPanel : OptionsPanelBase
                         case SpreadsheetGear.Shapes.FillType.Solid:
                             fillKind = SearchScope.Value3;
                             var foreColor = fill.ForeColor;
-                            var solidColor = ((IShapeColorFormat)foreColor).ForeColor();
+                            var solidColor = ((IShapeColorFormat)foreColor).ForeColor;
                             var hasSolidColor = foreColor.SchemeColorDefined;
                             var solidTransparency = fill.Transparency;
                             var hasSolidTransparency = fill.TransparencyDefined;
@@ -320,7 +320,7 @@ internal class FillPanel : OptionsPanelBase
         if (this.selection.HasTarget())
         {
             SpreadsheetGear.Commands.Command command;
-            CommandTarget target;
+            FillCommandContainer.CommandTarget target;
             this.selection.CreateCommand(out command, out target);
             switch (this.GetFillKind())
             {
@@ -328,7 +328,7 @@ internal class FillPanel : OptionsPanelBase
                     target.SetAutomatic();
                     break;
                 case SearchScope.Value1:
-                    target.SetNoFill();
+                    target.SetHidden();
                     break;
                 case SearchScope.Value3:
                     var solidFlags = FillUpdateFlags.None;
@@ -350,7 +350,7 @@ internal class FillPanel : OptionsPanelBase
                         solidFlags |= FillUpdateFlags.Color;
                     else if (source == this.trackBarSolidTransparency)
                         solidFlags |= FillUpdateFlags.Transparency;
-                    target.SetSolidFill(solidFlags, solidColor, solidTransparency);
+                    target.SetSolid(solidFlags, solidColor, solidTransparency);
                     break;
                 case SearchScope.Value2:
                     if (source == this.radioButtonFillGradient)
@@ -358,13 +358,13 @@ internal class FillPanel : OptionsPanelBase
                         // Gradient stops copied from the current fill are reused when switching to
                         // gradient; with none cached the command builds a gradient from defaults.
                         if (this.gradientStops.Count > 0)
-                            target.SetGradientFill(ImageFormat2.Value2, this.GetGradientStyle(), this.GetGradientVariant(), this.GetAngle(), this.gradientStops);
+                            target.SetGradientWithStops(ImageFormat2.Value2, this.GetGradientStyle(), this.GetGradientVariant(), this.GetAngle(), this.gradientStops);
                         else
-                            target.SetGradientFill(ImageFormat2.Value1);
+                            target.SetPresetMode(ImageFormat2.Value1);
                     }
                     else if (source == this.gradientPresetPicker)
                     {
-                        target.SetGradientFill(ImageFormat2.Value3, this.GetPresetGradient());
+                        target.SetPresetGradient(ImageFormat2.Value3, this.GetPresetGradient());
                     }
                     else if (source == this.comboBoxGradientType || source == this.gradientDirectionPicker || source == this.numericUpDownGradientAngle)
                     {
@@ -395,7 +395,7 @@ internal class FillPanel : OptionsPanelBase
                         }
                         else
                             flags |= FillUpdateFlags.Angle;
-                        target.SetGradientFill(action, flags, style, variant, angle);
+                        target.SetGradient(action, flags, style, variant, angle);
                     }
                     else if (source == this.buttonGradientStopAdd || source == this.buttonGradientStopDelete || source == this.numericUpDownGradientStopPosition || source == this.colorPickerGradientStop || source == this.trackBarGradientStopTransparency)
                     {
@@ -436,7 +436,7 @@ internal class FillPanel : OptionsPanelBase
                             stopAction = ImageFormat2.Value6;
                             stopFlags |= FillUpdateFlags.Transparency;
                         }
-                        target.SetGradientFill(stopAction, stopFlags, stopIndex, stopPosition, stopColor, stopTransparency);
+                        target.SetGradientStop(stopAction, stopFlags, stopIndex, stopPosition, stopColor, stopTransparency);
                     }
                     break;
             }
@@ -488,7 +488,7 @@ internal class FillPanel : OptionsPanelBase
         var kind = this.gradientDirectionPicker.GetKind();
         if (kind == ToggleKind.Value1)
             return this.gradientDirectionPicker.GetVariant();
-        return FillTypes.GradientVariant.Unspecified;
+        return FillTypes.GradientVariant.Default;
     }
 
     [System.Runtime.CompilerServices.SpecialName]

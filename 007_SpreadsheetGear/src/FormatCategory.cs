@@ -84,3 +84,85 @@ internal class NumberFormatModel : FormatCategory
 		options = formatCommand.GetNumberFormatState();
 	}
 }
+
+/// <summary>
+/// The number format of a chart element's labels (an axis, or the axis labels of a radar chart)
+/// in the active chart; it may be linked to the source data's format.
+/// </summary>
+internal class ChartNumberFormatModel : FormatCategory
+{
+	private ChartFormatProvider element;
+
+	internal ChartNumberFormatModel(PanelContext owner, ChartFormatProvider element)
+		: base(owner)
+	{
+		this.element = element;
+	}
+
+	internal override bool IsEnabled()
+	{
+		return Validator.CanFormatCharts;
+	}
+
+	internal override bool IsCommandExecutable()
+	{
+		return Validator.HasChart;
+	}
+
+	internal override void GetDisplayFormat(out string numberFormat, out bool linkedToSource, out bool defined)
+	{
+		element.GetNumberFormat(Validator.GetChart(), out numberFormat, out linkedToSource, out defined);
+	}
+
+	internal override void GetEditCommand(out Command command, out NumberFormatState.NumberFormatOptions options)
+	{
+		ChartNumberFormatCommand formatCommand = new ChartNumberFormatCommand(Validator.GetChart(), element);
+		command = formatCommand;
+		options = formatCommand.Options;
+	}
+
+	internal override bool HasExternalDependencies
+	{
+		get { return true; }
+	}
+
+	/// <summary>
+	/// Writes the number format set in its options to the element, or links the element to its
+	/// source's format.
+	/// </summary>
+	private class ChartNumberFormatCommand : ChartCommand
+	{
+		private IChartObjectTarget target;
+		private NumberFormatState.NumberFormatOptions options = new NumberFormatState.NumberFormatOptions();
+
+		internal ChartNumberFormatCommand(SpreadsheetGear.Charts.IChart chart, IChartObjectTarget target)
+			: base(chart)
+		{
+			this.target = target;
+		}
+
+		internal NumberFormatState.NumberFormatOptions Options
+		{
+			get { return options; }
+		}
+
+		public override string DisplayText
+		{
+			get { return options.CommandName(); }
+		}
+
+		public override CommandUndoSupport UndoSupport
+		{
+			get { return CommandUndoSupport.None; }
+		}
+
+		protected override bool Execute()
+		{
+			if (options.HasNumberFormat())
+				target.SetNumberFormat(Chart, options.GetNumberFormat(), false);
+			else if (options.HasLinkedCell())
+				target.SetNumberFormat(Chart, null, options.GetLinkedCell());
+			return true;
+		}
+	}
+}

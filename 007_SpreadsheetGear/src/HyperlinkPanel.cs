@@ -146,7 +146,7 @@ partial class HyperlinkPanel
             if (kind != HyperlinkKind.None)
             {
                 CellCommands.EditHyperlinkCommand editCommand = new CellCommands.EditHyperlinkCommand(this.GetRange());
-                HyperlinkOperations.HyperlinkState state = editCommand.GetState();
+                HyperlinkOperations.HyperlinkState state = editCommand.GetHyperlinkState();
                 state.SetAddress(address);
                 state.SetSubAddress(subAddress);
                 state.SetScreenTip(screenTip);
@@ -206,7 +206,7 @@ partial class HyperlinkPanel
     }
     private bool HasRange()
     {
-        return this.GetValidator().HasRange();
+        return this.GetValidator().HasRange;
     }
     private SpreadsheetGear.IHyperlink GetFirstHyperlink()
     {

@@ -72,7 +72,7 @@ internal class LineOptionsPanel : OptionsPanelBase
                 {
                     mode = ScaleMode.Value2;
                     SpreadsheetGear.Shapes.IColorFormat colorFormat = lineFormat.ForeColor;
-                    ThemeColor2 color = ((IShapeColorFormat)colorFormat).ForeColor();
+                    ThemeColor2 color = ((IShapeColorFormat)colorFormat).ForeColor;
                     bool colorDefined = colorFormat.SchemeColorDefined;
                     SpreadsheetGear.Shapes.LineDashStyle dashStyle = lineFormat.DashStyle;
                     // The line format gives no "defined" flag for dash style, so it is always

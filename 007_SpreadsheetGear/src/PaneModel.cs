@@ -19,7 +19,6 @@ internal class PaneModel : IShapeHost
 	private readonly ElementCollection overlay;
 	private readonly CellLayoutElement.CellLayoutList cells;
 	private readonly ShapeBase.ShapeCommand shapes;
-	private readonly LayoutInfo layoutInfo;
 	private CellBounds bounds;
 	private TextMetrics metrics;
 
@@ -41,7 +40,6 @@ internal class PaneModel : IShapeHost
 		overlay = new ElementCollection(this);
 		cells = new CellLayoutElement.CellLayoutList(this);
 		shapes = new ShapeBase.ShapeCommand(this);
-		layoutInfo = new LayoutInfo(this);
 		state.SetAllFlags(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
 	}
 
@@ -62,7 +60,7 @@ internal class PaneModel : IShapeHost
 	internal ElementCollection ᜆ() { return overlay; }
 	internal ElementCollection Overlay() { return overlay; }
 	internal ShapeBase.ShapeCommand GetShapeCommand() { return shapes; }
-	internal LayoutInfo GetLayoutInfo() { return layoutInfo; }
+	internal OutlineBand GetLayoutInfo() { return outline; }
 	internal CellLayoutElement.CellLayoutList GetRows() { return cells; }
 
 	internal IWorksheet kng() { return host.GetWorksheet(); }

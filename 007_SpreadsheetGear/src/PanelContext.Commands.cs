@@ -63,6 +63,31 @@ internal partial class PanelContext
 			activeWindow.SetActive(false);
 	}
 
+	#region workbook designer
+
+	/// <summary>
+	/// Inside the workbook designer, items may always be shown in another designer window.
+	/// </summary>
+	internal bool AllowWorkbookDesigner()
+	{
+		return designer != null;
+	}
+
+	/// <summary>
+	/// A view of an application shows the set; that view decides whether the designer is allowed.
+	/// </summary>
+	internal bool IsSingleUserApplication()
+	{
+		return activeWindow != null;
+	}
+
+	internal IWorkbookWindow GetSingleUserApplication()
+	{
+		return activeWindow;
+	}
+
+	#endregion workbook designer
+
 	#region property dialogs
 
 	/// <summary>

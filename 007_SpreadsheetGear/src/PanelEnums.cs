@@ -136,15 +136,6 @@ internal enum AxisKind
 }
 
 /// <summary>
-/// The chart type group of a series, where it changes which format parts the series has.
-/// </summary>
-internal enum SeriesChartKind
-{
-	Pie,
-	Doughnut
-}
-
-/// <summary>
 /// The line and bar parts a series' chart group can show.
 /// </summary>
 [System.Flags]

@@ -17,7 +17,7 @@ class ProtectionPanel : OptionsPanelBase
 	{
 		InitializeComponent();
 		// Needs the check boxes from InitializeComponent, so it must come after that call.
-		protectionBinder = new ProtectionBinder(GetHost(), this, checkBoxLocked, checkBoxFormulaHidden);
+		protectionBinder = new FormatControlBinder.ProtectionCheckBoxes(GetHost(), this, checkBoxLocked, checkBoxFormulaHidden);
 	}
 
 	/// <summary>
@@ -26,7 +26,7 @@ class ProtectionPanel : OptionsPanelBase
 	/// </summary>
 	internal override void Commit()
 	{
-		protectionBinder.Apply();
+		protectionBinder.RefreshFromModel();
 	}
 
 	internal override string GetTitle() { return "Select protection options"; }
@@ -124,7 +124,7 @@ class ProtectionPanel : OptionsPanelBase
 	}
 	#endregion
 
-	ProtectionBinder protectionBinder;
+	FormatControlBinder.ProtectionCheckBoxes protectionBinder;
 	private System.ComponentModel.IContainer components = null;
 	private System.Windows.Forms.TableLayoutPanel tableLayoutPanelMain;
 	private System.Windows.Forms.CheckBox checkBoxLocked;

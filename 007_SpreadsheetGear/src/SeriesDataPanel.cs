@@ -158,9 +158,9 @@ internal class SeriesDataPanel : OptionsPanelBase
 		return GetErrorBarOptions().Chart;
 	}
 
-	private ErrorBarOptions GetErrorBarOptions()
+	private Series2 GetErrorBarOptions()
 	{
-		return GetSeriesAdapter().GetErrorBarOptions();
+		return GetSeriesAdapter().GetChartGroup();
 	}
 
 	private ISeries GetSeries()
@@ -168,16 +168,16 @@ internal class SeriesDataPanel : OptionsPanelBase
 		return series;
 	}
 
-	private SeriesAdapter GetSeriesAdapter()
+	private ChartSeriesView GetSeriesAdapter()
 	{
-		// Assumes every series handed to SetSeries is a SeriesAdapter; any other implementation
+		// Assumes every series handed to SetSeries is a ChartSeriesView; any other implementation
 		// throws an InvalidCastException here.
-		return (SeriesAdapter)GetSeries();
+		return (ChartSeriesView)GetSeries();
 	}
 
 	private void UpdateAxisLayout()
 	{
-		ErrorBarOptions options = GetErrorBarOptions();
+		Series2 options = GetErrorBarOptions();
 		AxisMode mode;
 		if (options.IsScatter())
 		{

@@ -271,16 +271,16 @@ internal class SeriesOptionsPanel : OptionsPanelBase
       get { return ChartGroupImpl; }
    }
 
-   private ErrorBarOptions ChartGroupImpl
+   private Series2 ChartGroupImpl
    {
       get { return Adapter.GetChartGroup(); }
    }
 
-   private SeriesAdapter Adapter
+   private ChartSeriesView Adapter
    {
-      // Throws InvalidCastException if the series is not a SeriesAdapter. Chart and ChartGroup
+      // Throws InvalidCastException if the series is not a ChartSeriesView. Chart and ChartGroup
       // both depend on this cast.
-      get { return (SeriesAdapter)_series; }
+      get { return (ChartSeriesView)_series; }
    }
    
    private void InitializeTrackBar(TrackBar trackBar, int min, int max)
@@ -290,7 +290,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
       // Ticks and page steps are one twentieth of the range, using integer division. Overlap gives
       // 200/20 = 10, gap width 500/20 = 25, slice angle 360/20 = 18 and hole size 80/20 = 4. A
       // range under 20 would give 0.
-      int tickFrequency = ArrayHelper.Abs(max - min) / 20;
+      int tickFrequency = ArrayHelper.SafeAbs(max - min) / 20;
       trackBar.TickFrequency = tickFrequency;
       trackBar.LargeChange = tickFrequency;
       trackBar.SmallChange = 1;
@@ -302,7 +302,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
       // the end.
       tableLayoutPanelMain.SuspendLayout();
 
-      ErrorBarOptions chartGroup = ChartGroupImpl;
+      Series2 chartGroup = ChartGroupImpl;
 
       Features supports;
       Behaviors seriesSettingsSupports;

@@ -19,6 +19,8 @@ internal abstract class ShapeBase : UIElement.RendererBase
 	private bool needsRedraw;
 	private bool fillVisible;
 	private int lineWidth;
+	private bool selected;
+	private bool attached;
 
 	internal abstract void Release();
 	internal abstract bool HitTest(int x, int y);
@@ -69,6 +71,26 @@ internal abstract class ShapeBase : UIElement.RendererBase
 	internal ShapeCommand Owner {get {return owner;}}
 	internal ShapeType ShapeType {get {return shapeType;}}
 	internal ShapeType GetShapeType() {return shapeType;}
+
+	/// <summary>
+	/// The element is drawn as selected (its shape is in the view's shape selection).
+	/// </summary>
+	internal bool IsSelected {get {return selected;}}
+	internal void SetSelected (bool value) {selected = value;}
+
+	/// <summary>
+	/// The element is in its layer's list and drawn with it.
+	/// </summary>
+	internal bool IsAttached {get {return attached;}}
+	internal void SetAttached (bool value) {attached = value;}
+
+	/// <summary>
+	/// The element's drawing is out of date: the renderer lets go of it.
+	/// </summary>
+	internal void Invalidate (ShapeRenderer renderer, LinePaintMode mode)
+	{
+		ReleaseResources (renderer, mode);
+	}
 
 	internal ITextFrame TextFrame
 	{
@@ -173,6 +195,7 @@ internal abstract class ShapeBase : UIElement.RendererBase
 	{
 		this.shape     = shape;
 		this.shapeType = shape.Type;
+		this.attached  = true;
 	}
 
 	internal virtual void NotifyChange (ViewOptions options) {}
@@ -209,6 +232,7 @@ internal abstract class ShapeBase : UIElement.RendererBase
 		private readonly List<ShapeBase> drawingObjectsList;
 		private readonly IShapeHost drawable;
 		private readonly ElementIndex elementIndex;
+		private readonly ShapeLayer overlay;
 		private CellBounds location;
 		private ShapeRenderer renderer;
 		private bool containsChart;
@@ -221,7 +245,31 @@ internal abstract class ShapeBase : UIElement.RendererBase
 			this.drawable = drawable;
 			this.drawingObjectsList = new List<ShapeBase>();
 			elementIndex = new ElementIndex (this);
+			overlay = new ShapeLayer (drawable as PaneModel);
 			shapesLocationNeedsUpdating = true;
+		}
+
+		/// <summary>
+		/// The marks drawn over the cells after the shapes (the comment indicators).
+		/// </summary>
+		internal ShapeLayer GetOverlay () {return overlay;}
+
+		/// <summary>
+		/// Brings the elements up to date with the sheet's shapes before the paint steps.
+		/// </summary>
+		internal override void Prepare (ShapeRenderer renderer)
+		{
+			Refresh (renderer);
+		}
+
+		internal void Layout (ShapeRenderer renderer)
+		{
+			Refresh (renderer);
+		}
+
+		internal ShapeBase FindShape (IShape shape)
+		{
+			return FindElement (shape);
 		}
 
 		internal int Count {get {return drawingObjectsList.Count;}}
@@ -368,7 +416,7 @@ internal abstract class ShapeBase : UIElement.RendererBase
 		/// </summary>
 		internal void Refresh (ShapeRenderer renderer)
 		{
-			CalcEngine calcEngine = renderer.GetOwner().Workbook;
+			CalcEngine calcEngine = renderer.GetOwner().Workbook();
 			Calculation calculation = calcEngine.SuspendCalculation();
 			Validate (renderer);
 			BeginDraw (renderer, false);
@@ -505,7 +553,7 @@ internal abstract class ShapeBase : UIElement.RendererBase
 			if (count > 0)
 			{
 				renderer.SetClip (GetCurrentBounds());
-				bool isPrinting = renderer.IsPrinting;
+				bool isPrinting = renderer.IsPrinting();
 				ShapeBase poppedUp = null;
 				for (int i = 0; i < count; i++)
 				{

@@ -23,7 +23,7 @@ class ShapeFormat : CellFormat2.IObserver
             FillKind kind = this.Kind;
             if (kind == FillKind.Value1)
             {
-                this.Sheet.ᜉ();
+                this.Sheet.ᜤ();
             }
         }
     }
@@ -257,7 +257,7 @@ class ShapeFormat : CellFormat2.IObserver
             case FillKind.Value1:
             case FillKind.Value4:
             {
-                result = !this.formatting.los() || !this.formatting.ᜏ();
+                result = !this.formatting.IsAutomatic() || !this.formatting.IsAutomaticLine();
                 break;
             }
             case FillKind.Value2:

@@ -29,6 +29,30 @@ internal class ShapeLayer : UIElement.RendererBase
         items.Add().Initialize(shape, bounds);
     }
 
+    /// <summary>
+    /// Marks every cell in view that has a comment.
+    /// </summary>
+    internal override void Prepare(ShapeRenderer renderer)
+    {
+        items.Reset(0);
+        if (paneModel == null)
+            return;
+        IWorksheet worksheet = paneModel.GetPaneHost().GetWorksheet();
+        CellLayout layout = paneModel.GetCellLayout();
+        IShapes shapes = worksheet.Shapes;
+        for (int i = 0; i < shapes.Count; i++)
+        {
+            CommentText note = ((DrawingContainer.ShapeImpl)shapes[i]).Note;
+            if (note != null && layout.Intersects(note.Row(), note.Column(), note.Row(), note.Column()))
+                AddShape(shapes[i], HyperlinkLookup.ToCellRange(worksheet.Cells[note.Row(), note.Column()].MergeArea));
+        }
+    }
+
+    internal override void Paint(ShapeRenderer renderer)
+    {
+        Paint2(renderer);
+    }
+
     internal override void Paint2(ShapeRenderer renderer)
     {
         this.BeginPaint(renderer, true);

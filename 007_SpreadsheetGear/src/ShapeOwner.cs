@@ -1283,7 +1283,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 					PaneModel model = panes[i].Viewport();
 					if (model.Refresh(renderer))
 					{
-						model.State().InvalidateRegion(DirtyFlags.Content);
+						model.State().SetDirtyFlags(DirtyFlags.Content);
 						ApplyRefreshFlags(StyleFlags.Cells);
 					}
 				}
@@ -1304,7 +1304,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			PaneModel model = panes[i].Viewport();
 			if (model.HasDirtyCells())
 			{
-				model.State().InvalidateRegion(DirtyFlags.Content);
+				model.State().SetDirtyFlags(DirtyFlags.Content);
 				ApplyRefreshFlags(StyleFlags.Cells);
 			}
 		}
@@ -1323,11 +1323,11 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			// A fresh range is built for each pane because Clip narrows it in place.
 			Range2 range = new Range2(row, column, lastRow, lastColumn);
 			PaneModel model = panes[i].Viewport();
-			model.Clipping().Adjust(ref range);
+			model.Clipping().Clip(ref range);
 			CellLayout layout = model.Layout();
 			if (layout.InvalidateRange(layer, range.Row(), range.Column(), range.LastRow(), range.LastColumn(), force))
 			{
-				model.State().InvalidateRegion(DirtyFlags.Content);
+				model.State().SetDirtyFlags(DirtyFlags.Content);
 				ApplyRefreshFlags(StyleFlags.Cells);
 			}
 			else if (updateRows)
@@ -1347,7 +1347,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		for (int i = 0; i < panes.Count; i++)
 		{
 			PaneModel model = panes[i].Viewport();
-			if (!model.State().IsInvalid())
+			if (!model.State().HasColumnAnchor())
 			{
 				CellLayout layout = model.Layout();
 				if (layout.HitTestOutline(x, y))
@@ -1377,7 +1377,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				DirtyFlags dirty = DirtyFlags.All;
 				DisplayFlags display = DisplayFlags.Flag2;
 				ViewOptions options = ViewOptions.Value0;
-				model.State().Invalidate(dirty, display, options);
+				model.State().SetAllFlags(dirty, display, options);
 			}
 			ApplyRefreshFlags(StyleFlags.FullRepaint);
 		}

@@ -289,7 +289,7 @@ internal abstract class ShapeToolBase : IShapeTool
 			SpreadsheetGear.Shapes.IShapeRange selected = this.GetSelectedShapes();
 			// The host selection is changed only when it differs; if the window refuses, a
 			// separate action is raised instead.
-			if (!AutoShapeGeometry.AreEqual(current, selected))
+			if (!AutoShapeGeometry.SameRange(current, selected))
 			{
 				if (this.GetOptions().CanSelectShapes(selected))
 				{
@@ -371,7 +371,7 @@ internal abstract class ShapeToolBase : IShapeTool
 
 	private SpreadsheetGear.Shapes.IShapeRange GetSelectedShapes()
 	{
-		return AutoShapeGeometry.CreateRange(this.GetShapes(), this.GetSelection().ShapeList);
+		return AutoShapeGeometry.GetShapeRangeFromList(this.GetShapes(), this.GetSelection().ShapeList);
 	}
 
 	private ShapeBase GetTargetShape()

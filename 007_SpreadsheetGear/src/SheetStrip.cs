@@ -258,6 +258,22 @@ internal abstract class SheetStrip : UIElement.RendererBase
 	}
 
 	/// <summary>
+	/// Opens the group the strip's parts draw in.
+	/// </summary>
+	private void RenderBackground(ShapeRenderer renderer, bool group)
+	{
+		this.BeginRender(renderer, group);
+	}
+
+	/// <summary>
+	/// After the parts were made anew, the tabs are laid out again from the first sheet.
+	/// </summary>
+	private void ResetCache()
+	{
+		this.GetRefreshTracker().SetPending(RefreshFlags.Layout | RefreshFlags.Position);
+	}
+
+	/// <summary>
 	/// Does nothing unless the strip is active. While editing, a neighbour sheet that can't be
 	/// activated stops the move before anything is committed. If the commit fails, the sheet is not
 	/// switched.
@@ -1216,7 +1232,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 			return this.TrySetSelected(this.ContainsPoint(x, y));
 		}
 
-		internal new void Draw(global::ShapeRenderer renderer)
+		internal override void Draw(global::ShapeRenderer renderer)
 		{
 			this.ReleaseResources(renderer, LinePaintMode.Immediate);
 		}
@@ -1316,6 +1332,10 @@ internal class CellExtent : UIElement
 {
 	private CellBounds rect;
 
+	private int fittedHeight;
+
+	private bool highlighted;
+
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int Right()
 	{
@@ -1412,6 +1432,50 @@ internal class CellExtent : UIElement
 	}
 
 	/// <summary>
+	/// The element is shown selected (a tab of the active sheet, a pressed handle).
+	/// </summary>
+	internal bool IsHighlighted()
+	{
+		return this.highlighted;
+	}
+
+	internal void SetHighlighted(bool value)
+	{
+		this.highlighted = value;
+	}
+
+	internal virtual void Draw(global::ShapeRenderer renderer)
+	{
+		this.DrawFrame(renderer, null, null);
+	}
+
+	/// <summary>
+	/// The height the element's content was last fitted to, in whole pixels.
+	/// </summary>
+	internal void ᜇ(int value)
+	{
+		this.fittedHeight = value;
+	}
+
+	internal int FittedHeight()
+	{
+		return this.fittedHeight;
+	}
+
+	/// <summary>
+	/// Draws the element: filled with the brush and outlined with the pen (either may be null).
+	/// </summary>
+	internal virtual void DrawFrame(global::ShapeRenderer renderer, ChartItem brush, LineFormat pen)
+	{
+		renderer.DrawOutline(this, brush, pen);
+	}
+
+	internal void Draw(global::ShapeRenderer renderer, ChartItem brush, LineFormat pen)
+	{
+		this.DrawFrame(renderer, brush, pen);
+	}
+
+	/// <summary>
 	/// The source must be a CellExtent; any other element leaves other null and the next line
 	/// throws.
 	/// </summary>
@@ -1457,7 +1521,7 @@ internal class CellExtent : UIElement
 		this.rect = CellBounds.FromRectF(source);
 	}
 
-	internal class ShapeRenderer : UIElement.UIList<CellExtent>
+	internal class RectangleList : UIElement.UIList<CellExtent>
 	{
 		internal override UIElement CreateUIElement()
 		{
@@ -1472,6 +1536,11 @@ internal class CellExtent : UIElement
 			CellExtent shape = this.Add();
 			shape.SetBounds(left, top, width, height);
 			shape.DrawFrame(renderer, brush, null);
+		}
+
+		internal void Fill(global::ShapeRenderer renderer, ChartItem brush, int left, int top, int width, int height)
+		{
+			this.AddShape(renderer, brush, left, top, width, height);
 		}
 	}
 }

@@ -109,11 +109,11 @@ class TrendlineOptionsPanel : OptionsPanelBase
         get { return GetValidator().CanFormatCharts; }
     }
 
-    SeriesAdapter.TrendlineModel Model
+    ChartSeriesView.TrendlineView Model
     {
         // Casts the stored trendline to the adapter's model type; a trendline of another type
         // makes this cast throw.
-        get { return (SeriesAdapter.TrendlineModel)_trendline; }
+        get { return (ChartSeriesView.TrendlineView)_trendline; }
     }
 
     #endregion

@@ -86,6 +86,15 @@ internal abstract class UIElement
 	}
 
 	/// <summary>
+	/// Lets go of what the renderer holds for the element and makes it as new.
+	/// </summary>
+	internal virtual void ReleaseResources(ShapeRenderer renderer, LinePaintMode mode)
+	{
+		renderer.EndDraw(this);
+		this.ResetState();
+	}
+
+	/// <summary>
 	/// Moves the element; an element without a position of its own has nothing to move.
 	/// </summary>
 	internal virtual void OffsetBy(int dx, int dy)
@@ -124,6 +133,66 @@ internal abstract class UIElement
 
 		internal virtual void ApplyProperties(ShapeRenderer renderer)
 		{
+		}
+
+		/// <summary>
+		/// Brackets drawing the element on a renderer: as a group of elements (group) or as one
+		/// element. The begin and end calls must pair; the names are those the drawing code uses.
+		/// </summary>
+		internal void BeginRender(ShapeRenderer renderer, bool group)
+		{
+			if (group)
+			{
+				renderer.BeginGroup(this);
+			}
+			else
+			{
+				renderer.BeginDraw(this);
+			}
+		}
+
+		internal void EndRender(ShapeRenderer renderer, bool group)
+		{
+			if (group)
+			{
+				renderer.EndGroup(this);
+			}
+			else
+			{
+				renderer.EndDraw(this);
+			}
+		}
+
+		internal void BeginRender(ShapeRenderer renderer) { this.BeginRender(renderer, false); }
+		internal void EndRender(ShapeRenderer renderer) { this.EndRender(renderer, false); }
+		internal void EnterRender(ShapeRenderer renderer, bool group) { this.BeginRender(renderer, group); }
+		internal void ExitRender(ShapeRenderer renderer, bool group) { this.EndRender(renderer, group); }
+		internal void BeginPaint(ShapeRenderer renderer, bool group) { this.BeginRender(renderer, group); }
+		internal void EndPaint(ShapeRenderer renderer, bool group) { this.EndRender(renderer, group); }
+		internal void BeginDraw(ShapeRenderer renderer, bool group) { this.BeginRender(renderer, group); }
+		internal void EndDraw(ShapeRenderer renderer, bool group) { this.EndRender(renderer, group); }
+		internal void ᜂ(ShapeRenderer renderer, bool group) { this.BeginRender(renderer, group); }
+		internal void ᜁ(ShapeRenderer renderer, bool group) { this.EndRender(renderer, group); }
+
+		/// <summary>
+		/// Takes the renderer's settings for the element before it is laid out or drawn.
+		/// </summary>
+		internal void PrepareRender(ShapeRenderer renderer)
+		{
+			this.ApplyProperties(renderer);
+		}
+
+		/// <summary>
+		/// Gets the element ready to be drawn in the coming paint steps.
+		/// </summary>
+		internal virtual void Prepare(ShapeRenderer renderer)
+		{
+			this.PrepareRender(renderer);
+		}
+
+		internal void Validate(ShapeRenderer renderer)
+		{
+			this.ApplyProperties(renderer);
 		}
 
 		/// <summary>
@@ -200,6 +269,24 @@ internal abstract class UIElement
 			{
 				this.Offset(dx, dy);
 			}
+
+			/// <summary>
+			/// The element's drawing on the renderer is out of date.
+			/// </summary>
+			internal void InvalidateSurface(ShapeRenderer renderer)
+			{
+				renderer.EndDraw(this);
+			}
+
+			internal void SetSurface(ShapeRenderer renderer, bool group)
+			{
+				this.BeginRender(renderer, group);
+			}
+
+			internal void ResetSurface(ShapeRenderer renderer, bool group)
+			{
+				this.EndRender(renderer, group);
+			}
 		}
 
 		/// <summary>
@@ -232,15 +319,25 @@ internal abstract class UIElement
 	internal abstract class UIList<T> where T : UIElement
 	{
 		private readonly List<T> items = new List<T>();
+		private readonly List<T> recycled = new List<T>();
 		private int count;
 
 		internal abstract UIElement CreateUIElement();
 
+		/// <summary>
+		/// How many elements are in use; setting it lets go of those past the new count (they
+		/// stay in the pool).
+		/// </summary>
 		internal int Count
 		{
 			get { return this.count; }
+			set { this.count = Math.Max(0, Math.Min(value, this.items.Count)); }
 		}
 
+		/// <summary>
+		/// An element in use. A slot may be set to another element (or emptied, with null, for
+		/// AssureItems to fill) while elements are moved around.
+		/// </summary>
 		internal T this[int index]
 		{
 			get
@@ -251,16 +348,24 @@ internal abstract class UIElement
 				}
 				return this.items[index];
 			}
+			set
+			{
+				if (index < 0 || index >= this.items.Count)
+				{
+					throw new ArgumentOutOfRangeException("index");
+				}
+				this.items[index] = value;
+			}
 		}
 
 		internal T First
 		{
-			get { return this[0]; }
+			get { return this.count == 0 ? null : this[0]; }
 		}
 
 		internal T Last
 		{
-			get { return this[this.count - 1]; }
+			get { return this.count == 0 ? null : this[this.count - 1]; }
 		}
 
 		/// <summary>
@@ -272,16 +377,67 @@ internal abstract class UIElement
 		}
 
 		/// <summary>
+		/// Keeps an element that went out of use for the next one handed out.
+		/// </summary>
+		internal void AddRecyclable(T item)
+		{
+			if (item != null)
+			{
+				item.ResetState();
+				this.recycled.Add(item);
+			}
+		}
+
+		private T MakeElement()
+		{
+			if (this.recycled.Count > 0)
+			{
+				T item = this.recycled[this.recycled.Count - 1];
+				this.recycled.RemoveAt(this.recycled.Count - 1);
+				return item;
+			}
+			return (T)this.CreateUIElement();
+		}
+
+		/// <summary>
 		/// The next element of the pass, as new.
 		/// </summary>
 		internal T Next()
 		{
 			if (this.count == this.items.Count)
 			{
-				this.items.Add((T)this.CreateUIElement());
+				this.items.Add(this.MakeElement());
 			}
-			T item = this.items[this.count++];
+			T item = this.items[this.count];
+			if (item == null)
+			{
+				item = this.MakeElement();
+				this.items[this.count] = item;
+			}
+			this.count++;
 			item.Reset();
+			return item;
+		}
+
+		internal T Add()
+		{
+			return this.Next();
+		}
+
+		internal T Make()
+		{
+			return this.Next();
+		}
+
+		/// <summary>
+		/// A new element put in use at the index; those after it move up one.
+		/// </summary>
+		internal T Insert(int index)
+		{
+			T item = this.MakeElement();
+			item.Reset();
+			this.items.Insert(Math.Max(0, Math.Min(index, this.count)), item);
+			this.count++;
 			return item;
 		}
 
@@ -292,17 +448,57 @@ internal abstract class UIElement
 		{
 			while (this.items.Count < value)
 			{
-				this.items.Add((T)this.CreateUIElement());
+				this.items.Add(this.MakeElement());
 			}
 			this.count = Math.Max(0, value);
+			this.AssureItems();
 		}
 
 		/// <summary>
-		/// Makes sure every element in use exists.
+		/// Makes sure every element in use exists (empty slots get a fresh element).
 		/// </summary>
 		internal void AssureItems()
 		{
-			this.SetCount(this.count);
+			for (int i = 0; i < this.count; i++)
+			{
+				if (this.items[i] == null)
+				{
+					T item = this.MakeElement();
+					item.Reset();
+					this.items[i] = item;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The elements in use in the opposite order.
+		/// </summary>
+		internal void Reverse()
+		{
+			this.items.Reverse(0, this.count);
+		}
+
+		/// <summary>
+		/// Moves every element in use.
+		/// </summary>
+		internal void Offset(int dx, int dy)
+		{
+			for (int i = 0; i < this.count; i++)
+			{
+				if (this.items[i] != null)
+				{
+					this.items[i].OffsetBy(dx, dy);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Lets go of every element.
+		/// </summary>
+		internal void Clear(ShapeRenderer renderer, LinePaintMode mode)
+		{
+			this.count = 0;
+			this.RemoveUIElements(renderer, mode);
 		}
 
 		/// <summary>
@@ -312,8 +508,11 @@ internal abstract class UIElement
 		{
 			for (int i = this.items.Count - 1; i >= this.count; i--)
 			{
-				renderer.EndDraw(this.items[i]);
-				this.items[i].ResetState();
+				if (this.items[i] != null)
+				{
+					renderer.EndDraw(this.items[i]);
+					this.items[i].ResetState();
+				}
 				this.items.RemoveAt(i);
 			}
 		}

@@ -86,6 +86,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 		_checkBoxHidden.Checked = (_worksheet.Visible == SpreadsheetGear.SheetVisibility.Hidden);
 		// The picker's default colour, palette and selection are set in this order, so the
 		// selection is resolved against the workbook's colours.
+		_gridlineColor.SetColorMode((EvaluationContext)this.GetWorkbook(), false);
 		_gridlineColor.ᜀ(SpreadsheetGear.Drawing.Color.GetDrawingColor(ColorIndexes.ᜌ));
 		_gridlineColor.ᜀ(this.GetColors());
 		_gridlineColor.ᜁ(false);

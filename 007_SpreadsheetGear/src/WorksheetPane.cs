@@ -14,7 +14,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         owner = shapeOwner;
         model = new PaneModel(this);
         cellRenderer = new CellRenderer(this);
-        extentRenderer = new CellExtent.ShapeRenderer();
+        extentRenderer = new CellExtent.RectangleList();
     }
 
     internal abstract ShapeFilter3 BuildShapeLayer(ShapeBase.ShapeCommand command, IShape shape);
@@ -46,7 +46,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
     internal bool CanScrollLeft() { return !HasFrozenColumns() || IsRightFrozenPane(); }
     internal bool CanScrollUp() { return !HasFrozenRows() || IsBottomFrozenPane(); }
 
-    internal bool HasFrozenPanes() { return GetWindow().HasFrozenPanes(); }
+    internal bool HasFrozenPanes() { return GetWindow().IsFreezePanes(); }
     
     internal bool HasFrozenColumns() { return GetWindow().HasFrozenColumns(); }
     internal bool HasFrozenRows() { return GetWindow().HasFrozenRows(); }
@@ -58,8 +58,8 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
     internal virtual bool IsVisible() { return true; }
 #endregion Drag-and-drop, move/size shapes, AutoScroll/ScrollTip, additional objects.
 
-    internal int FrozenColumnIndex() { return GetWindow().FrozenColumnIndex(); }
-    internal int FrozenRowIndex() { return GetWindow().FrozenRowIndex(); }
+    internal int FrozenColumnIndex() { return GetWindow().LastVisibleColumn(); }
+    internal int FrozenRowIndex() { return GetWindow().LastVisibleRow(); }
     internal RenderState GetViewInfo() { return this.Viewport().GetViewInfo(); }
     internal bool CanScrollColumns() { return !IsRightFrozenPane(); }
     internal bool CanScrollRows() { return !IsBottomFrozenPane(); }
@@ -72,13 +72,13 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         if (HasFrozenColumns() && CanScrollColumns()) result = Math.Min(result, FrozenColumnIndex());
         return result;
     }
-    internal int GetVisibleColumnSpan() { return GetWindow().GetColumnEnd(this.GetVisibleColumnCount()); }
+    internal int GetVisibleColumnSpan() { return GetWindow().SnapColumnFromNext(this.GetVisibleColumnCount()); }
     internal int GetVisibleRowCount() {
         var result = GetScrollRange().MaxRow();
         if (HasFrozenRows() && CanScrollRows()) result = Math.Min(result, FrozenRowIndex());
         return result;
     }
-    internal int GetVisibleRowSpan() { return GetWindow().GetRowEnd(this.GetVisibleRowCount()); }
+    internal int GetVisibleRowSpan() { return GetWindow().SnapRowFromNext(this.GetVisibleRowCount()); }
 
     /// <summary>
     /// The first visible column is at least the scroll range minimum; with frozen columns a
@@ -97,7 +97,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         return result;
     }
 
-    internal int GetFirstColumnSpan() { return GetWindow().GetColumnStart(this.GetFirstVisibleColumn()); }
+    internal int GetFirstColumnSpan() { return GetWindow().SnapColumnFromPrevious(this.GetFirstVisibleColumn()); }
 
 
     internal int GetFirstVisibleRow() {
@@ -112,8 +112,8 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         return result;
     }
 
-    internal int GetFirstRowSpan() { return GetWindow().GetRowStart(this.GetFirstVisibleRow()); }
-    internal LayoutInfo GetLayoutInfo() { return this.Viewport().GetLayoutInfo(); }
+    internal int GetFirstRowSpan() { return GetWindow().SnapRowFromPrevious(this.GetFirstVisibleRow()); }
+    internal OutlineBand GetLayoutInfo() { return this.Viewport().GetLayoutInfo(); }
 #endregion Forwarded worksheet options.
 
     internal bool IsLayoutReady() { return layoutReady; }
@@ -126,21 +126,21 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
 
     internal CellRenderer GetPaneSelection() { return cellRenderer; }
     internal ShapeBase.ShapeCommand GetRenderTarget() { return this.Viewport().GetShapeCommand(); }
-    internal bool IsSplitPane() { return GetWindow().IsSplit(); }
+    internal bool IsSplitPane() { return GetWindow().IsColumnSplitFrozen(); }
     /// <summary>
     /// When the window is split, panes 1 and 3 are the right-side panes.
     /// </summary>
     internal bool IsRightFrozenPane() { return this.IsSplitPane() && (this.GetPaneIndex() == 1 || this.GetPaneIndex() == 3); }
-    internal bool HasSplitPanes() { return GetWindow().HasSplitPanes(); }
+    internal bool HasSplitPanes() { return GetWindow().IsRowSplitFrozen(); }
     /// <summary>
     /// Bottom panes are those above index 1 in a split window, or index 1 alone when the window has
     /// split panes but is not split.
     /// </summary>
     internal bool IsBottomFrozenPane() { return HasSplitPanes() && (this.IsSplitPane() ? this.GetPaneIndex() > 1 : this.GetPaneIndex() == 1); }
     internal IWorkbookWindow GetRedrawLock() { return GetWindow().GetWindow(); }
-    internal SheetWindowMap GetScrollRange() { return GetWindow().GetWindowMap(); }
+    internal SheetWindowMap GetScrollRange() { return GetWindow().SheetView(); }
     internal ShapeOwner GetWindow() { return owner; }
-    internal IWorksheetWindowInfo GetWindowInfo() { return GetWindow().GetWindowInfo(); }
+    internal IWorksheetWindowInfo GetWindowInfo() { return GetWindow().WindowInfo(); }
 
     /// <summary>
     /// Widens the range to the full scroll range along each axis the scroll change affects, rows,
@@ -211,15 +211,15 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
     }
 
     internal void GetDrawFlags(int row, int column, out bool columnsChanged, out bool rowsChanged, out bool allChanged) {
-        columnsChanged = GetScrollInfo().AffectsColumns(row, column, false);
-        rowsChanged = GetScrollInfo().AffectsRows(row, column, false);
-        allChanged = GetScrollInfo().AffectsAll(row, column);
+        columnsChanged = GetScrollInfo().HitTestTrailingCell(row, column, false);
+        rowsChanged = GetScrollInfo().HitTestCell(row, column, false);
+        allChanged = GetScrollInfo().ContainsFrozenCell(row, column);
     }
 
     internal void GetEdgeFlags(int row, int column, out bool left, out bool top, out bool right, out bool bottom, out bool merged) {
-        left = this.GetLayoutInfo().IsLeftEdge(row, column); top = this.GetLayoutInfo().IsTopEdge(row, column);
-        right = this.GetLayoutInfo().IsRightEdge(row, column); bottom = this.GetLayoutInfo().IsBottomEdge(row, column);
-        merged = this.GetLayoutInfo().IsMerged(row, column);
+        left = this.GetLayoutInfo().HitTestOtherSide(row, column); top = this.GetLayoutInfo().HitTestSide(row, column);
+        right = this.GetLayoutInfo().HitTestTrailing(row, column); bottom = this.GetLayoutInfo().HitTestLeading(row, column);
+        merged = this.GetLayoutInfo().HitTestSummary(row, column);
     }
     #endregion
 
@@ -233,11 +233,11 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
 
     internal bool IsActivePane(ListKind kind) {
         // A single pane is always the active pane, whatever the kind.
-        if (GetWindow().GetPanes().Count == 1) return true;
+        if (GetWindow().Panes().Count == 1) return true;
 
         switch (kind) {
-        case ListKind.Value1: return GetWindow().GetSelectionInfo().ActivePaneIndex() == this.GetPaneIndex();
-        case ListKind.Value2: return GetWindow().GetRangeGroup().ActivePaneIndex() == this.GetPaneIndex();
+        case ListKind.Value1: return GetWindow().ActivePaneIndex() == this.GetPaneIndex();
+        case ListKind.Value2: return GetWindow().CurrentSelection().ActivePaneIndex() == this.GetPaneIndex();
         default: return GetWindowInfo().ActivePane == this.GetPane();
         }
     }
@@ -299,26 +299,26 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
     }
 
     /// <summary>
-    /// Fills the area past the last laid-out row and column with the role brush. Extents come from
-    /// the header counts, so for example header columns 30 with last row 24 gives a fill of 5 rows
-    /// starting at row 25.
+    /// Fills the part of the pane past the sheet's last row and column (the layout ends there
+    /// before the pane does) with the role brush.
     /// </summary>
     private void PaintOutsideRange(ShapeRenderer renderer) {
         // The extent renderer is reset first, and its elements are removed afterwards even when
         // the pane is not visible.
         extentRenderer.Reset(0);
         if (IsVisible()) {
-            int firstRow = this.GetVisibleRange().LastRow() + 1;
-            int firstColumn = this.GetVisibleRange().LastColumn() + 1;
-            int rowExtent = this.RangeHeaderColumns() - firstRow;
-            int columnExtent = this.RangeHeaderRows() - firstColumn;
+            CellLayout layout = this.GetVisibleRange();
+            int right = layout.Columns().IsEmpty() ? layout.Left() : layout.Columns().Last().End();
+            int bottom = layout.Rows().IsEmpty() ? layout.Top() : layout.Rows().Last().End();
+            int columnExtent = layout.Right() - right;
+            int rowExtent = layout.Bottom() - bottom;
             if (rowExtent > 0 || columnExtent > 0) {
                 ChartItem brush = renderer.GetRoleBrush(ValueKind.Option13);
                 if (rowExtent > 0) {
-                    extentRenderer.Fill(renderer, brush, firstRow, this.RangeLeftColumn(), rowExtent, this.RangeRightColumn());
+                    extentRenderer.Fill(renderer, brush, layout.Left(), bottom, layout.Width(), rowExtent);
                 }
                 if (columnExtent > 0) {
-                    extentRenderer.Fill(renderer, brush, this.RangeTopRow(), firstColumn, this.RangeBottomRow(), columnExtent);
+                    extentRenderer.Fill(renderer, brush, right, layout.Top(), columnExtent, layout.Height());
                 }
             }
         }
@@ -371,7 +371,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
             }
         }
 
-        internal override UIElement CreateUIElement() { return owner.CreatePaneElement(); }
+        internal override UIElement CreateUIElement() { return owner.CreatePaneCollection(); }
 
         internal void InvalidateAll() {
             for (var index = 0; index < Count; index ++) this[index].Invalidate();
@@ -453,7 +453,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         internal void CollectPanesForSide(List<WorksheetPane> panes, bool vertical) {
             var scrollable = true;
             if (Count > 1) {
-                var frozen = owner.HasFrozenPanes();
+                var frozen = owner.IsFreezePanes();
                 // With frozen panes the pane of kind Value0 decides whether panes are scrollable;
                 // otherwise the pane of kind Value2 decides.
                 var pane = this.GetPaneOfKind(frozen ? ListKind.Value0 : ListKind.Value2);
@@ -490,7 +490,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         private ShapeOwner owner;
     }
 
-    PaneModel model; CellRenderer cellRenderer; CellExtent.ShapeRenderer extentRenderer;
+    PaneModel model; CellRenderer cellRenderer; CellExtent.RectangleList extentRenderer;
 
     CellBounds bounds;
     int paneIndex;
@@ -565,12 +565,12 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
 
     bool IPaneHost.IsActive() { return true; }
 
-    CellCache IPaneHost.GetSheetLayer() { return GetWindow().GetSheetLayer(); }
-    SelectionModel IPaneHost.GetSelectionModel() { return GetWindow().GetSelectionModel(); }
-    RangeGroup IPaneHost.GetRangeGroup() { return GetWindow().GetRangeGroup(); }
+    CellCache IPaneHost.GetSheetLayer() { return GetWindow().DeferredUpdates(); }
+    SelectionModel IPaneHost.GetSelectionModel() { return GetWindow().ViewSelection(); }
+    RangeGroup IPaneHost.GetRangeGroup() { return GetWindow().CurrentSelection(); }
 
-    IWorksheet IPaneHost.GetWorksheet() { return GetWindow().GetWorksheet(); }
-    IWorksheetWindowInfo IPaneHost.GetWindowInfo() { return GetWindow().GetWindowInfo(); }
+    IWorksheet IPaneHost.GetWorksheet() { return GetWindow().Worksheet(); }
+    IWorksheetWindowInfo IPaneHost.GetWindowInfo() { return GetWindow().WindowInfo(); }
     int IPaneHost.GetZoom() { return GetWindowInfo().Zoom; }
 
     ShapeFilter3 IPaneHost.BuildShapeLayer(ShapeBase.ShapeCommand command, IShape shape) { return this.BuildShapeLayer(command, shape); }

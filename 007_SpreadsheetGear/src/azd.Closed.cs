@@ -195,6 +195,11 @@ Unspecified = -1,
 Value0,
 Value1,
 Value2,
+/// <summary>
+/// The hairline weight (-1) under the names the chart formats use for it.
+/// </summary>
+ᜀ = Unspecified,
+None = Unspecified,
 }
 
 internal enum SelectionMode

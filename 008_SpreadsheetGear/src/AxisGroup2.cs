@@ -29,8 +29,8 @@ internal class AxisGroup2
 			get
 			{
 				bool exists;
-				Axis axis = FindAxis(axisType, group, out exists);
-				if (!exists || axis == null || !axis.ᜎ())
+				AxisAdapter axis = FindAxis(axisType, group, out exists);
+				if (!exists || axis == null || !axis.HasAxis())
 				{
 					return false;
 				}
@@ -39,7 +39,7 @@ internal class AxisGroup2
 			set
 			{
 				bool exists;
-				Axis axis = FindAxis(axisType, group, out exists);
+				AxisAdapter axis = FindAxis(axisType, group, out exists);
 				// A missing axis makes the setter do nothing; no command runs.
 				if (axis != null)
 				{
@@ -48,14 +48,14 @@ internal class AxisGroup2
 					// Showing the secondary axis of type 0 also sets its crossing to Maximum.
 					if (b && (int)axisType == 0 && group == AxisGroup.Secondary)
 					{
-						axis.ᜋ().ᢪ().ᣇ(AxisCrosses.Maximum);
+						axis.GetCrossingAxis(false).Scaling.ᣇ(AxisCrosses.Maximum);
 					}
-					ExecuteCommand(CommandKind.Command1, ᤚ.ᜁ);
+					ExecuteCommand(CommandKind.Command1, ChartChangeFlags.ᜁ);
 				}
 			}
 		}
 
-        private ChartObject chart;
+        private AxisSettings chart;
 
 		private List<AxisGroup2> groups;
 
@@ -78,8 +78,8 @@ internal class AxisGroup2
 			get
 			{
 				bool exists;
-				Axis axis = FindAxis(type, group, out exists);
-				if (!exists || axis == null || !axis.ᜎ())
+				AxisAdapter axis = FindAxis(type, group, out exists);
+				if (!exists || axis == null || !axis.HasAxis())
 				{
 					return null;
 				}
@@ -92,7 +92,7 @@ internal class AxisGroup2
 			return groups[index];
 		}
 
-        internal ChartObject Chart()
+        internal AxisSettings Chart()
 		{
 			return chart;
 		}
@@ -159,7 +159,7 @@ internal class AxisGroup2
 			}
 		}
 
-        internal Axis GetAxis(AxisType axisType, int groupIndex)
+        internal AxisAdapter GetAxis(AxisType axisType, int groupIndex)
 		{
 			if (groupIndex < Count())
 			{
@@ -208,7 +208,7 @@ internal class AxisGroup2
         /// </summary>
         internal void Reset()
 		{
-			ReleaseGroups(chart.kde());
+			ReleaseGroups(chart.GetWorksheet());
 			EnsureGroup(0);
 		}
 
@@ -219,7 +219,7 @@ internal class AxisGroup2
         internal void SetChartType(ChartType chartType, int groupIndex)
 		{
 			bool hasCategoryScale = false;
-			Series2.SeriesCollection seriesCollection = Chart().ᜆ();
+			Series2.SeriesCollection seriesCollection = Chart().ChartGroupList();
 			for (int i = 0; i < seriesCollection.Count; i++)
 			{
 				switch (seriesCollection.ᜄ()[i].ᜌ())
@@ -235,7 +235,7 @@ internal class AxisGroup2
 			int count = groups.Count;
 			for (int j = 0; j < count; j++)
 			{
-				groups[j].GetAxis(AxisType.Category).ᢪ().ᣠ(hasCategoryScale);
+				groups[j].GetAxis(AxisType.Category).Scaling.ᣠ(hasCategoryScale);
 			}
 			GetGroup(groupIndex).SetChartType(chartType);
 		}
@@ -246,7 +246,7 @@ internal class AxisGroup2
         internal void UpdateAxisPositions()
 		{
 			bool flag = false;
-			Series2.SeriesCollection seriesCollection = Chart().ᜆ();
+			Series2.SeriesCollection seriesCollection = Chart().ChartGroupList();
 			int count = seriesCollection.Count;
 			for (int i = 0; i < count; i++)
 			{
@@ -289,7 +289,7 @@ internal class AxisGroup2
         internal void ConfigureAxis(IAnchorValue converter)
 		{
 			converter.ᜭ();
-			ChartObject chartObject = Chart();
+			AxisSettings chartObject = Chart();
 			AxisType type;
 			ayi scaleKind;
 			axa axisKind = Axis.ᜀ(converter.ElementName());
@@ -359,15 +359,15 @@ internal class AxisGroup2
 					break;
 				}
 			}
-			Axis axis = EnsureGroup(groupIndex).GetAxis(type);
+			AxisAdapter axis = EnsureGroup(groupIndex).GetAxis(type);
 			axis.ᜍ().ᜀ(TickMark.Outside);
 			switch (scaleKind)
 			{
 			case ayi.ᜀ:
-				axis.ᢪ().ᢽ(CategoryType.CategoryScale);
+				axis.Scaling.ᢽ(CategoryType.CategoryScale);
 				break;
 			case ayi.ᜂ:
-				axis.ᢪ().ᢽ(CategoryType.TimeScale);
+				axis.Scaling.ᢽ(CategoryType.TimeScale);
 				break;
 			case ayi.ᜁ:
 				axis.jsl(true);
@@ -388,14 +388,14 @@ internal class AxisGroup2
         /// <summary>
         /// Synchronizes the chart first, so the existence check and lookup see current state.
         /// </summary>
-        private Axis FindAxis(AxisType axisType, AxisGroup group, out bool exists)
+        private AxisAdapter FindAxis(AxisType axisType, AxisGroup group, out bool exists)
 		{
 			Synchronize();
 			ayt.ᜀ(group);
 			ayt.ᜀ(axisType);
 			int id = (int)group;
 			// The group enum value doubles as the group list index.
-			exists = chart.ᜀ(id).ᜀ(axisType);
+			exists = chart.ᜀ(id).HasAxis(axisType);
 			if (!exists)
 			{
 				return null;
@@ -422,16 +422,16 @@ internal class AxisGroup2
 
         private void RemoveGroup(AxisGroup2 group)
 		{
-			group.Release(chart.kde());
+			group.Release(chart.GetWorksheet());
 			groups.Remove(group);
 		}
 
-        private void ExecuteCommand(CommandKind command, ᤚ kind)
+        private void ExecuteCommand(CommandKind command, ChartChangeFlags kind)
 		{
-			chart.ᜀ(command, kind);
+			chart.ᜀ((ChartFormatSpec)(int)command, kind);
 		}
 
-        internal AxisGroupCollection(ChartObject chart)
+        internal AxisGroupCollection(AxisSettings chart)
 		{
 			this.chart = chart;
 			groups = new List<AxisGroup2>();
@@ -440,15 +440,15 @@ internal class AxisGroup2
 
 	private AxisGroupCollection owner;
 
-	private Axis.CategoryAxis categoryAxis;
+	private AxisAdapter.CategoryAxis categoryAxis;
 
-	private Axis.ValueAxis valueAxis;
+	private AxisAdapter.ValueAxis valueAxis;
 
-	private Axis.SeriesAxis seriesAxis;
+	private AxisAdapter.SeriesAxis seriesAxis;
 
 	private int index;
 
-    internal ChartObject Chart()
+    internal AxisSettings Chart()
 	{
 		return owner.Chart();
 	}
@@ -466,9 +466,43 @@ internal class AxisGroup2
 		return SeriesCollection().ᜁ(Index());
 	}
 
-    internal ChartObject.awd.AxisVisibility Visibility()
+    internal AxisSettings.AxisVisibility Visibility()
 	{
 		return Chart().ᜀ(Index());
+	}
+
+    /// <summary>
+    /// The first chart group plotted on this axis group, or null.
+    /// </summary>
+    internal Series2 FirstChartGroup()
+	{
+		Series2.SeriesCollection groups = Chart().ChartGroupList();
+		for (int i = 0; i < groups.Count; i++)
+		{
+			if ((int)groups.At(i).AxisGroup == Index())
+			{
+				return groups.At(i);
+			}
+		}
+		return null;
+	}
+
+    /// <summary>
+    /// Axis titles need axes: no pie or doughnut on the group.
+    /// </summary>
+    internal bool SupportsAxisTitle()
+	{
+		Series2 group = FirstChartGroup();
+		return group == null || group.HasAxes;
+	}
+
+    /// <summary>
+    /// Whether the value axis may cross between categories: the group plots categories.
+    /// </summary>
+    internal bool SupportsCrossBetween()
+	{
+		Series2 group = FirstChartGroup();
+		return group != null && group.IsCategory();
 	}
 
     internal ᥒ.bab GetFormat(bool create)
@@ -476,7 +510,7 @@ internal class AxisGroup2
 		return Chart().ᜀ(Index(), create);
 	}
 
-    internal Axis GetAxis(AxisType axisType)
+    internal AxisAdapter GetAxis(AxisType axisType)
 	{
 		switch (axisType)
 		{
@@ -493,7 +527,7 @@ internal class AxisGroup2
 
     internal Series2.SeriesCollection SeriesCollection()
 	{
-		return Chart().ᜆ();
+		return Chart().ChartGroupList();
 	}
 
     internal void Release(Worksheet2 worksheet)
@@ -583,9 +617,9 @@ internal class AxisGroup2
 		Series2 series = Series();
 		if (series != null)
 		{
-			categoryAxis.ᢪ().ᢺ(series);
-			valueAxis.ᢪ().ᢺ(series);
-			seriesAxis.ᢪ().ᢺ(series);
+			categoryAxis.Scaling.ᢺ(series);
+			valueAxis.Scaling.ᢺ(series);
+			seriesAxis.Scaling.ᢺ(series);
 			// Series kind ᜅ also switches on state ᜁ for the category axis.
 			if (series.ᜌ() == SeriesKind.ᜅ)
 			{
@@ -600,10 +634,10 @@ internal class AxisGroup2
     /// </summary>
     internal void RenderAxes(PartWriter writer)
 	{
-		ChartObject.awd.AxisVisibility visibility = Visibility();
-		bool hasCategory = visibility.ᜀ(AxisType.Category);
-		bool hasValue = visibility.ᜀ(AxisType.Value);
-		bool hasSeries = visibility.ᜀ(AxisType.Series);
+		AxisSettings.AxisVisibility visibility = Visibility();
+		bool hasCategory = visibility.HasAxis(AxisType.Category);
+		bool hasValue = visibility.HasAxis(AxisType.Value);
+		bool hasSeries = visibility.HasAxis(AxisType.Series);
 		bool forceCategory = visibility.ᜆ();
 		// The category axis is written when it exists or when ᜆ forces it.
 		bool showCategory = hasCategory || forceCategory;
@@ -642,10 +676,10 @@ internal class AxisGroup2
     /// </summary>
     internal void RenderGridlines(RecordWriter writer)
 	{
-		ChartObject.awd.AxisVisibility visibility = Visibility();
-		bool hasCategory = visibility.ᜀ(AxisType.Category);
-		bool hasValue = visibility.ᜀ(AxisType.Value);
-		bool hasSeries = visibility.ᜀ(AxisType.Series);
+		AxisSettings.AxisVisibility visibility = Visibility();
+		bool hasCategory = visibility.HasAxis(AxisType.Category);
+		bool hasValue = visibility.HasAxis(AxisType.Value);
+		bool hasSeries = visibility.HasAxis(AxisType.Series);
 		bool forceCategory = visibility.ᜆ();
 		if (hasCategory || forceCategory)
 		{
@@ -682,8 +716,8 @@ internal class AxisGroup2
     internal AxisGroup2(AxisGroupCollection owner)
 	{
 		this.owner = owner;
-		categoryAxis = new Axis.CategoryAxis(this);
-		valueAxis = new Axis.ValueAxis(this);
-		seriesAxis = new Axis.SeriesAxis(this);
+		categoryAxis = new AxisAdapter.CategoryAxis(this);
+		valueAxis = new AxisAdapter.ValueAxis(this);
+		seriesAxis = new AxisAdapter.SeriesAxis(this);
 	}
 }

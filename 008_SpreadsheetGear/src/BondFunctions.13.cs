@@ -405,8 +405,9 @@ internal partial class BondFunctions {
 				return CreateForSheet(sheet.dir, sheet, sheet, false, false);
 			}
 
-			internal BondFunctions.AreaReference CreateFromName(BondFunctions.ឮ name) {
-				BondFunctions.ResolvedRef resolved = ᜉ().ᜢ().ᜀ(name);
+			/// <summary>An area over the whole of the book of that name (ReferencedBooks.ForName).</summary>
+			internal BondFunctions.AreaReference CreateFromName(string name) {
+				BondFunctions.ResolvedRef resolved = ᜉ().ᜢ().ForName(name);
 				return Create(resolved, null, null, false);
 			}
 
@@ -429,6 +430,12 @@ internal partial class BondFunctions {
 				return new BondFunctions.AreaReference(this);
 			}
 
+			/// <summary>The file reader's form (WorkbookFile passes null); the second argument is not used.</summary>
+			internal void ReadAreas(RecordWriter record, object unused) {
+				ReadAreas(record);
+			}
+
+			/// <summary>The EXTERNSHEET record: each entry's book (SUPBOOK index) and first and last sheet.</summary>
 			internal void ReadAreas(RecordWriter record) {
 				int num = record.ᜠ();
 				record.etd.ᜋ.Capacity = num;

@@ -18,6 +18,9 @@ internal partial class BondFunctions
 		private readonly List<ResolvedRefPart> parts = new List<ResolvedRefPart>();
 		private DefinedName.DefinedNameCollection names;
 		private uint holds;
+		private int number;
+		private int linkCount;
+		private BookLink link;
 
 		/// <summary>The reference of owner to book: book is owner for the workbook itself; bookName is null then.</summary>
 		internal ResolvedRef(global::EvaluationContext owner, global::EvaluationContext book, string bookName)
@@ -133,7 +136,7 @@ internal partial class BondFunctions
 		{
 			if (this.names == null)
 			{
-				this.names = new DefinedName.DefinedNameCollection(this.owner);
+				this.names = new DefinedName.DefinedNameCollection(this);
 			}
 			return this.names;
 		}
@@ -195,6 +198,91 @@ internal partial class BondFunctions
 				}
 			}
 			reader.State.ᜅ.ᜀ(reference);
+		}
+
+		/// <summary>
+		/// The book's number in the workbook's links: 0 for the workbook itself, another book 1, 2, ...
+		/// in the order the workbook first writes them (a file's [1]Sheet1!A1 names its first link).
+		/// </summary>
+		internal int ede()
+		{
+			if (!this.IsExternal())
+			{
+				return 0;
+			}
+			if (this.number == 0)
+			{
+				ResolvedRef self = this.owner.ᜂ(false);
+				this.number = ++self.linkCount;
+			}
+			return this.number;
+		}
+
+		/// <summary>The book's text (see BookLink).</summary>
+		internal BookLink ᜋ()
+		{
+			if (this.link == null)
+			{
+				this.link = new BookLink(this);
+			}
+			return this.link;
+		}
+
+		internal BookLink ᜁ()
+		{
+			return this.ᜋ();
+		}
+
+		/// <summary>The add-in functions' link: it names no file.</summary>
+		internal bool ᜉ()
+		{
+			return this.bookName != null && this.bookName.Length == 0;
+		}
+
+		/// <summary>Another book, named by a path that may leave out its folder (it is then the workbook's).</summary>
+		internal bool ᜃ()
+		{
+			return this.IsExternal();
+		}
+
+		/// <summary>
+		/// The text of a linked book: its path as the link spells it, its name while it is open,
+		/// and whether names read with the link wait for a recalculation (egj).
+		/// </summary>
+		internal sealed class BookLink
+		{
+			private readonly ResolvedRef owner;
+			internal bool egj;
+
+			internal BookLink(ResolvedRef owner)
+			{
+				this.owner = owner;
+			}
+
+			/// <summary>The path as the link spells it (C:\Data\Book.xlsx).</summary>
+			internal CharBuffer ᜄ()
+			{
+				return new CharBuffer(this.owner.bookName ?? string.Empty);
+			}
+
+			/// <summary>The name of the open book (Book.xlsx), else the path.</summary>
+			internal CharBuffer ᜂ()
+			{
+				global::EvaluationContext book = this.owner.book;
+				return book != null && this.owner.IsExternal() ? new CharBuffer(book.Name) : this.ᜄ();
+			}
+
+			/// <summary>The book's part of a name's reference written in from (Book.xlsx!); nothing for from's own names.</summary>
+			internal bool ᜀ(global::EvaluationContext from, ref CharBuffer buffer)
+			{
+				if (this.owner.IsExternal() && this.owner.GetBook() != from)
+				{
+					CharBuffer text = this.owner.IsAvailable() ? this.ᜂ() : this.ᜄ();
+					buffer.ᜁ(ref text);
+					buffer.ᜃ('!');
+				}
+				return true;
+			}
 		}
 
 		/// <summary>An area over the book lets go of it.</summary>

@@ -519,5 +519,38 @@ internal sealed partial class CalculationEngine : CalcBase
 			return this.FindMatch(value, vector, byRows, matchType, options);
 		}
 		#endregion
+
+		#region columns a sheet does not store (their cells are empty)
+		/// <summary>count numbers of absent cells into values from offset: 0 each.</summary>
+		internal void ᜀ(double[] values, int offset, int count)
+		{
+			Array.Clear(values, offset, count);
+		}
+
+		/// <summary>count rows of result's column from rowOffset on read absent cells: empty.</summary>
+		internal void ᜀ(BondFunctions.ArrayResult result, int rowOffset, int column, int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				result.GetItem(rowOffset + i, column).SetEmpty();
+			}
+		}
+		#endregion
+
+		#region the workbook set's settings
+		/// <summary>The workbook set's MaxChange: the change between two passes of iterative calculation still counted as none.</summary>
+		internal double MaxChange;
+
+		internal void ᜀ(double maxChange)
+		{
+			this.MaxChange = maxChange;
+		}
+
+		/// <summary>The set's handler runs over every formula cell of the engine (see ApplyUpdates).</summary>
+		internal void ᜀ(CalculationEngine engine, UpdateHandler handler)
+		{
+			this.ApplyUpdates(engine, new ItemUpdateHandler(handler));
+		}
+		#endregion
 	}
 }

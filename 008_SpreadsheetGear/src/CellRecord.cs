@@ -152,6 +152,15 @@ internal sealed class CellRecord
 		return numberFormat;
 	}
 
+	/// <summary>
+	/// Precision as displayed: a number kept in a cell of this format is rounded as the format
+	/// shows it (see NumberFormat2.ᜀ(ref double)).
+	/// </summary>
+	internal void SetNumber(ref double value)
+	{
+		numberFormat.ᜀ(ref value);
+	}
+
 	internal NumberFormat2 ᜃ()
 	{
 		return numberFormat;

@@ -608,6 +608,11 @@ internal partial struct CharBuffer
 		AssignFrom(ref other, 0, other.length);
 	}
 
+	internal void ᜀ(CharBuffer other)
+	{
+		AssignFrom(ref other, 0, other.length);
+	}
+
 	internal void SetText(ref CharBuffer other)
 	{
 		AssignFrom(ref other, 0, other.length);

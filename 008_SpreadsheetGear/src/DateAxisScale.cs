@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 internal class DateAxisScale
 {
-    private Axis axis;
+    private AxisAdapter axis;
 
     private DateValue endDate;
 
@@ -42,7 +42,7 @@ internal class DateAxisScale
         endDate = default;
     }
 
-    internal Axis.AxisScaling Scaling
+    internal AxisAdapter.AxisScaling Scaling
     {
         get
         {
@@ -292,12 +292,12 @@ internal class DateAxisScale
     /// Returns false when either end falls outside the date range, or when the axis would need more
     /// than 32760 ticks.
     /// </summary>
-    internal bool Initialize(Axis targetAxis, ChartDataSource source, int limit)
+    internal bool Initialize(AxisAdapter targetAxis, ChartDataSource source, int limit)
     {
         axis = targetAxis;
         pointSource = source.Values;
         pointLimit = limit;
-        date1904 = axis.Chart.ajb.Date1904;
+        date1904 = axis.GetChart().GetChangeEvent().Date1904;
         double low = PointSource.MinimumValue;
         double high = PointSource.MaximumValue;
         // With a point limit below the source count, the range comes only from numeric points
@@ -372,7 +372,7 @@ internal class DateAxisScale
     /// </summary>
     internal void ApplyAxisScaling(double autoMinimum, double autoMaximum)
     {
-        Axis.AxisScaling scaling = axis.Scaling;
+        AxisAdapter.AxisScaling scaling = axis.Scaling;
         bool minimumIsAuto = scaling.MinimumIsAuto;
         bool maximumIsAuto = scaling.MaximumIsAuto;
         double low = ((!minimumIsAuto) ? scaling.Minimum : autoMinimum);

@@ -24,9 +24,9 @@ internal class FirstValueBinding : ColorSource {
     /// </summary>
     private FillTypes GetFillStops(GradientStopHelpers.Item item) {
         if (!this.useAlternateFill) {
-            return item.ᜫ();
+            return item.GetFill(false);
         }
-        return item.ᜬ().ᜂ();
+        return item.GetFill(true);
     }
 
     private FillTypes GetFillStopsAt(int index) {
@@ -48,15 +48,15 @@ internal class FirstValueBinding : ColorSource {
         get {
             // Index 0 is read without a count check, so the collection must hold at least one
             // shape.
-            var flag = this.useDirectColor ? this.GetFillStopsAt(0).ᜉ() : this.GetFillStopsAt(0).ᜈ();
+            var flag = this.useDirectColor ? this.GetFillStopsAt(0).SecondaryColor() : this.GetFillStopsAt(0).PrimaryColor();
             return flag;
         }
         set {
             if (this.useDirectColor) {
-                this.ForEach(stops => stops.ᜂ(value));
+                this.ForEach(stops => stops.SetSecondaryColorValue(value));
                 return;
             }
-            this.ForEach(stops => stops.ᜁ(value));
+            this.ForEach(stops => stops.SetPrimaryColorValue(value));
         }
     }
 
@@ -65,7 +65,7 @@ internal class FirstValueBinding : ColorSource {
             var flag = this.Value;
             // Compares against the same color slot the getter reads, so the answer matches what
             // Value reports.
-            var flag2 = !this.useDirectColor ? this.TestAll(stops => flag.Equals(stops.ᜈ())) : this.TestAll(stops => flag.Equals(stops.ᜉ()));
+            var flag2 = !this.useDirectColor ? this.TestAll(stops => flag.Equals(stops.PrimaryColor())) : this.TestAll(stops => flag.Equals(stops.SecondaryColor()));
             return flag2;
         }
     }

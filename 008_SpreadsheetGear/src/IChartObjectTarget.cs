@@ -156,7 +156,7 @@ internal class IChartObjectTarget
                 ChartSeriesView.ErrorBarGroup.ErrorBars errorBars = GetErrorBars(chart);
                 if (errorBars != null)
                 {
-                    result = errorBars.GetFormat(element == ItemKind.Item9 ? ErrorBarType.X : ErrorBarType.Y);
+                    result = errorBars.GetFormat(element == ItemKind.Item9 ? SpreadsheetGear.Charts.ErrorBarDirection.X : SpreadsheetGear.Charts.ErrorBarDirection.Y);
                 }
                 break;
             // Item12 and Item13 share one lookup. GetGridlines picks major or minor from the
@@ -498,6 +498,31 @@ internal class IChartObjectTarget
     }
 
     /// <summary>
+    /// Shows the data labels of the target's series, or of every series when the target is not a
+    /// series. A linked text becomes the labels' text, and the labels' number format follows the
+    /// source's when numberFormatLinked is set.
+    /// </summary>
+    internal void AddDataLabels(SpreadsheetGear.Charts.IChart chart, string linkedTo, bool numberFormatLinked)
+    {
+        SpreadsheetGear.Charts.ISeriesCollection all = chart.SeriesCollection;
+        for (int i = 0; i < all.Count; i++)
+        {
+            if (element == ItemKind.Item22 && i != seriesIndex)
+            {
+                continue;
+            }
+            SpreadsheetGear.Charts.ISeries series = all[i];
+            series.HasDataLabels = true;
+            ChartText text = ((ChartSeriesView.DataLabelsView)series.DataLabels).TextPart;
+            if (linkedTo != null)
+            {
+                text.SetText(linkedTo);
+            }
+            text.NumberFormatLinked = numberFormatLinked;
+        }
+    }
+
+    /// <summary>
     /// Uses the chart's public Axes indexer.
     /// </summary>
     private SpreadsheetGear.Charts.IAxis GetAxis(SpreadsheetGear.Charts.IChart chart)
@@ -506,12 +531,12 @@ internal class IChartObjectTarget
     }
 
     /// <summary>
-    /// Uses the internal axis list, so chart must be a ChartObject. Axis titles and gridlines are
+    /// Uses the internal axis list, so chart must be an AxisSettings. Axis titles and gridlines are
     /// resolved through this path.
     /// </summary>
     private SpreadsheetGear.Charts.IAxis FindAxis(SpreadsheetGear.Charts.IChart chart)
     {
-        return ((ChartObject)chart).InternalAxes.Find(axisType, axisGroup);
+        return ((AxisSettings)chart).InternalAxes.GetAxis(axisType, axisGroup);
     }
 
     private SpreadsheetGear.Charts.IAxisTitle GetAxisTitle(

@@ -49,10 +49,23 @@ internal partial class NumberFormat2
 		return this.Id();
 	}
 
-	/// <summary>The first section shows a date or a time.</summary>
+	/// <summary>The first section shows a date or a time (its flags: see FirstHasDigitOrText).</summary>
 	internal bool HasDateFormat()
 	{
-		return this.sectionCount != 0 && this.sections[0].HasDateFlag();
+		return this.FirstHasDigitOrText();
+	}
+
+	internal bool ᜈ()
+	{
+		return this.HasDateFormat();
+	}
+
+	/// <summary>Precision as displayed: value becomes the number its cell shows; true when that changed it.</summary>
+	internal bool ᜀ(ref double value)
+	{
+		double entered = value;
+		this.NormalizeValue(ref value);
+		return value != entered;
 	}
 
 	/// <summary>The format is the text format (@): what is typed stays text.</summary>

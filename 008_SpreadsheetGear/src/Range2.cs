@@ -713,6 +713,16 @@ internal struct Range2
         return LastRow();
     }
 
+    internal int ᜃ()
+    {
+        return FirstColumn();
+    }
+
+    internal int ᜄ()
+    {
+        return LastColumn();
+    }
+
     internal void SetFirstRow(int value)
     {
         FirstRow(value);

@@ -421,3 +421,22 @@ internal partial class BondFunctions
 		}
 	}
 }
+
+/// <summary>
+/// How the layout code measures cells: with MeasureFormulas (the default) row heights fitted to
+/// their content take the text of formula results into account as well as constants.
+/// </summary>
+internal static class RenderSettings
+{
+	private static bool measureFormulas = true;
+
+	internal static bool MeasureFormulas()
+	{
+		return measureFormulas;
+	}
+
+	internal static void SetMeasureFormulas(bool value)
+	{
+		measureFormulas = value;
+	}
+}

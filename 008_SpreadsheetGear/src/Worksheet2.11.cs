@@ -264,7 +264,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                     xml.WriteStartElement("v");
                                     // Constant text is written as an index into the workbook's
                                     // shared-string table, matching t="s".
-                                    xml.WriteValue(writer.OwnerContext().SharedStringIndex(cells.Strings.Items[cursor.StringIndex]));
+                                    xml.WriteValue(writer.OwnerContext().SharedStringIndex(cells.TextIndices.Items[cursor.StringIndex]));
                                     xml.WriteEndElement();
                                 }
                                 else

@@ -804,7 +804,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             // Replace the content.
                             result.text.SetSpan(ref bufStrValue, 0, matchStart);
                             result.text.Append(replacement);
-                            result.text.Append(ref bufStrValue, matchEnd, bufStrValue.Length() - matchEnd);
+                            result.text.AppendFrom(ref bufStrValue, matchEnd, bufStrValue.Length() - matchEnd);
                             found++;
                             if (matchEnd >= bufStrValue.Length())
                                 break;

@@ -48,7 +48,7 @@ partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, Spreadshee
 					{
 						// The owning format is made modifiable before the colour index changes.
 						this.Refresh();
-						this.SetColorIndex(value.ToIndex(this.format.Styles(), true));
+						this.SetColorIndex(value.ToIndex(this.format.Styles, true));
 					}
 				}
 

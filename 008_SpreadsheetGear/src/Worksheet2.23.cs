@@ -213,7 +213,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							{
 								// Marks the slot as placed so the outer loop skips it when it
 								// reaches it. Each position is therefore moved only once.
-								order[slot].set_Index(slot);
+								order[slot].Index = slot;
 								int sourceRow = firstRow + source;
 								if (bands != null)
 								{
@@ -295,7 +295,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							source = order[k].Index2;
 							while (true)
 							{
-								order[slot].set_Index(slot);
+								order[slot].Index = slot;
 								int sourceColumn = firstColumn + source;
 								CellBand band;
 								if (bands != null)

@@ -37,7 +37,7 @@ partial class Worksheet2
 
                     CalcEngine builder = writer.OwnerContext().ᜈ();
                     builder.formulaBuffer.ᜇ();
-                    criteriaValue.ᜀ(writer.Kind(), ref builder.formulaBuffer, false);
+                    criteriaValue.ᜀ(writer.Kind, ref builder.formulaBuffer, false);
                     // An empty value with equal or notEqual is written as a single space, so the
                     // val attribute is never empty for those two operators.
                     if (builder.formulaBuffer.ᜆ() == 0 && 
@@ -146,7 +146,7 @@ partial class Worksheet2
             /// <summary>
             /// Custom Filters.
             /// </summary>
-            internal class CustomFilter : AutoFilterCriteria
+            internal partial class CustomFilter : AutoFilterCriteria
             {
                 #region Constructors
                 /// <summary>
@@ -420,25 +420,28 @@ partial class Worksheet2
                     : base(parent)
                 {
                     colorOperator = op;
-                    var cellStyles = parent.dxw.dxt.dir.ᜥ();
-                    var builder = cellStyles.WritesCodeNames();
-                    builder.GetActiveSheetIndex();
-                    var cxf = builder.ᜃ();
-                    cxf.Attach(ColorValue.fgq);
-                    cxf.ᜀ(ColorValue.fgr);
-                    cxf.ᜀ(PatternInfo.FillKind.ᜃ | PatternInfo.FillKind.ᜄ | PatternInfo.FillKind.ᜅ);
+                    var cxf = new DifferentialFormat();
                     // With NoFill, the style gets no pattern and no colour. AutomaticFontColor
                     // uses ColorValue.fgo instead of the given color.
                     if (colorOperator != AutoFilterOperator.NoFill)
                     {
-                        cxf.SetRow(Pattern.Solid);
-                        cxf.Attach(colorOperator == AutoFilterOperator.AutomaticFontColor
+                        ColorValue value = colorOperator == AutoFilterOperator.AutomaticFontColor
                                         ? ColorValue.fgo : ColorValue.ᜀ(color, 
-                                        colorOperator == AutoFilterOperator.FontColor));
+                                        colorOperator == AutoFilterOperator.FontColor);
+                        if (IsFontColor)
+                            cxf.SetFontColor(value);
+                        else
+                        {
+                            cxf.SetPattern(Pattern.Solid);
+                            cxf.SetFillColor(value);
+                        }
                     }
-                    // styleHandle holds the registered style. Release and Restore act on it for
-                    // the life of this filter.
-                    styleHandle = cellStyles.SetRow(builder);
+                    else
+                        cxf.SetPattern(Pattern.None);
+                    // styleHandle holds the style. Release and Restore act on it for the life of
+                    // this filter.
+                    styleHandle = cxf;
+                    styleHandle.AddRef();
                 }
                 internal ColorFilter(FilterColumn parent)
                     : base(parent)
@@ -451,7 +454,7 @@ partial class Worksheet2
                 #region Overrides
                 internal override void Release()
                 {
-                    styleHandle.ᝧ();
+                    styleHandle.Release();
                 }
                 internal override AutoFilterCriteria BindToColumn(FilterColumn parent)
                 {
@@ -461,21 +464,20 @@ partial class Worksheet2
                 }
                 internal override void Restore()
                 {
-                    styleHandle.ᝬ();
+                    styleHandle.AddRef();
                 }
                 internal void LoadFromBinary(RecordWriter w, bool fillColor)
                 {
-                    var cellStyles = w.eui().ᜥ();
-                    var builder = cellStyles.WritesCodeNames();
-                    builder.Attach(w);
-                    styleHandle = cellStyles.SetRow(builder);
-                    var cxf = styleHandle.ᜆ();
+                    styleHandle = new DifferentialFormat();
+                    styleHandle.ReadBiff(w);
+                    styleHandle.AddRef();
+                    var cxf = styleHandle;
                     if (fillColor)
                     {
                         // Cell colour needs a solid pattern and ᜄ().ᜆ() to hold. Anything else is
                         // read as no fill.
                         bool solidFill = cxf != null &&
-                            cxf.ᜂ() == Pattern.Solid && cxf.ᜄ().ᜆ();
+                            cxf.Pattern() == Pattern.Solid && cxf.IsDefined(DifferentialFormat.Parts.FillColor);
                         colorOperator = solidFill 
                             ? AutoFilterOperator.CellColor : AutoFilterOperator.NoFill;
                     }
@@ -483,7 +485,7 @@ partial class Worksheet2
                     {
                         // A missing style or a zero ᜂ() counts as the automatic font colour.
                         bool automatic = cxf == null ||
-                            cxf.ᜂ() == 0 || cxf.ᜃ().GetLength();
+                            !cxf.IsDefined(DifferentialFormat.Parts.FontColor) || cxf.FontColor().IsAutomatic();
                         colorOperator = automatic
                             ? AutoFilterOperator.AutomaticFontColor
                             : AutoFilterOperator.FontColor;
@@ -502,15 +504,16 @@ partial class Worksheet2
                     // need styleHandle.
                     if(styleHandle == null)
                         parser.Reader.ThrowInvalid();
-                    var cxf = styleHandle.ᜃ();
+                    var cxf = styleHandle;
+                    styleHandle.AddRef();
                     if (colorOperator == AutoFilterOperator.FontColor)
                     {
-                        if (cxf.ᜄ().UpperCase() == 0)
+                        if (!cxf.IsDefined(DifferentialFormat.Parts.FontColor) || cxf.FontColor().IsAutomatic())
                             colorOperator = AutoFilterOperator.AutomaticFontColor;
                     }
                     else
                     {
-                        if (cxf.ᜂ() == 0)
+                        if (cxf.Pattern() == Pattern.None)
                             colorOperator = AutoFilterOperator.NoFill;
                     }
                     parser.Reader.ᜱ();
@@ -529,8 +532,8 @@ partial class Worksheet2
                 }
                 private Color GetColor()
                 {
-                    return styleHandle.ᜆ().ᜄ().ᜀ(
-                        styleHandle.ᝥ(), IsFontColor);
+                    return (IsFontColor ? styleHandle.FontColor() : styleHandle.FillColor()).ToColor(
+                        dyd.dxw.dxt.dir, IsFontColor);
                 }
                 internal override object FirstValue()
                 {
@@ -567,17 +570,17 @@ partial class Worksheet2
                     var cell = ss.GetCell(r, c);
                     bool sfc = IsFontColor;
                     var effCs = sfc 
-                        ? cell.ᜂ().fte() : cell.ᜋ().ᜃ();
-                    var c2 = effCs.ᜀ(ss.dir, sfc);
+                        ? cell.ᜂ().hsh() : cell.GetFill().ᜃ();
+                    var c2 = effCs.ToColor(ss.dir, sfc);
                     switch (colorOperator)
                     {
                         case AutoFilterOperator.AutomaticFontColor:
-                            // The automatic colour matches only when effCs.ᜄ() is false and the
-                            // resolved colour equals SystemColors.WindowText.
-                            return !effCs.ᜄ() && c2 == SystemColors.WindowText;
+                            // The automatic colour matches only when the font colour is automatic
+                            // and resolves to the window text colour.
+                            return effCs.IsAutomatic() && c2 == effCs.ToColor(null, true);
                         case AutoFilterOperator.NoFill:
                             // NoFill looks only at the fill pattern, whatever colour is set.
-                            return cell.ᜋ().ᜂ() == Pattern.None;
+                            return cell.GetFill().ᜂ() == Pattern.None;
                         default:
                             // Colours are compared by their ARGB value.
                             return this.GetColor().ToArgb() == c2.ToArgb();
@@ -596,12 +599,12 @@ partial class Worksheet2
                     w.eun(0);
                     ((IFormulaReader)w).ᜁ(0xFFFFFFFF);
                     w.eur(16);
-                    styleHandle.ᜃ(w);
+                    styleHandle.WriteBiff(w, dyd.dxw.dxt.dir);
                 }
                 internal override void WriteXmlCustom(PartWriter writer)
                 {
                     writer.StartElement("colorFilter");
-                    writer.WriteIntAttribute("dxfId", styleHandle.ede());
+                    writer.WriteIntAttribute("dxfId", writer.OwnerContext().AddDifferentialFormat(styleHandle));
                     // cellColor is written only when false, which is for font-colour operators.
                     // Its absence means cell colour.
                     writer.WriteBoolAttributeIfFalse("cellColor", colorOperator == AutoFilterOperator.CellColor
@@ -620,7 +623,7 @@ partial class Worksheet2
                         switch (Reader.AttributeName())
                         {
                             case "dxfId":
-                                Owner.styleHandle = Reader.GetContext().StyleSheet.ᜊ.ᜀ(Reader.ReadInt());
+                                Owner.styleHandle = Reader.GetContext().StyleSheet.DifferentialFormats.ᜀ(Reader.ReadInt());
                                 return;
                             case "cellColor":
                                 Owner.colorOperator = Reader.bbo()
@@ -635,7 +638,7 @@ partial class Worksheet2
                 #endregion
                 #region Instance Data
                 private AutoFilterOperator colorOperator;
-                private StyleBuilder styleHandle;
+                private DifferentialFormat styleHandle;
                 #endregion
             }
             #endregion
@@ -757,7 +760,7 @@ partial class Worksheet2
                     for (int i = 0; i < nVals; i++)
                     {
                         w.ᜊ();
-                        w.ᜀ(RecordWriter.RecordWriterMode.ᜇ);
+                        w.ᜀ(RecordWriterMode.ᜇ);
                         w.euq(2175);
                         w.euq(1);
                         w.euq(dyd.dxw.dxu.ᜋ());
@@ -819,7 +822,7 @@ partial class Worksheet2
                                     dt.AssignDays(valDbl, date1904);
                                     // This relies on the four quarter members being contiguous and
                                     // in order. AllDatesInPeriodQuarter3 gives 2 + 1 = 3.
-                                    v = dt.Quarter() == (int)criteria - (int)DynamicFilterCriteria.AllDatesInPeriodQuarter1 + 1;
+                                    v = dt.Quarter == (int)criteria - (int)DynamicFilterCriteria.AllDatesInPeriodQuarter1 + 1;
                                 }
                                 break;
                             }
@@ -843,7 +846,7 @@ partial class Worksheet2
                                     dt.AssignDays(valDbl, date1904);
                                     // This relies on the twelve month members being contiguous and
                                     // in order. AllDatesInPeriodMarch gives 2 + 1 = 3.
-                                    v = dt.Month() == (int)criteria - (int)DynamicFilterCriteria.AllDatesInPeriodJanuary + 1;
+                                    v = dt.Month == (int)criteria - (int)DynamicFilterCriteria.AllDatesInPeriodJanuary + 1;
                                 }
                                 break;
                             }

@@ -445,7 +445,7 @@ internal partial class Worksheet2
             } while (row <= lastRow);
             return;
         }
-        EvaluateRange(ref state, operand);
+        Calculate(ref state, operand);
     }
 
     internal bool HasHyperlink(int row, int column)

@@ -506,7 +506,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								startCol = col;
 								endCol = num3 + dir;
 							}
-							width = width + SetCellFormula(metrics, startCol, endCol);
+							width = width + ᜀ(metrics, startCol, endCol);
 						}
 						if (width <= maxWidth)
 							continue;

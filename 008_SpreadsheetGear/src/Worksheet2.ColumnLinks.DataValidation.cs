@@ -215,6 +215,17 @@ internal partial class Worksheet2
                 return expression;
             }
 
+            /// <summary>The rule's first formula as the cell at row, column reads it (the locale's text).</summary>
+            internal string GetFormula1(int row, int column)
+            {
+                return this.FormatFormula(this.Owner.Workbook.GetLocale(), this.formula1.GetExpression(), row, column, false);
+            }
+
+            internal string GetFormula2(int row, int column)
+            {
+                return this.FormatFormula(this.Owner.Workbook.GetLocale(), this.formula2.GetExpression(), row, column, false);
+            }
+
             internal string FormatFormula(CodeMap codeMap, BondFunctions.Expression expression, int row, int column, bool forFile)
             {
                 CalcEngine info = this.Owner.Workbook;
@@ -523,7 +534,7 @@ internal partial class Worksheet2
                 if (expression != null)
                 {
                     writer.StartElement(elementName);
-                    writer.OutputWriter.WriteString(this.FormatFormula(writer.Kind(), expression, row, column, true));
+                    writer.OutputWriter.WriteString(this.FormatFormula(writer.Kind, expression, row, column, true));
                     writer.EndElement();
                 }
             }
@@ -961,7 +972,7 @@ internal partial class Worksheet2
                             // whose column holds 20 cells, gives 15 items.
                             if (rowCount > columnCount)
                             {
-                                rowCount = operand.FirstColumn < sourceSheet.Count2() ? Math.Max(1, Math.Min(rowCount, sourceSheet.ColumnAt(columnOffset).Count() - rowOffset)) : 1;
+                                rowCount = operand.FirstColumn < sourceSheet.Count2() ? Math.Max(1, Math.Min(rowCount, sourceSheet.GetColumn(columnOffset).Count() - rowOffset)) : 1;
                             }
                             else
                             {

@@ -528,4 +528,80 @@ internal partial class Worksheet2
 				throw new InvalidOperationException("The worksheet is no longer part of a workbook.");
 		}
 	}
+
+	/// <summary>
+	/// Whether the formula at row, column heads a shared formula of the part being written: the
+	/// same formula object (formulas are kept relative and shared) down the column to maxRow,
+	/// then over the next columns that hold it on all those rows and are not in a group yet; at
+	/// most maxCells cells, at least minCells. The group's columns take sharedIndex and its last
+	/// row in spans. Without a group lastRow, lastColumn are the cell itself.
+	/// </summary>
+	private bool TryFindSharedFormula(Calculation2.CellCalculation calcCell, int row, int column, int maxRow, out int lastRow, out int lastColumn, CellSpan[] spans, int sharedIndex, int minCells, int maxCells)
+	{
+		BondFunctions.Expression expression = calcCell.her();
+		Calculation2 cells = Columns2[column];
+		lastRow = row;
+		lastColumn = column;
+		int limit = Math.Min(maxRow, row + maxCells - 1);
+		while (lastRow < limit && object.ReferenceEquals(cells.GetFormula(lastRow + 1), expression))
+			lastRow++;
+		while (lastColumn + 1 < Columns2.Length && lastColumn + 1 < spans.Length && spans[lastColumn + 1].Bottom < row && (lastColumn - column + 2) * (lastRow - row + 1) <= maxCells)
+		{
+			Calculation2 next = Columns2[lastColumn + 1];
+			int r = row;
+			while (r <= lastRow && object.ReferenceEquals(next.GetFormula(r), expression))
+				r++;
+			if (r <= lastRow)
+				break;
+			lastColumn++;
+		}
+		if ((lastRow - row + 1) * (lastColumn - column + 1) < minCells)
+		{
+			lastRow = row;
+			lastColumn = column;
+			return false;
+		}
+		for (int c = column; c <= lastColumn; c++)
+		{
+			spans[c].Top = sharedIndex;
+			spans[c].Bottom = lastRow;
+		}
+		return true;
+	}
+
+	/// <summary>The width in pixels of the visible columns firstColumn..lastColumn.</summary>
+	internal int ᜀ(TextMetrics metrics, int firstColumn, int lastColumn)
+	{
+		int width = 0;
+		for (int column = firstColumn; column <= lastColumn; column++)
+		{
+			int first, last, extra;
+			flags.ᜀ(column, out first, out last, out extra);
+			if ((extra & HiddenBit) != 0)
+				column = Math.Max(column, Math.Min(last, lastColumn));
+			else
+				width += metrics.ToPixels(ProtectionOptions.ᜈ(column));
+		}
+		return width;
+	}
+
+	/// <summary>Whether the sheet keeps cell formats of its own (per column, per row or column defaults).</summary>
+	internal bool HasFormats()
+	{
+		return columns.Length != 0 || !CellValues.IsUniform() || !DefaultFormat.IsUniform();
+	}
+
+	private int lastShapeId;
+
+	/// <summary>A shape read from a file keeps its id; new shapes are numbered after the highest.</summary>
+	internal void RegisterShapeId(int id)
+	{
+		if (id > lastShapeId)
+			lastShapeId = id;
+	}
+
+	internal int NextShapeId()
+	{
+		return ++lastShapeId;
+	}
 }

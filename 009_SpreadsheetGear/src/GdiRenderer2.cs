@@ -453,6 +453,7 @@ internal class GraphicsContext : ShapeRenderer
 			this.FillOutlinedRect(fill, pen, boundsShape.Bounds());
 			break;
 		}
+		case ElementKind.CellText:
 		case ElementKind.TextBox:
 		case ElementKind.Label:
 		case ElementKind.Button:
@@ -1126,7 +1127,7 @@ internal class GraphicsContext : ShapeRenderer
 
 	internal FontInfo CreateFontForShape(CenterableCell cell)
 	{
-		return this.CreateFontFromName(cell.FontName(), cell.FontSize(), cell.FontStyle());
+		return this.CreateFontFromName(cell.FontName(), cell.FontSize(), cell.GetFontStyle());
 	}
 
 	private GraphicsCache GetCache()

@@ -485,9 +485,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		#endregion
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal AxisModel GetTypedAxis()
+		internal AxisAdapter GetTypedAxis()
 		{
-			return (AxisModel)this.GetAxis();
+			return (AxisAdapter)this.GetAxis();
 		}
 
 		internal override object GetTagValue()
@@ -555,13 +555,13 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
+			this.Nodes.Add(new NumberFormatNode(Owner(),new ChartNumberFormatModel(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
 			this.Nodes.Add(new AlignmentNode(Owner(),new AlignmentFormatting.AlignmentModelBase.ChartAlignmentTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
 			this.Nodes.Add(new FontNode(Owner(),new FormatOperations.FormatTarget.ChartFormatTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
 			this.Nodes.Add(new LineNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.Axis,axis))));
 			this.Nodes.Add(new LineNode.GridlinesNode.MajorGridlinesNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.MajorGridlines,axis))));
 			this.Nodes.Add(new LineNode.GridlinesNode.MinorGridlinesNode(Owner(),new LineFormatting.LineTarget.ChartLineTarget(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.MinorGridlines,axis))));
-			if(this.GetTypedAxis().AxisGroupModel().SupportsAxisTitle())
+			if(this.GetTypedAxis().GetGroup().SupportsAxisTitle())
 				this.Nodes.Add(new AxisTitleNode(Owner(),axis));
 		}
 
@@ -1435,7 +1435,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			this.Nodes.Clear();
 
-			this.Nodes.Add(new NumberFormatNode(Owner(),new Messaging.FormatChangedArgs.NumberFormatEdit(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.RadarAxisLabels,series))));
+			this.Nodes.Add(new NumberFormatNode(Owner(),new ChartNumberFormatModel(Owner().GetHost(),ChartFormatProvider.Create(ChartElementId.RadarAxisLabels,series))));
 			this.Nodes.Add(new AlignmentNode(Owner(),	new AlignmentFormatting.AlignmentModelBase.ChartAlignmentTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.RadarAxisLabels,series))));
 			this.Nodes.Add(new FontNode(Owner(),		new FormatOperations.FormatTarget.ChartFormatTarget(Owner().GetHost(), ChartFormatProvider.Create(ChartElementId.RadarAxisLabels,series))));
 		}
@@ -1449,7 +1449,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		private ISeries series;
 		private TrendlinesNode trendlinesNode;
 		private int seriesIndex;
-		private SeriesChartKind chartKind;
+		private GroupKind chartKind;
 		private SeriesDisplayFlags displayFlags;
 		private SeriesAuxFlags auxFlags;
 		private bool horizontalErrorBarsVisible;
@@ -1498,7 +1498,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		internal void UpdateSeries(ISeries series)
 		{
 			int seriesIndex = this.GetSeriesIndex(series);
-			SeriesChartKind chartKind = this.GetChartTypeKind(series);
+			GroupKind chartKind = this.GetChartTypeKind(series);
 			SeriesDisplayFlags displayFlags;
 			SeriesAuxFlags auxFlags;
 			bool horizontalErrorBarsVisible, verticalErrorBarsVisible;
@@ -1570,8 +1570,8 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			bool hasFill = true;
 			bool hasLine = true;
 
-			SeriesChartKind chartKind = this.chartKind;
-			if(chartKind == SeriesChartKind.Pie || chartKind == SeriesChartKind.Doughnut)
+			GroupKind chartKind = this.chartKind;
+			if(chartKind == GroupKind.Pie || chartKind == GroupKind.Doughnut)
 				hasFill = false;
 
 			bool hasDropLines		= (this.displayFlags & SeriesDisplayFlags.DropLines			)!=0;
@@ -1611,21 +1611,21 @@ internal abstract partial class ChartElementNode : ExplorerNode
 				this.Nodes.Add(new RadarAxisLabelsNode(Owner(),this.series));
 		}
 
-		private SeriesChartKind GetChartTypeKind(ISeries series)
+		private GroupKind GetChartTypeKind(ISeries series)
 		{
-			return ((ISeriesInternal)series).Capabilities().ChartKind();
+			return ((ChartSeriesView)series).GetChartGroup().GetGroupKind();
 		}
 
 		private int GetSeriesIndex(ISeries series)
 		{
-			return ((ISeriesInternal)series).SeriesIndex();
+			return ((ChartSeriesView)series).SeriesIndex;
 		}
 		
 		private static void GetDisplayFlags(ISeries series,out SeriesDisplayFlags displayFlags,out SeriesAuxFlags auxFlags, out bool horizontalErrorBarsVisible, out bool verticalErrorBarsVisible)
 		{
 			SpreadsheetUiHelpers.GetSeriesReferences(series,out displayFlags,out auxFlags);
 			
-			SeriesCapabilities capabilities = ((ISeriesInternal)series).Capabilities();
+			Series2 capabilities = ((ChartSeriesView)series).GetChartGroup();
 			if(!capabilities.HasDropLines)
 				displayFlags &= ~SeriesDisplayFlags.DropLines;
 			if(!capabilities.HasHiLoLines)
@@ -1639,9 +1639,9 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 			if((auxFlags & SeriesAuxFlags.ErrorBars)!=0)
 			{
-				if(capabilities.ErrorBarState().IsVisible(ErrorBarDirection.X))
+				if(((ChartSeriesView)series).ErrorBarState().IsVisible(ErrorBarDirection.X))
 					horizontalErrorBarsVisible = true;
-				if(capabilities.ErrorBarState().IsVisible(ErrorBarDirection.Y))
+				if(((ChartSeriesView)series).ErrorBarState().IsVisible(ErrorBarDirection.Y))
 					verticalErrorBarsVisible = true;
 			}
 		}

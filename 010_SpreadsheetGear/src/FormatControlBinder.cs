@@ -80,14 +80,14 @@ internal abstract class FormatControlBinder : BindingBase
             // With no cell to edit, a checkbox change is dropped and nothing is executed.
             if (HasCell())
             {
-                var cell_format = new CommandHost.ProtectionEdit(this.TargetRange());
+                var cell_format = new CellCommands.FormatProtectionCommand(this.TargetRange());
                 // A single edit object is built per change, and only the box that raised the event
                 // sets its property, so the other protection attribute is left as the cells
                 // already have it.
                 if (A_0 == this.lockedCheckBox)
-                    cell_format.ᜀ(this.lockedCheckBox.Checked);
+                    cell_format.SetLocked(this.lockedCheckBox.Checked);
                 else if (A_0 == this.hiddenCheckBox)
-                    cell_format.ᜁ(this.hiddenCheckBox.Checked);
+                    cell_format.SetFormulaHidden(this.hiddenCheckBox.Checked);
 
                 this.ExecuteCommand(cell_format);
             }

@@ -31,6 +31,19 @@ internal class DrawingHost : FrameworkElement
 		return this.context = this.visual.RenderOpen();
 	}
 
+	/// <summary>
+	/// Like OpenContext, but the earlier drawing is drawn again first, so new content goes on top
+	/// of it.
+	/// </summary>
+	internal DrawingContext AppendContext()
+	{
+		DrawingGroup earlier = this.visual.Drawing;
+		this.context = this.visual.RenderOpen();
+		if (earlier != null)
+			this.context.DrawDrawing(earlier);
+		return this.context;
+	}
+
 	internal void CloseContext()
 	{
 		this.context.Close();

@@ -19,7 +19,7 @@ internal class WpfShapeRenderer : ShapeRenderer
   private Stack<FrameworkElement> elementStack;
   private FontInfo.FontInfoList fontInfoList;
   private ChartItem.ItemCollection brushList;
-  private SheetCanvas currentSheet;
+  private DrawingHost currentSheet;
   private DrawingContext drawingContext;
 
   internal WpfShapeRenderer()
@@ -246,7 +246,7 @@ internal class WpfShapeRenderer : ShapeRenderer
         case ElementKind.Band:
         case ElementKind.Page:
           {
-            SheetCanvas sheet = new SheetCanvas();
+            DrawingHost sheet = new DrawingHost();
             sheet.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
             sheet.VerticalAlignment = System.Windows.VerticalAlignment.Top;
             node.SetElement(sheet);
@@ -526,7 +526,7 @@ internal class WpfShapeRenderer : ShapeRenderer
           int top = box.Top();
           int width = box.Width();
           int height = box.Height();
-          // When a SheetCanvas drawing context is open, the rectangle is drawn straight into it.
+          // When a DrawingHost drawing context is open, the rectangle is drawn straight into it.
           // No Rectangle element is created or attached, so the node stays without an element.
           if (HasDrawingContext())
           {
@@ -583,7 +583,7 @@ internal class WpfShapeRenderer : ShapeRenderer
           // the node.
           double width = currentElement.Width;
           double height = band.Height();
-          SheetCanvas sheet = node.Element() as SheetCanvas;
+          DrawingHost sheet = node.Element() as DrawingHost;
           SpreadsheetWpfConverter.SetCanvasBounds(sheet, 0d, top, width, height);
           return;
         }
@@ -649,7 +649,7 @@ internal class WpfShapeRenderer : ShapeRenderer
       if (currentSheet != null && drawingContext != null)
         currentSheet.CloseContext();
 
-      currentSheet = currentElement as SheetCanvas;
+      currentSheet = currentElement as DrawingHost;
       drawingContext = currentSheet != null ? currentSheet.OpenContext() : null;
     }
   }
@@ -686,7 +686,7 @@ internal class WpfShapeRenderer : ShapeRenderer
         {
           SheetNode sheetNode = node as SheetNode;
           CellBounds bounds = sheetNode.Bounds();
-          SheetCanvas sheet = node.Element() as SheetCanvas;
+          DrawingHost sheet = node.Element() as DrawingHost;
           SpreadsheetWpfConverter.SetBoundsFromIntRect(sheet, bounds);
           SetTag(sheet, node.AppendsContent());
           return;
@@ -695,7 +695,7 @@ internal class WpfShapeRenderer : ShapeRenderer
         {
           CursorNode cursorNode = node as CursorNode;
           CellBounds bounds = cursorNode.Bounds();
-          SheetCanvas sheet = node.Element() as SheetCanvas;
+          DrawingHost sheet = node.Element() as DrawingHost;
           SpreadsheetWpfConverter.SetBoundsFromIntRect(sheet, bounds);
           SetTag(sheet, node.AppendsContent());
           return;
@@ -745,7 +745,7 @@ internal class WpfShapeRenderer : ShapeRenderer
         }
       case ElementKind.Band:
         {
-          SheetCanvas sheet = node.Element() as SheetCanvas;
+          DrawingHost sheet = node.Element() as DrawingHost;
           SetTag(sheet, node.AppendsContent());
           return;
         }
@@ -767,7 +767,7 @@ internal class WpfShapeRenderer : ShapeRenderer
         }
       case ElementKind.Page:
         {
-          SheetCanvas sheet = node.Element() as SheetCanvas;
+          DrawingHost sheet = node.Element() as DrawingHost;
           SpreadsheetWpfConverter.SetCanvasBounds(sheet, 0d, 0d, currentElement.Width, currentElement.Height);
           SetTag(sheet, node.AppendsContent());
           return;
@@ -798,7 +798,7 @@ internal class WpfShapeRenderer : ShapeRenderer
     currentPanel = currentElement as Panel;
     children = currentPanel != null ? currentPanel.Children : null;
 
-    currentSheet = currentElement as SheetCanvas;
+    currentSheet = currentElement as DrawingHost;
     if (currentSheet != null)
       drawingContext = appendContent ? currentSheet.AppendContext() : currentSheet.OpenContext();
     else

@@ -873,6 +873,7 @@ namespace SpreadsheetGear.Charts
 	
 	public interface IChartGroups
 	{
+		IChartGroup this[int index] { get; }
 		int Count { get; }
 	}
 	
@@ -1058,6 +1059,7 @@ namespace SpreadsheetGear.Charts
 	public interface ISeriesCollection
 	{
 		int Count { get; }
+		ISeries this[int index] { get; }
 		ISeries Add();
 	}
 	

@@ -382,7 +382,7 @@ namespace SpreadsheetGear.Commands
 						for (int i = 0; i < count; ++i)
 						{
 							// One unsupported shape is enough, so the scan stops at the first.
-							if (!AutoShapeGeometry.SupportsUndo(shapes.Item2(i)))
+							if (!AutoShapeGeometry.IsSupportedShape(shapes.Item2(i)))
 							{
 								ClearCommandsCoreEvents();
 								break;

@@ -10,6 +10,9 @@ namespace SpreadsheetGear.Shapes {
 		///<summary>Returns the number of IGradientStop objects in a collection of IGradientStops objects.</summary>
 		int Count { get; }
 
+		///<summary>Returns the gradient stop at the index.</summary>
+		IGradientStop this[int index] { get; }
+
 		///<summary>Deletes a gradient stop.</summary>
 		void Delete(int index);
 

@@ -67,8 +67,8 @@ namespace SpreadsheetGear.Windows.Forms
         // application allows it.
         return _allowWorkbookDesignerPropertySet
           ? _allowWorkbookDesigner
-          : ( GetWorkbookSetEvents().AllowWorkbookDesigner() || !GetWorkbookSetEvents().IsSingleUserApplication() ||
-            GetWorkbookSetEvents().GetSingleUserApplication().AllowWorkbookDesigner );
+          : ( GetHost().AllowWorkbookDesigner() || !GetHost().IsSingleUserApplication() ||
+            GetHost().GetSingleUserApplication().AllowWorkbookDesigner );
       }
       set
       {

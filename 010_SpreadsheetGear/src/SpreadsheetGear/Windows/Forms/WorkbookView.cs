@@ -762,11 +762,13 @@ namespace SpreadsheetGear.Windows.Forms
 					{
 						WorksheetPane.PaneList panes = sheetOwner.GetLayoutPanes();
 						for (int i = 0; i < panes.Count; i++)
-						{
-							WorksheetPane pane = panes[i];
-							pane.PaintBackground(renderer);
-							pane.RenderPane(renderer);
-						}
+							panes[i].PaintBackground(renderer);
+						// Each step lays the panes out and paints one layer: cells and headers,
+						// selection, shapes, then the overlay and split bars.
+						sheetOwner.HandleElementEvent(new ElementChangeArgs(StepMode.Value1, renderer));
+						sheetOwner.HandleElementEvent(new ElementChangeArgs(StepMode.Value2, renderer));
+						sheetOwner.HandleElementEvent(new ElementChangeArgs(StepMode.Value3, renderer));
+						sheetOwner.HandleElementEvent(new ElementChangeArgs(StepMode.Value4, renderer));
 					}
 					_sheetStrip.RebuildIfDirty();
 					_sheetStrip.Draw(renderer);
