@@ -85,8 +85,6 @@ internal class Binding : IDisposable
 
 		internal readonly RecordWriter.EntryList<BondFunctions.DefinedName> ᜄ = new RecordWriter.EntryList<BondFunctions.DefinedName>();
 
-		internal readonly RecordWriter.EntryList<StyleBuilder> ᜊ = new RecordWriter.EntryList<StyleBuilder>();
-
 		/// <summary>
 		/// The differential formats (dxfs) of the styles part: read before the sheets, which
 		/// refer to them by index; while writing, those the sheets used, in that order.

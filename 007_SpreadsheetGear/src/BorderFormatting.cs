@@ -219,7 +219,7 @@ internal abstract class BorderFormatting
       if (BorderWeightDefined)
         border.Weight = _borderWeight;
       if (ColorDefined)
-        border.Color2 = _color;
+        border.Color2(_color);
     }
 
     internal void SetColor(ColorValue value)

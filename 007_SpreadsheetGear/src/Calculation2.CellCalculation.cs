@@ -298,6 +298,23 @@ internal partial class Calculation2
 			return chain != null && chain.IsVolatile();
 		}
 
+		/// <summary>The cell's calculation options (a file writes ca for a cell always calculated).</summary>
+		internal CellCalculation GetOptions()
+		{
+			return this;
+		}
+
+		internal bool AlwaysCalculate()
+		{
+			return this.IsVolatile();
+		}
+
+		/// <summary>A dirty cell is calculated first, so that its chain knows whether it is volatile or circular.</summary>
+		internal void InvalidateIfControlParentIsCell()
+		{
+			this.context.cells.values[this.offset].EnsureCalculated(this.GetWorkbook(), this.row);
+		}
+
 		/// <summary>The cell at the cursor's row of context (a file writer walking a column).</summary>
 		internal void Load(Calculation2 context, ref Cursor2 cursor)
 		{

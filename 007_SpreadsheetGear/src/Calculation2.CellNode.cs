@@ -53,6 +53,22 @@ internal partial class Calculation2
 			return this.expression;
 		}
 
+		/// <summary>The block as the sheet writers see a shared formula: its formula, last row and column.</summary>
+		internal BondFunctions.Expression Expression()
+		{
+			return this.expression;
+		}
+
+		internal int LastRow
+		{
+			get { return this.Last; }
+		}
+
+		internal Calculation2 Column
+		{
+			get { return this.Owner; }
+		}
+
 		/// <summary>The block takes another formula; the old one loses a use.</summary>
 		internal void SetExpression(BondFunctions.Expression expression)
 		{
@@ -91,6 +107,12 @@ internal partial class Calculation2
 		internal int Count()
 		{
 			return this.Last - this.First + 1;
+		}
+
+		/// <summary>The block covers size rows from its first.</summary>
+		internal void Resize(int size)
+		{
+			this.Last = this.First + size - 1;
 		}
 
 		internal bool Contains(int row)

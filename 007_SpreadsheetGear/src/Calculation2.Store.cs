@@ -263,7 +263,7 @@ internal partial class Calculation2
 
 	internal readonly WorksheetBase SheetBase;
 	internal readonly Worksheet2 context;
-	internal readonly int contextId;
+	internal int contextId;
 	internal SegmentList segments;
 	internal Chunk<double> doubles;
 	internal Chunk<int> ints;
@@ -610,10 +610,10 @@ internal partial class Calculation2
 
 internal partial class Calculation2
 {
-	/// <summary>The texts the column's Shared runs point at (the sheet's texts, by slot).</summary>
+	/// <summary>The texts the column's Shared runs point at (the workbook's text table, by index).</summary>
 	internal CharBuffer[] GetSharedValues()
 	{
-		return Worksheet2.ValueSink.SheetTexts(this.context);
+		return this.SheetBase.Recorder.Texts();
 	}
 
 	/// <summary>What the column's formula cells are calculated through: the column itself and the workbook set's blocks.</summary>

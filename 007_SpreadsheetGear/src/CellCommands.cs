@@ -25,7 +25,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     {
       if (ShowConfirmationWithEvent("The selection contains more than one type of conditional format.\r\n\r\nAll conditional formats will be replaced.", ConfirmationEvent.Left) != SheetState.Value1)
         return false;
-      Sheet().ReplaceFormatConditions(caller, Range);
+      Sheet().CopyComments(caller, Range);
     }
     return true;
   }
@@ -38,12 +38,12 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
   protected bool TryGetFormatCondition(global::SpreadsheetGear.IFormatCondition source, out global::SpreadsheetGear.IFormatCondition cond)
   {
     Worksheet2.RangeImpl.FormatCondition condition = source as Worksheet2.RangeImpl.FormatCondition;
-    if (!ConfirmFormatReplace(condition.Range2()))
+    if (!ConfirmFormatReplace(condition.Range2))
     {
       cond = null;
       return false;
     }
-    cond = Range.FormatConditions[condition.Index2()];
+    cond = Range.FormatConditions[condition.Index3];
     return true;
   }
 
@@ -1079,7 +1079,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     {
       GetBorderState().ApplyBorders(Range.Borders);
       BorderSelection edges = GetBorderState().GetEdges();
-      if ((edges & ᜣ.Outline) != 0)
+      if ((edges & BorderSelection.Outline) != 0)
       {
         global::SpreadsheetGear.IRange cells = Range.Worksheet.Cells;
         int index2 = 0;
@@ -1094,15 +1094,15 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
           int column2 = column1 + range.ColumnCount - 1;
           // For an area in rows 2–4 and columns 1–3, Top clears the bottom edge of row 1, columns
           // 1–3. Row 0 and column 0 have nothing above or to the left, so they are skipped.
-          if ((edges & ᜣ.Top) != 0 && row1 > 0)
+          if ((edges & BorderSelection.Top) != 0 && row1 > 0)
             ClearBorder(cells[row1 - 1, column1, row1 - 1, column2].Borders[global::SpreadsheetGear.BordersIndex.EdgeBottom]);
-          if ((edges & ᜣ.Left) != 0 && column1 > 0)
+          if ((edges & BorderSelection.Left) != 0 && column1 > 0)
             ClearBorder(cells[row1, column1 - 1, row2, column1 - 1].Borders[global::SpreadsheetGear.BordersIndex.EdgeRight]);
           // 16383 and 1048575 are the last zero-based column and row, with no neighbour beyond
           // them.
-          if ((edges & ᜣ.Right) != 0 && column2 < 16383)
+          if ((edges & BorderSelection.Right) != 0 && column2 < 16383)
             ClearBorder(cells[row1, column2 + 1, row2, column2 + 1].Borders[global::SpreadsheetGear.BordersIndex.EdgeLeft]);
-          if ((edges & ᜣ.Bottom) != 0 && row2 < 1048575)
+          if ((edges & BorderSelection.Bottom) != 0 && row2 < 1048575)
             ClearBorder(cells[row2 + 1, column1, row2 + 1, column2].Borders[global::SpreadsheetGear.BordersIndex.EdgeTop]);
         }
       }

@@ -316,8 +316,8 @@ class CellEditor : CellEditorBase
 				// capped at the pane's header extents.
 				int textBoxMinLeft = wrapText ? left : maxRect.MinLeft;
 				int textBoxMinTop = maxRect.MinTop;
-				int textBoxMaxRight = Math.Min(wrapText ? right : maxRect.MaxRight, pane.RangeHeaderColumns);
-				int textBoxMaxBottom = Math.Min(maxRect.MaxBottom, pane.RangeHeaderRows);
+				int textBoxMaxRight = Math.Min(wrapText ? right : maxRect.MaxRight, pane.RangeHeaderColumns());
+				int textBoxMaxBottom = Math.Min(maxRect.MaxBottom, pane.RangeHeaderRows());
 
 				left = Math.Max(left, textBoxMinLeft);
 				top = Math.Max(top, textBoxMinTop);

@@ -58,7 +58,7 @@ internal abstract class CellLinkTool : SheetToolBase {
             return;
         }
         if (this.GetViewOptions().chz() && 
-                    !link.ᜄ()) {
+                    !link.CanActivate()) {
             WorkbookHelpers.Reserved();
             return;
         }
@@ -67,15 +67,15 @@ internal abstract class CellLinkTool : SheetToolBase {
         }
         // The earlier state is read before the link is marked true, so the opening check below
         // sees the value from before this click.
-        bool ch = link.ᜆ();
-        link.ᜀ(true);
+        bool ch = link.IsSelected();
+        link.Activate(true);
         // Opens the target only when that state was set, the click count is 2, a selection is
         // active and the session allows the workbook explorer.
         if (ch && 
                     A_0.ᜁ() == 2 && 
         this.HasActiveSelection() && this.GetSession().AllowWorkbookExplorer) {
             this.GetSession().PanelContext.ShowWorkbookExplorer(this.GetSession(), 
-        (object)link.ddb(), 
+        (object)link.GetSheet(), 
         (string)null, 
         false, 
         true);

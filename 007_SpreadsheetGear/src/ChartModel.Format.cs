@@ -118,11 +118,16 @@ internal class CellFormat2 : IChartFormat, IShapeCollection, IScopeApplier
 	}
 
 	/// <summary>
-	/// The table as the fill shows now: an automatic fill is written into it from the observer first.
+	/// The table as the fill shows now: an automatic fill is written into it from the observer
+	/// first, an edited one brought up to date with the fill model's edits.
 	/// </summary>
 	private GradientStopHelpers.Item ResolvedFill()
 	{
-		if (this.automaticFill)
+		if (!this.automaticFill)
+		{
+			this.fill.Prepare(false);
+		}
+		else
 		{
 			ThemeColor2 color;
 			Switch visible;

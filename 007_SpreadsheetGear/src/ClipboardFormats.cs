@@ -79,7 +79,7 @@ internal class ClipboardFormats {
 
         if (copiedRange != null) {
             if (host.IsPrintEnabled()) {
-                object clipboardId = host.ᜀ(ClipboardIdKey);
+                object clipboardId = host.ReadPrintSetting(ClipboardIdKey);
                 // The id must be a boxed int equal to ours. A missing id or one from another
                 // process counts as foreign data.
                 if (clipboardId == null || !(clipboardId is int) || (int)clipboardId != ProcessId) {
@@ -90,7 +90,7 @@ internal class ClipboardFormats {
                 string text;
                 // Without the binary format, the clipboard text is the only sign of ownership, so
                 // it must match the stored text exactly.
-                if (!host.ᜀ(out text) || !string.Equals(clipboardText, text)) {
+                if (!host.TryReadPrintTitle(out text) || !string.Equals(clipboardText, text)) {
                     ClearClipboardState();
                 }
             }
@@ -127,7 +127,7 @@ internal class ClipboardFormats {
             PasteFrom(copiedRange, destination, pasteType, pasteOperation, skipBlanks, transpose);
             return;
         }
-        System.IO.MemoryStream stream = host.ᜀ(Biff8Format) as System.IO.MemoryStream;
+        System.IO.MemoryStream stream = host.ReadPrintSetting(Biff8Format) as System.IO.MemoryStream;
         string text;
         if (stream != null) {
             SpreadsheetGear.IWorkbookSet workbookSet = SpreadsheetGear.Factory.GetWorkbookSet(destination.WorkbookSet.Culture);
@@ -138,15 +138,15 @@ internal class ClipboardFormats {
                 Worksheet2 sheet = (Worksheet2)workbook.Worksheets[0];
                 // The scratch workbook was saved with the copied block selected, so its selection
                 // marks what was copied.
-                SpreadsheetGear.IRange selection = sheet.fkw().RangeSelection;
-                sheet.ᝆ();
+                SpreadsheetGear.IRange selection = sheet.WindowInfo.RangeSelection;
+                sheet.RefreshBounds();
                 Range2 dataRange = sheet.GetUsedBounds();
                 Range2 selectionRange = new Range2(selection.Row, selection.Column, selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
                 PasteFrom(selectionRange.ᜀ(dataRange) ? selection : sheet.Cells[dataRange.ᜋ(), dataRange.FirstColumn(), dataRange.ᜌ(), dataRange.LastColumn()], destination, pasteType,
                     pasteOperation, skipBlanks, transpose);
             }
         }
-        else if (host.ᜀ(out text)) {
+        else if (host.TryReadPrintTitle(out text)) {
             // Text is placed from the top-left of the window's selection; only the worksheet is
             // taken from the destination.
             Worksheet2.RangeImpl selection = (Worksheet2.RangeImpl)destination.Worksheet.WindowInfo.RangeSelection;
@@ -290,11 +290,11 @@ internal class ClipboardFormats {
         int lastRow = firstRow + source.RowCount - 1;
         int firstColumn = source.Column;
         int lastColumn = firstColumn + source.ColumnCount - 1;
-        // The row span can be narrowed to rowCount rows, starting from the row that ᜈ returns.
-        if (sourceTarget.GetWorksheet().ᜌ()) {
+        // On a filtering sheet the row span is narrowed to its visible rows, from the first visible one.
+        if (sourceTarget.GetWorksheet().FilterMode) {
             int rowCount = sourceTarget.GetWorksheet().CountVisibleColumns(firstRow, lastRow);
             if (rowCount != 0) {
-                firstRow = sourceTarget.GetWorksheet().ᜈ(firstRow, lastRow);
+                firstRow = sourceTarget.GetWorksheet().NextVisibleRow(firstRow - 1, lastRow);
                 lastRow = firstRow + rowCount - 1;
             }
         }
@@ -324,10 +324,10 @@ internal class ClipboardFormats {
             stream = null;
         }
         // The text is captured before a cut clears the source.
-        string text = ((Worksheet2.RangeImpl)source).ᜦ();
+        string text = ((Worksheet2.RangeImpl)source).GetAddress2();
         if (cut) {
             source.Clear();
-            ((Worksheet2.RangeImpl)source).ᜥ();
+            ((Worksheet2.RangeImpl)source).UnprotectCells();
             // Clearing first also resets cutSourceRange, so the new cut source is assigned after
             // it.
             ClearClipboardState();

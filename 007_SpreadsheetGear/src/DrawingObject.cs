@@ -1921,6 +1921,7 @@ internal class DrawingObject
 					this.items = new string[count];
 				// Only the first column of the source range is read. Each row's value is turned
 				// into its display text.
+				var locale = engine.GetLocale();
 				for (var row = 0; row < count; row++)
 				{
 					value.GetItem(ref decoder.Context.evalContext, row, 0, src);
@@ -1929,7 +1930,7 @@ internal class DrawingObject
 						result = src.text.ToString();
 					else
 					{
-						src.FormatTo(ref decoder.Context.evalContext, ref engine.refBuffer);
+						src.FormatTo(ref locale, ref engine.refBuffer);
 						if (!src.IsError())
 							result = engine.refBuffer.ToString();
 						else

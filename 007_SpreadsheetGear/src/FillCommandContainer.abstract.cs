@@ -244,9 +244,9 @@ internal abstract class FillCommandContainer
             // stored values whether or not a flag is set.
             case ImageFormat2.Value0:
               if (this.HasAngle())
-                gradient.Angle(this.angle);
+                gradient.Angle = this.angle;
               if (this.HasVariant())
-                gradient.GradientVariant(this.gradientVariant);
+                gradient.GradientVariant = this.gradientVariant;
               if (this.HasStyle())
               {
                 gradient.GradientStyle2(this.gradientStyle);
@@ -277,7 +277,7 @@ internal abstract class FillCommandContainer
               if (this.HasPosition())
                 stop.Position = (float)this.stopPosition;
               if (this.HasColor())
-                ((IShapeColorFormat)stop.Color).ForeColor(this.color);
+                ((IShapeColorFormat)stop.Color).ForeColor = this.color;
               if (this.HasTransparency())
               {
                 stop.Transparency = (float)this.transparency;
@@ -294,7 +294,7 @@ internal abstract class FillCommandContainer
           // the solid fill.
           fill.Solid();
           if (this.HasColor())
-            ((IShapeColorFormat)fill.ForeColor).ForeColor(this.color);
+            ((IShapeColorFormat)fill.ForeColor).ForeColor = this.color;
           if (this.HasTransparency())
           {
             // The fill takes a double transparency, while gradient stops take a float.

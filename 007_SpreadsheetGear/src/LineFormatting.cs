@@ -159,7 +159,7 @@ internal abstract class LineFormatting {
             case ScaleMode.Value2:
                 lineFormat.Visible = true;
                 if (this.HasColor()) {
-                    ((IShapeColorFormat)lineFormat.ForeColor).ForeColor(this.color);
+                    ((IShapeColorFormat)lineFormat.ForeColor).ForeColor = this.color;
                 }
                 if (this.HasDashStyle()) {
                     lineFormat.DashStyle = this.dashStyle;

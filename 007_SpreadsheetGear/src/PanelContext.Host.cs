@@ -302,6 +302,16 @@ internal partial class PanelContext
 		return ShowForm(owner, typeof(WorkbookExplorer), EditCommandFactory.CreateNode(target, focusControlName, expand, edit, true, false));
 	}
 
+	internal IDialogForm ShowRangeExplorer(object owner, object target, string focusControlName, bool expand, bool edit)
+	{
+		return ShowForm(owner, typeof(RangeExplorer), EditCommandFactory.CreateNode(target, focusControlName, expand, edit, true, false));
+	}
+
+	internal IDialogForm ShowShapeExplorer(object owner, object target, string focusControlName, bool expand, bool edit)
+	{
+		return ShowForm(owner, typeof(ShapeExplorer), EditCommandFactory.CreateNode(target, focusControlName, expand, edit, true, false));
+	}
+
 	private IDialogForm ShowForm(object owner, Type type, EditCommandFactory request)
 	{
 		IDialogForm dialog = dialogManager.Find(type);

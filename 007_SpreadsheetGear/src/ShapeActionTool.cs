@@ -35,6 +35,6 @@ internal class ShapeActionTool : ExpressionFlags
     private WorkbookView GetWorkbookView()
     {
         // Throws InvalidCastException if the host is not a WorkbookView.
-        return (WorkbookView)(object)ᜧ();
+        return (WorkbookView)(object)GetSession();
     }
 }

@@ -181,16 +181,22 @@ internal enum ViewUpdate
 }
 
 /// <summary>
-/// One border line of a selection as the border tools pick it.
+/// The border lines of a selection the border tools pick, as flags (the bits of BorderEdges).
 /// </summary>
+[System.Flags]
 internal enum BorderSelection
 {
-    EdgeLeft,
-    EdgeTop,
-    EdgeBottom,
-    EdgeRight,
-    InsideVertical,
-    InsideHorizontal,
+    EdgeLeft = 1,
+    EdgeTop = 2,
+    EdgeRight = 4,
+    EdgeBottom = 8,
+    InsideVertical = 16,
+    InsideHorizontal = 32,
+    Left = EdgeLeft,
+    Top = EdgeTop,
+    Right = EdgeRight,
+    Bottom = EdgeBottom,
+    Outline = EdgeLeft | EdgeTop | EdgeRight | EdgeBottom,
 }
 
 /// <summary>

@@ -198,6 +198,15 @@ internal class CellValue : CenterableCell
     internal void ᜁ(int position) { caret = position; }
 
     internal int GetCaret() { return caret; }
+
+    /// <summary>
+    /// The edit's layout over its cell: the wrap flag, the lines the text took, the box and the
+    /// extent of the text's area in it (its place follows from the alignment set after it).
+    /// </summary>
+    internal void cch(bool wrap) { cjn(wrap); }
+    internal double ᝐ() { return ᝌ(); }
+    internal void cru(int left, int top, int width, int height) { czs(left, top, width, height); }
+    internal void ᜀ(CellBounds area) { ᜁ((double)area.Width()); ᜀ((double)area.Height()); }
 }
 
 /// <summary>

@@ -457,7 +457,7 @@ internal abstract class WindowInteractionBase
 						}
 					}
 				}
-				else if (GetScrollController().Update(true, e.WheelDelta < 0 ? ScrollHandler.ScrollDirection.Increment : ScrollHandler.ScrollDirection.Decrement, false, ArrayHelper.Abs(e.WheelDelta / 40)))
+				else if (GetScrollController().Update(true, e.WheelDelta < 0 ? ScrollHandler.ScrollDirection.Increment : ScrollHandler.ScrollDirection.Decrement, false, ArrayHelper.SafeAbs(e.WheelDelta / 40)))
 				{
 					e.Handled = true;
 				}

@@ -261,7 +261,7 @@ internal static class WorkbookFile
                     BondFunctions.ResolvedRef.Read(reader);
                     break;
                 case RecordWriterMode.ExternSheet:
-                    workbook.GetAreaReferences().ReadAreas(reader, null);
+                    workbook.GetAreaReferences().ReadAreas(reader);
                     break;
             }
         }

@@ -76,6 +76,17 @@ Combined755 = 755,
 /// mask, or AllOptions will no longer cover it.
 /// </summary>
 AllOptions = 2047,
+// The steps of a chart's layout each bit stands for (ChangeTracker).
+Plot = Value1,
+Axes = Value2,
+ChartGroups = Value4,
+SeriesFormats = Value8,
+LegendEntries = Value16,
+Legend = Value32,
+Title = Value64,
+AxisLayout = Value128,
+Layout = Value256,
+PlotContent = Value512,
 }
 
 [System.Flags]

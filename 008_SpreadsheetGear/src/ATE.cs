@@ -25,7 +25,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 		return this.chartRenderer.GetChart();
 	}
 
-	internal ChartObject GetChartArea()
+	internal AxisSettings GetChartArea()
 	{
 		return this.chartRenderer.GetChartWrapper();
 	}

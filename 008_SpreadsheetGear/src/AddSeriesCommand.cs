@@ -1586,7 +1586,7 @@ internal abstract class ChartCommand : Command
 		{
 			// The series is deleted only if the user confirms. A refusal returns false and leaves
 			// the chart unchanged.
-			if (ShowConfirmationWithEvent("This series will be permanently deleted from the chart.", ConfirmationEvent.DeleteSeries) == ConfirmationResult.Yes)
+			if (ShowConfirmationWithEvent("This series will be permanently deleted from the chart.", ConfirmationEvent.DeleteSeries) == SheetState.Value6)
 			{
 				series.Delete();
 				return true;

@@ -1709,9 +1709,9 @@ internal class AutoFilterData
 		SpreadsheetGear.IRange range = this.DataRange();
 		// The key uses ColumnOffset because DataRange starts at the filter range's first column.
 		SpreadsheetGear.SortKey key = new SpreadsheetGear.SortKey(this.ColumnOffset(), order, SpreadsheetGear.SortDataOption.Normal);
-		SortRequest request = SortRequest.ᜀ(range, SpreadsheetGear.SortOrientation.Rows, false, key);
+		SortDefinition request = SortDefinition.Create(range, SpreadsheetGear.SortOrientation.Rows, false, key);
 
-		this.Cache().ᜧ().ᜀ(request);
+		this.Cache().GetSortDefinitionCache().Push(request);
 		this.Execute(new CellCommands.SortCommand(range, request));
 	}
 
@@ -2088,15 +2088,15 @@ internal class AutoFilterData
 	}
 
 	// Explorer Actions
-	private IWindow ShowExplorer(string name)
+	private IDialogForm ShowExplorer(string name)
 	{
-		return this.Cache().ᜀ(this.Host(), name);
+		return this.Cache().ShowDialog(this.Host(), name);
 	}
-	private IWindow ShowDialog(string name, object context)
+	private IDialogForm ShowDialog(string name, object context)
 	{
-		DialogOptions options = DialogOptions.ᜀ(context, null, false, false, false, true);
+		EditCommandFactory options = EditCommandFactory.CreateNode(context, null, false, false, false, true);
 
-		return this.Cache().ᜀ(this.Host(), name, options);
+		return this.Cache().ShowDialog(this.Host(), name, options);
 	}
 
 	private void ShowSortExplorer()

@@ -99,6 +99,12 @@ internal partial class BondFunctions
 			return true;
 		}
 
+		/// <summary>A table of two inputs (a row and a column input cell).</summary>
+		internal override bool IsSpanning()
+		{
+			return this.HasSecondCell();
+		}
+
 		/// <summary>The formula stands over a range (as an array formula does): its cells change only together.</summary>
 		internal override bool IsConstantLeaf()
 		{

@@ -724,6 +724,7 @@ internal partial struct EvalState
 		frameIndex = -1;
 		frameMark = 0;
 		maxRecursions = 0;
+		MaxChange = 0.0;
 		ParsedFormat = CharBuffer.EmptyText;
 		FormattedText = default(NumberFormat2.RenderState);
 		textFormat = null;

@@ -286,7 +286,7 @@ internal sealed partial class CalculationEngine : CalcBase
 				if (begin == null)
 					begin = end = surface.GetPart(0);
 
-				refP3D = book.GetAreaCache().Get(surface, begin, end, false);
+				refP3D = book.GetAreaReferences().Create(surface, begin, end, false);
 				calculator.Session.Track(refP3D);
 			}
 			return true;
@@ -531,7 +531,7 @@ internal sealed partial class CalculationEngine : CalcBase
 						return false;
 				}
 
-				BondFunctions.NameReference.DefinedNameCollection fromSheet = sdSubject.Workbook.ffa();
+				BondFunctions.NameReference.DefinedNameCollection fromSheet = sdSubject.Context.GetNames();
 				localDependant = fromSheet.Find(ref refScanner.sheetPrefix, sdSubject, true);
 				if (localDependant == null)
 				{
@@ -551,7 +551,7 @@ internal sealed partial class CalculationEngine : CalcBase
 								newName.Append("");
 								newName.Append(ref origName);
 
-								refScanner.sheetPrefix = new FormatCursor(HostBook.GetCodeMap(), newName);
+								refScanner.sheetPrefix = new FormatCursor(HostBook.GetLocale(), newName);
 								localDependant = fromSheet.Find(ref refScanner.sheetPrefix, null, false);
 								if (localDependant == null)
 								{
@@ -565,7 +565,7 @@ internal sealed partial class CalculationEngine : CalcBase
 							}
 							else
 							{
-								CreateUndefinedName(ref resolvedReferencesee, ref resolvedDependant, new FormatCursor(HostBook.GetCodeMap(), gnWorking.Name));
+								CreateUndefinedName(ref resolvedReferencesee, ref resolvedDependant, new FormatCursor(HostBook.GetLocale(), gnWorking.Name));
 							}
 						}
 						else if (refScanner.sheetPrefix.Matches(""))
@@ -584,7 +584,7 @@ internal sealed partial class CalculationEngine : CalcBase
 				}
 				else if (allowNames && !asyncExists)
 				{
-					resolvedReferencesee = sdSubject.Workbook.GetAreaCache().GetByIndex(sdSubject);
+					resolvedReferencesee = sdSubject.Context.GetAreaReferences().CreateFromRef(sdSubject);
 					currentOp = ArgumentContext.NameX;
 				}
 			}
@@ -652,12 +652,12 @@ internal sealed partial class CalculationEngine : CalcBase
 
 					if (object.ReferenceEquals(localDependant.GetBook(), book))
 					{
-						resolvedReferencesee = book.GetAreaCache().Get(resolvedRef, begin, begin, false);
+						resolvedReferencesee = book.GetAreaReferences().Create(resolvedRef, begin, begin, false);
 						calculator.Session.Track(resolvedReferencesee);
 					}
 					else
 					{
-						resolvedReferencesee = book.GetAreaCache().Get(resolvedRef, null, null, false);
+						resolvedReferencesee = book.GetAreaReferences().Create(resolvedRef, null, null, false);
 						calculator.Session.Track(resolvedReferencesee);
 						FormatCursor workbookAndSheetRef = new FormatCursor(input.GetCodeMap(), localDependant.GetName());
 						resolvedDependant = resolvedReferencesee.GetRange().GetDefinedNames().AddEntry(
@@ -673,7 +673,7 @@ internal sealed partial class CalculationEngine : CalcBase
 					if (!refScanner.sheetPrefix.IsValidName(HostBook))
 						return false;
 
-					resolvedReferencesee = book.GetAreaCache().Get(resolvedRef, null, null, false);
+					resolvedReferencesee = book.GetAreaReferences().Create(resolvedRef, null, null, false);
 					resolvedDependant = resolvedRef.GetDefinedNames().AddEntry(begin != null ? begin.GetIndex() : -1, refScanner.sheetPrefix, null, null, BondFunctions.DefinedName.NameFlags.None);
 					calculator.Session.Track(resolvedDependant);
 				}
@@ -695,7 +695,7 @@ internal sealed partial class CalculationEngine : CalcBase
 		private void CreateUndefinedName(ref BondFunctions.AreaReference resolvedReferencesee, ref BondFunctions.DefinedName referenceDependant, FormatCursor referenceName)
 		{
 			CalculationEngine localFormulaParser = Calculator;
-			resolvedReferencesee = book.GetAreaCache().GetByIndex(true);
+			resolvedReferencesee = book.GetAreaReferences().CreateWholeSheet(true);
 			localFormulaParser.Session.Track(resolvedReferencesee);
 			BondFunctions.DefinedName.DefinedNameCollection localDre = resolvedReferencesee.GetRange().GetDefinedNames();
 			referenceDependant = localDre.LookupEntry(-1, refScanner.sheetPrefix);

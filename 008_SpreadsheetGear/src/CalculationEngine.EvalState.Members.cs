@@ -86,7 +86,7 @@ internal sealed partial class CalculationEngine : CalcBase
 			this.PopFrame();
 		}
 
-		internal BondFunctions.NumericResult GetBarTop()
+		internal BondFunctions.Operand GetBarTop()
 		{
 			return this.GetCurrentFrame();
 		}
@@ -128,7 +128,7 @@ internal sealed partial class CalculationEngine : CalcBase
 			this.PopFrame();
 		}
 
-		internal BondFunctions.NumericResult Scratch
+		internal BondFunctions.Operand Scratch
 		{
 			get { return this.GetCurrentFrame(); }
 		}

@@ -21,7 +21,7 @@ internal abstract class ChartElement2 : IChartElement
     {
         return pointStyler;
     }
-    internal ChartObject Worksheet()
+    internal AxisSettings Worksheet()
     {
         return host.GetChartWrapper();
     }
@@ -33,7 +33,7 @@ internal abstract class ChartElement2 : IChartElement
     {
         return host.GetPlotArea();
     }
-    internal ChartObject.PlotAreaWrapper Series()
+    internal PlotAreaWrapper Series()
     {
         return host.GetPlotAreaWrapper();
     }
@@ -62,7 +62,7 @@ internal abstract class ChartElement2 : IChartElement
         ChangeTracker tracker = context.Tracker();
         if (tracker.NeedsLayout())
         {
-            ChartObject.PlotAreaWrapper wrapper = this.Series();
+            PlotAreaWrapper wrapper = this.Series();
             ShapeWrapper outerShape = wrapper.OuterShape();
             ShapeWrapper innerShape = wrapper.InnerShape();
             bool innerFixed = outerShape.UsesInnerLayout();

@@ -26,13 +26,13 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	{
 		return this.GetChart().ChartArea;
 	}
-	internal ChartObject.ChartAreaWrapper GetChartAreaWrapper()
+	internal ChartAreaWrapper GetChartAreaWrapper()
 	{
-		return (ChartObject.ChartAreaWrapper)(object)this.GetChartArea();
+		return (ChartAreaWrapper)(object)this.GetChartArea();
 	}
-	internal ChartObject GetChartWrapper()
+	internal AxisSettings GetChartWrapper()
 	{
-		return (ChartObject)(object)this.GetChart();
+		return (AxisSettings)(object)this.GetChart();
 	}
 	internal IChartHost GetChartHost()
 	{
@@ -42,9 +42,9 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	{
 		return this.GetChart().ChartTitle;
 	}
-	internal ChartObject.ChartTitleView GetTitleWrapper()
+	internal ChartTitleView GetTitleWrapper()
 	{
-		return (ChartObject.ChartTitleView)(object)this.GetChartTitle();
+		return (ChartTitleView)(object)this.GetChartTitle();
 	}
 	internal bool IsLayoutEnabled()
 	{
@@ -94,9 +94,9 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	{
 		return this.GetChart().PlotArea;
 	}
-	internal ChartObject.PlotAreaWrapper GetPlotAreaWrapper()
+	internal PlotAreaWrapper GetPlotAreaWrapper()
 	{
-		return (ChartObject.PlotAreaWrapper)(object)this.GetPlotArea();
+		return (PlotAreaWrapper)(object)this.GetPlotArea();
 	}
 	internal ChartElement2 GetPlotRenderer()
 	{
@@ -239,7 +239,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		StateMachine state = this.GetAxisContext();
 		if (this.IsLayoutEnabled())
 		{
-			ChartObject.ChartGroupWrapper group = this.GetChartHost().ChartOptions();
+			AxisSettings.ChartLayout group = this.GetChartHost().ChartOptions();
 			if (group != null)
 			{
 				// A change of chart group kind triggers an interaction refresh for the new kind.
@@ -284,7 +284,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		// below may change it on the shared metrics context.
 		SpreadsheetGear.Calculation savedCalculation = metrics.Workbook().GetCalculation();
 		ChangeTracker tracker = A_0.GetChangeTracker();
-		ChartObject chart = this.GetChartWrapper();
+		AxisSettings chart = this.GetChartWrapper();
 		chart.BeginLayout();
 		// The dirty steps run in order, and each one can mark later steps dirty. A new plot
 		// renderer, a legend change, a title change or an axis change each set Layout, so the
@@ -704,7 +704,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		internal void PaintTitle(RefreshContext A_0)
 		{
 			ShapeRenderer style = A_0.Style();
-			ChartObject.ChartTitleView title = this.GetTitleView();
+			ChartTitleView title = this.GetTitleView();
 			int orientation = title.Orientation;
 			int resolutionX = A_0.ResolutionX();
 			int resolutionY = A_0.ResolutionY();
@@ -723,7 +723,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		{
 			return this.owner.GetChartTitle();
 		}
-		private ChartObject.ChartTitleView GetTitleView()
+		private ChartTitleView GetTitleView()
 		{
 			return this.owner.GetTitleWrapper();
 		}

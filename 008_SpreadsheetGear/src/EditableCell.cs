@@ -132,7 +132,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
             {
                 result = SizeLevel.Level1;
             }
-            else if (command.HasValidationDialog() && command.GetValidationDialog().ᜀ() == ConfirmationResult.ᜂ)
+            else if (command.HasValidationDialog() && command.GetValidationDialog().ᜀ() == SheetState.Value2)
             {
                 result = SizeLevel.Level1;
             }
@@ -276,7 +276,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         }
     }
 
-    private InlineEditor.SelectionRange CurrentSelection()
+    private IWindowOwner.IWorksheetSink CurrentSelection()
     {
         return this.ᜉ();
     }
@@ -296,7 +296,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
         return false;
     }
 
-    private InlineEditor.SelectionRange GetSourceSelection()
+    private IWindowOwner.IWorksheetSink GetSourceSelection()
     {
         if (!this.byp())
         {
@@ -824,8 +824,8 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         // The right and bottom limits are the nearer of the content edge and the
                         // pane's selection end. A non-wrapped cell may spill right up to that
                         // limit.
-                        int maxRight = Math.Min(wrap ? right : content.MaxRight, pane.RangeHeaderColumns);
-                        int maxBottom = Math.Min(content.MaxBottom, pane.RangeHeaderRows);
+                        int maxRight = Math.Min(wrap ? right : content.MaxRight, pane.RangeHeaderColumns());
+                        int maxBottom = Math.Min(content.MaxBottom, pane.RangeHeaderRows());
                         left = Math.Max(left, minLeft);
                         top = Math.Max(top, minTop);
                         right = Math.Min(right, maxRight);

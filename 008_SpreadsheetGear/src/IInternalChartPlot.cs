@@ -15,7 +15,7 @@ internal delegate void ValueCallback<T>(T value);
 internal interface IChartHost
 {
 	IChart Chart { get; }
-	ChartObject.ChartGroupWrapper ChartOptions { get; }
+	AxisSettings.ChartLayout ChartOptions { get; }
 }
 
 #endregion

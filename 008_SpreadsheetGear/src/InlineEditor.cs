@@ -4,12 +4,12 @@ using System.Text.RegularExpressions;
 using SpreadsheetGear;
 
 /// <summary>
-/// The references of a formula being typed. While it is attached to a sheet (its SelectionRange),
+/// The references of a formula being typed. While it is attached to a sheet (its IWorksheetSink),
 /// the sheet keeps the cells pointed at apart from its own selection and hands them over through
 /// SetSelection; they are written into the formula in place of the token pointed at. F4 cycles the
 /// token between its absolute and relative forms. Every new text goes to the target editor.
 /// </summary>
-internal class InlineEditor
+internal class InlineEditor : IWindowOwner
 {
     /// <summary>
     /// The editor whose text the references are written into: the text and the selection after it.
@@ -19,21 +19,11 @@ internal class InlineEditor
         void ᜀ(string text, int selectionStart, int selectionLength);
     }
 
-    /// <summary>
-    /// A sheet that can be pointed at: while attached, its selection goes to this editor.
-    /// </summary>
-    internal interface SelectionRange
-    {
-        IWorksheet Worksheet();
-        void Attach(InlineEditor owner);
-        void Detach();
-    }
-
     private static readonly Regex A1Reference = new Regex(
         @"^(?<sheet>(?:'(?:[^']|'')+'|[^'!]+)!)?(?<c1>\$?)(?<col1>[A-Za-z]{1,3})(?<r1>\$?)(?<row1>[0-9]+)(?::(?<c2>\$?)(?<col2>[A-Za-z]{1,3})(?<r2>\$?)(?<row2>[0-9]+))?$");
 
     private readonly ISelectionTarget target;
-    private SelectionRange source;
+    private IWindowOwner.IWorksheetSink source;
     private IWorksheet homeSheet;
     private string text;
     private int start;
@@ -55,7 +45,7 @@ internal class InlineEditor
     /// false when the caret stood at the end of the text. With point the editor attaches to the
     /// sheet, whose cells then point; the sheet's own worksheet is where the formula is typed.
     /// </summary>
-    internal void ᜀ(SelectionRange source, string text, int start, int length, bool inside, bool point)
+    internal void ᜀ(IWindowOwner.IWorksheetSink source, string text, int start, int length, bool inside, bool point)
     {
         ᜏ();
         this.text = text == null ? "" : text;
@@ -71,7 +61,7 @@ internal class InlineEditor
     /// Points at the cells of the given sheet from now on (the user may have turned to another
     /// sheet while pointing).
     /// </summary>
-    internal void ᜀ(SelectionRange source)
+    internal void ᜀ(IWindowOwner.IWorksheetSink source)
     {
         if (object.ReferenceEquals(this.source, source) || source == null)
             return;
@@ -114,7 +104,7 @@ internal class InlineEditor
     /// </summary>
     internal void ᜏ()
     {
-        SelectionRange attached = source;
+        IWindowOwner.IWorksheetSink attached = source;
         source = null;
         if (attached != null)
             attached.Detach();
@@ -124,22 +114,22 @@ internal class InlineEditor
     /// How the sheet shows the cells pointed at: dimmed while its window is inactive, highlighted
     /// while the window is active but another control has the focus, with or without the headers.
     /// </summary>
-    internal void SetInactive(bool value)
+    internal override void SetInactive(bool value)
     {
         inactive = value;
     }
 
-    internal void SetHighlighted(bool value)
+    internal override void SetHighlighted(bool value)
     {
         highlighted = value;
     }
 
-    internal void SetRowHeadersInactive(bool value)
+    internal override void SetRowHeadersInactive(bool value)
     {
         rowHeadersInactive = value;
     }
 
-    internal void SetColumnHeadersInactive(bool value)
+    internal override void SetColumnHeadersInactive(bool value)
     {
         columnHeadersInactive = value;
     }
@@ -149,7 +139,7 @@ internal class InlineEditor
     /// sheet the formula is typed on, areas joined by the list separator) replaces the token, and
     /// the caret goes after it.
     /// </summary>
-    internal void SetSelection(CellSpanList areas)
+    internal override void SetSelection(CellSpanList areas)
     {
         if (source == null || areas == null || areas.Count() == 0)
             return;

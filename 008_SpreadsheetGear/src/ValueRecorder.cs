@@ -20,6 +20,8 @@ internal class ValueRecorder
 
 	private Worksheet2.TextSegment[] entries = new Worksheet2.TextSegment[64];
 
+	private CharBuffer[] texts = new CharBuffer[64];
+
 	private int entryCount;
 
 	private readonly Stack<int> freeSlots = new Stack<int>();
@@ -51,6 +53,14 @@ internal class ValueRecorder
 	internal Worksheet2.TextSegment[] GetEntries()
 	{
 		return entries;
+	}
+
+	/// <summary>
+	/// The text of each entry by index, as the calculation reads cells' text.
+	/// </summary>
+	internal CharBuffer[] Texts()
+	{
+		return texts;
 	}
 
 	internal int Count
@@ -123,6 +133,7 @@ internal class ValueRecorder
 		}
 		sections.Remove(index);
 		entries[index] = default(Worksheet2.TextSegment);
+		texts[index] = default(CharBuffer);
 		freeSlots.Push(index);
 	}
 
@@ -172,6 +183,7 @@ internal class ValueRecorder
 	{
 		int index = NewSlot();
 		entries[index].Assign(this, index, ref text, text.IsCompressible(), runs, 0);
+		texts[index] = new CharBuffer(ref text);
 		return index;
 	}
 
@@ -186,6 +198,7 @@ internal class ValueRecorder
 			Worksheet2.TextSegment[] grown = new Worksheet2.TextSegment[entries.Length * 2];
 			Array.Copy(entries, grown, entryCount);
 			entries = grown;
+			Array.Resize(ref texts, grown.Length);
 		}
 		return entryCount++;
 	}

@@ -190,6 +190,11 @@ internal partial class Worksheet2
 			return this.blockIndex;
 		}
 
+		internal int NodeIndex()
+		{
+			return this.blockIndex;
+		}
+
 		/// <summary>The cell's formula: an array formula is read as a whole (Option2; relative when it covers more than one cell).</summary>
 		internal ItemState GetMode(CalcEngine info, out bool relative)
 		{

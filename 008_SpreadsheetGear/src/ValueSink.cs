@@ -1258,7 +1258,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
         internal void Resize(Calculation2 context, int size)
         {
-            context.GetBuildInfo().GetCellStores()[this.Index2()].Resize(size);
+            context.GetBuildInfo().GetCellBlocks()[this.Index2()].Resize(size);
         }
     }
 }

@@ -151,7 +151,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 BondFunctions.Expression expression = calcCell.her();
                                 // The non-short-circuit | runs all three checks. Any one of them
                                 // adds ca, and also aca on array and data-table formulas.
-                                bool alwaysCalculate = expression.IsFunctionCall() | calcCell.GetOptions().AlwaysCalculate() | calcCell.IsCalcOnLoad();
+                                bool alwaysCalculate = expression.IsFunctionCall() | calcCell.IsVolatile() | calcCell.IsCalcOnLoad();
                                 // An array formula is written in full only at the array's top-left
                                 // cell. The other cells of the array get a bare f with ca when
                                 // recalculation is needed, and no f otherwise.
@@ -179,7 +179,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                         writer.EndElement();
                                     }
                                 }
-                                else if (expression.IsParenthesized())
+                                else if (expression.IsTable())
                                 {
                                     // A data-table formula is written only at the table's top-left
                                     // cell; its other cells get no f element.

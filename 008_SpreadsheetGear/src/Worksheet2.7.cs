@@ -7,7 +7,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		isDrawingUpdating = true;
 		// Column and margin defaults are set before the loop so that ColInfo and margin records in
 		// this stream override them.
-		DefaultFormat.Initialize(WorkbookContext2.DefaultColumnWidth(), WorkbookContext2.DefaultStyleIndex(), 16383);
+		DefaultFormat.Initialize(WorkbookContext2.GetFormatTable(), WorkbookContext2.GetNormalFormat(), 16383);
 		this.GetPageSetup().ResetMargins();
 		CalcEngine.CalculationSettings settings = null;
 		// Calculation records change settings only when the workbook still had default settings or
@@ -17,12 +17,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		{
 			Workbook.SetSettings(settings = new CalcEngine.CalculationSettings());
 		}
-		else if (Workbook.CalculationState() == 0)
+		else if (Workbook.GetWorkbookCount() == 0)
 		{
 			settings = Workbook.GetSettings();
 		}
 		bool hyperlinkAdded = false;
-		WorkbookContext2.DefaultColumnWidth();
+		WorkbookContext2.GetFormatTable();
 		CalculationEngine engine = Ranges();
 		if (((IFormulaReader)reader).Prepared)
 		{

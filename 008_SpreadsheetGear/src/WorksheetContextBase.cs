@@ -14,14 +14,14 @@ internal abstract class WorksheetContextBase : SheetToolBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override bool IsReadOnly()
+	internal override bool ShouldSkipHandling()
 	{
-		return !GetOwner().ᜣ();
+		return !GetOwner().IsActiveViewSelected();
 	}
 
-	internal override void OnCellActivated(InputEventArgs position, out SheetToolBase next)
+	internal override void FindTargetTool(InputEventArgs position, out SheetToolBase next)
 	{
-		base.OnCellActivated(position, out next);
+		base.FindTargetTool(position, out next);
 		// Captures the active pane at activation so later code can compare it with the current
 		// one.
 		cachedPane = ActiveRange();
@@ -30,7 +30,7 @@ internal abstract class WorksheetContextBase : SheetToolBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal CellSpanList GetSheetSettings()
 	{
-		return GetOwner().cwy();
+		return GetOwner().SelectionAddresses();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -51,7 +51,7 @@ internal abstract class WorksheetContextBase : SheetToolBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal WorksheetPane SelectionRange()
 	{
-		return GetOwner().ᜭ();
+		return GetOwner().HitPane();
 	}
 
 	/// <summary>
@@ -60,11 +60,11 @@ internal abstract class WorksheetContextBase : SheetToolBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal WorksheetPane ActiveRange()
 	{
-		return GetOwner().ᜮ();
+		return GetOwner().ActivePane();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal LayoutInfo GetColumnInfo()
+	internal OutlineBand GetColumnInfo()
 	{
 		return ActiveRange().GetLayoutInfo();
 	}
@@ -72,7 +72,7 @@ internal abstract class WorksheetContextBase : SheetToolBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SpreadsheetGear.IRange GetUsedRange()
 	{
-		return GetOwner().cxh();
+		return GetOwner().SelectionRange();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -88,33 +88,33 @@ internal abstract class WorksheetContextBase : SheetToolBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ScrollController GetFrozenPanes()
+	internal ShapeToolBase GetFrozenPanes()
 	{
-		return GetOwner().cxl();
+		return GetOwner().GetViewModel();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal CellInfo GetActiveCellInfo()
+	internal EditSession GetActiveCellInfo()
 	{
-		return GetOwner().ᝠ();
+		return GetOwner().GetEditSession();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SpreadsheetGear.IWorksheet GetWorksheet()
 	{
-		return GetOwner().cxp();
+		return GetOwner().Worksheet();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal Worksheet2 GetDocumentInfo()
 	{
-		return GetOwner().cxq();
+		return GetOwner().WorksheetView();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SpreadsheetGear.IWorksheet GetActiveWorksheet()
 	{
-		return GetActiveCellInfo().cvh();
+		return GetActiveCellInfo().GetWindow().ActiveWorksheet;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -125,11 +125,11 @@ internal abstract class WorksheetContextBase : SheetToolBase
 
 	internal TextMetrics GetSheetState()
 	{
-		return GetOwner().ᝡ();
+		return GetOwner().AcquireMetrics();
 	}
 
 	internal void ResetSheet()
 	{
-		GetOwner().ᝢ();
+		GetOwner().ReleaseMetrics();
 	}
 }

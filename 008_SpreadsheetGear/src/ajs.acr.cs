@@ -497,7 +497,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		{
 			// Throws only when A_1 holds a value at A_0 and the check over FirstRow, FirstColumn,
 			// LastRow and LastColumn fails. With no value at A_0, nothing is checked.
-			if (A_1.HasValueAt(A_0) && !A_1.ᜄ(A_0).emo().ᜁ(FirstRow, FirstColumn, LastRow, LastColumn))
+			if (A_1.HasValueAt(A_0) && !A_1.ᜄ(A_0).GetArrayRange().Intersects(FirstRow, FirstColumn, LastRow, LastColumn))
 			{
 				throw new InvalidOperationException("Operation is not valid for a partial array formula or data table.");
 			}

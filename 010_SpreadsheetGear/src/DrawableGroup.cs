@@ -1,4 +1,4 @@
-internal abstract class DrawableGroup<T0> where T0 : ColorItemBase
+internal abstract class DrawableGroup<T0> where T0 : PickerItemBase
 {
 	private System.Collections.Generic.List<T0> items;
 

@@ -48,7 +48,7 @@ internal abstract class ChartTypeEditorBase : BindingBase
       this.selector = selector;
       SpreadsheetUiHelpers.ReplaceListItems(categoryList, SpreadsheetUiHelpers.ChartCategoryTexts(SpreadsheetUiHelpers.ChartTypeCategoryList));
       this.categoryList.SelectedIndexChanged += new EventHandler(this.OnCategoryChanged);
-      ((ChangeNotifier<ChartTypeSelection>)this.selector).AddChangedHandler(new EventHandler(this.OnSelectorChanged));
+      ((AutoShapePickerBase<PickerItem>)this.selector).AddSelectionChangedHandler(new EventHandler(this.OnSelectorChanged));
     }
 
     internal void SetCommands(ChartCommands.ChartTypeCommandSet commands)

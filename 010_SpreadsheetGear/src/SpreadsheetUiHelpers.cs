@@ -1050,11 +1050,11 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     {
         if (chart != null)
         {
-            AxisCollection.AxisCollectionView axes = (AxisCollection.AxisCollectionView)chart.Axes;
-            if (axes.GetCount() > axisGroup)
+            AxisGroup2.AxisGroupCollection axes = (AxisGroup2.AxisGroupCollection)chart.Axes;
+            if (axes.Count() > axisGroup)
             {
-                AxisCollection group = axes.GetGroup(axisGroup);
-                if (group.GetAxisFlags().HasAxis(axisType))
+                AxisGroup2 group = axes.GetGroup(axisGroup);
+                if (group.Visibility().HasAxis(axisType))
                     return group.GetAxis(axisType);
             }
         }
@@ -1079,7 +1079,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
             case AxisType.Category:
                 AxisKind categoryKind;
                 if (axis != null)
-                    categoryKind = ((AxisModel)axis).GetCategoryKind();
+                    categoryKind = ((AxisAdapter)axis).GetCategoryKind();
                 else
                     categoryKind = AxisKind.Category;
                 switch (categoryKind)
@@ -1105,17 +1105,14 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     }
 
     /// <summary>
-    /// Both outputs come from the style type chosen by the series data. The formatting and the
-    /// style therefore always describe the same series style.
+    /// Both outputs come from the chart group of the series. The formatting and the style
+    /// therefore always describe the same series style.
     /// </summary>
     internal static void GetSeriesReferences(ISeries series, out SeriesDisplayFlags seriesFormatting, out SeriesAuxFlags style)
     {
-        ISeriesInternal sImpl = (ISeriesInternal)series;
-        SeriesCapabilities seriesData = sImpl.GetSeriesData();
-        SeriesRef styleType = seriesData.GetStyleType();
-        SeriesDataRange seriesStyle = seriesData.GetStyle(styleType);
-        seriesFormatting = seriesData.GetFormatting(styleType);
-        style = sImpl.GetStyle(seriesData, seriesStyle);
+        Series2 group = ((ChartSeriesView)series).GetChartGroup();
+        seriesFormatting = group.GetDisplayFlags();
+        style = group.GetAuxFlags();
     }
 
     /// <summary>

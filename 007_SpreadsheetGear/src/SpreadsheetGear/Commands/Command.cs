@@ -189,12 +189,13 @@ namespace SpreadsheetGear.Commands
 		}
 
 		/// <summary>
-		/// Asks the user to confirm a step that cannot be taken back; only SheetState.Value1 (OK)
-		/// lets the command go on.
+		/// Asks the user to confirm a step that cannot be taken back: OK or Cancel, or Yes or No
+		/// for deleting a series.
 		/// </summary>
 		internal SheetState ShowConfirmationWithEvent(string message, ConfirmationEvent confirmation)
 		{
-			return (SheetState)SpreadsheetUiHelpers.ShowMessageBox(message, _workbook.Name, LookupOptions.OKCancel);
+			LookupOptions buttons = confirmation == ConfirmationEvent.DeleteSeries ? LookupOptions.YesNo : LookupOptions.OKCancel;
+			return (SheetState)SpreadsheetUiHelpers.ShowMessageBox(message, _workbook.Name, buttons);
 		}
 
 		private void OnException(Exception e)

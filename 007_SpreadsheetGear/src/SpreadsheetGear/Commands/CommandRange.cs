@@ -575,9 +575,9 @@ namespace SpreadsheetGear.Commands
 				// The cut source is marked again only while the clipboard still holds the same
 				// range object. Otherwise redo can't repeat the paste, so redos are cleared and
 				// false is returned.
-				if (this._clipboardRange != null && object.ReferenceEquals(this._clipboardRange, ClipboardFormats.CopiedRange()))
+				if (this._clipboardRange != null && object.ReferenceEquals(this._clipboardRange, ClipboardFormats.CopiedRange))
 				{
-					ClipboardFormats.CutSourceRange(this._cutRange);
+					ClipboardFormats.CutSourceRange = this._cutRange;
 					return true;
 				}
 				base.CommandManager.ClearCommandsRedos();
