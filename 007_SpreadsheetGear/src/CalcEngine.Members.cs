@@ -100,6 +100,84 @@ internal partial class CalcEngine
     {
         return GetWorkbookAt(index);
     }
+
+    /// <summary>
+    /// A reference shift visits what every workbook of the set holds besides cells (names, ...).
+    /// </summary>
+    internal void AddVisitor(BondFunctions.NodeVisitor visitor)
+    {
+        PropagateFormatChange(visitor);
+    }
+
+    internal void NotifyMoved(Worksheet2 sheet, int row, int column, int count, BondFunctions.Expression formula)
+    {
+        NotifyCellChange(sheet, row, column, count, formula);
+    }
+
+    /// <summary>
+    /// The engine's generation count started again: what the sheets cached under an old
+    /// generation (list items of validations and list controls) is dropped.
+    /// </summary>
+    internal void ClearWorkbookCaches()
+    {
+        for (int i = 0; i < workbookCount; i++)
+        {
+            EvaluationContext workbook = workbooks[i];
+            for (int j = 0; j < workbook.GetSheetCount(); j++)
+                workbook.GetSheet(j).RecalcShapes();
+        }
+    }
+
+    /// <summary>
+    /// True while a workbook of the set calculates with precision as displayed.
+    /// </summary>
+    internal bool MarkRoots
+    {
+        get
+        {
+            for (int i = 0; i < workbookCount; i++)
+            {
+                if (workbooks[i].PrecisionAsDisplayed)
+                    return true;
+            }
+            return false;
+        }
+    }
+    #endregion
+
+    #region feature switches
+    /// <summary>
+    /// Set by the static constructor: the xlsx reader reads autoFilter elements once the type is
+    /// ready.
+    /// </summary>
+    internal static bool startupComplete
+    {
+        get { return StaticReady; }
+    }
+
+    /// <summary>
+    /// Set by the static constructor: Analysis ToolPak functions are built.
+    /// </summary>
+    internal static bool gkq
+    {
+        get { return SupportsCustomLists; }
+    }
+
+    /// <summary>
+    /// Data validations are read from files.
+    /// </summary>
+    internal bool IsAllowed()
+    {
+        return isEnabled;
+    }
+
+    /// <summary>
+    /// The "NoSharedFormulas" Experimental option: every formula is written on its own.
+    /// </summary>
+    internal bool SharingDisabled
+    {
+        get { return NoSharedFormulas; }
+    }
     #endregion
 
     #region locale and text

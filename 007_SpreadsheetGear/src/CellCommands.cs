@@ -728,11 +728,11 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     {
       Worksheet2.RangeImpl rangeTarget = (Worksheet2.RangeImpl)target;
       bool flag;
-      if (rangeTarget.ᜡ().GetValidations().FindValidation((Worksheet2.RangeImpl)activeCell, out flag) == null)
+      if (rangeTarget.GetWorksheet().GetHyperlinks().FindValidation((Worksheet2.RangeImpl)activeCell, out flag) == null)
         return;
       // Reuses the base snapshot when it already covers target, so the same cells are not captured
       // twice.
-      if (_rangeState != null && rangeTarget.IsSameRange(_rangeState.GetRange()))
+      if (_rangeState != null && rangeTarget.IsSameAs(_rangeState.GetRange()))
         pendingState = _rangeState;
       else
         pendingState = new Worksheet2.RangeImpl.PendingChange(rangeTarget, UndoFlagsToRangeStateFlags);
@@ -818,8 +818,8 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
       if (((Worksheet2.RangeImpl)activeCell).GetOwner().HasHistory())
         return;
       Worksheet2 sheet = (Worksheet2)activeCell.Worksheet;
-      Calculation2.CellInfo cellInfo = default(Calculation2.CellInfo);
-      if (!((WorksheetBase)sheet).ᜀ(activeCell.Row, activeCell.Column, ref cellInfo))
+      Calculation2.CellValueRef cellInfo = default(Calculation2.CellValueRef);
+      if (!((WorksheetBase)sheet).TryGetCell(activeCell.Row, activeCell.Column, ref cellInfo))
         return;
       if (GetRichText() == null || !GetRichText().HasItems())
         return;

@@ -244,6 +244,11 @@ internal class CenterableCell : CellExtent
 		vertical = value;
 	}
 
+	internal void SetHorizontalAlignment(HAlign value)
+	{
+		this.ᜀ(value);
+	}
+
 	internal void SetVerticalAlignment(VAlign value)
 	{
 		vertical = value;
@@ -471,6 +476,25 @@ internal class CenterableCell : CellExtent
 	internal void Render(global::ShapeRenderer renderer)
 	{
 		this.DrawFrame(renderer, null, null);
+	}
+
+	/// <summary>
+	/// Draws the box (as a text of a printed header or footer).
+	/// </summary>
+	internal void ProcessCommand(global::ShapeRenderer renderer)
+	{
+		this.Render(renderer);
+	}
+
+	/// <summary>
+	/// Boxes of text handed out and taken back a pass at a time.
+	/// </summary>
+	internal class UiElementCollection : UIElement.UIList<CenterableCell>
+	{
+		internal override UIElement CreateUIElement()
+		{
+			return new CenterableCell();
+		}
 	}
 
 	/// <summary>

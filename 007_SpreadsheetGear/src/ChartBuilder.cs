@@ -1,7 +1,7 @@
 using SpreadsheetGear.Charts;
 using System.Windows.Forms;
 
-internal abstract class ChartBuilder : IChartHolder
+internal abstract class ChartBuilder : IChartHost
 {
     private IChart chart;
 
@@ -17,15 +17,15 @@ internal abstract class ChartBuilder : IChartHolder
     internal void Render(TextMetrics metrics)
     {
         AxisSettings.ChartSize size = this.Settings.GetSize();
-        ChartView view = new ChartView(this);
+        ChartRenderer view = new ChartRenderer(this);
         // All view options are turned on before the view is sized and drawn.
-        view.GetOptions().Enable(ViewOptions.AllOptions);
+        view.GetChangeTracker().MarkDirty(ViewOptions.AllOptions);
         using (ShapeRenderer renderer = this.BeginScope(metrics))
         {
             int width = metrics.ToPixelSpacing(size.GetWidth());
             int height = metrics.ToEmuOffset(size.GetHeight());
-            view.SetSize(width, height);
-            view.Draw(renderer);
+            view.SetPlotSize(width, height);
+            view.RenderFrame(renderer);
         }
     }
 
@@ -38,7 +38,7 @@ internal abstract class ChartBuilder : IChartHolder
         }
     }
 
-    IChart IChartHolder.Chart
+    IChart IChartHost.Chart
     {
         get
         {
@@ -46,7 +46,7 @@ internal abstract class ChartBuilder : IChartHolder
         }
     }
 
-    AxisSettings.ChartLayout IChartHolder.Layout
+    AxisSettings.ChartLayout IChartHost.ChartOptions
     {
         get
         {

@@ -955,3 +955,87 @@ internal static class Regression
 		return (value < 0 ? "- " : "+ ") + Math.Abs(value).ToString("0.####", culture);
 	}
 }
+
+/// <summary>
+/// The lines and bars of a chart group drawn between its series: drop lines and high-low lines
+/// over the span of each category's values, up and down bars from the first series' value to
+/// the last's.
+/// </summary>
+internal class SeriesFormats
+{
+	internal class SeriesFormat
+	{
+		private readonly Series2 group;
+		private readonly ChartModel.DataModel data;
+
+		internal SeriesFormat(Series2 group, ChartModel.DataModel data)
+		{
+			this.group = group;
+			this.data = data;
+		}
+
+		internal bool HasDropLines() { return ((IChartGroup)this.group).HasDropLines; }
+
+		internal bool HasHiLoLines() { return ((IChartGroup)this.group).HasHiLoLines; }
+
+		internal bool HasUpDownBars() { return ((IChartGroup)this.group).HasUpDownBars; }
+
+		/// <summary>
+		/// Each category's lowest value (Weight) and highest (Close).
+		/// </summary>
+		internal DataPoint.DataPointList HiLoPoints()
+		{
+			DataPoint.DataPointList points = new DataPoint.DataPointList();
+			for (int i = 0; i < this.data.CategoryCount; i++)
+			{
+				double low = double.NaN;
+				double high = double.NaN;
+				for (int s = 0; s < this.data.Series.Count; s++)
+				{
+					PlotValue.PlotValueList values = this.data.Series[s].Values;
+					if (i < values.Count && values[i].IsNumber)
+					{
+						low = double.IsNaN(low) ? values[i].Y : Math.Min(low, values[i].Y);
+						high = double.IsNaN(high) ? values[i].Y : Math.Max(high, values[i].Y);
+					}
+				}
+				Add(points, i + 1, low, high);
+			}
+			return points;
+		}
+
+		/// <summary>
+		/// Each category's first series' value (Close, where the bar opens) and last series' value
+		/// (Weight, where it closes).
+		/// </summary>
+		internal DataPoint.DataPointList UpDownPoints()
+		{
+			DataPoint.DataPointList points = new DataPoint.DataPointList();
+			int last = this.data.Series.Count - 1;
+			for (int i = 0; i < this.data.CategoryCount; i++)
+			{
+				double open = double.NaN;
+				double close = double.NaN;
+				if (last > 0)
+				{
+					PlotValue.PlotValueList first = this.data.Series[0].Values;
+					PlotValue.PlotValueList final = this.data.Series[last].Values;
+					if (i < first.Count && first[i].IsNumber && i < final.Count && final[i].IsNumber)
+					{
+						open = first[i].Y;
+						close = final[i].Y;
+					}
+				}
+				Add(points, i + 1, close, open);
+			}
+			return points;
+		}
+
+		private static void Add(DataPoint.DataPointList points, double category, double weight, double close)
+		{
+			DataPoint point = points.AddNew();
+			bool number = !double.IsNaN(weight) && !double.IsNaN(close);
+			point.Set(category, 0.0, 0.0, 0.0, number ? close : 0.0, 0.0, number ? weight : 0.0, number ? SortOrder.Ascending : SortOrder.Descending, SortOrder.Descending);
+		}
+	}
+}

@@ -61,10 +61,6 @@ internal abstract class ChartElement : CenterableCell, IChartElement
 		set { this.SetBounds(base.Left(), value, base.Width(), base.Height()); }
 	}
 
-	internal int GetWidth() { return base.Width(); }
-
-	internal int GetHeight() { return base.Height(); }
-
 	// ---- text -------------------------------------------------------------------------------
 
 	/// <summary>

@@ -1140,4 +1140,54 @@ internal class ChartElementLayout
     {
         this.host = host;
     }
+
+    // ---- the layout as the chart renderer reads and writes it: fractions of the chart ----
+
+    /// <summary>
+    /// Applies a position read from a file before the renderer reads the layout.
+    /// </summary>
+    internal void Refresh()
+    {
+        this.ApplyLayoutCache();
+    }
+
+    internal bool IsAutoPositioned() { return this.AutoPosition(); }
+    internal bool IsAutoSized() { return this.AutoSize(); }
+    internal bool kam() { return this.AutoSize(); }
+
+    /// <summary>
+    /// The part keeps room for itself, so the plot does not run under it.
+    /// </summary>
+    internal bool ReservesSpace() { return !this.Overlay(); }
+
+    /// <summary>
+    /// The manual layout is that of the plot's inside (without its axis labels).
+    /// </summary>
+    internal bool IsInnerLayout() { return !this.IsAutoLayout() && this.IsInnerTarget(); }
+    internal bool UsesInnerLayout() { return this.IsInnerLayout(); }
+
+    /// <summary>
+    /// A label not moved by the user; a moved one is moved by OffsetX and OffsetY (fractions of
+    /// the chart).
+    /// </summary>
+    internal bool HasDefaultPosition { get { return this.AutoPosition(); } }
+    internal double OffsetX { get { return this.x; } }
+    internal double OffsetY { get { return this.y; } }
+
+    internal double LeftFraction() { return this.x; }
+    internal double TopFraction() { return this.y; }
+    internal double WidthFraction() { return this.width; }
+    internal double HeightFraction() { return this.height; }
+    internal void SetLeftFraction(double value) { this.x = value; }
+    internal void SetTopFraction(double value) { this.y = value; }
+    internal void SetWidthFraction(double value) { this.width = value; }
+    internal void SetHeightFraction(double value) { this.height = value; }
+
+    /// <summary>
+    /// Keeps the fractions the renderer wrote back inside the chart.
+    /// </summary>
+    internal void Commit()
+    {
+        this.ClampToChart();
+    }
 }

@@ -844,7 +844,7 @@ internal abstract class AxisAdapter : IAxis, CellFormat2.IObserver
 			return this.axis.hasTitle && this.axis.hasAxis;
 		}
 
-		internal override bool IsEmpty()
+		internal override bool IsEmptyPart()
 		{
 			return string.IsNullOrEmpty(this.Text);
 		}
@@ -861,8 +861,8 @@ internal abstract class AxisAdapter : IAxis, CellFormat2.IObserver
 
 		public bool IncludeInLayout
 		{
-			get { return !this.Layout.Overlay(); }
-			set { this.Layout.ApplyOverlay(!value); }
+			get { return this.Layout.Overlay(); }
+			set { this.Layout.ApplyOverlay(value); }
 		}
 
 		public int Orientation

@@ -41,6 +41,7 @@ internal class AxisSettings : IChart
 	private double depthPercent;
 	private double heightPercent;
 	private double gapDepth;
+	private int layoutDepth;
 
 	internal AxisSettings(Worksheet2 sheet, DrawingContainer.ShapeImpl shape)
 	{
@@ -126,7 +127,59 @@ internal class AxisSettings : IChart
 	/// </summary>
 	internal AxisSettings.ChartBounds ᜅ()
 	{
+		if (this.chartArea.LayoutWidth > 0.0 || this.shape == null)
+		{
+			return new AxisSettings.ChartBounds(this.chartArea.LayoutWidth, this.chartArea.LayoutHeight);
+		}
 		return new AxisSettings.ChartBounds(this.shape.Width, this.shape.Height);
+	}
+
+	/// <summary>
+	/// A renderer lays the chart out: the layouts it writes back are no change of the chart.
+	/// </summary>
+	internal void BeginLayout()
+	{
+		this.layoutDepth++;
+	}
+
+	internal void EndLayout()
+	{
+		this.layoutDepth--;
+	}
+
+	/// <summary>
+	/// A plot area placed by hand by its outside (with its axis labels) is hit and outlined by
+	/// that outside; otherwise by the inside of its axes.
+	/// </summary>
+	internal bool UsesFlexibleBounds()
+	{
+		ChartElementLayout layout = this.plotArea.Layout;
+		return !layout.IsAutoLayout() && !layout.IsInnerTarget();
+	}
+
+	/// <summary>
+	/// Before a layout is read or set, the groups (which say what the chart shows) are brought up
+	/// to date.
+	/// </summary>
+	internal void ᜀ(Sort order)
+	{
+		this.ᜤ();
+	}
+
+	/// <summary>
+	/// The first chart group plotted on an axis group.
+	/// </summary>
+	internal Series2 ᜀ(int axisGroup, bool create)
+	{
+		Series2.SeriesCollection list = this.ChartGroupList();
+		for (int i = 0; i < list.Count; i++)
+		{
+			if ((int)list.At(i).AxisGroup == axisGroup)
+			{
+				return list.At(i);
+			}
+		}
+		return null;
 	}
 
 	/// <summary>
@@ -151,7 +204,7 @@ internal class AxisSettings : IChart
 	/// </summary>
 	internal void ᜀ(ChartFormatSpec spec, ChartChangeFlags flags)
 	{
-		if (this.shape != null)
+		if (this.shape != null && this.layoutDepth == 0)
 		{
 			this.GetChangeEvent().ᜀ(this, (CommandKind)(int)spec);
 			this.shape.Select2(DrawingContainer.ShapeAction.Value2);
@@ -728,6 +781,27 @@ internal class AxisSettings : IChart
 			name = "'" + name.Replace("'", "''") + "'";
 		}
 		return name + "!" + range.GetAddress(true, true, ReferenceStyle.A1, false, null);
+	}
+
+	/// <summary>
+	/// A part of the chart with a layout of its own (title, legend, plot area, axis title, label).
+	/// ᜈ checks, in debug builds, that the part's layout stays inside the chart.
+	/// </summary>
+	internal abstract class ChartElementHost : ChartElementLayout.IChartLayoutHost
+	{
+		internal abstract ChartElementLayout GetShape();
+
+		internal void ᜈ()
+		{
+			ChartElementLayout layout = this.GetShape();
+			System.Diagnostics.Debug.Assert(layout.RawWidth() >= 0.0 && layout.RawWidth() <= 1.0 && layout.RawHeight() >= 0.0 && layout.RawHeight() <= 1.0);
+		}
+
+		public abstract AxisSettings Chart();
+
+		public abstract bool IsSilent();
+
+		public abstract bool IsEmpty();
 	}
 
 	/// <summary>

@@ -304,6 +304,39 @@ internal class Series2 : IChartGroup
 	}
 
 	/// <summary>
+	/// The kind of series the group draws: that of its 2-D type (a 3-D type draws as its flat
+	/// twin, a doughnut as a pie, a surface by its categories).
+	/// </summary>
+	internal SeriesKind GetSeriesKind()
+	{
+		switch (this.GetGroupKind())
+		{
+		case GroupKind.Area:
+		case GroupKind.Area3d:
+			return SeriesKind.Area;
+		case GroupKind.Bar:
+		case GroupKind.Bar3d:
+			return SeriesKind.Bar;
+		case GroupKind.Column:
+		case GroupKind.Column3d:
+			return SeriesKind.Column;
+		case GroupKind.Pie:
+		case GroupKind.Pie3d:
+		case GroupKind.Doughnut:
+			return SeriesKind.Pie;
+		case GroupKind.Line:
+		case GroupKind.Line3d:
+			return SeriesKind.Line;
+		case GroupKind.Radar:
+			return SeriesKind.Radar;
+		case GroupKind.Scatter:
+			return SeriesKind.Scatter;
+		default:
+			return SeriesKind.ᜆ;
+		}
+	}
+
+	/// <summary>
 	/// Gives the group the options a new group of the type starts with.
 	/// </summary>
 	internal void SetChartType(ChartType value)

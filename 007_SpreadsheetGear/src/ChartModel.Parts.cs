@@ -228,6 +228,14 @@ internal class ChartText : ITickLabels
 		return this.text;
 	}
 
+	/// <summary>
+	/// The text is made by the chart (a label's value, a trendline's equation) rather than given.
+	/// </summary>
+	internal bool UsesAutoText
+	{
+		get { return this.text == null; }
+	}
+
 	internal void SetText(string value)
 	{
 		this.text = value;
@@ -489,7 +497,7 @@ internal class ChartFont : IFont
 /// A framed part with a manual layout: the frame's format, and the position and size the part has
 /// as fractions of the chart, automatic until set.
 /// </summary>
-internal abstract class ChartFrame : ChartElementLayout.IChartLayoutHost
+internal abstract class ChartFrame : AxisSettings.ChartElementHost
 {
 	private readonly AxisSettings chart;
 	private readonly ShapeFormat frame;
@@ -501,7 +509,7 @@ internal abstract class ChartFrame : ChartElementLayout.IChartLayoutHost
 		this.frame = new ShapeFormat(chart, kind);
 		this.frame.Initialize();
 		this.layout = new ChartElementLayout(this);
-		this.layout.SetAutoLayout(true);
+		this.layout.Reset();
 	}
 
 	internal AxisSettings ChartImpl
@@ -519,6 +527,14 @@ internal abstract class ChartFrame : ChartElementLayout.IChartLayoutHost
 		get { return this.layout; }
 	}
 
+	/// <summary>
+	/// The layout as the chart's renderer reads and writes it.
+	/// </summary>
+	internal override ChartElementLayout GetShape()
+	{
+		return this.layout;
+	}
+
 	public IChartFormat Format
 	{
 		get { return this.frame.Formatting; }
@@ -530,24 +546,24 @@ internal abstract class ChartFrame : ChartElementLayout.IChartLayoutHost
 		this.layout.CopyFrom(other.layout);
 	}
 
-	AxisSettings ChartElementLayout.IChartLayoutHost.Chart()
+	public override AxisSettings Chart()
 	{
 		return this.chart;
 	}
 
-	bool ChartElementLayout.IChartLayoutHost.IsSilent()
+	public override bool IsSilent()
 	{
 		return !this.IsShown();
 	}
 
-	bool ChartElementLayout.IChartLayoutHost.IsEmpty()
+	public override bool IsEmpty()
 	{
-		return this.IsEmpty();
+		return this.IsEmptyPart();
 	}
 
 	internal abstract bool IsShown();
 
-	internal abstract bool IsEmpty();
+	internal abstract bool IsEmptyPart();
 }
 
 /// <summary>
@@ -578,7 +594,7 @@ internal class ChartTitleView : ChartFrame, IChartTitle
 		return this.ChartImpl.HasTitle;
 	}
 
-	internal override bool IsEmpty()
+	internal override bool IsEmptyPart()
 	{
 		return string.IsNullOrEmpty(this.Text);
 	}
@@ -588,6 +604,14 @@ internal class ChartTitleView : ChartFrame, IChartTitle
 		this.text.SetText(value);
 	}
 
+	/// <summary>
+	/// The title's text as a text frame, which the renderer draws.
+	/// </summary>
+	internal SpreadsheetGear.Shapes.ITextFrame GetTextFrame()
+	{
+		return new ChartTextFrame(this.text, this.Text);
+	}
+
 	public IFont Font
 	{
 		get { return this.text.Font; }
@@ -595,8 +619,8 @@ internal class ChartTitleView : ChartFrame, IChartTitle
 
 	public bool IncludeInLayout
 	{
-		get { return !this.Layout.Overlay(); }
-		set { this.Layout.ApplyOverlay(!value); }
+		get { return this.Layout.Overlay(); }
+		set { this.Layout.ApplyOverlay(value); }
 	}
 
 	public double Left
@@ -677,7 +701,7 @@ internal class LegendWrapper : ChartFrame, ILegend
 		return this.ChartImpl.HasLegend;
 	}
 
-	internal override bool IsEmpty()
+	internal override bool IsEmptyPart()
 	{
 		return this.ChartImpl.SeriesList.Count == 0;
 	}
@@ -690,6 +714,14 @@ internal class LegendWrapper : ChartFrame, ILegend
 		return this.position != LegendPosition.Top && this.position != LegendPosition.Bottom;
 	}
 
+	/// <summary>
+	/// Where the legend is placed automatically (the side it keeps when moved by hand).
+	/// </summary>
+	internal LegendPosition GetPosition()
+	{
+		return this.position;
+	}
+
 	public IFont Font
 	{
 		get { return this.text.Font; }
@@ -697,8 +729,8 @@ internal class LegendWrapper : ChartFrame, ILegend
 
 	public bool IncludeInLayout
 	{
-		get { return !this.Layout.Overlay(); }
-		set { this.Layout.ApplyOverlay(!value); }
+		get { return this.Layout.Overlay(); }
+		set { this.Layout.ApplyOverlay(value); }
 	}
 
 	/// <summary>
@@ -739,12 +771,28 @@ internal class PlotAreaWrapper : ChartFrame, IPlotArea
 	{
 	}
 
+	/// <summary>
+	/// The plot area with its axis labels.
+	/// </summary>
+	internal ChartElementLayout OuterShape()
+	{
+		return this.Layout;
+	}
+
+	/// <summary>
+	/// The plot area inside its axes, which a manual layout may give instead.
+	/// </summary>
+	internal ChartElementLayout InnerShape()
+	{
+		return this.Layout.EnsureInnerLayout();
+	}
+
 	internal override bool IsShown()
 	{
 		return true;
 	}
 
-	internal override bool IsEmpty()
+	internal override bool IsEmptyPart()
 	{
 		return false;
 	}
@@ -811,6 +859,18 @@ internal class ChartAreaWrapper : IChartArea
 		get { return this.text; }
 	}
 
+	/// <summary>
+	/// The size in points the chart is laid out at by a renderer; zero when not set.
+	/// </summary>
+	internal double LayoutWidth;
+	internal double LayoutHeight;
+
+	internal void SetSize(double width, double height)
+	{
+		this.LayoutWidth = width;
+		this.LayoutHeight = height;
+	}
+
 	public IFont Font
 	{
 		get { return this.text.Font; }
@@ -819,6 +879,241 @@ internal class ChartAreaWrapper : IChartArea
 	public IChartFormat Format
 	{
 		get { return this.frame.Formatting; }
+	}
+}
+
+/// <summary>
+/// The text of a chart title or label as a text frame: its characters are the part's text in the
+/// part's font; margins, alignment and orientation are kept with the frame.
+/// </summary>
+internal class ChartTextFrame : SpreadsheetGear.Shapes.ITextFrame
+{
+	private readonly ChartText text;
+	private readonly string shown;
+	private double marginTop;
+	private double marginLeft;
+	private double marginBottom;
+	private double marginRight;
+	private HAlign horizontal = HAlign.Center;
+	private VAlign vertical = VAlign.Center;
+	private bool autoSize = true;
+	private bool lockText = true;
+	private SpreadsheetGear.Shapes.TextOrientation orientation = SpreadsheetGear.Shapes.TextOrientation.Horizontal;
+
+	internal ChartTextFrame(ChartText text, string shown)
+	{
+		this.text = text;
+		this.shown = shown;
+	}
+
+	internal string Text
+	{
+		get { return this.text.GetText() ?? this.shown ?? ""; }
+		set { this.text.SetText(value); }
+	}
+
+	internal ChartText Part
+	{
+		get { return this.text; }
+	}
+
+	[Obsolete]
+	public bool AutoMargins
+	{
+		get { return false; }
+		set { }
+	}
+
+	public bool AutoMarginsDefined
+	{
+		get { return true; }
+	}
+
+	public bool AutoSize
+	{
+		get { return this.autoSize; }
+		set { this.autoSize = value; }
+	}
+
+	public bool AutoSizeDefined
+	{
+		get { return true; }
+	}
+
+	public ICharacters Characters
+	{
+		get { return new ChartCharacters(this, 0, -1); }
+	}
+
+	public double MarginTop
+	{
+		get { return this.marginTop; }
+		set { this.marginTop = value; }
+	}
+
+	public bool MarginTopDefined
+	{
+		get { return true; }
+	}
+
+	public double MarginLeft
+	{
+		get { return this.marginLeft; }
+		set { this.marginLeft = value; }
+	}
+
+	public bool MarginLeftDefined
+	{
+		get { return true; }
+	}
+
+	public double MarginBottom
+	{
+		get { return this.marginBottom; }
+		set { this.marginBottom = value; }
+	}
+
+	public bool MarginBottomDefined
+	{
+		get { return true; }
+	}
+
+	public double MarginRight
+	{
+		get { return this.marginRight; }
+		set { this.marginRight = value; }
+	}
+
+	public bool MarginRightDefined
+	{
+		get { return true; }
+	}
+
+	public HAlign HorizontalAlignment
+	{
+		get { return this.horizontal; }
+		set { this.horizontal = value; }
+	}
+
+	public bool HorizontalAlignmentDefined
+	{
+		get { return true; }
+	}
+
+	public bool LockText
+	{
+		get { return this.lockText; }
+		set { this.lockText = value; }
+	}
+
+	public bool LockTextDefined
+	{
+		get { return true; }
+	}
+
+	public SpreadsheetGear.Shapes.TextOrientation Orientation
+	{
+		get { return this.orientation; }
+		set { this.orientation = value; }
+	}
+
+	public bool OrientationDefined
+	{
+		get { return true; }
+	}
+
+	public VAlign VerticalAlignment
+	{
+		get { return this.vertical; }
+		set { this.vertical = value; }
+	}
+
+	public bool VerticalAlignmentDefined
+	{
+		get { return true; }
+	}
+
+	public ICharacters GetCharacters(int start, int length)
+	{
+		if (start < 0 || length < 0)
+		{
+			throw new ArgumentOutOfRangeException(start < 0 ? "start" : "length");
+		}
+		return new ChartCharacters(this, start, length);
+	}
+
+	/// <summary>
+	/// Characters of a chart text from start, length long (-1: to the end), all in the text's font.
+	/// </summary>
+	private class ChartCharacters : ICharacters
+	{
+		private readonly ChartTextFrame frame;
+		private readonly int start;
+		private readonly int length;
+
+		internal ChartCharacters(ChartTextFrame frame, int start, int length)
+		{
+			this.frame = frame;
+			this.start = start;
+			this.length = length;
+		}
+
+		private void Span(string all, out int first, out int count)
+		{
+			first = Math.Min(this.start, all.Length);
+			count = this.length < 0 ? all.Length - first : Math.Min(this.length, all.Length - first);
+		}
+
+		public int Count
+		{
+			get
+			{
+				int first;
+				int count;
+				this.Span(this.frame.Text, out first, out count);
+				return count;
+			}
+		}
+
+		public IFont Font
+		{
+			get { return this.frame.text.Font; }
+		}
+
+		public string Text
+		{
+			get
+			{
+				string all = this.frame.Text;
+				int first;
+				int count;
+				this.Span(all, out first, out count);
+				return all.Substring(first, count);
+			}
+			set
+			{
+				string all = this.frame.Text;
+				int first;
+				int count;
+				this.Span(all, out first, out count);
+				this.frame.Text = all.Substring(0, first) + (value ?? "") + all.Substring(first + count);
+			}
+		}
+
+		public IWorkbookSet WorkbookSet
+		{
+			get { return this.frame.text.ChartImpl.Sheet.Workbook.WorkbookSet; }
+		}
+
+		public void Delete()
+		{
+			this.Text = "";
+		}
+
+		public void Insert(string value)
+		{
+			this.Text = value;
+		}
 	}
 }
 

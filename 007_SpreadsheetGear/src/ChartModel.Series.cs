@@ -30,6 +30,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 	private readonly ErrorBarGroup errorBars;
 	private readonly List<TrendlineView> trendlines;
 	private readonly Dictionary<int, PointView> points;
+	private readonly Dictionary<int, PointView> variedPoints = new Dictionary<int, PointView>();
 
 	internal ChartSeriesView(AxisSettings chart, int index, ChartType type)
 	{
@@ -303,6 +304,14 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 	}
 
 	/// <summary>
+	/// The points as the chart's renderer reads them.
+	/// </summary>
+	internal PointCollection PointList
+	{
+		get { return new PointCollection(this); }
+	}
+
+	/// <summary>
 	/// The number of points: the number of values.
 	/// </summary>
 	internal int PointCount
@@ -493,6 +502,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		set
 		{
 			this.hasDataLabels = value;
+			this.dataLabels.IsVisible = value;
 			this.Changed();
 		}
 	}
@@ -686,6 +696,21 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 
 	#region points and trendlines
 
+	/// <summary>
+	/// A point of a series whose group colours points by category, as drawn: it takes the
+	/// automatic colour of its place without being formatted on its own.
+	/// </summary>
+	internal PointView VariedPoint(int pointIndex)
+	{
+		PointView point;
+		if (!this.variedPoints.TryGetValue(pointIndex, out point))
+		{
+			point = new PointView(this, pointIndex);
+			this.variedPoints.Add(pointIndex, point);
+		}
+		return point;
+	}
+
 	internal PointView GetPoint(int pointIndex)
 	{
 		PointView point;
@@ -831,12 +856,13 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 	/// <summary>
 	/// The data labels of a series: whether they show values, where they stand and their text.
 	/// </summary>
-	internal class DataLabelsView : IDataLabels, IDataLabel
+	internal class DataLabelsView : ChartFrame, IDataLabels, IDataLabel
 	{
 		private readonly ChartText text;
 		private DataLabelPosition position;
+		private bool visible;
 
-		internal DataLabelsView(AxisSettings chart)
+		internal DataLabelsView(AxisSettings chart) : base(chart, FillKind.Value4)
 		{
 			this.text = new ChartText(chart, ChartText.TextKind.DataLabels);
 			this.position = DataLabelPosition.Automatic;
@@ -853,10 +879,84 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 			set { this.position = value; }
 		}
 
+		/// <summary>
+		/// Whether the labels are shown: set by the series or point they belong to.
+		/// </summary>
+		internal bool IsVisible
+		{
+			get { return this.visible; }
+			set { this.visible = value; }
+		}
+
+		/// <summary>
+		/// The layout of a label: a label moved by the user is offset from its place by fractions
+		/// of the chart.
+		/// </summary>
+		internal ChartElementLayout Shape
+		{
+			get { return this.Layout; }
+		}
+
+		internal ChartText TextFormat
+		{
+			get { return this.text; }
+		}
+
+		internal int Orientation
+		{
+			get { return this.text.Orientation; }
+		}
+
+		/// <summary>
+		/// A label shows its value unless given a text of its own.
+		/// </summary>
+		internal bool UsesCellText
+		{
+			get { return this.text.GetText() == null; }
+		}
+
+		internal string GetText(bool resolve)
+		{
+			return this.text.GetText() ?? "";
+		}
+
+		/// <summary>
+		/// A label's own text is plain text in the label's font, read by GetText; it has no runs.
+		/// </summary>
+		internal bool HasRichText
+		{
+			get { return false; }
+		}
+
+		internal SpreadsheetGear.Shapes.ITextFrame GetTextFrame()
+		{
+			return new ChartTextFrame(this.text, "");
+		}
+
+		/// <summary>
+		/// Where the label stands; automatic labels stand where the chart type puts them.
+		/// </summary>
+		internal DataLabelPosition GetPosition(bool resolve)
+		{
+			return this.position;
+		}
+
+		internal override bool IsShown()
+		{
+			return this.visible;
+		}
+
+		internal override bool IsEmptyPart()
+		{
+			return false;
+		}
+
 		internal void CopyFrom(DataLabelsView other)
 		{
+			base.CopyFrom(other);
 			this.text.CopyFrom(other.text);
 			this.position = other.position;
+			this.visible = other.visible;
 		}
 	}
 
@@ -1115,6 +1215,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		private bool displayRSquared;
 		private int order;
 		private int period;
+		private DataLabelsView label;
 
 		internal TrendlineView(ChartSeriesView series, TrendlineType type)
 		{
@@ -1129,6 +1230,22 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		internal ChartSeriesView Series
 		{
 			get { return this.series; }
+		}
+
+		/// <summary>
+		/// The label of the trendline's equation and R squared, shown while either is displayed.
+		/// </summary>
+		internal DataLabelsView DataLabel
+		{
+			get
+			{
+				if (this.label == null)
+				{
+					this.label = new DataLabelsView(this.series.chart);
+				}
+				this.label.IsVisible = this.displayEquation || this.displayRSquared;
+				return this.label;
+			}
 		}
 
 		internal void SetTrendlineType(TrendlineType value, bool notify)
@@ -1461,6 +1578,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 			this.pointIndex = pointIndex;
 			this.dataLabel = new DataLabelsView(series.chart);
 			this.hasDataLabel = series.hasDataLabels;
+			this.dataLabel.IsVisible = this.hasDataLabel;
 			this.invertIfNegative = series.invertIfNegative;
 		}
 
@@ -1538,6 +1656,24 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 			get { return this.dataLabel; }
 		}
 
+		internal DataLabelsView DataLabelView
+		{
+			get { return this.dataLabel; }
+		}
+
+		/// <summary>
+		/// The pie options of the point: how far its slice is pulled out.
+		/// </summary>
+		internal ChartSeriesFormat.ExplosionFormat PieOptions
+		{
+			get { return this.HasOwnFormat ? this.format.Explosion : this.series.format.Explosion; }
+		}
+
+		internal DataLabelsView DataLabels
+		{
+			get { return this.dataLabel; }
+		}
+
 		public double Explosion
 		{
 			get { return this.HasOwnFormat ? this.format.Explosion.Amount : this.series.Explosion; }
@@ -1560,6 +1696,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 			set
 			{
 				this.hasDataLabel = value;
+				this.dataLabel.IsVisible = value;
 				this.series.Changed();
 			}
 		}
@@ -1651,5 +1788,97 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		{
 			get { return this.series.PointCount; }
 		}
+
+		/// <summary>
+		/// The points given a format or labels of their own.
+		/// </summary>
+		internal List<PointView> GetPoints()
+		{
+			return new List<PointView>(this.series.points.Values);
+		}
+
+		internal IChartFormat DefaultFormat
+		{
+			get { return this.series.format.Fill; }
+		}
+
+		internal ChartSeriesFormat.MarkerFormat DefaultMarker
+		{
+			get { return this.series.format.Marker; }
+		}
+
+		private PointView Find(int index)
+		{
+			PointView point;
+			return this.series.points.TryGetValue(index, out point) ? point : null;
+		}
+
+		/// <summary>
+		/// The marker of a point formatted on its own; null when it takes the series'.
+		/// </summary>
+		internal ChartSeriesFormat.MarkerFormat GetMarker(int index, bool create, bool resolve, bool own)
+		{
+			PointView point = this.Find(index);
+			return point != null && point.HasOwnFormat ? point.PointFormat.Marker : null;
+		}
+
+		/// <summary>
+		/// The format of a point: its own, or in a group that colours points by category the
+		/// automatic one of its place; null when it takes the series'.
+		/// </summary>
+		internal IChartFormat GetPointFormat(int index)
+		{
+			PointView point = this.Find(index);
+			if (point != null && point.HasOwnFormat)
+			{
+				return point.PointFormat.Fill;
+			}
+			Series2 group = this.series.GetChartGroup();
+			if (group != null && group.VaryByCategories && group.GetSeries().Count == 1)
+			{
+				return this.series.VariedPoint(index).PointFormat.Fill;
+			}
+			return null;
+		}
+
+		internal DataLabelsView GetDataLabels(int index)
+		{
+			PointView point = this.Find(index);
+			return point != null ? point.DataLabelView : this.series.dataLabels;
+		}
+
+		/// <summary>
+		/// The text a label shows of its point: the value as its cell shows it.
+		/// </summary>
+		internal string GetLabelText(ChartText textInfo, int index, out Color textColor)
+		{
+			textColor = Colors.Empty;
+			object[] values = this.series.Evaluate(this.series.values);
+			if (index >= values.Length || values[index] == null)
+			{
+				return "";
+			}
+			object value = values[index];
+			if (value is double)
+			{
+				string format = textInfo.NumberFormat;
+				System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+				if (format == null || format.Length == 0 || string.Equals(format, "General", StringComparison.OrdinalIgnoreCase))
+				{
+					return ((double)value).ToString("G10", culture);
+				}
+				return ((double)value).ToString(format, culture);
+			}
+			return Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		/// <summary>
+		/// A point as drawn: its own when it has one, else one taking the series' options.
+		/// </summary>
+		internal PointView GetPoint(int index)
+		{
+			return this.Find(index) ?? new PointView(this.series, index);
+		}
+
 	}
 }

@@ -963,6 +963,23 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             this.owner = owner;
             format = new CellFormat2(this);
         }
+        /// <summary>
+        /// What a renderer draws: the size in twentieths of a point and the symbol, automatic
+        /// ones resolved.
+        /// </summary>
+        internal MarkerSettings GetSettings() {
+            return new MarkerSettings(this.RawSize, this.CurrentSymbol);
+        }
+        internal struct MarkerSettings {
+            private readonly int size;
+            private readonly SpreadsheetGear.Charts.MarkerStyle style;
+            internal MarkerSettings(int size, SpreadsheetGear.Charts.MarkerStyle style) {
+                this.size = size;
+                this.style = style;
+            }
+            internal int Size { get { return size; } }
+            internal SpreadsheetGear.Charts.MarkerStyle Style { get { return style; } }
+        }
         private sealed class MarkerReader {
             public IAnchorValue Reader;
             public ChartSeriesFormat.MarkerFormat Marker;

@@ -5,7 +5,7 @@ using SpreadsheetGear.Charts;
 /// <summary>
 /// Chart element that hands sizing, painting and layout invalidation to its ChartController.
 /// </summary>
-internal class ChartShape : ShapeBase, IChartHolder
+internal class ChartShape : ShapeBase, IChartHost
 {
 	private ChartController controller;
 
@@ -95,12 +95,12 @@ internal class ChartShape : ShapeBase, IChartHolder
 	{
 		base.AttachShape (shape);
 		// A newly attached chart has its whole layout invalidated.
-		this.ControllerLayout.Invalidate (ViewOptions.AllOptions);
+		this.ControllerLayout.MarkDirty (ViewOptions.AllOptions);
 	}
 
 	internal override void NotifyChange (ViewOptions options)
 	{
-		this.ControllerLayout.Invalidate (options);
+		this.ControllerLayout.MarkDirty (options);
 	}
 
 	internal override void DrawContent (ShapeRenderer renderer)
@@ -115,17 +115,17 @@ internal class ChartShape : ShapeBase, IChartHolder
 		this.controller.SetSize (location.Width(), location.Height());
 	}
 
-	private ChartLayout ControllerLayout
+	private ChangeTracker ControllerLayout
 	{
 		get {return this.controller.GetLayout();}
 	}
 
-	IChart IChartHolder.Chart
+	IChart IChartHost.Chart
 	{
 		get {return this.Layout;}
 	}
 
-	AxisSettings.ChartLayout IChartHolder.Layout
+	AxisSettings.ChartLayout IChartHost.ChartOptions
 	{
 		get {return this.ChartData;}
 	}

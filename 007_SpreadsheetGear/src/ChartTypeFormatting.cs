@@ -121,15 +121,15 @@ internal abstract class ChartTypeFormatting
         get { return GroupOptions; }
       }
 
-      ErrorBarOptions GroupOptions
+      Series2 GroupOptions
       {
         get { return Series.GetChartGroup(); }
       }
 
-      SeriesAdapter Series
+      ChartSeriesView Series
       {
-        // The series passed to the constructor must be a SeriesAdapter, or this cast throws.
-        get { return (SeriesAdapter)_series; }
+        // The series passed to the constructor must be a ChartSeriesView, or this cast throws.
+        get { return (ChartSeriesView)_series; }
       }
     }
   }

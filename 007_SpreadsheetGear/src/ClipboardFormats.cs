@@ -138,7 +138,7 @@ internal class ClipboardFormats {
                 Worksheet2 sheet = (Worksheet2)workbook.Worksheets[0];
                 // The scratch workbook was saved with the copied block selected, so its selection
                 // marks what was copied.
-                SpreadsheetGear.IRange selection = sheet.WindowInfo.RangeSelection;
+                SpreadsheetGear.IRange selection = ((SpreadsheetGear.IWorksheet)sheet).WindowInfo.RangeSelection;
                 sheet.RefreshBounds();
                 Range2 dataRange = sheet.GetUsedBounds();
                 Range2 selectionRange = new Range2(selection.Row, selection.Column, selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);

@@ -94,7 +94,7 @@ internal partial class Validator
 	{
 		IAutoFilter autoFilter = this.GetAutoFilter();
 		// Returns null when the worksheet has no autofilter.
-		return autoFilter != null ? ((Worksheet2.SharedFormula)autoFilter).GetFilterRange() : null;
+		return autoFilter != null ? ((Worksheet2.AutoFilterState)autoFilter).GetRange() : null;
 	}
 
 	internal bool HasAutoFilter

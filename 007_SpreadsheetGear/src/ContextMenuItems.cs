@@ -559,8 +559,7 @@ internal class ContextMenuItems
     // ==============================================================================
     internal void OpenFormatDialog()
     {
-        CellCommands.FormatRange command = new CellCommands.FormatRange(ActiveRange);
-        Execute(command);
+        CommandHost().ShowRangeDialog(null, ActiveRange, null, true, true);
     }
 
     // ==============================================================================
@@ -600,7 +599,7 @@ internal class ContextMenuItems
             IComment comment = SelectedComment;
             // The comment shape is made visible before selecting it, then the tool is switched so
             // the comment can be edited.
-            AutoShapeGeometry.SetVisibility(comment, DrawingContainer.ShapeImpl.VisibilityMode.Visible);
+            comment.Shape.Visible = true;
             comment.Shape.Select(true);
             HistoryStack.SetTool(ToolKind.Value4);
         }
@@ -949,13 +948,13 @@ internal class ContextMenuItems
     // ==============================================================================
     private void Gateway()
     {
-        CommandHost().EnterGateway();
+        CommandHost().BeginUpdate();
     }
 
     // ==============================================================================
     private void ReleaseGateway()
     {
-        CommandHost().ExitGateway();
+        CommandHost().EndUpdate();
     }
 
     // ==============================================================================

@@ -30,7 +30,7 @@ internal partial class DrawingContainer : IScopeApplier
                 shape._shapeID = this.SheetContext().ᜬ();
                 // Starts with an empty client-data record, so a later binary write always has one
                 // to emit.
-                shape._clientData = new BiffRecords.ᜁ(0, BiffRecords.RecordId.ᜐ, new byte[0], 0);
+                shape._clientData = new BiffRecords.BlockRecord(0, BiffRecords.RecordId.CodeF011, new byte[0], 0);
                 childShapes.AppendShape(shape);
                 return shape;
             }
@@ -285,7 +285,7 @@ internal partial class DrawingContainer : IScopeApplier
                 shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.FillStyleBooleans, 1048576U));
                 shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.LineColor, 134217792U));
                 shape._properties.Set(new GradientStopHelpers(GradientStopHelpers.PropertyId.LineStyleBooleans, 524288U));
-                shape._clientData = new BiffRecords.ᜁ(0, BiffRecords.RecordId.ᜐ, new byte[0], 0);
+                shape._clientData = new BiffRecords.BlockRecord(0, BiffRecords.RecordId.CodeF011, new byte[0], 0);
                 childShapes.AppendShape(shape);
                 return shape;
             }
@@ -576,15 +576,15 @@ internal partial class DrawingContainer : IScopeApplier
                         BiffRecords.RecordId recordId = reader.ᜆ();
                         switch (recordId)
                         {
-                            case BiffRecords.RecordId.ᜂ:
+                            case BiffRecords.RecordId.CodeF002:
                                 reader.ᜑ();
                                 break;
-                            case BiffRecords.RecordId.ᜈ:
+                            case BiffRecords.RecordId.CodeF008:
                                 shapes.cachedIndex = reader.ᜂ();
                                 shapes.cachedCount = reader.ᜍ();
                                 shapes.cachedVersion = reader.ᜍ();
                                 break;
-                            case BiffRecords.RecordId.ᜃ:
+                            case BiffRecords.RecordId.CodeF003:
                                 reader.ᜑ();
                                 reader.ipm = new DrawingContainer.ShapeImpl(shapes.SheetContext(), shapes, reader.ipn);
                                 reader.ipn = reader.ipm;
@@ -603,7 +603,7 @@ internal partial class DrawingContainer : IScopeApplier
                             // A shape record with no pending container creates a plain child shape
                             // under the current parent. Either way, ipm is cleared so the next
                             // shape starts fresh.
-                            case BiffRecords.RecordId.ᜄ:
+                            case BiffRecords.RecordId.CodeF004:
                                 reader.ipo = reader.ipm;
                                 reader.ipm = null;
                                 if (reader.ipo == null)
@@ -615,7 +615,7 @@ internal partial class DrawingContainer : IScopeApplier
                             // The record stores left, top, right and bottom. Width and height are
                             // derived as right - left and bottom - top. Example: left 10 and right
                             // 30 give width 20.
-                            case BiffRecords.RecordId.ᜉ:
+                            case BiffRecords.RecordId.CodeF009:
                                 {
                                     int left = reader.ᜍ();
                                     int top = reader.ᜍ();
@@ -624,18 +624,18 @@ internal partial class DrawingContainer : IScopeApplier
                                     reader.ipo.GetOrCreateGroupAnchor().ᜁ(left, top, width, height);
                                     break;
                                 }
-                            case BiffRecords.RecordId.ᜊ:
+                            case BiffRecords.RecordId.CodeF00A:
                                 DrawingContainer.ShapeImpl.ShapeSerializer.ReadRecord(reader.ipo, reader);
                                 break;
-                            case BiffRecords.RecordId.ᜋ:
-                            case BiffRecords.RecordId.ᜠ:
-                            case BiffRecords.RecordId.ᜡ:
+                            case BiffRecords.RecordId.CodeF00B:
+                            case BiffRecords.RecordId.CodeF0E1:
+                            case BiffRecords.RecordId.CodeF0E2:
                                 {
                                     GradientStopHelpers.PropertyTable.PropertyWriter.ᜀ(reader.ipo._properties, reader, (IScopeApplier)reader.ipo, false);
                                     break;
                                 }
-                            case BiffRecords.RecordId.ᜍ:
-                            case BiffRecords.RecordId.ᜎ:
+                            case BiffRecords.RecordId.CodeF00E:
+                            case BiffRecords.RecordId.CodeF00F:
                                 {
                                     int left = reader.ᜍ();
                                     int top = reader.ᜍ();
@@ -644,13 +644,13 @@ internal partial class DrawingContainer : IScopeApplier
                                     reader.ipo.GetOrCreateGroupAnchor().ᜀ(left, top, width, height);
                                     break;
                                 }
-                            case BiffRecords.RecordId.ᜏ:
+                            case BiffRecords.RecordId.CodeF010:
                                 reader.ipo._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(reader, reader.ipo);
                                 break;
-                            case BiffRecords.RecordId.ᜐ:
-                                reader.ipo._clientData = new BiffRecords.ᜁ(reader);
+                            case BiffRecords.RecordId.CodeF011:
+                                reader.ipo._clientData = new BiffRecords.BlockRecord(reader);
                                 break;
-                            case BiffRecords.RecordId.ᜌ:
+                            case BiffRecords.RecordId.CodeF00D:
                                 ITextBody text = reader.ipo.GetOrCreateText();
                                 ITextBody.TextSerializer.Read(text, reader);
                                 CommentText comment = text as CommentText;
@@ -659,9 +659,9 @@ internal partial class DrawingContainer : IScopeApplier
                                     comment.ᜀ(false);
                                 }
                                 break;
-                            case BiffRecords.RecordId.ᜅ:
-                            case BiffRecords.RecordId.ᜆ:
-                            case BiffRecords.RecordId.ᜇ:
+                            case BiffRecords.RecordId.CodeF005:
+                            case BiffRecords.RecordId.CodeF006:
+                            case BiffRecords.RecordId.CodeF007:
                             // Unknown and listed-but-unhandled ids are skipped by their length, so
                             // unfamiliar records do not stop the read.
                             default:
@@ -687,8 +687,8 @@ internal partial class DrawingContainer : IScopeApplier
                     if (shapes.Count != 0)
                     {
                         reader.ipq().ᜀ(RecordWriter.RecordWriterMode.ᝐ);
-                        reader.ipq(BiffRecords.RecordId.ᜂ, 0);
-                        reader.ipq(BiffRecords.RecordId.ᜈ, 0, shapes.cachedIndex);
+                        reader.ipq(BiffRecords.RecordId.CodeF002, 0);
+                        reader.ipq(BiffRecords.RecordId.CodeF008, 0, shapes.cachedIndex);
                         reader.ᜃ(shapes.cachedTotal);
                         reader.ᜃ(shapes.cachedVersion);
                         reader.ᜋ();

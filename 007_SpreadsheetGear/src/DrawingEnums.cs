@@ -197,18 +197,24 @@ internal enum DirtyFlags
     All = Layout | ᜁ | ᜂ | ᜃ | ᜄ | Content,
 }
 
+/// <summary>
+/// What a chart draws in a step: a layer of the series (their shadows, the series, their data
+/// labels, error bars behind and in front, trendlines and their labels; the same values as the
+/// LayerKind2 the group renderers name them by), or a layer of the axes (Stage0 the axes,
+/// Stage1 the gridlines, Stage2 the titles).
+/// </summary>
 internal enum RenderStage
 {
-    Stage0 = 0,
-    Stage1 = 1,
-    Stage2 = 2,
-    DataLabels = 3,
+    SeriesShadow = 0,
+    Series = 1,
+    DataLabels = 2,
     ErrorBarsBehind = 4,
     ErrorBarsInFront = 5,
-    Series = 6,
-    SeriesShadow = 7,
-    TrendLines = 8,
-    TrendLineLabels = 9,
+    TrendLines = 6,
+    TrendLineLabels = 7,
+    Stage0 = 8,
+    Stage1 = 9,
+    Stage2 = 10,
 }
 
 internal enum AxisOrientation
@@ -377,7 +383,7 @@ internal enum LayerKind2
     Background = 0,
     Series = 1,
     Markers = 2,
-    ᜃ = 3,
+    ᜃ = 1,
     OuterLabels = 4,
     InnerLabels = 5,
     TrendLines = 6,
@@ -387,14 +393,19 @@ internal enum LayerKind2
 [System.Flags]
 internal enum MarkerFlags
 {
+    None = 0,
     ᜀ = 1,
     ᜁ = 2,
     ᜂ = 4,
 }
 
+/// <summary>
+/// Whether a chart pass draws (Render, ᜁ) or only finds the parts of the chart (HitTest).
+/// </summary>
 internal enum PlotMode
 {
-    Render = 0,
+    HitTest = 0,
+    Render = 1,
     ᜁ = 1,
 }
 
@@ -404,14 +415,18 @@ internal enum SmoothingKind
     HighSpeed = 1,
 }
 
+/// <summary>
+/// A step of laying out the legend: measure its entries (Full, ᜀ), size it (Measure, ᜂ),
+/// arrange its entries in its bounds (Arrange, ᜁ).
+/// </summary>
 internal enum ChartPass
 {
     ᜀ = 0,
     ᜁ = 1,
     ᜂ = 2,
-    Full = 3,
-    Measure = 4,
-    Arrange = 5,
+    Full = 0,
+    Measure = 2,
+    Arrange = 1,
 }
 
 [System.Flags]
@@ -424,16 +439,6 @@ internal enum RefreshFlags
 internal enum DrawPass
 {
     Main = 0,
-}
-
-internal enum PointPass
-{
-    Pass0 = 0,
-    Pass1 = 1,
-    Pass2 = 2,
-    Pass3 = 3,
-    Pass4 = 4,
-    Pass5 = 5,
 }
 
 internal enum TextPass

@@ -460,6 +460,8 @@ internal enum Features
   Flag21 = 2097152,
   Flag22 = 4194304,
   Flag23 = 8388608,
+  UpDownBars = Flag13,
+  VaryColors = Flag14,
 }
 
 internal enum Tier

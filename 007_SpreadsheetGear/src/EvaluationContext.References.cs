@@ -176,4 +176,13 @@ internal partial class EvaluationContext
             controlFont = new FontSpec("Tahoma", 160);
         return controlFont;
     }
+
+    /// <summary>
+    /// With the set's "OleDbOpenXmlWorkaround" Experimental option, formulas that refer to other
+    /// workbooks are not written as shared formulas.
+    /// </summary>
+    internal bool RestrictSharedFormulas
+    {
+        get { return workbookSet.OleDbWorkaround; }
+    }
 }

@@ -242,20 +242,20 @@ internal class GdiPainter : TextMetrics
 
 	internal override void ApplyPageSetup(IPageSetup pageSetup)
 	{
-		// Expects a BiffSheet.PageSetupRecord; the settings come from the default printer.
-		Worksheet2.PageSetupRecord psi = pageSetup as Worksheet2.PageSetupRecord;
+		// Expects the worksheet's page setup; the settings come from the default printer.
+		Worksheet2.PageSetupInternals psi = pageSetup as Worksheet2.PageSetupInternals;
 		System.Drawing.Printing.PrintDocument pd = new System.Drawing.Printing.PrintDocument();
 		using(pd)
 		{
 			System.Drawing.Printing.PageSettings pageSettings = pd.DefaultPageSettings;
 			// Landscape maps to 0 and portrait to 1.
-			psi.SetOrientation((SpreadsheetGear.PageOrientation)(pageSettings.Landscape ? 0 : 1));
-			psi.PaperSize = (SpreadsheetGear.PaperSize)pageSettings.PaperSize.Kind;
+			psi.SetPageOrientation((SpreadsheetGear.PageOrientation)(pageSettings.Landscape ? 0 : 1));
+			psi.PaperSizeValue = (SpreadsheetGear.PaperSize)pageSettings.PaperSize.Kind;
 			System.Drawing.Printing.PrinterResolution pr = pageSettings.PrinterResolution;
-			psi.HorizontalResolution = (ushort)pr.X;
+			psi.HorizontalDpiValue = (ushort)pr.X;
 			// The vertical resolution is written only when it differs from the horizontal one.
 			if (pr.X != pr.Y)
-				psi.VerticalResolution = (ushort)pr.Y;
+				psi.VerticalDpiValue = (ushort)pr.Y;
 		}
 	}
 
@@ -310,7 +310,7 @@ internal class GdiPainter : TextMetrics
 	internal void DrawSheet(Worksheet2 data, Drawing.Graphics g, bool min, int ft1)
 	{
 		// The surface must be set before the sheet reads metrics from this painter.
-		this.DrawWithGraphics(data.PendingChange, g, min, ft1);
+		this.DrawWithGraphics(data.get_Workbook(), g, min, ft1);
 		data.ApplyMetrics(this);
 	}
 

@@ -4,11 +4,14 @@
 internal static class NumberFormatState
 {
 	/// <summary>
-	/// Only a format that was set is written; without one the cells keep theirs.
+	/// Only a format that was set is written; without one the cells keep theirs. A chart element
+	/// may instead be linked to (or unlinked from) its source's format.
 	/// </summary>
 	internal class NumberFormatOptions
 	{
 		private string numberFormat;
+		private bool linkedCellSet;
+		private bool linkedCell;
 
 		internal string CommandName()
 		{
@@ -28,6 +31,22 @@ internal static class NumberFormatState
 		internal void SetNumberFormat(string value)
 		{
 			numberFormat = value;
+		}
+
+		internal bool HasLinkedCell()
+		{
+			return linkedCellSet;
+		}
+
+		internal bool GetLinkedCell()
+		{
+			return linkedCell;
+		}
+
+		internal void SetLinkedCell(bool value)
+		{
+			linkedCell = value;
+			linkedCellSet = true;
 		}
 	}
 }

@@ -30,7 +30,7 @@ internal class PaneModel : IShapeHost
 	{
 	}
 
-	private PaneModel(IPaneHost host)
+	internal PaneModel(IPaneHost host)
 	{
 		this.host = host;
 		layout = new CellLayout(this);
@@ -273,6 +273,19 @@ internal class PaneModel : IShapeHost
 			element.RefreshSurfaces(context);
 		}
 		cells.RelayoutAll(context);
+	}
+
+	/// <summary>
+	/// Lays the pane out and draws all of it at once, as a printed page or an image of a range
+	/// shows it: the cells (fills, borders and gridlines, text), headings, outline and the
+	/// sheet's shapes over them.
+	/// </summary>
+	internal void Print(ShapeRenderer renderer)
+	{
+		this.Render(renderer);
+		this.PaintGridlines(renderer);
+		shapes.Prepare(renderer);
+		shapes.Paint(renderer);
 	}
 
 	/// <summary>

@@ -1511,6 +1511,20 @@ internal class CellExtent : UIElement
 		this.SetRight(height);
 	}
 
+	// ---- the bounds under the names the chart and print layouts use ----
+
+	internal CellBounds GetBounds() { return this.GetRect(); }
+	internal void SetBounds(CellBounds bounds) { this.SetBounds(bounds.Left(), bounds.Top(), bounds.Width(), bounds.Height()); }
+	internal void SetBounds(RectF bounds) { this.SetBounds(CellBounds.FromRect(bounds)); }
+	internal int GetLeft() { return this.Left(); }
+	internal int GetTop() { return this.Top(); }
+	internal int GetRight() { return this.Right(); }
+	internal int GetBottom() { return this.Bottom(); }
+	internal int GetWidth() { return this.Width(); }
+	internal int GetHeight() { return this.Height(); }
+	internal void SetHeight(int value) { this.rect.SetHeight(value); }
+	internal bool Contains(int x, int y) { return this.ContainsPoint(x, y); }
+
 	internal void SetRect(CellBounds bounds)
 	{
 		this.rect = bounds;

@@ -581,6 +581,14 @@ internal abstract class TextMetrics
         return (int)Math.Round(Math.Round(value * this.pointsToPixelsY) * this.pixelsToPointsY * 20.00);
     }
 
+    /// <summary>
+    /// A length in points as pixels across.
+    /// </summary>
+    internal float PointsToPixels(double points)
+    {
+        return (float)(points * this.pointsToPixelsX);
+    }
+
     internal int ToPixelSpacing(int value)
     {
         // Twips to pixels: 0.05 is 1/20, the points per twip.

@@ -308,6 +308,25 @@ internal abstract class UIElement
 			{
 				this.Paint(renderer);
 			}
+
+			/// <summary>
+			/// Brackets laying out or drawing the part (the chart renderer's names for the begin
+			/// and end of the element), and takes the renderer's settings before it is drawn.
+			/// </summary>
+			internal void ApplyTransform(ShapeRenderer renderer, bool group) { this.BeginRender(renderer, group); }
+			internal void RestoreTransform(ShapeRenderer renderer, bool group) { this.EndRender(renderer, group); }
+			internal void PrepareStyle(ShapeRenderer renderer) { this.PrepareRender(renderer); }
+
+			/// <summary>
+			/// Lets go of what the renderer holds for the part when the chart drops it.
+			/// </summary>
+			internal void Detach(ShapeRenderer renderer, DetachMode mode)
+			{
+				if (renderer != null)
+				{
+					this.ReleaseResources(renderer, mode == DetachMode.Remove ? LinePaintMode.Erase : LinePaintMode.Recycle);
+				}
+			}
 		}
 	}
 

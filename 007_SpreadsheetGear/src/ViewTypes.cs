@@ -698,3 +698,22 @@ internal abstract class ShapeCommands : Command
         }
     }
 }
+
+/// <summary>
+/// A point or size of a host window in double coordinates.
+/// </summary>
+internal struct Location
+{
+    private double x;
+    private double y;
+
+    internal Location(double x, double y)
+    {
+        this.x = x;
+        this.y = y;
+    }
+
+    internal double X { get { return x; } }
+
+    internal double Y { get { return y; } }
+}

@@ -286,7 +286,15 @@ internal static class WorkbookFile
             {
                 reader.ThrowCorrupt();
             }
-            sheet.ReadRecords(reader);
+            // A chart sheet's substream is its chart's records, read by the sheet's shapes.
+            if (entry.Type == SheetType.Chart)
+            {
+                sheet.WriteBiff(reader);
+            }
+            else
+            {
+                sheet.ReadRecords(reader);
+            }
         }
         FinishSheets(workbook, sheets, activeSheet);
     }

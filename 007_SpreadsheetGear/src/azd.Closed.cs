@@ -87,6 +87,11 @@ Title = Value64,
 AxisLayout = Value128,
 Layout = Value256,
 PlotContent = Value512,
+// What a new plot renderer must do again (ChartElement2 names them so).
+Flag1 = Axes,
+Flag4 = ChartGroups,
+Flag8 = PlotContent,
+Flag10 = SeriesFormats,
 }
 
 [System.Flags]
@@ -970,4 +975,7 @@ Value12,
 Value13,
 Value14,
 Value15,
+None = Value0,
+Gridline = Value14,
+GridlineOverFill = Value15,
 }

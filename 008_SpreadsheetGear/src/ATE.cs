@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
+using ShapeWrapper = ChartElementLayout;
 
 internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartElement
 {
@@ -82,7 +83,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 
 	internal void UpdateLegend(ILegend legend)
 	{
-		this.entries.Load(this.GetChartArea().ᜂ(true));
+		this.entries.Load(this.GetChartArea().SeriesList);
 	}
 
 	internal void ApplyLayout(RefreshContext context, ChartPass pass)
@@ -92,14 +93,14 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 		switch (pass)
 		{
 		case ChartPass.ᜀ:
-			this.GetChartArea().ᜂ(true);
+			this.UpdateLegend(this.GetLegend());
 			this.entries.Layout(context);
 			break;
 		case ChartPass.ᜁ:
 			// Under the same check that makes Layout measure against the shape's own bounds,
 			// entries are always spread over a grid of cells. The mode picked by the sizing pass
 			// is then ignored.
-			if (!this.GetChartOptions().ᜏ().kam())
+			if (!this.GetChartOptions().Layout.kam())
 			{
 				this.groupingMode = GroupingMode.ᜃ;
 			}
@@ -119,7 +120,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 			int height = context.jow();
 			if (width > 0 && height > 0)
 			{
-				if (this.GetChartOptions().ᜎ())
+				if (IsVertical(this.GetLegend()))
 				{
 					// Vertical legend: one column of slots, cut to as many rows as fit. With
 					// height 400 and slotHeight 30, 13 rows fit, so 20 entries give a height of
@@ -207,22 +208,31 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 		}
 	}
 
+	/// <summary>
+	/// A legend at the left, right or corner lists its entries one under another.
+	/// </summary>
+	private static bool IsVertical(ILegend legend)
+	{
+		LegendPosition position = legend.Position;
+		return position == LegendPosition.Left || position == LegendPosition.Right || position == LegendPosition.Corner;
+	}
+
 	internal void SetPlotBounds(RectF rect)
 	{
 		this.bounds = CellBounds.ᜀ(rect);
 	}
 
-	ItemKind IChartElement.ᜀ()
+	ItemKind IChartElement.Kind()
 	{
 		return ItemKind.Item16;
 	}
 
-	void IChartElement.ᜀ(IDrawTarget target)
+	void IChartElement.AddOutline(IDrawTarget target)
 	{
 		target.ᜀ(this.bounds, DrawMode.ᜉ);
 	}
 
-	bool IChartElement.ᜀ(int x, int y)
+	bool IChartElement.HitTest(int x, int y)
 	{
 		return this.bounds.ᜀ(x, y);
 	}
@@ -235,9 +245,9 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 
 		private readonly LineRenderer symbol;
 
-		private ᥒ.ᜂ.ᜀ series;
+		private ChartSeriesView series;
 
-		private ᤏ seriesType;
+		private SeriesKind seriesType;
 
 		private CellBounds bounds;
 
@@ -248,12 +258,12 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 			this.symbol = new LineRenderer(this);
 		}
 
-		internal ᥒ.ᜂ.ᜀ GetSeries()
+		internal ChartSeriesView GetSeries()
 		{
 			return this.series;
 		}
 
-		internal ᤏ GetSeriesType()
+		internal SeriesKind GetSeriesType()
 		{
 			return this.seriesType;
 		}
@@ -283,10 +293,10 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 			return this.bounds.ᜁ();
 		}
 
-		internal void SetSeries(ᥒ.ᜂ.ᜀ value)
+		internal void SetSeries(ChartSeriesView value)
 		{
 			this.series = value;
-			this.seriesType = this.series.kmc().ᜈ();
+			this.seriesType = this.series.GetChartGroup().GetSeriesKind();
 		}
 
 		internal void Render(RefreshContext context)
@@ -330,7 +340,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 				this.owner = owner;
 			}
 
-			internal ᥒ.ᜂ.ᜀ GetSeries()
+			internal ChartSeriesView GetSeries()
 			{
 				return this.owner.GetSeries();
 			}
@@ -349,22 +359,22 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 					return;
 				}
 				ShapeRenderer shapeStyle = context.ᜆ();
-				ᤍ seriesView = this.GetSeries().kmc();
-				IChartFormat format = seriesView.ᜊ();
-				ᤏ seriesType = this.owner.GetSeriesType();
+				ChartSeriesFormat seriesView = this.GetSeries().SeriesFormat;
+				IChartFormat format = seriesView.Fill;
+				SeriesKind seriesType = this.owner.GetSeriesType();
 				// Line-style series get a 1.5-wide horizontal stroke through the middle of the
 				// marker rect. The coordinates are the two ends of that segment.
-				if (seriesType == ᤏ.ᜃ || seriesType == ᤏ.ᜅ)
+				if (seriesType == SeriesKind.Line || seriesType == SeriesKind.Scatter)
 				{
-					LineFormat pen = context.ᜀ(format.Line, 1.5f, DashStyle.ᜂ, LineKind.Line0);
+					LineFormat pen = context.ᜀ(format.Line, 1.5f, ArrowKind.Flat, LineKind.Line0);
 					int left = this.symbolBounds.ᜀ();
 					int right = this.symbolBounds.ᜅ();
 					int middle = (this.symbolBounds.ᜁ() + this.symbolBounds.ᜇ()) / 2;
 					shapeStyle.DrawArc(pen, left, middle, right, middle);
-					if (seriesType == ᤏ.ᜃ)
+					if (seriesType == SeriesKind.Line || seriesType == SeriesKind.Scatter)
 					{
-						ᤍ.awv markerView = seriesView.ᜋ();
-						MarkerStyle markerStyle = markerView.kfp();
+						ChartSeriesFormat.MarkerFormat markerView = seriesView.Marker;
+						MarkerStyle markerStyle = markerView.GetSettings().Style;
 						if ((int)markerStyle != 0)
 						{
 							int center = (this.symbolBounds.ᜀ() + this.symbolBounds.ᜅ()) / 2;
@@ -373,9 +383,9 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 							int size = Math.Min(this.symbolBounds.ᜃ(), context.ᜑ());
 							Marker marker = Marker.Empty;
 							marker.Set(center, middle, size, markerStyle, 0, MarkerFlags.ᜀ);
-							IChartFormat markerFormat = markerView.ᜍ();
+							IChartFormat markerFormat = markerView.FillLineFormat;
 							ChartItem canvas = context.ᜀ(markerFormat.Fill, marker.GetBounds(), false, false, false);
-							LineFormat markerPen = context.ᜀ(markerFormat.Line, 2f, DashStyle.ᜂ, LineKind.Line0);
+							LineFormat markerPen = context.ᜀ(markerFormat.Line, 2f, ArrowKind.Flat, LineKind.Line0);
 							marker.Paint(shapeStyle, canvas, markerPen);
 						}
 					}
@@ -384,7 +394,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 				{
 					// Any other series type gets a filled, bordered rect as its sample.
 					ChartItem canvas = context.ᜀ(format, this.symbolBounds);
-					LineFormat pen = context.ᜀ(format.Line, 2f, DashStyle.ᜂ, LineKind.Line0);
+					LineFormat pen = context.ᜀ(format.Line, 2f, ArrowKind.Flat, LineKind.Line0);
 					shapeStyle.FillOutlinedRect(canvas, pen, this.symbolBounds);
 				}
 			}
@@ -403,7 +413,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 				return (ElementKind)23;
 			}
 
-			protected override ItemKind GetPaintKind()
+			protected override ItemKind GetItemKind()
 			{
 				return ItemKind.Item17;
 			}
@@ -454,17 +464,17 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 				return this.hasOverflow;
 			}
 
-			internal void Load(ᥒ.ᜂ.ᜀ.baf source)
+			internal void Load(ChartSeriesView.Collection source)
 			{
-				// Cleared first, so reloading never duplicates entries. Series for which ᜁ() is
-				// true are left out.
+				// Cleared first, so reloading never duplicates entries. Series not plotted in a
+				// chart group are left out.
 				this.entries.Clear();
-				List<ᥒ.ᜂ.ᜀ> list = source.ᜂ();
+				ChartSeriesView.Collection list = source;
 				int count = list.Count;
 				for (int i = 0; i < count; i++)
 				{
-					ᥒ.ᜂ.ᜀ series = list[i];
-					if (!series.ᜁ())
+					ChartSeriesView series = list.At(i);
+					if (series.GetChartGroup() != null)
 					{
 						SeriesRenderer entry = new SeriesRenderer(this);
 						entry.SetSeries(series);
@@ -476,7 +486,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 			internal void Layout(RefreshContext context)
 			{
 				LegendWrapper legendWrapper = this.owner.GetChartOptions();
-				ShapeWrapper shape = legendWrapper.ᜏ();
+				ShapeWrapper shape = legendWrapper.Layout;
 				ChartRenderer chartRenderer = this.owner.GetChartGroup();
 				ShapeRenderer shapeStyle = context.ᜆ();
 				TextMetrics metrics = context.ᜅ();
@@ -488,20 +498,20 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 				for (int i = 0; i < count; i++)
 				{
 					SeriesRenderer entry = this.entries[i];
-					ᥒ.ᜂ.ᜀ series = entry.GetSeries();
-					IFont font = series.ᜅ().jtz();
-					string text = series.ᜄ();
+					ChartSeriesView series = entry.GetSeries();
+					IFont font = this.owner.GetLegend().Font;
+					string text = ((ISeries)series).Name;
 					BodyRenderer label = entry.label;
 					label.ᜀ(font, text, 0, TextPass.ᜂ | TextPass.ᜆ);
 					label.ᜀ(HAlign.Left);
 					int extent = (int)shapeStyle.MeasureShape(label);
 					maxTextWidth = Math.Max(maxTextWidth, extent);
-					ᤏ seriesType = entry.GetSeriesType();
-					if (seriesType == ᤏ.ᜃ || seriesType == ᤏ.ᜅ)
+					SeriesKind seriesType = entry.GetSeriesType();
+					if (seriesType == SeriesKind.Line || seriesType == SeriesKind.Scatter)
 					{
 						// One line-style series for which this check fails is enough to switch
 						// every entry to the fixed-width symbol layout.
-						this.hasOverflow |= !series.kmc().UpperCase().juz();
+						this.hasOverflow |= !series.SeriesFormat.Marker.HasMarker;
 					}
 				}
 				int symbolWidth;
@@ -521,7 +531,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 				{
 					int width = context.jox();
 					int height = context.jow();
-					if (legendWrapper.ᜎ())
+					if (IsVertical(this.owner.GetLegend()))
 					{
 						// A vertical legend gets 36% of the width and all of the height; a
 						// horizontal one gets all of the width and half the height. With width
@@ -1036,11 +1046,11 @@ internal struct Marker
 			bool isLineLayer = context.ᜡ() == LayerKind2.ᜃ;
 			ShapeRenderer shapeStyle = context.ᜆ();
 			int count = this.GetCount();
-			ChartSeriesView.azj.azl.azm seriesView = this.owner.SeriesLayout().ᜏ();
-			ᤍ seriesFormat = seriesView.ᜯ();
-			IChartFormat format = seriesView.ᜮ();
+			ChartSeriesView.PointCollection seriesView = this.owner.SeriesOptions;
+			ChartSeriesFormat seriesFormat = this.owner.SeriesDefinition.SeriesFormat;
+			IChartFormat format = seriesFormat.Fill;
 			ILineFormat line = format.Line;
-			LineFormat linePen = context.ᜀ(line, 1584f, DashStyle.ᜀ, LineKind.Line2);
+			LineFormat linePen = context.ᜀ(line, 1584f, ArrowKind.Round, LineKind.Line2);
 			if (this.IsFilledSpan() && isLineLayer && count > 1)
 			{
 				List<IntPoint> points = context.ᜁ(0, count);
@@ -1054,11 +1064,11 @@ internal struct Marker
 					{
 						LineFormat pen;
 						// A per-point format overrides the series line for that segment.
-						IChartFormat pointFormat = seriesView.ᜁ(marker.GetIndex(), false, true, false);
+						IChartFormat pointFormat = seriesView.GetPointFormat(marker.GetIndex());
 						if (pointFormat != null)
 						{
 							ILineFormat pointLine = pointFormat.Line;
-							pen = context.ᜀ(pointLine, 1584f, DashStyle.ᜀ, LineKind.Line2);
+							pen = context.ᜀ(pointLine, 1584f, ArrowKind.Round, LineKind.Line2);
 						}
 						else
 						{
@@ -1093,7 +1103,7 @@ internal struct Marker
 						Marker marker = this.markers[j];
 						if (marker.IsDrawn())
 						{
-							IChartFormat pointFormat = seriesView.ᜁ(marker.GetIndex(), true, false, false);
+							IChartFormat pointFormat = seriesView.GetPointFormat(marker.GetIndex());
 							IFillFormat fillFormat;
 							ILineFormat lineFormat;
 							if (pointFormat != null)
@@ -1120,7 +1130,7 @@ internal struct Marker
 					return;
 				}
 				context.ᜥ();
-				ChartFormatView defaultView = seriesFormat.ᜋ().ᜍ();
+				IChartFormat defaultView = seriesFormat.Marker.FillLineFormat;
 				IFillFormat defaultFill = ((IChartFormat)defaultView).Fill;
 				ILineFormat defaultLine = ((IChartFormat)defaultView).Line;
 				for (int k = 0; k < count; k++)
@@ -1130,10 +1140,10 @@ internal struct Marker
 					{
 						IFillFormat fillFormat;
 						ILineFormat lineFormat;
-						ᤍ pointView = seriesView.ᜀ(marker.GetIndex(), false, true, true);
+						ChartSeriesFormat.MarkerFormat pointView = seriesView.GetMarker(marker.GetIndex(), false, true, true);
 						if (pointView != null)
 						{
-							ChartFormatView view = pointView.ᜋ().ᜍ();
+							IChartFormat view = pointView.FillLineFormat;
 							fillFormat = ((IChartFormat)view).Fill;
 							lineFormat = ((IChartFormat)view).Line;
 						}

@@ -661,11 +661,11 @@ internal abstract class ChartCommand : Command
 		/// Casts the interface to the concrete axis type. This throws if the axis passed to the
 		/// constructor is a different IAxis implementation.
 		/// </summary>
-		internal global::Axis AxisObject
+		internal AxisAdapter AxisObject
 		{
 			get
 			{
-				return (global::Axis)axis_reference;
+				return (AxisAdapter)axis_reference;
 			}
 		}
 
@@ -823,7 +823,7 @@ internal abstract class ChartCommand : Command
 			if (text != null && text.Length > 0)
 			{
 				axis.HasTitle = true;
-                ((global::Axis.AxisTitleView)axis.AxisTitle).SetText(text);
+                ((AxisAdapter.AxisTitleWrapper)axis.AxisTitle).SetText(text);
 			}
 			else
 				axis.HasTitle = false;
@@ -1376,7 +1376,7 @@ internal abstract class ChartCommand : Command
 			if (text != null && text.Length > 0)
 			{
 				Chart.HasTitle = true;
-                ((ChartObject.ChartTitleView)Chart.ChartTitle).SetText(text);
+                ((ChartTitleView)Chart.ChartTitle).SetText(text);
 			}
 			else
 				Chart.HasTitle = false;
@@ -2103,7 +2103,7 @@ internal abstract class ChartCommand : Command
 				Series.SetValuesFormula(values_formula);
 
 			if (DirtyXValuesFormula)
-				Series.SetXValuesFormula(x_values_formula);
+				Series.SetCategoryFormula(x_values_formula);
 
 			return true;
 		}

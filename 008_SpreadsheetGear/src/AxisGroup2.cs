@@ -172,7 +172,7 @@ internal class AxisGroup2
         /// Builds fresh groups owned by this collection instead of sharing the source's, so
         /// releasing one chart leaves the other intact.
         /// </summary>
-        internal void CopyFrom(AxisGroup2.AxisGroupCollection source, BondFunctions.ឳ context)
+        internal void CopyFrom(AxisGroup2.AxisGroupCollection source, BondFunctions.NodeVisitor context)
 		{
 			groups.Clear();
 			List<AxisGroup2> list = source.groups;
@@ -222,7 +222,7 @@ internal class AxisGroup2
 			Series2.SeriesCollection seriesCollection = Chart().ChartGroupList();
 			for (int i = 0; i < seriesCollection.Count; i++)
 			{
-				switch (seriesCollection.ᜄ()[i].ᜌ())
+				switch (seriesCollection.At(i).GetSeriesKind())
 				{
 				case SeriesKind.ᜁ:
 				case SeriesKind.ᜃ:
@@ -250,7 +250,7 @@ internal class AxisGroup2
 			int count = seriesCollection.Count;
 			for (int i = 0; i < count; i++)
 			{
-				SeriesKind kind = seriesCollection.ᜄ()[i].ᜌ();
+				SeriesKind kind = seriesCollection.At(i).GetSeriesKind();
 				if (kind == SeriesKind.ᜂ || kind == SeriesKind.ᜄ)
 				{
 					flag = true;
@@ -463,7 +463,7 @@ internal class AxisGroup2
     /// </summary>
     internal Series2 Series()
 	{
-		return SeriesCollection().ᜁ(Index());
+		return FirstChartGroup();
 	}
 
     internal AxisSettings.AxisVisibility Visibility()
@@ -505,7 +505,7 @@ internal class AxisGroup2
 		return group != null && group.IsCategory();
 	}
 
-    internal ᥒ.bab GetFormat(bool create)
+    internal Series2 GetFormat(bool create)
 	{
 		return Chart().ᜀ(Index(), create);
 	}
@@ -565,7 +565,7 @@ internal class AxisGroup2
     /// <summary>
     /// The index is copied too, so a copied group keeps its source position.
     /// </summary>
-    internal void CopyFrom(AxisGroup2 source, BondFunctions.ឳ context)
+    internal void CopyFrom(AxisGroup2 source, BondFunctions.NodeVisitor context)
 	{
 		index = source.index;
 		categoryAxis.ᜀ(source.categoryAxis, context);
@@ -621,7 +621,7 @@ internal class AxisGroup2
 			valueAxis.Scaling.ᢺ(series);
 			seriesAxis.Scaling.ᢺ(series);
 			// Series kind ᜅ also switches on state ᜁ for the category axis.
-			if (series.ᜌ() == SeriesKind.ᜅ)
+			if (series.GetSeriesKind() == SeriesKind.ᜅ)
 			{
 				categoryAxis.ᜀ(AxisState.ᜁ, true);
 			}

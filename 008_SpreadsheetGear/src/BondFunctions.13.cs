@@ -51,7 +51,7 @@ internal partial class BondFunctions {
 				BondFunctions.Expression expression = null;
 				BondFunctions.DefinedName entry = ᜐ();
 				record.ᜀ(start_row_index, start_col_index, ref entry.ehi);
-				ᜈ().SetRow(ref entry.ehi);
+				ᜈ().ᜄ(ref entry.ehi);
 				byte[] array = null;
 				if (record.ᜍ() > 0) {
 					if (Sheet.ᜅ()) {

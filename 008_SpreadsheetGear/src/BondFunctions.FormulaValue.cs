@@ -173,6 +173,66 @@ internal partial class BondFunctions
 			this.valueCount += length;
 		}
 
+		internal void AddNumber(double value)
+		{
+			this.AddValue(value);
+		}
+
+		internal void AddEmpty()
+		{
+			this.AddBlank();
+		}
+
+		internal void AddRange(double[] source, int start, int length)
+		{
+			this.AddValues(source, start, length);
+		}
+
+		/// <summary>Leaves count places (as 0) in the list, for values that are not collected.</summary>
+		internal void Skip(int count)
+		{
+			this.EnsureValues(count);
+			Array.Clear(this.values, this.valueCount, count);
+			this.valueCount += count;
+		}
+
+		internal void Skip()
+		{
+			this.Skip(1);
+		}
+
+		/// <summary>A function is collecting, or values are held.</summary>
+		internal bool IsSet()
+		{
+			return this.currentFunction != null || this.valueCount != 0;
+		}
+
+		/// <summary>The length of the list, for Restore.</summary>
+		internal int Position()
+		{
+			return this.valueCount;
+		}
+
+		/// <summary>
+		/// Clears the running totals, the function and the modes, so that formulas calculated
+		/// meanwhile start from a fresh frame; the list is kept (Restore cuts it back).
+		/// </summary>
+		internal void Reset()
+		{
+			this.mean = 0.0;
+			this.sumOfSquares = 0.0;
+			this.count = 0;
+			this.pass = 0;
+			this.currentFunction = null;
+			this.errorMode = FrameStack.ErrorMode.Default;
+			this.mode = FrameStack.FrameKind.Default;
+		}
+
+		internal void Restore(int position)
+		{
+			this.valueCount = position;
+		}
+
 		internal void ᜀ(double[] source, int start, int length)
 		{
 			this.AddValues(source, start, length);

@@ -98,6 +98,12 @@ internal partial class BondFunctions
 			return true;
 		}
 
+		/// <summary>The cells of the area change only together.</summary>
+		internal override bool IsConstantLeaf()
+		{
+			return true;
+		}
+
 		internal override void Attach(CalculationEngine engine)
 		{
 			this.SetFlagsFromChild(engine, this.flags, this.inner);
@@ -127,9 +133,17 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
+			// The formula's relative references are kept from the area's first cell, so it is
+			// evaluated from there; the cell's own place picks the element below.
+			int firstIndex = state.GetFirstIndex();
+			int lastIndex = state.GetLastIndex();
+			state.SetFirstIndex(this.area.FirstRow());
+			state.SetLastIndex(this.area.FirstColumn());
 			bool arrayMode = state.EnterArrayMode();
 			this.inner.PrepareOperand(ref state, result);
 			state.RestoreArrayMode(arrayMode);
+			state.SetFirstIndex(firstIndex);
+			state.SetLastIndex(lastIndex);
 			if (state.HasError())
 			{
 				((NumericResult)result).SetError(state.GetError());

@@ -719,6 +719,25 @@ internal partial class BondFunctions
 		}
 
 		/// <summary>Like ToText, but an error is written by its name instead of being raised.</summary>
+		/// <summary>The value into the running sum (RangeState): a number is added, an error recorded, the rest skipped.</summary>
+		internal void Accumulate(ref CalculationEngine.EvalState state)
+		{
+			if (this.IsNumber())
+			{
+				state.RangeState.Add(this.GetNumber());
+			}
+			else if (this.IsError())
+			{
+				state.SetError(this.GetError());
+			}
+		}
+
+		/// <summary>The value counts among the numbers a sum is divided by (a number).</summary>
+		internal bool Matches(ref CalculationEngine.EvalState state)
+		{
+			return this.IsNumber();
+		}
+
 		internal void FormatTo(ref CodeMap map, ref CharBuffer target)
 		{
 			switch (this.kind)

@@ -102,6 +102,29 @@ internal partial class BondFunctions
 			return this.CompareTo(ref state, value);
 		}
 
+		/// <summary>
+		/// The value of the cell index rows below and columnOffset columns right of the first
+		/// cell, read even beyond the area's bounds (a sum range sized like its criteria range);
+		/// an array gives its element.
+		/// </summary>
+		internal NumericResult GetCell(ref CalculationEngine.EvalState state, int index, int columnOffset)
+		{
+			NumericResult value = new NumericResult();
+			if (this.IsReference())
+			{
+				Operand cell = new Operand();
+				cell.sheet = this.sheet;
+				cell.source = this.source;
+				cell.SetBounds(this.erw + index, this.ers + columnOffset, this.erw + index, this.ers + columnOffset);
+				cell.SetState(this.sheet != null ? RangeState.Cell : RangeState.UnresolvedCell);
+				cell.Dereference(ref state);
+				cell.CopyValueTo(value);
+				return value;
+			}
+			this.CopyElementTo(ref state, index, columnOffset, value);
+			return value;
+		}
+
 		/// <summary>The first cell of a reference to a sheet: false for anything else.</summary>
 		internal bool TryGetCell(out Worksheet2 target, out int row, out int column)
 		{

@@ -192,6 +192,14 @@ internal struct Cell
         return IsAt(row, column);
     }
 
+    /// <summary>
+    /// A reference moved off the sheet's grid, which formula text writes as #REF!.
+    /// </summary>
+    internal bool ᜅ()
+    {
+        return !RangeUtil.IsValidCell(row, column);
+    }
+
     internal int GetRow()
     {
         return row;

@@ -6,7 +6,7 @@ using SpreadsheetGear;
 /// A hyperlink of a worksheet: the cells it covers and where it leads. The sheet keeps its
 /// links in a FormatStore; a link made for a HYPERLINK formula is not kept there.
 /// </summary>
-internal sealed class CellBand : IHyperlink
+internal sealed partial class CellBand : IHyperlink
 {
 	private readonly FormatStore store;
 	private readonly bool stored;
@@ -155,7 +155,7 @@ internal sealed class CellBand : IHyperlink
 	/// <summary>
 	/// The hyperlinks of one worksheet, in the order they were added.
 	/// </summary>
-	internal sealed class FormatStore : IHyperlinks
+	internal sealed partial class FormatStore : IHyperlinks
 	{
 		internal readonly Worksheet2 Sheet;
 		private readonly List<CellBand> links = new List<CellBand>();

@@ -154,9 +154,9 @@ internal struct BorderLine
 		this.edge = edge;
 	}
 
-	internal LineKind Style()
+	internal ThemeIndex Style()
 	{
-		return (LineKind)(int)edge.GetLineKind();
+		return (ThemeIndex)(int)edge.GetLineKind();
 	}
 
 	internal bool IsNoColor()

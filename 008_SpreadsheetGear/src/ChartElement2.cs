@@ -1,3 +1,5 @@
+using SeriesList = SeriesRenderer2.SeriesList;
+using ShapeWrapper = ChartElementLayout;
 /// <summary>
 /// Plot area element that lays out its outer and inner bounds and paints fill, border, layers and
 /// points in a fixed order. Subclasses choose which bounds count as active.
@@ -5,7 +7,7 @@
 internal abstract class ChartElement2 : IChartElement
 {
     private readonly ChartRenderer host;
-    private readonly PlotPointStyler pointStyler;
+    private readonly SeriesList pointStyler;
     private readonly PlotLayerRenderer layerRenderer;
     private CellBounds outerBounds;
     private CellBounds innerBounds;
@@ -17,7 +19,7 @@ internal abstract class ChartElement2 : IChartElement
     {
         return host.GetChart();
     }
-    internal PlotPointStyler PointStyler()
+    internal SeriesList PointStyler()
     {
         return pointStyler;
     }
@@ -50,7 +52,7 @@ internal abstract class ChartElement2 : IChartElement
     internal ChartElement2(ChartRenderer renderer)
     {
         host = renderer;
-        pointStyler = new PlotPointStyler(this);
+        pointStyler = new SeriesList(this);
         layerRenderer = new PlotLayerRenderer(this);
     }
     /// <summary>
@@ -133,7 +135,7 @@ internal abstract class ChartElement2 : IChartElement
             {
                 host.SetShapeBounds(innerShape, inner);
             }
-            pointStyler.Arrange(context);
+            pointStyler.LayoutAll(context);
             // Only Flag8 is cleared here, matching the flag that UpdateBounds sets.
             tracker.ClearDirty(ViewOptions.Flag8);
         }
@@ -168,13 +170,13 @@ internal abstract class ChartElement2 : IChartElement
                 LineFormat pen = context.CreatePen(format);
                 style.DrawBounds(pen, bounds);
             }
-            pointStyler.Render(context, PointPass.Pass2);
-            pointStyler.Render(context, PointPass.Pass4);
+            pointStyler.DrawAll(context, AxisOrientation.Base);
+            pointStyler.DrawAll(context, AxisOrientation.Background);
             layerRenderer.Render(context, RenderStage.Stage0);
-            pointStyler.Render(context, PointPass.Pass3);
-            pointStyler.Render(context, PointPass.Pass1);
-            pointStyler.Render(context, PointPass.Pass0);
-            pointStyler.Render(context, PointPass.Pass5);
+            pointStyler.DrawAll(context, AxisOrientation.Foreground);
+            pointStyler.DrawAll(context, AxisOrientation.BackgroundLabels);
+            pointStyler.DrawAll(context, AxisOrientation.ForegroundLabels);
+            pointStyler.DrawAll(context, AxisOrientation.Overlay);
             layerRenderer.Render(context, RenderStage.Stage2);
         }
     }

@@ -1,3 +1,4 @@
+using ShapeWrapper = ChartElementLayout;
 internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartElement
 {
 	private readonly IChartHost host;
@@ -5,13 +6,13 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	private ChartElement2 plotRenderer;
 	private LegendRenderer legendRenderer;
 	private ChartRenderer.TitleRenderer titleRenderer;
-	private ChartLayout layout;
+	private CellExtent layout;
 	private bool layoutEnabled;
 	internal ChartRenderer(IChartHost A_0)
 	{
 		this.host = A_0;
 		this.refreshContext = new RefreshContext(this);
-		this.layout = new ChartLayout();
+		this.layout = new CellExtent();
 		this.layoutEnabled = true;
 	}
 	internal int GetPlotBottom()
@@ -20,7 +21,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	}
 	internal SpreadsheetGear.Charts.IChart GetChart()
 	{
-		return this.GetChartHost().Chart();
+		return this.GetChartHost().Chart;
 	}
 	internal SpreadsheetGear.Charts.IChartArea GetChartArea()
 	{
@@ -140,7 +141,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	{
 		CellBounds bounds = A_0.GetBounds();
 		this.ClampToPlot(ref bounds);
-		((ChartLayout)A_0).SetBounds(bounds);
+		((CellExtent)A_0).SetBounds(bounds);
 	}
 	internal void ClampToPlot(ref CellBounds A_0)
 	{
@@ -239,7 +240,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		StateMachine state = this.GetAxisContext();
 		if (this.IsLayoutEnabled())
 		{
-			AxisSettings.ChartLayout group = this.GetChartHost().ChartOptions();
+			AxisSettings.ChartLayout group = this.GetChartHost().ChartOptions;
 			if (group != null)
 			{
 				// A change of chart group kind triggers an interaction refresh for the new kind.
@@ -279,7 +280,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	private void UpdateLayout(RefreshContext A_0)
 	{
 		ShapeRenderer style = A_0.Style();
-		TextMetrics metrics = A_0.Metrics();
+		TextMetrics metrics = A_0.Metrics;
 		// The calculation setting is saved here and restored at the end, because the layout steps
 		// below may change it on the shared metrics context.
 		SpreadsheetGear.Calculation savedCalculation = metrics.Workbook().GetCalculation();
@@ -313,7 +314,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		}
 		if (tracker.IsChartGroupsDirty())
 		{
-			this.plotRenderer.PointStyler().Update(chart.ChartGroups);
+			this.plotRenderer.PointStyler().Build(chart.ChartGroups);
 			tracker.ClearDirty(ViewOptions.ChartGroups);
 		}
 		if (tracker.IsSeriesFormatsDirty())
@@ -326,7 +327,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 			this.EnsureLegend(A_0);
 			if (this.HasLegendRenderer())
 			{
-				this.GetLegendRenderer().Update(this.GetChart().Legend);
+				this.GetLegendRenderer().UpdateLegend(this.GetChart().Legend);
 			}
 			tracker.ClearDirty(ViewOptions.LegendEntries);
 		}
@@ -335,7 +336,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 			this.EnsureLegend(A_0);
 			if (this.HasLegendRenderer())
 			{
-				this.GetLegendRenderer().Layout(A_0, ChartPass.Full);
+				this.GetLegendRenderer().ApplyLayout(A_0, ChartPass.Full);
 			}
 			tracker.MarkDirty(ViewOptions.Layout);
 			tracker.ClearDirty(ViewOptions.Legend);
@@ -409,7 +410,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 					titleBounds.SetHeight((float)titleHeight);
 				}
 				this.ClampFloatToPlot(ref titleBounds);
-				((ChartLayout)this.GetTitleRenderer()).SetBounds(titleBounds);
+				((CellExtent)this.GetTitleRenderer()).SetBounds(titleBounds);
 				if (titleReservesSpace)
 				{
 					plotTop = titleBottom + spacing;
@@ -421,9 +422,9 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 				ShapeWrapper key = legend.GetShape();
 				key.Refresh();
 				legendReservesSpace = key.ReservesSpace();
-				this.GetLegendRenderer().Layout(A_0, ChartPass.Measure);
-				int legendWidth = this.GetLegendRenderer().GetPreferredWidth();
-				int legendHeight = this.GetLegendRenderer().GetPreferredHeight();
+				this.GetLegendRenderer().ApplyLayout(A_0, ChartPass.Measure);
+				int legendWidth = this.GetLegendRenderer().GetPlotWidth();
+				int legendHeight = this.GetLegendRenderer().GetPlotHeight();
 				int legendLeft;
 				int legendTop;
 				// A legend that measures empty on either axis gets a zero rectangle at the origin
@@ -509,8 +510,8 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 				// rectangle.
 				this.SetShapeBounds(key, legendBounds);
 				this.ClampFloatToPlot(ref legendBounds);
-				this.GetLegendRenderer().SetBounds(legendBounds);
-				this.GetLegendRenderer().Layout(A_0, ChartPass.Arrange);
+				this.GetLegendRenderer().SetPlotBounds(legendBounds);
+				this.GetLegendRenderer().ApplyLayout(A_0, ChartPass.Arrange);
 			}
 			plotBounds = RectF.FromLTRB((float)plotLeft, (float)plotTop, (float)plotRight, (float)plotBottom);
 			A_0.SetInnerBounds(plotBounds);
@@ -676,11 +677,11 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 			this.RestoreTransform(style, true);
 		}
 	}
-	ItemKind IChartElement.GetItemKind()
+	ItemKind IChartElement.Kind()
 	{
 		return ItemKind.Item3;
 	}
-	void IChartElement.Draw(IDrawTarget A_0)
+	void IChartElement.AddOutline(IDrawTarget A_0)
 	{
 		// The outline is drawn 4 units inside the chart bounds on every side, so a 100 by 80 chart
 		// gets a 92 by 72 outline.
@@ -715,7 +716,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		{
 			return this.GetTitle().Format;
 		}
-		protected override ItemKind GetTitlePartKind()
+		protected override ItemKind GetItemKind()
 		{
 			return ItemKind.Item4;
 		}

@@ -259,6 +259,11 @@ internal struct ColorValue
 	/// The RGB colour in book. Automatic and none resolve to the window text colour for
 	/// foreground uses (text, lines) and to the window colour otherwise.
 	/// </summary>
+	internal Color ᜀ(EvaluationContext book, bool foreground)
+	{
+		return ToColor(book, foreground);
+	}
+
 	internal Color ToColor(EvaluationContext book, bool foreground)
 	{
 		switch (kind)

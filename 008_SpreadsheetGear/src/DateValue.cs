@@ -410,6 +410,11 @@ internal struct DateValue
 		return (timeSer);
 	}
 
+	internal static double ᜀ(long ticks, bool use1904)
+	{
+		return FromTicks(ticks, use1904);
+	}
+
 	internal static int ToDayCount(int year, int month, int day, bool use1904)
 	{
 		return (ComputeDayCount(year, month, day, use1904, false));

@@ -78,7 +78,7 @@ internal class HyperlinkHandler {
     } // OpenHyperlink
 
     internal IHyperlink GetHyperlinkAt(IWorksheet worksheet, int row, int column) {
-        return ((Worksheet2)worksheet).ᜎ(row, column);
+        return HyperlinkLookup.GetLink(worksheet.Cells[row, column]);
     }
 
     internal HyperlinkKind ClassifyHyperlink(IHyperlink hyperlink) {

@@ -21,3 +21,17 @@ internal interface IMenuItem
 }
 
 #endregion
+
+// IRunnable (Start = find, Stop = replace) repeats IDialogManagerFind (010 WorkbookDesigner.Types.cs:
+// FindDialog, ReplaceDialog), the copy that is built; its name is taken by 007 Interfaces.cs IRunnable.
+
+//****************************************************************
+#region internal interface IRunnable
+
+internal interface IRunnable
+{
+	void Start();
+	void Stop();
+}
+
+#endregion

@@ -70,17 +70,6 @@ internal interface ICaptionedWindow : IWindow
 #endregion
 
 //****************************************************************
-#region internal interface IRunnable
-
-internal interface IRunnable
-{
-	void Start();
-	void Stop();
-}
-
-#endregion
-
-//****************************************************************
 #region internal interface IFormControlHost
 
 internal interface IFormControlHost
@@ -123,10 +112,10 @@ internal interface IDocumentView
 
 internal interface INodeCollection
 {
-	System.Collections.Generic.List<INodeCollection> Children { get; set; }
+	System.Collections.Generic.List<ColorEntry> Children { get; set; }
 	string Name { get; set; }
-	INodeCollection Parent { get; }
-	void SetParent(INodeCollection parent);
+	ColorEntry Parent { get; }
+	void SetParent(ColorEntry parent);
 }
 
 #endregion
@@ -169,7 +158,7 @@ internal interface IEditorControl
 	object Context { get; }
 	string Value { get; set; }
 	bool IsDisposed { get; }
-	CommandHost Bounds { get; set; }
+	PanelContext Bounds { get; set; }
 	void Focus();
 	void Resize();
 	void Bind(object sender, ឯ args);

@@ -22,12 +22,12 @@ internal abstract class IntegrationFactory
 	/// <exclude/>
 	internal abstract void Open(SelectionHost host, bool flag, SpreadsheetGear.IWorkbook workbook, out IWorkbookWindow context, out object view);
 	/// <exclude/>
-	internal abstract void Attach(CommandHost commandHost);
+	internal abstract void Attach(PanelContext commandHost);
 	/// <exclude/>
 	internal abstract SheetState GetProxy(ProxySource source);
 
 	/// <exclude/>
-	internal static IntegrationFactory GetFactory(CommandHost commandHost)
+	internal static IntegrationFactory GetFactory(PanelContext commandHost)
 	{
 		System.Exception exc=null;
 		// Double-checked lock: only the first caller attempts the load, and later calls skip the

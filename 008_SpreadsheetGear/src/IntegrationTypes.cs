@@ -59,3 +59,42 @@ internal sealed class ProxySource
 internal sealed class ComponentSource
 {
 }
+
+// The types of window state IWorkbookWindow and IApplicationWindow expose (ViewType/ActiveState,
+// Selection, UpdateState, Helper, GetContext). WorkbookView keeps them in fields; no code of this
+// assembly reads their members.
+
+/// <summary>
+/// A window's view type (IWorkbookWindow.ViewType, IApplicationWindow.ActiveState).
+/// </summary>
+internal sealed class ControlViewType
+{
+}
+
+/// <summary>
+/// A window's selection state (IWorkbookWindow.Selection).
+/// </summary>
+internal sealed class gn
+{
+}
+
+/// <summary>
+/// A window's update state (IWorkbookWindow.UpdateState).
+/// </summary>
+internal sealed class go
+{
+}
+
+/// <summary>
+/// A window's helper (IWorkbookWindow.Helper).
+/// </summary>
+internal sealed class ឌ
+{
+}
+
+/// <summary>
+/// A window's context (IWorkbookWindow.GetContext).
+/// </summary>
+internal sealed class gq
+{
+}

@@ -7,14 +7,14 @@ using SpreadsheetGear.Shapes;
 using FontStyle = System.Drawing.FontStyle;
 
 /// <summary>Abstract base class for page printing.</summary>
-internal abstract class PrintLayoutBase : UIElement.RendererBase
+internal abstract class PrintLayoutBase : UIElement.RendererBase, IPrintArea
 {
     private const double PointFactor = 0.013888888888888888;
 
     private readonly IWorksheet _worksheet;
     private readonly IWorksheetWindowInfo _windowInfo;
     private readonly IPageSetup _pageSetup;
-    private readonly PrintContext _context;
+    private readonly IRangeCursor _context;
     private readonly HeaderFooterPart.HeaderPart _header;
     private readonly HeaderFooterPart.FooterPart _footer;
 
@@ -46,7 +46,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
         IWorksheet worksheet,
         IWorksheetWindowInfo windowInfo,
         IPageSetup pageSetup,
-        PrintContext context)
+        IRangeCursor context)
     {
         _worksheet = worksheet;
         _windowInfo = windowInfo;
@@ -161,14 +161,14 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
             graphics.SetOffset(-_printerOffsetX, -_printerOffsetY, false);
         }
 
-        _header.Render(graphics);
+        _header.Draw(graphics);
         this.BeginSection(graphics, true, HeaderFooterSection.Body);
 
         var morePages = this.RenderPage(graphics);
 
         this.EndSection(graphics, true, HeaderFooterSection.Body);
 
-        _footer.Render(graphics);
+        _footer.Draw(graphics);
 
         if (shiftForPrinter)
         {
@@ -185,9 +185,30 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
         this.Prepare();
     }
 
+    EvaluationContext IPrintArea.GetWorkbook()
+    {
+        return this.ExtendedWorkbook;
+    }
+
+    /// <summary>The zoom the page's text is measured at.</summary>
+    int IPrintArea.GetDpiBase()
+    {
+        return this.Zoom;
+    }
+
+    IWorkbookSet IPrintArea.SheetWrapper
+    {
+        get { return this.SheetWorkbookSet; }
+    }
+
+    IPageSetup IPrintArea.PageSetup
+    {
+        get { return this.PageSetup; }
+    }
+
     private ShapeRenderer DrawingSurface
     {
-        get { return this.Context.GetSurface(); }
+        get { return this.Context.Start; }
     }
 
     /// <summary>True if the page content is shifted by a row or column offset.</summary>
@@ -204,12 +225,12 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
 
     private bool IsCancelled
     {
-        get { return this.Context.IsCancelled(); }
+        get { return this.Context.IsFirst; }
     }
 
     private bool IsPreview
     {
-        get { return this.Context.IsPreview(); }
+        get { return this.Context.IsLast; }
     }
 
     private IPageSetup SourcePageSetup
@@ -217,7 +238,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
         get { return _pageSetup; }
     }
 
-    private PrintContext Context
+    private IRangeCursor Context
     {
         get { return _context; }
     }
@@ -233,7 +254,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
         double width = graphics.OriginX();
         double height = graphics.OriginY();
 
-        this.Context.GetPageBounds(out _printArea, out _printerOffsetX, out _printerOffsetY);
+        this.Context.GetPosition(out _printArea, out _printerOffsetX, out _printerOffsetY);
 
         var pageSetup = this.PageSetup;
 
@@ -303,7 +324,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
     }
 
     /// <summary>Renders a page header or footer with its left, center and right text.</summary>
-    internal abstract class HeaderFooterPart : ChartLayout
+    internal abstract class HeaderFooterPart : CellExtent
     {
         private readonly PrintLayoutBase _owner;
         private readonly CenterableCell.UiElementCollection _elements;
@@ -334,7 +355,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
             get { return _owner; }
         }
 
-        internal override void Render(ShapeRenderer graphics)
+        internal override void Draw(ShapeRenderer graphics)
         {
             this.Owner.BeginSection(graphics, true, this.Section);
 
@@ -413,7 +434,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
                             switch (code)
                             {
                                 case 'P':
-                                    var pageNumber = this.Owner.Context.CurrentPage();
+                                    var pageNumber = this.Owner.Context.RowIndex;
 
                                     // The &P code may carry a signed offset such as "&P+2", which
                                     // adds 2 to the current page number. A sign with no digit
@@ -508,7 +529,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
                                     continue;
 
                                 case 'N':
-                                    builder.Append(this.Owner.Context.PageTotal());
+                                    builder.Append(this.Owner.Context.ColumnIndex);
 
                                     continue;
 
@@ -588,7 +609,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
                         item.SetVerticalAlignment(verticalAlign);
                         item.SetText(builder.ToString());
                         item.SetFont(fontName, fontSize, fontStyle, Colors.Black);
-                        ((ChartLayout)item).SetBounds(this.GetBounds());
+                        ((CellExtent)item).SetBounds(this.GetBounds());
                         item.Measure(graphics);
                         item.ProcessCommand(graphics);
                     }
@@ -678,8 +699,8 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
     {
         private readonly IChart _chart;
 
-        internal ChartPage(IChart chart, PrintContext context)
-            : base(((ChartObject)chart).GetWorksheet(), ((ChartObject)chart).GetWorksheet().GetWindowInfo(), chart.PageSetup, context)
+        internal ChartPage(IChart chart, IRangeCursor context)
+            : base(((AxisSettings)chart).GetWorksheet(), ((IWorksheet)((AxisSettings)chart).GetWorksheet()).WindowInfo, chart.PageSetup, context)
         {
             _chart = chart;
         }
@@ -696,7 +717,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
             var chartArea = this.ChartImpl.GetChartArea();
             var renderer = new ChartRenderer(this);
 
-            renderer.GetChangeTracker().Mark(ViewOptions.AllOptions);
+            renderer.GetChangeTracker().MarkDirty(ViewOptions.AllOptions);
 
             var widthPoints = chartArea.GetWidth();
             var heightPoints = chartArea.GetHeight();
@@ -713,13 +734,13 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
 
             // The chart is scaled to fit the page, and the fit ratio becomes a temporary zoom. The
             // original zoom is restored after drawing and the layout is invalidated again.
-            var zoom = (int)(graphics.Scale() / ratio);
+            var zoom = (int)(graphics.ZoomPercent() / ratio);
             var previousZoom = _zoom;
 
             if (zoom != _zoom)
             {
                 _zoom = zoom;
-                base.Context.InvalidateLayout();
+                base.Context.Advance();
             }
 
             // The fitted chart's x and y are stored as the page offset so the surface shift
@@ -734,7 +755,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
                 graphics.SetOffset(this.CurrentRow, this.CurrentColumn, false);
             }
 
-            this.Render(graphics);
+            this.Render(graphics, LinePaintMode.Solid);
             renderer.RenderFrame(graphics);
 
             if (this.HasPageOffset)
@@ -745,7 +766,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
             if (previousZoom != _zoom)
             {
                 _zoom = previousZoom;
-                base.Context.InvalidateLayout();
+                base.Context.Advance();
             }
 
             return false;
@@ -760,9 +781,9 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
             get { return _chart; }
         }
 
-        private ChartObject ChartImpl
+        private AxisSettings ChartImpl
         {
-            get { return (ChartObject)this.Chart; }
+            get { return (AxisSettings)this.Chart; }
         }
 
         /// <summary>Scales the source size to fit the target area and centers it there.</summary>
@@ -816,7 +837,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
             get { return this.Chart; }
         }
 
-        ChartObject.ChartGroupWrapper IChartHost.ChartOptions
+        AxisSettings.ChartLayout IChartHost.ChartOptions
         {
             get { return null; }
         }
@@ -856,7 +877,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
 
         internal RangePrinter(
             IRange range,
-            PrintContext context,
+            IRangeCursor context,
             bool fromOrigin)
             : base(range.Worksheet, range.Worksheet.WindowInfo, range.Worksheet.PageSetup, context)
         {
@@ -1179,7 +1200,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
                 _zoom = minZoom + 1 == maxZoom ? maxZoom : (minZoom + maxZoom) / 2;
                 // The cached layout was built at the old zoom and must be rebuilt before the next
                 // measuring pass.
-                base.Context.InvalidateLayout();
+                base.Context.Advance();
             }
 
             // The total assumes every column band has the same number of pages down as the last
@@ -1265,7 +1286,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
                 graphics.SetOffset(this.CurrentRow, this.CurrentColumn, false);
             }
 
-            this.Render(graphics);
+            this.Render(graphics, LinePaintMode.Solid);
 
             if (titleRowCount != 0)
             {
@@ -1403,7 +1424,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
             int headingHeight)
         {
             this.SelectArea(area, bounds, headingWidth, headingHeight);
-            this.CurrentSlot.Render(graphics);
+            this.CurrentSlot.Print(graphics);
         }
 
         TextMetrics IPaneHost.AcquireDrawContext()
@@ -1492,7 +1513,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
                     {
                         // The 16384 is passed as the search limit, which is the sheet's column
                         // count, so a missing break falls back to the range's last column.
-                        return Math.Min(((Worksheet2)this.Worksheet).GetColumnBreaks().NextBreak(_column, 16384) - 1, _printRange.LastColumn());
+                        return Math.Min(((Worksheet2)this.Worksheet).GetColumnBreaks().FindNextBreak(_column, 16384) - 1, _printRange.LastColumn());
                     }
 
                     return _printRange.LastColumn();
@@ -1511,7 +1532,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase
                     // not being fitted, and 1048576 is the sheet's row count.
                     if (!this.PageSetup.FitToPages || this.PageSetup.FitToPagesTall == 0)
                     {
-                        return Math.Min(((Worksheet2)this.Worksheet).GetRowBreaks().NextBreak(_row, 1048576) - 1, _printRange.LastRow());
+                        return Math.Min(((Worksheet2)this.Worksheet).GetRowBreaks().FindNextBreak(_row, 1048576) - 1, _printRange.LastRow());
                     }
 
                     return _printRange.LastRow();

@@ -6,7 +6,7 @@ using SpreadsheetGear.Advanced.Cells;
 /// <summary>
 /// A few helpful extensions to the SpreadsheetGear .Net API
 /// </summary>
-internal class RangeHelpers : HelperBase {
+internal class RangeHelpers : ColorIndexes {
 
 	internal static string StripSheetPrefix(SpreadsheetGear.IName n) {
 		string name = n.Name;

@@ -260,14 +260,14 @@ internal static class MetricsProvider
 		RangeUtil.ValidateColumn(column);
 	}
 
-	internal static void ᜊ(int row)
-	{
-		RangeUtil.ValidateRow(row);
-	}
-
-	internal static void ᜇ(int column)
+	internal static void ᜊ(int column)
 	{
 		RangeUtil.ValidateColumn(column);
+	}
+
+	internal static void ᜇ(int row)
+	{
+		RangeUtil.ValidateRow(row);
 	}
 
 	internal static void CheckCell(int row, int column)

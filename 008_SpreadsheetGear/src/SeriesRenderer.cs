@@ -8,12 +8,19 @@ using DataModel = ChartModel.DataModel;
 using ErrorBarModel = ChartModel.SeriesModel.ErrorBarModel;
 using ErrorBarModelList = ChartModel.SeriesModel.ErrorBarModel.ErrorBarModelList;
 using PlotValueList = PlotValue.PlotValueList;
-using PointCollection = ChartSeriesView.LayoutView.PointView.PointCollection;
-using PointView = ChartSeriesView.LayoutView.PointView;
+using PointCollection = ChartSeriesView.PointCollection;
+using PointView = ChartSeriesView.PointView;
 using SeriesModel = ChartModel.SeriesModel;
 using SeriesModelList = ChartModel.SeriesModel.SeriesModelList;
 using TrendLineModel = ChartModel.SeriesModel.TrendLineModel;
 using TrendLineModelList = ChartModel.SeriesModel.TrendLineModel.TrendLineModelList;
+using ChartGroupRenderer = SeriesRenderer2;
+using DataLabelCollection = SeriesRenderer.DataLabel.DataLabelCollection;
+using ErrorBarCollection = SeriesRenderer.ErrorBar.ErrorBarCollection;
+using LabelText = ChartText;
+using MarkerFormat = ChartSeriesFormat.MarkerFormat;
+using ShapeWrapper = ChartElementLayout;
+using TrendLineCollection = SeriesRenderer.TrendLine.TrendLineCollection;
 
 /// <summary>
 /// Abstract base class for the objects that render one chart series.
@@ -48,7 +55,7 @@ internal abstract class SeriesRenderer
 
 	internal ChartRenderer PlotArea
 	{
-		get { return this.ChartStyle.Host; }
+		get { return this.ChartStyle.Host(); }
 	}
 
 	internal DataModel ChartData
@@ -56,9 +63,9 @@ internal abstract class SeriesRenderer
 		get { return _seriesCollection.ChartData; }
 	}
 
-	internal ChartSeriesView.LayoutView SeriesLayout
+	internal ChartSeriesView SeriesLayout
 	{
-		get { return this.SeriesDefinition.Layout; }
+		get { return this.SeriesDefinition; }
 	}
 
 	internal DataLabelCollection DataLabels
@@ -93,7 +100,7 @@ internal abstract class SeriesRenderer
 
 	internal PointCollection SeriesOptions
 	{
-		get { return this.SeriesLayout.Points; }
+		get { return (PointCollection)((ISeries)this.SeriesLayout).Points; }
 	}
 
 	internal int SeriesCount
@@ -580,8 +587,8 @@ internal abstract class SeriesRenderer
 				PlotValueList values = this.DataPoints;
 				PointCollection points = this.SeriesOptions;
 				bool blanksAsZero = this.BlanksAsZero;
-				bool isScatter = chart.IsScatter;
-				bool isBubble = chart.IsBubble;
+				bool isScatter = chart.IsScatter();
+				bool isBubble = chart.IsBubble();
 				bool smooth = view.Smooth;
 				bool hasErrorBars = this.HasErrorBars;
 				int count = values.Count;
@@ -596,7 +603,7 @@ internal abstract class SeriesRenderer
 				int lastY = int.MinValue;
 				int spacing = context.LabelSpacing;
 				MarkerFormat lastMarker = null;
-				MarkerFormat.MarkerSettings defaultSettings = points.DefaultMarker.Settings;
+				MarkerFormat.MarkerSettings defaultSettings = points.DefaultMarker.GetSettings();
 				PointFlags normalFlags, gapFlags, hiddenFlags;
 				// Bubbles are never joined by lines, so every flag stays None. For scatter, a gap
 				// breaks the line only when blanks are not plotted, and hidden points stay
@@ -689,7 +696,7 @@ internal abstract class SeriesRenderer
 								draw = true;
 								MarkerFormat.MarkerSettings settings;
 								if (marker != null)
-									settings = marker.Settings;
+									settings = marker.GetSettings();
 								else
 									settings = defaultSettings;
 								int markerSize = settings.Size;
@@ -794,7 +801,7 @@ internal abstract class SeriesRenderer
 				PlotValueList values = this.DataPoints;
 				PointCollection points = this.SeriesOptions;
 				bool blanksAsZero = this.BlanksAsZero;
-				CellBounds bounds = this.ChartStyle.InnerBounds;
+				CellBounds bounds = this.ChartStyle.InnerBounds();
 				int centerX = (bounds.Left() + bounds.Right()) / 2;
 				int centerY = (bounds.Top() + bounds.Bottom()) / 2;
 				int radius = ArrayCopy.Abs(centerX - bounds.Left());
@@ -978,7 +985,7 @@ internal abstract class SeriesRenderer
 					bool closeLoop = count == mapper.CategoryCount;
 					if (closeLoop)
 						count++;
-					MarkerFormat.MarkerSettings defaultSettings = points.DefaultMarker.Settings;
+					MarkerFormat.MarkerSettings defaultSettings = points.DefaultMarker.GetSettings();
 					PointFlags normalFlags = PointFlags.Connected;
 					PointFlags gapFlags = this.BlanksNotPlotted ? PointFlags.None : PointFlags.Connected;
 					PointFlags hiddenFlags = PointFlags.Connected;
@@ -1019,7 +1026,7 @@ internal abstract class SeriesRenderer
 								MarkerFormat marker = points.GetMarker(pointIndex, false, true, true);
 								MarkerFormat.MarkerSettings settings;
 								if (marker != null)
-									settings = marker.Settings;
+									settings = marker.GetSettings();
 								else
 									settings = defaultSettings;
 								int markerSize = settings.Size;
@@ -1172,7 +1179,7 @@ internal abstract class SeriesRenderer
 
 		internal Series2 Chart
 		{
-			get { return this.ChartGroup.Chart; }
+			get { return this.ChartGroup.ChartGroup; }
 		}
 
 		internal ChartGroupRenderer ChartGroup
@@ -1180,9 +1187,9 @@ internal abstract class SeriesRenderer
 			get { return _chartGroup; }
 		}
 
-		internal ChartTypeKind ChartKind
+		internal GroupKind ChartKind
 		{
-			get { return this.ChartGroup.Kind; }
+			get { return this.ChartGroup.ChartKind; }
 		}
 
 		internal DataModel ChartData
@@ -1202,7 +1209,7 @@ internal abstract class SeriesRenderer
 
 		internal ChartElement2 ChartStyle
 		{
-			get { return this.ChartGroup.PlotElement; }
+			get { return this.ChartGroup.Chart; }
 		}
 
 		internal bool HasOuterLabels
@@ -1226,16 +1233,16 @@ internal abstract class SeriesRenderer
 			_hasOuterLabels = _hasInnerLabels = false;
 			_hasTrendLines = false;
 			bool firstSeriesOnly = false;
-			ChartTypeKind kind = this.ChartKind;
+			GroupKind kind = this.ChartKind;
 			// Pie charts render only the first series; the loop stops after loading it.
-			if (kind == ChartTypeKind.Pie || kind == ChartTypeKind.Pie3D)
+			if (kind == GroupKind.Pie || kind == GroupKind.Pie3d)
 				firstSeriesOnly = true;
 			SeriesModelList seriesList = this.ChartData.Series;
 			int count = seriesList.Count;
 			for (int index = 0; index < count; index++)
 			{
 				SeriesModel seriesData = seriesList[index];
-				SeriesRenderer renderer = this.ChartGroup.CreateSeriesRenderer();
+				SeriesRenderer renderer = this.ChartGroup.CreateRenderer();
 				renderer.Load(seriesData);
 				// Stage flags across all series. Behind-stage bars set the outer flag and in-front
 				// bars set the inner flag (see ErrorBarCollection.Load), regardless of plus or
@@ -1260,6 +1267,14 @@ internal abstract class SeriesRenderer
 			int count = _renderers.Count;
 			for (int index = 0; index < count; index++)
 				_renderers[index].Prepare(context);
+		}
+
+		/// <summary>
+		/// The group renderers name the stages by their series layer; the values are the same.
+		/// </summary>
+		internal void RenderPhase(RefreshContext context, LayerKind2 layer)
+		{
+			this.RenderPhase(context, (RenderStage)layer);
 		}
 
 		internal void RenderPhase(RefreshContext context, RenderStage stage)
@@ -1410,7 +1425,7 @@ internal abstract class SeriesRenderer
 						}
 						else
 						{
-							IFont font = textInfo.GetFont();
+							IFont font = textInfo.Font;
 							label.SetText(canvas, font, text, orientation, maxWidth, maxHeight, TextPass.DataLabel);
 							if (!textColor.IsEmpty)
 								label.SetTextColor(textColor);
@@ -1505,7 +1520,7 @@ internal abstract class SeriesRenderer
 		private void Load(ErrorBarModel model)
 		{
 			_model = model;
-			switch (_model.View.Direction)
+			switch (_model.Kind)
 			{
 				case ErrorBarKind.YPlus:
 				case ErrorBarKind.YMinus:
@@ -1808,7 +1823,7 @@ internal abstract class SeriesRenderer
 					int minPixel = _xAxis.ToPixel(minX);
 					int span = Math.Abs(_xAxis.ToPixel(maxX) - minPixel);
 					int pixels = Math.Max(0, span);
-					if (canvas.OriginX <= 144f)
+					if (canvas.OriginX() <= 144f)
 						pointCount = pixels;
 					else
 						pointCount = (int)metrics.ToPointSize(pixels);
@@ -1860,8 +1875,8 @@ internal abstract class SeriesRenderer
 								if (_label == null)
 									_label = new TrendLineLabel(this);
 								_label.SetPoint(labelView);
-								IFont font = textInfo.GetFont();
-								CellBounds bounds = plot.InnerBounds;
+								IFont font = textInfo.Font;
+								CellBounds bounds = plot.InnerBounds();
 								int top = bounds.Top();
 								int maxWidth = bounds.Width();
 								int maxHeight = bounds.Height();
@@ -1934,7 +1949,7 @@ internal abstract class SeriesRenderer
 			if (this.HasLine)
 			{
 				ShapeRenderer canvas = context.Canvas;
-				LineFormat pen = context.CreatePen(this.View.Format.Line, 1584f, DashStyle.Solid, LineKind.Line2);
+				LineFormat pen = context.CreatePen(this.View.Format.Line, 1584f, ArrowKind.Round, LineKind.Line2);
 				canvas.DrawCurve(pen, _polyline);
 			}
 		}

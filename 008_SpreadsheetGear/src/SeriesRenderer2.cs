@@ -34,12 +34,30 @@ internal abstract class SeriesRenderer2
     internal Series2 ChartGroup { get { return _fcg; } }
     internal SeriesKind SeriesType { get { return _ct; } }
     internal GroupKind ChartKind { get { return _passType; } }
-    internal SeriesFormats.SeriesFormat Format { get { return ChartGroup.GetFormat(true); } }
+    internal SeriesFormats.SeriesFormat Format { get { return new SeriesFormats.SeriesFormat(ChartGroup, Data); } }
     internal bool HasDropLines { get { return _cmbDropLines != null; } }
     internal bool HasHiLoLines { get { return _cmbHighLowLines != null; } }
     internal bool HasUpDownBars { get { return _cmbUpBars != null && _cmbDownBars != null; } }
     internal ChartElement2 Chart { get { return _group.ChartHost; } }
     internal SeriesRenderer.SeriesCollection RenderState { get { return _pgpps; } }
+
+    /// <summary>
+    /// The plotted data of the group, read from its series when first asked for and again when
+    /// the series change.
+    /// </summary>
+    internal ChartModel.DataModel Data
+    {
+        get
+        {
+            if (_data == null)
+                _data = new ChartModel.DataModel(_fcg);
+            return _data;
+        }
+    }
+
+    internal void ReloadData() { _data = null; }
+
+    private ChartModel.DataModel _data;
     internal virtual bool IsScatterLike { get { return false; } }
 
     /// <summary>
@@ -67,11 +85,11 @@ internal abstract class SeriesRenderer2
             if (phase == AxisOrientation.Base)
             {
                 ShapeRenderer graphics = crgp.Graphics();
-                CellBounds bounds = Chart.InnerBounds;
+                CellBounds bounds = Chart.InnerBounds();
                 CenterableCell fsp = new CenterableCell();
                 fsp.SetFontNoException("Calibri", 10f, FontStyle.Regular, SpreadsheetGear.SystemColors.WindowText);
                 fsp.SetText(error_msg);
-                ((ChartLayout)fsp).SetBounds(bounds);
+                ((CellExtent)fsp).SetBounds(bounds);
                 fsp.Measure(graphics);
                 fsp.Render(graphics);
             }
@@ -616,7 +634,7 @@ internal abstract class SeriesRenderer2
 
         internal IChart GetChart()
         {
-            return _element.Chart;
+            return _element.Chart();
         }
 
         internal int Count { get { return _crp.Count; } }
@@ -717,8 +735,22 @@ internal abstract class SeriesRenderer2
         {
             for (int num = _crp.Count, i = 0; i < num; i++)
             {
+                _crp[i].ReloadData();
                 _crp[i].RenderState.LoadSeries();
             }
+        }
+
+        /// <summary>
+        /// A plot of pies is square: the pies are round whatever the plot's shape.
+        /// </summary>
+        internal bool IsSquare()
+        {
+            for (int num = _crp.Count, i = 0; i < num; i++)
+            {
+                if (_crp[i].ChartGroup != null && _crp[i].ChartGroup.IsPie())
+                    return true;
+            }
+            return false;
         }
 
         internal void LayoutAll(RefreshContext crgp)

@@ -16,7 +16,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
         if (this.Type == SpreadsheetGear.SheetType.Chart)
         {
-            this.GetChart().Write(writer, false);
+            this.GetOrCreateChart().Write(writer, false);
             return;
         }
         CalcEngine.CalculationSettings calcOptions = this.Workbook.GetSettings();
@@ -231,7 +231,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         int rowFirstColumn = 1;
         int rowLastColumn = 0;
         CellCursor blanks = default(CellCursor);
-        blanks.Reset(false, 16383);
+        blanks.Initialize(false, 16383);
         // 65536 is the row limit of this format. Rows beyond it are never written.
         for (; row < 65536; row++)
         {
@@ -316,7 +316,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         {
                             format = this.GetCellRecord(row, column);
                             BondFunctions.Operand cellValue = writer.CurrentValue;
-                            columnData.Blocks.Items[cursor.BlockIndex].LoadValue(columnData, row, cellValue, false);
+                            columnData.Blocks.Blocks[cursor.BlockIndex].LoadValue(columnData, row, cellValue, false);
                             if (cursor.Kind == Calculation2.BlockKind.Formula)
                             {
                                 formula.Load(columnData, ref cursor);
@@ -370,7 +370,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                 bool isTable = expression.IsTable();
                                 if (!(isArray | isTable))
                                 {
-                                    BondFunctions.Criteria.TokenBuffer tokens, extra;
+                                    BondFunctions.Criteria.FormulaWriter tokens, extra;
                                     int sharedLastRow, sharedLastColumn;
                                     // This cell lies inside a shared block already claimed by an
                                     // earlier anchor in this column, so it writes only the 0x08
@@ -390,11 +390,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         writer.WriteUInt16(value);
                                         writer.WriteZeros(4);
                                         engine.ComputeCellStyles(formula, false, out tokens, out extra);
-                                        writer.WriteUInt16(tokens.Length());
-                                        writer.WriteBytes(tokens.Data(), 0, tokens.Length());
-                                        if (extra.Length() != 0)
+                                        writer.WriteUInt16(tokens.Position());
+                                        writer.WriteBytes(tokens.Buffer(), 0, tokens.Position());
+                                        if (extra.Position() != 0)
                                         {
-                                            writer.WriteBytes(extra.Data(), 0, extra.Length());
+                                            writer.WriteBytes(extra.Buffer(), 0, extra.Position());
                                         }
                                     }
                                     else
@@ -431,11 +431,11 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                         // tokens, unlike the false used for a formula that is
                                         // written on its own.
                                         engine.ComputeCellStyles(formula, true, out tokens, out extra);
-                                        writer.WriteUInt16(tokens.Length());
-                                        writer.WriteBytes(tokens.Data(), 0, tokens.Length());
-                                        if (extra.Length() != 0)
+                                        writer.WriteUInt16(tokens.Position());
+                                        writer.WriteBytes(tokens.Buffer(), 0, tokens.Position());
+                                        if (extra.Position() != 0)
                                         {
-                                            writer.WriteBytes(extra.Data(), 0, extra.Length());
+                                            writer.WriteBytes(extra.Buffer(), 0, extra.Position());
                                         }
                                     }
                                 }
@@ -488,13 +488,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                 }
                                                 writer.WriteUInt16(value);
                                                 writer.WriteZeros(4);
-                                                BondFunctions.Criteria.TokenBuffer arrayTokens, arrayExtra;
+                                                BondFunctions.Criteria.FormulaWriter arrayTokens, arrayExtra;
                                                 engine.ComputeCellStyles(formula, false, out arrayTokens, out arrayExtra);
-                                                writer.WriteUInt16(arrayTokens.Length());
-                                                writer.WriteBytes(arrayTokens.Data(), 0, arrayTokens.Length());
-                                                if (arrayExtra.Length() != 0)
+                                                writer.WriteUInt16(arrayTokens.Position());
+                                                writer.WriteBytes(arrayTokens.Buffer(), 0, arrayTokens.Position());
+                                                if (arrayExtra.Position() != 0)
                                                 {
-                                                    writer.WriteBytes(arrayExtra.Data(), 0, arrayExtra.Length());
+                                                    writer.WriteBytes(arrayExtra.Buffer(), 0, arrayExtra.Position());
                                                 }
                                             }
                                             else
@@ -504,8 +504,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                 writer.WriteUInt16(range.LastRow());
                                                 writer.WriteByte(range.FirstColumn());
                                                 writer.WriteByte(range.LastColumn());
-                                                BondFunctions.TableFormula table = (BondFunctions.TableFormula)expression;
-                                                Cell input = table.FirstInput();
+                                                BondFunctions.Area3DToken table = (BondFunctions.Area3DToken)expression;
+                                                Cell input = table.FirstCell();
                                                 value = 0;
                                                 if (expression.IsVolatile())
                                                 {
@@ -515,27 +515,27 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                 {
                                                     value |= 2;
                                                 }
-                                                if (table.IsTwoInput())
+                                                if (table.HasSecondCell())
                                                 {
                                                     // 12 sets both the row-input bit (4) and the
                                                     // two-input bit (8). A single-input table gets only
                                                     // 4 when its input is a row input, and 0 otherwise.
                                                     value |= 12;
                                                 }
-                                                else if (table.IsRowInput())
+                                                else if (table.IsRowTable())
                                                 {
                                                     value |= 4;
                                                 }
-                                                if (table.FirstInputDeleted)
+                                                if (table.DeleteFirst)
                                                 {
                                                     value |= 16;
                                                 }
-                                                if (table.SecondInputDeleted)
+                                                if (table.DeleteSecond)
                                                 {
                                                     value |= 32;
                                                 }
                                                 writer.WriteUInt16(value);
-                                                if (!table.FirstInputDeleted)
+                                                if (!table.DeleteFirst)
                                                 {
                                                     writer.WriteUInt16(input.Row());
                                                     writer.WriteUInt16(input.Column());
@@ -547,8 +547,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                                     writer.WriteUInt16(65535);
                                                     writer.WriteUInt16(65535);
                                                 }
-                                                input = table.SecondInput();
-                                                if (!table.SecondInputDeleted)
+                                                input = table.SecondCell();
+                                                if (!table.DeleteSecond)
                                                 {
                                                     writer.WriteUInt16(input.Row());
                                                     writer.WriteUInt16(input.Column());
@@ -934,7 +934,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     private bool ResizeShared2DConstant(Calculation2.CellCalculation formula, int row, int column, int maxRow, out int lastRow, out int lastColumn, SharedFormulaSlot[] slots, int anchorRow, int minCells, int maxCells)
     {
         int index = formula.SharedIndex();
-        Calculation2.SharedEntry[] entries = this.SharedFormulas().Nodes();
+        Calculation2.CellNode[] entries = this.Workbook.GetCellBlocks();
         BondFunctions.Expression expression = entries[index].Expression();
         int entryLastRow = entries[index].LastRow;
         if (!this.Workbook.SharingDisabled)
@@ -946,7 +946,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             {
                 Calculation2 columnData = entries[index].Column;
                 int endRow = row;
-                Calculation2.Block block = columnData.Blocks.Items[slots[column].BlockIndex];
+                Calculation2.Segment block = columnData.Blocks.Blocks[slots[column].BlockIndex];
                 int limit = Math.Min(maxRow, block.LastRow());
                 // The run down the column is capped at maxCells rows. With row 10 and maxCells
                 // 255, limit is at most 264.
@@ -989,7 +989,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     {
                         break;
                     }
-                    block = columnData.Blocks.Items[cursor.BlockIndex];
+                    block = columnData.Blocks.Blocks[cursor.BlockIndex];
                     // The next column's block has to cover every row through endRow. Otherwise the
                     // rectangle would have gaps.
                     if (block.LastRow() < endRow)

@@ -514,14 +514,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
     /// A 320 by 240 chart at the origin is added only when the sheet has no shapes. Otherwise the
     /// first existing shape's chart is returned.
     /// </summary>
-    internal ChartObject GetOrCreateChart()
+    internal AxisSettings GetOrCreateChart()
     {
         DrawingContainer.ShapeImpl.ShapeCollection shapes = GetShapes();
 
         if(ShapeCollection.Count==0)
             shapes.AddChart(0, 0, 320, 240);
 
-        return (ChartObject)shapes[0].Chart;
+        return (AxisSettings)shapes[0].Chart;
     }
 
     internal void MarkConditionalFormats()

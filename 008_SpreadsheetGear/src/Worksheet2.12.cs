@@ -1290,6 +1290,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			{
 				return Ranges.Contains(column, row);
 			}
+
+			/// <summary>
+			/// Whether any cell of area has this validation.
+			/// </summary>
+			internal bool Overlaps(Range2 area)
+			{
+				return Ranges.Intersects(area.FirstColumn(), area.FirstRow(), area.LastColumn(), area.LastRow());
+			}
 		}
 	}
 }

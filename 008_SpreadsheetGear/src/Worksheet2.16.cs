@@ -700,7 +700,7 @@ internal partial class Worksheet2
                       cellMeasurements.MeasureCellContent(columnKind, ref step, format, fontPi, 0, out right, out bottom, true);
                       AutoFilterState autoFilter = sheet.Extension;
                       if (autoFilter != null && autoFilter.HasButton(row, columnFirst))
-                        right += sheet.GetFilterButtonWidth(cellMeasurements, row, columnFirst, true);
+                        right += sheet.GetCellBoxSize(cellMeasurements, row, columnFirst, true);
                       if (right > num3)
                         num3 = right;
                     }

@@ -232,9 +232,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										{
 											if (comment.Visible)
 											{
-												((DrawingContainer.ShapeImpl)comment.Shape).GetClientAnchor().ᜀ(targetRow - comment.ᜂ());
+												((DrawingContainer.ShapeImpl)comment.Shape).GetClientAnchor().ShiftFromRow(targetRow - comment.Row());
 											}
-											comment.ᜁ(targetRow);
+											comment.Row(targetRow);
 											shapesMoved = true;
 										}
 									}
@@ -316,9 +316,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										{
 											if (comment.Visible)
 											{
-												((DrawingContainer.ShapeImpl)comment.Shape).GetClientAnchor().ᜁ(targetColumn - comment.ᜁ());
+												((DrawingContainer.ShapeImpl)comment.Shape).GetClientAnchor().ShiftFromColumn(targetColumn - comment.Column());
 											}
-											comment.ᜀ(targetColumn);
+											comment.Column(targetColumn);
 											shapesMoved = true;
 										}
 									}
@@ -615,7 +615,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						writer.WriteIntAttribute("colorId", this.HeaderWidth);
 					}
 				}
-				if ((this.ViewFlags & Worksheet2.RangeCache.PaneFlags.ᜋ) != 0)
+				if ((this.ViewFlags & Worksheet2.RangeCache.PaneFlags.PageBreakPreview) != 0)
 				{
 					writer.WriteStringAttribute("view", "pageBreakPreview");
 				}

@@ -434,7 +434,7 @@ internal partial class Worksheet2
 				{
 					// If any listed shape is selected, the whole shape selection is cleared. A_1
 					// decides whether that is notified.
-					if (SelectedShapes.ContainsShape(A_0[i]))
+					if (SelectedShapes.ContainsShape(A_0.Item2(i)))
 					{
 						SelectedShapes = null;
 						if (!A_1)

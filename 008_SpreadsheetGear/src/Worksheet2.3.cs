@@ -365,7 +365,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 								{
 									bool relative;
 									ItemState mode = fromContext.Store.Formulas[fromCursor.Index].GetMode(get_WorkbookSet2(), out relative);
-									sourceExpression = new BondFunctions.ReferenceWrapperNode(shifter.Rebase(sourceExpression, fromRow, fromCol, destRow, destCol, mode, this, relative));
+									sourceExpression = new BondFunctions.ParenthesesNode(shifter.Rebase(sourceExpression, fromRow, fromCol, destRow, destCol, mode, this, relative));
 								}
 								else if (fromExists)
 									sourceExpression = fromFormula.ToExpression(fromContext, WorkbookContext2);
@@ -373,7 +373,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 									sourceExpression = Ranges().EmptyExpression;
 								sourceExpression = Ranges().Intern(sourceExpression);
 								if (destExpression != null)
-									destExpression = new BondFunctions.ReferenceWrapperNode(destExpression);
+									destExpression = new BondFunctions.ParenthesesNode(destExpression);
 								else if (destExists)
 									destExpression = destFormula.ToExpression(destContext, WorkbookContext2);
 								else

@@ -91,7 +91,7 @@ internal partial class Worksheet2
     /// <param name="isCellEmpty">Updated by the cell comments.</param>
     internal void ExtendBordersIntoRow(int topRow, int leftColumn, int bottomRow, int rightColumn, bool drawGridlines,
         Color gridlineColor, Color automaticColor,
-        out LineKind topOut, out Color topOutColor, out LineKind leftOut, out Color leftOutColor,
+        out ThemeIndex topOut, out Color topOutColor, out ThemeIndex leftOut, out Color leftOutColor,
         ref bool isCellEmpty)
     {
         // The result is built in three steps. First come this cell's own top and left edges
@@ -159,16 +159,16 @@ internal partial class Worksheet2
 
         topOut = top.Style();
         // A gridline takes the place of a missing border only when gridlines are drawn.
-        if (topOut == LineKind.None && drawGridlines)
+        if (topOut == ThemeIndex.None && drawGridlines)
         {
-            topOut = topGridline ? LineKind.Gridline : LineKind.GridlineOverFill;
+            topOut = topGridline ? ThemeIndex.Gridline : ThemeIndex.GridlineOverFill;
             topOutColor = gridlineColor;
         }
 
         leftOut = left.Style();
-        if (leftOut == LineKind.None && drawGridlines)
+        if (leftOut == ThemeIndex.None && drawGridlines)
         {
-            leftOut = leftGridline ? LineKind.Gridline : LineKind.GridlineOverFill;
+            leftOut = leftGridline ? ThemeIndex.Gridline : ThemeIndex.GridlineOverFill;
             leftOutColor = gridlineColor;
         }
     }

@@ -31,7 +31,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 this.DisplayOptions.MarkColumnsDirty();
                 this.DefaultFormat.ᜀ(firstColumn, columnCount, dir.GetStyleCache(), this.DefaultFormat.ᜇ(firstColumn));
                 this.CellGrid.InsertColumns(firstColumn, columnCount);
-                this.PrintHeaderFooter.ᜁ(firstColumn, columnCount);
+                this.PrintHeaderFooter.ExtendBreaks(firstColumn, columnCount);
                 // Scan from the right for the last column holding cells, then move it and every
                 // column left of it down to firstColumn by columnCount, growing the array first if
                 // needed.
@@ -216,7 +216,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             // hyperlinks from the column just left of it.
             this.Comments.ᜁ(firstRow, firstColumn, lastRow, 16383, rowShift, columnShift);
             this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, lastRow, 16383, rowShift, columnShift);
-            new BondFunctions.sg(this, firstRow, firstColumn, lastRow, 16383, rowShift, columnShift).ᜀ();
+            new BondFunctions.ReferenceShifter(this, firstRow, firstColumn, lastRow, 16383, rowShift, columnShift).ApplySpan();
             if (firstColumn > 0)
             {
                 this.Comments.ᜀ(firstRow, firstColumn, lastRow, lastColumn);
@@ -247,7 +247,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 }
                 this.CellValues.ᜀ(firstRow, rowCount, dir.GetStyleCache(), format);
                 this.CellGrid.InsertRows(firstRow, rowCount);
-                this.PrintSetup.ᜀ(firstRow, rowCount);
+                this.PrintSetup.ShiftBreaks(firstRow, rowCount);
             }
             int lastValueRow = this.CellValues.ᜇ();
             // When no row values exist at or after firstRow - 1, the column stores can shift in
@@ -312,7 +312,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             }
             this.Comments.ᜁ(firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift);
             this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift);
-            new BondFunctions.sg(this, firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift).ᜀ();
+            new BondFunctions.ReferenceShifter(this, firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift).ApplySpan();
             if (firstRow > 0)
             {
                 this.Comments.ᜀ(firstRow, firstColumn, lastRow, lastColumn);

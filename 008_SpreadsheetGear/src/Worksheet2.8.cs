@@ -898,7 +898,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
     internal void WriteBiff(RecordWriter w) {
         ((IFormulaReader)w).Attach(this);
-        GetCellStore().ᜀ(w);
+        GetShapes().WriteChart(w);
     }
 
     #region IWorksheet Method Implementations (partial)

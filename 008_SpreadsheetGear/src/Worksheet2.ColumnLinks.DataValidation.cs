@@ -29,7 +29,7 @@ internal partial class Worksheet2
                     if (visitor != null)
                     {
                         this.formula1.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, (Worksheet2)null, false));
-                        visitor.State().Reset();
+                        visitor.Engine().EndSession();
                     }
                     else
                     {
@@ -42,7 +42,7 @@ internal partial class Worksheet2
                     if (visitor != null)
                     {
                         this.formula2.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, (Worksheet2)null, false));
-                        visitor.State().Reset();
+                        visitor.Engine().EndSession();
                     }
                     else
                     {

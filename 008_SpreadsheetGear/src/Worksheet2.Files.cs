@@ -110,4 +110,46 @@ internal partial class Worksheet2
 		if (Extension != null)
 			FinishAutoFilter();
 	}
+
+	internal partial class RangeImpl
+	{
+		/// <summary>
+		/// IHyperlinks.Count over many links: the links are counted in chunks of 1024 on several
+		/// threads, each chunk's count added to Total.
+		/// </summary>
+		private sealed class HyperlinkCountState
+		{
+			internal RangeImpl Source;
+
+			internal int Length;
+
+			internal int Total;
+
+			internal int ProcessChunk(int chunk, System.Threading.Tasks.ParallelLoopState loop, int count)
+			{
+				int first = chunk << 10;
+				return count + Source.sheet.PivotTables.CountOverlapping(ref Source.area, first, System.Math.Min(Length, first + 1024));
+			}
+
+			internal void AddTotal(int count)
+			{
+				System.Threading.Interlocked.Add(ref Total, count);
+			}
+		}
+
+		/// <summary>
+		/// The start value of each thread's count, made once.
+		/// </summary>
+		private sealed class ParallelCounter
+		{
+			internal static readonly ParallelCounter Instance = new ParallelCounter();
+
+			internal static System.Func<int> Factory;
+
+			internal int GetZero()
+			{
+				return 0;
+			}
+		}
+	}
 }

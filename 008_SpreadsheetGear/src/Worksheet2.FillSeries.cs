@@ -124,17 +124,20 @@ internal partial class Worksheet2
 					// The source of the line ends at its last cell (its first cell from the left or
 					// top when filling left or up); the cells past it are filled. Without trend, a
 					// line already filled to its far edge has nothing left to fill.
+					int extent = byRow ? sheet.Columns2.Length : sheet.GetColumnContext(line).Count();
 					if (ascending)
 					{
-						index = last;
+						index = Math.Min(last, extent - 1);
 						while (index > first && !sheet.HasCellValue(byRow ? line : index, byRow ? index : line))
 							index--;
-						if (!sheet.HasCellValue(byRow ? line : index, byRow ? index : line) || index >= last && !trend)
+						if (index < first || !sheet.HasCellValue(byRow ? line : index, byRow ? index : line) || index >= last && !trend)
 							continue;
 					}
 					else
 					{
 						index = first;
+						if (index >= extent)
+							continue;
 						while (index < last && !sheet.HasCellValue(byRow ? line : index, byRow ? index : line))
 							index++;
 						if (!sheet.HasCellValue(byRow ? line : index, byRow ? index : line) || index <= first && !trend)
@@ -656,12 +659,15 @@ internal partial class Worksheet2
 					this.Fit();
 					return;
 				}
-				if (type == DataSeriesType.AutoFill && single && !isDate)
+				// A lone number is copied by an auto fill; a lone date goes on by days, a lone time
+				// by hours.
+				bool isTime = !isDate && (this.style & NumberFormatCategory.Time) != 0;
+				if (type == DataSeriesType.AutoFill && single && !isDate && !isTime)
 				{
 					this.mode = SeriesKind.Copy;
 					return;
 				}
-				this.increment = this.numberStep;
+				this.increment = isTime ? this.numberStep / 24.0 : this.numberStep;
 			}
 
 			/// <summary>

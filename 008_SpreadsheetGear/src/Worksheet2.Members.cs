@@ -591,17 +591,14 @@ internal partial class Worksheet2
 		return columns.Length != 0 || !CellValues.IsUniform() || !DefaultFormat.IsUniform();
 	}
 
-	private int lastShapeId;
-
 	/// <summary>A shape read from a file keeps its id; new shapes are numbered after the highest.</summary>
 	internal void RegisterShapeId(int id)
 	{
-		if (id > lastShapeId)
-			lastShapeId = id;
+		EnsureDrawingId(id);
 	}
 
 	internal int NextShapeId()
 	{
-		return ++lastShapeId;
+		return NextDrawingId();
 	}
 }

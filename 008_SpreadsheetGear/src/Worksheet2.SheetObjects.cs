@@ -57,6 +57,24 @@ internal partial class Worksheet2
 	}
 
 	/// <summary>
+	/// A chart sheet: the sheet holds the chart as its one shape.
+	/// </summary>
+	internal sealed class ChartSheet : SheetObject, IChartSheet
+	{
+		private readonly AxisSettings chart;
+
+		internal ChartSheet(Worksheet2 sheet, AxisSettings chart) : base(sheet)
+		{
+			this.chart = chart;
+		}
+
+		public SpreadsheetGear.Charts.IChart Chart
+		{
+			get { return chart; }
+		}
+	}
+
+	/// <summary>
 	/// An Excel 5 dialog sheet.
 	/// </summary>
 	internal sealed class DialogSheet : SheetObject

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 
-internal class ChartPainter : ChartRendererBase
+internal class ChartPainter : ChartBuilder
 {
 	internal ChartPainter(IChart A_0)
 		: base(A_0)
@@ -14,7 +14,7 @@ internal class ChartPainter : ChartRendererBase
 	/// The render target draws on the Graphics of the GdiPainter passed in and is marked for
 	/// chart use.
 	/// </summary>
-	internal override ShapeRenderer CreateRenderTarget(TextMetrics A_0)
+	internal override ShapeRenderer BeginScope(TextMetrics A_0)
 	{
 		GraphicsContext context = new GraphicsContext();
 		// Assumes the renderer is a GdiPainter; any other type leaves it null.

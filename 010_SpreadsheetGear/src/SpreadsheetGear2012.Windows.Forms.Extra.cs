@@ -40,7 +40,7 @@ internal abstract class ChartTypeEditorBase : BindingBase
   {
     IChartTypeSelector selector;
     ListBox categoryList;
-    ChartCommands.ChartTypeCommandSet commands;
+    ChartTypeFormatting.ChartTypeInfo commands;
 
     internal ChartTypeListEditor(PanelContext host, Control control, ListBox categoryList, IChartTypeSelector selector) : base(host, control)
     {
@@ -51,7 +51,7 @@ internal abstract class ChartTypeEditorBase : BindingBase
       ((AutoShapePickerBase<PickerItem>)this.selector).AddSelectionChangedHandler(new EventHandler(this.OnSelectorChanged));
     }
 
-    internal void SetCommands(ChartCommands.ChartTypeCommandSet commands)
+    internal void SetCommands(ChartTypeFormatting.ChartTypeInfo commands)
     {
       this.commands = commands;
       this.RefreshFromModel();
@@ -59,7 +59,7 @@ internal abstract class ChartTypeEditorBase : BindingBase
 
     internal override void ApplyModel()
     {
-      this.ShowChartType(this.commands.GetChartType());
+      this.ShowChartType(this.commands.ChartType);
     }
 
     /// <summary>
@@ -75,7 +75,7 @@ internal abstract class ChartTypeEditorBase : BindingBase
         Command command = this.commands.CreateCommand(chartType);
         if (!base.ExecuteCommand(command))
         {
-          this.ShowCategory(this.SelectedCategory(), this.commands.GetChartType());
+          this.ShowCategory(this.SelectedCategory(), this.commands.ChartType);
         }
       }
     }

@@ -22,7 +22,7 @@ internal class GeneratedLookupBase
     internal static ValidationAlertStyle[] ValidationAlertStyleList;
     internal static ValidationType[] ValidationTypeList;
     internal static ValidationOperator[] ValidationOperatorList;
-    internal static XColor.GradientType[] GradientTypeList;
+    internal static FillTypes.GradientStyle[] GradientTypeList;
     internal static FormatConditionType[] FormatConditionTypeList;
     internal static FormatConditionOperator[] FormatConditionOperatorList;
     internal static ChartCategory[] ChartTypeCategoryList;
@@ -317,14 +317,6 @@ internal class ScrollState
 /// </summary>
 internal class XColor
 {
-    internal enum GradientType
-    {
-        Linear,
-        Radial,
-        Rectangular,
-        Path,
-    }
-
     internal enum GradientOrigin
     {
         FromCenter,

@@ -79,12 +79,12 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
             };
 
         GradientTypeList = 
-            new XColor.GradientType[] 
+            new FillTypes.GradientStyle[] 
             {
-                XColor.GradientType.Linear,
-                XColor.GradientType.Radial,
-                XColor.GradientType.Rectangular,
-                XColor.GradientType.Path
+                FillTypes.GradientStyle.Linear,
+                FillTypes.GradientStyle.Circle,
+                FillTypes.GradientStyle.Rect,
+                FillTypes.GradientStyle.Shape
             };
 
         FormatConditionTypeList = 
@@ -493,18 +493,18 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     /// <summary>
     /// Values not listed map to "Linear".
     /// </summary>
-    internal static string GradientTypeText(XColor.GradientType type)
+    internal static string GradientTypeText(FillTypes.GradientStyle type)
     {
         switch (type)
         {
-            case XColor.GradientType.Linear: return "Linear";
-            case XColor.GradientType.Radial: return "Radial";
-            case XColor.GradientType.Rectangular: return "Rectangular";
-            case XColor.GradientType.Path: return "Path";
+            case FillTypes.GradientStyle.Linear: return "Linear";
+            case FillTypes.GradientStyle.Circle: return "Radial";
+            case FillTypes.GradientStyle.Rect: return "Rectangular";
+            case FillTypes.GradientStyle.Shape: return "Path";
         }
         return "Linear";
     }
-    internal static List<string> GradientTypeTexts(XColor.GradientType[] types)
+    internal static List<string> GradientTypeTexts(FillTypes.GradientStyle[] types)
     {
         List<string> list = new List<string>();
         for (int i = 0; i < types.Length; i++)
@@ -514,15 +514,15 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     /// <summary>
     /// Unknown text gives Linear.
     /// </summary>
-    internal static XColor.GradientType ParseGradientType(string s)
+    internal static FillTypes.GradientStyle ParseGradientType(string s)
     {
         for (int i = 0; i < GradientTypeList.Length; i++)
         {
-            XColor.GradientType type = GradientTypeList[i];
+            FillTypes.GradientStyle type = GradientTypeList[i];
             if (string.Equals(GradientTypeText(type), s))
                 return type;
         }
-        return XColor.GradientType.Linear;
+        return FillTypes.GradientStyle.Linear;
     }
     #endregion GradientType
 
@@ -1116,6 +1116,48 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     }
 
     /// <summary>
+    /// The options the chart group of a series offers, by the group's type: overlap on 2-D bars
+    /// and columns, gap width on bars and columns, gap depth on 3-D types with depth, first slice
+    /// angle on pies and doughnuts, hole size on doughnuts, bubble options, the group's lines and
+    /// bars, and varied colours (not on areas and surfaces); of each series: explosion on pies and
+    /// doughnuts, smoothing on lines and scatters.
+    /// </summary>
+    internal static void GetChartGroupSupports(ISeries series, out Features supports, out Behaviors seriesSupports)
+    {
+        Series2 group = ((ChartSeriesView)series).GetChartGroup();
+        GroupKind kind = group.GetGroupKind();
+        supports = Features.None;
+        seriesSupports = Behaviors.None;
+        if (kind == GroupKind.Bar || kind == GroupKind.Column)
+            supports |= Features.Flag15;
+        if (kind == GroupKind.Bar || kind == GroupKind.Column || kind == GroupKind.Bar3d || kind == GroupKind.Column3d || group.IsOfPie())
+            supports |= Features.Flag9;
+        if (kind == GroupKind.Bar3d || kind == GroupKind.Column3d || kind == GroupKind.Area3d || kind == GroupKind.Line3d)
+            supports |= Features.Flag8;
+        if (kind == GroupKind.Pie || kind == GroupKind.Doughnut)
+            supports |= Features.Flag7;
+        if (kind == GroupKind.Doughnut)
+            supports |= Features.Flag12;
+        if (group.IsBubble())
+            supports |= Features.Flag4;
+        SeriesDisplayFlags lines = group.GetDisplayFlags();
+        if ((lines & SeriesDisplayFlags.RadarAxisLabels) != 0)
+            supports |= Features.Flag16;
+        if ((lines & SeriesDisplayFlags.DropLines) != 0)
+            supports |= Features.Flag6;
+        if ((lines & SeriesDisplayFlags.HighLowLines) != 0)
+            supports |= Features.Flag11;
+        if ((lines & SeriesDisplayFlags.UpDownBars) != 0)
+            supports |= Features.UpDownBars;
+        if (kind != GroupKind.Area && kind != GroupKind.Area3d && kind != GroupKind.Surface3d)
+            supports |= Features.VaryColors;
+        if (group.IsPie())
+            seriesSupports |= Behaviors.Flag5;
+        if (kind == GroupKind.Line || kind == GroupKind.Line3d || kind == GroupKind.Scatter)
+            seriesSupports |= Behaviors.Flag10;
+    }
+
+    /// <summary>
     /// An explicit name wins. For automatic names, moving average gets a short label and other
     /// types use their enum name.
     /// </summary>
@@ -1179,10 +1221,10 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
 
     #region Event Handlers
     /// <summary>
-    /// Load handler for DesignerDialog forms. Saved values of -1 for both width and height mean
+    /// Load handler for IDialogForm forms. Saved values of -1 for both width and height mean
     /// there is no normal size, so the maximized size is used; it is scaled for DPI only when the
     /// form was maximized. A saved location of -1,-1 means none was stored, so the form is centred;
-    /// otherwise it is only kept on screen. The form must be a DesignerDialog, or the casts give
+    /// otherwise it is only kept on screen. The form must be an IDialogForm, or the casts give
     /// null.
     /// </summary>
     internal static void RestoreFormBounds(object s, EventArgs ea)
@@ -1190,8 +1232,8 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
         Form form = s as Form;
         int x, y, nrmWidth, nrmHeight, maxWidth, maxHeight;
         bool isMaximized;
-        (s as DesignerDialog).GetBasedOnPrimaryMonitor(out x, out y, out nrmWidth, out nrmHeight, out maxWidth, out maxHeight, out isMaximized);
-        DesignerDialog settingsSaveLoad = s as DesignerDialog;
+        (s as IDialogForm).GetPlacement(out x, out y, out nrmWidth, out nrmHeight, out maxWidth, out maxHeight, out isMaximized);
+        IDialogForm settingsSaveLoad = s as IDialogForm;
         if (form.FormBorderStyle == FormBorderStyle.Sizable)
         {
             Size size = new Size(nrmWidth, nrmHeight);
@@ -1220,15 +1262,15 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     internal static void SaveFormBoundsOnClose(PanelContext module, object s, FormClosedEventArgs ea)
     {
         Form form = s as Form;
-        DesignerDialog settingsSaveLoad = s as DesignerDialog;
+        IDialogForm settingsSaveLoad = s as IDialogForm;
         if (form.FormBorderStyle == FormBorderStyle.Sizable)
         {
             Point location = form.Location;
             Size size = form.Size;
-            settingsSaveLoad.MaintainNewLocationAndSize(location.X, location.Y, size.Width, size.Height);
+            settingsSaveLoad.SetPlacement(location.X, location.Y, size.Width, size.Height);
         }
         settingsSaveLoad.SaveSettings();
-        module.GetDialogManager().DisposeSecondaryForms((DesignerDialog) s);
+        module.GetDialogManager().DisposeSecondaryForms((IDialogForm) s);
         if (ea.CloseReason == CloseReason.UserClosing || ea.CloseReason == CloseReason.None)
             module.PossibleOfficeModeEnd();
     }

@@ -34,7 +34,7 @@ internal class WorkbookAdapter : IDialogManagerDelegate
 		{
 			switch (formControlType)
 			{
-				case FormControlType.Button:
+				case FormControlType.ButtonControl:
 					control = new Button();
 					control.Text = "Button 100";
 					control.Font = new Font("Tahoma", 10);

@@ -6,7 +6,7 @@ using SpreadsheetGear.Shapes;
 
 namespace SpreadsheetGear.Drawing
 {
-	public sealed partial class Image : ត
+	public sealed partial class Image : IPaneHost
 	{
 		// Returns a Bitmap with Height and Width dimensions as returned by GetSize and a PixelFormat of Format32bppArgb that was
 		// drawn by this Image instance.
@@ -74,7 +74,7 @@ namespace SpreadsheetGear.Drawing
 			this.CheckLock();
 
 			// The lock check runs before Start so a failure leaves no renderer state to undo.
-			this.WorkbookSet.ᜑ();
+			this.WorkbookSet.RunDeferredActions();
 
 			this.Start(graphics);
 			try
@@ -119,7 +119,7 @@ namespace SpreadsheetGear.Drawing
 
 		private void Start(System.Drawing.Graphics g)
 		{
-			PageSetupTarget worksheet = this.Worksheet;
+			Worksheet2 worksheet = this.Worksheet;
 			IWorksheetWindowInfo windowInfo = this.WindowInfo;
 			int zoom = windowInfo.Zoom;
 			bool displayFormulas = windowInfo.DisplayFormulas;
@@ -129,21 +129,21 @@ namespace SpreadsheetGear.Drawing
 			// Finish leaves it alone.
 			if (g == null)
 			{
-				this._graphicsCore.ᜀ(worksheet, displayFormulas, zoom);
+				this._graphicsCore.ApplyWorkbookItem(worksheet.get_Workbook(), displayFormulas, zoom);
 				this.IsDisposeCoreGraphics = true;
 			}
 			else
 			{
-				this._graphicsCore.RenderFromSource(worksheet, g, displayFormulas, zoom);
+				this._graphicsCore.DrawSheet(worksheet, g, displayFormulas, zoom);
 				this.IsDisposeCoreGraphics = false;
 			}
 
 			this._graphicsUI = new GraphicsContext();
-			this._graphicsUI.ᜀ(this._graphicsCore.GetGraphics(), this._graphicsCore, this.IsPrinting, false, false);
+			this._graphicsUI.Update(this._graphicsCore.Surface, this._graphicsCore, this.IsPrinting, false, false);
 
 			// The previous factory type is saved here so Finish can restore it, keeping each Start
 			// and Finish pair balanced.
-			this.StartShared(__nbc3f30c93993fced8834cbf4.Singleton);
+			this.StartShared(ShapeView.ᜀ(AlignmentKind.Option0, null));
 		}
 
 		public Image(IRange range)
@@ -152,8 +152,8 @@ namespace SpreadsheetGear.Drawing
 			if (range == null)
 				throw new ArgumentNullException("range");
 
-			this._range = (PageSetupTarget.__n72e339a6c48df2d7f70e5ceb)range;
-			this._range.GetFillGradient();
+			this._range = (Worksheet2.RangeImpl)range;
+			this._range.GetWorksheet2().EnsureLock();
 		}
 
 		public Image(IShape shape)
@@ -162,7 +162,7 @@ namespace SpreadsheetGear.Drawing
 			if (shape == null)
 				throw new ArgumentNullException("shape");
 
-			this._shape = (__n2ffec1612c576298edfa68bf.ShapeImpl)shape;
+			this._shape = (DrawingContainer.ShapeImpl)shape;
 		}
 
 		public Image(SpreadsheetGear.Charts.IChart chart)
@@ -171,8 +171,8 @@ namespace SpreadsheetGear.Drawing
 			if (chart == null)
 				throw new ArgumentNullException("chart");
 
-			ឲ chartImpl = (ឲ)chart;
-			this._shape = chartImpl.__nf49f21b85715087a7275ff65();
+			AxisSettings chartImpl = (AxisSettings)chart;
+			this._shape = chartImpl.GetShape();
 		}
 
 		private bool HasBackGroundBrush
@@ -191,7 +191,7 @@ namespace SpreadsheetGear.Drawing
 			}
 		}
 
-		private RenderTarget GraphicsUI
+		private GraphicsContext GraphicsUI
 		{
 			get
 			{
@@ -199,7 +199,7 @@ namespace SpreadsheetGear.Drawing
 			}
 		}
 
-		private PageSetupTarget.__n72e339a6c48df2d7f70e5ceb Range
+		private Worksheet2.RangeImpl Range
 		{
 			get
 			{
@@ -207,7 +207,7 @@ namespace SpreadsheetGear.Drawing
 			}
 		}
 
-		private ន RangeLayoutArea
+		private CellCache RangeLayoutArea
 		{
 			get
 			{
@@ -215,7 +215,7 @@ namespace SpreadsheetGear.Drawing
 			}
 		}
 
-		internal ផ RangePainter
+		internal PaneModel RangePainter
 		{
 			get
 			{
@@ -223,7 +223,7 @@ namespace SpreadsheetGear.Drawing
 			}
 		}
 
-		private __n2ffec1612c576298edfa68bf.ShapeImpl Shape
+		private DrawingContainer.ShapeImpl Shape
 		{
 			get
 			{
@@ -231,62 +231,62 @@ namespace SpreadsheetGear.Drawing
 			}
 		}
 
-		private PageSetupTarget.__n31947bfb9e0da96472aaac41 WindowInfo
+		private IWorksheetWindowInfo WindowInfo
 		{
 			get
 			{
-				return this.Worksheet.__nf49f21b85715087a7275ff65();
+				return ((IWorksheet)this.Worksheet).WindowInfo;
 			}
 		}
 
-		private TextContent Workbook
+		private EvaluationContext Workbook
 		{
 			get
 			{
-				return this.Worksheet.__n844e20388dd97f9e974f1348();
+				return this.Worksheet.get_Workbook();
 			}
 		}
 
-		private ᡷ WorkbookSet
+		private CalcEngine WorkbookSet
 		{
 			get
 			{
-				return this.Worksheet.__n7e6de8310002e8a3b1672ab1();
+				return this.Worksheet.GetWorkbookSet();
 			}
 		}
 
-		private PageSetupTarget Worksheet
+		private Worksheet2 Worksheet
 		{
 			get
 			{
 				// Exactly one of _range and _shape is set by the constructors, so a null Range
 				// means a shape or chart image.
 				if (this.Range == null)
-					return this.Shape.ᠽ();
+					return this.Shape.Worksheet;
 
-				return this.Range.__n8e460346e8391531988bbcb9();
+				return this.Range.GetWorksheet2();
 			}
 		}
 
 		private void CheckLock()
 		{
-			this.WorkbookSet.__n01485efd6a05ab365aec7ee8();
+			this.WorkbookSet.RequireLock();
 		}
 
 		private void CheckSize(CellBounds destRect)
 		{
 			SizeModel size = this.GetSizeImpl();
-			if (size.ᜀ() != destRect.ᜂ() ||
-				size.ᜁ() != destRect.ᜃ())
+			if (size.GetWidth() != destRect.Width() ||
+				size.GetHeight() != destRect.Height())
 			{
 				throw new ArgumentOutOfRangeException("Width and Height of destRect must match size returned by Image.GetSize()");
 			}
 		}
 
-		private void StartShared(__nbc3f30c93993fced8834cbf4 factoryType)
+		private void StartShared(ShapeView factoryType)
 		{
-			this._factoryType = WorkbookSet.__nf49f21b85715087a7275ff65();
-			this.WorkbookSet.ᜀ(factoryType);
+			this._factoryType = WorkbookSet.GetRendererFactory();
+			this.WorkbookSet.SetRendererFactory(factoryType);
 		}
 
 		private void Finish()
@@ -300,13 +300,13 @@ namespace SpreadsheetGear.Drawing
 			if (this._graphicsCore != null)
 			{
 				if (this.IsDisposeCoreGraphics)
-					this._graphicsCore.Dispose2();
+					this._graphicsCore.ReleaseLayout();
 
 				this._graphicsCore = null;
 			}
 
 			// Restores the factory saved in StartShared even if painting threw.
-			this.WorkbookSet.ᜀ(this._factoryType);
+			this.WorkbookSet.SetRendererFactory(this._factoryType);
 		}
 
 		private int GetLineWidth(IShape shape)
@@ -321,7 +321,7 @@ namespace SpreadsheetGear.Drawing
 			if (lineFormat.Visible)
 			{
 				double weight = lineFormat.Weight;
-				lineWidth = GraphicsCore.ᜆ(weight);
+				lineWidth = (int)Math.Round(GraphicsCore.PointsToPixels(weight));
 				// A visible line that converts to zero pixels still counts as 1 so the border is
 				// not lost.
 				lineWidth = Math.Max(lineWidth, 1);
@@ -339,8 +339,8 @@ namespace SpreadsheetGear.Drawing
 				// dpi and 150% zoom, a 144 pt wide shape is 144 * 96/72 * 1.5 = 288 px, plus the
 				// line width.
 				double zoomFraction = (double)this.WindowInfo.Zoom / 100.0;
-				width = (int)Math.Round(this.Shape.Width * (this.GraphicsUI.ᜟ() / 72.0) * zoomFraction);
-				height = (int)Math.Round(this.Shape.Height * (this.GraphicsUI.ᜠ() / 72.0) * zoomFraction);
+				width = (int)Math.Round(this.Shape.Width * (this.GraphicsUI.OriginX() / 72.0) * zoomFraction);
+				height = (int)Math.Round(this.Shape.Height * (this.GraphicsUI.OriginY() / 72.0) * zoomFraction);
 
 				int lineWidth = GetLineWidth(this.Shape);
 				width += lineWidth;
@@ -349,8 +349,8 @@ namespace SpreadsheetGear.Drawing
 			else
 			{
 				// The extra pixel leaves room for the closing gridline or border on the far edge.
-				width = this.Worksheet.ᜀ(this.GraphicsCore, this.Range.Column, this.Range.Column + this.Range.ColumnCount - 1) + 1;
-				height = this.Worksheet.ᜂ(this.GraphicsCore, this.Range.Row, this.Range.Row + this.Range.RowCount - 1) + 1;
+				width = this.Worksheet.GetColumnsWidthPixels(this.GraphicsCore, this.Range.Column, this.Range.Column + this.Range.ColumnCount - 1) + 1;
+				height = this.Worksheet.GetRowsHeightPixels(this.GraphicsCore, this.Range.Row, this.Range.Row + this.Range.RowCount - 1) + 1;
 			}
 
 			return new SizeModel(width, height);
@@ -358,8 +358,8 @@ namespace SpreadsheetGear.Drawing
 
 		private void Init()
 		{
-			this._rangePainter = new ផ(this);
-			this._rangeLayoutArea = new ន();
+			this._rangePainter = new PaneModel(this);
+			this._rangeLayoutArea = new CellCache();
 
 			this.IsPrinting = true;
 
@@ -379,67 +379,66 @@ namespace SpreadsheetGear.Drawing
 				// each side, so the 3 px stroke centred on its edge stays inside destRect.
 				int oddLineWidth = lineWidth % 2;
 				int halfLineWidth = lineWidth / 2;
-				drawRect.ᜂ(drawRect.ᜂ() - oddLineWidth);
-				drawRect.ᜃ(drawRect.ᜃ() - oddLineWidth);
-				drawRect.ᜁ(-halfLineWidth, -halfLineWidth);
+				drawRect.SetWidth(drawRect.Width() - oddLineWidth);
+				drawRect.SetHeight(drawRect.Height() - oddLineWidth);
+				drawRect.Inflate(-halfLineWidth, -halfLineWidth);
 				shapePainter.ᜀ(this.GraphicsUI, drawBounds, drawRect);
 			}
 			else
 			{
-				this.RangePainter.__n9ba8e90e2376b82eff7294a5().ᜀ(false);
-				this.RangePainter.ᜀ(destRect, 0, 0, 0, 0);
-				this.RangeLayoutArea.ᜐ();
-				this.RangePainter.ᜅ().ᜀ(__n65fca5c24c56332dea9bb77d.All, ᝅ.All, ᜪ.All);
-				this.RangePainter.ᜅ(this.GraphicsUI);
+				this.RangePainter.Invalidate();
+				this.RangePainter.SetBounds(destRect, 0, 0, 0, 0);
+				this.RangeLayoutArea.Clear();
+				this.RangePainter.State().SetAllFlags(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
+				this.RangePainter.Print(this.GraphicsUI);
 				if (!this.IsPrinting)
-					this.RangePainter.ᜆ(this.GraphicsUI);
+					this.RangePainter.Overlay().Paint(this.GraphicsUI);
 			}
 
 			// Print Watermark if in Trial Mode
 			if (this.IsShowTrialWatermark && WorkbookSet.IsTrial)
 			{
-				RenderState textFMT = new RenderState();
+				CenterableCell textFMT = new CenterableCell();
 				textFMT.ᜀ(SpreadsheetGear.Color.FromArgb(0x7F7F7F7F));
-				textFMT.ᜀ("Arial");
+				textFMT.SetFontNoException("Arial", textFMT.FontSize(), textFMT.GetFontStyle(), textFMT.ᜧ());
 				textFMT.ᜀ(10F);
-				textFMT.ᜏ(true);
+				textFMT.cjn(true);
 				textFMT.ᜁ("SpreadsheetGear\r\nEvaluation");
-				float lastFontSize = textFMT.ᜡ();
+				float lastFontSize = textFMT.FontSize();
 				// The font size moves 1 point at a time toward the largest size under 87.5% of the
 				// width and height. If the text was too big after a grow step, it stops at the
 				// smaller size. The loop also stops at 72 or 4 points.
 				for (; ; )
 				{
-					float thisFontSize = textFMT.ᜡ();
-					((ᜟ)textFMT).ᜁ(destRect);
+					float thisFontSize = textFMT.FontSize();
+					textFMT.SetBounds(destRect);
 					textFMT.ᜁ(this.GraphicsUI);
-					int watermarkWidth = ((ᜟ)textFMT).__n65fca5c24c56332dea9bb77d();
-					int watermarkHeight = ((ᜟ)textFMT).ᝌ();
-					if (watermarkWidth >= destRect.ᜂ() * 0.875 ||
-						watermarkHeight > destRect.ᜃ() * 0.875)
+					int watermarkWidth = (int)Math.Ceiling(textFMT.ᝏ());
+					int watermarkHeight = (int)Math.Ceiling(textFMT.ᝎ());
+					if (watermarkWidth >= destRect.Width() * 0.875 ||
+						watermarkHeight > destRect.Height() * 0.875)
 					{
-						if (textFMT.ᜡ() > lastFontSize)
+						if (textFMT.FontSize() > lastFontSize)
 							break;
-						textFMT.ᜀ(textFMT.ᜡ() - 1);
+						textFMT.ᜀ(textFMT.FontSize() - 1);
 					}
 					else
-						textFMT.ᜀ(textFMT.ᜡ() + 1);
+						textFMT.ᜀ(textFMT.FontSize() + 1);
 
-					if (textFMT.ᜡ() >= 72f ||
-						textFMT.ᜡ() <= 4f)
+					if (textFMT.FontSize() >= 72f ||
+						textFMT.FontSize() <= 4f)
 						break;
 
 					lastFontSize = thisFontSize;
 				}
 
-				((ᜟ)textFMT).ᜁ(destRect);
+				textFMT.SetBounds(destRect);
 				textFMT.ᜁ(this.GraphicsUI);
 
 				// center it
-				((ᜟ)textFMT).ᜉ((destRect.ᜂ() - ((ᜟ)textFMT).__n65fca5c24c56332dea9bb77d()) / 2);
-				((ᜟ)textFMT).ᜊ((destRect.ᜃ() - ((ᜟ)textFMT).ᝌ()) / 2);
+				textFMT.SetBounds(destRect.Left() + (destRect.Width() - (int)Math.Ceiling(textFMT.ᝏ())) / 2, destRect.Top() + (destRect.Height() - (int)Math.Ceiling(textFMT.ᝎ())) / 2, (int)Math.Ceiling(textFMT.ᝏ()), (int)Math.Ceiling(textFMT.ᝎ()));
 
-				((__n7e6de8310002e8a3b1672ab1)textFMT).__n7f5433d6c98912a5900099a4(this.GraphicsUI);
+				textFMT.Render(this.GraphicsUI);
 			}
 
 			// Runs after the watermark so the callback draws over everything else.
@@ -447,121 +446,121 @@ namespace SpreadsheetGear.Drawing
 				this.AfterPaintAction();
 		}
 
-		TextMetrics ត.ᜐ()
+		TextMetrics IPaneHost.AcquireDrawContext()
 		{
 			return this.GraphicsCore;
 		}
 
-		void ត.ᜑ()
+		void IPaneHost.ReleaseDrawContext()
 		{
 		}
 
-		bool ត.ᜀ()
+		bool IPaneHost.DisplayFormulas()
 		{
 			return this.WindowInfo.DisplayFormulas;
 		}
 
-		bool ត.ᜁ()
+		bool IPaneHost.DisplayZeros()
 		{
 			return this.WindowInfo.DisplayZeros;
 		}
 
-		int ត.ᜂ()
+		int IPaneHost.GetScrollColumn()
 		{
 			return this.Range.Column;
 		}
 
-		void ត.ᜀ(int value)
+		void IPaneHost.SetScrollColumn(int value)
 		{
 			// Do nothing.
 		}
 
-		int ត.ᜃ()
+		int IPaneHost.GetScrollRow()
 		{
 			return this.Range.Row;
 		}
 
-		void ត.ᜁ(int value)
+		void IPaneHost.SetScrollRow(int value)
 		{
 			// Do nothing.
 		}
 
-		bool ត.ᜄ()
+		bool IPaneHost.CanScrollRows()
 		{
 			return true;
 		}
 
-		int ត.ᜅ()
+		int IPaneHost.GetVisibleColumnCount()
 		{
 			return this.Range.Column + this.Range.ColumnCount - 1;
 		}
 
-		int ត.ᜆ()
+		int IPaneHost.GetVisibleRowCount()
 		{
 			return this.Range.Row + this.Range.RowCount - 1;
 		}
 
-		int ត.ᜇ()
+		int IPaneHost.GetFirstVisibleColumn()
 		{
 			return this.Range.Column;
 		}
 
-		int ត.ᜈ()
+		int IPaneHost.GetFirstVisibleRow()
 		{
 			return this.Range.Row;
 		}
 
-		bool ត.ᜉ()
+		bool IPaneHost.IsActive()
 		{
 			return true;
 		}
 
-		ន ត.ᜊ()
+		CellCache IPaneHost.GetSheetLayer()
 		{
 			return this.RangeLayoutArea;
 		}
 
-		ᝋ ត.ᜋ()
+		SelectionModel IPaneHost.GetSelectionModel()
 		{
 			return null;
 		}
 
-		ល ត.ᜌ()
+		RangeGroup IPaneHost.GetRangeGroup()
 		{
 			return null;
 		}
 
-		IWorksheet ត.ᜍ()
+		IWorksheet IPaneHost.GetWorksheet()
 		{
 			return this.Worksheet;
 		}
 
-		IWorksheetWindowInfo ត.ᜎ()
+		IWorksheetWindowInfo IPaneHost.GetWindowInfo()
 		{
 			return this.WindowInfo;
 		}
 
-		int ត.ᜏ()
+		int IPaneHost.GetZoom()
 		{
 			return this.WindowInfo.Zoom;
 		}
 
-		ᝇ ត.ᣝ(ᝁ.ᜀ shapesPainter, IShape shape)
+		ShapeFilter3 IPaneHost.BuildShapeLayer(ShapeBase.ShapeCommand shapesPainter, IShape shape)
 		{
 			return null;
 		}
 
-		ᝇ ត.ᣞ(ᝁ.ᜀ shapesPainter, IShape shape)
+		ShapeFilter3 IPaneHost.BuildShapeHandle(ShapeBase.ShapeCommand shapesPainter, IShape shape)
 		{
 			return null;
 		}
 
-		bool ត.ᜀ(IShape shape)
+		bool IPaneHost.IsShapeVisible(IShape shape)
 		{
 			return false;
 		}
 
-		void ត.ᜀ(out SpreadsheetGear.Color color, out int colorIndex, out bool display)
+		void IPaneHost.GetGridlineInfo(out SpreadsheetGear.Color color, out int colorIndex, out bool display)
 		{
 			IWorksheetWindowInfo windowInfo = this.WindowInfo;
 			color = windowInfo.GridlineColor;

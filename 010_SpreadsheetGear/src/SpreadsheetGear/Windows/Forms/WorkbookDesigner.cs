@@ -11,7 +11,7 @@ using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Commands;
 using SpreadsheetGear.Printing;
-using SG = SpreadsheetGear.Windows.Forms;
+using SG = RENNOTIA.Windows.Forms;
 using SpreadsheetGear.Windows.Forms.Properties;
 using IWS = SpreadsheetGear.Windows.Forms.ISpreadsheetHost;
 using IIWB = SpreadsheetGear.Windows.Forms.IInternalWorkbookDesigner;
@@ -815,7 +815,7 @@ namespace SpreadsheetGear.Windows.Forms
 			IRange range;
 			try
 			{
-				range = ActiveWorkbookView.ActiveWorksheet.ChartDataRange;
+				range = ((global::IWorkbookWindow)ActiveWorkbookView).PanTracker.GetActiveCellRange();
 			}
 			finally
 			{
@@ -831,13 +831,13 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void DefinedNameSheet_Click(object sender, EventArgs e)
 		{
-			WorkbookExplorer workbookExplorer = ShowWorkbookExplorer(this.ActiveValidator.ActiveWorksheet.Add, null, true, false);
+			WorkbookExplorer workbookExplorer = ShowWorkbookExplorer(this.ActiveValidator.ActiveWorksheet.Names, null, true, false);
 			workbookExplorer.AddDefinedName();
 		}
 
 		private void DefinedNameWorkbook_Click(object sender, EventArgs e)
 		{
-			WorkbookExplorer workbookExplorer = ShowWorkbookExplorer(this.ActiveValidator.ActiveWorkbook.Add, null, true, false);
+			WorkbookExplorer workbookExplorer = ShowWorkbookExplorer(this.ActiveValidator.ActiveWorkbook.Names, null, true, false);
 			workbookExplorer.AddDefinedName();
 		}
 
@@ -903,9 +903,9 @@ namespace SpreadsheetGear.Windows.Forms
 		{
 			AutoShapeDialog dlg = new AutoShapeDialog();
 			DialogResult result = ShowDialog(dlg);
-			// The shape is inserted only on OK when the dialog's Shared flag is set.
-			if(result == DialogResult.OK && dlg.Shared == true)
-				SelectionManager.AddAutoShape(dlg.AutoShapeType);
+			// The shape is inserted only on OK when a shape was picked in the dialog.
+			if(result == DialogResult.OK && dlg.HasSelectedShape() == true)
+				SelectionManager.AddAutoShape(dlg.GetSelectedShape());
 		}
 
 		private void InsertLine_Click(object sender, EventArgs e)
@@ -1056,7 +1056,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void DataSort_Click(object sender, EventArgs e)
 		{
-			ShowDialog(typeof(SpreadsheetGear.Windows.Forms.SortExplorer));
+			ShowDialog(typeof(SG.SortExplorer));
 		}
 
 		private void DataFilter_Click(object sender, EventArgs e)
@@ -1169,7 +1169,7 @@ namespace SpreadsheetGear.Windows.Forms
 				{
 					bool on;
 					bool oc;
-					IRange range = ActiveWorkbookView.ActiveWorksheet.GetWindowSplitRows(out on, out oc);
+					IRange range = ((global::IWorkbookWindow)ActiveWorkbookView).PanTracker.GetSelectionRange(out on, out oc);
 					rows = range.Row - windowInfo.ScrollRow;
 					cols = range.Column - windowInfo.ScrollColumn;
 					// The bottom-right pane is reactivated below only when the split cell equals
@@ -1215,10 +1215,10 @@ namespace SpreadsheetGear.Windows.Forms
 				{
 					bool on;
 					bool oc;
-					IRange range = ActiveWorkbookView.ActiveWorksheet.GetWindowSplitRows(out on, out oc);
+					IRange range = ((global::IWorkbookWindow)ActiveWorkbookView).PanTracker.GetSelectionRange(out on, out oc);
 					int r = range.Row;
 					int c = range.Column;
-					// The out flags from GetWindowSplitRows zero one axis, so a split in a single
+					// The out flags from GetSelectionRange zero one axis, so a split in a single
 					// direction freezes only that direction.
 					int row = oc ? 0 : r;
 					int col = on ? 0 : c;

@@ -11,6 +11,15 @@ namespace SpreadsheetGear.Windows.Forms
 	/// </summary>
 	internal partial class WorkbookWindow : Form, IWorkbookWindow
 	{
+		/// <summary>
+		/// A worksheet's window information as the designer changes it: panes frozen above row and
+		/// left of column (0 freezes nothing along that axis).
+		/// </summary>
+		internal interface IWorksheetWindowInfoInternal
+		{
+			void FreezePanes(int row, int column, bool freeze);
+		}
+
 		private WorkbookDesigner _designer;
 		private bool _closing;
 
