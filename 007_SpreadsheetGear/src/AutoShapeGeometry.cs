@@ -62,7 +62,7 @@ internal class AutoShapeGeometry : ColorIndexes {
     internal static DrawingObject.ComboBoxKind GetShapeObject(IShape shape) {
         DrawingObject drawingObject = ((DrawingContainer.ShapeImpl)shape).Obj;
         if (drawingObject != null) {
-            return drawingObject.Binding;
+            return drawingObject.Binding();
         }
         return DrawingObject.ComboBoxKind.Empty;
     }
@@ -592,7 +592,7 @@ internal class AutoShapeGeometry : ColorIndexes {
     internal static bool IsLockedObject(IShape shape) {
         DrawingObject drawingObject = ((DrawingContainer.ShapeImpl)shape).Obj;
         if (drawingObject != null) {
-            return drawingObject.IsInternal;
+            return drawingObject.IsInternal();
         }
         return false;
     }

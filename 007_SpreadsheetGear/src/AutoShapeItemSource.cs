@@ -1,8 +1,18 @@
 /// <summary>
+/// The group of auto shapes a picker shows.
+/// </summary>
+internal enum AutoShapeCategory
+{
+    BasicShapes,
+    Arrows,
+    Flowchart
+}
+
+/// <summary>
 /// Fixed 4-column by 3-row grid of 12 shape items; the category chooses which 12 shape types the
 /// indices map to.
 /// </summary>
-internal class AutoShapeItemSource : PickerBase<AutoShapeItem>
+internal class AutoShapeItemSource : DrawableGroup<AutoShapeItem>
 {
     private AutoShapeCategory category;
 
@@ -18,7 +28,7 @@ internal class AutoShapeItemSource : PickerBase<AutoShapeItem>
     {
         // Width is 4 buttons and height is 3, each plus the margin on both sides; with 25-pixel
         // buttons and a 2-pixel margin this gives 104 by 79.
-        AutoShapeItemSource.PickerSize = new global::System.Drawing.Size(global::ContextMenuHelper.AutoShapePickerButtonSize * 4 + global::ContextMenuHelper.DefaultPickerMargin * 2, global::ContextMenuHelper.AutoShapePickerButtonSize * 3 + global::ContextMenuHelper.DefaultPickerMargin * 2);
+        AutoShapeItemSource.PickerSize = new global::System.Drawing.Size(global::SpreadsheetUiHelpers.AutoShapePickerButtonSize * 4 + global::SpreadsheetUiHelpers.DefaultPickerMargin * 2, global::SpreadsheetUiHelpers.AutoShapePickerButtonSize * 3 + global::SpreadsheetUiHelpers.DefaultPickerMargin * 2);
     }
 
     internal AutoShapeItemSource()
@@ -39,21 +49,21 @@ internal class AutoShapeItemSource : PickerBase<AutoShapeItem>
     internal override global::System.Collections.Generic.List<AutoShapeItem> CreateItems()
     {
         global::System.Collections.Generic.List<AutoShapeItem> list = new global::System.Collections.Generic.List<AutoShapeItem>(12);
-        int num = global::ContextMenuHelper.DefaultPickerMargin;
-        int num2 = global::ContextMenuHelper.DefaultPickerMargin;
+        int num = global::SpreadsheetUiHelpers.DefaultPickerMargin;
+        int num2 = global::SpreadsheetUiHelpers.DefaultPickerMargin;
         int num3 = 0;
         // Items are laid out row-major, so index = row * 4 + column; index 5 is row 1, column 1.
         for (int i = 0; i < 12; i++)
         {
             AutoShapeItem item = new AutoShapeItem(this, i);
-            item.Bounds = new global::System.Drawing.Rectangle(num, num2, global::ContextMenuHelper.AutoShapePickerButtonSize, global::ContextMenuHelper.AutoShapePickerButtonSize);
-            num += global::ContextMenuHelper.AutoShapePickerButtonSize;
+            item.Bounds = new global::System.Drawing.Rectangle(num, num2, global::SpreadsheetUiHelpers.AutoShapePickerButtonSize, global::SpreadsheetUiHelpers.AutoShapePickerButtonSize);
+            num += global::SpreadsheetUiHelpers.AutoShapePickerButtonSize;
             num3++;
             if (num3 >= 4)
             {
                 num3 = 0;
-                num = global::ContextMenuHelper.DefaultPickerMargin;
-                num2 += global::ContextMenuHelper.AutoShapePickerButtonSize;
+                num = global::SpreadsheetUiHelpers.DefaultPickerMargin;
+                num2 += global::SpreadsheetUiHelpers.AutoShapePickerButtonSize;
             }
             list.Add(item);
         }
@@ -121,10 +131,10 @@ internal class AutoShapeItemSource : PickerBase<AutoShapeItem>
         }
     }
 
-    internal override int FindAdjacentIndex(int index, bool vertical, bool forward)
+    internal override int FindNextIndex(int index, bool vertical, bool forward)
     {
         // Arguments are the row count 3 and column count 4, so these must match the layout loop in
         // CreateItems.
-        return global::ContextMenuHelper.NextCell(index, 3, 4, vertical, forward);
+        return global::SpreadsheetUiHelpers.WrapCellIndex(index, 3, 4, vertical, forward);
     }
 }

@@ -607,6 +607,13 @@ internal class BiffRecords
 		CodeF0DD = 61725,
 		CodeF0DE,
 		CodeF0E1 = 61729,
-		CodeF0E2
+		CodeF0E2,
+		// The names the shape writer uses.
+		GroupContainer = CodeF003,
+		ShapeContainer = CodeF004,
+		GroupShape = CodeF009,
+		Shape = CodeF00A,
+		ChildAnchor = CodeF00F,
+		ᜏ = CodeF010
 	}
 }

@@ -12,7 +12,7 @@ using SpreadsheetGear.IO.Packaging;
 /// added as the writers of their parents ask for them (PartWriter.AddRelatedPart) and Save writes
 /// the package.
 /// </summary>
-internal class Binding : IDisposable
+internal partial class Binding : IDisposable
 {
 	internal const string MainNamespace = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
 
@@ -43,6 +43,8 @@ internal class Binding : IDisposable
 	private readonly Dictionary<int, int> sharedStringIndex = new Dictionary<int, int>();
 
 	private int drawingCount;
+
+	private Dictionary<Uri, DrawingContainer.CachedImage> imageCache;
 
 	/// <summary>
 	/// The workbook being read or written.
@@ -164,19 +166,6 @@ internal class Binding : IDisposable
 	}
 
 	/// <summary>
-	/// The package encrypted into a compound document (its EncryptionInfo and EncryptedPackage
-	/// streams). Decrypting it is not supported, so opening one fails with that message.
-	/// </summary>
-	internal static Binding ᜀ(CompoundFile file, StorageEntry encryptionInfo, CalcEngine workbookSet)
-	{
-		if (file.ᜁ("EncryptedPackage", 0) == null)
-		{
-			return null;
-		}
-		throw new IOException("Unable to open encrypted workbooks.");
-	}
-
-	/// <summary>
 	/// The workbook read from this package.
 	/// </summary>
 	internal EvaluationContext ᜀ(CalcEngine workbookSet, string name, bool fromFile)
@@ -218,6 +207,23 @@ internal class Binding : IDisposable
 	{
 		PackagePart part;
 		return parts.TryGetValue(NormalizeName(partName), out part) ? part : null;
+	}
+
+	internal IPackagePart GetPart(Uri partUri)
+	{
+		return GetPart(partUri.OriginalString);
+	}
+
+	/// <summary>
+	/// The pictures read from image parts, by part, so a picture several shapes show is read once.
+	/// </summary>
+	internal Dictionary<Uri, DrawingContainer.CachedImage> ImageCache()
+	{
+		if (imageCache == null)
+		{
+			imageCache = new Dictionary<Uri, DrawingContainer.CachedImage>();
+		}
+		return imageCache;
 	}
 
 	/// <summary>

@@ -145,6 +145,22 @@ internal partial class CalcEngine
     }
     #endregion
 
+    private ShapeView rendererFactory;
+
+    /// <summary>
+    /// What makes the set's text measurements: the one set by SetRendererFactory (an image renders
+    /// with its own), else the one for the set's host.
+    /// </summary>
+    internal ShapeView GetRendererFactory()
+    {
+        return rendererFactory ?? ShapeView.ᜀ(GetExtensionHost(), GetCommandManager());
+    }
+
+    internal void SetRendererFactory(ShapeView factory)
+    {
+        rendererFactory = factory;
+    }
+
     #region feature switches
     /// <summary>
     /// Set by the static constructor: the xlsx reader reads autoFilter elements once the type is

@@ -1455,7 +1455,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
     }
     internal TextMetrics FindOrCreateSelection(TextMetrics current, EvaluationContext workbook, bool flag, int option)
     {
-        ShapeView manager = ShapeView.ᜀ(GetExtensionHost(), GetCommandManager());
+        ShapeView manager = GetRendererFactory();
         FontSpec font = workbook.ᜑ();
         if (manager.jvm(current, flag, option, font))
             return current;

@@ -372,6 +372,31 @@ internal partial class Calculation2
 		}
 	}
 
+	/// <summary>A call for one formula cell of a column (ForEachCell).</summary>
+	internal delegate void FormulaCellVisitor(ref CellCalculation cell);
+
+	/// <summary>Calls visitor for each formula cell of rows first..last, top to bottom.</summary>
+	internal void ForEachCell(int first, int last, FormulaCellVisitor visitor)
+	{
+		Cursor2 cursor;
+		for (int count = this.BeginRun(out cursor, first, last); count != 0; count = this.ContinueRun(ref cursor, last))
+		{
+			if (cursor.Kind == BlockKind.Cell)
+			{
+				for (int i = 0; i < count; i++)
+				{
+					CellCalculation cell = new CellCalculation(this, cursor.Row + i);
+					visitor(ref cell);
+				}
+			}
+			cursor.Row += count;
+			if (cursor.Row > last)
+			{
+				break;
+			}
+		}
+	}
+
 	/// <summary>The formula cell at row is calculated again; with notify its chain has work.</summary>
 	internal void MarkDirty(int row, bool notify)
 	{
@@ -620,6 +645,89 @@ internal partial class Calculation2
 	internal Calculation2 GetNodeStore()
 	{
 		return this;
+	}
+
+	/// <summary>
+	/// Hands the values of rows EvalDepth..RecursionLevel to the function collecting them
+	/// (state.FormulaResult.CurrentFunction, through its Push methods), as Operand.AccumulateValues
+	/// hands an array: numbers always, an error ends with the error; when the function takes text
+	/// (not IsNumericOnly) a truth value as 1 or 0 and text as 0; empty cells never. Formula cells
+	/// are calculated first when dirty.
+	/// </summary>
+	internal void PushValues(ref CalculationEngine.EvalState state)
+	{
+		BondFunctions.Expression owner = state.FormulaResult.CurrentFunction;
+		if (owner == null)
+		{
+			return;
+		}
+		bool withText = !state.FormulaResult.IsNumericOnly();
+		int last = state.RecursionLevel;
+		Cursor2 cursor;
+		for (int count = this.BeginRun(out cursor, state.EvalDepth, last); count != 0 && !state.HasError(); count = this.ContinueRun(ref cursor, last))
+		{
+			switch (cursor.Kind)
+			{
+			case BlockKind.Number:
+				owner.PushNumberArray(ref state, this.doubles.values, cursor.Offset, count);
+				break;
+			case BlockKind.Shared:
+				for (int i = 0; i < count && withText; i++)
+				{
+					owner.PushNumber(ref state, 0.0);
+				}
+				break;
+			case BlockKind.Code:
+				for (int i = 0; i < count; i++)
+				{
+					int code = this.ints.values[cursor.Offset + i];
+					if (!IsBooleanCode(code))
+					{
+						state.SetError(ToError(code));
+						return;
+					}
+					if (withText)
+					{
+						owner.PushNumber(ref state, ToBoolean(code) ? 1.0 : 0.0);
+					}
+				}
+				break;
+			case BlockKind.Cell:
+				for (int i = 0; i < count; i++)
+				{
+					this.cells.values[cursor.Offset + i].EnsureCalculated(ref state, this, cursor.Row + i);
+					Worksheet2.ValueSink cell = this.cells.values[cursor.Offset + i];
+					switch (cell.ValueKind())
+					{
+					case Worksheet2.CalcResult.Kind1:
+						owner.PushNumber(ref state, cell.NumberValue);
+						break;
+					case Worksheet2.CalcResult.Kind4:
+						state.SetError(cell.ErrorCode());
+						return;
+					case Worksheet2.CalcResult.Kind3:
+						if (withText)
+						{
+							owner.PushNumber(ref state, cell.IsMultiCell() ? 1.0 : 0.0);
+						}
+						break;
+					case Worksheet2.CalcResult.Kind2:
+					case Worksheet2.CalcResult.Kind5:
+						if (withText)
+						{
+							owner.PushNumber(ref state, 0.0);
+						}
+						break;
+					}
+				}
+				break;
+			}
+			cursor.Row += count;
+			if (cursor.Row > last)
+			{
+				break;
+			}
+		}
 	}
 
 	/// <summary>Adds the numbers of rows EvalDepth..RecursionLevel to the state's running sum.</summary>

@@ -264,7 +264,7 @@ internal class CategoryAxisPanel : OptionsPanelBase {
 
     private bool CanCrossBetween()
     {
-        return this.GetAxisAdapter().GetAxes().HasCategoryAxis() && this.GetAxisAdapter().GetCrossingAxis(false).IsValueAxis();
+        return this.GetAxisAdapter().GetGroup().SupportsCrossBetween() && this.GetAxisAdapter().GetCrossingAxis(false).IsValueAxis();
     }
 
     private void UpdateEnabledState()

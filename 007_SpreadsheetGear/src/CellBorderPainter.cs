@@ -77,7 +77,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
             if (row + 1 < rowCount)
                 y += rows.ItemAt(row).Size();
             else
-                y += sheet.RowHeight(metrics, sheet.NextVisibleRow(rows.ItemAt(row - 1).Index(), 1048575));
+                y += sheet.RowHeight(metrics, sheet.NextVisibleColumn(rows.ItemAt(row - 1).Index(), 1048575));
             // Rows below the clip keep their edges; the loop leaves once the running bottom passes
             // the clip.
             if (y >= clip.Bottom())
@@ -107,7 +107,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
             ChartItem brush = renderer.GetRoleBrush(ValueKind.Option6);
             if (brush != null)
             {
-                gridlineColor = brush.Color();
+                gridlineColor = brush.Color;
             }
             else
             {
@@ -129,7 +129,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
         if (rowCount > 1 && columnCount > 1)
         {
             bool printing = renderer.IsPrinting();
-            SpreadsheetGear.Color automaticColor = ColorIndexes.Automatic;
+            SpreadsheetGear.Color automaticColor = ColorIndexes.DefaultBorderColor;
             int minRow, minColumn, maxRow, maxColumn;
             // On screen the limits come from the host's range; when printing, the last row and
             // column are those of the printed layout.
@@ -167,7 +167,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
             int next = 0;
             // The extra last column is the next visible column past the layout; if it lies outside
             // the range, 16384 (one past the sheet's last column index) marks it as off-sheet.
-            int lastColumn = sheet.NextVisibleColumn(columns.ItemAt(columnCount - 2).Index(), maxColumn + 1);
+            int lastColumn = sheet.NextVisibleRow(columns.ItemAt(columnCount - 2).Index(), maxColumn + 1);
             if (lastColumn > maxColumn)
                 lastColumn = 16384;
 
@@ -181,7 +181,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
                 else
                 {
                     // Same for the extra last row; 1048576 is one past the last row index.
-                    row = sheet.NextVisibleRow(rows.ItemAt(r - 1).Index(), maxRow + 1);
+                    row = sheet.NextVisibleColumn(rows.ItemAt(r - 1).Index(), maxRow + 1);
                     if (row > maxRow)
                         row = 1048576;
                 }
@@ -229,7 +229,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
         double scaleY = renderer.OriginY() * zoom;
         int offsetY = Math.Max((int)Math.Round(scaleY * 0.001736111111111111), 1);
         int widthY = Math.Max((int)Math.Round(scaleY * 0.013888888888888888), 1);
-        ChartItem background = renderer.CreateSolidBrush(ColorIndexes.Background);
+        ChartItem background = renderer.CreateSolidBrush(ColorIndexes.DefaultInteriorColor);
 
         BorderEdge edge = default(BorderEdge);
         BorderEdge nextEdge = default(BorderEdge);
@@ -487,7 +487,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
         // At a resolution below 600 in either axis, Value7 is drawn with a 50% gray hatch over the
         // background instead of a plain fill.
         if (edge.Style == ThemeIndex.Value7 && (renderer.OriginX() < 600d || renderer.OriginY() < 600d))
-            return renderer.CreateRadialBrush(HatchCode.Gray50, ColorIndexes.Background, color);
+            return renderer.CreateRadialBrush(HatchCode.Gray50, ColorIndexes.DefaultInteriorColor, color);
         return renderer.CreateTransparentBrush(color);
     }
 
@@ -526,13 +526,13 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
     {
         // The row stride is the current column count + 1, so the layout must not change between
         // BuildBorders and Paint.
-        int index = row * (paneModel.GetCellLayout().Columns().ᜄ() + 1) + column;
+        int index = row * (paneModel.GetCellLayout().Columns().Count() + 1) + column;
         edge = borders[index].Leading;
     }
 
     private void GetTrailing(int row, int column, out CellBorderPainter.BorderEdge edge)
     {
-        int index = row * (paneModel.GetCellLayout().Columns().ᜄ() + 1) + column;
+        int index = row * (paneModel.GetCellLayout().Columns().Count() + 1) + column;
         edge = borders[index].Trailing;
     }
 
@@ -613,5 +613,33 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
         {
             Leading.Style = ThemeIndex.Value0;
         }
+    }
+}
+
+/// <summary>
+/// Which of two cell borders meeting on one line wins: the heavier line style, and between
+/// equal styles the darker colour. Styles are the file's line style codes.
+/// </summary>
+internal static class BorderStyles
+{
+    // Weight of each style code: none, thin, medium, dashed, dotted, thick, double, hair,
+    // medium dashed, dash dot, medium dash dot, dash dot dot, medium dash dot dot, slant dash dot.
+    private static readonly int[] Weights = new int[] { 0, 6, 11, 5, 2, 12, 13, 1, 10, 4, 9, 3, 7, 8 };
+
+    private static int Weight(ThemeIndex style)
+    {
+        int code = (int)style;
+        return code >= 0 && code < Weights.Length ? Weights[code] : 0;
+    }
+
+    /// <summary>
+    /// Positive when the first border wins, negative when the second does, 0 when they are alike.
+    /// </summary>
+    internal static int Compare(ThemeIndex style, SpreadsheetGear.Color color, ThemeIndex otherStyle, SpreadsheetGear.Color otherColor)
+    {
+        int result = Weight(style) - Weight(otherStyle);
+        if (result != 0)
+            return result;
+        return (otherColor.R + otherColor.G + otherColor.B) - (color.R + color.G + color.B);
     }
 }

@@ -810,12 +810,12 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     /// <summary>
     /// Runs are laid end to end over the cell text. For example, runs "ab" and "cde" format start 0
     /// length 2, then start 2 length 3. A run with null or empty text is skipped and does not move
-    /// the offset. Nothing is applied while the owner is suspended, when the cell does not exist,
+    /// the offset. Nothing is applied once the sheet has left its workbook, when the cell does not exist,
     /// or when there are no runs.
     /// </summary>
     private void ApplyRichText()
     {
-      if (((Worksheet2.RangeImpl)activeCell).GetOwner().HasHistory())
+      if (((Worksheet2.RangeImpl)activeCell).GetWorksheet().IsDisposed())
         return;
       Worksheet2 sheet = (Worksheet2)activeCell.Worksheet;
       Calculation2.CellValueRef cellInfo = default(Calculation2.CellValueRef);

@@ -12,8 +12,8 @@ internal class CellRenderer : UIElement.RendererBase
 		this.pane = pane;
 		this.cache = new RenderCache(this);
 		// The grid spans columns 0..16383 and rows 0..1048575, so every selectable range fits in
-		// the region set.
-		this.regions = new GridBounds(16383, 1048575);
+		// the area set.
+		this.regions = new AreaSet2(16383, 1048575);
 	}
 
 	internal RenderCache GetCache()
@@ -72,7 +72,7 @@ internal class CellRenderer : UIElement.RendererBase
 		CellBounds bounds = this.GetSheetInfo().GetPixelBounds(range, false);
 		// Only outlines are inflated for wide selection: 5 pixels on each side, so a
 		// 100-pixel-wide range is drawn 110 wide.
-		if (expand && this.GetSettings().UsesWideSelection())
+		if (expand && this.GetSheetContext().UsesWideSelection())
 		{
 			bounds.Inflate(5, 5);
 		}
@@ -102,7 +102,7 @@ internal class CellRenderer : UIElement.RendererBase
 		}
 		// Runs even when nothing was drawn, so the group's painted state always matches this paint
 		// pass.
-		selectionRanges.SetPainted(highlighted);
+		selectionRanges.IsDirty(highlighted);
 		// The page layout is clipped to the full pane range, not the one-pixel-inset range used
 		// for the selection.
 		renderer.ClipTo(this.GetActiveCell());
@@ -113,9 +113,9 @@ internal class CellRenderer : UIElement.RendererBase
 
 	private void DrawRangeBorders(ShapeRenderer renderer, RangeGroup ranges, bool outline)
 	{
-		CellSpanList spans = ranges.GetSpans();
+		CellSpanList spans = ranges.Selection();
 		// The loop counts with the group's count, not the span list's count, so both must agree.
-		for (int index = 0; index < ranges.GetCount(); index++)
+		for (int index = 0; index < ranges.AreaCount(); index++)
 		{
 			Range2 range = spans[index];
 			CellBounds bounds = this.GetCellRange(range, outline);
@@ -136,18 +136,18 @@ internal class CellRenderer : UIElement.RendererBase
 
 	private void DrawSelection(ShapeRenderer renderer, RangeGroup ranges)
 	{
-		if (this.GetSettings().UsesOutlineSelection())
+		if (this.GetSheetContext().UsesOutlineSelection())
 		{
 			this.DrawRangeBorders(renderer, ranges, true);
 			return;
 		}
 		// Spans are merged into one region set so overlapping ranges are tinted once rather than
 		// darkened twice.
-		CellSpanList spans = ranges.GetSpans();
-		Range2 activeRange = ranges.GetActiveRange();
+		CellSpanList spans = ranges.Selection();
+		Range2 activeRange = ranges.CurrentArea();
 		bool hasSelectionPane = this.GetWorksheet().HasSelectionPane();
 		int count = spans.Count();
-		this.regions.Clear();
+		this.regions.RemoveAreas(this.regions);
 		GeometryHandle geometry;
 		for (int index = 0; index < count; index++)
 		{
@@ -157,13 +157,13 @@ internal class CellRenderer : UIElement.RendererBase
 		{
 			// With a selection pane, the active range is cut out of the tint so the active cell
 			// stays unshaded.
-			this.regions.Exclude(activeRange);
+			this.regions.RemoveBox(activeRange.FirstColumn(), activeRange.FirstRow(), activeRange.LastColumn(), activeRange.LastRow());
 		}
 		geometry = renderer.CreateDefaultStyle();
 		try
 		{
 			geometry.ResetFill();
-			GridBounds.Enumerator enumerator = new GridBounds.Enumerator(this.regions);
+			AreaSet2.AreaSetEnumerator enumerator = new AreaSet2.AreaSetEnumerator(this.regions);
 			ChartItem brush;
 			while (enumerator.MoveNext())
 			{
@@ -211,5 +211,5 @@ internal class CellRenderer : UIElement.RendererBase
 
 	private RenderCache cache;
 
-	private GridBounds regions;
+	private AreaSet2 regions;
 }

@@ -148,6 +148,17 @@ internal class CenterableCell : CellExtent
 
 	internal int ᜫ() { return runCount; }
 
+	/// <summary>
+	/// The text of a shape's text frame, with its runs.
+	/// </summary>
+	internal void ᜀ(SpreadsheetGear.Shapes.ITextFrame frame)
+	{
+		CharBuffer value;
+		CharBuffer.NumberSection[] runs;
+		ColorIndexes.GetTextFrameRuns(frame, out value, out runs);
+		this.ᜀ(ref value, runs);
+	}
+
 	internal FontRun.RichTextCollection ᜭ()
 	{
 		if (richText == null)
@@ -205,6 +216,12 @@ internal class CenterableCell : CellExtent
 			style |= System.Drawing.FontStyle.Underline;
 		}
 		this.SetFontNoException(font.Name, (float)font.Size, style, font.Color);
+	}
+
+	internal void ᜀ(string name)
+	{
+		fontName = name;
+		this.Set(TextFlags.NeedsLayout, true);
 	}
 
 	internal void ᜀ(float size)

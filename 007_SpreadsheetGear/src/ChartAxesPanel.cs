@@ -77,7 +77,7 @@ internal partial class ChartAxesPanel : OptionsPanelBase
         // A missing axis leaves the show box and both gridline boxes unchecked rather than
         // failing.
         bool showAxis = axis != null;
-        bool showAxisState = showAxis && axis.IsShown();
+        bool showAxisState = showAxis && axis.HasAxis();
         bool majorGridlines = showAxis && axis.HasMajorGridlines;
         bool minorGridlines = showAxis && axis.HasMinorGridlines;
         // With showDisabled false, as in every call here, a missing axis keeps its group visible

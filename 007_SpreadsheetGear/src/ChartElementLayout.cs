@@ -131,7 +131,7 @@ internal class ChartElementLayout
 		}
 	}
 
-	private const RecordWriter.RecordTag PosRecordTag = (RecordWriter.RecordTag)4175;
+	private const RecordWriterMode PosRecordTag = (RecordWriterMode)4175;
 
 	private IChartLayoutHost host;
 
@@ -192,7 +192,7 @@ internal class ChartElementLayout
 			{
 				SetAutoLayout(value: false);
 			}
-			NotifyChanged(ChartFormatSpec.ᜉ, ChartChangeFlags.ᜁ | ChartChangeFlags.ᜄ);
+			NotifyChanged(ChartFormatSpec.Value9, ChartChangeFlags.ᜁ | ChartChangeFlags.ᜄ);
 		}
 	}
 
@@ -215,7 +215,7 @@ internal class ChartElementLayout
 		autoSize = false;
 		ResetInnerLayout();
 		ClampToChart();
-		NotifyChanged(ChartFormatSpec.ᜊ, ChartChangeFlags.ᜁ);
+		NotifyChanged(ChartFormatSpec.Value10, ChartChangeFlags.ᜁ);
 	}
 
 	[SpecialName]
@@ -229,7 +229,7 @@ internal class ChartElementLayout
 	{
 		RefreshChart();
 		SetOverlayFlag(value);
-		NotifyChanged(ChartFormatSpec.ᜉ, ChartChangeFlags.ᜁ | ChartChangeFlags.ᜄ);
+		NotifyChanged(ChartFormatSpec.Value9, ChartChangeFlags.ᜁ | ChartChangeFlags.ᜄ);
 	}
 
 	[SpecialName]
@@ -252,7 +252,7 @@ internal class ChartElementLayout
 		autoPosition = false;
 		ResetInnerLayout();
 		ClampToChart();
-		NotifyChanged(ChartFormatSpec.ᜊ, ChartChangeFlags.ᜁ);
+		NotifyChanged(ChartFormatSpec.Value10, ChartChangeFlags.ᜁ);
 	}
 
 	[SpecialName]
@@ -273,7 +273,7 @@ internal class ChartElementLayout
 		autoPosition = false;
 		ResetInnerLayout();
 		ClampToChart();
-		NotifyChanged(ChartFormatSpec.ᜊ, ChartChangeFlags.ᜁ);
+		NotifyChanged(ChartFormatSpec.Value10, ChartChangeFlags.ᜁ);
 	}
 
 	[SpecialName]
@@ -292,7 +292,7 @@ internal class ChartElementLayout
 		autoSize = false;
 		ResetInnerLayout();
 		ClampToChart();
-		NotifyChanged(ChartFormatSpec.ᜊ, ChartChangeFlags.ᜁ);
+		NotifyChanged(ChartFormatSpec.Value10, ChartChangeFlags.ᜁ);
 	}
 
 	[SpecialName]
@@ -894,15 +894,15 @@ internal class ChartElementLayout
 		ApplyLayoutCache();
 		if (!IsAutoLayout())
 		{
-			writer.ᜄ("c", "layout");
+			writer.StartElement("c", "layout");
 			WriteManualLayout(writer);
-			writer.ᜄ();
+			writer.EndElement();
 		}
 	}
 
 	internal void WriteOverlayAttribute(PartWriter writer)
 	{
-		writer.ᜁ("c", "overlay", !OverlayFlag());
+		writer.WriteBoolElement2("c", "overlay", !OverlayFlag());
 	}
 
 	/// <summary>
@@ -980,21 +980,21 @@ internal class ChartElementLayout
 		// An inner target writes the inner layout's values, but the auto flags come from this
 		// layout.
 		ChartElementLayout source = ((layoutTarget == LayoutTargetMode.ᜀ) ? inner : this);
-		writer.ᜄ("c", "manualLayout");
+		writer.StartElement("c", "manualLayout");
 		WriteLayoutTarget(writer, layoutTarget);
 		if (!autoPosition)
 		{
 			WriteLayoutMode(writer, source.xMode, "xMode");
 			WriteLayoutMode(writer, source.yMode, "yMode");
-			writer.ᜀ("c", "x", source.x);
-			writer.ᜀ("c", "y", source.y);
+			writer.WriteDoubleElement("c", "x", source.x);
+			writer.WriteDoubleElement("c", "y", source.y);
 		}
 		if (!autoSize)
 		{
-			writer.ᜀ("c", "w", source.width);
-			writer.ᜀ("c", "h", source.height);
+			writer.WriteDoubleElement("c", "w", source.width);
+			writer.WriteDoubleElement("c", "h", source.height);
 		}
-		writer.ᜄ();
+		writer.EndElement();
 	}
 
 	private Choice ReadLayoutMode(IAnchorValue reader)

@@ -8,7 +8,7 @@ using SpreadsheetGear.Charts;
 /// shown, its title, gridlines, tick marks and labels, its line format and its scale. An axis group
 /// always has all three; the chart groups on the group decide which of them the chart has.
 /// </summary>
-internal abstract class AxisAdapter : IAxis, CellFormat2.IObserver
+internal abstract partial class AxisAdapter : IAxis, CellFormat2.IObserver
 {
 	private AxisGroup2 group;
 	private readonly AxisType type;
@@ -126,6 +126,44 @@ internal abstract class AxisAdapter : IAxis, CellFormat2.IObserver
 	/// <summary>
 	/// The first chart group plotted on the axis' group.
 	/// </summary>
+	/// <summary>
+	/// The axis group the axis belongs to, which says which axes the chart shows.
+	/// </summary>
+	internal AxisGroup2 GetAxes()
+	{
+		return this.group;
+	}
+
+	/// <summary>
+	/// The categories of the first series plotted on the axis' group.
+	/// </summary>
+	internal CellVisitor.CalcFlags GetCategoryValues(bool visibleOnly)
+	{
+		Series2 chartGroup = this.GetChartGroup();
+		List<ChartSeriesView> series = chartGroup != null ? chartGroup.GetSeries() : new List<ChartSeriesView>();
+		if (series.Count == 0)
+		{
+			return new CellVisitor.CalcFlags();
+		}
+		return new ChartDataSource(series[0]).Categories;
+	}
+
+	/// <summary>
+	/// The axis that crosses this one, whose crossing options a panel shows.
+	/// </summary>
+	internal AxisAdapter ᜉ()
+	{
+		return this.GetCrossingAxis(false);
+	}
+
+	/// <summary>
+	/// Whether the axis is shown on the plot's plane (so another axis can cross it).
+	/// </summary>
+	internal bool ᜇ()
+	{
+		return this.hasAxis && this.type != AxisType.Series;
+	}
+
 	internal Series2 GetChartGroup()
 	{
 		return this.group.FirstChartGroup();
@@ -780,6 +818,35 @@ internal abstract class AxisAdapter : IAxis, CellFormat2.IObserver
 				throw new ArgumentOutOfRangeException("Crosses");
 			}
 			this.Crosses = value;
+		}
+
+		/// <summary>
+		/// Sets how a category axis scales: by categories, by dates or as the data says.
+		/// </summary>
+		internal void ᢽ(CategoryType value)
+		{
+			this.CategoryType = value;
+		}
+
+		/// <summary>
+		/// Whether any chart group draws by categories; without one a date scale cannot stay.
+		/// </summary>
+		internal void ᣠ(bool categories)
+		{
+			if (!categories && this.CategoryType == CategoryType.TimeScale)
+			{
+				this.CategoryType = CategoryType.AutomaticScale;
+			}
+		}
+
+		/// <summary>
+		/// Takes what the chart group plotted on the axis implies: categories stand between tick
+		/// marks except on area and surface charts.
+		/// </summary>
+		internal void ᢺ(Series2 group)
+		{
+			GroupKind kind = group.GetGroupKind();
+			this.AxisBetweenCategories = kind != GroupKind.Area && kind != GroupKind.Area3d && kind != GroupKind.Surface3d;
 		}
 
 		internal void CopyFrom(AxisScaling other)

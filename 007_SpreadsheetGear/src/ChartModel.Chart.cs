@@ -9,7 +9,7 @@ using SpreadsheetGear.Charts;
 /// area, and the view options. A change to any part goes through ᜀ(ChartFormatSpec,
 /// ChartChangeFlags), which tells the shape so its view is drawn again.
 /// </summary>
-internal class AxisSettings : IChart
+internal partial class AxisSettings : IChart
 {
 	private Worksheet2 sheet;
 	private DrawingContainer.ShapeImpl shape;
@@ -180,6 +180,19 @@ internal class AxisSettings : IChart
 			}
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// How the chart is placed: it stands embedded in a shape of a sheet.
+	/// </summary>
+	internal AxisSettings EmbeddedInfo
+	{
+		get { return this; }
+	}
+
+	internal bool IsEmbeddable
+	{
+		get { return this.shape != null; }
 	}
 
 	/// <summary>
@@ -883,6 +896,15 @@ internal class AxisSettings : IChart
 			this.category = category;
 			this.value = value;
 			this.depth = depth;
+		}
+
+		/// <summary>
+		/// A value axis without a category axis (on the secondary group) still has its category
+		/// axis written, hidden, as the axis it crosses.
+		/// </summary>
+		internal bool ᜆ()
+		{
+			return this.value && !this.category;
 		}
 
 		internal bool HasAxis(AxisType type)

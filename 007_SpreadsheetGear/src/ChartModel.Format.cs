@@ -11,7 +11,7 @@ using SpreadsheetGear.Shapes;
 /// from the observer, the part being formatted, which knows the series colour and the default
 /// weights; an explicit value turns the aspect's automatic state off.
 /// </summary>
-internal class CellFormat2 : IChartFormat, IShapeCollection, IScopeApplier
+internal partial class CellFormat2 : IChartFormat, IShapeCollection, IScopeApplier
 {
 	/// <summary>
 	/// The formatted part. Options: Flag0 is the fill, Flag1 the line.
@@ -506,6 +506,24 @@ internal class CellFormat2 : IChartFormat, IShapeCollection, IScopeApplier
 	}
 
 	/// <summary>
+	/// Takes another format's look and tells the part it changed.
+	/// </summary>
+	internal void CopyLook(CellFormat2 other)
+	{
+		this.ᜀ(other);
+		this.Changed(Options.Flag0 | Options.Flag1);
+	}
+
+	/// <summary>
+	/// The single format a chart format stands for (the first of a wrapper's).
+	/// </summary>
+	internal static CellFormat2 Of(IChartFormat format)
+	{
+		CellFormat2.ChartFormatWrapper wrapper = format as CellFormat2.ChartFormatWrapper;
+		return wrapper != null ? wrapper.First : format as CellFormat2;
+	}
+
+	/// <summary>
 	/// The same look: the same automatic states, and the same explicit values where not automatic.
 	/// </summary>
 	internal bool ᜁ(CellFormat2 other)
@@ -568,6 +586,11 @@ internal class CellFormat2 : IChartFormat, IShapeCollection, IScopeApplier
 		this.ResolvedFill();
 	}
 
+	EvaluationContext IShapeCollection.GetOwner()
+	{
+		return this.Book;
+	}
+
 	/// <summary>
 	/// The fill model changed the table: the fill is explicit from now on.
 	/// </summary>
@@ -605,6 +628,25 @@ internal class CellFormat2 : IChartFormat, IShapeCollection, IScopeApplier
 		internal ChartFormatWrapper(CellFormat2[] formats)
 		{
 			this.formats = formats;
+		}
+
+		/// <summary>
+		/// The format the wrapped formats show first.
+		/// </summary>
+		internal CellFormat2 First
+		{
+			get { return this.formats[0]; }
+		}
+
+		/// <summary>
+		/// Gives every wrapped format the look of another.
+		/// </summary>
+		internal void CopyFrom(CellFormat2 source)
+		{
+			for (int i = 0; i < this.formats.Length; i++)
+			{
+				this.formats[i].CopyLook(source);
+			}
 		}
 
 		public IFillFormat Fill
@@ -681,6 +723,11 @@ internal class CellFormat2 : IChartFormat, IShapeCollection, IScopeApplier
 		int IShapeCollection.Count
 		{
 			get { return this.formats.Length; }
+		}
+
+		EvaluationContext IShapeCollection.GetOwner()
+		{
+			return ((IShapeCollection)this.formats[0]).GetOwner();
 		}
 
 		void IShapeCollection.Reset()

@@ -517,6 +517,279 @@ internal class Series2 : IChartGroup
 		this.chart.ᜀ(AxisSettings.PartChanged, ChartChangeFlags.ᜁ | ChartChangeFlags.ᜄ);
 	}
 
+	#region files
+
+	/// <summary>
+	/// Writes the group's chart format: its drawing order, then between BEGIN and the caller's END
+	/// the record of its type with its options (and the 3-D view of a 3-D type).
+	/// </summary>
+	internal void Write(RecordWriter writer, int order)
+	{
+		writer.ᜀ((RecordWriterMode)0x1014);
+		writer.WriteZeros(16);
+		writer.WriteUInt16(this.varyByCategories ? 1 : 0);
+		writer.WriteUInt16(order);
+		writer.ᜊ();
+		writer.ᜋ();
+		int stacking = (this.IsStacked ? 1 : 0) | (this.Is100 ? 2 : 0);
+		switch (this.GetGroupKind())
+		{
+		case GroupKind.Bar:
+		case GroupKind.Bar3d:
+		case GroupKind.Column:
+		case GroupKind.Column3d:
+			writer.ᜀ((RecordWriterMode)0x1017);
+			writer.WriteInt16(-(int)this.overlap);
+			writer.WriteUInt16((int)this.gapWidth);
+			writer.WriteUInt16((this.IsHorizontal ? 1 : 0) | stacking << 1);
+			break;
+		case GroupKind.Line:
+		case GroupKind.Line3d:
+			writer.ᜀ((RecordWriterMode)0x1018);
+			writer.WriteUInt16(stacking);
+			break;
+		case GroupKind.Area:
+		case GroupKind.Area3d:
+			writer.ᜀ((RecordWriterMode)0x101A);
+			writer.WriteUInt16(stacking);
+			break;
+		case GroupKind.Pie:
+		case GroupKind.Pie3d:
+		case GroupKind.Doughnut:
+			if (this.IsOfPie())
+			{
+				writer.ᜀ((RecordWriterMode)0x1061);
+				writer.WriteByte(this.IsBarOfPie() ? 2 : 1);
+				writer.WriteByte(1);
+				writer.WriteUInt16(0);
+				writer.WriteUInt16(0);
+				writer.WriteUInt16(0);
+				writer.WriteUInt16((int)this.secondPlotSize);
+				writer.WriteUInt16((int)this.gapWidth);
+				writer.WriteDouble(0.0);
+				writer.WriteUInt16(0);
+				break;
+			}
+			writer.ᜀ((RecordWriterMode)0x1019);
+			writer.WriteUInt16((int)this.firstSliceAngle);
+			writer.WriteUInt16(this.GetGroupKind() == GroupKind.Doughnut ? (int)this.doughnutHoleSize : 0);
+			writer.WriteUInt16(0);
+			break;
+		case GroupKind.Scatter:
+			writer.ᜀ((RecordWriterMode)0x101B);
+			writer.WriteUInt16((int)this.bubbleScale);
+			writer.WriteUInt16(this.sizeRepresents == SizeRepresents.Width ? 2 : 1);
+			writer.WriteUInt16((this.IsBubble() ? 1 : 0) | (this.showNegativeBubbles ? 2 : 0));
+			break;
+		case GroupKind.Radar:
+			writer.ᜀ((RecordWriterMode)(this.type == ChartType.RadarFilled ? 0x1040 : 0x103E));
+			writer.WriteUInt16(1);
+			writer.WriteUInt16(0);
+			break;
+		default:
+			writer.ᜀ((RecordWriterMode)0x103F);
+			writer.WriteUInt16(this.type == ChartType.SurfaceWireframe || this.type == ChartType.SurfaceTopViewWireframe ? 0 : 1);
+			break;
+		}
+		writer.ᜊ();
+		if (this.Is3D)
+		{
+			writer.ᜀ((RecordWriterMode)0x103A);
+			writer.WriteUInt16((int)this.chart.Rotation);
+			writer.WriteInt16((int)this.chart.Elevation);
+			writer.WriteUInt16((int)this.chart.Perspective);
+			writer.WriteUInt16((int)this.chart.HeightPercent);
+			writer.WriteUInt16((int)this.chart.DepthPercent);
+			writer.WriteUInt16((int)this.chart.GapDepth);
+			writer.WriteUInt16(this.chart.RightAngleAxes ? 0x1 : 0x0);
+			writer.ᜊ();
+		}
+	}
+
+	/// <summary>
+	/// Writes the group's element of the chart markup: its type and options, its series and the
+	/// ids of the axes it is plotted on.
+	/// </summary>
+	internal void Write(PartWriter writer)
+	{
+		GroupKind kind = this.GetGroupKind();
+		string element;
+		switch (kind)
+		{
+		case GroupKind.Area: element = "areaChart"; break;
+		case GroupKind.Area3d: element = "area3DChart"; break;
+		case GroupKind.Bar:
+		case GroupKind.Column: element = "barChart"; break;
+		case GroupKind.Bar3d:
+		case GroupKind.Column3d: element = "bar3DChart"; break;
+		case GroupKind.Doughnut: element = "doughnutChart"; break;
+		case GroupKind.Line: element = "lineChart"; break;
+		case GroupKind.Line3d: element = "line3DChart"; break;
+		case GroupKind.Pie: element = this.IsOfPie() ? "ofPieChart" : "pieChart"; break;
+		case GroupKind.Pie3d: element = "pie3DChart"; break;
+		case GroupKind.Radar: element = "radarChart"; break;
+		case GroupKind.Scatter: element = this.IsBubble() ? "bubbleChart" : "scatterChart"; break;
+		default: element = "surface3DChart"; break;
+		}
+		string grouping = this.Is100 ? "percentStacked" : (this.IsStacked ? "stacked" : (element == "barChart" ? "clustered" : "standard"));
+		writer.StartElement("c", element);
+		switch (element)
+		{
+		case "barChart":
+		case "bar3DChart":
+			writer.WriteStringElement("c", "barDir", this.IsHorizontal ? "bar" : "col");
+			writer.WriteStringElement("c", "grouping", element == "bar3DChart" && this.type == ChartType.Column3D ? "standard" : grouping);
+			break;
+		case "lineChart":
+		case "line3DChart":
+		case "areaChart":
+		case "area3DChart":
+			writer.WriteStringElement("c", "grouping", grouping);
+			break;
+		case "scatterChart":
+			writer.WriteStringElement("c", "scatterStyle", "lineMarker");
+			break;
+		case "radarChart":
+			writer.WriteStringElement("c", "radarStyle", this.type == ChartType.RadarFilled ? "filled" : "marker");
+			break;
+		case "ofPieChart":
+			writer.WriteStringElement("c", "ofPieType", this.IsBarOfPie() ? "bar" : "pie");
+			break;
+		case "surface3DChart":
+			writer.WriteBoolElement2("c", "wireframe", this.type == ChartType.SurfaceWireframe);
+			break;
+		}
+		if (element != "surface3DChart")
+		{
+			writer.WriteBoolElement2("c", "varyColors", this.varyByCategories);
+		}
+		List<ChartSeriesView> series = this.GetSeries();
+		for (int i = 0; i < series.Count; i++)
+		{
+			series[i].Write(writer, element);
+		}
+		switch (element)
+		{
+		case "barChart":
+		case "bar3DChart":
+			writer.WriteIntElement("c", "gapWidth", (int)this.gapWidth);
+			if (element == "barChart" && this.overlap != 0.0)
+			{
+				writer.WriteIntElement("c", "overlap", (int)this.overlap);
+			}
+			break;
+		case "lineChart":
+			writer.WriteBoolElement2("c", "marker", true);
+			break;
+		case "pieChart":
+		case "doughnutChart":
+			writer.WriteIntElement("c", "firstSliceAng", (int)this.firstSliceAngle);
+			if (element == "doughnutChart")
+			{
+				writer.WriteIntElement("c", "holeSize", (int)this.doughnutHoleSize);
+			}
+			break;
+		case "ofPieChart":
+			writer.WriteIntElement("c", "gapWidth", (int)this.gapWidth);
+			writer.WriteIntElement("c", "secondPieSize", (int)this.secondPlotSize);
+			break;
+		case "bubbleChart":
+			writer.WriteIntElement("c", "bubbleScale", (int)this.bubbleScale);
+			writer.WriteBoolElement2("c", "showNegBubbles", this.showNegativeBubbles);
+			writer.WriteStringElement("c", "sizeRepresents", this.sizeRepresents == SizeRepresents.Width ? "w" : "area");
+			break;
+		}
+		if (this.HasAxes)
+		{
+			AxisGroup2 axes = this.GetAxisGroup();
+			writer.WriteIntElement("c", "axId", axes.GetAxis(AxisType.Category).XmlId);
+			writer.WriteIntElement("c", "axId", axes.GetAxis(AxisType.Value).XmlId);
+			if (this.HasSeriesAxis)
+			{
+				writer.WriteIntElement("c", "axId", axes.GetAxis(AxisType.Series).XmlId);
+			}
+		}
+		writer.EndElement();
+	}
+
+	/// <summary>
+	/// The options read with the group's type: gap width, overlap and first slice angle (or
+	/// bubble scale).
+	/// </summary>
+	internal void ApplyOptions(double[] options)
+	{
+		if (this.GetGroupKind() == GroupKind.Bar || this.GetGroupKind() == GroupKind.Column)
+		{
+			this.gapWidth = Math.Max(0.0, Math.Min(500.0, options[0]));
+			this.overlap = Math.Max(-100.0, Math.Min(100.0, options[1]));
+		}
+		else if (this.IsBubble())
+		{
+			this.bubbleScale = Math.Max(0.0, Math.Min(300.0, options[2]));
+		}
+		else if (this.IsPie())
+		{
+			this.firstSliceAngle = Math.Max(0.0, Math.Min(360.0, options[2]));
+		}
+	}
+
+	/// <summary>
+	/// The 3-D type of a flat type, for a chart group read with a 3-D view.
+	/// </summary>
+	internal static ChartType To3D(ChartType type)
+	{
+		switch (type)
+		{
+		case ChartType.ColumnClustered: return ChartType.ColumnClustered3D;
+		case ChartType.ColumnStacked: return ChartType.ColumnStacked3D;
+		case ChartType.ColumnStacked100: return ChartType.ColumnStacked1003D;
+		case ChartType.BarClustered: return ChartType.BarClustered3D;
+		case ChartType.BarStacked: return ChartType.BarStacked3D;
+		case ChartType.BarStacked100: return ChartType.BarStacked1003D;
+		case ChartType.Line:
+		case ChartType.LineMarkers: return ChartType.Line3D;
+		case ChartType.Area: return ChartType.Area3D;
+		case ChartType.AreaStacked: return ChartType.AreaStacked3D;
+		case ChartType.AreaStacked100: return ChartType.AreaStacked1003D;
+		case ChartType.Pie: return ChartType.Pie3D;
+		case ChartType.SurfaceTopView: return ChartType.Surface;
+		default: return type;
+		}
+	}
+
+	/// <summary>
+	/// A line, scatter or radar type as a series' format says: without markers when it has none,
+	/// a scatter without lines when its line is off, smoothed when it is smooth.
+	/// </summary>
+	internal static ChartType WithLineOptions(ChartType type, bool markers, bool lines, bool smooth)
+	{
+		switch (type)
+		{
+		case ChartType.LineMarkers:
+			return markers ? type : ChartType.Line;
+		case ChartType.LineMarkersStacked:
+			return markers ? type : ChartType.LineStacked;
+		case ChartType.LineMarkersStacked100:
+			return markers ? type : ChartType.LineStacked100;
+		case ChartType.RadarMarkers:
+			return markers ? type : ChartType.Radar;
+		case ChartType.XYScatterLines:
+			if (!lines)
+			{
+				return ChartType.XYScatter;
+			}
+			if (smooth)
+			{
+				return markers ? ChartType.XYScatterSmooth : ChartType.XYScatterSmoothNoMarkers;
+			}
+			return markers ? type : ChartType.XYScatterLinesNoMarkers;
+		default:
+			return type;
+		}
+	}
+
+	#endregion
+
 	#region IChartGroup
 
 	public AxisGroup AxisGroup

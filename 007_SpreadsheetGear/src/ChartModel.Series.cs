@@ -735,6 +735,191 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 
 	#endregion
 
+	#region files and references
+
+	/// <summary>
+	/// Moves the formulas of the series (name, values, x values, bubble sizes, custom error bar
+	/// values) with the cells they refer to.
+	/// </summary>
+	internal void Accept(BondFunctions.NodeVisitor visitor)
+	{
+		Worksheet2 sheet = this.chart.GetWorksheet();
+		this.name = ChartFormula.Rebind(sheet, this.name, visitor);
+		this.values = Rebind(sheet, this.values, visitor);
+		this.xValues = Rebind(sheet, this.xValues, visitor);
+		this.bubbleSizes = Rebind(sheet, this.bubbleSizes, visitor);
+		this.errorBars.Get(ErrorBarDirection.X).Accept(sheet, visitor);
+		this.errorBars.Get(ErrorBarDirection.Y).Accept(sheet, visitor);
+	}
+
+	internal static object Rebind(Worksheet2 sheet, object source, BondFunctions.NodeVisitor visitor)
+	{
+		string text = source as string;
+		return text != null ? ChartFormula.Rebind(sheet, text, visitor) : source;
+	}
+
+	/// <summary>
+	/// Writes the series' block: the counts of its data, its four formulas (its name as text when
+	/// it is no formula), its format and the chart group it is drawn in.
+	/// </summary>
+	internal void Write(RecordWriter writer, Worksheet2 sheet)
+	{
+		object[] categories = this.Evaluate(this.xValues);
+		bool texts = false;
+		for (int i = 0; i < categories.Length; i++)
+		{
+			texts |= categories[i] is string;
+		}
+		writer.ᜀ((RecordWriterMode)0x1003);
+		writer.WriteUInt16(texts ? 3 : 1);
+		writer.WriteUInt16(1);
+		writer.WriteUInt16(categories.Length);
+		writer.WriteUInt16(this.PointCount);
+		writer.WriteUInt16(1);
+		writer.WriteUInt16(this.Evaluate(this.bubbleSizes).Length);
+		writer.ᜊ();
+		writer.ᜋ();
+		bool nameIsFormula = this.name != null && this.name.Length > 1 && this.name[0] == '=';
+		WriteFormula(writer, sheet, 0, nameIsFormula ? this.name : null, this.name != null && !nameIsFormula);
+		if (this.name != null && !nameIsFormula)
+		{
+			AxisSettings.WriteSeriesText(writer, this.name);
+		}
+		WriteFormula(writer, sheet, 1, FormulaOf(this.values), false);
+		WriteFormula(writer, sheet, 2, FormulaOf(this.xValues), false);
+		WriteFormula(writer, sheet, 3, FormulaOf(this.bubbleSizes), false);
+		this.format.Write(writer, this.index, false);
+		writer.ᜀ((RecordWriterMode)0x1045);
+		writer.WriteUInt16(this.GroupIndex);
+		writer.ᜊ();
+		writer.ᜌ();
+	}
+
+	/// <summary>
+	/// Writes the series' element of the chart markup, in the order its group's element takes.
+	/// </summary>
+	internal void Write(PartWriter writer, string groupElement)
+	{
+		bool scatter = groupElement == "scatterChart" || groupElement == "bubbleChart";
+		bool lines = groupElement == "lineChart" || groupElement == "scatterChart" || groupElement == "radarChart";
+		writer.StartElement("c", "ser");
+		writer.WriteIntElement("c", "idx", this.index);
+		writer.WriteIntElement("c", "order", this.index);
+		if (this.name != null)
+		{
+			writer.StartElement("c", "tx");
+			if (this.name.Length > 1 && this.name[0] == '=')
+			{
+				writer.StartElement("c", "strRef");
+				writer.WriteTextElement("c", "f", this.name.Substring(1));
+				writer.EndElement();
+			}
+			else
+			{
+				writer.WriteTextElement("c", "v", this.name);
+			}
+			writer.EndElement();
+		}
+		this.format.Fill.ᜂ(writer);
+		if (lines && this.format.Marker.CurrentSymbol == MarkerStyle.None && !this.format.Marker.IsAutomatic)
+		{
+			writer.StartElement("c", "marker");
+			writer.WriteStringElement("c", "symbol", "none");
+			writer.EndElement();
+		}
+		if (groupElement == "pieChart" && this.format.Explosion.Amount > 0)
+		{
+			writer.WriteIntElement("c", "explosion", this.format.Explosion.Amount);
+		}
+		if (this.hasDataLabels)
+		{
+			writer.StartElement("c", "dLbls");
+			writer.WriteBoolElement2("c", "showLegendKey", false);
+			writer.WriteBoolElement2("c", "showVal", true);
+			writer.WriteBoolElement2("c", "showCatName", false);
+			writer.WriteBoolElement2("c", "showSerName", false);
+			writer.WriteBoolElement2("c", "showPercent", false);
+			writer.WriteBoolElement2("c", "showBubbleSize", false);
+			writer.EndElement();
+		}
+		WriteSource(writer, scatter ? "xVal" : "cat", this.xValues, false);
+		WriteSource(writer, scatter ? "yVal" : "val", this.values, true);
+		if (groupElement == "bubbleChart")
+		{
+			WriteSource(writer, "bubbleSize", this.bubbleSizes, true);
+		}
+		if (groupElement == "lineChart" || groupElement == "scatterChart")
+		{
+			writer.WriteBoolElement2("c", "smooth", this.format.Bubble.Smooth);
+		}
+		writer.EndElement();
+	}
+
+	/// <summary>
+	/// Data as a reference (c:numRef or c:strRef with its formula) or as the values the series
+	/// holds (c:numLit or c:strLit).
+	/// </summary>
+	private void WriteSource(PartWriter writer, string element, object source, bool numbers)
+	{
+		if (source == null)
+		{
+			return;
+		}
+		writer.StartElement("c", element);
+		string formula = source as string;
+		object[] items = formula != null && formula.StartsWith("={", StringComparison.Ordinal) ? this.Evaluate(source) : source as object[];
+		if (formula != null && formula.Length > 1 && formula[1] != '{')
+		{
+			writer.StartElement("c", numbers ? "numRef" : "strRef");
+			writer.WriteTextElement("c", "f", formula.Substring(1));
+			writer.EndElement();
+		}
+		else if (items != null)
+		{
+			bool allNumbers = numbers;
+			for (int i = 0; i < items.Length && allNumbers; i++)
+			{
+				allNumbers = items[i] == null || items[i] is double;
+			}
+			writer.StartElement("c", allNumbers ? "numLit" : "strLit");
+			writer.WriteIntElement("c", "ptCount", items.Length);
+			for (int i = 0; i < items.Length; i++)
+			{
+				if (items[i] == null)
+				{
+					continue;
+				}
+				writer.StartElement("c", "pt");
+				writer.WriteAttribute("idx", i);
+				writer.WriteTextElement("c", "v", Convert.ToString(items[i], System.Globalization.CultureInfo.InvariantCulture));
+				writer.EndElement();
+			}
+			writer.EndElement();
+		}
+		writer.EndElement();
+	}
+
+	private static void WriteFormula(RecordWriter writer, Worksheet2 sheet, int id, string formula, bool text)
+	{
+		bool hasFormula = formula != null && formula.Length > 1;
+		writer.ᜀ((RecordWriterMode)0x1051);
+		writer.WriteByte(id);
+		writer.WriteByte(hasFormula ? 2 : (text ? 1 : 0));
+		writer.WriteUInt16(0);
+		writer.WriteUInt16(0);
+		if (hasFormula)
+		{
+			ChartFormula.Write(writer, sheet, formula);
+		}
+		else
+		{
+			writer.WriteUInt16(0);
+		}
+		writer.ᜊ();
+	}
+
+	#endregion
+
 	/// <summary>
 	/// Takes the data and format of another chart's series.
 	/// </summary>
@@ -951,6 +1136,19 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 			return false;
 		}
 
+		/// <summary>
+		/// What a data label command gives labels: a text linked to a cell, and whether their
+		/// number format follows the source. A dialog sets which of the two it changes.
+		/// </summary>
+		internal class DataLabelOptions
+		{
+			internal string DisplayName = "Data Labels";
+			internal bool LinkEnabled;
+			internal string LinkedTo;
+			internal bool NumberEnabled;
+			internal bool LinkedToSource = true;
+		}
+
 		internal void CopyFrom(DataLabelsView other)
 		{
 			base.CopyFrom(other);
@@ -1046,6 +1244,15 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 			this.amount = amount;
 			this.plusValues = plus;
 			this.minusValues = minus;
+		}
+
+		/// <summary>
+		/// Moves the formulas of custom values with the cells they refer to.
+		/// </summary>
+		internal void Accept(Worksheet2 sheet, BondFunctions.NodeVisitor visitor)
+		{
+			this.plusValues = ChartSeriesView.Rebind(sheet, this.plusValues, visitor);
+			this.minusValues = ChartSeriesView.Rebind(sheet, this.minusValues, visitor);
 		}
 
 		internal void CopyFrom(ErrorBarView other)

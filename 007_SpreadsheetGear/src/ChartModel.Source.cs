@@ -8,6 +8,19 @@ using System.Collections.Generic;
 /// </summary>
 internal partial class CellVisitor
 {
+	private readonly List<Worksheet2> sheets = new List<Worksheet2>();
+	private readonly List<Range2> areas = new List<Range2>();
+
+	/// <summary>
+	/// The engine met an area of a sheet (first row and column, last row and column) while it
+	/// evaluated the formula; the visit keeps it.
+	/// </summary>
+	internal void ᜀ(Worksheet2 sheet, int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		this.sheets.Add(sheet);
+		this.areas.Add(new Range2(firstRow, firstColumn, lastRow, lastColumn));
+	}
+
 	internal class CalcFlags
 	{
 		private readonly List<double> values = new List<double>();
@@ -71,6 +84,14 @@ internal partial class CellVisitor
 				}
 				return this.minimumInterval;
 			}
+		}
+
+		/// <summary>
+		/// Whether the formula gave any points.
+		/// </summary>
+		internal bool HasData()
+		{
+			return this.valid && this.values.Count > 0;
 		}
 
 		internal double GetValue(int index, out SortOrder kind)

@@ -254,7 +254,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         placement = (StyleFlags)reader.ᜠ();
     }
     internal void Write(RecordWriter writer, int position, bool useDefaultShape) {
-        writer.ᜀ((RecordWriter.RecordTag)4102);
+        writer.ᜀ((RecordWriterMode)4102);
         // Field order is plotOrder, position, seriesIndex, formatIndex. The stored placement is
         // not part of this record.
         writer.WriteUInt16(plotOrder);
@@ -495,7 +495,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                 kind = baseKind;
                 tipKind = tip;
             }
-            writer.ᜀ((RecordWriter.RecordTag)4191);
+            writer.ᜀ((RecordWriterMode)4191);
             writer.WriteByte((byte)kind);
             writer.WriteByte((byte)tipKind);
             writer.ᜊ();
@@ -721,7 +721,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             bool writeSymbol = force || !automatic;
             bool writeFormat = format.ᜄ(false);
             if (writeSymbol | writeFormat) {
-                writer.ᜄ("c", "marker");
+                writer.StartElement("c", "marker");
                 // Computed after Prepare, so a pending automatic marker already has its resolved
                 // symbol.
                 bool visible = symbol != SpreadsheetGear.Charts.MarkerStyle.None;
@@ -767,7 +767,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                     // The size is written in whole points, and only for an explicit, visible
                     // symbol.
                     if (!automatic & visible) {
-                        writer.ᜀ("c", "size", this.SizeInPoints);
+                        writer.WriteIntElement("c", "size", this.SizeInPoints);
                     }
                 }
                 if (writeFormat) {
@@ -777,7 +777,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                         format.ᜂ(writer);
                     }
                 }
-                writer.ᜄ();
+                writer.EndElement();
             }
         }
         internal void ReadFrom(RecordWriter reader) {
@@ -826,7 +826,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             bool noLine = lineStyle == DirectionKind.Value5;
             int lineArgb = lineColor.ToArgb();
             int fillArgb = fillColor.ToArgb();
-            writer.ᜀ((RecordWriter.RecordTag)4105);
+            writer.ᜀ((RecordWriterMode)4105);
             writer.gvf(lineArgb);
             writer.gvf(fillArgb);
             writer.WriteUInt16((int)symbol);
@@ -988,7 +988,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
                 switch (Reader.bio()) {
                 case "symbol":
                     symbol = SpreadsheetGear.Charts.MarkerStyle.Diamond;
-                    switch (Reader.bjh()) {
+                    switch (Reader.ᜍ("val")) {
                     case "auto":
                         symbol = SpreadsheetGear.Charts.MarkerStyle.Automatic;
                         break;
@@ -1076,14 +1076,14 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         internal void WriteExplosion(PartWriter writer, bool force) {
             // Zero is omitted unless forced.
             if (force || this.Amount != 0) {
-                writer.ᜂ("c", "explosion", this.Amount);
+                writer.WriteIntElement("c", "explosion", this.Amount);
             }
         }
         internal void ReadFrom(RecordWriter reader) {
             amount = reader.ᜠ();
         }
         internal void WriteTo(RecordWriter writer) {
-            writer.ᜀ((RecordWriter.RecordTag)4107);
+            writer.ᜀ((RecordWriterMode)4107);
             writer.WriteUInt16(amount);
             writer.ᜊ();
         }
@@ -1124,7 +1124,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         }
         internal void WriteBubble3D(PartWriter writer) {
             if (this.Bubble3D) {
-                writer.ᜁ("c", "bubble3D", true);
+                writer.WriteBoolElement2("c", "bubble3D", true);
             }
         }
         internal void ReadSmooth(IAnchorValue reader) {
@@ -1132,7 +1132,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         }
         internal void WriteSmooth(PartWriter writer) {
             // Written even when false, unlike bubble3D.
-            writer.ᜁ("c", "smooth", this.Smooth);
+            writer.WriteBoolElement2("c", "smooth", this.Smooth);
         }
         internal void ReadFrom(RecordWriter reader) {
             flags = (BubbleFlags)reader.ᜠ();
@@ -1140,7 +1140,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         internal void WriteTo(RecordWriter writer) {
             // Flags at their reset value write no record.
             if (flags != BubbleFlags.ᜀ) {
-                writer.ᜀ((RecordWriter.RecordTag)4189);
+                writer.ᜀ((RecordWriterMode)4189);
                 writer.WriteUInt16((int)flags);
                 writer.ᜊ();
             }

@@ -67,7 +67,7 @@ internal class ChartShape : ShapeBase, IChartHost
 
 	internal override void Describe (BrushStyle style)
 	{
-		ToolMetrics metrics = this.Controller.GetMetrics();
+		ChartController.ChartMetrics metrics = this.Controller.GetMetrics();
 		// With custom metrics, only the plot area is described, shifted from chart-relative to
 		// sheet coordinates. Without a plot area, no location is added.
 		if (metrics.IsCustom)

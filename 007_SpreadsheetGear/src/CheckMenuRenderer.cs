@@ -25,7 +25,15 @@ internal class CheckMenuRenderer : ToolStripProfessionalRenderer {
 	protected override void OnRenderItemCheck(ToolStripItemImageRenderEventArgs e)
 	{
 		// Draws its own mark only on dark window colours, then the base mark as well.
-		if (ShapeGeometry.IsWindowColorBlack()) ContextMenuHelper.DrawCheckMark(e.Graphics, checkBounds);
+		if (ShapeGeometry.IsWindowColorBlack()) DrawCheckMark(e.Graphics, checkBounds);
 		base.OnRenderItemCheck(e);
+	}
+
+	/// <summary>
+	/// A check mark in the window text colour, which stays visible on a dark window.
+	/// </summary>
+	private static void DrawCheckMark(System.Drawing.Graphics graphics, System.Drawing.Rectangle bounds)
+	{
+		ControlPaint.DrawMenuGlyph(graphics, bounds, MenuGlyph.Checkmark, System.Drawing.SystemColors.WindowText, System.Drawing.SystemColors.Window);
 	}
 }

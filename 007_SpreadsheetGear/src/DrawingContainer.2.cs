@@ -45,7 +45,7 @@ internal partial class DrawingContainer : IScopeApplier
             /// no-op, or returns false or null, when no group root exists yet. None of them creates
             /// the root.
             /// </summary>
-            internal void SetBounds(int firstRow, int firstColumn, int lastRow, int lastColumn)
+            internal void RemoveInRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -54,7 +54,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void ReadBounds(int firstRow, int firstColumn, int lastRow, int lastColumn, ref bool first, ref bool second)
+            internal void GetEmbeddedChartSecurityRequirements(int firstRow, int firstColumn, int lastRow, int lastColumn, ref bool first, ref bool second)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -63,7 +63,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void ApplyStyles(ref Range2 range, ref System.Collections.Generic.Dictionary<Cell, CommentText> comments, bool flag)
+            internal void ᜀ(ref Range2 range, ref System.Collections.Generic.Dictionary<Cell, CommentText> comments, bool flag)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -72,7 +72,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void SetBoundsFlag(int firstRow, int firstColumn, int lastRow, int lastColumn, bool flag)
+            internal void SetEmbeddedChartSecurity(int firstRow, int firstColumn, int lastRow, int lastColumn, bool flag)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -81,13 +81,13 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal bool TestBounds(int firstRow, int firstColumn, int lastRow, int lastColumn)
+            internal bool ContainsComment(int firstRow, int firstColumn, int lastRow, int lastColumn)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 return (childShapes != null) && (childShapes.HasShapeInRange(firstRow, firstColumn, lastRow, lastColumn));
             }
 
-            internal SpreadsheetGear.IComment GetComment(int row, int column)
+            internal SpreadsheetGear.IComment GetCommentAt(int row, int column)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -97,7 +97,12 @@ internal partial class DrawingContainer : IScopeApplier
                 return null;
             }
 
-            internal void SetRange(IShapeLayouter coords, TextMetrics metrics, bool flag, ref Range2 source, ref Range2 target)
+            internal SpreadsheetGear.IComment FindCommentAt(int row, int column)
+            {
+                return this.GetCommentAt(row, column);
+            }
+
+            internal void UpdateLayout(IShapeLayouter coords, TextMetrics metrics, bool flag, ref Range2 source, ref Range2 target)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -106,7 +111,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void Resolve(ref Range2 range)
+            internal void ᜀ(ref Range2 range)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -115,7 +120,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void GetBounds(ref int firstRow, ref int firstColumn, ref int lastRow, ref int lastColumn)
+            internal void ᜀ(ref int firstRow, ref int firstColumn, ref int lastRow, ref int lastColumn)
             {
                 DrawingContainer.ShapeImpl.ChildShapeList childShapes = this.ShapeList();
                 if (childShapes != null)
@@ -230,8 +235,8 @@ internal partial class DrawingContainer : IScopeApplier
                 shape._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(DrawingContainer.ShapeImpl.AnchorKind.OneCell, shape, top, left, width, height);
                 shape._obj = new DrawingObject(shape, DrawingObject.ObjType.Picture, this.SheetContext().ᜪ(), DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoFill | DrawingObject.ObjectOptionType.AutoLine);
                 shape._shapeID = this.SheetContext().ᜬ();
-                shape._obj.ᜀ(DrawingObject.avc.Subtract, 65535);
-                shape._obj.ᜀ(DrawingObject.avc.range, 1);
+                shape._obj.SetRecord(new DrawingObject.ControlRecord(DrawingObject.RecordKind.PrintObject, BitConverter.GetBytes((ushort)65535)), DrawingObject.RecordKind.End);
+                shape._obj.SetRecord(new DrawingObject.ControlRecord(DrawingObject.RecordKind.Protection, BitConverter.GetBytes((ushort)1)), DrawingObject.RecordKind.End);
                 DrawingContainer.CachedImage.DrawingWriter blipStore = this.OwnerDrawing().GetDrawing();
                 // The blip is built, then passed through the store's Intern, and the returned instance
                 // is used from here on. The store may return a different instance than the one it
@@ -361,7 +366,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void CollectShapes(int firstRow, int firstColumn, int lastRow, int lastColumn, ref System.Collections.Generic.List<DrawingContainer.ShapeImpl.ShapeMatch> matches)
+            internal void CollectAnchors(int firstRow, int firstColumn, int lastRow, int lastColumn, ref System.Collections.Generic.List<DrawingContainer.ShapeImpl.ShapeMatch> matches)
             {
                 if (this.cachedTotal != 0)
                 {
@@ -369,7 +374,7 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void CopyShapeTree(DrawingContainer.ShapeImpl.ShapeCollection source, int sourceFirstRow, int sourceFirstColumn, int sourceLastRow, int sourceLastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, bool flag)
+            internal void Paste(DrawingContainer.ShapeImpl.ShapeCollection source, int sourceFirstRow, int sourceFirstColumn, int sourceLastRow, int sourceLastColumn, int targetFirstRow, int targetFirstColumn, int targetLastRow, int targetLastColumn, bool flag)
             {
                 // GetChildList is called only for its side effect of creating this collection's
                 // group root, so that groupShape is non-null as the copy target.
@@ -380,15 +385,15 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal void SetVisible(bool visible)
+            internal void Release(bool notify)
             {
                 if (this.groupShape != null)
                 {
-                    this.groupShape.Delete(visible);
+                    this.groupShape.Delete(notify);
                 }
             }
 
-            internal void Invalidate()
+            internal void Refresh()
             {
                 if (this.groupShape != null)
                 {
@@ -414,7 +419,7 @@ internal partial class DrawingContainer : IScopeApplier
                 return null;
             }
 
-            internal void ApplyFilter(BondFunctions.FormulaBinder binder)
+            internal void Accept(BondFunctions.NodeVisitor binder)
             {
                 if (this.groupShape != null)
                 {
@@ -430,12 +435,12 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
-            internal bool HasRoot()
+            internal bool ᜊ()
             {
                 return (this.groupShape != null) && (this.groupShape.isf());
             }
 
-            internal void UpdateFlags(int firstRow, int firstColumn, int lastRow, int lastColumn, bool first, bool second, bool third)
+            internal void ᜀ(int firstRow, int firstColumn, int lastRow, int lastColumn, bool first, bool second, bool third)
             {
                 if (this.groupShape != null)
                 {
@@ -454,13 +459,13 @@ internal partial class DrawingContainer : IScopeApplier
             {
                 if (this.cachedIndex == 0)
                 {
-                    this.cachedIndex = this.OwnerDrawing().ᜁ();
+                    this.cachedIndex = this.OwnerDrawing().NextId();
                 }
                 if ((this.cachedVersion == 0) || ((++this.cachedVersion & 0x3FF) == 0))
                 {
-                    this.cachedVersion = this.OwnerDrawing().ᜁ(this.cachedIndex);
+                    this.cachedVersion = this.OwnerDrawing().AddEntry(this.cachedIndex);
                 }
-                this.OwnerDrawing().ᜀ(this.cachedVersion, this.cachedIndex);
+                this.OwnerDrawing().SetEntryValue(this.cachedVersion, 1);
                 return this.cachedVersion;
             }
 
@@ -496,22 +501,22 @@ internal partial class DrawingContainer : IScopeApplier
             {
                 if (this.cachedIndex == 0)
                 {
-                    this.cachedIndex = this.OwnerDrawing().ᜁ();
+                    this.cachedIndex = this.OwnerDrawing().NextId();
                 }
                 if (this.cachedTotal == 0)
                 {
-                    this.OwnerDrawing().ᜄ();
+                    this.OwnerDrawing().RetainEntry();
                 }
                 // A delta that would move the count below zero is not guarded here.
                 this.cachedTotal += delta;
                 if (this.cachedTotal == 0)
                 {
                     this.groupShape = null;
-                    this.OwnerDrawing().ᜀ(this.cachedIndex);
+                    this.OwnerDrawing().ReleaseId(this.cachedIndex);
                     this.cachedIndex = 0;
                     this.cachedVersion = 0;
                 }
-                this.OwnerDrawing().ᜂ(delta);
+                this.OwnerDrawing().AddOffset(delta);
             }
 
             internal bool TryHandleEvent(RecordWriter writer)
@@ -621,7 +626,7 @@ internal partial class DrawingContainer : IScopeApplier
                                     int top = reader.ᜍ();
                                     int width = reader.ᜍ() - left;
                                     int height = reader.ᜍ() - top;
-                                    reader.ipo.GetOrCreateGroupAnchor().ᜁ(left, top, width, height);
+                                    reader.ipo.GetOrCreateGroupAnchor().InitEnd(left, top, width, height);
                                     break;
                                 }
                             case BiffRecords.RecordId.CodeF00A:
@@ -641,7 +646,7 @@ internal partial class DrawingContainer : IScopeApplier
                                     int top = reader.ᜍ();
                                     int width = reader.ᜍ() - left;
                                     int height = reader.ᜍ() - top;
-                                    reader.ipo.GetOrCreateGroupAnchor().ᜀ(left, top, width, height);
+                                    reader.ipo.GetOrCreateGroupAnchor().InitStart(left, top, width, height);
                                     break;
                                 }
                             case BiffRecords.RecordId.CodeF010:
@@ -686,7 +691,7 @@ internal partial class DrawingContainer : IScopeApplier
                 {
                     if (shapes.Count != 0)
                     {
-                        reader.ipq().ᜀ(RecordWriter.RecordWriterMode.ᝐ);
+                        reader.ipq().ᜀ(RecordWriterMode.ᝐ);
                         reader.ipq(BiffRecords.RecordId.CodeF002, 0);
                         reader.ipq(BiffRecords.RecordId.CodeF008, 0, shapes.cachedIndex);
                         reader.ᜃ(shapes.cachedTotal);
@@ -695,9 +700,9 @@ internal partial class DrawingContainer : IScopeApplier
                         DrawingContainer.ShapeImpl.ShapeSerializer.WriteRecord(shapes.groupShape, reader);
                         // Chooses between two ways of finishing the record depending on whether
                         // anything was buffered.
-                        if (reader.ipq().TrySkipBracketed() == 0)
+                        if (reader.ipq().RecordLength() == 0)
                         {
-                            reader.ipq().flagByte3();
+                            reader.ipq().DiscardRecord();
                         }
                         else
                         {
@@ -709,6 +714,14 @@ internal partial class DrawingContainer : IScopeApplier
                 }
             }
 
+            internal static class DrawingWriter
+            {
+                internal static void Write(DrawingContainer.ShapeImpl.ShapeCollection shapes, PartWriter writer)
+                {
+                    DrawingContainer.ShapeImpl.ShapeXmlWriter.ᜈ(shapes.groupShape, writer);
+                }
+            }
+
             internal class DrawingXmlReader
             {
                 internal static void ReadDrawing(DrawingContainer.ShapeImpl.ShapeCollection shapes, IAnchorValue reader)
@@ -716,13 +729,9 @@ internal partial class DrawingContainer : IScopeApplier
                     DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.AnchorTypeDispatcher dispatcher = new DrawingContainer.ShapeImpl.ShapeCollection.DrawingXmlReader.AnchorTypeDispatcher();
                     dispatcher.reader = reader;
                     dispatcher.shapes = shapes;
-                    dispatcher.reader.ᜀ("wsDr", ᡓ.etv, new ActionHandler(dispatcher.Dispatch));
+                    dispatcher.reader.ᜀ("wsDr", DrawingContainer.ShapeImpl.ShapeXmlWriter.SpreadsheetDrawingNamespace, new ActionHandler(dispatcher.Dispatch));
                 }
 
-                internal static void WriteDrawing(DrawingContainer.ShapeImpl.ShapeCollection shapes, PartWriter writer)
-                {
-                    DrawingContainer.ShapeImpl.ShapeXmlWriter.ᜈ(shapes.groupShape, writer);
-                }
 
                 /// <summary>
                 /// The shape is appended to the child list before its attributes and elements are
@@ -739,11 +748,11 @@ internal partial class DrawingContainer : IScopeApplier
                     dispatcher.anchor = new DrawingContainer.ShapeImpl.ClientAnchor(dispatcher.shape);
                     dispatcher.shape._clientAnchor = dispatcher.anchor;
                     dispatcher.shape._flags |= (DrawingContainer.ShapeFlags.HaveAnchor | DrawingContainer.ShapeFlags.HaveShapeType);
-                    dispatcher.anchor.ᜀ(kind);
+                    dispatcher.anchor.Kind(kind);
                     childShapes.AppendShape(dispatcher.shape);
                     dispatcher.reader.bit(new ActionHandler(dispatcher.ReadAttribute));
                     dispatcher.reader.ᜃ(new ActionHandler(dispatcher.ReadElement));
-                    dispatcher.anchor.ivt();
+                    dispatcher.anchor.NormalizeCorners();
                 }
 
                 private sealed class AnchorTypeDispatcher
@@ -790,13 +799,13 @@ internal partial class DrawingContainer : IScopeApplier
                             switch (str)
                             {
                                 case "absolute":
-                                    this.anchor.ᜀ(DrawingContainer.ShapeImpl.AnchorKind.Absolute);
+                                    this.anchor.Kind(DrawingContainer.ShapeImpl.AnchorKind.Absolute);
                                     break;
                                 case "oneCell":
-                                    this.anchor.ᜀ(DrawingContainer.ShapeImpl.AnchorKind.OneCell);
+                                    this.anchor.Kind(DrawingContainer.ShapeImpl.AnchorKind.OneCell);
                                     break;
                                 case "twoCell":
-                                    this.anchor.ᜀ(DrawingContainer.ShapeImpl.AnchorKind.TwoCell);
+                                    this.anchor.Kind(DrawingContainer.ShapeImpl.AnchorKind.TwoCell);
                                     break;
                             }
                         }
@@ -811,16 +820,16 @@ internal partial class DrawingContainer : IScopeApplier
                         switch (this.reader.bio())
                         {
                             case "from":
-                                this.anchor.ᜀ(this.reader, true);
+                                this.anchor.ReadEndpoint(this.reader, true);
                                 break;
                             case "to":
-                                this.anchor.ᜀ(this.reader, false);
+                                this.anchor.ReadEndpoint(this.reader, false);
                                 break;
                             case "pos":
-                                this.anchor.ᜀ(this.reader);
+                                this.anchor.ReadPosition(this.reader);
                                 break;
                             case "ext":
-                                this.anchor.ᜁ(this.reader);
+                                this.anchor.ReadExtent(this.reader);
                                 break;
                             case "sp":
                             case "grpSp":
@@ -830,7 +839,7 @@ internal partial class DrawingContainer : IScopeApplier
                                 DrawingContainer.ShapeImpl.ShapeXmlWriter.ReadShape(this.shape, this.reader);
                                 break;
                             case "clientData":
-                                this.anchor.ᜂ(this.reader);
+                                this.anchor.SkipElement(this.reader);
                                 break;
                             default:
                                 this.reader.ᜰ();
@@ -857,9 +866,9 @@ internal partial class DrawingContainer : IScopeApplier
         {
 
             /// <summary>
-            /// One point is 1/72 inch and one inch is 914400 EMU, so 914400 / 72 = 25400.
+            /// One point is 1/72 inch and one inch is 914400 EMU, so 914400 / 72 = 12700.
             /// </summary>
-            internal const int EmuPerPoint = 25400;
+            internal const int EmuPerPoint = 12700;
 
             internal static void ReadSpShape(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
             {
@@ -874,9 +883,9 @@ internal partial class DrawingContainer : IScopeApplier
 
             internal static void WriteShape(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
-                writer.ᜄ("xdr", "sp");
-                writer.ᜁ("macro", "");
-                writer.ᜁ("textlink", "");
+                writer.StartElement("xdr", "sp");
+                writer.WriteStringAttribute("macro", "");
+                writer.WriteStringAttribute("textlink", "");
                 WriteNonVisualSp(shape, writer);
                 ᜊ(shape, writer);
                 if (shape._style != null)
@@ -884,7 +893,7 @@ internal partial class DrawingContainer : IScopeApplier
                     shape._style.ᜀ(writer);
                 }
                 shape.GetOrCreateText().ᜀ(writer, "xdr", "txBody");
-                writer.ᜄ();
+                writer.EndElement();
             }
 
             internal static void ReadGroupShape(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
@@ -916,13 +925,13 @@ internal partial class DrawingContainer : IScopeApplier
                 }
                 // The object type is forced to Group after the children are read, whatever the
                 // element's content set.
-                handler.ᜁ._obj.ᜀ(DrawingObject.ObjType.Group);
+                handler.ᜁ._obj.ObjectType(DrawingObject.ObjType.Group);
             }
 
 
             internal static void WriteGroupShape(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
-                writer.ᜄ("xdr", "grpSp");
+                writer.StartElement("xdr", "grpSp");
                 WriteNonVisualGroup(shape, writer);
                 ᜉ(shape, writer);
                 int count = shape._childShapes.GetCount();
@@ -935,7 +944,7 @@ internal partial class DrawingContainer : IScopeApplier
                         WriteAnyShape(child, writer);
                     }
                 }
-                writer.ᜄ();
+                writer.EndElement();
             }
 
             internal static void ReadShape(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
@@ -967,7 +976,7 @@ internal partial class DrawingContainer : IScopeApplier
             internal static void WriteAnyShape(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
                 // The object record's type wins over _type when it is present.
-                switch (shape._obj != null ? DrawingContainer.ᜀ(shape._obj.jsm()) : DrawingContainer.ᜀ(shape._type))
+                switch (shape._obj != null ? DrawingContainer.ToShapeType(shape._obj.ObjectType()) : DrawingContainer.GetShapeType(shape._type))
                 {
                     case SpreadsheetGear.Shapes.ShapeType.Chart:
                         ᜇ(shape, writer);
@@ -994,10 +1003,10 @@ internal partial class DrawingContainer : IScopeApplier
 
             internal static void WriteNonVisualSp(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
-                writer.ᜄ("xdr", "nvSpPr");
+                writer.StartElement("xdr", "nvSpPr");
                 WriteShapeProperties(shape, writer);
                 WriteShapeFlags(shape, writer);
-                writer.ᜄ();
+                writer.EndElement();
             }
 
             internal static void ReadPictureProps(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
@@ -1010,10 +1019,10 @@ internal partial class DrawingContainer : IScopeApplier
 
             internal static void WriteNonVisualGroup(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
-                writer.ᜄ("xdr", "nvGrpSpPr");
+                writer.StartElement("xdr", "nvGrpSpPr");
                 WriteShapeProperties(shape, writer);
                 WriteGroupNonVisualProps(shape, writer);
-                writer.ᜄ();
+                writer.EndElement();
             }
 
             internal static void ReadNonVisualSp(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
@@ -1022,15 +1031,15 @@ internal partial class DrawingContainer : IScopeApplier
                 handler.itk = reader;
                 handler.itl = shape;
                 handler.itk.bit(new ActionHandler(handler.ᜀ));
-                handler.itk.bit(ᡓ.ett, new ActionHandler(handler.ᜁ));
+                handler.itk.ReadContent(DrawingContainer.ShapeImpl.ShapeXmlWriter.DrawingNamespace, new ActionHandler(handler.ᜁ));
             }
 
 
             internal static void WriteShapeProperties(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
-                writer.ᜄ("xdr", "cNvPr");
-                writer.ᜀ("id", shape._shapeID);
-                writer.ᜁ("name", shape.Name);
+                writer.StartElement("xdr", "cNvPr");
+                writer.WriteIntAttribute("id", shape._shapeID);
+                writer.WriteStringAttribute("name", shape.Name);
                 GradientStopHelpers property = shape._properties.Find(GradientStopHelpers.PropertyId.PibName);
                 if (property != null)
                 {
@@ -1038,15 +1047,15 @@ internal partial class DrawingContainer : IScopeApplier
                     // An empty name is not written as descr.
                     if (description.Length != 0)
                     {
-                        writer.ᜁ("descr", description);
+                        writer.WriteStringAttribute("descr", description);
                     }
                 }
                 // hidden is written only for invisible shapes. Visible shapes omit the attribute.
                 if (!shape.Visible)
                 {
-                    writer.ᜀ("hidden", true);
+                    writer.WriteBoolAttribute("hidden", true);
                 }
-                writer.ᜄ();
+                writer.EndElement();
             }
 
             internal static void ReadGroupNonVisual(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
@@ -1055,27 +1064,27 @@ internal partial class DrawingContainer : IScopeApplier
                 handler.itm = reader;
                 handler.itn = shape;
                 handler.itm.bit(new ActionHandler(handler.ᜀ));
-                handler.itm.bit(ᡓ.ett, new ActionHandler(handler.ᜁ));
+                handler.itm.ReadContent(DrawingContainer.ShapeImpl.ShapeXmlWriter.DrawingNamespace, new ActionHandler(handler.ᜁ));
             }
 
             internal static void WriteShapeFlags(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
-                writer.ᜄ("xdr", "cNvSpPr");
-                writer.ᜂ("txBox", shape._type == DrawingContainer.ShapeKind.TextBox);
-                writer.ᜄ();
+                writer.StartElement("xdr", "cNvSpPr");
+                writer.WriteBoolAttributeIfTrue("txBox", shape._type == DrawingContainer.ShapeKind.TextBox);
+                writer.EndElement();
             }
 
             internal static void ReadGroupProps(DrawingContainer.ShapeImpl shape, IAnchorValue reader)
             {
                 DrawingContainer.ShapeImpl.ShapeXmlWriter.GroupPropsHandler handler = new DrawingContainer.ShapeImpl.ShapeXmlWriter.GroupPropsHandler();
                 handler.ito = reader;
-                handler.ito.bit(ᡓ.ett, new ActionHandler(handler.ᜀ));
+                handler.ito.ReadContent(DrawingContainer.ShapeImpl.ShapeXmlWriter.DrawingNamespace, new ActionHandler(handler.ᜀ));
             }
 
             internal static void WriteGroupNonVisualProps(DrawingContainer.ShapeImpl shape, PartWriter writer)
             {
-                writer.ᜄ("xdr", "cNvGrpSpPr");
-                writer.ᜄ();
+                writer.StartElement("xdr", "cNvGrpSpPr");
+                writer.EndElement();
             }
         }
     }

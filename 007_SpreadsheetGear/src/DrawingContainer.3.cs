@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Shapes;
-using SpreadsheetGear.Styles;
 internal partial class DrawingContainer : IScopeApplier
 {
 	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, ISelectableShapeCollection, IShapeCollection, IScopeApplier, ITextBody.IShapeHost, IShapeSet

@@ -45,6 +45,27 @@ partial class DrawingContainer : IScopeApplier
 			return this.kind;
 		}
 
+		internal DrawingContainer.ImageKind ᜂ()
+		{
+			return this.kind;
+		}
+
+		/// <summary>
+		/// The picture's bytes as stored (a metafile still deflated).
+		/// </summary>
+		internal byte[] ᜁ()
+		{
+			return this.data;
+		}
+
+		/// <summary>
+		/// The stored header of a metafile picture; byte 56 is 0 when its data is deflated.
+		/// </summary>
+		internal byte[] ᜀ()
+		{
+			return this.header;
+		}
+
 		/// <summary>
 		/// Arrays are shared, not copied.
 		/// </summary>

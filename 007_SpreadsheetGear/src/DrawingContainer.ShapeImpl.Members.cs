@@ -47,6 +47,11 @@ partial class DrawingContainer : IScopeApplier
 			}
 		}
 
+		EvaluationContext IShapeCollection.GetOwner()
+		{
+			return this.Workbook;
+		}
+
 		/// <summary>
 		/// A single shape is a collection of one: any index gives its own property table.
 		/// </summary>
@@ -254,6 +259,11 @@ partial class DrawingContainer : IScopeApplier
 				this.Reset();
 				return this._obj != null && this._obj.IsSupportedControl() ? new DrawingContainer.ShapeImpl.ControlFormatImpl(this, true) : null;
 			}
+		}
+
+		bool ISelectableShapeCollection.ᠱ()
+		{
+			return this.IsInternalControl;
 		}
 
 		public bool IsInternalControl
@@ -1186,7 +1196,7 @@ partial class DrawingContainer : IScopeApplier
 			return this._childShapes != null ? this._childShapes.FindByFlatIndex(msoID) : null;
 		}
 
-		internal void ᜀ(BondFunctions.FormulaBinder binder)
+		internal void ᜀ(BondFunctions.NodeVisitor binder)
 		{
 			if (this._childShapes != null)
 			{

@@ -23,9 +23,9 @@ internal partial class DrawingContainer : IScopeApplier
               // once.
               Uri uri = Reader.ResolveRelationshipUri(Reader.AttributeValue());
               CachedImage image;
-              if (!Reader.Context().ImageCache().TryGetValue(uri, out image))
+              if (!Reader.GetContext().ImageCache().TryGetValue(uri, out image))
               {
-                IPackagePart part = Reader.Context().GetPart(uri);
+                IPackagePart part = Reader.GetContext().GetPart(uri);
                 ImageKind kind;
                 switch (part.ContentType)
                 {
@@ -51,7 +51,7 @@ internal partial class DrawingContainer : IScopeApplier
                     return;
                 }
 
-                CachedImage.DrawingWriter writer = Reader.Context().Workbook().GetDrawingContainer(true).drawingWriter;
+                CachedImage.DrawingWriter writer = Reader.GetContext().Workbook.GetDrawingContainer(true).drawingWriter;
                 image = writer.CreateImage();
                 Stream stream = part.GetStreamReader();
                 byte[] data;
@@ -63,7 +63,7 @@ internal partial class DrawingContainer : IScopeApplier
                 image.SetData(Owner.Worksheet, data, kind);
                 // The interned image is the one cached and referenced.
                 image = writer.Intern(image);
-                Reader.Context().ImageCache().Add(uri, image);
+                Reader.GetContext().ImageCache().Add(uri, image);
               }
 
               // Every shape using the picture adds its own reference, cached or not.
@@ -596,13 +596,13 @@ internal partial class DrawingContainer : IScopeApplier
       {
         writer.StartElement("xdr", "pos");
         // Points go out as whole EMU: 72 points is 914400.
-        writer.WriteAttribute("x", (int)Math.Round(Left() * 12700));
-        writer.WriteAttribute("y", (int)Math.Round(Top() * 12700));
+        writer.WriteIntAttribute("x", (int)Math.Round(Left() * 12700));
+        writer.WriteIntAttribute("y", (int)Math.Round(Top() * 12700));
         writer.EndElement();
 
         writer.StartElement("xdr", "ext");
-        writer.WriteAttribute("cx", (int)Math.Round(Width() * 12700));
-        writer.WriteAttribute("cy", (int)Math.Round(Height() * 12700));
+        writer.WriteIntAttribute("cx", (int)Math.Round(Width() * 12700));
+        writer.WriteIntAttribute("cy", (int)Math.Round(Height() * 12700));
         writer.EndElement();
       }
 
@@ -1094,13 +1094,13 @@ internal partial class DrawingContainer : IScopeApplier
         }
       }
 
-      internal void ApplyAdjuster(BondFunctions.FormulaBinder adjuster)
+      internal void ApplyAdjuster(BondFunctions.NodeVisitor adjuster)
       {
         Range2 range;
 
         // A comment's from cell moves by the same amount as its note cell. Each axis moves only
         // when the result is still a valid row or column.
-        if (adjuster is BondFunctions.CommentAdjuster)
+        if (adjuster is BondFunctions.ReferenceShifter)
         {
           CommentText note = owner.Note;
 
@@ -1110,7 +1110,7 @@ internal partial class DrawingContainer : IScopeApplier
             int noteColumn = note.Column();
             range = new Range2(noteRow, noteColumn);
 
-            if (adjuster.Adjust(GetWorksheet(), ref range))
+            if (adjuster.CanShift(GetWorksheet(), ref range))
             {
               int rowDelta = range.FirstRow() - noteRow;
 
@@ -1135,7 +1135,7 @@ internal partial class DrawingContainer : IScopeApplier
           case AnchorKind.None:
             range = new Range2(fromRow, fromCol, toRow, toCol);
 
-            if (adjuster.Adjust(GetWorksheet(), ref range))
+            if (adjuster.CanShift(GetWorksheet(), ref range))
             {
               fromRow = range.FirstRow();
               fromCol = (short)range.FirstColumn();
@@ -1147,7 +1147,7 @@ internal partial class DrawingContainer : IScopeApplier
           case AnchorKind.Bit1:
             range = new Range2(fromRow, fromCol, fromRow, fromCol);
 
-            if (adjuster.Adjust(GetWorksheet(), ref range))
+            if (adjuster.CanShift(GetWorksheet(), ref range))
             {
               fromRow = range.FirstRow();
               fromCol = (short)range.FirstColumn();

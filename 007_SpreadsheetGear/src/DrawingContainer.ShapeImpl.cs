@@ -97,7 +97,7 @@ partial class DrawingContainer : IScopeApplier
 						}
 						// The end marker is written whenever an object exists, whether or not a
 						// chart was written before it.
-						writer.Writer().Finish(RecordWriter.RecordWriterMode.ObjectEnd);
+						writer.Writer().Finish(RecordWriterMode.ObjectEnd);
 					}
 					if (shape._text != null)
 					{
@@ -140,7 +140,6 @@ partial class DrawingContainer : IScopeApplier
 				get
 				{
 					this.CommitChanges();
-					this.sheet.EnsureShapesLoaded(false);
 					DrawingContainer.ShapeImpl.ChildShapeList shapes = this.ShapeList();
 					return (shapes != null) ? shapes.GetCount() : 0;
 				}
@@ -151,10 +150,9 @@ partial class DrawingContainer : IScopeApplier
 				get
 				{
 					this.CommitChanges();
-					this.sheet.EnsureShapesLoaded(false);
 					DrawingContainer.ShapeImpl.ChildShapeList shapes = this.ShapeList();
-					// The bound check calls Count again. That repeats CommitChanges and the load
-					// check, and the list is fetched a second time.
+					// The bound check calls Count again. That repeats CommitChanges, and the list is
+					// fetched a second time.
 					bool inRange = shapes != null && index >= 0 && index < this.Count;
 					if (inRange)
 					{
@@ -176,7 +174,6 @@ partial class DrawingContainer : IScopeApplier
 			public System.Collections.IEnumerator GetEnumerator()
 			{
 				this.CommitChanges();
-				this.sheet.EnsureShapesLoaded(false);
 				// The enumerator walks a snapshot list, so later changes to the collection do not
 				// affect an enumeration already in progress.
 				global::System.Collections.Generic.List<DrawingContainer.ShapeImpl> list = new global::System.Collections.Generic.List<DrawingContainer.ShapeImpl>();
@@ -207,7 +204,7 @@ partial class DrawingContainer : IScopeApplier
 				if (shorter)
 				{
 					DrawingContainer.ShapeImpl[] trimmed = new DrawingContainer.ShapeImpl[found];
-					ArrayHelper.Copy(array, trimmed, found);
+					ArrayHelper.CopyArray(array, trimmed, found);
 					array = trimmed;
 				}
 				return array;
@@ -262,7 +259,7 @@ partial class DrawingContainer : IScopeApplier
 				shapeImpl.ApplyDefaultProperties(false);
 			}
 
-			internal SpreadsheetGear.IComment CreateComment(string text, int row, int column, double left, double top, double width, double height)
+			internal SpreadsheetGear.IComment CreateCommentShape(string text, int row, int column, double left, double top, double width, double height)
 			{
 				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingObject.ObjType.Comment, DrawingContainer.ShapeKind.TextBox, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoLine, left, top, width, height, false);
 				// Comments float free of cells, unlike form controls, which are set to move with
@@ -485,7 +482,7 @@ partial class DrawingContainer : IScopeApplier
 			{
 				// The delegate is created once and cached in a static field, so later calls reuse
 				// it instead of allocating a new one.
-				this.ForEachShape(DrawingContainer.ShapeImpl.ShapeCollection.CallbackCache.CachedAction ?? (DrawingContainer.ShapeImpl.ShapeCollection.CallbackCache.CachedAction = new global::System.Action<DrawingContainer.ShapeImpl>(DrawingContainer.ShapeImpl.ShapeCollection.CallbackCache.Instance.Invoke)));
+				this.ForEachShape(DrawingContainer.ShapeImpl.ShapeCollection.CallbackCache.Callback ?? (DrawingContainer.ShapeImpl.ShapeCollection.CallbackCache.Callback = new global::System.Action<DrawingContainer.ShapeImpl>(DrawingContainer.ShapeImpl.ShapeCollection.CallbackCache.Instance.Invoke)));
 			}
 
 			public SpreadsheetGear.Shapes.IShape AddTextBox(double left, double top, double width, double height)
@@ -498,7 +495,7 @@ partial class DrawingContainer : IScopeApplier
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.TextBooleans, 655368u);
 				shapeImpl._properties.SetValue(GradientStopHelpers.PropertyId.LineColor, 134217792u);
 				// Besides these values, the text box fill is set to the Background1 theme color.
-				shapeImpl._properties.GetFill(false).SetColor(new ThemeColor2(SpreadsheetGear.Themes.ColorSchemeIndex.Background1));
+				shapeImpl._properties.GetFill(false).SetColorValue(new ThemeColor2(SpreadsheetGear.Themes.ColorSchemeIndex.Background1));
 				this.SheetContext().AddToLayer(shapeImpl, ShapeAction.Option3);
 				return shapeImpl;
 			}
@@ -558,9 +555,8 @@ partial class DrawingContainer : IScopeApplier
 				{
 					// Both ends of the anchor are refreshed before the range is widened to include
 					// them.
-					anchor.UpdateFrom();
-					anchor.UpdateTo();
-					range.ExpandToRect(anchor.FirstRow(), anchor.FirstColumn(), anchor.LastRow(), anchor.LastColumn());
+					anchor.EnsureAllComputed();
+					range.ExpandToRect(anchor.FromRow(), anchor.FromColumn(), anchor.ToRow(), anchor.ToColumn());
 				}
 			}
 		}
@@ -638,7 +634,7 @@ partial class DrawingContainer : IScopeApplier
 
 		internal void RemoveChildShape(DrawingContainer.ShapeImpl child, bool notify)
 		{
-			this._childShapes.Remove(child);
+			this._childShapes.RemoveShape(child);
 			// When the last child is removed, the group itself is deleted.
 			bool isEmpty = this._childShapes.GetCount() == 0;
 			if (isEmpty)
@@ -678,7 +674,7 @@ partial class DrawingContainer : IScopeApplier
 				int count = this._childShapes.GetCount();
 				for (int i = 0; i < count; i++)
 				{
-					this._childShapes.GetAt(i).SaveContent(writer);
+					this._childShapes.GetAt(i).WriteRecords(writer);
 				}
 			}
 		}

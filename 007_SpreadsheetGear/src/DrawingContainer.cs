@@ -305,7 +305,7 @@ internal partial class DrawingContainer : IScopeApplier {
 			Worksheet2 sheet = workbook.GetSheet(sheetNum);
 			ShapeImpl.ShapeCollection shapeSheetDrawingData = sheet.GetShapes();
 			if (shapeSheetDrawingData != null) {
-				shapeSheetDrawingData.Invalidate();
+				shapeSheetDrawingData.Refresh();
 				// An empty chart sheet gets a default chart object 320 by 240 at the origin. A
 				// sheet whose shape collection is null is skipped and gets none.
 				if (sheet.Type == SheetType.Chart && shapeSheetDrawingData.Count == 0) {

@@ -120,6 +120,27 @@ internal enum ElementKind
     Spinner = 38,
     SheetTab = 39,
     TabScrollButton = 40,
+    // The names the WPF renderer (011) uses: headers, tab strip and cell text are the elements
+    // above; the rest are the kinds of its own element tree.
+    ColumnHeader = Title,
+    RowHeader = ᜍ,
+    TabStrip = Strip,
+    Cell = CellText,
+    Group = 41,
+    FrozenColumnHeader = 42,
+    ColumnDividerTop = 43,
+    ColumnDividerBottom = 44,
+    ColumnDividerMiddle = 45,
+    RowDividerLeft = 46,
+    RowDividerRight = 47,
+    RowDividerMiddle = 48,
+    Panes = 49,
+    Region = 50,
+    Overlay = 51,
+    Worksheet = 52,
+    Cursor = 53,
+    Band = 54,
+    TextFrame = 55,
 }
 
 [System.Flags]
@@ -449,13 +470,18 @@ internal enum TextPass
     ᜆ = 6,
 }
 
+/// <summary>
+/// Which corners of a location a shape's outline joins: none for the whole rectangle, two
+/// opposite corners for a line.
+/// </summary>
+[System.Flags]
 internal enum UpdateFlags2
 {
     Rectangle = 0,
     TopLeft = 1,
     BottomRight = 2,
-    BottomLeft = 3,
-    TopRight = 4,
+    BottomLeft = 4,
+    TopRight = 8,
 }
 
 internal enum ComponentKind
@@ -473,6 +499,8 @@ internal enum FillFlipMode
     NoFlip = 0,
     Vertical = 1,
     Flip = 1,
+    /// <summary>The fill of text (the WPF renderer lays its gradient over the glyphs).</summary>
+    Font = 2,
 }
 
 internal enum AxisState
@@ -488,8 +516,15 @@ internal enum DetachMode
     Value2 = 2,
 }
 
+/// <summary>
+/// What a renderer keeps for an element it draws: nothing (Normal), a drawing surface of its own
+/// (Canvas), or an element of its own output (Element, also ᜂ); ᜃ also repaints flagged cells.
+/// </summary>
 internal enum ElementState
 {
+    Normal = 0,
+    Canvas = 1,
+    Element = 2,
     ᜂ = 2,
     ᜃ = 3,
 }

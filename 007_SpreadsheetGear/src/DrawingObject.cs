@@ -1141,6 +1141,77 @@ internal class DrawingObject
 		writer.ᜊ();
 	}
 
+	internal void Write(RecordWriter writer)
+	{
+		WriteTo(writer);
+	}
+
+	internal void ReleaseHandles()
+	{
+		ReleaseRecords();
+	}
+
+	internal void SetComboBoxKind(DrawingObject.ComboBoxKind kind)
+	{
+		SetSourceKind(kind);
+	}
+
+	#region the names the control format (ShapeImpl.ControlFormatImpl) calls the members above by
+
+	internal DrawingObject.ComboBoxKind jsh() { return Binding(); }
+
+	internal void jsi() { ResetPending(); }
+
+	internal int ᜁ() { return ListIndex(); }
+
+	internal void ᜀ(int dropDownLines) { ListIndex(dropDownLines); }
+
+	internal string jsa() { return LinkedFormulaText(); }
+
+	internal void ᜁ(string linkedCell) { SetFormulaText(linkedCell); }
+
+	internal string jse() { return ListLinkText(); }
+
+	internal void ᜂ(string listFillRange) { ListLinkText(listFillRange); }
+
+	internal string[] ᜂ() { return Items(); }
+
+	internal int ᜈ() { return IntValue(); }
+
+	internal void ᜁ(int listIndex) { IntValue(listIndex); }
+
+	internal double ᜄ() { return Minimum(); }
+
+	internal void ᜁ(double value) { Minimum(value); }
+
+	internal double ᜃ() { return Maximum(); }
+
+	internal void ᜀ(double value) { Maximum(value); }
+
+	internal double ᜅ() { return PageStep(); }
+
+	internal void ᜂ(double value) { PageStep(value); }
+
+	internal double ᜆ() { return Increment(); }
+
+	internal void ᜃ(double value) { Increment(value); }
+
+	internal double ᜀ(bool refresh) { return ReadValue(refresh); }
+
+	internal void ᜀ(double value, bool writeThrough) { WriteValue(value, writeThrough); }
+
+	internal void ᜀ(string item) { AddItem(item); }
+
+	internal void ᜀ(string item, int index) { InsertItem(item, index); }
+
+	internal void ᜇ() { ClearItems(); }
+
+	internal void ᜀ(int index, int count) { RemoveItems(index, count); }
+
+	internal bool ᜀ(out Worksheet2 sheet, out int row, out int column) { return TryGetCellRef(out sheet, out row, out column); }
+
+	#endregion
+
 	private DrawingObject(DrawingContainer.ShapeImpl shape)
 	{
 		this.shape = shape;
@@ -2127,6 +2198,10 @@ internal class DrawingObject
 		/// </summary>
 		AutoFilter = Range,
 		DataValidation = Text2,
+		/// <summary>
+		/// The filter's drop-down, whose anchor the xls writer saves with fixed flags.
+		/// </summary>
+		ᜂ = AutoFilter,
 		Error = 7,
 		Boolean = 9,
 	}

@@ -340,7 +340,18 @@ internal partial class EvaluationContext : CalcBase, IWorkbook, IWorksheets, ISh
         set
         {
             workbookSet.RequireLock();
+            // Turning it on rounds every stored number to the precision its format shows, once.
+            bool round = value && !precisionAsDisplayed;
             precisionAsDisplayed = value;
+            if (round)
+            {
+                for (int i = 0; i < GetSheetCount(); i++)
+                {
+                    Calculation2[] columns = GetSheet(i).Columns2;
+                    for (int column = 0; column < columns.Length; column++)
+                        columns[column].ApplyFormat(0, 1048575);
+                }
+            }
             MarkDirty();
         }
     }

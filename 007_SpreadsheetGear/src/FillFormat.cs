@@ -18,7 +18,7 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 			// Every member calls Validate first, so the collection is reset before any read or
 			// write.
 			Validate();
-			return new ShapeColorFormat(__shape.GetOwner(), new ColorSource(__shape, __isArt, true)); 
+			return new ShapeColorFormat(__shape.GetOwner(), new FirstValueBinding(__shape, __isArt, true)); 
 		}
 	}
 
@@ -27,15 +27,15 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		get
 		{
 			Validate();
-			return new ShapeColorFormat(__shape.GetOwner(), new ColorSource(__shape, __isArt, false)); 
+			return new ShapeColorFormat(__shape.GetOwner(), new FirstValueBinding(__shape, __isArt, false)); 
 		}
 	}
 
 	public double Angle
 	{
-		get { Validate(); return __Effective.Angle; }
+		get { Validate(); return __Effective.Angle(); }
 		// The angle is stored as float, so a double value loses precision.
-		set { Validate(); __Set(delegate(FillTypes fill) { fill.Angle = (float)value; }); }
+		set { Validate(); __Set(delegate(FillTypes fill) { fill.Angle((float)value); }); }
 	}
 
 	public bool IsTextured
@@ -45,13 +45,13 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 
 	internal bool IsRotatedWithShape
 	{
-		get { Validate(); return __Effective.Scaled; }
+		get { Validate(); return __Effective.Scaled(); }
 	}
 
 	internal GradientRect GetTileSettings()
 	{
 		Validate();
-		return __Effective.FillRect;
+		return __Effective.FillRect();
 	}
 
 	void __DebugCheckGradient() 
@@ -70,10 +70,10 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 			// The whole fill must equal the first shape's, not just its colour type, or the result
 			// is Mixed.
 			return 
-				(	effective.ColorType == GradientColorType.Mixed 
+				(	effective.ColorType() == GradientColorType.Mixed 
 				||	!__Matches(delegate(FillTypes fill) { return effective.Equals(fill); }))
 				?	GradientColorType.Mixed 
-				:	effective.ColorType;
+				:	effective.ColorType();
 		}
 	}
 
@@ -85,12 +85,12 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 			
 			FillTypes effective = __Effective;
 			
-			if (effective.ColorType != GradientColorType.OneColor) 
+			if (effective.ColorType() != GradientColorType.OneColor) 
 				throw new InvalidOperationException();
 			
 			// This maps a lightness shift of -1..1 onto a degree of 0..1, the inverse of
 			// OneColorGradient. For example, a shift of 0 reads as 0.5.
-			return (effective.SecondaryColor.LightnessShift + 1.0) / 2.0;
+			return (effective.SecondaryColor().LightnessShift() + 1.0) / 2.0;
 		}
 	}
 
@@ -138,7 +138,7 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 	internal FillTypes.FlipMode2 GetGradientPath()
 	{
 		Validate();
-		return __Effective.FlipMode;
+		return __Effective.FlipMode();
 	}
 
 	public FillTypes.GradientStyle GradientStyle3()
@@ -164,33 +164,33 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 			// All shapes must agree on path, preset and angle, and the stop collection must be
 			// valid.
 			return IsTextured
-				&& reference.Kind == FillTypes.StopListKind.Gradient
+				&& reference.Kind() == FillTypes.StopListKind.Gradient
 				&& __Matches(delegate(FillTypes fill)
 					{
-						return fill.Kind == FillTypes.StopListKind.Gradient
+						return fill.Kind() == FillTypes.StopListKind.Gradient
 							&& fill.GetGradientPath() == reference.GetGradientPath()
-							&& fill.RectPreset == reference.RectPreset
-							&& fill.Angle == reference.Angle;
+							&& fill.RectPreset() == reference.RectPreset()
+							&& fill.Angle() == reference.Angle();
 					});
 		}
 	}
 
 	public FillTypes.GradientVariant GradientVariant
 	{
-		get { Validate(); return __Effective.RectPreset; }
-		set { Validate(); __Set(delegate(FillTypes fill) { fill.RectPreset = value; }); }
+		get { Validate(); return __Effective.RectPreset(); }
+		set { Validate(); __Set(delegate(FillTypes fill) { fill.RectPreset(value); }); }
 	}
 
 	public double Transparency
 	{
-		get { Validate(); return __Effective.Transparency; }
+		get { Validate(); return __Effective.Transparency(); }
 		set
 		{
 			Validate();
 			// NaN fails both comparisons and so throws, like any value outside 0..1.
 			if (value >= 0.0 && value <= 1.0)
 			{
-				__Set(delegate(FillTypes fill) { fill.Transparency = value; });
+				__Set(delegate(FillTypes fill) { fill.Transparency(value); });
 				return;
 			}
 			throw new ArgumentOutOfRangeException("Transparency must be from 0.0 to 1.0.");
@@ -203,9 +203,9 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		{
 			Validate();
 
-			double transparency = __Effective.Transparency;
+			double transparency = __Effective.Transparency();
 
-			return __Matches(delegate(FillTypes fill) { return fill.Transparency == transparency; });
+			return __Matches(delegate(FillTypes fill) { return fill.Transparency() == transparency; });
 		}
 	}
 
@@ -239,7 +239,7 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		}
 		else
 		{
-			switch (table.GetFill(__isArt).Kind)
+			switch (table.GetFill(__isArt).Kind())
 			{
 				case FillTypes.StopListKind.NoFill:
 					return FillType.Solid;
@@ -345,7 +345,7 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		}
 	}
 
-	void __Set(GradientStyle gradientStyle, ColorSelector<FillTypes, ThemeColor2> first, ColorSelector<FillTypes, ThemeColor2> second)
+	void __Set(GradientStyle gradientStyle, Converter<FillTypes, ThemeColor2> first, Converter<FillTypes, ThemeColor2> second)
 	{
 		FillTypes.GradientStyle __gradientStyle;
 		FillTypes.GradientVariant __gradientVariant;
@@ -388,14 +388,14 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		// Two-colour gradients run from the primary colour to the secondary colour.
 		__Set
 			(	gradientStyle, 
-				delegate(FillTypes p) { return p.PrimaryColor; }, 
-				delegate(FillTypes p) { return p.SecondaryColor; });
+				delegate(FillTypes p) { return p.PrimaryColor(); }, 
+				delegate(FillTypes p) { return p.SecondaryColor(); });
 	}
 
 	public bool Visible
 	{
-		get { Validate(); return __Effective.HasFill; }
-		set { Validate(); __Set(delegate(FillTypes fill) { fill.HasFill = value; }); }
+		get { Validate(); return __Effective.HasFill(); }
+		set { Validate(); __Set(delegate(FillTypes fill) { fill.HasFill(value); }); }
 	}
 
 	public bool VisibleDefined
@@ -404,9 +404,9 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		{
 			Validate();
 
-			bool visible = __Effective.HasFill;
+			bool visible = __Effective.HasFill();
 
-			return __Matches(delegate(FillTypes fill) { return fill.HasFill == visible; });
+			return __Matches(delegate(FillTypes fill) { return fill.HasFill() == visible; });
 		}
 	}
 
@@ -439,10 +439,10 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		Validate(); 
 		__Set
 			(	gradientStyle, 
-				delegate(FillTypes p) { return p.PrimaryColor; },
+				delegate(FillTypes p) { return p.PrimaryColor(); },
 				delegate(FillTypes p)
 				{
-					ThemeColor2.ThemeColorBuilder builder = ThemeColor2.ThemeColorBuilder.FromValue(p.PrimaryColor);
+					ThemeColor2.ThemeColorBuilder builder = ThemeColor2.ThemeColorBuilder.FromValue(p.PrimaryColor());
 					// A degree of 0..1 becomes a shift of -1..1. For example, 0.75 gives +0.5, and
 					// 0.5 leaves the primary colour's lightness unchanged.
 					builder.ApplyLightnessShift(degree * 2.0 - 1.0);
@@ -479,13 +479,13 @@ internal class FillFormat : IGradientFillFormat, IFillFormat
 		{
 			Validate();
 			
-			PresetGradientType value = __Effective.PresetType;
+			PresetGradientType value = __Effective.PresetType();
 
 			// The result is Mixed if the first shape is already Mixed or any shape has a different
 			// preset.
 			return
 				value == PresetGradientType.Mixed
-				||	!__Matches(delegate(FillTypes fill) { return fill.PresetType == value; })
+				||	!__Matches(delegate(FillTypes fill) { return fill.PresetType() == value; })
 				?	PresetGradientType.Mixed
 				:	value;
 		}

@@ -32,5 +32,5 @@
             }
         }
 
-        internal override ElementKind GetKind() { return ElementKind.Axis; }
+        internal override ElementKind GetKind() { return ElementKind.Picture; }
 	}

@@ -560,6 +560,25 @@ internal partial class FillTypes
             return 0f;
         }
 
+        /// <summary>
+        /// The angle, path and rectangle preset belong to gradient fills only, like the stop
+        /// list: setting them on another fill throws.
+        /// </summary>
+        internal virtual void Angle(float value)
+        {
+            throw GradientStopHelper.GradientStopError();
+        }
+
+        internal virtual void Path(GradientStyle value)
+        {
+            throw GradientStopHelper.GradientStopError();
+        }
+
+        internal virtual void RectPreset(GradientVariant variant)
+        {
+            throw GradientStopHelper.GradientStopError();
+        }
+
         internal virtual bool Scaled()
         {
             return false;
@@ -1756,6 +1775,17 @@ internal partial class FillTypes
             // The binary format gets a solid fill from the foreground colour, so the hatch and
             // background are not written.
             new SolidFill(owner, this).WriteXlsFill(table, color);
+        }
+
+        /// <summary>
+        /// As written: the foreground colour is read back as a solid fill's colour.
+        /// </summary>
+        internal override bool ReadXlsFill(DrawingContainer.ShapeTypeCode type, GradientStopHelpers.Item table)
+        {
+            SolidFill solid = new SolidFill(owner);
+            bool read = solid.ReadXlsFill(type, table);
+            Primary(solid.Primary());
+            return read;
         }
 
         internal override FillBase ToPatternFill()

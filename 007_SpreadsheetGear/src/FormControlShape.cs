@@ -103,7 +103,7 @@ internal abstract class FormControlShape : ShapeBase2
     {
         // Cursor is assigned only when it differs, which avoids needless property changes on every
         // state update.
-        System.Windows.Forms.Cursor cursor = ContextMenuHelper.GetCursor(state);
+        System.Windows.Forms.Cursor cursor = SpreadsheetUiHelpers.GetCursorForKind((CursorKind)state);
         if (ShapeControl().Cursor != cursor)
         {
             ShapeControl().Cursor = cursor;
@@ -245,21 +245,13 @@ internal abstract class FormControlShape : ShapeBase2
         if (applyFont)
         {
             // The font is cloned, so the control holds its own Font instance rather than the one
-            // the painter returns. The host is released even when getting the font fails.
+            // the painter of the pane returns.
             FontSpec fontSpec = ((TextCharacters)characters).GetFontSpec();
-            IShapeHost host = this.Layout().AcquireHost();
-            GdiPainter painter = (GdiPainter)host.GetSettings();
-            try
-            {
-                System.Drawing.Font font = (System.Drawing.Font)painter.GetFont(fontSpec).Clone();
-                // The font goes to DisplayControl, which for the validation drop-down is the item
-                // list and not the button.
-                DisplayControl().Font = font;
-            }
-            finally
-            {
-                host.Dispose();
-            }
+            GdiPainter painter = (GdiPainter)this.Layout().GetMetrics();
+            System.Drawing.Font font = (System.Drawing.Font)painter.GetFont(fontSpec).Clone();
+            // The font goes to DisplayControl, which for the validation drop-down is the item
+            // list and not the button.
+            DisplayControl().Font = font;
         }
         if (applyColor)
         {
@@ -367,7 +359,7 @@ internal abstract class FormControlShape : ShapeBase2
         [System.Runtime.CompilerServices.SpecialName]
         internal AutoFilterData DropDownLayout()
         {
-            return this.DropDownHost().Context();
+            return this.DropDownHost().Context;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal override System.Windows.Forms.Control ShapeControl()
@@ -394,7 +386,7 @@ internal abstract class FormControlShape : ShapeBase2
             // The button must exist before base.AttachControls, which adds ShapeControl to the
             // wrapper.
             this.filterButton = new FilterButton(shape);
-            this.filterButton.DropDownMenu().Closed += new System.Windows.Forms.ToolStripDropDownClosedEventHandler(this.OnDropDownClosed);
+            this.filterButton.DropDownMenu.Closed += new System.Windows.Forms.ToolStripDropDownClosedEventHandler(this.OnDropDownClosed);
             base.AttachControls(shape);
         }
         internal override void UpdateState(ShapeRenderer renderer, DisplayFlags flags)
@@ -582,7 +574,7 @@ internal abstract class FormControlShape : ShapeBase2
                     isDetermined = true;
                     break;
             }
-            ContextMenuHelper.ApplyCheckState(this.checkBox, isChecked, isDetermined, true);
+            SpreadsheetUiHelpers.ApplyCheckBoxState(this.checkBox, isChecked, isDetermined, true);
         }
         /// <summary>
         /// The new state is always written to the sheet, but the action fires and focus returns to
@@ -691,7 +683,7 @@ internal abstract class FormControlShape : ShapeBase2
             // adds the drop-down to the wrapper.
             this.lastIndex = ((DrawingContainer.ShapeImpl)shape).InternalControlFormat.ListIndex;
             this.dropDown = new DashStyleHost(shape);
-            this.dropDown.DropDownMenu().Closed += new System.Windows.Forms.ToolStripDropDownClosedEventHandler(this.OnDropDownClosed);
+            this.dropDown.DropDownMenu.Closed += new System.Windows.Forms.ToolStripDropDownClosedEventHandler(this.OnDropDownClosed);
             this.dropDown.GetDropDownHost().SelectedIndexChanged += new System.EventHandler(this.OnSelectedIndexChanged);
             base.AttachControls(shape);
         }
@@ -721,9 +713,9 @@ internal abstract class FormControlShape : ShapeBase2
                 int lines = this.ControlFormat().DropDownLines;
                 // The line count is forced into the range 1 to 100 before it reaches the list.
                 lines = WorkbookHelpers.Clamp(1, lines, 100);
-                if (list.MaxVisibleItems() != lines)
+                if (list.MaxVisibleItems != lines)
                 {
-                    list.MaxVisibleItems(lines);
+                    list.MaxVisibleItems = lines;
                 }
                 int index = this.ListIndex();
                 if (list.SelectedIndex != index)
@@ -749,7 +741,7 @@ internal abstract class FormControlShape : ShapeBase2
             // The list is made at least as wide as the span from the anchor's left edge to the
             // button's right edge, and never negative.
             int minWidth = System.Math.Max((buttonBounds.Right() - anchor.Left()), 0);
-            this.ListControl().MinWidth(minWidth);
+            this.ListControl().MinWidth = minWidth;
             base.ApplyBounds(buttonBounds);
         }
         internal override bool TryOpenDropDown()
@@ -886,7 +878,7 @@ internal abstract class FormControlShape : ShapeBase2
             {
                 // The list width is recalculated only after the items change, up to a limit of
                 // 320.
-                ContextMenuHelper.AdjustDropDownWidth(sender as System.Windows.Forms.ComboBox, null, 320);
+                SpreadsheetUiHelpers.FitComboDropDownWidth(sender as System.Windows.Forms.ComboBox, null, 320);
                 this.itemsChanged = false;
             }
         }

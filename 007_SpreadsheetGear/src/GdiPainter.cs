@@ -73,7 +73,8 @@ internal class GdiPainter : TextMetrics
 	internal override void ReleaseLayout()
 	{
 		base.ReleaseLayout();
-		// The graphics object is disposed only along with the bitmap made by ApplyWorkbookItem.
+		// The graphics object is disposed only along with the bitmap made by ApplyWorkbookItem or
+		// DrawSheet(sheet, ...).
 		// One passed into DrawWithGraphics from outside stays owned by the caller.
 		if (this._image != null)
 		{
@@ -305,6 +306,15 @@ internal class GdiPainter : TextMetrics
 		// Configure takes the DPI of this surface, so sizes follow the device the graphics object
 		// belongs to.
 		this.Configure(st, min, ft1, g.DpiX, g.DpiY);
+	}
+
+	/// <summary>
+	/// As DrawSheet, on a 1x1 bitmap of its own (for measuring at the screen's resolution).
+	/// </summary>
+	internal void DrawSheet(Worksheet2 data, bool min, int ft1)
+	{
+		_image = new Drawing.Bitmap(1, 1);
+		this.DrawSheet(data, Drawing.Graphics.FromImage(_image), min, ft1);
 	}
 
 	internal void DrawSheet(Worksheet2 data, Drawing.Graphics g, bool min, int ft1)

@@ -29,15 +29,15 @@ internal static class GradientPresets
 		}
 		FillTypes.GradientStop[] array = GradientPresets.Presets[(int)presetType];
 		// The symmetric form halves the stops into the first half of the range and appends a
-		// mirrored copy. Neighbouring stops with an equal ᜁ() value collapse into one.
+		// mirrored copy. Neighbouring stops with an equal position collapse into one.
 		if (symmetric)
 		{
-			// Counts runs of consecutive stops with an equal ᜁ() value. Chrome II, with 8 stops
+			// Counts runs of consecutive stops with an equal position. Chrome II, with 8 stops
 			// and all values distinct, gives 8.
 			int num = 1;
 			for (int i = 1; i < array.Length; i++)
 			{
-				if (array[i].ᜁ() != array[i - 1].ᜁ())
+				if (array[i].Position() != array[i - 1].Position())
 				{
 					num++;
 				}
@@ -54,11 +54,11 @@ internal static class GradientPresets
 			while (j < array.Length)
 			{
 				FillTypes.GradientStop atx2 = array[j];
-				if (atx == null || atx2.ᜁ() != atx.ᜁ())
+				if (atx == null || atx2.Position() != atx.Position())
 				{
 					// With reverse the value is flipped to 1 - v before halving. Daybreak's 0,
 					// 0.4, 0.7, 1 become 0, 0.2, 0.35, 0.5, or reversed 0.5, 0.3, 0.15, 0.
-					array2[num3++] = new FillTypes.GradientStop(((!reverse) ? atx2.ᜁ() : (1f - atx2.ᜁ())) / 2f, atx2.ᜀ());
+					array2[num3++] = new FillTypes.GradientStop(((!reverse) ? atx2.Position() : (1f - atx2.Position())) / 2f, atx2.Color());
 					atx = atx2;
 				}
 				j++;
@@ -68,7 +68,7 @@ internal static class GradientPresets
 			for (int k = num; k < num2; k++)
 			{
 				FillTypes.GradientStop atx3 = array2[k - num];
-				array2[k] = new FillTypes.GradientStop(1f - atx3.ᜁ(), atx3.ᜀ());
+				array2[k] = new FillTypes.GradientStop(1f - atx3.Position(), atx3.Color());
 			}
 			return array2;
 		}
@@ -91,7 +91,7 @@ internal static class GradientPresets
 		{
 			// Both positions are round-tripped through StopPosition before comparing, so values
 			// that differ only below its precision still match. Colours must be equal by Equals.
-			if (ArrayHelper.ᜀ<FillTypes.GradientStop>(GradientPresets.Presets[i], stops, (FillTypes.GradientStop left, FillTypes.GradientStop right) => GradientStopHelpers.StopPosition.ᜁ(GradientStopHelpers.StopPosition.ᜀ(left.ᜁ()), GradientStopHelpers.StopPosition.ᜀ(right.ᜁ())) && left.ᜀ().Equals(right.ᜀ())))
+			if (ArrayHelper.SequenceEqualsBy<FillTypes.GradientStop>(GradientPresets.Presets[i], stops, (FillTypes.GradientStop left, FillTypes.GradientStop right) => GradientStopHelpers.StopPosition.ᜁ(GradientStopHelpers.StopPosition.ᜀ(left.Position()), GradientStopHelpers.StopPosition.ᜀ(right.Position())) && left.Color().Equals(right.Color())))
 			{
 				return (SpreadsheetGear.Shapes.PresetGradientType)i;
 			}

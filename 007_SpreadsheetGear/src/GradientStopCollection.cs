@@ -58,10 +58,10 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
     internal static bool IsValid(IShapeCollection shapes, bool alternate)
     {
         FillTypes stops = shapes.Item(0).GetFill(alternate);
-        return stops.ᜂ() == FillTypes.StopListKind.ᜂ
+        return stops.Kind() == FillTypes.StopListKind.Gradient
             && GradientStopHelpers.PropertyTable.ᜀ(shapes, alternate, new Predicate<FillTypes>(fill =>
-                fill.ᜂ() == FillTypes.StopListKind.ᜂ
-                && ArrayHelper.ᜀ<FillTypes.GradientStop>(stops.ᜍ(), fill.ᜍ())));
+                fill.Kind() == FillTypes.StopListKind.Gradient
+                && ArrayHelper.SequenceEquals<FillTypes.GradientStop>(stops.GradientStops(), fill.GradientStops())));
     }
 
     internal static void EnsureValidFor(IShapeCollection shapes, bool alternate)
@@ -83,7 +83,7 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
         {
             ResetShapes();
             EnsureValid();
-            List<FillTypes.GradientStop> stops = GetFill().ᜍ();
+            List<FillTypes.GradientStop> stops = GetFill().GradientStops();
             if (index < 0 || index >= stops.Count)
             {
                 throw new System.IndexOutOfRangeException();
@@ -98,7 +98,7 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
         {
             ResetShapes();
             EnsureValid();
-            return GetFill().ᜍ().Count;
+            return GetFill().GradientStops().Count;
         }
     }
 
@@ -108,12 +108,12 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
         EnsureValid();
         // A gradient keeps at least two stops, so deleting from a list of two or fewer throws. The
         // index itself is not checked here.
-        if (GetFill().ᜍ().Count <= 2)
+        if (GetFill().GradientStops().Count <= 2)
         {
             throw new System.IndexOutOfRangeException();
         }
         // The removal is applied to every shape, keeping their lists identical.
-        Modify(fill => fill.ᜍ().RemoveAt(index));
+        Modify(fill => fill.GradientStops().RemoveAt(index));
     }
 
     public void Insert(Color rgb, double position)
@@ -146,7 +146,7 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
         // A negative index appends, so with 3 stops the new stop goes at index 3.
         if (insertIndex < 0)
         {
-            insertIndex = GetFill().ᜍ().Count;
+            insertIndex = GetFill().GradientStops().Count;
         }
         // Insert positions of 10 or more are silently ignored rather than thrown, which keeps the
         // list at no more than ten stops.
@@ -154,7 +154,7 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
         {
             // Position is narrowed to float for storage.
             FillTypes.GradientStop newStop = new FillTypes.GradientStop((float)position, color);
-            Modify(fill => fill.ᜍ().Insert(insertIndex, newStop));
+            Modify(fill => fill.GradientStops().Insert(insertIndex, newStop));
         }
     }
 
@@ -223,5 +223,76 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
                 return Current;
             }
         }
+    }
+}
+
+/// <summary>
+/// One stop of the gradient shared by every shape in the collection: read from the first shape,
+/// written to all of them.
+/// </summary>
+internal class GradientStopItem : IGradientStop, IShapeFillColor
+{
+    private readonly IShapeCollection shapes;
+
+    private readonly bool alternate;
+
+    private readonly int index;
+
+    internal GradientStopItem(IShapeCollection shapes, bool alternate, int index)
+    {
+        this.shapes = shapes;
+        this.alternate = alternate;
+        this.index = index;
+    }
+
+    private FillTypes.GradientStop GetStop()
+    {
+        shapes.Reset();
+        GradientStopCollection.EnsureValidFor(shapes, alternate);
+        return shapes.Item(0).GetFill(alternate).GradientStops()[index];
+    }
+
+    /// <summary>
+    /// Replaces the stop at the index in every shape with the one made from it.
+    /// </summary>
+    private void SetStop(Converter<FillTypes.GradientStop, FillTypes.GradientStop> change)
+    {
+        GetStop();
+        GradientStopHelpers.PropertyTable.ᜀ(shapes, alternate, delegate(FillTypes fill)
+        {
+            List<FillTypes.GradientStop> stops = fill.GradientStops();
+            stops[index] = change(stops[index]);
+        });
+    }
+
+    public IColorFormat Color
+    {
+        get { return new ShapeColorFormat(shapes.GetOwner(), this); }
+    }
+
+    public float Position
+    {
+        get { return GetStop().Position(); }
+        set { SetStop(delegate(FillTypes.GradientStop stop) { return new FillTypes.GradientStop(value, stop.Color()); }); }
+    }
+
+    public float Transparency
+    {
+        get { return (float)GetStop().Color().Transparency(); }
+        set { SetStop(delegate(FillTypes.GradientStop stop) { return new FillTypes.GradientStop(stop.Position(), stop.Color().WithTransparency(value)); }); }
+    }
+
+    ThemeColor2 IShapeFillColor.BackColor
+    {
+        get { return GetStop().Color(); }
+        set { SetStop(delegate(FillTypes.GradientStop stop) { return new FillTypes.GradientStop(stop.Position(), value); }); }
+    }
+
+    /// <summary>
+    /// Stops are equal in every shape (the collection checks it), so the colour is always shared.
+    /// </summary>
+    bool IShapeFillColor.IsVisible
+    {
+        get { GetStop(); return true; }
     }
 }

@@ -30,7 +30,7 @@ partial class HyperlinkPanel
     }
     internal override void RefreshEnabled()
     {
-        this.Enabled = this.GetSelection().CanEdit();
+        this.Enabled = this.GetSelection().CanModifySheet;
     }
     internal override void ApplyChangesCore()
     {

@@ -112,6 +112,25 @@ internal abstract class IAnchorValue : IDisposable
 		return OpenRelationship(relationshipId);
 	}
 
+	/// <summary>
+	/// The part a relationship of this part points to; null when there is none.
+	/// </summary>
+	internal Uri ResolveRelationshipUri(string relationshipId)
+	{
+		string target = context.RelatedPartName(partName, relationshipId);
+		return target != null ? new Uri(target, UriKind.Relative) : null;
+	}
+
+	/// <summary>
+	/// The target of an external relationship of this part (a hyperlink's address); null when
+	/// there is none.
+	/// </summary>
+	internal string ExternalTarget(string relationshipId)
+	{
+		SpreadsheetGear.IO.Packaging.IPackagePart part = context.GetPart(partName);
+		return part != null ? part.GetExternalTarget(relationshipId) : null;
+	}
+
 	#endregion
 
 	#region structure
@@ -528,6 +547,13 @@ internal abstract class IAnchorValue : IDisposable
 		case XmlNodeType.Attribute:
 			return reader.Value;
 		case XmlNodeType.Element:
+			// An empty element of the drawing and chart markup holds its value in val.
+			string value = reader.IsEmptyElement ? reader.GetAttribute("val") : null;
+			if (value != null)
+			{
+				SkipElement();
+				return value;
+			}
 			string text = reader.ReadElementContentAsString();
 			consumed = true;
 			return text;
@@ -562,6 +588,11 @@ internal abstract class IAnchorValue : IDisposable
 	}
 
 	internal string bjd()
+	{
+		return ReadString();
+	}
+
+	internal string bjh()
 	{
 		return ReadString();
 	}
@@ -799,6 +830,14 @@ internal abstract class IAnchorValue : IDisposable
 			ThrowInvalid();
 		}
 		return (float)(value / 100000.0);
+	}
+
+	/// <summary>
+	/// The l, t, r and b percentages of the current element (fillToRect, tileRect); 0 where absent.
+	/// </summary>
+	internal GradientRect ReadRect()
+	{
+		return new GradientRect(GetPercentAttribute("l"), GetPercentAttribute("t"), GetPercentAttribute("r"), GetPercentAttribute("b"));
 	}
 
 	internal float GetPercentAttribute(string name)

@@ -102,6 +102,15 @@ internal class ITextBody
 		return this.runs;
 	}
 
+	/// <summary>
+	/// The text with its runs, for drawing rich text.
+	/// </summary>
+	internal void ᜀ(out CharBuffer value, out CharBuffer.NumberSection[] textRuns)
+	{
+		value = new CharBuffer(this.text);
+		textRuns = this.runs;
+	}
+
 	internal void SetText(string value, CharBuffer.NumberSection[] newRuns)
 	{
 		this.text = value ?? "";
@@ -240,7 +249,7 @@ internal class ITextBody
 	/// <summary>
 	/// Plain text holds no cell references, so a move of cells leaves it as it is.
 	/// </summary>
-	internal virtual void Accept(BondFunctions.FormulaBinder binder, Worksheet2 sheet)
+	internal virtual void Accept(BondFunctions.NodeVisitor binder, Worksheet2 sheet)
 	{
 	}
 
@@ -410,9 +419,9 @@ internal class ITextBody
 				writer.StartElement("a", "r");
 				writer.StartElement("a", "rPr");
 				writer.WriteAttribute("lang", "en-US");
-				writer.WriteAttribute("sz", font.FontSizeTwips() * 5);
-				writer.WriteAttribute("b", font.ᜍ() ? 1 : 0);
-				writer.WriteAttribute("i", font.ᜑ() ? 1 : 0);
+				writer.WriteIntAttribute("sz", font.FontSizeTwips() * 5);
+				writer.WriteIntAttribute("b", font.ᜍ() ? 1 : 0);
+				writer.WriteIntAttribute("i", font.ᜑ() ? 1 : 0);
 				writer.StartElement("a", "latin");
 				writer.WriteAttribute("typeface", font.FontName());
 				writer.EndElement();

@@ -138,6 +138,11 @@ internal interface IShapeCollection
   int Count { get; }
 
   void Reset();
+
+  /// <summary>
+  /// The workbook the shapes belong to.
+  /// </summary>
+  EvaluationContext GetOwner();
 }
 
 internal interface IScopeApplier
@@ -159,6 +164,12 @@ internal interface ISelectableShapeCollection : IShapeCollection
   DrawingContainer.ShapeImpl Item2(int index);
 
   void Select2(DrawingContainer.ShapeAction action);
+
+  /// <summary>
+  /// True when the shapes are the sheet's own controls (autofilter and validation drop-downs),
+  /// whose changes are no change of the workbook.
+  /// </summary>
+  bool ᠱ();
 }
 
 internal interface ITogglable

@@ -37,4 +37,44 @@ internal struct LineSegment
         this.x2 = x2;
         this.y2 = y2;
     }
+
+    /// <summary>
+    /// Lines drawn together with one pen, as the ticks and brackets of an outline level.
+    /// </summary>
+    internal class LineSet
+    {
+        private readonly System.Collections.Generic.List<LineSegment> segments = new System.Collections.Generic.List<LineSegment>();
+
+        internal int ᜀ()
+        {
+            return segments.Count;
+        }
+
+        internal void ᜀ(int x1, int y1, int x2, int y2)
+        {
+            LineSegment segment = new LineSegment();
+            segment.Set(x1, y1, x2, y2);
+            segments.Add(segment);
+        }
+
+        internal void ᜀ(ShapeRenderer renderer, LineFormat pen)
+        {
+            for (int i = 0; i < segments.Count; i++)
+                renderer.DrawPath(pen, segments[i]);
+        }
+
+        internal void ᜁ()
+        {
+            segments.Clear();
+        }
+
+        /// <summary>
+        /// Keeps the first count lines.
+        /// </summary>
+        internal void ᜁ(int count)
+        {
+            if (count < segments.Count)
+                segments.RemoveRange(count, segments.Count - count);
+        }
+    }
 }

@@ -108,9 +108,9 @@ internal class MarginElement : UIElement
             // before its margins are set.
             MarginElement margin = this.Add();
             margin.SetMargins(left, right, top, bottom);
-            // Margins are stored before Initialize runs, so initialization sees the requested
+            // Margins are stored before the element is drawn, so drawing sees the requested
             // values.
-            margin.Initialize(renderer, null, format);
+            renderer.DrawOutline(margin, null, format);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ internal class MarginElement : UIElement
         /// </summary>
         internal void AddMarginPair(ShapeRenderer renderer, LineFormat format, IntPoint first, IntPoint second)
         {
-            this.AddMargin(renderer, format, first.X, first.Y, second.X, second.Y);
+            this.AddMargin(renderer, format, first.X(), first.Y(), second.X(), second.Y());
         }
     }
 }

@@ -213,7 +213,7 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
             else
             {
               limit = this.isRowAxis ? 1048575 : 16383;
-              current = sheet.ClearFormulas(start, limit, 1, true, this.isRowAxis);
+              current = sheet.ᜀ(start, limit, 1, true, this.isRowAxis);
             }
             if (current == -1)
             {
@@ -233,7 +233,7 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
           this.TryBeginButtons(currentLevel, previousLevel, position, previousPosition, current, this.isRowAxis, summaryFirst, collapsed, true);
           previousLevel = currentLevel;
           if (summaryFirst)
-            current = sheet.ClearFormulas(current, start - 1, currentLevel, false, this.isRowAxis);
+            current = sheet.ᜀ(current, start - 1, currentLevel, false, this.isRowAxis);
           else
             current = sheet.ᜁ(current, start + 1, currentLevel, false, this.isRowAxis);
           previousPosition = position;
@@ -293,7 +293,7 @@ internal partial class OutlineBand : UIElement.RendererBase.ElementHost
         if (summaryFirst)
         {
           int limit = this.isRowAxis ? 1048575 : 16383;
-          next = sheet.ClearFormulas(next, limit, nextLevel, false, this.isRowAxis);
+          next = sheet.ᜀ(next, limit, nextLevel, false, this.isRowAxis);
           position += step;
         }
         else

@@ -301,12 +301,16 @@ internal class PageLayout : UIElement.RendererBase
             columnBrush,
             rowBrush,
             pen,
-            paneModel.ᜉ().ᜈ(),
+            paneModel.AllCells(),
             true,
             false);
     }
 
-    internal void RefreshFromOptions(ShapeRenderer renderer)
+    /// <summary>
+    /// Paints the headers over the selection: the headers of the selected rows and columns are
+    /// highlighted while the pane's selection is painted highlighted.
+    /// </summary>
+    internal void Render(ShapeRenderer renderer)
     {
         RangeGroup group = GetPaneHost().GetRangeGroup();
         ChartItem columnBrush = renderer.GetRoleBrush(

@@ -44,6 +44,7 @@ internal class PaneModel : IShapeHost
 	}
 
 	internal IPaneHost GetPaneHost() { return host; }
+	internal TextMetrics GetMetrics() { return metrics; }
 	internal IPaneHost ᜑ() { return host; }
 	internal RenderState State() { return state; }
 	internal RenderState GetViewInfo() { return state; }

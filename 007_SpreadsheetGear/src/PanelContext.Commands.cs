@@ -63,6 +63,14 @@ internal partial class PanelContext
 			activeWindow.SetActive(false);
 	}
 
+	/// <summary>
+	/// The user closed a dialog. Nothing in this library starts an office mode (a mode of the host
+	/// that would end with its last dialog), so there is nothing to end.
+	/// </summary>
+	internal void PossibleOfficeModeEnd()
+	{
+	}
+
 	#region workbook designer
 
 	/// <summary>

@@ -293,8 +293,26 @@ internal partial class PanelContext
 	/// </summary>
 	internal IDialogForm ShowDialog(object owner, string name)
 	{
+		return ShowDialog(owner, name, null);
+	}
+
+	/// <summary>
+	/// As ShowDialog(owner, name), with the request the dialog reads its target from; modal when the
+	/// request allows it.
+	/// </summary>
+	internal IDialogForm ShowDialog(object owner, string name, EditCommandFactory request)
+	{
 		Type type = FindDialogType(name);
-		return type == null ? null : ShowForm(owner, type, null);
+		return type == null ? null : ShowForm(owner, type, request);
+	}
+
+	/// <summary>
+	/// A dialog a command has shown before it goes on (a validation alert): modal over the active
+	/// window; the dialog keeps the answer.
+	/// </summary>
+	internal SheetState ShowDialog(ᜍ dialog)
+	{
+		return dialog.Show(activeWindow as IWin32Window);
 	}
 
 	internal IDialogForm ShowWorkbookExplorer(object owner, object target, string focusControlName, bool expand, bool edit)

@@ -153,11 +153,12 @@ internal partial class PanelContext
 	}
 
 	/// <summary>
-	/// Nothing may be changed through the UI once the evaluation has expired or been blocked.
+	/// Nothing may be changed through the UI once the evaluation period has run out: the licence check
+	/// sets licenseExpired while the licence (or the evaluation period) holds, despite its name.
 	/// </summary>
 	internal bool IsReadOnly()
 	{
-		return CalcEngine.licenseExpired || CalcEngine.evaluationBlocked;
+		return !CalcEngine.licenseExpired && !CalcEngine.evaluationBlocked;
 	}
 
 	internal SortDefinitionCache GetSortDefinitionCache()

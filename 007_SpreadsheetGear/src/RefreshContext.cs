@@ -791,7 +791,6 @@ internal class ChartController
 {
 	private readonly ChartShape owner;
 	private readonly ChartRenderer renderer;
-	private readonly ToolMetrics metrics = new ToolMetrics(true, 0);
 
 	internal ChartController(ChartShape owner)
 	{
@@ -804,9 +803,41 @@ internal class ChartController
 		return this.renderer.GetChangeTracker();
 	}
 
-	internal ToolMetrics GetMetrics()
+	/// <summary>
+	/// How the chart shows itself as a shape: custom when its chart area draws neither fill nor
+	/// border, so only its plot area marks it out.
+	/// </summary>
+	internal class ChartMetrics
 	{
-		return this.metrics;
+		private readonly bool isCustom;
+		private readonly bool hasPlotArea;
+
+		internal ChartMetrics(bool isCustom, bool hasPlotArea)
+		{
+			this.isCustom = isCustom;
+			this.hasPlotArea = hasPlotArea;
+		}
+
+		internal bool IsCustom
+		{
+			get { return isCustom; }
+		}
+
+		internal bool HasPlotArea
+		{
+			get { return hasPlotArea; }
+		}
+	}
+
+	internal ChartMetrics GetMetrics()
+	{
+		SpreadsheetGear.Shapes.IShape shape = this.owner.Shape;
+		SpreadsheetGear.Charts.IChart chart = shape != null ? shape.Chart : null;
+		if (chart == null)
+			return new ChartMetrics(false, false);
+		SpreadsheetGear.Charts.IChartFormat area = chart.ChartArea.Format;
+		bool custom = !area.Fill.Visible && !area.Line.Visible;
+		return new ChartMetrics(custom, this.renderer.GetPlotRenderer() != null);
 	}
 
 	internal CellBounds GetPlotBounds()

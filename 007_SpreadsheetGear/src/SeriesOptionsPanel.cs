@@ -306,7 +306,7 @@ internal class SeriesOptionsPanel : OptionsPanelBase
 
       Features supports;
       Behaviors seriesSettingsSupports;
-      ContextMenuHelper.GetChartGroupSupports(_series, out supports, out seriesSettingsSupports);
+      SpreadsheetUiHelpers.GetChartGroupSupports(_series, out supports, out seriesSettingsSupports);
 
       tableLayoutPanelOverlap.Visible = (supports & Features.Flag15) != 0;
       tableLayoutPanelGapWidth.Visible = (supports & Features.Flag9) != 0;

@@ -81,8 +81,8 @@ internal abstract class ShapeBase : UIElement.RendererBase
 	/// <summary>
 	/// The element is in its layer's list and drawn with it.
 	/// </summary>
-	internal bool IsAttached {get {return attached;}}
-	internal void SetAttached (bool value) {attached = value;}
+	internal new bool IsAttached {get {return attached;}}
+	internal new void SetAttached (bool value) {attached = value;}
 
 	/// <summary>
 	/// The element's drawing is out of date: the renderer lets go of it.

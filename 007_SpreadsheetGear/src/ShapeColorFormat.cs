@@ -4,6 +4,11 @@ using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Themes;
 
 /// <summary>
+/// Changes a value in place.
+/// </summary>
+internal delegate void ActionRef<T>(ref T value);
+
+/// <summary>
 /// Wraps one shape fill color; every color-format accessor checks editability first, except
 /// ForeColor.
 /// </summary>
@@ -68,8 +73,8 @@ internal class ShapeColorFormat : IShapeColorFormat, IColorFormat
             this.EnsureEditable();
             var color = fillColor.BackColor;
             // Only scheme-kind colors carry a meaningful slot; RGB colors report None.
-            if (color.Kind == ThemeColor2.ColorKind.Scheme)
-                return color.SchemeIndex;
+            if (color.Kind() == ThemeColor2.ColorKind.Scheme)
+                return color.SchemeIndex();
             return ColorSchemeIndex.None;
         } 
         set 
@@ -82,7 +87,7 @@ internal class ShapeColorFormat : IShapeColorFormat, IColorFormat
     /// Only shifts from -1.0 to 1.0 inclusive are applied; anything else throws before the color
     /// changes.
     /// </summary>
-    public double TintAndShade { get { this.EnsureEditable(); return fillColor.BackColor.LightnessShift; } set { this.EnsureEditable(); if (value >= -1 && value <= 1) this.Modify((ref ThemeColor2.ThemeColorBuilder bw) => bw.ApplyLightnessShift(value)); else throw new ArgumentOutOfRangeException("TintAndShade must be between -1.0 and 1.0."); } }
+    public double TintAndShade { get { this.EnsureEditable(); return fillColor.BackColor.LightnessShift(); } set { this.EnsureEditable(); if (value >= -1 && value <= 1) this.Modify((ref ThemeColor2.ThemeColorBuilder bw) => bw.ApplyLightnessShift(value)); else throw new ArgumentOutOfRangeException("TintAndShade must be between -1.0 and 1.0."); } }
 
     internal ShapeColorFormat(EvaluationContext changeEvent, IShapeFillColor fillColor)
     {

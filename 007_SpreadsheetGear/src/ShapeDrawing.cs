@@ -15,12 +15,12 @@ internal class ShapeDrawing : ShapeBase
     {
     }
 
-    internal override bool HasTextFrame ( )
+    internal bool HasTextFrame ( )
     {
         return textState != null;
     }
 
-    internal override void ReleaseResources ( )
+    internal override void Release ( )
     {
         // The picture fill is released once and the field cleared so a second call does nothing;
         // the text state is dropped and made again on the next render.
@@ -35,18 +35,18 @@ internal class ShapeDrawing : ShapeBase
     internal override bool HitTest ( int x, int y )
     {
         int minTolerance = 5;
-        int lineWidth = kpr();
+        int lineWidth = LineWidth;
         // The hit box grows by at least 5 pixels, or by half the line width when that is larger,
         // so thin shapes stay easy to pick and thick outlines count where they are drawn; a
         // 14-pixel line gives 7.
         int inflate = System.Math.Max(minTolerance, lineWidth / 2);
-        CellBounds bounds = ᜥ();
+        CellBounds bounds = Bounds;
         bounds.ᜁ(inflate, inflate);
         bool hit = bounds.ᜀ(x, y);
         if (hit)
         {
-            TextMetrics metrics = ᝂ();
-            using (ShapeFormatting formatting = (UsesCustomGeometry() ? CreateGeometryFormatting(metrics, ᜯ(), false) : CreateFormatting(metrics, false)))
+            TextMetrics metrics = ResolveWorksheet;
+            using (ShapeFormatting formatting = (UsesCustomGeometry() ? CreateGeometryFormatting(metrics, FillVisible, false) : CreateFormatting(metrics, false)))
             {
                 // When this check is true, the rough bounds test alone decides the hit.
                 if (!formatting.ᜀ())
@@ -54,7 +54,7 @@ internal class ShapeDrawing : ShapeBase
                     bool testOutline;
                     // For filled geometry a miss on the interior still falls through to the
                     // outline test; a hit on the interior skips it.
-                    if (ᜯ())
+                    if (FillVisible)
                     {
                         hit = formatting.ᜁ().IsPointVisible(x, y);
                         testOutline = !hit;
@@ -77,26 +77,26 @@ internal class ShapeDrawing : ShapeBase
         return hit;
     }
 
-    internal override void InitializeShape ( IShape shape )
+    internal override void AttachShape ( IShape shape )
     {
-        base.InitializeShape(shape);
-        ShapeType type = kpx();
+        base.AttachShape(shape);
+        ShapeType type = GetShapeType();
         if (type == ShapeType.Picture)
         {
             IPictureFormat pictureFormat = shape.PictureFormat;
             fillResource = new FillResource();
-            fillResource.SetFill(ᝂ().CreatePictureFill(pictureFormat));
+            fillResource.SetFill(ResolveWorksheet.CreatePictureFill(pictureFormat));
         }
     }
 
-    internal override void RenderShape ( ShapeRenderer renderer, DisplayFlags flags )
+    internal override void Prepare ( ShapeRenderer renderer, DisplayFlags flags )
     {
-        base.RenderShape(renderer, flags);
+        base.Prepare(renderer, flags);
         // Text state is built only when this flag is set and only for comments and text boxes;
         // other shapes keep HasTextFrame false.
         if ((flags & DisplayFlags.Flag1) != 0)
         {
-            ShapeType type = kpx();
+            ShapeType type = GetShapeType();
             if (type == ShapeType.Comment || type == ShapeType.TextBox)
             {
                 InitializeTextState(renderer);
@@ -113,11 +113,11 @@ internal class ShapeDrawing : ShapeBase
             renderer.Flush();
             using (ShapeFormatting fillFormatting = CreateGeometryFormatting(renderer.GetOwner(), true, true))
             {
-                renderer.FillShape(ᜀ(renderer, fillFormatting), fillFormatting.ᜁ());
+                renderer.FillShape(ApplyFillWith(renderer, fillFormatting), fillFormatting.ᜁ());
             }
             using (ShapeFormatting outlineFormatting = CreateGeometryFormatting(renderer.GetOwner(), false, true))
             {
-                renderer.OutlineShape(ᜃ(renderer), outlineFormatting.ᜁ());
+                renderer.OutlineShape(ApplyLine(renderer), outlineFormatting.ᜁ());
             }
         }
         else
@@ -127,8 +127,8 @@ internal class ShapeDrawing : ShapeBase
                 if (!formatting.ᜀ())
                 {
                     renderer.Flush();
-                    ChartItem fill = ᜀ(renderer, formatting);
-                    LineFormat line = ᜃ(renderer);
+                    ChartItem fill = ApplyFillWith(renderer, formatting);
+                    LineFormat line = ApplyLine(renderer);
                     renderer.FillAndOutlineShape(fill, line, formatting.ᜁ());
                 }
                 else
@@ -136,16 +136,16 @@ internal class ShapeDrawing : ShapeBase
                     // With no geometry to draw, pictures draw through their fill resource and
                     // comments or text boxes through their text state, which stays null until text
                     // is set up.
-                    switch (kpx())
+                    switch (GetShapeType())
                     {
                         case ShapeType.Picture:
-                            fillResource.ᦽ(renderer, ᜂ(renderer), ᜃ(renderer));
+                            fillResource.Draw(renderer, ApplyFill(renderer), ApplyLine(renderer));
                             break;
                         case ShapeType.Comment:
                         case ShapeType.TextBox:
                             if (textState != null)
                             {
-                                textState.ᦽ(renderer, ᜂ(renderer), ᜃ(renderer));
+                                textState.ᦽ(renderer, ApplyFill(renderer), ApplyLine(renderer));
                             }
                             break;
                     }
@@ -154,27 +154,27 @@ internal class ShapeDrawing : ShapeBase
         }
     }
 
-    protected override void PaintComment ( ShapeRenderer renderer )
+    protected override void OnBeforeDraw ( ShapeRenderer renderer )
     {
-        ShapeType type = kpx();
+        ShapeType type = GetShapeType();
         if (type == ShapeType.Comment)
         {
             DrawLeaderLine(renderer);
         }
     }
 
-    internal override void UpdateLayout ( CellBounds bounds )
+    internal override void SetRect ( CellBounds bounds )
     {
-        base.UpdateLayout(bounds);
+        base.SetRect(bounds);
         // Only pictures carry a fill resource, so it alone is fitted to the new draw bounds here.
         if (fillResource != null)
         {
-            fillResource.ᜁ(ᜦ());
+            fillResource.SetBounds(ZeroBasedBounds);
         }
         UpdateTextLayout();
     }
 
-    internal override void SetSourceRange ( IOptionsProvider provider )
+    internal override void Notify ( IOptionsProvider provider )
     {
         optionsProvider = provider;
     }
@@ -188,7 +188,7 @@ internal class ShapeDrawing : ShapeBase
             textState = new CommentTextState(this);
         }
         textState.ᤇ();
-        ITextFrame textFrame = kpy();
+        ITextFrame textFrame = TextFrame;
         if (textFrame != null)
         {
             textState.ᜀ(textFrame);
@@ -198,7 +198,7 @@ internal class ShapeDrawing : ShapeBase
         }
         // Only text that is not anchored to a comment gets this flag; comments report the Comment
         // anchor from the nested class below.
-        textState.ᜎ(textState.GetAnchor() == ElementKind.Shape);
+        textState.ᜎ(textState.GetKind() == ElementKind.Shape);
         textState.cjl(true);
         CommentTextState state = textState;
         bool autoSize;
@@ -214,7 +214,7 @@ internal class ShapeDrawing : ShapeBase
         if (textState != null)
         {
             textState.ᜪ();
-            ((CellExtent)textState).ᜁ(ᜦ());
+            ((CellExtent)textState).SetRect(ZeroBasedBounds);
             if (textState.ᝅ())
             {
                 float width;
@@ -223,22 +223,22 @@ internal class ShapeDrawing : ShapeBase
                 {
                     if (textState.cis())
                     {
-                        width = ᜬ();
-                        height = ᜫ();
+                        width = Height;
+                        height = Width;
                     }
                     else
                     {
                         // Without the second flag both sides take the smaller of the two measures,
                         // giving a square text area; 80 and 50 give 50 by 50.
-                        height = (width = System.Math.Min(ᜫ(), ᜬ()));
+                        height = (width = System.Math.Min(Width, Height));
                     }
                 }
                 else
                 {
                     // In this branch the two measures are assigned the other way round from the
                     // branch above, so width and height trade places.
-                    width = ᜫ();
-                    height = ᜬ();
+                    width = Width;
+                    height = Height;
                 }
                 textState.ᜁ((double)width);
                 textState.ᜀ((double)height);
@@ -248,7 +248,7 @@ internal class ShapeDrawing : ShapeBase
 
     private bool UsesCustomGeometry ( )
     {
-        return kpx() == ShapeType.AutoShape && AutoShapeGeometry.GetVertices(kpu().AutoShapeType) != null;
+        return GetShapeType() == ShapeType.AutoShape && AutoShapeGeometry.GetVertices(Shape.AutoShapeType) != null;
     }
 
     /// <summary>
@@ -257,11 +257,11 @@ internal class ShapeDrawing : ShapeBase
     /// </summary>
     private ShapeFormatting CreateGeometryFormatting ( TextMetrics metrics, bool filled, bool useDrawBounds )
     {
-        GeometryHandle geometry = metrics.CreateAutoShapeOriented(kpu().AutoShapeType, filled);
+        GeometryHandle geometry = metrics.CreateAutoShapeOriented(Shape.AutoShapeType, filled);
         // Drawing uses the draw bounds, while hit testing passes false and uses the shape's layout
         // bounds.
-        CellBounds bounds = (useDrawBounds ? ᜦ() : ᜥ());
-        metrics.ApplyShapeStyle(geometry, bounds, kps(), ᜱ(), kqa());
+        CellBounds bounds = (useDrawBounds ? ZeroBasedBounds : Bounds);
+        metrics.ApplyShapeStyle(geometry, bounds, Rotation, HorizontalFlip, VerticalFlip);
         return metrics.CreateShapeStyle(geometry, true, true);
     }
 
@@ -269,12 +269,12 @@ internal class ShapeDrawing : ShapeBase
     {
         GeometryHandle geometry = null;
         GeometryHandle outlineGeometry = null;
-        switch (kpx())
+        switch (GetShapeType())
         {
             case ShapeType.AutoShape:
                 {
-                    geometry = metrics.CreateAutoShape(kpu().AutoShapeType);
-                    AutoShapeType shapeType = kpu().AutoShapeType;
+                    geometry = metrics.CreateAutoShape(Shape.AutoShapeType);
+                    AutoShapeType shapeType = Shape.AutoShapeType;
                     switch (shapeType)
                     {
                         case AutoShapeType.RightArrow:
@@ -305,19 +305,19 @@ internal class ShapeDrawing : ShapeBase
                     break;
                 }
             case ShapeType.Line:
-                geometry = metrics.CreateShapeOfType(kpx());
+                geometry = metrics.CreateShapeOfType(GetShapeType());
                 break;
         }
-        CellBounds bounds = (useDrawBounds ? ᜦ() : ᜥ());
+        CellBounds bounds = (useDrawBounds ? ZeroBasedBounds : Bounds);
         if (geometry != null)
         {
-            metrics.ApplyShapeStyle(geometry, bounds, kps(), ᜱ(), kqa());
+            metrics.ApplyShapeStyle(geometry, bounds, Rotation, HorizontalFlip, VerticalFlip);
         }
         // A shared outline is styled only once, through the main geometry; only a distinct outline
         // is styled a second time.
         if (outlineGeometry != null && (object)outlineGeometry != geometry)
         {
-            metrics.ApplyShapeStyle(outlineGeometry, bounds, kps(), ᜱ(), kqa());
+            metrics.ApplyShapeStyle(outlineGeometry, bounds, Rotation, HorizontalFlip, VerticalFlip);
         }
         return metrics.CreateLinkedShapeStyle(geometry, outlineGeometry, true);
     }
@@ -332,7 +332,7 @@ internal class ShapeDrawing : ShapeBase
                 leaderLine = new LeaderLine();
             }
             IntPoint anchor = optionsProvider.GetOptions();
-            CellBounds bounds = ᜥ();
+            CellBounds bounds = Bounds;
             int anchorX = anchor.ᜀ();
             // The anchor point is moved 2 pixels down before use.
             int anchorY = anchor.ᜁ() + 2;
@@ -357,7 +357,7 @@ internal class ShapeDrawing : ShapeBase
                         endY = bottom;
                     }
                 }
-                Color color = AutoShapeGeometry.GetLineColor(kpu().Line, true);
+                Color color = AutoShapeGeometry.GetLineColor(Shape.Line, true);
                 LineFormat pen = renderer.CreatePenWidth(color, 1f);
                 int arrowSize = renderer.GetOwner().ToPixelSpacingFromValue(3.0);
                 // Passing the negated left and top sets the offset for the line; the arrow size is
@@ -381,9 +381,9 @@ internal class ShapeDrawing : ShapeBase
             this.owner = owner;
         }
 
-        internal override ElementKind GetAnchor()
+        internal override ElementKind GetKind()
         {
-            switch (owner.kpx())
+            switch (owner.GetShapeType())
             {
                 case ShapeType.Comment:
                     return ElementKind.Comment;

@@ -8,7 +8,7 @@ internal abstract class ShapeFilter3 : ShapeBase {
     internal bool IsLocked() {
         return this.isLocked;
     }
-    internal override bool AcceptsAll() {
+    internal bool AcceptsAll() {
         return true;
     }
     internal override void Reset() {
@@ -16,14 +16,14 @@ internal abstract class ShapeFilter3 : ShapeBase {
     internal override bool HitTest(int x, int y) {
         // A locked shape never registers a hit, wherever the point lies.
         if (!this.isLocked) {
-            return this.GetHitRegion().Contains(x, y);
+            return this.Bounds.Contains(x, y);
         }
         return false;
     }
-    internal override void SetShape(SpreadsheetGear.Shapes.IShape shape) {
-        base.SetShape(shape);
+    internal override void AttachShape(SpreadsheetGear.Shapes.IShape shape) {
+        base.AttachShape(shape);
         // The lock state is read once here, so changes made to the shape afterwards are not seen
-        // until SetShape runs again.
+        // until AttachShape runs again.
         this.isLocked = AutoShapeGeometry.IsLockedObject(shape);
     }
 }

@@ -40,7 +40,8 @@ class ShapeFormat : CellFormat2.IObserver
     }
     /// <summary>
     /// The default fill is the Window theme colour. Kinds Value2 to Value4 get fill off. Value1
-    /// turns fill on only when the sheet check passes, and every other kind gets fill on.
+    /// (the plot area) is filled only in a 2-D chart (a 3-D chart shows walls and floor there),
+    /// and every other kind gets fill on.
     /// </summary>
     void CellFormat2.IObserver.ᜀ(out ThemeColor2 color, out Switch state)
     {
@@ -54,7 +55,7 @@ class ShapeFormat : CellFormat2.IObserver
         {
             if (kind == FillKind.Value1)
             {
-                if (this.Sheet.ᜈ().GetCodeMap())
+                if (!Series2.Is3DType(this.Sheet.ChartType))
                 {
                     state = Switch.On;
                 }
@@ -279,7 +280,7 @@ class ShapeFormat : CellFormat2.IObserver
         if (this.IsDirty())
         {
             RecordWriter writer = stream;
-            writer.ᜀ(RecordWriter.RecordWriterMode.Frame);
+            writer.ᜀ(RecordWriterMode.Frame);
             writer.WriteUInt16((int)this.visibility);
             writer.WriteUInt16((int)this.access);
             writer.ᜊ();

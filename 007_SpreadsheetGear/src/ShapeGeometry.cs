@@ -26,7 +26,7 @@ internal class ShapeGeometry : ColorIndexes {
         // A null handle gives a null path instead of a failed cast.
         if (handle == null)
             return null;
-        return ((PathBuilder)handle).NativePath();
+        return ((PathBuilder)handle).NativePath;
     }
 
     internal static Pen ToPen(LineFormat lineFormat) {
@@ -351,7 +351,7 @@ internal class ShapeGeometry : ColorIndexes {
     /// This is true only for pure black. Near-black window colours count as not black.
     /// </summary>
     internal static bool IsWindowColorBlack() {
-        Color window = SystemColors.Window;
+        System.Drawing.Color window = System.Drawing.SystemColors.Window;
         return window.R == 0 && window.G == 0 && window.B == 0;
     }
 

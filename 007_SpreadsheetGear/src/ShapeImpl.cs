@@ -9,7 +9,7 @@ internal partial class DrawingContainer : IScopeApplier
 		{
 			internal void WriteTo(BiffRecords.RecordReader writer)
 			{
-				ivr();
+				EnsureAllComputed();
 				writer.ipq(BiffRecords.RecordId.ᜏ, 0, 0);
 				AnchorKind anchorKind = kind;
 				// An internal control whose combo kind matches this value always writes the fixed
@@ -24,13 +24,13 @@ internal partial class DrawingContainer : IScopeApplier
 				// Column offsets are written on a 1024 scale and row offsets on a 256 scale,
 				// relative to the width or height of the anchoring cell, so the same stored offset
 				// lands on different positions when cell sizes change.
-				writer.ᜄ(ᜀ(fromColOffset, GetWorksheet().ᜂ(metrics, (int)fromCol), 1024));
+				writer.ᜄ(ConvertToUnits(fromColOffset, GetWorksheet().ᜂ(metrics, (int)fromCol), 1024));
 				writer.ᜄ(fromRow);
-				writer.ᜄ(ᜀ(fromRowOffset, GetWorksheet().RefreshAutoFilter(fromRow), 256));
+				writer.ᜄ(ConvertToUnits(fromRowOffset, GetWorksheet().RowSize(fromRow), 256));
 				writer.ᜄ((int)toCol);
-				writer.ᜄ(ᜀ(toColOffset, GetWorksheet().ᜂ(metrics, (int)toCol), 1024));
+				writer.ᜄ(ConvertToUnits(toColOffset, GetWorksheet().ᜂ(metrics, (int)toCol), 1024));
 				writer.ᜄ(toRow);
-				writer.ᜄ(ᜀ(toRowOffset, GetWorksheet().RefreshAutoFilter(toRow), 256));
+				writer.ᜄ(ConvertToUnits(toRowOffset, GetWorksheet().RowSize(toRow), 256));
 				writer.ᜋ();
 			}
 
@@ -447,7 +447,7 @@ internal partial class DrawingContainer : IScopeApplier
 
 			internal void Refresh()
 			{
-				this.shapes.ᣏ().ᜭ();
+				this.shapes.Reset();
 			}
 
 			/// <summary>
@@ -982,13 +982,13 @@ internal partial class DrawingContainer : IScopeApplier
 						double dstTopScreen;
 						double dstRightScreen;
 						double dstBottomScreen;
-						pNewShape.Worksheet.ᜀ(pNewNote.Row(), pNewNote.Column(), out dstLeftScreen, out dstTopScreen, out dstRightScreen, out dstBottomScreen);
+						pNewShape.Worksheet.GetCommentBounds(pNewNote.Row(), pNewNote.Column(), out dstLeftScreen, out dstTopScreen, out dstRightScreen, out dstBottomScreen);
 						if (pFork._clientAnchor != null)
 						{
-							dstRightScreen = pFork._clientAnchor.ivi();
-							dstBottomScreen = pFork._clientAnchor.ᜊ();
+							dstRightScreen = pFork._clientAnchor.Width();
+							dstBottomScreen = pFork._clientAnchor.Height();
 						}
-						pNewShape._clientAnchor.ᜀ(dstLeftScreen, dstTopScreen, dstRightScreen, dstBottomScreen);
+						pNewShape._clientAnchor.SetBounds(dstLeftScreen, dstTopScreen, dstRightScreen, dstBottomScreen);
 						pChildShapes.AppendShape(pNewShape);
 						pNewShape.Select2(ShapeAction.Option3);
 						topAdjust += height;
@@ -1074,7 +1074,7 @@ internal partial class DrawingContainer : IScopeApplier
 				return null;
 			}
 
-			internal void VisitAll(BondFunctions.FormulaBinder pSB)
+			internal void VisitAll(BondFunctions.NodeVisitor pSB)
 			{
 				for (DrawingContainer.ShapeImpl scan = this.firstShape; scan != null; scan = scan._next)
 				{

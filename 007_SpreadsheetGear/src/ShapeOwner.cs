@@ -11,6 +11,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	private IWindowOwner windowOwner;
 	private RangeGroup selectionState;
 	private RangeGroup headerSelectionState;
+	private RangeGroup markedRanges;
 	private PasteOperationKind pasteOperation;
 	private SelectionOptions selectionFlags;
 	private KeyHandlerBase defaultViewport;
@@ -412,6 +413,63 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	internal RangeGroup SelectionState()
 	{
 		return selectionState;
+	}
+
+	/// <summary>
+	/// The ranges the cell selection paints: the header selection while a window owner edits,
+	/// else the worksheet selection.
+	/// </summary>
+	internal RangeGroup GetSelectionRanges()
+	{
+		return this.CurrentSelection();
+	}
+
+	/// <summary>
+	/// The cell selection shows during a gesture, or in cell mode with no shapes selected.
+	/// </summary>
+	internal bool IsSelectionVisible()
+	{
+		return this.CanMoveSelection();
+	}
+
+	/// <summary>
+	/// The selection is tinted only in the view that owns it.
+	/// </summary>
+	internal bool IsSelectionHighlighted()
+	{
+		return this.IsActiveViewSelected();
+	}
+
+	/// <summary>
+	/// The ranges marked by a cut on this worksheet; empty when the cut range is on another sheet
+	/// or nothing is cut.
+	/// </summary>
+	internal RangeGroup GetMarkedRanges()
+	{
+		if (markedRanges == null)
+			markedRanges = new RangeGroup();
+		markedRanges.ResetSelection();
+		IRange cut = ClipboardFormats.CutSourceRange;
+		if (cut != null && object.ReferenceEquals(cut.Worksheet, this.Worksheet()))
+		{
+			for (int i = 0; i < cut.AreaCount; i++)
+				markedRanges.PushArea(HyperlinkLookup.ToCellRange(cut.Areas[i]));
+		}
+		return markedRanges;
+	}
+
+	/// <summary>
+	/// In high contrast the selection is drawn as a frame, not a tint, and framed ranges are drawn
+	/// wider.
+	/// </summary>
+	internal bool UsesOutlineSelection()
+	{
+		return System.Windows.Forms.SystemInformation.HighContrast;
+	}
+
+	internal bool UsesWideSelection()
+	{
+		return System.Windows.Forms.SystemInformation.HighContrast;
 	}
 
 	internal ShapeToolBase GetViewModel()

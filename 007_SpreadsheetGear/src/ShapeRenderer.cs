@@ -20,7 +20,7 @@ internal abstract class ShapeRenderer : System.IDisposable
 
     internal abstract void BeginDraw(UIElement element);
     internal abstract void DrawOutline(UIElement element, ChartItem brush, LineFormat pen);
-    internal abstract ᤆ CreateState(UIElement element);
+    internal abstract ElementState CreateState(UIElement element);
     internal abstract int SaveState();
     internal abstract void EndDraw(UIElement element);
     internal abstract void Flush();
@@ -93,6 +93,11 @@ internal abstract class ShapeRenderer : System.IDisposable
     internal bool IsMonochrome() { return this.monochrome; }
 
     internal bool IsPrinting() { return this.printing; }
+
+    /// <summary>
+    /// On screen text is drawn with the host's text options; a printing renderer sets its own.
+    /// </summary>
+    internal bool UsesAutoTextOptions() { return !this.printing; }
     internal int ThinStepX() { return thinStepX; }
     internal int ThinStepY() { return thinStepY; }
     internal int MediumStepX() { return mediumStepX; }

@@ -1,5 +1,4 @@
 using SpreadsheetGear.Drawing;
-using SpreadsheetGear.Rendering;
 
 /// <summary>
 /// Adds no behaviour of its own; all handling comes from the base.

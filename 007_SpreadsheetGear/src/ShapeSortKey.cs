@@ -8,7 +8,7 @@ using SpreadsheetGear;
 internal struct ShapeSortKey : IComparable<ShapeSortKey>
 {
 	private Worksheet2 worksheet;
-	private Worksheet2.ShapeItem shape;
+	private DrawingContainer.ShapeImpl shape;
 
 	internal ShapeSortKey(Worksheet2 worksheet)
 	{
@@ -19,16 +19,16 @@ internal struct ShapeSortKey : IComparable<ShapeSortKey>
 	/// <summary>
 	/// Must be called before any accessor other than Worksheet, which all read shape.
 	/// </summary>
-	internal void SetShape(Worksheet2.ShapeItem shape)
+	internal void SetShape(SpreadsheetGear.Shapes.IShape shape)
 	{
-		this.shape = shape;
+		this.shape = (DrawingContainer.ShapeImpl)shape;
 	}
 
 	public IWorksheet Worksheet() { return worksheet; }
-	public int Row() { return shape.ᜂ(); }
-	public int Column() { return shape.ᜃ(); }
-	public double Horizontal() { return shape.ᜁ().ᜅ(); }
-	public double Vertical() { return shape.ᜀ().ᜅ(); }
+	public int Row() { return shape.GetClientAnchor().FromRow(); }
+	public int Column() { return shape.GetClientAnchor().FromColumn(); }
+	public double Horizontal() { return shape.GetClientAnchor().Width(); }
+	public double Vertical() { return shape.GetClientAnchor().Height(); }
 	public double Combined() { return Horizontal() + Vertical(); }
 
 	public int CompareTo(ShapeSortKey other)

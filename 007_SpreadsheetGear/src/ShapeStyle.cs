@@ -95,7 +95,7 @@ internal sealed class ShapeStyle
 	private static void WriteReference(PartWriter writer, string name, int index, ThemeColor2 color)
 	{
 		writer.StartElement("a", name);
-		writer.WriteAttribute("idx", index);
+		writer.WriteIntAttribute("idx", index);
 		if (color != null)
 		{
 			ThemeColor2.ColorXmlWriter.WriteColor(color, writer);

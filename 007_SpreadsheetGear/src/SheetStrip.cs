@@ -1545,7 +1545,7 @@ internal class CellExtent : UIElement
 		/// <summary>
 		/// The new shape is filled with the brush and has no border.
 		/// </summary>
-		internal void AddShape(global::ShapeRenderer renderer, ChartItem brush, int left, int top, int width, int height)
+		internal void AddRectangle(global::ShapeRenderer renderer, ChartItem brush, int left, int top, int width, int height)
 		{
 			CellExtent shape = this.Add();
 			shape.SetBounds(left, top, width, height);
@@ -1554,7 +1554,7 @@ internal class CellExtent : UIElement
 
 		internal void Fill(global::ShapeRenderer renderer, ChartItem brush, int left, int top, int width, int height)
 		{
-			this.AddShape(renderer, brush, left, top, width, height);
+			this.AddRectangle(renderer, brush, left, top, width, height);
 		}
 	}
 }

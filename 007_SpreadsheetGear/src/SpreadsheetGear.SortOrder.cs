@@ -119,7 +119,7 @@ using SpreadsheetGear;
 
         public SortKey CreateDefaultKey()
         {
-            return new SortKey(0, SortOrder.Ascending, SortDataOption.Normal);
+            return new SortKey(0, SpreadsheetGear.SortOrder.Ascending, SortDataOption.Normal);
         }
         
         /// <summary>

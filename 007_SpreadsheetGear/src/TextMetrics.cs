@@ -87,6 +87,13 @@ internal abstract class TextMetrics
 
     internal int Dpi() { return this.zoomPercent; }
 
+    internal int GetZoom() { return this.zoomPercent; }
+
+    /// <summary>
+    /// The token a run capture made by this measurer keeps: the measurer itself.
+    /// </summary>
+    internal object GetOwnerToken() { return this; }
+
     /// <summary>
     /// Derives every unit conversion from the zoom percentage and device resolution, so zoom must
     /// be non-zero; a zero zoom yields infinite or NaN scales. With no item the font-based digit
@@ -239,7 +246,7 @@ internal abstract class TextMetrics
         return this.corners;
     }
 
-    internal void MeasureCell(Calculation2 calculation, ref Calculation2.aiw cell, CellRecord state, int width, out double measuredWidth, out double measuredHeight, bool refresh)
+    internal void MeasureCell(Calculation2 calculation, ref Calculation2.CellPosition cell, CellRecord state, int width, out double measuredWidth, out double measuredHeight, bool refresh)
     {
         CalculationEngine decoder = calculation.ᜅ();
         // The sink is taken between the two scope calls, and the second must run after measuring
@@ -250,7 +257,7 @@ internal abstract class TextMetrics
         decoder.Context.evalContext.hqh();
     }
 
-    internal virtual void MeasureCellContent(Calculation2 calculation, ref Calculation2.aiw cell, CellRecord state, BondFunctions.NumericResult sink, int width, out double measuredWidth, out double measuredHeight, bool refresh)
+    internal virtual void MeasureCellContent(Calculation2 calculation, ref Calculation2.CellPosition cell, CellRecord state, BondFunctions.NumericResult sink, int width, out double measuredWidth, out double measuredHeight, bool refresh)
     {
         FontSpec fmtr = state.ᜂ();
         TextSize wh = TextSize.kcd;
@@ -259,7 +266,7 @@ internal abstract class TextMetrics
         CalcEngine rnd = book.czp;
         // Clears the shared formatted-text buffer so a value from an earlier cell is not measured
         // again.
-        rnd.iki.ᜉ.ᜅ(0);
+        rnd.iki.Output2.ᜅ(0);
 
         CharBuffer.NumberSection[] rtf = null;
 
@@ -282,15 +289,15 @@ internal abstract class TextMetrics
                 rtf = calculation.hcv.ihd[cell.hdl].ᜁ(calculation, cell.hdj);
                 // Rich text runs are dropped unless the formatted text still matches the sink
                 // value, so measurement falls back to the plain string.
-                if (rtf != null && !rnd.iki.ᜉ.ᜆ(ref sink.gkc))
+                if (rtf != null && !rnd.iki.Output2.ᜆ(ref sink.gkc))
                     rtf = null;
             }
         }
         if (rtf != null && rtf.Length > 0)
-            wh = this.MeasureRichText(ElementKind.CellText, rtf, ref rnd.iki.ᜉ, state, width);
+            wh = this.MeasureRichText(ElementKind.CellText, rtf, ref rnd.iki.Output2, state, width);
         else
         {
-            string text = rnd.iki.ᜉ.ToString();
+            string text = rnd.iki.Output2.ToString();
             if (orientation == 255)
                 wh = this.MeasureSize(ElementKind.CellText, text, fmtr);
             else
@@ -650,5 +657,13 @@ internal abstract class TextMetrics
     internal int ToEmuOffsetFromValue(double value)
     {
         return this.ToEmuOffset(this.ToTwipsFromHeight(value));
+    }
+
+    /// <summary>
+    /// A height in points as whole pixels.
+    /// </summary>
+    internal int ToPixels(double points)
+    {
+        return this.ToEmuOffsetFromValue(points);
     }
 }

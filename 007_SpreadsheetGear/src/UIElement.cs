@@ -13,6 +13,8 @@ internal abstract class UIElement
 	private bool hovered;
 	private bool pressed;
 	private object tag;
+	private object element;
+	private bool attached;
 
 	/// <summary>
 	/// What the element stands for to its renderer (the surface a pane list draws on, say).
@@ -30,6 +32,49 @@ internal abstract class UIElement
 	internal virtual ElementKind GetKind()
 	{
 		return ElementKind.CellLayout;
+	}
+
+	internal ElementKind Kind()
+	{
+		return this.GetKind();
+	}
+
+	/// <summary>
+	/// What a renderer keeps for the element (an element of its own output), and whether it is
+	/// attached to the renderer's output now.
+	/// </summary>
+	internal object Element()
+	{
+		return this.element;
+	}
+
+	internal void SetElement(object value)
+	{
+		this.element = value;
+	}
+
+	internal bool HasElement()
+	{
+		return this.element != null;
+	}
+
+	internal bool IsAttached()
+	{
+		return this.attached;
+	}
+
+	internal void SetAttached(bool value)
+	{
+		this.attached = value;
+	}
+
+	/// <summary>
+	/// True when the element draws on after what its container already holds rather than on a
+	/// surface of its own.
+	/// </summary>
+	internal virtual bool AppendsContent()
+	{
+		return false;
 	}
 
 	internal bool IsHovered()
@@ -443,9 +488,31 @@ internal abstract class UIElement
 			return this.Next();
 		}
 
+		/// <summary>
+		/// A new element that is not yet in use; Add(item) puts it in use.
+		/// </summary>
 		internal T Make()
 		{
-			return this.Next();
+			T item = this.MakeElement();
+			item.Reset();
+			return item;
+		}
+
+		/// <summary>
+		/// Puts an element made with Make in use after the others.
+		/// </summary>
+		internal void Add(T item)
+		{
+			if (this.count == this.items.Count)
+			{
+				this.items.Add(item);
+			}
+			else
+			{
+				this.AddRecyclable(this.items[this.count]);
+				this.items[this.count] = item;
+			}
+			this.count++;
 		}
 
 		/// <summary>

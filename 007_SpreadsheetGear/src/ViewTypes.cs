@@ -717,3 +717,11 @@ internal struct Location
 
     internal double Y { get { return y; } }
 }
+
+/// <summary>
+/// A window's secondary view (IWorkbookWindow.SecondaryView); WorkbookView keeps it in a field and
+/// no code of this assembly reads its members.
+/// </summary>
+internal sealed class ឳ
+{
+}

@@ -57,7 +57,7 @@ internal static class WorkbookCommands
 }
 
 /// <summary>
-/// Commands on a worksheet's options that the worksheet panel runs.
+/// Commands on a worksheet's options that the worksheet panel and the standard width dialog run.
 /// </summary>
 internal static class WorksheetCommands
 {
@@ -80,6 +80,32 @@ internal static class WorksheetCommands
 		protected override bool Execute()
 		{
 			_worksheet.ProtectContents = _protectContents;
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// The width of the columns whose width is not set (the standard width dialog).
+	/// </summary>
+	internal class SetStandardWidthCommand : Command
+	{
+		private IWorksheet _worksheet;
+		private double _width;
+
+		internal SetStandardWidthCommand(IWorksheet worksheet, double width)
+			: base(worksheet.Workbook)
+		{
+			_worksheet = worksheet;
+			_width = width;
+		}
+
+		public override string DisplayText { get { return "Standard Width"; } }
+
+		public override CommandUndoSupport UndoSupport { get { return CommandUndoSupport.None; } }
+
+		protected override bool Execute()
+		{
+			_worksheet.StandardWidth = _width;
 			return true;
 		}
 	}

@@ -263,6 +263,10 @@ internal static class WorkbookFile
                 case RecordWriterMode.ExternSheet:
                     workbook.GetAreaReferences().ReadAreas(reader);
                     break;
+                case RecordWriterMode.MsoDrawingGroup:
+                    reader.JoinContinues();
+                    workbook.GetDrawingContainer(true).ReadGroup(reader);
+                    break;
             }
         }
         if (reader.Context.Styles.Count == 0)
@@ -676,6 +680,14 @@ internal static class WorkbookFile
         links.SetWorkbook(workbook);
         workbook.GetAreaReferences().WriteAreas(links);
         links.EndRecord();
+        // The drawing group numbers the pictures the sheets' shapes then refer to.
+        IFormulaReader drawings = new IFormulaReader(workbook.czp);
+        drawings.SetWorkbook(workbook);
+        DrawingContainer drawingGroup = workbook.GetDrawingContainer(false);
+        if (drawingGroup != null)
+        {
+            drawingGroup.WriteGroup(drawings);
+        }
         IFormulaReader sheetWriter = new IFormulaReader(workbook.czp);
         sheetWriter.SetWorkbook(workbook);
         int[] positions = new int[workbook.GetSheetCount()];
@@ -767,6 +779,7 @@ internal static class WorkbookFile
             writer.AppendRecords(linkBytes);
         }
         writer.AppendRecords(nameWriter.GetBytes());
+        writer.AppendRecords(drawings.GetBytes());
         WriteSst(writer, workbook.SharedStrings(), sheetWriter.Context.SharedStrings);
         writer.BeginRecord(RecordWriterMode.Eof);
         writer.EndRecord();
@@ -1547,10 +1560,6 @@ internal static class WorkbookFile
     /// </summary>
     internal static void WriteOpenXml(EvaluationContext workbook, Stream stream, CalcStates format, CalcState password)
     {
-        if (password != null)
-        {
-            throw new NotSupportedException("Saving password protected workbooks is not supported.");
-        }
         Binding package = new Binding(workbook.czp);
         package.Workbook = workbook;
         // The sheets refer to cell formats by their position in the format table.
@@ -1567,7 +1576,15 @@ internal static class WorkbookFile
         {
             WriteWorkbookPart(workbook, writer);
         }));
-        package.Save(stream);
+        if (password == null)
+        {
+            package.Save(stream);
+            return;
+        }
+        // With a password the package goes encrypted into a compound document.
+        MemoryStream plain = new MemoryStream();
+        package.Save(plain);
+        Binding.SaveEncrypted(plain.ToArray(), password.GetPassword(), stream);
     }
 
     private static void WriteWorkbookPart(EvaluationContext workbook, PartWriter writer)

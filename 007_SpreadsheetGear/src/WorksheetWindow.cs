@@ -70,7 +70,7 @@ internal class WorksheetShapes : ShapeToolBase
 
 	internal override LayoutProvider CreateLayout()
 	{
-		return new ChartLayout(GetOwner());
+		return new ChartToolLayout(GetOwner());
 	}
 
 	internal override KeyHandlerBase CreateDefaultState()
@@ -101,12 +101,12 @@ internal class WorksheetShapes : ShapeToolBase
 /// navigation, and a chart is handled as one shape (no tool for a point of it). While the window
 /// hides its drawing objects the layout is disabled.
 /// </summary>
-internal class ChartLayout : LayoutProvider
+internal class ChartToolLayout : LayoutProvider
 {
 	private EditSession session;
 	private ToolMetrics metrics;
 
-	internal ChartLayout(EditSession session)
+	internal ChartToolLayout(EditSession session)
 	{
 		this.session = session;
 		metrics = new ToolMetrics(true, 0);

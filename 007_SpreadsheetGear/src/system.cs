@@ -22,6 +22,30 @@ internal class ColorIndexes {
     internal static readonly SpreadsheetGear.Color DefaultShadowColor = SpreadsheetGear.Color.FromArgb(192, 192, 192);
     internal static readonly SpreadsheetGear.Color DefaultInteriorColor = SpreadsheetGear.SystemColors.Window;
     internal static readonly SpreadsheetGear.Color DefaultPatternColor = SpreadsheetGear.SystemColors.WindowText;
+    /// <summary>
+    /// The default gridline colour.
+    /// </summary>
+    internal static readonly SpreadsheetGear.Color ᜌ = SpreadsheetGear.Color.FromArgb(192, 192, 192);
+
+    /// <summary>
+    /// Turns the width and height limits of a cell's text box by the text angle (degrees): at 90
+    /// degrees they are exchanged; between, each limit is the longest run in that direction that
+    /// stays inside the box.
+    /// </summary>
+    internal static void ᜁ(float orientation, ref double width, ref double height) {
+        double angle = System.Math.Abs((double)orientation) * System.Math.PI / 180.0;
+        double sin = System.Math.Sin(angle);
+        double cos = System.Math.Cos(angle);
+        double w = width;
+        double h = height;
+        if (cos < 1e-9) {
+            width = h;
+            height = w;
+        } else if (sin > 1e-9) {
+            width = System.Math.Min(w / cos, h / sin);
+            height = System.Math.Min(w / sin, h / cos);
+        }
+    }
 
     /// <summary>
     /// Returns bounds for rect turned by angle about its centre, and center is set before any
@@ -89,7 +113,7 @@ internal class ColorIndexes {
         while (true) {
             int first = row;
             int last = row;
-            if (!sheet.RemoveShapesInRange(row, limit, ref first, ref last)) {
+            if (!sheet.ᜃ(row, limit, ref first, ref last)) {
                 break;
             }
             size = sheet.ᜄ(metrics, first);
@@ -327,6 +351,16 @@ internal class ColorIndexes {
     /// </summary>
     internal static RectFModel InsetRectangle(RectFModel rect, GradientRect insets) {
         return new RectFModel(rect.ᜀ() + rect.ᜂ() * insets.jtw, rect.ᜁ() + rect.ᜃ() * insets.jtx, rect.ᜂ() * (1f - insets.jtw - insets.jty), rect.ᜃ() * (1f - insets.jtx - insets.jtz));
+    }
+
+    /// <summary>
+    /// A column (from 0) as the reference style writes it: letters in A1 style, its number in
+    /// R1C1 style.
+    /// </summary>
+    internal static string ColChars(SpreadsheetGear.ReferenceStyle style, int column) {
+        if (style == SpreadsheetGear.ReferenceStyle.R1C1)
+            return (column + 1).ToString(System.Globalization.CultureInfo.CurrentCulture);
+        return BondFunctions.ColumnLetters(column);
     }
 
     internal static string GetWorkbookSetItemName(SpreadsheetGear.IWorkbookSet workbookSet, int index) {
@@ -591,13 +625,13 @@ internal class ColorIndexes {
     }
 
     internal static void GetTextFrameRuns(SpreadsheetGear.Shapes.ITextFrame textFrame, out CharBuffer text, out CharBuffer.NumberSection[] runs) {
-        (textFrame as TextFrameImpl).ᜀ(0).ᜀ(out text, out runs);
+        (textFrame as ShapeTextFrame).GetShape(0).ᜀ(out text, out runs);
     }
 
     internal static void GetCellRuns(Worksheet2 sheet, int row, int column, out CharBuffer.NumberSection[] runs) {
-        Calculation2.CellInfo info = default(Calculation2.CellInfo);
-        if (((WorksheetBase)sheet).ᜀ(row, column, ref info)) {
-            runs = sheet.fln.ᜂ()[info.ᜃ()].ᜄ(sheet.fln, info.ᜃ());
+        Calculation2.CellValueRef info = default(Calculation2.CellValueRef);
+        if (((WorksheetBase)sheet).TryGetCell(row, column, ref info)) {
+            runs = sheet.GetNumberSections(row, column);
             if (runs != null) {
                 int count = runs.Length;
                 // When the first run's ᜁ() is positive, a run at 0 with the cell's font is put in

@@ -2,6 +2,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Commands;
+using DataLabels = ChartSeriesView.DataLabelsView;
 
 /// <summary>
 /// Base for the chart editing commands. It ties each command to the workbook that owns the chart,

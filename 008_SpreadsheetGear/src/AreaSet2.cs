@@ -63,6 +63,17 @@ internal sealed class AreaSet2
 		return rest.IsEmpty();
 	}
 
+	/// <summary>
+	/// True when every cell of range is in the set.
+	/// </summary>
+	internal bool Contains(Range2 range)
+	{
+		AreaSet2 rest = new AreaSet2(maxColumn, maxRow);
+		rest.Add(range);
+		rest.RemoveAreas(this);
+		return rest.IsEmpty();
+	}
+
 	internal bool Intersects(int firstColumn, int firstRow, int lastColumn, int lastRow)
 	{
 		foreach (Range2 area in areas)

@@ -49,4 +49,6 @@ internal static class ArgumentContext
 	internal const CriteriaOperator Area3D = CriteriaOperator.Area3d;
 	internal const CriteriaOperator AreaError3D = CriteriaOperator.AreaErr3d;
 	internal const CriteriaOperator ClassMask = CriteriaOperator.ClassMask;
+	/// <summary>Set in a fixed-argument function's token (33, 65, 97), clear in a variable one's (34, 66, 98).</summary>
+	internal const CriteriaOperator FixedArgsBit = (CriteriaOperator)1;
 }

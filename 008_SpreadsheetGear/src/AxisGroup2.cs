@@ -283,98 +283,105 @@ internal class AxisGroup2
 		}
 
         /// <summary>
-        /// Picks the axis type and scale from the converter's axis kind, chooses a group, creates
-        /// it if needed, then configures the axis.
+        /// The element of an axis in the chart markup: catAx, dateAx, serAx or valAx.
         /// </summary>
-        internal void ConfigureAxis(IAnchorValue converter)
-		{
-			converter.ᜭ();
-			AxisSettings chartObject = Chart();
-			AxisType type;
-			ayi scaleKind;
-			axa axisKind = Axis.ᜀ(converter.ElementName());
-			switch (axisKind)
-			{
-			case axa.ᜀ:
-				type = AxisType.Category;
-				scaleKind = ayi.ᜀ;
-				break;
-			case axa.ᜁ:
-				type = AxisType.Category;
-				scaleKind = ayi.ᜂ;
-				break;
-			case axa.ᜂ:
-				type = AxisType.Series;
-				scaleKind = ayi.ᜀ;
-				break;
-			default:
-				type = AxisType.Value;
-				scaleKind = ayi.ᜁ;
-				break;
-			}
-			int groupIndex;
-			// When ᜏ is true everything goes to group 0; otherwise the last group is used, or
-			// group 1 when the info lists more than one entry.
-			if (chartObject.ᜏ())
-			{
-				groupIndex = 0;
-			}
-			else
-			{
-				// With no groups yet this is -1, which EnsureGroup cannot serve unless the count
-				// check below raises it to 1.
-				groupIndex = Count() - 1;
-				ᡙ info = converter.ReadElements();
-				int count = info.ᜀ().Count;
-				if (count > 1)
-				{
-					groupIndex = 1;
-				}
-				switch (axisKind)
-				{
-				case axa.ᜂ:
-					converter.ThrowInvalid();
-					break;
-				default:
-					// For axis kind ᜃ a value axis turns into a category axis when the count is 0
-					// and ᜄ holds, or when it is 3 and ᜁ is below 2.
-					if (axisKind == axa.ᜃ)
-					{
-						switch (count)
-						{
-						case 0:
-							if (info.ᜄ())
-							{
-								type = AxisType.Category;
-							}
-							break;
-						case 3:
-							if (info.ᜁ() < 2)
-							{
-								type = AxisType.Category;
-							}
-							break;
-						}
-					}
-					break;
-				}
-			}
-			AxisAdapter axis = EnsureGroup(groupIndex).GetAxis(type);
-			axis.ᜍ().ᜀ(TickMark.Outside);
-			switch (scaleKind)
-			{
-			case ayi.ᜀ:
-				axis.Scaling.ᢽ(CategoryType.CategoryScale);
-				break;
-			case ayi.ᜂ:
-				axis.Scaling.ᢽ(CategoryType.TimeScale);
-				break;
-			case ayi.ᜁ:
-				axis.jsl(true);
-				break;
-			}
-			axis.ᜀ(converter, axisKind);
-		}
+        internal enum axa
+        {
+            ᜀ = 0,
+            ᜁ = 1,
+            ᜂ = 2,
+            ᜃ = 3,
+        }
+
+        /// <summary>
+        /// How an axis read from the markup scales: by categories, by values or by dates.
+        /// </summary>
+        internal enum ayi
+        {
+            ᜀ = 0,
+            ᜁ = 1,
+            ᜂ = 2,
+        }
+
+        internal static axa AxisKindOf(string element)
+        {
+            switch (element)
+            {
+            case "catAx":
+                return axa.ᜀ;
+            case "dateAx":
+                return axa.ᜁ;
+            case "serAx":
+                return axa.ᜂ;
+            default:
+                return axa.ᜃ;
+            }
+        }
+
+        /// <summary>
+        /// Picks the axis type and scale from the converter's axis kind, finds the axis by the id
+        /// it has (the group whose chart groups name the id; a value axis named first by its group
+        /// is that group's horizontal axis), then reads the axis.
+        /// </summary>
+        internal void ConfigureAxis(IAnchorValue converter, AxisSettings.ChartXmlState state)
+        {
+            AxisSettings chartObject = Chart();
+            AxisType type;
+            ayi scaleKind;
+            axa axisKind = AxisKindOf(converter.ElementName());
+            switch (axisKind)
+            {
+            case axa.ᜀ:
+                type = AxisType.Category;
+                scaleKind = ayi.ᜀ;
+                break;
+            case axa.ᜁ:
+                type = AxisType.Category;
+                scaleKind = ayi.ᜂ;
+                break;
+            case axa.ᜂ:
+                type = AxisType.Series;
+                scaleKind = ayi.ᜀ;
+                break;
+            default:
+                type = AxisType.Value;
+                scaleKind = ayi.ᜁ;
+                break;
+            }
+            AxisAdapter axis = null;
+            converter.ReadContent(delegate()
+            {
+                if (axis == null && converter.ElementName() == "axId")
+                {
+                    int id = (int)AxisAdapter.Number(converter.ᜍ("val"));
+                    // When ᜏ is true everything goes to group 0.
+                    int groupIndex = chartObject.ᜏ() ? 0 : state.GroupOf(id);
+                    if (axisKind == axa.ᜃ && state.IsFirstAxis(id))
+                    {
+                        type = AxisType.Category;
+                    }
+                    axis = EnsureGroup(groupIndex).GetAxis(type);
+                    axis.XmlId = id;
+                    axis.ᜍ().ᜀ(TickMark.Outside);
+                    switch (scaleKind)
+                    {
+                    case ayi.ᜀ:
+                        axis.Scaling.ᢽ(CategoryType.CategoryScale);
+                        break;
+                    case ayi.ᜂ:
+                        axis.Scaling.ᢽ(CategoryType.TimeScale);
+                        break;
+                    case ayi.ᜁ:
+                        axis.jsl(true);
+                        break;
+                    }
+                }
+                else if (axis != null)
+                {
+                    axis.ᜀ(converter, axisKind);
+                }
+            });
+        }
 
         internal void RenderAxes(PartWriter writer)
 		{
@@ -469,6 +476,11 @@ internal class AxisGroup2
     internal AxisSettings.AxisVisibility Visibility()
 	{
 		return Chart().ᜀ(Index());
+	}
+
+    internal bool HasCategoryAxis()
+	{
+		return Visibility().HasAxis(AxisType.Category);
 	}
 
     /// <summary>

@@ -102,20 +102,6 @@ internal class CharReader
 }
 
 /// <summary>
-/// The margins of a drawing rectangle, each a fraction of the width or height.
-/// </summary>
-internal struct PageMargins
-{
-	internal float hvv;
-
-	internal float hvw;
-
-	internal float hvx;
-
-	internal float hvy;
-}
-
-/// <summary>
 /// The values of the theme attributes of the spreadsheet markup.
 /// </summary>
 internal static class ThemeMapper

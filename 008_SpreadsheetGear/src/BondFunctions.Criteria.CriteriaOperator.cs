@@ -41,7 +41,7 @@ internal partial class BondFunctions
 			Integer = 30,
 			Number = 31,
 			Array = 32, ArrayConstant = Array,
-			Func = 33,
+			Func = 33, FixedArgsFunction = Func,
 			FuncVar = 34, FunctionVar = FuncVar, VariableArgsFunction = FuncVar,
 			Name = 35, ᜡ = Name,
 			Ref = 36, ᜢ = Ref, CellReference = Ref,

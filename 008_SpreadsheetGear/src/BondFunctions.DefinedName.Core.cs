@@ -269,6 +269,12 @@ internal partial class BondFunctions
 			{
 				return this.ᜉ().czp;
 			}
+
+			/// <summary>The names of the workbook the link belongs to (they know the reserved names).</summary>
+			internal NameReference.DefinedNameCollection ᜈ()
+			{
+				return this.ᜉ().GetNames();
+			}
 		}
 	}
 }

@@ -942,7 +942,7 @@ internal partial class BondFunctions
 					Operand grid = BondFunctions.ReadGrid(ref state, part, out rows, out columns);
 					for (int r = 0; r < rows && !state.HasError(); r++)
 					{
-						if (skipHidden && sheet != null && sheet.IsHiddenRow(area.FirstRow() + r))
+						if (skipHidden && sheet != null && !sheet.IsRowVisible(area.FirstRow() + r))
 						{
 							continue;
 						}

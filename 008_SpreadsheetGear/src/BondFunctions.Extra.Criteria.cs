@@ -530,7 +530,7 @@ internal partial class BondFunctions
 					for (int r = 0; r < rows && !state.HasError(); r++)
 					{
 						int row = area.FirstRow() + r;
-						if (skipHidden && sheet != null && sheet.IsHiddenRow(row))
+						if (skipHidden && sheet != null && !sheet.IsRowVisible(row))
 						{
 							continue;
 						}

@@ -483,6 +483,18 @@ internal partial class BondFunctions
 				return new DefinedNameCollection(this.Names, target);
 			}
 
+			/// <summary>
+			/// A name read from an old file's record holds a reserved name (Print_Area ...) as the one
+			/// character of its number: the text becomes that name.
+			/// </summary>
+			internal void ᜄ(ref CharBuffer text)
+			{
+				if (text.Length() == 1 && text.CharAt(0) < NameReference.BuiltInNames.Length)
+				{
+					text.Assign(NameReference.BuiltInNames[text.CharAt(0)]);
+				}
+			}
+
 			/// <summary>A name read from a file: kept unless an equal one is held already.</summary>
 			internal NameReference Register(NameReference name)
 			{

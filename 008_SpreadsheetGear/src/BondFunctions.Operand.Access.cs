@@ -125,6 +125,57 @@ internal partial class BondFunctions
 			return value;
 		}
 
+		/// <summary>
+		/// Adds the values to a chart's points (CalculationEngine.EvaluateAndVisit): the cells of a
+		/// reference area by area, row by row (with visibleOnly, those of hidden rows and columns are
+		/// left out), the elements of an array, or the one value; at most limit points when limit
+		/// is above 0. An error instead of values leaves the points invalid.
+		/// </summary>
+		internal void ᜀ(ref CalculationEngine.EvalState state, CellVisitor.CalcFlags points, bool visibleOnly, int limit)
+		{
+			if (this.IsError())
+			{
+				points.SetInvalid();
+				return;
+			}
+			Worksheet2 target = this.IsReference() ? this.sheet as Worksheet2 : null;
+			NumericResult item = new NumericResult();
+			for (int a = 0; a < this.GetAreaCount(); a++)
+			{
+				Operand part = this;
+				Range2 area = default(Range2);
+				if (this.IsReference())
+				{
+					this.GetArea(out area, a);
+					part = new Operand();
+					part.SetReference(this, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+				}
+				int rows;
+				int columns;
+				Operand grid = BondFunctions.ReadGrid(ref state, part, out rows, out columns);
+				for (int r = 0; r < rows; r++)
+				{
+					if (visibleOnly && target != null && !target.IsRowVisible(area.FirstRow() + r))
+					{
+						continue;
+					}
+					for (int c = 0; c < columns; c++)
+					{
+						if (visibleOnly && target != null && target.IsHiddenColumn(area.FirstColumn() + c))
+						{
+							continue;
+						}
+						if (limit > 0 && points.PointCount >= limit)
+						{
+							return;
+						}
+						grid.CopyElementTo(ref state, r, c, item);
+						points.Add(Operand.ToObject(item));
+					}
+				}
+			}
+		}
+
 		/// <summary>The first cell of a reference to a sheet: false for anything else.</summary>
 		internal bool TryGetCell(out Worksheet2 target, out int row, out int column)
 		{

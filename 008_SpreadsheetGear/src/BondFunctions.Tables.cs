@@ -116,6 +116,12 @@ internal partial class BondFunctions
 			return this.area;
 		}
 
+		/// <summary>The cells the table fills (a part of them cannot be changed alone).</summary>
+		internal override Range2 GetArrayRange()
+		{
+			return this.area;
+		}
+
 		/// <summary>The cell's stored value (what the table calculation put there).</summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{

@@ -232,7 +232,7 @@ internal partial struct CellRefContext
 		if (entry != null && entry.Code <= 379)
 		{
 			callInfo = entry;
-			currentOp = ((entry.MinArgs == entry.MaxArgs) ? BondFunctions.Criteria.CriteriaOperator.ᜡ : BondFunctions.Criteria.CriteriaOperator.VariableArgsFunction);
+			currentOp = ((entry.MinArgs == entry.MaxArgs) ? BondFunctions.Criteria.CriteriaOperator.FixedArgsFunction : BondFunctions.Criteria.CriteriaOperator.VariableArgsFunction);
 			return true;
 		}
 		return false;

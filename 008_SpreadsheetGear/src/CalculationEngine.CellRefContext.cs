@@ -749,7 +749,7 @@ internal sealed partial class CalculationEngine : CalcBase
 							return false;
 
 						nodeCount -= args - 1;
-						if ((postOp & ArgumentContext.ClassMask) != 0)
+						if ((postOp & ArgumentContext.FixedArgsBit) != 0)
 						{
 							function = calculator.CreateFunctionNode(postOp, lastFunc.Code, nodeCount, args, book);
 						}

@@ -161,6 +161,12 @@ internal sealed class CellRecord
 		numberFormat.ᜀ(ref value);
 	}
 
+	/// <summary>The id of the number format (49 is the text format @).</summary>
+	internal int ᜅ()
+	{
+		return numberFormat.Id();
+	}
+
 	internal NumberFormat2 ᜃ()
 	{
 		return numberFormat;

@@ -847,6 +847,11 @@ internal partial struct CharBuffer
 		builder.Append(chars, 1, length);
 	}
 
+	internal void ᜀ(StringBuilder builder)
+	{
+		CopyTo(builder);
+	}
+
 	internal void ᜀ(XmlWriter writer)
 	{
 		ᜀ(writer, 0, length);

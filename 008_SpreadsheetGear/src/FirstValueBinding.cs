@@ -1,8 +1,8 @@
 /// <summary>
-/// Reads from the first shape only but writes to every shape; ContainsValue tells whether the first
+/// Reads from the first shape only but writes to every shape; IsVisible tells whether the first
 /// shape's color is shared by all of them.
 /// </summary>
-internal class FirstValueBinding : ColorSource {
+internal class FirstValueBinding : IShapeFillColor {
     #region Private Fields
     private readonly IShapeCollection shapes;
     private readonly bool useAlternateFill;
@@ -43,8 +43,8 @@ internal class FirstValueBinding : ColorSource {
     }
     #endregion
 
-    #region ColorSource Interface Properties
-    public ThemeColor2 Value {
+    #region IShapeFillColor Interface Properties
+    public ThemeColor2 BackColor {
         get {
             // Index 0 is read without a count check, so the collection must hold at least one
             // shape.
@@ -60,11 +60,11 @@ internal class FirstValueBinding : ColorSource {
         }
     }
 
-    public bool ContainsValue {
+    public bool IsVisible {
         get {
-            var flag = this.Value;
+            var flag = this.BackColor;
             // Compares against the same color slot the getter reads, so the answer matches what
-            // Value reports.
+            // BackColor reports.
             var flag2 = !this.useDirectColor ? this.TestAll(stops => flag.Equals(stops.PrimaryColor())) : this.TestAll(stops => flag.Equals(stops.SecondaryColor()));
             return flag2;
         }

@@ -402,6 +402,29 @@ internal class IChartObjectTarget
     }
 
     /// <summary>
+    /// Gives the part the look of the format (both fill and line); parts without a format, and
+    /// parts that cannot be resolved, are left as they are.
+    /// </summary>
+    internal void ApplyFormat(SpreadsheetGear.Charts.IChart chart, SpreadsheetGear.Charts.IChartFormat format)
+    {
+        CellFormat2 source = CellFormat2.Of(format);
+        SpreadsheetGear.Charts.IChartFormat target = GetFormat(chart);
+        if (source == null || target == null)
+        {
+            return;
+        }
+        CellFormat2.ChartFormatWrapper wrapper = target as CellFormat2.ChartFormatWrapper;
+        if (wrapper != null)
+        {
+            wrapper.CopyFrom(source);
+        }
+        else
+        {
+            ((CellFormat2)target).CopyLook(source);
+        }
+    }
+
+    /// <summary>
     /// Only the same four kinds as TryGetOrientation accept an orientation. Other kinds, and parts
     /// that cannot be resolved, are ignored.
     /// </summary>

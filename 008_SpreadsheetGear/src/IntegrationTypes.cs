@@ -98,3 +98,10 @@ internal sealed class ឌ
 internal sealed class gq
 {
 }
+
+/// <summary>
+/// An application window's options (IApplicationWindow.Options).
+/// </summary>
+internal sealed class ex
+{
+}

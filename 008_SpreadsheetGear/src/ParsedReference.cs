@@ -253,9 +253,9 @@ internal struct ParsedReference
         this.sheetPrefix.ghp();
         if (cursor.ᜀ(row, column, out this.range, style, false, option))
         {
-            // When info.glx is set, the corner flags are cleared before IsModified is tested.
-            // IsModified then reflects only the size of the range.
-            if (info.glx)
+            // When info.suppressEvents is set, the corner flags (relative row and column) are
+            // cleared before IsModified is tested: the reference is read as absolute.
+            if (info.suppressEvents)
                 this.range.ClearDirtyFlags();
             if (this.range.IsModified())
                 return this.IsResolved ? BondFunctions.Criteria.CriteriaOperator.ᜰ : BondFunctions.Criteria.CriteriaOperator.ᜣ;

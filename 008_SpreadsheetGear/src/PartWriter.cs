@@ -560,15 +560,102 @@ internal class PartWriter : IDisposable
     }
 
     /// <summary>
-    /// All four margins go through WritePercentAttribute and are scaled by 100000 before being
-    /// written.
+    /// A rectangle of fractions (fillToRect, tileRect): the four sides as percentages.
     /// </summary>
-    internal void WriteMargins(PageMargins margins)
+    internal void WriteRect(GradientRect rect)
     {
-        WritePercentAttribute("l", (double)margins.hvv);
-        WritePercentAttribute("t", (double)margins.hvw);
-        WritePercentAttribute("r", (double)margins.hvx);
-        WritePercentAttribute("b", (double)margins.hvy);
+        WritePercentAttribute("l", (double)rect.Left);
+        WritePercentAttribute("t", (double)rect.Top);
+        WritePercentAttribute("r", (double)rect.Right);
+        WritePercentAttribute("b", (double)rect.Bottom);
+    }
+
+    /// <summary>
+    /// The names the drawing and chart writers call the writers above by.
+    /// </summary>
+    internal XmlWriter Writer()
+    {
+        return writer;
+    }
+
+    internal void WriteStart(string prefix, string localName)
+    {
+        StartElement(prefix, localName);
+    }
+
+    internal void ᜄ(string prefix, string localName)
+    {
+        StartElement(prefix, localName);
+    }
+
+    internal void WriteEnd()
+    {
+        EndElement();
+    }
+
+    internal void ᜄ()
+    {
+        EndElement();
+    }
+
+    internal void WriteAttribute(string name, bool value)
+    {
+        WriteBoolAttribute(name, value);
+    }
+
+    internal void ᜀ(string name, bool value)
+    {
+        WriteBoolAttribute(name, value);
+    }
+
+    internal void ᜂ(string name, bool value)
+    {
+        WriteBoolAttributeIfTrue(name, value);
+    }
+
+    internal void ᜀ(string name, int value)
+    {
+        WriteIntAttribute(name, value);
+    }
+
+    internal void ᜁ(string name, string value)
+    {
+        WriteStringAttribute(name, value);
+    }
+
+    internal void WriteAngle(string name, double value)
+    {
+        WriteAngleAttribute(name, value);
+    }
+
+    internal void WritePercent(string name, double value)
+    {
+        WritePercentAttribute(name, value);
+    }
+
+    internal void ᜀ(string prefix, string localName, double value)
+    {
+        WriteDoubleElement(prefix, localName, value);
+    }
+
+    internal void ᜀ(string prefix, string localName, int value)
+    {
+        WriteIntElement(prefix, localName, value);
+    }
+
+    internal void ᜂ(string prefix, string localName, int value)
+    {
+        WriteIntElement(prefix, localName, value);
+    }
+
+    internal void ᜁ(string prefix, string localName, bool value)
+    {
+        WriteBoolElement2(prefix, localName, value);
+    }
+
+    internal void ᜃ(string prefix, string localName, string value)
+    {
+        WriteStringElement(prefix, localName, value);
     }
 
     public void Dispose()

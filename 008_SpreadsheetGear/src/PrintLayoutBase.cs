@@ -714,13 +714,13 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase, IPrintArea
         protected override bool RenderPage(ShapeRenderer graphics)
         {
             var metrics = graphics.GetOwner();
-            var chartArea = this.ChartImpl.GetChartArea();
+            var chartArea = this.ChartImpl.ᜅ();
             var renderer = new ChartRenderer(this);
 
             renderer.GetChangeTracker().MarkDirty(ViewOptions.AllOptions);
 
-            var widthPoints = chartArea.GetWidth();
-            var heightPoints = chartArea.GetHeight();
+            var widthPoints = chartArea.ᜏ();
+            var heightPoints = chartArea.ᜎ();
 
             var width = metrics.ToPixelSpacingFromValue(widthPoints);
             var height = metrics.ToEmuOffsetFromValue(heightPoints);

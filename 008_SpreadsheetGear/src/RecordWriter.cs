@@ -137,6 +137,11 @@ internal class RecordWriter : RecordWriterBase
 	internal bool DimensionsTruncated;
 
 	/// <summary>
+	/// Set by the drawing writer when it left out shapes whose anchor lies past the format's limits.
+	/// </summary>
+	internal bool HasSkippedShapes;
+
+	/// <summary>
 	/// The number of defined names read, the names already attached, and whether a formula read
 	/// met an external reference.
 	/// </summary>
@@ -440,6 +445,31 @@ internal class RecordWriter : RecordWriterBase
 	}
 
 	/// <summary>
+	/// Joins the Continue records after the current record to it, for data split over records
+	/// anywhere (the drawing group).
+	/// </summary>
+	internal void JoinContinues()
+	{
+		while (inputPosition + 4 <= inputEnd && (input[inputPosition] | input[inputPosition + 1] << 8) == (int)RecordWriterMode.Continue)
+		{
+			int length = input[inputPosition + 2] | input[inputPosition + 3] << 8;
+			if (inputPosition + 4 + length > inputEnd)
+			{
+				ThrowCorrupt();
+			}
+			if (recordLength + length > record.Length)
+			{
+				byte[] grown = new byte[recordLength + length];
+				System.Buffer.BlockCopy(record, 0, grown, 0, recordLength);
+				record = grown;
+			}
+			System.Buffer.BlockCopy(input, inputPosition + 4, record, recordLength, length);
+			recordLength += length;
+			inputPosition += 4 + length;
+		}
+	}
+
+	/// <summary>
 	/// Before a formula that belongs to no cell (a control's linked cell or list range): its
 	/// references count from A1.
 	/// </summary>
@@ -482,11 +512,12 @@ internal class RecordWriter : RecordWriterBase
 		return headerPosition >= 0 ? outputLength - headerPosition - 4 : recordLength;
 	}
 
-	internal byte[] GetPayload()
+	/// <summary>
+	/// The rest of the record, read as drawing records.
+	/// </summary>
+	internal BiffRecords.RecordReader GetPayload()
 	{
-		byte[] payload = new byte[recordLength - position];
-		System.Buffer.BlockCopy(record, position, payload, 0, payload.Length);
-		return payload;
+		return DrawingStream();
 	}
 
 	internal void RequireLength(int length)
@@ -999,6 +1030,18 @@ internal class RecordWriter : RecordWriterBase
 	internal int ᜏ()
 	{
 		return outputLength - headerPosition - 4;
+	}
+
+	/// <summary>
+	/// Takes back the open record, header and all (an empty drawing record after the last object).
+	/// </summary>
+	internal void DiscardRecord()
+	{
+		if (headerPosition >= 0)
+		{
+			outputLength = headerPosition;
+			headerPosition = -1;
+		}
 	}
 
 	/// <summary>

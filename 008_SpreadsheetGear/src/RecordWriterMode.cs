@@ -64,6 +64,7 @@ internal enum RecordWriterMode : ushort
 	Xf = 0x00E0,
 	MergeCells = 0x00E5,
 	MergedCells = MergeCells,
+	MsoDrawingGroup = 0x00EB,
 	MsoDrawing = 0x00EC,
 	ᝐ = MsoDrawing,
 	ObjectEnd = MsoDrawing,

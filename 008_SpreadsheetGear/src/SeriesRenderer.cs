@@ -834,7 +834,7 @@ internal abstract class SeriesRenderer
 						// of the circle.
 						float sweep = (float)(Math.Abs(value.Y) / total * 360d);
 						int sliceX, sliceY;
-						int pointExplosion = points.GetPoint(index).PieOptions.Explosion;
+						int pointExplosion = points.GetPoint(index).PieOptions.Amount;
 						if (pointExplosion > 0)
 						{
 							double distance = pointExplosion / 100d * scale;

@@ -14,7 +14,7 @@ internal class ShapeTextFrame : SpreadsheetGear.Shapes.ITextFrame
 			EnsureReady();
 			// Flag 8 is read within mask 16; AutoMarginsDefined compares the same bit and mask
 			// across all shapes.
-			return ShapeList.Item2(0).Properties.GetFlag(GradientStopHelpers.PropertyId.TextBooleanProperties, 8, 16);
+			return ShapeList.Item2(0).Properties.GetBit(GradientStopHelpers.PropertyId.TextBooleanProperties, 8, 16);
 		}
 		set
 		{

@@ -2,6 +2,14 @@ using System;
 using SpreadsheetGear;
 
 /// <summary>
+/// The largest index a store may hand out (DefaultIndexLimits).
+/// </summary>
+internal interface IIndexLimits
+{
+	int MaxIndex { get; }
+}
+
+/// <summary>
 /// What a worksheet offers beyond the public interfaces: its tab colour as stored.
 /// </summary>
 internal interface IWorksheetExtras

@@ -487,7 +487,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             this.GrowColumns(column);
     }
 
-    private CharBuffer.NumberSection[] GetNumberSections(int row, int column)
+    internal CharBuffer.NumberSection[] GetNumberSections(int row, int column)
     {
         return column<Columns2.Length ? Columns2[column].GetNumberSections(row) : null;
     }
@@ -1191,7 +1191,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 ref Sheet.get_WorkbookSet2().FormatBuffer,
                                 10,
                                 Sheet.get_WindowInfo().DisplayZeros);
-                            CharBuffer DataRect = Sheet.Workbook.FormatBuffer.GetBuffer();
+                            CharBuffer DataRect = Sheet.Workbook.FormatBuffer.Output();
                             bool quote = false;
                             char[] DataBuf = DataRect.Chars();
                             int DataLen = DataRect.Length();

@@ -323,7 +323,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			private List<CellBand> pendingHyperlinks;
 			private List<PendingCellJob> pendingDrawings;
 			private List<CellUpdate> pendingFormats;
-			private List<DrawingContainer.ShapeImpl.PendingAnchor> pendingShapes;
+			private List<DrawingContainer.ShapeImpl.ShapeMatch> pendingShapes;
 			private AutoFilterState mergeState;
 			private List<RowLinks.ConditionalFormatBlock.ChartSeriesRef> pendingValidations;
 			private List<ColumnLinks.DataValidation> pendingCharts;
@@ -550,7 +550,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					if (this.pendingShapes != null)
 					{
 						for (int i = 0; i < this.pendingShapes.Count; i++)
-							this.pendingShapes[i].Release();
+							this.pendingShapes[i].Refresh();
 						this.pendingShapes = null;
 					}
 					if (this.mergeState != null)
@@ -665,7 +665,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								state.Outer = rowState;
 								state.Cell = state.Outer.Parent.Sheet.GetColumns(column)[column];
 								state.Cell.CopyCellsFrom(state.Outer.Cells4, 0, this.firstRow, count, count, false, true, null, true, false, false);
-								state.Cell.ᜀ(this.firstRow, this.firstRow + count - 1, new CellVisitor(state.ApplyToCells));
+								state.Cell.ForEachCell(this.firstRow, this.firstRow + count - 1, new Calculation2.FormulaCellVisitor(state.ApplyToCells));
 							}
 						}
 						// The saved formula cells cover all areas, so they are written back only
@@ -731,7 +731,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				if (this.pendingShapes != null)
 				{
 					for (int i = 0; i < this.pendingShapes.Count; i++)
-						this.pendingShapes[i].Apply();
+						this.pendingShapes[i].MoveToGroup();
 					this.pendingShapes = null;
 				}
 				// The saved autofilter state replaces the sheet's current one: the old one is

@@ -720,7 +720,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			context.ᜂ = null;
 			context.ᜅ = null;
 			context.ᜄ = 0;
-			context.dwz.Attach(new ActionHandler(context.ᜀ));
+			context.dwz.ReadAttributes(new ActionHandler(context.ᜀ));
 			// Fallbacks: no sqref means the active cell is used, and no active cell either means
 			// cell (0,0). With no active cell, a single-cell sqref is used as the active cell,
 			// otherwise its top-left cell is.

@@ -363,7 +363,7 @@ internal partial class Worksheet2
         numeric.SetValue(value);
         format.Render(BookImpl, numeric, ref SetImpl.FormatBuffer, 10, true);
         engine.Context.Stack.Pop();
-        result = SetImpl.FormatBuffer.ToBuffer();
+        result = SetImpl.FormatBuffer.Output();
     }
 
     /// <summary>

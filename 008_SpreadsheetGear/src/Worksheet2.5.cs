@@ -604,7 +604,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		if (flag)
 		{
 			GetCell(row, col).ᜃ().ᜀ(dir, smVar, ref Workbook.iki, 10, CellGrid.DisplayZeros);
-			rValue = Workbook.iki.ᜆ();
+			rValue = Workbook.iki.Output();
 		}
 		else
 			rValue = CharBuffer.EmptyText;
@@ -636,7 +636,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					if (!smVar.ᜨ())
 					{
 						GetCell(firstRow, num).ᜃ().ᜀ(dir, smVar, ref Workbook.iki, 10, CellGrid.DisplayZeros);
-						Workbook.iki.ᜆ().ᜀ(stringBuilder);
+						Workbook.iki.Output().ᜀ(stringBuilder);
 					}
 					if (++num > lastCol)
 						break;

@@ -363,7 +363,7 @@ internal partial class Worksheet2
 
             internal bool ContainsCell(Worksheet2.RangeImpl range)
             {
-                return this.Ranges.Contains(range);
+                return this.Ranges.Intersects(range);
             }
 
             internal bool IntersectsArea(Range2 range)

@@ -76,6 +76,18 @@ internal partial class Worksheet2 : ISheetLayout
 		return GetFont(row, column, ref fontFlags, ref underline, ref color, ref found);
 	}
 
+	/// <summary>A cursor over the sheet's name.</summary>
+	internal void ᜀ(out FormatCursor cursor)
+	{
+		CreateFormatCursor(out cursor);
+	}
+
+	/// <summary>The font of a cell's format.</summary>
+	internal FontSpec bqn(int row, int column)
+	{
+		return GetValueSnapshot(row, column);
+	}
+
 	internal IHyperlink ᜎ(int row, int column)
 	{
 		return GetHyperlink(row, column);
@@ -96,6 +108,15 @@ internal partial class Worksheet2 : ISheetLayout
 	void ISheetLayout.SelectedTab(ColorValue value)
 	{
 		((IWorksheetExtras)this).TabColor = value;
+	}
+
+	/// <summary>
+	/// A reference shift within this sheet also rewrites what the sheet holds besides cells
+	/// (shapes, conditional formats, validations; see Accept).
+	/// </summary>
+	internal void AddRelocator(BondFunctions.NodeVisitor visitor)
+	{
+		Accept(visitor);
 	}
 
 	internal IRange GetUsedRange()
@@ -353,6 +374,29 @@ internal partial class Worksheet2 : ISheetLayout
 		{
 			handled = false;
 			return false;
+		}
+
+		/// <summary>
+		/// Whether some area of the range covers whole rows, and whether some area covers whole
+		/// columns (the insert and delete commands then work on rows or columns).
+		/// </summary>
+		internal void GetSpans(out bool spansRows, out bool spansColumns)
+		{
+			spansRows = area.IsFullRow();
+			spansColumns = area.IsFullColumn();
+			Range2[] areas = GetAreas();
+			if (areas == null)
+				return;
+			for (int i = 1; i < areas.Length; i++)
+			{
+				spansRows |= areas[i].IsFullRow();
+				spansColumns |= areas[i].IsFullColumn();
+			}
+		}
+
+		internal void SetLocked(bool locked)
+		{
+			Locked = locked;
 		}
 
 		/// <summary>The format of the range's top-left cell.</summary>

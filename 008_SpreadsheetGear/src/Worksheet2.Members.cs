@@ -182,17 +182,8 @@ internal partial class Worksheet2
 	/// </summary>
 	internal void ClearNotes(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		if (ShapeCollection == null)
-			return;
-		for (int row = firstRow; row <= lastRow; row++)
-		{
-			for (int column = firstColumn; column <= lastColumn; column++)
-			{
-				IComment comment = ShapeCollection.GetComment(row, column);
-				if (comment != null)
-					comment.Shape.Delete();
-			}
-		}
+		if (ShapeCollection != null)
+			ShapeCollection.RemoveInRange(firstRow, firstColumn, lastRow, lastColumn);
 	}
 	#endregion
 

@@ -1034,6 +1034,15 @@ internal class WorksheetBase : CellStoreBase
 		return state.CursorInfo.ᜀ(WorksheetBase.ErrorInstance, (value ? 1 : 0), 1);
 	}
 
+	/// <summary>
+	/// Before a sheet is read from a file: the sheet, its workbook and the set are marked for
+	/// calculation (the tree's SetFlagsUpward).
+	/// </summary>
+	internal void ᜅ(bool value)
+	{
+		SetFlagsUpward(value);
+	}
+
 	static WorksheetBase()
 	{
 		// Must run before the ErrorInstance constructor, which assigns EmptyColumns to Columns2.

@@ -100,11 +100,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 					{
 						// ShowDialog can return null. The key counts as handled only when a dialog
 						// was actually returned.
-						IRunnable formReplace = (IRunnable)this.ShowDialog("FindReplaceDialog");
+						SpreadsheetGear.Windows.Forms.IDialogManagerFind formReplace = (SpreadsheetGear.Windows.Forms.IDialogManagerFind)this.ShowDialog("FindReplaceDialog");
 						
 						if (formReplace != null)
 						{
-							formReplace.Start();
+							formReplace.FindDialog();
 							handled = true;
 						}
 					}
@@ -114,11 +114,11 @@ internal abstract class WorksheetKeyHandler : KeyHandlerBase
 				{
 					if (this.IsControlPressed() && !IsShiftPressed() && this.SheetState().CanClearRange)
 					{
-						IRunnable formReplace = (IRunnable)this.ShowDialog("FindReplaceDialog");
+						SpreadsheetGear.Windows.Forms.IDialogManagerFind formReplace = (SpreadsheetGear.Windows.Forms.IDialogManagerFind)this.ShowDialog("FindReplaceDialog");
 
 						if (formReplace != null)
 						{
-							formReplace.Stop();
+							formReplace.ReplaceDialog();
 							handled = true;
 						}
 					}

@@ -416,44 +416,52 @@ internal class GraphicsContext : ShapeRenderer
 		{
 		case ElementKind.Arrow:
 		{
-			ArrowLineShape arrow = drawable as ArrowLineShape;
-			this.DrawArrowLine(pen, ((LineShape)arrow).Segment(), arrow.ArrowSize());
+			LeaderLine arrow = drawable as LeaderLine;
+			this.DrawArrowLine(pen, arrow.Segment(), arrow.ArrowSize());
 			break;
 		}
 		case ElementKind.Picture:
 		{
-			PictureShape picture = drawable as PictureShape;
-			CellBounds bounds = ((IShapeBounds)picture).Bounds();
+			FillResource picture = drawable as FillResource;
+			CellBounds bounds = picture.GetRect();
 			this.FillBounds(fill, bounds);
 			// The image is skipped for an empty or zero-size box. The outline is drawn last so it
 			// stays on top of the picture.
-			if (picture.HasImage() && bounds.Width() > 0 && bounds.Height() > 0)
+			if (picture.HasFill() && bounds.Width() > 0 && bounds.Height() > 0)
 			{
-				this.Graphics.DrawImage(ShapeGeometry.ToTextNodeAdapter(picture.ImageData()).Image(), ShapeGeometry.ToRectangle(bounds));
+				this.Graphics.DrawImage(ShapeGeometry.ToTextNodeAdapter(picture.GetFill()).Image(), ShapeGeometry.ToRectangle(bounds));
 			}
 			this.DrawBounds(pen, bounds);
 			break;
 		}
 		case ElementKind.Line:
+		case ElementKind.Margin:
 		{
-			LineShape line = drawable as LineShape;
-			this.DrawPath(pen, line.Segment());
+			MarginElement line = drawable as MarginElement;
+			this.DrawPath(pen, line.Inner);
 			break;
 		}
 		case ElementKind.Polygon:
+		case ElementKind.Multi:
 		{
-			PolygonShape polygon = drawable as PolygonShape;
-			this.FillAndOutlinePointList(fill, pen, polygon.Points());
+			PolylineElement polygon = drawable as PolylineElement;
+			this.FillAndOutlinePointList(fill, pen, polygon.GetPoints());
 			break;
 		}
 		case ElementKind.Rectangle:
 		case ElementKind.Frame:
+		case ElementKind.Extent:
 		{
-			IShapeBounds boundsShape = drawable as IShapeBounds;
-			this.FillOutlinedRect(fill, pen, boundsShape.Bounds());
+			CellExtent boundsShape = drawable as CellExtent;
+			this.FillOutlinedRect(fill, pen, boundsShape.GetRect());
 			break;
 		}
 		case ElementKind.CellText:
+		case ElementKind.ChartTitle:
+		case ElementKind.DataLabel:
+		case ElementKind.AxisTitle:
+		case ElementKind.Comment:
+		case ElementKind.Shape:
 		case ElementKind.TextBox:
 		case ElementKind.Label:
 		case ElementKind.Button:
@@ -469,8 +477,9 @@ internal class GraphicsContext : ShapeRenderer
 			break;
 		}
 		case ElementKind.SheetTab:
+		case ElementKind.StripCell:
 		{
-			ControlShapes.SheetTab tab = drawable as ControlShapes.SheetTab;
+			SheetStrip.StripCell tab = drawable as SheetStrip.StripCell;
 			// At least four corners are expected. Only three edges are stroked, so the side from
 			// the last corner back to the first stays open. The tab text is drawn afterwards with
 			// no fill or outline.
@@ -491,11 +500,12 @@ internal class GraphicsContext : ShapeRenderer
 			break;
 		}
 		case ElementKind.TabScrollButton:
+		case ElementKind.StripHandle:
 		{
-			ControlShapes.TabScrollButton button = drawable as ControlShapes.TabScrollButton;
-			CellBounds bounds = ((IShapeBounds)button).Bounds();
+			SheetStrip.StripHandle button = drawable as SheetStrip.StripHandle;
+			CellBounds bounds = button.GetRect();
 			bool active = ((UIElement)button).IsPressed() || ((UIElement)button).IsHovered();
-			bool hasBar = button.HasBar();
+			bool hasBar = button.IsStartHandle();
 			ChartItem background;
 			ChartItem arrowFill;
 			LineFormat barPen;
@@ -521,19 +531,19 @@ internal class GraphicsContext : ShapeRenderer
 				// border inside the bounds.
 				this.DrawSegment(borderPen, bounds.X(), bounds.Y(), bounds.Width() - 1, bounds.Height() - 1);
 			}
-			this.FillPolygon(arrowFill, button.ArrowPoints());
+			this.FillPolygon(arrowFill, button.Points());
 			if (hasBar)
 			{
-				this.DrawPath(barPen, button.BarSegment());
+				this.DrawPath(barPen, button.Label());
 			}
 			break;
 		}
 		}
 	}
 
-	internal override ᤆ CreateState(UIElement drawable)
+	internal override ElementState CreateState(UIElement drawable)
 	{
-		return ᤆ.Normal;
+		return ElementState.Normal;
 	}
 
 	internal override int SaveState()
@@ -1212,7 +1222,6 @@ internal class GraphicsContext : ShapeRenderer
 			case FillType.Patterned:
 			case FillType.Textured:
 			case FillType.Picture:
-			case FillType.Background:
 				return this.CreateColorFill(fillFormat, useAlternateColor);
 			}
 		}
@@ -1331,7 +1340,7 @@ internal class GraphicsContext : ShapeRenderer
 		// The points are converted once and used for both the fill and the outline.
 		if (fill != null || pen != null)
 		{
-			Point[] gdiPoints = ShapeGeometry.ToPoints(points);
+			Point[] gdiPoints = ShapeGeometry.ToPointsFromList(points);
 			if (fill != null)
 			{
 				ShapeGeometry.ToShapeNodeAdapter(fill).FillPolygon2(this, gdiPoints);

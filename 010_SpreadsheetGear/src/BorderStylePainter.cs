@@ -3,8 +3,12 @@ using System.Drawing;
 
 #region BorderStylePainter
 
-internal partial class BorderStylePainter : StyleRendererBase
+internal partial class BorderStylePainter : PickerItemBase
 {
+    private static float[] ᜂ;
+    private BorderContext owner;
+    private BorderLineStyle borderStyle;
+
     #region Constructor
 
     /// <summary>
@@ -38,7 +42,7 @@ internal partial class BorderStylePainter : StyleRendererBase
     /// <summary>
     /// Any style not listed below keeps the generic "Border Style" label.
     /// </summary>
-    internal override string GetStyleName()
+    internal override string GetToolTipText()
     {
         string name = "Border Style";
 
@@ -55,9 +59,9 @@ internal partial class BorderStylePainter : StyleRendererBase
         return name;
     }
 
-    internal override void DrawBorder(System.Drawing.Graphics graphics, System.Drawing.Rectangle rect, bool isSelected, bool isEnabled)
+    internal override void DrawShape(System.Drawing.Graphics graphics, System.Drawing.Rectangle rect, bool isSelected, bool isEnabled)
     {
-        Color color = this.owner.IsResolved2();
+        Color color = this.owner.GetLineColor();
 
         // The sample line is inset 7 pixels on the left and 8 on the right, so a 100-pixel-wide
         // rect at X=0 draws from 7 to 92.
@@ -95,7 +99,7 @@ internal partial class BorderStylePainter : StyleRendererBase
 
             case BorderLineStyle.None:
                 // There is no line to show for None, so the entry draws its name as text instead.
-                EventHelpers.ᜀ(graphics, FontStyle.Regular, rect, "None", isEnabled);
+                SpreadsheetUiHelpers.DrawCenteredText(graphics, FontStyle.Regular, rect, "None", isEnabled);
                 break;
 
             case BorderLineStyle.Thick:
@@ -108,6 +112,7 @@ internal partial class BorderStylePainter : StyleRendererBase
                       graphics.DrawLine(pen, left, middle, right, middle);
                 break;
         }
+        this.DrawFrame(graphics, rect, isSelected, isEnabled);
     }
     #endregion Public Methods
     #endregion Methods

@@ -28,6 +28,13 @@ internal interface ControlOwner
 }
 
 /// <summary>
+/// The palette a platform's format layers draw from (ItemOwner.GetPalette).
+/// </summary>
+internal interface FormatOwner
+{
+}
+
+/// <summary>
 /// A layer the platform factory makes for a window.
 /// </summary>
 internal abstract class ItemNode

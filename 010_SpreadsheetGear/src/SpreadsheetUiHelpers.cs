@@ -1177,8 +1177,8 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     #region Printing
 
     /// <summary>
-    /// Anything other than a worksheet or chart returns null. Before returning, scale-to-fit pages
-    /// is switched off on the page setup, so callers see that setting changed.
+    /// Anything other than a worksheet or chart returns null. Before returning, a page setup that
+    /// still uses the printer's defaults takes them (as RangeHelpers.EnablePageSetup does).
     /// </summary>
     internal static IPageSetup GetPageSetup(IPrintable printable)
     {
@@ -1189,7 +1189,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
             pageSetup = ((IChart)printable).PageSetup;
 
         if (pageSetup != null)
-            ((RangeExtensions.PageSetup)pageSetup).SetIgnoreScaleToFitPages(true);
+            ((Worksheet2.PageSetupInternals)pageSetup).ResetIfUsingPrinterDefaults(true);
         return pageSetup;
     }
 

@@ -129,7 +129,7 @@ namespace SpreadsheetGear.Drawing
 			// Finish leaves it alone.
 			if (g == null)
 			{
-				this._graphicsCore.ApplyWorkbookItem(worksheet.get_Workbook(), displayFormulas, zoom);
+				this._graphicsCore.DrawSheet(worksheet, displayFormulas, zoom);
 				this.IsDisposeCoreGraphics = true;
 			}
 			else

@@ -74,7 +74,8 @@ namespace SpreadsheetGear.Drawing.Printing
 							pageSettings = (PageSettings)pageSettings.Clone();
 						CopyPageSetupToPageSettings(this.PageSetupInitialized, pageSettings);
 					}
-					using (Graphics graphics = PrinterSettings.CreateMeasurementGraphics(pageSettings))
+					Bitmap surface;
+					using (Graphics graphics = CreateMeasurementGraphics(pageSettings, out surface))
 					{
 						graphics.PageUnit = GraphicsUnit.Pixel;
 						// The context is kept in _graphics only for the Add call and disposed
@@ -85,6 +86,8 @@ namespace SpreadsheetGear.Drawing.Printing
 							this.PrintJob.Add(this.Graphics);
 						}
 					}
+					if (surface != null)
+						surface.Dispose();
 				}
 				this.PrintJob.OnEndPrint();
 				_printEventArgs = null;
@@ -93,6 +96,27 @@ namespace SpreadsheetGear.Drawing.Printing
 			{
 				this.ReleaseLock();
 			}
+		}
+
+		/// <summary>
+		/// The printer's measurement surface; where there is none (no printer installed, or a
+		/// runtime without one, as Mono), a bitmap at the screen's resolution measures instead.
+		/// </summary>
+		private System.Drawing.Graphics CreateMeasurementGraphics(PageSettings pageSettings, out Bitmap surface)
+		{
+			surface = null;
+			try
+			{
+				return PrinterSettings.CreateMeasurementGraphics(pageSettings);
+			}
+			catch (NotImplementedException)
+			{
+			}
+			catch (InvalidPrinterException)
+			{
+			}
+			surface = new Bitmap(1, 1);
+			return System.Drawing.Graphics.FromImage(surface);
 		}
 
 		/// <summary>

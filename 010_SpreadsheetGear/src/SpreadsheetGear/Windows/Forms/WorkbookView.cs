@@ -34,6 +34,7 @@ namespace SpreadsheetGear.Windows.Forms
 			_sheetStrip = new SheetTabs(this);
 			_sheetStrip.SetActive(true);
 			_primaryView = new ឮ(this);
+			_dialogManagerDelegate = new WorkbookAdapter(this);
 			_allowEditCommands = true;
 			_allowChartExplorer = true;
 			_allowRangeExplorer = true;
@@ -576,7 +577,7 @@ namespace SpreadsheetGear.Windows.Forms
 				}
 				if (range == null)
 				{
-					FireShowError(null, "Reference is not valid.");
+					((IDialogManagerDelegate)_dialogManagerDelegate).ShowError("Reference is not valid.");
 					return false;
 				}
 				RangeSelection = range;
@@ -656,6 +657,15 @@ namespace SpreadsheetGear.Windows.Forms
 		}
 
 		/// <summary>
+		/// Message boxes and error messages of this view go through it: ShowError, then the box
+		/// unless the host handled the error.
+		/// </summary>
+		internal WorkbookAdapter DialogManagerDelegate
+		{
+			get { return _dialogManagerDelegate; }
+		}
+
+		/// <summary>
 		/// Raises ShowError so the host can replace or take over the error box.
 		/// </summary>
 		internal ShowErrorEventArgs FireShowError(string caption, string message)
@@ -666,6 +676,14 @@ namespace SpreadsheetGear.Windows.Forms
 			if (ShowError != null)
 				ShowError(this, args);
 			return args;
+		}
+
+		/// <summary>
+		/// An error of a control on the sheet: ShowError, then the error box unless handled.
+		/// </summary>
+		internal void FireShowError(Exception error)
+		{
+			((IDialogManagerDelegate)_dialogManagerDelegate).ShowError(error.Message);
 		}
 
 		internal void FireShapeAction(IShape shape, ShapeActionType shapeActionType, Control control)
@@ -1135,6 +1153,7 @@ namespace SpreadsheetGear.Windows.Forms
 		private IWorkbook _workbook;
 		private string _workbookSetState;
 		private FormulaBar _formulaBar;
+		private WorkbookAdapter _dialogManagerDelegate;
 		private EditSession _session;
 		private CursorTracker _interaction;
 		private EditorHost _editorHost;

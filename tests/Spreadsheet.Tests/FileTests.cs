@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using SpreadsheetGear;
+using Xunit;
+
+namespace Spreadsheet.Tests
+{
+    // Issue 13: a workbook saved as xlsx and as xls opens again with the same values and formulas;
+    // a damaged file gives the component's error.
+    public class FileTests : IClassFixture<LicensedComponent>
+    {
+        private static IWorkbook SampleBook()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IRange cells = book.Worksheets[0].Cells;
+            cells["A1"].Value = 1.5;
+            cells["A2"].Value = 2.0;
+            cells["A3"].Value = 3.0;
+            cells["A4"].Formula = "=SUM(A1:A3)*2";
+            cells["B1"].Value = "Hello";
+            cells["C1"].Value = new DateTime(2024, 3, 15);
+            return book;
+        }
+
+        private static IRange Reopen(IWorkbook book, FileFormat format)
+        {
+            byte[] saved = book.SaveToMemory(format);
+            return Factory.GetWorkbookSet().Workbooks.OpenFromMemory(saved).Worksheets[0].Cells;
+        }
+
+        [Theory]
+        [InlineData(FileFormat.OpenXMLWorkbook)]
+        [InlineData(FileFormat.Excel8)]
+        public void ValuesAndFormulasSurviveSavingAndOpening(FileFormat format)
+        {
+            IWorkbook book = SampleBook();
+            IRange cells = Reopen(book, format);
+            Assert.Equal(1.5, cells["A1"].Value);
+            Assert.Equal(3.0, cells["A3"].Value);
+            Assert.Equal("=SUM(A1:A3)*2", cells["A4"].Formula);
+            Assert.Equal(13.0, cells["A4"].Value);
+            Assert.Equal("Hello", cells["B1"].Value);
+            Assert.Equal(45366.0, cells["C1"].Value);
+            Assert.Equal(book.Worksheets[0].Cells["C1"].NumberFormat, cells["C1"].NumberFormat);
+        }
+
+        [Theory]
+        [InlineData(FileFormat.OpenXMLWorkbook)]
+        [InlineData(FileFormat.Excel8)]
+        public void HyperlinksSurviveSavingAndOpening(FileFormat format)
+        {
+            IWorkbook book = SampleBook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Hyperlinks.Add(sheet.Cells["D1"], "http://example.com/page", null, "A tip", "Example");
+            sheet.Hyperlinks.Add(sheet.Cells["D2:E3"], null, "Sheet1!A1", null, null);
+
+            IHyperlinks links = Reopen(book, format).Worksheet.Hyperlinks;
+            Assert.Equal(2, links.Count);
+            Assert.Equal("http://example.com/page", links[0].Address);
+            Assert.Equal("A tip", links[0].ScreenTip);
+            Assert.Equal("Example", links[0].TextToDisplay);
+            Assert.Equal("$D$1", links[0].Range.Address);
+            Assert.Equal("Sheet1!A1", links[1].SubAddress);
+            Assert.Equal("$D$2:$E$3", links[1].Range.Address);
+        }
+
+        [Fact]
+        public void PasswordProtectedWorkbookOpensOnlyWithItsPassword()
+        {
+            byte[] saved = SampleBook().SaveToMemory(FileFormat.OpenXMLWorkbook, "secret");
+            IWorkbookSet set = Factory.GetWorkbookSet();
+
+            IRange cells = set.Workbooks.OpenFromMemory(saved, "secret").Worksheets[0].Cells;
+            Assert.Equal("=SUM(A1:A3)*2", cells["A4"].Formula);
+            Assert.Equal("Hello", cells["B1"].Value);
+            Assert.Throws<IOException>(() => set.Workbooks.OpenFromMemory(saved, "wrong"));
+            Assert.Throws<IOException>(() => set.Workbooks.OpenFromMemory(saved));
+        }
+
+        [Theory]
+        [InlineData(FileFormat.OpenXMLWorkbook)]
+        [InlineData(FileFormat.Excel8)]
+        public void DamagedFileGivesTheComponentsError(FileFormat format)
+        {
+            byte[] saved = SampleBook().SaveToMemory(format);
+            byte[] damaged = new byte[saved.Length / 2];
+            Buffer.BlockCopy(saved, 0, damaged, 0, damaged.Length);
+            Assert.Throws<IOException>(() => Factory.GetWorkbookSet().Workbooks.OpenFromMemory(damaged));
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Globalization;
+using SpreadsheetGear;
+using Xunit;
+
+namespace Spreadsheet.Tests
+{
+    // Issue 14: a formula is parsed, its cells followed and its dependants recalculated when a
+    // cell changes; number formats give the text a cell shows; a syntax error is refused.
+    public class FormulaTests : IClassFixture<LicensedComponent>
+    {
+        private static IRange NewCells()
+        {
+            return Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US")).Worksheets[0].Cells;
+        }
+
+        [Fact]
+        public void ChangedCellRecalculatesItsDependants()
+        {
+            IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
+            IRange cells = book.Worksheets[0].Cells;
+            IRange other = book.Worksheets.Add().Cells;
+            cells["A1"].Value = 2.0;
+            cells["A2"].Value = 3.0;
+            cells["A3"].Formula = "=A1*A2+1";
+            cells["B1"].Formula = "=SUM(A1:A3)-$A$2";
+            other["A1"].Formula = "=Sheet1!A3*10";
+            Assert.Equal("=A1*A2+1", cells["A3"].Formula);
+            Assert.Equal(7.0, cells["A3"].Value);
+            Assert.Equal(9.0, cells["B1"].Value);
+            Assert.Equal(70.0, other["A1"].Value);
+
+            cells["A1"].Value = 10.0;
+            Assert.Equal(31.0, cells["A3"].Value);
+            Assert.Equal(41.0, cells["B1"].Value);
+            Assert.Equal(310.0, other["A1"].Value);
+        }
+
+        [Theory]
+        [InlineData(45366.0, "yyyy-mm-dd", "2024-03-15")]
+        [InlineData(45366.75, "d-mmm-yy h:mm AM/PM", "15-Mar-24 6:00 PM")]
+        [InlineData(0.256, "0.0%", "25.6%")]
+        [InlineData(1234.5, "$#,##0.00", "$1,234.50")]
+        [InlineData(-1234.5, "#,##0.00;(#,##0.00)", "(1,234.50)")]
+        [InlineData(0.0, "0.0;-0.0;\"none\"", "none")]
+        [InlineData(150.0, "[>=100]\"high\";0", "high")]
+        public void NumberFormatGivesTheCellText(double value, string format, string expected)
+        {
+            IRange cell = NewCells()["A1"];
+            cell.Value = value;
+            cell.NumberFormat = format;
+            Assert.Equal(expected, cell.Text);
+        }
+
+        [Fact]
+        public void TextSectionOfANumberFormatWrapsText()
+        {
+            IRange cell = NewCells()["A1"];
+            cell.NumberFormat = "0;-0;0;\"<\"@\">\"";
+            cell.Value = "abc";
+            Assert.Equal("<abc>", cell.Text);
+        }
+
+        [Theory]
+        [InlineData("=SUM(1,")]
+        [InlineData("=1+*2")]
+        [InlineData("=(A1")]
+        public void FormulaWithASyntaxErrorIsRefused(string formula)
+        {
+            IRange cell = NewCells()["A1"];
+            cell.Formula = "=1+1";
+            Assert.Throws<ArgumentException>(() => cell.Formula = formula);
+            Assert.Equal("=1+1", cell.Formula);
+            Assert.Equal(2.0, cell.Value);
+        }
+    }
+}

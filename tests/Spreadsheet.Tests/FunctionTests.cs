@@ -1,0 +1,67 @@
+using System.Globalization;
+using SpreadsheetGear;
+using Xunit;
+
+namespace Spreadsheet.Tests
+{
+    // Issue 15: worksheet functions of each family against known figures, and the error values
+    // bad arguments give.
+    public class FunctionTests : IClassFixture<LicensedComponent>
+    {
+        // A1:A5 holds 10..50; D1:E3 a small lookup table; F1:F3 stays empty.
+        private static IRange Calculate(string formula)
+        {
+            IRange cells = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US")).Worksheets[0].Cells;
+            cells["A1:A5"].Value = new object[,] { { 10.0 }, { 20.0 }, { 30.0 }, { 40.0 }, { 50.0 } };
+            cells["D1:E3"].Value = new object[,] { { "apple", 1.5 }, { "banana", 2.5 }, { "cherry", 3.5 } };
+            cells["H1"].Formula = formula;
+            return cells["H1"];
+        }
+
+        [Theory]
+        [InlineData("=SUM(A1:A5,5)", 155.0, 12)]
+        [InlineData("=AVERAGE(A1:A5)", 30.0, 12)]
+        [InlineData("=SUMIF(A1:A5,\">25\")+COUNTIF(D1:D3,\"b*\")", 121.0, 12)]
+        [InlineData("=STDEV(A1:A5)", 15.811388301, 9)]
+        [InlineData("=VLOOKUP(\"banana\",D1:E3,2,FALSE)", 2.5, 12)]
+        [InlineData("=INDEX(E1:E3,MATCH(\"cherry\",D1:D3,0))", 3.5, 12)]
+        [InlineData("=IF(AND(A1>5,OR(A2<0,A3=30)),1,2)", 1.0, 12)]
+        [InlineData("=DATE(2024,3,15)", 45366.0, 12)]
+        [InlineData("=DATE(2024,14,1)+YEAR(45366)", 47713.0, 12)]
+        [InlineData("=PMT(0.05/12,360,200000)", -1073.643246, 6)]
+        [InlineData("=NPV(0.1,-10000,3000,4200,6800)", 1188.443412, 6)]
+        [InlineData("=NORM.DIST(1,0,1,TRUE)", 0.841344746, 9)]
+        [InlineData("=NORM.DIST(1,0,1,FALSE)", 0.241970725, 9)]
+        [InlineData("=PRICE(DATE(2008,2,15),DATE(2017,11,15),0.0575,0.065,100,2,0)", 94.634361621, 8)]
+        [InlineData("=LEN(\"hello\")+FIND(\"l\",\"hello\")", 8.0, 12)]
+        public void FunctionGivesTheKnownFigure(string formula, double expected, int precision)
+        {
+            Assert.Equal(expected, (double)Calculate(formula).Value, precision);
+        }
+
+        [Theory]
+        [InlineData("=IF(A1>5,\"big\",\"small\")", "big")]
+        [InlineData("=TEXT(1234.567,\"#,##0.0\")", "1,234.6")]
+        [InlineData("=TEXT(DATE(2024,3,15),\"mmmm d, yyyy\")", "March 15, 2024")]
+        [InlineData("=CONCATENATE(LEFT(\"spread\",3),UPPER(MID(\"sheet\",2,3)))", "sprHEE")]
+        public void TextFunctionGivesTheKnownText(string formula, string expected)
+        {
+            Assert.Equal(expected, Calculate(formula).Value);
+        }
+
+        [Theory]
+        [InlineData("=1/0", ValueError.Div0)]
+        [InlineData("=AVERAGE(F1:F3)", ValueError.Div0)]
+        [InlineData("=\"a\"+1", ValueError.Value)]
+        [InlineData("=DATE(\"x\",1,1)", ValueError.Value)]
+        [InlineData("=VLOOKUP(\"kiwi\",D1:E3,2,FALSE)", ValueError.NA)]
+        [InlineData("=MATCH(99,A1:A5,0)", ValueError.NA)]
+        [InlineData("=NORM.DIST(1,0,-1,TRUE)", ValueError.Num)]
+        [InlineData("=INDEX(E1:E3,5)", ValueError.Ref)]
+        [InlineData("=SUM(A1:A5,1/0)+1", ValueError.Div0)]
+        public void BadArgumentsGiveTheErrorValue(string formula, ValueError expected)
+        {
+            Assert.Equal(expected, Calculate(formula).Value);
+        }
+    }
+}

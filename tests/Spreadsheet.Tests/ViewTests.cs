@@ -1,0 +1,233 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using SpreadsheetGear;
+using SpreadsheetGear.Windows.Forms;
+using Xunit;
+
+namespace Spreadsheet.Tests
+{
+    // Issue 17: the Windows Forms view (run under Xvfb). A WorkbookView shows a workbook's cells
+    // and takes typed entries, its FormulaBar shows and edits the active cell, selection changes
+    // are reported, edits undo, and the designer opens on a workbook set. Keys go to the focused
+    // control as the message loop hands them on (PreProcessMessage, then WndProc).
+    public class ViewTests : IClassFixture<LicensedComponent>
+    {
+        private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_CHAR = 0x102;
+
+        private static Form Show(IWorkbook book, out WorkbookView view, out FormulaBar bar)
+        {
+            Form form = new Form();
+            form.ClientSize = new Size(640, 400);
+            bar = new FormulaBar();
+            bar.Dock = DockStyle.Top;
+            view = new WorkbookView();
+            view.Dock = DockStyle.Fill;
+            form.Controls.Add(view);
+            form.Controls.Add(bar);
+            view.FormulaBar = bar;
+            view.ActiveWorkbook = book;
+            form.Show();
+            view.Focus();
+            Application.DoEvents();
+            return form;
+        }
+
+        private static Control Focused(Control control)
+        {
+            if (control.Focused)
+                return control;
+            foreach (Control child in control.Controls)
+            {
+                Control found = Focused(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        private static void Send(Form form, int msg, int wParam)
+        {
+            Control target = Focused(form);
+            Message m = Message.Create(target.Handle, msg, (IntPtr)wParam, IntPtr.Zero);
+            if (!target.PreProcessMessage(ref m))
+                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { m });
+            Application.DoEvents();
+        }
+
+        private static void Key(Form form, Keys key)
+        {
+            Send(form, WM_KEYDOWN, (int)key);
+            Send(form, WM_KEYUP, (int)key);
+        }
+
+        private static void Type(Form form, string text)
+        {
+            foreach (char c in text)
+                Send(form, WM_CHAR, c);
+        }
+
+        private static T Child<T>(Control control) where T : Control
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (child is T)
+                    return (T)child;
+            }
+            return null;
+        }
+
+        private static Bitmap Picture(Control control)
+        {
+            Bitmap bitmap = new Bitmap(control.Width, control.Height);
+            control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
+            return bitmap;
+        }
+
+        [Fact]
+        public void ViewShowsTheCellsOfItsWorkbook()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            using (Bitmap empty = Picture(view))
+            {
+                book.Worksheets[0].Cells["A1"].Value = "WWWW";
+                using (Bitmap shown = Picture(view))
+                {
+                    // The pixels that changed lie in the first cell, right of the row headers and
+                    // below the column headers.
+                    Rectangle changed = Rectangle.Empty;
+                    for (int y = 0; y < shown.Height; y++)
+                        for (int x = 0; x < shown.Width; x++)
+                            if (shown.GetPixel(x, y) != empty.GetPixel(x, y))
+                                changed = changed.IsEmpty ? new Rectangle(x, y, 1, 1) : Rectangle.Union(changed, new Rectangle(x, y, 1, 1));
+                    Assert.False(changed.IsEmpty, "the cell's text was not drawn");
+                    Assert.InRange(changed.Left, 15, 80);
+                    Assert.InRange(changed.Bottom, 15, 45);
+                }
+                Assert.Same(book.Worksheets[0], view.ActiveWorksheet);
+            }
+        }
+
+        [Fact]
+        public void TypingIntoACellAndEnterSetsItsValue()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            List<string> ended = new List<string>();
+            using (Form form = Show(book, out view, out bar))
+            {
+                view.CellEndEdit += delegate(object sender, CellEndEditEventArgs e) { ended.Add(e.Entry); };
+                Type(form, "42");
+                Key(form, Keys.Enter);
+                Assert.Equal(42.0, book.Worksheets[0].Cells["A1"].Value);
+                Assert.Equal(new[] { "42" }, ended);
+                Assert.Equal("$A$2", view.ActiveCell.Address);
+            }
+        }
+
+        [Fact]
+        public void FormulaBarShowsAndEditsTheActiveCellsFormula()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            book.Worksheets[0].Cells["A1"].Formula = "=1+2";
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                TextBox text = Child<FormulaBarTextBox>(bar);
+                Assert.Equal("=1+2", text.Text);
+                Assert.Equal("A1", Child<ComboBox>(bar).Text);
+                text.Focus();
+                text.SelectAll();
+                Type(form, "=2*5");
+                Key(form, Keys.Enter);
+                Assert.Equal(10.0, book.Worksheets[0].Cells["A1"].Value);
+                Assert.Equal("=2*5", book.Worksheets[0].Cells["A1"].Formula);
+            }
+        }
+
+        [Fact]
+        public void NameBoxGoesToAReferenceAndReportsABadOne()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            List<string> errors = new List<string>();
+            using (Form form = Show(book, out view, out bar))
+            {
+                view.ShowError += delegate(object sender, ShowErrorEventArgs e) { errors.Add(e.Message); e.Handled = true; };
+                ComboBox names = Child<ComboBox>(bar);
+                names.Focus();
+                names.Text = "C3";
+                Key(form, Keys.Enter);
+                Assert.Equal("$C$3", view.ActiveCell.Address);
+                names.Focus();
+                names.Text = "no such place";
+                Key(form, Keys.Enter);
+                Assert.Equal(new[] { "Reference is not valid." }, errors);
+                Assert.Equal("$C$3", view.ActiveCell.Address);
+            }
+        }
+
+        [Fact]
+        public void MovingTheActiveCellRaisesRangeSelectionChanged()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            List<string> selections = new List<string>();
+            using (Form form = Show(book, out view, out bar))
+            {
+                view.RangeSelectionChanged += delegate(object sender, RangeSelectionChangedEventArgs e) { selections.Add(e.RangeSelection.Address); };
+                Key(form, Keys.Right);
+                Key(form, Keys.Down);
+                Assert.Equal(new[] { "$B$1", "$B$2" }, selections);
+                Assert.Equal("B2", Child<ComboBox>(bar).Text);
+            }
+        }
+
+        [Fact]
+        public void UndoRevertsAnEditAndRedoRepeatsIt()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                IRange a1 = book.Worksheets[0].Cells["A1"];
+                Type(form, "5");
+                Key(form, Keys.Enter);
+                Assert.Equal(5.0, a1.Value);
+                Assert.True(view.ActiveCommandManager.Undo());
+                Assert.Null(a1.Value);
+                Assert.True(view.ActiveCommandManager.Redo());
+                Assert.Equal(5.0, a1.Value);
+            }
+        }
+
+        [Fact]
+        public void DesignerOpensOnAWorkbookSet()
+        {
+            IWorkbookSet set = Factory.GetWorkbookSet();
+            IWorkbook book = set.Workbooks.Add();
+            bool closed = false;
+            using (WorkbookDesigner designer = new WorkbookDesigner(set))
+            {
+                designer.FormClosed += delegate { closed = true; };
+                designer.Show();
+                Application.DoEvents();
+                Assert.Same(book, designer.ActiveWorkbook);
+                Assert.Equal("Sheet1", designer.ActiveSheet.Name);
+                designer.Close();
+                Application.DoEvents();
+            }
+            Assert.True(closed);
+        }
+    }
+}
