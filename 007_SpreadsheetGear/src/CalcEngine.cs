@@ -1608,8 +1608,9 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
                         }
                     }
                 }
-                else if (part.Contains("PublicKeyToken="))
+                else if (part.Contains("PublicKeyToken=") && !part.EndsWith("=null"))
                 {
+                    // An unsigned build shows "null" here: it keeps no token and stays unverified.
                     string token = part.Split(new char[] { '=' })[1];
                     // Two hex digits make one byte.
                     int length = token.Length / 2;

@@ -4,7 +4,9 @@ using System.Drawing;
 using System.IO;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
 using Xunit;
+using Color = System.Drawing.Color;
 
 namespace Spreadsheet.Tests
 {
