@@ -31,9 +31,9 @@ internal class ShapeLinkStyle : ChartLayout
 		}
 	}
 
-	internal override ElementKind Kind()
+	internal override ElementKind2 Kind()
 	{
-		return ElementKind.ᜆ;
+		return ElementKind2.ᜆ;
 	}
 
     private PictureShape link;

@@ -8,13 +8,13 @@ internal class SheetAccessor
     // Member Data
     ////////////////////////////////////////////////////////////////////////////////
 
-    private IWorkbookWindow context;
+    private HyperlinkContext context;
 
     ////////////////////////////////////////////////////////////////////////////////
     // Constructors
     ////////////////////////////////////////////////////////////////////////////////
 
-    internal SheetAccessor(IWorkbookWindow region)
+    internal SheetAccessor(HyperlinkContext region)
     {
         // The accessor only keeps the context it is given; everything else is reached through it
         // on demand.
@@ -27,10 +27,10 @@ internal class SheetAccessor
 
     internal bool IsActive => GetChartModel().IsActive;
     internal bool HasData => GetChartModel().HasData;
-    internal ScrollHandler GetChartModel() => GetPlotArea().Chart;
+    internal ChartBase GetChartModel() => GetPlotArea().Chart;
     internal ItemInfo GetPlotArea() => GetAxisSet().ItemInfo;
     internal AxisSet GetAxisSet() => Sheet.Axes;
-    internal IWorkbookWindow Sheet => context;
+    internal HyperlinkContext Sheet => context;
 
     internal void Reset() => GetChartModel().Reset();
     internal void SetActive(bool active) => GetChartModel().SetActive(active);
@@ -40,5 +40,5 @@ internal class SheetAccessor
     /// </summary>
     internal void Touch() {}
     internal void ApplyGeometry(double scale, int headerWidth, int headerHeight, bool useScale, bool showColumnHeaders, bool showRowHeaders) => GetChartModel().ApplyLayout(scale, headerWidth, headerHeight, useScale, showColumnHeaders, showRowHeaders);
-    internal bool TryRender(bool vertical, ScrollHandler.ScrollDirection direction, bool extend, int amount) => GetChartModel().TryRenderRange(vertical, direction, extend, amount);
+    internal bool TryRender(bool vertical, ChartBase.Direction direction, bool extend, int amount) => GetChartModel().TryRenderRange(vertical, direction, extend, amount);
 }

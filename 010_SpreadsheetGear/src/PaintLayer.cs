@@ -37,7 +37,7 @@ internal class PaintLayer : CellLayer
 				}
 				else
 				{
-					CellRecord shapeRenderInfo = shape.ᜭ().__n72e339a6c48df2d7f70e5ceb();
+					CellState shapeRenderInfo = shape.ᜭ().__n72e339a6c48df2d7f70e5ceb();
 					if (shapeRenderInfo.ᜈ())
 					{
 						if (shapeRenderInfo.ᜄ())
@@ -83,11 +83,11 @@ internal class PaintLayer : CellLayer
 			for (int i = 0; i < A_1.Count; i++)
 			{
 				Cell shape = (Cell)A_1[i];
-				CellRecord shapeRenderInfo = shape.ᜭ().__n72e339a6c48df2d7f70e5ceb();
+				CellState shapeRenderInfo = shape.ᜭ().__n72e339a6c48df2d7f70e5ceb();
 				if (shapeRenderInfo.ᜃ())
 				{
 					BorderSet shapeClipRect = new BorderSet();
-					shapeRenderInfo.SetFill(ref shapeClipRect, false, false);
+					shapeRenderInfo.ᜀ(ref shapeClipRect, false, false);
 					// The clip is applied before rendering so the cell draws only inside its own
 					// bounds.
 					base.ᜄ().__ne22aa5195d3e052c35b9387e().ᜀ(shapeClipRect);
@@ -99,13 +99,13 @@ internal class PaintLayer : CellLayer
 					if (shapeRenderInfo.ᜈ())
 					{
 						BorderSet imageClipRect = new BorderSet();
-						if (shapeRenderInfo.SetFill(ref imageClipRect, true, true))
+						if (shapeRenderInfo.ᜀ(ref imageClipRect, true, true))
 						{
 							if (shapeRenderInfo.ᜄ())
 							{
 								imageClipRect.ᜀ(shapeClipRect.ᜃ());
 								imageClipRect.ᜁ(shapeClipRect.ᜄ());
-								if (shapeRenderInfo.ᜆ().IsColumnRelative() > 0)
+								if (shapeRenderInfo.ᜆ().ᜃ() > 0)
 								{
 									imageClipRect.ᜃ(shapeClipRect.ᜌ());
 								}
@@ -118,7 +118,7 @@ internal class PaintLayer : CellLayer
 							{
 								imageClipRect.ᜂ(shapeClipRect.ᜋ());
 								imageClipRect.ᜃ(shapeClipRect.ᜌ());
-								if (shapeRenderInfo.ᜇ().IsColumnRelative() > 0)
+								if (shapeRenderInfo.ᜇ().ᜃ() > 0)
 								{
 									imageClipRect.ᜁ(shapeClipRect.ᜄ());
 								}

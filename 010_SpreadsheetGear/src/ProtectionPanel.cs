@@ -61,9 +61,9 @@ class ProtectionPanel : CommandHostControl
 		this.tableLayoutPanelMain.ColumnCount = 2;
 		this.tableLayoutPanelMain.ColumnStyles.Add(new ColumnStyle());
 		this.tableLayoutPanelMain.ColumnStyles.Add(new ColumnStyle());
-		this.tableLayoutPanelMain.Controls.Names(this.checkBoxLocked, 0, 0);
-		this.tableLayoutPanelMain.Controls.Names(this.labelNotes, 0, 3);
-		this.tableLayoutPanelMain.Controls.Names(this.checkBoxFormulaHidden, 0, 1);
+		this.tableLayoutPanelMain.Controls.Add(this.checkBoxLocked, 0, 0);
+		this.tableLayoutPanelMain.Controls.Add(this.labelNotes, 0, 3);
+		this.tableLayoutPanelMain.Controls.Add(this.checkBoxFormulaHidden, 0, 1);
 		this.tableLayoutPanelMain.Location = new Point(0, 0);
 		this.tableLayoutPanelMain.Margin = new Padding(0);
 		this.tableLayoutPanelMain.Name = "tableLayoutPanelMain";

@@ -46,12 +46,12 @@ partial class SortKeyPanel
         // 
         this.tableLayoutPanelMain.ColumnCount = 1;
         this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-        this.tableLayoutPanelMain.Controls.Names(this.tableLayoutPanelDataOption, 0, 7);
-        this.tableLayoutPanelMain.Controls.Names(this.tableLayoutPanelOrder, 0, 4);
-        this.tableLayoutPanelMain.Controls.Names(this.lineLabelOrder, 0, 3);
-        this.tableLayoutPanelMain.Controls.Names(this.lineLabelDataOption, 0, 6);
-        this.tableLayoutPanelMain.Controls.Names(this.listBoxKey, 0, 1);
-        this.tableLayoutPanelMain.Controls.Names(this.labelKey, 0, 0);
+        this.tableLayoutPanelMain.Controls.Add(this.tableLayoutPanelDataOption, 0, 7);
+        this.tableLayoutPanelMain.Controls.Add(this.tableLayoutPanelOrder, 0, 4);
+        this.tableLayoutPanelMain.Controls.Add(this.lineLabelOrder, 0, 3);
+        this.tableLayoutPanelMain.Controls.Add(this.lineLabelDataOption, 0, 6);
+        this.tableLayoutPanelMain.Controls.Add(this.listBoxKey, 0, 1);
+        this.tableLayoutPanelMain.Controls.Add(this.labelKey, 0, 0);
         this.tableLayoutPanelMain.Dock = System.Windows.Forms.DockStyle.Fill;
         this.tableLayoutPanelMain.Location = new System.Drawing.Point(0, 0);
         this.tableLayoutPanelMain.Margin = new System.Windows.Forms.Padding(0);
@@ -75,8 +75,8 @@ partial class SortKeyPanel
         this.tableLayoutPanelDataOption.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
         this.tableLayoutPanelDataOption.ColumnCount = 1;
         this.tableLayoutPanelDataOption.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-        this.tableLayoutPanelDataOption.Controls.Names(this.radioButtonDataOptionNormal, 0, 0);
-        this.tableLayoutPanelDataOption.Controls.Names(this.radioButtonDataOptionTextAsNumbers, 0, 1);
+        this.tableLayoutPanelDataOption.Controls.Add(this.radioButtonDataOptionNormal, 0, 0);
+        this.tableLayoutPanelDataOption.Controls.Add(this.radioButtonDataOptionTextAsNumbers, 0, 1);
         this.tableLayoutPanelDataOption.Location = new System.Drawing.Point(11, 226);
         this.tableLayoutPanelDataOption.Name = "tableLayoutPanelDataOption";
         this.tableLayoutPanelDataOption.RowCount = 2;
@@ -115,8 +115,8 @@ partial class SortKeyPanel
         this.tableLayoutPanelOrder.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
         this.tableLayoutPanelOrder.ColumnCount = 1;
         this.tableLayoutPanelOrder.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-        this.tableLayoutPanelOrder.Controls.Names(this.radioButtonOrderAscending, 0, 0);
-        this.tableLayoutPanelOrder.Controls.Names(this.radioButtonOrderDescending, 0, 1);
+        this.tableLayoutPanelOrder.Controls.Add(this.radioButtonOrderAscending, 0, 0);
+        this.tableLayoutPanelOrder.Controls.Add(this.radioButtonOrderDescending, 0, 1);
         this.tableLayoutPanelOrder.Location = new System.Drawing.Point(11, 143);
         this.tableLayoutPanelOrder.Name = "tableLayoutPanelOrder";
         this.tableLayoutPanelOrder.RowCount = 2;

@@ -237,7 +237,7 @@ namespace RENNOTIA.Windows.Forms
 		{
 			// Returns null when no workbook set is active; the validity checks then report the
 			// input as invalid.
-			if (this.GetWorkbookSetEx().HasFocus())
+			if (this.GetWorkbookSetEx().IsActive())
 				return ((SpreadsheetGear.ISheet)this.GetActiveSheet()).EvaluateRange(formula);
 			return null;
 		}
