@@ -77,8 +77,9 @@ namespace Fenmetia.XDIF
         {
             var msg = string.Format("Failed to register AddIn - {0}", ex.Message);
 
-            // The message goes to the installer's log as well as to trace listeners.
-            Context.LogMessage(msg);
+            // The message goes to the installer's log (where the host gives a Context; Mono's installutil
+            // gives none) as well as to trace listeners.
+            Context?.LogMessage(msg);
             Trace.WriteLine(msg);
         }
 

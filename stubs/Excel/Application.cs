@@ -24,13 +24,14 @@ namespace Excel
         }
 
         /// <summary>
-        /// The XLSTART folder, from the program's appSetting "Excel.StartupPath" (%VAR% expanded); created when missing.
+        /// The XLSTART folder, from this stand-in's own appSetting "Excel.StartupPath" (App.config beside it, %VAR% expanded),
+        /// whichever process hosts it; created when missing.
         /// </summary>
         public string StartupPath
         {
             get
             {
-                string path = ConfigurationManager.AppSettings["Excel.StartupPath"];
+                string path = ConfigurationManager.OpenExeConfiguration(typeof(Application).Assembly.Location).AppSettings.Settings["Excel.StartupPath"]?.Value;
                 if (string.IsNullOrEmpty(path))
                 {
                     return "";

@@ -7,6 +7,9 @@ using Xunit;
 
 namespace Fenmetia.XDIF.Tests
 {
+    /// <summary>
+    /// The runner is not handed the program's App.config: as under an installer host, the Installer finds its settings itself.
+    /// </summary>
     public class InstallerTests
     {
         private static Installer NewInstaller()
@@ -40,7 +43,8 @@ namespace Fenmetia.XDIF.Tests
             Trace.Listeners.Add(listener);
             try
             {
-                NewInstaller().Install(new Hashtable());
+                // Made as Mono's installutil makes it: with no Context.
+                new Installer().Install(new Hashtable());
             }
             finally
             {
