@@ -502,7 +502,9 @@ namespace SOLROTIA.FrameWork.Common
 			//Version registrieren/aktivieren
 			this.Visible = false;
 			_license.Register(_cultureInfo);
-			if (_license.CheckLicenseKey()) {
+			// A close made while the dialog was open (the time for show ran out) was lost on the
+			// hidden form, so it is made again instead of showing the form.
+			if (_license.CheckLicenseKey() || _secondsForShow > 0 && _timerAutoCloseThread == null && !TimerAutoClose.Enabled) {
 				Schliessen();
 			} else {
 				this.Visible = true;

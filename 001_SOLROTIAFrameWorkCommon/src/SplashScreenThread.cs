@@ -70,8 +70,9 @@ namespace SOLROTIA.FrameWork.Common
 
         private void _frm_CloseForm()
         {
+            // The field is cleared when the form's loop ends, so a close that a hidden form lost
+            // can be made again.
             _frm.Close();
-            _frm = null;
         }
     }
 }

@@ -55,16 +55,35 @@ namespace DevComponents.AdvTree
         public bool AutoSizeMinHeader { get; set; }
     }
 
+    /// <summary>A column; its Text and Visible show in the tree at once.</summary>
     public class ColumnHeader
     {
+        private string _text;
+        private bool _visible = true;
+        internal AdvTree Tree;
+
         public string Name { get; set; }
-        public string Text { get; set; }
+        public string Text { get { return _text; } set { _text = value; Tree?.ShowColumns(); } }
         public string ColumnName { get; set; }
         public string DataFieldName { get; set; }
         public bool Editable { get; set; } = true;
         public bool SortingEnabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
+        public bool Visible { get { return _visible; } set { _visible = value; Tree?.ShowColumns(); } }
         public ColumnWidth Width { get; } = new ColumnWidth();
+    }
+
+    /// <summary>The tree's columns; a column added belongs to the tree.</summary>
+    public class ColumnHeaderCollection : System.Collections.ObjectModel.Collection<ColumnHeader>
+    {
+        private readonly AdvTree _tree;
+
+        internal ColumnHeaderCollection(AdvTree tree) { _tree = tree; }
+
+        protected override void InsertItem(int index, ColumnHeader item)
+        {
+            item.Tree = _tree;
+            base.InsertItem(index, item);
+        }
     }
 
     public class Cell
@@ -129,12 +148,15 @@ namespace DevComponents.AdvTree
 
         public AdvTree()
         {
+            Columns = new ColumnHeaderCollection(this);
             Controls.Add(_view);
             Controls.Add(_header);
-            _view.NodeMouseClick += View_NodeMouseClick;
+            _view.MouseDown += (s, e) => { TreeNode hit = _view.GetNodeAt(e.Location); if (hit != null) Select((Node)hit.Tag); };
+            _view.AfterSelect += (s, e) => { if (e.Action == TreeViewAction.ByKeyboard) Select((Node)e.Node.Tag); };
+            _view.KeyDown += View_KeyDown;
         }
 
-        public List<ColumnHeader> Columns { get; } = new List<ColumnHeader>();
+        public ColumnHeaderCollection Columns { get; }
         public List<ElementStyle> Styles { get; } = new List<ElementStyle>();
         public ElementStyle BackgroundStyle { get; } = new ElementStyle();
         public ElementStyle NodeStyle { get; set; }
@@ -179,7 +201,7 @@ namespace DevComponents.AdvTree
             Nodes.Clear();
             _selected.Clear();
             _view.Nodes.Clear();
-            _header.Text = string.Join("  |  ", Columns.Where(c => c.Visible).Select(c => c.Text));
+            ShowColumns();
             if (!(_dataSource is IEnumerable items)) return;
             string[] fields = (ParentFieldNames ?? "").Split(',').Select(f => f.Trim()).ToArray();
             var byKey = new Dictionary<object, Node>();
@@ -210,6 +232,29 @@ namespace DevComponents.AdvTree
             }
         }
 
+        /// <summary>The visible columns' texts in the header and their cells in the rows.</summary>
+        internal void ShowColumns()
+        {
+            _header.Text = string.Join("  |  ", Columns.Where(c => c.Visible).Select(c => c.Text));
+            ShowCells(Nodes);
+        }
+
+        private static void ShowCells(IEnumerable<Node> nodes)
+        {
+            foreach (Node node in nodes)
+            {
+                node.UpdateText();
+                ShowCells(node.Nodes);
+            }
+        }
+
+        /// <summary>The menu opens on the rows, which fill the control.</summary>
+        protected override void OnContextMenuStripChanged(EventArgs e)
+        {
+            base.OnContextMenuStripChanged(e);
+            _view.ContextMenuStrip = ContextMenuStrip;
+        }
+
         private static object Field(object item, string name)
         {
             if (string.IsNullOrEmpty(name)) return null;
@@ -237,16 +282,26 @@ namespace DevComponents.AdvTree
 
         public void ExpandAll() => _view.ExpandAll();
 
-        /// <summary>A click selects the node; with Ctrl (MultiSelect) it is added or removed. Disabled nodes are not selected.</summary>
-        private void View_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        /// <summary>
+        /// A press (before a menu opens) or a key move selects the node; with Ctrl (MultiSelect) it is
+        /// added or removed. Disabled nodes are not selected.
+        /// </summary>
+        private void Select(Node node)
         {
-            var node = (Node)e.Node.Tag;
             if (!node.Enabled) return;
             if (!(MultiSelect && (ModifierKeys & Keys.Control) == Keys.Control))
                 foreach (Node n in _selected) n.View.BackColor = Color.Empty;
             if (!(MultiSelect && (ModifierKeys & Keys.Control) == Keys.Control)) _selected.Clear();
             if (_selected.Contains(node)) { _selected.Remove(node); node.View.BackColor = Color.Empty; }
             else { _selected.Add(node); node.View.BackColor = SystemColors.Highlight; }
+        }
+
+        /// <summary>Shift+F10 opens the menu below the first selected row, as a right-click does.</summary>
+        private void View_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyData != (Keys.Shift | Keys.F10) || ContextMenuStrip == null || _selected.Count == 0) return;
+            ContextMenuStrip.Show(_view, new Point(_selected[0].View.Bounds.Left, _selected[0].View.Bounds.Bottom));
+            e.Handled = true;
         }
     }
 }

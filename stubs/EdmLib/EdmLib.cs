@@ -1,14 +1,17 @@
 // Stand-in for the vault client library (EdmLib names): a vault is a folder. Vaults live under the
 // folder named by the environment variable EDM_VAULTS (default ~/Vaults), one subfolder per vault
 // name. File variables come from "<vault>/.edm/variables.tsv" (lines: relative path, variable,
-// value, tab-separated); serial number generators from "<vault>/.edm/serials.tsv" (lines: name,
-// last number, digits). Only the members the add-in calls.
+// value, tab-separated); a file written into the vault adds the values of its properties that the
+// data card "<vault>/.edm/cards.tsv" (lines: variable, file property) names to that list. Serial
+// number generators come from "<vault>/.edm/serials.tsv" (lines: name, last number, digits). Only
+// the members the add-in calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 
 namespace EdmLib
 {
@@ -88,21 +91,58 @@ namespace EdmLib
 
         internal string FolderPath(int id) => id >= 1 && id <= _folderIds.Count ? _folderIds[id - 1] : RootFolderPath;
 
-        /// <summary>The variables of each file, read from the vault's variables list.</summary>
+        /// <summary>
+        /// The variables of each file, read from the vault's variables list. The files written since
+        /// the list add their carded properties to it, and the list is written again.
+        /// </summary>
         internal Dictionary<string, Dictionary<string, string>> ReadVariables()
         {
             var result = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
             string file = Path.Combine(RootFolderPath, ".edm", "variables.tsv");
-            if (!File.Exists(file)) return result;
-            foreach (string line in File.ReadAllLines(file).Where(l => l.Length > 0))
+            foreach (string line in (File.Exists(file) ? File.ReadAllLines(file) : new string[0]).Where(l => l.Length > 0))
             {
                 string[] cells = line.Split('\t');
                 if (cells.Length < 3) continue;
-                string path = Path.GetFullPath(Path.Combine(RootFolderPath, cells[0]));
-                if (!result.TryGetValue(path, out var variables)) result[path] = variables = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                variables[cells[1]] = cells[2];
+                Variables(result, Path.GetFullPath(Path.Combine(RootFolderPath, cells[0])))[cells[1]] = cells[2];
             }
+            string cards = Path.Combine(RootFolderPath, ".edm", "cards.tsv");
+            if (!File.Exists(cards)) return result;
+            DateTime listed = File.Exists(file) ? File.GetLastWriteTimeUtc(file) : DateTime.MinValue;
+            bool added = false;
+            foreach (string path in Directory.GetFiles(RootFolderPath, "*", SearchOption.AllDirectories)
+                .Where(p => !p.Contains(Path.DirectorySeparatorChar + ".edm") && File.GetLastWriteTimeUtc(p) > listed))
+            {
+                Dictionary<string, string> properties = Properties(path);
+                foreach (string[] card in File.ReadAllLines(cards).Select(l => l.Split('\t')).Where(c => c.Length > 1 && properties.ContainsKey(c[1])))
+                {
+                    Variables(result, path)[card[0]] = properties[card[1]];
+                    added = true;
+                }
+            }
+            if (added)
+                File.WriteAllLines(file, result.SelectMany(f => f.Value.Select(v => f.Key.Substring(RootFolderPath.Length + 1).Replace('\\', '/') + "\t" + v.Key + "\t" + v.Value)));
             return result;
+        }
+
+        private static Dictionary<string, string> Variables(Dictionary<string, Dictionary<string, string>> files, string path)
+        {
+            if (!files.TryGetValue(path, out var variables)) files[path] = variables = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            return variables;
+        }
+
+        /// <summary>The custom properties of a model file (its "property" elements); none for other files.</summary>
+        private static Dictionary<string, string> Properties(string path)
+        {
+            var properties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            try
+            {
+                foreach (XElement p in XDocument.Load(path).Root.Elements("property"))
+                    properties[(string)p.Attribute("name")] = (string)p.Attribute("value") ?? "";
+            }
+            catch (System.Xml.XmlException)
+            {
+            }
+            return properties;
         }
 
         /// <summary>Draws the next number of the named generator and writes it back.</summary>

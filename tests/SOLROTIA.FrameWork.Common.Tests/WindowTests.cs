@@ -115,12 +115,36 @@ namespace SOLROTIA.FrameWork.Common.Tests
             var splash = new SplashScreenThread();
             splash.Show("Title", "Description", "Version 1.0", "(c)", 0, 0, true, Culture, lic);
             var form = WaitFor(() => SplashOf(splash), "splash to open");
+            RegisterWithFailingSerial(form, 0);
+
+            WaitUntil(() => form.Visible, "splash to show again");
+            Assert.Same(form, SplashOf(splash));
+            Assert.Equal(FailingSerial, lic.Sn);
+            Assert.False(lic.CheckLicenseKey());
+            form.BeginInvoke((MethodInvoker)((Button)Find(form, "cmdClose")).PerformClick);
+            WaitUntil(() => SplashOf(splash) == null, "splash to close");
+        }
+
+        [Fact]
+        public void SplashWhoseTimeRunsOutDuringRegisterClosesAfterTheRefusal()
+        {
+            var splash = new SplashScreenThread();
+            splash.Show("Title", "Description", "Version 1.0", "(c)", 1, 0, true, Culture, new License("APP", "KEY", ""));
+            var form = WaitFor(() => SplashOf(splash), "splash to open");
+            RegisterWithFailingSerial(form, 2000);
+            WaitUntil(() => form.IsDisposed, "splash to close after the refusal");
+        }
+
+        /// <summary>Register on the splash, the failing serial entered after waitMs, OK, and the refusal's message closed.</summary>
+        private static void RegisterWithFailingSerial(Form form, int waitMs)
+        {
             var register = (Button)Find(form, "cmdRegister");
-            Assert.True(register.Visible);
+            WaitUntil(() => form.IsHandleCreated && register.Visible, "splash to show");
             form.BeginInvoke((MethodInvoker)register.PerformClick);
 
             var dialog = OpenForm<Register>();
             Assert.False(form.Visible);
+            Thread.Sleep(waitMs);
             dialog.BeginInvoke((MethodInvoker)(() =>
             {
                 Find(dialog, "txtLicense").Text = FailingSerial;
@@ -129,13 +153,6 @@ namespace SOLROTIA.FrameWork.Common.Tests
             // License.Register reports the failed check in a message box.
             var message = WaitFor(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm"), "failure message");
             message.BeginInvoke((MethodInvoker)message.Close);
-
-            WaitUntil(() => form.Visible, "splash to show again");
-            Assert.Same(form, SplashOf(splash));
-            Assert.Equal(FailingSerial, lic.Sn);
-            Assert.False(lic.CheckLicenseKey());
-            form.BeginInvoke((MethodInvoker)((Button)Find(form, "cmdClose")).PerformClick);
-            WaitUntil(() => SplashOf(splash) == null, "splash to close");
         }
 
         [Theory]

@@ -5,13 +5,14 @@ using System.Windows.Forms;
 using DevComponents.AdvTree;
 using TalteVan.EPDM;
 using TalteVan.MacroSheet;
+using TalteVan.My.Resources.Languages;
 using Xunit;
 
 namespace TalteVan.Tests
 {
     public class PartExchangeTests
     {
-        /// <summary>A vault folder "EPDM_Tresor" with the bolt under its UIID B-200 and a serial number generator.</summary>
+        /// <summary>A vault folder "EPDM_Tresor" with the bolt under its UIID B-200, a card keeping DOKID as UIID and a serial number generator.</summary>
         private static string MakeVault(TestHost host)
         {
             string vault = Path.Combine(host.Folder, "Vaults", "EPDM_Tresor");
@@ -20,6 +21,7 @@ namespace TalteVan.Tests
             File.Copy(Path.Combine(host.Folder, "Bolt.SLDPRT"), Path.Combine(vault, "Parts", "Bolt-M8.SLDPRT"));
             File.WriteAllText(Path.Combine(vault, ".edm", "variables.tsv"), "Parts/Bolt-M8.SLDPRT\tUIID\tB-200\n");
             File.WriteAllText(Path.Combine(vault, ".edm", "serials.tsv"), "EPDM_NummernGenerator\t1000\t6\n");
+            File.WriteAllText(Path.Combine(vault, ".edm", "cards.tsv"), "UIID\tDOKID\n");
             Environment.SetEnvironmentVariable("EDM_VAULTS", Path.GetDirectoryName(vault));
             return vault;
         }
@@ -56,6 +58,41 @@ namespace TalteVan.Tests
                 // Both bolt instances now use the vault's file.
                 Assert.Equal(new[] { "Bolt-M8-1", "Bolt-M8-2" }, host.Active.Components.Skip(1).Select(c => c.Name2));
                 Assert.All(host.Active.Components.Skip(1), c => Assert.Equal(Path.Combine(vault, "Parts", "Bolt-M8.SLDPRT"), c.GetPathName()));
+
+                // The vault keeps the saved plate's UIID, so a second run finds the plate there.
+                EpdmPartExchanger second = RunExchange(dialog => dialog.Close());
+                Assert.Equal(ExchangeAction.NoChanges, second.SwxAssembly.ExchangeDataList.Single(d => d.ComponentName == "001001.SLDPRT").ActionIndex);
+            }
+        }
+
+        [Fact]
+        public void TheRowsOpenTheRowMenuAndShowTheColumnsAsTheDialogSetsThem()
+        {
+            using (var host = new TestHost("Frame.SLDASM"))
+            {
+                MakeVault(host);
+                MacroSheetMain.GetInstance().Settings.GlobalSettings.EpdmVaultName = "EPDM_Tresor";
+                MacroSheetMain.GetInstance().Settings.LocalSettings.IsDebugMode = true;
+                ContextMenuStrip menu = null, rowMenu = null;
+                string header = null, plateRow = null;
+                RunExchange(dialog =>
+                {
+                    var tree = (AdvTree)dialog.Controls.Find("atPartExchanger", true)[0];
+                    TreeView rows = tree.Controls.OfType<TreeView>().Single();
+                    menu = tree.ContextMenuStrip;
+                    rowMenu = rows.ContextMenuStrip;
+                    header = tree.Controls.OfType<Label>().Single().Text;
+                    plateRow = rows.Nodes[0].Nodes[0].Text;
+                    dialog.Close();
+                });
+
+                // The rows carry the tree's menu (right-click, Shift+F10); in debug mode the texts
+                // set on load and the action index column show.
+                Assert.NotNull(menu);
+                Assert.Same(menu, rowMenu);
+                Assert.StartsWith(Language.Dlg_PartExchangner_colFilename + "  |  " + Language.Dlg_PartExchangner_colAction, header);
+                Assert.EndsWith(Language.Dlg_PartExchangner_colActionIndex, header);
+                Assert.EndsWith(ExchangeAction.SaveAsGenerateNumber.ToString(), plateRow);
             }
         }
 
@@ -117,6 +154,24 @@ namespace TalteVan.Tests
                 Assert.Null(exchanger.SwxAssembly);
                 Assert.False(string.IsNullOrEmpty(message));
             }
+        }
+
+        /// <summary>Runs the exchange dialog and hands it, once shown, to onShown, which closes it.</summary>
+        private static EpdmPartExchanger RunExchange(Action<Form> onShown)
+        {
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is PartExchangeDialog);
+                if (dialog == null) return;
+                timer.Stop();
+                onShown(dialog);
+            };
+            timer.Start();
+            var exchanger = new EpdmPartExchanger(MacroSheetMain.GetInstance().Settings);
+            exchanger.RunExchangeDialog();
+            timer.Dispose();
+            return exchanger;
         }
 
         private static System.Collections.Generic.IEnumerable<Node> Flatten(System.Collections.Generic.IEnumerable<Node> nodes)

@@ -46,6 +46,11 @@ namespace TalteVan.Tests
                 }
                 Assert.Equal(saved, settings.GlobalSettings.EpdmVaultName);
                 Assert.Equal("en", settings.LocalSettings.Language);
+
+                // Save with no local value changed keeps the local settings.
+                using (var editor = new SettingsEditor())
+                    Click(editor, "btnSaveSettings_Click");
+                Assert.Equal("en", new AppConfig().LocalSettings.Language);
             }
         }
 

@@ -205,8 +205,9 @@ namespace TalteVan.Configuration
 
         public void Save()
         {
+            // Full writes every setting: a save with none changed would write an empty file.
             if (_config != null)
-                _config.Save();
+                _config.Save(ConfigurationSaveMode.Full);
         }
     }
 }

@@ -76,7 +76,8 @@ namespace TalteVan.MacroSheet
 
         /// <summary>
         /// Shows the splash screen with its Register button for five seconds and waits until it
-        /// has closed, so the host's window is not drawn from two threads at once.
+        /// has closed, so the host's window is not drawn from two threads at once. A serial that
+        /// Register accepted is then kept in the local settings.
         /// </summary>
         internal void ShowSplashScreen()
         {
@@ -86,6 +87,7 @@ namespace TalteVan.MacroSheet
             bool SplashOpen() => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "SolrotiaSplashScreen");
             for (int i = 0; i < 50 && !SplashOpen(); i++) Thread.Sleep(100);
             while (SplashOpen()) Thread.Sleep(100);
+            CheckLicense();
         }
 
         public ModelDoc2 GetActiveModelDoc()
