@@ -10,9 +10,9 @@ using System.Windows.Controls;
 /// Separator which can be placed among menu items.
 /// </summary>
 internal class MenuSeparatorItem : Separator
-  , IMenuItem
+  , CheckableItem
 {
-  object IMenuItem.Icon
+  object CheckableItem.Icon
   {
     get
     {
@@ -25,7 +25,7 @@ internal class MenuSeparatorItem : Separator
     }
   }
 
-  bool IMenuItem.IsChecked
+  bool CheckableItem.IsChecked
   {
     get
     {
@@ -37,7 +37,7 @@ internal class MenuSeparatorItem : Separator
     }
   }
 
-  bool IMenuItem.IsEnabled
+  bool CheckableItem.IsEnabled
   {
     get
     {
@@ -50,7 +50,7 @@ internal class MenuSeparatorItem : Separator
     }
   }
 
-  bool IMenuItem.IsVisible
+  bool CheckableItem.IsVisible
   {
     get
     {
@@ -62,12 +62,12 @@ internal class MenuSeparatorItem : Separator
   /// Visibility is read and written only through SpreadsheetWpfConverter, so both directions stay in step.
   /// </summary>
   [SpecialName]
-  void IMenuItem.SetIsVisible( bool value )
+  void CheckableItem.Hidden( bool hidden )
   {
-    SpreadsheetWpfConverter.SetVisible( this, value );
+    SpreadsheetWpfConverter.SetVisible( this, !hidden );
   }
 
-  string IMenuItem.Name
+  string CheckableItem.Name
   {
     get
     {
@@ -79,7 +79,7 @@ internal class MenuSeparatorItem : Separator
     }
   }
 
-  object IMenuItem.Tag
+  object CheckableItem.Tag
   {
     get
     {
@@ -91,7 +91,7 @@ internal class MenuSeparatorItem : Separator
     }
   }
 
-  string IMenuItem.Text
+  string CheckableItem.Text
   {
     get
     {
@@ -106,7 +106,7 @@ internal class MenuSeparatorItem : Separator
   /// <summary>
   /// A separator has no children; any items passed are ignored.
   /// </summary>
-  void IMenuItem.SetItems( IMenuItem[] items )
+  void CheckableItem.AddSubItems( CheckableItem[] items )
   {
   }
 } // End of MenuSeparatorItem

@@ -667,11 +667,6 @@ internal partial class SpreadsheetWpfConverter : ColorIndexes
 			System.Windows.SystemColors.WindowColor.B == 0;
 	}
 
-	internal static bool IsVisible(System.Windows.UIElement uiElement)
-	{
-		return uiElement.Visibility == System.Windows.Visibility.Visible;
-	}
-
 	internal static void SetLinePoints(System.Windows.Shapes.Line line, double x1, double y1, double x2, double y2)
 	{
 		// Avoid unnecessary attribute calls as an occasional optimization.

@@ -41,8 +41,8 @@ internal partial class MessageDialog : Window
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
 		base.OnKeyDown(e);
-		Key r = e.Key;
-		if (r == Key.Escape)
+		System.Windows.Input.Key r = e.Key;
+		if (r == System.Windows.Input.Key.Escape)
 		{
 			// Escape closes with Cancel even when no Cancel button is visible, such as with OK or
 			// YesNo.

@@ -3,7 +3,7 @@ namespace SpreadsheetGear.Windows.Controls
 	using System.Windows;
 	using SpreadsheetGear.Shapes;
 
-	public class UIManager : IShapeControlFactory
+	public class UIManager : IShapeFormatter
 	{
 		ShapeControlRegistry _uiManager;
 
@@ -23,7 +23,7 @@ namespace SpreadsheetGear.Windows.Controls
 			}
 		}
 
-		object IShapeControlFactory.CreateControl(IShape shape)
+		object IShapeFormatter.FormatShape(IShape shape)
 		{
 			return CreateCustomControl(shape);
 		}
