@@ -1380,88 +1380,26 @@ internal partial class Calculation2
 	#endregion
 
 	#region the engine's range operations (rows EvalDepth..RecursionLevel of the state)
-	/// <summary>
-	/// The values of the rows into the state's result, each as a formula reads a value: numbers,
-	/// truth values (1 and 0 in a numbers-only result), errors recorded; text and empty rows add
-	/// nothing (0 in a numbers-only result for text). calculate calculates dirty formulas first.
-	/// </summary>
-	private void WriteValues(ref CalculationEngine.EvalState state, bool calculate)
-	{
-		int last = state.RecursionLevel;
-		Cursor2 cursor;
-		for (int count = this.BeginRun(out cursor, state.EvalDepth, last); count != 0; count = this.ContinueRun(ref cursor, last))
-		{
-			for (int i = 0; i < count; i++)
-			{
-				switch (cursor.Kind)
-				{
-				case BlockKind.Number:
-					state.ReturnNumber(this.doubles.values[cursor.Offset + i]);
-					break;
-				case BlockKind.Shared:
-					if (state.FormulaResult.IsNumericOnly())
-					{
-						state.ReturnZero();
-					}
-					break;
-				case BlockKind.Code:
-					int code = this.ints.values[cursor.Offset + i];
-					if (IsBooleanCode(code))
-					{
-						if (state.FormulaResult.IsNumericOnly())
-						{
-							state.ReturnNumber(code);
-						}
-						else
-						{
-							state.ReturnBoolean(ToBoolean(code));
-						}
-					}
-					else
-					{
-						state.SetError(ToError(code));
-						if (state.FormulaResult.IsNumericOnly())
-						{
-							state.ReturnZero();
-						}
-					}
-					break;
-				case BlockKind.Cell:
-					if (calculate)
-					{
-						this.cells.values[cursor.Offset + i].EnsureCalculated(ref state, this, cursor.Row + i);
-					}
-					this.cells.values[cursor.Offset + i].WriteToCopy(ref state);
-					break;
-				}
-			}
-			cursor.Row += count;
-			if (cursor.Row > last)
-			{
-				break;
-			}
-		}
-	}
-
+	/// <summary>The values of the rows to the function collecting them (EvaluateAndStore of an area).</summary>
 	internal void ᜂ(ref CalculationEngine.EvalState state)
 	{
-		this.WriteValues(ref state, true);
+		this.PushValues(ref state);
 	}
 
 	internal void ᜄ(ref CalculationEngine.EvalState state)
 	{
-		this.WriteValues(ref state, true);
+		this.PushValues(ref state);
 	}
 
-	/// <summary>As ᜄ, with formulas read as they stand (not calculated first).</summary>
+	/// <summary>The numbers of the rows into the state's range accumulator (ApplyRangeResult of an area).</summary>
 	internal void ᜌ(ref CalculationEngine.EvalState state)
 	{
-		this.WriteValues(ref state, false);
+		this.CopyValues(ref state);
 	}
 
 	internal void ᜋ(ref CalculationEngine.EvalState state)
 	{
-		this.WriteValues(ref state, false);
+		this.CopyValues(ref state);
 	}
 
 	/// <summary>The number of blank rows: empty, empty text, or a formula whose result is empty or empty text.</summary>

@@ -116,7 +116,11 @@ class CellEditor : CellEditorBase
 
 	internal override void ResetEditor()
 	{
+		// Keys go back to the view when the focused editor is hidden.
+		bool focused = editorControl.ContainsFocus;
 		editorControl.Reset();
+		if (focused)
+			ParentView.Focus();
 		base.ResetEditor();
 	}
 

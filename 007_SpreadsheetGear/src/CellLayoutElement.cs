@@ -751,4 +751,18 @@ internal class CellLayoutElement : UIElement.RendererBase.SurfaceElement
 		this.rightCells.Render(context);
 		context.EndElement();
 	}
+
+	/// <summary>
+	/// Draws the row's cell text in the order Render lays it out (a renderer that draws at once).
+	/// </summary>
+	internal override void Paint(ShapeRenderer renderer)
+	{
+		foreach (LayoutCell.LayoutCellList cells in new LayoutCell.LayoutCellList[] { this.leftCells, this.centerCells, this.rightCells })
+		{
+			for (int i = 0; i < cells.Count; i++)
+			{
+				cells[i].ApplyAction(renderer, LinePaintMode.Solid);
+			}
+		}
+	}
 }

@@ -45,11 +45,34 @@ internal partial class BondFunctions
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
 			CalculationEngine.EvalState.RangeAccumulator savedFrame = builder.RangeState;
-			builder.RangeState.Reset();
+			Expression owner = this.BeginSum(ref builder);
 			Operand.ApplyRangeResult(ref builder);
 			double result = builder.RangeState.GetSum(ref builder);
 			builder.RangeState = savedFrame;
+			builder.FormulaResult.Owner = owner;
 			return result;
+		}
+
+		/// <summary>
+		/// Starts the total: values the argument hands over as a value (an operator's or a
+		/// function's result) come to this node (PushNumber); returns the owner to restore.
+		/// </summary>
+		private Expression BeginSum(ref CalculationEngine.EvalState builder)
+		{
+			Expression owner = builder.FormulaResult.Owner;
+			builder.FormulaResult.Owner = this;
+			builder.RangeState.Reset();
+			return owner;
+		}
+
+		internal override void PushNumber(ref CalculationEngine.EvalState builder, double value)
+		{
+			builder.RangeState.Add(value);
+		}
+
+		internal override void PushBoolean(ref CalculationEngine.EvalState builder, bool value)
+		{
+			builder.RangeState.Add(value ? 1.0 : 0.0);
 		}
 
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
@@ -60,10 +83,11 @@ internal partial class BondFunctions
 			{
 				CalculationEngine.EvalState.RangeAccumulator savedFrame = builder.RangeState;
 				Operand range = builder.GetCurrentFrame();
-				builder.RangeState.Reset();
+				Expression owner = this.BeginSum(ref builder);
 				range.StoreResult(ref builder);
 				((NumericResult)range).SetNumber(builder.RangeState.GetSum(ref builder));
 				builder.RangeState = savedFrame;
+				builder.FormulaResult.Owner = owner;
 			}
 		}
 

@@ -103,7 +103,9 @@ internal enum ElementKind
     UnsupportedBackground = 21,
     Page = 22,
     DataLabel = 23,
-    Arrow = 24,
+    // The header corner (PageLayout's (ElementKind)24).
+    HeaderCorner = 24,
+    Arrow = 56,
     Picture = 25,
     Line = 26,
     Polygon = 27,

@@ -678,10 +678,14 @@ internal class EditSession
     internal ChangeState GetChangeState() { return changeState; }
 
     /// <summary>
-    /// The text measurer is made on first use and kept for the session.
+    /// The active worksheet's text measurer (its workbook, zoom and formula display); with no
+    /// worksheet shown, a plain measurer made on first use and kept for the session.
     /// </summary>
     internal TextMetrics GetTextMetrics()
     {
+        Worksheet2 sheet = window.ActiveWorksheet as Worksheet2;
+        if (sheet != null)
+            return sheet.GetMetrics();
         if (textMetrics == null)
             textMetrics = new GdiPainter();
         return textMetrics;

@@ -14,6 +14,7 @@ internal partial class EvaluationContext
     {
         private readonly EvaluationContext owner;
         private BondFunctions.ResolvedRef self;
+        private BondFunctions.ResolvedRef addIn;
         private readonly Dictionary<string, BondFunctions.ResolvedRef> books = new Dictionary<string, BondFunctions.ResolvedRef>(StringComparer.OrdinalIgnoreCase);
 
         internal ReferencedBooks(EvaluationContext owner)
@@ -27,6 +28,14 @@ internal partial class EvaluationContext
             if (self == null)
                 self = new BondFunctions.ResolvedRef(owner, owner, null);
             return self;
+        }
+
+        /// <summary>The reference to the add-in functions (it names no book): the names of functions the engine lacks.</summary>
+        internal BondFunctions.ResolvedRef AddIn()
+        {
+            if (addIn == null)
+                addIn = new BondFunctions.ResolvedRef(owner, null, string.Empty);
+            return addIn;
         }
 
         /// <summary>The reference to the book of that name (made at its first use), open or not.</summary>
@@ -87,10 +96,10 @@ internal partial class EvaluationContext
         return ᜢ();
     }
 
-    /// <summary>The reference of the workbook to itself.</summary>
-    internal BondFunctions.ResolvedRef ᜂ(bool wholeSheet)
+    /// <summary>The reference of the workbook to itself, or with addIn to the add-in functions.</summary>
+    internal BondFunctions.ResolvedRef ᜂ(bool addIn)
     {
-        return ᜢ().Self();
+        return addIn ? ᜢ().AddIn() : ᜢ().Self();
     }
 
     /// <summary>The reference to the book a formula names.</summary>

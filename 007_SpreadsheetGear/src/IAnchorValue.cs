@@ -149,9 +149,12 @@ internal abstract class IAnchorValue : IDisposable
 		handler();
 	}
 
+	/// <summary>
+	/// As ReadRoot, calling the handler for each child element of the root.
+	/// </summary>
 	internal void ᜀ(string localName, string ns, ActionHandler handler)
 	{
-		ReadRoot(localName, ns, handler);
+		ReadRoot(localName, ns, delegate { ReadChildren(handler); });
 	}
 
 	/// <summary>
@@ -482,7 +485,7 @@ internal abstract class IAnchorValue : IDisposable
 	}
 
 	/// <summary>
-	/// Reads past the end tag of the element whose text was read.
+	/// Moves to the end tag of the element whose text was read.
 	/// </summary>
 	internal void ReadEndElement()
 	{
@@ -490,7 +493,6 @@ internal abstract class IAnchorValue : IDisposable
 		{
 			reader.Read();
 		}
-		reader.Read();
 	}
 
 	#endregion

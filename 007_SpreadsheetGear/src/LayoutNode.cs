@@ -275,6 +275,10 @@ internal class LayoutNode : ObjectBase
 		grandparent.Upper.SetFlag(A_0);
 		grandparent.Lower.SetFlag(A_0);
 		grandparent.Primary.SetFlag(A_0);
+		if (grandparent is CalculationEngine)
+		{
+			((CalculationEngine)grandparent).MarkFormulasDirty();
+		}
 	}
 
 	/// <summary>

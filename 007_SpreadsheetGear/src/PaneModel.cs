@@ -308,10 +308,42 @@ internal class PaneModel : IShapeHost
 	/// </summary>
 	internal void PaintGridlines(ShapeRenderer renderer)
 	{
+		this.PaintFills(renderer);
 		borders.Paint(renderer);
 		cells.Paint(renderer);
 		headers.ApplyProperties(renderer);
 		outline.Paint(renderer);
+	}
+
+	/// <summary>
+	/// Fills the cells in view under their borders and text: the pattern in its colour over the
+	/// fill colour, a conditional format's fill where one holds.
+	/// </summary>
+	private void PaintFills(ShapeRenderer renderer)
+	{
+		Worksheet2 sheet = this.GetSheet();
+		ListMetrics.Bounds2 rows = layout.Rows();
+		ListMetrics.Bounds2 columns = layout.Columns();
+		for (int i = 0; i < rows.Count(); i++)
+		{
+			ListMetrics row = rows.ItemAt(i);
+			for (int j = 0; j < columns.Count(); j++)
+			{
+				ListMetrics column = columns.ItemAt(j);
+				IInterior interior = sheet.Cells[row.Index(), column.Index()].Interior;
+				Pattern pattern = interior.Pattern;
+				SpreadsheetGear.Color color = ColorIndexes.GetInteriorColor(interior);
+				SpreadsheetGear.Color patternColor = ColorIndexes.GetPatternColor(interior);
+				bool found = false;
+				sheet.GetInterior(row.Index(), column.Index(), ref pattern, ref color, ref patternColor, ref found);
+				if (pattern == Pattern.None)
+				{
+					continue;
+				}
+				ChartItem brush = pattern == Pattern.Solid ? renderer.CreateSolidBrush(color) : renderer.CreateRadialBrush(ColorIndexes.ToFillPattern(pattern), patternColor, color);
+				renderer.FillBounds(brush, new CellBounds(column.Position(), row.Position(), column.Size(), row.Size()));
+			}
+		}
 	}
 
 	void IShapeHost.Attach(ViewOptions options)

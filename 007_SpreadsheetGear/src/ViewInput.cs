@@ -48,6 +48,10 @@ internal enum Key
     LeftShift = 160,
     RightShift = 161,
     ProcessKey = 229,
+    // The other Keys names of the same codes (Enum.GetName may give either).
+    Return = Enter,
+    Prior = PageUp,
+    Next = PageDown,
 }
 
 /// <summary>

@@ -92,7 +92,7 @@ internal partial class BondFunctions
 			return 1d;
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			// Only a match pushes a value (1). A non-match pushes nothing, so what lands in
 			// RangeState counts the matches.
@@ -285,7 +285,7 @@ internal partial class BondFunctions
 			return state.SafeLn(gmn.GetDouble(ref state));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(state.SafeLn(gmn.GetDouble(ref state)));
 		}
@@ -327,7 +327,7 @@ internal partial class BondFunctions
 			return state.SafeLog10(gmk[0].GetDouble(ref state));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(ᜍ() == 1 ? state.SafeLog10(gmk[0].GetDouble(ref state)) : state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state)));
 		}
@@ -367,7 +367,7 @@ internal partial class BondFunctions
 			return state.SafeLog10(Operand.GetDouble(ref state));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(state.SafeLog10(Operand.GetDouble(ref state)));
 		}
@@ -404,7 +404,7 @@ internal partial class BondFunctions
 			return ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), Third.GetDouble(ref state));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
@@ -472,7 +472,7 @@ internal partial class BondFunctions
 			return ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
@@ -766,7 +766,7 @@ internal partial class BondFunctions
 			return ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state)));
 		}
@@ -861,7 +861,7 @@ internal partial class BondFunctions
 			return ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state)));
 		}
@@ -924,7 +924,7 @@ internal partial class BondFunctions
 			return ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state)));
 		}
@@ -979,7 +979,7 @@ internal partial class BondFunctions
 			return state.CheckNumber(BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
@@ -1019,7 +1019,7 @@ internal partial class BondFunctions
 			return state.CheckNumber(BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}
 
-		internal override void EvaluateAndStore(ref CalculationEngine.EvalState state)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
 		{
 			state.RangeState.Push(BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}

@@ -215,8 +215,14 @@ internal partial class BondFunctions
 		}
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			// Uses the array result found for the current state. If none is found, the operand
-			// becomes #N/A.
+			// The reference and array kinds pass the whole array, as an area passes its
+			// reference. The value kind uses the array result found for the current state. If
+			// none is found, the operand becomes #N/A.
+			if (GetNodeKind() != Criteria.CriteriaOperator.ArrayV)
+			{
+				operand.AssignArray(array);
+				return;
+			}
 			NumericResult result = state.FindArrayResult(array);
 			if (result != null)
 			{
@@ -227,9 +233,9 @@ internal partial class BondFunctions
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			// The ArrayRef kind passes the whole array. Other kinds take the found result as
-			// above.
-			if (GetNodeKind() == Criteria.CriteriaOperator.ArrayRef)
+			// The reference and array kinds pass the whole array. The value kind takes the found
+			// result as above.
+			if (GetNodeKind() != Criteria.CriteriaOperator.ArrayV)
 			{
 				operand.AssignArray(array);
 				return;

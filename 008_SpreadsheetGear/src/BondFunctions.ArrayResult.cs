@@ -125,16 +125,12 @@ internal partial class BondFunctions
 			return hash;
 		}
 
-		/// <summary>The numbers of the array for a running total (the evaluation's RangeState).</summary>
+		/// <summary>The values of the array for the function whose arguments are being folded (as an operand holding it).</summary>
 		internal void Push(ref CalculationEngine.EvalState state)
 		{
-			for (int i = 0; i < this.items.Length; i++)
-			{
-				if (this.items[i].IsNumber())
-				{
-					state.RangeState.Push(this.items[i].els);
-				}
-			}
+			Operand operand = new Operand();
+			operand.AssignArray(this);
+			operand.PushValue(ref state);
 		}
 
 		internal void Store(ref CalculationEngine.EvalState state)

@@ -44,9 +44,10 @@ internal partial class BondFunctions
 			return position < this.ᜍ() && !this.epd[position].gld();
 		}
 
+		/// <summary>Each argument into a frame of its own, spread over array arguments, then EvaluateAt.</summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			this.PrepareOperand(ref state, result);
+			this.ApplyArgumentArray(ref state, result, this.epd);
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)

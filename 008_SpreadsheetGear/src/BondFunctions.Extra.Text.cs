@@ -402,6 +402,7 @@ internal partial class BondFunctions
 			Operand piece = state.GetCurrentFrame();
 			for (int i = 0; i < this.epd.Length && !state.HasError(); i++)
 			{
+				piece.Text.SetLength(0);
 				this.epd[i].EvaluateReference(ref state, ref piece.Text);
 				result.Text.Append(ref piece.Text);
 			}

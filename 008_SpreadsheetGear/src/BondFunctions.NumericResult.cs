@@ -296,9 +296,12 @@ internal partial class BondFunctions
 			this.elt.Clear();
 		}
 
+		/// <summary>
+		/// A popped frame keeps its value: callers read it after the pop (LEN's length, the text
+		/// functions' scratch); PushFrame resets the frame when it is taken again.
+		/// </summary>
 		internal void Release()
 		{
-			this.Reset();
 		}
 
 		internal void SetZero()

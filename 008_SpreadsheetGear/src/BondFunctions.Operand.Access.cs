@@ -12,6 +12,7 @@ internal partial class BondFunctions
 		/// <summary>The range a reference to one area of a sheet stands for; null for anything else.</summary>
 		internal IRange ToRange()
 		{
+			this.ResolveSheet();
 			Worksheet2 target = this.sheet as Worksheet2;
 			if (target == null || !this.IsReference() || this.GetAreaCount() > 1)
 			{
@@ -27,6 +28,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal object ToValue(ref CalculationEngine.EvalState state)
 		{
+			this.ResolveSheet();
 			if (this.IsScalar() || (this.IsReference() && this.erw == this.erx && this.ers == this.ert))
 			{
 				NumericResult value = new NumericResult();
@@ -47,6 +49,19 @@ internal partial class BondFunctions
 				}
 			}
 			return values;
+		}
+
+		/// <summary>A 3-D reference through one sheet (Sheet1!A1) becomes a reference to that sheet.</summary>
+		private void ResolveSheet()
+		{
+			if (this.HasExternalReference() && this.source != null)
+			{
+				ResolvedRef.ResolvedRefPart part = this.source.GetFirstCellRef();
+				if (part != null && object.ReferenceEquals(part, this.source.GetLastCellRef()) && part.GetCellRef() != null)
+				{
+					this.SetReference(part.GetCellRef(), this.erw, this.ers, this.erx, this.ert);
+				}
+			}
 		}
 
 		private static object ToObject(NumericResult value)

@@ -1491,11 +1491,14 @@ internal partial class BondFunctions
 			return HashUtil.CombineTwo((int)this.GetNodeKind(), this.area.GetBaseHashCode());
 		}
 
-		/// <summary>The book and sheet part, then the name; nothing more when the first part could not be written.</summary>
+		/// <summary>
+		/// The book and sheet part (none for an add-in function's name), then the name; nothing
+		/// more when the first part could not be written.
+		/// </summary>
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
 			Expression.AppendPrefix(parent, ref text);
-			if (this.area.TryWriteTo(ref state, ref text))
+			if (this.area.GetRange().ᜉ() || this.area.TryWriteTo(ref state, ref text))
 			{
 				CharBuffer nameText = this.NameText();
 				text.Append(ref nameText);
@@ -1566,8 +1569,9 @@ internal partial class BondFunctions
 	#endregion
 
 	/// <summary>
-	/// The formula of a cell whose result is a reference (=A1:A3, =IF(x,A1,B1)): the cell takes
-	/// the value where the reference meets the cell's row or column.
+	/// A formula whose result is a reference (=A1:A3, =IF(x,A1,B1)): evaluated, it stays a
+	/// reference (EvaluateRange, names, chart series read it so); a cell storing it takes the value
+	/// where the reference meets the cell's row or column (Operand.StoreValue).
 	/// </summary>
 	internal sealed class ImplicitIntersectionNode : UnaryNode
 	{
@@ -1579,7 +1583,6 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			this.inner.PrepareOperand(ref state, operand);
-			operand.Dereference(ref state);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)

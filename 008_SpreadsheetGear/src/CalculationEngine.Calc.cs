@@ -192,6 +192,31 @@ internal sealed partial class CalculationEngine : CalcBase
 	internal void ddn()
 	{
 		this.Deactivate();
+		this.MarkFormulasDirty();
+	}
+
+	/// <summary>Whether a formula cell was calculated since all were marked dirty (at first: loaded cells hold results).</summary>
+	internal bool calculatedSinceMark = true;
+
+	/// <summary>
+	/// A cell changed: every formula cell of the set is calculated again when it is next read, so
+	/// each dependant of the cell, on any sheet or book, gets the new value.
+	/// </summary>
+	internal void MarkFormulasDirty()
+	{
+		if (!this.calculatedSinceMark)
+		{
+			return;
+		}
+		this.calculatedSinceMark = false;
+		Calculation2.CellNode[] blocks = this.Book.GetCellBlocks();
+		for (int i = 1; i < blocks.Length; i++)
+		{
+			if (blocks[i].Owner != null)
+			{
+				blocks[i].Owner.MarkDirty(blocks[i].First, blocks[i].Last);
+			}
+		}
 	}
 
 	/// <summary>The formulas that read other nodes and the volatile ones are calculated again (F9).</summary>

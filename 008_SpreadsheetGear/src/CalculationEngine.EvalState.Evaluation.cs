@@ -144,6 +144,7 @@ internal sealed partial class CalculationEngine : CalcBase
 				return;
 			}
 			EvalState saved = this;
+			this.Engine.calculatedSinceMark = true;
 			column.cells.values[offset].BeginEvaluate();
 			try
 			{

@@ -192,9 +192,10 @@ internal sealed partial class CalculationEngine : CalcBase
 		}
 
 		/// <summary>A constant pushed as the range result (PI() in a sum).</summary>
+		/// <summary>A number for the function whose arguments are being folded (EvaluateAndStore).</summary>
 		internal void ᜎ(double value)
 		{
-			this.RangeState.Add(value);
+			this.FormulaResult.CurrentFunction.PushNumber(ref this, value);
 		}
 
 		/// <summary>A writer works on the book: no cell is being calculated while it runs.</summary>

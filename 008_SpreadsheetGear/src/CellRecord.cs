@@ -485,11 +485,11 @@ internal sealed class CellRecord
 	}
 
 	/// <summary>
-	/// The position of this format's style among the workbook's styles, 0 for Normal.
+	/// The position of this format among the cell formats a file is written with (its s index).
 	/// </summary>
 	internal int GetStyleId()
 	{
-		return style == null ? 0 : style.Index();
+		return GetXfId();
 	}
 
 	internal int ede()

@@ -164,8 +164,9 @@ internal static class DoubleMath
 	}
 
 	/// <summary>
-	/// Scientific notation: value becomes its mantissa in [1, 10) (keeping its sign) and the
-	/// decimal exponent is returned. exponentBits is ᜇ of the value and must not be 0.
+	/// The decimal exponent of value (value = mantissa in [1, 10) times 10^exponent); value stays
+	/// as it is (the number format scales it by the digits it shows). exponentBits is ᜇ of the
+	/// value and must not be 0.
 	/// </summary>
 	internal static int ᜀ(uint exponentBits, ref double value)
 	{
@@ -183,7 +184,6 @@ internal static class DoubleMath
 			mantissa *= 10.0;
 			exponent--;
 		}
-		value = value < 0.0 ? -mantissa : mantissa;
 		return exponent;
 	}
 

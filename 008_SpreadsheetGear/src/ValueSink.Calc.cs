@@ -99,9 +99,14 @@ internal partial class Worksheet2
 			this.kindFlag = (byte)flags;
 		}
 
-		/// <summary>Stores a calculated number; NaN and infinities are stored as #NUM!.</summary>
+		/// <summary>Stores a calculated number, or the error pending in state; NaN and infinities are stored as #NUM!.</summary>
 		internal void SetNumber(ref CalculationEngine.EvalState state, double value)
 		{
+			if (state.HasError())
+			{
+				state.ᜃ(ref this);
+				return;
+			}
 			if (double.IsNaN(value) || double.IsInfinity(value))
 			{
 				this.SetError(state.Book, ValueError.Num);

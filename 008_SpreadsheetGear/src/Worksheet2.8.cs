@@ -26,7 +26,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         s.Owner = this;
         s.Reader = tr;
         sheetType = SpreadsheetGear.SheetType.Chart;
-        s.Reader.ReadRoot("chartsheet", Binding.ᜡ, new ActionHandler(s.Parse));
+        s.Reader.ᜀ("chartsheet", Binding.ᜡ, new ActionHandler(s.Parse));
     }
 
     internal void WriteChartsheet(PartWriter tw) {
@@ -56,7 +56,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
         isDirty = u;
         isDrawingUpdating = true;
-        s.Reader.ReadRoot("worksheet", Binding.ᜡ, new ActionHandler(s.Parse));
+        s.Reader.ᜀ("worksheet", Binding.ᜡ, new ActionHandler(s.Parse));
         isDrawingUpdating = false;
     }
 

@@ -457,6 +457,9 @@ internal class GraphicsContext : ShapeRenderer
 			break;
 		}
 		case ElementKind.CellText:
+		case ElementKind.Title:
+		case ElementKind.ᜍ:
+		case ElementKind.HeaderCorner:
 		case ElementKind.ChartTitle:
 		case ElementKind.DataLabel:
 		case ElementKind.AxisTitle:

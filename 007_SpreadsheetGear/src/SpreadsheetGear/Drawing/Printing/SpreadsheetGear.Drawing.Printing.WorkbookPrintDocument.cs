@@ -266,7 +266,10 @@ namespace SpreadsheetGear.Drawing.Printing
 			double dpiY = Graphics.OriginY();
 			double scaleX = dpiX / 100.0;
 			double scaleY = dpiY / 100.0;
-			Rectangle rectangle = _pageSettings.Bounds;
+			// The whole sheet of paper (what Bounds gives on .NET; Mono's Bounds leaves the printer
+			// settings' margins out, which the page setup's margins would then be added to).
+			System.Drawing.Printing.PaperSize paper = _pageSettings.PaperSize;
+			Rectangle rectangle = _pageSettings.Landscape ? new Rectangle(0, 0, paper.Height, paper.Width) : new Rectangle(0, 0, paper.Width, paper.Height);
 			bounds = new CellBounds((int)Math.Round(rectangle.X * scaleX), (int)Math.Round(rectangle.Y * scaleY), (int)Math.Round(rectangle.Width * scaleX), (int)Math.Round(rectangle.Height * scaleY));
 			hardMarginX = (int)Math.Round(_pageSettings.HardMarginX * scaleX);
 			hardMarginY = (int)Math.Round(_pageSettings.HardMarginY * scaleY);

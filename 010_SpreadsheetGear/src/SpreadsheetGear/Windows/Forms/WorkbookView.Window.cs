@@ -211,7 +211,7 @@ namespace SpreadsheetGear.Windows.Forms
 		void global::IWorkbookWindow.InvalidateBounds(CellBounds bounds, ViewUpdate update, UpdateFlags flags)
 		{
 			if (_session != null)
-				_session.Update(flags);
+				Invalidate(true);
 			else
 				RefreshView();
 		}

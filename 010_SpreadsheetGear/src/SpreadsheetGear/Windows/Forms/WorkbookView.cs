@@ -1003,8 +1003,8 @@ namespace SpreadsheetGear.Windows.Forms
 				model = new WorksheetWindow(_session);
 				model.SetScrollHandler(new WorksheetScroller(_editorHost));
 				_session.PanTracker = model;
-				LayoutGrid();
 				model.RestoreViewState(_sheetWindows, new CellBounds(_session.GetLeft(), _session.GetTop(), _session.GetTotalWidth(), _session.GetBottom() - _session.GetTop()));
+				LayoutGrid();
 			}
 			finally
 			{

@@ -1,0 +1,274 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using SpreadsheetGear;
+using SpreadsheetGear.Windows.Forms;
+using Xunit;
+
+namespace Spreadsheet.Tests
+{
+    // Issue 18: the dialogs, opened from where the view opens them (the workbook set's UI manager,
+    // PanelContext, as the view's keys, menus and the designer do), driven through their controls,
+    // with the effect checked on the workbook. The dialogs show their messages through an error
+    // provider beside the control at fault; the tests read it there.
+    public class DialogTests : IClassFixture<LicensedComponent>
+    {
+        private static Form Show(IWorkbook book, out WorkbookView view)
+        {
+            Form form = new Form();
+            form.ClientSize = new Size(640, 400);
+            view = new WorkbookView();
+            view.Dock = DockStyle.Fill;
+            form.Controls.Add(view);
+            view.ActiveWorkbook = book;
+            form.CreateControl();
+            return form;
+        }
+
+        private static Form Open(WorkbookView view, string name)
+        {
+            Form dialog = (Form)PanelContext.GetUIManager(view.ActiveWorkbookSet).ShowDialog(view.FindForm(), name);
+            Application.DoEvents();
+            return dialog;
+        }
+
+        private static T Get<T>(object owner, string field)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (info != null)
+                    return (T)info.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, field);
+        }
+
+        private static void Click(Form dialog, string button)
+        {
+            Get<Button>(dialog, button).PerformClick();
+            Application.DoEvents();
+        }
+
+        private static string Message(Form dialog, string control)
+        {
+            return ((DialogFormBase)dialog).GetErrorProvider().GetError(Get<Control>(dialog, control));
+        }
+
+        [Fact]
+        public void GoalSeekChangesTheInputCellSoTheFormulaMeetsTheTarget()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = 1.0;
+            sheet.Cells["B1"].Formula = "=A1*A1+3";
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            using (Form dialog = Open(view, "GoalSeekDialog"))
+            {
+                Get<TextBox>(dialog, "textBoxTargetCell").Text = "B1";
+                Get<TextBox>(dialog, "textBoxTargetValue").Text = "19";
+                Get<TextBox>(dialog, "textBoxChangingCell").Text = "A1";
+                Click(dialog, "buttonStartStop");
+                for (int i = 0; i < 100 && Get<Label>(dialog, "labelStatus").Text == "Seeking..."; i++)
+                    Application.DoEvents();
+                Assert.Equal("Target value achieved.", Get<Label>(dialog, "labelStatus").Text);
+                Assert.Equal(19.0, (double)sheet.Cells["B1"].Value, 2);
+                Assert.Equal(4.0, Math.Abs((double)sheet.Cells["A1"].Value), 2);
+            }
+        }
+
+        [Fact]
+        public void GoalSeekOnACellWithoutAFormulaSaysSo()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = 1.0;
+            sheet.Cells["B1"].Value = 5.0;
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            using (Form dialog = Open(view, "GoalSeekDialog"))
+            {
+                Get<TextBox>(dialog, "textBoxTargetCell").Text = "B1";
+                Get<TextBox>(dialog, "textBoxTargetValue").Text = "19";
+                Get<TextBox>(dialog, "textBoxChangingCell").Text = "A1";
+                Click(dialog, "buttonStartStop");
+                Assert.Equal("Requires a single cell containing a formula which results in a number.", Message(dialog, "textBoxTargetCell"));
+                Assert.Equal(1.0, sheet.Cells["A1"].Value);
+            }
+        }
+
+        [Fact]
+        public void ReplaceAllChangesTheMatchingCells()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = "red apple";
+            sheet.Cells["A2"].Value = "green pear";
+            sheet.Cells["B3"].Value = "Red wine";
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            using (Form dialog = Open(view, "FindReplaceDialog"))
+            {
+                ((IDialogManagerFind)dialog).ReplaceDialog();
+                Get<ComboBox>(dialog, "comboBoxFind").Text = "red";
+                Get<ComboBox>(dialog, "comboBoxReplace").Text = "blue";
+                Click(dialog, "buttonReplaceAll");
+                Assert.Equal("blue apple", sheet.Cells["A1"].Value);
+                Assert.Equal("green pear", sheet.Cells["A2"].Value);
+                Assert.Equal("blue wine", sheet.Cells["B3"].Value);
+            }
+        }
+
+        [Fact]
+        public void FindWithAnEmptyTextSaysNothingWasFound()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            book.Worksheets[0].Cells["A1"].Value = "x";
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            using (Form dialog = Open(view, "FindReplaceDialog"))
+            {
+                ((IDialogManagerFind)dialog).FindDialog();
+                Get<ComboBox>(dialog, "comboBoxFind").Text = "";
+                Click(dialog, "buttonFindNext");
+                Assert.Equal("No match was found.", Message(dialog, "comboBoxFind"));
+                Assert.Equal("$A$1", view.ActiveCell.Address);
+            }
+        }
+
+        [Fact]
+        public void PasteSpecialPastesValuesOnly()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = 2.0;
+            sheet.Cells["B1"].Formula = "=A1*10";
+            sheet.Cells["B1"].NumberFormat = "0.00";
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            {
+                sheet.Cells["B1"].Select();
+                view.Copy();
+                sheet.Cells["D1"].Select();
+                using (Form dialog = Open(view, "PasteSpecialDialog"))
+                {
+                    Get<RadioButton>(dialog, "radioButtonPasteValues").Checked = true;
+                    Click(dialog, "buttonPaste");
+                }
+                Assert.Equal(20.0, sheet.Cells["D1"].Value);
+                Assert.False(sheet.Cells["D1"].HasFormula);
+                Assert.Equal("General", sheet.Cells["D1"].NumberFormat);
+            }
+        }
+
+        [Fact]
+        public void FormatCellsAppliesANumberFormatAndABorder()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["B2"].Value = 1234.5;
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            {
+                sheet.Cells["B2"].Select();
+                using (Form explorer = Open(view, "RangeExplorer"))
+                {
+                    ListBox categories = Get<ListBox>(Page(explorer, "NumberFormat"), "_listBoxCategory");
+                    categories.SelectedIndex = categories.FindStringExact("Number");
+                    ListBox formats = Get<ListBox>(Page(explorer, "NumberFormat"), "_listBoxFormat");
+                    formats.SelectedIndex = formats.FindStringExact("0.00");
+                    Get<BorderStylePicker>(Page(explorer, "Borders"), "borderPickerStyle").SetLineStyle(BorderLineStyle.Thin);
+                }
+                Assert.Equal("0.00", sheet.Cells["B2"].NumberFormat);
+                Assert.Equal("1234.50", sheet.Cells["B2"].Text);
+                Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeTop].LineStyle);
+                Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeRight].LineStyle);
+                Assert.Equal(LineStyle.None, sheet.Cells["C2"].Borders[BordersIndex.EdgeRight].LineStyle);
+            }
+        }
+
+        // Selects the explorer's node of that name, which shows its panel.
+        private static Control Page(Form explorer, string node)
+        {
+            TreeView tree = Get<TreeView>(explorer, "treeViewMain");
+            tree.SelectedNode = tree.Nodes.Find(node, true)[0];
+            Application.DoEvents();
+            return Get<SplitContainer>(explorer, "splitContainerMain").Panel2.Controls[0];
+        }
+
+        [Fact]
+        public void CustomAutoFilterHidesTheRowsThatDoNotMatch()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = "Amount";
+            sheet.Cells["A2"].Value = 5.0;
+            sheet.Cells["A3"].Value = 50.0;
+            sheet.Cells["A4"].Value = 500.0;
+            sheet.Cells["A1:A4"].AutoFilter();
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            {
+                // The filter button over A1, made when the view is drawn, opens the custom filter
+                // from its drop-down menu.
+                form.Show();
+                Application.DoEvents();
+                FilterButton button = Find<FilterButton>(view);
+                button.Context.Refresh();
+                Item(Get<ToolStripDropDown>(button, "_dropDown").Items, "filterGreaterThanMenuItem").PerformClick();
+                Application.DoEvents();
+                Form dialog = (Form)PanelContext.GetUIManager(book.WorkbookSet).GetDialogManager().Find(typeof(RENNOTIA.Windows.Forms.AutoFilterCustomDialog));
+                Get<ComboBox>(dialog, "comboBoxCriteria1").Text = "10";
+                Click(dialog, "buttonOK");
+                Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden });
+            }
+        }
+
+        private static T Find<T>(Control control) where T : Control
+        {
+            if (control is T)
+                return (T)control;
+            foreach (Control child in control.Controls)
+            {
+                T found = Find<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        private static ToolStripItem Item(ToolStripItemCollection items, string name)
+        {
+            foreach (ToolStripItem item in items)
+            {
+                ToolStripMenuItem menu = item as ToolStripMenuItem;
+                ToolStripItem found = item.Name == name ? item : menu != null ? Item(menu.DropDownItems, name) : null;
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void DataSeriesFillsAStepSeries()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = 3.0;
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            {
+                sheet.Cells["A1:A5"].Select();
+                using (Form dialog = Open(view, "DataSeriesDialog"))
+                {
+                    Assert.True(Get<RadioButton>(dialog, "radioButtonFillDown").Checked);
+                    Get<TextBox>(dialog, "textBoxStep").Text = "2.5";
+                    Click(dialog, "buttonFill");
+                }
+                Assert.Equal(new object[] { 3.0, 5.5, 8.0, 10.5, 13.0 },
+                    new object[] { sheet.Cells["A1"].Value, sheet.Cells["A2"].Value, sheet.Cells["A3"].Value, sheet.Cells["A4"].Value, sheet.Cells["A5"].Value });
+            }
+        }
+    }
+}

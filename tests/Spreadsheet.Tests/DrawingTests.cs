@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using SpreadsheetGear;
+using SpreadsheetGear.Drawing.Printing;
+using SpreadsheetGear.Printing;
+using SpreadsheetGear.Shapes;
+using Xunit;
+using Color = System.Drawing.Color;
+using PaperSize = SpreadsheetGear.PaperSize;
+
+namespace Spreadsheet.Tests
+{
+    // Issue 16: shapes added through the API, a range drawn into a bitmap by the component's
+    // Image class, and a sheet printed to a print preview with the pages its page setup gives.
+    public class DrawingTests : IClassFixture<LicensedComponent>
+    {
+        [Fact]
+        public void ShapeAddedThroughTheApiReadsBack()
+        {
+            IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
+            IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 12, 24, 120, 60);
+            shape.TextFrame.Characters.Text = "Total";
+            shape.Fill.ForeColor.RGB = SpreadsheetGear.Color.FromArgb(255, 0, 0);
+
+            Assert.Equal(1, sheet.Shapes.Count);
+            IShape back = sheet.Shapes[0];
+            Assert.Equal(AutoShapeType.Rectangle, back.AutoShapeType);
+            Assert.Equal(ShapeType.AutoShape, back.Type);
+            Assert.Equal(12, back.Left, 3);
+            Assert.Equal(24, back.Top, 3);
+            Assert.Equal(120, back.Width, 3);
+            Assert.Equal(60, back.Height, 3);
+            Assert.Equal("Total", back.TextFrame.Characters.Text);
+            Assert.Equal(SpreadsheetGear.Color.FromArgb(255, 0, 0), back.Fill.ForeColor.RGB);
+        }
+
+        // Pixels of a range drawn from A1: each row and column is its points at 96 per inch,
+        // rounded.
+        private static Rectangle Pixels(IRange cell)
+        {
+            IWorksheetWindowInfo window = cell.Worksheet.WindowInfo;
+            int left = 0, top = 0, width = 0, height = 0;
+            for (int c = 0; c < cell.Column + cell.ColumnCount; c++)
+            {
+                int size = Pixel(window.ColumnToPoints(c + 1) - window.ColumnToPoints(c));
+                if (c < cell.Column)
+                    left += size;
+                else
+                    width += size;
+            }
+            for (int r = 0; r < cell.Row + cell.RowCount; r++)
+            {
+                int size = Pixel(window.RowToPoints(r + 1) - window.RowToPoints(r));
+                if (r < cell.Row)
+                    top += size;
+                else
+                    height += size;
+            }
+            return new Rectangle(left, top, width, height);
+        }
+
+        private static int Pixel(double points)
+        {
+            return (int)Math.Round(points * 96 / 72);
+        }
+
+        private static bool IsDark(Color c)
+        {
+            return c.R + c.G + c.B < 200;
+        }
+
+        [Fact]
+        public void RangeDrawnIntoBitmapShowsTextBorderAndFill()
+        {
+            IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
+            sheet.Cells["A1"].Value = "WWWW";
+            sheet.Cells["B2"].Interior.Color = SpreadsheetGear.Color.FromArgb(0, 0, 255);
+            sheet.Cells["C3"].Borders[BordersIndex.EdgeBottom].LineStyle = LineStyle.Continuous;
+            sheet.Cells["C3"].Borders[BordersIndex.EdgeBottom].Weight = BorderWeight.Thick;
+
+            SpreadsheetGear.Drawing.Image image = new SpreadsheetGear.Drawing.Image(sheet.Cells["A1:D4"]);
+            using (Bitmap bitmap = image.GetBitmap())
+            {
+                bitmap.Save("/tmp/DrawingTests.range.png");
+                IRange all = sheet.Cells["A1:D4"];
+                Assert.Equal(Pixels(all).Width + 1, bitmap.Width);
+                Assert.Equal(Pixels(all).Height + 1, bitmap.Height);
+
+                Rectangle a1 = Pixels(sheet.Cells["A1"]);
+                int dark = 0;
+                for (int x = a1.Left + 1; x < a1.Right - 1; x++)
+                    for (int y = a1.Top + 1; y < a1.Bottom - 1; y++)
+                        if (IsDark(bitmap.GetPixel(x, y)))
+                            dark++;
+                Assert.True(dark > 10, "text of A1 drawn: " + dark);
+
+                Rectangle b2 = Pixels(sheet.Cells["B2"]);
+                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), bitmap.GetPixel(b2.Left + b2.Width / 2, b2.Top + b2.Height / 2).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(b2.Right + 5, b2.Top + b2.Height / 2).ToArgb());
+
+                Rectangle c3 = Pixels(sheet.Cells["C3"]);
+                int middle = c3.Left + c3.Width / 2;
+                Assert.True(IsDark(bitmap.GetPixel(middle, c3.Bottom)), "bottom border of C3");
+                Assert.False(IsDark(bitmap.GetPixel(middle, c3.Top + c3.Height / 2)), "inside C3");
+                Assert.False(IsDark(bitmap.GetPixel(middle, c3.Top)), "no top border on C3");
+            }
+        }
+
+        [Fact]
+        public void ImageOfRangeRefusesAnotherSize()
+        {
+            IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
+            SpreadsheetGear.Drawing.Image image = new SpreadsheetGear.Drawing.Image(sheet.Cells["A1:B2"]);
+            Size size = image.GetSize();
+            using (Bitmap bitmap = new Bitmap(size.Width + 10, size.Height))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+                Assert.Throws<ArgumentOutOfRangeException>(() => image.Draw(graphics, new Rectangle(0, 0, size.Width + 10, size.Height)));
+        }
+
+        // Needs a printer (Mono asks CUPS for one even to preview); see README.
+        private static PreviewPageInfo[] PrintedPages(ISheet sheet)
+        {
+            WorkbookPrintDocument document = new WorkbookPrintDocument(sheet, PrintWhat.Sheet);
+            PreviewPrintController controller = new PreviewPrintController();
+            document.PrintController = controller;
+            document.Print();
+            return controller.GetPreviewPageInfo();
+        }
+
+        [Theory]
+        [InlineData(false, 0, 0)]
+        [InlineData(true, 1, 1)]
+        [InlineData(true, 2, 1)]
+        public void SheetPrintsToThePagesItsPageSetupGives(bool fit, int wide, int tall)
+        {
+            IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
+            // 120 rows by 20 columns: more than one page each way at 100%.
+            sheet.Cells[0, 0, 119, 19].Formula = "=ROW()*100+COLUMN()";
+            IPageSetup setup = sheet.PageSetup;
+            setup.Orientation = PageOrientation.Portrait;
+            setup.PaperSize = PaperSize.Letter;
+            if (fit)
+            {
+                setup.FitToPages = true;
+                setup.FitToPagesWide = wide;
+                setup.FitToPagesTall = tall;
+            }
+            PreviewPageInfo[] printed = PrintedPages(sheet);
+            printed[0].Image.Save("/tmp/DrawingTests.page.png");
+            int pages = printed.Length;
+            if (fit)
+                Assert.Equal(wide * tall, pages);
+            else
+                Assert.True(pages >= 6, "pages: " + pages);
+        }
+    }
+}
