@@ -78,7 +78,11 @@ class CellEditor : CellEditorBase
 
 	internal override void Detach()
 	{
+		// Keys go back to the view when the focused editor is removed.
+		bool focused = editorControl.TextBox.Focused;
 		ParentView.Controls.Remove(editorControl);
+		if (focused)
+			ParentView.Focus();
 
 		base.Detach();
 	}
@@ -116,11 +120,7 @@ class CellEditor : CellEditorBase
 
 	internal override void ResetEditor()
 	{
-		// Keys go back to the view when the focused editor is hidden.
-		bool focused = editorControl.ContainsFocus;
 		editorControl.Reset();
-		if (focused)
-			ParentView.Focus();
 		base.ResetEditor();
 	}
 

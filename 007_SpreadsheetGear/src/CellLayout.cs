@@ -191,6 +191,10 @@ internal class CellLayout
 		for (int row = topRow; row <= limit && y < top + height; row++)
 		{
 			int size = sheet.GetRowHeightPixels(textMetrics, row);
+			if (size > 0 && pane.IsPage() && !rows.IsEmpty() && y + size > top + height)
+			{
+				break;
+			}
 			if (size > 0)
 			{
 				rows.Add(row, y, size);
@@ -203,6 +207,10 @@ internal class CellLayout
 		for (int column = leftColumn; column <= limit && x < left + width; column++)
 		{
 			int size = sheet.GetColumnWidthPixels(textMetrics, column);
+			if (size > 0 && pane.IsPage() && !columns.IsEmpty() && x + size > left + width)
+			{
+				break;
+			}
 			if (size > 0)
 			{
 				columns.Add(column, x, size);

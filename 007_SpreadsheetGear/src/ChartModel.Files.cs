@@ -35,9 +35,8 @@ internal static class ChartFormula
 	/// The formula's tokens after their length (a length of zero for no formula), followed by the
 	/// data of its array constants.
 	/// </summary>
-	internal static void Write(RecordWriter writer, Worksheet2 sheet, string text)
+	internal static void Write(RecordWriter writer, BondFunctions.Expression formula)
 	{
-		BondFunctions.Expression formula = Parse(sheet, text);
 		if (formula == null)
 		{
 			writer.WriteUInt16(0);

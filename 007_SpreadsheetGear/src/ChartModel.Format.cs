@@ -186,12 +186,29 @@ internal partial class CellFormat2 : IChartFormat, IShapeCollection, IScopeAppli
 			EvaluationContext book = this.Book;
 			if (book != null)
 			{
-				index = book.FindSchemeColor(color);
+				index = PaletteIndex(book, color, index);
 			}
 		}
 	}
 
 	#endregion
+
+	/// <summary>
+	/// The colour's index as the chart records give it (icv: the palette's colours from 8), or
+	/// index when the palette lacks the colour.
+	/// </summary>
+	private static int PaletteIndex(EvaluationContext book, SpreadsheetGear.Color color, int index)
+	{
+		SpreadsheetGear.IColors colors = ((SpreadsheetGear.IWorkbook)book).Colors;
+		for (int i = 0; i < colors.Count; i++)
+		{
+			if (colors[i].ToArgb() == color.ToArgb())
+			{
+				return i + 8;
+			}
+		}
+		return index;
+	}
 
 	#region line
 
@@ -343,7 +360,7 @@ internal partial class CellFormat2 : IChartFormat, IShapeCollection, IScopeAppli
 			EvaluationContext book = this.Book;
 			if (book != null)
 			{
-				index = book.FindSchemeColor(color);
+				index = PaletteIndex(book, color, index);
 			}
 			pattern = this.lineVisible ? ToPattern(this.lineDash) : DirectionKind.Value5;
 			weight = ToWeight(this.lineWeight);

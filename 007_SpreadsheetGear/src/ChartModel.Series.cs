@@ -32,6 +32,13 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 	private readonly Dictionary<int, PointView> points;
 	private readonly Dictionary<int, PointView> variedPoints = new Dictionary<int, PointView>();
 
+	/// <summary>
+	/// The formulas of the series parsed as they are set, by their text, and kept: the sheet
+	/// references they hold stay in the workbook's list, which a BIFF file numbers (EXTERNSHEET)
+	/// before the chart's formulas are written with those numbers.
+	/// </summary>
+	private Dictionary<string, BondFunctions.Expression> held = new Dictionary<string, BondFunctions.Expression>();
+
 	internal ChartSeriesView(AxisSettings chart, int index, ChartType type)
 	{
 		this.chart = chart;
@@ -323,7 +330,39 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 
 	private void Changed()
 	{
+		this.HoldFormulas();
 		this.chart.ᜀ(AxisSettings.PartChanged, ChartChangeFlags.ᜁ | ChartChangeFlags.ᜄ);
+	}
+
+	private void HoldFormulas()
+	{
+		Worksheet2 sheet = this.chart.GetWorksheet();
+		Dictionary<string, BondFunctions.Expression> kept = new Dictionary<string, BondFunctions.Expression>();
+		foreach (string text in new string[] { this.name, this.values as string, this.xValues as string, this.bubbleSizes as string })
+		{
+			BondFunctions.Expression formula;
+			if (sheet == null || text == null || text.Length < 2 || text[0] != '=' || kept.ContainsKey(text))
+			{
+				continue;
+			}
+			if (!this.held.TryGetValue(text, out formula))
+			{
+				try
+				{
+					formula = ChartFormula.Parse(sheet, text);
+				}
+				catch (ArgumentException)
+				{
+					// A sheet not read yet: the formula is parsed when it is written.
+					formula = null;
+				}
+			}
+			if (formula != null)
+			{
+				kept[text] = formula;
+			}
+		}
+		this.held = kept;
 	}
 
 	#region ChartSeriesFormat.ISeriesHost
@@ -750,6 +789,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		this.bubbleSizes = Rebind(sheet, this.bubbleSizes, visitor);
 		this.errorBars.Get(ErrorBarDirection.X).Accept(sheet, visitor);
 		this.errorBars.Get(ErrorBarDirection.Y).Accept(sheet, visitor);
+		this.HoldFormulas();
 	}
 
 	internal static object Rebind(Worksheet2 sheet, object source, BondFunctions.NodeVisitor visitor)
@@ -899,7 +939,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		writer.EndElement();
 	}
 
-	private static void WriteFormula(RecordWriter writer, Worksheet2 sheet, int id, string formula, bool text)
+	private void WriteFormula(RecordWriter writer, Worksheet2 sheet, int id, string formula, bool text)
 	{
 		bool hasFormula = formula != null && formula.Length > 1;
 		writer.ᜀ((RecordWriterMode)0x1051);
@@ -909,7 +949,8 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		writer.WriteUInt16(0);
 		if (hasFormula)
 		{
-			ChartFormula.Write(writer, sheet, formula);
+			BondFunctions.Expression parsed;
+			ChartFormula.Write(writer, this.held.TryGetValue(formula, out parsed) ? parsed : ChartFormula.Parse(sheet, formula));
 		}
 		else
 		{
@@ -931,6 +972,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		this.values = other.values;
 		this.xValues = other.xValues;
 		this.bubbleSizes = other.bubbleSizes;
+		this.HoldFormulas();
 		this.hasDataLabels = other.hasDataLabels;
 		this.hasLeaderLines = other.hasLeaderLines;
 		this.invertIfNegative = other.invertIfNegative;

@@ -311,7 +311,7 @@ internal partial class DrawingContainer : IScopeApplier
         internal void ReadChart()
         {
           if (Reader.ElementName() == "chart")
-            Reader.ReadContent(new ActionHandler(ReadChartReference));
+            Reader.ReadAttributes(new ActionHandler(ReadChartReference));
         }
 
         internal void ReadChartReference()

@@ -37,6 +37,9 @@ internal partial class EvaluationContext
 
     private void SheetsMoved()
     {
+        // A sheet's Index is its zero-based position in the workbook.
+        for (int i = 0; i < sheets.Count; i++)
+            sheets[i].SetViewOffset(i);
         SetChildren(SheetNodes(), sheets.Count);
         workbookSet.calcEngine.MarkRefreshPending();
     }

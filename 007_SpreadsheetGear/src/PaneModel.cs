@@ -21,6 +21,7 @@ internal class PaneModel : IShapeHost
 	private readonly ShapeBase.ShapeCommand shapes;
 	private CellBounds bounds;
 	private TextMetrics metrics;
+	private bool page;
 
 	internal PaneModel(WorksheetPane pane) : this((IPaneHost)pane)
 	{
@@ -28,7 +29,14 @@ internal class PaneModel : IShapeHost
 
 	internal PaneModel(PrintLayoutBase.RangePrinter printer) : this((IPaneHost)printer)
 	{
+		page = true;
 	}
+
+	/// <summary>
+	/// A pane of a printed page: it shows whole rows and columns only (the next page starts with
+	/// the first one cut off).
+	/// </summary>
+	internal bool IsPage() { return page; }
 
 	internal PaneModel(IPaneHost host)
 	{
@@ -199,14 +207,26 @@ internal class PaneModel : IShapeHost
 	}
 
 	/// <summary>
-	/// Measures the pane for printing: true when the whole width asked for fits (the last column
-	/// the host reaches is shown whole).
+	/// Lays the pane out for printing: true when the text of a row spills past the last column
+	/// the host reaches (the printed range then takes in the next column too).
 	/// </summary>
 	internal bool TryMeasure(ShapeRenderer renderer)
 	{
-		layout.Measure(renderer.GetOwner());
-		int last = layout.LastFullColumn();
-		return last >= 0 && last >= host.GetVisibleColumnCount();
+		this.Render(renderer);
+		if (layout.Columns().IsEmpty())
+		{
+			return false;
+		}
+		int right = layout.Columns().Last().End();
+		for (int i = 0; i < cells.Count; i++)
+		{
+			LayoutCell last = cells[i].CenterList().Last;
+			if (last != null && last.IsExtended() && last.Right() > right)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>

@@ -215,11 +215,12 @@ internal class PrintJobController
 		}
 		this.currentPage++;
 		bool more = this.layouts[this.current].Print(renderer);
-		if (!more)
+		// The last part stays selected: the document takes the lock through it after the page.
+		if (!more && this.current < this.layouts.Count - 1)
 		{
 			this.current++;
 			this.SkipEmpty();
-			more = this.current < this.layouts.Count && this.layouts[this.current].PageCount > 0;
+			more = this.layouts[this.current].PageCount > 0;
 		}
 		return more;
 	}

@@ -248,7 +248,7 @@ internal class ShapeDrawing : ShapeBase
 
     private bool UsesCustomGeometry ( )
     {
-        return GetShapeType() == ShapeType.AutoShape && AutoShapeGeometry.GetVertices(Shape.AutoShapeType) != null;
+        return GetShapeType() == ShapeType.AutoShape && AutoShapeGeometry.IsArc(Shape.AutoShapeType);
     }
 
     /// <summary>

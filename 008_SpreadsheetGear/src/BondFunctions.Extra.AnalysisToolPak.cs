@@ -1449,6 +1449,39 @@ internal partial class BondFunctions
 			: base(engine, op, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, reference)
 		{
 		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).ᜁ(this.EvaluateAsDoubleValue(ref state));
+		}
+
+		/// <summary>Exactly two arguments, x then order, from consecutive frames starting at index.</summary>
+		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
+		{
+			if (this.CheckCountExact(ref state, 2))
+			{
+				double x = this.ReadNumberValue(ref state, state.ᜨ()[index]);
+				double order = this.ReadNumberValue(ref state, state.ᜨ()[index + 1]);
+				if (!state.fra())
+				{
+					result.ᜁ(this.EvaluateChecked(ref state, x, order));
+				}
+			}
+		}
+
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
+		{
+			sink.ᜀ(ref state, this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
+		{
+			if (this.CheckCountExact(ref state, 2))
+			{
+				return this.EvaluateChecked(ref state, this.ReadNumber(ref state, this.gmk[0]), this.ReadNumber(ref state, this.gmk[1]));
+			}
+			return 0.0;
+		}
 	}
 
 	/// <summary>PRICEMAT(settlement, maturity, issue, rate, yield, [basis]).</summary>

@@ -648,6 +648,13 @@ internal partial class BondFunctions
 			: base(op, flags, 0)
 		{
 		}
+
+		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
+		{
+			this.BeginFormat(parent, ref text);
+			BondFunctions.WriteCall(ref state, this, parent, ref text);
+			this.EndFormat(parent, ref text);
+		}
 	}
 
 	/// <summary>

@@ -322,7 +322,7 @@ internal partial class BondFunctions
 			cursor.ᜁ('=');
 			try
 			{
-				Expression parsed = engine.Parse(ref cursor, sheet, 0, 0, ItemState.Option2, style, sheet, CalculationEngine.CellRefContext.ParseState.Write, true, false, false, false);
+				Expression parsed = engine.Parse(ref cursor, sheet, 0, 0, ItemState.Option1, style, sheet, CalculationEngine.CellRefContext.ParseState.Write, true, false, false, false);
 				if (parsed != null)
 				{
 					parsed.Prepare();

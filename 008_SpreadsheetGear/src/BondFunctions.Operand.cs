@@ -75,6 +75,16 @@ internal partial class BondFunctions
 			return this.sheet;
 		}
 
+		/// <summary>The sheet of the reference: a reference through another sheet's name (Sheet2!A1) resolves to it when it spans one sheet.</summary>
+		internal WorksheetBase GetSingleSheet()
+		{
+			if (this.sheet == null && this.source != null && this.source.GetFirstLocation() == this.source.GetLastLocation())
+			{
+				return this.source.GetFirstLocation();
+			}
+			return this.sheet;
+		}
+
 		internal Range2 GetArea()
 		{
 			return new Range2(this.erw, this.ers, this.erx, this.ert);
@@ -187,6 +197,11 @@ internal partial class BondFunctions
 			this.source = target;
 			this.SetBounds(state.EvalDepth, state.Counter, state.RecursionLevel, state.FnNesting);
 			this.SetState(this.erw == this.erx && this.ers == this.ert ? RangeState.UnresolvedCell : RangeState.UnresolvedArea);
+			if (this.GetSingleSheet() != null)
+			{
+				// A reference to one sheet of an open book (Sheet2!A1, a name's Sheet1!$A$1) is read as a reference into that sheet.
+				this.SetReference(this.GetSingleSheet(), this.erw, this.ers, this.erx, this.ert);
+			}
 		}
 
 		/// <summary>

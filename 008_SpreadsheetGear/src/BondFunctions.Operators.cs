@@ -130,11 +130,10 @@ internal partial class BondFunctions
 			else
 			{
 				operand.SetNumber(value);
-			}
-			state.ClearError();
-			if (saved != ValueError.None)
-			{
-				state.RestoreError(saved);
+				if (saved != ValueError.None)
+				{
+					state.RestoreError(saved);
+				}
 			}
 		}
 	}
@@ -499,11 +498,10 @@ internal partial class BondFunctions
 			else
 			{
 				result.SetNumber(value);
-			}
-			state.ClearError();
-			if (saved != ValueError.None)
-			{
-				state.RestoreError(saved);
+				if (saved != ValueError.None)
+				{
+					state.RestoreError(saved);
+				}
 			}
 		}
 

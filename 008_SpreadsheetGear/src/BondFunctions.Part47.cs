@@ -57,6 +57,15 @@ internal partial class BondFunctions {
 						return -1;
 					}
 				}
+				// An exact match finds text with wildcards as VLOOKUP does.
+				lookupValue.Resolve(ref state);
+				if (matchType == 0d && lookupValue.IsText()) {
+					int position = BondFunctions.FindLookupPosition(ref state, lookupArray, vertical, vertical ? rows : columns, lookupValue, false);
+					if (position < 0) {
+						state.SetError(SpreadsheetGear.ValueError.NA);
+					}
+					return position + 1;
+				}
 				// The match type is reduced to its sign, so 2.5 acts as 1 and -0.1 acts as -1. The
 				// + 1 turns the 0-based index from FindMatch into a 1-based position.
 				return state.FindMatch(lookupValue, lookupArray, vertical, matchType > 0d ? 1 : matchType == 0d ? 0 : -1, 64) + 1;

@@ -925,7 +925,7 @@ internal partial class BondFunctions
 				operand.SetError(second.GetError());
 				return;
 			}
-			if (!first.IsReference() || !second.IsReference() || first.GetSheet() == null || !object.ReferenceEquals(first.GetSheet(), second.GetSheet()))
+			if (!first.IsReference() || !second.IsReference() || first.GetSingleSheet() == null || !object.ReferenceEquals(first.GetSingleSheet(), second.GetSingleSheet()))
 			{
 				operand.SetError(ValueError.Value);
 				return;
@@ -937,7 +937,7 @@ internal partial class BondFunctions
 				operand.SetError(ValueError.Null);
 				return;
 			}
-			operand.AssignAreas(first.GetSheet(), result, count);
+			operand.AssignAreas(first.GetSingleSheet(), result, count);
 		}
 
 		private static Range2[] AreasOf(Operand operand)

@@ -20,6 +20,22 @@ internal override void PrepareOperand(ref CalculationEngine.EvalState state, Bon
 this.EvaluateArgument(ref state, target, true);
 }
 
+/// <summary>The numbers of the values (first argument) are collected in FormulaResult's value list.</summary>
+internal override void PushValueArray(ref CalculationEngine.EvalState state, Worksheet2.ValueSink[] values, int start, int count)
+{
+state.FormulaResult.ᜀ(values, start, count);
+}
+
+internal override void PushNumberArray(ref CalculationEngine.EvalState state, double[] values, int start, int count)
+{
+state.FormulaResult.ᜀ(values, start, count);
+}
+
+internal override void PushNumber(ref CalculationEngine.EvalState state, double value)
+{
+state.FormulaResult.ᜁ(value);
+}
+
 /// <summary>
 /// The values (first argument) are taken as a whole; the value to rank and the digits are single
 /// values.
@@ -90,7 +106,7 @@ BondFunctions.FrameStack.ErrorMode savedMode = state.FormulaResult.ehc;
 int start = state.FormulaResult.ᜍ();
 state.FormulaResult.ehc = BondFunctions.FrameStack.ErrorMode.ᜀ;
 state.FormulaResult.egz = this;
-values.ᜆ(ref state);
+values.CollectValues(ref state);
 // Values gathered by this call are appended after start and dropped again by ᜈ(start).
 int count = state.FormulaResult.ᜍ() - start;
 double rank = value.ᜎ(ref state);

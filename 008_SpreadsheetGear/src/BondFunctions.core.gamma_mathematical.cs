@@ -1177,7 +1177,7 @@ internal partial class BondFunctions
 		/// <summary>
 		/// Exact double comparison with no tolerance. The result is 1 when equal and 0 otherwise.
 		/// </summary>
-		private double ComputeEquality(ref CalculationEngine.EvalState state, double first, double second)
+		protected virtual double ComputeEquality(ref CalculationEngine.EvalState state, double first, double second)
 		{
 			if (!state.fra())
 			{

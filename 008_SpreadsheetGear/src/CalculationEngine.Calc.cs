@@ -219,11 +219,42 @@ internal sealed partial class CalculationEngine : CalcBase
 		}
 	}
 
+	private bool calculatingBlocks;
+
+	/// <summary>
+	/// Calculates the dirty formula cells of every block, in the order the blocks were made (a
+	/// column filled top down is calculated top down), so that a long run of cells each reading
+	/// the one above is calculated without nesting one calculation in the next.
+	/// </summary>
+	internal void CalculateDirtyBlocks()
+	{
+		if (this.calculatingBlocks)
+		{
+			return;
+		}
+		this.calculatingBlocks = true;
+		try
+		{
+			for (int i = 1; i < this.Book.GetCellBlocks().Length; i++)
+			{
+				if (this.Book.GetCellBlocks()[i].Owner != null)
+				{
+					this.Context.Context.EvaluateBlock(i);
+				}
+			}
+		}
+		finally
+		{
+			this.calculatingBlocks = false;
+		}
+	}
+
 	/// <summary>The formulas that read other nodes and the volatile ones are calculated again (F9).</summary>
 	internal void ᝠ()
 	{
 		this.MarkAncestorsEnabled();
 		this.ClearHighSlots();
+		this.MarkFormulasDirty();
 	}
 
 	/// <summary>A parse begins: what an earlier parse left tracked is let go.</summary>

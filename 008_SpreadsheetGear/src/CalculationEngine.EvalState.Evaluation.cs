@@ -508,9 +508,14 @@ internal sealed partial class CalculationEngine : CalcBase
 			sink.SetError(this.Book, this.HasError() ? this.errorValue : ValueError.Value);
 		}
 
-		/// <summary>Text as the cell's result.</summary>
+		/// <summary>Text as the cell's result, or the error pending.</summary>
 		internal void ᜀ(ref Worksheet2.ValueSink sink, ref CharBuffer text)
 		{
+			if (this.HasError())
+			{
+				this.ᜃ(ref sink);
+				return;
+			}
 			sink.StoreText(sink.GetTextStore(this.Book), ref text);
 		}
 

@@ -291,7 +291,6 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase, IPrintArea
         _contentRect.Y(_contentRect.Y() + topMargin);
 
         _contentRect.Width(_contentRect.Width() - (leftMargin + rightMargin));
-        System.Console.Error.WriteLine("DEBUGD margins dpi " + width + "x" + height + " area " + _printArea.X() + "," + _printArea.Y() + " " + _printArea.Width() + "x" + _printArea.Height() + " off " + _printerOffsetX + "," + _printerOffsetY + " lm " + leftMargin + " tm " + topMargin + " content " + _contentRect.X() + "," + _contentRect.Y());
         _contentRect.Height(_contentRect.Height() - (topMargin + bottomMargin));
 
         _header.SetLeft(_contentRect.X());
@@ -1310,7 +1309,6 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase, IPrintArea
             }
 
             this.RenderArea(graphics, PageArea.Body, body, headingWidth, headingHeight);
-            System.Console.Error.WriteLine("DEBUGD body " + body.X() + "," + body.Y() + " " + body.Width() + "x" + body.Height() + " dpi " + graphics.OriginX() + " cols " + this.Content.Columns().Count() + " left " + this.Content.Left() + " w " + this.Content.Width() + " lastfull " + this.Content.LastFullColumn() + " last " + this.Content.LastColumn() + " lastrow " + this.Content.LastRow() + " next " + this.Content.NextColumn());
 
             if (pageSetup.PrintGridlines || pageSetup.PrintHeadings)
             {

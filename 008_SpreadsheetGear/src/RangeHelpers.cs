@@ -72,7 +72,7 @@ internal class RangeHelpers : ColorIndexes {
 	}
 	
 	static internal string FormatCellAddress(IWorksheet s, int iRow, int iCol, bool referenceR1C1) {
-		return ((Worksheet2)s).GetCellAddress(iRow, iCol, referenceR1C1);
+		return ((Worksheet2)s).GetCellEntry(iRow, iCol, referenceR1C1);
 	}
 
 	static internal NumberFormat2 GetCellFormatInfo(IRange r) {

@@ -670,12 +670,18 @@ internal class RecordWriter : RecordWriterBase
 	}
 
 	/// <summary>
-	/// A colour as the red, green, blue and unused bytes of the chart records.
+	/// A colour of the chart records given by its palette index (icv, two bytes): 8 to 63 are the
+	/// workbook's colours, 0 to 7 the first eight of them; the automatic and system colours read
+	/// as window text.
 	/// </summary>
 	internal SpreadsheetGear.Color ᜟ()
 	{
-		int index = Next(4);
-		return SpreadsheetGear.Color.FromArgb(record[index], record[index + 1], record[index + 2]);
+		int index = ReadUInt16();
+		if (index >= 64 || sheet == null)
+		{
+			return SpreadsheetGear.SystemColors.WindowText;
+		}
+		return ((SpreadsheetGear.IWorkbook)sheet.Context).Colors[index < 8 ? index : index - 8];
 	}
 
 	internal byte[] ReadBytes(int count)

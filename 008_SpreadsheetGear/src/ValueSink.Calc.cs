@@ -384,6 +384,7 @@ internal partial class Worksheet2
 		{
 			if ((this.extraFlag & (DirtyBit | CalculatingBit)) == DirtyBit)
 			{
+				info.Engine.CalculateDirtyBlocks();
 				this.EnsureCalculated(ref info.Engine.Context.Context, this.GetContext(info), row);
 			}
 		}

@@ -1161,7 +1161,7 @@ internal partial class Worksheet2
         {
             int row, column;
             GetActiveCellPosition(out row, out column);
-            expression = engine.Parse(ref cursor, this, row, column, ItemState.Option2, style, this, target, true, false, false, false);
+            expression = engine.Parse(ref cursor, this, row, column, ItemState.Option1, style, this, target, true, false, false, false);
             if (expression != null)
             {
                 expression.Prepare();

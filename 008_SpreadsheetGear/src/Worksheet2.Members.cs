@@ -72,20 +72,12 @@ internal partial class Worksheet2
 	}
 
 	/// <summary>
-	/// Clears the formulas of a box, leaving constants in place.
+	/// Clears the cells of a box, constants too (an undo state writes its saved cells back over
+	/// them).
 	/// </summary>
 	internal void ClearFormulas(int firstRow, int firstColumn, int lastRow, int lastColumn, bool notify)
 	{
-		if (lastColumn >= Columns2.Length)
-			lastColumn = Columns2.Length - 1;
-		for (int column = firstColumn; column <= lastColumn; column++)
-		{
-			for (int row = firstRow; row <= lastRow; row++)
-			{
-				if (GetFormula(row, column) != null)
-					ClearCell(row, column);
-			}
-		}
+		ClearCellRange(firstRow, firstColumn, lastRow, lastColumn, false);
 		if (notify)
 			NotifyAreaChanged(firstRow, firstColumn, lastRow, lastColumn, false);
 	}
@@ -459,13 +451,13 @@ internal partial class Worksheet2
 	}
 
 	/// <summary>
-	/// The cell reference text of a cell on this sheet, as A1 or R1C1.
+	/// The entry of a cell on this sheet as it is edited: its formula (A1 or R1C1 references) or
+	/// its constant's text.
 	/// </summary>
-	internal string GetCellAddress(int row, int column, bool r1c1)
+	internal string GetCellEntry(int row, int column, bool r1c1)
 	{
-		Workbook.addressBuffer.SetLength(0);
-		Workbook.AppendCellReference(row, column, 0, 0, true, true, false, false, r1c1 ? ReferenceStyle.R1C1 : ReferenceStyle.A1, ref Workbook.addressBuffer);
-		return Workbook.addressBuffer.ToString();
+		IRange cell = ((IWorksheet)this).Cells[row, column];
+		return r1c1 ? cell.FormulaR1C1 : cell.Formula;
 	}
 
 	/// <summary>

@@ -62,7 +62,8 @@ internal abstract partial class BindingBase
 			
 			if(borderState.colorDefined)
 			{
-				if(borderState.color.IsAutomatic())
+				// An edge without a line stores no colour; the palette shows it as Automatic.
+				if(borderState.color.IsAutomatic() || borderState.color.IsEmpty())
 					lineStyleControl.SetColorSpec(ColorValue.Automatic);
 				else
 					lineStyleControl.SetColorSpec(borderState.color);

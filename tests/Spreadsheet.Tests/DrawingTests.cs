@@ -1,7 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.IO;
 using SpreadsheetGear;
 using SpreadsheetGear.Drawing.Printing;
 using SpreadsheetGear.Printing;
@@ -72,10 +72,13 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
-        public void RangeDrawnIntoBitmapShowsTextBorderAndFill()
+        public void RangeDrawnIntoBitmapShowsTextBorderFillAndShape()
         {
             IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
             sheet.Cells["A1"].Value = "WWWW";
+            // A green rectangle over D3: 40 by 20 pixels from (228, 37).
+            IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 171, 27.75, 30, 15);
+            shape.Fill.ForeColor.RGB = SpreadsheetGear.Color.FromArgb(0, 255, 0);
             sheet.Cells["B2"].Interior.Color = SpreadsheetGear.Color.FromArgb(0, 0, 255);
             sheet.Cells["C3"].Borders[BordersIndex.EdgeBottom].LineStyle = LineStyle.Continuous;
             sheet.Cells["C3"].Borders[BordersIndex.EdgeBottom].Weight = BorderWeight.Thick;
@@ -83,7 +86,7 @@ namespace Spreadsheet.Tests
             SpreadsheetGear.Drawing.Image image = new SpreadsheetGear.Drawing.Image(sheet.Cells["A1:D4"]);
             using (Bitmap bitmap = image.GetBitmap())
             {
-                bitmap.Save("/tmp/DrawingTests.range.png");
+                bitmap.Save(Path.Combine(Path.GetTempPath(), "issue16-range.png"));
                 IRange all = sheet.Cells["A1:D4"];
                 Assert.Equal(Pixels(all).Width + 1, bitmap.Width);
                 Assert.Equal(Pixels(all).Height + 1, bitmap.Height);
@@ -105,6 +108,8 @@ namespace Spreadsheet.Tests
                 Assert.True(IsDark(bitmap.GetPixel(middle, c3.Bottom)), "bottom border of C3");
                 Assert.False(IsDark(bitmap.GetPixel(middle, c3.Top + c3.Height / 2)), "inside C3");
                 Assert.False(IsDark(bitmap.GetPixel(middle, c3.Top)), "no top border on C3");
+
+                Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), bitmap.GetPixel(248, 47).ToArgb());
             }
         }
 
@@ -129,15 +134,21 @@ namespace Spreadsheet.Tests
             return controller.GetPreviewPageInfo();
         }
 
+        // 120 rows by 20 columns on Letter at 100%: 53 rows of 17 pixels and 9 columns of 74 go
+        // on a page (at the 96 dpi Mono measures with), so 3 pages down by 3 across. Fitted to
+        // one page wide and any number tall, the zoom that fits the width leaves 2 pages down.
         [Theory]
-        [InlineData(false, 0, 0)]
-        [InlineData(true, 1, 1)]
-        [InlineData(true, 2, 1)]
-        public void SheetPrintsToThePagesItsPageSetupGives(bool fit, int wide, int tall)
+        [InlineData(false, 0, 0, 9)]
+        [InlineData(true, 1, 1, 1)]
+        [InlineData(true, 1, 0, 2)]
+        public void SheetPrintsToThePagesItsPageSetupGives(bool fit, int wide, int tall, int expected)
         {
             IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
-            // 120 rows by 20 columns: more than one page each way at 100%.
-            sheet.Cells[0, 0, 119, 19].Formula = "=ROW()*100+COLUMN()";
+            object[,] values = new object[120, 20];
+            for (int row = 0; row < 120; row++)
+                for (int column = 0; column < 20; column++)
+                    values[row, column] = (row + 1) * 100 + column + 1;
+            sheet.Cells[0, 0, 119, 19].Value = values;
             IPageSetup setup = sheet.PageSetup;
             setup.Orientation = PageOrientation.Portrait;
             setup.PaperSize = PaperSize.Letter;
@@ -147,13 +158,20 @@ namespace Spreadsheet.Tests
                 setup.FitToPagesWide = wide;
                 setup.FitToPagesTall = tall;
             }
-            PreviewPageInfo[] printed = PrintedPages(sheet);
-            printed[0].Image.Save("/tmp/DrawingTests.page.png");
-            int pages = printed.Length;
-            if (fit)
-                Assert.Equal(wide * tall, pages);
-            else
-                Assert.True(pages >= 6, "pages: " + pages);
+            PreviewPageInfo[] pages = PrintedPages(sheet);
+            pages[0].Image.Save(Path.Combine(Path.GetTempPath(), "issue16-page.png"));
+            Assert.Equal(expected, pages.Length);
+        }
+
+        [Fact]
+        public void MarginsWiderThanThePaperStopThePrint()
+        {
+            IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
+            sheet.Cells["A1"].Value = 1;
+            sheet.PageSetup.LeftMargin = 400;
+            sheet.PageSetup.RightMargin = 400;
+            Exception error = Assert.Throws<Exception>(() => PrintedPages(sheet));
+            Assert.Contains("margins", error.Message);
         }
     }
 }

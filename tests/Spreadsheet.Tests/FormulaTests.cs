@@ -36,6 +36,32 @@ namespace Spreadsheet.Tests
             Assert.Equal(310.0, other["A1"].Value);
         }
 
+        [Fact]
+        public void LongRunningTotalIsCalculated()
+        {
+            IRange cells = NewCells();
+            cells["A1:A5000"].Value = 1.0;
+            cells["B1"].Formula = "=A1";
+            cells["B2:B5000"].Formula = "=B1+A2";
+            Assert.Equal(5000.0, cells["B5000"].Value);
+        }
+
+        [Theory]
+        [InlineData("=ROUND(PI(),2)", 3.14)]
+        [InlineData("=IFERROR(1/0,\"x\")", "x")]
+        [InlineData("=Sheet2!A1:B3 Sheet2!A1", 7.0)]
+        [InlineData("=SUM(pair)+INDEX(pair,1)*2", 21.0)]
+        public void FormulaReadsBackAsWrittenAndGivesItsValue(string formula, object expected)
+        {
+            IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
+            book.Worksheets.Add().Cells["A1"].Value = 7.0;
+            book.Names.Add("pair", "=Sheet2!$A$1:$A$2");
+            IRange cell = book.Worksheets[0].Cells["C1"];
+            cell.Formula = formula;
+            Assert.Equal(formula, cell.Formula);
+            Assert.Equal(expected, cell.Value);
+        }
+
         [Theory]
         [InlineData(45366.0, "yyyy-mm-dd", "2024-03-15")]
         [InlineData(45366.75, "d-mmm-yy h:mm AM/PM", "15-Mar-24 6:00 PM")]

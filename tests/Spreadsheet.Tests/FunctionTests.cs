@@ -34,6 +34,14 @@ namespace Spreadsheet.Tests
         [InlineData("=NORM.DIST(1,0,1,FALSE)", 0.241970725, 9)]
         [InlineData("=PRICE(DATE(2008,2,15),DATE(2017,11,15),0.0575,0.065,100,2,0)", 94.634361621, 8)]
         [InlineData("=LEN(\"hello\")+FIND(\"l\",\"hello\")", 8.0, 12)]
+        [InlineData("=SUM({1,2,3},1)+COUNT({1,2,\"a\"})", 9.0, 12)]
+        [InlineData("=MAX(LN(100),1)+MAX(PI(),1)", 7.746762840, 9)]
+        [InlineData("=SUM(A1*2)", 20.0, 12)]
+        [InlineData("=SUMPRODUCT({1,2},{3,4})+MATCH(2,{1,2,3},0)", 13.0, 12)]
+        [InlineData("=MATCH(\"b*\",D1:D3,0)", 2.0, 12)]
+        [InlineData("=PERCENTRANK(A1:A5,25)", 0.375, 12)]
+        [InlineData("=GCD(12,18)+LCM(4,6)", 18.0, 12)]
+        [InlineData("=GESTEP(5,4)+BESSELK(1.5,1)", 1.277387800, 9)]
         public void FunctionGivesTheKnownFigure(string formula, double expected, int precision)
         {
             Assert.Equal(expected, (double)Calculate(formula).Value, precision);
@@ -49,6 +57,12 @@ namespace Spreadsheet.Tests
             Assert.Equal(expected, Calculate(formula).Value);
         }
 
+        [Fact]
+        public void AddInFunctionReadsBackAsTyped()
+        {
+            Assert.Equal("=EDATE(45366,1)", Calculate("=EDATE(45366,1)").Formula);
+        }
+
         [Theory]
         [InlineData("=1/0", ValueError.Div0)]
         [InlineData("=AVERAGE(F1:F3)", ValueError.Div0)]
@@ -59,6 +73,7 @@ namespace Spreadsheet.Tests
         [InlineData("=NORM.DIST(1,0,-1,TRUE)", ValueError.Num)]
         [InlineData("=INDEX(E1:E3,5)", ValueError.Ref)]
         [InlineData("=SUM(A1:A5,1/0)+1", ValueError.Div0)]
+        [InlineData("=MID(\"abc\",0,1)", ValueError.Value)]
         public void BadArgumentsGiveTheErrorValue(string formula, ValueError expected)
         {
             Assert.Equal(expected, Calculate(formula).Value);

@@ -115,9 +115,14 @@ namespace SpreadsheetGear.Windows.Forms
 			EditManager manager = GetEditManager();
 			if (manager == null)
 				return;
-			if (!manager.IsEditing && !manager.BeginEdit(StatusArea.FormulaBar, EditMode.Edit, KeyFlags.Keyboard, null))
+			string text = sender.GetContent();
+			int caret = sender.SelectionStart;
+			if (!manager.IsEditing && !manager.BeginEdit(StatusArea.FormulaBar, EditMode.Edit, KeyFlags.Keyboard, text))
 				return;
-			manager.OnTextEditorOperationCompleted(_textEditor, new EditState(sender.GetContent(), true, sender.SelectionStart));
+			// The in-cell editor takes the focus as the edit shows; the typing goes on here.
+			if (!sender.Focused)
+				sender.Focus();
+			manager.OnTextEditorOperationCompleted(_textEditor, new EditState(text, true, caret));
 		}
 
 		internal void HandleMouseDown(FormulaBarTextBox sender, MouseState mouse)

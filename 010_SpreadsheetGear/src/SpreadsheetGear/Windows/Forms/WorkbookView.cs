@@ -1018,19 +1018,21 @@ namespace SpreadsheetGear.Windows.Forms
 		}
 
 		/// <summary>
-		/// The grid takes the client area above a strip as high as a scroll bar, which holds the
-		/// sheet tabs on its left part; the sheet's scroll handler then places the scroll bars.
+		/// The grid takes the client area left of a vertical scroll bar and above a strip as high as
+		/// a scroll bar, which holds the sheet tabs on its left part; the sheet's scroll handler then
+		/// places the scroll bars.
 		/// </summary>
 		private void LayoutGrid()
 		{
 			if (_session == null)
 				return;
 			int barHeight = SystemInformation.HorizontalScrollBarHeight;
+			int barWidth = SystemInformation.VerticalScrollBarWidth;
 			Rectangle client = ClientRectangle;
 			int barTop = Math.Max(client.Top, client.Bottom - barHeight);
-			_session.SetLayout(client.Left, client.Top, client.Right, barTop, barTop, barHeight, client.Left + client.Width / 2);
+			_session.SetLayout(client.Left, client.Top, Math.Max(client.Left, client.Right - barWidth), barTop, barTop, barHeight, client.Left + client.Width / 2);
 			if (_session.PanTracker != null)
-				_editorHost.ApplySizing(0.5, SystemInformation.VerticalScrollBarWidth, barHeight, true, true, true);
+				_editorHost.ApplySizing(0.5, barWidth, barHeight, true, true, true);
 		}
 
 		private void OnViewChanged()
