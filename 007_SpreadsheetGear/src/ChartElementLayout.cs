@@ -1158,7 +1158,7 @@ internal class ChartElementLayout
     /// <summary>
     /// The part keeps room for itself, so the plot does not run under it.
     /// </summary>
-    internal bool ReservesSpace() { return !this.Overlay(); }
+    internal bool ReservesSpace() { return this.Overlay(); }
 
     /// <summary>
     /// The manual layout is that of the plot's inside (without its axis labels).

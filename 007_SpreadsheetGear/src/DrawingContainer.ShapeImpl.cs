@@ -782,9 +782,9 @@ partial class DrawingContainer : IScopeApplier
 			}
 		}
 
-		internal void SetClientAnchorOffset(int column, int row)
+		internal void SetClientAnchorOffset(int row, int column)
 		{
-			this._clientAnchor.SetSingleCell(column, row);
+			this._clientAnchor.SetSingleCell(row, column);
 		}
 
 		internal DrawingContainer.ShapeImpl.ClientAnchor GetClientAnchor()

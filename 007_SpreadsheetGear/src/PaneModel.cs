@@ -244,7 +244,7 @@ internal class PaneModel : IShapeHost
 		{
 			LayoutContext context = new LayoutContext(this, renderer);
 			cells.ShiftRows(context);
-			if (cells.RefreshRange(context) || context.IsFullRefresh())
+			if (cells.RefreshRange(context) || context.IsFullRefresh() || this.ShowsChangedCells(context))
 			{
 				overlay.ReleaseItems(context);
 				this.LayoutCells(context);
@@ -252,6 +252,23 @@ internal class PaneModel : IShapeHost
 			borders.BuildBorders(context);
 			state.ClearDirtyFlags(DirtyFlags.Content | DirtyFlags.ᜁ | DirtyFlags.ᜂ);
 		}
+	}
+
+	/// <summary>
+	/// A cell that changed lies in view (a value typed into an empty cell has no element yet to
+	/// report it).
+	/// </summary>
+	private bool ShowsChangedCells(LayoutContext context)
+	{
+		CellSpanList changed = context.Layer().DirtySpans();
+		for (int i = 0; i < changed.Count(); i++)
+		{
+			if (changed[i].Intersects(layout.TopRow(), layout.LeftColumn(), layout.LastRow(), layout.LastColumn()))
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>
@@ -350,10 +367,10 @@ internal class PaneModel : IShapeHost
 			for (int j = 0; j < columns.Count(); j++)
 			{
 				ListMetrics column = columns.ItemAt(j);
-				IInterior interior = sheet.Cells[row.Index(), column.Index()].Interior;
-				Pattern pattern = interior.Pattern;
-				SpreadsheetGear.Color color = ColorIndexes.GetInteriorColor(interior);
-				SpreadsheetGear.Color patternColor = ColorIndexes.GetPatternColor(interior);
+				PatternInfo fill = sheet.GetCellRecord(row.Index(), column.Index()).GetFill();
+				Pattern pattern = fill.Pattern();
+				SpreadsheetGear.Color color = fill.ᜃ().ToColor(sheet.BookImpl, false);
+				SpreadsheetGear.Color patternColor = fill.ᜄ().ToColor(sheet.BookImpl, true);
 				bool found = false;
 				sheet.GetInterior(row.Index(), column.Index(), ref pattern, ref color, ref patternColor, ref found);
 				if (pattern == Pattern.None)

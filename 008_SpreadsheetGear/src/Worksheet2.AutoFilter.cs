@@ -271,10 +271,27 @@ internal partial class Worksheet2
 			Refresh();
 		}
 
-		/// <summary>What the sheet's windows drew of the filter (its buttons) is stale.</summary>
+		/// <summary>
+		/// What the sheet's windows drew of the filter is stale; each column showing its button gets
+		/// a drop-down on its header cell (made with the sheet's shapes when missing), others none.
+		/// </summary>
 		internal void Refresh()
 		{
 			dxt.version = 0L;
+			int used = 0;
+			for (int i = 0; i < columns.Count; i++)
+			{
+				if (!columns[i].ShowsButton())
+					continue;
+				if (used == buttons.Count)
+					buttons.Add(dxt.GetShapes().CreateComboBox());
+				buttons[used++].SetClientAnchorOffset(dxu.FirstRow(), dxu.FirstColumn() + i);
+			}
+			for (int i = buttons.Count - 1; i >= used; i--)
+			{
+				buttons[i].Delete();
+				buttons.RemoveAt(i);
+			}
 		}
 
 		/// <summary>Cells of the range were cleared: the buttons and rows are drawn again.</summary>
@@ -290,7 +307,7 @@ internal partial class Worksheet2
 			if (restoreRows && GetTopRow() <= GetBottomRow())
 				dxt.SetRowsHidden(GetTopRow(), GetBottomRow(), false);
 			Release();
-			buttons.Clear();
+			columns.Clear();
 			Refresh();
 		}
 

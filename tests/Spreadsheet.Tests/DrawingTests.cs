@@ -82,6 +82,8 @@ namespace Spreadsheet.Tests
             sheet.Cells["B2"].Interior.Color = SpreadsheetGear.Color.FromArgb(0, 0, 255);
             sheet.Cells["C3"].Borders[BordersIndex.EdgeBottom].LineStyle = LineStyle.Continuous;
             sheet.Cells["C3"].Borders[BordersIndex.EdgeBottom].Weight = BorderWeight.Thick;
+            sheet.Cells["A4"].Interior.Pattern = Pattern.Gray50;
+            sheet.Cells["A4"].Interior.PatternColor = SpreadsheetGear.Color.FromArgb(255, 0, 0);
 
             SpreadsheetGear.Drawing.Image image = new SpreadsheetGear.Drawing.Image(sheet.Cells["A1:D4"]);
             using (Bitmap bitmap = image.GetBitmap())
@@ -110,6 +112,19 @@ namespace Spreadsheet.Tests
                 Assert.False(IsDark(bitmap.GetPixel(middle, c3.Top)), "no top border on C3");
 
                 Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), bitmap.GetPixel(248, 47).ToArgb());
+
+                // A pattern shows its colour over the (automatic, white) fill colour.
+                Rectangle a4 = Pixels(sheet.Cells["A4"]);
+                int red = 0, white = 0;
+                for (int x = a4.Left + 2; x < a4.Right - 2; x++)
+                {
+                    int argb = bitmap.GetPixel(x, a4.Top + a4.Height / 2).ToArgb();
+                    if (argb == Color.FromArgb(255, 0, 0).ToArgb())
+                        red++;
+                    else if (argb == Color.White.ToArgb())
+                        white++;
+                }
+                Assert.True(red > 10 && white > 10, "pattern of A4: " + red + " red, " + white + " white");
             }
         }
 

@@ -778,6 +778,9 @@ namespace SpreadsheetGear.Windows.Forms
 				{
 					if (sheetOwner != null)
 					{
+						// No change notice of the set reaches the view (nothing implements
+						// IWorkbookEventSink): the cells are read again at each paint.
+						sheetOwner.RefreshPanes(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
 						WorksheetPane.PaneList panes = sheetOwner.GetLayoutPanes();
 						for (int i = 0; i < panes.Count; i++)
 							panes[i].PaintBackground(renderer);
@@ -789,6 +792,8 @@ namespace SpreadsheetGear.Windows.Forms
 						sheetOwner.HandleElementEvent(new ElementChangeArgs(StepMode.Value4, renderer));
 					}
 					_sheetStrip.RebuildIfDirty();
+					// Rebuilt parts start with no bounds: the strip is placed again.
+					_sheetStrip.Arrange(new CellBounds(_tabBounds.X, _tabBounds.Y, _tabBounds.Width, _tabBounds.Height));
 					_sheetStrip.Draw(renderer);
 				}
 			}
