@@ -82,7 +82,7 @@ internal partial class CalcEngine
     /// </summary>
     internal void CalculateWithFlag(bool background)
     {
-        calcEngine.Recalculate(background && HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, false);
+        calcEngine.Recalculate(background && HasLock && requiresLock, false);
     }
 
     /// <summary>

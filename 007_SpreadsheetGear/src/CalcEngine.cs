@@ -633,13 +633,13 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         activeCommandManager = null;
     }
     /// <summary>
-    /// Background calculation is requested only when the caller holds the lock, background
-    /// calculation is on and the mode is not Manual.
+    /// Background calculation is requested only when the caller holds the lock and lock checks
+    /// apply (background calculation on, the mode not Manual, a command manager attached).
     /// </summary>
     public void Calculate()
     {
         RequireLock();
-        calcEngine.Recalculate(HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, false);
+        calcEngine.Recalculate(HasLock && requiresLock, false);
     }
     public void CalculateFull()
     {
@@ -648,7 +648,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
     }
     internal void CalculateCore(bool rebuild)
     {
-        calcEngine.RecalculateAll(HasLock && BackgroundCalculation && GetCalculationMode() != Calculation.Manual, rebuild);
+        calcEngine.RecalculateAll(HasLock && requiresLock, rebuild);
     }
     public void CalculateFullRebuild()
     {
@@ -950,13 +950,14 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
             // before another thread can change what they were built from.
             RefreshLockedCaches();
             // state. A waiting thread comes first: background work is queued only when nobody
-            // waits and the state is Idle, so at most one run is queued.
+            // waits, the state is Idle and lock checks apply (see UpdateLockRequirement: no other
+            // thread may then evaluate without the lock), so at most one run is queued.
             Monitor.Enter(this);
             try
             {
                 if (waitingThreads != 0)
                     Monitor.Pulse(this);
-                else if (BackgroundCalculation && lockState == LockState.Idle && GetCalculationMode() != Calculation.Manual && calcEngine.ddg() && !calcEngine.IsCalculating())
+                else if (requiresLock && lockState == LockState.Idle && calcEngine.ddg() && !calcEngine.IsCalculating())
                 {
                     QueueBackgroundCalc(this);
                     lockState = LockState.Queued;

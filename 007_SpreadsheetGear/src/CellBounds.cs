@@ -90,8 +90,8 @@ internal struct CellBounds
     internal int Bottom() { return y + height; }
     internal int Extent() { return x; }
     internal int Depth() { return y; }
-    internal int HeaderColumns() { return width; }
-    internal int HeaderRows() { return height; }
+    internal int HeaderColumns() { return x + width; }
+    internal int HeaderRows() { return y + height; }
     internal int OffsetX { get { return x; } }
     internal int OffsetY { get { return y; } }
 

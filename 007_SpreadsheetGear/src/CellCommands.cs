@@ -204,7 +204,8 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
     internal FilterCommand(global::SpreadsheetGear.IRange range, int fieldIndex, object firstCriteria, object secondCriteria, global::SpreadsheetGear.AutoFilterOperator op)
     : base(range)
     {
-      field = fieldIndex;
+      // The filter's menu and dialogs give the column's 0-based offset in the range; the field is 1-based.
+      field = fieldIndex + 1;
       criteria1 = firstCriteria;
       criteria2 = secondCriteria;
       filterOperator = op;

@@ -614,7 +614,10 @@ internal class EditSession
     {
         private StyleFlags dirty;
 
-        internal bool IsDirty() { return dirty != 0; }
+        /// <summary>
+        /// The shape selection the view model keeps (it clears this flag when it reads it again).
+        /// </summary>
+        internal bool IsDirty() { return IsDirty(StyleFlags.Shapes); }
 
         internal bool IsDirty(StyleFlags kind) { return (dirty & kind) != 0; }
 

@@ -348,6 +348,7 @@ internal abstract class ShapeToolBase2 : ShapeCreationTool
 internal abstract class SelectionToolBase : SheetToolBase
 {
     private ShapeToolBase shapeTool;
+    private ShapeBase target;
     private bool moving;
 
     internal SelectionToolBase(WindowInteractionBase interaction, ShapeToolBase shapeTool)
@@ -358,9 +359,19 @@ internal abstract class SelectionToolBase : SheetToolBase
 
     internal ShapeToolBase GetShapeTool() { return shapeTool; }
 
+    /// <summary>
+    /// The shape under the pointer when the state was last asked whether it applies.
+    /// </summary>
+    internal ShapeBase GetTarget() { return target; }
+
+    /// <summary>
+    /// Applies over a shape of the pane's shape layer (the current target).
+    /// </summary>
     internal override bool IsApplicable(InputEventArgs args)
     {
-        return shapeTool.GetCurrentTarget() != null;
+        ShapeBase.ShapeCommand shapes = shapeTool.GetCurrentTarget();
+        target = shapes == null ? null : shapes.HitTestCached(args.X(), args.Y());
+        return target != null;
     }
 
     internal override StateCommand ResolveHitType(InputEventArgs args)
@@ -372,7 +383,8 @@ internal abstract class SelectionToolBase : SheetToolBase
     {
         next = null;
         IShapeTool tool = shapeTool;
-        tool.SelectTargetShape();
+        if (!shapeTool.IsShapeSelected(target.GetShape()))
+            tool.SelectTargetShape();
         shapeTool.CaptureSnapshots();
         moving = true;
     }
@@ -397,13 +409,18 @@ internal abstract class SelectionToolBase : SheetToolBase
 }
 
 /// <summary>
-/// Draws a freeform line through the points the pointer passes.
+/// The state over a shape already selected: a press leaves the selection as it is and drags move it.
 /// </summary>
 internal abstract class FreehandToolBase : SelectionToolBase
 {
     internal FreehandToolBase(WindowInteractionBase interaction, ShapeToolBase shapeTool)
         : base(interaction, shapeTool)
     {
+    }
+
+    internal override bool IsApplicable(InputEventArgs args)
+    {
+        return base.IsApplicable(args) && GetShapeTool().IsShapeSelected(GetTarget().GetShape());
     }
 
     internal override StateCommand ResolveHitType(InputEventArgs args)
@@ -420,15 +437,6 @@ internal abstract class ExpressionFlags : SelectionToolBase
     internal ExpressionFlags(WindowInteractionBase interaction, ShapeToolBase shapeTool)
         : base(interaction, shapeTool)
     {
-    }
-
-    /// <summary>
-    /// The shape the pointer is over.
-    /// </summary>
-    internal ShapeBase GetTarget()
-    {
-        ShapeBase.ShapeCommand target = GetShapeTool().GetCurrentTarget();
-        return target == null || target.Count == 0 ? null : target.ItemAt(0);
     }
 
     internal IShape ᜁ()

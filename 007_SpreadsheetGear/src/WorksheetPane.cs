@@ -207,7 +207,7 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         bool inside = bounds.Contains(row, column);
         // Because of operator precedence this reads as (inside & checkLayout) ? ... : inside, so
         // the layout bounds are checked only for cells inside the pane.
-        return inside & checkLayout ? row <= this.GetVisibleRange().LastRow() && !(column > this.GetVisibleRange().LastColumn()) : inside;
+        return inside & checkLayout ? row <= this.GetVisibleRange().Right() && !(column > this.GetVisibleRange().Bottom()) : inside;
     }
 
     internal void GetDrawFlags(int row, int column, out bool columnsChanged, out bool rowsChanged, out bool allChanged) {

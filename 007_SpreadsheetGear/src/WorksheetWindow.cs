@@ -79,7 +79,7 @@ internal class WorksheetShapes : ShapeToolBase
 	}
 
 	/// <summary>
-	/// Value0 is the plain state, Value1 the pointer over a shape, Value2 the selected shapes.
+	/// Value0 is the plain state, Value1 the pointer over a selected shape, Value2 over any other shape.
 	/// </summary>
 	internal override SheetToolBase CreateState(DockSide side)
 	{

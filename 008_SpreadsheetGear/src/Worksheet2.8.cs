@@ -273,7 +273,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             tw.StartElement("drawing");
             string rId = tw.NextRelationshipId();
             tw.OutputWriter.WriteAttributeString("r", "id", null, rId);
-            tw.AddRelatedPart(tw.OwnerContext().NextDrawingPath(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", rId, new Action<PartWriter>(WriteDrawing));
+            tw.AddRelatedPart(tw.OwnerContext().NextDrawingPath(), "application/vnd.openxmlformats-officedocument.drawing+xml", "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", rId, new Action<PartWriter>(WriteDrawing));
             tw.EndElement();
         }
     }

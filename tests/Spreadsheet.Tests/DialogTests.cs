@@ -212,17 +212,25 @@ namespace Spreadsheet.Tests
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                // The filter button over A1, made when the view is drawn, opens the custom filter
-                // from its drop-down menu.
+                // The filter's drop-down on A1 is drawn as a filter button; a click opens its menu,
+                // whose Greater Than item opens the custom filter dialog (modal: filled once shown).
                 form.Show();
                 Application.DoEvents();
                 FilterButton button = Find<FilterButton>(view);
-                button.Context.Refresh();
-                Item(Get<ToolStripDropDown>(button, "_dropDown").Items, "filterGreaterThanMenuItem").PerformClick();
-                Application.DoEvents();
-                Form dialog = (Form)PanelContext.GetUIManager(book.WorkbookSet).GetDialogManager().Find(typeof(RENNOTIA.Windows.Forms.AutoFilterCustomDialog));
-                Get<ComboBox>(dialog, "comboBoxCriteria1").Text = "10";
-                Click(dialog, "buttonOK");
+                EventHandler fill = null;
+                fill = delegate
+                {
+                    Form dialog = (Form)PanelContext.GetUIManager(book.WorkbookSet).GetDialogManager().Find(typeof(RENNOTIA.Windows.Forms.AutoFilterCustomDialog));
+                    if (dialog == null || !dialog.Visible)
+                        return;
+                    Application.Idle -= fill;
+                    Get<ComboBox>(dialog, "comboBoxCriteria1").Text = "10";
+                    Get<Button>(dialog, "buttonOK").PerformClick();
+                };
+                Application.Idle += fill;
+                button.SetOpen(true);
+                Item(button.DropDownMenu.Items, "filterGreaterThanMenuItem").PerformClick();
+                Application.Idle -= fill;
                 Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden });
             }
         }

@@ -15,7 +15,7 @@ namespace Spreadsheet.Tests
     // control as the message loop hands them on (PreProcessMessage, then WndProc).
     public class ViewTests : IClassFixture<LicensedComponent>
     {
-        private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_CHAR = 0x102;
+        private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_CHAR = 0x102, WM_LBUTTONDOWN = 0x201, WM_LBUTTONUP = 0x202;
 
         private static Form Show(IWorkbook book, out WorkbookView view, out FormulaBar bar)
         {
@@ -54,6 +54,13 @@ namespace Spreadsheet.Tests
             Message m = Message.Create(target.Handle, msg, (IntPtr)wParam, IntPtr.Zero);
             if (!target.PreProcessMessage(ref m))
                 typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { m });
+            Application.DoEvents();
+        }
+
+        private static void Send(Control target, int msg, int wParam, int x, int y)
+        {
+            Message m = Message.Create(target.Handle, msg, (IntPtr)wParam, (IntPtr)((y << 16) | x));
+            typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { m });
             Application.DoEvents();
         }
 
@@ -176,7 +183,7 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
-        public void MovingTheActiveCellRaisesRangeSelectionChanged()
+        public void MovingTheActiveCellByKeyOrClickRaisesRangeSelectionChanged()
         {
             IWorkbook book = Factory.GetWorkbook();
             WorkbookView view;
@@ -187,8 +194,11 @@ namespace Spreadsheet.Tests
                 view.RangeSelectionChanged += delegate(object sender, RangeSelectionChangedEventArgs e) { selections.Add(e.RangeSelection.Address); };
                 Key(form, Keys.Right);
                 Key(form, Keys.Down);
-                Assert.Equal(new[] { "$B$1", "$B$2" }, selections);
-                Assert.Equal("B2", Child<ComboBox>(bar).Text);
+                // A click on D5 as Windows Forms delivers it (the mouse messages to the view).
+                Send(view, WM_LBUTTONDOWN, 1, 285, 95);
+                Send(view, WM_LBUTTONUP, 0, 285, 95);
+                Assert.Equal(new[] { "$B$1", "$B$2", "$D$5" }, selections);
+                Assert.Equal("D5", Child<ComboBox>(bar).Text);
             }
         }
 

@@ -7,7 +7,7 @@ namespace SpreadsheetGear.Commands
 	/// Keeps two bounded histories whose newest entry is the last list node; the oldest entries are
 	/// dropped first when a list grows past UndoLimit.
 	/// </summary>
-	public class CommandManager
+	public class CommandManager : IWorkbookEventSink
 	{
 		internal static CommandManager CreateCommandManager(IWorkbookSet workbookSet)
 		{
@@ -681,6 +681,211 @@ namespace SpreadsheetGear.Commands
 			ActiveValidator.RequestRefresh();
 		}
 
+		#region IWorkbookEventSink: the set's change notices
+
+		/// <summary>
+		/// A notice of the workbook set goes to this manager's history (UIStateChange), to the
+		/// set's open dialogs and to the views showing the set. The kinds other than shapes (6),
+		/// sheets (7) and workbook operations (10), whose arguments UIStateChange reads, are
+		/// chosen by what UIStateChange does for them: cell changes refresh the undo state (4), a
+		/// batch ended refreshes it all (23), the others refresh the validator or nothing. While a
+		/// background calculation runs, the dialogs and views are told once, when it ends.
+		/// </summary>
+		private void Notify(ActionKind kind, WorkbookEventArgs e)
+		{
+			e.Session(kind);
+			e.WorkbookSet(WorkbookSet);
+			UIStateChange(this, e);
+			if (_calculating)
+				_deferred = e;
+			else
+				Tell(e);
+		}
+
+		private void Tell(WorkbookEventArgs e)
+		{
+			_uiManager.GetDialogManager().OnWorkbookEvent(this, e);
+			foreach (IWorkbookWindow window in _windows.ToArray())
+				window.OnWorkbookEvent(this, e);
+		}
+
+		/// <summary>
+		/// A view showing the set joins (or leaves) the views told of its changes.
+		/// </summary>
+		internal void AttachWindow(IWorkbookWindow window, bool attach)
+		{
+			_windows.Remove(window);
+			if (attach)
+				_windows.Add(window);
+		}
+
+		ShapeView IWorkbookEventSink.CurrentView
+		{
+			get { return ShapeView.ᜀ(((CalcEngine)WorkbookSet).GetExtensionHost(), this); }
+		}
+
+		/// <summary>
+		/// Set while a background calculation runs.
+		/// </summary>
+		bool IWorkbookEventSink.IsActive
+		{
+			set { _calculating = value; }
+		}
+
+		void IWorkbookEventSink.Apply(StateKind comment)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Comment(comment);
+			Notify(ActionKind.Value5, e);
+		}
+
+		void IWorkbookEventSink.ApplyChart(SpreadsheetGear.Charts.IChart chart, ChartFormatSpec spec)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Chart(chart);
+			e.Validation(spec);
+			Notify(ActionKind.Value12, e);
+		}
+
+		void IWorkbookEventSink.Reset()
+		{
+			Notify(ActionKind.Value23, new WorkbookEventArgs());
+		}
+
+		void IWorkbookEventSink.ApplyRange(IRange range, PageState state)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Range(range);
+			e.Cursor(state);
+			Notify(ActionKind.Value4, e);
+		}
+
+		void IWorkbookEventSink.ApplySelection(ISelectableShapeCollection shapes, ShapeAction action)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Selection(shapes);
+			e.Scroll(action);
+			Notify(ActionKind.Value6, e);
+		}
+
+		/// <summary>
+		/// The set's lock is given up, or a background calculation ended: what it changed is told.
+		/// </summary>
+		void IWorkbookEventSink.SetEnabled(bool enabled)
+		{
+			WorkbookEventArgs e = _deferred;
+			_deferred = null;
+			if (e != null && !_calculating)
+				Tell(e);
+		}
+
+		void IWorkbookEventSink.ActivateCell(IWorksheet worksheet, int row, int column)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Sheet(worksheet);
+			e.Print(new Range2(row, column));
+			Notify(ActionKind.Value13, e);
+		}
+
+		void IWorkbookEventSink.ApplySheet(ISheet sheet, SheetOperation operation)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Sheet(sheet);
+			e.Style(operation);
+			Notify(ActionKind.Value7, e);
+		}
+
+		void IWorkbookEventSink.SetCellFlag(IWorksheet worksheet, int row, int column, bool value)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Sheet(worksheet);
+			e.Print(new Range2(row, column));
+			Notify(ActionKind.Value14, e);
+		}
+
+		void IWorkbookEventSink.SetRangeFlag(IWorksheet worksheet, int row1, int column1, int row2, int column2, bool value)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Sheet(worksheet);
+			e.Print(new Range2(row1, column1, row2, column2));
+			Notify(ActionKind.Value15, e);
+		}
+
+		void IWorkbookEventSink.ApplyMode(IWorkbook workbook, WorkbookMode mode)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Workbook(workbook);
+			Notify(ActionKind.Value9, e);
+		}
+
+		void IWorkbookEventSink.ApplyOperation(IWorkbook workbook, WorkbookOperation operation)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Workbook(workbook);
+			e.Formatting(operation);
+			Notify(ActionKind.Value10, e);
+		}
+
+		void IWorkbookEventSink.OnOpen(IWorkbook workbook)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Workbook(workbook);
+			Notify(ActionKind.Value17, e);
+		}
+
+		/// <summary>
+		/// Nothing here keeps a workbook from closing: the result stays as the caller set it.
+		/// </summary>
+		void IWorkbookEventSink.CheckWorkbook(IWorkbook workbook, ref bool result)
+		{
+		}
+
+		/// <summary>
+		/// The commands of a closed workbook leave the history.
+		/// </summary>
+		void IWorkbookEventSink.OnClose(IWorkbook workbook)
+		{
+			ClearCommands(workbook);
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Workbook(workbook);
+			Notify(ActionKind.Value19, e);
+		}
+
+		void IWorkbookEventSink.OnSave(IWorkbook workbook)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Workbook(workbook);
+			Notify(ActionKind.Value18, e);
+		}
+
+		void IWorkbookEventSink.Handle(ApplicationEvent applicationEvent)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.Layout(applicationEvent);
+			Notify(ActionKind.Value24, e);
+		}
+
+		void IWorkbookEventSink.ApplyWindowChange(IWorkbookWindowInfo windowInfo, PaneInfo pane)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.WorkbookWindow(windowInfo);
+			e.Pane(pane);
+			Notify(ActionKind.Value25, e);
+		}
+
+		void IWorkbookEventSink.ApplyWorksheetChange(IWorksheetWindowInfo windowInfo, CheckState2 state)
+		{
+			WorkbookEventArgs e = new WorkbookEventArgs();
+			e.WorksheetWindow(windowInfo);
+			e.Filter(state);
+			Notify(ActionKind.Value22, e);
+		}
+
+		#endregion
+
+		private List<IWorkbookWindow> _windows = new List<IWorkbookWindow>();
+		private bool _calculating;
+		private WorkbookEventArgs _deferred;
 		private Validator _activeValidator;
 		private LinkedList<Command> _undoList;
 		private LinkedList<Command> _redoList;

@@ -378,14 +378,17 @@ namespace SpreadsheetGear.Windows.Forms
 		}
 
 		/// <summary>
-		/// A change in the workbook set reaches the command manager, which may drop its history,
-		/// and the view repaints.
+		/// A change in the workbook set (told by its command manager): the view shows it again, on
+		/// the view's own thread.
 		/// </summary>
 		void global::IWorkbookWindow.OnWorkbookEvent(object sender, WorkbookEventArgs e)
 		{
-			CommandManager manager = ActiveCommandManager;
-			if (manager != null)
-				manager.UIStateChange(sender, e);
+			if (InvokeRequired)
+			{
+				if (IsHandleCreated)
+					BeginInvoke(new MethodInvoker(delegate { ((global::IWorkbookWindow)this).OnWorkbookEvent(sender, e); }));
+				return;
+			}
 			RefreshView();
 			CheckSelectionChanged();
 		}

@@ -778,8 +778,9 @@ namespace SpreadsheetGear.Windows.Forms
 				{
 					if (sheetOwner != null)
 					{
-						// No change notice of the set reaches the view (nothing implements
-						// IWorkbookEventSink): the cells are read again at each paint.
+						// The set's change notices do not reach the view yet (CommandManager is
+						// not joined to the set: see CalcEngine.SetCommandManager), so the cells
+						// are read again at each paint.
 						sheetOwner.RefreshPanes(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
 						WorksheetPane.PaneList panes = sheetOwner.GetLayoutPanes();
 						for (int i = 0; i < panes.Count; i++)
@@ -949,7 +950,10 @@ namespace SpreadsheetGear.Windows.Forms
 		{
 			CommandManager oldManager = ActiveCommandManagerFor(_workbookSet);
 			if (oldManager != null)
+			{
 				oldManager.ClearCommands((global::IWorkbookWindow)this);
+				oldManager.AttachWindow(this, false);
+			}
 			if (_workbookSet != null && PanelContext.GetUIManager(_workbookSet).GetActiveWindow() == this)
 				PanelContext.GetUIManager(_workbookSet).SetActiveWindow(null);
 			_workbookSet = workbookSet;
@@ -963,6 +967,7 @@ namespace SpreadsheetGear.Windows.Forms
 				{
 					if (uiManager.GetCommandManager() == null)
 						CommandManager.CreateCommandManager(workbookSet);
+					uiManager.GetCommandManager().AttachWindow(this, true);
 				}
 				finally
 				{
