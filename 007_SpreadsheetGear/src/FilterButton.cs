@@ -40,6 +40,11 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 	/// </summary>
 	protected override void ShowDropDown() { DropDown.Reload(); DropDownMenu.Show(this, new Point(Width, Height), ToolStripDropDownDirection.BelowLeft); }
 
+	/// <summary>
+	/// The menu (with the controls it hosts) goes with the button, not later on the finalizer thread.
+	/// </summary>
+	protected override void Dispose(bool disposing) { if (disposing) _dropDown.Dispose(); base.Dispose(disposing); }
+
 	protected override void DrawButton(Graphics g, Rectangle r)
 	{
 		Rectangle r2 = new Rectangle(r.X, r.Y, r.Width - 1, r.Height - 1);

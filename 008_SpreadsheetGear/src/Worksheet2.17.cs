@@ -30,7 +30,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 case PasteType.Formulas:
                 case PasteType.FormulasAndNumberFormats:
                     // Formula-bearing pastes refresh only when layout is deferred under automatic
-                    // calculation. Value pastes refresh whenever calculation is not automatic.
+                    // calculation. Value pastes refresh whenever calculation is not automatic;
+                    // under automatic calculation they take the values once dirty cells are calculated.
                     if (sheet.isLayoutDeferred && GetWorkbookSet().GetCalculation() == Calculation.Automatic)
                         RefreshDisplay(true);
                     break;
@@ -38,6 +39,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 case PasteType.ValuesAndNumberFormats:
                     if (GetWorkbookSet().GetCalculation() != Calculation.Automatic)
                         RefreshDisplay(false);
+                    else
+                        GetWorkbookSet().RecalculateDirty();
                     break;
             }
 

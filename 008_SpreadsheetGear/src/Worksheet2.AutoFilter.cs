@@ -278,6 +278,9 @@ internal partial class Worksheet2
 		internal void Refresh()
 		{
 			dxt.version = 0L;
+			// A filter put back by undo or copied takes over the drop-downs already on the sheet.
+			if (buttons.Count == 0 && dxt.ShapeCollection != null)
+				dxt.ShapeCollection.ForEachShape(delegate(DrawingContainer.ShapeImpl shape) { if (shape.Obj != null && shape.Obj.Binding() == DrawingObject.ComboBoxKind.AutoFilter) buttons.Add(shape); });
 			int used = 0;
 			for (int i = 0; i < columns.Count; i++)
 			{

@@ -780,8 +780,9 @@ namespace SpreadsheetGear.Windows.Forms
 					{
 						// The set's change notices do not reach the view yet (CommandManager is
 						// not joined to the set: see CalcEngine.SetCommandManager), so the cells
-						// are read again at each paint.
-						sheetOwner.RefreshPanes(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
+						// are read again at each paint. The shapes keep their elements (rebuilding them
+						// here re-adds their controls, which paints the view again, without end).
+						sheetOwner.RefreshPanes(DirtyFlags.All, DisplayFlags.Flag1, ViewOptions.AllOptions);
 						WorksheetPane.PaneList panes = sheetOwner.GetLayoutPanes();
 						for (int i = 0; i < panes.Count; i++)
 							panes[i].PaintBackground(renderer);
