@@ -300,6 +300,9 @@ internal class ClipboardFormats {
         }
         // The copy keeps the source's row and column positions in the scratch sheet.
         SpreadsheetGear.IRange copy = worksheet.Cells[firstRow, firstColumn, lastRow, lastColumn];
+        // The scratch set never calculates, so dirty cells are calculated before they are copied.
+        if (source.WorkbookSet.Calculation == SpreadsheetGear.Calculation.Automatic)
+            ((CalcEngine)source.WorkbookSet).RecalculateDirty();
         CopyAll(source, copy);
         if (!source.IsEntireColumns) {
             source.Copy(copy, SpreadsheetGear.PasteType.ColumnWidths, SpreadsheetGear.PasteOperation.None, false, false);
