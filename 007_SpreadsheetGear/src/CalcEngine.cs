@@ -932,8 +932,9 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         if (oldValue == 0)
         {
             // Skipped during DisposeCore, which sets isDisposing before closing the workbooks.
-            // With background calculation off and a mode other than Manual, dirty cells are
-            // recalculated on the releasing thread before the lock is given up.
+            // With background calculation off, or no background run allowed (lock checks off),
+            // and a mode other than Manual, dirty cells are recalculated on the releasing thread
+            // before the lock is given up.
             if (!isDisposing && activeCommandManager != null)
             {
                 if (!BackgroundCalculation && GetCalculationMode() != Calculation.Manual && calcEngine.ddg() && !calcEngine.IsCalculating())
@@ -943,6 +944,8 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
                 if (manager != null)
                     manager.SetEnabled(false);
             }
+            else if (!isDisposing && !requiresLock && GetCalculationMode() != Calculation.Manual && calcEngine.ddg() && !calcEngine.IsCalculating())
+                RecalculateDirty();
 
             // The hand-over and the queuing both happen under the monitor. A thread entering
             // GetLock therefore sees either the old owner or lockCount 0, never a half-cleared
