@@ -714,7 +714,7 @@ internal partial class BiffSheet : CellRef, SpreadsheetGear.IWorksheet, Spreadsh
                                     }
                                     reader.MoveToNextElement();
                                 }
-                                if (reader.GetLocalName() == "v" && !xmlReader.IsEmptyElement) {
+                                if (reader.GetLocalName() == "v") {
                                     if (reader.MoveToContent()) {
                                         switch (cellType) {
                                         case PaneKind.Unspecified: {

@@ -72,6 +72,8 @@ internal abstract class ShapeBase2 : ShapeFilter3
 
 	internal virtual void ApplyBounds(CellBounds bounds)
 	{
+		// The control's place (a drop-down button works out its own square in the anchor).
+		base.SetRect(bounds);
 	}
 
 	internal virtual void ReleaseResources()

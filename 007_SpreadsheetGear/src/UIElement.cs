@@ -433,11 +433,12 @@ internal abstract class UIElement
 		}
 
 		/// <summary>
-		/// Starts a pass with the first capacity elements kept in use.
+		/// Starts a pass with no element in use; capacity is how many the pass will add (callers
+		/// Reset to the count they then Add, so keeping elements would show the last pass again).
 		/// </summary>
 		internal virtual void Reset(int capacity)
 		{
-			this.count = Math.Max(0, Math.Min(capacity, this.items.Count));
+			this.count = 0;
 		}
 
 		/// <summary>

@@ -638,9 +638,13 @@ internal partial class BondFunctions
 			return this.IsEquivalentTo(other);
 		}
 
+		/// <summary>
+		/// The intern table keeps keys of other hashes in one slot, and the overrides cast other to
+		/// their own type: only a node of the same type and token is compared.
+		/// </summary>
 		bool IEqualityKey<Expression>.KeyEquals(Expression other)
 		{
-			return this.KeyEquals(other);
+			return other.GetType() == this.GetType() && other.token == this.token && this.KeyEquals(other);
 		}
 
 		public override int GetHashCode()

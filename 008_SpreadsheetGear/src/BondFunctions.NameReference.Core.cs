@@ -157,9 +157,10 @@ internal partial class BondFunctions
 			return this.expression;
 		}
 
+		/// <summary>The reference or value the name stands for, without the implicit intersection its parse wraps a reference in.</summary>
 		internal Expression GetFormula()
 		{
-			return this.expression;
+			return this.expression is ImplicitIntersectionNode ? this.expression[0] : this.expression;
 		}
 
 		internal Expression GetTarget()

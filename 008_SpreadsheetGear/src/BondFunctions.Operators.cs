@@ -636,6 +636,12 @@ internal partial class BondFunctions
 		{
 			text.AppendNumber(this.value, state.GetFormulaContext());
 		}
+
+		internal override void WriteBinary(ref CalculationEngine.EvalState state)
+		{
+			state.PreviousToken.WriteToken(Criteria.CriteriaOperator.Number);
+			state.PreviousToken.WriteDouble(ref this.value);
+		}
 	}
 
 	/// <summary>A whole number typed in a formula (0..65535, as the file format stores it).</summary>

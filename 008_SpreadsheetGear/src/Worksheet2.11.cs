@@ -722,6 +722,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         {
             Extension = new AutoFilterState(this, range);
             Extension.Initialize();
+            // The hidden name the binary file keeps the filter's range in (RemoveAutoFilter deletes it).
+            Names.Add(this.GetLocale().FilterDatabaseName, "='" + Name.Replace("'", "''") + "'!" + Extension.GetRange().Address).Visible = false;
         }
     }
 

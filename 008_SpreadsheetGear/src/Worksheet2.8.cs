@@ -715,7 +715,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                     tr.MoveToNextElement();
                                 }
 
-                                if (tr.GetLocalName() == "v" && !r.IsEmptyElement) {
+                                if (tr.GetLocalName() == "v") {
                                     if (tr.MoveToContent()) {
                                         switch (cellType) {
                                             case CellValueType.Stage0:

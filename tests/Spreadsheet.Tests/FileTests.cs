@@ -17,6 +17,7 @@ namespace Spreadsheet.Tests
             cells["A2"].Value = 2.0;
             cells["A3"].Value = 3.0;
             cells["A4"].Formula = "=SUM(A1:A3)*2";
+            cells["A5"].Formula = "=(A1,A2)*0.5";
             cells["B1"].Value = "Hello";
             cells["C1"].Value = new DateTime(2024, 3, 15);
             return book;
@@ -39,6 +40,8 @@ namespace Spreadsheet.Tests
             Assert.Equal(3.0, cells["A3"].Value);
             Assert.Equal("=SUM(A1:A3)*2", cells["A4"].Formula);
             Assert.Equal(13.0, cells["A4"].Value);
+            Assert.Equal("=(A1,A2)*0.5", cells["A5"].Formula);
+            Assert.Equal(ValueError.Value, cells["A5"].Value);
             Assert.Equal("Hello", cells["B1"].Value);
             Assert.Equal(45366.0, cells["C1"].Value);
             Assert.Equal(book.Worksheets[0].Cells["C1"].NumberFormat, cells["C1"].NumberFormat);
@@ -62,6 +65,33 @@ namespace Spreadsheet.Tests
             Assert.Equal("$D$1", links[0].Range.Address);
             Assert.Equal("Sheet1!A1", links[1].SubAddress);
             Assert.Equal("$D$2:$E$3", links[1].Range.Address);
+        }
+
+        [Fact]
+        public void FormulaWithEmptyTextResultKeepsTheCellsAfterIt()
+        {
+            // The formula's result is written as an empty <v />; the cell after it stays.
+            IWorkbook book = Factory.GetWorkbook();
+            IRange cells = book.Worksheets[0].Cells;
+            cells["C2"].Formula = "=\"\"";
+            cells["E2"].Value = "MM";
+            Assert.Equal("", cells["C2"].Value);
+            Assert.Equal("MM", Reopen(book, FileFormat.OpenXMLWorkbook)["E2"].Value);
+        }
+
+        [Theory]
+        [InlineData(FileFormat.OpenXMLWorkbook)]
+        [InlineData(FileFormat.Excel8)]
+        public void AutoFilterSurvivesSavingAndOpening(FileFormat format)
+        {
+            IWorkbook book = SampleBook();
+            book.Worksheets[0].Cells["A1:A3"].AutoFilter(1, ">2", AutoFilterOperator.And, null, true);
+
+            IWorksheet sheet = Reopen(book, format).Worksheet;
+            Assert.True(sheet.AutoFilterMode);
+            Assert.Equal(book.Worksheets[0].AutoFilter.Range.Address, sheet.AutoFilter.Range.Address);
+            Assert.True(sheet.AutoFilter.Filters[0].On);
+            Assert.True(sheet.Cells["A2"].EntireRow.Hidden);
         }
 
         [Fact]

@@ -221,6 +221,40 @@ namespace Spreadsheet.Tests
             }
         }
 
+        private static void Hide(IWorksheet sheet)
+        {
+            sheet.Cells["A2"].EntireRow.Hidden = true;
+            sheet.Cells["A5"].EntireRow.Hidden = true;
+            sheet.Cells["B1"].EntireColumn.Hidden = true;
+        }
+
+        [Fact]
+        public void HeadersNumberTheRowsAndColumnsTheyShowAfterSomeAreHidden()
+        {
+            // Rows 2 and 5 and column B hidden while the view shows must paint as a view opened on
+            // them hidden does: headers 1, 3, 4, 6 and A, C, D (not the numbers of the last paint).
+            IWorkbook before = Factory.GetWorkbook();
+            Hide(before.Worksheets[0]);
+            IWorkbook after = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(before, out view, out bar))
+            using (Bitmap expected = Picture(view))
+            using (Form form2 = Show(after, out view, out bar))
+            {
+                Hide(after.Worksheets[0]);
+                using (Bitmap shown = Picture(view))
+                {
+                    int differ = 0;
+                    for (int y = 0; y < shown.Height; y++)
+                        for (int x = 0; x < shown.Width; x++)
+                            if (shown.GetPixel(x, y) != expected.GetPixel(x, y))
+                                differ++;
+                    Assert.Equal(0, differ);
+                }
+            }
+        }
+
         [Fact]
         public void DesignerOpensOnAWorkbookSet()
         {
