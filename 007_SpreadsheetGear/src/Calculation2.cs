@@ -425,6 +425,7 @@ internal partial class Calculation2 : StoreBase
 			for (;;)
 			{
 				values[offset].InitializeEmpty(this.context, nodeIndex);
+				values[offset].SetDirty(true);
 				nodes[nodeIndex].Row = startRow;
 				// Nodes without a parent are queued as pending.
 				if (nodes[nodeIndex].GetParent() == null)

@@ -21,6 +21,12 @@ internal partial class BondFunctions
 			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref builder));
 		}
 
+		/// <summary>The argument is summed as a whole, never spread (an array formula's SUM(A1:A3*B1:B3)).</summary>
+		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
+		{
+			this.Evaluate(ref builder, result);
+		}
+
 		internal override int EvaluateAsInt(ref CalculationEngine.EvalState builder)
 		{
 			double value = this.EvaluateAsDoubleValue(ref builder);

@@ -20,10 +20,10 @@ internal static class WorkbookFile
     private const int ChartSubstream = 0x0020;
 
     /// <summary>
-    /// The binary format has 16 cell formats of its own in front of the workbook's: 15 style
-    /// formats and the default cell format, 15, which cells without a format of their own take.
+    /// The binary format has 15 style formats of its own in front of the workbook's; the workbook's
+    /// first (normal) format is the default cell format, 15, which the column records compare with.
     /// </summary>
-    private const int FirstCellXf = 16;
+    private const int FirstCellXf = 15;
 
     private const string WorksheetType = "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml";
     private const string ChartsheetType = "application/vnd.openxmlformats-officedocument.spreadsheetml.chartsheet+xml";
@@ -749,7 +749,7 @@ internal static class WorkbookFile
         writer.AppendRecords(formatBytes);
         for (int i = 0; i < FirstCellXf; i++)
         {
-            WriteDefaultXf(writer, i < FirstCellXf - 1);
+            WriteDefaultXf(writer, true);
         }
         for (int i = 0; i < table.Count(); i++)
         {
@@ -879,8 +879,8 @@ internal static class WorkbookFile
     }
 
     /// <summary>
-    /// One of the 16 formats in front of the workbook's: a style format, or the default cell
-    /// format (General, default font, locked, bottom aligned).
+    /// One of the 15 formats in front of the workbook's: a style format (General, default font,
+    /// locked, bottom aligned).
     /// </summary>
     private static void WriteDefaultXf(RecordWriter writer, bool style)
     {

@@ -122,7 +122,14 @@ internal partial class BondFunctions
 
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
+			// Written from the area's first cell, as the relative references are kept from there.
+			int firstIndex = state.GetFirstIndex();
+			int lastIndex = state.GetLastIndex();
+			state.SetFirstIndex(this.area.FirstRow());
+			state.SetLastIndex(this.area.FirstColumn());
 			this.inner.Compare(ref state, parent, ref text);
+			state.SetFirstIndex(firstIndex);
+			state.SetLastIndex(lastIndex);
 		}
 
 		internal override bool IsEquivalentTo(Expression other)

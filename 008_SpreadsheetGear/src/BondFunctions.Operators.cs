@@ -120,6 +120,11 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
+			if (state.HasRecalc())
+			{
+				this.EvaluateArray(ref state, operand);
+				return;
+			}
 			ValueError saved = state.GetError();
 			state.ClearError();
 			double value = this.EvaluateAsDoubleValue(ref state);
@@ -134,6 +139,45 @@ internal partial class BondFunctions
 				{
 					state.RestoreError(saved);
 				}
+			}
+		}
+		/// <summary>In an array formula an area or array operand is taken element by element (ApplyArrayPair).</summary>
+		private void EvaluateArray(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			this.left.PrepareOperand(ref state, operand);
+			state.PushFrame();
+			Operand second = state.GetCurrentFrame();
+			this.right.PrepareOperand(ref state, second);
+			bool firstArray = this.IsArrayOperand(ref state, this.left, operand);
+			bool secondArray = this.IsArrayOperand(ref state, this.right, second);
+			if (firstArray | secondArray)
+			{
+				if (firstArray)
+				{
+					operand.ConvertToArray(ref state);
+				}
+				if (secondArray)
+				{
+					second.ConvertToArray(ref state);
+				}
+				this.ApplyArrayPair(ref state, operand, second);
+			}
+			else
+			{
+				operand.Dereference(ref state);
+				second.Dereference(ref state);
+				this.EvaluateOperandPairInto(ref state, operand, second, (NumericResult)operand);
+			}
+			state.PopFrame();
+		}
+
+		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, Operand first, Operand second, NumericResult result)
+		{
+			double a = first.ToNumber(ref state);
+			double b = second.ToNumber(ref state);
+			if (state.HasNoError())
+			{
+				result.SetNumber(state.ᜇ(this.Apply(ref state, a, b)));
 			}
 		}
 	}

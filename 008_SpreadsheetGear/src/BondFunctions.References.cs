@@ -1145,7 +1145,7 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
 			int current = state.Engine.Generation();
-			if (current != this.generation || this.row != state.GetFirstIndex() || this.column != state.GetLastIndex() || !object.ReferenceEquals(this.sheet, state.GetSheet()))
+			if (current != this.generation || this.row != state.GetBaseIndex() || this.column != state.GetCurrentRow() || !object.ReferenceEquals(this.sheet, state.GetSheet()))
 			{
 				state.PushFrame();
 				Operand frame = state.GetCurrentFrame();
@@ -1160,8 +1160,8 @@ internal partial class BondFunctions
 					return;
 				}
 				this.generation = current;
-				this.row = state.GetFirstIndex();
-				this.column = state.GetLastIndex();
+				this.row = state.GetBaseIndex();
+				this.column = state.GetCurrentRow();
 				this.sheet = state.GetSheet();
 			}
 			this.value.CopyValueTo(operand);

@@ -47,6 +47,16 @@ namespace Spreadsheet.Tests
             Assert.Equal(book.Worksheets[0].Cells["C1"].NumberFormat, cells["C1"].NumberFormat);
         }
 
+        [Fact]
+        public void XlsColumnsWithoutFormatStayOutOfTheUsedRange()
+        {
+            IWorkbook book = SampleBook();
+            book.Worksheets[0].Cells["B:B"].NumberFormat = "0.00";
+            IRange cells = Reopen(book, FileFormat.Excel8);
+            Assert.Equal("$A$1:$C$5", cells.Worksheet.UsedRange.Address);
+            Assert.Equal("0.00", cells["B:B"].NumberFormat);
+        }
+
         [Theory]
         [InlineData(FileFormat.OpenXMLWorkbook)]
         [InlineData(FileFormat.Excel8)]

@@ -87,6 +87,19 @@ namespace Spreadsheet.Tests
             Assert.Equal("<abc>", cell.Text);
         }
 
+        [Fact]
+        public void ArrayFormulaGivesEachCellItsValueAndReadsBackAsWritten()
+        {
+            IRange cells = NewCells();
+            cells["A1:A3"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 } };
+            cells["B1:B3"].FormulaArray = "=A1:A3*10";
+            cells["C1"].FormulaArray = "=SUM(A1:A3*A1:A3)";
+            Assert.Equal(20.0, cells["B2"].Value);
+            Assert.Equal(30.0, cells["B3"].Value);
+            Assert.Equal("=A1:A3*10", cells["B2"].FormulaArray);
+            Assert.Equal(14.0, cells["C1"].Value);
+        }
+
         [Theory]
         [InlineData("=SUM(1,")]
         [InlineData("=1+*2")]
