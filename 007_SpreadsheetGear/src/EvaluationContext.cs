@@ -76,6 +76,7 @@ internal partial class EvaluationContext : CalcBase, IWorkbook, IWorksheets, ISh
         this.name = Path.GetFileName(name);
         recorder = new ValueRecorder(workbookSet);
         InitializeFormats();
+        RowFormats.Initialize(formats, null, 1048575);
         InitializeNames();
         if (addSheets)
         {
