@@ -8,6 +8,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Windows.Forms;
 using TalteVan.Forms;
 using TalteVan.MacroSheet;
+using Spreadsheet.Tests;
 using Xunit;
 
 namespace TalteVan.Tests
