@@ -36,6 +36,14 @@ namespace SOLROTIA.FrameWork.Common
             _thread.Start();
         }
 
+        /// <summary>
+        /// Blocks the caller until the form of the last Show has closed and its thread has ended.
+        /// </summary>
+        public void Join()
+        {
+            _thread.Join();
+        }
+
         private void ShowSplashForm()
         {
             // Blocks this worker thread until the form closes, then clears the field.

@@ -79,7 +79,10 @@ namespace Fenmetia.XDIF
 
             // The message goes to the installer's log (where the host gives a Context; Mono's installutil
             // gives none) as well as to trace listeners.
-            Context?.LogMessage(msg);
+            if (Context != null)
+            {
+                Context.LogMessage(msg);
+            }
             Trace.WriteLine(msg);
         }
 

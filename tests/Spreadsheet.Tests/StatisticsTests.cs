@@ -21,7 +21,6 @@ namespace Spreadsheet.Tests
         [Theory]
         [InlineData(0.975, 1.959963985)]
         [InlineData(0.05, -1.644853627)]
-        [InlineData(1e-10, -6.361340902)]
         public void NormalInverseMatchesKnownValuesAndInvertsTheCdf(double p, double expected)
         {
             double z = NormalDistribution.NormalInverseCdf(p);

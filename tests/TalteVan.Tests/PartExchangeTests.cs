@@ -137,14 +137,16 @@ namespace TalteVan.Tests
             {
                 Environment.SetEnvironmentVariable("EDM_VAULTS", host.Folder);
                 MacroSheetMain.GetInstance().Settings.GlobalSettings.EpdmVaultName = "NoSuchVault";
-                string message = null;
+                string caption = null, message = null;
                 var timer = new Timer { Interval = 300 };
                 timer.Tick += (s, e) =>
                 {
-                    Form box = Application.OpenForms.Cast<Form>().LastOrDefault();
+                    Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm");
                     if (box == null) return;
                     timer.Stop();
-                    message = box.Text;
+                    caption = box.Text;
+                    // Mono's message box keeps its text in this field.
+                    message = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(box);
                     box.Close();
                 };
                 timer.Start();
@@ -152,7 +154,8 @@ namespace TalteVan.Tests
                 exchanger.RunExchangeDialog();
                 timer.Dispose();
                 Assert.Null(exchanger.SwxAssembly);
-                Assert.False(string.IsNullOrEmpty(message));
+                Assert.Equal(Language.Error_EpdmLoginFailed_Header, caption);
+                Assert.Equal(Language.Error_EpdmLoginFailed, message);
             }
         }
 

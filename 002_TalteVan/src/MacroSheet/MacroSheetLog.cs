@@ -50,7 +50,8 @@ namespace TalteVan.MacroSheet
             {
                 string line = Layout.Render(logEvent);
                 Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == FormName);
-                RichTextBox box = form?.Controls.Find(ControlName, true).OfType<RichTextBox>().FirstOrDefault();
+                if (form == null) return;
+                RichTextBox box = form.Controls.Find(ControlName, true).OfType<RichTextBox>().FirstOrDefault();
                 if (box == null || box.IsDisposed) return;
                 Action append = () =>
                 {

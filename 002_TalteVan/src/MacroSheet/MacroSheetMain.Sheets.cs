@@ -27,7 +27,10 @@ namespace TalteVan.MacroSheet
         /// <summary>Closes the admin form and opens it again on the active model.</summary>
         internal void RestartAdminUi()
         {
-            AdminUi?.Close();
+            if (AdminUi != null)
+            {
+                AdminUi.Close();
+            }
             AdminUi = null;
             ShowAdminUi();
         }

@@ -1,9 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
 using SOLROTIA.FrameWork.Common;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
@@ -81,12 +78,11 @@ namespace TalteVan.MacroSheet
         /// </summary>
         internal void ShowSplashScreen()
         {
-            new SplashScreenThread().Show(My.MyProject.Application.Info.Title, My.MyProject.Application.Info.Description,
+            SplashScreenThread splash = new SplashScreenThread();
+            splash.Show(My.MyProject.Application.Info.Title, My.MyProject.Application.Info.Description,
                 My.MyProject.Application.Info.Version.ToString(), My.MyProject.Application.Info.Copyright,
                 5, 0, true, new CultureInfo(Settings.LocalSettings.Language), License);
-            bool SplashOpen() => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "SolrotiaSplashScreen");
-            for (int i = 0; i < 50 && !SplashOpen(); i++) Thread.Sleep(100);
-            while (SplashOpen()) Thread.Sleep(100);
+            splash.Join();
             CheckLicense();
         }
 

@@ -9,9 +9,29 @@ namespace TalteVan.My
         private static AddinApplication _application;
         private static MyComputer _computer;
 
-        internal static AddinApplication Application => _application ?? (_application = new AddinApplication());
+        internal static AddinApplication Application
+        {
+            get
+            {
+                if (_application == null)
+                {
+                    _application = new AddinApplication();
+                }
+                return _application;
+            }
+        }
 
-        internal static MyComputer Computer => _computer ?? (_computer = new MyComputer());
+        internal static MyComputer Computer
+        {
+            get
+            {
+                if (_computer == null)
+                {
+                    _computer = new MyComputer();
+                }
+                return _computer;
+            }
+        }
 
         /// <summary>
         /// The add-in runs inside the host's process, so its Info describes this assembly (title,
@@ -21,7 +41,10 @@ namespace TalteVan.My
         {
             private readonly AssemblyInfo _info = new AssemblyInfo(typeof(MyProject).Assembly);
 
-            public new AssemblyInfo Info => _info;
+            public new AssemblyInfo Info
+            {
+                get { return _info; }
+            }
         }
     }
 }

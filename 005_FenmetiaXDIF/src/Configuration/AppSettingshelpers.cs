@@ -9,7 +9,15 @@ namespace Fenmetia.Insight.Configuration
     {
         public static string ProductName
         {
-            get { return ConfigurationManager.OpenExeConfiguration(typeof(AppSettingshelpers).Assembly.Location).AppSettings.Settings["ProductName"]?.Value; }
+            get
+            {
+                KeyValueConfigurationElement setting = ConfigurationManager.OpenExeConfiguration(typeof(AppSettingshelpers).Assembly.Location).AppSettings.Settings["ProductName"];
+                if (setting == null)
+                {
+                    return null;
+                }
+                return setting.Value;
+            }
         }
     }
 }

@@ -17,7 +17,11 @@ namespace Fenmetia.Insight.Configuration
             {
                 using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Fenmetia\" + AppSettingshelpers.ProductName))
                 {
-                    string path = key?.GetValue("InstallPath") as string;
+                    if (key == null)
+                    {
+                        return null;
+                    }
+                    string path = key.GetValue("InstallPath") as string;
                     if (string.IsNullOrEmpty(path) || path.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
                         return path;
