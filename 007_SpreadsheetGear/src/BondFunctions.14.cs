@@ -1,159 +1,12 @@
 using System;
-using System.Reflection;
-using System.Threading;
 
 internal partial class BondFunctions
 {
-    internal partial class CellReference : ArgumentDescriptor
-    {
-        /// <summary>
-        /// Negated because the comparison is carried out from the range's side.
-        /// </summary>
-        internal override int Compare(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange range)
-        {
-            return -range.ᜀ(ref context, ref Text);
-        }
-
-        internal override int Sign(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            return 1;
-        }
-
-        internal override void Emit(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
-        {
-            result.ᜀ(context.ᜐ(), ref Text);
-        }
-
-        internal override double Evaluate(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            return context.ᜂ(ref Text);
-        }
-
-        internal override void Prepare(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            context.hqg();
-            context.hql();
-            ((ResultSink)context.ᜌ()).ᜂ(ref Text);
-        }
-
-        internal override void PushValue(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            context.hmq.ᜀ(context.ᜂ(ref Text));
-        }
-
-        internal override void Store(ref global::FormulaDecoder.ReferenceBuilder context, ref EvalState state)
-        {
-            state.ᜅ(ref Text);
-        }
-
-        internal override ArgumentDescriptor Simplify(FormulaBinder binder)
-        {
-            ChangeEvent changes = binder.ᜂ();
-            global::FormulaDecoder decoder = binder.ᜁ();
-            if (!binder.ᜃ())
-            {
-                // Nothing needs rebinding when the long-form flag already matches the workbook
-                // date system or the text is empty.
-                if (this.IsLong() == changes.Date1904 || Text.ᜆ() == 0)
-                {
-                    return this;
-                }
-            }
-            // Otherwise the value is rebound and interned, so equal tokens share one instance.
-            return decoder.InternToken(decoder.ᜀ(ref Text, binder.ᜂ()));
-        }
-
-        internal override void WriteFormula(global::FormulaDecoder decoder)
-        {
-            this.ᜁ(decoder, FunctionFlags.ᜇ | FunctionFlags.ᜉ);
-        }
-
-        internal EvalState Value()
-        {
-            return Text;
-        }
-
-        internal override void Format(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentDescriptor parent, ref EvalState state)
-        {
-            ArgumentDescriptor.ᜀ(parent, ref state);
-            state.ᜀ(ref Text);
-            ArgumentDescriptor.ᜁ(parent, ref state);
-        }
-
-        internal override void Serialize(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            // The token code is written before the text so readers know how to decode the text.
-            context.hos.ᜀ(this.glc());
-            context.hos.ᜀ(ref Text, true);
-        }
-
-        /// <summary>
-        /// Reference that stands for an empty cell: it has length 0 and writes a blank result.
-        /// </summary>
-        internal class BlankReference : CellReference
-        {
-            internal BlankReference()
-                : base(EvalState.ifm)
-            {
-            }
-
-            internal override void EmitOperand(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-            {
-                target.gkk();
-            }
-
-            internal override void EmitArray(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-            {
-                target.gkk();
-            }
-
-            internal override int GetLength(ref global::FormulaDecoder.ReferenceBuilder context)
-            {
-                return 0;
-            }
-
-            internal override int GetText(ref global::FormulaDecoder.ReferenceBuilder context, ref EvalState state)
-            {
-                // Negated length of the other state, so a blank compares below any non-empty text.
-                return -state.ᜆ();
-            }
-
-            internal override void Emit(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
-            {
-                result.ᜌ(context.hns);
-            }
-
-            internal override void Store(ref global::FormulaDecoder.ReferenceBuilder context, ref EvalState state)
-            {
-                // Blank stores as zero.
-                state.ᜅ(0);
-            }
-        }
-
-        internal class ReferenceOffset : CellReference
-        {
-            internal ReferenceOffset(EvalState state)
-                : base(state)
-            {
-            }
-
-            internal ReferenceOffset(ref ComparisonKey key)
-                : base(ref key)
-            {
-            }
-
-            internal override bool IsLong()
-            {
-                return true;
-            }
-        }
-    }
-
     /// <summary>
     /// Plain subtraction of the right operand from the left; evaluated forms pass the raw
     /// difference through context.ᜇ before comparing or returning it.
     /// </summary>
-    internal class Subtract2 : ញ
+    internal class ᢿ : OperatorNode
     {
         public override int GetHashCode()
         {
@@ -161,26 +14,26 @@ internal partial class BondFunctions
             // operands hash differently.
             return global::HashUtil.CombineTwo(base.GetHashCode(), 31);
         }
-        internal Subtract2(ArgumentDescriptor left, ArgumentDescriptor right)
-            : base(ArgumentContext.FunctionDef.ᜄ, FunctionFlags.ᜈ | FunctionFlags.ᜏ, left, right)
+        internal ᢿ(Expression left, Expression right)
+            : base(Criteria.CriteriaOperator.ᜄ, FunctionFlags.ᜈ | FunctionFlags.ᜏ, left, right)
         {
         }
-        internal override void Accumulate(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
         {
-            ((ResultSink)target).ᜀ(ref context, gln.ᢤ(ref context) - this.ᜁ.ᢤ(ref context));
+            ((NumericResult)target).ᜀ(ref context, this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override void AccumulateDifference(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange left, ArgumentRange right, ResultSink sink)
+        internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState context, Operand left, Operand right, NumericResult sink)
         {
             sink.ᜀ(ref context, left.ᜎ(ref context) - right.ᜎ(ref context));
         }
-        internal override int CompareDifference(ref global::FormulaDecoder.ReferenceBuilder context, ref double other)
+        internal override int EvaluateAsDouble(ref CalculationEngine.EvalState context, ref double other)
         {
-            double difference = context.ᜇ(gln.ᢤ(ref context) - this.ᜁ.ᢤ(ref context));
-            return global::DoubleBits.ᜂ(ref difference, ref other);
+            double difference = context.ᜇ(this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
+            return global::DoubleMath.ᜂ(ref difference, ref other);
         }
-        internal override int DifferenceSign(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override int EvaluateAsErrorCode(ref CalculationEngine.EvalState context)
         {
-            double difference = context.ᜇ(gln.ᢤ(ref context) - this.ᜁ.ᢤ(ref context));
+            double difference = context.ᜇ(this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
             // Gives the sign of the adjusted difference; zero, and a NaN difference, both give 0.
             if (difference > 0.0)
             {
@@ -192,31 +45,31 @@ internal partial class BondFunctions
             }
             return 0;
         }
-        internal override void EmitDifference(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState context, ref Worksheet2.ValueSink result)
         {
-            result.ᜂ(ref context, gln.ᢤ(ref context) - this.ᜁ.ᢤ(ref context));
+            result.ᜂ(ref context, this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override double EvaluateDifference(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState context)
         {
-            return context.ᜇ(gln.ᢤ(ref context) - this.ᜁ.ᢤ(ref context));
+            return context.ᜇ(this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override void PushDifference(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
         {
-            context.hmq.ᜀ(gln.ᢤ(ref context) - this.ᜁ.ᢤ(ref context));
+            context.RangeState.Push(this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override ArgumentDescriptor SimplifyDifference(FormulaBinder binder)
+        internal override Expression Visit(NodeVisitor binder)
         {
-            ArgumentDescriptor left = gln;
-            ArgumentDescriptor right = this.ᜁ;
+            Expression left = this.left;
+            Expression right = this.right;
             // The binder reports false when neither operand changed, so the existing node is
             // reused instead of building a copy.
-            if (!binder.ᜀ(ref left, ref right))
+            if (!binder.RewriteNodes(ref left, ref right))
             {
                 return this;
             }
-            return binder.ᜁ(new Subtract2(left, right));
+            return binder.ᜁ(new ᢿ(left, right));
         }
-        protected override string Symbol(ref global::FormulaDecoder.ReferenceBuilder context)
+        protected override string Symbol()
         {
             return "-";
         }
@@ -226,75 +79,75 @@ internal partial class BondFunctions
     /// Subtraction that rounds away results lost to cancellation, so that values such as 0.3 - 0.1
     /// - 0.2 produce 0 instead of a tiny residue.
     /// </summary>
-    internal sealed class RoundedSubtract : ញ
+    internal sealed class SubtractExpr : OperatorNode
     {
         public override int GetHashCode()
         {
-            // Uses a constant different from Subtract2 so the two subtraction kinds do not collide
+            // Uses a constant different from ᢿ so the two subtraction kinds do not collide
             // in hashing.
             return global::HashUtil.CombineTwo(base.GetHashCode(), 23);
         }
-        internal RoundedSubtract(ArgumentDescriptor left, ArgumentDescriptor right)
-            : base(ArgumentContext.FunctionDef.ᜄ, FunctionFlags.ᜈ | FunctionFlags.ᜏ, left, right)
+        internal SubtractExpr(Expression left, Expression right)
+            : base(Criteria.CriteriaOperator.ᜄ, FunctionFlags.ᜈ | FunctionFlags.ᜏ, left, right)
         {
         }
-        internal override void AccumulateRounded(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
         {
-            ComputeDifference(ref context, gln.ᢤ(ref context), this.ᜁ.ᢤ(ref context));
-            ((ResultSink)target).ᜁ(context.hok);
+            ComputeDifference(ref context, this.left.EvaluateAsDoubleValue(ref context), this.right.EvaluateAsDoubleValue(ref context));
+            ((NumericResult)target).ᜁ(context.Accumulator);
         }
-        internal override void AccumulateRoundedDifference(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange left, ArgumentRange right, ResultSink sink)
+        internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState context, Operand left, Operand right, NumericResult sink)
         {
             // When the sink reports ᜧ() the plain difference is passed on unrounded; otherwise the
             // rounded value from ComputeDifference is stored.
-            if (sink.ᜧ())
+            if (sink.IsElement)
             {
                 sink.ᜀ(ref context, left.ᜎ(ref context) - right.ᜎ(ref context));
             }
             else
             {
                 ComputeDifference(ref context, left.ᜎ(ref context), right.ᜎ(ref context));
-                sink.ᜁ(context.hok);
+                sink.ᜁ(context.Accumulator);
             }
         }
-        internal override void EmitRounded(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState context, ref Worksheet2.ValueSink result)
         {
-            ComputeDifference(ref context, gln.ᢤ(ref context), this.ᜁ.ᢤ(ref context));
+            ComputeDifference(ref context, this.left.EvaluateAsDoubleValue(ref context), this.right.EvaluateAsDoubleValue(ref context));
             result.ᜏ(ref context);
         }
-        internal override double EvaluateRounded(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState context)
         {
-            ComputeDifference(ref context, gln.ᢤ(ref context), this.ᜁ.ᢤ(ref context));
-            return context.hok;
+            ComputeDifference(ref context, this.left.EvaluateAsDoubleValue(ref context), this.right.EvaluateAsDoubleValue(ref context));
+            return context.Accumulator;
         }
-        internal override void PushRounded(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
         {
-            ComputeDifference(ref context, gln.ᢤ(ref context), this.ᜁ.ᢤ(ref context));
-            context.hmq.ᜀ(context.hok);
+            ComputeDifference(ref context, this.left.EvaluateAsDoubleValue(ref context), this.right.EvaluateAsDoubleValue(ref context));
+            context.RangeState.Push(context.Accumulator);
         }
-        internal override ArgumentDescriptor SimplifyRounded(FormulaBinder binder)
+        internal override Expression Visit(NodeVisitor binder)
         {
-            ArgumentDescriptor left = gln;
-            ArgumentDescriptor right = this.ᜁ;
-            if (!binder.ᜀ(ref left, ref right))
+            Expression left = this.left;
+            Expression right = this.right;
+            if (!binder.RewriteNodes(ref left, ref right))
             {
                 return this;
             }
-            return binder.ᜁ(new RoundedSubtract(left, right));
+            return binder.ᜁ(new SubtractExpr(left, right));
         }
-        protected override string RoundedSymbol(ref global::FormulaDecoder.ReferenceBuilder context)
+        protected override string Symbol()
         {
             return "-";
         }
         /// <summary>
-        /// Writes the rounded difference into context.hok rather than returning it; every caller
-        /// reads context.hok straight after the call, so no other evaluation may run between the
+        /// Writes the rounded difference into context.Accumulator rather than returning it; every caller
+        /// reads context.Accumulator straight after the call, so no other evaluation may run between the
         /// two.
         /// </summary>
-        private static void ComputeDifference(ref global::FormulaDecoder.ReferenceBuilder context, double minuend, double subtrahend)
+        private static void ComputeDifference(ref CalculationEngine.EvalState context, double minuend, double subtrahend)
         {
-            context.hok = minuend - subtrahend;
-            double magnitude = Math.Abs(context.hok);
+            context.Accumulator = minuend - subtrahend;
+            double magnitude = Math.Abs(context.Accumulator);
             // Tests the magnitude of the difference: anything above the largest finite double
             // (including infinity) records a #NUM! error and the stored result becomes 0.
             if (magnitude <= 1.7976931348623157E+308)
@@ -309,7 +162,7 @@ internal partial class BondFunctions
                     int exponent = global::DoubleBits.ᜉ(ref minuend);
                     // A zero minuend or subtrahend means no cancellation took place, so the
                     // difference is kept whatever the exponent gap.
-                    if (global::DoubleBits.ᜉ(ref context.hok) - exponent >= -49 || (minuend == 0.0 || subtrahend == 0.0))
+                    if (global::DoubleBits.ᜉ(ref context.Accumulator) - exponent >= -49 || (minuend == 0.0 || subtrahend == 0.0))
                     {
                         return;
                     }
@@ -317,11 +170,11 @@ internal partial class BondFunctions
             }
             else
             {
-                context.ᜀ(SpreadsheetGear.ValueError.Num);
+                context.SetError(SpreadsheetGear.ValueError.Num);
             }
             // Reached for overflow, for subnormal or zero results and for near-total cancellation;
-            // callers read context.hok afterwards, so it must always be written here.
-            context.hok = 0.0;
+            // callers read context.Accumulator afterwards, so it must always be written here.
+            context.Accumulator = 0.0;
         }
     }
 
@@ -329,50 +182,50 @@ internal partial class BondFunctions
     /// Subtraction whose left side is folded into a stored constant; only the right operand is
     /// evaluated at run time.
     /// </summary>
-    internal sealed class ConstantMinusExpression : Subtract2
+    internal sealed class ᣁ : ᢿ
     {
         private double Constant;
-        internal ConstantMinusExpression(ArgumentDescriptor left, ArgumentDescriptor right, double constant)
+        internal ᣁ(Expression left, Expression right, double constant)
             : base(left, right)
         {
             this.Constant = constant;
         }
-        internal override void Accumulate(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
         {
-            ((ResultSink)target).ᜀ(ref context, this.Constant - this.ᜁ.ᢤ(ref context));
+            ((NumericResult)target).ᜀ(ref context, this.Constant - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override void AccumulateConstantFrom(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange source, ResultSink sink)
+        internal override void EvaluateOperandInto(ref CalculationEngine.EvalState context, Operand source, NumericResult sink)
         {
             sink.ᜀ(ref context, this.Constant - source.ᜎ(ref context));
         }
-        internal override void FinishConstant(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
+        internal override void PrepareOperand(ref CalculationEngine.EvalState context, Operand target)
         {
             // Only the right operand is still an expression, so it alone is finished.
-            this.ᜀ(ref context, target, this.ᜁ);
+            this.ApplySingleArgument(ref context, target, this.right);
         }
-        internal override void EmitDifference(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState context, ref Worksheet2.ValueSink result)
         {
-            result.ᜂ(ref context, this.Constant - this.ᜁ.ᢤ(ref context));
+            result.ᜂ(ref context, this.Constant - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override double EvaluateDifference(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState context)
         {
-            return context.ᜇ(this.Constant - this.ᜁ.ᢤ(ref context));
+            return context.ᜇ(this.Constant - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override void PushDifference(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
         {
-            context.hmq.ᜀ(this.Constant - this.ᜁ.ᢤ(ref context));
+            context.RangeState.Push(this.Constant - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override ArgumentDescriptor SimplifyDifference(FormulaBinder binder)
+        internal override Expression Visit(NodeVisitor binder)
         {
-            ArgumentDescriptor left = gln;
-            ArgumentDescriptor right = this.ᜁ;
-            if (!binder.ᜀ(ref left, ref right))
+            Expression left = this.left;
+            Expression right = this.right;
+            if (!binder.RewriteNodes(ref left, ref right))
             {
                 return this;
             }
             // The constant is carried over to the rebuilt node so the folding survives
             // simplification.
-            return binder.ᜁ(new ConstantMinusExpression(left, right, this.Constant));
+            return binder.ᜁ(new ᣁ(left, right, this.Constant));
         }
     }
 
@@ -380,748 +233,55 @@ internal partial class BondFunctions
     /// Subtraction whose right side is folded into a stored offset; only the left operand is
     /// evaluated at run time.
     /// </summary>
-    internal sealed class ExpressionMinusConstant : Subtract2
+    internal sealed class ᣂ : ᢿ
     {
         private double Offset;
-        internal ExpressionMinusConstant(ArgumentDescriptor left, ArgumentDescriptor right, double offset)
+        internal ᣂ(Expression left, Expression right, double offset)
             : base(left, right)
         {
             this.Offset = offset;
         }
-        internal override void Accumulate(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
+        internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
         {
-            ((ResultSink)target).ᜀ(ref context, gln.ᢤ(ref context) - this.Offset);
+            ((NumericResult)target).ᜀ(ref context, this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
         }
-        internal override void AccumulateOffsetFrom(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange source, ResultSink sink)
+        internal override void EvaluateOperandInto(ref CalculationEngine.EvalState context, Operand source, NumericResult sink)
         {
             sink.ᜀ(ref context, source.ᜎ(ref context) - this.Offset);
         }
-        internal override void FinishOffset(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
+        internal override void PrepareOperand(ref CalculationEngine.EvalState context, Operand target)
         {
             // Only the left operand is still an expression, so it alone is finished.
-            this.ᜀ(ref context, target, gln);
+            this.ApplySingleArgument(ref context, target, this.left);
         }
-        internal override int CompareDifference(ref global::FormulaDecoder.ReferenceBuilder context, ref double other)
+        internal override int EvaluateAsDouble(ref CalculationEngine.EvalState context, ref double other)
         {
-            double difference = context.ᜇ(gln.ᢤ(ref context) - this.Offset);
-            return global::DoubleBits.ᜂ(ref difference, ref other);
+            double difference = context.ᜇ(this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
+            return global::DoubleMath.ᜂ(ref difference, ref other);
         }
-        internal override void EmitDifference(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState context, ref Worksheet2.ValueSink result)
         {
-            result.ᜂ(ref context, gln.ᢤ(ref context) - this.Offset);
+            result.ᜂ(ref context, this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
         }
-        internal override double EvaluateDifference(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState context)
         {
-            return context.ᜇ(gln.ᢤ(ref context) - this.Offset);
+            return context.ᜇ(this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
         }
-        internal override void PushDifference(ref global::FormulaDecoder.ReferenceBuilder context)
+        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
         {
-            context.hmq.ᜀ(gln.ᢤ(ref context) - this.Offset);
+            context.RangeState.Push(this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
         }
-        internal override ArgumentDescriptor SimplifyDifference(FormulaBinder binder)
+        internal override Expression Visit(NodeVisitor binder)
         {
-            ArgumentDescriptor left = gln;
-            ArgumentDescriptor right = this.ᜁ;
-            if (!binder.ᜀ(ref left, ref right))
+            Expression left = this.left;
+            Expression right = this.right;
+            if (!binder.RewriteNodes(ref left, ref right))
             {
                 return this;
             }
             // The offset is carried over to the rebuilt node so the folding survives
             // simplification.
-            return binder.ᜁ(new ExpressionMinusConstant(left, right, this.Offset));
-        }
-    }
-
-    /// <summary>
-    /// Area operator over a rectangle; it recalculates the cells it depends on before it produces
-    /// its result and formats as a parenthesised pair of references.
-    /// </summary>
-    internal sealed class AreaReference : ArgumentDescriptor
-    {
-        private CellRange area;
-        private ShapeKey startRef;
-        private ShapeKey endRef;
-        private bool absoluteStart;
-        private bool spansMultiple;
-        internal bool startInvalid;
-        internal bool endInvalid;
-        /// <summary>
-        /// Temporary dependency between two cells; it is set up in the constructor and has to be
-        /// released so the calculation chain is restored.
-        /// </summary>
-        internal struct DependencyLink
-        {
-            private BiffSheet sheet;
-            private ShapeKey source;
-            private ShapeKey target;
-            private global::Calculation2.ajc state;
-            private CellChain chain;
-            /// <summary>
-            /// Refresh runs straight away, so building a link already changes calculation state.
-            /// </summary>
-            internal DependencyLink(BiffSheet sheet, ShapeKey source, ShapeKey target)
-            {
-                this.sheet = sheet;
-                this.source = source;
-                this.target = target;
-                this.state = default(global::Calculation2.ajc);
-                this.chain = null;
-                this.Refresh();
-            }
-            internal bool Matches(BiffSheet sheet, int column, int row)
-            {
-                return this.sheet == sheet && this.target.ᜇ() == column && this.target.ᜂ() == row;
-            }
-            internal void Release()
-            {
-                // A cleared sheet marks the link released, so calling Release again does nothing.
-                if (this.sheet != null)
-                {
-                    this.Unlink();
-                    this.sheet = null;
-                }
-            }
-            internal bool IsDirty()
-            {
-                return this.state.hge == global::Calculation2.ajb.ᜁ;
-            }
-            internal void Refresh()
-            {
-                // Links from a cell to itself are skipped, which stops a cell from depending on
-                // itself.
-                if (this.source.ᜇ() != this.target.ᜇ() || this.source.ᜂ() != this.target.ᜂ())
-                {
-                    global::Calculation2 calculation = this.sheet.flu(this.target.ᜂ());
-                    calculation.ᜀ(ref this.state, this.target.ᜇ());
-                    // When the target is dirty, its chain is captured so Unlink can put it back.
-                    if (this.state.hge == global::Calculation2.ajb.ᜁ)
-                    {
-                        int index = this.state.hgc.ᜉ();
-                        global::Calculation2.CellNode[] nodes = this.sheet.flx();
-                        this.chain = nodes[index].ᜍ();
-                        if (nodes[index].hfw())
-                        {
-                            this.chain.ᜀ(false);
-                        }
-                        this.chain.ᜃ(calculation.ᜋ(this.target.ᜇ()));
-                    }
-                    // Registers a 1x1 dependency from source to target.
-                    calculation.ᜀ(this.sheet.flu(this.source.ᜂ()), this.source.ᜇ(), this.target.ᜇ(), 1, 1, true, false, null, false, false, true);
-                }
-            }
-            internal void Unlink()
-            {
-                if (this.source.ᜇ() != this.target.ᜇ() || this.source.ᜂ() != this.target.ᜂ())
-                {
-                    global::Calculation2 calculation = this.sheet.flu(this.target.ᜂ());
-                    // Reverses the registration done in Refresh for the same source and target
-                    // pair.
-                    calculation.ᜀ(this.target.ᜇ(), ref this.state, true, false, false);
-                    if (this.state.hge == global::Calculation2.ajb.ᜁ)
-                    {
-                        this.sheet.ResetRowHeight(this.target.ᜂ());
-                        global::Calculation2.CellCalculation cell = calculation.ᜋ(this.target.ᜇ());
-                        this.chain.ᜀ(cell.ᜈ(), false);
-                    }
-                }
-                // State is cleared even for self-links, so IsDirty reads false afterwards.
-                this.state.ᜃ();
-            }
-            internal void CloseLink()
-            {
-                if (this.sheet != null)
-                {
-                    this.Unlink();
-                }
-            }
-            internal void ReleaseIfOwned()
-            {
-                if (this.sheet != null)
-                {
-                    // When the sheet reports fle() the link is simply dropped without unlinking;
-                    // otherwise it is rebuilt.
-                    if (this.sheet.fle())
-                    {
-                        this.sheet = null;
-                        return;
-                    }
-                    this.Refresh();
-                }
-            }
-        }
-
-        internal AreaReference(BiffSheet sheet, int startColumn, int startRow, int endColumn, int endRow, ShapeKey startRef, ShapeKey endRef, bool absoluteStart, bool spansMultiple, bool startInvalid, bool endInvalid)
-            : base(ArgumentContext.FunctionDef.ᜂ, FunctionFlags.ᜄ | FunctionFlags.ᜅ | FunctionFlags.ᜏ, 0)
-        {
-            // Called before any field is set.
-            sheet.flj();
-            this.area = new CellRange(startColumn, startRow, endColumn, endRow);
-            this.startRef = startRef;
-            this.endRef = endRef;
-            this.absoluteStart = absoluteStart;
-            this.spansMultiple = spansMultiple;
-            this.startInvalid = startInvalid;
-            this.endInvalid = endInvalid;
-        }
-        internal override bool IsSameAs(ArgumentDescriptor other)
-        {
-            return this == other;
-        }
-        internal override CellRange Bounds()
-        {
-            // The stored area uses 1-based starts, so the first column and row are shifted to
-            // 0-based; the ends are left unchanged.
-            return new CellRange(this.area.ᜋ() - 1, this.area.ᜃ() - 1, this.area.ᜌ(), this.area.ᜄ());
-        }
-        internal bool IsRange()
-        {
-            return this.spansMultiple;
-        }
-        internal ShapeKey StartCell()
-        {
-            return this.startRef;
-        }
-        internal ShapeKey EndCell()
-        {
-            return this.endRef;
-        }
-        internal override bool IsReference()
-        {
-            return true;
-        }
-        internal bool IsSpanning()
-        {
-            return this.spansMultiple;
-        }
-        internal bool StartsAbsolute()
-        {
-            return this.absoluteStart;
-        }
-        internal override bool IsCalculable()
-        {
-            return true;
-        }
-        internal bool IsAbsoluteSpan()
-        {
-            return this.spansMultiple && this.absoluteStart;
-        }
-        internal CellRange Area()
-        {
-            return this.area;
-        }
-        internal override void EvaluateAsError(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-        {
-            ((ResultSink)target).ᜁ(ref context, SpreadsheetGear.ValueError.Name);
-        }
-        internal override void FinishAsError(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-        {
-            ((ResultSink)target).ᜁ(ref context, SpreadsheetGear.ValueError.Name);
-        }
-        internal override void EmitRange(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
-        {
-            this.CalculateRange(ref context, ref result);
-        }
-        internal override void PrepareRange(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            this.CalculateRange(ref context, ref context.hmi.ᜤ()[context.hmi.ᜦ()]);
-            context.hqg();
-            context.ᝇ();
-        }
-        internal override ArgumentDescriptor SimplifyRange(FormulaBinder binder)
-        {
-            return binder.ᢀ(this);
-        }
-        internal override ArgumentDescriptor.EvaluationResult CountDependencies(ref global::FormulaDecoder.ReferenceBuilder context, int count, EvalContext evalContext)
-        {
-            ArgumentDescriptor.EvaluationResult result = context.ᜄ(context.ᜐ().fga);
-            bool changed = false;
-            // Counts dependencies in up to three passes: the absolute start row when it spans
-            // absolutely, the current row, then count columns along the start row. Any change
-            // clears both result flags.
-            context.hmu = (context.hmw = this.area.ᜋ() - 1);
-            if (this.IsAbsoluteSpan())
-            {
-                context.hmv = (context.hmx = this.area.ᜃ() - 1);
-                changed = context.ᜐ().ᜀ(ref context, null, evalContext);
-            }
-            context.hmv = (context.hmx = context.ᜇ());
-            changed |= context.ᜐ().ᜀ(ref context, null, evalContext);
-            context.hmu = context.ᜋ();
-            context.hmw = context.hmu + count - 1;
-            context.hmx = (context.hmv = this.area.ᜃ() - 1);
-            changed |= context.ᜐ().ᜀ(ref context, null, evalContext);
-            // Any change clears the ᜀ and ᜁ flags on the result; with no change those flags are
-            // kept from the starting value.
-            return result & (changed ? default(ArgumentDescriptor.EvaluationResult) : ArgumentDescriptor.EvaluationResult.ᜀ | ArgumentDescriptor.EvaluationResult.ᜁ);
-        }
-        internal override void WriteRange(global::FormulaDecoder decoder)
-        {
-            this.ᜁ(decoder, FunctionFlags.ᜄ | FunctionFlags.ᜅ | FunctionFlags.ᜏ);
-        }
-        internal override void Register(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            context.hqg();
-            context.ᜀ(this);
-        }
-        internal override void Unregister()
-        {
-        }
-        internal override void FormatRange(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentDescriptor parent, ref EvalState state)
-        {
-            global::CharWeights weights = context.hpw();
-            state.ᜄ(weights.hzz);
-            state.ᜃ('(');
-            bool r1c1 = context.hoo == SpreadsheetGear.ReferenceStyle.R1C1;
-            bool absoluteSpan = this.IsAbsoluteSpan();
-            // The start reference is written for an absolute span or an absolute start; the end
-            // reference, or the start again, is written after the separator. An invalid reference
-            // prints #REF!.
-            if (absoluteSpan || this.StartsAbsolute())
-            {
-                if (this.startInvalid)
-                {
-                    state.ᜄ(weights.ᜀ(SpreadsheetGear.ValueError.Ref));
-                }
-                else
-                {
-                    context.hns.ᜀ(this.startRef, 0, 0, r1c1, r1c1, false, false, context.hoo, ref state);
-                }
-            }
-            state.ᜃ(weights.ᜃ());
-            if (absoluteSpan || !this.StartsAbsolute())
-            {
-                if (absoluteSpan ? this.endInvalid : this.startInvalid)
-                {
-                    state.ᜄ(weights.ᜀ(SpreadsheetGear.ValueError.Ref));
-                }
-                else
-                {
-                    context.hns.ᜀ(absoluteSpan ? this.endRef : this.startRef, 0, 0, r1c1, r1c1, false, false, context.hoo, ref state);
-                }
-            }
-            state.ᜃ(')');
-        }
-        /// <summary>
-        /// Column or row is pinned to the area start depending on the span and absolute flags; the
-        /// coordinate that is not pinned is kept from the calling cell.
-        /// </summary>
-        internal ShapeKey StartBound(int column, int row)
-        {
-            if (this.spansMultiple)
-            {
-                if (this.absoluteStart)
-                {
-                    column = this.area.ᜋ() - 1;
-                }
-                else
-                {
-                    row = this.area.ᜃ() - 1;
-                }
-            }
-            else
-            {
-                column = this.area.ᜋ() - 1;
-            }
-            return new ShapeKey(column, row);
-        }
-        /// <summary>
-        /// The row is always pinned to the area's first row.
-        /// </summary>
-        internal ShapeKey EndBound(int column, int row)
-        {
-            return new ShapeKey(column, this.area.ᜃ() - 1);
-        }
-        internal ShapeKey SpanBound(int column, int row)
-        {
-            if (this.spansMultiple)
-            {
-                if (this.absoluteStart)
-                {
-                    column = this.area.ᜋ() - 1;
-                    row = this.area.ᜃ() - 1;
-                }
-                else
-                {
-                    column = this.area.ᜋ() - 1;
-                }
-            }
-            else
-            {
-                row = this.area.ᜃ() - 1;
-            }
-            return new ShapeKey(column, row);
-        }
-        internal bool TryCalculate(ref global::FormulaDecoder.ReferenceBuilder context, global::Calculation2.CellCalculation cell)
-        {
-            BiffSheet sheet = cell.hen();
-            int column = cell.ᜨ();
-            int row = cell.ᜪ();
-            global::FormulaDecoder decoder = context.hny;
-            bool absoluteSpan = this.IsAbsoluteSpan();
-            // An invalid endpoint means there is nothing to calculate.
-            if (this.startInvalid | this.endInvalid)
-            {
-                return false;
-            }
-            try
-            {
-                // Rows are hidden while the links are live, and the finally block restores them to
-                // their dirty state.
-                sheet.SetRowVisibility(this.startRef.ᜂ(), false);
-                if (absoluteSpan)
-                {
-                    sheet.SetRowVisibility(this.endRef.ᜂ(), false);
-                }
-                this.CreateLink(ref context, sheet, this.StartBound(column, row), this.startRef, out decoder.defaultCell);
-                if (absoluteSpan)
-                {
-                    this.CreateLink(ref context, sheet, this.EndBound(column, row), this.endRef, out decoder.Session);
-                }
-                return this.CalculateCell(ref context, sheet, this.SpanBound(column, row), cell);
-            }
-            finally
-            {
-                bool startDirty = decoder.defaultCell.IsDirty();
-                bool endDirty = false;
-                decoder.defaultCell.Release();
-                if (absoluteSpan)
-                {
-                    endDirty = decoder.Session.IsDirty();
-                    decoder.Session.Release();
-                }
-                sheet.SetRowVisibility(this.startRef.ᜂ(), startDirty);
-                if (absoluteSpan)
-                {
-                    sheet.SetRowVisibility(this.endRef.ᜂ(), endDirty);
-                }
-            }
-        }
-        private bool CalculateCell(ref global::FormulaDecoder.ReferenceBuilder context, BiffSheet sheet, ShapeKey address, global::Calculation2.CellCalculation cell)
-        {
-            global::Calculation2.CellCalculation target = sheet.ᜣ(address.ᜇ(), address.ᜂ());
-            // A target that is ready and not flagged ᜟ is calculated first; when hkh() reports
-            // success the caller gets true.
-            if (!target.ᜟ() && target.heh())
-            {
-                context.ᜄ(target);
-                if (context.hny.hkh())
-                {
-                    return true;
-                }
-            }
-            context.hmj.ᜀ(sheet.flu(address.ᜂ()), address.ᜇ()).ᜀ(ref context, ref cell.ᜤ()[cell.ᜦ()]);
-            sheet.SetRowVisibility(cell.ᜪ(), false);
-            return false;
-        }
-        private void CreateLink(ref global::FormulaDecoder.ReferenceBuilder context, BiffSheet sheet, ShapeKey source, ShapeKey target, out BondFunctions.AreaReference.DependencyLink link)
-        {
-            link = new BondFunctions.AreaReference.DependencyLink(sheet, source, target);
-        }
-        private void CalculateRange(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
-        {
-            // An invalid endpoint gives #REF! without recalculating anything.
-            if (this.startInvalid | this.endInvalid)
-            {
-                context.ᜀ(ref result, SpreadsheetGear.ValueError.Ref);
-                return;
-            }
-            // Recalculates the dependencies only when hkj() is zero and the workbook is not in
-            // SemiAutomatic mode.
-            if ((int)context.hny.hkj() == 0 && context.hns.ᜇ() != SpreadsheetGear.Calculation.SemiAutomatic)
-            {
-                int column;
-                int row;
-                // When ᝈ() is false the three bound cells are calculated one after another, then
-                // the result is published without locking.
-                if (!context.ᝈ())
-                {
-                    column = context.ᜋ();
-                    row = context.ᜇ();
-                    this.CalculateAddress(ref context, this.StartBound(column, row));
-                    if (this.IsAbsoluteSpan())
-                    {
-                        this.CalculateAddress(ref context, this.EndBound(column, row));
-                    }
-                    this.CalculateAddress(ref context, this.SpanBound(column, row));
-                    context.hny.ᜀ(context.hmi);
-                    return;
-                }
-                // The other path publishes the result while holding the decoder's lock.
-                object syncRoot = context.hny.ᜇ();
-                Monitor.Enter(syncRoot);
-                try
-                {
-                    context.hny.ᜀ(context.hmi);
-                }
-                finally
-                {
-                    Monitor.Exit(syncRoot);
-                }
-            }
-        }
-        private void CalculateAddress(ref global::FormulaDecoder.ReferenceBuilder context, ShapeKey address)
-        {
-            global::Calculation2.CellCalculation cell = context.ᜐ().ᜣ(address.ᜇ(), address.ᜂ());
-            if (!cell.ᜟ())
-            {
-                // At depth zero the cell is calculated directly; otherwise it is queued, and the
-                // depth is restored when queueing fails.
-                int depth = context.ᜩ();
-                if (depth == 0)
-                {
-                    cell.ᜀ(ref context);
-                    return;
-                }
-                context.hmj.ᜁ(cell.ᜧ(), cell.ᜨ());
-                if (!cell.ᜁ(ref context))
-                {
-                    context.ᜊ(depth);
-                }
-            }
-        }
-    }
-
-    /// <summary>
-    /// Base for operators that take one operand; the symbol is written before the operand when
-    /// formatted, and the operand is serialized before the operator token.
-    /// </summary>
-    [DefaultMember("Item")]
-    internal abstract class PrefixOperator : ArgumentDescriptor
-    {
-        protected ArgumentDescriptor operand;
-
-        protected abstract string Symbol(ref global::FormulaDecoder.ReferenceBuilder context);
-
-        internal override bool IsSameOperand(ArgumentDescriptor other)
-        {
-            // The caller must pass another PrefixOperator; any other type throws an
-            // InvalidCastException.
-            PrefixOperator otherOperator = (PrefixOperator)other;
-            return this.operand == otherOperator.operand;
-        }
-
-        public override int GetHashCode()
-        {
-            return global::HashUtil.CombineTwo((int)this.glc(), this.operand.GetBaseHashCode());
-        }
-
-        internal PrefixOperator(ArgumentContext.FunctionDef kind, FunctionFlags flags, ArgumentDescriptor operand)
-            : base(kind, flags, operand.ᜎ(), 1)
-        {
-            this.operand = operand;
-        }
-
-        /// <summary>
-        /// There is only one operand, so the index is ignored.
-        /// </summary>
-        internal override ArgumentDescriptor Operand(int index)
-        {
-            return this.operand;
-        }
-
-        internal override void SetOperand(int index, ArgumentDescriptor value)
-        {
-            this.operand = value;
-        }
-
-        internal override ArgumentDescriptor.EvaluationResult CountOperandDependencies(ref global::FormulaDecoder.ReferenceBuilder context, int count, EvalContext evalContext)
-        {
-            return this.operand.gli(ref context, count, evalContext);
-        }
-
-        internal override void FormatOperator(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentDescriptor parent, ref EvalState state)
-        {
-            ArgumentDescriptor.ᜀ(parent, ref state);
-            state.ᜄ(this.Symbol(ref context));
-            ArgumentDescriptor.ᜁ(parent, ref state);
-            this.operand.ᢠ(ref context, null, ref state);
-        }
-
-        internal override void SerializeOperator(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            // Operand first, then the operator token, giving postfix order in the output stream.
-            this.operand.ᢡ(ref context);
-            context.hos.ᜀ(this.glc());
-        }
-
-        internal override void SerializeWith(ref global::FormulaDecoder.ReferenceBuilder context, ឈ writer)
-        {
-            this.operand.ᢡ(ref context);
-            // The writer runs between operand and operator token so its output sits directly
-            // before the token.
-            writer.ᜀ(ref context);
-            context.hos.ᜀ(this.glc());
-        }
-
-        internal override void FinishOperator(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-        {
-            this.ᜀ(ref context, target, this.operand);
-        }
-
-        internal override void RegisterOperator(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            // This node registers itself before its operand.
-            context.ᜀ(this);
-            this.operand.ᢹ(ref context);
-        }
-    }
-
-    internal sealed class NegateExpression : PrefixOperator
-    {
-        internal NegateExpression(ArgumentDescriptor operand)
-            : base(ArgumentContext.FunctionDef.Negate, FunctionFlags.ᜈ | FunctionFlags.ᜏ, operand)
-        {
-        }
-
-        /// <summary>
-        /// A zero result is recorded through gkp() instead of storing -0.0, so negating zero never
-        /// produces a negative zero.
-        /// </summary>
-        internal override void AccumulateNegate(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-        {
-            double value = this.operand.ᢤ(ref context);
-            if (value != 0.0)
-            {
-                ((ResultSink)target).ᜁ(-value);
-                return;
-            }
-            target.gkp();
-        }
-
-        internal override void AccumulateNegateFrom(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange source, ResultSink sink)
-        {
-            double value = source.ᜎ(ref context);
-            if (value != 0.0)
-            {
-                sink.ᜁ(-value);
-                return;
-            }
-            sink.gkp();
-        }
-
-        internal override void EmitNegate(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
-        {
-            // Unlike the other negate paths this one negates zero directly, so it can pass -0.0 on
-            // to the result.
-            result.ᜀ(ref context, -this.operand.ᢤ(ref context));
-        }
-
-        internal override double EvaluateNegate(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            double value = this.operand.ᢤ(ref context);
-            // Returns plain 0.0 for zero input so the result is never -0.0.
-            if (value != 0.0)
-            {
-                return -value;
-            }
-            return 0.0;
-        }
-
-        internal override void PushNegate(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            double value = this.operand.ᢤ(ref context);
-            // Nothing is pushed when the operand is zero; code reading hmq has to treat a missing
-            // entry as zero.
-            if (value != 0.0)
-            {
-                context.hmq.ᜀ(-value);
-            }
-        }
-
-        internal override ArgumentDescriptor SimplifyNegate(FormulaBinder binder)
-        {
-            ArgumentDescriptor simplified = this.operand.ᢸ(binder);
-            // Reference equality with the old operand means nothing changed, so this node is kept.
-            if (simplified == this.operand)
-            {
-                return this;
-            }
-            return binder.ᜁ(new NegateExpression(simplified));
-        }
-
-        internal override void WriteNegate(global::FormulaDecoder decoder)
-        {
-            this.ᜀ(decoder, FunctionFlags.ᜈ | FunctionFlags.ᜏ, this.operand);
-        }
-
-        protected override string Symbol(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            return "-";
-        }
-    }
-
-    internal sealed class ComparisonExpression : ᡑ
-    {
-        internal ComparisonExpression(ArgumentContext.FunctionDef kind, ArgumentDescriptor left, ArgumentDescriptor right)
-            : base(kind, ArgumentContext.FunctionDef.ᜐ, FunctionFlags.ᜄ | FunctionFlags.ᜌ | FunctionFlags.ᜏ, left, right)
-        {
-        }
-        /// <summary>
-        /// Evaluates the left side into target and the right side into a fresh range, then merges
-        /// the right side's areas into target, giving the union of both references.
-        /// </summary>
-        internal override void AccumulateComparison(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-        {
-            this.gmq.ᢱ(ref context, target);
-            // hql and hqh bracket the temporary range used for the right side; they must stay
-            // paired or the range stack loses balance.
-            context.hql();
-            ArgumentRange second = context.ᜌ();
-            this.gmr.ᢱ(ref context, second);
-            target.AppendAreas(ref context, second);
-            context.hqh();
-        }
-        internal override void FinishComparison(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-        {
-            this.gmq.ᢴ(ref context, target);
-            context.hql();
-            ArgumentRange second = context.ᜌ();
-            this.gmr.ᢴ(ref context, second);
-            target.AppendAreas(ref context, second);
-            context.hqh();
-        }
-        internal override void PrepareComparison(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            context.hqg();
-            context.hqh();
-            // Merges the entry above the current one into the current range, joining the two
-            // operand results left on the stack.
-            context.ᜌ().AppendAreas(ref context, context.ᜧ()[context.ᜪ() + 1]);
-        }
-        internal override ArgumentDescriptor SimplifyComparison(FormulaBinder binder)
-        {
-            ArgumentDescriptor left = this.gmq;
-            ArgumentDescriptor right = this.gmr;
-            if (!binder.ᜀ(ref left, ref right))
-            {
-                return this;
-            }
-            return binder.ᜁ(new ComparisonExpression(this.glc(), left, right));
-        }
-        internal override ArgumentDescriptor.EvaluationResult CountComparisonDependencies(ref global::FormulaDecoder.ReferenceBuilder context, int count, EvalContext evalContext)
-        {
-            base.gli(ref context, count, evalContext);
-            // Always reports ᜀ, whatever the operand dependency count returned.
-            context.ᜅ();
-            return ArgumentDescriptor.EvaluationResult.ᜀ;
-        }
-        internal override void WriteComparison(global::FormulaDecoder decoder)
-        {
-            this.ᜀ(decoder, FunctionFlags.ᜄ | FunctionFlags.ᜌ | FunctionFlags.ᜏ, this.gmq, this.gmr);
-        }
-        protected override string ComparisonSymbol(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            return context.hpw().ᜌ();
-        }
-    }
-    internal sealed partial class PercentExpression : PrefixOperator
-    {
-        /// <summary>
-        /// Percent takes its flags from the operand.
-        /// </summary>
-        internal PercentExpression(ArgumentDescriptor operand)
-            : base(ArgumentContext.FunctionDef.Percent, operand.ᜎ(), operand)
-        {
+            return binder.ᜁ(new ᣂ(left, right, this.Offset));
         }
     }
 }

@@ -16,7 +16,12 @@ internal partial class BondFunctions
 		protected Expression right;
 
 		protected OperatorNode(Criteria.CriteriaOperator token, Expression left, Expression right)
-			: base(token, FunctionFlags.None, 2)
+			: this(token, FunctionFlags.None, left, right)
+		{
+		}
+
+		protected OperatorNode(Criteria.CriteriaOperator token, FunctionFlags flags, Expression left, Expression right)
+			: base(token, flags, 2)
 		{
 			this.left = left;
 			this.right = right;
@@ -61,8 +66,11 @@ internal partial class BondFunctions
 		/// <summary>The operator's sign as the formula text writes it.</summary>
 		protected abstract string Symbol();
 
-		/// <summary>The same operator over other operands.</summary>
-		protected abstract Expression Rebuild(Expression left, Expression right);
+		/// <summary>The same operator over other operands (a node that rewrites itself in Visit keeps this).</summary>
+		protected virtual Expression Rebuild(Expression left, Expression right)
+		{
+			return this;
+		}
 
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
@@ -80,6 +88,20 @@ internal partial class BondFunctions
 				return this.Rebuild(first, second);
 			}
 			return this;
+		}
+
+		/// <summary>
+		/// An operator flagged Deferred prepares both operands, and an array operand spreads it over
+		/// its elements (EvaluateOperandPairInto); the others evaluate.
+		/// </summary>
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			if (!this.emx())
+			{
+				this.Evaluate(ref state, operand);
+				return;
+			}
+			this.ApplyTwoArguments(ref state, operand, this.left, this.right);
 		}
 
 		/// <summary>Evaluates an operand into a frame of its own and reads it as a value.</summary>
@@ -202,29 +224,6 @@ internal partial class BondFunctions
 		protected override Expression Rebuild(Expression left, Expression right)
 		{
 			return new AddExpr(left, right);
-		}
-	}
-
-	internal sealed class SubtractExpr : ArithmeticNode
-	{
-		internal SubtractExpr(Expression left, Expression right)
-			: base(Criteria.CriteriaOperator.Subtract, left, right)
-		{
-		}
-
-		protected override double Apply(ref CalculationEngine.EvalState state, double left, double right)
-		{
-			return left - right;
-		}
-
-		protected override string Symbol()
-		{
-			return "-";
-		}
-
-		protected override Expression Rebuild(Expression left, Expression right)
-		{
-			return new SubtractExpr(left, right);
 		}
 	}
 

@@ -878,13 +878,13 @@ internal sealed partial class CalculationEngine : CalcBase {
 		{
 			if (variant)
 			{
-				return new BondFunctions.SubtractExpr(left, right);
+				return new BondFunctions.ᣁ(left, right, constant);
 			}
-			return new BondFunctions.SubtractExpr(left, right);
+			return new BondFunctions.ᣂ(left, right, constant);
 		}
 		else
 		{
-			return new BondFunctions.SubtractExpr(left, right);
+			return new BondFunctions.ᢿ(left, right);
 		}
 	}
 

@@ -22,9 +22,9 @@ internal static class DoubleBits
 	}
 
 	/// <summary>The binary exponent of value (of a normal number; 0 gives -1023).</summary>
-	internal static double ᜉ(ref double value)
+	internal static int ᜉ(ref double value)
 	{
-		return (double)(((BitConverter.DoubleToInt64Bits(value) >> 52) & 0x7FF) - 1023);
+		return (int)(((BitConverter.DoubleToInt64Bits(value) >> 52) & 0x7FF) - 1023);
 	}
 
 	/// <summary>The bits of a double as a long.</summary>

@@ -100,6 +100,25 @@ namespace Spreadsheet.Tests
             Assert.Equal(14.0, cells["C1"].Value);
         }
 
+        // Issue 26: the subtraction that ends a formula drops what cancellation leaves (0.3-0.1-0.2
+        // is 0); one inside keeps it; a constant side is folded; an array operand spreads it.
+        [Fact]
+        public void SubtractionThatEndsAFormulaDropsCancellation()
+        {
+            IRange cells = NewCells();
+            cells["A1:A4"].Value = new object[,] { { 0.3 }, { 0.1 }, { 0.2 }, { 5.0 } };
+            cells["B1"].Formula = "=A1-A2-A3";
+            cells["B2"].Formula = "=(A1-A2-A3)*1";
+            cells["B3"].Formula = "=10-A4-1";
+            cells["B4"].Formula = "=A4-10+0";
+            cells["C2:C4"].FormulaArray = "=100-A2:A4";
+            Assert.Equal(0.0, cells["B1"].Value);
+            Assert.NotEqual(0.0, cells["B2"].Value);
+            Assert.Equal(4.0, cells["B3"].Value);
+            Assert.Equal(-5.0, cells["B4"].Value);
+            Assert.Equal(95.0, cells["C4"].Value);
+        }
+
         [Theory]
         [InlineData("=SUM(1,")]
         [InlineData("=1+*2")]
