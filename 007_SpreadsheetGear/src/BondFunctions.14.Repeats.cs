@@ -598,175 +598,6 @@ internal partial class BondFunctions
         }
     }
 
-    /// <summary>
-    /// Base for operators that take one operand; the symbol is written before the operand when
-    /// formatted, and the operand is serialized before the operator token.
-    /// </summary>
-    [DefaultMember("Item")]
-    internal abstract class PrefixOperator : ArgumentDescriptor
-    {
-        protected ArgumentDescriptor operand;
-
-        protected abstract string Symbol(ref global::FormulaDecoder.ReferenceBuilder context);
-
-        internal override bool IsSameOperand(ArgumentDescriptor other)
-        {
-            // The caller must pass another PrefixOperator; any other type throws an
-            // InvalidCastException.
-            PrefixOperator otherOperator = (PrefixOperator)other;
-            return this.operand == otherOperator.operand;
-        }
-
-        public override int GetHashCode()
-        {
-            return global::HashUtil.CombineTwo((int)this.glc(), this.operand.GetBaseHashCode());
-        }
-
-        internal PrefixOperator(ArgumentContext.FunctionDef kind, FunctionFlags flags, ArgumentDescriptor operand)
-            : base(kind, flags, operand.ᜎ(), 1)
-        {
-            this.operand = operand;
-        }
-
-        /// <summary>
-        /// There is only one operand, so the index is ignored.
-        /// </summary>
-        internal override ArgumentDescriptor Operand(int index)
-        {
-            return this.operand;
-        }
-
-        internal override void SetOperand(int index, ArgumentDescriptor value)
-        {
-            this.operand = value;
-        }
-
-        internal override ArgumentDescriptor.EvaluationResult CountOperandDependencies(ref global::FormulaDecoder.ReferenceBuilder context, int count, EvalContext evalContext)
-        {
-            return this.operand.gli(ref context, count, evalContext);
-        }
-
-        internal override void FormatOperator(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentDescriptor parent, ref EvalState state)
-        {
-            ArgumentDescriptor.ᜀ(parent, ref state);
-            state.ᜄ(this.Symbol(ref context));
-            ArgumentDescriptor.ᜁ(parent, ref state);
-            this.operand.ᢠ(ref context, null, ref state);
-        }
-
-        internal override void SerializeOperator(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            // Operand first, then the operator token, giving postfix order in the output stream.
-            this.operand.ᢡ(ref context);
-            context.hos.ᜀ(this.glc());
-        }
-
-        internal override void SerializeWith(ref global::FormulaDecoder.ReferenceBuilder context, ឈ writer)
-        {
-            this.operand.ᢡ(ref context);
-            // The writer runs between operand and operator token so its output sits directly
-            // before the token.
-            writer.ᜀ(ref context);
-            context.hos.ᜀ(this.glc());
-        }
-
-        internal override void FinishOperator(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-        {
-            this.ᜀ(ref context, target, this.operand);
-        }
-
-        internal override void RegisterOperator(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            // This node registers itself before its operand.
-            context.ᜀ(this);
-            this.operand.ᢹ(ref context);
-        }
-    }
-
-    internal sealed class NegateExpression : PrefixOperator
-    {
-        internal NegateExpression(ArgumentDescriptor operand)
-            : base(ArgumentContext.FunctionDef.Negate, FunctionFlags.ᜈ | FunctionFlags.ᜏ, operand)
-        {
-        }
-
-        /// <summary>
-        /// A zero result is recorded through gkp() instead of storing -0.0, so negating zero never
-        /// produces a negative zero.
-        /// </summary>
-        internal override void AccumulateNegate(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange target)
-        {
-            double value = this.operand.ᢤ(ref context);
-            if (value != 0.0)
-            {
-                ((ResultSink)target).ᜁ(-value);
-                return;
-            }
-            target.gkp();
-        }
-
-        internal override void AccumulateNegateFrom(ref global::FormulaDecoder.ReferenceBuilder context, ArgumentRange source, ResultSink sink)
-        {
-            double value = source.ᜎ(ref context);
-            if (value != 0.0)
-            {
-                sink.ᜁ(-value);
-                return;
-            }
-            sink.gkp();
-        }
-
-        internal override void EmitNegate(ref global::FormulaDecoder.ReferenceBuilder context, ref BiffSheet.CellResult result)
-        {
-            // Unlike the other negate paths this one negates zero directly, so it can pass -0.0 on
-            // to the result.
-            result.ᜀ(ref context, -this.operand.ᢤ(ref context));
-        }
-
-        internal override double EvaluateNegate(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            double value = this.operand.ᢤ(ref context);
-            // Returns plain 0.0 for zero input so the result is never -0.0.
-            if (value != 0.0)
-            {
-                return -value;
-            }
-            return 0.0;
-        }
-
-        internal override void PushNegate(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            double value = this.operand.ᢤ(ref context);
-            // Nothing is pushed when the operand is zero; code reading hmq has to treat a missing
-            // entry as zero.
-            if (value != 0.0)
-            {
-                context.hmq.ᜀ(-value);
-            }
-        }
-
-        internal override ArgumentDescriptor SimplifyNegate(FormulaBinder binder)
-        {
-            ArgumentDescriptor simplified = this.operand.ᢸ(binder);
-            // Reference equality with the old operand means nothing changed, so this node is kept.
-            if (simplified == this.operand)
-            {
-                return this;
-            }
-            return binder.ᜁ(new NegateExpression(simplified));
-        }
-
-        internal override void WriteNegate(global::FormulaDecoder decoder)
-        {
-            this.ᜀ(decoder, FunctionFlags.ᜈ | FunctionFlags.ᜏ, this.operand);
-        }
-
-        protected override string Symbol(ref global::FormulaDecoder.ReferenceBuilder context)
-        {
-            return "-";
-        }
-    }
-
     internal sealed class ComparisonExpression : ᡑ
     {
         internal ComparisonExpression(ArgumentContext.FunctionDef kind, ArgumentDescriptor left, ArgumentDescriptor right)
@@ -831,14 +662,16 @@ internal partial class BondFunctions
             return context.hpw().ᜌ();
         }
     }
-    internal sealed partial class PercentExpression : PrefixOperator
+
+    internal abstract partial class PrefixOperator
     {
-        /// <summary>
-        /// Percent takes its flags from the operand.
-        /// </summary>
-        internal PercentExpression(ArgumentDescriptor operand)
-            : base(ArgumentContext.FunctionDef.Percent, operand.ᜎ(), operand)
+        internal override void SerializeWith(ref global::FormulaDecoder.ReferenceBuilder context, ឈ writer)
         {
+            this.operand.ᢡ(ref context);
+            // The writer runs between operand and operator token so its output sits directly
+            // before the token.
+            writer.ᜀ(ref context);
+            context.hos.ᜀ(this.glc());
         }
     }
 }

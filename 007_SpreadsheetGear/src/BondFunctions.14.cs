@@ -284,4 +284,174 @@ internal partial class BondFunctions
             return binder.ᜁ(new ᣂ(left, right, this.Offset));
         }
     }
+
+    /// <summary>
+    /// Base for operators that take one operand; the symbol is written before the operand when
+    /// formatted, and the operand is serialized before the operator token.
+    /// </summary>
+    internal abstract class PrefixNode : Expression
+    {
+        protected Expression operand;
+
+        protected abstract string Symbol(ref CalculationEngine.EvalState context);
+
+        internal override bool KeyEquals(Expression other)
+        {
+            // The caller must pass another PrefixNode; any other type throws an
+            // InvalidCastException.
+            PrefixNode otherOperator = (PrefixNode)other;
+            return this.operand == otherOperator.operand;
+        }
+
+        public override int GetHashCode()
+        {
+            return global::HashUtil.CombineTwo((int)this.GetToken(), this.operand.GetBaseHashCode());
+        }
+
+        internal PrefixNode(Criteria.CriteriaOperator kind, FunctionFlags flags, Expression operand)
+            : base(kind, flags, 1)
+        {
+            this.operand = operand;
+        }
+
+        /// <summary>
+        /// There is only one operand, so the index is ignored.
+        /// </summary>
+        internal override Expression GetChild(int index)
+        {
+            return this.operand;
+        }
+
+        internal override void SetChild(int index, Expression value)
+        {
+            this.operand = value;
+        }
+
+        internal override Expression.ExpressionResult EvaluateArguments(ref CalculationEngine.EvalState context, int count, OperandRank evalContext)
+        {
+            return this.operand.EvaluateArguments(ref context, count, evalContext);
+        }
+
+        internal override void Compare(ref CalculationEngine.EvalState context, Expression parent, ref CharBuffer state)
+        {
+            Expression.AppendPrefix(parent, ref state);
+            state.ᜄ(this.Symbol(ref context));
+            Expression.AppendSuffix(parent, ref state);
+            this.operand.Compare(ref context, null, ref state);
+        }
+
+        internal override void WriteBinary(ref CalculationEngine.EvalState context)
+        {
+            // Operand first, then the operator token, giving postfix order in the output stream.
+            this.operand.WriteBinary(ref context);
+            context.PreviousToken.WriteToken(this.GetToken());
+        }
+
+        internal override void PrepareOperand(ref CalculationEngine.EvalState context, Operand target)
+        {
+            this.ApplySingleArgument(ref context, target, this.operand);
+        }
+
+        internal override void RecordNode(ref CalculationEngine.EvalState context)
+        {
+            // This node registers itself before its operand.
+            context.TryAddVisited(this);
+            this.operand.RecordNode(ref context);
+        }
+    }
+
+    internal sealed class NegateNode : PrefixNode
+    {
+        internal NegateNode(Expression operand)
+            : base(Criteria.CriteriaOperator.UnaryMinus, FunctionFlags.ᜈ | FunctionFlags.ᜏ, operand)
+        {
+        }
+
+        /// <summary>
+        /// A zero result is recorded through gkp() instead of storing -0.0, so negating zero never
+        /// produces a negative zero.
+        /// </summary>
+        internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
+        {
+            double value = this.operand.EvaluateAsDoubleValue(ref context);
+            if (value != 0.0)
+            {
+                ((NumericResult)target).ᜁ(-value);
+                return;
+            }
+            target.SetZero();
+        }
+
+        internal override void EvaluateOperandInto(ref CalculationEngine.EvalState context, Operand source, NumericResult sink)
+        {
+            double value = source.ᜎ(ref context);
+            if (value != 0.0)
+            {
+                sink.ᜁ(-value);
+                return;
+            }
+            sink.SetZero();
+        }
+
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState context, ref Worksheet2.ValueSink result)
+        {
+            // Unlike the other negate paths this one negates zero directly, so it can pass -0.0 on
+            // to the result.
+            result.ᜀ(ref context, -this.operand.EvaluateAsDoubleValue(ref context));
+        }
+
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState context)
+        {
+            double value = this.operand.EvaluateAsDoubleValue(ref context);
+            // Returns plain 0.0 for zero input so the result is never -0.0.
+            if (value != 0.0)
+            {
+                return -value;
+            }
+            return 0.0;
+        }
+
+        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
+        {
+            double value = this.operand.EvaluateAsDoubleValue(ref context);
+            // Nothing is pushed when the operand is zero; code reading hmq has to treat a missing
+            // entry as zero.
+            if (value != 0.0)
+            {
+                context.RangeState.Push(-value);
+            }
+        }
+
+        internal override Expression Visit(NodeVisitor binder)
+        {
+            Expression simplified = this.operand.eap(binder);
+            // Reference equality with the old operand means nothing changed, so this node is kept.
+            if (simplified == this.operand)
+            {
+                return this;
+            }
+            return binder.ᜁ(new NegateNode(simplified));
+        }
+
+        internal override void Attach(CalculationEngine decoder)
+        {
+            this.SetFlagsFromChild(decoder, FunctionFlags.ᜈ | FunctionFlags.ᜏ, this.operand);
+        }
+
+        protected override string Symbol(ref CalculationEngine.EvalState context)
+        {
+            return "-";
+        }
+    }
+
+    internal sealed partial class UnaryPlusNode : PrefixNode
+    {
+        /// <summary>
+        /// Percent takes its flags from the operand.
+        /// </summary>
+        internal UnaryPlusNode(Expression operand)
+            : base(Criteria.CriteriaOperator.UnaryPlus, operand.ᜎ(), operand)
+        {
+        }
+    }
 }

@@ -483,128 +483,40 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>An operator with one operand, read as a number.</summary>
-	internal abstract class PrefixNode : Expression
+	/// <summary>
+	/// A leading +: the value read as a number. The first commit's part of the class (its
+	/// constructor) is in 007 BondFunctions.14.cs; this part holds what it lacks.
+	/// </summary>
+	internal sealed partial class UnaryPlusNode
 	{
-		protected Expression operand;
-
-		protected PrefixNode(Criteria.CriteriaOperator token, Expression operand)
-			: base(token, FunctionFlags.None, 1)
+		protected override string Symbol(ref CalculationEngine.EvalState context)
 		{
-			this.operand = operand;
+			return "+";
 		}
-
-		internal override Expression this[int index]
-		{
-			get
-			{
-				if (index != 0)
-				{
-					throw new ArgumentOutOfRangeException("index");
-				}
-				return this.operand;
-			}
-		}
-
-		internal override void SetChild(int index, Expression child)
-		{
-			if (index != 0)
-			{
-				throw new ArgumentOutOfRangeException("index");
-			}
-			this.operand = child;
-		}
-
-		internal override void Attach(CalculationEngine engine)
-		{
-			this.SetFlagsFromChild(engine, FunctionFlags.None, this.operand);
-		}
-
-		protected abstract double Apply(double value);
-
-		protected abstract Expression Rebuild(Expression operand);
 
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			double value = this.operand.EvaluateAsDoubleValue(ref state);
-			return state.HasError() ? 0.0 : this.Apply(value);
+			return this.operand.EvaluateAsDoubleValue(ref state);
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			ValueError saved = state.GetError();
-			state.ClearError();
-			double value = this.EvaluateAsDoubleValue(ref state);
-			if (state.HasError())
-			{
-				result.SetError(state.GetError());
-			}
-			else
-			{
-				result.SetNumber(value);
-				if (saved != ValueError.None)
-				{
-					state.RestoreError(saved);
-				}
-			}
+			((NumericResult)result).ᜀ(ref state, this.operand.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand source, NumericResult sink)
+		{
+			sink.ᜀ(ref state, source.ᜎ(ref state));
 		}
 
 		internal override Expression Visit(NodeVisitor visitor)
 		{
-			Expression rewritten = this.operand.Visit(visitor);
-			if (object.ReferenceEquals(rewritten, this.operand))
+			Expression rewritten = this.operand.eap(visitor);
+			if (rewritten == this.operand)
 			{
 				return this;
 			}
-			return this.Rebuild(rewritten);
-		}
-	}
-
-	internal sealed class NegateNode : PrefixNode
-	{
-		internal NegateNode(Expression operand)
-			: base(Criteria.CriteriaOperator.UnaryMinus, operand)
-		{
-		}
-
-		protected override double Apply(double value)
-		{
-			return -value;
-		}
-
-		protected override Expression Rebuild(Expression operand)
-		{
-			return new NegateNode(operand);
-		}
-
-		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
-		{
-			text.Append('-');
-			this.operand.Compare(ref state, this, ref text);
-		}
-	}
-
-	/// <summary>A leading + leaves the value as it is (a number).</summary>
-	internal sealed class UnaryPlusNode : PrefixNode
-	{
-		internal UnaryPlusNode(Expression operand)
-			: base(Criteria.CriteriaOperator.UnaryPlus, operand)
-		{
-		}
-
-		protected override double Apply(double value)
-		{
-			return value;
-		}
-
-		protected override Expression Rebuild(Expression operand)
-		{
-			return new UnaryPlusNode(operand);
-		}
-
-		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
-		{
-			text.Append('+');
-			this.operand.Compare(ref state, this, ref text);
+			return visitor.ᜁ(new UnaryPlusNode(rewritten));
 		}
 	}
 
@@ -612,18 +524,38 @@ internal partial class BondFunctions
 	internal sealed class PercentNode : PrefixNode
 	{
 		internal PercentNode(Expression operand)
-			: base(Criteria.CriteriaOperator.Percent, operand)
+			: base(Criteria.CriteriaOperator.Percent, FunctionFlags.None, operand)
 		{
 		}
 
-		protected override double Apply(double value)
+		protected override string Symbol(ref CalculationEngine.EvalState context)
 		{
-			return value / 100.0;
+			return "%";
 		}
 
-		protected override Expression Rebuild(Expression operand)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			return new PercentNode(operand);
+			return this.operand.EvaluateAsDoubleValue(ref state) / 100.0;
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).ᜀ(ref state, this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand source, NumericResult sink)
+		{
+			sink.ᜀ(ref state, source.ᜎ(ref state) / 100.0);
+		}
+
+		internal override Expression Visit(NodeVisitor visitor)
+		{
+			Expression rewritten = this.operand.eap(visitor);
+			if (rewritten == this.operand)
+			{
+				return this;
+			}
+			return visitor.ᜁ(new PercentNode(rewritten));
 		}
 
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
