@@ -16,7 +16,12 @@ internal partial class BondFunctions
 		protected Expression right;
 
 		protected OperatorNode(Criteria.CriteriaOperator token, Expression left, Expression right)
-			: base(token, FunctionFlags.None, 2)
+			: this(token, FunctionFlags.None, left, right)
+		{
+		}
+
+		protected OperatorNode(Criteria.CriteriaOperator token, FunctionFlags flags, Expression left, Expression right)
+			: base(token, flags, 2)
 		{
 			this.left = left;
 			this.right = right;
@@ -61,8 +66,11 @@ internal partial class BondFunctions
 		/// <summary>The operator's sign as the formula text writes it.</summary>
 		protected abstract string Symbol();
 
-		/// <summary>The same operator over other operands.</summary>
-		protected abstract Expression Rebuild(Expression left, Expression right);
+		/// <summary>The same operator over other operands (a node that rewrites itself in Visit keeps this).</summary>
+		protected virtual Expression Rebuild(Expression left, Expression right)
+		{
+			return this;
+		}
 
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
@@ -80,6 +88,20 @@ internal partial class BondFunctions
 				return this.Rebuild(first, second);
 			}
 			return this;
+		}
+
+		/// <summary>
+		/// An operator flagged Deferred prepares both operands, and an array operand spreads it over
+		/// its elements (EvaluateOperandPairInto); the others evaluate.
+		/// </summary>
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			if (!this.emx())
+			{
+				this.Evaluate(ref state, operand);
+				return;
+			}
+			this.ApplyTwoArguments(ref state, operand, this.left, this.right);
 		}
 
 		/// <summary>Evaluates an operand into a frame of its own and reads it as a value.</summary>
@@ -202,29 +224,6 @@ internal partial class BondFunctions
 		protected override Expression Rebuild(Expression left, Expression right)
 		{
 			return new AddExpr(left, right);
-		}
-	}
-
-	internal sealed class SubtractExpr : ArithmeticNode
-	{
-		internal SubtractExpr(Expression left, Expression right)
-			: base(Criteria.CriteriaOperator.Subtract, left, right)
-		{
-		}
-
-		protected override double Apply(ref CalculationEngine.EvalState state, double left, double right)
-		{
-			return left - right;
-		}
-
-		protected override string Symbol()
-		{
-			return "-";
-		}
-
-		protected override Expression Rebuild(Expression left, Expression right)
-		{
-			return new SubtractExpr(left, right);
 		}
 	}
 
@@ -484,128 +483,40 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>An operator with one operand, read as a number.</summary>
-	internal abstract class PrefixNode : Expression
+	/// <summary>
+	/// A leading +: the value read as a number. The first commit's part of the class (its
+	/// constructor) is in 007 BondFunctions.14.cs; this part holds what it lacks.
+	/// </summary>
+	internal sealed partial class UnaryPlusNode
 	{
-		protected Expression operand;
-
-		protected PrefixNode(Criteria.CriteriaOperator token, Expression operand)
-			: base(token, FunctionFlags.None, 1)
+		protected override string Symbol(ref CalculationEngine.EvalState context)
 		{
-			this.operand = operand;
+			return "+";
 		}
-
-		internal override Expression this[int index]
-		{
-			get
-			{
-				if (index != 0)
-				{
-					throw new ArgumentOutOfRangeException("index");
-				}
-				return this.operand;
-			}
-		}
-
-		internal override void SetChild(int index, Expression child)
-		{
-			if (index != 0)
-			{
-				throw new ArgumentOutOfRangeException("index");
-			}
-			this.operand = child;
-		}
-
-		internal override void Attach(CalculationEngine engine)
-		{
-			this.SetFlagsFromChild(engine, FunctionFlags.None, this.operand);
-		}
-
-		protected abstract double Apply(double value);
-
-		protected abstract Expression Rebuild(Expression operand);
 
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			double value = this.operand.EvaluateAsDoubleValue(ref state);
-			return state.HasError() ? 0.0 : this.Apply(value);
+			return this.operand.EvaluateAsDoubleValue(ref state);
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			ValueError saved = state.GetError();
-			state.ClearError();
-			double value = this.EvaluateAsDoubleValue(ref state);
-			if (state.HasError())
-			{
-				result.SetError(state.GetError());
-			}
-			else
-			{
-				result.SetNumber(value);
-				if (saved != ValueError.None)
-				{
-					state.RestoreError(saved);
-				}
-			}
+			((NumericResult)result).ᜀ(ref state, this.operand.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand source, NumericResult sink)
+		{
+			sink.ᜀ(ref state, source.ᜎ(ref state));
 		}
 
 		internal override Expression Visit(NodeVisitor visitor)
 		{
-			Expression rewritten = this.operand.Visit(visitor);
-			if (object.ReferenceEquals(rewritten, this.operand))
+			Expression rewritten = this.operand.eap(visitor);
+			if (rewritten == this.operand)
 			{
 				return this;
 			}
-			return this.Rebuild(rewritten);
-		}
-	}
-
-	internal sealed class NegateNode : PrefixNode
-	{
-		internal NegateNode(Expression operand)
-			: base(Criteria.CriteriaOperator.UnaryMinus, operand)
-		{
-		}
-
-		protected override double Apply(double value)
-		{
-			return -value;
-		}
-
-		protected override Expression Rebuild(Expression operand)
-		{
-			return new NegateNode(operand);
-		}
-
-		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
-		{
-			text.Append('-');
-			this.operand.Compare(ref state, this, ref text);
-		}
-	}
-
-	/// <summary>A leading + leaves the value as it is (a number).</summary>
-	internal sealed class UnaryPlusNode : PrefixNode
-	{
-		internal UnaryPlusNode(Expression operand)
-			: base(Criteria.CriteriaOperator.UnaryPlus, operand)
-		{
-		}
-
-		protected override double Apply(double value)
-		{
-			return value;
-		}
-
-		protected override Expression Rebuild(Expression operand)
-		{
-			return new UnaryPlusNode(operand);
-		}
-
-		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
-		{
-			text.Append('+');
-			this.operand.Compare(ref state, this, ref text);
+			return visitor.ᜁ(new UnaryPlusNode(rewritten));
 		}
 	}
 
@@ -613,18 +524,38 @@ internal partial class BondFunctions
 	internal sealed class PercentNode : PrefixNode
 	{
 		internal PercentNode(Expression operand)
-			: base(Criteria.CriteriaOperator.Percent, operand)
+			: base(Criteria.CriteriaOperator.Percent, FunctionFlags.None, operand)
 		{
 		}
 
-		protected override double Apply(double value)
+		protected override string Symbol(ref CalculationEngine.EvalState context)
 		{
-			return value / 100.0;
+			return "%";
 		}
 
-		protected override Expression Rebuild(Expression operand)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			return new PercentNode(operand);
+			return this.operand.EvaluateAsDoubleValue(ref state) / 100.0;
+		}
+
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
+		{
+			((NumericResult)result).ᜀ(ref state, this.EvaluateAsDoubleValue(ref state));
+		}
+
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand source, NumericResult sink)
+		{
+			sink.ᜀ(ref state, source.ᜎ(ref state) / 100.0);
+		}
+
+		internal override Expression Visit(NodeVisitor visitor)
+		{
+			Expression rewritten = this.operand.eap(visitor);
+			if (rewritten == this.operand)
+			{
+				return this;
+			}
+			return visitor.ᜁ(new PercentNode(rewritten));
 		}
 
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
