@@ -192,6 +192,8 @@ internal partial class Worksheet2
 						dwz.ReadCellReference(ref row, ref column);
 						ᜂ = new RangeImpl(ᜃ, row, column);
 						break;
+					// Both spellings of the active cell's area index are read.
+					case "activeCellIndex":
 					case "activeCellId":
 						ᜄ = (int)dwz.ReadDouble();
 						break;

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.IO.Compression;
+using System.Text;
 using SpreadsheetGear;
 using Xunit;
 
@@ -102,6 +104,34 @@ namespace Spreadsheet.Tests
             Assert.Equal(book.Worksheets[0].AutoFilter.Range.Address, sheet.AutoFilter.Range.Address);
             Assert.True(sheet.AutoFilter.Filters[0].On);
             Assert.True(sheet.Cells["A2"].EntireRow.Hidden);
+        }
+
+        [Fact]
+        public void SheetViewsActiveCellIndexSpellingIsRead()
+        {
+            // 007 read the active cell's area index of a selection under two spellings.
+            IWorkbook book = SampleBook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1:B2,D4:E5"].Select();
+            sheet.Cells["D4"].Activate();
+            var archive = new MemoryStream();
+            byte[] saved = book.SaveToMemory(FileFormat.OpenXMLWorkbook);
+            archive.Write(saved, 0, saved.Length);
+            using (var zip = new ZipArchive(archive, ZipArchiveMode.Update, true))
+            {
+                ZipArchiveEntry entry = zip.GetEntry("xl/worksheets/sheet1.xml");
+                string xml;
+                using (var reader = new StreamReader(entry.Open()))
+                    xml = reader.ReadToEnd();
+                Assert.Contains("activeCellId=\"1\"", xml);
+                entry.Delete();
+                using (var writer = new StreamWriter(zip.CreateEntry("xl/worksheets/sheet1.xml").Open(), new UTF8Encoding(false)))
+                    writer.Write(xml.Replace("activeCellId=", "activeCellIndex="));
+            }
+
+            IWorksheetWindowInfo window = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(archive.ToArray()).Worksheets[0].WindowInfo;
+            Assert.Equal("$D$4", window.ActiveCell.Address);
+            Assert.Equal(1, window.ActiveCellAreaIndex);
         }
 
         [Fact]
