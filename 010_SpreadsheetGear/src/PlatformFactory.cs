@@ -107,6 +107,28 @@ internal abstract class ControlHostBase : ItemNode
 }
 
 /// <summary>
+/// The layer drawn behind the whole window (ControlPainter).
+/// </summary>
+internal abstract class ControlBase : ItemNode
+{
+	internal ControlBase(ControlOwner owner, ControlKind kind)
+		: base(owner, kind)
+	{
+	}
+}
+
+/// <summary>
+/// The layer drawn over a corner overlay's link (ItemPainter).
+/// </summary>
+internal abstract class ItemRendererBase : ItemNode
+{
+	internal ItemRendererBase(ControlOwner owner, ControlKind kind)
+		: base(owner, kind)
+	{
+	}
+}
+
+/// <summary>
 /// Painting shared by the overlay layers.
 /// </summary>
 internal static class EventHelpers
@@ -147,6 +169,21 @@ internal interface ItemOwner
 /// </summary>
 internal abstract class ItemView
 {
+}
+
+/// <summary>
+/// The palette factory of a platform (FormatPainter): the palette it draws from and its platform.
+/// </summary>
+internal abstract class FormatBase : ItemView
+{
+	private FormatOwner owner;
+	private ControlKind kind;
+
+	internal FormatBase(FormatOwner owner, ControlKind kind)
+	{
+		this.owner = owner;
+		this.kind = kind;
+	}
 }
 
 internal abstract class ItemGroupFactoryBase
@@ -198,4 +235,29 @@ internal abstract class ShapeFactoryBase
 	}
 
 	internal ControlKind GetOwner() { return owner; }
+}
+
+/// <summary>
+/// The sheet a view layer is made for (LayerFactory hands it to GridLayer).
+/// </summary>
+internal interface SheetContext
+{
+}
+
+/// <summary>
+/// A layer of a sheet's view; a layer can be selected unless it says otherwise (BlankLayer).
+/// </summary>
+internal abstract class ViewLayerBase
+{
+	private SheetContext context;
+
+	internal ViewLayerBase(SheetContext context)
+	{
+		this.context = context;
+	}
+
+	internal virtual bool CanSelect()
+	{
+		return true;
+	}
 }

@@ -4,26 +4,6 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 
-internal class BrushColorSource : BrushWrapper
-{
-    private System.Windows.Media.Brush brush;
-
-    internal BrushColorSource(System.Windows.Media.Brush brush)
-    {
-        this.brush = brush;
-    }
-
-    internal override System.Windows.Media.Brush Brush
-    {
-        get { return this.brush; }
-    }
-
-    internal override SpreadsheetGear.Color Color
-    {
-        get { return SpreadsheetWpfConverter.ToSpreadsheetColor(this.Brush); }
-    }
-}
-
 internal class WpfRenderer : TextMetrics
 {
     private FontInfo.FontInfoList textRuns;

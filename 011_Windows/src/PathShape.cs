@@ -161,7 +161,7 @@ class PathShape : GeometryHandle
   internal override RectFModel GetBounds2()
   {
     System.Windows.Rect bounds = this.GetGeometry().Bounds;
-    return SpreadsheetWpfConverter.ToFloatRect(bounds);
+    return SpreadsheetWpfConverter.ToRectFModel(bounds);
   }
 
   internal override bool IsPointVisible(int x, int y)
