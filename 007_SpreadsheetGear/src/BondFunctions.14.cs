@@ -1,7 +1,228 @@
 using System;
+using System.Runtime.CompilerServices;
 
 internal partial class BondFunctions
 {
+    /// <summary>
+    /// A text typed in a formula ("abc"); the xe form belongs to a book that counts dates from
+    /// 1904, and NodeFactoryImpl is the empty text the engine shares.
+    /// </summary>
+    internal class ArrayFormula : Expression
+    {
+        private CharBuffer Text;
+
+        internal override bool KeyEquals(Expression A_0)
+        {
+            ArrayFormula other = (ArrayFormula)A_0;
+            return this.Text.ᜆ(ref other.Text) && this.IsLong() == other.IsLong();
+        }
+
+        public override int GetHashCode()
+        {
+            return HashUtil.CombineThree((int)this.GetToken(), this.IsLong() ? 3 : 1, this.Text.GetHashCode());
+        }
+
+        internal ArrayFormula(CharBuffer A_0) : base((Criteria.CriteriaOperator)23, (FunctionFlags)320, 0)
+        {
+            // Text longer than 255 characters is cut to 255, the limit of a short string constant.
+            if (A_0.ᜆ() <= 255)
+            {
+                this.Text = new CharBuffer(ref A_0);
+                return;
+            }
+            this.Text = new CharBuffer(ref A_0, 255);
+        }
+
+        internal ArrayFormula(ref FormatCursor A_0) : base((Criteria.CriteriaOperator)23, (FunctionFlags)320, 0)
+        {
+            A_0.ᜁ(out this.Text, A_0.ᜈ(), A_0.ᜇ() - A_0.ᜈ());
+        }
+
+        [SpecialName]
+        internal virtual bool IsLong()
+        {
+            return false;
+        }
+
+        internal override void Evaluate(ref CalculationEngine.EvalState A_0, Operand A_1)
+        {
+            ((NumericResult)A_1).SetText(ref this.Text);
+        }
+
+        internal override void PrepareOperand(ref CalculationEngine.EvalState A_0, Operand A_1)
+        {
+            ((NumericResult)A_1).SetText(ref this.Text);
+        }
+
+        internal override int EvaluateAsInt(ref CalculationEngine.EvalState A_0)
+        {
+            return Operand.KeyOf(ref this.Text);
+        }
+
+        internal override int EvaluateAsBoolean(ref CalculationEngine.EvalState A_0, bool A_1)
+        {
+            return -1;
+        }
+
+        internal override int EvaluateAsDouble(ref CalculationEngine.EvalState A_0, ref double A_1)
+        {
+            return 1;
+        }
+
+        internal override int EvaluateAsReference(ref CalculationEngine.EvalState A_0, ref CharBuffer A_1)
+        {
+            return A_0.GetBookContext().CompareText(ref this.Text, ref A_1);
+        }
+
+        internal override int EvaluateAsNode(ref CalculationEngine.EvalState A_0, Expression A_1)
+        {
+            // The comparison is done from the other side and then negated, which keeps the order
+            // antisymmetric.
+            return -A_1.EvaluateAsReference(ref A_0, ref this.Text);
+        }
+
+        /// <summary>
+        /// Negated because the comparison is carried out from the range's side.
+        /// </summary>
+        internal override int EvaluateAsOperand(ref CalculationEngine.EvalState context, Operand range)
+        {
+            return -range.CompareText(ref context, ref Text);
+        }
+
+        internal override int EvaluateAsErrorCode(ref CalculationEngine.EvalState context)
+        {
+            return 1;
+        }
+
+        internal override void EvaluateAsRecord(ref CalculationEngine.EvalState context, ref Worksheet2.ValueSink result)
+        {
+            result.SetText(context.GetSheet(), ref Text);
+        }
+
+        internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState context)
+        {
+            return context.TextToNumber(ref Text);
+        }
+
+        internal override void ApplyOperatorResult(ref CalculationEngine.EvalState context)
+        {
+            context.FinishOperation();
+            context.hql();
+            ((NumericResult)context.GetCurrentFrame()).SetText(ref Text);
+        }
+
+        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
+        {
+            context.RangeState.Push(context.TextToNumber(ref Text));
+        }
+
+        internal override void ApplyReferenceResult(ref CalculationEngine.EvalState context, ref CharBuffer state)
+        {
+            state.ᜅ(ref Text);
+        }
+
+        internal override Expression Visit(NodeVisitor binder)
+        {
+            EvaluationContext changes = binder.ᜂ();
+            CalculationEngine decoder = binder.GetFactory();
+            if (!binder.IsRewriting())
+            {
+                // Nothing needs rebinding when the long-form flag already matches the workbook
+                // date system or the text is empty.
+                if (this.IsLong() == changes.Date1904 || Text.ᜆ() == 0)
+                {
+                    return this;
+                }
+            }
+            // Otherwise the value is rebound and interned, so equal tokens share one instance.
+            return decoder.Intern(decoder.CreateEmptyOrValueNode(ref Text, binder.ᜂ()));
+        }
+
+        internal override void Attach(CalculationEngine decoder)
+        {
+            this.SetFlags(decoder, FunctionFlags.ᜇ | FunctionFlags.ᜉ);
+        }
+
+        internal CharBuffer GetText()
+        {
+            return Text;
+        }
+
+        internal override void Compare(ref CalculationEngine.EvalState context, Expression parent, ref CharBuffer state)
+        {
+            Expression.AppendPrefix(parent, ref state);
+            state.ᜀ(ref Text);
+            Expression.AppendSuffix(parent, ref state);
+        }
+
+        internal override void WriteBinary(ref CalculationEngine.EvalState context)
+        {
+            // The token code is written before the text so readers know how to decode the text.
+            context.PreviousToken.WriteToken(this.GetToken());
+            context.PreviousToken.WriteString(ref Text, true);
+        }
+
+        /// <summary>
+        /// Reference that stands for an empty cell: it has length 0 and writes a blank result.
+        /// </summary>
+        internal class NodeFactoryImpl : ArrayFormula
+        {
+            internal NodeFactoryImpl()
+                : base(CharBuffer.Empty)
+            {
+            }
+
+            internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
+            {
+                target.gkk();
+            }
+
+            internal override void PrepareOperand(ref CalculationEngine.EvalState context, Operand target)
+            {
+                target.gkk();
+            }
+
+            internal override int EvaluateAsErrorCode(ref CalculationEngine.EvalState context)
+            {
+                return 0;
+            }
+
+            internal override int EvaluateAsReference(ref CalculationEngine.EvalState context, ref CharBuffer state)
+            {
+                // Negated length of the other state, so a blank compares below any non-empty text.
+                return -state.ᜆ();
+            }
+
+            internal override void EvaluateAsRecord(ref CalculationEngine.EvalState context, ref Worksheet2.ValueSink result)
+            {
+                result.ᜌ(context.Book);
+            }
+
+            internal override void ApplyReferenceResult(ref CalculationEngine.EvalState context, ref CharBuffer state)
+            {
+                // Blank stores as zero.
+                state.ᜅ(0);
+            }
+        }
+
+        internal class xe : ArrayFormula
+        {
+            internal xe(CharBuffer state)
+                : base(state)
+            {
+            }
+
+            internal xe(ref FormatCursor key)
+                : base(ref key)
+            {
+            }
+
+            internal override bool IsLong()
+            {
+                return true;
+            }
+        }
+    }
     /// <summary>
     /// Plain subtraction of the right operand from the left; evaluated forms pass the raw
     /// difference through context.ᜇ before comparing or returning it.

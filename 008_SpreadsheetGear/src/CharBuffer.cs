@@ -129,6 +129,14 @@ internal partial struct CharBuffer
 		length = other.length;
 	}
 
+	/// <summary>The first count characters of other.</summary>
+	internal CharBuffer(ref CharBuffer other, int count)
+	{
+		chars = new char[count + 1];
+		Array.Copy(other.chars, 1, chars, 1, count);
+		length = count;
+	}
+
 	internal static CharBuffer ggh
 	{
 		get { return new CharBuffer(16); }
@@ -339,6 +347,14 @@ internal partial struct CharBuffer
 	internal void AppendFrom(ref CharBuffer other, int start, int count)
 	{
 		ᜀ(ref other, start, count);
+	}
+
+	/// <summary>Appends text as a formula shows a text constant: in double quotes, a quote inside doubled.</summary>
+	internal void ᜀ(ref CharBuffer text)
+	{
+		int start = length;
+		ᜀ(ref text, 0, text.length);
+		ᜀ(start, text.length, '"');
 	}
 
 	/// <summary>Appends the decimal digits of a whole number.</summary>

@@ -93,9 +93,10 @@ internal struct FormatCursor
 		return end - start;
 	}
 
+	/// <summary>The end of the part (exclusive), a position in the buffer as ᜈ is.</summary>
 	internal int ᜇ()
 	{
-		return end - start;
+		return end;
 	}
 
 	internal int ᜉ()
@@ -402,6 +403,13 @@ internal struct FormatCursor
 	}
 
 	/// <summary>The rest of the text as a cursor of its own.</summary>
+	/// <summary>The count characters from start (positions in the buffer) as a text of their own.</summary>
+	internal void ᜁ(out CharBuffer target, int start, int count)
+	{
+		target = new CharBuffer(count);
+		target.ᜀ(ref text, start, count);
+	}
+
 	internal void ᜃ(out FormatCursor part)
 	{
 		part = new FormatCursor(map, text, position, end);

@@ -43,6 +43,12 @@ internal partial class Worksheet2
 			this.extraFlag = (byte)((this.extraFlag & ~KindMask) | (int)kind);
 		}
 
+		/// <summary>Empty text as the result (a formula of "").</summary>
+		internal void ᜌ(CalcEngine info)
+		{
+			this.SetKind(info, Worksheet2.CalcResult.Kind5);
+		}
+
 		internal ValueError ReadError()
 		{
 			return (ValueError)(int)this.NumberValue;
