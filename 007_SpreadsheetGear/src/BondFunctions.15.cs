@@ -2,13 +2,13 @@ using System;
 using SpreadsheetGear;
 
 internal partial class BondFunctions {
-    internal partial class ArgumentRange : BondFunctions.ResultSink {
+    internal partial class Operand : BondFunctions.NumericResult {
         /// <summary>
         /// Picks one cell, a whole row or column, or one area of a range. Row, column and area are
         /// 1-based; 0 means "all" and becomes index -1 after the shift. A negative, NaN or
         /// non-finite argument fails the first check, because every comparison with NaN is false.
         /// </summary>
-        internal void Index(ref FormulaDecoder.ReferenceBuilder builder, double row, double column, double area, int argumentCount) {
+        internal void Index(ref CalculationEngine.EvalState builder, double row, double column, double area, int argumentCount) {
             if (!(row >= 0d && column >= 0d && area >= 0d)) {
                 base.SetError(ref builder, ValueError.Value);
                 return;
@@ -40,7 +40,7 @@ internal partial class BondFunctions {
             // The loop runs at most twice. A multi-area range is first narrowed to the chosen
             // area, and then the same switch handles it as a plain area with area index 0.
             while (true) {
-                RangeState kind = GetKind();
+                RangeState kind = esm();
                 if (kind == RangeState.MultiArea) {
                     // AreaCount is compared with the 0-based area index, so an area argument equal
                     // to AreaCount + 1 or more is out of range.
@@ -98,22 +98,22 @@ internal partial class BondFunctions {
                             // written, so a failed row leaves the range unchanged. For example,
                             // top 4 with row index 3 and bottom 6 gives 7 > 6, which is out of
                             // range.
-                            if (CurrentTop + rowIndex > BottomEdge) {
+                            if (erv + rowIndex > erx) {
                                 outOfRange = true;
                                 break;
                             }
                             // The area shrinks to the single chosen row. Saved, current and bottom
                             // all move to the same index, so later resets return to this row.
-                            SavedTop = CurrentTop = BottomEdge = CurrentTop + rowIndex;
+                            erw = erv = erx = erv + rowIndex;
                         }
                         if (columnIndex >= 0) {
-                            if (CurrentLeft + columnIndex > RightEdge) {
+                            if (err + columnIndex > ert) {
                                 outOfRange = true;
                                 break;
                             }
                             // Columns are stored as short, so the sum is narrowed after the bounds
-                            // check against RightEdge.
-                            SavedLeft = CurrentLeft = RightEdge = (short)(CurrentLeft + columnIndex);
+                            // check against ert.
+                            ers = err = ert = (short)(err + columnIndex);
                         }
                         if (areaIndex != 0) {
                             outOfRange = areaIndex > 0;
@@ -121,7 +121,7 @@ internal partial class BondFunctions {
                         }
                         // When both dimensions have shrunk to one, the state changes to a single
                         // cell so later steps treat it as a cell rather than a 1x1 area.
-                        if (CurrentTop == BottomEdge && CurrentLeft == RightEdge)
+                        if (erv == erx && err == ert)
                             base.SetState(kind == RangeState.Area ? RangeState.Cell : RangeState.UnresolvedCell);
                         return;
                     case RangeState.Cell:
@@ -164,23 +164,23 @@ internal partial class BondFunctions {
         /// both indices non-negative give one number. An index below -1 never occurs, because Index
         /// passes only values of -1 or more.
         /// </summary>
-        internal void SetGridRange(ref FormulaDecoder.ReferenceBuilder builder, RangeShape shape, int row, int column) {
+        internal void SetGridRange(ref CalculationEngine.EvalState builder, RangeShape shape, int row, int column) {
             int firstRow = row;
             int lastRow = row;
             int firstColumn = column;
             int lastColumn = column;
-            if (row < shape.GetRowCount() && column < shape.GetColumnCount()) {
+            if (row < shape.RowCount() && column < shape.ColumnCount()) {
                 if (row >= 0 && column >= 0) {
                     base.SetNumber(shape.GetNumber(row, column));
                     return;
                 }
                 if (row == -1) {
                     firstRow = 0;
-                    lastRow = shape.GetRowCount() - 1;
+                    lastRow = shape.RowCount() - 1;
                 }
                 if (column == -1) {
                     firstColumn = 0;
-                    lastColumn = shape.GetColumnCount() - 1;
+                    lastColumn = shape.ColumnCount() - 1;
                 }
                 // When the source is this range's own cell buffer, it is cropped in place. Copying
                 // into GetCells would resize the same buffer it reads from.
@@ -190,7 +190,7 @@ internal partial class BondFunctions {
                 }
                 // The copy bounds here are inclusive last row and column, unlike the count-based
                 // copy in SetReferenceRange.
-                this.GetCells(lastRow - firstRow + 1, lastColumn - firstColumn + 1).CopyFrom(shape, firstRow, firstColumn, lastRow, lastColumn);
+                this.CreateNumberArray(lastRow - firstRow + 1, lastColumn - firstColumn + 1).CopyFrom(shape, firstRow, firstColumn, lastRow, lastColumn);
                 return;
             }
             base.SetError(ref builder, ValueError.Ref);
@@ -200,23 +200,23 @@ internal partial class BondFunctions {
         /// Same selection rules as SetGridRange, but for arrays of mixed values. A single element
         /// is copied out through the item's CopyTo.
         /// </summary>
-        internal void SetReferenceRange(ref FormulaDecoder.ReferenceBuilder builder, ReferenceArray array, int row, int column) {
+        internal void SetReferenceRange(ref CalculationEngine.EvalState builder, ArrayResult array, int row, int column) {
             int firstRow = row;
             int lastRow = row;
             int firstColumn = column;
             int lastColumn = column;
-            if (row < array.GetRowCount() && column < array.GetColumnCount()) {
+            if (row < array.RowCount() && column < array.ColumnCount()) {
                 if (row >= 0 && column >= 0) {
-                    array.GetItemAt(row, column).CopyTo(ref builder, this);
+                    array.GetItem(row, column).CopyTo(ref builder, this);
                     return;
                 }
                 if (row == -1) {
                     firstRow = 0;
-                    lastRow = array.GetRowCount() - 1;
+                    lastRow = array.RowCount() - 1;
                 }
                 if (column == -1) {
                     firstColumn = 0;
-                    lastColumn = array.GetColumnCount() - 1;
+                    lastColumn = array.ColumnCount() - 1;
                 }
                 int rowCount = lastRow - firstRow + 1;
                 int columnCount = lastColumn - firstColumn + 1;
@@ -226,7 +226,7 @@ internal partial class BondFunctions {
                     array.Crop(firstRow, firstColumn, rowCount, columnCount);
                     return;
                 }
-                this.GetReferences(rowCount, columnCount).CopyFrom(array, firstRow, firstColumn, rowCount, columnCount);
+                this.ᜁ(rowCount, columnCount).CopyFrom(array, firstRow, firstColumn, rowCount, columnCount);
                 return;
             }
             base.SetError(ref builder, ValueError.Ref);
@@ -237,11 +237,11 @@ internal partial class BondFunctions {
         /// or MultiArea. Ranges on different sheets give a value error, and an empty overlap gives
         /// a null error.
         /// </summary>
-        internal void Intersect(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange first, ArgumentRange second) {
-            first.ResolveOperand(ref builder);
-            second.ResolveOperand(ref builder);
+        internal void Intersect(ref CalculationEngine.EvalState builder, Operand first, Operand second) {
+            first.ResolveRange(ref builder);
+            second.ResolveRange(ref builder);
             if (builder.HasError()) {
-                this.TakeError(ref builder);
+                this.ApplyError(ref builder);
                 return;
             }
             if (first.Sheet == second.Sheet) {
@@ -251,20 +251,20 @@ internal partial class BondFunctions {
                     // Fast path for two single areas: the overlap is the larger top and left with
                     // the smaller bottom and right. For example, rows 2-8 and rows 5-10 give rows
                     // 5-8.
-                    builder.Top = Math.Max(first.CurrentTop, second.CurrentTop);
-                    builder.Bottom = Math.Min(first.BottomEdge, second.BottomEdge);
-                    builder.Left = Math.Max(first.CurrentLeft, second.CurrentLeft);
-                    builder.Right = Math.Min(first.RightEdge, second.RightEdge);
-                    if (builder.Top <= builder.Bottom && builder.Left <= builder.Right) {
-                        this.SetSheetBounds(first.Sheet, ref builder);
+                    builder.EvalDepth = Math.Max(first.erv, second.erv);
+                    builder.RecursionLevel = Math.Min(first.erx, second.erx);
+                    builder.Counter = Math.Max(first.err, second.err);
+                    builder.FnNesting = Math.Min(first.ert, second.ert);
+                    if (builder.EvalDepth <= builder.RecursionLevel && builder.Counter <= builder.FnNesting) {
+                        this.AssignReference(first.Sheet, ref builder);
                         return;
                     }
                     base.SetError(ref builder, ValueError.Null);
                     return;
                 }
                 int found = 0;
-                CellRange firstArea, secondArea;
-                CellRange single = default(CellRange);
+                Range2 firstArea, secondArea;
+                Range2 single = default(Range2);
                 // With several areas, every pair is tested. Intersect is relied on to shrink
                 // firstArea to the overlap and report whether one exists. GetArea is called again
                 // inside the inner loop because that call overwrites firstArea.
@@ -272,7 +272,7 @@ internal partial class BondFunctions {
                     for (int j = 0; j < secondCount; j++) {
                         first.GetArea(out firstArea, i);
                         second.GetArea(out secondArea, j);
-                        if (firstArea.Intersect(secondArea)) {
+                        if (firstArea.UnionWith(secondArea)) {
                             // The first hit is kept in a local, so a single overlap needs no array
                             // at all. The array is only built once a second hit appears.
                             if (found++ == 0) {
@@ -282,15 +282,15 @@ internal partial class BondFunctions {
                                 // it grows by one slot, and existing hits are copied only once
                                 // there are more than two, because at two the first hit still
                                 // lives in single.
-                                if (builder.Areas == null || builder.Areas.Length < found) {
-                                    CellRange[] areas = new CellRange[found];
+                                if (builder.ValueArray == null || builder.ValueArray.Length < found) {
+                                    Range2[] areas = new Range2[found];
                                     if (found > 2)
-                                        ArrayHelper.Copy(builder.Areas, areas, found - 1);
-                                    builder.Areas = areas;
+                                        ArrayHelper.CopyArray(builder.ValueArray, areas, found - 1);
+                                    builder.ValueArray = areas;
                                 }
                                 if (found == 2)
-                                    builder.Areas[0] = single;
-                                builder.Areas[found - 1] = firstArea;
+                                    builder.ValueArray[0] = single;
+                                builder.ValueArray[found - 1] = firstArea;
                             }
                         }
                     }
@@ -300,7 +300,7 @@ internal partial class BondFunctions {
                     return;
                 }
                 if (found != 0) {
-                    this.SetAreaArray(first.Sheet, builder.Areas, found);
+                    this.SetAreaArray(first.Sheet, builder.ValueArray, found);
                     return;
                 }
                 base.SetError(ref builder, ValueError.Null);
@@ -314,8 +314,8 @@ internal partial class BondFunctions {
         /// counts as the same source.
         /// </summary>
         internal bool IsSameSource() {
-            Bindings.Binding binding = Source.GetBinding();
-            return binding != null && binding == Source.GetCurrentBinding();
+            ResolvedRef.Binding binding = Source.GetFirstCellRef();
+            return binding != null && binding == Source.GetLastCellRef();
         }
 
         /// <summary>
@@ -323,17 +323,17 @@ internal partial class BondFunctions {
         /// when a dependency is not ready yet. A result of true is remembered in IsResolved, so
         /// later calls skip the work.
         /// </summary>
-        internal bool GetState(ref FormulaDecoder.ReferenceBuilder builder) {
+        internal bool ResolveValue(ref CalculationEngine.EvalState builder) {
             if (!IsResolved) {
-                switch (GetKind()) {
+                switch (esm()) {
                     case RangeState.Cell:
                         return IsResolved = this.GetCellNode(ref builder).EnsureCalculated(ref builder);
                     case RangeState.Area:
-                        return IsResolved = Sheet.EnsureCalculated(ref builder, this);
+                        return IsResolved = Sheet.TryCalculate(ref builder, this);
                     case RangeState.UnresolvedCell:
                         return IsResolved = this.GetSourceCellNode(ref builder).EnsureCalculated(ref builder);
                     case RangeState.UnresolvedArea:
-                        return IsResolved = Source.EnsureCalculated(ref builder, this);
+                        return IsResolved = Source.TryEvaluate(ref builder, this);
                     case RangeState.MultiArea:
                     case RangeState.AreaList:
                         // Each area is calculated in turn. The current bounds are moved to the
@@ -341,14 +341,14 @@ internal partial class BondFunctions {
                         // range. A false return leaves CurrentIndex where it stopped, so a later
                         // call resumes there.
                         while (true) {
-                            if (!Sheet.EnsureCalculated(ref builder, this))
+                            if (!Sheet.TryCalculate(ref builder, this))
                                 return false;
                             if (++CurrentIndex == AreaCount)
                                 break;
-                            SavedTop = CurrentTop = Areas[CurrentIndex].GetTop();
-                            SavedLeft = CurrentLeft = (short)Areas[CurrentIndex].GetLeft();
-                            BottomEdge = Areas[CurrentIndex].GetBottom();
-                            RightEdge = (short)Areas[CurrentIndex].GetRight();
+                            erw = erv = Areas[CurrentIndex].FirstRow();
+                            ers = err = (short)Areas[CurrentIndex].FirstColumn();
+                            erx = Areas[CurrentIndex].LastRow();
+                            ert = (short)Areas[CurrentIndex].LastColumn();
                         }
                         break;
                 }
@@ -361,11 +361,11 @@ internal partial class BondFunctions {
         /// Reuses the existing array when there is one. It also switches the state to References,
         /// so callers must fill the returned array before reading this range.
         /// </summary>
-        internal ReferenceArray GetReferences(int rows, int columns) {
+        internal ArrayResult ᜁ(int rows, int columns) {
             if (References != null)
-                References.Resize(rows, columns);
+                References.SetSize(rows, columns);
             else
-                References = new ReferenceArray(rows, columns);
+                References = new ArrayResult(rows, columns);
             base.SetState(RangeState.References);
             return References;
         }
@@ -373,7 +373,7 @@ internal partial class BondFunctions {
         /// <summary>
         /// Like GetReferences, but for the numeric buffer. The state becomes Cells.
         /// </summary>
-        internal RangeShape GetCells(int rows, int columns) {
+        internal RangeShape CreateNumberArray(int rows, int columns) {
             if (Cells != null)
                 Cells.Resize(rows, columns);
             else
@@ -386,11 +386,11 @@ internal partial class BondFunctions {
         /// Turns a single cell back into a 1x1 area using its saved position. Areas and errors are
         /// left alone, and any other kind becomes a value error.
         /// </summary>
-        internal void ResetRange(ref FormulaDecoder.ReferenceBuilder builder) {
-            switch (GetKind()) {
+        internal void ResetRange(ref CalculationEngine.EvalState builder) {
+            switch (esm()) {
                 case RangeState.Cell:
-                    BottomEdge = CurrentTop = SavedTop;
-                    RightEdge = CurrentLeft = SavedLeft;
+                    erx = erv = erw;
+                    ert = err = ers;
                     base.SetState(RangeState.Area);
                     return;
                 case RangeState.Area:
@@ -407,10 +407,10 @@ internal partial class BondFunctions {
         /// Converts any non-number value into a scalar number once. A number that is already set is
         /// left as is.
         /// </summary>
-        internal void CheckFormula(ref FormulaDecoder.ReferenceBuilder builder) {
+        internal void CheckFormula(ref CalculationEngine.EvalState builder) {
             if (this.IsNumber())
                 return;
-            NumberValue = this.ToNumber(ref builder);
+            els = this.ToNumber(ref builder);
             base.SetState(RangeState.Number);
         }
 
@@ -419,11 +419,11 @@ internal partial class BondFunctions {
         /// area list becomes a multi-area. Errors pass through so the caller can pick them up from
         /// the builder.
         /// </summary>
-        internal void ResolveOperand(ref FormulaDecoder.ReferenceBuilder builder) {
-            switch (GetKind()) {
+        internal void ResolveRange(ref CalculationEngine.EvalState builder) {
+            switch (esm()) {
                 case RangeState.Cell:
-                    BottomEdge = CurrentTop = SavedTop;
-                    RightEdge = CurrentLeft = SavedLeft;
+                    erx = erv = erw;
+                    ert = err = ers;
                     base.SetState(RangeState.Area);
                     return;
                 case RangeState.Area:
@@ -445,14 +445,14 @@ internal partial class BondFunctions {
         /// error. In scalar mode, a range taller or wider than one uses the builder's offset to
         /// choose the position.
         /// </summary>
-        internal void ApplyOffset(ref FormulaDecoder.ReferenceBuilder builder, bool forRows, bool asArray) {
-            switch (GetKind()) {
+        internal void ConvertToPositions(ref CalculationEngine.EvalState builder, bool forRows, bool asArray) {
+            switch (esm()) {
                 case RangeState.Cell:
                 case RangeState.UnresolvedCell:
                     // A cell's current bounds may have been narrowed, so they are reset from the
                     // saved position before use.
-                    CurrentTop = BottomEdge = SavedTop;
-                    CurrentLeft = RightEdge = SavedLeft;
+                    erv = erx = erw;
+                    err = ert = ers;
                     break;
                 case RangeState.Area:
                 case RangeState.UnresolvedArea:
@@ -468,14 +468,14 @@ internal partial class BondFunctions {
             }
             if (forRows) {
                 if (!asArray) {
-                    if (CurrentTop == BottomEdge) {
-                        base.SetNumber(CurrentTop + 1);
+                    if (erv == erx) {
+                        base.SetNumber(erv + 1);
                         return;
                     }
-                    int targetRow = CurrentTop + builder.RowOffset;
+                    int targetRow = erv + builder.MinIndex;
                     // The offset can run past the range, for example when the formula sits beside
                     // a shorter range; that gives #N/A rather than a wrong row.
-                    if (targetRow <= BottomEdge) {
+                    if (targetRow <= erx) {
                         base.SetNumber(targetRow + 1);
                         return;
                     }
@@ -484,18 +484,18 @@ internal partial class BondFunctions {
                 }
                 // In array mode, the result is a column vector of row numbers: rows 3-5 give
                 // {4;5;6}.
-                this.GetCells(BottomEdge - CurrentTop + 1, 1);
-                for (int r = CurrentTop; r <= BottomEdge; r++)
-                    Cells.SetNumber(r - CurrentTop, 0, r + 1);
+                this.CreateNumberArray(erx - erv + 1, 1);
+                for (int r = erv; r <= erx; r++)
+                    Cells.SetNumber(r - erv, 0, r + 1);
                 return;
             }
             if (!asArray) {
-                if (CurrentLeft == RightEdge) {
-                    base.SetNumber(CurrentLeft + 1);
+                if (err == ert) {
+                    base.SetNumber(err + 1);
                     return;
                 }
-                int targetColumn = CurrentLeft + builder.ColumnOffset;
-                if (targetColumn <= RightEdge) {
+                int targetColumn = err + builder.MaxIndex;
+                if (targetColumn <= ert) {
                     base.SetNumber(targetColumn + 1);
                     return;
                 }
@@ -503,9 +503,9 @@ internal partial class BondFunctions {
                 return;
             }
             // The column case gives a row vector, for example columns 0-2 give {1,2,3}.
-            this.GetCells(1, RightEdge - CurrentLeft + 1);
-            for (int c = CurrentLeft; c <= RightEdge; c++)
-                Cells.SetNumber(0, c - CurrentLeft, c + 1);
+            this.CreateNumberArray(1, ert - err + 1);
+            for (int c = err; c <= ert; c++)
+                Cells.SetNumber(0, c - err, c + 1);
         }
 
         /// <summary>
@@ -513,31 +513,31 @@ internal partial class BondFunctions {
         /// error is passed to the builder and the text becomes empty. Reference kinds are loaded
         /// first and the loop runs again.
         /// </summary>
-        internal void EvaluateSteps(ref FormulaDecoder.ReferenceBuilder builder) {
+        internal void CoerceToText(ref CalculationEngine.EvalState builder) {
             while (true) {
-                switch (GetKind()) {
+                switch (esm()) {
                     case RangeState.Empty:
-                        TextValue.Assign(0);
+                        elt.SetText(0);
                         base.SetState(RangeState.Text);
                         return;
                     case RangeState.Text:
                         return;
                     case RangeState.Number:
-                        TextValue.Assign(0);
-                        TextValue.AppendNumber(NumberValue, 15, builder.GetFormatter());
+                        elt.SetText(0);
+                        elt.AppendNumber(els, 15, builder.GetFormulaContext());
                         base.SetState(RangeState.Text);
                         return;
                     case RangeState.Logical:
-                        TextValue.Assign(builder.GetFormatter().FormatBoolean(this.GetBoolean()));
+                        elt.Assign(builder.GetFormulaContext().BooleanText(this.GetBoolean()));
                         base.SetState(RangeState.Text);
                         return;
                     case RangeState.Error:
                         builder.SetError(this.GetError());
-                        TextValue.Assign(0);
+                        elt.SetText(0);
                         base.SetState(RangeState.Text);
                         return;
                 }
-                this.LoadValue(ref builder);
+                this.Dereference(ref builder);
             }
         }
 
@@ -545,26 +545,26 @@ internal partial class BondFunctions {
         /// Implements the range operator (":"): the result is the single bounding area around every
         /// area of both operands. Both operands must be on the same sheet.
         /// </summary>
-        internal void ApplyCombine(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange first, ArgumentRange second) {
-            first.ResolveOperand(ref builder);
-            second.ResolveOperand(ref builder);
+        internal void ApplyCombine(ref CalculationEngine.EvalState builder, Operand first, Operand second) {
+            first.ResolveRange(ref builder);
+            second.ResolveRange(ref builder);
             if (builder.HasError()) {
-                this.TakeError(ref builder);
+                this.ApplyError(ref builder);
                 return;
             }
             if (first.Sheet == second.Sheet) {
-                CellRange union, area;
+                Range2 union, area;
                 int count = first.GetAreaCount();
                 // Area 0 seeds the union, so an operand must have at least one area.
                 first.GetArea(out union, 0);
                 for (int i = 1; i < count; i++) {
                     first.GetArea(out area, i);
-                    union.Union(area);
+                    union.ExpandToInclude(area);
                 }
                 count = second.GetAreaCount();
                 for (int i = 0; i < count; i++) {
                     second.GetArea(out area, i);
-                    union.Union(area);
+                    union.ExpandToInclude(area);
                 }
                 this.SetSheetArea(first.Sheet, ref union);
                 return;
@@ -576,17 +576,17 @@ internal partial class BondFunctions {
         /// Returns the top-left saved position for a cell or area on a worksheet. Every other case
         /// returns false with null and zero outputs.
         /// </summary>
-        internal bool TryGetFormula(out BiffSheet sheet, out int row, out int column) {
-            sheet = Sheet.Worksheet;
+        internal bool TryGetCell(out Worksheet2 sheet, out int row, out int column) {
+            sheet = Sheet.SheetHost;
             if (sheet != null) {
-                switch (GetKind()) {
+                switch (esm()) {
                     case RangeState.Cell:
-                        row = SavedTop;
-                        column = SavedLeft;
+                        row = erw;
+                        column = ers;
                         return true;
                     case RangeState.Area:
-                        row = SavedTop;
-                        column = SavedLeft;
+                        row = erw;
+                        column = ers;
                         return true;
                 }
             }
@@ -596,22 +596,22 @@ internal partial class BondFunctions {
             return false;
         }
 
-        internal BiffSheet.RangeTarget BuildFormulaResult() {
+        internal Worksheet2.RangeImpl ToRange() {
             if (Sheet != null) {
-                BiffSheet sheet = Sheet.Worksheet;
+                Worksheet2 sheet = Sheet.SheetHost;
                 if (sheet != null) {
-                    switch (GetKind()) {
+                    switch (esm()) {
                         case RangeState.Cell:
-                            return new BiffSheet.RangeTarget(sheet, SavedTop, SavedLeft);
+                            return new Worksheet2.RangeImpl(sheet, erw, ers);
                         case RangeState.Area:
-                            return new BiffSheet.RangeTarget(sheet, new CellRange(CurrentTop, CurrentLeft, BottomEdge, RightEdge));
+                            return new Worksheet2.RangeImpl(sheet, new Range2(erv, err, erx, ert));
                         case RangeState.MultiArea:
                         case RangeState.AreaList:
                             // The areas are copied, so the returned target does not share this
                             // range's reusable buffer.
-                            CellRange[] areas = new CellRange[AreaCount];
-                            ArrayHelper.Copy(Areas, areas, AreaCount);
-                            return new BiffSheet.RangeTarget.MultiRangeTarget(sheet, areas);
+                            Range2[] areas = new Range2[AreaCount];
+                            ArrayHelper.CopyArray(Areas, areas, AreaCount);
+                            return new Worksheet2.RangeImpl.MultiAreaRange(sheet, areas);
                     }
                 }
             }
@@ -622,7 +622,7 @@ internal partial class BondFunctions {
         /// Despite the name, this narrows the range to the one area at the given index.
         /// </summary>
         internal void SetAreaCount(int index) {
-            CellRange area;
+            Range2 area;
             this.GetArea(out area, index);
             this.SetSheetArea(Sheet, ref area);
         }
@@ -633,10 +633,10 @@ internal partial class BondFunctions {
         /// is treated the same way. The error stops the fill and leaves the rest of the buffer
         /// unfilled.
         /// </summary>
-        public override void SetArray(double[,] numbers) {
+        public void SetArray(double[,] numbers) {
             int rows = numbers.GetLength(0);
             int columns = numbers.GetLength(1);
-            this.GetCells(rows, columns);
+            this.CreateNumberArray(rows, columns);
             for (int i = 0; i < rows; i++) {
                 for (int j = 0; j < columns; j++) {
                     double number = numbers[i, j];
@@ -659,14 +659,14 @@ internal partial class BondFunctions {
         /// overload but with errors per element. An unsupported type sets a value error and stops
         /// the fill partway.
         /// </summary>
-        public override void SetArray(object[,] values) {
+        public void SetArray(object[,] values) {
             int rows = values.GetLength(0);
             int columns = values.GetLength(1);
-            this.GetReferences(rows, columns);
+            this.ᜁ(rows, columns);
             for (int i = 0; i < rows; i++) {
                 for (int j = 0; j < columns; j++) {
                     object value = values[i, j];
-                    ResultSink item = References.GetItemAt(i, j);
+                    NumericResult item = References.GetItem(i, j);
                     if (value is double) {
                         double number = (double)value;
                         double magnitude = Math.Abs(number);
@@ -685,7 +685,7 @@ internal partial class BondFunctions {
                     } else if (value is ValueError) {
                         item.SetError((ValueError)value);
                     } else if (value == null) {
-                        item.SetBlank();
+                        item.SetEmpty();
                     } else {
                         item.SetError(ValueError.Value);
                         return;
@@ -702,51 +702,51 @@ internal partial class BondFunctions {
         /// Writes this value into a single cell result. Array and reference kinds are reduced to
         /// one element by the builder. When no element applies, the result is #N/A.
         /// </summary>
-        internal void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result) {
-            if (builder.IsValid()) {
-                switch (GetKind()) {
+        internal void StoreValue(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result) {
+            if (builder.HasNoError()) {
+                switch (esm()) {
                     case RangeState.Number:
-                        result.Store(ref builder, this.GetNumber());
+                        result.SetNumber(ref builder, this.GetNumber());
                         return;
                     case RangeState.Text:
-                        builder.Store(ref result, ref TextValue);
+                        builder.StoreValue(ref result, ref elt);
                         return;
                     case RangeState.Logical:
-                        builder.Store(ref result, this.GetBoolean());
+                        builder.StoreValue(ref result, this.GetBoolean());
                         return;
                     case RangeState.Error:
-                        builder.Store(ref result, this.GetError());
+                        builder.StoreValue(ref result, this.GetError());
                         return;
                     case RangeState.Cell:
-                        this.GetCellNode(ref builder).Evaluate(ref builder, ref result);
+                        this.GetCellNode(ref builder).ToRecord(ref builder, ref result);
                         return;
                     case RangeState.UnresolvedCell:
-                        this.GetSourceCellNode(ref builder).Evaluate(ref builder, ref result);
+                        this.GetSourceCellNode(ref builder).ToRecord(ref builder, ref result);
                         return;
                     case RangeState.References:
-                        ResultSink referenceItem = builder.SingleValue(References);
+                        NumericResult referenceItem = builder.FindArrayResult(References);
                         if (referenceItem != null) {
-                            referenceItem.WriteTo(ref builder, ref result);
+                            referenceItem.WriteRecord(ref builder, ref result);
                             return;
                         }
                         builder.SetError(ValueError.NA);
                         break;
                     case RangeState.Cells:
-                        result.Store(ref builder, builder.SingleValue(Cells));
+                        result.SetNumber(ref builder, builder.FindArrayResult(Cells));
                         return;
                     case RangeState.Ranges:
-                        ResultSink rangeItem = builder.SingleValue(Ranges);
+                        NumericResult rangeItem = builder.FindArrayResult(Ranges);
                         if (rangeItem != null) {
-                            rangeItem.WriteTo(ref builder, ref result);
+                            rangeItem.WriteRecord(ref builder, ref result);
                             return;
                         }
                         builder.SetError(ValueError.NA);
                         break;
                     case RangeState.Grid:
-                        result.Store(ref builder, builder.SingleValue(Grid));
+                        result.SetNumber(ref builder, builder.FindArrayResult(Grid));
                         return;
                     case RangeState.Area:
-                        this.GetAreaNode(ref builder).Evaluate(ref builder, ref result);
+                        this.GetAreaNode(ref builder).ToRecord(ref builder, ref result);
                         return;
                     case RangeState.UnresolvedArea:
                         builder.SetError(ValueError.Ref);
@@ -763,17 +763,17 @@ internal partial class BondFunctions {
                 }
                 // Cases that only set a status reach here. If the builder is still valid, the
                 // status is stored; otherwise the error is written below.
-                if (builder.IsValid()) {
-                    result.SetStatus(builder.Status);
+                if (builder.HasNoError()) {
+                    result.SetNumber(ref builder, 0d);
                     return;
                 }
             }
             builder.WriteError(ref result);
         }
 
-        internal void SetSheet(CellRef sheet, int row, int column) {
-            SavedTop = row;
-            SavedLeft = (short)column;
+        internal void SetSheet(WorksheetBase sheet, int row, int column) {
+            erw = row;
+            ers = (short)column;
             Sheet = sheet;
             IsResolved = false;
             base.SetState(RangeState.Cell);
@@ -783,12 +783,12 @@ internal partial class BondFunctions {
         /// Uses the bound sheet directly when the source's binding is current. Otherwise it keeps
         /// the source and marks the cell unresolved, with bounds set so later area logic works.
         /// </summary>
-        internal void SetSource(FormulaSource source, int row, int column) {
-            SavedTop = row;
-            SavedLeft = (short)column;
+        internal void SetSource(AreaReference source, int row, int column) {
+            erw = row;
+            ers = (short)column;
             IsResolved = false;
-            Bindings.Binding binding = source.GetBinding();
-            if (binding != null && binding == source.GetCurrentBinding()) {
+            ResolvedRef.Binding binding = source.GetFirstCellRef();
+            if (binding != null && binding == source.GetLastCellRef()) {
                 Sheet = binding.GetCellRef();
                 if (Sheet != null) {
                     base.SetState(RangeState.Cell);
@@ -798,39 +798,39 @@ internal partial class BondFunctions {
             Source = source;
             Sheet = null;
             RangeFlags = 0;
-            CurrentTop = BottomEdge = SavedTop;
-            CurrentLeft = RightEdge = SavedLeft;
+            erv = erx = erw;
+            err = ert = ers;
             base.SetState(RangeState.UnresolvedCell);
         }
 
-        internal void SetSheetBounds(CellRef sheet, ref FormulaDecoder.ReferenceBuilder builder) {
-            SavedTop = CurrentTop = builder.Top;
-            SavedLeft = CurrentLeft = (short)builder.Left;
-            BottomEdge = builder.Bottom;
-            RightEdge = (short)builder.Right;
+        internal void AssignReference(WorksheetBase sheet, ref CalculationEngine.EvalState builder) {
+            erw = erv = builder.EvalDepth;
+            ers = err = (short)builder.Counter;
+            erx = builder.RecursionLevel;
+            ert = (short)builder.FnNesting;
             Sheet = sheet;
             IsResolved = false;
             base.SetState(RangeState.Area);
         }
 
-        internal void SetSheetArea(CellRef sheet, ref CellRange area) {
-            SavedTop = CurrentTop = area.GetTop();
-            SavedLeft = CurrentLeft = (short)area.GetLeft();
-            BottomEdge = area.GetBottom();
-            RightEdge = (short)area.GetRight();
+        internal void SetSheetArea(WorksheetBase sheet, ref Range2 area) {
+            erw = erv = area.FirstRow();
+            ers = err = (short)area.FirstColumn();
+            erx = area.LastRow();
+            ert = (short)area.LastColumn();
             Sheet = sheet;
             IsResolved = false;
             base.SetState(RangeState.Area);
         }
 
-        internal void SetSourceBounds(FormulaSource source, ref FormulaDecoder.ReferenceBuilder builder) {
-            SavedTop = CurrentTop = builder.Top;
-            SavedLeft = CurrentLeft = (short)builder.Left;
-            BottomEdge = builder.Bottom;
-            RightEdge = (short)builder.Right;
+        internal void AssignReference(AreaReference source, ref CalculationEngine.EvalState builder) {
+            erw = erv = builder.EvalDepth;
+            ers = err = (short)builder.Counter;
+            erx = builder.RecursionLevel;
+            ert = (short)builder.FnNesting;
             IsResolved = false;
-            Bindings.Binding binding = source.GetBinding();
-            if (binding != null && binding == source.GetCurrentBinding()) {
+            ResolvedRef.Binding binding = source.GetFirstCellRef();
+            if (binding != null && binding == source.GetLastCellRef()) {
                 Sheet = binding.GetCellRef();
                 if (Sheet != null) {
                     base.SetState(RangeState.Area);
@@ -847,26 +847,26 @@ internal partial class BondFunctions {
         /// The Areas array must already hold at least count entries. The current bounds start at
         /// the first area, which GetState and Index depend on.
         /// </summary>
-        internal void SetAreaList(CellRef sheet, int count) {
+        internal void SetAreaList(WorksheetBase sheet, int count) {
             Sheet = sheet;
             AreaCount = count;
             base.SetState(RangeState.MultiArea);
             IsResolved = false;
             CurrentIndex = 0;
-            SavedTop = CurrentTop = Areas[0].GetTop();
-            SavedLeft = CurrentLeft = (short)Areas[0].GetLeft();
-            BottomEdge = Areas[0].GetBottom();
-            RightEdge = (short)Areas[0].GetRight();
+            erw = erv = Areas[0].FirstRow();
+            ers = err = (short)Areas[0].FirstColumn();
+            erx = Areas[0].LastRow();
+            ert = (short)Areas[0].LastColumn();
         }
 
         /// <summary>
         /// The buffer is reused when it is large enough. The copy keeps the caller's array separate
         /// from this range.
         /// </summary>
-        internal void SetAreaArray(CellRef sheet, CellRange[] areas, int count) {
+        internal void SetAreaArray(WorksheetBase sheet, Range2[] areas, int count) {
             if (Areas == null || count > Areas.Length)
-                Areas = new CellRange[count];
-            ArrayHelper.Copy(areas, Areas, count);
+                Areas = new Range2[count];
+            ArrayHelper.CopyArray(areas, Areas, count);
             this.SetAreaList(sheet, count);
         }
 
@@ -881,12 +881,12 @@ internal partial class BondFunctions {
         internal void AddArea(int rows, int columns) {
             if (AreaCount == Areas.Length)
                 Array.Resize(ref Areas, AreaCount + 1);
-            Areas[AreaCount].Set(0, 0, rows - 1, columns - 1);
+            Areas[AreaCount].SetBounds(0, 0, rows - 1, columns - 1);
             base.SetState(RangeState.AreaList);
         }
 
-        internal void SwapReferences(ArgumentRange other) {
-            ReferenceArray references = other.References;
+        internal void SwapReferences(Operand other) {
+            ArrayResult references = other.References;
             other.References = References;
             References = references;
             base.SetState(RangeState.References);
@@ -908,51 +908,51 @@ internal partial class BondFunctions {
         /// Feeds this value into the builder's running totals. Each area of a multi-area is sent on
         /// its own through the builder bounds. TRUE counts as 1 and FALSE adds nothing.
         /// </summary>
-        internal void WriteResult(ref FormulaDecoder.ReferenceBuilder builder) {
-            switch (GetKind()) {
+        internal void StoreResult(ref CalculationEngine.EvalState builder) {
+            switch (esm()) {
                 case RangeState.Cell:
-                    this.GetCellNode(ref builder).Accumulate(ref builder);
+                    this.GetCellNode(ref builder).Resolve(ref builder);
                     return;
                 case RangeState.Area:
                     this.PrepareRange(ref builder);
-                    Sheet.AccumulateRange(ref builder);
+                    Sheet.ClearRange(ref builder);
                     return;
                 case RangeState.UnresolvedCell:
                 case RangeState.UnresolvedArea:
                     this.PrepareRange(ref builder);
-                    Source.AccumulateRange(ref builder);
+                    Source.Assign(ref builder);
                     return;
                 case RangeState.MultiArea:
                 case RangeState.AreaList:
                     for (int i = 0; i < AreaCount; i++) {
-                        builder.Top = Areas[i].GetTop();
-                        builder.Left = Areas[i].GetLeft();
-                        builder.Bottom = Areas[i].GetBottom();
-                        builder.Right = Areas[i].GetRight();
-                        Sheet.AccumulateRange(ref builder);
+                        builder.EvalDepth = Areas[i].FirstRow();
+                        builder.Counter = Areas[i].FirstColumn();
+                        builder.RecursionLevel = Areas[i].LastRow();
+                        builder.FnNesting = Areas[i].LastColumn();
+                        Sheet.ClearRange(ref builder);
                     }
                     return;
                 case RangeState.Number:
-                    builder.Accumulator.Add(NumberValue);
+                    builder.RangeState.Add(els);
                     return;
                 case RangeState.References:
-                    References.Accumulate(ref builder);
+                    References.Store(ref builder);
                     return;
                 case RangeState.Cells:
                     builder.AddTotals(Cells.SumValues(), Cells.CountValues());
                     return;
                 case RangeState.Ranges:
-                    Ranges.Accumulate(ref builder);
+                    Ranges.Store(ref builder);
                     return;
                 case RangeState.Grid:
                     builder.AddTotals(Grid.SumValues(), Grid.CountValues());
                     return;
                 case RangeState.Logical:
                     if (this.GetBoolean())
-                        builder.Accumulator.Add(1d);
+                        builder.RangeState.Add(1d);
                     return;
                 case RangeState.Text:
-                    builder.Accumulator.Add(builder.ParseNumber(ref TextValue));
+                    builder.RangeState.Add(builder.TextToNumber(ref elt));
                     return;
                 case RangeState.Error:
                     builder.SetError(this.GetError());
@@ -969,13 +969,13 @@ internal partial class BondFunctions {
         /// Materialises the value as an owned array for an array result. The dimensions passed are
         /// columns then rows, which gives the transpose of the source.
         /// </summary>
-        internal void ApplyTarget(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target) {
-            if (builder.IsValid()) {
-                switch (GetKind()) {
+        internal void ApplyTarget(ref CalculationEngine.EvalState builder, Operand target) {
+            if (builder.HasNoError()) {
+                switch (esm()) {
                     default:
                         return;
                     case RangeState.Cell:
-                        this.LoadValue(ref builder);
+                        this.Dereference(ref builder);
                         return;
                     case RangeState.Area:
                         int rows = 1;
@@ -985,46 +985,46 @@ internal partial class BondFunctions {
                         // index. Because storage is column-major, element (c, r) receives cell (r,
                         // c).
                         if (References != null)
-                            References.Resize(columns, rows);
+                            References.SetSize(columns, rows);
                         else
-                            References = new ReferenceArray(columns, rows);
+                            References = new ArrayResult(columns, rows);
                         int index = 0;
                         for (int r = 0; r < rows; r++) {
                             for (int c = 0; c < columns; c++) {
-                                ResultSink item = References.GetItem(index++);
-                                this.ReadCell(ref builder, r, c, item);
+                                NumericResult item = References.ItemAt(index++);
+                                this.CopyElementTo(ref builder, r, c, item);
                             }
                         }
                         base.SetState(RangeState.References);
-                        builder.MarkArrayResult();
+                        builder.EnterArrayMode();
                         return;
                     case RangeState.References:
-                        target.GetReferences(this.GetReferenceArray().GetColumnCount(), this.GetReferenceArray().GetRowCount()).Assign(this.GetReferenceArray());
+                        target.ᜁ(this.ᜐ().ColumnCount(), this.ᜐ().RowCount()).Assign(this.ᜐ());
                         this.SwapReferences(target);
                         return;
                     case RangeState.Cells:
                         // A temporary buffer can be kept as it is, with no copy.
-                        if (this.GetCellShape().IsTemporary()) {
-                            this.GetCellShape().Keep();
+                        if (this.GetNumberArray().ᜅ()) {
+                            this.GetNumberArray().icj();
                             return;
                         }
-                        target.GetCells(this.GetCellShape().GetColumnCount(), this.GetCellShape().GetRowCount()).Assign(this.GetCellShape());
+                        target.CreateNumberArray(this.GetNumberArray().ColumnCount(), this.GetNumberArray().RowCount()).ᜂ(this.GetNumberArray());
                         this.SwapCells(ref target.Cells);
                         return;
                     case RangeState.Ranges:
-                        target.GetReferences(this.GetRangeArray().GetColumnCount(), this.GetRangeArray().GetRowCount()).Assign(this.GetRangeArray());
+                        target.ᜁ(this.GetRangeArray().ColumnCount(), this.GetRangeArray().RowCount()).Assign(this.GetRangeArray());
                         this.SwapReferences(target);
                         return;
                     case RangeState.Grid:
                         // Own buffer distinct from the grid: it is overwritten in place, so no
                         // swap with the target is needed.
                         if (Cells != null && Cells != this.GetGridShape()) {
-                            Cells.Resize(this.GetGridShape().GetColumnCount(), this.GetGridShape().GetRowCount());
-                            Cells.Assign(this.GetGridShape());
+                            Cells.Resize(this.GetGridShape().ColumnCount(), this.GetGridShape().RowCount());
+                            Cells.ᜂ(this.GetGridShape());
                             base.SetState(RangeState.Cells);
                             return;
                         }
-                        target.GetCells(this.GetGridShape().GetColumnCount(), this.GetGridShape().GetRowCount()).Assign(this.GetGridShape());
+                        target.CreateNumberArray(this.GetGridShape().ColumnCount(), this.GetGridShape().RowCount()).ᜂ(this.GetGridShape());
                         this.SwapCells(ref target.Cells);
                         return;
                     case RangeState.UnresolvedCell:
@@ -1042,11 +1042,11 @@ internal partial class BondFunctions {
         /// Implements the union (",") operator on references: this range's areas and then the
         /// other's are gathered into one list. The array at least doubles when it grows.
         /// </summary>
-        internal void AppendAreas(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange other) {
-            ResolveOperand(ref builder);
-            other.ResolveOperand(ref builder);
+        internal void AppendAreas(ref CalculationEngine.EvalState builder, Operand other) {
+            ResolveRange(ref builder);
+            other.ResolveRange(ref builder);
             if (builder.HasError()) {
-                this.TakeError(ref builder);
+                this.ApplyError(ref builder);
                 return;
             }
             if (Sheet == other.Sheet) {
@@ -1054,11 +1054,11 @@ internal partial class BondFunctions {
                 int otherCount = other.GetAreaCount();
                 int total = count + otherCount;
                 if (Areas == null || total > Areas.Length) {
-                    CellRange[] areas = new CellRange[Math.Max(Areas != null ? Areas.Length * 2 : 0, total)];
+                    Range2[] areas = new Range2[Math.Max(Areas != null ? Areas.Length * 2 : 0, total)];
                     // With one area, the area lives in the bounds rather than in Areas, so it is
                     // read through GetArea below instead of being copied.
                     if (count > 1)
-                        ArrayHelper.Copy(Areas, areas, count);
+                        ArrayHelper.CopyArray(Areas, areas, count);
                     Areas = areas;
                 }
                 if (count == 1)
@@ -1066,7 +1066,7 @@ internal partial class BondFunctions {
                 if (otherCount == 1)
                     other.GetArea(out Areas[count], 0);
                 else
-                    ArrayHelper.Copy(other.Areas, 0, Areas, count, otherCount);
+                    ArrayHelper.CopyArrayRange(other.Areas, 0, Areas, count, otherCount);
                 AreaCount = total;
                 base.SetState(RangeState.MultiArea);
                 CurrentIndex = 0;
@@ -1079,31 +1079,31 @@ internal partial class BondFunctions {
         /// Takes the bounds from the builder. It collapses to the Cell state only when they span
         /// one cell; otherwise the previous state is kept.
         /// </summary>
-        internal void LoadBounds(ref FormulaDecoder.ReferenceBuilder builder) {
-            SavedTop = CurrentTop = builder.Top;
-            SavedLeft = CurrentLeft = (short)builder.Left;
-            BottomEdge = builder.Bottom;
-            RightEdge = (short)builder.Right;
+        internal void LoadBounds(ref CalculationEngine.EvalState builder) {
+            erw = erv = builder.EvalDepth;
+            ers = err = (short)builder.Counter;
+            erx = builder.RecursionLevel;
+            ert = (short)builder.FnNesting;
             IsResolved = false;
-            if (CurrentTop == BottomEdge && CurrentLeft == RightEdge)
+            if (erv == erx && err == ert)
                 base.SetState(RangeState.Cell);
         }
     }
 
-    internal sealed partial class ReferenceArray {
-        private ResultSink[] Items;
-        private int RowCount;
-        private ushort ColumnCount;
+    internal sealed partial class ArrayResult {
+        private NumericResult[] Items;
+        private int rows;
+        private ushort columns;
         private byte Flags;
 
         /// <summary>
-        /// The hash combines the dimensions with every item's value hash, so it matches Equals,
+        /// The hash combines the dimensions with every item's value hash, so it fits Matches,
         /// which compares shape and values.
         /// </summary>
-        public int GetHashCode2() {
-            int hash = HashUtil.CombineTwo(this.GetRowCount(), this.GetColumnCount());
+        public int GetContentHash() {
+            int hash = HashUtil.CombineTwo(this.RowCount(), this.ColumnCount());
             int count = this.Count();
-            ResultSink[] items = Items;
+            NumericResult[] items = Items;
             for (int i = 0; i < count; i++)
                 hash = HashUtil.CombineTwo(hash, items[i].GetValueHash());
             return hash;
@@ -1113,29 +1113,29 @@ internal partial class BondFunctions {
         /// Arrays with different shapes are never equal. Items are compared in storage order, which
         /// is valid only because both shapes match.
         /// </summary>
-        public bool Equals(ReferenceArray other) {
-            if (RowCount != other.RowCount || ColumnCount != other.ColumnCount)
+        internal bool Matches(ArrayResult other) {
+            if (rows != other.rows || columns != other.columns)
                 return false;
             int count = this.Count();
-            ResultSink[] items = Items;
-            ResultSink[] otherItems = other.Items;
+            NumericResult[] items = Items;
+            NumericResult[] otherItems = other.Items;
             for (int i = 0; i < count; i++)
                 if (!items[i].ValueEquals(otherItems[i]))
                     return false;
             return true;
         }
 
-        internal ResultSink GetItem(int index) {
+        internal NumericResult ItemAt(int index) {
             return Items[index];
         }
 
-        internal ResultSink GetItemAt(int row, int column) {
+        internal NumericResult GetItem(int row, int column) {
             // Storage is column-major: in a 3-row array, (row 1, column 2) is index 2*3+1 = 7.
-            return Items[column * RowCount + row];
+            return Items[column * rows + row];
         }
 
         internal int GetIndex(int row, int column) {
-            return column * RowCount + row;
+            return column * rows + row;
         }
     }
 }

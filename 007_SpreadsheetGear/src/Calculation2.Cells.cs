@@ -1549,6 +1549,18 @@ internal partial class Calculation2
 		return true;
 	}
 
+	/// <summary>The formula of the cell the state's cursor is on is calculated; false when it cannot be yet.</summary>
+	internal bool EnsureCalculated(ref CalculationEngine.EvalState state)
+	{
+		Cursor2 cursor = state.CursorInfo;
+		if (this.LocateCursor(ref cursor) != BlockKind.Cell)
+		{
+			return true;
+		}
+		this.cells.values[cursor.Offset].EnsureCalculated(ref state, this, cursor.Row);
+		return !this.cells.values[cursor.Offset].IsDirty();
+	}
+
 	/// <summary>The cells an argument reads are calculated; true when one of them could not be (calculation takes over elsewhere).</summary>
 	internal bool Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Expression expression, BondFunctions.OperandRank rank, bool isCurrent)
 	{

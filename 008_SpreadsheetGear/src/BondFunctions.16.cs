@@ -567,7 +567,7 @@ internal partial class BondFunctions
 			if (state.HasNoError())
 			{
 				bool arrayMode = state.EnterArrayMode();
-				operand.GetSize(ref rows, ref columns);
+				operand.GetDimensions(ref columns, ref rows);
 				BondFunctions.ArrayResult array = operand.CreateArray(columns, rows);
 				state.PushFrame();
 				BondFunctions.Operand element = state.GetCurrentFrame();
@@ -605,7 +605,7 @@ internal partial class BondFunctions
 			operand.StoreError(state.GetError());
 		}
 		/// <summary>
-		/// Two-argument version of the spread. If both operands are arrays, the later GetSize
+		/// Two-argument version of the spread. If both operands are arrays, the later GetDimensions
 		/// call decides the size, so the second operand's shape wins. A scalar operand is used as
 		/// it stands for every cell. With an error pending on entry, both operands are left
 		/// untouched.
@@ -624,13 +624,13 @@ internal partial class BondFunctions
 				bool arrayMode = state.EnterArrayMode();
 				if (firstElement.IsArray)
 				{
-					firstElement.GetSize(ref rows, ref columns);
+					firstElement.GetDimensions(ref columns, ref rows);
 					state.PushFrame();
 					firstElement = state.GetCurrentFrame();
 				}
 				if (secondElement.IsArray)
 				{
-					secondElement.GetSize(ref rows, ref columns);
+					secondElement.GetDimensions(ref columns, ref rows);
 					state.PushFrame();
 					secondElement = state.GetCurrentFrame();
 				}
@@ -714,7 +714,7 @@ internal partial class BondFunctions
 					BondFunctions.Operand argument = state.GetFrames()[frameIndex + i];
 					if (argument.IsArray)
 					{
-						argument.GetSize(ref rows, ref columns);
+						argument.GetDimensions(ref columns, ref rows);
 					}
 					else
 					{

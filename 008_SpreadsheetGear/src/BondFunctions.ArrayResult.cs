@@ -4,21 +4,16 @@ using SpreadsheetGear;
 internal partial class BondFunctions
 {
 	/// <summary>
-	/// An array of formula values, rows x columns, stored row by row: the value of an array
-	/// constant ({1,2;3,4}), of a range read for a calculation, or of an array result. Each element
-	/// is a NumericResult of its own.
+	/// An array of formula values, rows x columns: the value of an array constant ({1,2;3,4}), of
+	/// a range read for a calculation, or of an array result. Each element is a NumericResult of
+	/// its own. The first commit's part of the class (its storage, column by column, and the
+	/// element access) is in 007 BondFunctions.15.cs; this part holds what it lacks.
 	/// </summary>
-	internal sealed class ArrayResult
+	internal sealed partial class ArrayResult
 	{
-		private NumericResult[] items;
-		private int rows;
-		private int columns;
-		/// <summary>Set for the constant of a formula, which nothing may change.</summary>
-		private bool isFixed;
-
 		internal ArrayResult(int rows, int columns)
 		{
-			this.items = new NumericResult[0];
+			this.Items = new NumericResult[0];
 			this.Resize(columns, rows);
 		}
 
@@ -32,14 +27,20 @@ internal partial class BondFunctions
 			return this.columns;
 		}
 
+		internal int Count()
+		{
+			return this.rows * this.columns;
+		}
+
+		/// <summary>Set for the constant of a formula, which nothing may change (Flags).</summary>
 		internal bool IsFixed()
 		{
-			return this.isFixed;
+			return this.Flags != 0;
 		}
 
 		internal void SetFixed(bool value)
 		{
-			this.isFixed = value;
+			this.Flags = (byte)(value ? 1 : 0);
 		}
 
 		/// <summary>
@@ -55,33 +56,28 @@ internal partial class BondFunctions
 				return;
 			}
 			NumericResult[] resized = new NumericResult[rows * columns];
-			for (int r = 0; r < rows; r++)
+			for (int c = 0; c < columns; c++)
 			{
-				for (int c = 0; c < columns; c++)
+				for (int r = 0; r < rows; r++)
 				{
-					NumericResult item = r < this.rows && c < this.columns ? this.items[r * this.columns + c] : null;
-					resized[r * columns + c] = item ?? new NumericResult(true);
+					NumericResult item = r < this.rows && c < this.columns ? this.GetItem(r, c) : null;
+					resized[c * rows + r] = item ?? new NumericResult(true);
 				}
 			}
-			this.items = resized;
+			this.Items = resized;
 			this.rows = rows;
-			this.columns = columns;
+			this.columns = (ushort)columns;
 		}
 
-		/// <summary>The element at a position counted row by row: row * columns + column.</summary>
-		internal NumericResult ItemAt(int index)
+		/// <summary>The size as the first commit's part asks for it: rows, then columns.</summary>
+		internal void SetSize(int rows, int columns)
 		{
-			return this.items[index];
-		}
-
-		internal NumericResult GetItem(int row, int column)
-		{
-			return this.items[row * this.columns + column];
+			this.Resize(columns, rows);
 		}
 
 		internal NumericResult GetCell(int column, int row)
 		{
-			return this.items[row * this.columns + column];
+			return this.GetItem(row, column);
 		}
 
 		/// <summary>Copies the values of source into the same rows and columns here.</summary>
@@ -98,31 +94,38 @@ internal partial class BondFunctions
 			}
 		}
 
-		/// <summary>Two arrays match when they have the same size and equal values (text ignoring case).</summary>
-		internal bool Matches(ArrayResult other)
+		/// <summary>This array takes rows x columns values of source from its row and column on.</summary>
+		internal void CopyFrom(ArrayResult source, int row, int column, int rows, int columns)
 		{
-			if (other == null || this.rows != other.rows || this.columns != other.columns)
+			for (int r = 0; r < rows; r++)
 			{
-				return false;
-			}
-			for (int i = 0; i < this.items.Length; i++)
-			{
-				if (!this.items[i].ValueEquals(other.items[i]))
+				for (int c = 0; c < columns; c++)
 				{
-					return false;
+					source.GetItem(row + r, column + c).CopyValueTo(this.GetItem(r, c));
 				}
 			}
-			return true;
 		}
 
-		internal int GetContentHash()
+		/// <summary>The array keeps only rows x columns values from its row and column on.</summary>
+		internal void Crop(int row, int column, int rows, int columns)
 		{
-			int hash = HashUtil.CombineTwo(this.rows, this.columns);
-			for (int i = 0; i < this.items.Length; i++)
+			ArrayResult part = new ArrayResult(rows, columns);
+			part.CopyFrom(this, row, column, rows, columns);
+			this.Items = part.Items;
+			this.rows = part.rows;
+			this.columns = part.columns;
+		}
+
+		/// <summary>This array becomes source transposed (this must be source's columns x rows).</summary>
+		internal void Assign(ArrayResult source)
+		{
+			for (int r = 0; r < source.rows; r++)
 			{
-				hash = HashUtil.CombineTwo(hash, this.items[i].GetValueHash());
+				for (int c = 0; c < source.columns; c++)
+				{
+					source.GetItem(r, c).CopyValueTo(this.GetItem(c, r));
+				}
 			}
-			return hash;
 		}
 
 		/// <summary>The values of the array for the function whose arguments are being folded (as an operand holding it).</summary>
@@ -135,11 +138,11 @@ internal partial class BondFunctions
 
 		internal void Store(ref CalculationEngine.EvalState state)
 		{
-			for (int i = 0; i < this.items.Length; i++)
+			for (int i = 0; i < this.Items.Length; i++)
 			{
-				if (this.items[i].IsNumber())
+				if (this.Items[i].IsNumber())
 				{
-					state.RangeState.PushNumber(this.items[i].els);
+					state.RangeState.PushNumber(this.Items[i].els);
 				}
 			}
 		}

@@ -5,22 +5,11 @@ internal partial class BondFunctions
 {
 	/// <summary>
 	/// What the workbook, the sort and the form controls read from an evaluated formula: the
-	/// range a reference stands for, its value as an object, one element, the first cell.
+	/// range a reference stands for, its value as an object, one element, the first cell (ToRange
+	/// and TryGetCell are the first commit's, in 007 BondFunctions.15.cs).
 	/// </summary>
 	internal partial class Operand
 	{
-		/// <summary>The range a reference to one area of a sheet stands for; null for anything else.</summary>
-		internal IRange ToRange()
-		{
-			this.ResolveSheet();
-			Worksheet2 target = this.sheet as Worksheet2;
-			if (target == null || !this.IsReference() || this.GetAreaCount() > 1)
-			{
-				return null;
-			}
-			return new Worksheet2.RangeImpl(target, new Range2(this.erw, this.ers, this.erx, this.ert));
-		}
-
 		/// <summary>
 		/// The value as the public interfaces give it: a number (double), text (string), a truth
 		/// value (bool), an error (ValueError), null for empty; an array or a reference to several
@@ -28,7 +17,6 @@ internal partial class BondFunctions
 		/// </summary>
 		internal object ToValue(ref CalculationEngine.EvalState state)
 		{
-			this.ResolveSheet();
 			if (this.IsScalar() || (this.IsReference() && this.erw == this.erx && this.ers == this.ert))
 			{
 				NumericResult value = new NumericResult();
@@ -51,19 +39,6 @@ internal partial class BondFunctions
 			return values;
 		}
 
-		/// <summary>A 3-D reference through one sheet (Sheet1!A1) becomes a reference to that sheet.</summary>
-		private void ResolveSheet()
-		{
-			if (this.HasExternalReference() && this.source != null)
-			{
-				ResolvedRef.ResolvedRefPart part = this.source.GetFirstCellRef();
-				if (part != null && object.ReferenceEquals(part, this.source.GetLastCellRef()) && part.GetCellRef() != null)
-				{
-					this.SetReference(part.GetCellRef(), this.erw, this.ers, this.erx, this.ert);
-				}
-			}
-		}
-
 		private static object ToObject(NumericResult value)
 		{
 			if (value.IsNumber())
@@ -83,12 +58,6 @@ internal partial class BondFunctions
 				return value.GetError();
 			}
 			return null;
-		}
-
-		/// <summary>The truth value held (false for anything else).</summary>
-		internal bool BoolValue()
-		{
-			return this.IsBoolean() && this.GetBoolean();
 		}
 
 		/// <summary>Makes the operand a single value: a reference is read, an array gives its first element.</summary>
@@ -128,10 +97,7 @@ internal partial class BondFunctions
 			if (this.IsReference())
 			{
 				Operand cell = new Operand();
-				cell.sheet = this.sheet;
-				cell.source = this.source;
-				cell.SetBounds(this.erw + index, this.ers + columnOffset, this.erw + index, this.ers + columnOffset);
-				cell.SetState(this.sheet != null ? RangeState.Cell : RangeState.UnresolvedCell);
+				cell.SetReference(this, this.erw + index, this.ers + columnOffset, this.erw + index, this.ers + columnOffset);
 				cell.Dereference(ref state);
 				cell.CopyValueTo(value);
 				return value;
@@ -153,7 +119,7 @@ internal partial class BondFunctions
 				points.SetInvalid();
 				return;
 			}
-			Worksheet2 target = this.IsReference() ? this.sheet as Worksheet2 : null;
+			Worksheet2 target = this.IsReference() ? this.Sheet as Worksheet2 : null;
 			NumericResult item = new NumericResult();
 			for (int a = 0; a < this.GetAreaCount(); a++)
 			{
@@ -189,15 +155,6 @@ internal partial class BondFunctions
 					}
 				}
 			}
-		}
-
-		/// <summary>The first cell of a reference to a sheet: false for anything else.</summary>
-		internal bool TryGetCell(out Worksheet2 target, out int row, out int column)
-		{
-			target = this.IsReference() ? this.sheet as Worksheet2 : null;
-			row = this.erw;
-			column = this.ers;
-			return target != null;
 		}
 
 		/// <summary>Text keys of a sort are read as the sort compares them (see ParseText with a culture).</summary>

@@ -7,29 +7,40 @@ internal partial class BondFunctions
 	/// The value a formula node evaluates to, with what a plain value cannot hold: a reference to a
 	/// cell or an area of a sheet (or of a sheet not yet resolved), several areas, or an array of
 	/// values or of numbers. The evaluation keeps a stack of these (EvalState frames); functions
-	/// read their arguments from them and write their result into one.
+	/// read their arguments from them and write their result into one. The first commit's part of
+	/// the class is in 007 BondFunctions.15.cs; this part declares its fields and holds what it
+	/// lacks.
 	/// </summary>
 	internal partial class Operand : NumericResult
 	{
-		/// <summary>The sheet a Cell, Area or MultiArea reference points into.</summary>
-		private WorksheetBase sheet;
-		/// <summary>The 3-D or external reference an unresolved reference goes through.</summary>
-		private AreaReference source;
-		/// <summary>Rows erw..erx and columns ers..ert of the (current) area, inclusive.</summary>
+		/// <summary>
+		/// Rows erw..erx and columns ers..ert of the area, inclusive; a calculation of the area
+		/// starts its first column at row erv and goes on from column err.
+		/// </summary>
 		internal int erw;
-		internal int erx;
-		internal int ers;
-		internal int ert;
-		/// <summary>Where a calculation of the area stopped: the row of the first column and the column.</summary>
 		internal int erv;
+		internal int erx;
+		internal short ers;
 		internal short err;
-		private Range2[] areas;
-		private int areaCount;
-		private ArrayResult values;
-		private RangeShape numbers;
-		/// <summary>False while the array belongs to someone else (a constant of the formula).</summary>
+		internal short ert;
+		/// <summary>The sheet a Cell, Area or MultiArea reference points into.</summary>
+		private WorksheetBase Sheet;
+		/// <summary>The 3-D or external reference an unresolved reference goes through.</summary>
+		private AreaReference Source;
+		private byte RangeFlags;
+		/// <summary>Whether the cells of the reference are calculated (ResolveValue).</summary>
+		private bool IsResolved;
+		/// <summary>The areas of a MultiArea or AreaList reference; ResolveValue calculates CurrentIndex next.</summary>
+		private Range2[] Areas;
+		private int AreaCount;
+		private int CurrentIndex;
+		/// <summary>An array of values or of numbers of its own (References, Cells) or of the formula (Ranges, Grid).</summary>
+		private ArrayResult References;
+		private ArrayResult Ranges;
+		private RangeShape Cells;
+		private RangeShape Grid;
+		/// <summary>Set by the criteria functions on their ranges; nothing reads it.</summary>
 		internal bool ownsValue = true;
-		private bool calculated;
 
 		internal Operand()
 		{
@@ -46,7 +57,7 @@ internal partial class BondFunctions
 		internal int Start { get { return this.erw; } }
 		internal int End { get { return this.erx; } }
 		internal int StartRow { get { return this.erw; } }
-		internal short StartColumn { get { return (short)this.ers; } }
+		internal short StartColumn { get { return this.ers; } }
 
 		internal bool IsArray
 		{
@@ -72,17 +83,17 @@ internal partial class BondFunctions
 
 		internal WorksheetBase GetSheet()
 		{
-			return this.sheet;
+			return this.Sheet;
 		}
 
 		/// <summary>The sheet of the reference: a reference through another sheet's name (Sheet2!A1) resolves to it when it spans one sheet.</summary>
 		internal WorksheetBase GetSingleSheet()
 		{
-			if (this.sheet == null && this.source != null && this.source.GetFirstLocation() == this.source.GetLastLocation())
+			if (this.Sheet == null && this.Source != null && this.Source.GetFirstLocation() == this.Source.GetLastLocation())
 			{
-				return this.source.GetFirstLocation();
+				return this.Source.GetFirstLocation();
 			}
-			return this.sheet;
+			return this.Sheet;
 		}
 
 		internal Range2 GetArea()
@@ -125,13 +136,13 @@ internal partial class BondFunctions
 					return;
 				case RangeState.References:
 				case RangeState.Ranges:
-					rows = this.values.RowCount();
-					columns = this.values.ColumnCount();
+					rows = this.ValueArray().RowCount();
+					columns = this.ValueArray().ColumnCount();
 					return;
 				case RangeState.Cells:
 				case RangeState.Grid:
-					rows = this.numbers.ᜈ();
-					columns = this.numbers.ᜀ();
+					rows = this.GetNumberArray().ᜈ();
+					columns = this.GetNumberArray().ᜀ();
 					return;
 			}
 		}
@@ -149,11 +160,11 @@ internal partial class BondFunctions
 		/// <summary>Columns at the right of the area that lie past the sheet's stored columns.</summary>
 		internal int GetEmptyColumnCount()
 		{
-			if (this.sheet == null || this.sheet.Columns2 == null)
+			if (this.Sheet == null || this.Sheet.Columns2 == null)
 			{
 				return this.ert - this.ers + 1;
 			}
-			int stored = this.sheet.Columns2.Length;
+			int stored = this.Sheet.Columns2.Length;
 			if (this.ert < stored)
 			{
 				return 0;
@@ -164,45 +175,10 @@ internal partial class BondFunctions
 		/// <summary>The columns of the sheet the reference points into.</summary>
 		internal Calculation2[] ᜀ()
 		{
-			return this.sheet != null ? this.sheet.Columns2 : null;
-		}
-
-		/// <summary>Cells skipped at the start of the current column when a calculation resumed.</summary>
-		internal int esn()
-		{
-			return this.erv - this.erw;
+			return this.Sheet != null ? this.Sheet.Columns2 : null;
 		}
 
 		// ---- references ----
-
-		/// <summary>
-		/// Takes the area the evaluation holds in EvalDepth..RecursionLevel and Counter..FnNesting
-		/// as a reference into sheet.
-		/// </summary>
-		internal void AssignReference(WorksheetBase target, ref CalculationEngine.EvalState state)
-		{
-			this.sheet = target;
-			this.source = null;
-			this.SetBounds(state.EvalDepth, state.Counter, state.RecursionLevel, state.FnNesting);
-			this.SetState(this.erw == this.erx && this.ers == this.ert ? RangeState.Cell : RangeState.Area);
-		}
-
-		/// <summary>
-		/// Takes the area the evaluation holds as a reference through a 3-D or external reference,
-		/// resolved when its value is needed.
-		/// </summary>
-		internal void AssignReference(AreaReference target, ref CalculationEngine.EvalState state)
-		{
-			this.sheet = null;
-			this.source = target;
-			this.SetBounds(state.EvalDepth, state.Counter, state.RecursionLevel, state.FnNesting);
-			this.SetState(this.erw == this.erx && this.ers == this.ert ? RangeState.UnresolvedCell : RangeState.UnresolvedArea);
-			if (this.GetSingleSheet() != null)
-			{
-				// A reference to one sheet of an open book (Sheet2!A1, a name's Sheet1!$A$1) is read as a reference into that sheet.
-				this.SetReference(this.GetSingleSheet(), this.erw, this.ers, this.erx, this.ert);
-			}
-		}
 
 		/// <summary>
 		/// A reference to rows top..bottom and columns left..right of the sheet (or the 3-D
@@ -210,12 +186,11 @@ internal partial class BondFunctions
 		/// </summary>
 		internal void SetReference(Operand like, int top, int left, int bottom, int right)
 		{
-			WorksheetBase target = like.sheet;
-			AreaReference through = like.source;
-			this.areas = null;
-			this.areaCount = 0;
-			this.sheet = target;
-			this.source = through;
+			WorksheetBase target = like.Sheet;
+			AreaReference through = like.Source;
+			this.AreaCount = 0;
+			this.Sheet = target;
+			this.Source = through;
 			this.SetBounds(top, left, bottom, right);
 			bool cell = this.erw == this.erx && this.ers == this.ert;
 			if (target == null && through != null)
@@ -229,10 +204,9 @@ internal partial class BondFunctions
 		/// <summary>A reference to rows top..bottom and columns left..right of sheet.</summary>
 		internal void SetReference(WorksheetBase target, int top, int left, int bottom, int right)
 		{
-			this.areas = null;
-			this.areaCount = 0;
-			this.sheet = target;
-			this.source = null;
+			this.AreaCount = 0;
+			this.Sheet = target;
+			this.Source = null;
 			this.SetBounds(top, left, bottom, right);
 			this.SetState(this.erw == this.erx && this.ers == this.ert ? RangeState.Cell : RangeState.Area);
 		}
@@ -242,100 +216,35 @@ internal partial class BondFunctions
 			this.erw = this.erv = Math.Min(top, bottom);
 			this.erx = Math.Max(top, bottom);
 			this.ers = this.err = (short)Math.Min(left, right);
-			this.ert = Math.Max(left, right);
-			this.calculated = false;
-		}
-
-		/// <summary>
-		/// A reference operand of the reference operators: a cell widens to a 1x1 area and an area
-		/// list becomes a multi-area. An error passes; any other value is #VALUE!.
-		/// </summary>
-		internal void ResolveRange(ref CalculationEngine.EvalState state)
-		{
-			switch (this.esm())
-			{
-				case RangeState.Cell:
-					this.SetState(RangeState.Area);
-					return;
-				case RangeState.UnresolvedCell:
-					this.SetState(RangeState.UnresolvedArea);
-					return;
-				case RangeState.Area:
-				case RangeState.UnresolvedArea:
-				case RangeState.MultiArea:
-					return;
-				case RangeState.AreaList:
-					this.SetState(RangeState.MultiArea);
-					return;
-				case RangeState.Error:
-					state.SetError(this.GetError());
-					return;
-				default:
-					((NumericResult)this).SetError(ref state, ValueError.Value);
-					return;
-			}
+			this.ert = (short)Math.Max(left, right);
+			this.IsResolved = false;
 		}
 
 		/// <summary>Area count of a reference: several for a multi-area, else one.</summary>
 		internal int GetAreaCount()
 		{
 			RangeState kind = this.esm();
-			return kind == RangeState.MultiArea || kind == RangeState.AreaList ? this.areaCount : 1;
+			return kind == RangeState.MultiArea || kind == RangeState.AreaList ? this.AreaCount : 1;
 		}
 
 		internal void GetArea(out Range2 area, int index)
 		{
 			if (this.GetAreaCount() > 1)
 			{
-				area = this.areas[index];
+				area = this.Areas[index];
 				return;
 			}
 			area = new Range2(this.erw, this.ers, this.erx, this.ert);
 		}
 
-		/// <summary>
-		/// Makes sure every cell of the reference is calculated before it is read. False means a
-		/// cell it depends on is not ready yet; erv and err then say where to resume.
-		/// </summary>
 		internal bool IsReady(ref CalculationEngine.EvalState state)
 		{
-			if (this.calculated || this.sheet == null || !this.IsReference())
-			{
-				return true;
-			}
-			if (this.GetAreaCount() > 1)
-			{
-				for (int i = 0; i < this.areaCount; i++)
-				{
-					Range2 area = this.areas[i];
-					this.erw = this.erv = area.FirstRow();
-					this.erx = area.LastRow();
-					this.ers = this.err = (short)area.FirstColumn();
-					this.ert = area.LastColumn();
-					if (!this.sheet.TryCalculate(ref state, this))
-					{
-						return false;
-					}
-				}
-				return this.calculated = true;
-			}
-			if (!this.sheet.TryCalculate(ref state, this))
-			{
-				return false;
-			}
-			this.erv = this.erw;
-			this.err = (short)this.ers;
-			return this.calculated = true;
-		}
-
-		internal bool ResolveValue(ref CalculationEngine.EvalState state)
-		{
-			return this.IsReady(ref state);
+			return this.ResolveValue(ref state);
 		}
 
 		internal bool ResolveArray(ref CalculationEngine.EvalState state)
 		{
-			return this.IsReady(ref state);
+			return this.ResolveValue(ref state);
 		}
 
 		internal bool ᜋ(ref CalculationEngine.EvalState state)
@@ -349,7 +258,7 @@ internal partial class BondFunctions
 		/// </summary>
 		private void LoadArea(ref CalculationEngine.EvalState state)
 		{
-			WorksheetBase target = this.sheet;
+			WorksheetBase target = this.Sheet;
 			int top = this.erw;
 			int left = this.ers;
 			int bottom = this.erx;
@@ -380,6 +289,7 @@ internal partial class BondFunctions
 			switch (this.esm())
 			{
 				case RangeState.Cell:
+					this.SetBounds(this.erw, this.ers, this.erw, this.ers);
 					this.LoadArea(ref state);
 					this.TakeElement(ref state, 0, 0);
 					return;
@@ -412,13 +322,13 @@ internal partial class BondFunctions
 				}
 				case RangeState.UnresolvedCell:
 				case RangeState.UnresolvedArea:
-					if (this.source == null)
+					if (this.Source == null)
 					{
 						((NumericResult)this).SetError(ref state, ValueError.Ref);
 						return;
 					}
-					this.WithBounds(ref state);
-					this.source.FillInto(ref state, this);
+					this.PrepareRange(ref state);
+					this.Source.FillInto(ref state, this);
 					return;
 				case RangeState.MultiArea:
 				case RangeState.AreaList:
@@ -442,12 +352,48 @@ internal partial class BondFunctions
 			}
 		}
 
-		private void WithBounds(ref CalculationEngine.EvalState state)
+		/// <summary>The area into the state's bounds, where the sheet's range operations read it.</summary>
+		private void PrepareRange(ref CalculationEngine.EvalState state)
 		{
 			state.EvalDepth = this.erw;
 			state.RecursionLevel = this.erx;
 			state.Counter = this.ers;
 			state.FnNesting = this.ert;
+		}
+
+		/// <summary>
+		/// The cell a Cell reference points to, as the engine reads one: its column, with the
+		/// state's cursor on its row.
+		/// </summary>
+		private Calculation2 GetCellNode(ref CalculationEngine.EvalState state)
+		{
+			return state.CursorInfo.GetCell(this.Sheet.GetColumn(this.ers), this.erw);
+		}
+
+		/// <summary>The cell of an unresolved reference on the one sheet it names; #REF! without one.</summary>
+		private Calculation2 GetSourceCellNode(ref CalculationEngine.EvalState state)
+		{
+			ResolvedRef.Binding part = this.Source.GetFirstCellRef();
+			if (part != null && part == this.Source.GetLastCellRef() && part.GetCellRef() != null)
+			{
+				return state.CursorInfo.GetCell(part.GetCellRef().GetColumn(this.ers), this.erw);
+			}
+			return WorksheetBase.ErrorColumn(ref state, ValueError.Ref);
+		}
+
+		/// <summary>
+		/// The cell of an area in the formula's row or column (implicit intersection): a one-column
+		/// area takes the row, a one-row area the column; #VALUE! when the formula is beside it.
+		/// </summary>
+		private Calculation2 GetAreaNode(ref CalculationEngine.EvalState state)
+		{
+			int row = this.erw == this.erx ? this.erw : state.GetBaseIndex();
+			int column = this.ers == this.ert ? this.ers : state.GetCurrentRow();
+			if (row < this.erw || row > this.erx || column < this.ers || column > this.ert)
+			{
+				return WorksheetBase.ErrorColumn(ref state, ValueError.Value);
+			}
+			return state.CursorInfo.GetCell(this.Sheet.GetColumn(column), row);
 		}
 
 		/// <summary>Replaces an array or reference by one of its elements.</summary>
@@ -457,18 +403,18 @@ internal partial class BondFunctions
 			{
 				case RangeState.References:
 				case RangeState.Ranges:
-					if (row < this.values.RowCount() && column < this.values.ColumnCount())
+					if (row < this.ValueArray().RowCount() && column < this.ValueArray().ColumnCount())
 					{
-						this.values.GetItem(row, column).CopyValueTo(this);
+						this.ValueArray().GetItem(row, column).CopyValueTo(this);
 						return;
 					}
 					((NumericResult)this).SetError(ref state, ValueError.NA);
 					return;
 				case RangeState.Cells:
 				case RangeState.Grid:
-					if (row < this.numbers.ᜈ() && column < this.numbers.ᜀ())
+					if (row < this.GetNumberArray().ᜈ() && column < this.GetNumberArray().ᜀ())
 					{
-						this.ᜁ(this.numbers.GetNumber(row, column));
+						this.ᜁ(this.GetNumberArray().GetNumber(row, column));
 						return;
 					}
 					((NumericResult)this).SetError(ref state, ValueError.NA);
@@ -550,7 +496,7 @@ internal partial class BondFunctions
 				case RangeState.Empty:
 				{
 					double value = this.ToNumber(ref state);
-					RangeShape shape = this.GetNumberShape(1, 1);
+					RangeShape shape = this.CreateNumberArray(1, 1);
 					shape.SetNumber(0, 0, value);
 					return;
 				}
@@ -568,7 +514,7 @@ internal partial class BondFunctions
 		/// <summary>Every element must be a number; text, empty and truth values give #VALUE!.</summary>
 		private void ToNumberShape(ref CalculationEngine.EvalState state)
 		{
-			ArrayResult array = this.values;
+			ArrayResult array = this.ValueArray();
 			int rows = array.RowCount();
 			int columns = array.ColumnCount();
 			RangeShape shape = new RangeShape(rows, columns);
@@ -590,33 +536,16 @@ internal partial class BondFunctions
 					shape.SetNumber(r, c, item.els);
 				}
 			}
-			this.numbers = shape;
+			this.Cells = shape;
 			this.SetState(RangeState.Cells);
 		}
 
 		// ---- arrays ----
 
-		/// <summary>
-		/// Makes this an owned array of rows x columns values, reusing the array it has, and
-		/// returns the array (ᜐ) for the sheet to fill.
-		/// </summary>
-		internal void ᜁ(int rows, int columns)
-		{
-			if (this.values != null && this.ownsValue)
-			{
-				this.values.Resize(columns, rows);
-			}
-			else
-			{
-				this.values = new ArrayResult(rows, columns);
-			}
-			this.ownsValue = true;
-			this.SetState(RangeState.References);
-		}
-
+		/// <summary>The array of values the operand holds (References; ᜁ and Resize make it).</summary>
 		internal ArrayResult ᜐ()
 		{
-			return this.values;
+			return this.References;
 		}
 
 		/// <summary>The value of a formula cell's result: an array result keeps its values, a reference is read.</summary>
@@ -633,32 +562,22 @@ internal partial class BondFunctions
 			this.ᜁ(rows, columns);
 		}
 
-		/// <summary>A new owned array of columns x rows values for an element-wise result.</summary>
-		internal ArrayResult CreateArray(int columns, int rows)
+		/// <summary>A new array of rows x columns values for an element-wise result.</summary>
+		internal ArrayResult CreateArray(int rows, int columns)
 		{
 			return new ArrayResult(rows, columns);
 		}
 
-		internal RangeShape CreateShape()
-		{
-			int rows = 1;
-			int columns = 1;
-			this.GetSize(ref rows, ref columns);
-			return new RangeShape(rows, columns);
-		}
-
 		internal void SetArray(ArrayResult array)
 		{
-			this.values = array;
-			this.ownsValue = true;
+			this.References = array;
 			this.SetState(RangeState.References);
 		}
 
 		/// <summary>A constant array of the formula: read, never changed.</summary>
 		internal void AssignArray(ArrayResult array)
 		{
-			this.values = array;
-			this.ownsValue = false;
+			this.Ranges = array;
 			this.SetState(RangeState.Ranges);
 		}
 
@@ -667,113 +586,40 @@ internal partial class BondFunctions
 		{
 			RangeShape copy = new RangeShape(matrix.ᜈ(), matrix.ᜀ());
 			copy.CopyFrom(matrix);
-			this.numbers = copy;
-			this.ownsValue = true;
+			this.Cells = copy;
 			this.SetState(RangeState.Cells);
-		}
-
-		/// <summary>Array results of an add-in: numbers only; infinity and NaN stop with #NUM!.</summary>
-		internal void SetArray(double[,] source)
-		{
-			int rows = source.GetLength(0);
-			int columns = source.GetLength(1);
-			RangeShape shape = new RangeShape(rows, columns);
-			for (int r = 0; r < rows; r++)
-			{
-				for (int c = 0; c < columns; c++)
-				{
-					double value = source[r, c];
-					if (double.IsNaN(value) || double.IsInfinity(value))
-					{
-						this.ᜃ(ValueError.Num);
-						return;
-					}
-					shape.SetNumber(r, c, Math.Abs(value) < 2.2250738585072014E-308 ? 0.0 : value);
-				}
-			}
-			this.numbers = shape;
-			this.ownsValue = true;
-			this.SetState(RangeState.Cells);
-		}
-
-		/// <summary>Array results of an add-in: numbers, text, truth values, errors and empty cells.</summary>
-		internal void SetArray(object[,] source)
-		{
-			int rows = source.GetLength(0);
-			int columns = source.GetLength(1);
-			ArrayResult array = new ArrayResult(rows, columns);
-			for (int r = 0; r < rows; r++)
-			{
-				for (int c = 0; c < columns; c++)
-				{
-					object value = source[r, c];
-					NumericResult item = array.GetItem(r, c);
-					if (value is double)
-					{
-						double number = (double)value;
-						if (double.IsNaN(number) || double.IsInfinity(number))
-						{
-							item.SetError(ValueError.Num);
-						}
-						else
-						{
-							item.SetNumber(Math.Abs(number) < 2.2250738585072014E-308 ? 0.0 : number);
-						}
-					}
-					else if (value is string)
-					{
-						item.SetText((string)value);
-					}
-					else if (value is bool)
-					{
-						item.SetBool((bool)value);
-					}
-					else if (value is ValueError)
-					{
-						item.SetError((ValueError)value);
-					}
-					else if (value == null)
-					{
-						item.SetEmpty();
-					}
-					else
-					{
-						this.ᜃ(ValueError.Value);
-						return;
-					}
-				}
-			}
-			this.SetArray(array);
 		}
 
 		internal ArrayResult GetArray()
 		{
-			return this.values;
+			return this.References;
 		}
 
 		internal ArrayResult Values()
 		{
-			return this.values;
+			return this.References;
 		}
 
+		/// <summary>The numbers of a Cells or Grid operand.</summary>
 		internal RangeShape GetNumberArray()
 		{
-			return this.numbers;
+			return this.esm() == RangeState.Grid ? this.Grid : this.Cells;
 		}
 
-		private RangeShape GetNumberShape(int rows, int columns)
+		/// <summary>The values of a References or Ranges operand.</summary>
+		private ArrayResult ValueArray()
 		{
-			if (this.numbers != null && this.ownsValue)
-			{
-				this.numbers.Resize(rows, columns);
-			}
-			else
-			{
-				this.numbers = new RangeShape(rows, columns);
-			}
-			this.ownsValue = true;
-			this.SetState(RangeState.Cells);
-			return this.numbers;
+			return this.esm() == RangeState.Ranges ? this.Ranges : this.References;
+		}
+
+		private ArrayResult GetRangeArray()
+		{
+			return this.Ranges;
+		}
+
+		private RangeShape GetGridShape()
+		{
+			return this.Grid;
 		}
 
 		/// <summary>A reference becomes the array of its values (a cell gives its value).</summary>
@@ -805,7 +651,7 @@ internal partial class BondFunctions
 
 		/// <summary>
 		/// One element of an array or reference, for element-wise evaluation at the evaluation's
-		/// current position (MaxIndex is the row, MinIndex the column). A dimension of one repeats;
+		/// current position (MinIndex is the row, MaxIndex the column). A dimension of one repeats;
 		/// past the end the element is #N/A.
 		/// </summary>
 		internal void GetElement(ref CalculationEngine.EvalState state, Operand element)
@@ -813,8 +659,8 @@ internal partial class BondFunctions
 			int rows = 1;
 			int columns = 1;
 			this.GetSize(ref rows, ref columns);
-			int row = rows == 1 ? 0 : state.MaxIndex;
-			int column = columns == 1 ? 0 : state.MinIndex;
+			int row = rows == 1 ? 0 : state.MinIndex;
+			int column = columns == 1 ? 0 : state.MaxIndex;
 			this.CopyElementTo(ref state, row, column, element);
 			if (element.IsError())
 			{
@@ -844,18 +690,18 @@ internal partial class BondFunctions
 			{
 				case RangeState.References:
 				case RangeState.Ranges:
-					if (row < this.values.RowCount() && column < this.values.ColumnCount())
+					if (row < this.ValueArray().RowCount() && column < this.ValueArray().ColumnCount())
 					{
-						this.values.GetItem(row, column).CopyValueTo(target);
+						this.ValueArray().GetItem(row, column).CopyValueTo(target);
 						return;
 					}
 					target.SetError(ValueError.NA);
 					return;
 				case RangeState.Cells:
 				case RangeState.Grid:
-					if (row < this.numbers.ᜈ() && column < this.numbers.ᜀ())
+					if (row < this.GetNumberArray().ᜈ() && column < this.GetNumberArray().ᜀ())
 					{
-						target.ᜁ(this.numbers.GetNumber(row, column));
+						target.ᜁ(this.GetNumberArray().GetNumber(row, column));
 						return;
 					}
 					target.SetError(ValueError.NA);
@@ -871,10 +717,7 @@ internal partial class BondFunctions
 						return;
 					}
 					Operand cell = new Operand();
-					cell.sheet = this.sheet;
-					cell.source = this.source;
-					cell.SetBounds(this.erw + row, this.ers + column, this.erw + row, this.ers + column);
-					cell.SetState(this.sheet != null ? RangeState.Cell : RangeState.UnresolvedCell);
+					cell.SetReference(this, this.erw + row, this.ers + column, this.erw + row, this.ers + column);
 					cell.Dereference(ref state);
 					cell.CopyValueTo(target);
 					return;
@@ -910,48 +753,48 @@ internal partial class BondFunctions
 				other.CopyValueTo(this);
 				return;
 			}
-			this.sheet = other.sheet;
-			this.source = other.source;
+			this.Sheet = other.Sheet;
+			this.Source = other.Source;
 			this.erw = other.erw;
 			this.erx = other.erx;
 			this.ers = other.ers;
 			this.ert = other.ert;
 			this.erv = other.erv;
 			this.err = other.err;
-			this.areaCount = other.areaCount;
-			this.calculated = other.calculated;
-			if (other.areas != null)
+			this.AreaCount = other.AreaCount;
+			this.IsResolved = other.IsResolved;
+			if (other.Areas != null)
 			{
-				this.areas = (Range2[])other.areas.Clone();
+				this.Areas = (Range2[])other.Areas.Clone();
 			}
 			if (kind == RangeState.References || kind == RangeState.Ranges)
 			{
 				if (own)
 				{
-					ArrayResult copy = new ArrayResult(other.values.RowCount(), other.values.ColumnCount());
-					copy.CopyFrom(other.values);
-					this.values = copy;
-					this.ownsValue = true;
+					ArrayResult copy = new ArrayResult(other.ValueArray().RowCount(), other.ValueArray().ColumnCount());
+					copy.CopyFrom(other.ValueArray());
+					this.References = copy;
+					kind = RangeState.References;
 				}
 				else
 				{
-					this.values = other.values;
-					this.ownsValue = false;
+					this.Ranges = other.ValueArray();
+					kind = RangeState.Ranges;
 				}
 			}
 			else if (kind == RangeState.Cells || kind == RangeState.Grid)
 			{
 				if (own)
 				{
-					RangeShape copy = new RangeShape(other.numbers.ᜈ(), other.numbers.ᜀ());
-					copy.CopyFrom(other.numbers);
-					this.numbers = copy;
-					this.ownsValue = true;
+					RangeShape copy = new RangeShape(other.GetNumberArray().ᜈ(), other.GetNumberArray().ᜀ());
+					copy.CopyFrom(other.GetNumberArray());
+					this.Cells = copy;
+					kind = RangeState.Cells;
 				}
 				else
 				{
-					this.numbers = other.numbers;
-					this.ownsValue = false;
+					this.Grid = other.GetNumberArray();
+					kind = RangeState.Grid;
 				}
 			}
 			this.SetState(kind);
@@ -971,13 +814,6 @@ internal partial class BondFunctions
 				return;
 			}
 			this.CopyElementTo(ref state, 0, 0, target);
-		}
-
-		/// <summary>Writes the value into a cell's record; a reference or array gives its first element.</summary>
-		internal void StoreValue(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
-		{
-			this.ᜑ(ref state);
-			this.WriteRecord(ref state, ref sink);
 		}
 
 		internal void WriteTo(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -1117,38 +953,13 @@ internal partial class BondFunctions
 			return 0;
 		}
 
-		/// <summary>Text of the value, so text functions work on numbers as they show.</summary>
-		internal void CoerceToText(ref CalculationEngine.EvalState state)
-		{
-			this.ᜑ(ref state);
-			switch (this.esm())
-			{
-				case RangeState.Text:
-					return;
-				case RangeState.Error:
-					state.SetError(this.GetError());
-					return;
-				default:
-				{
-					CharBuffer text = new CharBuffer(16);
-					this.ToText(ref state, ref text);
-					this.SetText(ref text);
-					return;
-				}
-			}
-		}
-
+		/// <summary>Text of the value, so text functions work on numbers as they show (CoerceToText).</summary>
 		internal void ConvertToText(ref CalculationEngine.EvalState state)
 		{
 			this.CoerceToText(ref state);
 		}
 
 		internal void esq(ref CalculationEngine.EvalState state)
-		{
-			this.ᜐ(ref state);
-		}
-
-		internal void ᜆ(ref CalculationEngine.EvalState state)
 		{
 			this.ᜐ(ref state);
 		}
@@ -1355,10 +1166,7 @@ internal partial class BondFunctions
 						Range2 area;
 						this.GetArea(out area, i);
 						Operand part = new Operand();
-						part.sheet = this.sheet;
-						part.source = this.source;
-						part.SetBounds(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
-						part.SetState(RangeState.Area);
+						part.SetReference(this, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
 						part.ConvertToValues(ref state);
 						part.AccumulateArray(ref state, owner, !state.FormulaResult.IsNumericOnly());
 					}
@@ -1408,13 +1216,13 @@ internal partial class BondFunctions
 				case RangeState.Cells:
 				case RangeState.Grid:
 				{
-					int rows = this.numbers.ᜈ();
-					int columns = this.numbers.ᜀ();
+					int rows = this.GetNumberArray().ᜈ();
+					int columns = this.GetNumberArray().ᜀ();
 					for (int c = 0; c < columns; c++)
 					{
 						for (int r = 0; r < rows; r++)
 						{
-							owner.PushNumber(ref state, this.numbers.GetNumber(r, c));
+							owner.PushNumber(ref state, this.GetNumberArray().GetNumber(r, c));
 						}
 					}
 					return;
@@ -1422,13 +1230,13 @@ internal partial class BondFunctions
 				case RangeState.References:
 				case RangeState.Ranges:
 				{
-					int rows = this.values.RowCount();
-					int columns = this.values.ColumnCount();
+					int rows = this.ValueArray().RowCount();
+					int columns = this.ValueArray().ColumnCount();
 					for (int r = 0; r < rows; r++)
 					{
 						for (int c = 0; c < columns; c++)
 						{
-							NumericResult item = this.values.GetItem(r, c);
+							NumericResult item = this.ValueArray().GetItem(r, c);
 							if (item.IsNumber())
 							{
 								owner.PushNumber(ref state, item.els);
@@ -1467,11 +1275,6 @@ internal partial class BondFunctions
 			this.AccumulateValues(ref state);
 		}
 
-		internal void StoreResult(ref CalculationEngine.EvalState state)
-		{
-			this.AccumulateValues(ref state);
-		}
-
 		/// <summary>The numbers of the operand, sorted ascending, into the formula's value list.</summary>
 		internal void CollectSorted(ref CalculationEngine.EvalState state)
 		{
@@ -1479,42 +1282,6 @@ internal partial class BondFunctions
 			this.AccumulateValues(ref state);
 			double[] numbers = state.FormulaResult.GetValues();
 			Array.Sort(numbers, first, state.FormulaResult.GetValueCount() - first);
-		}
-
-		/// <summary>
-		/// ROW (asColumn) and COLUMN of a reference: the row numbers of its area as a column, or its
-		/// column numbers as a row, counted from 1; without all only the first one. A value that is
-		/// no reference is #VALUE!; an error stays.
-		/// </summary>
-		internal void ConvertToPositions(ref CalculationEngine.EvalState state, bool asColumn, bool all)
-		{
-			if (!this.IsReference())
-			{
-				if (!this.IsError())
-				{
-					((NumericResult)this).SetError(ref state, ValueError.Value);
-				}
-				return;
-			}
-			int first = asColumn ? this.erw : this.ers;
-			int last = asColumn ? this.erx : this.ert;
-			if (!all || first == last)
-			{
-				this.ᜁ((double)(first + 1));
-				return;
-			}
-			int count = last - first + 1;
-			RangeShape positions = asColumn ? this.CreateNumberArray(count, 1) : this.CreateNumberArray(1, count);
-			for (int i = 0; i < count; i++)
-			{
-				positions.SetNumber(asColumn ? i : 0, asColumn ? 0 : i, first + i + 1);
-			}
-		}
-
-		/// <summary>Makes this an owned array of rows x columns numbers and returns it to be filled.</summary>
-		internal RangeShape CreateNumberArray(int rows, int columns)
-		{
-			return this.GetNumberShape(rows, columns);
 		}
 
 		/// <summary>The number text of a value for BIN2DEC-style conversions.</summary>

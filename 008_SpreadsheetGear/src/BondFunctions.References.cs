@@ -1081,23 +1081,15 @@ internal partial class BondFunctions
 
 	internal partial class Operand
 	{
-		/// <summary>Takes count areas of target as the reference; one area is a plain cell or area.</summary>
+		/// <summary>Takes count areas of target as the reference; one area is a plain area.</summary>
 		internal void AssignAreas(WorksheetBase target, Range2[] list, int count)
 		{
-			this.sheet = target;
-			this.source = null;
-			this.SetBounds(list[0].FirstRow(), list[0].FirstColumn(), list[0].LastRow(), list[0].LastColumn());
 			if (count == 1)
 			{
-				this.areas = null;
-				this.areaCount = 0;
-				this.SetState(this.erw == this.erx && this.ers == this.ert ? RangeState.Cell : RangeState.Area);
+				this.SetSheetArea(target, ref list[0]);
 				return;
 			}
-			this.areas = new Range2[count];
-			Array.Copy(list, this.areas, count);
-			this.areaCount = count;
-			this.SetState(RangeState.MultiArea);
+			this.SetAreaArray(target, list, count);
 		}
 
 		/// <summary>A lookup value against a cell's code (a truth value or an error, see Calculation2.ToCode).</summary>

@@ -260,8 +260,32 @@ internal sealed partial class CalculationEngine : CalcBase
 		/// </summary>
 		internal BondFunctions.NumericResult FindArrayResult(BondFunctions.ArrayResult array)
 		{
-			int row = 0;
-			int column = 0;
+			int row;
+			int column;
+			if (!this.FindArrayPosition(array.RowCount(), array.ColumnCount(), out row, out column))
+			{
+				return null;
+			}
+			return array.GetItem(row, column);
+		}
+
+		/// <summary>The number of an array of numbers found as above; #N/A when there is none.</summary>
+		internal double FindArrayResult(RangeShape numbers)
+		{
+			int row;
+			int column;
+			if (!this.FindArrayPosition(numbers.RowCount(), numbers.ColumnCount(), out row, out column))
+			{
+				this.SetError(ValueError.NA);
+				return 0.0;
+			}
+			return numbers.GetNumber(row, column);
+		}
+
+		private bool FindArrayPosition(int rows, int columns, out int row, out int column)
+		{
+			row = 0;
+			column = 0;
 			BondFunctions.MemAreaExpr area = this.Cursor.IsEmpty() ? null : this.Cursor.Holder() as BondFunctions.MemAreaExpr;
 			if (area != null)
 			{
@@ -269,19 +293,24 @@ internal sealed partial class CalculationEngine : CalcBase
 				row = this.GetFirstIndex() - range.FirstRow();
 				column = this.GetLastIndex() - range.FirstColumn();
 			}
-			if (array.RowCount() == 1)
+			if (rows == 1)
 			{
 				row = 0;
 			}
-			if (array.ColumnCount() == 1)
+			if (columns == 1)
 			{
 				column = 0;
 			}
-			if (row < 0 || column < 0 || row >= array.RowCount() || column >= array.ColumnCount())
+			return row >= 0 && column >= 0 && row < rows && column < columns;
+		}
+
+		/// <summary>The sum of count numbers into the running total; nothing when there are none.</summary>
+		internal void AddTotals(double sum, int count)
+		{
+			if (count > 0)
 			{
-				return null;
+				this.RangeState.Add(sum);
 			}
-			return array.GetItem(row, column);
 		}
 		#endregion
 

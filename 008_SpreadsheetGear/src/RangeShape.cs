@@ -118,6 +118,47 @@ internal sealed class RangeShape
 		}
 	}
 
+	/// <summary>This matrix takes the numbers of source from row firstRow and column firstColumn to lastRow and lastColumn.</summary>
+	internal void CopyFrom(RangeShape source, int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		for (int c = 0; c <= lastColumn - firstColumn; c++)
+		{
+			for (int r = 0; r <= lastRow - firstRow; r++)
+			{
+				this.SetNumber(r, c, source.GetNumber(firstRow + r, firstColumn + c));
+			}
+		}
+	}
+
+	/// <summary>The matrix keeps only rows x columns numbers from its row and column on.</summary>
+	internal void Crop(int row, int column, int rows, int columns)
+	{
+		RangeShape part = new RangeShape(rows, columns);
+		part.CopyFrom(this, row, column, row + rows - 1, column + columns - 1);
+		this.values = part.values;
+		this.offset = 0;
+		this.rows = rows;
+		this.columns = columns;
+	}
+
+	internal double SumValues()
+	{
+		double sum = 0.0;
+		for (int c = 0; c < this.columns; c++)
+		{
+			for (int r = 0; r < this.rows; r++)
+			{
+				sum += this.GetNumber(r, c);
+			}
+		}
+		return sum;
+	}
+
+	internal int CountValues()
+	{
+		return this.rows * this.columns;
+	}
+
 	/// <summary>
 	/// True: the matrix can be transposed where it is (icj). Every RangeShape owns its storage.
 	/// </summary>
