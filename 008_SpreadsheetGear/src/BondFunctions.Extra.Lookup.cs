@@ -160,6 +160,7 @@ internal partial class BondFunctions
 			return index != 0;
 		}
 
+		/// <summary>The reference or array picks its part itself (Operand.Index); a value result takes its first element.</summary>
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
 			Operand[] frames = state.GetFrames();
@@ -178,77 +179,16 @@ internal partial class BondFunctions
 				result.SetError(state.GetError());
 				return;
 			}
-			if (rowNumber < 0.0 || columnNumber < 0.0 || areaNumber < 1.0)
-			{
-				result.SetError(ref state, rowNumber < 0.0 || columnNumber < 0.0 ? ValueError.Value : ValueError.Ref);
-				return;
-			}
-			Operand area = source;
-			if (source.IsReference())
-			{
-				if ((int)areaNumber > source.GetAreaCount())
-				{
-					result.SetError(ref state, ValueError.Ref);
-					return;
-				}
-				if (source.GetAreaCount() > 1)
-				{
-					Range2 part;
-					source.GetArea(out part, (int)areaNumber - 1);
-					area = new Operand();
-					area.SetReference(source, part.FirstRow(), part.FirstColumn(), part.LastRow(), part.LastColumn());
-				}
-			}
-			else if ((int)areaNumber != 1)
-			{
-				result.SetError(ref state, ValueError.Ref);
-				return;
-			}
-			int rows = 1;
-			int columns = 1;
-			area.GetSize(ref rows, ref columns);
-			int row = (int)rowNumber;
-			int column = (int)columnNumber;
-			if (count == 2 && rows == 1 && columns > 1)
-			{
-				// A single row: the one number is the column.
-				column = row;
-				row = 1;
-			}
-			if (row > rows || column > columns)
-			{
-				result.SetError(ref state, ValueError.Ref);
-				return;
-			}
-			int top = row == 0 ? 0 : row - 1;
-			int bottom = row == 0 ? rows - 1 : row - 1;
-			int left = column == 0 ? 0 : column - 1;
-			int right = column == 0 ? columns - 1 : column - 1;
+			source.Index(ref state, rowNumber, columnNumber, areaNumber, count);
 			Operand target = result as Operand;
-			if (area.IsReference())
+			if (target == null)
 			{
-				if (target != null)
-				{
-					target.SetReference(area, area.erw + top, area.ers + left, area.erw + bottom, area.ers + right);
-					return;
-				}
-				area.CopyElementTo(ref state, top, left, result);
-				return;
+				source.CopyTo(ref state, result);
 			}
-			if (target != null && (top != bottom || left != right))
+			else if (target != source)
 			{
-				ArrayResult part = new ArrayResult(bottom - top + 1, right - left + 1);
-				for (int r = top; r <= bottom; r++)
-				{
-					for (int c = left; c <= right; c++)
-					{
-						area.CopyElementTo(ref state, r, c, part.GetItem(r - top, c - left));
-					}
-				}
-				target.SetArray(part);
-				return;
+				target.CopyFrom(ref state, source, true);
 			}
-			area.CopyElementTo(ref state, top, left, result);
 		}
 	}
 

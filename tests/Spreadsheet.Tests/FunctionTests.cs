@@ -72,6 +72,7 @@ namespace Spreadsheet.Tests
         [InlineData("=MATCH(99,A1:A5,0)", ValueError.NA)]
         [InlineData("=NORM.DIST(1,0,-1,TRUE)", ValueError.Num)]
         [InlineData("=INDEX(E1:E3,5)", ValueError.Ref)]
+        [InlineData("=INDEX(E1:E3,1,1,0)", ValueError.Value)]
         [InlineData("=SUM(A1:A5,1/0)+1", ValueError.Div0)]
         [InlineData("=MID(\"abc\",0,1)", ValueError.Value)]
         public void BadArgumentsGiveTheErrorValue(string formula, ValueError expected)
