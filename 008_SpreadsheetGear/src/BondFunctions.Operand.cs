@@ -1153,10 +1153,14 @@ internal partial class BondFunctions
 			Expression owner = state.FormulaResult.CurrentFunction;
 			switch (this.esm())
 			{
-				case RangeState.Cell:
-				case RangeState.Area:
 				case RangeState.UnresolvedCell:
 				case RangeState.UnresolvedArea:
+					// A reference through other sheets hands over the values of each of them.
+					this.PrepareRange(ref state);
+					this.Source.FillValue(ref state);
+					return;
+				case RangeState.Cell:
+				case RangeState.Area:
 				case RangeState.MultiArea:
 				case RangeState.AreaList:
 				{

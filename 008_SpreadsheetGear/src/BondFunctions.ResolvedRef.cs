@@ -319,29 +319,44 @@ internal partial class BondFunctions
 		}
 
 		// ---- an area over the sheets first..last (the state holds its rows and columns) ----
+		// The sheets move the state's columns on as they read them, so each sheet starts from the area again.
 
 		internal void ᜀ(ref CalculationEngine.EvalState state, int first, int last)
 		{
+			Range2 area = new Range2(state.EvalDepth, state.Counter, state.RecursionLevel, state.FnNesting);
 			for (int i = first; i <= last; i++)
 			{
+				ResolvedRef.ToState(ref state, area);
 				this.GetPart(i).ᜀ(ref state);
 			}
 		}
 
 		internal void ᜁ(ref CalculationEngine.EvalState state, int first, int last)
 		{
+			Range2 area = new Range2(state.EvalDepth, state.Counter, state.RecursionLevel, state.FnNesting);
 			for (int i = first; i <= last; i++)
 			{
+				ResolvedRef.ToState(ref state, area);
 				this.GetPart(i).ᜁ(ref state);
 			}
 		}
 
 		internal void ᜂ(ref CalculationEngine.EvalState state, int first, int last)
 		{
+			Range2 area = new Range2(state.EvalDepth, state.Counter, state.RecursionLevel, state.FnNesting);
 			for (int i = first; i <= last; i++)
 			{
+				ResolvedRef.ToState(ref state, area);
 				this.GetPart(i).ᜂ(ref state);
 			}
+		}
+
+		private static void ToState(ref CalculationEngine.EvalState state, Range2 area)
+		{
+			state.EvalDepth = area.FirstRow();
+			state.RecursionLevel = area.LastRow();
+			state.Counter = area.FirstColumn();
+			state.FnNesting = area.LastColumn();
 		}
 
 		/// <summary>The cells of every sheet are calculated; false while one of them is not done.</summary>

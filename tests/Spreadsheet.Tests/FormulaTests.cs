@@ -119,6 +119,25 @@ namespace Spreadsheet.Tests
             Assert.Equal(95.0, cells["C4"].Value);
         }
 
+        // Issue 26: a reference through several sheets reads the cells of each of them.
+        [Fact]
+        public void ReferenceThroughSheetsReadsEverySheet()
+        {
+            IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
+            book.Worksheets.Add();
+            book.Worksheets.Add();
+            for (int i = 0; i < 3; i++)
+            {
+                book.Worksheets[i].Cells["A1"].Value = (double)(1 << i);
+            }
+            IRange cell = book.Worksheets[0].Cells["C1"];
+            string sheets = book.Worksheets[0].Name + ":" + book.Worksheets[2].Name + "!A1";
+            cell.Formula = "=SUM(" + sheets + ")";
+            Assert.Equal(7.0, cell.Value);
+            cell.Formula = "=MAX(" + sheets + ")";
+            Assert.Equal(4.0, cell.Value);
+        }
+
         [Theory]
         [InlineData("=SUM(1,")]
         [InlineData("=1+*2")]
