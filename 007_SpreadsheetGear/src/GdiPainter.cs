@@ -305,7 +305,16 @@ internal class GdiPainter : TextMetrics
 
 		// Configure takes the DPI of this surface, so sizes follow the device the graphics object
 		// belongs to.
-		this.Configure(st, min, ft1, g.DpiX, g.DpiY);
+		this.Configure(st, min, ft1, UnitsPerInch(g, g.DpiX), UnitsPerInch(g, g.DpiY));
+	}
+
+	/// <summary>
+	/// Page units of the surface to an inch: 72 on a surface drawn in points (see
+	/// WorkbookPrintDocument), else its resolution.
+	/// </summary>
+	internal static float UnitsPerInch(Drawing.Graphics g, float dpi)
+	{
+		return g.PageUnit == Drawing.GraphicsUnit.Point ? 72f : dpi;
 	}
 
 	/// <summary>

@@ -289,7 +289,7 @@ internal sealed class GradientStopHelpers
 			{
 				return SpreadsheetGear.Color.FromArgb(255, 255, 225);
 			}
-			return ColorValue.FromColorIndex(index).ToColor(book, foreground);
+			return ColorValue.FromIndex(index).ToColor(book, foreground);
 		}
 		return SpreadsheetGear.Color.FromArgb((int)(value & 0xFF), (int)((value >> 8) & 0xFF), (int)((value >> 16) & 0xFF));
 	}

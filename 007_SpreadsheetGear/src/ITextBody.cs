@@ -284,6 +284,7 @@ internal class ITextBody
 		reader.Skip(6);
 		int length = reader.ReadUInt16();
 		int runBytes = reader.ReadUInt16();
+		reader.Skip(reader.Remaining());
 		this.flags = (TextFlags)(options & (int)(TextFlags.HorizontalMask | TextFlags.VerticalMask | TextFlags.LockText));
 		this.orientation = rotation == 1 ? SpreadsheetGear.Shapes.TextOrientation.VerticalFarEast : rotation == 2 ? SpreadsheetGear.Shapes.TextOrientation.Upward : rotation == 3 ? SpreadsheetGear.Shapes.TextOrientation.Downward : SpreadsheetGear.Shapes.TextOrientation.Horizontal;
 		if (length == 0)

@@ -210,6 +210,8 @@ internal static class WorkbookFile
     {
         IFormulaReader reader = new IFormulaReader(workbook.czp, workbookStream.GetData());
         reader.SetWorkbook(workbook);
+        // Formulas refer to a name by its place among the NAME records (see ReadName).
+        reader.etd.ᜃ = new RangeCollection<BondFunctions.NameReference, BondFunctions.NameReference.DefinedNameCollection>(workbook.dcb());
         reader.ReadRecord();
         if (reader.RecordType() != RecordWriterMode.Bof || reader.ReadUInt16() != BiffVersion || reader.ReadUInt16() != GlobalsSubstream)
         {
@@ -252,7 +254,7 @@ internal static class WorkbookFile
                     sheets.Add(entry);
                     break;
                 case RecordWriterMode.Name:
-                    ReadName(reader, workbook, names);
+                    ReadName(reader, workbook, null);
                     break;
                 case RecordWriterMode.Sst:
                     ReadSst(reader, workbook.SharedStrings());
@@ -273,6 +275,17 @@ internal static class WorkbookFile
         {
             reader.ThrowCorrupt();
         }
+        // A name's formula may use a name after it, so the formulas are read once all are known.
+        reader.SeekStream(0);
+        do
+        {
+            reader.ReadRecord();
+            if (reader.RecordType() == RecordWriterMode.Name)
+            {
+                ReadName(reader, workbook, names);
+            }
+        }
+        while (reader.RecordType() != RecordWriterMode.Eof);
         AddNames(workbook, names);
         reader.Prepared = true;
         for (int i = 0; i < sheets.Count; i++)
@@ -343,10 +356,6 @@ internal static class WorkbookFile
         int highByte = reader.ReadByte();
         CharBuffer text = new CharBuffer(length + 1);
         reader.ᜀ(length, highByte & 1, ref text);
-        if ((options & 0x0E) != 0 || formulaLength == 0)
-        {
-            return;
-        }
         NameEntry entry = new NameEntry();
         entry.Name = text.ToString();
         if ((options & 0x20) != 0 && entry.Name.Length == 1 && entry.Name[0] < BuiltInNames.Length)
@@ -355,7 +364,18 @@ internal static class WorkbookFile
         }
         entry.Hidden = (options & 1) != 0;
         entry.LocalSheet = sheetIndex - 1;
-        Worksheet2 sheet = workbook.GetSheet(entry.LocalSheet >= 0 && entry.LocalSheet < workbook.GetSheetCount() ? entry.LocalSheet : 0);
+        Worksheet2 scope = entry.LocalSheet >= 0 && entry.LocalSheet < workbook.GetSheetCount() ? workbook.GetSheet(entry.LocalSheet) : null;
+        // Without a list the name is only made known at its place (see ReadBiff).
+        if (names == null)
+        {
+            reader.etd.ᜃ.Add(workbook.dcb().ReadInlineString(new CharBuffer(entry.Name), scope, !entry.Hidden));
+            return;
+        }
+        if ((options & 0x0E) != 0 || formulaLength == 0)
+        {
+            return;
+        }
+        Worksheet2 sheet = scope ?? workbook.GetSheet(0);
         CalcEngine info = reader.GetBuildInfo();
         CalculationEngine engine = info.calcEngine;
         reader.SetBaseCell(0, 0);
@@ -680,6 +700,12 @@ internal static class WorkbookFile
         links.SetWorkbook(workbook);
         workbook.GetAreaReferences().WriteAreas(links);
         links.EndRecord();
+        // The formulas refer to a name by its place among the NAME records.
+        List<NameEntry> names = CollectNames(workbook);
+        for (int i = 0; i < names.Count; i++)
+        {
+            ((BondFunctions.NameReference)names[i].Source).ᜈ(i);
+        }
         // The drawing group numbers the pictures the sheets' shapes then refer to.
         IFormulaReader drawings = new IFormulaReader(workbook.czp);
         drawings.SetWorkbook(workbook);
@@ -714,7 +740,7 @@ internal static class WorkbookFile
         byte[] sheetBytes = sheetWriter.GetBytes();
         IFormulaReader nameWriter = new IFormulaReader(workbook.czp);
         nameWriter.SetWorkbook(workbook);
-        WriteNameRecords(nameWriter, workbook, CollectNames(workbook));
+        WriteNameRecords(nameWriter, workbook, names);
         byte[] linkBytes = links.GetBytes();
 
         IFormulaReader writer = new IFormulaReader(workbook.czp);

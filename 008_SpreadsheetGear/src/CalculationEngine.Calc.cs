@@ -209,6 +209,9 @@ internal sealed partial class CalculationEngine : CalcBase
 			return;
 		}
 		this.calculatedSinceMark = false;
+		// Values kept for one generation (RefWrapNode) are read again.
+		this.ConsumeGeneration();
+		this.MarkGenerationChanged();
 		Calculation2.CellNode[] blocks = this.Book.GetCellBlocks();
 		for (int i = 1; i < blocks.Length; i++)
 		{

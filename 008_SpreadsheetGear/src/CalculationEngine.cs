@@ -369,6 +369,8 @@ internal sealed partial class CalculationEngine : CalcBase
 
             for (int i = start; i < start + count; i++)
             {
+                // The flags take in the arguments' first, so MAX(E1:E4) is not folded as a constant.
+                this.OperandStack[i].Attach(this);
                 BondFunctions.FunctionFlags i_Flags = this.OperandStack[i].ᜎ();
 
                 if (BondFunctions.HasNoBaseFlags(i_Flags))

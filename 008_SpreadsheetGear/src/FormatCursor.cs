@@ -128,9 +128,10 @@ internal struct FormatCursor
 		return position >= end;
 	}
 
+	/// <summary>Takes the list separator that joins another area to an address (A1,B2).</summary>
 	internal bool HasNext()
 	{
-		return position < end;
+		return TryConsume(map.ListSeparator());
 	}
 
 	/// <summary>The character at the position, or '\0' past the end.</summary>

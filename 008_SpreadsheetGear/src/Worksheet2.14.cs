@@ -177,10 +177,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				// an ArgumentException is thrown.
 				if (value != null && value.Length != 0)
 				{
-					IRange iRange = this.OwnerSheet.ParseRange(value, ReferenceStyle.R1C1);
+					IRange iRange = this.OwnerSheet.ParseRange(value, ReferenceStyle.A1);
 					if (iRange != null)
 					{
-						this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintAreaName, "=" + iRange.Address, ReferenceStyle.R1C1);
+						this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintAreaName, "=" + iRange.Address, ReferenceStyle.A1);
 						return;
 					}
 					throw new ArgumentException("Invalid print area: '" + value + "'.");

@@ -141,7 +141,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						others[count - 1] = r;
 					}
 
-					e.MoveNext();
+					e.SkipSpaces();
 					// Stopping short of the end of the text means trailing input that is not a
 					// reference, which is rejected rather than ignored.
 					if (!e.HasNext())

@@ -16,7 +16,7 @@ internal class FontInfo : IDisposable
 		FontFamily fontFamily = font.FontFamily;
 		FontStyle fontStyle = font.Style;
 		// Converts points to pixels with points times DPI over 72: 12 pt at 96 DPI gives 16.
-		double emSizeInMillimeters = (double)font.SizeInPoints * (double)graphics.Graphics.DpiY / 72;
+		double emSizeInMillimeters = (double)font.SizeInPoints * (double)GdiPainter.UnitsPerInch(graphics.Graphics, graphics.Graphics.DpiY) / 72;
 		int emHeight = fontFamily.GetEmHeight(fontStyle);
 		int lineSpacing = fontFamily.GetLineSpacing(fontStyle);
 		int cellAscent = fontFamily.GetCellAscent(fontStyle);

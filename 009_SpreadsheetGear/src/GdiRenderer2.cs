@@ -337,7 +337,7 @@ internal class GraphicsContext : ShapeRenderer
 		// Anti-aliased text is forced on every Graphics handed in, and the resolution is taken
 		// from that surface's DPI.
 		this.graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
-		base.SetOrigin(this.graphics.DpiX, this.graphics.DpiY);
+		base.SetOrigin(GdiPainter.UnitsPerInch(this.graphics, this.graphics.DpiX), GdiPainter.UnitsPerInch(this.graphics, this.graphics.DpiY));
 		this.UpdateClipBounds();
 	}
 

@@ -179,6 +179,61 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void PrintAreaInA1LimitsThePrintedPages()
+        {
+            IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
+            sheet.Cells[0, 0, 119, 19].Value = 1.0;
+            sheet.PageSetup.PrintArea = "A1:D40";
+            Assert.Equal("$A$1:$D$40", sheet.PageSetup.PrintArea);
+            Assert.Single(PrintedPages(sheet));
+            Assert.Throws<ArgumentException>(() => sheet.PageSetup.PrintArea = "A1:");
+        }
+
+        // Printed to the default queue, the PDF printer .ci/run sets up (its files go to ~/PDF),
+        // and read back with pdftotext.
+        [Fact]
+        public void PrintedPageHoldsTheSheetsText()
+        {
+            IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
+            string mark = "Printed" + new Random().Next(100000000);
+            sheet.Cells["B2"].Value = mark;
+            sheet.Cells["C3"].Value = 12345.5;
+            DateTime start = DateTime.Now.AddSeconds(-1);
+            WorkbookPrintDocument document = new WorkbookPrintDocument(sheet, PrintWhat.Sheet);
+            document.PrintController = new StandardPrintController();
+            document.Print();
+
+            string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            for (int wait = 0; wait < 60; wait++)
+            {
+                System.Threading.Thread.Sleep(500);
+                foreach (string file in Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf") : new string[0])
+                {
+                    if (File.GetLastWriteTime(file) < start)
+                        continue;
+                    string text = PdfText(file);
+                    if (text.Contains(mark))
+                    {
+                        File.Delete(file);
+                        Assert.Contains("12345.5", text);
+                        return;
+                    }
+                }
+            }
+            Assert.True(false, "no printed page holds " + mark);
+        }
+
+        private static string PdfText(string file)
+        {
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                string text = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return text;
+            }
+        }
+
+        [Fact]
         public void MarginsWiderThanThePaperStopThePrint()
         {
             IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
 using Xunit;
 
 namespace Spreadsheet.Tests
@@ -45,6 +46,41 @@ namespace Spreadsheet.Tests
             Assert.Equal("Hello", cells["B1"].Value);
             Assert.Equal(45366.0, cells["C1"].Value);
             Assert.Equal(book.Worksheets[0].Cells["C1"].NumberFormat, cells["C1"].NumberFormat);
+        }
+
+        [Fact]
+        public void XlsFormulasKeepTheNamesTheyUse()
+        {
+            IWorkbook book = SampleBook();
+            book.Names.Add("Rate", "=2");
+            book.Names.Add("Total", "=Rate*Sheet1!$A$3");
+            book.Names.Add("Gross", "=Total+1");
+            book.Worksheets[0].Names.Add("First", "=Sheet1!$A$1");
+            book.Worksheets[0].Cells["D1"].Formula = "=Gross+Total+First";
+
+            IRange cells = Reopen(book, FileFormat.Excel8);
+            Assert.Equal("=Gross+Total+First", cells["D1"].Formula);
+            Assert.Equal(14.5, cells["D1"].Value);
+            Assert.Equal("=Rate*Sheet1!$A$3", cells.Worksheet.Workbook.Names["Total"].RefersTo);
+        }
+
+        [Theory]
+        [InlineData(FileFormat.OpenXMLWorkbook)]
+        [InlineData(FileFormat.Excel8)]
+        public void ShapesWithTextSurviveSavingAndOpening(FileFormat format)
+        {
+            IWorkbook book = SampleBook();
+            IShapes shapes = book.Worksheets[0].Shapes;
+            shapes.AddLine(10, 10, 100, 60);
+            shapes.AddShape(AutoShapeType.Oval, 120, 10, 80, 40).TextFrame.Characters.Text = "Oval";
+            shapes.AddTextBox(220, 10, 80, 40).TextFrame.Characters.Text = "Note";
+
+            IShapes back = Reopen(book, format).Worksheet.Shapes;
+            Assert.Equal(3, back.Count);
+            Assert.Equal(AutoShapeType.Oval, back[1].AutoShapeType);
+            Assert.Equal("Oval", back[1].TextFrame.Characters.Text);
+            Assert.Equal(ShapeType.TextBox, back[2].Type);
+            Assert.Equal("Note", back[2].TextFrame.Characters.Text);
         }
 
         [Fact]

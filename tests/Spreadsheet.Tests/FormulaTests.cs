@@ -62,6 +62,18 @@ namespace Spreadsheet.Tests
             Assert.Equal(expected, cell.Value);
         }
 
+        [Fact]
+        public void FunctionOfCellsBesideAReferenceFollowsTheCells()
+        {
+            // MAX(E1:E4) is worked out from the cells each time, not once as the formula is read.
+            IRange cells = NewCells();
+            cells["D1:E4"].Value = new object[,] { { "a", 1.2 }, { "b", 0.8 }, { "c", 2.4 }, { "d", 0.5 } };
+            cells["F1"].Formula = "=INDEX(D1:D4,MATCH(MAX(E1:E4),E1:E4,0))";
+            Assert.Equal("c", cells["F1"].Value);
+            cells["E2"].Value = 3.0;
+            Assert.Equal("b", cells["F1"].Value);
+        }
+
         [Theory]
         [InlineData(45366.0, "yyyy-mm-dd", "2024-03-15")]
         [InlineData(45366.75, "d-mmm-yy h:mm AM/PM", "15-Mar-24 6:00 PM")]

@@ -31,6 +31,7 @@ namespace Spreadsheet.Tests
         [Theory]
         [InlineData("A0", null)]
         [InlineData("XFE1", null)]
+        [InlineData("A1:", null)]
         [InlineData("A1", "=SUM(A1:")]
         public void BadAddressOrFormulaGivesTheComponentsError(string address, string formula)
         {

@@ -77,7 +77,11 @@ namespace SpreadsheetGear.Drawing.Printing
 					Bitmap surface;
 					using (Graphics graphics = CreateMeasurementGraphics(pageSettings, out surface))
 					{
-						graphics.PageUnit = GraphicsUnit.Pixel;
+						// Mono's printer draws pixels as points whatever resolution it reports, and
+						// clips them at that resolution: where its measurement surface is missing,
+						// pages for it are measured and drawn in points.
+						_inPoints = surface != null && !this.PrintController.IsPreview;
+						graphics.PageUnit = _inPoints ? GraphicsUnit.Point : GraphicsUnit.Pixel;
 						// The context is kept in _graphics only for the Add call and disposed
 						// straight after, so _graphics is not usable once this block ends.
 						using (GraphicsContext newGraphics = _graphics = CreateGraphics(graphics))
@@ -149,7 +153,7 @@ namespace SpreadsheetGear.Drawing.Printing
 			base.OnPrintPage(e);
 			Graphics graphics = e.Graphics;
 			GraphicsUnit pageUnit = graphics.PageUnit;
-			graphics.PageUnit = GraphicsUnit.Pixel;
+			graphics.PageUnit = _inPoints ? GraphicsUnit.Point : GraphicsUnit.Pixel;
 			this.GetLock();
 			try
 			{
@@ -643,6 +647,7 @@ namespace SpreadsheetGear.Drawing.Printing
 		#endregion
 
 		private GraphicsContext _graphics;
+		private bool _inPoints;
 		private bool _copiedPageSettings;
 		private PageSettings _pageSettings;
 		private PrintEventArgs _printEventArgs;
