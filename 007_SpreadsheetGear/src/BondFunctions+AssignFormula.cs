@@ -2,34 +2,39 @@ using SpreadsheetGear;
 
 internal partial class BondFunctions
 {
-	internal sealed partial class AssignFormula : SingleArgFormula
+	internal sealed partial class ᢂ : UnaryFunction
 	{
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target, ResultSink sink)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand target, NumericResult sink)
 		{
 			// Copy the target's value into the sink only when they are different objects; copying
 			// an object onto itself would be redundant.
 			if ((object)sink != (object)target)
 			{
-				target.ᜁ(ref builder, sink);
+				target.CopyTo(ref builder, sink);
 			}
 			ApplyScalar(ref builder, sink);
 		}
 
-		internal override void Prepare(FormulaDecoder decoder)
+		internal override void Attach(CalculationEngine engine)
 		{
-			this.ᜀ(decoder, (FunctionFlags)(ushort)16512, gmn);
+			this.RegisterChild(engine, (FunctionFlags)(ushort)16512, gmn);
 		}
 
-		private static void ApplyScalar(ref FormulaDecoder.ReferenceBuilder builder, ResultSink sink)
+		private static void ApplyScalar(ref CalculationEngine.EvalState builder, NumericResult sink)
 		{
+			// A reference argument is tested by the value it points to.
+			if (!sink.IsScalar())
+			{
+				((Operand)sink).Dereference(ref builder);
+			}
 			// The sink's value is passed on only if the builder accepts it. Otherwise the cell
 			// gets a #VALUE! error.
-			if (sink.ᜮ() && builder.ᜁ(ref sink.gkc, ref sink.gkb))
+			if (sink.IsText() && builder.TryParseTimeValue(ref sink.Text, ref sink.Number))
 			{
-				sink.gkl();
+				sink.MarkNumber();
 				return;
 			}
-			sink.ᜁ(ref builder, ValueError.Value);
+			sink.SetError(ref builder, ValueError.Value);
 		}
 	}
 }

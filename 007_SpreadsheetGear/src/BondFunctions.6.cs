@@ -1,663 +1,78 @@
 using System;
+using SpreadsheetGear;
 
 internal partial class BondFunctions
 {
-	internal sealed class RegressionStatFunction : BinaryFormula
-	{
-		private short kind;
-
-		internal RegressionStatFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor first, ArgumentDescriptor second, int id)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, first, second)
-		{
-			kind = (short)id;
-		}
-
-		internal override int Id()
-		{
-			return kind;
-		}
-
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			// The first argument is evaluated into target, and the result later overwrites it. The
-			// second argument needs its own slot, popped only after the statistic is computed from
-			// both.
-			left.Evaluate(ref builder, target);
-			builder.PushSlot();
-			ArgumentRange second = builder.ResultCell();
-			right.Evaluate(ref builder, second);
-			((ResultSink)target).SetNumber(this.ComputeRegressionStat(ref builder, target, second));
-			builder.PopSlot();
-		}
-
-		internal override void EvaluateAlternate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			left.Compile(ref builder, target);
-			builder.PushSlot();
-			ArgumentRange second = builder.ResultCell();
-			right.Compile(ref builder, second);
-			((ResultSink)target).SetNumber(this.ComputeRegressionStat(ref builder, target, second));
-			builder.PopSlot();
-		}
-
-		internal override void EvaluateBatch(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			if (this.PrepareArguments(ref builder, false))
-			{
-				// After PrepareArguments the first argument sits one slot below the second, and
-				// the result is written over the first.
-				ArgumentRange first = builder.Values()[builder.ResultIndex() - 1];
-				((ResultSink)first).SetNumber(this.ComputeRegressionStat(ref builder, first, builder.Values()[builder.ResultIndex()]));
-				builder.PopSlot();
-			}
-		}
-
-		private double ComputeRegressionStat(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange first, ArgumentRange second)
-		{
-			int firstRows = 1;
-			int firstColumns = 1;
-			first.GetDimensions(ref firstRows, ref firstColumns);
-			int secondRows = 1;
-			int secondColumns = 1;
-			second.GetDimensions(ref secondRows, ref secondColumns);
-			// Only the cell counts must match, not the shapes. A mismatch gives the NA error
-			// before any scratch slot is pushed.
-			if (firstRows * firstColumns != secondRows * secondColumns)
-			{
-				((ResultSink)first).SetError(ref builder, global::SpreadsheetGear.ValueError.NA);
-				return 0.0;
-			}
-			// Two scratch cells receive each cell in turn. They are popped before the count check
-			// below, so every later return leaves the slot stack as it was found.
-			builder.PushSlots();
-			ArgumentRange firstCell = builder.Values()[builder.ResultIndex() - 1];
-			ArgumentRange secondCell = builder.ResultCell();
-			bool sameShape = firstRows == secondRows && firstColumns == secondColumns;
-			double sumFirst = 0.0;
-			double sumSecond = 0.0;
-			int count = 0;
-			for (int column = 0; column < firstColumns; column++)
-			{
-				for (int row = 0; row < firstRows; row++)
-				{
-					first.ReadCell(ref builder, row, column, ((ResultSink)firstCell));
-					if (sameShape)
-					{
-						second.ReadCell(ref builder, row, column, ((ResultSink)secondCell));
-					}
-					else
-					{
-						// When the ranges differ in shape but hold the same number of cells, cells
-						// are paired by row-major position. For a 2×3 first range and a 3×2 second
-						// range, first (1,0) is position 3 and pairs with second (1,1).
-						int position = row * firstColumns + column;
-						second.ReadCell(ref builder, position / secondColumns, position % secondColumns, ((ResultSink)secondCell));
-					}
-					// A pair counts only when both cells are numbers. A pair with anything else in
-					// either cell is left out of both sums. The second pass applies the same test,
-					// so means and deviations cover exactly the same pairs.
-					if (firstCell.IsNumber() && secondCell.IsNumber())
-					{
-						count++;
-						sumFirst += firstCell.GetNumber();
-						sumSecond += secondCell.GetNumber();
-					}
-				}
-			}
-			double meanFirst = sumFirst / (double)count;
-			double meanSecond = sumSecond / (double)count;
-			double squaresFirst = 0.0;
-			double squaresSecond = 0.0;
-			double crossProducts = 0.0;
-			// Deviations are taken from the means found in the first pass rather than from raw
-			// sums of squares. This avoids cancellation between large, nearly equal sums.
-			for (int column = 0; column < firstColumns; column++)
-			{
-				for (int row = 0; row < firstRows; row++)
-				{
-					first.ReadCell(ref builder, row, column, ((ResultSink)firstCell));
-					if (sameShape)
-					{
-						second.ReadCell(ref builder, row, column, ((ResultSink)secondCell));
-					}
-					else
-					{
-						int position = row * firstColumns + column;
-						second.ReadCell(ref builder, position / secondColumns, position % secondColumns, ((ResultSink)secondCell));
-					}
-					if (firstCell.IsNumber() && secondCell.IsNumber())
-					{
-						double deviationFirst = firstCell.GetNumber() - meanFirst;
-						double deviationSecond = secondCell.GetNumber() - meanSecond;
-						crossProducts += deviationFirst * deviationSecond;
-						squaresFirst += deviationFirst * deviationFirst;
-						squaresSecond += deviationSecond * deviationSecond;
-					}
-				}
-			}
-			builder.PopSlots();
-			// The minimum number of usable pairs depends on the statistic. Form 308 needs one,
-			// form 314 needs three because it divides by count − 2, and every other form needs
-			// two. Below that the result is the Div0 error, and the NaN means from a zero count
-			// are never used.
-			if (count <= ((kind == 308) ? 0 : ((kind == 314) ? 2 : 1)))
-			{
-				((ResultSink)first).SetError(ref builder, global::SpreadsheetGear.ValueError.Div0);
-				return 0.0;
-			}
-			double result;
-			switch (kind)
-			{
-			case 308:
-				// Divides by count, not count − 1.
-				result = crossProducts / (double)count;
-				break;
-			case 311:
-				// Mean of first minus slope times mean of second, where slope = crossProducts /
-				// squaresSecond, so the second range is the x side. An infinite or NaN
-				// squaresSecond yields NaN, which the final check turns into the Num error.
-				result = (squaresSecond <= double.MaxValue) ? (meanFirst - crossProducts / squaresSecond * meanSecond) : double.NaN;
-				break;
-			case 313:
-				// Squared correlation, (crossProducts / sqrt(squaresFirst × squaresSecond))². A
-				// zero product leaves an infinite or NaN quotient that ends as the Num error.
-				result = Math.Sqrt(squaresFirst * squaresSecond);
-				if (Math.Abs(result) <= double.MaxValue)
-				{
-					result = crossProducts / result;
-					result *= result;
-				}
-				break;
-			case 314:
-				// Square root of (squaresFirst − crossProducts² / squaresSecond) / (count − 2).
-				// The count check above guarantees count − 2 is at least 1.
-				result = (squaresSecond <= double.MaxValue) ? Math.Sqrt(1.0 / (double)(count - 2) * (squaresFirst - crossProducts * crossProducts / squaresSecond)) : double.NaN;
-				break;
-			case 315:
-				result = (squaresSecond <= double.MaxValue) ? (crossProducts / squaresSecond) : double.NaN;
-				break;
-			default:
-				// Correlation, crossProducts / sqrt(squaresFirst × squaresSecond). The same
-				// zero-product case ends as the Num error.
-				result = Math.Sqrt(squaresFirst * squaresSecond);
-				if (Math.Abs(result) <= double.MaxValue)
-				{
-					result = crossProducts / result;
-				}
-				break;
-			}
-			double magnitude = Math.Abs(result);
-			if (magnitude <= double.MaxValue)
-			{
-				// Results below the smallest normal double, including zero and subnormals, are
-				// returned as exactly 0. NaN and infinities fall through to the Num error.
-				if (!(magnitude >= 2.2250738585072014E-308))
-				{
-					return 0.0;
-				}
-				return result;
-			}
-			((ResultSink)first).SetError(ref builder, global::SpreadsheetGear.ValueError.Num);
-			return 0.0;
-		}
-	}
-
-	internal sealed class UnaryValueFunction : SingleArgFormula
-	{
-		internal UnaryValueFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor argument)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, argument)
-		{
-		}
-
-		internal override int Id()
-		{
-			return 16;
-		}
-
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(builder.Cosine(operand.GetDouble(ref builder)));
-		}
-
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange source, ResultSink sink)
-		{
-			sink.SetNumber(builder.Cosine(source.ToNumber(ref builder)));
-		}
-
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
-		{
-			result.SetNumber(ref builder, builder.Cosine(operand.GetDouble(ref builder)));
-		}
-
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			return builder.Cosine(operand.GetDouble(ref builder));
-		}
-
-		internal override void PushResult(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			builder.Cursor.Push(builder.Cosine(operand.GetDouble(ref builder)));
-		}
-	}
-
-	internal sealed class HyperbolicCosineFunction : SingleArgFormula
-	{
-		internal HyperbolicCosineFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor argument)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, argument)
-		{
-		}
-
-		internal override int Id()
-		{
-			return 230;
-		}
-
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(Math.Cosh(operand.GetDouble(ref builder)));
-		}
-
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange source, ResultSink sink)
-		{
-			sink.SetNumber(builder.HyperbolicCosine(source.ToNumber(ref builder)));
-		}
-
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
-		{
-			result.SetNumber(ref builder, builder.HyperbolicCosine(operand.GetDouble(ref builder)));
-		}
-
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			return builder.HyperbolicCosine(operand.GetDouble(ref builder));
-		}
-
-		internal override void PushResult(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			builder.Cursor.Push(builder.HyperbolicCosine(operand.GetDouble(ref builder)));
-		}
-	}
-
-	internal sealed class CountFunction : ArrayFormula
-	{
-		internal CountFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor[] arguments, int id)
-			: base(def, arguments, id)
-		{
-		}
-
-		internal override void AccumulateArray(ref FormulaDecoder.ReferenceBuilder builder, double[] values, int start, int count)
-		{
-			// The whole block length is added without inspecting its values.
-			builder.evaluatedValue.Count += count;
-		}
-
-		internal override void AccumulateRefArray(ref FormulaDecoder.ReferenceBuilder builder, BiffSheet.CellResult[] cells, int start, int count)
-		{
-			builder.evaluatedValue.Count += count;
-		}
-
-		internal override void IncrementCountForValue(ref FormulaDecoder.ReferenceBuilder builder, double value)
-		{
-			builder.evaluatedValue.Count++;
-		}
-
-		internal override void IncrementCount(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			builder.evaluatedValue.Count++;
-		}
-
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(this.CountMatches(ref builder, false));
-		}
-
-		internal override void EvaluateAlternate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(this.CountMatches(ref builder, true));
-		}
-
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
-		{
-			int count = this.CountMatches(ref builder, false);
-			result.SetNumber(ref builder, count);
-		}
-
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			return this.CountMatches(ref builder, false);
-		}
-
-		internal override void EvaluateBatch(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			// The shared counting state is saved and restored, so a count nested inside another
-			// count's arguments does not disturb the outer tally.
-			ArgumentDescriptor savedOwner = builder.evaluatedValue.Owner;
-			FrameStack.FrameKind savedKind = builder.evaluatedValue.Kind;
-			int savedCount = builder.evaluatedValue.Count;
-			if (this.PrepareArguments(ref builder, true) && builder.IsOk())
-			{
-				builder.evaluatedValue.Count = 0;
-				// Function 169 counts non-blank values, and any other id counts numbers only.
-				builder.evaluatedValue.Kind = ((functionId == 169) ? FrameStack.FrameKind.NonBlank : FrameStack.FrameKind.Numbers);
-				builder.evaluatedValue.Owner = this;
-				this.VisitArguments(ref builder, 1);
-				((ResultSink)builder.ResultCell()).SetNumber(builder.evaluatedValue.Count);
-				builder.ReleaseResult();
-				builder.evaluatedValue.Count = savedCount;
-				builder.evaluatedValue.Kind = savedKind;
-				builder.evaluatedValue.Owner = savedOwner;
-			}
-		}
-
-		private int CountMatches(ref FormulaDecoder.ReferenceBuilder builder, bool deferred)
-		{
-			ArgumentDescriptor savedOwner = builder.evaluatedValue.Owner;
-			FrameStack.FrameKind savedKind = builder.evaluatedValue.Kind;
-			int savedCount = builder.evaluatedValue.Count;
-			int result = 0;
-			// When the builder already holds an error, nothing is evaluated and 0 is returned with
-			// the counting state untouched.
-			if (builder.IsOk())
-			{
-				builder.evaluatedValue.Count = 0;
-				builder.evaluatedValue.Kind = ((functionId == 169) ? FrameStack.FrameKind.NonBlank : FrameStack.FrameKind.Numbers);
-				builder.evaluatedValue.Owner = this;
-				if (!deferred)
-				{
-					// Here result serves as the argument index, and it is replaced by the tally
-					// afterwards.
-					result = 0;
-					while (result < this.ArgumentCount())
-					{
-						arguments[result].EvaluateAndStore(ref builder);
-						builder.ReleaseResult();
-						result++;
-					}
-				}
-				else
-				{
-					this.VisitArguments(ref builder, true, 1, true);
-				}
-				result = builder.evaluatedValue.Count;
-				builder.evaluatedValue.Count = savedCount;
-				builder.evaluatedValue.Kind = savedKind;
-				builder.evaluatedValue.Owner = savedOwner;
-			}
-			return result;
-		}
-	}
-
-	internal sealed class SingleValueFunction : ArrayFormula
-	{
-		internal SingleValueFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor[] arguments)
-			: base(def, arguments, 347)
-		{
-		}
-
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(this.EvaluateFirstValue(ref builder, false));
-		}
-
-		internal override void EvaluateAlternate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(this.EvaluateFirstValue(ref builder, true));
-		}
-
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
-		{
-			result.SetNumber(ref builder, this.EvaluateFirstValue(ref builder, false));
-		}
-
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			return this.EvaluateFirstValue(ref builder, false);
-		}
-
-		internal override void EvaluateBatch(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			if (this.PrepareArguments(ref builder, true) && builder.IsOk())
-			{
-				ArgumentRange cell = builder.ResultCell();
-				((ResultSink)cell).SetNumber(cell.GetFirstNumber(ref builder));
-			}
-		}
-
-		private double EvaluateFirstValue(ref FormulaDecoder.ReferenceBuilder builder, bool deferred)
-		{
-			builder.PushSlot();
-			ArgumentRange cell = builder.ResultCell();
-			if (!deferred)
-			{
-				arguments[0].Evaluate(ref builder, cell);
-			}
-			else
-			{
-				arguments[0].Compile(ref builder, cell);
-			}
-			// Only the first number of the first argument is used, and after an error the result
-			// is 0.
-			double result = (builder.IsOk() ? cell.GetFirstNumber(ref builder) : 0.0);
-			builder.PopSlot();
-			return result;
-		}
-	}
-
-	internal sealed class SafeComputeFunction : TernaryFormula
-	{
-		internal SafeComputeFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor first, ArgumentDescriptor second, ArgumentDescriptor third)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, first, second, third)
-		{
-		}
-
-		internal override int Id()
-		{
-			return 278;
-		}
-
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(ComputeSafeResult(ref builder, first.GetIntResult(ref builder), second.GetDouble(ref builder), this.third.GetDouble(ref builder)));
-		}
-
-		internal override void EvaluateIndexed(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
-		{
-			sink.SetNumber(ComputeSafeResult(ref builder, builder.Values()[index].ToInteger(ref builder), builder.Values()[index + 1].ToNumber(ref builder), builder.Values()[index + 2].ToNumber(ref builder)));
-		}
-
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
-		{
-			result.SetNumber(ref builder, ComputeSafeResult(ref builder, first.GetIntResult(ref builder), second.GetDouble(ref builder), this.third.GetDouble(ref builder)));
-		}
-
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			return ComputeSafeResult(ref builder, first.GetIntResult(ref builder), second.GetDouble(ref builder), this.third.GetDouble(ref builder));
-		}
-
-		internal override void PushResult(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			builder.Cursor.Push(ComputeSafeResult(ref builder, first.GetIntResult(ref builder), second.GetDouble(ref builder), this.third.GetDouble(ref builder)));
-		}
-
-		internal static double ComputeSafeResult(ref FormulaDecoder.ReferenceBuilder builder, int trials, double probability, double alpha)
-		{
-			// Same clamp as the regression statistics: results below the smallest normal double
-			// return 0, and non-finite results are the Num error.
-			double result = Visitor.CriticalBinomial(trials, probability, alpha);
-			double magnitude = Math.Abs(result);
-			if (magnitude <= double.MaxValue)
-			{
-				if (!(magnitude >= 2.2250738585072014E-308))
-				{
-					return 0.0;
-				}
-				return result;
-			}
-			builder.Error(global::SpreadsheetGear.ValueError.Num);
-			return 0.0;
-		}
-	}
-
-	internal abstract class ExtendedFormula : TernaryFormula
-	{
-		private readonly bool uses1904DateSystem;
-
-		protected bool Uses1904DateSystem()
-		{
-			return uses1904DateSystem;
-		}
-
-		/// <summary>
-		/// The 1904 date-system flag is part of equality and the hash, so formulas that differ only
-		/// in date system are never treated as the same.
-		/// </summary>
-		internal override bool IsEqualTo(ArgumentDescriptor other)
-		{
-			if (base.IsEqualTo(other))
-			{
-				return this.Uses1904DateSystem() == ((ExtendedFormula)other).Uses1904DateSystem();
-			}
-			return false;
-		}
-
-		public override int GetHashCode()
-		{
-			return HashUtil.CombineTwo(base.GetHashCode(), this.Uses1904DateSystem() ? 1 : 3);
-		}
-
-		internal ExtendedFormula(ArgumentContext.FunctionDef def, FunctionFlags flags, ArgumentDescriptor first, ArgumentDescriptor second, ArgumentDescriptor third, bool uses1904)
-			: base(def, flags, first, second, third)
-		{
-			uses1904DateSystem = uses1904;
-		}
-	}
-
-	internal sealed class DateSerialFunction : ExtendedFormula
-	{
-		internal DateSerialFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor year, ArgumentDescriptor month, ArgumentDescriptor day, bool uses1904)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, year, month, day, uses1904)
-		{
-		}
-
-		internal override int Id()
-		{
-			return 65;
-		}
-
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(this.ComputeDate(ref builder, first.GetDouble(ref builder), second.GetDouble(ref builder), this.third.GetDouble(ref builder)));
-		}
-
-		internal override void EvaluateIndexed(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
-		{
-			sink.SetNumber(this.ComputeDate(ref builder, builder.Values()[index].ToNumber(ref builder), builder.Values()[index + 1].ToNumber(ref builder), builder.Values()[index + 2].ToNumber(ref builder)));
-		}
-
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
-		{
-			result.SetNumber(ref builder, this.ComputeDate(ref builder, first.GetDouble(ref builder), second.GetDouble(ref builder), this.third.GetDouble(ref builder)));
-		}
-
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			return this.ComputeDate(ref builder, first.GetDouble(ref builder), second.GetDouble(ref builder), this.third.GetDouble(ref builder));
-		}
-
-		internal override void Serialize(FormulaDecoder decoder)
-		{
-			this.RegisterChildren(decoder, FunctionFlags.DateDependent | FunctionFlags.Serializable, first, second, this.third);
-		}
-
-		private double ComputeDate(ref FormulaDecoder.ReferenceBuilder builder, double year, double month, double day)
-		{
-			// Bounds keep each value inside what its int truncation can hold. Year and month must
-			// lie strictly within ±32767, and day strictly within the int range. Anything outside,
-			// or a negative serial from the conversion, is the Num error.
-			if (year > -32768.0 && year < 32767.0 && month > -32768.0 && month < 32767.0 && day > -2147483648.0 && day < 2147483647.0)
-			{
-				int serial = DateConverter.ToSerial(builder.TruncateToInt(year), builder.TruncateToInt(month), builder.TruncateToInt(day), this.Uses1904DateSystem());
-				if (serial >= 0)
-				{
-					return serial;
-				}
-			}
-			builder.Error(global::SpreadsheetGear.ValueError.Num);
-			return 0.0;
-		}
-	}
-
-	internal sealed class DateDifferenceFunction : ExtendedFormula
+	internal sealed class vj : ExtendedFormula
 	{
 		internal static int[] DaysInMonth = new int[] { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
 
-		internal DateDifferenceFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor start, ArgumentDescriptor end, ArgumentDescriptor unit, bool uses1904)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, start, end, unit, uses1904)
+		internal vj(Criteria.CriteriaOperator def, Expression start, Expression end, Expression unit, bool uses1904)
+			: base(def, FunctionFlags.NumericResult | FunctionFlags.Scalar, start, end, unit, uses1904)
 		{
 		}
 
-		internal override int Id()
+		internal override int Code()
 		{
 			return 351;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
 		{
-			((ResultSink)target).SetNumber(this.EvaluateNumber(ref builder));
+			((NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
 		}
 
-		internal override void EvaluateIndexed(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
+		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
 		{
 			// The unit is coerced to text first. ComputeDateDifference still rejects any unit that
 			// is not text.
-			builder.Values()[index + 2].CoerceToText(ref builder);
-			sink.SetNumber(this.ComputeDateDifference(ref builder, (int)builder.Values()[index].ToNumber(ref builder), (int)builder.Values()[index + 1].ToNumber(ref builder), builder.Values()[index + 2]));
+			builder.GetFrames()[index + 2].CoerceToText(ref builder);
+			sink.SetNumber(this.ComputeDateDifference(ref builder, (int)builder.GetFrames()[index].ToNumber(ref builder), (int)builder.GetFrames()[index + 1].ToNumber(ref builder), builder.GetFrames()[index + 2]));
 		}
 
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
 		{
-			builder.PushSlot();
+			builder.PushFrame();
 			// The unit is evaluated into its own scratch slot, popped only after the difference is
 			// computed.
-			ArgumentRange unit = builder.ResultCell();
+			Operand unit = builder.GetCurrentFrame();
 			this.third.Evaluate(ref builder, unit);
 			result.SetNumber(ref builder, this.ComputeDateDifference(ref builder, (int)first.GetDouble(ref builder), (int)second.GetDouble(ref builder), unit));
-			builder.PopSlot();
+			builder.PopFrame();
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			builder.PushSlot();
-			ArgumentRange unit = builder.ResultCell();
+			builder.PushFrame();
+			Operand unit = builder.GetCurrentFrame();
 			this.third.Evaluate(ref builder, unit);
 			double result = this.ComputeDateDifference(ref builder, (int)first.GetDouble(ref builder), (int)second.GetDouble(ref builder), unit);
-			builder.PopSlot();
+			builder.PopFrame();
 			return result;
 		}
 
-		internal override void Serialize(FormulaDecoder decoder)
+		internal override void Attach(CalculationEngine engine)
 		{
-			this.RegisterChildren(decoder, FunctionFlags.DateDependent | FunctionFlags.Serializable, first, second, this.third);
+			this.RegisterChildren(engine, FunctionFlags.DateDependent | FunctionFlags.Serializable, first, second, this.third);
 		}
 
-		private double ComputeDateDifference(ref FormulaDecoder.ReferenceBuilder builder, int startSerial, int endSerial, ArgumentRange unit)
+		private double ComputeDateDifference(ref CalculationEngine.EvalState builder, int startSerial, int endSerial, Operand unit)
 		{
 			int result = 0;
 			bool uses1904 = this.Uses1904DateSystem();
 			// Callers truncate both serials with int casts, so time of day is ignored. A start
 			// after the end, an invalid serial or a unit that is not text gives the Num error.
-			if (!DateConverter.IsValidSerial(startSerial, uses1904) || !DateConverter.IsValidSerial(endSerial, uses1904) || endSerial < startSerial || !unit.IsText())
+			if (!DateValue.IsInDateRange(startSerial, uses1904) || !DateValue.IsInDateRange(endSerial, uses1904) || endSerial < startSerial || !unit.IsText())
 			{
-				builder.Error(global::SpreadsheetGear.ValueError.Num);
+				builder.SetError(ValueError.Num);
 			}
 			else
 			{
-				DateConverter start = default(DateConverter);
-				start.SetSerial(startSerial, uses1904);
-				DateConverter end = default(DateConverter);
-				end.SetSerial(endSerial, uses1904);
-				EvalState text = unit.GetText();
+				DateValue start = default(DateValue);
+				start.AssignDays(startSerial, uses1904);
+				DateValue end = default(DateValue);
+				end.AssignDays(endSerial, uses1904);
+				CharBuffer text = unit.Text;
 				if (text.Length() == 1)
 				{
 					// Unit letters match case-insensitively. One-letter codes are M for whole
@@ -668,10 +83,10 @@ internal partial class BondFunctions
 					case 'M':
 						// Start month 1 day 31 and end month 3 day 30 of the same year give 2,
 						// less 1 because day 30 is before day 31, so 1.
-						result = end.Year() - start.Year();
+						result = end.Year - start.Year;
 						result *= 12;
-						result += end.Month() - start.Month();
-						if (end.Day() < start.Day())
+						result += end.Month - start.Month;
+						if (end.DayOfMonth < start.DayOfMonth)
 						{
 							result--;
 						}
@@ -682,14 +97,14 @@ internal partial class BondFunctions
 					case 'Y':
 						// A year counts only once the end reaches the start's month and day. Start
 						// month 3 day 15 and end three years later on month 3 day 14 give 2.
-						result = end.Year() - start.Year();
-						if (end.Month() < start.Month() || (end.Month() == start.Month() && end.Day() < start.Day()))
+						result = end.Year - start.Year;
+						if (end.Month < start.Month || (end.Month == start.Month && end.DayOfMonth < start.DayOfMonth))
 						{
 							result--;
 						}
 						break;
 					default:
-						builder.Error(global::SpreadsheetGear.ValueError.Num);
+						builder.SetError(ValueError.Num);
 						break;
 					}
 				}
@@ -702,10 +117,10 @@ internal partial class BondFunctions
 							// Months ignoring years. The second part of the condition always holds
 							// once the months differ, so an earlier end month wraps by 12. Start
 							// month 11 and end month 2 give 3.
-							result = ((end.Month() < start.Month() && (end.Month() != start.Month() || end.Day() < start.Day())) ? (end.Month() + 12 - start.Month()) : (end.Month() - start.Month()));
-							if (end.Day() < start.Day())
+							result = ((end.Month < start.Month && (end.Month != start.Month || end.DayOfMonth < start.DayOfMonth)) ? (end.Month + 12 - start.Month) : (end.Month - start.Month));
+							if (end.DayOfMonth < start.DayOfMonth)
 							{
-								if (start.Month() != end.Month())
+								if (start.Month != end.Month)
 								{
 									result--;
 								}
@@ -723,20 +138,20 @@ internal partial class BondFunctions
 							// the same month on an earlier day, the count runs through year end.
 							// It adds the rest of the start month, the later months of the start
 							// year, the earlier months of the end year, then the end day.
-							if (end.Month() == start.Month() && end.Day() >= start.Day())
+							if (end.Month == start.Month && end.DayOfMonth >= start.DayOfMonth)
 							{
-								result = end.Day() - start.Day();
+								result = end.DayOfMonth - start.DayOfMonth;
 							}
-							else if (end.Month() > start.Month())
+							else if (end.Month > start.Month)
 							{
-								result = start.DaysInMonth() - start.Day() + end.Day();
-								for (int month = start.Month() + 1; month < end.Month(); month++)
+								result = start.DaysInMonth - start.DayOfMonth + end.DayOfMonth;
+								for (int month = start.Month + 1; month < end.Month; month++)
 								{
 									result += DaysInMonth[month - 1];
 									// The table holds 28 for February, and a leap start year adds
 									// the extra day here. The loop after year end checks the end
 									// year instead.
-									if (month == 2 && DateConverter.IsLeapYear(start.Year()))
+									if (month == 2 && DateValue.IsLegacyLeapYear(start.Year))
 									{
 										result++;
 									}
@@ -744,19 +159,19 @@ internal partial class BondFunctions
 							}
 							else
 							{
-								result = start.DaysInMonth() - start.Day() + end.Day();
-								for (int month = start.Month() + 1; month <= 12; month++)
+								result = start.DaysInMonth - start.DayOfMonth + end.DayOfMonth;
+								for (int month = start.Month + 1; month <= 12; month++)
 								{
 									result += DaysInMonth[month - 1];
-									if (month == 2 && DateConverter.IsLeapYear(start.Year()))
+									if (month == 2 && DateValue.IsLegacyLeapYear(start.Year))
 									{
 										result++;
 									}
 								}
-								for (int month = 1; month < end.Month(); month++)
+								for (int month = 1; month < end.Month; month++)
 								{
 									result += DaysInMonth[month - 1];
-									if (month == 2 && DateConverter.IsLeapYear(end.Year()))
+									if (month == 2 && DateValue.IsLegacyLeapYear(end.Year))
 									{
 										result++;
 									}
@@ -765,7 +180,7 @@ internal partial class BondFunctions
 						}
 						else
 						{
-							builder.Error(global::SpreadsheetGear.ValueError.Num);
+							builder.SetError(ValueError.Num);
 						}
 					}
 					else if (char.ToUpper(text.CharAt(0)) == 'M' && char.ToUpper(text.CharAt(1)) == 'D')
@@ -773,23 +188,23 @@ internal partial class BondFunctions
 						// Days ignoring months and years. When the end day is earlier, the end
 						// month's length wraps the count, so start day 25 and end day 5 in a
 						// 30-day end month give 10.
-						result = ((start.Day() <= end.Day()) ? (end.Day() - start.Day()) : (end.Day() + (end.DaysInMonth() - start.Day())));
+						result = ((start.DayOfMonth <= end.DayOfMonth) ? (end.DayOfMonth - start.DayOfMonth) : (end.DayOfMonth + (end.DaysInMonth - start.DayOfMonth)));
 					}
 					else
 					{
-						builder.Error(global::SpreadsheetGear.ValueError.Num);
+						builder.SetError(ValueError.Num);
 					}
 				}
 				else
 				{
-					builder.Error(global::SpreadsheetGear.ValueError.Num);
+					builder.SetError(ValueError.Num);
 				}
 			}
-			return builder.ResultOrZero(result);
+			return builder.HasError() ? 0.0 : result;
 		}
 	}
 
-	internal sealed class DatePartFunction : SingleArgFormula
+	internal sealed class vk : UnaryFunction
 	{
 		private readonly bool uses1904DateSystem;
 
@@ -804,11 +219,11 @@ internal partial class BondFunctions
 		/// As with the three-argument date formulas, the date-system flag takes part in equality
 		/// and hashing.
 		/// </summary>
-		internal override bool IsEqualTo(ArgumentDescriptor other)
+		internal override bool IsEquivalentTo(Expression other)
 		{
-			if (base.IsEqualTo(other))
+			if (base.IsEquivalentTo(other))
 			{
-				return this.Uses1904DateSystem() == ((DatePartFunction)other).Uses1904DateSystem();
+				return this.Uses1904DateSystem() == ((vk)other).Uses1904DateSystem();
 			}
 			return false;
 		}
@@ -818,91 +233,91 @@ internal partial class BondFunctions
 			return HashUtil.CombineTwo(base.GetHashCode(), this.Uses1904DateSystem() ? 1 : 3);
 		}
 
-		internal DatePartFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor argument, int id, bool uses1904)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, argument)
+		internal vk(Criteria.CriteriaOperator def, Expression argument, int id, bool uses1904)
+			: base(def, FunctionFlags.NumericResult | FunctionFlags.Scalar, argument)
 		{
 			partCode = (short)id;
 			uses1904DateSystem = uses1904;
 		}
 
-		internal override int Id()
+		internal override int Code()
 		{
 			return partCode;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
 		{
-			((ResultSink)target).SetNumber(this.ComputeDatePart(ref builder, operand.GetDouble(ref builder)));
+			((NumericResult)target).SetNumber(this.ComputeDatePart(ref builder, operand.GetDouble(ref builder)));
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange source, ResultSink sink)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand source, NumericResult sink)
 		{
 			sink.SetNumber(this.ComputeDatePart(ref builder, source.ToNumber(ref builder)));
 		}
 
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink result)
 		{
 			result.SetNumber(ref builder, this.ComputeDatePart(ref builder, operand.GetDouble(ref builder)));
 		}
 
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
 			return this.ComputeDatePart(ref builder, operand.GetDouble(ref builder));
 		}
 
-		internal override void PushResult(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.Cursor.Push(this.ComputeDatePart(ref builder, operand.GetDouble(ref builder)));
+			builder.RangeState.PushNumber(this.ComputeDatePart(ref builder, operand.GetDouble(ref builder)));
 		}
 
-		internal override void Serialize(FormulaDecoder decoder)
+		internal override void Attach(CalculationEngine engine)
 		{
-			this.RegisterChild(decoder, FunctionFlags.DateDependent | FunctionFlags.Serializable, operand);
+			this.RegisterChild(engine, FunctionFlags.DateDependent | FunctionFlags.Serializable, operand);
 		}
 
-		private double ComputeDatePart(ref FormulaDecoder.ReferenceBuilder builder, double serial)
+		private double ComputeDatePart(ref CalculationEngine.EvalState builder, double serial)
 		{
 			bool uses1904 = this.Uses1904DateSystem();
 			// An invalid serial for the active date system gives the Num error, and no part is
 			// read.
-			if (DateConverter.IsValidSerial(serial, uses1904))
+			if (DateValue.IsInDateRange(serial, uses1904))
 			{
-				builder.names.LoadSerial(serial, uses1904);
+				builder.SavedPosition.AssignDays(serial, uses1904);
 				// Every code other than 67, 71, 72, 68 and 73 returns the year.
 				return this.partCode switch
 				{
-					67 => builder.names.Day(), 
-					71 => builder.names.Hour(), 
-					72 => builder.names.Minute(), 
-					68 => builder.names.Month(), 
-					73 => builder.names.Second(), 
-					_ => builder.names.Year(), 
+					67 => builder.SavedPosition.DayOfMonth, 
+					71 => builder.SavedPosition.Hour, 
+					72 => builder.SavedPosition.Minute, 
+					68 => builder.SavedPosition.Month, 
+					73 => builder.SavedPosition.Second, 
+					_ => builder.SavedPosition.Year, 
 				};
 			}
-			builder.Error(global::SpreadsheetGear.ValueError.Num);
+			builder.SetError(ValueError.Num);
 			return 0.0;
 		}
 	}
 
-	internal sealed class ReferenceFunction4 : SingleArgFormula
+	internal sealed class vl : UnaryFunction
 	{
-		internal ReferenceFunction4(ArgumentContext.FunctionDef def, ArgumentDescriptor argument)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, argument)
+		internal vl(Criteria.CriteriaOperator def, Expression argument)
+			: base(def, FunctionFlags.NumericResult | FunctionFlags.Scalar, argument)
 		{
 		}
 
-		internal override int Id()
+		internal override int Code()
 		{
 			return 140;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
 		{
 			operand.Evaluate(ref builder, target);
 			ValidateAndStore(ref builder, target);
 		}
 
-		internal override void EvaluateInto(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange source, ResultSink sink)
+		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand source, NumericResult sink)
 		{
 			if (source != sink)
 			{
@@ -911,22 +326,22 @@ internal partial class BondFunctions
 			ValidateAndStore(ref builder, sink);
 		}
 
-		internal override void Serialize(FormulaDecoder decoder)
+		internal override void Attach(CalculationEngine engine)
 		{
-			this.RegisterChild(decoder, FunctionFlags.DateDependent | FunctionFlags.Serializable, operand);
+			this.RegisterChild(engine, FunctionFlags.DateDependent | FunctionFlags.Serializable, operand);
 		}
 
-		private static void ValidateAndStore(ref FormulaDecoder.ReferenceBuilder builder, ResultSink sink)
+		private static void ValidateAndStore(ref CalculationEngine.EvalState builder, NumericResult sink)
 		{
 			// The result is dereferenced first, so a reference argument is tested by the value it
 			// points to.
-			if (!sink.IsDereferenced())
+			if (!sink.IsScalar())
 			{
-				((ArgumentRange)sink).Dereference(ref builder);
+				((Operand)sink).Dereference(ref builder);
 			}
 			// Only text that parses as a date becomes a number. Numbers, blanks, unparsable text
 			// and an error already raised all end as the Value error.
-			if (!builder.HasError() && sink.IsText() && builder.TryParseDateValue(ref sink.textValue, ref sink.numberValue))
+			if (!builder.HasError() && sink.IsText() && builder.TryParseDateValue(ref sink.Text, ref sink.Number))
 			{
 				sink.MarkNumber();
 			}
@@ -937,62 +352,4 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed partial class YearFractionFunction : FunctionBase2
-	{
-		private readonly bool legacyBasis;
-
-		private bool IsLegacyBasis()
-		{
-			return legacyBasis;
-		}
-
-		/// <summary>
-		/// The legacy-basis flag takes part in equality and hashing, so formulas that differ only
-		/// in it are kept apart.
-		/// </summary>
-		internal override bool IsEqualTo(ArgumentDescriptor other)
-		{
-			if (base.IsEqualTo(other))
-			{
-				return this.IsLegacyBasis() == ((YearFractionFunction)other).IsLegacyBasis();
-			}
-			return false;
-		}
-
-		public override int GetHashCode()
-		{
-			return HashUtil.CombineTwo(base.GetHashCode(), this.IsLegacyBasis() ? 1 : 3);
-		}
-
-		internal YearFractionFunction(ArgumentContext.FunctionDef def, ArgumentDescriptor[] arguments, bool legacy)
-			: base(def, FunctionFlags.Numeric | FunctionFlags.Scalar, arguments, 220)
-		{
-			legacyBasis = legacy;
-		}
-
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange target)
-		{
-			((ResultSink)target).SetNumber(ComputeYearFraction(ref builder, arguments[0].GetDouble(ref builder), arguments[1].GetDouble(ref builder), (this.ArgumentCount() != 2) ? arguments[2].GetBool(ref builder) : false, this.IsLegacyBasis()));
-		}
-
-		internal override void EvaluateIndexed(ref FormulaDecoder.ReferenceBuilder builder, int index, ResultSink sink)
-		{
-			sink.SetNumber(ComputeYearFraction(ref builder, builder.Values()[index].ToNumber(ref builder), builder.Values()[index + 1].ToNumber(ref builder), this.ArgumentCount() != 2 && builder.Values()[index + 2].ToBoolean(ref builder), this.IsLegacyBasis()));
-		}
-
-		internal override void WriteResult(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
-		{
-			result.SetNumber(ref builder, ComputeYearFraction(ref builder, arguments[0].GetDouble(ref builder), arguments[1].GetDouble(ref builder), this.ArgumentCount() != 2 && arguments[2].GetBool(ref builder), this.IsLegacyBasis()));
-		}
-
-		internal override double EvaluateNumber(ref FormulaDecoder.ReferenceBuilder builder)
-		{
-			return ComputeYearFraction(ref builder, arguments[0].GetDouble(ref builder), arguments[1].GetDouble(ref builder), this.ArgumentCount() != 2 && arguments[2].GetBool(ref builder), this.IsLegacyBasis());
-		}
-
-		internal override void Serialize(FormulaDecoder decoder)
-		{
-			this.RegisterChildren(decoder, FunctionFlags.DateDependent | FunctionFlags.Serializable, arguments);
-		}
-	}
 }

@@ -616,10 +616,10 @@ internal partial class BondFunctions
 			AppendSuffix(parent, ref text);
 		}
 
-		/// <summary>Two nodes are equivalent when they have the same type, token and children.</summary>
+		/// <summary>Two nodes are equivalent when they have the same type, token, function and children.</summary>
 		internal virtual bool IsEquivalentTo(Expression other)
 		{
-			if (other == null || other.GetType() != this.GetType() || other.token != this.token || other.childCount != this.childCount)
+			if (other == null || other.GetType() != this.GetType() || other.token != this.token || other.childCount != this.childCount || other.Code() != this.Code())
 			{
 				return false;
 			}
@@ -649,7 +649,7 @@ internal partial class BondFunctions
 
 		public override int GetHashCode()
 		{
-			int hash = (int)this.token;
+			int hash = HashUtil.CombineTwo((int)this.token, this.Code());
 			for (int i = 0; i < this.childCount; i++)
 			{
 				hash = HashUtil.CombineTwo(hash, this.GetChild(i).GetBaseHashCode());

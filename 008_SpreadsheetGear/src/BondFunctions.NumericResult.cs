@@ -169,6 +169,12 @@ internal partial class BondFunctions
 			return this.kind == RangeState.Empty;
 		}
 
+		/// <summary>A value, no reference or array (which only an Operand holds).</summary>
+		internal bool IsScalar()
+		{
+			return this.esm() <= RangeState.Error;
+		}
+
 		internal bool IsEmpty()
 		{
 			return this.kind == RangeState.Empty;

@@ -550,6 +550,35 @@ internal sealed partial class CalculationEngine : CalcBase
 			this.SetError(ValueError.Value);
 			return false;
 		}
+
+		/// <summary>The date a text gives, without its time (DATEVALUE); false for text that is no date.</summary>
+		internal bool TryParseDateValue(ref CharBuffer text, ref double value)
+		{
+			if (!this.TryParseDateTime(ref text, ref value) || !DateValue.IsInDateRange(value, this.IsDate1904()))
+			{
+				return false;
+			}
+			value = Math.Floor(value);
+			return true;
+		}
+
+		/// <summary>The time of day a text gives, as a fraction of a day (TIMEVALUE); false for text that is no time.</summary>
+		internal bool TryParseTimeValue(ref CharBuffer text, ref double value)
+		{
+			if (!this.TryParseDateTime(ref text, ref value) || !DateValue.IsValidTime(value, this.IsDate1904()))
+			{
+				return false;
+			}
+			value -= Math.Floor(value);
+			return true;
+		}
+
+		private bool TryParseDateTime(ref CharBuffer text, ref double value)
+		{
+			FormatCursor cursor = new FormatCursor(this.GetBookContext(), text);
+			int format = 0;
+			return cursor.ParseDateTime(ref value, ref format, this.IsDate1904(), DateTime.Now.Year, false);
+		}
 		#endregion
 	}
 }

@@ -89,6 +89,22 @@ namespace Spreadsheet.Tests
             Assert.Equal("MM", Reopen(book, FileFormat.OpenXMLWorkbook)["E2"].Value);
         }
 
+        [Fact]
+        public void XlsKeepsDateFunctionsOfOneArgumentApart()
+        {
+            // Issue 24: nodes that differ only in their function (DAY, MONTH, YEAR) are not merged on reading.
+            IWorkbook book = SampleBook();
+            IRange cells = book.Worksheets[0].Cells;
+            cells["D1"].Formula = "=DATE(YEAR(C1)+1,MONTH(C1),DAY(C1))";
+            cells["D2"].Formula = "=MONTH(C1)+DAY(C1)";
+
+            IRange reopened = Reopen(book, FileFormat.Excel8);
+            Assert.Equal("=DATE(YEAR(C1)+1,MONTH(C1),DAY(C1))", reopened["D1"].Formula);
+            Assert.Equal(45731.0, reopened["D1"].Value);
+            Assert.Equal("=MONTH(C1)+DAY(C1)", reopened["D2"].Formula);
+            Assert.Equal(18.0, reopened["D2"].Value);
+        }
+
         [Theory]
         [InlineData(FileFormat.OpenXMLWorkbook)]
         [InlineData(FileFormat.Excel8)]
