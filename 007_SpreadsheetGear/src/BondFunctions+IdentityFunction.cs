@@ -1,58 +1,58 @@
 internal partial class BondFunctions
 {
 	/// <summary>
-	/// Returns the value that builder.ᜥ supplies. Every evaluation path reads it fresh instead of
-	/// caching it.
+	/// Returns the value that builder.GetDate1904Serial supplies. Every evaluation path reads it
+	/// fresh instead of caching it.
 	/// </summary>
-	internal sealed class IdentityFunction : ᡎ
+	internal sealed class ᢉ : NullaryFunction
 	{
-		internal IdentityFunction(ArgumentContext.FunctionDef function)
+		internal ᢉ(Criteria.CriteriaOperator function)
 			: base(function, FunctionFlags.ᜆ | FunctionFlags.ᜈ | FunctionFlags.ᜎ | FunctionFlags.ᜏ)
 		{
 		}
 
-		internal override int FunctionCode()
+		internal override int Code()
 		{
 			return 221;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((ResultSink)result).ᜁ(builder.ᜥ());
+			((NumericResult)result).SetNumber(builder.GetDate1904Serial());
 		}
 
-		internal override void EvaluateChecked(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((ResultSink)result).ᜁ(builder.ᜥ());
+			((NumericResult)result).SetNumber(builder.GetDate1904Serial());
 		}
 
-		internal override void EvaluateToRef(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult cell)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink cell)
 		{
-			cell.ᜃ(ref builder, builder.ᜥ());
+			cell.StoreNumber(ref builder, builder.GetDate1904Serial());
 		}
 
-		internal override double Compute(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
-			return builder.ᜥ();
+			return builder.GetDate1904Serial();
 		}
 
-		internal override void Calculate(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
 		{
 			// One frame is popped and one is pushed before writing, which matches the convention
 			// of the other functions.
-			builder.hqg();
-			builder.hql();
-			((ResultSink)builder.ᜌ()).ᜁ(builder.ᜥ());
+			builder.FinishOperation();
+			builder.PushFrame();
+			((NumericResult)builder.GetCurrentFrame()).SetNumber(builder.GetDate1904Serial());
 		}
 
-		internal override void StoreResult(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.hmq.ᜀ(builder.ᜥ());
+			builder.RangeState.PushNumber(builder.GetDate1904Serial());
 		}
 
-		internal override void Prepare(FormulaDecoder decoder)
+		internal override void Attach(CalculationEngine engine)
 		{
-			this.ᜁ(decoder, (FunctionFlags)(ushort)24736);
+			this.SetFlags(engine, (FunctionFlags)(ushort)24736);
 		}
 	}
 }

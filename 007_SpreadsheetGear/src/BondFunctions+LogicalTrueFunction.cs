@@ -1,64 +1,64 @@
 internal partial class BondFunctions
 {
 	/// <summary>
-	/// Takes no arguments and always yields TRUE. IsConstant lets callers treat it as a fixed
-	/// value.
+	/// Takes no arguments and always yields TRUE. EvaluateAsLogical lets callers treat it as a
+	/// fixed value.
 	/// </summary>
-	internal sealed class LogicalTrueFunction : ᡎ
+	internal sealed class ᢈ : NullaryFunction
 	{
-		internal LogicalTrueFunction(ArgumentContext.FunctionDef function)
+		internal ᢈ(Criteria.CriteriaOperator function)
 			: base(function, FunctionFlags.ᜇ | FunctionFlags.ᜊ)
 		{
 		}
 
-		internal override int FunctionCode()
+		internal override int Code()
 		{
 			return 34;
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			result.ᜃ(true);
+			result.SetBool(true);
 		}
 
-		internal override void EvaluateChecked(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			result.ᜃ(true);
+			result.SetBool(true);
 		}
 
-		internal override void EvaluateToRef(ref FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult cell)
+		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink cell)
 		{
-			cell.ᜀ(builder.hns, true);
+			builder.StoreValue(ref cell, true);
 		}
 
-		internal override bool IsConstant(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override bool EvaluateAsLogical(ref CalculationEngine.EvalState builder)
 		{
 			return true;
 		}
 
-		internal override double Compute(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState builder)
 		{
 			// In numeric contexts TRUE is 1.0.
 			return 1.0;
 		}
 
-		internal override void Calculate(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
 		{
 			// The calling convention is kept even though no argument is read: one frame is popped,
 			// then one is pushed for the result.
-			builder.hqg();
-			builder.hql();
-			builder.ᜌ().ᜃ(true);
+			builder.FinishOperation();
+			builder.PushFrame();
+			builder.GetCurrentFrame().SetBool(true);
 		}
 
-		internal override void StoreResult(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			builder.hmq.ᜀ(1.0);
+			builder.RangeState.PushNumber(1.0);
 		}
 
-		internal override void Prepare(FormulaDecoder decoder)
+		internal override void Attach(CalculationEngine engine)
 		{
-			this.ᜁ(decoder, (FunctionFlags)(ushort)576);
+			this.SetFlags(engine, (FunctionFlags)(ushort)576);
 		}
 	}
 }

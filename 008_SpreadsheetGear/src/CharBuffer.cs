@@ -739,6 +739,24 @@ internal partial struct CharBuffer
 		return -1;
 	}
 
+	/// <summary>Where text first stands at or after start (the case counts), or -1.</summary>
+	internal int IndexOf(ref CharBuffer text, int start)
+	{
+		for (int i = Math.Max(start, 0); i + text.length <= length; i++)
+		{
+			int matched = 0;
+			while (matched < text.length && chars[i + 1 + matched] == text.chars[matched + 1])
+			{
+				matched++;
+			}
+			if (matched == text.length)
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
 	internal bool ᜆ(ref CharBuffer other)
 	{
 		if (length != other.length)
