@@ -689,51 +689,22 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>A whole number typed in a formula (0..65535, as the file format stores it).</summary>
-	internal class IntNode : Expression
+	internal partial class IntNode
 	{
-		private readonly int value;
-
-		internal IntNode(int value)
-			: base(Criteria.CriteriaOperator.Integer, FunctionFlags.ConstantValue | FunctionFlags.ValueOnly, 0)
-		{
-			this.value = value;
-		}
-
 		internal int GetValue()
 		{
-			return this.value;
-		}
-
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
-		{
-			operand.SetNumber(this.value);
-		}
-
-		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
-		{
-			return this.value;
-		}
-
-		internal override bool KeyEquals(Expression other)
-		{
-			IntNode integer = other as IntNode;
-			return integer != null && integer.value == this.value;
-		}
-
-		public override int GetHashCode()
-		{
-			return HashUtil.CombineTwo((int)Criteria.CriteriaOperator.Integer, this.value);
+			return (int)this.constantValue;
 		}
 
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
-			text.Append(this.value);
+			text.Append(this.GetValue());
 		}
 
 		internal override void WriteBinary(ref CalculationEngine.EvalState state)
 		{
 			state.PreviousToken.WriteToken(Criteria.CriteriaOperator.Integer);
-			state.PreviousToken.WriteWord((ushort)this.value);
+			state.PreviousToken.WriteWord(this.truncatedValue);
 		}
 
 		/// <summary>The 0 the engine shares (see GetIntNode).</summary>
