@@ -39,6 +39,12 @@ internal static class DoubleBits
 		return BitConverter.Int64BitsToDouble(bits);
 	}
 
+	/// <summary>Whether a step still changes value in its leading digits (Newton's method for IRR).</summary>
+	internal static bool ᜃ(double value, double step)
+	{
+		return Math.Abs(step) > Math.Abs(value) * 1E-12;
+	}
+
 	internal static int Compare(ref double x, ref double y)
 	{
 		return DoubleMath.Compare(ref x, ref y);
