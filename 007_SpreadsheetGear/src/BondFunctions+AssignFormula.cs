@@ -23,7 +23,7 @@ internal partial class BondFunctions
 		private static void ApplyScalar(ref CalculationEngine.EvalState builder, NumericResult sink)
 		{
 			// A reference argument is tested by the value it points to.
-			if (!sink.IsScalar())
+			if (!sink.IsDereferenced())
 			{
 				((Operand)sink).Dereference(ref builder);
 			}

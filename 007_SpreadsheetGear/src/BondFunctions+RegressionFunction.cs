@@ -8,135 +8,141 @@ internal partial class BondFunctions
 	/// Implements codes 49/51 (fit with optional statistics) and 50/52 (prediction at new x). Codes
 	/// 51/52 use a logarithmic y, so coefficients are exponentiated on output.
 	/// </summary>
-	internal sealed class RegressionFunction : FunctionBase2
+	internal sealed class wu : ExpressionBase
 	{
-		internal RegressionFunction(ArgumentContext.FunctionDef function, ArgumentDescriptor[] arguments, int code)
+		internal wu(Criteria.CriteriaOperator function, Expression[] arguments, int code)
 			: base(function, FunctionFlags.ᜏ, arguments, code)
 		{
 		}
 
-		internal override void Evaluate(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			this.CollectArguments(ref builder, result, false);
 		}
 
-		internal override void EvaluateChecked(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result)
+		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			this.CollectArguments(ref builder, result, true);
 		}
 
-		internal override void Calculate(ref FormulaDecoder.ReferenceBuilder builder)
+		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
 		{
-			if (this.ᜂ(ref builder, true))
+			if (this.TryBeginAggregate(ref builder, true))
 			{
-				short functionId = gml;
+				short functionId = code;
 				// The first group has no new-x argument, so the constant flag and the stats flag
 				// sit one slot earlier.
 				if (functionId == 49 || functionId == 51)
 				{
 					// When the constant argument is absent, the fit uses a constant by default.
-					this.ComputeRegression(ref builder, builder.ᜌ(), (this.ᜍ() >= 2) ? builder.ᜧ()[builder.ᜪ() + 1] : null, null, (this.ᜍ() < 3) || builder.ᜧ()[builder.ᜪ() + 2].ᜄ(ref builder, true), this.ᜍ() >= 4 && builder.ᜧ()[builder.ᜪ() + 3].ᜋ(ref builder), builder.hpp());
+					this.ComputeRegression(ref builder, builder.GetCurrentFrame(), (this.ArgumentCount() >= 2) ? builder.GetFrames()[builder.GetFrameIndex() + 1] : null, null, (this.ArgumentCount() < 3) || builder.GetFrames()[builder.GetFrameIndex() + 2].GetBooleanResult(ref builder, true) != 0, this.ArgumentCount() >= 4 && builder.GetFrames()[builder.GetFrameIndex() + 3].GetLogical(ref builder), builder.HasRecalc());
 				}
 				else
 				{
-					this.ComputeRegression(ref builder, builder.ᜌ(), (this.ᜍ() >= 2) ? builder.ᜧ()[builder.ᜪ() + 1] : null, (this.ᜍ() >= 3) ? builder.ᜧ()[builder.ᜪ() + 2] : null, (this.ᜍ() < 4) || builder.ᜧ()[builder.ᜪ() + 3].ᜄ(ref builder, true), this.ᜍ() >= 5 && builder.ᜧ()[builder.ᜪ() + 4].ᜋ(ref builder), builder.hpp());
+					this.ComputeRegression(ref builder, builder.GetCurrentFrame(), (this.ArgumentCount() >= 2) ? builder.GetFrames()[builder.GetFrameIndex() + 1] : null, (this.ArgumentCount() >= 3) ? builder.GetFrames()[builder.GetFrameIndex() + 2] : null, (this.ArgumentCount() < 4) || builder.GetFrames()[builder.GetFrameIndex() + 3].GetBooleanResult(ref builder, true) != 0, this.ArgumentCount() >= 5 && builder.GetFrames()[builder.GetFrameIndex() + 4].GetLogical(ref builder), builder.HasRecalc());
 				}
 			}
 		}
 
-		internal override void Prepare(FormulaDecoder decoder)
+		internal override void Attach(CalculationEngine engine)
 		{
-			this.ᜀ(decoder, (FunctionFlags)(ushort)16384, gmk);
+			this.RegisterChildren(engine, (FunctionFlags)(ushort)16384, epd);
 		}
 
-		private void CollectArguments(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange result, bool arrayMode)
+		private void CollectArguments(ref CalculationEngine.EvalState builder, Operand result, bool arrayMode)
 		{
-			ArgumentRange knownY = result;
-			ArgumentRange knownX = null;
-			ArgumentRange newX = null;
+			Operand knownY = result;
+			Operand knownX = null;
+			Operand newX = null;
 			bool useConstant = true;
 			bool withStats = false;
-			int first = builder.ᜪ();
-			for (int i = 0; i < this.ᜍ(); i++)
+			int first = builder.GetFrameIndex();
+			for (int i = 0; i < this.ArgumentCount(); i++)
 			{
 				if (i != 0)
 				{
 					// Every argument after the first pushes a builder frame. The count is popped
-					// again with ᜆ after the regression.
-					builder.hql();
+					// again with PopFrames after the regression.
+					builder.PushFrame();
 				}
 				if (arrayMode)
 				{
-					gmk[i].ᢴ(ref builder, builder.ᜧ()[first + i]);
+					epd[i].PrepareOperand(ref builder, builder.GetFrames()[first + i]);
 				}
 				else
 				{
-					gmk[i].ᢱ(ref builder, builder.ᜧ()[first + i]);
+					epd[i].Evaluate(ref builder, builder.GetFrames()[first + i]);
 				}
 			}
-			if (this.ᜍ() >= 2)
+			if (this.ArgumentCount() >= 2)
 			{
-				knownX = builder.ᜧ()[first + 1];
-				if (this.ᜍ() >= 3)
+				knownX = builder.GetFrames()[first + 1];
+				if (this.ArgumentCount() >= 3)
 				{
 					if (this.IsSecondGroup())
 					{
-						newX = builder.ᜧ()[first + 2];
-						if (this.ᜍ() >= 4)
+						newX = builder.GetFrames()[first + 2];
+						if (this.ArgumentCount() >= 4)
 						{
-							useConstant = builder.ᜧ()[first + 3].ᜄ(ref builder, true);
+							useConstant = builder.GetFrames()[first + 3].GetBooleanResult(ref builder, true) != 0;
 						}
 					}
 					else
 					{
-						useConstant = builder.ᜧ()[first + 2].ᜄ(ref builder, true);
-						if (this.ᜍ() >= 4)
+						useConstant = builder.GetFrames()[first + 2].GetBooleanResult(ref builder, true) != 0;
+						if (this.ArgumentCount() >= 4)
 						{
-							withStats = builder.ᜧ()[first + 3].ᜋ(ref builder);
+							withStats = builder.GetFrames()[first + 3].GetLogical(ref builder);
 						}
 					}
 				}
 			}
 			this.ComputeRegression(ref builder, knownY, knownX, newX, useConstant, withStats, arrayMode);
-			builder.ᜆ(this.ᜍ() - 1);
+			builder.PopFrames(this.ArgumentCount() - 1);
 		}
 
-		private void ComputeRegression(ref FormulaDecoder.ReferenceBuilder builder, ArgumentRange knownY, ArgumentRange knownX, ArgumentRange newX, bool useConstant, bool withStats, bool arrayMode)
+		private void ComputeRegression(ref CalculationEngine.EvalState builder, Operand knownY, Operand knownX, Operand newX, bool useConstant, bool withStats, bool arrayMode)
 		{
-			if (builder.hpu())
+			if (builder.HasError())
 			{
 				return;
 			}
-			builder.hof.ᜁ();
+			builder.ResultBuffer.ᜁ();
 			try
 			{
 				bool logarithmic = this.IsUpperPair();
 				bool predict = this.IsSecondGroup();
 				int rows = 1;
 				int columns = 1;
-				knownY.ᜀ(ref rows, ref columns);
+				bool reshapeY = false;
+				bool reshapeX = false;
+				knownY.GetSize(ref rows, ref columns);
 				// A 2-D known-y range is reshaped. known-x is reshaped the same way only when its
 				// shape matches exactly.
 				if (rows > 1 && columns > 1)
 				{
-					knownY.gpk();
+					reshapeY = true;
 					if (knownX != null)
 					{
 						int xRows = 1;
 						int xColumns = 1;
-						knownX.ᜀ(ref xRows, ref xColumns);
+						knownX.GetSize(ref xRows, ref xColumns);
 						if (xRows == rows && xColumns == columns)
 						{
-							knownX.gpk();
+							reshapeX = true;
 						}
 					}
 				}
-				knownY.ᜍ(ref builder);
-				if (builder.hpu())
+				knownY.ConvertToNumberArray(ref builder);
+				if (builder.HasError())
 				{
 					return;
 				}
-				RangeShape yShape = knownY.ᜑ();
+				RangeShape yShape = knownY.GetNumberArray();
+				if (reshapeY)
+				{
+					yShape.gpk();
+				}
 				bool transposed = false;
 				// If y has more than one column, it is flipped to a column vector. The flag
 				// records this so results come back in the original orientation.
@@ -145,11 +151,11 @@ internal partial class BondFunctions
 					yShape.icj();
 					transposed = true;
 				}
-				if (knownX != null && knownX.ᜨ())
+				if (knownX != null && knownX.IsMissing())
 				{
 					knownX = null;
 				}
-				if (newX != null && newX.ᜨ())
+				if (newX != null && newX.IsMissing())
 				{
 					newX = null;
 				}
@@ -159,15 +165,19 @@ internal partial class BondFunctions
 				RangeShape xShape;
 				if (knownX != null)
 				{
-					knownX.ᜍ(ref builder);
-					if (builder.hpu())
+					knownX.ConvertToNumberArray(ref builder);
+					if (builder.HasError())
 					{
 						return;
 					}
-					xShape = knownX.ᜑ();
+					xShape = knownX.GetNumberArray();
+					if (reshapeX)
+					{
+						xShape.gpk();
+					}
 					// A one-row y combined with a single-column, multi-row x also counts as
 					// transposed.
-					if (yShape.ᜂ() == 1 && xShape.ᜀ() == 1 && xShape.ᜈ() > 1)
+					if (yShape.ᜈ() == 1 && xShape.ᜀ() == 1 && xShape.ᜈ() > 1)
 					{
 						transposed = true;
 					}
@@ -193,7 +203,7 @@ internal partial class BondFunctions
 					{
 						constantColumns = 1;
 					}
-					xShape = builder.hof.ᜀ(rows = yShape.ᜈ(), 1 + constantColumns);
+					xShape = builder.ResultBuffer.ᜀ(rows = yShape.ᜈ(), 1 + constantColumns);
 					xShape.ᜀ(0, 0, rows, 1);
 					if (xShape.ᜀ() == 2)
 					{
@@ -217,8 +227,8 @@ internal partial class BondFunctions
 					design = xShape;
 					if (!singleVariable | withStats)
 					{
-						design = builder.hof.ᜀ(rows, designColumns);
-						design.ᜁ(xShape);
+						design = builder.ResultBuffer.ᜀ(rows, designColumns);
+						design.CopyFrom(xShape);
 					}
 				}
 				else
@@ -229,14 +239,13 @@ internal partial class BondFunctions
 					{
 						designColumns++;
 					}
-					design = builder.hof.ᜀ(rows, designColumns);
+					design = builder.ResultBuffer.ᜀ(rows, designColumns);
 					design.ᜂ(xShape);
 					if (designColumns > columns)
 					{
 						design.ᜀ(0, columns, rows, 1, 1.0);
 					}
-					xShape.ᜄ(rows, designColumns);
-					xShape.ᜁ(design);
+					xShape.CopyFrom(design);
 				}
 				RangeShape newXShape = null;
 				int resultCount = 0;
@@ -247,16 +256,18 @@ internal partial class BondFunctions
 					{
 						int newRows = 1;
 						int newColumns = 1;
-						newX.ᜀ(ref newRows, ref newColumns);
+						newX.GetSize(ref newRows, ref newColumns);
 						if (transposed)
 						{
-							global::ᢹ.ᜀ(ref newRows, ref newColumns);
+							int swap = newRows;
+							newRows = newColumns;
+							newColumns = swap;
 						}
 						// In non-array mode with one variable, only a single new-x cell is used,
 						// giving one result.
 						if (!arrayMode && columns == 1)
 						{
-							newX.ᜀ(ref builder, 0, 0, (ResultSink)newX);
+							newX.GetElement(ref builder, 0, 0, newX);
 							newRows = (newColumns = 1);
 						}
 						resultCount = ((columns == 1) ? newColumns : 1);
@@ -264,17 +275,17 @@ internal partial class BondFunctions
 						// result is #REF!.
 						if (columns != 1 && columns != newColumns)
 						{
-							builder.ᜀ(ValueError.Ref);
+							builder.SetError(ValueError.Ref);
 						}
 						else
 						{
-							newX.ᜍ(ref builder);
+							newX.ConvertToNumberArray(ref builder);
 						}
-						if (builder.hpu())
+						if (builder.HasError())
 						{
 							return;
 						}
-						newXShape = newX.ᜑ();
+						newXShape = newX.GetNumberArray();
 						if (transposed)
 						{
 							if (newXShape.ᜅ())
@@ -283,7 +294,7 @@ internal partial class BondFunctions
 							}
 							else
 							{
-								RangeShape copy = builder.hof.ᜀ(newXShape.ᜀ(), newXShape.ᜈ());
+								RangeShape copy = builder.ResultBuffer.ᜀ(newXShape.ᜀ(), newXShape.ᜈ());
 								copy.ᜂ(newXShape);
 								newXShape = copy;
 							}
@@ -303,7 +314,7 @@ internal partial class BondFunctions
 				// #REF!.
 				if (rows != yShape.ᜈ() || yShape.ᜀ() != 1)
 				{
-					builder.ᜀ(ValueError.Ref);
+					builder.SetError(ValueError.Ref);
 					return;
 				}
 				if (logarithmic)
@@ -312,8 +323,8 @@ internal partial class BondFunctions
 				}
 				if (withStats)
 				{
-					yCopy = builder.hof.ᜀ(rows, 1);
-					yCopy.ᜁ(yShape);
+					yCopy = builder.ResultBuffer.ᜀ(rows, 1);
+					yCopy.CopyFrom(yShape);
 					newXShape = design;
 					resultCount = 1;
 				}
@@ -327,17 +338,17 @@ internal partial class BondFunctions
 				RangeShape.alt coefficients;
 				if (singleVariable)
 				{
-					coefficients = builder.hof.ᜃ(useConstant ? 2 : 1);
+					coefficients = builder.ResultBuffer.ᜃ(useConstant ? 2 : 1);
 					FillResult(xShape, yShape, ref coefficients);
 				}
 				else
 				{
-					coefficients = builder.hof.ᜃ(designColumns);
+					coefficients = builder.ResultBuffer.ᜃ(designColumns);
 					// A failed solve gives #VALUE!. Columns it drops are reported in dropped and
 					// then get a coefficient of 0.
-					if (!RangeShape.alr.ᜀ(design, xShape, yShape, ref coefficients, out dropped, useConstant, builder.hof))
+					if (!RangeShape.alr.ᜀ(design, xShape, yShape, ref coefficients, out dropped, useConstant, builder.ResultBuffer))
 					{
-						builder.ᜀ(ValueError.Value);
+						builder.SetError(ValueError.Value);
 						return;
 					}
 				}
@@ -361,11 +372,11 @@ internal partial class BondFunctions
 					}
 					if (!transposed)
 					{
-						yShape.ᜄ(newXShape.ᜈ(), resultCount);
+						yShape.Resize(newXShape.ᜈ(), resultCount);
 					}
 					else
 					{
-						yShape.ᜄ(resultCount, newXShape.ᜈ());
+						yShape.Resize(resultCount, newXShape.ᜈ());
 					}
 					for (int i = 0; i < resultCount; i++)
 					{
@@ -380,7 +391,7 @@ internal partial class BondFunctions
 						}
 						for (int j = 0; j < newXShape.ᜈ(); j++)
 						{
-							line.ᜀ(j, global::ᢄ.ᜁ(interceptIndex, newXShape.ᜆ(), newXShape.ᜂ(j, i), newXShape.ᜁ(), coefficients.icq, coefficients.icr, 1) + intercept);
+							line.ᜀ(j, RangeShape.DotProduct(interceptIndex, newXShape.ᜆ(), newXShape.ᜂ(j, i), newXShape.ᜁ(), coefficients.icq, coefficients.icr, 1) + intercept);
 						}
 					}
 				}
@@ -390,12 +401,12 @@ internal partial class BondFunctions
 					{
 						yShape.ᜋ();
 					}
-					knownY.ᜁ(ref builder);
+					knownY.SetArray(ref builder, yShape);
 					return;
 				}
 				// Coefficients are stored in reverse variable order with the intercept last. For
 				// example, with 2 variables the order is [b2, b1, a].
-				RangeShape.alt ordered = builder.hof.ᜃ(columns + 1);
+				RangeShape.alt ordered = builder.ResultBuffer.ᜃ(columns + 1);
 				int position = columns;
 				ordered.ᜀ(position, intercept);
 				int next = 0;
@@ -405,20 +416,21 @@ internal partial class BondFunctions
 				}
 				if (!withStats)
 				{
-					yShape.ᜄ(1, columns + 1);
+					yShape.Resize(1, columns + 1);
 					for (int l = 0; l <= columns; l++)
 					{
-						yShape.ᜀ(0, l, this.IsUpperPair() ? Math.Exp(ordered.ᜀ(l)) : ordered.ᜀ(l));
+						yShape.SetNumber(0, l, this.IsUpperPair() ? Math.Exp(ordered.ᜀ(l)) : ordered.ᜀ(l));
 					}
-					knownY.ᜁ(ref builder);
+					knownY.SetArray(ref builder, yShape);
 					return;
 				}
-				RangeShape.alt errors = builder.hof.ᜃ(xColumnCount);
+				RangeShape.alt errors = builder.ResultBuffer.ᜃ(xColumnCount);
 				RangeShape.alt residuals = yShape.ᜂ(0);
-				RangeShape.alr.als stats = new RangeShape.alr.als(rows, xColumnCount, design, yCopy, ref coefficients, ref residuals, ref errors, builder.hof, useConstant);
+				RangeShape.alr.als stats = new RangeShape.alr.als(rows, xColumnCount, design, yCopy, ref coefficients, ref residuals, ref errors, builder.ResultBuffer, useConstant);
 				// The statistics output is 5 rows by columns+1. Cells not filled in a row get
 				// #N/A.
-				ReferenceArray output = knownY.GetReferences(5, columns + 1);
+				knownY.ᜁ(5, columns + 1);
+				ArrayResult output = knownY.ᜐ();
 				for (int m = 0; m < 5; m++)
 				{
 					int column = 2;
@@ -427,7 +439,7 @@ internal partial class BondFunctions
 					case 0:
 						for (column = 0; column <= columns; column++)
 						{
-							output.GetItemAt(0, column).ᜂ(logarithmic ? Math.Exp(ordered.ᜀ(column)) : ordered.ᜀ(column));
+							output.GetItem(0, column).SetNumber(logarithmic ? Math.Exp(ordered.ᜀ(column)) : ordered.ᜀ(column));
 						}
 						break;
 					case 1:
@@ -435,29 +447,29 @@ internal partial class BondFunctions
 						next = 0;
 						for (column = 0; column < columns; column++)
 						{
-							output.GetItemAt(1, --position).ᜂ((dropped != null && dropped[column]) ? 0.0 : errors.ᜀ(next++));
+							output.GetItem(1, --position).SetNumber((dropped != null && dropped[column]) ? 0.0 : errors.ᜀ(next++));
 						}
 						if (useConstant)
 						{
-							output.GetItemAt(1, column++).ᜂ(errors.ᜀ(next));
+							output.GetItem(1, column++).SetNumber(errors.ᜀ(next));
 						}
 						break;
 					case 2:
-						output.GetItemAt(2, 0).ᜂ(stats.ᜀ);
-						output.GetItemAt(2, 1).ᜂ(stats.ᜁ);
+						output.GetItem(2, 0).SetNumber(stats.ᜀ);
+						output.GetItem(2, 1).SetNumber(stats.ᜁ);
 						break;
 					case 3:
-						output.GetItemAt(3, 0).ᜂ(stats.ᜂ);
-						output.GetItemAt(3, 1).ᜂ(stats.ᜃ);
+						output.GetItem(3, 0).SetNumber(stats.ᜂ);
+						output.GetItem(3, 1).SetNumber(stats.ᜃ);
 						break;
 					case 4:
-						output.GetItemAt(4, 0).ᜂ(stats.ᜄ);
-						output.GetItemAt(4, 1).ᜂ(stats.ᜅ);
+						output.GetItem(4, 0).SetNumber(stats.ᜄ);
+						output.GetItem(4, 1).SetNumber(stats.ᜅ);
 						break;
 					}
 					for (; column <= columns; column++)
 					{
-						output.GetItemAt(m, column).ᜃ(ValueError.NA);
+						output.GetItem(m, column).SetError(ValueError.NA);
 					}
 				}
 			}
@@ -465,10 +477,10 @@ internal partial class BondFunctions
 			{
 				// The scratch allocator is always released. An error state is copied into the
 				// result.
-				builder.hof.ᜀ();
-				if (builder.hpu())
+				builder.ResultBuffer.ᜀ();
+				if (builder.HasError())
 				{
-					knownY.ᜃ(builder.hpo());
+					knownY.SetError(builder.GetError());
 				}
 			}
 		}
@@ -489,22 +501,22 @@ internal partial class BondFunctions
 
 		private bool IsSecondGroup()
 		{
-			return gml == 50 || gml == 52;
+			return code == 50 || code == 52;
 		}
 
 		private bool IsFirstGroup()
 		{
-			return gml == 49 || gml == 51;
+			return code == 49 || code == 51;
 		}
 
 		private bool IsLowerPair()
 		{
-			return gml == 50 || gml == 49;
+			return code == 50 || code == 49;
 		}
 
 		private bool IsUpperPair()
 		{
-			return gml == 52 || gml == 51;
+			return code == 52 || code == 51;
 		}
 	}
 }

@@ -335,7 +335,7 @@ internal partial class BondFunctions
 		{
 			// The result is dereferenced first, so a reference argument is tested by the value it
 			// points to.
-			if (!sink.IsScalar())
+			if (!sink.IsDereferenced())
 			{
 				((Operand)sink).Dereference(ref builder);
 			}

@@ -170,7 +170,7 @@ internal partial class BondFunctions
 		}
 
 		/// <summary>A value, no reference or array (which only an Operand holds).</summary>
-		internal bool IsScalar()
+		internal bool IsDereferenced()
 		{
 			return this.esm() <= RangeState.Error;
 		}

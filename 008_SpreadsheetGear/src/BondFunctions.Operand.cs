@@ -53,6 +53,11 @@ internal partial class BondFunctions
 			get { return this.esm() >= RangeState.References; }
 		}
 
+		internal bool IsScalar()
+		{
+			return this.esm() <= RangeState.Error;
+		}
+
 		internal bool IsReference()
 		{
 			RangeState kind = this.esm();

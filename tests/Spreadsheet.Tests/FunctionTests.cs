@@ -42,6 +42,13 @@ namespace Spreadsheet.Tests
         [InlineData("=PERCENTRANK(A1:A5,25)", 0.375, 12)]
         [InlineData("=GCD(12,18)+LCM(4,6)", 18.0, 12)]
         [InlineData("=GESTEP(5,4)+BESSELK(1.5,1)", 1.277387800, 9)]
+        [InlineData("=INDEX(LINEST(A1:A5,,TRUE,TRUE),1,1)+INDEX(LINEST(A1:A5,,TRUE,TRUE),3,1)", 11.0, 9)]
+        [InlineData("=INDEX(LINEST({1,2;3,4},{1,2;3,5}),1)", 0.742857143, 9)]
+        [InlineData("=SUM(TREND(A1:A5,,A1:A2))", 100.0, 9)]
+        [InlineData("=GROWTH({2,4,8},,4)", 16.0, 9)]
+        [InlineData("=IRR({-1000,300,400,500,200})", 0.153221379, 9)]
+        [InlineData("=DATEDIF(DATE(2021,1,31),DATE(2024,3,15),\"MD\")+TYPE(D1)", 17.0, 12)]
+        [InlineData("=VDB(2400,300,10,0,1,,TRUE)", 480.0, 9)]
         public void FunctionGivesTheKnownFigure(string formula, double expected, int precision)
         {
             Assert.Equal(expected, (double)Calculate(formula).Value, precision);
@@ -55,6 +62,14 @@ namespace Spreadsheet.Tests
         public void TextFunctionGivesTheKnownText(string formula, string expected)
         {
             Assert.Equal(expected, Calculate(formula).Value);
+        }
+
+        [Fact]
+        public void TimeValueReadsTheTextOfACell()
+        {
+            IRange result = Calculate("=TIMEVALUE(G1)");
+            result.Worksheet.Cells["G1"].Formula = "=\"06:00\"";
+            Assert.Equal(0.25, result.Value);
         }
 
         [Fact]
@@ -74,6 +89,9 @@ namespace Spreadsheet.Tests
         [InlineData("=INDEX(E1:E3,5)", ValueError.Ref)]
         [InlineData("=SUM(A1:A5,1/0)+1", ValueError.Div0)]
         [InlineData("=MID(\"abc\",0,1)", ValueError.Value)]
+        [InlineData("=DATEDIF(DATE(2024,1,1),DATE(2023,1,1),\"D\")", ValueError.Num)]
+        [InlineData("=IRR({100,200})", ValueError.Num)]
+        [InlineData("=TREND(A1:A5,A1:A4)", ValueError.Ref)]
         public void BadArgumentsGiveTheErrorValue(string formula, ValueError expected)
         {
             Assert.Equal(expected, Calculate(formula).Value);
