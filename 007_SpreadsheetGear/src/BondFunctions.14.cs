@@ -111,7 +111,7 @@ internal partial class BondFunctions
             ((NumericResult)context.GetCurrentFrame()).SetText(ref Text);
         }
 
-        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
+        internal override void ApplyRangeResult(ref CalculationEngine.EvalState context)
         {
             context.RangeState.Push(context.TextToNumber(ref Text));
         }
@@ -274,7 +274,7 @@ internal partial class BondFunctions
         {
             return context.ᜇ(this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
+        internal override void ApplyRangeResult(ref CalculationEngine.EvalState context)
         {
             context.RangeState.Push(this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
         }
@@ -341,7 +341,7 @@ internal partial class BondFunctions
             ComputeDifference(ref context, this.left.EvaluateAsDoubleValue(ref context), this.right.EvaluateAsDoubleValue(ref context));
             return context.Accumulator;
         }
-        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
+        internal override void ApplyRangeResult(ref CalculationEngine.EvalState context)
         {
             ComputeDifference(ref context, this.left.EvaluateAsDoubleValue(ref context), this.right.EvaluateAsDoubleValue(ref context));
             context.RangeState.Push(context.Accumulator);
@@ -432,7 +432,7 @@ internal partial class BondFunctions
         {
             return context.ᜇ(this.Constant - this.right.EvaluateAsDoubleValue(ref context));
         }
-        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
+        internal override void ApplyRangeResult(ref CalculationEngine.EvalState context)
         {
             context.RangeState.Push(this.Constant - this.right.EvaluateAsDoubleValue(ref context));
         }
@@ -488,7 +488,7 @@ internal partial class BondFunctions
         {
             return context.ᜇ(this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
         }
-        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
+        internal override void ApplyRangeResult(ref CalculationEngine.EvalState context)
         {
             context.RangeState.Push(this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
         }
@@ -632,7 +632,7 @@ internal partial class BondFunctions
             return 0.0;
         }
 
-        internal override void EvaluateAndStore(ref CalculationEngine.EvalState context)
+        internal override void ApplyRangeResult(ref CalculationEngine.EvalState context)
         {
             double value = this.operand.EvaluateAsDoubleValue(ref context);
             // Nothing is pushed when the operand is zero; code reading hmq has to treat a missing

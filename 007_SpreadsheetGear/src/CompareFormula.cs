@@ -52,7 +52,7 @@ internal partial class BondFunctions
 		{
 			CalculationEngine.EvalState.RangeAccumulator savedFrame = builder.RangeState;
 			Expression owner = this.BeginSum(ref builder);
-			Operand.ApplyRangeResult(ref builder);
+			this.AddOperand(ref builder);
 			double result = builder.RangeState.GetSum(ref builder);
 			builder.RangeState = savedFrame;
 			builder.FormulaResult.Owner = owner;
@@ -99,7 +99,25 @@ internal partial class BondFunctions
 
 		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)
 		{
-			Operand.ApplyRangeResult(ref builder);
+			this.AddOperand(ref builder);
+		}
+
+		/// <summary>
+		/// The argument's values into the total. An operator or a function (emx) is prepared, as an
+		/// argument is read, so that it spreads over an array operand (SUM(-{1,2,3})); a reference
+		/// or a constant adds its values itself.
+		/// </summary>
+		private void AddOperand(ref CalculationEngine.EvalState builder)
+		{
+			if (!Operand.emx())
+			{
+				Operand.ApplyRangeResult(ref builder);
+				return;
+			}
+			builder.PushFrame();
+			Operand.PrepareOperand(ref builder, builder.GetCurrentFrame());
+			builder.GetCurrentFrame().StoreResult(ref builder);
+			builder.PopFrame();
 		}
 
 		/// <summary>The node stays a sum whatever token class it is asked for.</summary>
@@ -128,12 +146,12 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			this.Compute(ref builder, result, false);
+			this.Compute(ref builder, result);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			this.Compute(ref builder, result, true);
+			this.Compute(ref builder, result);
 		}
 
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState builder)
@@ -152,16 +170,14 @@ internal partial class BondFunctions
 			Finish(ref builder, first, products);
 		}
 
-		private void Compute(ref CalculationEngine.EvalState builder, Operand result, bool keepReferences)
+		/// <summary>
+		/// The arguments are arrays: they are evaluated as in an array formula, so that an operator
+		/// over ranges spreads over their cells.
+		/// </summary>
+		private void Compute(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			if (keepReferences)
-			{
-				Arguments[0].PrepareOperand(ref builder, result);
-			}
-			else
-			{
-				Arguments[0].Evaluate(ref builder, result);
-			}
+			bool arrayMode = builder.EnterArrayMode();
+			Arguments[0].PrepareOperand(ref builder, result);
 			RangeShape products = StartProducts(ref builder, result);
 			// The extra frame holds each later argument in turn and is popped before the result
 			// is written, so the caller's frame depth is unchanged. The loop stops at the first
@@ -170,17 +186,11 @@ internal partial class BondFunctions
 			Operand operand = builder.GetCurrentFrame();
 			for (int i = 1; i < ArgumentCount() && builder.HasNoError(); i++)
 			{
-				if (keepReferences)
-				{
-					Arguments[i].PrepareOperand(ref builder, operand);
-				}
-				else
-				{
-					Arguments[i].Evaluate(ref builder, operand);
-				}
+				Arguments[i].PrepareOperand(ref builder, operand);
 				MultiplyInto(ref builder, products, operand);
 			}
 			builder.PopFrame();
+			builder.RestoreArrayMode(arrayMode);
 			Finish(ref builder, result, products);
 		}
 
@@ -218,7 +228,7 @@ internal partial class BondFunctions
 				builder.SetError(ValueError.Value);
 				return;
 			}
-			bool single = rows == 1 && columns == 1 && !source.IsReference() && !source.IsArray;
+			bool single = rows == 1 && columns == 1 && !source.IsReference() && !source.HoldsArray();
 			builder.PushFrame();
 			Operand item = builder.GetCurrentFrame();
 			for (int column = 0; column < columns && builder.HasNoError(); column++)

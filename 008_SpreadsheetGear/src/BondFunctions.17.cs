@@ -289,6 +289,12 @@ internal partial class BondFunctions
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
+			// An array formula takes the area whole and spreads over its cells.
+			if (state.HasRecalc())
+			{
+				base.PrepareOperand(ref state, operand);
+				return;
+			}
 			GetCellOnCurrentSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}
 	}
@@ -435,6 +441,12 @@ internal partial class BondFunctions
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
+			// An array formula takes the area whole and spreads over its cells.
+			if (state.HasRecalc())
+			{
+				base.PrepareOperand(ref state, operand);
+				return;
+			}
 			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}
 	}
@@ -701,6 +713,12 @@ internal partial class BondFunctions
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
+			// An array formula takes the area whole and spreads over its cells.
+			if (state.HasRecalc())
+			{
+				base.PrepareOperand(ref state, operand);
+				return;
+			}
 			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
 		}
 	}

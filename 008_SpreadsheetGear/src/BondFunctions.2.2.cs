@@ -231,22 +231,13 @@ internal partial class BondFunctions
 			}
 			((NumericResult)operand).SetError(ref state, ValueError.NA);
 		}
+		/// <summary>
+		/// Every kind passes the whole array, so an operator or a function spreads over it
+		/// (SUM(-{1,2,3})); an array formula takes the element at its cell afterwards.
+		/// </summary>
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			// The reference and array kinds pass the whole array. The value kind takes the found
-			// result as above.
-			if (GetNodeKind() != Criteria.CriteriaOperator.ArrayV)
-			{
-				operand.AssignArray(array);
-				return;
-			}
-			NumericResult result = state.FindArrayResult(array);
-			if (result != null)
-			{
-				result.CopyTo(ref state, (NumericResult)operand);
-				return;
-			}
-			((NumericResult)operand).SetError(ref state, ValueError.NA);
+			operand.AssignArray(array);
 		}
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{

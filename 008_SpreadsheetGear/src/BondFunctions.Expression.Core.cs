@@ -221,29 +221,22 @@ internal partial class BondFunctions
 		{
 			if (this.IsArrayArgument(index))
 			{
-				return false;
+				return operand.IsArray = false;
 			}
 			return this.IsArrayOperand(ref state, argument, operand);
 		}
 
 		/// <summary>
 		/// Whether an argument's operand makes the function spread over it: an array, or, in an
-		/// array formula, a reference to more than one cell.
+		/// array formula, a reference to more than one cell. The answer is kept in the operand's
+		/// IsArray, which the element-wise evaluation reads.
 		/// </summary>
 		internal bool IsArrayOperand(ref CalculationEngine.EvalState state, Expression argument, Operand operand)
 		{
-			if (operand.IsArray)
-			{
-				return true;
-			}
-			if (state.HasRecalc() && operand.IsReference())
-			{
-				int rows = 1;
-				int columns = 1;
-				operand.GetSize(ref rows, ref columns);
-				return rows > 1 || columns > 1;
-			}
-			return false;
+			int rows = 1;
+			int columns = 1;
+			operand.GetSize(ref rows, ref columns);
+			return operand.IsArray = operand.HoldsArray() || state.HasRecalc() && operand.IsReference() && (rows > 1 || columns > 1);
 		}
 
 		internal bool ᜂ(ref CalculationEngine.EvalState state, Expression argument, Operand operand)

@@ -305,7 +305,7 @@ internal partial class BondFunctions
 				state.ClearError();
 				return this.CountsAll() ? 1 : 0;
 			}
-			if (!value.IsReference() && !value.IsArray)
+			if (!value.IsReference() && !value.HoldsArray())
 			{
 				if (value.IsEmpty())
 				{

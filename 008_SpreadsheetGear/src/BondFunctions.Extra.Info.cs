@@ -206,7 +206,7 @@ internal partial class BondFunctions
 			double type = 16.0;
 			if (!state.HasError())
 			{
-				if (value.IsArray)
+				if (value.HoldsArray())
 				{
 					type = 64.0;
 				}

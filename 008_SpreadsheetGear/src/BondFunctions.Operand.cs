@@ -59,9 +59,16 @@ internal partial class BondFunctions
 		internal int StartRow { get { return this.erw; } }
 		internal short StartColumn { get { return this.ers; } }
 
-		internal bool IsArray
+		/// <summary>
+		/// Set where an operand is checked for element-wise evaluation (Expression.IsArrayOperand):
+		/// the operand is spread over, element by element (ApplyArrayPair, ApplyArrayArguments).
+		/// </summary>
+		internal bool IsArray;
+
+		/// <summary>An array of values or of numbers.</summary>
+		internal bool HoldsArray()
 		{
-			get { return this.esm() >= RangeState.References; }
+			return this.esm() >= RangeState.References;
 		}
 
 		internal bool IsScalar()

@@ -119,7 +119,7 @@ internal partial class BondFunctions
 	internal abstract class ArithmeticNode : OperatorNode
 	{
 		protected ArithmeticNode(Criteria.CriteriaOperator token, Expression left, Expression right)
-			: base(token, left, right)
+			: base(token, FunctionFlags.Deferred, left, right)
 		{
 		}
 

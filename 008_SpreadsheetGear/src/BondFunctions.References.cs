@@ -1136,6 +1136,12 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
+			// An array formula takes the operand whole and spreads over it.
+			if (state.HasRecalc())
+			{
+				this.inner.PrepareOperand(ref state, operand);
+				return;
+			}
 			int current = state.Engine.Generation();
 			if (current != this.generation || this.row != state.GetBaseIndex() || this.column != state.GetCurrentRow() || !object.ReferenceEquals(this.sheet, state.GetSheet()))
 			{

@@ -290,8 +290,8 @@ internal sealed partial class CalculationEngine : CalcBase
 			if (area != null)
 			{
 				Range2 range = area.GetArea();
-				row = this.GetFirstIndex() - range.FirstRow();
-				column = this.GetLastIndex() - range.FirstColumn();
+				row = this.GetBaseIndex() - range.FirstRow();
+				column = this.GetCurrentRow() - range.FirstColumn();
 			}
 			if (rows == 1)
 			{

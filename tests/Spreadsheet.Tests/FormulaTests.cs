@@ -119,6 +119,29 @@ namespace Spreadsheet.Tests
             Assert.Equal(95.0, cells["C4"].Value);
         }
 
+        // Issue 26: an operator spreads over every element of an array operand: in SUMPRODUCT, in
+        // a sum, in INDEX and in an array formula entered away from its area; an operator handed to
+        // a function of several arguments gives its own value.
+        [Fact]
+        public void OperatorOverAnArraySpreadsOverEveryElement()
+        {
+            IRange cells = NewCells();
+            cells["A1:B3"].Value = new object[,] { { 2.0, 10.0 }, { 3.0, 20.0 }, { 4.0, 40.0 } };
+            cells["D1"].Formula = "=SUMPRODUCT(B1:B3-A1:A3)";
+            cells["D2"].Formula = "=SUM(-{1,2,3})";
+            cells["D3"].Formula = "=INDEX({1,2;3,4}*10,1,2)";
+            cells["D4"].Formula = "=MAX(-A1,B1-A3)";
+            cells["E4:E6"].FormulaArray = "=100-A1:A3";
+            cells["F5:G6"].FormulaArray = "=A1:B2*10";
+            Assert.Equal(61.0, cells["D1"].Value);
+            Assert.Equal(-6.0, cells["D2"].Value);
+            Assert.Equal(20.0, cells["D3"].Value);
+            Assert.Equal(6.0, cells["D4"].Value);
+            Assert.Equal(98.0, cells["E4"].Value);
+            Assert.Equal(96.0, cells["E6"].Value);
+            Assert.Equal(200.0, cells["G6"].Value);
+        }
+
         // Issue 26: a reference through several sheets reads the cells of each of them.
         [Fact]
         public void ReferenceThroughSheetsReadsEverySheet()
