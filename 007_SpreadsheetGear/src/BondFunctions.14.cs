@@ -290,7 +290,7 @@ internal partial class BondFunctions
             }
             return binder.ᜁ(new ᢿ(left, right));
         }
-        protected override string Symbol()
+        protected override string Symbol(ref CalculationEngine.EvalState context)
         {
             return "-";
         }
@@ -356,7 +356,7 @@ internal partial class BondFunctions
             }
             return binder.ᜁ(new SubtractExpr(left, right));
         }
-        protected override string Symbol()
+        protected override string Symbol(ref CalculationEngine.EvalState context)
         {
             return "-";
         }
@@ -662,6 +662,71 @@ internal partial class BondFunctions
         protected override string Symbol(ref CalculationEngine.EvalState context)
         {
             return "-";
+        }
+    }
+
+    internal sealed class ReferenceNode2 : ReferenceOperatorNode
+    {
+        internal ReferenceNode2(Criteria.CriteriaOperator kind, Expression left, Expression right)
+            : base(kind, Criteria.CriteriaOperator.ᜐ, FunctionFlags.ᜄ | FunctionFlags.ᜌ | FunctionFlags.ᜏ, left, right)
+        {
+        }
+        /// <summary>
+        /// Evaluates the left side into target and the right side into a fresh range, then merges
+        /// the right side's areas into target, giving the union of both references.
+        /// </summary>
+        internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
+        {
+            this.left.Evaluate(ref context, target);
+            // PushFrame and PopFrame bracket the temporary range used for the right side; they
+            // must stay paired or the range stack loses balance.
+            context.PushFrame();
+            Operand second = context.GetCurrentFrame();
+            this.right.Evaluate(ref context, second);
+            target.AppendAreas(ref context, second);
+            context.PopFrame();
+        }
+        internal override void PrepareOperand(ref CalculationEngine.EvalState context, Operand target)
+        {
+            this.left.PrepareOperand(ref context, target);
+            context.PushFrame();
+            Operand second = context.GetCurrentFrame();
+            this.right.PrepareOperand(ref context, second);
+            target.AppendAreas(ref context, second);
+            context.PopFrame();
+        }
+        internal override void ApplyOperatorResult(ref CalculationEngine.EvalState context)
+        {
+            context.FinishOperation();
+            context.PopFrame();
+            // Merges the entry above the current one into the current range, joining the two
+            // operand results left on the stack.
+            context.GetCurrentFrame().AppendAreas(ref context, context.GetFrames()[context.GetFrameIndex() + 1]);
+        }
+        internal override Expression Visit(NodeVisitor binder)
+        {
+            Expression left = this.left;
+            Expression right = this.right;
+            if (!binder.RewriteNodes(ref left, ref right))
+            {
+                return this;
+            }
+            return binder.ᜁ(new ReferenceNode2(this.MemKind(), left, right));
+        }
+        internal override Expression.ExpressionResult EvaluateArguments(ref CalculationEngine.EvalState context, int count, OperandRank evalContext)
+        {
+            base.EvaluateArguments(ref context, count, evalContext);
+            // Always reports Complete, whatever the operand dependency count returned.
+            context.ResetCurrentCell();
+            return Expression.ExpressionResult.Complete;
+        }
+        internal override void Attach(CalculationEngine decoder)
+        {
+            this.SetFlagsFromTwoChildren(decoder, FunctionFlags.ᜄ | FunctionFlags.ᜌ | FunctionFlags.ᜏ, this.left, this.right);
+        }
+        protected override string Symbol(ref CalculationEngine.EvalState context)
+        {
+            return context.GetFormulaContext().ᜌ();
         }
     }
 

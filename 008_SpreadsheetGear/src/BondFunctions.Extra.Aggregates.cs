@@ -318,10 +318,23 @@ internal partial class BondFunctions
 				double number;
 				return (value.IsText() && NumericResult.TryParseNumber(state.GetBookContext(), ref value.Text, state.IsDate1904(), out number)) ? 1 : 0;
 			}
+			int count = 0;
+			if (value.GetAreaCount() > 1)
+			{
+				// A union counts area by area.
+				for (int i = 0; i < value.GetAreaCount(); i++)
+				{
+					Range2 area;
+					value.GetArea(out area, i);
+					Operand part = new Operand();
+					part.SetReference(value, area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
+					count += this.Count(ref state, part);
+				}
+				return count;
+			}
 			int rows = 1;
 			int columns = 1;
 			value.GetSize(ref rows, ref columns);
-			int count = 0;
 			state.PushFrame();
 			Operand item = state.GetCurrentFrame();
 			for (int column = 0; column < columns; column++)

@@ -1265,6 +1265,17 @@ internal partial class BondFunctions
 					}
 					return;
 				}
+				case RangeState.Number:
+					// One cell read from a reference.
+					owner.PushNumber(ref state, this.els);
+					return;
+				case RangeState.Logical:
+				case RangeState.Text:
+					if (withText)
+					{
+						owner.PushNumber(ref state, this.IsBoolean() && this.GetBoolean() ? 1.0 : 0.0);
+					}
+					return;
 				case RangeState.Error:
 					state.SetError(this.GetError());
 					return;

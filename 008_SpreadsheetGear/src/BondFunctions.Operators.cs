@@ -64,7 +64,7 @@ internal partial class BondFunctions
 		}
 
 		/// <summary>The operator's sign as the formula text writes it.</summary>
-		protected abstract string Symbol();
+		protected abstract string Symbol(ref CalculationEngine.EvalState state);
 
 		/// <summary>The same operator over other operands (a node that rewrites itself in Visit keeps this).</summary>
 		protected virtual Expression Rebuild(Expression left, Expression right)
@@ -75,7 +75,7 @@ internal partial class BondFunctions
 		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
 		{
 			this.left.Compare(ref state, this, ref text);
-			text.Append(this.Symbol());
+			text.Append(this.Symbol(ref state));
 			this.right.Compare(ref state, this, ref text);
 		}
 
@@ -216,7 +216,7 @@ internal partial class BondFunctions
 			return left + right;
 		}
 
-		protected override string Symbol()
+		protected override string Symbol(ref CalculationEngine.EvalState state)
 		{
 			return "+";
 		}
@@ -239,7 +239,7 @@ internal partial class BondFunctions
 			return left * right;
 		}
 
-		protected override string Symbol()
+		protected override string Symbol(ref CalculationEngine.EvalState state)
 		{
 			return "*";
 		}
@@ -268,7 +268,7 @@ internal partial class BondFunctions
 			return left / right;
 		}
 
-		protected override string Symbol()
+		protected override string Symbol(ref CalculationEngine.EvalState state)
 		{
 			return "/";
 		}
@@ -305,7 +305,7 @@ internal partial class BondFunctions
 			return Math.Pow(left, right);
 		}
 
-		protected override string Symbol()
+		protected override string Symbol(ref CalculationEngine.EvalState state)
 		{
 			return "^";
 		}
@@ -343,7 +343,7 @@ internal partial class BondFunctions
 			operand.SetText(ref text);
 		}
 
-		protected override string Symbol()
+		protected override string Symbol(ref CalculationEngine.EvalState state)
 		{
 			return "&";
 		}
@@ -471,7 +471,7 @@ internal partial class BondFunctions
 			}
 		}
 
-		protected override string Symbol()
+		protected override string Symbol(ref CalculationEngine.EvalState state)
 		{
 			return kind.Symbol();
 		}

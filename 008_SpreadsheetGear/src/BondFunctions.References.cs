@@ -870,16 +870,25 @@ internal partial class BondFunctions
 	/// <summary>
 	/// An operator between two references of one sheet: its result is a reference again. The
 	/// node's kind is the operator; the mem-area class the file writes before the operands is kept
-	/// with it. An operand that is no reference, or references of two sheets, give #VALUE!.
+	/// with it. An operand that is no reference, or references of two sheets, give #VALUE!. The
+	/// union (ReferenceNode2) is the first commit's class, in 007 BondFunctions.14.cs.
 	/// </summary>
 	internal abstract class ReferenceOperatorNode : OperatorNode
 	{
 		private readonly Criteria.CriteriaOperator memKind;
 
 		protected ReferenceOperatorNode(Criteria.CriteriaOperator memKind, Criteria.CriteriaOperator token, Expression left, Expression right)
-			: base(token, left, right)
+			: this(memKind, token, FunctionFlags.None, left, right)
+		{
+		}
+
+		protected ReferenceOperatorNode(Criteria.CriteriaOperator memKind, Criteria.CriteriaOperator token, FunctionFlags flags, Expression left, Expression right)
+			: base(token, flags, left, right)
 		{
 			this.memKind = memKind;
+			// The references below are known from the start: the parser takes a union or an
+			// intersection as an operand of another only when it holds references.
+			this.SetFlagsWithMask(null, flags, left.GetFlags() | right.GetFlags());
 		}
 
 		internal Criteria.CriteriaOperator MemKind()
@@ -887,68 +896,9 @@ internal partial class BondFunctions
 			return this.memKind;
 		}
 
-		/// <summary>The areas of the result (count of them in result); 0 for none (#NULL!).</summary>
-		protected abstract int Combine(Range2[] first, Range2[] second, out Range2[] result);
-
 		internal override void Attach(CalculationEngine engine)
 		{
 			this.SetFlagsFromTwoChildren(engine, FunctionFlags.Reference, this.left, this.right);
-		}
-
-		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
-		{
-			state.PushFrame();
-			Operand first = state.GetCurrentFrame();
-			this.left.PrepareOperand(ref state, first);
-			state.PushFrame();
-			Operand second = state.GetCurrentFrame();
-			this.right.PrepareOperand(ref state, second);
-			this.Apply(ref state, first, second, operand);
-			state.PopFrame();
-			state.PopFrame();
-		}
-
-		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
-		{
-			this.Evaluate(ref state, operand);
-		}
-
-		private void Apply(ref CalculationEngine.EvalState state, Operand first, Operand second, Operand operand)
-		{
-			if (first.IsError())
-			{
-				operand.SetError(first.GetError());
-				return;
-			}
-			if (second.IsError())
-			{
-				operand.SetError(second.GetError());
-				return;
-			}
-			if (!first.IsReference() || !second.IsReference() || first.GetSingleSheet() == null || !object.ReferenceEquals(first.GetSingleSheet(), second.GetSingleSheet()))
-			{
-				operand.SetError(ValueError.Value);
-				return;
-			}
-			Range2[] result;
-			int count = this.Combine(ReferenceOperatorNode.AreasOf(first), ReferenceOperatorNode.AreasOf(second), out result);
-			if (count == 0)
-			{
-				operand.SetError(ValueError.Null);
-				return;
-			}
-			operand.AssignAreas(first.GetSingleSheet(), result, count);
-		}
-
-		private static Range2[] AreasOf(Operand operand)
-		{
-			int count = operand.GetAreaCount();
-			Range2[] areas = new Range2[count];
-			for (int i = 0; i < count; i++)
-			{
-				operand.GetArea(out areas[i], i);
-			}
-			return areas;
 		}
 
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
@@ -970,7 +920,7 @@ internal partial class BondFunctions
 		}
 	}
 
-	/// <summary>The cells both references hold (A1:C3 B2:D4); #NULL! when they do not meet.</summary>
+	/// <summary>The cells both references hold (A1:C3 B2:D4); #NULL! when they do not meet (Operand.Intersect).</summary>
 	internal sealed class IntersectionNode : ReferenceOperatorNode
 	{
 		internal IntersectionNode(Criteria.CriteriaOperator memKind, Expression left, Expression right)
@@ -978,28 +928,22 @@ internal partial class BondFunctions
 		{
 		}
 
-		protected override int Combine(Range2[] first, Range2[] second, out Range2[] result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			result = new Range2[first.Length * second.Length];
-			int count = 0;
-			for (int i = 0; i < first.Length; i++)
-			{
-				for (int j = 0; j < second.Length; j++)
-				{
-					int top = Math.Max(first[i].FirstRow(), second[j].FirstRow());
-					int leftColumn = Math.Max(first[i].FirstColumn(), second[j].FirstColumn());
-					int bottom = Math.Min(first[i].LastRow(), second[j].LastRow());
-					int rightColumn = Math.Min(first[i].LastColumn(), second[j].LastColumn());
-					if (top <= bottom && leftColumn <= rightColumn)
-					{
-						result[count++] = new Range2(top, leftColumn, bottom, rightColumn);
-					}
-				}
-			}
-			return count;
+			this.left.PrepareOperand(ref state, operand);
+			state.PushFrame();
+			Operand second = state.GetCurrentFrame();
+			this.right.PrepareOperand(ref state, second);
+			operand.Intersect(ref state, operand, second);
+			state.PopFrame();
 		}
 
-		protected override string Symbol()
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			this.Evaluate(ref state, operand);
+		}
+
+		protected override string Symbol(ref CalculationEngine.EvalState state)
 		{
 			return " ";
 		}
@@ -1010,42 +954,7 @@ internal partial class BondFunctions
 		}
 	}
 
-	/// <summary>Both references as one (A1:B2,D4): the areas of the left one, then those of the right one.</summary>
-	internal sealed class ReferenceNode2 : ReferenceOperatorNode
-	{
-		internal ReferenceNode2(Criteria.CriteriaOperator memKind, Expression left, Expression right)
-			: base(memKind, Criteria.CriteriaOperator.Union, left, right)
-		{
-		}
-
-		protected override int Combine(Range2[] first, Range2[] second, out Range2[] result)
-		{
-			result = new Range2[first.Length + second.Length];
-			Array.Copy(first, result, first.Length);
-			Array.Copy(second, 0, result, first.Length, second.Length);
-			return result.Length;
-		}
-
-		protected override string Symbol()
-		{
-			return ",";
-		}
-
-		/// <summary>The separator is the book's list separator.</summary>
-		internal override void Compare(ref CalculationEngine.EvalState state, Expression parent, ref CharBuffer text)
-		{
-			this.left.Compare(ref state, this, ref text);
-			text.Append(state.GetFormulaContext().ListSeparator());
-			this.right.Compare(ref state, this, ref text);
-		}
-
-		protected override Expression Rebuild(Expression left, Expression right)
-		{
-			return new ReferenceNode2(this.MemKind(), left, right);
-		}
-	}
-
-	/// <summary>The smallest area that holds both references (A1:B2:D4 is A1:D4).</summary>
+	/// <summary>The smallest area that holds both references (A1:B2:D4 is A1:D4; Operand.ApplyCombine).</summary>
 	internal sealed class RangeNode : ReferenceOperatorNode
 	{
 		internal RangeNode(Criteria.CriteriaOperator memKind, Expression left, Expression right)
@@ -1053,22 +962,22 @@ internal partial class BondFunctions
 		{
 		}
 
-		protected override int Combine(Range2[] first, Range2[] second, out Range2[] result)
+		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			Range2 box = first[0];
-			for (int i = 1; i < first.Length; i++)
-			{
-				box.ExpandToInclude(first[i]);
-			}
-			for (int i = 0; i < second.Length; i++)
-			{
-				box.ExpandToInclude(second[i]);
-			}
-			result = new Range2[] { box };
-			return 1;
+			this.left.PrepareOperand(ref state, operand);
+			state.PushFrame();
+			Operand second = state.GetCurrentFrame();
+			this.right.PrepareOperand(ref state, second);
+			operand.ApplyCombine(ref state, operand, second);
+			state.PopFrame();
 		}
 
-		protected override string Symbol()
+		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			this.Evaluate(ref state, operand);
+		}
+
+		protected override string Symbol(ref CalculationEngine.EvalState state)
 		{
 			return ":";
 		}
@@ -1081,17 +990,6 @@ internal partial class BondFunctions
 
 	internal partial class Operand
 	{
-		/// <summary>Takes count areas of target as the reference; one area is a plain area.</summary>
-		internal void AssignAreas(WorksheetBase target, Range2[] list, int count)
-		{
-			if (count == 1)
-			{
-				this.SetSheetArea(target, ref list[0]);
-				return;
-			}
-			this.SetAreaArray(target, list, count);
-		}
-
 		/// <summary>A lookup value against a cell's code (a truth value or an error, see Calculation2.ToCode).</summary>
 		internal int CompareCode(ref CalculationEngine.EvalState state, int code)
 		{

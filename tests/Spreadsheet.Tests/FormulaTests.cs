@@ -142,6 +142,26 @@ namespace Spreadsheet.Tests
             Assert.Equal(200.0, cells["G6"].Value);
         }
 
+        // Issue 26: a union of references is calculated, written back with the list separator
+        // and kept through the file formats; a union may be an operand of another union.
+        [Theory]
+        [InlineData(FileFormat.OpenXMLWorkbook)]
+        [InlineData(FileFormat.Excel8)]
+        public void UnionOfReferencesSurvivesSavingAndOpening(FileFormat format)
+        {
+            IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
+            IRange cells = book.Worksheets[0].Cells;
+            cells["A1:B2"].Value = new object[,] { { 1.0, 7.0 }, { 2.0, 7.0 } };
+            cells["C1"].Formula = "=SUM((A1:A2,B1:B2))";
+            cells["C2"].Formula = "=AREAS((A1:A2,B1:B2))";
+            cells["C3"].Formula = "=INDEX((A1:A2,B1:B2),1,1,2)";
+            cells["C4"].Formula = "=COUNT((A1:A2,B1:B2,A1))";
+            byte[] saved = book.SaveToMemory(format);
+            IRange reopened = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(saved).Worksheets[0].Cells;
+            Assert.Equal("=COUNT((A1:A2,B1:B2,A1))", reopened["C4"].Formula);
+            Assert.Equal(new object[,] { { 17.0 }, { 2.0 }, { 7.0 }, { 5.0 } }, reopened["C1:C4"].Value);
+        }
+
         // Issue 26: a reference through several sheets reads the cells of each of them.
         [Fact]
         public void ReferenceThroughSheetsReadsEverySheet()
