@@ -60,7 +60,7 @@ internal partial class BondFunctions
 
 		internal override void Attach(CalculationEngine engine)
 		{
-			this.SetFlagsFromTwoChildren(engine, FunctionFlags.None, this.left, this.right);
+			this.SetFlagsFromTwoChildren(engine, this.flags & FunctionFlags.Deferred, this.left, this.right);
 		}
 
 		/// <summary>The operator's sign as the formula text writes it.</summary>
