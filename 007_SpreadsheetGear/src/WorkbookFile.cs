@@ -262,6 +262,9 @@ internal static class WorkbookFile
                 case RecordWriterMode.SupBook:
                     BondFunctions.ResolvedRef.Read(reader);
                     break;
+                case RecordWriterMode.ExternName:
+                    reader.State.ᜅ.ᜀ(reader.State.ᜅ.Count - 1).GetDefinedNames().ReadEntry(reader);
+                    break;
                 case RecordWriterMode.ExternSheet:
                     workbook.GetAreaReferences().ReadAreas(reader);
                     break;
@@ -699,6 +702,20 @@ internal static class WorkbookFile
         IFormulaReader links = new IFormulaReader(workbook.czp);
         links.SetWorkbook(workbook);
         workbook.GetAreaReferences().WriteAreas(links);
+        // The other books the areas name (the add-in functions, linked books) go in front of it,
+        // in the order of their numbers.
+        SortedList<int, BondFunctions.ResolvedRef> books = new SortedList<int, BondFunctions.ResolvedRef>();
+        workbook.GetAreaReferences().ᜀ(delegate(BondFunctions.AreaReference area)
+        {
+            books[area.GetRange().ede()] = area.GetRange();
+        });
+        books.Remove(0);
+        IFormulaReader bookWriter = new IFormulaReader(workbook.czp);
+        foreach (BondFunctions.ResolvedRef book in books.Values)
+        {
+            WriteSupBook(bookWriter, book);
+        }
+        bookWriter.EndRecord();
         links.EndRecord();
         // The formulas refer to a name by its place among the NAME records.
         List<NameEntry> names = CollectNames(workbook);
@@ -802,6 +819,7 @@ internal static class WorkbookFile
             writer.BeginRecord(RecordWriterMode.SupBook);
             writer.WriteUInt16(positions.Length);
             writer.WriteUInt16(0x0401);
+            writer.AppendRecords(bookWriter.GetBytes());
             writer.AppendRecords(linkBytes);
         }
         writer.AppendRecords(nameWriter.GetBytes());
@@ -882,6 +900,55 @@ internal static class WorkbookFile
         writer.WriteByte(font.ᜎ());
         writer.WriteByte(0);
         WriteShortString(writer, font.FontName());
+    }
+
+    /// <summary>
+    /// The SUPBOOK record of another book the formulas use (see ResolvedRef.Read): the add-in
+    /// functions' marker, or the book's name and its sheets; then an EXTERNNAME record for each of
+    /// its names (see DefinedNameCollection.ReadEntry), which formulas refer to by their place.
+    /// </summary>
+    private static void WriteSupBook(RecordWriter writer, BondFunctions.ResolvedRef book)
+    {
+        writer.BeginRecord(RecordWriterMode.SupBook);
+        if (book.ᜉ())
+        {
+            writer.WriteUInt16(1);
+            writer.WriteUInt16(0x3A01);
+        }
+        else
+        {
+            writer.WriteUInt16(book.ᜌ());
+            WriteString(writer, book.GetBookName());
+            for (int i = 0; i < book.ᜌ(); i++)
+            {
+                WriteString(writer, book.GetPart(i).GetName());
+            }
+        }
+        int index = 0;
+        book.GetDefinedNames().ᜀ(delegate(BondFunctions.DefinedName name)
+        {
+            name.ᜈ(index++);
+            writer.BeginRecord(RecordWriterMode.ExternName);
+            writer.WriteUInt16((int)name.ᜏ());
+            writer.WriteUInt16(name.ᜈ() + 1);
+            writer.WriteUInt16(0);
+            WriteShortString(writer, name.ᜇ().ToString());
+            // The name's formula is kept as #REF!.
+            writer.WriteUInt16(2);
+            writer.WriteByte(0x1C);
+            writer.WriteByte(0x17);
+        });
+    }
+
+    /// <summary>A string of 16-bit length in two-byte characters (see RecordWriter.ReadString).</summary>
+    private static void WriteString(RecordWriter writer, string value)
+    {
+        writer.WriteUInt16(value.Length);
+        writer.WriteByte(1);
+        for (int i = 0; i < value.Length; i++)
+        {
+            writer.WriteUInt16(value[i]);
+        }
     }
 
     private static void WriteShortString(RecordWriter writer, string value)

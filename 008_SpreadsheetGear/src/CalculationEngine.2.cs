@@ -353,7 +353,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					// exists and is non-empty. Otherwise the index refers to a workbook-local
 					// name.
 					if(externalSheet != null && externalSheet.GetRange().GetDefinedNames() != null && externalSheet.GetRange().GetDefinedNames().Count != 0) {
-						if(externalSheet.GetRange().IsExternal() && !externalSheet.GetRange().IsAvailable())
+						if(externalSheet.GetRange().ᜊ() && !externalSheet.GetRange().ᜄ())
 							reader.euv();
 						externalName = externalSheet.GetRange().GetDefinedNames().GetEntryRelative((IFormulaReader)reader, nameIndex);
 					} else {

@@ -25,6 +25,7 @@ internal enum RecordWriterMode : ushort
 	Note = 0x001C,
 	Selection = 0x001D,
 	DateMode = 0x0022,
+	ExternName = 0x0023,
 	Font = 0x0031,
 	LeftMargin = 0x0026,
 	RightMargin = 0x0027,

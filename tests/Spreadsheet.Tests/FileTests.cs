@@ -66,6 +66,23 @@ namespace Spreadsheet.Tests
             Assert.Equal("=Rate*Sheet1!$A$3", cells.Worksheet.Workbook.Names["Total"].RefersTo);
         }
 
+        [Fact]
+        public void XlsKeepsAddInFunctionsAndUnknownNames()
+        {
+            // The add-in functions' book and its names are written beside the formulas that use
+            // them, also where a refused print area left one behind.
+            IWorkbook book = SampleBook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["D1"].Formula = "=EDATE(C1,1)";
+            sheet.Cells["D2"].Formula = "=nosuch+1";
+            Assert.Throws<ArgumentException>(() => sheet.PageSetup.PrintArea = "A1:B");
+
+            IRange cells = Reopen(book, FileFormat.Excel8);
+            Assert.Equal("=EDATE(C1,1)", cells["D1"].Formula);
+            Assert.Equal(45397.0, cells["D1"].Value);
+            Assert.Equal("=nosuch+1", cells["D2"].Formula);
+        }
+
         [Theory]
         [InlineData(FileFormat.OpenXMLWorkbook)]
         [InlineData(FileFormat.Excel8)]
