@@ -217,6 +217,11 @@ internal class CellLayout
 				x += size;
 			}
 		}
+		// On a page the cells take the rows and columns laid out (what PrintLayoutBase measures).
+		if (pane.IsPage())
+		{
+			this.SetArea(left, top, x - left, y - top);
+		}
 		shift.HorizontalAxis().SetCurrent(leftColumn);
 		shift.VerticalAxis().SetCurrent(topRow);
 		shift.HorizontalAxis().SetOffset(oldLeft == leftColumn ? 0 : this.ColumnOffset(textMetrics, oldLeft));

@@ -200,7 +200,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				this.EnsureLoaded();
 				try
 				{
-					IRange iRange = this.OwnerSheet.ParseRange(this.OwnerSheet.GetLocale().PrintTitlesName, ReferenceStyle.R1C1);
+					IRange iRange = this.OwnerSheet.ParseRange(this.OwnerSheet.GetLocale().PrintTitlesName, ReferenceStyle.A1);
 					if (iRange != null)
 					{
 						StringBuilder stringBuilder = new StringBuilder();
@@ -232,7 +232,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				IRange range = null;
 				if (value != null && value.Length != 0)
 				{
-					range = this.OwnerSheet.ParseRange(value, ReferenceStyle.R1C1);
+					range = this.OwnerSheet.ParseRange(value, ReferenceStyle.A1);
 					if (range == null || range.AreaCount != 1 || range.IsEntireRows)
 					{
 						throw new ArgumentException("Invalid print title columns: '" + value + "'.");
@@ -265,7 +265,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 				if (stringBuilder.Length > 1)
 				{
-					this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintTitlesName, stringBuilder.ToString(), ReferenceStyle.R1C1);
+					this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintTitlesName, stringBuilder.ToString(), ReferenceStyle.A1);
 					return;
 				}
 				IName name = this.OwnerSheet.Names[this.OwnerSheet.GetLocale().PrintTitlesName];
@@ -283,7 +283,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				this.EnsureLoaded();
 				try
 				{
-					IRange iRange = this.OwnerSheet.ParseRange(this.OwnerSheet.GetLocale().PrintTitlesName, ReferenceStyle.R1C1);
+					IRange iRange = this.OwnerSheet.ParseRange(this.OwnerSheet.GetLocale().PrintTitlesName, ReferenceStyle.A1);
 					if (iRange != null)
 					{
 						StringBuilder stringBuilder = new StringBuilder();
@@ -313,7 +313,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				IRange range = null;
 				if (value != null && value.Length != 0)
 				{
-					range = this.OwnerSheet.ParseRange(value, ReferenceStyle.R1C1);
+					range = this.OwnerSheet.ParseRange(value, ReferenceStyle.A1);
 					if (range == null || range.AreaCount != 1 || range.IsEntireColumns)
 					{
 						throw new ArgumentException("Invalid print title rows: '" + value + "'.");
@@ -339,7 +339,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				}
 				if (stringBuilder.Length > 1)
 				{
-					this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintTitlesName, stringBuilder.ToString(), ReferenceStyle.R1C1);
+					this.OwnerSheet.Names.Add(this.OwnerSheet.GetLocale().PrintTitlesName, stringBuilder.ToString(), ReferenceStyle.A1);
 					return;
 				}
 				IName name = this.OwnerSheet.Names[this.OwnerSheet.GetLocale().PrintTitlesName];

@@ -189,6 +189,38 @@ namespace Spreadsheet.Tests
             Assert.Throws<ArgumentException>(() => sheet.PageSetup.PrintArea = "A1:");
         }
 
+        [Fact]
+        public void PrintTitlesInA1RepeatOnEveryPage()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = "Heading";
+            sheet.Cells["T120"].Value = 1.0;
+            sheet.PageSetup.PrintTitleRows = "$1:$2";
+            sheet.PageSetup.PrintTitleColumns = "$A:$B";
+            Assert.Throws<ArgumentException>(() => sheet.PageSetup.PrintTitleRows = "$A:$B");
+            foreach (FileFormat format in new FileFormat[] { FileFormat.OpenXMLWorkbook, FileFormat.Excel8 })
+            {
+                IPageSetup back = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(book.SaveToMemory(format)).Worksheets[0].PageSetup;
+                Assert.Equal("$1:$2", back.PrintTitleRows);
+                Assert.Equal("$A:$B", back.PrintTitleColumns);
+            }
+
+            // 3 pages down by 3 across, each starting with A1's text.
+            PreviewPageInfo[] pages = PrintedPages(sheet);
+            Assert.Equal(9, pages.Length);
+            foreach (PreviewPageInfo page in pages)
+            {
+                Bitmap bitmap = (Bitmap)page.Image;
+                int dark = 0;
+                for (int x = 40; x < 200; x++)
+                    for (int y = 60; y < 110; y++)
+                        if (IsDark(bitmap.GetPixel(x, y)))
+                            dark++;
+                Assert.True(dark > 10, "A1 on the page: " + dark);
+            }
+        }
+
         // Printed to the default queue, the PDF printer .ci/run sets up (its files go to ~/PDF),
         // and read back with pdftotext.
         [Fact]
