@@ -305,6 +305,17 @@ internal partial class BondFunctions
 				state.ClearError();
 				return this.CountsAll() ? 1 : 0;
 			}
+			// A reference through several sheets counts on each of them.
+			Operand[] sheets = value.GetSheetParts();
+			if (sheets != null)
+			{
+				int total = 0;
+				foreach (Operand sheet in sheets)
+				{
+					total += this.Count(ref state, sheet);
+				}
+				return total;
+			}
 			if (!value.IsReference() && !value.IsArray)
 			{
 				if (value.IsEmpty())

@@ -96,6 +96,23 @@ internal partial class BondFunctions
 			return this.Sheet;
 		}
 
+		/// <summary>A reference through several open sheets (Sheet1:Sheet3!A1) as the same cells on each of them; null for any other operand.</summary>
+		internal Operand[] GetSheetParts()
+		{
+			ResolvedRef.ResolvedRefPart first = this.HasExternalReference() ? this.Source.GetFirstCellRef() : null;
+			if (first == null || first == this.Source.GetLastCellRef() || first.GetCellRef() == null)
+			{
+				return null;
+			}
+			Operand[] parts = new Operand[this.Source.GetLastCellRef().GetIndex() - first.GetIndex() + 1];
+			for (int i = 0; i < parts.Length; i++)
+			{
+				parts[i] = new Operand();
+				parts[i].SetReference(first.GetOwner().GetPart(first.GetIndex() + i).GetCellRef(), this.erw, this.ers, this.erx, this.ert);
+			}
+			return parts;
+		}
+
 		internal Range2 GetArea()
 		{
 			return new Range2(this.erw, this.ers, this.erx, this.ert);

@@ -506,7 +506,7 @@ internal sealed partial class CalculationEngine : CalcBase
 				BondFunctions.ArrayResult array = new BondFunctions.ArrayResult(row + 1, columns);
 				array.CopyFrom(scratch);
 				array.SetFixed(true);
-				nodeStack[++nodeCount] = new BondFunctions.ArrayConstantNode(ArgumentContext.Array, array);
+				nodeStack[++nodeCount] = new BondFunctions.ArrayConstantNode(BondFunctions.Criteria.CriteriaOperator.ArrayRef, array);
 				AppendShift(spaces);
 				return true;
 			}

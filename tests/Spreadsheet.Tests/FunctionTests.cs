@@ -78,6 +78,28 @@ namespace Spreadsheet.Tests
             Assert.Equal("=EDATE(45366,1)", Calculate("=EDATE(45366,1)").Formula);
         }
 
+        [Fact]
+        public void CountThroughSheetsAndTypeOfAnArray()
+        {
+            IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
+            book.Worksheets.Add();
+            book.Worksheets.Add();
+            object[][] values = { new object[] { 1.0, 2.0 }, new object[] { "x", 5.0 }, new object[] { 3.0, null } };
+            for (int i = 0; i < 3; i++)
+            {
+                book.Worksheets[i].Cells["A1:A2"].Value = new object[,] { { values[i][0] }, { values[i][1] } };
+            }
+            book.Worksheets[2].Cells["A2"].Formula = "=1/0";
+            IRange cells = book.Worksheets[0].Cells;
+            string sheets = book.Worksheets[0].Name + ":" + book.Worksheets[2].Name + "!A1:A2";
+            cells["C1"].Formula = "=COUNT(" + sheets + ")";
+            cells["C2"].Formula = "=COUNTA(" + sheets + ")";
+            cells["C3"].Formula = "=TYPE({1,2})";
+            Assert.Equal(4.0, cells["C1"].Value);
+            Assert.Equal(6.0, cells["C2"].Value);
+            Assert.Equal(64.0, cells["C3"].Value);
+        }
+
         [Theory]
         [InlineData("=1/0", ValueError.Div0)]
         [InlineData("=AVERAGE(F1:F3)", ValueError.Div0)]
