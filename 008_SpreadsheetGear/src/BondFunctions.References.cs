@@ -1359,7 +1359,7 @@ internal partial class BondFunctions
 		{
 			if (this.name == null)
 			{
-				operand.SetError(ValueError.Ref);
+				((NumericResult)operand).SetError(ref state, ValueError.Ref);
 				return;
 			}
 			BondFunctions.EvaluateName(ref state, this.name, operand);
