@@ -262,6 +262,21 @@ internal abstract class CellEditorBase : ElementBase
 
     internal abstract RepeatMode EditorKind { get; }
 
+    /// <summary>
+    /// The editor's layout reads the cell, so an update holds the workbook set's lock.
+    /// </summary>
+    internal new void BeginUpdate()
+    {
+        manager.Window.GetLock();
+        base.BeginUpdate();
+    }
+
+    internal new void EndUpdate()
+    {
+        base.EndUpdate();
+        manager.Window.ReleaseLock();
+    }
+
     internal abstract void UpdateVisibility(bool updateTextEditor);
 
     internal virtual void Show()
@@ -506,7 +521,57 @@ internal class EditManager : EditableCell
         if (owner == null || Window.ActiveWorksheet == null || Window.ActiveCell == null)
             return false;
         SetBeginSource(source);
-        return TrySetValue(new CellState(this, owner, area, mode, text));
+        Window.GetLock();
+        try
+        {
+            return TrySetValue(new CellState(this, owner, area, mode, text));
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
+    }
+
+    /// <summary>
+    /// The editors' keys reach the edit under the workbook set's lock, as the view's own keys do.
+    /// </summary>
+    internal override void OnKeyDown(object sender, ViewState key)
+    {
+        Window.GetLock();
+        try
+        {
+            base.OnKeyDown(sender, key);
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
+    }
+
+    internal override void OnKeyPress(object sender, TextToken keyPress)
+    {
+        Window.GetLock();
+        try
+        {
+            base.OnKeyPress(sender, keyPress);
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
+    }
+
+    internal override void OnKeyUp(object sender, ViewState key)
+    {
+        Window.GetLock();
+        try
+        {
+            base.OnKeyUp(sender, key);
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
     }
 
     /// <summary>

@@ -60,6 +60,7 @@ internal partial class PanelContext
 	internal void SetCommandManager(CommandManager manager)
 	{
 		commandManager = manager;
+		((CalcEngine)workbookSet).SetCommandManager(manager);
 	}
 
 	internal SpreadsheetGear.Windows.Forms.UIManager GetUIManager()

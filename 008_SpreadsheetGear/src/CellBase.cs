@@ -520,11 +520,19 @@ internal abstract class CellBase
     {
         if (suspendCount > 0)
             return;
-        if (!byr() && !BeginEdit(StatusArea.Cell, EditMode.Enter, KeyFlags.Keyboard, ""))
-            return;
-        CellValue value = context.ᜎ().ᜀ(changed.Text, false);
-        value.ᜁ(changed.CaretPosition);
-        ᥢ(sender, value);
+        Window.GetLock();
+        try
+        {
+            if (!byr() && !BeginEdit(StatusArea.Cell, EditMode.Enter, KeyFlags.Keyboard, ""))
+                return;
+            CellValue value = context.ᜎ().ᜀ(changed.Text, false);
+            value.ᜁ(changed.CaretPosition);
+            ᥢ(sender, value);
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
     }
 
     internal void OnEditorMouseDown(object sender, MouseState mouse)

@@ -28,6 +28,21 @@ namespace Spreadsheet.Tests
             return form;
         }
 
+        // While a view shows a set, every call on it needs the set's lock (the view and the
+        // dialogs take it on their own paths).
+        private static void Locked(IWorkbook book, Action action)
+        {
+            book.WorkbookSet.GetLock();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                book.WorkbookSet.ReleaseLock();
+            }
+        }
+
         private static Form Open(WorkbookView view, string name)
         {
             Form dialog = (Form)PanelContext.GetUIManager(view.ActiveWorkbookSet).ShowDialog(view.FindForm(), name);
@@ -75,8 +90,11 @@ namespace Spreadsheet.Tests
                 for (int i = 0; i < 100 && Get<Label>(dialog, "labelStatus").Text == "Seeking..."; i++)
                     Application.DoEvents();
                 Assert.Equal("Target value achieved.", Get<Label>(dialog, "labelStatus").Text);
-                Assert.Equal(19.0, (double)sheet.Cells["B1"].Value, 2);
-                Assert.Equal(4.0, Math.Abs((double)sheet.Cells["A1"].Value), 2);
+                Locked(book, delegate
+                {
+                    Assert.Equal(19.0, (double)sheet.Cells["B1"].Value, 2);
+                    Assert.Equal(4.0, Math.Abs((double)sheet.Cells["A1"].Value), 2);
+                });
             }
         }
 
@@ -96,7 +114,7 @@ namespace Spreadsheet.Tests
                 Get<TextBox>(dialog, "textBoxChangingCell").Text = "A1";
                 Click(dialog, "buttonStartStop");
                 Assert.Equal("Requires a single cell containing a formula which results in a number.", Message(dialog, "textBoxTargetCell"));
-                Assert.Equal(1.0, sheet.Cells["A1"].Value);
+                Locked(book, delegate { Assert.Equal(1.0, sheet.Cells["A1"].Value); });
             }
         }
 
@@ -116,9 +134,12 @@ namespace Spreadsheet.Tests
                 Get<ComboBox>(dialog, "comboBoxFind").Text = "red";
                 Get<ComboBox>(dialog, "comboBoxReplace").Text = "blue";
                 Click(dialog, "buttonReplaceAll");
-                Assert.Equal("blue apple", sheet.Cells["A1"].Value);
-                Assert.Equal("green pear", sheet.Cells["A2"].Value);
-                Assert.Equal("blue wine", sheet.Cells["B3"].Value);
+                Locked(book, delegate
+                {
+                    Assert.Equal("blue apple", sheet.Cells["A1"].Value);
+                    Assert.Equal("green pear", sheet.Cells["A2"].Value);
+                    Assert.Equal("blue wine", sheet.Cells["B3"].Value);
+                });
             }
         }
 
@@ -135,7 +156,7 @@ namespace Spreadsheet.Tests
                 Get<ComboBox>(dialog, "comboBoxFind").Text = "";
                 Click(dialog, "buttonFindNext");
                 Assert.Equal("No match was found.", Message(dialog, "comboBoxFind"));
-                Assert.Equal("$A$1", view.ActiveCell.Address);
+                Locked(book, delegate { Assert.Equal("$A$1", view.ActiveCell.Address); });
             }
         }
 
@@ -150,17 +171,20 @@ namespace Spreadsheet.Tests
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                sheet.Cells["B1"].Select();
+                Locked(book, delegate { sheet.Cells["B1"].Select(); });
                 view.Copy();
-                sheet.Cells["D1"].Select();
+                Locked(book, delegate { sheet.Cells["D1"].Select(); });
                 using (Form dialog = Open(view, "PasteSpecialDialog"))
                 {
                     Get<RadioButton>(dialog, "radioButtonPasteValues").Checked = true;
                     Click(dialog, "buttonPaste");
                 }
-                Assert.Equal(20.0, sheet.Cells["D1"].Value);
-                Assert.False(sheet.Cells["D1"].HasFormula);
-                Assert.Equal("General", sheet.Cells["D1"].NumberFormat);
+                Locked(book, delegate
+                {
+                    Assert.Equal(20.0, sheet.Cells["D1"].Value);
+                    Assert.False(sheet.Cells["D1"].HasFormula);
+                    Assert.Equal("General", sheet.Cells["D1"].NumberFormat);
+                });
             }
         }
 
@@ -170,10 +194,14 @@ namespace Spreadsheet.Tests
             IWorkbook book = Factory.GetWorkbook();
             IWorksheet sheet = book.Worksheets[0];
             sheet.Cells["B2"].Value = 1234.5;
+            sheet.Cells["D2"].Value = 7.0;
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                sheet.Cells["B2"].Select();
+                // Issue 25: the panel formats the selection of now, not D2, which it saw first.
+                Locked(book, delegate { sheet.Cells["D2"].Select(); });
+                Open(view, "RangeExplorer").Close();
+                Locked(book, delegate { sheet.Cells["B2"].Select(); });
                 using (Form explorer = Open(view, "RangeExplorer"))
                 {
                     ListBox categories = Get<ListBox>(Page(explorer, "NumberFormat"), "_listBoxCategory");
@@ -182,11 +210,15 @@ namespace Spreadsheet.Tests
                     formats.SelectedIndex = formats.FindStringExact("0.00");
                     Get<BorderStylePicker>(Page(explorer, "Borders"), "borderPickerStyle").SetLineStyle(BorderLineStyle.Thin);
                 }
-                Assert.Equal("0.00", sheet.Cells["B2"].NumberFormat);
-                Assert.Equal("1234.50", sheet.Cells["B2"].Text);
-                Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeTop].LineStyle);
-                Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeRight].LineStyle);
-                Assert.Equal(LineStyle.None, sheet.Cells["C2"].Borders[BordersIndex.EdgeRight].LineStyle);
+                Locked(book, delegate
+                {
+                    Assert.Equal("0.00", sheet.Cells["B2"].NumberFormat);
+                    Assert.Equal("1234.50", sheet.Cells["B2"].Text);
+                    Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeTop].LineStyle);
+                    Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeRight].LineStyle);
+                    Assert.Equal(LineStyle.None, sheet.Cells["C2"].Borders[BordersIndex.EdgeRight].LineStyle);
+                    Assert.Equal("General", sheet.Cells["D2"].NumberFormat);
+                });
             }
         }
 
@@ -231,7 +263,7 @@ namespace Spreadsheet.Tests
                 button.SetOpen(true);
                 Item(button.DropDownMenu.Items, "filterGreaterThanMenuItem").PerformClick();
                 Application.Idle -= fill;
-                Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden });
+                Locked(book, delegate { Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden }); });
             }
         }
 
@@ -269,15 +301,23 @@ namespace Spreadsheet.Tests
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                sheet.Cells["A1:A5"].Select();
+                form.Show();
+                Application.DoEvents();
+                // Issue 25: the dialog acts on the selection of now, not on the one a dialog
+                // opened before it saw.
+                Open(view, "DataSeriesDialog").Close();
+                Locked(book, delegate { sheet.Cells["A1:A5"].Select(); });
                 using (Form dialog = Open(view, "DataSeriesDialog"))
                 {
                     Assert.True(Get<RadioButton>(dialog, "radioButtonFillDown").Checked);
                     Get<TextBox>(dialog, "textBoxStep").Text = "2.5";
-                    Click(dialog, "buttonFill");
+                    Click(dialog, "buttonOK");
                 }
-                Assert.Equal(new object[] { 3.0, 5.5, 8.0, 10.5, 13.0 },
-                    new object[] { sheet.Cells["A1"].Value, sheet.Cells["A2"].Value, sheet.Cells["A3"].Value, sheet.Cells["A4"].Value, sheet.Cells["A5"].Value });
+                Locked(book, delegate
+                {
+                    Assert.Equal(new object[] { 3.0, 5.5, 8.0, 10.5, 13.0 },
+                        new object[] { sheet.Cells["A1"].Value, sheet.Cells["A2"].Value, sheet.Cells["A3"].Value, sheet.Cells["A4"].Value, sheet.Cells["A5"].Value });
+                });
             }
         }
     }

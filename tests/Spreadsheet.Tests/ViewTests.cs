@@ -86,6 +86,21 @@ namespace Spreadsheet.Tests
             return null;
         }
 
+        // While a view shows a set, every call on it needs the set's lock (the view's own paths
+        // take it).
+        private static void Locked(IWorkbook book, Action action)
+        {
+            book.WorkbookSet.GetLock();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                book.WorkbookSet.ReleaseLock();
+            }
+        }
+
         private static Bitmap Picture(Control control)
         {
             Bitmap bitmap = new Bitmap(control.Width, control.Height);
@@ -102,7 +117,7 @@ namespace Spreadsheet.Tests
             using (Form form = Show(book, out view, out bar))
             using (Bitmap empty = Picture(view))
             {
-                book.Worksheets[0].Cells["A1"].Value = "WWWW";
+                Locked(book, delegate { book.Worksheets[0].Cells["A1"].Value = "WWWW"; });
                 using (Bitmap shown = Picture(view))
                 {
                     // The pixels that changed lie in the first cell, right of the row headers and
@@ -116,7 +131,7 @@ namespace Spreadsheet.Tests
                     Assert.InRange(changed.Left, 15, 80);
                     Assert.InRange(changed.Bottom, 15, 45);
                 }
-                Assert.Same(book.Worksheets[0], view.ActiveWorksheet);
+                Locked(book, delegate { Assert.Same(book.Worksheets[0], view.ActiveWorksheet); });
             }
         }
 
@@ -132,9 +147,12 @@ namespace Spreadsheet.Tests
                 view.CellEndEdit += delegate(object sender, CellEndEditEventArgs e) { ended.Add(e.Entry); };
                 Type(form, "42");
                 Key(form, Keys.Enter);
-                Assert.Equal(42.0, book.Worksheets[0].Cells["A1"].Value);
+                Locked(book, delegate
+                {
+                    Assert.Equal(42.0, book.Worksheets[0].Cells["A1"].Value);
+                    Assert.Equal("$A$2", view.ActiveCell.Address);
+                });
                 Assert.Equal(new[] { "42" }, ended);
-                Assert.Equal("$A$2", view.ActiveCell.Address);
             }
         }
 
@@ -154,8 +172,11 @@ namespace Spreadsheet.Tests
                 text.SelectAll();
                 Type(form, "=2*5");
                 Key(form, Keys.Enter);
-                Assert.Equal(10.0, book.Worksheets[0].Cells["A1"].Value);
-                Assert.Equal("=2*5", book.Worksheets[0].Cells["A1"].Formula);
+                Locked(book, delegate
+                {
+                    Assert.Equal(10.0, book.Worksheets[0].Cells["A1"].Value);
+                    Assert.Equal("=2*5", book.Worksheets[0].Cells["A1"].Formula);
+                });
             }
         }
 
@@ -173,12 +194,12 @@ namespace Spreadsheet.Tests
                 names.Focus();
                 names.Text = "C3";
                 Key(form, Keys.Enter);
-                Assert.Equal("$C$3", view.ActiveCell.Address);
+                Locked(book, delegate { Assert.Equal("$C$3", view.ActiveCell.Address); });
                 names.Focus();
                 names.Text = "no such place";
                 Key(form, Keys.Enter);
                 Assert.Equal(new[] { "Reference is not valid." }, errors);
-                Assert.Equal("$C$3", view.ActiveCell.Address);
+                Locked(book, delegate { Assert.Equal("$C$3", view.ActiveCell.Address); });
             }
         }
 
@@ -210,14 +231,38 @@ namespace Spreadsheet.Tests
             FormulaBar bar;
             using (Form form = Show(book, out view, out bar))
             {
-                IRange a1 = book.Worksheets[0].Cells["A1"];
                 Type(form, "5");
                 Key(form, Keys.Enter);
-                Assert.Equal(5.0, a1.Value);
-                Assert.True(view.ActiveCommandManager.Undo());
-                Assert.Null(a1.Value);
-                Assert.True(view.ActiveCommandManager.Redo());
-                Assert.Equal(5.0, a1.Value);
+                Locked(book, delegate
+                {
+                    IRange a1 = book.Worksheets[0].Cells["A1"];
+                    Assert.Equal(5.0, a1.Value);
+                    Assert.True(view.ActiveCommandManager.Undo());
+                    Assert.Null(a1.Value);
+                    Assert.True(view.ActiveCommandManager.Redo());
+                    Assert.Equal(5.0, a1.Value);
+                });
+            }
+        }
+
+        [Fact]
+        public void FormulaBarShowsWhatAnUndoLeavesInTheActiveCell()
+        {
+            // Issue 25: a change made through the API (here the command manager's undo) reaches the
+            // view and its bar through the set's change notices.
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                TextBox text = Child<FormulaBarTextBox>(bar);
+                Type(form, "=2*3");
+                Key(form, Keys.Enter);
+                Key(form, Keys.Up);
+                Assert.Equal("=2*3", text.Text);
+                Locked(book, delegate { Assert.True(view.ActiveCommandManager.Undo()); });
+                Application.DoEvents();
+                Assert.Equal("", text.Text);
             }
         }
 
@@ -242,7 +287,7 @@ namespace Spreadsheet.Tests
             using (Bitmap expected = Picture(view))
             using (Form form2 = Show(after, out view, out bar))
             {
-                Hide(after.Worksheets[0]);
+                Locked(after, delegate { Hide(after.Worksheets[0]); });
                 using (Bitmap shown = Picture(view))
                 {
                     int differ = 0;

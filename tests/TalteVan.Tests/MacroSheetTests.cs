@@ -72,6 +72,25 @@ namespace TalteVan.Tests
             return captions;
         }
 
+        /// <summary>While a form's view shows the set, every call on it needs the set's lock.</summary>
+        private static T Locked<T>(WorkbookView view, Func<T> read)
+        {
+            view.GetLock();
+            try
+            {
+                return read();
+            }
+            finally
+            {
+                view.ReleaseLock();
+            }
+        }
+
+        private static void Locked(WorkbookView view, Action action)
+        {
+            Locked(view, () => { action(); return 0; });
+        }
+
         private static ExcelAdmin OpenAdmin()
         {
             MacroSheetMain.GetInstance().ClickedAdminMode = true;
@@ -90,27 +109,32 @@ namespace TalteVan.Tests
                 WorkbookView view = admin.AdminWb;
                 IWorkbook book = view.ActiveWorkbook;
                 // Loading takes the input values kept in the model.
-                Assert.Equal("120", Convert.ToString(book.Worksheets[0].Cells["B2"].Value));
+                Assert.Equal("120", Locked(view, () => Convert.ToString(book.Worksheets[0].Cells["B2"].Value)));
 
                 // Select: the body feature selected in the model becomes the next row.
                 host.Active.Extension.SelectByID2("Boss-Extrude1", "BODYFEATURE", 0, 0, 0, false, 0, null, 0);
                 admin.tsbSelect.PerformClick();
-                Assert.Equal("Boss-Extrude1", book.Worksheets[1].Cells["A3"].Value);
-                book.Worksheets[1].Cells["C3"].Value = "0";
+                Locked(view, () =>
+                {
+                    Assert.Equal("Boss-Extrude1", book.Worksheets[1].Cells["A3"].Value);
+                    book.Worksheets[1].Cells["C3"].Value = "0";
 
-                // Input cells: C2 of the input sheet is added to the list.
-                view.ActiveSheet = book.Worksheets[0];
-                book.Worksheets[0].Cells["C2"].Select();
-                book.Worksheets[0].Cells["C2"].Value = "x";
+                    // Input cells: C2 of the input sheet is added to the list.
+                    view.ActiveSheet = book.Worksheets[0];
+                    book.Worksheets[0].Cells["C2"].Select();
+                    book.Worksheets[0].Cells["C2"].Value = "x";
+                });
                 admin.tsbDefineCells.PerformClick();
                 Application.DoEvents();
                 var cells = (WritableCellsDialog)Application.OpenForms["WritableCellsDialog"];
                 Assert.Equal(new object[] { "B2" }, new List<object>(cells.lbxCells.Items.Cast<object>()));
                 cells.btnAddCell.PerformClick();
                 cells.btnOK.PerformClick();
-                Assert.Equal("C2", book.Worksheets[4].Cells["A3"].Value);
-
-                book.Worksheets[0].Cells["B2"].Value = 150;
+                Locked(view, () =>
+                {
+                    Assert.Equal("C2", book.Worksheets[4].Cells["A3"].Value);
+                    book.Worksheets[0].Cells["B2"].Value = 150;
+                });
                 admin.tsbTest.PerformClick();
                 Assert.Equal(0.15, host.Dimension(host.Active, "D1@Sketch1").Value, 10);
                 Assert.True(host.Feature(host.Active, "Boss-Extrude1").Suppressed);
@@ -160,8 +184,11 @@ namespace TalteVan.Tests
                 admin = MacroSheetMain.GetInstance().AdminUi;
                 Assert.EndsWith("PlateSheet2.msf", admin.Text);
                 IWorkbook book = admin.AdminWb.ActiveWorkbook;
-                Assert.Equal("D1@Sketch1@Plate2.Part", book.Worksheets[1].Cells["A2"].Value);
-                book.Worksheets[0].Cells["B2"].Value = 90;
+                Locked(admin.AdminWb, () =>
+                {
+                    Assert.Equal("D1@Sketch1@Plate2.Part", book.Worksheets[1].Cells["A2"].Value);
+                    book.Worksheets[0].Cells["B2"].Value = 90;
+                });
                 admin.tsbTest.PerformClick();
                 Assert.Equal(0.09, host.Dimension(host.Active, "D1@Sketch1").Value, 10);
                 admin.Close();
@@ -180,8 +207,11 @@ namespace TalteVan.Tests
                     user.Show();
                     Application.DoEvents();
                     var view = (WorkbookView)user.Controls.Find("userWorkbook", true)[0];
-                    Assert.Equal("120", Convert.ToString(view.ActiveWorkbook.Worksheets[0].Cells["B2"].Value));
-                    view.ActiveWorkbook.Worksheets[0].Cells["B2"].Value = 80;
+                    Locked(view, () =>
+                    {
+                        Assert.Equal("120", Convert.ToString(view.ActiveWorkbook.Worksheets[0].Cells["B2"].Value));
+                        view.ActiveWorkbook.Worksheets[0].Cells["B2"].Value = 80;
+                    });
                     user.btnRefresh.PerformClick();
                 }
                 Assert.Equal(0.08, host.Dimension(host.Active, "D1@Sketch1").Value, 10);

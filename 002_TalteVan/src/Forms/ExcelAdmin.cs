@@ -1920,7 +1920,9 @@ namespace TalteVan.Forms
 		private void InitializeMacroSheet()
 		{
 			// The title carries the name of the loaded workbook once a sheet is initialised.
+			adminWorkbook.GetLock();
 			this.Text = Language.Dlg_ExcelAdmin_Title + " - " + adminWorkbook.ActiveWorkbook.Name;
+			adminWorkbook.ReleaseLock();
 			if (MacroSheetMain.GetInstance().ActiveDocumentType == swDocumentTypes_e.swDocASSEMBLY)
 			{
 				_selectionStringRefresher = new AssemblySelectionStringRefresher();

@@ -273,7 +273,9 @@ namespace TalteVan.Forms
                         else if (MacroSheetMain.GetInstance().ActiveDocumentType == swDocumentTypes_e.swDocPART)
                             _selectionStringRefresher = new PartSelectionStringRefresher();
 
+                        userWorkbook.GetLock();
                         this.Text = "MacroSheet - " + userWorkbook.ActiveWorkbook.Name;
+                        userWorkbook.ReleaseLock();
                         // Unlike the button, this refresh writes nothing to the model and its
                         // result is ignored.
                         _selectionStringRefresher.Refresh(userWorkbook.ActiveWorkbook);

@@ -411,7 +411,15 @@ namespace SpreadsheetGear.Windows.Forms
 				return;
 			bool vertical = sender == vScrollBarLeading || sender == vScrollBarTrailing;
 			bool leading = sender == hScrollBarLeading || sender == vScrollBarLeading;
-			_editorHost.RunCommand(sender, ScrollEventInfo.FromScrollEvent(e), leading, vertical);
+			GetLock();
+			try
+			{
+				_editorHost.RunCommand(sender, ScrollEventInfo.FromScrollEvent(e), leading, vertical);
+			}
+			finally
+			{
+				ReleaseLock();
+			}
 		}
 
 		#region IWorkbookView

@@ -125,9 +125,17 @@ namespace SpreadsheetGear.Windows.Forms
 				IWorkbookSet workbookSet = ActiveWorkbookSet;
 				if (workbookSet == null)
 					return null;
-				if (_workbook == null || !workbookSet.Workbooks.Contains(_workbook))
-					_workbook = workbookSet.Workbooks.Count > 0 ? workbookSet.Workbooks[0] : null;
-				return _workbook;
+				workbookSet.GetLock();
+				try
+				{
+					if (_workbook == null || !workbookSet.Workbooks.Contains(_workbook))
+						_workbook = workbookSet.Workbooks.Count > 0 ? workbookSet.Workbooks[0] : null;
+					return _workbook;
+				}
+				finally
+				{
+					workbookSet.ReleaseLock();
+				}
 			}
 			set
 			{
@@ -165,7 +173,17 @@ namespace SpreadsheetGear.Windows.Forms
 			get
 			{
 				IWorkbook workbook = ActiveWorkbook;
-				return workbook == null ? null : workbook.ActiveSheet;
+				if (workbook == null)
+					return null;
+				GetLock();
+				try
+				{
+					return workbook.ActiveSheet;
+				}
+				finally
+				{
+					ReleaseLock();
+				}
 			}
 			set
 			{
@@ -227,7 +245,17 @@ namespace SpreadsheetGear.Windows.Forms
 			get
 			{
 				IWorkbook workbook = ActiveWorkbook;
-				return workbook == null ? null : workbook.WindowInfo;
+				if (workbook == null)
+					return null;
+				GetLock();
+				try
+				{
+					return workbook.WindowInfo;
+				}
+				finally
+				{
+					ReleaseLock();
+				}
 			}
 		}
 
@@ -749,15 +777,23 @@ namespace SpreadsheetGear.Windows.Forms
 		/// </summary>
 		internal void CheckSelectionChanged()
 		{
-			IRange selection = RangeSelection;
-			string address = selection == null ? null : selection.Worksheet.Name + "!" + selection.Address;
-			if (!string.Equals(address, _lastSelection))
+			GetLock();
+			try
 			{
-				_lastSelection = address;
-				if (selection != null && RangeSelectionChanged != null)
-					RangeSelectionChanged(this, new RangeSelectionChangedEventArgs(selection));
-				if (_formulaBar != null)
-					_formulaBar.UpdateFromView();
+				IRange selection = RangeSelection;
+				string address = selection == null ? null : selection.Worksheet.Name + "!" + selection.Address;
+				if (!string.Equals(address, _lastSelection))
+				{
+					_lastSelection = address;
+					if (selection != null && RangeSelectionChanged != null)
+						RangeSelectionChanged(this, new RangeSelectionChangedEventArgs(selection));
+					if (_formulaBar != null)
+						_formulaBar.UpdateFromView();
+				}
+			}
+			finally
+			{
+				ReleaseLock();
 			}
 		}
 
@@ -778,11 +814,6 @@ namespace SpreadsheetGear.Windows.Forms
 				{
 					if (sheetOwner != null)
 					{
-						// The set's change notices do not reach the view yet (CommandManager is
-						// not joined to the set: see CalcEngine.SetCommandManager), so the cells
-						// are read again at each paint. The shapes keep their elements (rebuilding them
-						// here re-adds their controls, which paints the view again, without end).
-						sheetOwner.RefreshPanes(DirtyFlags.All, DisplayFlags.Flag1, ViewOptions.AllOptions);
 						WorksheetPane.PaneList panes = sheetOwner.GetLayoutPanes();
 						for (int i = 0; i < panes.Count; i++)
 							panes[i].PaintBackground(renderer);
@@ -835,8 +866,17 @@ namespace SpreadsheetGear.Windows.Forms
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
-			if (HasSheetModel)
+			if (!HasSheetModel)
+				return;
+			GetLock();
+			try
+			{
 				_interaction.HandleMove(InputEventArgs.FromMouse(e));
+			}
+			finally
+			{
+				ReleaseLock();
+			}
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
@@ -863,14 +903,19 @@ namespace SpreadsheetGear.Windows.Forms
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			ViewState key = SpreadsheetUiHelpers.ToKeyEventState(e);
-			if (_session != null)
+			GetLock();
+			try
 			{
-				if (_session.GetEditManager().IsEditing)
+				if (_session != null && _session.GetEditManager().IsEditing)
 					_session.GetEditManager().OnKeyDown(this, key);
 				else if (HasSheetModel)
 					_session.GetKeyRouter().ForwardKeyDown(key);
-				else
+				else if (_session != null)
 					HandleKey(key);
+			}
+			finally
+			{
+				ReleaseLock();
 			}
 			SpreadsheetUiHelpers.ApplyKeyEventState(e, key);
 			if (!e.Handled)
@@ -881,8 +926,16 @@ namespace SpreadsheetGear.Windows.Forms
 		protected override void OnKeyUp(KeyEventArgs e)
 		{
 			ViewState key = SpreadsheetUiHelpers.ToKeyEventState(e);
-			if (HasSheetModel)
-				_session.GetKeyRouter().ForwardKeyUp(key);
+			GetLock();
+			try
+			{
+				if (HasSheetModel)
+					_session.GetKeyRouter().ForwardKeyUp(key);
+			}
+			finally
+			{
+				ReleaseLock();
+			}
 			SpreadsheetUiHelpers.ApplyKeyEventState(e, key);
 			if (!e.Handled)
 				base.OnKeyUp(e);
@@ -898,12 +951,20 @@ namespace SpreadsheetGear.Windows.Forms
 			if (e.Handled || _session == null || char.IsControl(e.KeyChar) || !_allowEditCommands)
 				return;
 			EditManager manager = _session.GetEditManager();
-			if (manager.IsEditing)
-				manager.OnTextEditorOperationCompleted(this, new EditState(manager.Text + e.KeyChar, true, -1));
-			else if (HasSheetModel)
-				_session.GetKeyRouter().ForwardCommand(new TextToken(e.KeyChar.ToString()));
-			else if (manager.BeginEdit(false))
-				manager.OnTextEditorOperationCompleted(this, new EditState(e.KeyChar.ToString(), true, -1));
+			GetLock();
+			try
+			{
+				if (manager.IsEditing)
+					manager.OnTextEditorOperationCompleted(this, new EditState(manager.Text + e.KeyChar, true, -1));
+				else if (HasSheetModel)
+					_session.GetKeyRouter().ForwardCommand(new TextToken(e.KeyChar.ToString()));
+				else if (manager.BeginEdit(false))
+					manager.OnTextEditorOperationCompleted(this, new EditState(e.KeyChar.ToString(), true, -1));
+			}
+			finally
+			{
+				ReleaseLock();
+			}
 			e.Handled = manager.IsEditing;
 		}
 
@@ -952,8 +1013,16 @@ namespace SpreadsheetGear.Windows.Forms
 			CommandManager oldManager = ActiveCommandManagerFor(_workbookSet);
 			if (oldManager != null)
 			{
-				oldManager.ClearCommands((global::IWorkbookWindow)this);
-				oldManager.AttachWindow(this, false);
+				_workbookSet.GetLock();
+				try
+				{
+					oldManager.ClearCommands((global::IWorkbookWindow)this);
+					oldManager.AttachWindow(this, false);
+				}
+				finally
+				{
+					_workbookSet.ReleaseLock();
+				}
 			}
 			if (_workbookSet != null && PanelContext.GetUIManager(_workbookSet).GetActiveWindow() == this)
 				PanelContext.GetUIManager(_workbookSet).SetActiveWindow(null);

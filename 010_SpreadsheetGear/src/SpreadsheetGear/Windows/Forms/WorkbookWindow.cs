@@ -90,8 +90,16 @@ namespace SpreadsheetGear.Windows.Forms
 		protected override void OnFormClosed(FormClosedEventArgs e)
 		{
 			base.OnFormClosed(e);
-			_designer.InvalidateWindows();
-			_designer.ValidateWindows();
+			_designer.GetLock();
+			try
+			{
+				_designer.InvalidateWindows();
+				_designer.ValidateWindows();
+			}
+			finally
+			{
+				_designer.ReleaseLock();
+			}
 		}
 	}
 }
