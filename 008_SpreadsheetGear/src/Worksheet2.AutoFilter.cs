@@ -272,12 +272,13 @@ internal partial class Worksheet2
 		}
 
 		/// <summary>
-		/// What the sheet's windows drew of the filter is stale; each column showing its button gets
-		/// a drop-down on its header cell (made with the sheet's shapes when missing), others none.
+		/// What the sheet's windows drew of the filter is stale (they are told of its rows); each
+		/// column showing its button gets a drop-down on its header cell (made with the sheet's
+		/// shapes when missing), others none.
 		/// </summary>
 		internal void Refresh()
 		{
-			dxt.version = 0L;
+			dxt.NotifyLinesChanged(dxu.FirstRow(), dxu.LastRow(), true);
 			// A filter put back by undo or copied takes over the drop-downs already on the sheet.
 			if (buttons.Count == 0 && dxt.ShapeCollection != null)
 				dxt.ShapeCollection.ForEachShape(delegate(DrawingContainer.ShapeImpl shape) { if (shape.Obj != null && shape.Obj.Binding() == DrawingObject.ComboBoxKind.AutoFilter) buttons.Add(shape); });

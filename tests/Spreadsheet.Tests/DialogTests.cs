@@ -240,22 +240,33 @@ namespace Spreadsheet.Tests
             sheet.Cells["A2"].Value = 5.0;
             sheet.Cells["A3"].Value = 50.0;
             sheet.Cells["A4"].Value = 500.0;
-            sheet.Cells["A1:A4"].AutoFilter();
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
                 // The filter's drop-down on A1 is drawn as a filter button; a click opens its menu,
                 // whose Greater Than item opens the custom filter dialog (modal: filled once shown).
+                // Issue 25: the filter is made after a dialog has read the sheet; the custom dialog
+                // still finds the filter's range (else its error box waits for an answer).
                 form.Show();
+                Open(view, "DataSeriesDialog").Close();
+                Locked(book, delegate { sheet.Cells["A1:A4"].AutoFilter(); });
                 Application.DoEvents();
                 FilterButton button = Find<FilterButton>(view);
+                string box = null;
                 EventHandler fill = null;
                 fill = delegate
                 {
                     Form dialog = (Form)PanelContext.GetUIManager(book.WorkbookSet).GetDialogManager().Find(typeof(RENNOTIA.Windows.Forms.AutoFilterCustomDialog));
-                    if (dialog == null || !dialog.Visible)
+                    foreach (Form open in Application.OpenForms)
+                        if (open.GetType().Name == "MessageBoxForm")
+                        {
+                            box = open.Text;
+                            open.Close();
+                            dialog.Close();
+                            return;
+                        }
+                    if (dialog == null || !dialog.Visible || Get<ComboBox>(dialog, "comboBoxCriteria1").Text == "10")
                         return;
-                    Application.Idle -= fill;
                     Get<ComboBox>(dialog, "comboBoxCriteria1").Text = "10";
                     Get<Button>(dialog, "buttonOK").PerformClick();
                 };
@@ -263,6 +274,9 @@ namespace Spreadsheet.Tests
                 button.SetOpen(true);
                 Item(button.DropDownMenu.Items, "filterGreaterThanMenuItem").PerformClick();
                 Application.Idle -= fill;
+                Assert.Null(box);
+                // The view is told of the rows the filter hides: A3 is drawn where A2 was.
+                Locked(book, delegate { Assert.Equal("$A$3", ((IWorkbookWindow)view).PanTracker.GetRangeAt(50, 43).Address); });
                 Locked(book, delegate { Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden }); });
             }
         }
