@@ -180,6 +180,15 @@ namespace Spreadsheet.Tests
             }
         }
 
+        // What the screen shows of the control (a picture paints it afresh).
+        private static Bitmap Screen(Control control)
+        {
+            Bitmap bitmap = new Bitmap(control.Width, control.Height);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+                graphics.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, control.Size);
+            return bitmap;
+        }
+
         [Fact]
         public void NameBoxGoesToAReferenceAndReportsABadOne()
         {
@@ -195,11 +204,19 @@ namespace Spreadsheet.Tests
                 names.Text = "C3";
                 Key(form, Keys.Enter);
                 Locked(book, delegate { Assert.Equal("$C$3", view.ActiveCell.Address); });
+                // Issue 25: the screen shows the selection's border at C3, no longer at A1.
+                using (Bitmap screen = Screen(view))
+                using (Bitmap painted = Picture(view))
+                    foreach (Point edge in new[] { new Point(60, 35), new Point(210, 52) })
+                        Assert.Equal(painted.GetPixel(edge.X, edge.Y), screen.GetPixel(edge.X, edge.Y));
                 names.Focus();
                 names.Text = "no such place";
                 Key(form, Keys.Enter);
                 Assert.Equal(new[] { "Reference is not valid." }, errors);
                 Locked(book, delegate { Assert.Equal("$C$3", view.ActiveCell.Address); });
+                // Escape puts the reference of the selection back in the name box.
+                Key(form, Keys.Escape);
+                Assert.Equal("C3", names.Text);
             }
         }
 

@@ -74,8 +74,8 @@ namespace SpreadsheetGear.Windows.Forms
 						key.SuppressKeyPress(true);
 						break;
 					case Key.Escape:
-						UpdateFromView();
 						_workbookView.Focus();
+						UpdateFromView();
 						key.Handled(true);
 						key.SuppressKeyPress(true);
 						break;
