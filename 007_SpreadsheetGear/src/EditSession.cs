@@ -186,7 +186,13 @@ internal abstract class CellEditorBase : ElementBase
         internal IRange ActiveCell { get { return activeCell; } }
         internal PanelContext PanelContext { get { return panelContext; } }
 
-        internal SpreadsheetGear.Color InteriorColor { get { return activeCell.Interior.Color; } }
+        /// <summary>
+        /// The cell's fill, or the window colour when the cell is not filled.
+        /// </summary>
+        internal SpreadsheetGear.Color InteriorColor
+        {
+            get { return activeCell.Interior.Pattern != Pattern.None ? activeCell.Interior.Color : SpreadsheetGear.SystemColors.Window; }
+        }
 
         /// <summary>
         /// The text measurer that makes the editor's font; ReleaseCellFontInfo gives it back.

@@ -163,6 +163,10 @@ internal abstract class FormControlShape : ShapeBase2
             // wrapper is moved to child index 0 so it is drawn above the other children of the
             // view.
             this.Wrapper().Controls.Add(ShapeControl());
+            // Not tab stops: the view keeps the focus when it hands it on to a child (on a click
+            // or when the cell editor goes); the control takes it when it is clicked itself.
+            this.Wrapper().TabStop = false;
+            ShapeControl().TabStop = false;
             this.View().Controls.Add(this.Wrapper());
             this.View().Controls.SetChildIndex(this.Wrapper(), 0);
 

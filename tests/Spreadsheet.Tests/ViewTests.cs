@@ -146,6 +146,10 @@ namespace Spreadsheet.Tests
             {
                 view.CellEndEdit += delegate(object sender, CellEndEditEventArgs e) { ended.Add(e.Entry); };
                 Type(form, "42");
+                // Issue 25: the in-cell editor shows the typed text on the window's colour (an
+                // unfilled cell's), not on black.
+                using (Bitmap screen = Screen(view))
+                    Assert.Equal(System.Drawing.SystemColors.Window.ToArgb(), screen.GetPixel(80, 27).ToArgb());
                 Key(form, Keys.Enter);
                 Locked(book, delegate
                 {
@@ -237,6 +241,27 @@ namespace Spreadsheet.Tests
                 Send(view, WM_LBUTTONUP, 0, 285, 95);
                 Assert.Equal(new[] { "$B$1", "$B$2", "$D$5" }, selections);
                 Assert.Equal("D5", Child<ComboBox>(bar).Text);
+            }
+        }
+
+        [Fact]
+        public void AClickOnACellKeepsTheKeysInTheViewBesideAShapesControl()
+        {
+            // Issue 25: the filter's drop-down is a control on the view; a click on a cell leaves
+            // the focus, and the typed keys, with the view.
+            IWorkbook book = Factory.GetWorkbook();
+            book.Worksheets[0].Cells["A1:A2"].Value = new object[,] { { "Amount" }, { 5.0 } };
+            book.Worksheets[0].Cells["A1:A2"].AutoFilter();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                Send(view, WM_LBUTTONDOWN, 1, 210, 60);
+                Send(view, WM_LBUTTONUP, 0, 210, 60);
+                Type(form, "7");
+                Send(form, WM_KEYDOWN, (int)Keys.Enter);
+                Assert.Same(view, Focused(form));
+                Locked(book, delegate { Assert.Equal(7.0, book.Worksheets[0].Cells["C3"].Value); });
             }
         }
 

@@ -634,14 +634,14 @@ namespace SpreadsheetGear.Windows.Forms
 
 		/// <summary>
 		/// Repaints the view unless an update is open; a new active sheet gets its view model
-		/// first.
+		/// first. The shapes are enumerated again but keep their controls.
 		/// </summary>
 		public void RefreshView()
 		{
 			UpdateSheetModel();
 			PanTracker model = _session == null ? null : _session.PanTracker;
 			if (model != null)
-				model.RefreshPanes(DirtyFlags.All, DisplayFlags.All, ViewOptions.AllOptions);
+				model.RefreshPanes(DirtyFlags.All, DisplayFlags.Flag0 | DisplayFlags.Flag1 | DisplayFlags.Flag2, ViewOptions.AllOptions);
 			if (_sheetStrip != null)
 				_sheetStrip.MarkDirty();
 			if (_updateCount == 0)
@@ -1106,13 +1106,17 @@ namespace SpreadsheetGear.Windows.Forms
 		{
 			if (_session == null)
 				return;
+			IWorkbookWindowInfo window = ActiveWorkbookWindowInfo;
+			bool tabs = window == null || window.DisplayWorkbookTabs;
+			bool horizontal = window == null || window.DisplayHorizontalScrollBar;
+			bool vertical = window == null || window.DisplayVerticalScrollBar;
 			int barHeight = SystemInformation.HorizontalScrollBarHeight;
 			int barWidth = SystemInformation.VerticalScrollBarWidth;
 			Rectangle client = ClientRectangle;
-			int barTop = Math.Max(client.Top, client.Bottom - barHeight);
-			_session.SetLayout(client.Left, client.Top, Math.Max(client.Left, client.Right - barWidth), barTop, barTop, barHeight, client.Left + client.Width / 2);
+			int barTop = Math.Max(client.Top, client.Bottom - (tabs || horizontal ? barHeight : 0));
+			_session.SetLayout(client.Left, client.Top, Math.Max(client.Left, client.Right - (vertical ? barWidth : 0)), barTop, barTop, barHeight, client.Left + client.Width / 2);
 			if (_session.PanTracker != null)
-				_editorHost.ApplySizing(0.5, barWidth, barHeight, true, true, true);
+				_editorHost.ApplySizing(0.5, barWidth, barHeight, tabs, horizontal, vertical);
 		}
 
 		private void OnViewChanged()
