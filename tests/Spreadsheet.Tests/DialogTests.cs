@@ -131,6 +131,9 @@ namespace Spreadsheet.Tests
             using (Form dialog = Open(view, "FindReplaceDialog"))
             {
                 ((IDialogManagerFind)dialog).ReplaceDialog();
+                // A replacement without a match lets go of its command under the set's lock.
+                Get<ComboBox>(dialog, "comboBoxFind").Text = "purple";
+                Click(dialog, "buttonReplaceAll");
                 Get<ComboBox>(dialog, "comboBoxFind").Text = "red";
                 Get<ComboBox>(dialog, "comboBoxReplace").Text = "blue";
                 Click(dialog, "buttonReplaceAll");

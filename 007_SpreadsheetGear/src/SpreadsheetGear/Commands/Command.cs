@@ -185,7 +185,16 @@ namespace SpreadsheetGear.Commands
 
 		internal void DisposeInternal()
 		{
-			Dispose();
+			IWorkbookSet workbookSet = WorkbookSet;
+			workbookSet.GetLock();
+			try
+			{
+				Dispose();
+			}
+			finally
+			{
+				workbookSet.ReleaseLock();
+			}
 		}
 
 		/// <summary>
