@@ -14,8 +14,8 @@ namespace Spreadsheet.Tests
     // provider beside the control at fault; the tests read it there.
     public class DialogTests : IClassFixture<LicensedComponent>
     {
-        // The view becomes the set's active window when it takes its workbook; the form is not
-        // shown, since the dialogs need no drawn view.
+        // The view becomes the set's active window when it takes its workbook; the form is shown
+        // only by the tests whose dialogs act on a drawn view.
         private static Form Show(IWorkbook book, out WorkbookView view)
         {
             Form form = new Form();
