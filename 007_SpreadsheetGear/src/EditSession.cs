@@ -186,7 +186,13 @@ internal abstract class CellEditorBase : ElementBase
         internal IRange ActiveCell { get { return activeCell; } }
         internal PanelContext PanelContext { get { return panelContext; } }
 
-        internal SpreadsheetGear.Color InteriorColor { get { return activeCell.Interior.Color; } }
+        /// <summary>
+        /// The cell's fill, or the window colour when the cell is not filled.
+        /// </summary>
+        internal SpreadsheetGear.Color InteriorColor
+        {
+            get { return activeCell.Interior.Pattern != Pattern.None ? activeCell.Interior.Color : SpreadsheetGear.SystemColors.Window; }
+        }
 
         /// <summary>
         /// The text measurer that makes the editor's font; ReleaseCellFontInfo gives it back.
@@ -261,6 +267,21 @@ internal abstract class CellEditorBase : ElementBase
     internal bool UsesLinkedEditor { get { return HasLinkedEditor && manager.LinkedEditorHasFocus; } }
 
     internal abstract RepeatMode EditorKind { get; }
+
+    /// <summary>
+    /// The editor's layout reads the cell, so an update holds the workbook set's lock.
+    /// </summary>
+    internal new void BeginUpdate()
+    {
+        manager.Window.GetLock();
+        base.BeginUpdate();
+    }
+
+    internal new void EndUpdate()
+    {
+        base.EndUpdate();
+        manager.Window.ReleaseLock();
+    }
 
     internal abstract void UpdateVisibility(bool updateTextEditor);
 
@@ -506,7 +527,57 @@ internal class EditManager : EditableCell
         if (owner == null || Window.ActiveWorksheet == null || Window.ActiveCell == null)
             return false;
         SetBeginSource(source);
-        return TrySetValue(new CellState(this, owner, area, mode, text));
+        Window.GetLock();
+        try
+        {
+            return TrySetValue(new CellState(this, owner, area, mode, text));
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
+    }
+
+    /// <summary>
+    /// The editors' keys reach the edit under the workbook set's lock, as the view's own keys do.
+    /// </summary>
+    internal override void OnKeyDown(object sender, ViewState key)
+    {
+        Window.GetLock();
+        try
+        {
+            base.OnKeyDown(sender, key);
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
+    }
+
+    internal override void OnKeyPress(object sender, TextToken keyPress)
+    {
+        Window.GetLock();
+        try
+        {
+            base.OnKeyPress(sender, keyPress);
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
+    }
+
+    internal override void OnKeyUp(object sender, ViewState key)
+    {
+        Window.GetLock();
+        try
+        {
+            base.OnKeyUp(sender, key);
+        }
+        finally
+        {
+            Window.ReleaseLock();
+        }
     }
 
     /// <summary>

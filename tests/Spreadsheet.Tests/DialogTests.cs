@@ -14,8 +14,8 @@ namespace Spreadsheet.Tests
     // provider beside the control at fault; the tests read it there.
     public class DialogTests : IClassFixture<LicensedComponent>
     {
-        // The view becomes the set's active window when it takes its workbook; the form is not
-        // shown, since the dialogs need no drawn view.
+        // The view becomes the set's active window when it takes its workbook; the form is shown
+        // only by the tests whose dialogs act on a drawn view.
         private static Form Show(IWorkbook book, out WorkbookView view)
         {
             Form form = new Form();
@@ -26,6 +26,21 @@ namespace Spreadsheet.Tests
             view.ActiveWorkbook = book;
             form.CreateControl();
             return form;
+        }
+
+        // While a view shows a set, every call on it needs the set's lock (the view and the
+        // dialogs take it on their own paths).
+        private static void Locked(IWorkbook book, Action action)
+        {
+            book.WorkbookSet.GetLock();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                book.WorkbookSet.ReleaseLock();
+            }
         }
 
         private static Form Open(WorkbookView view, string name)
@@ -75,8 +90,11 @@ namespace Spreadsheet.Tests
                 for (int i = 0; i < 100 && Get<Label>(dialog, "labelStatus").Text == "Seeking..."; i++)
                     Application.DoEvents();
                 Assert.Equal("Target value achieved.", Get<Label>(dialog, "labelStatus").Text);
-                Assert.Equal(19.0, (double)sheet.Cells["B1"].Value, 2);
-                Assert.Equal(4.0, Math.Abs((double)sheet.Cells["A1"].Value), 2);
+                Locked(book, delegate
+                {
+                    Assert.Equal(19.0, (double)sheet.Cells["B1"].Value, 2);
+                    Assert.Equal(4.0, Math.Abs((double)sheet.Cells["A1"].Value), 2);
+                });
             }
         }
 
@@ -96,7 +114,7 @@ namespace Spreadsheet.Tests
                 Get<TextBox>(dialog, "textBoxChangingCell").Text = "A1";
                 Click(dialog, "buttonStartStop");
                 Assert.Equal("Requires a single cell containing a formula which results in a number.", Message(dialog, "textBoxTargetCell"));
-                Assert.Equal(1.0, sheet.Cells["A1"].Value);
+                Locked(book, delegate { Assert.Equal(1.0, sheet.Cells["A1"].Value); });
             }
         }
 
@@ -113,12 +131,18 @@ namespace Spreadsheet.Tests
             using (Form dialog = Open(view, "FindReplaceDialog"))
             {
                 ((IDialogManagerFind)dialog).ReplaceDialog();
+                // A replacement without a match lets go of its command under the set's lock.
+                Get<ComboBox>(dialog, "comboBoxFind").Text = "purple";
+                Click(dialog, "buttonReplaceAll");
                 Get<ComboBox>(dialog, "comboBoxFind").Text = "red";
                 Get<ComboBox>(dialog, "comboBoxReplace").Text = "blue";
                 Click(dialog, "buttonReplaceAll");
-                Assert.Equal("blue apple", sheet.Cells["A1"].Value);
-                Assert.Equal("green pear", sheet.Cells["A2"].Value);
-                Assert.Equal("blue wine", sheet.Cells["B3"].Value);
+                Locked(book, delegate
+                {
+                    Assert.Equal("blue apple", sheet.Cells["A1"].Value);
+                    Assert.Equal("green pear", sheet.Cells["A2"].Value);
+                    Assert.Equal("blue wine", sheet.Cells["B3"].Value);
+                });
             }
         }
 
@@ -135,7 +159,7 @@ namespace Spreadsheet.Tests
                 Get<ComboBox>(dialog, "comboBoxFind").Text = "";
                 Click(dialog, "buttonFindNext");
                 Assert.Equal("No match was found.", Message(dialog, "comboBoxFind"));
-                Assert.Equal("$A$1", view.ActiveCell.Address);
+                Locked(book, delegate { Assert.Equal("$A$1", view.ActiveCell.Address); });
             }
         }
 
@@ -150,17 +174,20 @@ namespace Spreadsheet.Tests
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                sheet.Cells["B1"].Select();
+                Locked(book, delegate { sheet.Cells["B1"].Select(); });
                 view.Copy();
-                sheet.Cells["D1"].Select();
+                Locked(book, delegate { sheet.Cells["D1"].Select(); });
                 using (Form dialog = Open(view, "PasteSpecialDialog"))
                 {
                     Get<RadioButton>(dialog, "radioButtonPasteValues").Checked = true;
                     Click(dialog, "buttonPaste");
                 }
-                Assert.Equal(20.0, sheet.Cells["D1"].Value);
-                Assert.False(sheet.Cells["D1"].HasFormula);
-                Assert.Equal("General", sheet.Cells["D1"].NumberFormat);
+                Locked(book, delegate
+                {
+                    Assert.Equal(20.0, sheet.Cells["D1"].Value);
+                    Assert.False(sheet.Cells["D1"].HasFormula);
+                    Assert.Equal("General", sheet.Cells["D1"].NumberFormat);
+                });
             }
         }
 
@@ -170,10 +197,14 @@ namespace Spreadsheet.Tests
             IWorkbook book = Factory.GetWorkbook();
             IWorksheet sheet = book.Worksheets[0];
             sheet.Cells["B2"].Value = 1234.5;
+            sheet.Cells["D2"].Value = 7.0;
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                sheet.Cells["B2"].Select();
+                // Issue 25: the panel formats the selection of now, not D2, which it saw first.
+                Locked(book, delegate { sheet.Cells["D2"].Select(); });
+                Open(view, "RangeExplorer").Close();
+                Locked(book, delegate { sheet.Cells["B2"].Select(); });
                 using (Form explorer = Open(view, "RangeExplorer"))
                 {
                     ListBox categories = Get<ListBox>(Page(explorer, "NumberFormat"), "_listBoxCategory");
@@ -182,11 +213,15 @@ namespace Spreadsheet.Tests
                     formats.SelectedIndex = formats.FindStringExact("0.00");
                     Get<BorderStylePicker>(Page(explorer, "Borders"), "borderPickerStyle").SetLineStyle(BorderLineStyle.Thin);
                 }
-                Assert.Equal("0.00", sheet.Cells["B2"].NumberFormat);
-                Assert.Equal("1234.50", sheet.Cells["B2"].Text);
-                Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeTop].LineStyle);
-                Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeRight].LineStyle);
-                Assert.Equal(LineStyle.None, sheet.Cells["C2"].Borders[BordersIndex.EdgeRight].LineStyle);
+                Locked(book, delegate
+                {
+                    Assert.Equal("0.00", sheet.Cells["B2"].NumberFormat);
+                    Assert.Equal("1234.50", sheet.Cells["B2"].Text);
+                    Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeTop].LineStyle);
+                    Assert.Equal(LineStyle.Continuous, sheet.Cells["B2"].Borders[BordersIndex.EdgeRight].LineStyle);
+                    Assert.Equal(LineStyle.None, sheet.Cells["C2"].Borders[BordersIndex.EdgeRight].LineStyle);
+                    Assert.Equal("General", sheet.Cells["D2"].NumberFormat);
+                });
             }
         }
 
@@ -208,22 +243,33 @@ namespace Spreadsheet.Tests
             sheet.Cells["A2"].Value = 5.0;
             sheet.Cells["A3"].Value = 50.0;
             sheet.Cells["A4"].Value = 500.0;
-            sheet.Cells["A1:A4"].AutoFilter();
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
                 // The filter's drop-down on A1 is drawn as a filter button; a click opens its menu,
                 // whose Greater Than item opens the custom filter dialog (modal: filled once shown).
+                // Issue 25: the filter is made after a dialog has read the sheet; the custom dialog
+                // still finds the filter's range (else its error box waits for an answer).
                 form.Show();
+                Open(view, "DataSeriesDialog").Close();
+                Locked(book, delegate { sheet.Cells["A1:A4"].AutoFilter(); });
                 Application.DoEvents();
                 FilterButton button = Find<FilterButton>(view);
+                string box = null;
                 EventHandler fill = null;
                 fill = delegate
                 {
                     Form dialog = (Form)PanelContext.GetUIManager(book.WorkbookSet).GetDialogManager().Find(typeof(RENNOTIA.Windows.Forms.AutoFilterCustomDialog));
-                    if (dialog == null || !dialog.Visible)
+                    foreach (Form open in Application.OpenForms)
+                        if (open.GetType().Name == "MessageBoxForm")
+                        {
+                            box = open.Text;
+                            open.Close();
+                            dialog.Close();
+                            return;
+                        }
+                    if (dialog == null || !dialog.Visible || Get<ComboBox>(dialog, "comboBoxCriteria1").Text == "10")
                         return;
-                    Application.Idle -= fill;
                     Get<ComboBox>(dialog, "comboBoxCriteria1").Text = "10";
                     Get<Button>(dialog, "buttonOK").PerformClick();
                 };
@@ -231,7 +277,10 @@ namespace Spreadsheet.Tests
                 button.SetOpen(true);
                 Item(button.DropDownMenu.Items, "filterGreaterThanMenuItem").PerformClick();
                 Application.Idle -= fill;
-                Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden });
+                Assert.Null(box);
+                // The view is told of the rows the filter hides: A3 is drawn where A2 was.
+                Locked(book, delegate { Assert.Equal("$A$3", ((IWorkbookWindow)view).PanTracker.GetRangeAt(50, 43).Address); });
+                Locked(book, delegate { Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden }); });
             }
         }
 
@@ -269,15 +318,23 @@ namespace Spreadsheet.Tests
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                sheet.Cells["A1:A5"].Select();
+                form.Show();
+                Application.DoEvents();
+                // Issue 25: the dialog acts on the selection of now, not on the one a dialog
+                // opened before it saw.
+                Open(view, "DataSeriesDialog").Close();
+                Locked(book, delegate { sheet.Cells["A1:A5"].Select(); });
                 using (Form dialog = Open(view, "DataSeriesDialog"))
                 {
                     Assert.True(Get<RadioButton>(dialog, "radioButtonFillDown").Checked);
                     Get<TextBox>(dialog, "textBoxStep").Text = "2.5";
-                    Click(dialog, "buttonFill");
+                    Click(dialog, "buttonOK");
                 }
-                Assert.Equal(new object[] { 3.0, 5.5, 8.0, 10.5, 13.0 },
-                    new object[] { sheet.Cells["A1"].Value, sheet.Cells["A2"].Value, sheet.Cells["A3"].Value, sheet.Cells["A4"].Value, sheet.Cells["A5"].Value });
+                Locked(book, delegate
+                {
+                    Assert.Equal(new object[] { 3.0, 5.5, 8.0, 10.5, 13.0 },
+                        new object[] { sheet.Cells["A1"].Value, sheet.Cells["A2"].Value, sheet.Cells["A3"].Value, sheet.Cells["A4"].Value, sheet.Cells["A5"].Value });
+                });
             }
         }
     }

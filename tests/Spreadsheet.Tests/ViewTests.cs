@@ -86,6 +86,21 @@ namespace Spreadsheet.Tests
             return null;
         }
 
+        // While a view shows a set, every call on it needs the set's lock (the view's own paths
+        // take it).
+        private static void Locked(IWorkbook book, Action action)
+        {
+            book.WorkbookSet.GetLock();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                book.WorkbookSet.ReleaseLock();
+            }
+        }
+
         private static Bitmap Picture(Control control)
         {
             Bitmap bitmap = new Bitmap(control.Width, control.Height);
@@ -102,7 +117,7 @@ namespace Spreadsheet.Tests
             using (Form form = Show(book, out view, out bar))
             using (Bitmap empty = Picture(view))
             {
-                book.Worksheets[0].Cells["A1"].Value = "WWWW";
+                Locked(book, delegate { book.Worksheets[0].Cells["A1"].Value = "WWWW"; });
                 using (Bitmap shown = Picture(view))
                 {
                     // The pixels that changed lie in the first cell, right of the row headers and
@@ -116,7 +131,7 @@ namespace Spreadsheet.Tests
                     Assert.InRange(changed.Left, 15, 80);
                     Assert.InRange(changed.Bottom, 15, 45);
                 }
-                Assert.Same(book.Worksheets[0], view.ActiveWorksheet);
+                Locked(book, delegate { Assert.Same(book.Worksheets[0], view.ActiveWorksheet); });
             }
         }
 
@@ -131,10 +146,17 @@ namespace Spreadsheet.Tests
             {
                 view.CellEndEdit += delegate(object sender, CellEndEditEventArgs e) { ended.Add(e.Entry); };
                 Type(form, "42");
+                // Issue 25: the in-cell editor shows the typed text on the window's colour (an
+                // unfilled cell's), not on black.
+                using (Bitmap screen = Screen(view))
+                    Assert.Equal(System.Drawing.SystemColors.Window.ToArgb(), screen.GetPixel(80, 27).ToArgb());
                 Key(form, Keys.Enter);
-                Assert.Equal(42.0, book.Worksheets[0].Cells["A1"].Value);
+                Locked(book, delegate
+                {
+                    Assert.Equal(42.0, book.Worksheets[0].Cells["A1"].Value);
+                    Assert.Equal("$A$2", view.ActiveCell.Address);
+                });
                 Assert.Equal(new[] { "42" }, ended);
-                Assert.Equal("$A$2", view.ActiveCell.Address);
             }
         }
 
@@ -154,9 +176,21 @@ namespace Spreadsheet.Tests
                 text.SelectAll();
                 Type(form, "=2*5");
                 Key(form, Keys.Enter);
-                Assert.Equal(10.0, book.Worksheets[0].Cells["A1"].Value);
-                Assert.Equal("=2*5", book.Worksheets[0].Cells["A1"].Formula);
+                Locked(book, delegate
+                {
+                    Assert.Equal(10.0, book.Worksheets[0].Cells["A1"].Value);
+                    Assert.Equal("=2*5", book.Worksheets[0].Cells["A1"].Formula);
+                });
             }
+        }
+
+        // What the screen shows of the control (a picture paints it afresh).
+        private static Bitmap Screen(Control control)
+        {
+            Bitmap bitmap = new Bitmap(control.Width, control.Height);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+                graphics.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, control.Size);
+            return bitmap;
         }
 
         [Fact]
@@ -173,12 +207,20 @@ namespace Spreadsheet.Tests
                 names.Focus();
                 names.Text = "C3";
                 Key(form, Keys.Enter);
-                Assert.Equal("$C$3", view.ActiveCell.Address);
+                Locked(book, delegate { Assert.Equal("$C$3", view.ActiveCell.Address); });
+                // Issue 25: the screen shows the selection's border at C3, no longer at A1.
+                using (Bitmap screen = Screen(view))
+                using (Bitmap painted = Picture(view))
+                    foreach (Point edge in new[] { new Point(60, 35), new Point(210, 52) })
+                        Assert.Equal(painted.GetPixel(edge.X, edge.Y), screen.GetPixel(edge.X, edge.Y));
                 names.Focus();
                 names.Text = "no such place";
                 Key(form, Keys.Enter);
                 Assert.Equal(new[] { "Reference is not valid." }, errors);
-                Assert.Equal("$C$3", view.ActiveCell.Address);
+                Locked(book, delegate { Assert.Equal("$C$3", view.ActiveCell.Address); });
+                // Escape puts the reference of the selection back in the name box.
+                Key(form, Keys.Escape);
+                Assert.Equal("C3", names.Text);
             }
         }
 
@@ -203,6 +245,27 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void AClickOnACellKeepsTheKeysInTheViewBesideAShapesControl()
+        {
+            // Issue 25: the filter's drop-down is a control on the view; a click on a cell leaves
+            // the focus, and the typed keys, with the view.
+            IWorkbook book = Factory.GetWorkbook();
+            book.Worksheets[0].Cells["A1:A2"].Value = new object[,] { { "Amount" }, { 5.0 } };
+            book.Worksheets[0].Cells["A1:A2"].AutoFilter();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                Send(view, WM_LBUTTONDOWN, 1, 210, 60);
+                Send(view, WM_LBUTTONUP, 0, 210, 60);
+                Type(form, "7");
+                Send(form, WM_KEYDOWN, (int)Keys.Enter);
+                Assert.Same(view, Focused(form));
+                Locked(book, delegate { Assert.Equal(7.0, book.Worksheets[0].Cells["C3"].Value); });
+            }
+        }
+
+        [Fact]
         public void UndoRevertsAnEditAndRedoRepeatsIt()
         {
             IWorkbook book = Factory.GetWorkbook();
@@ -210,14 +273,38 @@ namespace Spreadsheet.Tests
             FormulaBar bar;
             using (Form form = Show(book, out view, out bar))
             {
-                IRange a1 = book.Worksheets[0].Cells["A1"];
                 Type(form, "5");
                 Key(form, Keys.Enter);
-                Assert.Equal(5.0, a1.Value);
-                Assert.True(view.ActiveCommandManager.Undo());
-                Assert.Null(a1.Value);
-                Assert.True(view.ActiveCommandManager.Redo());
-                Assert.Equal(5.0, a1.Value);
+                Locked(book, delegate
+                {
+                    IRange a1 = book.Worksheets[0].Cells["A1"];
+                    Assert.Equal(5.0, a1.Value);
+                    Assert.True(view.ActiveCommandManager.Undo());
+                    Assert.Null(a1.Value);
+                    Assert.True(view.ActiveCommandManager.Redo());
+                    Assert.Equal(5.0, a1.Value);
+                });
+            }
+        }
+
+        [Fact]
+        public void FormulaBarShowsWhatAnUndoLeavesInTheActiveCell()
+        {
+            // Issue 25: a change made through the API (here the command manager's undo) reaches the
+            // view and its bar through the set's change notices.
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                TextBox text = Child<FormulaBarTextBox>(bar);
+                Type(form, "=2*3");
+                Key(form, Keys.Enter);
+                Key(form, Keys.Up);
+                Assert.Equal("=2*3", text.Text);
+                Locked(book, delegate { Assert.True(view.ActiveCommandManager.Undo()); });
+                Application.DoEvents();
+                Assert.Equal("", text.Text);
             }
         }
 
@@ -242,7 +329,7 @@ namespace Spreadsheet.Tests
             using (Bitmap expected = Picture(view))
             using (Form form2 = Show(after, out view, out bar))
             {
-                Hide(after.Worksheets[0]);
+                Locked(after, delegate { Hide(after.Worksheets[0]); });
                 using (Bitmap shown = Picture(view))
                 {
                     int differ = 0;
