@@ -65,7 +65,7 @@ internal partial class BondFunctions
 					// again with PopFrames after the regression.
 					builder.PushFrame();
 				}
-				if (arrayMode)
+				if (arrayMode || epd[i].emx())
 				{
 					epd[i].PrepareOperand(ref builder, builder.GetFrames()[first + i]);
 				}

@@ -579,11 +579,14 @@ internal partial class Calculation2
 		switch (held.Kind)
 		{
 		case BlockKind.Number:
-			this.doubles.values[this.Allocate<double, Chunk<double>>(ref this.doubles, row, 1, BlockKind.Number, false, true)] = held.Number;
+			// The store may grow as it is allocated, so the array is read afterwards.
+			int number = this.Allocate<double, Chunk<double>>(ref this.doubles, row, 1, BlockKind.Number, false, true);
+			this.doubles.values[number] = held.Number;
 			break;
 		case BlockKind.Code:
 		case BlockKind.Shared:
-			this.ints.values[this.Allocate<int, Chunk<int>>(ref this.ints, row, 1, held.Kind, false, true)] = held.Code;
+			int code = this.Allocate<int, Chunk<int>>(ref this.ints, row, 1, held.Kind, false, true);
+			this.ints.values[code] = held.Code;
 			break;
 		}
 	}

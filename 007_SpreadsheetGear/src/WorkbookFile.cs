@@ -400,13 +400,13 @@ internal static class WorkbookFile
         {
             NameEntry entry = names[i];
             BondFunctions.Expression formula = ((BondFunctions.NameReference)entry.Source).GetExpression();
-            if (formula == null)
+            // A name not yet defined is written without a formula.
+            BondFunctions.Criteria.FormulaWriter tokens = new BondFunctions.Criteria.FormulaWriter();
+            BondFunctions.Criteria.FormulaWriter extra = new BondFunctions.Criteria.FormulaWriter();
+            if (formula != null)
             {
-                continue;
+                workbook.GetSheet(0).GetCalculationEngine().ComputeStyles(formula, false, false, out tokens, out extra);
             }
-            BondFunctions.Criteria.FormulaWriter tokens;
-            BondFunctions.Criteria.FormulaWriter extra;
-            workbook.GetSheet(0).GetCalculationEngine().ComputeStyles(formula, false, false, out tokens, out extra);
             int builtIn = Array.IndexOf(BuiltInNames, entry.Name);
             CharBuffer text = new CharBuffer(builtIn >= 0 ? ((char)builtIn).ToString() : entry.Name);
             bool compressed = text.IsCompressible();
@@ -719,6 +719,14 @@ internal static class WorkbookFile
         links.EndRecord();
         // The formulas refer to a name by its place among the NAME records.
         List<NameEntry> names = CollectNames(workbook);
+        // A name the formulas use before it is defined goes last, without a formula (see ReadName).
+        foreach (BondFunctions.NameReference name in workbook.dcb().ValuesUnordered)
+        {
+            if (name.ᜍ())
+            {
+                names.Add(NameEntryOf(name, name.GetSheet() == null ? -1 : name.GetSheet().Index));
+            }
+        }
         for (int i = 0; i < names.Count; i++)
         {
             ((BondFunctions.NameReference)names[i].Source).ᜈ(i);

@@ -871,6 +871,8 @@ internal partial class BondFunctions
 		/// <summary>
 		/// Any error already pending is set aside so it does not affect this evaluation, and it is
 		/// put back afterwards. A new error raised while the outer one was None stays in the state.
+		/// An operator or a function is prepared, so that it spreads over an array operand
+		/// (SUM(-{1,2,3},0)).
 		/// </summary>
 		internal virtual void EvaluateAndStore(ref CalculationEngine.EvalState state)
 		{
@@ -878,7 +880,7 @@ internal partial class BondFunctions
 			BondFunctions.Operand operand = state.GetCurrentFrame();
 			ValueError error = state.GetError();
 			state.ClearError();
-			this.Evaluate(ref state, operand);
+			if (this.emx()) this.PrepareOperand(ref state, operand); else this.Evaluate(ref state, operand);
 			if (state.HasError())
 			{
 				operand.StoreError(state.GetError());

@@ -360,6 +360,8 @@ internal partial class BondFunctions
 			}
 			this.undefined = false;
 			this.ᜀ(parsed, false);
+			// The formulas that use the name follow it from now on.
+			this.GetBook().dcg().MarkFormulasDirty();
 		}
 
 		// ---- IName ----
@@ -419,6 +421,7 @@ internal partial class BondFunctions
 		{
 			this.undefined = true;
 			this.ᜀ((Expression)null, false);
+			this.GetBook().dcg().MarkFormulasDirty();
 		}
 
 		/// <summary>

@@ -1451,7 +1451,7 @@ internal partial class BondFunctions
 		Expression formula = name.GetExpression();
 		if (formula == null)
 		{
-			operand.SetError(ValueError.Name);
+			((NumericResult)operand).SetError(ref state, ValueError.Name);
 			return;
 		}
 		if (!state.TryAddVisited(name))

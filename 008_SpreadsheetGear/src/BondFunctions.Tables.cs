@@ -111,9 +111,10 @@ internal partial class BondFunctions
 			return true;
 		}
 
+		/// <summary>The table with its row and column of inputs (the file's record takes the results from one past its start).</summary>
 		internal override Range2 Range()
 		{
-			return this.area;
+			return new Range2(this.area.FirstRow() - 1, this.area.FirstColumn() - 1, this.area.LastRow(), this.area.LastColumn());
 		}
 
 		/// <summary>The cells the table fills (a part of them cannot be changed alone).</summary>

@@ -245,6 +245,8 @@ internal sealed partial class CalculationEngine : CalcBase
 					this.Context.Context.EvaluateBlock(i);
 				}
 			}
+			// The data tables among them are calculated after the cells (see Area3DToken).
+			this.CalculatePendingItems();
 		}
 		finally
 		{

@@ -359,6 +359,19 @@ internal sealed partial class CalculationEngine : CalcBase
     }
 
 
+    /// <summary>An array constant below the operand (-{1,2,3}): its value is no single number to fold.</summary>
+    private static bool HoldsArrayConstant(BondFunctions.Expression operand)
+    {
+        if (operand is BondFunctions.ArrayConstantNode)
+            return true;
+        for (int i = 0; i < operand.ChildCount(); i++)
+        {
+            if (operand.GetChild(i) != null && HoldsArrayConstant(operand.GetChild(i)))
+                return true;
+        }
+        return false;
+    }
+
     internal void NormalizeOperands(int start, int count)
     {
         if (!suspended)
@@ -392,7 +405,7 @@ internal sealed partial class CalculationEngine : CalcBase
 
                     // If evaluation reports an error, the operand is left in place and may still
                     // be wrapped below.
-                    if ((i_Element.ᜎ() & BondFunctions.FunctionFlags.ᜈ) != 0 && BondFunctions.IsStrictFlag(i_Element.ᜎ()))
+                    if ((i_Element.ᜎ() & BondFunctions.FunctionFlags.ᜈ) != 0 && BondFunctions.IsStrictFlag(i_Element.ᜎ()) && !HoldsArrayConstant(i_Element))
                     {
                         this.Context.Context.ᜯ();
                         double i_Value = i_Element.EvaluateAsDoubleValue(ref this.Context.Context);

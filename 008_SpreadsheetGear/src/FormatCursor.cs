@@ -304,9 +304,10 @@ internal struct FormatCursor
 		return true;
 	}
 
+	/// <summary>Takes the word as ᜂ does; an empty word begins no name, so nothing matches it.</summary>
 	internal bool Matches(string word)
 	{
-		return ᜂ(word);
+		return word.Length != 0 && ᜂ(word);
 	}
 
 	internal bool ᜁ(ref CharBuffer name)

@@ -96,9 +96,9 @@ internal partial class Worksheet2
 	/// </summary>
 	internal void SetDataTableFormula(BondFunctions.Expression table, int inputRow, int inputColumn, int firstRow, int firstColumn, int lastRow, int lastColumn, bool notify)
 	{
-		for (int column = firstColumn + 1; column <= lastColumn; column++)
+		for (int column = firstColumn; column <= lastColumn; column++)
 		{
-			for (int row = firstRow + 1; row <= lastRow; row++)
+			for (int row = firstRow; row <= lastRow; row++)
 				GetColumns(column)[column].SetFormula(row, table, true);
 		}
 		SetRangeFlag(firstColumn, lastColumn, true);

@@ -175,6 +175,35 @@ namespace Spreadsheet.Tests
             Assert.True(sheet.Cells["A2"].EntireRow.Hidden);
         }
 
+        // Data tables of two inputs and of one input are calculated, follow their
+        // inputs and survive saving and opening.
+        [Theory]
+        [InlineData(FileFormat.OpenXMLWorkbook)]
+        [InlineData(FileFormat.Excel8)]
+        public void DataTablesCalculateAndSurviveSavingAndOpening(FileFormat format)
+        {
+            IWorkbook book = SampleBook();
+            IRange cells = book.Worksheets[0].Cells;
+            cells["F1:F2"].Value = new object[,] { { 1.0 }, { 1.0 } };
+            cells["G2"].Formula = "=F1*F2";
+            cells["H2:J2"].Value = new object[,] { { 1.0, 2.0, 3.0 } };
+            cells["G3:G5"].Value = new object[,] { { 10.0 }, { 20.0 }, { 30.0 } };
+            cells["G2:J5"].Table(cells["F1"], cells["F2"]);
+            cells["M1"].Formula = "=F1+1000";
+            cells["L2:L3"].Value = new object[,] { { 5.0 }, { 6.0 } };
+            cells["L1:M3"].Table(null, cells["F1"]);
+            Assert.Equal(new object[,] { { 10.0, 20.0, 30.0 }, { 20.0, 40.0, 60.0 }, { 30.0, 60.0, 90.0 } }, cells["H3:J5"].Value);
+            Assert.Equal(1006.0, cells["M3"].Value);
+
+            IRange reopened = Reopen(book, format);
+            Assert.Equal("=TABLE(F1,F2)", reopened["H3"].Formula);
+            Assert.Equal("=TABLE(,F1)", reopened["M2"].Formula);
+            reopened["H2"].Value = 7.0;
+            reopened["L3"].Value = 60.0;
+            Assert.Equal(new object[,] { { 70.0, 20.0 }, { 140.0, 40.0 } }, reopened["H3:I4"].Value);
+            Assert.Equal(1060.0, reopened["M3"].Value);
+        }
+
         [Fact]
         public void SheetViewsActiveCellIndexSpellingIsRead()
         {

@@ -193,6 +193,25 @@ namespace Spreadsheet.Tests
             Assert.Equal(4.0, cell.Value);
         }
 
+        // A name used before it is defined gives #NAME? and is followed once Names.Add
+        // defines it, alone, with an operator and as the end of a range.
+        [Fact]
+        public void NameUsedBeforeItIsDefinedIsFollowedOnceDefined()
+        {
+            IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
+            IRange cells = book.Worksheets[0].Cells;
+            cells["A1:A2"].Value = new object[,] { { 3.0 }, { 4.0 } };
+            cells["B1"].Formula = "=A1*Rate";
+            cells["B2"].Formula = "=SUM(A1:later)";
+            cells["B3"].Formula = "=nosuch";
+            Assert.Equal(new object[,] { { ValueError.Name }, { ValueError.Name }, { ValueError.Name } }, cells["B1:B3"].Value);
+            book.Names.Add("Rate", "=2");
+            book.Names.Add("later", "=Sheet1!$A$2");
+            Assert.Equal(new object[,] { { 6.0 }, { 7.0 }, { ValueError.Name } }, cells["B1:B3"].Value);
+            book.Names["Rate"].RefersTo = "=5";
+            Assert.Equal(15.0, cells["B1"].Value);
+        }
+
         [Theory]
         [InlineData("=SUM(1,")]
         [InlineData("=1+*2")]
