@@ -26,10 +26,11 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
     internal CellBounds GetPaneRange() { return bounds; }
 
 #region Forwarded required view properties.
-    internal int RangeTopRow() { return bounds.Top(); }
-    internal int RangeLeftColumn() { return bounds.Left(); }
-    internal int RangeBottomRow() { return bounds.Bottom(); }
-    internal int RangeRightColumn() { return bounds.Right(); }
+    // Read as the pane's x, y, width and height where the scroll bars are placed (RangeEditorBase).
+    internal int RangeTopRow() { return bounds.X(); }
+    internal int RangeLeftColumn() { return bounds.Y(); }
+    internal int RangeBottomRow() { return bounds.Width(); }
+    internal int RangeRightColumn() { return bounds.Height(); }
         
     internal int RangeHeaderRows() { return bounds.HeaderRows(); }
     internal int RangeHeaderColumns() { return bounds.HeaderColumns(); }

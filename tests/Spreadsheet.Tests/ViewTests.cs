@@ -308,6 +308,31 @@ namespace Spreadsheet.Tests
             }
         }
 
+        [Fact]
+        public void AResizedViewLaysItsGridBarsAndShapesControlsOutAgain()
+        {
+            // A form made narrower once shown: the horizontal bar ends at the vertical one, which
+            // ends at the tab strip, and the filter button on B1 is cut at the grid's new edge.
+            IWorkbook book = Factory.GetWorkbook();
+            book.Worksheets[0].Cells["A1:B2"].Value = new object[,] { { "Fruit", "Name" }, { 10.0, "red apple" } };
+            book.Worksheets[0].Cells["A1:B2"].AutoFilter();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                form.ClientSize = new Size(180, 400);
+                Application.DoEvents();
+                HScrollBar across = Child<HScrollBar>(view);
+                VScrollBar down = Child<VScrollBar>(view);
+                Assert.Equal(view.ClientSize.Width - down.Width, down.Left);
+                Assert.Equal(down.Left, across.Right);
+                Assert.Equal(across.Top, down.Bottom);
+                foreach (Control control in view.Controls)
+                    if (control is FormControlShape.ShapeWrapper)
+                        Assert.InRange(control.Right, 0, down.Left);
+            }
+        }
+
         private static void Hide(IWorksheet sheet)
         {
             sheet.Cells["A2"].EntireRow.Hidden = true;

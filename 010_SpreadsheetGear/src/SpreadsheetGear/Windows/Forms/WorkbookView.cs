@@ -1116,7 +1116,12 @@ namespace SpreadsheetGear.Windows.Forms
 			int barTop = Math.Max(client.Top, client.Bottom - (tabs || horizontal ? barHeight : 0));
 			_session.SetLayout(client.Left, client.Top, Math.Max(client.Left, client.Right - (vertical ? barWidth : 0)), barTop, barTop, barHeight, client.Left + client.Width / 2);
 			if (_session.PanTracker != null)
+			{
+				// The panes (and the shapes' controls in them) are laid out again in the new grid,
+				// and the bars are placed by the panes.
+				_session.PanTracker.ClearPendingState();
 				_editorHost.ApplySizing(0.5, barWidth, barHeight, tabs, horizontal, vertical);
+			}
 		}
 
 		private void OnViewChanged()
