@@ -186,8 +186,8 @@ internal abstract class DropDownButtonBase : Control
 		{
 			_tree = new TreeView();
 			_buttonPanel = new UserControl();
-			_okButton = new Button();
-			_cancelButton = new Button();
+			_okButton = new PlainButton();
+			_cancelButton = new PlainButton();
 			_tree.BorderStyle = BorderStyle.None;
 			_tree.CheckBoxes = true;
 			_tree.AfterCheck += new TreeViewEventHandler(OnAfterCheck);
@@ -348,8 +348,8 @@ internal abstract class DropDownButtonBase : Control
 		}
 
 		private TreeView _tree;
-		private Button _okButton;
-		private Button _cancelButton;
+		private PlainButton _okButton;
+		private PlainButton _cancelButton;
 		private UserControl _buttonPanel;
 		private bool _showCheckMark;
 		private bool _mouseDown;

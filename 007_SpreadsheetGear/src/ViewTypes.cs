@@ -53,6 +53,14 @@ internal class LabelMenuItem : ToolStripMenuItem, CheckableItem
 }
 
 /// <summary>
+/// A button of a drop-down's panel: its click hands it to the menu's handler, which knows it by
+/// its name (INamed).
+/// </summary>
+internal class PlainButton : Button, INamed
+{
+}
+
+/// <summary>
 /// The shape tool as its pointer states drive it.
 /// </summary>
 internal interface IShapeTool

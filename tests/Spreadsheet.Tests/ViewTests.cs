@@ -333,6 +333,47 @@ namespace Spreadsheet.Tests
             }
         }
 
+        [Fact]
+        public void FilteringByTheButtonsListHidesTheRowsAndMarksTheButton()
+        {
+            // The list's OK applies the values left checked; the button then draws the funnel in
+            // its upper left corner.
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1:A4"].Value = new object[,] { { "Amount" }, { 10.0 }, { 20.0 }, { 30.0 } };
+            sheet.Cells["A1:A4"].AutoFilter();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                FilterButton button = (FilterButton)view.Controls[0].Controls[0];
+                DropDownButtonBase.CheckTreeDropDown list = (DropDownButtonBase.CheckTreeDropDown)button.DropDownMenu;
+                string box = null;
+                EventHandler close = delegate
+                {
+                    foreach (Form open in Application.OpenForms)
+                        if (open.GetType().Name == "MessageBoxForm")
+                        {
+                            box = open.Text;
+                            open.Close();
+                            return;
+                        }
+                };
+                Application.Idle += close;
+                button.SetOpen(true);
+                list.Tree.Nodes[0].Nodes[0].Checked = false;
+                foreach (ToolStripItem item in list.Items)
+                    if (item is ToolStripControlHost && ((ToolStripControlHost)item).Control.Controls["buttonOK"] != null)
+                        ((Button)((ToolStripControlHost)item).Control.Controls["buttonOK"]).PerformClick();
+                Application.DoEvents();
+                Application.Idle -= close;
+                Assert.Null(box);
+                Locked(book, delegate { Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden }); });
+                using (Bitmap picture = Picture(button))
+                    Assert.Equal(System.Drawing.SystemColors.ControlText.ToArgb(), picture.GetPixel(3, 2).ToArgb());
+            }
+        }
+
         private static void Hide(IWorksheet sheet)
         {
             sheet.Cells["A2"].EntireRow.Hidden = true;
