@@ -28,21 +28,6 @@ namespace Spreadsheet.Tests
             return form;
         }
 
-        // While a view shows a set, every call on it needs the set's lock (the view and the
-        // dialogs take it on their own paths).
-        private static void Locked(IWorkbook book, Action action)
-        {
-            book.WorkbookSet.GetLock();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                book.WorkbookSet.ReleaseLock();
-            }
-        }
-
         private static Form Open(WorkbookView view, string name)
         {
             Form dialog = (Form)PanelContext.GetUIManager(view.ActiveWorkbookSet).ShowDialog(view.FindForm(), name);
@@ -90,7 +75,7 @@ namespace Spreadsheet.Tests
                 for (int i = 0; i < 100 && Get<Label>(dialog, "labelStatus").Text == "Seeking..."; i++)
                     Application.DoEvents();
                 Assert.Equal("Target value achieved.", Get<Label>(dialog, "labelStatus").Text);
-                Locked(book, delegate
+                ViewTests.Locked(book, delegate
                 {
                     Assert.Equal(19.0, (double)sheet.Cells["B1"].Value, 2);
                     Assert.Equal(4.0, Math.Abs((double)sheet.Cells["A1"].Value), 2);
@@ -114,7 +99,7 @@ namespace Spreadsheet.Tests
                 Get<TextBox>(dialog, "textBoxChangingCell").Text = "A1";
                 Click(dialog, "buttonStartStop");
                 Assert.Equal("Requires a single cell containing a formula which results in a number.", Message(dialog, "textBoxTargetCell"));
-                Locked(book, delegate { Assert.Equal(1.0, sheet.Cells["A1"].Value); });
+                ViewTests.Locked(book, delegate { Assert.Equal(1.0, sheet.Cells["A1"].Value); });
             }
         }
 
@@ -137,7 +122,7 @@ namespace Spreadsheet.Tests
                 Get<ComboBox>(dialog, "comboBoxFind").Text = "red";
                 Get<ComboBox>(dialog, "comboBoxReplace").Text = "blue";
                 Click(dialog, "buttonReplaceAll");
-                Locked(book, delegate
+                ViewTests.Locked(book, delegate
                 {
                     Assert.Equal("blue apple", sheet.Cells["A1"].Value);
                     Assert.Equal("green pear", sheet.Cells["A2"].Value);
@@ -159,7 +144,7 @@ namespace Spreadsheet.Tests
                 Get<ComboBox>(dialog, "comboBoxFind").Text = "";
                 Click(dialog, "buttonFindNext");
                 Assert.Equal("No match was found.", Message(dialog, "comboBoxFind"));
-                Locked(book, delegate { Assert.Equal("$A$1", view.ActiveCell.Address); });
+                ViewTests.Locked(book, delegate { Assert.Equal("$A$1", view.ActiveCell.Address); });
             }
         }
 
@@ -174,15 +159,15 @@ namespace Spreadsheet.Tests
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                Locked(book, delegate { sheet.Cells["B1"].Select(); });
+                ViewTests.Locked(book, delegate { sheet.Cells["B1"].Select(); });
                 view.Copy();
-                Locked(book, delegate { sheet.Cells["D1"].Select(); });
+                ViewTests.Locked(book, delegate { sheet.Cells["D1"].Select(); });
                 using (Form dialog = Open(view, "PasteSpecialDialog"))
                 {
                     Get<RadioButton>(dialog, "radioButtonPasteValues").Checked = true;
                     Click(dialog, "buttonPaste");
                 }
-                Locked(book, delegate
+                ViewTests.Locked(book, delegate
                 {
                     Assert.Equal(20.0, sheet.Cells["D1"].Value);
                     Assert.False(sheet.Cells["D1"].HasFormula);
@@ -202,9 +187,9 @@ namespace Spreadsheet.Tests
             using (Form form = Show(book, out view))
             {
                 // Issue 25: the panel formats the selection of now, not D2, which it saw first.
-                Locked(book, delegate { sheet.Cells["D2"].Select(); });
+                ViewTests.Locked(book, delegate { sheet.Cells["D2"].Select(); });
                 Open(view, "RangeExplorer").Close();
-                Locked(book, delegate { sheet.Cells["B2"].Select(); });
+                ViewTests.Locked(book, delegate { sheet.Cells["B2"].Select(); });
                 using (Form explorer = Open(view, "RangeExplorer"))
                 {
                     ListBox categories = Get<ListBox>(Page(explorer, "NumberFormat"), "_listBoxCategory");
@@ -213,7 +198,7 @@ namespace Spreadsheet.Tests
                     formats.SelectedIndex = formats.FindStringExact("0.00");
                     Get<BorderStylePicker>(Page(explorer, "Borders"), "borderPickerStyle").SetLineStyle(BorderLineStyle.Thin);
                 }
-                Locked(book, delegate
+                ViewTests.Locked(book, delegate
                 {
                     Assert.Equal("0.00", sheet.Cells["B2"].NumberFormat);
                     Assert.Equal("1234.50", sheet.Cells["B2"].Text);
@@ -252,7 +237,7 @@ namespace Spreadsheet.Tests
                 // still finds the filter's range (else its error box waits for an answer).
                 form.Show();
                 Open(view, "DataSeriesDialog").Close();
-                Locked(book, delegate { sheet.Cells["A1:A4"].AutoFilter(); });
+                ViewTests.Locked(book, delegate { sheet.Cells["A1:A4"].AutoFilter(); });
                 Application.DoEvents();
                 FilterButton button = Find<FilterButton>(view);
                 string box = null;
@@ -279,8 +264,8 @@ namespace Spreadsheet.Tests
                 Application.Idle -= fill;
                 Assert.Null(box);
                 // The view is told of the rows the filter hides: A3 is drawn where A2 was.
-                Locked(book, delegate { Assert.Equal("$A$3", ((IWorkbookWindow)view).PanTracker.GetRangeAt(50, 43).Address); });
-                Locked(book, delegate { Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden }); });
+                ViewTests.Locked(book, delegate { Assert.Equal("$A$3", ((IWorkbookWindow)view).PanTracker.GetRangeAt(50, 43).Address); });
+                ViewTests.Locked(book, delegate { Assert.Equal(new[] { true, false, false }, new[] { sheet.Cells["A2"].EntireRow.Hidden, sheet.Cells["A3"].EntireRow.Hidden, sheet.Cells["A4"].EntireRow.Hidden }); });
             }
         }
 
@@ -323,14 +308,14 @@ namespace Spreadsheet.Tests
                 // Issue 25: the dialog acts on the selection of now, not on the one a dialog
                 // opened before it saw.
                 Open(view, "DataSeriesDialog").Close();
-                Locked(book, delegate { sheet.Cells["A1:A5"].Select(); });
+                ViewTests.Locked(book, delegate { sheet.Cells["A1:A5"].Select(); });
                 using (Form dialog = Open(view, "DataSeriesDialog"))
                 {
                     Assert.True(Get<RadioButton>(dialog, "radioButtonFillDown").Checked);
                     Get<TextBox>(dialog, "textBoxStep").Text = "2.5";
                     Click(dialog, "buttonOK");
                 }
-                Locked(book, delegate
+                ViewTests.Locked(book, delegate
                 {
                     Assert.Equal(new object[] { 3.0, 5.5, 8.0, 10.5, 13.0 },
                         new object[] { sheet.Cells["A1"].Value, sheet.Cells["A2"].Value, sheet.Cells["A3"].Value, sheet.Cells["A4"].Value, sheet.Cells["A5"].Value });

@@ -86,9 +86,9 @@ namespace Spreadsheet.Tests
             return null;
         }
 
-        // While a view shows a set, every call on it needs the set's lock (the view's own paths
-        // take it).
-        private static void Locked(IWorkbook book, Action action)
+        // While a view shows a set, every call on it needs the set's lock (the view's and the
+        // dialogs' own paths take it).
+        internal static void Locked(IWorkbook book, Action action)
         {
             book.WorkbookSet.GetLock();
             try
