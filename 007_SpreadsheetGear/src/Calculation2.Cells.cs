@@ -990,6 +990,14 @@ internal partial class Calculation2
 		this.cells.values[offset].InitializeEmpty(this.context, node);
 		this.cells.values[offset].SetDirty(true);
 		this.GetPending().Add(node);
+		if (formula.IsTable())
+		{
+			this.context.LockLayout();
+		}
+		else if (formula.IsConstantLeaf())
+		{
+			this.context.MarkConditionalFormats();
+		}
 	}
 
 	internal void SetValue(int row, BondFunctions.Expression formula, bool notify)

@@ -112,6 +112,26 @@ namespace Spreadsheet.Tests
             Assert.Equal(14.0, cells["C1"].Value);
         }
 
+        // A cell of an array formula is not changed alone, also after an xls round trip; the
+        // whole array is.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PartOfAnArrayFormulaIsNotChangedAlone(bool reopen)
+        {
+            IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
+            book.Worksheets[0].Cells["A1:A3"].FormulaArray = "={4;5;6}";
+            if (reopen)
+                book = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(book.SaveToMemory(FileFormat.Excel8));
+            IRange cells = book.Worksheets[0].Cells;
+            Assert.Throws<InvalidOperationException>(() => cells["A2"].Value = 9.0);
+            Assert.Throws<InvalidOperationException>(() => cells["A2:A4"].ClearContents());
+            cells["A1:A3"].FormulaArray = "={7;8;9}";
+            Assert.Equal(8.0, cells["A2"].Value);
+            cells["A1:A3"].ClearContents();
+            Assert.Null(cells["A2"].Value);
+        }
+
         // Issue 26: the subtraction that ends a formula drops what cancellation leaves (0.3-0.1-0.2
         // is 0); one inside keeps it; a constant side is folded; an array operand spreads it.
         [Fact]
