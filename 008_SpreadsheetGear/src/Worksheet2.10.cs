@@ -443,7 +443,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                                 {
                                     writer.WriteUInt16(value);
                                     writer.WriteZeros(4);
-                                    Range2 range = expression.Range();
+                                    Range2 range = isArray ? expression.GetArrayRange() : expression.Range();
                                     if (range.FitsXlsLimits())
                                     {
                                         // For table formulas the reference written is one row and

@@ -120,16 +120,16 @@ namespace Spreadsheet.Tests
         public void PartOfAnArrayFormulaIsNotChangedAlone(bool reopen)
         {
             IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
-            book.Worksheets[0].Cells["A1:A3"].FormulaArray = "={4;5;6}";
+            book.Worksheets[0].Cells["B2:B4"].FormulaArray = "={4;5;6}";
             if (reopen)
                 book = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(book.SaveToMemory(FileFormat.Excel8));
             IRange cells = book.Worksheets[0].Cells;
-            Assert.Throws<InvalidOperationException>(() => cells["A2"].Value = 9.0);
-            Assert.Throws<InvalidOperationException>(() => cells["A2:A4"].ClearContents());
-            cells["A1:A3"].FormulaArray = "={7;8;9}";
-            Assert.Equal(8.0, cells["A2"].Value);
-            cells["A1:A3"].ClearContents();
-            Assert.Null(cells["A2"].Value);
+            Assert.Throws<InvalidOperationException>(() => cells["B3"].Value = 9.0);
+            Assert.Throws<InvalidOperationException>(() => cells["B3:B5"].ClearContents());
+            cells["B2:B4"].FormulaArray = "={7;8;9}";
+            Assert.Equal(8.0, cells["B3"].Value);
+            cells["B2:B4"].ClearContents();
+            Assert.Null(cells["B3"].Value);
         }
 
         // Issue 26: the subtraction that ends a formula drops what cancellation leaves (0.3-0.1-0.2
