@@ -622,7 +622,7 @@ internal sealed partial class CalculationEngine : CalcBase
 							localDependant = zgFromSheet.Find(ref refScanner.sheetPrefix, null, false);
 						if (localDependant == null)
 						{
-							if (resolvedRef.IsExternal())
+							if (resolvedRef.IsExternal() || begin != null)
 							{
 								localDependant = zgFromSheet.Add(refScanner.sheetPrefix, begin != null ? begin.GetSheet() : null, true);
 

@@ -86,6 +86,20 @@ namespace Spreadsheet.Tests
         [Theory]
         [InlineData(FileFormat.OpenXMLWorkbook)]
         [InlineData(FileFormat.Excel8)]
+        public void SheetQualifiedUnknownNameSurvivesSavingAndOpening(FileFormat format)
+        {
+            IWorkbook book = SampleBook();
+            book.Worksheets.Add();
+            book.Worksheets[0].Cells["D1"].Formula = "=Sheet2!nosuch";
+
+            IRange cells = Reopen(book, format);
+            Assert.Equal("=Sheet2!nosuch", cells["D1"].Formula);
+            Assert.Equal(ValueError.Name, cells["D1"].Value);
+        }
+
+        [Theory]
+        [InlineData(FileFormat.OpenXMLWorkbook)]
+        [InlineData(FileFormat.Excel8)]
         public void ShapesWithTextSurviveSavingAndOpening(FileFormat format)
         {
             IWorkbook book = SampleBook();

@@ -51,6 +51,7 @@ namespace Spreadsheet.Tests
         [InlineData("=IFERROR(1/0,\"x\")", "x")]
         [InlineData("=Sheet2!A1:B3 Sheet2!A1", 7.0)]
         [InlineData("=SUM(pair)+INDEX(pair,1)*2", 21.0)]
+        [InlineData("=Sheet2!nosuch", ValueError.Name)]
         public void FormulaReadsBackAsWrittenAndGivesItsValue(string formula, object expected)
         {
             IWorkbook book = Factory.GetWorkbook(CultureInfo.GetCultureInfo("en-US"));
