@@ -652,8 +652,13 @@ internal sealed partial class CalculationEngine : CalcBase
 
 					if (object.ReferenceEquals(localDependant.GetBook(), book))
 					{
-						resolvedReferencesee = book.GetAreaReferences().Create(resolvedRef, begin, begin, false);
-						calculator.Session.Track(resolvedReferencesee);
+						if (begin != null)
+						{
+							resolvedReferencesee = book.GetAreaReferences().Create(resolvedRef, begin, begin, false);
+							calculator.Session.Track(resolvedReferencesee);
+						}
+						else
+							currentOp = ArgumentContext.Name;
 					}
 					else
 					{

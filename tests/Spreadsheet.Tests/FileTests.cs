@@ -86,15 +86,25 @@ namespace Spreadsheet.Tests
         [Theory]
         [InlineData(FileFormat.OpenXMLWorkbook)]
         [InlineData(FileFormat.Excel8)]
-        public void SheetQualifiedUnknownNameSurvivesSavingAndOpening(FileFormat format)
+        public void SheetQualifiedNamesSurviveSavingAndOpening(FileFormat format)
         {
+            // A workbook name written with a sheet reads back as the workbook name it is.
             IWorkbook book = SampleBook();
             book.Worksheets.Add();
-            book.Worksheets[0].Cells["D1"].Formula = "=Sheet2!nosuch";
+            book.Names.Add("Rate", "=2");
+            IRange cells = book.Worksheets[0].Cells;
+            cells["D1"].Formula = "=Sheet2!nosuch";
+            cells["D2"].Formula = "=Sheet2!Rate";
+            cells["D3"].Formula = "=nosuch";
+            cells["D4"].Formula = "=Sheet2!nosuch";
 
-            IRange cells = Reopen(book, format);
+            cells = Reopen(book, format);
             Assert.Equal("=Sheet2!nosuch", cells["D1"].Formula);
             Assert.Equal(ValueError.Name, cells["D1"].Value);
+            Assert.Equal("=Rate", cells["D2"].Formula);
+            Assert.Equal(2.0, cells["D2"].Value);
+            Assert.Equal("=nosuch", cells["D4"].Formula);
+            Assert.Equal(ValueError.Name, cells["D4"].Value);
         }
 
         [Theory]
