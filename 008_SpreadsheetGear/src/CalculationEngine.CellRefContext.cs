@@ -622,7 +622,7 @@ internal sealed partial class CalculationEngine : CalcBase
 							localDependant = zgFromSheet.Find(ref refScanner.sheetPrefix, null, false);
 						if (localDependant == null)
 						{
-							if (resolvedRef.IsExternal())
+							if (resolvedRef.IsExternal() || begin != null)
 							{
 								localDependant = zgFromSheet.Add(refScanner.sheetPrefix, begin != null ? begin.GetSheet() : null, true);
 
@@ -652,8 +652,13 @@ internal sealed partial class CalculationEngine : CalcBase
 
 					if (object.ReferenceEquals(localDependant.GetBook(), book))
 					{
-						resolvedReferencesee = book.GetAreaReferences().Create(resolvedRef, begin, begin, false);
-						calculator.Session.Track(resolvedReferencesee);
+						if (begin != null)
+						{
+							resolvedReferencesee = book.GetAreaReferences().Create(resolvedRef, begin, begin, false);
+							calculator.Session.Track(resolvedReferencesee);
+						}
+						else
+							currentOp = ArgumentContext.Name;
 					}
 					else
 					{
