@@ -238,7 +238,7 @@ internal partial class DrawingContainer : IScopeApplier
 						if (this.Owner._type != ShapeKind.TextBox)
 						{
 							this.Owner._type = DrawingContainer.FindIdByName(this.Owner, this.geometry);
-							this.Owner._obj.ObjectType(DrawingContainer.ToObjectType(DrawingContainer.GetAutoShapeType(this.Owner._type)));
+							this.Owner._obj.ObjectType(this.Owner._type == ShapeKind.Line ? DrawingObject.ObjType.Line : DrawingContainer.ToObjectType(DrawingContainer.GetAutoShapeType(this.Owner._type)));
 						}
 						return;
 					}

@@ -96,6 +96,7 @@ namespace Spreadsheet.Tests
 
             IShapes back = Reopen(book, format).Worksheet.Shapes;
             Assert.Equal(3, back.Count);
+            Assert.Equal(ShapeType.Line, back[0].Type);
             Assert.Equal(AutoShapeType.Oval, back[1].AutoShapeType);
             Assert.Equal("Oval", back[1].TextFrame.Characters.Text);
             Assert.Equal(ShapeType.TextBox, back[2].Type);
