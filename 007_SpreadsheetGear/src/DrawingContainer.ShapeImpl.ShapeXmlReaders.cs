@@ -223,8 +223,13 @@ internal partial class DrawingContainer : IScopeApplier
 						this.Reader.ReadAttributes(new ActionHandler(this.ReadLineWidth));
 						this.Reader.ReadContent(DrawingNamespace, new ActionHandler(this.ReadLine));
 						break;
+					case "xfrm":
+						// The place comes from the anchor; only the flips are kept.
+						this.Reader.ReadAttributes(new ActionHandler(this.ReadFlips));
+						this.Reader.SkipContent();
+						break;
 					default:
-						// Transforms, custom geometry, gradient and picture fills, effects: not kept.
+						// Custom geometry, gradient and picture fills, effects: not kept.
 						this.Reader.SkipElement();
 						break;
 					}
@@ -243,6 +248,18 @@ internal partial class DrawingContainer : IScopeApplier
 						return;
 					}
 					this.Reader.SkipUnknownAttribute();
+				}
+
+				private void ReadFlips()
+				{
+					if (this.Reader.AttributeName() == "flipH" && this.Reader.BoolValue())
+					{
+						this.Owner._flags |= ShapeFlags.FlipHorizontal;
+					}
+					else if (this.Reader.AttributeName() == "flipV" && this.Reader.BoolValue())
+					{
+						this.Owner._flags |= ShapeFlags.FlipVertical;
+					}
 				}
 
 				private void ReadLineWidth()

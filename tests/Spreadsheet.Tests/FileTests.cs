@@ -90,13 +90,14 @@ namespace Spreadsheet.Tests
         {
             IWorkbook book = SampleBook();
             IShapes shapes = book.Worksheets[0].Shapes;
-            shapes.AddLine(10, 10, 100, 60);
+            shapes.AddLine(100, 60, 10, 10);
             shapes.AddShape(AutoShapeType.Oval, 120, 10, 80, 40).TextFrame.Characters.Text = "Oval";
             shapes.AddTextBox(220, 10, 80, 40).TextFrame.Characters.Text = "Note";
 
             IShapes back = Reopen(book, format).Worksheet.Shapes;
             Assert.Equal(3, back.Count);
             Assert.Equal(ShapeType.Line, back[0].Type);
+            Assert.True(back[0].HorizontalFlip && back[0].VerticalFlip);
             Assert.Equal(AutoShapeType.Oval, back[1].AutoShapeType);
             Assert.Equal("Oval", back[1].TextFrame.Characters.Text);
             Assert.Equal(ShapeType.TextBox, back[2].Type);
