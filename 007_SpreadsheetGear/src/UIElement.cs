@@ -670,13 +670,14 @@ internal abstract class UIElement
 			}
 
 			/// <summary>
-			/// Hands out the next element and adds it to the surface's drawing.
+			/// Adds the elements in use to the renderer's drawing; a paint adds no element.
 			/// </summary>
-			internal T AddUIElement(ShapeRenderer renderer)
+			internal void AddUIElement(ShapeRenderer renderer)
 			{
-				T item = this.Next();
-				renderer.BeginDraw(item);
-				return item;
+				for (int i = 0; i < this.count; i++)
+				{
+					renderer.BeginDraw(this.items[i]);
+				}
 			}
 		}
 	}

@@ -225,6 +225,28 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void NameBoxScrollsToACellOutOfSight()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                ComboBox names = Child<ComboBox>(bar);
+                names.Focus();
+                names.Text = "Z200";
+                Key(form, Keys.Enter);
+                // The top-left cell of the view moves from A1 to a cell that keeps Z200 in sight.
+                Locked(book, delegate
+                {
+                    IWorksheetWindowInfo window = book.Worksheets[0].WindowInfo;
+                    Assert.InRange(window.ScrollRow, 180, 199);
+                    Assert.InRange(window.ScrollColumn, 16, 25);
+                });
+            }
+        }
+
+        [Fact]
         public void MovingTheActiveCellByKeyOrClickRaisesRangeSelectionChanged()
         {
             IWorkbook book = Factory.GetWorkbook();

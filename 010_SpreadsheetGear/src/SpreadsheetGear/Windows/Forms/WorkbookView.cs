@@ -582,7 +582,8 @@ namespace SpreadsheetGear.Windows.Forms
 		}
 
 		/// <summary>
-		/// Selects the cells a reference or defined name stands for, on whatever sheet they are.
+		/// Selects the cells a reference or defined name stands for, on whatever sheet they are,
+		/// and scrolls them into view.
 		/// </summary>
 		internal bool Goto(string reference)
 		{
@@ -609,6 +610,9 @@ namespace SpreadsheetGear.Windows.Forms
 					return false;
 				}
 				RangeSelection = range;
+				ShapeOwner sheetOwner = _session == null ? null : _session.PanTracker as ShapeOwner;
+				if (sheetOwner != null)
+					sheetOwner.ScrollToRange(range, UpdateFlags.Scroll | UpdateFlags.Selection);
 				return true;
 			}
 			finally
