@@ -205,13 +205,14 @@ namespace SldWorksHost
             }
         }
 
-        /// <summary>Opens the menu that holds the command and runs it, as a click on it would.</summary>
+        /// <summary>Opens the menu that holds the command, closes it and runs the command, as a click on it would.</summary>
         internal void RunCommand(string name)
         {
             HostApp.MenuCommand command = _app.CommandsForActiveDoc.FirstOrDefault(m => m.Path.Split('@')[0] == name);
             if (command == null) { MessageBox.Show("No command " + name + " for this document.", "Host"); return; }
             var menu = _menu.Items.OfType<ToolStripMenuItem>().FirstOrDefault(m => m.DropDownItems.OfType<ToolStripItem>().Any(i => i.Text == name));
             menu?.ShowDropDown();
+            menu?.HideDropDown();
             _app.Run(command);
         }
 
