@@ -339,7 +339,8 @@ internal enum SelectionOptions
     Scroll = 2,
     ScrollToArea = 4,
     ShowSize = 8,
-    ScrollIntoView = 16,
+    // The key handler's name for a move that scrolls the new cell into view when it changed.
+    ScrollIntoView = ScrollIfChanged,
     KeepAnchor = 32,
 }
 

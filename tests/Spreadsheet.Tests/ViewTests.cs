@@ -225,13 +225,17 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
-        public void NameBoxScrollsToACellOutOfSight()
+        public void KeysAndTheNameBoxScrollToACellOutOfSight()
         {
             IWorkbook book = Factory.GetWorkbook();
             WorkbookView view;
             FormulaBar bar;
             using (Form form = Show(book, out view, out bar))
             {
+                view.Focus();
+                for (int i = 0; i < 40; i++)
+                    Key(form, Keys.Down);
+                Locked(book, delegate { Assert.InRange(book.Worksheets[0].WindowInfo.ScrollRow, 20, 40); });
                 ComboBox names = Child<ComboBox>(bar);
                 names.Focus();
                 names.Text = "Z200";
