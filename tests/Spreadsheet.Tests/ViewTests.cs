@@ -240,13 +240,16 @@ namespace Spreadsheet.Tests
                 names.Focus();
                 names.Text = "Z200";
                 Key(form, Keys.Enter);
-                // The top-left cell of the view moves from A1 to a cell that keeps Z200 in sight.
+                // The view scrolls to a top-left cell that keeps Z200 in sight.
                 Locked(book, delegate
                 {
                     IWorksheetWindowInfo window = book.Worksheets[0].WindowInfo;
                     Assert.InRange(window.ScrollRow, 180, 199);
                     Assert.InRange(window.ScrollColumn, 16, 25);
                 });
+                // The keys go on from the cell the name box selected.
+                Key(form, Keys.Down);
+                Locked(book, delegate { Assert.Equal("$Z$201", book.Worksheets[0].WindowInfo.ActiveCell.Address); });
             }
         }
 
