@@ -254,6 +254,20 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void KeysGoOnFromACellSelectedThroughTheApi()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                Locked(book, delegate { book.Worksheets[0].Cells["H12"].Select(); });
+                Key(form, Keys.Down);
+                Locked(book, delegate { Assert.Equal("$H$13", book.Worksheets[0].WindowInfo.ActiveCell.Address); });
+            }
+        }
+
+        [Fact]
         public void MovingTheActiveCellByKeyOrClickRaisesRangeSelectionChanged()
         {
             IWorkbook book = Factory.GetWorkbook();

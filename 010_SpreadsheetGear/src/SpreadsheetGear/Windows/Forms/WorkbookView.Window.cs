@@ -379,7 +379,8 @@ namespace SpreadsheetGear.Windows.Forms
 
 		/// <summary>
 		/// A change in the workbook set (told by its command manager): the view shows it again, on
-		/// the view's own thread.
+		/// the view's own thread. A new selection in the shown sheet's window (filter Value0) is
+		/// read again by the sheet's model, so the keys go on from it.
 		/// </summary>
 		void global::IWorkbookWindow.OnWorkbookEvent(object sender, WorkbookEventArgs e)
 		{
@@ -389,6 +390,9 @@ namespace SpreadsheetGear.Windows.Forms
 					BeginInvoke(new MethodInvoker(delegate { ((global::IWorkbookWindow)this).OnWorkbookEvent(sender, e); }));
 				return;
 			}
+			PanTracker model = _session == null ? null : _session.PanTracker;
+			if (model != null && e.WorksheetWindow() == model.ActiveWindowInfo() && e.Filter() == CheckState2.Value0)
+				model.ApplyRefreshFlags(StyleFlags.Selection);
 			RefreshView();
 			CheckSelectionChanged();
 		}
