@@ -331,6 +331,25 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void AChangeThroughTheApiDropsTheEditsUndo()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(book, out view, out bar))
+            {
+                Type(form, "5");
+                Key(form, Keys.Enter);
+                Locked(book, delegate
+                {
+                    Assert.True(view.ActiveCommandManager.CanUndo);
+                    book.Worksheets[0].Cells["A1"].Value = 7.0;
+                    Assert.False(view.ActiveCommandManager.CanUndo);
+                });
+            }
+        }
+
+        [Fact]
         public void FormulaBarShowsWhatAnUndoLeavesInTheActiveCell()
         {
             // Issue 25: a change made through the API (here the command manager's undo) reaches the

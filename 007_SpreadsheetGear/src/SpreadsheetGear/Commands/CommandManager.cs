@@ -685,11 +685,12 @@ namespace SpreadsheetGear.Commands
 
 		/// <summary>
 		/// A notice of the workbook set goes to this manager's history (UIStateChange), to the
-		/// set's open dialogs and to the views showing the set. The kinds other than shapes (6),
-		/// sheets (7) and workbook operations (10), whose arguments UIStateChange reads, are
-		/// chosen by what UIStateChange does for them: cell changes refresh the undo state (4), a
-		/// batch ended refreshes it all (23), the others refresh the validator or nothing. While a
-		/// background calculation runs, the dialogs and views are told once, when it ends.
+		/// set's open dialogs and to the views showing the set. A notice whose arguments they read
+		/// goes under the kind they read them under: charts (1), ranges (3), shapes (6), sheets (7),
+		/// workbook operations (10), calculation events (13), workbook windows (14) and worksheet
+		/// windows (15). The others are chosen by what UIStateChange does for them: a batch ended
+		/// refreshes it all (23), the others refresh the validator or nothing. While a background
+		/// calculation runs, the dialogs and views are told once, when it ends.
 		/// </summary>
 		private void Notify(ActionKind kind, WorkbookEventArgs e)
 		{
@@ -744,7 +745,7 @@ namespace SpreadsheetGear.Commands
 			WorkbookEventArgs e = new WorkbookEventArgs();
 			e.Chart(chart);
 			e.Validation(spec);
-			Notify(ActionKind.Value12, e);
+			Notify(ActionKind.Value1, e);
 		}
 
 		void IWorkbookEventSink.Reset()
@@ -757,7 +758,7 @@ namespace SpreadsheetGear.Commands
 			WorkbookEventArgs e = new WorkbookEventArgs();
 			e.Range(range);
 			e.Cursor(state);
-			Notify(ActionKind.Value4, e);
+			Notify(ActionKind.Value3, e);
 		}
 
 		void IWorkbookEventSink.ApplySelection(ISelectableShapeCollection shapes, ShapeAction action)
@@ -862,7 +863,7 @@ namespace SpreadsheetGear.Commands
 		{
 			WorkbookEventArgs e = new WorkbookEventArgs();
 			e.Layout(applicationEvent);
-			Notify(ActionKind.Value24, e);
+			Notify(ActionKind.Value13, e);
 		}
 
 		void IWorkbookEventSink.ApplyWindowChange(IWorkbookWindowInfo windowInfo, PaneInfo pane)
@@ -870,7 +871,7 @@ namespace SpreadsheetGear.Commands
 			WorkbookEventArgs e = new WorkbookEventArgs();
 			e.WorkbookWindow(windowInfo);
 			e.Pane(pane);
-			Notify(ActionKind.Value25, e);
+			Notify(ActionKind.Value14, e);
 		}
 
 		void IWorkbookEventSink.ApplyWorksheetChange(IWorksheetWindowInfo windowInfo, CheckState2 state)
@@ -878,7 +879,7 @@ namespace SpreadsheetGear.Commands
 			WorkbookEventArgs e = new WorkbookEventArgs();
 			e.WorksheetWindow(windowInfo);
 			e.Filter(state);
-			Notify(ActionKind.Value22, e);
+			Notify(ActionKind.Value15, e);
 		}
 
 		#endregion
