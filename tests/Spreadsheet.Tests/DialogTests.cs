@@ -210,6 +210,25 @@ namespace Spreadsheet.Tests
             }
         }
 
+        [Fact]
+        public void AnOpenRangeExplorerFollowsTheSelection()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["B2"].Value = 1234.5;
+            sheet.Cells["B2"].NumberFormat = "0.00";
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            using (Form explorer = Open(view, "RangeExplorer"))
+            {
+                ListBox categories = Get<ListBox>(Page(explorer, "NumberFormat"), "_listBoxCategory");
+                Assert.Equal("General", categories.Text);
+                ViewTests.Locked(book, delegate { sheet.Cells["B2"].Select(); });
+                Application.DoEvents();
+                Assert.Equal("Number", categories.Text);
+            }
+        }
+
         // Selects the explorer's node of that name, which shows its panel.
         private static Control Page(Form explorer, string node)
         {

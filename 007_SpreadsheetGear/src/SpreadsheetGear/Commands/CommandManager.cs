@@ -690,7 +690,9 @@ namespace SpreadsheetGear.Commands
 		/// workbook operations (10), calculation events (13), workbook windows (14) and worksheet
 		/// windows (15). The others are chosen by what UIStateChange does for them: a batch ended
 		/// refreshes it all (23), the others refresh the validator or nothing. While a background
-		/// calculation runs, the dialogs and views are told once, when it ends.
+		/// calculation runs, the dialogs and views are told once, when it ends. The dialogs only mark
+		/// themselves stale on a notice; they catch up on the completion notice (4), told when the
+		/// set's lock is given up after notices told outside a background calculation (SetEnabled).
 		/// </summary>
 		private void Notify(ActionKind kind, WorkbookEventArgs e)
 		{
@@ -700,7 +702,10 @@ namespace SpreadsheetGear.Commands
 			if (_calculating)
 				_deferred = e;
 			else
+			{
 				Tell(e);
+				_told |= kind != ActionKind.Value4;
+			}
 		}
 
 		private void Tell(WorkbookEventArgs e)
@@ -770,7 +775,8 @@ namespace SpreadsheetGear.Commands
 		}
 
 		/// <summary>
-		/// The set's lock is given up, or a background calculation ended: what it changed is told.
+		/// The set's lock is given up, or a background calculation ended: what it changed is told,
+		/// and the completion follows the notices told since the lock was last given up.
 		/// </summary>
 		void IWorkbookEventSink.SetEnabled(bool enabled)
 		{
@@ -778,6 +784,11 @@ namespace SpreadsheetGear.Commands
 			_deferred = null;
 			if (e != null && !_calculating)
 				Tell(e);
+			if (_told)
+			{
+				_told = false;
+				Notify(ActionKind.Value4, new WorkbookEventArgs());
+			}
 		}
 
 		void IWorkbookEventSink.ActivateCell(IWorksheet worksheet, int row, int column)
@@ -886,6 +897,7 @@ namespace SpreadsheetGear.Commands
 
 		private List<IWorkbookWindow> _windows = new List<IWorkbookWindow>();
 		private bool _calculating;
+		private bool _told;
 		private WorkbookEventArgs _deferred;
 		private Validator _activeValidator;
 		private LinkedList<Command> _undoList;
