@@ -225,7 +225,7 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
-        public void KeysAndTheNameBoxScrollToACellOutOfSight()
+        public void KeysGoOnFromAndScrollToACellTheNameBoxOrTheApiSelects()
         {
             IWorkbook book = Factory.GetWorkbook();
             WorkbookView view;
@@ -247,20 +247,9 @@ namespace Spreadsheet.Tests
                     Assert.InRange(window.ScrollRow, 180, 199);
                     Assert.InRange(window.ScrollColumn, 16, 25);
                 });
-                // The keys go on from the cell the name box selected.
+                // The keys go on from the cell the name box selected, or the API.
                 Key(form, Keys.Down);
                 Locked(book, delegate { Assert.Equal("$Z$201", book.Worksheets[0].WindowInfo.ActiveCell.Address); });
-            }
-        }
-
-        [Fact]
-        public void KeysGoOnFromACellSelectedThroughTheApi()
-        {
-            IWorkbook book = Factory.GetWorkbook();
-            WorkbookView view;
-            FormulaBar bar;
-            using (Form form = Show(book, out view, out bar))
-            {
                 Locked(book, delegate { book.Worksheets[0].Cells["H12"].Select(); });
                 Key(form, Keys.Down);
                 Locked(book, delegate { Assert.Equal("$H$13", book.Worksheets[0].WindowInfo.ActiveCell.Address); });
@@ -309,7 +298,7 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
-        public void UndoRevertsAnEditAndRedoRepeatsIt()
+        public void UndoRevertsAnEditRedoRepeatsItAndAnApiChangeDropsThem()
         {
             IWorkbook book = Factory.GetWorkbook();
             WorkbookView view;
@@ -326,24 +315,8 @@ namespace Spreadsheet.Tests
                     Assert.Null(a1.Value);
                     Assert.True(view.ActiveCommandManager.Redo());
                     Assert.Equal(5.0, a1.Value);
-                });
-            }
-        }
-
-        [Fact]
-        public void AChangeThroughTheApiDropsTheEditsUndo()
-        {
-            IWorkbook book = Factory.GetWorkbook();
-            WorkbookView view;
-            FormulaBar bar;
-            using (Form form = Show(book, out view, out bar))
-            {
-                Type(form, "5");
-                Key(form, Keys.Enter);
-                Locked(book, delegate
-                {
-                    Assert.True(view.ActiveCommandManager.CanUndo);
-                    book.Worksheets[0].Cells["A1"].Value = 7.0;
+                    // A change through the API, outside a command, drops the history.
+                    a1.Value = 7.0;
                     Assert.False(view.ActiveCommandManager.CanUndo);
                 });
             }
