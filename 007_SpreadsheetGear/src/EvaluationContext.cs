@@ -318,10 +318,11 @@ internal partial class EvaluationContext : CalcBase, IWorkbook, IWorksheets, ISh
 
     /// <summary>
     /// A stamp that grows with every change in the set, for caches that must know whether they
-    /// are stale.
+    /// are stale: a new sequence is begun, as the set's hands the same one until it is reset.
     /// </summary>
     internal long NewVersionStamp()
     {
+        workbookSet.ResetSequence();
         return versionStamp = workbookSet.NextSequence();
     }
 

@@ -226,6 +226,9 @@ namespace Spreadsheet.Tests
                 ViewTests.Locked(book, delegate { sheet.Cells["B2"].Select(); });
                 Application.DoEvents();
                 Assert.Equal("Number", categories.Text);
+                ViewTests.Locked(book, delegate { sheet.Cells["B2"].NumberFormat = "0.00%"; });
+                Application.DoEvents();
+                Assert.Equal("Percentage", categories.Text);
             }
         }
 
