@@ -45,6 +45,7 @@ namespace Spreadsheet.Tests
         [InlineData("=INDEX(LINEST(A1:A5,,TRUE,TRUE),1,1)+INDEX(LINEST(A1:A5,,TRUE,TRUE),3,1)", 11.0, 9)]
         [InlineData("=INDEX(LINEST({1,2;3,4},{1,2;3,5}),1)", 0.742857143, 9)]
         [InlineData("=SUM(-{1,2,3},0)*10+INDEX(LINEST(A1:A5,-{1;2;3;4;5}),1)", -70.0, 9)]
+        [InlineData("=ROWS(-{1,2;3,4;5,6})*10+ROWS({1;2;3}+1)", 33.0, 12)]
         [InlineData("=SUM(TREND(A1:A5,,A1:A2))", 300.0, 9)]
         [InlineData("=GROWTH({2,4,8},,4)", 16.0, 9)]
         [InlineData("=IRR({-1000,300,400,500,200})", 0.153221379, 9)]
