@@ -320,27 +320,35 @@ internal partial class BondFunctions
 	internal sealed class ConcatNode : OperatorNode
 	{
 		internal ConcatNode(Expression left, Expression right)
-			: base(Criteria.CriteriaOperator.Concat, left, right)
+			: base(Criteria.CriteriaOperator.Concat, FunctionFlags.Deferred, left, right)
 		{
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
+			Operand first = OperatorNode.EvaluateOperand(ref state, this.left);
+			Operand second = OperatorNode.EvaluateOperand(ref state, this.right);
+			this.EvaluateOperandPairInto(ref state, first, second, operand);
+			state.PopFrame();
+			state.PopFrame();
+		}
+
+		/// <summary>One pair of operands (an array operand's elements, see ApplyArrayPair).</summary>
+		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, Operand first, Operand second, NumericResult result)
+		{
 			CharBuffer text = new CharBuffer(16);
 			CharBuffer tail = new CharBuffer(16);
-			Operand frame = OperatorNode.EvaluateOperand(ref state, this.left);
-			frame.ToText(ref state, ref text);
-			state.PopFrame();
-			frame = OperatorNode.EvaluateOperand(ref state, this.right);
-			frame.ToText(ref state, ref tail);
-			state.PopFrame();
+			first.Dereference(ref state);
+			second.Dereference(ref state);
+			first.ToText(ref state, ref text);
+			second.ToText(ref state, ref tail);
 			if (state.HasError())
 			{
-				operand.SetError(state.GetError());
+				result.SetError(state.GetError());
 				return;
 			}
 			text.Append(ref tail);
-			operand.SetText(ref text);
+			result.SetText(ref text);
 		}
 
 		protected override string Symbol(ref CalculationEngine.EvalState state)
@@ -411,7 +419,7 @@ internal partial class BondFunctions
 		private static readonly TOperator kind = new TOperator();
 
 		internal ComparisonNode(Criteria.CriteriaOperator token, Expression left, Expression right)
-			: base(token, left, right)
+			: base(token, FunctionFlags.Deferred, left, right)
 		{
 		}
 
@@ -419,16 +427,24 @@ internal partial class BondFunctions
 		{
 			Operand first = OperatorNode.EvaluateOperand(ref state, this.left);
 			Operand second = OperatorNode.EvaluateOperand(ref state, this.right);
+			this.EvaluateOperandPairInto(ref state, first, second, operand);
+			state.PopFrame();
+			state.PopFrame();
+		}
+
+		/// <summary>One pair of operands (an array operand's elements, see ApplyArrayPair).</summary>
+		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, Operand first, Operand second, NumericResult result)
+		{
+			first.Dereference(ref state);
+			second.Dereference(ref state);
 			if (first.IsError() || second.IsError())
 			{
-				operand.SetError(first.IsError() ? first.GetError() : second.GetError());
+				result.SetError(first.IsError() ? first.GetError() : second.GetError());
 			}
 			else
 			{
-				operand.SetBoolean(kind.Test(ComparisonNode<TOperator>.Order(ref state, first, second)));
+				result.SetBoolean(kind.Test(ComparisonNode<TOperator>.Order(ref state, first, second)));
 			}
-			state.PopFrame();
-			state.PopFrame();
 		}
 
 		private static int Rank(Operand value, Operand other)

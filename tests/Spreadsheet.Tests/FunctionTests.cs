@@ -46,6 +46,8 @@ namespace Spreadsheet.Tests
         [InlineData("=INDEX(LINEST({1,2;3,4},{1,2;3,5}),1)", 0.742857143, 9)]
         [InlineData("=SUM(-{1,2,3},0)*10+INDEX(LINEST(A1:A5,-{1;2;3;4;5}),1)", -70.0, 9)]
         [InlineData("=ROWS(-{1,2;3,4;5,6})*10+ROWS({1;2;3}+1)", 33.0, 12)]
+        [InlineData("=SUMPRODUCT(--(D1:E3>2))*10+SUMPRODUCT(({1;2;3}<>1)*1)", 52.0, 12)]
+        [InlineData("=LEN(INDEX({\"a\";\"bc\"}&\"d\",2))*10+SUMPRODUCT(LEN(D1:D3&\"s\"))", 50.0, 12)]
         [InlineData("=SUM(TREND(A1:A5,,A1:A2))", 300.0, 9)]
         [InlineData("=GROWTH({2,4,8},,4)", 16.0, 9)]
         [InlineData("=IRR({-1000,300,400,500,200})", 0.153221379, 9)]
