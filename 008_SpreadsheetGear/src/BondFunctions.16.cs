@@ -485,7 +485,9 @@ internal partial class BondFunctions
 		{
 			int frameIndex = state.GetFrameIndex();
 			BondFunctions.Expression argument = arguments[0];
+			bool arrayMode = this.TakesFirstArgumentWhole() ? state.EnterArrayMode() : state.HasRecalc();
 			argument.PrepareOperand(ref state, result);
+			state.RestoreArrayMode(arrayMode);
 			bool flag = this.NeedsArrayEvaluation(ref state, argument, result, 0);
 			for (int i = 1; i < this.ChildCount(); i++)
 			{

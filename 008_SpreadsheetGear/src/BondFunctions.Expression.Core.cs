@@ -269,6 +269,15 @@ internal partial class BondFunctions
 			return !this.IsArgumentLazy(index);
 		}
 
+		/// <summary>
+		/// The first argument is evaluated as in an array formula (INDEX's reference or array, as
+		/// SUMPRODUCT's arguments), so that an operator over ranges gives its whole array.
+		/// </summary>
+		internal virtual bool TakesFirstArgumentWhole()
+		{
+			return false;
+		}
+
 		/// <summary>A defined name whose formula is an array: only name nodes can say.</summary>
 		internal virtual bool IsArrayName()
 		{

@@ -160,6 +160,11 @@ internal partial class BondFunctions
 			return index != 0;
 		}
 
+		internal override bool TakesFirstArgumentWhole()
+		{
+			return true;
+		}
+
 		/// <summary>The reference or array picks its part itself (Operand.Index); a value result takes its first element.</summary>
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{

@@ -48,6 +48,7 @@ namespace Spreadsheet.Tests
         [InlineData("=ROWS(-{1,2;3,4;5,6})*10+ROWS({1;2;3}+1)", 33.0, 12)]
         [InlineData("=SUMPRODUCT(--(D1:E3>2))*10+SUMPRODUCT(({1;2;3}<>1)*1)", 52.0, 12)]
         [InlineData("=LEN(INDEX({\"a\";\"bc\"}&\"d\",2))*10+SUMPRODUCT(LEN(D1:D3&\"s\"))", 50.0, 12)]
+        [InlineData("=INDEX(A1:A3*2,3)+SUM(INDEX(A1:A3*2,0))*10+MATCH(1,INDEX((A1:A3>10)*(A1:A3<30),0),0)*10000+LEN(INDEX(D1:D3&\"s\",3))*100000", 721260.0, 12)]
         [InlineData("=SUM(TREND(A1:A5,,A1:A2))", 300.0, 9)]
         [InlineData("=GROWTH({2,4,8},,4)", 16.0, 9)]
         [InlineData("=IRR({-1000,300,400,500,200})", 0.153221379, 9)]
