@@ -612,7 +612,7 @@ namespace SpreadsheetGear.Windows.Forms
 				RangeSelection = range;
 				ShapeOwner sheetOwner = _session == null ? null : _session.PanTracker as ShapeOwner;
 				if (sheetOwner != null)
-					sheetOwner.SelectRange(range, PasteOperationKind.Value1);
+					sheetOwner.ScrollToRange(range, UpdateFlags.Scroll | UpdateFlags.Selection);
 				return true;
 			}
 			finally
