@@ -634,8 +634,7 @@ internal partial class BondFunctions
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                this.Argument.PrepareOperand(ref state, result);
-                ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.ValueCountFunction.CountOperand(ref state, result));
+                this.PrepareOperand(ref state, result);
             }
             internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {

@@ -104,6 +104,16 @@ internal partial class BondFunctions
 			this.ApplyTwoArguments(ref state, operand, this.left, this.right);
 		}
 
+		/// <summary>Evaluates both operands as values and works out the pair (EvaluateOperandPairInto).</summary>
+		protected void EvaluatePair(ref CalculationEngine.EvalState state, Operand operand)
+		{
+			Operand first = OperatorNode.EvaluateOperand(ref state, this.left);
+			Operand second = OperatorNode.EvaluateOperand(ref state, this.right);
+			this.EvaluateOperandPairInto(ref state, first, second, operand);
+			state.PopFrame();
+			state.PopFrame();
+		}
+
 		/// <summary>Evaluates an operand into a frame of its own and reads it as a value.</summary>
 		protected static Operand EvaluateOperand(ref CalculationEngine.EvalState state, Expression operand)
 		{
@@ -326,11 +336,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			Operand first = OperatorNode.EvaluateOperand(ref state, this.left);
-			Operand second = OperatorNode.EvaluateOperand(ref state, this.right);
-			this.EvaluateOperandPairInto(ref state, first, second, operand);
-			state.PopFrame();
-			state.PopFrame();
+			this.EvaluatePair(ref state, operand);
 		}
 
 		/// <summary>One pair of operands (an array operand's elements, see ApplyArrayPair).</summary>
@@ -425,11 +431,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			Operand first = OperatorNode.EvaluateOperand(ref state, this.left);
-			Operand second = OperatorNode.EvaluateOperand(ref state, this.right);
-			this.EvaluateOperandPairInto(ref state, first, second, operand);
-			state.PopFrame();
-			state.PopFrame();
+			this.EvaluatePair(ref state, operand);
 		}
 
 		/// <summary>One pair of operands (an array operand's elements, see ApplyArrayPair).</summary>
