@@ -205,14 +205,11 @@ namespace SldWorksHost
             }
         }
 
-        /// <summary>Opens the menu that holds the command, closes it and runs the command, as a click on it would.</summary>
+        /// <summary>Runs the command as a click on its menu item would, leaving the menu closed.</summary>
         internal void RunCommand(string name)
         {
             HostApp.MenuCommand command = _app.CommandsForActiveDoc.FirstOrDefault(m => m.Path.Split('@')[0] == name);
             if (command == null) { MessageBox.Show("No command " + name + " for this document.", "Host"); return; }
-            var menu = _menu.Items.OfType<ToolStripMenuItem>().FirstOrDefault(m => m.DropDownItems.OfType<ToolStripItem>().Any(i => i.Text == name));
-            menu?.ShowDropDown();
-            menu?.HideDropDown();
             _app.Run(command);
         }
 
