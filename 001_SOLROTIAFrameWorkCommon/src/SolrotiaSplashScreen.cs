@@ -406,13 +406,19 @@ namespace SOLROTIA.FrameWork.Common
 
 		private void SplashScreen_Load(object sender, EventArgs e)
 		{
-			// The per-second countdown timer is only started in thread mode. In the other mode
-			// only the auto-close timer runs.
+			// The per-second countdown timer runs in both modes. Outside thread mode it raises
+			// Elapsed on the form's thread.
 			if (!_runInThread) {
 				if (_secondsForShow > 0) {
 					// The interval is in milliseconds, so 5 seconds becomes 5000.
 					TimerAutoClose.Interval = _secondsForShow * 1000;
 					TimerAutoClose.Start();
+				}
+				if (_secondsToClose > 0) {
+					_timerCloseEnabledThread = new System.Timers.Timer(1000);
+					_timerCloseEnabledThread.SynchronizingObject = this;
+					_timerCloseEnabledThread.Elapsed += CloseCountDown;
+					_timerCloseEnabledThread.Start();
 				}
 			} else {
 				if (_secondsForShow > 0) {
