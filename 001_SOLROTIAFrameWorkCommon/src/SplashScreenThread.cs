@@ -22,7 +22,8 @@ namespace SOLROTIA.FrameWork.Common
             // CloseForm handler.
             if (_frm != null)
             {
-                _frm.Close();
+                SolrotiaSplashScreen oldFrm = _frm;
+                if (oldFrm.InvokeRequired) oldFrm.Invoke(new System.Windows.Forms.MethodInvoker(oldFrm.Close)); else oldFrm.Close();
                 _frm = null;
             }
             _frm = new SolrotiaSplashScreen(title, description, version, copyright, secondsForShow, secondsToClose, register, cultureInfo, ref lic, true);
@@ -46,9 +47,10 @@ namespace SOLROTIA.FrameWork.Common
 
         private void ShowSplashForm()
         {
-            // Blocks this worker thread until the form closes, then clears the field.
-            System.Windows.Forms.Application.Run(_frm);
-            _frm = null;
+            // Blocks this worker thread until the form closes, then clears the field unless a newer form replaced it.
+            SolrotiaSplashScreen frm = _frm;
+            System.Windows.Forms.Application.Run(frm);
+            lock (this) { if (_frm == frm) _frm = null; }
         }
 
         private SolrotiaSplashScreen _frm
