@@ -286,7 +286,8 @@ namespace TalteVan.Configuration
 
                 if (SolrotiaMsWorkPath.StartsWith(Path.Combine(AppConfig.ProgramDataPath, "MacroSheets")))
                 {
-                    if (Directory.Exists(SolrotiaMsWorkPath) == false)
+                    bool workPathMissing = Directory.Exists(SolrotiaMsWorkPath) == false;
+                    if (workPathMissing)
                     {
                         try
                         {
@@ -299,7 +300,7 @@ namespace TalteVan.Configuration
                         }
                     }
 
-                    if (Directory.Exists(SolrotiaMsWorkPath) == false && Directory.Exists(Path.Combine(My.MyProject.Application.Info.DirectoryPath, "MacroSheets")))
+                    if (workPathMissing && Directory.Exists(Path.Combine(My.MyProject.Application.Info.DirectoryPath, "MacroSheets")))
                     {
                         My.MyProject.Computer.FileSystem.CopyDirectory(Path.Combine(My.MyProject.Application.Info.DirectoryPath, "MacroSheets"), SolrotiaMsWorkPath, true);
                         AppConfig.SetDirectoryAccess(SolrotiaMsWorkPath);
