@@ -41,7 +41,7 @@ namespace TalteVan.Configuration
 
 			// The template file name is built from the language, for example "en" gives
 			// "Template-en.msf"; it is set before the save calls.
-			MacroSheetMain.GetInstance().Settings.GlobalSettings.MasterSheetFileName = "Template-" + MacroSheetMain.GetInstance().Settings.LocalSettings.Language + ".msf";
+			_globalSettings.MasterSheetFileName = "Template-" + MacroSheetMain.GetInstance().Settings.LocalSettings.Language + ".msf";
 			_localSettings.Save();
 			_globalSettings.Save();
 
