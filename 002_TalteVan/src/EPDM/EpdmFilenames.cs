@@ -158,9 +158,10 @@ namespace TalteVan.EPDM
 					ushort startIndex = checked((ushort)(namePart.IndexOf("(", StringComparison.InvariantCulture) + 1));
 					ushort stopIndex = checked((ushort)namePart.IndexOf(")", StringComparison.InvariantCulture));
 					ushort length = checked((ushort)(stopIndex - startIndex));
-					ushort actNumber = Convert.ToUInt16(namePart.Substring(startIndex, length));
+					string actText = namePart.Substring(startIndex, length);
+					ushort actNumber = Convert.ToUInt16(actText);
 
-					namePart = namePart.Replace("(" + actNumber + ")", "(" + checked(actNumber + 1) + ")");
+					namePart = namePart.Replace("(" + actText + ")", "(" + checked(actNumber + 1) + ")");
 
 				}
 				else
