@@ -270,7 +270,7 @@ namespace TalteVan.EPDM
                             if (actionBeforeSwitch == ExchangeAction.Exchange
                                 && ed.FileExtension.Equals(".sldasm", StringComparison.OrdinalIgnoreCase))
                             {
-                                NodesSetLocked(node, false);
+                                NodesSetLocked(node, true);
                             }
                         }
                     }
