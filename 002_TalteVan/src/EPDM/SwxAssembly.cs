@@ -397,9 +397,14 @@ namespace TalteVan.EPDM
                 MessageBox.Show("Es gab einen Fehler beim ziehen einer Seriennummer für das Teil: " + exchangeData.ExchangeComponentName + "\r\n" + exception1.Message);
                 ProjectData.ClearProjectError();
             }
-            // GetModelDoc2BySelectionString returns null when the selection fails, which makes
-            // this line throw.
-            var changedComponent = GetModelDoc2BySelectionString(exchangeData.SelectionString).Extension;
+            // GetModelDoc2BySelectionString returns null when the selection fails, in which case
+            // the component is not saved.
+            var changedModel = GetModelDoc2BySelectionString(exchangeData.SelectionString);
+            if (changedModel == null)
+            {
+                return false;
+            }
+            var changedComponent = changedModel.Extension;
 
             FileInfo fInfo = new FileInfo(Path.Combine(exchangeData.ExchangeComponentDirectory, exchangeData.ExchangeComponentName));
             bool flag = changedComponent.SaveAs(fInfo.FullName, 0, 1, null, ref errors, ref warnings);
