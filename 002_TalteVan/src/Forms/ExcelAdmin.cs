@@ -1846,8 +1846,9 @@ namespace TalteVan.Forms
 		private void ExcelAdmin_KeyUp(object sender, KeyEventArgs e)
 		{
 			// Shortcuts combined with Ctrl or Alt are left alone. KeyPreview lets the form see
-			// these keys before the focused control.
-			if (e.Control || e.Alt)
+			// these keys before the focused control. Keys that are menu shortcuts have already
+			// run their command on key down.
+			if (e.Control || e.Alt || e.KeyData == miTest.ShortcutKeys || e.KeyData == miTestLine.ShortcutKeys || e.KeyData == miTestToLine.ShortcutKeys)
 			{
 				return;
 			}
@@ -1989,6 +1990,11 @@ namespace TalteVan.Forms
 
 		private void tsbSelect_Click(object sender, EventArgs e)
 		{
+			if (!_formLoaded)
+			{
+				return;
+			}
+
 			_selectionHandler.GetSelectedObject();
 		}
 
@@ -2009,6 +2015,11 @@ namespace TalteVan.Forms
 		/// </summary>
 		private void tsbTest_Click(object sender, EventArgs e)
 		{
+			if (!_formLoaded)
+			{
+				return;
+			}
+
 			// The log is cleared and hidden before each run, so it only ever holds entries from
 			// the latest test.
 			rtbLog.Clear();
