@@ -229,6 +229,9 @@ namespace TalteVan.Forms
             // again.
             scTableLog.Panel2Collapsed = true;
 
+            if (_selectionStringRefresher == null)
+                return;
+
             bool refreshResult = _selectionStringRefresher.Refresh(userWorkbook.ActiveWorkbook);
             // Model objects and file properties are written only when the refresh reports success;
             // after a failed refresh nothing further is written.
