@@ -23,15 +23,27 @@ public class ExternalAccess
         {
             // The workbook set is locked around the writes and the save so the view does not
             // interfere; cell keys are A1-style addresses on the first worksheet.
-            myUi1.AdminWb.GetLock();
-            foreach (KeyValuePair<string, string> item in cellsAndValues)
-                myUi1.AdminWb.ActiveWorkbook.Worksheets[0].Range[item.Key].Value = (object)item.Value;
-            myUi1.AdminWb.ActiveWorkbook.Save();
-            myUi1.AdminWb.ReleaseLock();
-            // Clicking the test button pushes the saved sheet into the model; it must come after
-            // the save and lock release.
-            myUi1.tsbTest.PerformClick();
-            myUi1.Close();
+            try
+            {
+                myUi1.AdminWb.GetLock();
+                try
+                {
+                    foreach (KeyValuePair<string, string> item in cellsAndValues)
+                        myUi1.AdminWb.ActiveWorkbook.Worksheets[0].Range[item.Key].Value = (object)item.Value;
+                    myUi1.AdminWb.ActiveWorkbook.Save();
+                }
+                finally
+                {
+                    myUi1.AdminWb.ReleaseLock();
+                }
+                // Clicking the test button pushes the saved sheet into the model; it must come after
+                // the save and lock release.
+                myUi1.tsbTest.PerformClick();
+            }
+            finally
+            {
+                myUi1.Close();
+            }
         }
     }
     
