@@ -28,6 +28,10 @@ public class ThirdPartyStorageHandler
         
         _swModel = MacroSheetMain.GetInstance().GetActiveModelDoc();
         _comStream = (System.Runtime.InteropServices.ComTypes.IStream)_swModel.IGet3rdPartyStorage(StorageName, false);
+        if (_comStream == null)
+        {
+            return false;
+        }
 
         System.Runtime.InteropServices.ComTypes.STATSTG state;
 
