@@ -108,7 +108,7 @@ namespace TalteVan.Selection.Refresher
             string resString = oldSelectionString.Substring(indexOfType);
 
             int indexOfPoint = resString.LastIndexOf(".", StringComparison.CurrentCultureIgnoreCase) + 1;
-            string partName = resString.Substring(0, indexOfPoint - 1);
+            string partName = indexOfPoint > 0 ? resString.Substring(0, indexOfPoint - 1) : resString;
             string newName = partName;
 
             foreach (var entry in changedNamesDictionary)
