@@ -106,6 +106,8 @@ namespace TalteVan.Selection.Refresher
             string resString = oldSelectionString.Substring(indexOfType);
 
             int indexOfPoint = resString.LastIndexOf(".", StringComparison.CurrentCultureIgnoreCase) + 1;
+            if (indexOfPoint == 0)
+                return oldSelectionString;
             string partName = resString.Substring(0, indexOfPoint - 1);
             string newName = partName;
 
