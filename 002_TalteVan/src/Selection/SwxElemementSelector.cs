@@ -216,10 +216,11 @@ namespace TalteVan.Selection
             }
             else if (selectionString.Contains("@"))
             {
-                // Without a dot the feature name is not set and keeps the caller's value.
+                // Without a dot the parts are read the same way from the whole string.
                 var strArray = selectionString.Split('@');
 
                 elementName = strArray[0];
+                featureName = strArray[strArray.Length - 2];
                 componentName = strArray[strArray.Length - 1];
             }
         }
@@ -248,9 +249,11 @@ namespace TalteVan.Selection
 
             foreach (Component2 component in components)
             {
-                // Substring match: "Bolt" also matches "Bolt2-1", and the first hit in array order
-                // wins.
-                if (component.Name.Contains(componentName))
+                // Matches the full name or the name without its instance suffix: "Bolt" matches
+                // "Bolt-1" but not "Bolt2-1", and the first hit in array order wins.
+                var dashIndex = component.Name.LastIndexOf('-');
+                if (component.Name == componentName ||
+                    (dashIndex > 0 && component.Name.Substring(0, dashIndex) == componentName))
                 {
                     // Name2 carries the instance suffix, e.g. "Bolt-1", which SelectByID2 needs.
                     retVal = component.Name2;
