@@ -117,7 +117,10 @@ namespace TalteVan.Selection
             // The explicit cast throws if the reader returns a collection that is not a List.
             List<MacroSheetDataRow> dataRows = (List<MacroSheetDataRow>)_macroSheetReader.ReadExcelDataRows();
 
-            SetValuesOfSelectedSwxObjectsLoop(0, dataRows.Count - 1, dataRows);
+            if (dataRows.Count > 0)
+            {
+                SetValuesOfSelectedSwxObjectsLoop(0, dataRows.Count - 1, dataRows);
+            }
         }
 
         /// <summary>
