@@ -72,9 +72,9 @@ namespace TalteVan.SwxCommon
             //Prüfe zuerst dei TLC Komponente
             MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4("DPSMS_COMPNAME", false, out configName, out changedName);
 
-            // Case-sensitive comparison; a missing property also counts as differing, which gives
-            // a key of empty or null.
-            if (string.Compare(docName, changedName, false) != 0)
+            // Case-sensitive comparison; a missing property read as empty also counts as
+            // differing, which gives an empty key, while a null read adds nothing.
+            if (changedName != null && string.Compare(docName, changedName, false) != 0)
             {
                 // Key is the stored name and value the actual name, the reverse of the variable
                 // order.
