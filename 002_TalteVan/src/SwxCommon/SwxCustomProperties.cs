@@ -72,28 +72,36 @@ namespace TalteVan.SwxCommon
             // finally block below.
             theWorkbook.WorkbookSet.GetLock();
 
-            // Rows are read until the first empty cell in column A, so a gap ends the list early.
-            while(Convert.ToBoolean(Operators.NotObject(Operators.CompareObjectEqual(theWorkbook.Worksheets[4].Cells["A" + i].Value, "", false))))
+            try
             {
-                string var = Convert.ToString(theWorkbook.Worksheets[4].Range["A" + i].Value);
-                string propName = "DPSMS_VAL_" + var;
-                string val = "";
+                // Rows are read until the first empty cell in column A, so a gap ends the list early.
+                while(Convert.ToBoolean(Operators.NotObject(Operators.CompareObjectEqual(theWorkbook.Worksheets[4].Cells["A" + i].Value, "", false))))
+                {
+                    string var = Convert.ToString(theWorkbook.Worksheets[4].Range["A" + i].Value);
+                    string propName = "DPSMS_VAL_" + var;
+                    string val = "";
 
-                // A missing property leaves the cell empty rather than keeping the old value.
-                MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4(propName, false, out _, out val);
-                // The column A entry is used as a cell address on the first worksheet, so it must
-                // be a valid range reference.
-                theWorkbook.Worksheets[0].Range[var].Value = val;
+                    // A missing property leaves the cell empty rather than keeping the old value.
+                    MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4(propName, false, out _, out val);
+                    // The column A entry is used as a cell address on the first worksheet, so it must
+                    // be a valid range reference.
+                    theWorkbook.Worksheets[0].Range[var].Value = val;
 
-                i++;
+                    i++;
+                }
+            }
+            catch
+            {
+                theWorkbook.WorkbookSet.ReleaseLock();
+                throw;
             }
 
             try
             {
                 // An empty or non-numeric size cell raises an exception caught below, which
                 // applies the default size.
-                X = System.Convert.ToInt32(theWorkbook.Worksheets[4].Cells["B2"].Value);
-                Y = System.Convert.ToInt32(theWorkbook.Worksheets[4].Cells["C2"].Value);
+                X = System.Convert.ToInt32(theWorkbook.Worksheets[4].Cells["B2"].Value ?? "");
+                Y = System.Convert.ToInt32(theWorkbook.Worksheets[4].Cells["C2"].Value ?? "");
             }
             catch (System.InvalidCastException InvalidCastEx)
             {
@@ -107,8 +115,8 @@ namespace TalteVan.SwxCommon
             }
             finally
             {
-                // This release only covers exceptions in the size block; an exception in the loop
-                // above leaves the lock held.
+                // This release covers the size block; an exception in the loop above releases the
+                // lock in its own handler.
                 theWorkbook.WorkbookSet.ReleaseLock();
             }
         }
@@ -125,9 +133,8 @@ namespace TalteVan.SwxCommon
             string propertyValue = GetMacroSheetProperty("DPSMS_COMPNAME");
 
             ModelDoc2 swModel = MacroSheetMain.GetInstance().GetActiveModelDoc();
-            // This dereferences the active model before the null check below, so that check cannot
-            // prevent a failure here.
-            Component2 rootComponent = MacroSheetMain.GetInstance().GetActiveModelDoc().ConfigurationManager.ActiveConfiguration.GetRootComponent3(true);
+            // The root component is only resolved when an active model exists.
+            Component2 rootComponent = swModel?.ConfigurationManager.ActiveConfiguration.GetRootComponent3(true);
             
             if (swModel != null && String.Compare(propertyValue, rootComponent.Name2, true) == 0)
             {
@@ -205,24 +212,29 @@ namespace TalteVan.SwxCommon
 
             aWorkbook.WorkbookSet.GetLock();
 
-            // Same row scan as the read path: starts at row 2 and stops at the first empty cell in
-            // column A.
-            while(Convert.ToBoolean(Operators.NotObject(Operators.CompareObjectEqual(aWorkbook.Worksheets[4].Range["A" + i].Value, "", false))))
+            try
             {
-                string sInputCellPropName;
-                string sInputCellPropValue;
-                string var = Convert.ToString(aWorkbook.Worksheets[4].Range["A" + i].Value);
+                // Same row scan as the read path: starts at row 2 and stops at the first empty cell in
+                // column A.
+                while(Convert.ToBoolean(Operators.NotObject(Operators.CompareObjectEqual(aWorkbook.Worksheets[4].Range["A" + i].Value, "", false))))
+                {
+                    string sInputCellPropName;
+                    string sInputCellPropValue;
+                    string var = Convert.ToString(aWorkbook.Worksheets[4].Range["A" + i].Value);
 
-                sInputCellPropValue = Convert.ToString(aWorkbook.Worksheets[0].Range[var].Value);
-                sInputCellPropName = "DPSMS_VAL_" + var;
+                    sInputCellPropValue = Convert.ToString(aWorkbook.Worksheets[0].Range[var].Value);
+                    sInputCellPropName = "DPSMS_VAL_" + var;
 
-                // Every value is written as a text property, whatever the cell type.
-                WriteProperty(MacroSheetMain.GetInstance().GetActiveModelDoc(), sInputCellPropName, sInputCellPropValue);
+                    // Every value is written as a text property, whatever the cell type.
+                    WriteProperty(MacroSheetMain.GetInstance().GetActiveModelDoc(), sInputCellPropName, sInputCellPropValue);
 
-                i++;
+                    i++;
+                }
             }
-
-            aWorkbook.WorkbookSet.ReleaseLock();
+            finally
+            {
+                aWorkbook.WorkbookSet.ReleaseLock();
+            }
         }
 
         /// <summary>
@@ -309,10 +321,11 @@ namespace TalteVan.SwxCommon
                     swSubCompModel = (ModelDoc2)swSubComp.GetModelDoc2();
                     if (swSubCompModel == null)
                     {
-                        // A child without a loaded model ends the whole walk at this level, so
-                        // later siblings are not written.
+                        // A child without a loaded model is logged and skipped with its subtree;
+                        // later siblings are still written.
                         MacroSheetLog.WriteLogMessage(string.Format(Language.Warning_ComponentIsSuppressedOrControlledBySwxTable, componentName), LogLevel.Warn);
-                        return;
+                        i = checked(i + 1);
+                        continue;
                     }
 
                     sSubCompName = Path.GetFileNameWithoutExtension(swSubCompModel.GetPathName());
