@@ -48,8 +48,8 @@ namespace TalteVan.SwxObjectDataSetters
                 strValue = (double.Parse(data.ObjectValue) / 1000).ToString("R");
             }
 
-            // When no dimension is found, the row is logged and nothing is written.
-            if (dim == null)
+            // When no dimension is found or no value was converted, the row is logged and nothing is written.
+            if (dim == null || strValue.Length == 0)
             {
                 MacroSheetLog.WriteLogMessage(Language.Error_DrivenDimensionCouldNotBeWritten, NLog.LogLevel.Error, data.RowNumber);
                 return;
@@ -61,7 +61,7 @@ namespace TalteVan.SwxObjectDataSetters
             var arrInfo = ((System.Array)valueInMeter).GetValue(0).ToString();
             if (arrInfo.Length > 0)
             {
-                // With an unmatched value type, strValue stays empty and double.Parse throws here.
+                // strValue holds the converted value in system units.
                 dim.SetSystemValue3(double.Parse(strValue), (int)swSetValueInConfiguration_e.swSetValue_InThisConfiguration, null);
             }
         }
