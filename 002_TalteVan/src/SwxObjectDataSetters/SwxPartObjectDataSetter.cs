@@ -61,9 +61,9 @@ namespace TalteVan.SwxObjectDataSetters
             //--------------------------------------------------------
             if (_selected)
             {
-                // Shows the named configuration on the component's own model.
+                // Shows the named configuration on the component's own model, or on the part itself.
                 var swxComponent = _swSelectionMan.GetSelectedObject5(1) as Component2;
-                var swxModel = (ModelDoc2)swxComponent.GetModelDoc2();
+                var swxModel = swxComponent != null ? (ModelDoc2)swxComponent.GetModelDoc2() : _swModel;
                 swxModel.ShowConfiguration2(data.ObjectValue);
             }
             else
