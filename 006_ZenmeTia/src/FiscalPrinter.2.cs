@@ -602,7 +602,9 @@ namespace ZenmeTia
         public PaymentResult Payment(PaymentType paymentType, decimal paymentAmount, 
             bool isServiceReceipt, bool closeReceipt, ulong productCodeFuel = 255)
         {
-            // Unlike the other commands, Payment takes no lock. It also calls
+            lock (objectLock)
+            {
+            // Like the other commands, Payment takes the lock. It also calls
             // ReadDayReportNonTagOnlySaleCount, which sends its own packet.
             if (paymentAmount < decimal.Zero)
             {
@@ -699,6 +701,7 @@ namespace ZenmeTia
             }
 
             return paymentResult;
+            }
         }
 
         /// <summary>
