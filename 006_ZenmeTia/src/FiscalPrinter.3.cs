@@ -104,32 +104,34 @@ namespace ZenmeTia
         /// <param name="text">Входной параметр с описанием метода FiscalPrinter.PrintServicePrintBarcode128</param>
         public void PrintServicePrintBarcode128(string text)
         {
-            // Unlike the other commands, this method takes no lock, so it can run concurrently
-            // with a locked exchange.
-            if (string.IsNullOrEmpty(text))
-                throw new ArgumentException(Properties.Resources.LineEmpty);
-
-            if (text.Length > 254)
-                throw new ArgumentException(Properties.Resources.ServiceReportLineLength);
-
-            var parametersList = new List<byte>();
-            // The leading 254 is followed by the text length and then the encoded text. A length
-            // above 254 is rejected before this point, so the length always fits in one byte.
-            parametersList.Add(254);
-            // The length counts characters. It matches the byte count only when _encoding is
-            // single-byte.
-            parametersList.Add((byte)text.Length);
-            parametersList.AddRange(_encoding.GetBytes(text));
-
-            var packet = new Packet
+            // Like the other commands, this method holds the lock for the whole exchange.
+            lock (objectLock)
             {
-                No = OperationNo,
-                Code = (byte)CommandType.SetAdditionalHeaderStrings,
-                Parameters = parametersList.ToArray()
-            };
+                if (string.IsNullOrEmpty(text))
+                    throw new ArgumentException(Properties.Resources.LineEmpty);
 
-            SendData(packet, MethodBase.GetCurrentMethod().Name, true);
-            BuildFromReceived();
+                if (text.Length > 254)
+                    throw new ArgumentException(Properties.Resources.ServiceReportLineLength);
+
+                var parametersList = new List<byte>();
+                // The leading 254 is followed by the text length and then the encoded text. A length
+                // above 254 is rejected before this point, so the length always fits in one byte.
+                parametersList.Add(254);
+                // The length counts characters. It matches the byte count only when _encoding is
+                // single-byte.
+                parametersList.Add((byte)text.Length);
+                parametersList.AddRange(_encoding.GetBytes(text));
+
+                var packet = new Packet
+                {
+                    No = OperationNo,
+                    Code = (byte)CommandType.SetAdditionalHeaderStrings,
+                    Parameters = parametersList.ToArray()
+                };
+
+                SendData(packet, MethodBase.GetCurrentMethod().Name, true);
+                BuildFromReceived();
+            }
         }
 
         /// <summary>
@@ -162,6 +164,9 @@ namespace ZenmeTia
                 if (sum <= 0)
                     throw new ArgumentException(Properties.Resources.QtyMustGrZero);
 
+                if (sum > 167772.15m)
+                    throw new ArgumentException($"{Properties.Resources.MaxAmount} {167772.15m.ToString()}");
+
                 if (productPrice < -21474836.47m)
                     throw new ArgumentException($"{Properties.Resources.MinProdPrice} {(-21474836.47m).ToString()}");
 
@@ -169,8 +174,8 @@ namespace ZenmeTia
                     throw new ArgumentException($"{Properties.Resources.MaxProdPrice} {21474836.47m.ToString()}");
 
                 // The sum is packed the same way as the SaleFuel quantity, as the low three bytes
-                // of the value in hundredths. Anything at or above 167772.16 loses its high bytes,
-                // and no upper check guards this.
+                // of the value in hundredths. Anything at or above 167772.16 is rejected above,
+                // since it would not fit in three bytes.
                 byte[] productSumBytes = BitConverter.GetBytes((int)(sum * 100)).Take(3).ToArray();
                 byte[] productPriceBytes = BitConverter.GetBytes((short)(productPrice * 100));
                 var productPriceWithSalePriceBits = new BitArray(productPriceBytes);
