@@ -32,10 +32,11 @@ namespace ZenmeTia
 				{
 					throw new ArgumentException(Properties.Resources.MinProdId + " " + 1M);
 				}
-				// 281474976710655 is 2^48 − 1, the largest value that fits in 48 bits.
-				if (productCode > 281474976710655)
+				// Fuel product codes travel in one byte, as in WriteProductFuel and SaleFuel, so 255
+				// is the largest code the printer can be asked for.
+				if (productCode > 255)
 				{
-					throw new ArgumentException(Properties.Resources.MaxProdId + " " + 281474976710655M);
+					throw new ArgumentException(Properties.Resources.MaxProdId + " " + 255M);
 				}
 
 				// Only the first, lowest-order byte of the little-endian code goes into the
@@ -112,6 +113,8 @@ namespace ZenmeTia
 		/// <returns>Суммовой отчет</returns>
 		public ReceiptReport ReadReceiptReport()
 		{
+			lock (objectLock)
+			{
 			var packet = new Packet { No = OperationNo, Code = 43, Parameters = new byte[0] };
 			SendData(packet, MethodBase.GetCurrentMethod().Name, true);
 			var packetRecived = new Packet();
@@ -159,6 +162,7 @@ namespace ZenmeTia
 			// The sale count is taken from the single last byte, so it can only be 0–255.
 			totalAmounts.SaleCount = packetRecived.Data.Last();
 			return totalAmounts;
+			}
 		}
 
 		#endregion Чтение суммового отчета
@@ -281,7 +285,7 @@ namespace ZenmeTia
 					dayReport.SaleMarginAmount = (((decimal)BitConverter.ToInt32(packetRecived.Data, 66 + tagShift)) / 100);
 					dayReport.SaleDiscountAmount = (((decimal)BitConverter.ToInt32(packetRecived.Data, 70 + tagShift)) / 100);
 					dayReport.AddedMoneyAmount = (((decimal)BitConverter.ToInt32(packetRecived.Data, 74 + tagShift)) / 100);
-					dayReport.ReturnCount = BitConverter.ToInt16(packetRecived.Data, 78);
+					dayReport.ReturnCount = BitConverter.ToInt16(packetRecived.Data, 78 + tagShift);
 					dayReport.ReturnByTaxRateGroupCount = ConvertByteArrayToDecimalArray(packetRecived.Data.Skip(80 + tagShift).Take(24).ToArray());
 					dayReport.ReturnByPaymentTypeCount = ConvertByteArrayToDecimalArray(packetRecived.Data.Skip(104 + tagShift).Take(40 + tagShift).ToArray());
 					dayReport.ReturnMarginAmount = (((decimal)BitConverter.ToInt32(packetRecived.Data, 144 + tagShift + tagShift)) / 100);
@@ -489,6 +493,8 @@ namespace ZenmeTia
 		/// <returns>Сменнной отчет</returns>
 		public DayReport ReadDayReportNonTagOnlySaleCount()
 		{
+			lock (objectLock)
+			{
 			var packet = new Packet { No = OperationNo, Code = 42, Parameters = new byte[0] };
 			SendData(packet, MethodBase.GetCurrentMethod().Name, true);
 			var packetRecived = new Packet();
@@ -517,6 +523,7 @@ namespace ZenmeTia
 				throw new PrinterException(e.Message, bufferSendBytes, packetRecived.Data.ToList());
 			}
 			return dayReport;
+			}
 		}
 
 		#endregion Чтение дневного отчета
