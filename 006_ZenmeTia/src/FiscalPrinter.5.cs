@@ -202,8 +202,10 @@ namespace ZenmeTia
         /// <returns>Состояние бумаги</returns>
         public (string error, PaperStatus status) ReadPaperStatus()
         {
-            // This method does not take objectLock, so it can interleave with locked commands on
-            // the same port.
+            // This method takes objectLock, so it does not interleave with other locked commands
+            // on the same port.
+            lock (objectLock)
+            {
             var error = string.Empty;
             var requestData = new Packet
             {
@@ -279,6 +281,7 @@ namespace ZenmeTia
             }
 
             return (error, status);
+            }
         }
 
         #region Modem commands
