@@ -271,6 +271,8 @@ namespace ZenmeTia
 		/// <returns>Структура PrinterStatus, содержащая в себе состояние регистратора</returns>
 		public PrinterStatus ReadStatus()
 		{
+			lock (objectLock)
+			{
 			Packet packageToSend = new Packet
 			{
 				No = OperationNo,
@@ -396,6 +398,7 @@ namespace ZenmeTia
 				{
 					ErrorCode = -1
 				};
+			}
 			}
 		}
 
