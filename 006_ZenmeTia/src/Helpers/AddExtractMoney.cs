@@ -43,7 +43,7 @@ namespace ZenmeTia.Helpers
             TypeOperations bonType = new TypeOperations();
             TypeOperation = bonType.TypeOfOperation(buff[0]);
             TypePayment = this.TypePay(buff[1]);
-            NumberOfOperation = BitConverter.ToInt32(buff, 2);
+            NumberOfOperation = BitConverter.ToUInt16(buff, 2);
             this.NumberOfOperations = NumberOfOperation;
             AmountInCoins = BitConverter.ToInt32(buff, 4);
             AmountInMoneyBox = BitConverter.ToInt32(buff, 8);
