@@ -38,7 +38,7 @@ namespace ZenmeTia.Helpers
         {
             // Layout: two header integers, then three single bytes at 6 to 8, then fixed-size
             // arrays from offset 9. The buffer needs at least 27 bytes.
-            TelIndentifier = BitConverter.ToInt32(buff, 0);
+            TelIndentifier = BitConverter.ToInt16(buff, 0);
             TelLength = BitConverter.ToInt32(buff, 2);
             Flags = buff[6];
             VkEnc = buff[7];
@@ -88,7 +88,7 @@ namespace ZenmeTia.Helpers
             var typeOperations = new TypeOperations();
             TypeOperation = typeOperations.TypeOfOperation(buff[0]);
             TypePayment = buff[1];
-            NumberOfOperation = BitConverter.ToInt32(buff, 2);
+            NumberOfOperation = BitConverter.ToInt16(buff, 2);
             NumberOfOperations = NumberOfOperation;
             
             AmountInCoins = BitConverter.ToInt32(buff, 4);
@@ -390,7 +390,7 @@ namespace ZenmeTia.Helpers
             // 00:00.
             SendDateTime = new DateTime(2000, 1, 1, 0, 0, 0, 0, DateTimeKind.Local).AddSeconds(BitConverter.ToInt32(buffer, 2));
             RecieveDateTime = new DateTime(2000, 1, 1, 0, 0, 0, 0, DateTimeKind.Local).AddSeconds(BitConverter.ToInt32(buffer, 6));
-            ReportNumber = BitConverter.ToInt32(buffer, 10);
+            ReportNumber = BitConverter.ToInt16(buffer, 10);
             ReportDateTime = new DateTime(2000, 1, 1, 0, 0, 0, 0, DateTimeKind.Local).AddSeconds(BitConverter.ToInt32(buffer, 12));
             CountsChecksSales = BitConverter.ToInt32(buffer, 16);
             CountsChecksReturn = BitConverter.ToInt32(buffer, 20);
