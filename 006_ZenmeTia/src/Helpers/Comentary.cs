@@ -44,7 +44,7 @@ namespace ZenmeTia.Helpers
             TypeInformation typeInfo = new TypeInformation();
             TypeOperation = typeOperat.TypeOfOperation(buff[0]);
             this.TypeInformation = typeInfo.TypeInfo(buff[1]);
-            NumberOfOperation = BitConverter.ToInt32(buff, 2);
+            NumberOfOperation = BitConverter.ToInt16(buff, 2);
             this.NumberOfOperations = NumberOfOperation;
             Text = Encoding.Default.GetString(buff.Skip(4).Take(112).ToArray().Where((xt => xt != 0)).ToArray());
         }
