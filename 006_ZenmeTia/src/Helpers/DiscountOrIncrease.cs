@@ -61,7 +61,7 @@ namespace ZenmeTia.Helpers
             TypeOperations typeOperat = new TypeOperations();
             this.TypeOperation = typeOperat.TypeOfOperation(buff[0]);
             this.TypeOfAplication = this.TypeOfAplic(buff[1]);
-            this.NumberOfOperation = BitConverter.ToInt32(buff, 2);
+            this.NumberOfOperation = BitConverter.ToUInt16(buff, 2);
             this.NumberOfOperations = this.NumberOfOperation;
             this.TypeDiscount = this.TypeDisc(buff[4]);
             if (buff[4] == 0)
