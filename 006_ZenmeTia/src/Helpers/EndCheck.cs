@@ -42,7 +42,7 @@ namespace ZenmeTia.Helpers
         {
             TypeOperations typeOperat = new TypeOperations();
             TypeOperation = typeOperat.TypeOfOperation(buff[0]);
-            NumberOfOperation = BitConverter.ToInt32(buff, 1);
+            NumberOfOperation = BitConverter.ToUInt16(buff, 1);
             this.NumberOfOperations = NumberOfOperation;
             NumberFiscalCheck = BitConverter.ToInt32(buff, 3);
             var offset = 17;
