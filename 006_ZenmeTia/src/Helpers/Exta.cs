@@ -44,8 +44,8 @@ namespace ZenmeTia.Helpers
         {
             TypeTax typeTax = new TypeTax();
             this.TaxFlag = typeTax.TaxString(buffer[0]);
-            this.TaxPercent = BitConverter.ToInt32(buffer, 1);
-            this.TaxAuxiliarPercent = BitConverter.ToInt32(buffer, 3);
+            this.TaxPercent = BitConverter.ToInt16(buffer, 1);
+            this.TaxAuxiliarPercent = BitConverter.ToInt16(buffer, 3);
             this.AmountTaxInCoins = BitConverter.ToInt32(buffer, 5);
             this.AmountAuxiliarInCoins = BitConverter.ToInt32(buffer, 9);
             this.TurnoverInCoins = BitConverter.ToInt32(buffer, 13);
