@@ -270,8 +270,8 @@ namespace ZenmeTia.Helpers
         }
 
         /// <summary>
-        /// Parts are written in a fixed order, each one skipped when null. Sales is not written
-        /// here. Return is never null, so it is always written, even when empty.
+        /// Parts are written in a fixed order, each one skipped when null. Sales and Return are
+        /// never null, so they are always written, even when empty.
         /// </summary>
         public void WriteXml(XmlWriter writer)
         {
@@ -281,6 +281,11 @@ namespace ZenmeTia.Helpers
             if (this.BeginCheck != null)
             {
                 writer.WriteRaw(this.Serialize(this.BeginCheck));
+            }
+
+            if (this.Sales != null)
+            {
+                writer.WriteRaw(this.Serialize(this.Sales));
             }
 
             if (this.Return != null)
