@@ -59,10 +59,9 @@ namespace ZenmeTia.Helpers
             // The record carries no date that is read here, so every binary-parsed entry gets the
             // same fixed date.
             DateSetTax = new DateTime(2000, 1, 1);
-            // Offsets 3 and 5 overlap their 4-byte reads, so each value includes bytes of the next
-            // field.
-            PercentTax = BitConverter.ToInt32(buffer, 3);
-            PerecentAuxiliarTax = BitConverter.ToInt32(buffer, 5);
+            // Offsets 3 and 5 each hold a 2-byte percent value before the Int32 fields at offset 7.
+            PercentTax = BitConverter.ToInt16(buffer, 3);
+            PerecentAuxiliarTax = BitConverter.ToInt16(buffer, 5);
 
             TaxOnCashReceivedInCoins = BitConverter.ToInt32(buffer, 7);
             TaxOnCashIssuedInCoins = BitConverter.ToInt32(buffer, 11);
