@@ -61,7 +61,7 @@ namespace ZenmeTia.Helpers
             TypeOperation = operations.TypeOfOperation(buff[0]);
             TypeTax = taxeType.TaxString(buff[1]);
 
-            NumberOfOperation = BitConverter.ToInt32(buff, 2);
+            NumberOfOperation = BitConverter.ToInt16(buff, 2);
             NumberOfOperations = NumberOfOperation;
 
             // Bytes 4–11 are reversed and rendered as hex with every 'F' digit dropped, so padded
