@@ -516,7 +516,7 @@ internal partial class BiffSheet : CellRef, SpreadsheetGear.IWorksheet, Spreadsh
                                 row--;
                             }
                             if (row < source.Top() || row >= source.Bottom()) {
-                                break;
+                                continue;
                             }
                         }
                         else {
@@ -579,7 +579,7 @@ internal partial class BiffSheet : CellRef, SpreadsheetGear.IWorksheet, Spreadsh
                                 row++;
                             }
                             if (row >= source.Bottom()) {
-                                break;
+                                continue;
                             }
                         }
                         else {
