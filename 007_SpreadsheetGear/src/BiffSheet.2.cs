@@ -31,7 +31,7 @@ internal partial class BiffSheet : CellRef, SpreadsheetGear.IWorksheet, Spreadsh
 
     internal void WriteChartSheet(XmlWriter writer) {
         System.Xml.XmlWriter xmlWriter = writer.GetXmlWriter();
-        xmlWriter.WriteStartElement("chartsheet", Binding.ChartNamespace);
+        xmlWriter.WriteStartElement("chartsheet", Binding.MainNamespace);
         xmlWriter.WriteAttributeString("xmlns", "r", null, Binding.RelationshipNamespace);
         this.WriteSheetPr(writer);
         this.WriteViews(writer);
