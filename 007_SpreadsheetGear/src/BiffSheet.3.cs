@@ -112,7 +112,7 @@ internal partial class BiffSheet : CellRef, IWorksheet, ISheet, IPrintable, IVal
                         replacement = null;
                     }
                 }
-                SetStateRange(firstRow, column, lastRow, replacement);
+                SetStateRange(firstRow, column, runEnd, replacement);
             }
             firstRow = runEnd + 1;
         }
