@@ -328,13 +328,13 @@ internal partial class BiffSheet
 			internal void DeleteCells( bool useDirection, SpreadsheetGear.DeleteShiftDirection direction )
 			{
 				// When ᜊ() holds, the delete is carried out as an insert on the worksheet range:
-				// Left maps to Down, and any other direction maps to Right.
+				// Left maps to Right, and any other direction maps to Down.
 				if( this.range.ᜊ() )
 				{
 					if( useDirection )
 					{
 						GetWorksheetRange().Insert(
-							(direction == SpreadsheetGear.DeleteShiftDirection.Left) ? SpreadsheetGear.InsertShiftDirection.Down : SpreadsheetGear.InsertShiftDirection.Right );
+							(direction == SpreadsheetGear.DeleteShiftDirection.Left) ? SpreadsheetGear.InsertShiftDirection.Right : SpreadsheetGear.InsertShiftDirection.Down );
 					}
 					else
 					{
