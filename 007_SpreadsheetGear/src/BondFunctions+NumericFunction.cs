@@ -41,6 +41,7 @@ partial class BondFunctions
 			if (this.gmk[0].gld())
 			{
 				builder.ᜀ(ValueError.Value);
+				builder.ᜃ(ref result);
 				return;
 			}
 			builder.hql();
