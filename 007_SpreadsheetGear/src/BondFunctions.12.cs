@@ -821,7 +821,7 @@ internal partial class BondFunctions
 		}
 		internal override void PushResult(ref FormulaDecoder.ReferenceBuilder A_0)
 		{
-			A_0.Cursor.Push(Math.Sqrt(Operand.GetDouble(ref A_0)));
+			A_0.Cursor.Push(A_0.CheckNumber(Math.Sqrt(Operand.GetDouble(ref A_0))));
 		}
 	}
 
