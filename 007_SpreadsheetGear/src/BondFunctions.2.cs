@@ -229,6 +229,7 @@ internal partial class BondFunctions
 							if (endDay == 31)
 							{
 								startDay = 30;
+								endDay = 30;
 								fraction = ((endYear - startYear) * 360 + (endMonth - startMonth) * 30 + endDay - startDay) / 360d;
 								break;
 							}
@@ -523,7 +524,7 @@ internal partial class BondFunctions
 			if (this.HasArgumentCount(ref builder, 3, 5) && !builder.HasError())
 			{
 				// An empty par cell defaults to 1000.
-				double par = builder.ArrayValues()[index + 3].IsEmpty() ? 1000 : this.ToDouble(ref builder, builder.ArrayValues()[index + 3]);
+				double par = (this.ArgumentCount() < 4 || builder.ArrayValues()[index + 3].IsEmpty()) ? 1000 : this.ToDouble(ref builder, builder.ArrayValues()[index + 3]);
 				sink.SetNumber(this.ComputeSimpleInterest(ref builder, this.ToInt(ref builder, builder.ArrayValues()[index]), this.ToInt(ref builder, builder.ArrayValues()[index + 1]), this.ToDouble(ref builder, builder.ArrayValues()[index + 2]), par, (this.ArgumentCount() == 5) ? this.ToInt(ref builder, builder.ArrayValues()[index + 4]) : 0));
 			}
 		}
