@@ -2132,6 +2132,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
                         Char.IsLower(filename[0]) &&
                         filename[1] == ':')
                 {
+                    workbookSet.refBuffer.ᜅ(0);
                     workbookSet.refBuffer.ᜄ(workbookSet.GetLocale().ᜏ(filename[0]));
                     workbookSet.refBuffer.ᜁ(filename, 1, filename.Length - 1);
                     filename = workbookSet.refBuffer.ToString();
