@@ -326,7 +326,7 @@ internal partial class Calculation2 : StoreBase
 			// MarkEnd applies only when the range spans more than one row.
 			if (startRow < endRow)
 			{
-				calculation = this.GetCalculation(startRow);
+				calculation = this.GetCalculation(endRow);
 				if (!calculation.IsCalculated())
 				{
 					calculation.MarkEnd();
