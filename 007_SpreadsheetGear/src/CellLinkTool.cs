@@ -97,7 +97,7 @@ internal abstract class CellLinkTool : SheetToolBase {
     }
 
     internal override void OnPointerUp(InputEventArgs A_0) {
-        base.OnPointerDown(A_0);
+        base.OnPointerUp(A_0);
         this.GetHyperlinkSet().ᜂ(this.GetEndRow(), 
             this.GetEndColumn());
     }
