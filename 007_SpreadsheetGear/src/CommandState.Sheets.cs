@@ -622,6 +622,7 @@ internal partial class Validator
 					{
 						if(_activeDrawingObjects[0].HasChart)
 						{
+							_selectedIsSingleChartObject = true;
 							AxisSettings chart = (AxisSettings)_activeDrawingObjects[0].Chart;
 							if(chart.EmbeddedInfo.IsEmbeddable)
 							{
