@@ -843,7 +843,7 @@ internal class ContextMenuItems
         // With shapes selected, the position is the top-left of all selected shapes plus 10
         // points, and the offset argument is ignored. With an empty shape range, left and top stay
         // at double.MaxValue before the +10.
-        if (!HasRangeOrShape())
+        if (HasShapes)
         {
             IShapeRange shapes = SelectedShapes;
             left = double.MaxValue;
@@ -863,8 +863,8 @@ internal class ContextMenuItems
             // the offset.
             IWorksheetWindowInfo window = ActiveWindow;
             IRange range = SelectedRange;
-            left = window.ColumnToPoints(range.Column);
-            top = window.RowToPoints(range.Row);
+            left = range != null ? window.ColumnToPoints(range.Column) : 0;
+            top = range != null ? window.RowToPoints(range.Row) : 0;
             left = left + offset;
             top = top + offset;
         }
