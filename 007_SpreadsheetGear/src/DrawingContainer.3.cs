@@ -220,7 +220,7 @@ internal partial class DrawingContainer : IScopeApplier
 		}
 		internal void Increment(int A_0)
 		{
-			count++;
+			count += A_0;
 		}
 	}
 	internal enum ToggleState : byte
