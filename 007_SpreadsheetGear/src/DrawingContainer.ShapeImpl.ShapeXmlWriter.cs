@@ -58,7 +58,10 @@ internal partial class DrawingContainer : IScopeApplier
                 using (stream)
                 {
                   data = new byte[stream.Length];
-                  stream.Read(data, 0, data.Length);
+                  int offset = 0;
+                  int read;
+                  while (offset < data.Length && (read = stream.Read(data, offset, data.Length - offset)) > 0)
+                    offset += read;
                 }
                 image.SetData(Owner.Worksheet, data, kind);
                 // The interned image is the one cached and referenced.
