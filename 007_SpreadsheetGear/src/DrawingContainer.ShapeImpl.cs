@@ -216,8 +216,8 @@ partial class DrawingContainer : IScopeApplier
 				{
 					this.CommitChanges();
 					DrawingContainer.ShapeImpl.ChildShapeList shapes = this.ShapeList();
-					// A name lookup returns null when the sheet has no shape list. Unlike Count
-					// and the indexer, it does not make sure the shapes are loaded first.
+					// A name lookup returns null when the sheet has no shape list. Count and the
+					// indexer read the same list; none of them loads the shapes first.
 					return (shapes != null) ? shapes.FindByName(index) : null;
 				}
 			}
@@ -256,7 +256,7 @@ partial class DrawingContainer : IScopeApplier
 				DrawingContainer.ShapeImpl shapeImpl = this.AddShape2(DrawingObject.ObjType.Chart, DrawingContainer.ShapeKind.HostControl, DrawingObject.ObjectOptionType.Locked | DrawingObject.ObjectOptionType.Print | DrawingObject.ObjectOptionType.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
 				shapeImpl._chart = new AxisSettings(this.SheetContext(), shapeImpl);
 				shapeImpl._chart.Load(records);
-				shapeImpl.ApplyDefaultProperties(false);
+				shapeImpl.ApplyDefaultProperties(true);
 			}
 
 			internal SpreadsheetGear.IComment CreateCommentShape(string text, int row, int column, double left, double top, double width, double height)
