@@ -122,7 +122,7 @@ internal partial class DrawingContainer : IScopeApplier {
 		Register(44, ShapeType.Callout, AutoShapeType.LineCallout2AccentBar);
 		Register(45, ShapeType.Callout, AutoShapeType.LineCallout3AccentBar);
 		Register(46, ShapeType.Callout, AutoShapeType.LineCallout4AccentBar);
-		Register(47, ShapeType.Callout, AutoShapeType.LineCallout1);
+		Register(47, ShapeType.Callout, AutoShapeType.LineCallout2);
 		Register(48, ShapeType.Callout, AutoShapeType.LineCallout3);
 		Register(49, ShapeType.Callout, AutoShapeType.LineCallout4);
 		Register(50, ShapeType.Callout, AutoShapeType.LineCallout2BorderandAccentBar);
@@ -137,9 +137,7 @@ internal partial class DrawingContainer : IScopeApplier {
 		Register(59, AutoShapeType.Star16Point, "star16");
 		Register(60, AutoShapeType.Star32Point, "star32");
 		Register(61, ShapeType.Callout, AutoShapeType.RectangularCallout, "wedgeRectCallout");
-		// The name is kept for GetName, but false keeps it out of NameToId, so FindIdByName never
-		// resolves it.
-		RegisterMapped(AutoShapeType.RoundedRectangularCallout, 62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", false);
+		RegisterMapped(AutoShapeType.RoundedRectangularCallout, 62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", true);
 		Register(63, ShapeType.Callout, AutoShapeType.OvalCallout, "wedgeEllipseCallout");
 		Register(64, AutoShapeType.Wave, "wave");
 		Register(65, AutoShapeType.FoldedCorner, "foldedCorner");
