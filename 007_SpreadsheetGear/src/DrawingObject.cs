@@ -362,6 +362,8 @@ internal class DrawingObject
 		}
 		catch
 		{
+			if (writeThrough)
+				throw;
 		}
 		if (updated && writeThrough)
 			WriteToCell();
@@ -1320,10 +1322,10 @@ internal class DrawingObject
 		internal void MinValue(double value)
 		{
 			this.WriteWord(6, value);
-			if (this.MinValue() > this.CurrentValue())
-				this.CurrentValue(this.MinValue());
 			if (this.MinValue() > this.MaxValue())
 				this.MaxValue(this.MinValue());
+			if (this.MinValue() > this.CurrentValue())
+				this.CurrentValue(this.MinValue());
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -1336,10 +1338,10 @@ internal class DrawingObject
 		internal void MaxValue(double value)
 		{
 			this.WriteWord(8, value);
-			if (this.MaxValue() < this.CurrentValue())
-				this.CurrentValue(this.MaxValue());
 			if (this.MaxValue() < this.MinValue())
 				this.MinValue(this.MaxValue());
+			if (this.MaxValue() < this.CurrentValue())
+				this.CurrentValue(this.MaxValue());
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
