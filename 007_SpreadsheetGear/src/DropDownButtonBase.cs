@@ -345,6 +345,7 @@ internal abstract class DropDownButtonBase : Control
 			if (this.Tree.SelectedNode != e.Node)
 				this.Tree.SelectedNode = e.Node;
 			_toggledByMouse = false;
+			_mouseDown = false;
 		}
 
 		private TreeView _tree;
