@@ -18,7 +18,7 @@ internal abstract class ExplorerNode : TreeNode
 	{
 		// BuildDisplayName runs before the explorer field is set, so overrides must not use
 		// GetContext or anything built on it.
-		this.Name = BuildDisplayName();
+		this.Text = this.Name = BuildDisplayName();
 		this.explorer = explorer;
 	}
 	#endregion
