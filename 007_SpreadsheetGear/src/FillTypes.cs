@@ -462,14 +462,14 @@ internal partial class FillTypes
             if (obj == null || GetType() != obj.GetType())
                 return false;
             FillBase other = (FillBase)obj;
-            return primary.Equals(other.primary) && secondary.Equals(other.secondary);
+            return primary.Equals(other.primary) && object.Equals(secondary, other.secondary);
         }
 
         public override int GetHashCode()
         {
             // The runtime type is mixed in, so different kinds with the same colours usually hash
             // differently.
-            return primary.GetHashCode() ^ secondary.GetHashCode() ^ GetType().GetHashCode();
+            return primary.GetHashCode() ^ (secondary == null ? 0 : secondary.GetHashCode()) ^ GetType().GetHashCode();
         }
 
         internal virtual FillBase ToNoFill()
@@ -811,8 +811,8 @@ internal partial class FillTypes
             return base.GetHashCode() ^
                 (int)flip + (byte)style + (int)angle +
                 stops.Count ^
-                stops[0].Color().GetHashCode() ^
-                stops[1].Color().GetHashCode();
+                (stops.Count > 0 ? stops[0].Color().GetHashCode() : 0) ^
+                (stops.Count > 1 ? stops[1].Color().GetHashCode() : 0);
         }
 
         /// <summary>
@@ -1074,12 +1074,10 @@ internal partial class FillTypes
                     GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(fillToRect.Left)));
                 table.SetValue(GradientStopHelpers.PropertyId.FillToTop,
                     GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(fillToRect.Top)));
-                // Right and bottom are written as one minus the stored value, so 0.25 goes out as
-                // 0.75.
                 table.SetValue(GradientStopHelpers.PropertyId.FillToRight,
-                    GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(1f - fillToRect.Right)));
+                    GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(fillToRect.Right)));
                 table.SetValue(GradientStopHelpers.PropertyId.FillToBottom,
-                    GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(1f - fillToRect.Bottom)));
+                    GradientStopHelpers.StopPosition.ToRaw(GradientStopHelpers.StopPosition.FromSingle(fillToRect.Bottom)));
             }
         }
 
@@ -1708,6 +1706,7 @@ internal partial class FillTypes
         internal PatternFill(FillTypes owner, PatternFill source, ThemeColor2 color)
             : base(owner, source, color)
         {
+            pattern = source.pattern;
         }
 
         internal PatternFill(FillTypes owner, FillBase source)
