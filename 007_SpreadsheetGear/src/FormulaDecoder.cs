@@ -15,6 +15,8 @@ internal sealed partial class FormulaDecoder : LayoutNode
 		}
 		var stack = tokenStack;
 		int top = -1;
+		// Highest slot whose node was stored during this parse.
+		int stored = -1;
 		this.Scope.Context.SetEvent(reader.GetChangeEvent());
 		try
 		{
@@ -623,6 +625,7 @@ internal sealed partial class FormulaDecoder : LayoutNode
 						}
 					}
 					stack[top] = node;
+					stored = top;
 				}
 			}
 
@@ -644,6 +647,9 @@ internal sealed partial class FormulaDecoder : LayoutNode
 		{
 			// On failure, every node still on the stack is closed and handed back, from the top
 			// down, before the exception is rethrown.
+			if (top > stored) {
+				top = stored;
+			}
 			while (top >= 0) {
 				ArgumentDescriptor node = stack[top--];
 				node.Close();
