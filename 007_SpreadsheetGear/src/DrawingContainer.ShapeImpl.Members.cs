@@ -938,8 +938,10 @@ partial class DrawingContainer : IScopeApplier
 			{
 				float width, height, horizontalResolution, verticalResolution;
 				this.Worksheet.GetTextMetrics().GetPictureCrop(this.PictureFormat, out width, out height, out horizontalResolution, out verticalResolution);
-				newHeight = Math.Max(height * 72.0 / verticalResolution * factor, 0.5);
-				if (this.LockAspectRatio)
+				// A picture whose image can't be read has no resolution: it scales from its current size.
+				if (verticalResolution > 0)
+					newHeight = Math.Max(height * 72.0 / verticalResolution * factor, 0.5);
+				if (this.LockAspectRatio && horizontalResolution > 0)
 				{
 					newWidth = Math.Max(width * 72.0 / horizontalResolution * factor, 0.5);
 				}
@@ -974,8 +976,10 @@ partial class DrawingContainer : IScopeApplier
 			{
 				float width, height, horizontalResolution, verticalResolution;
 				this.Worksheet.GetTextMetrics().GetPictureCrop(this.PictureFormat, out width, out height, out horizontalResolution, out verticalResolution);
-				newWidth = Math.Max(width * 72.0 / horizontalResolution * factor, 0.5);
-				if (this.LockAspectRatio)
+				// A picture whose image can't be read has no resolution: it scales from its current size.
+				if (horizontalResolution > 0)
+					newWidth = Math.Max(width * 72.0 / horizontalResolution * factor, 0.5);
+				if (this.LockAspectRatio && verticalResolution > 0)
 				{
 					newHeight = Math.Max(height * 72.0 / verticalResolution * factor, 0.5);
 				}

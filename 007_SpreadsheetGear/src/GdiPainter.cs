@@ -219,6 +219,14 @@ internal class GdiPainter : TextMetrics
 	internal override void GetPictureCrop(SpreadsheetGear.Shapes.IPictureFormat format, out float x, out float y, out float dpiX, out float dpiY)
 	{
 		Drawing.Image image = SpreadsheetGear.Drawing.Image.GetImage(format);
+		if (image == null)
+		{
+			x = 0;
+			y = 0;
+			dpiX = 0;
+			dpiY = 0;
+			return;
+		}
 		// The image is disposed here; only its size and resolution are kept.
 		using (image)
 		{
@@ -393,10 +401,10 @@ internal class GdiPainter : TextMetrics
 		int textLength = s.GetLength();
 		while (previousPos < textLength)
 		{
-			// The larger of the run length and the remaining length is always the remaining
-			// length, so each pass takes all the rest of the text and the loop body runs once.
+			// Each pass takes the text up to the start of the next font run, or the rest of the
+			// text after the last run.
 			int wrapLen =
-				Math.Max((
+				Math.Min((
 					nextColorIndex < c.Length ? c[nextColorIndex].GetPosition(): textLength)- 
 						previousPos, 
 				textLength - previousPos);
