@@ -42,7 +42,7 @@ internal static class GradientPresets
 					num++;
 				}
 			}
-			// The last kept stop becomes the shared middle and is not mirrored, so the total is 2n
+			// The kept stop at 0.5 becomes the shared middle and is not mirrored, so the total is 2n
 			// - 1. For example, 4 kept stops give 7.
 			int num2 = num * 2 - 1;
 			FillTypes.GradientStop[] array2 = new FillTypes.GradientStop[num2];
@@ -63,11 +63,11 @@ internal static class GradientPresets
 				}
 				j++;
 			}
-			// Appends 1 - v for the first n - 1 kept stops, in the same order. Daybreak adds 1,
-			// 0.8, 0.65 after 0, 0.2, 0.35, 0.5.
+			// Appends 1 - v for the n - 1 kept stops other than the middle, in the same order.
+			// Daybreak adds 1, 0.8, 0.65 after 0, 0.2, 0.35, 0.5.
 			for (int k = num; k < num2; k++)
 			{
-				FillTypes.GradientStop atx3 = array2[k - num];
+				FillTypes.GradientStop atx3 = array2[k - num + (reverse ? 1 : 0)];
 				array2[k] = new FillTypes.GradientStop(1f - atx3.Position(), atx3.Color());
 			}
 			return array2;
