@@ -28,6 +28,12 @@ internal class PolylineElement : UIElement
 	internal override void CopyFrom(UIElement uios)
 	{
 		base.CopyFrom(uios);
+		PolylineElement other = uios as PolylineElement;
+		if (other != null && other != this)
+		{
+			this.points.Clear();
+			this.points.AddRange(other.points);
+		}
 	}
 
 	internal override void Reset()
