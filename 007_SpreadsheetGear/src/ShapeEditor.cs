@@ -396,7 +396,7 @@ class ShapeEditor : ShapeEditorBase
 			void ITextEditor.Cut() { Cut(); }
 			void ITextEditor.Copy() { Copy(); }
 			void ITextEditor.Paste() { Paste(); }
-			void ITextEditor.SelectAll() { Select(Text.Length, 0); }
+			void ITextEditor.SelectAll() { SelectAll(); }
 			void ITextEditor.Select(int start, int length) { Select(start, length); }
 			/// <summary>
 			/// Only the text is set; unlike the cell editor, the caret position in the state is
