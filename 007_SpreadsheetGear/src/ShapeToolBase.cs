@@ -422,7 +422,7 @@ internal abstract class ShapeToolBase : IShapeTool
 			ChartShape chart = this.GetTargetChart();
 			bool single = model.IsSingle;
 			// A true return with a null tool means the release is handled with no tool change.
-			if (chart.IsActivated() && !single)
+			if (chart != null && chart.IsActivated() && !single)
 			{
 				tool = selectedState;
 				return true;
@@ -434,7 +434,7 @@ internal abstract class ShapeToolBase : IShapeTool
 				return true;
 			}
 			model.Enabled = true;
-			if (chart.IsLocked())
+			if (chart != null && chart.IsLocked())
 			{
 				return true;
 			}
