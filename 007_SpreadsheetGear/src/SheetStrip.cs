@@ -66,7 +66,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 			}
 
 			int cellsLeft = this.handles.LayoutHandles(this.Left(), this.Top(), handleWidth, handleHeight);
-			int cellsWidth = this.Bottom() - cellsLeft;
+			int cellsWidth = this.Right() - cellsLeft;
 			this.selection.SetLayoutBounds(new CellBounds(cellsLeft, this.Top(), cellsWidth, cellHeight));
 		}
 	}
@@ -689,7 +689,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 								this.GetSheetModel().SetPending(RefreshFlags.Layout);
 							}
 						}
-						else if (this.CellCount() > 1 && activeIndex - this.firstIndex + 2 == this.CellCount() && this.cells[this.CellCount() - 2].Bottom() + this.GetBorderOffset() > this.layoutBounds.Bottom())
+						else if (this.CellCount() > 1 && activeIndex - this.firstIndex + 2 == this.CellCount() && this.cells[this.CellCount() - 2].Left() + this.cells[this.CellCount() - 2].Width() + this.GetBorderOffset() > this.layoutBounds.Left() + this.layoutBounds.Width())
 						{
 							this.firstIndex = activeIndex;
 							this.scrollToEnd = true;
