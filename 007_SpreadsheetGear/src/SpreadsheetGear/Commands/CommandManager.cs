@@ -601,7 +601,7 @@ namespace SpreadsheetGear.Commands
 		/// </summary>
 		private void ClearCommandsRedosToLimits()
 		{
-			while (_redoList.Count > UndoLimit)
+			while (_redoList.Count > Math.Max(UndoLimit, 0))
 			{
 				_redoList.First.Value.DisposeInternal();
 				RemoveFirstRedo();
@@ -619,7 +619,7 @@ namespace SpreadsheetGear.Commands
 	
 		private void ClearCommandsUndosToLimits()
 		{
-			while (_undoList.Count > UndoLimit)
+			while (_undoList.Count > Math.Max(UndoLimit, 0))
 			{
 				_undoList.First.Value.DisposeInternal();
 				RemoveFirstUndo();
