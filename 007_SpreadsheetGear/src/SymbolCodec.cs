@@ -66,17 +66,17 @@ internal class SymbolCodec
 
 	internal static bool IsValidOrEscape64(int index)
 	{
-		return index >= 8 && index < SymbolCodec.DataMax || index == 64;
+		return index >= 8 && index <= SymbolCodec.DataMax || index == 64;
 	}
 
 	internal static bool IsValidOrEscape65(int index)
 	{
-		return index >= 8 && index < SymbolCodec.DataMax || index == 65;
+		return index >= 8 && index <= SymbolCodec.DataMax || index == 65;
 	}
 
 	internal static bool IsDecodableSymbol(int index)
 	{
-		return (index >= 8 && index < SymbolCodec.DataMax) ||
+		return (index >= 8 && index <= SymbolCodec.DataMax) ||
 				index == 65 ||
 				index == 64;
 	}
