@@ -690,7 +690,7 @@ internal class ThemeColor2
     RegisterPreset("ltBlue", 0xad, 0xd8, 0xe6, PresetColorId.LtBlue);
     RegisterPreset("ltCoral", 0xf0, 0x80, 0x80, PresetColorId.LtCoral);
     RegisterPreset("ltCyan", 0xe0, 0xff, 0xff, PresetColorId.LtCyan);
-    RegisterPreset("ltGoldenrodYellow", 0xfa, 0xfa, 120, PresetColorId.LtGoldenrodYellow);
+    RegisterPreset("ltGoldenrodYellow", 0xfa, 0xfa, 0xd2, PresetColorId.LtGoldenrodYellow);
     RegisterPreset("ltGray", 0xd3, 0xd3, 0xd3, PresetColorId.LtGray);
     RegisterPreset("ltGreen", 0x90, 0xee, 0x90, PresetColorId.LtGreen);
     RegisterPreset("ltPink", 0xff, 0xb6, 0xc1, PresetColorId.LtPink);
