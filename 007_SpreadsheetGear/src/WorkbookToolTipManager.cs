@@ -65,8 +65,8 @@ internal class WorkbookToolTipManager : IToolTipHost {
 
 	void IToolTipHost.OnEscape()
 	{
-		// Tips are cleared on Escape only when the view does not hold focus.
-		if (HasToolTips() && (GetView().ContainsFocus == false))
+		// Tips are cleared on Escape only when the view holds focus.
+		if (HasToolTips() && (GetView().ContainsFocus == true))
 		{
 			foreach(var level in toolTips.Keys) { HideToolTip(level); }
 		}
