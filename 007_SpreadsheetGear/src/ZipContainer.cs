@@ -572,11 +572,13 @@ internal class ZipContainer : IDisposable
 			long endPosition = archiveStream.Position;
 			compressedSize = endPosition - dataOffset;
 			// The placeholder header from BeginWrite had no Zip64 extra, because the sizes were
-			// still zero then. If the finished entry needs one, the header grows by 20 bytes: a
-			// 4-byte extra header plus two 8-byte sizes. All the data written so far must move
-			// forward by that much before the header is rewritten.
+			// still zero then. If the finished entry needs one, the header grows by a 4-byte
+			// extra header plus one 8-byte field for each size it carries. All the data written
+			// so far must move forward by that much before the header is rewritten.
 			if (NeedsZip64LocalExtra(true))
 			{
+				GetLocalHeaderLength(true, out int extraSize);
+				long shift = 4 + extraSize;
 				long moved = 0L;
 				byte[] buffer = null;
 				while (true)
@@ -594,21 +596,21 @@ internal class ZipContainer : IDisposable
 						buffer = new byte[chunkSize];
 					}
 					long chunkStart = endPosition - moved - chunkSize;
-					// Each chunk is read and rewritten 20 bytes further on. The copy runs from the
-					// end of the data backwards, so no chunk overwrites bytes that still have to
-					// be moved.
-					if (archiveStream.Seek(chunkStart, SeekOrigin.Begin) != chunkStart || archiveStream.Read(buffer, 0, chunkSize) != chunkSize || archiveStream.Seek(chunkStart + 20, SeekOrigin.Begin) != chunkStart + 20)
+					// Each chunk is read and rewritten shift bytes further on. The copy runs from
+					// the end of the data backwards, so no chunk overwrites bytes that still have
+					// to be moved.
+					if (archiveStream.Seek(chunkStart, SeekOrigin.Begin) != chunkStart || archiveStream.Read(buffer, 0, chunkSize) != chunkSize || archiveStream.Seek(chunkStart + shift, SeekOrigin.Begin) != chunkStart + shift)
 					{
 						throw new IOException();
 					}
-					archiveStream.Seek(chunkStart + 20, SeekOrigin.Begin);
+					archiveStream.Seek(chunkStart + shift, SeekOrigin.Begin);
 					archiveStream.Write(buffer, 0, chunkSize);
 					moved += chunkSize;
 				}
-				// Both the data start and the end of the entry now sit 20 bytes later, so the
+				// Both the data start and the end of the entry now sit shift bytes later, so the
 				// central offset and the seek below stay correct.
-				endPosition += 20;
-				dataOffset += 20L;
+				endPosition += shift;
+				dataOffset += shift;
 			}
 			// The header is rewritten in place with the real CRC and sizes. The data is then left
 			// where it is, and the stream returns to the end so the next entry is appended after
