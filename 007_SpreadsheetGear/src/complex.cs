@@ -202,7 +202,7 @@ partial class BondFunctions
                         double dividendImaginary = dividend.imaginary;
                         double divisorReal = divisor.real;
                         double divisorImaginary = divisor.imaginary;
-                        if (realNumeratorExponent > 400)
+                        if (imaginaryNumeratorExponent > 400)
                         {
                             dividendReal *= DoubleBits.ᜃ(-200);
                             dividendImaginary *= DoubleBits.ᜃ(-200);
@@ -210,7 +210,7 @@ partial class BondFunctions
                             divisorImaginary *= DoubleBits.ᜃ(-200);
                             scale += 400;
                         }
-                        else if (realNumeratorExponent > 200)
+                        else if (imaginaryNumeratorExponent > 200)
                         {
                             dividendReal *= DoubleBits.ᜃ(-100);
                             dividendImaginary *= DoubleBits.ᜃ(-100);
@@ -218,7 +218,7 @@ partial class BondFunctions
                             divisorImaginary *= DoubleBits.ᜃ(-100);
                             scale += 200;
                         }
-                        else if (realNumeratorExponent < -400)
+                        else if (imaginaryNumeratorExponent < -400)
                         {
                             dividendReal *= DoubleBits.ᜃ(200);
                             dividendImaginary *= DoubleBits.ᜃ(200);
@@ -226,7 +226,7 @@ partial class BondFunctions
                             divisorImaginary *= DoubleBits.ᜃ(200);
                             scale -= 400;
                         }
-                        else if (realNumeratorExponent < -200)
+                        else if (imaginaryNumeratorExponent < -200)
                         {
                             dividendReal *= DoubleBits.ᜃ(100);
                             dividendImaginary *= DoubleBits.ᜃ(100);
@@ -256,7 +256,7 @@ partial class BondFunctions
                         double dividendImaginary = dividend.imaginary;
                         double divisorReal = divisor.real;
                         double divisorImaginary = divisor.imaginary;
-                        if (realNumeratorExponent > 400)
+                        if (imaginaryNumeratorExponent > 400)
                         {
                             dividendReal *= DoubleBits.ᜃ(-200);
                             dividendImaginary *= DoubleBits.ᜃ(-200);
@@ -264,7 +264,7 @@ partial class BondFunctions
                             divisorImaginary *= DoubleBits.ᜃ(-200);
                             scale += 400;
                         }
-                        else if (realNumeratorExponent > 200)
+                        else if (imaginaryNumeratorExponent > 200)
                         {
                             dividendReal *= DoubleBits.ᜃ(-100);
                             dividendImaginary *= DoubleBits.ᜃ(-100);
@@ -272,7 +272,7 @@ partial class BondFunctions
                             divisorImaginary *= DoubleBits.ᜃ(-100);
                             scale += 200;
                         }
-                        else if (realNumeratorExponent < -400)
+                        else if (imaginaryNumeratorExponent < -400)
                         {
                             dividendReal *= DoubleBits.ᜃ(200);
                             dividendImaginary *= DoubleBits.ᜃ(200);
@@ -280,7 +280,7 @@ partial class BondFunctions
                             divisorImaginary *= DoubleBits.ᜃ(200);
                             scale -= 400;
                         }
-                        else if (realNumeratorExponent < -200)
+                        else if (imaginaryNumeratorExponent < -200)
                         {
                             dividendReal *= DoubleBits.ᜃ(100);
                             dividendImaginary *= DoubleBits.ᜃ(100);
