@@ -348,6 +348,7 @@ internal static class Angles
 			{
 				this.angle = 1.5707963267948966 - this.angle;
 			}
+			this.previous = this.previous == TriangleElement.Adjacent ? TriangleElement.Opposite : (this.previous == TriangleElement.Opposite ? TriangleElement.Adjacent : this.previous);
 			switch (this.latest)
 			{
 				case TriangleElement.Adjacent:
