@@ -1060,8 +1060,8 @@ internal class AutoFilterData
 
 					switch (this.Operator())
 					{
-						// Text presets are checked only under And with a single criterion.
-						case SpreadsheetGear.AutoFilterOperator.And:
+						// Text presets are checked only under Custom with a single criterion.
+						case SpreadsheetGear.AutoFilterOperator.Custom:
 							if (singleCriteria)
 							{
 								switch (this.FirstCondition())
