@@ -511,7 +511,7 @@ internal partial class BondFunctions
 			// clamps only shrink it.
 			RepeatCount = formats[formatIndex].EndRow - this.originRow + 1;
 			Calculation2.CellCalculation next = cell;
-			if (this.currentSheet == this.targetSheet && this.targetArea.Contains(this.originRow, this.originColumn) && this.targetArea.ContainsRow(this.originColumn))
+			if (this.currentSheet == this.targetSheet && this.targetArea.ContainsRow(this.originColumn) && this.originRow <= this.targetArea.LastRow())
 			{
 				// This cell lies in the target area, so its contents have already moved there.
 				// Relative references are resolved from its pre-move position by undoing the
