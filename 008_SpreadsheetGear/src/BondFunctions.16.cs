@@ -222,7 +222,7 @@ internal partial class BondFunctions
 				switch (BondFunctions.NormalizeOperator(node.GetToken()))
 				{
 				case BondFunctions.Criteria.CriteriaOperator.ᜍ:
-					return this.IsArrayName();
+					return node.IsArrayName();
 				case BondFunctions.Criteria.CriteriaOperator.ᜀ:
 				case BondFunctions.Criteria.CriteriaOperator.ᜋ:
 				case BondFunctions.Criteria.CriteriaOperator.FunctionVar:
