@@ -204,8 +204,8 @@ internal partial class BondFunctions
         case ATFuncNum.MODE_MULT: this.DisplayName = new CharBuffer("MODE.MULT"); this.IsExcel2010Function = true; break;
         case ATFuncNum.PERCENTILE_INC: this.DisplayName = new CharBuffer("PERCENTILE.INC"); this.IsExcel2010Function = true; break;
         case ATFuncNum.PERCENTILE_EXC: this.DisplayName = new CharBuffer("PERCENTILE.EXC"); this.IsExcel2010Function = true; break;
-        // Unlike its neighbours, this entry leaves IsExcel2010Function false.
-        case ATFuncNum.QUARTILE_INC: this.DisplayName = new CharBuffer("QUARTILE.INC"); break;
+        // Like its neighbours, this entry sets IsExcel2010Function.
+        case ATFuncNum.QUARTILE_INC: this.DisplayName = new CharBuffer("QUARTILE.INC"); this.IsExcel2010Function = true; break;
         case ATFuncNum.QUARTILE_EXC: this.DisplayName = new CharBuffer("QUARTILE.EXC"); this.IsExcel2010Function = true; break;
         case ATFuncNum.GAMMALN_PRECISE: this.DisplayName = new CharBuffer("GAMMALN.PRECISE"); this.IsExcel2010Function = true; break;
         case ATFuncNum.STDEV_S: this.DisplayName = new CharBuffer("STDEV.S"); this.IsExcel2010Function = true; break;
