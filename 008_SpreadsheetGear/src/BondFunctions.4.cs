@@ -525,9 +525,9 @@ internal partial class BondFunctions
 			// so is any overflow flagged by the CheckNumber call just above.
 			if (!state.HasError() && quotient >= 0.0)
 			{
-				// Truncation, not rounding, is applied after the epsilon nudge; for value 10 and
-				// multiple 3 the quotient 3.33 truncates to 3 and the result is 9.
-				quotient = state.TruncateInRange(quotient, 0.0, DoubleMath.Limits.MaxTruncatable);
+				// Half is added before truncation after the epsilon nudge, so the quotient rounds to
+				// nearest; for value 10 and multiple 3 the quotient 3.33 rounds to 3 and the result is 9.
+				quotient = state.TruncateInRange(quotient + 0.5, 0.0, DoubleMath.Limits.MaxTruncatable);
 				return state.CheckNumber(quotient * multiple);
 			}
 			state.SetError(ValueError.Num);
