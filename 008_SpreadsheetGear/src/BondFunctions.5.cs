@@ -326,7 +326,7 @@ internal partial class BondFunctions {
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
             if (CheckCountRange(ref state, 3, 5) && !state.HasError()) {
-                double factor = (state.Operands()[index + 3].IsMissing() ? 1000.0 : this.ReadNumberValue(ref state, state.Operands()[index + 3]));
+                double factor = (this.ArgumentCount() <= 3 || state.Operands()[index + 3].IsMissing() ? 1000.0 : this.ReadNumberValue(ref state, state.Operands()[index + 3]));
                 result.SetValue(ComputeAccruedInterest(ref state,
                     this.ReadIntValue(ref state, state.Operands()[index + 0]),
                     this.ReadIntValue(ref state, state.Operands()[index + 1]),
