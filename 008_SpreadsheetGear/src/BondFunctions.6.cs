@@ -548,6 +548,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountRange(ref state, 1, 255))
             {
+                result.emb();
                 this.AccumulateSum(ref state, firstIndex, ref result.elt);
             }
         }
@@ -1030,6 +1031,7 @@ internal partial class BondFunctions
                 if (this.epd[0].emx())
                 {
                     state.ᜀ(global::SpreadsheetGear.ValueError.Value);
+                    state.ᜃ(ref sink);
                     return;
                 }
                 // The argument is evaluated into a fresh slot. ComputeValue reads from that slot,
