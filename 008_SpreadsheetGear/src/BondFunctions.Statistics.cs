@@ -588,9 +588,13 @@ internal partial class BondFunctions
 
 		internal override double EvaluateAsDoubleValue(ref CalculationEngine.EvalState state)
 		{
-			// Unlike the other entry points, this one evaluates the three arguments without
-			// checking the count first.
-			return NumericOperations.ᜀ(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateDouble(ref state, this.epd[1]), BondFunctions.EvaluateBool(ref state, this.epd[2]));
+			// Like the other entry points, this one checks the count before evaluating the
+			// three arguments.
+			if (this.CheckCountExact(ref state, 3))
+			{
+				return NumericOperations.ᜀ(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateDouble(ref state, this.epd[1]), BondFunctions.EvaluateBool(ref state, this.epd[2]));
+			}
+			return 0.0;
 		}
 	}
 
