@@ -1194,11 +1194,10 @@ internal partial struct EvalState
 
 	internal double SafeAsinh(double value)
 	{
-		// For large negative inputs the sum cancels to zero, so Log gives negative infinity and
-		// the 360 bound turns it into Num. For example, -1e9 squared plus one rounds back to 1e18,
-		// its square root is 1e9, and the sum is 0. Inputs past about 1.34e154 overflow to
-		// infinity and also end as Num.
-		value = System.Math.Log(value + System.Math.Sqrt(value * value + 1.0));
+		// A negative input is computed as the negated result for its magnitude, so the sum never
+		// cancels to zero. Inputs past about 1.34e154 in magnitude overflow to infinity and end
+		// as Num.
+		value = (value < 0.0) ? -System.Math.Log(-value + System.Math.Sqrt(value * value + 1.0)) : System.Math.Log(value + System.Math.Sqrt(value * value + 1.0));
 		double magnitude = System.Math.Abs(value);
 		if (magnitude <= 360.0)
 		{
