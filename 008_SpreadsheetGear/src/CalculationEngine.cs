@@ -417,10 +417,9 @@ internal sealed partial class CalculationEngine : CalcBase
                                 this.OperandStack[i] = this.Intern(new BondFunctions.ScaleNode(i_Element, i_Value));
                             else
                                 this.OperandStack[i] = this.Intern(new BondFunctions.ScaleNode.ZeroScaleNode(i_Element));
-                            // Only the first strict value operand that evaluates without error is
-                            // folded. Returning here also skips wrapping of every operand after
-                            // it.
-                            return;
+                            // Each strict value operand that evaluates without error is folded,
+                            // and a folded operand is not wrapped.
+                            continue;
                         }
                     }
 
