@@ -655,9 +655,9 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 			// registers itself so the context can report it.
 			A_0.Register((IChartElement)this);
 		}
-		// style and format are set only on the rendering path, and this check keeps the
-		// non-rendering path from using them while they are still null.
-		if (rendering)
+		// The plot content is passed to the context on both paths, like the title and legend,
+		// once a plot renderer exists.
+		if (this.plotRenderer != null)
 		{
 			this.plotRenderer.RenderText(A_0);
 		}
