@@ -153,7 +153,7 @@ internal abstract class ChartSeriesBase : ChartBase
                 high = Math.Max(high, floor);
                 high = Math.Min(high, maximum);
                 int smallChange = 1;
-                int largeChange = high - low - 1;
+                int largeChange = high - low + 1;
                 // When cells beyond the visible area still need to be reached, the page size is
                 // measured from the top row or left column that would show the last index.
                 if (lastIndex < high)
