@@ -308,7 +308,7 @@ internal struct DateValue
 	{
 		if (use1904)
 		{
-			dayCount -= 1462;
+			dayCount += 1462;
 		}
 
 		if (dayCount < 1 || dayCount > MaxDateSerial)
