@@ -133,7 +133,8 @@ internal partial class DrawingShapes : IHandlerRegistry
           else
           {
             // When the bounds can't be read, clientData stays uncompressed and header2 keeps only
-            // its first four bytes set.
+            // its first four bytes and the uncompressed marker set.
+            this.header2[56] = 0xFE;
             this.invalid = true;
           }
           break;
