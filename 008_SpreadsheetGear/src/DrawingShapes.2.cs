@@ -478,6 +478,9 @@ partial class DrawingShapes : IHandlerRegistry
         get
         {
           this.EnsureValid();
+          sheet.EnsureShapesLoaded(
+            false
+            );
           ChildShapeList shapes = this.GetChildShapes();
           // Returns null, not an exception, when there are no shapes or no shape has this name.
           if (shapes != null)
