@@ -515,10 +515,9 @@ internal partial class DrawingShapes : IHandlerRegistry
 		RegisterShapeWithAuto(44, ShapeType.Callout, AutoShapeType.LineCallout2AccentBar);
 		RegisterShapeWithAuto(45, ShapeType.Callout, AutoShapeType.LineCallout3AccentBar);
 		RegisterShapeWithAuto(46, ShapeType.Callout, AutoShapeType.LineCallout4AccentBar);
-		// Index 180 registers LineCallout1 again further down. The later write wins, so
-		// AutoShapeToIndex[LineCallout1] ends as 180, while index 47 still reports LineCallout1
-		// through AutoShapeTypes.
-		RegisterShapeWithAuto(47, ShapeType.Callout, AutoShapeType.LineCallout1);
+		// Index 47 holds LineCallout2. LineCallout1 is registered further down at index 180,
+		// so AutoShapeToIndex[LineCallout1] is 180.
+		RegisterShapeWithAuto(47, ShapeType.Callout, AutoShapeType.LineCallout2);
 		RegisterShapeWithAuto(48, ShapeType.Callout, AutoShapeType.LineCallout3);
 		RegisterShapeWithAuto(49, ShapeType.Callout, AutoShapeType.LineCallout4);
 		RegisterShapeWithAuto(50, ShapeType.Callout, AutoShapeType.LineCallout2BorderandAccentBar);
@@ -533,9 +532,9 @@ internal partial class DrawingShapes : IHandlerRegistry
 		RegisterAutoShapeNamed(59, AutoShapeType.Star16Point, "star16");
 		RegisterAutoShapeNamed(60, AutoShapeType.Star32Point, "star32");
 		RegisterShapeWithAutoNamed(61, ShapeType.Callout, AutoShapeType.RectangularCallout, "wedgeRectCallout");
-		// Registered with addToMap false, so this name is stored for index 62 but
-		// FindShapeIndexByName cannot find it.
-		RegisterShapeCore(AutoShapeType.RoundedRectangularCallout, 62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", false);
+		// Registered with addToMap true, so this name is stored for index 62 and
+		// FindShapeIndexByName can find it.
+		RegisterShapeCore(AutoShapeType.RoundedRectangularCallout, 62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", true);
 		RegisterShapeWithAutoNamed(63, ShapeType.Callout, AutoShapeType.OvalCallout, "wedgeEllipseCallout");
 		RegisterAutoShapeNamed(64, AutoShapeType.Wave, "wave");
 		RegisterAutoShapeNamed(65, AutoShapeType.FoldedCorner, "foldedCorner");
