@@ -701,7 +701,7 @@ internal class IChartObjectTarget
     private SpreadsheetGear.Charts.ITrendline GetTrendline(SpreadsheetGear.Charts.IChart chart)
     {
         SpreadsheetGear.Charts.ISeries series = GetSeries(chart);
-        if (series != null)
+        if (series != null && series.Trendlines.Count > trendlineIndex)
         {
             return series.Trendlines[trendlineIndex];
         }
