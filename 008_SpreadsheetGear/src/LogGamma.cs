@@ -449,7 +449,9 @@ internal class LogGamma
             return DoubleMath.bdc(n - 1);
         }
 
-        return Math.Exp(LogGamma2(x));
+        int sign;
+        double logAbs = LogGammaWithSign(x, out sign);
+        return sign * Math.Exp(logAbs);
     }
 
     internal static double LogGamma2(double x)
