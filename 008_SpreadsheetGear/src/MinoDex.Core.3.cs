@@ -1242,32 +1242,32 @@ internal class DrawingObject
         { return ReadUInt16At(6); }
 
         /// <summary>
-        /// After the write, Current and then Upper are raised when they fall below the new bound.
+        /// After the write, Upper and then Current are raised when they fall below the new bound.
         /// Example: Lower 0 to 5 with Current 3 and Upper 10 leaves Current at 5.
         /// </summary>
         internal void Lower(double value)
         {
             WriteUInt16At(6, value);
-            if (Lower() > Current())
-                Current(Lower());
             if (Lower() > Upper())
                 Upper(Lower());
+            if (Lower() > Current())
+                Current(Lower());
         }
 
         internal double Upper()
         { return ReadUInt16At(8); }
 
         /// <summary>
-        /// After the write, Current and then Lower are lowered when they exceed the new bound.
+        /// After the write, Lower and then Current are lowered when they exceed the new bound.
         /// Example: Upper 100 to 20 with Current 50 and Lower 0 leaves Current at 20.
         /// </summary>
         internal void Upper(double value)
         {
             WriteUInt16At(8, value);
-            if (Upper() < Current())
-                Current(Upper());
             if (Upper() < Lower())
                 Lower(Upper());
+            if (Upper() < Current())
+                Current(Upper());
         }
 
         internal double Step()
@@ -1909,6 +1909,7 @@ internal class DrawingObject
                         text = result.text.ToString();
                     else
                     {
+                        info.addressBuffer.SetLength(0);
                         result.FormatTo(ref engine.Context.evalContext, ref info.addressBuffer);
                         if (!result.IsError())
                             text = info.addressBuffer.ToString();
