@@ -62,7 +62,7 @@ internal struct Quaternion
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void X(double value)
 	{
-		this.z = value;
+		this.x = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -74,6 +74,6 @@ internal struct Quaternion
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void Z(double value)
 	{
-		this.y = value;
+		this.z = value;
 	}
 }
