@@ -333,10 +333,9 @@ internal struct Range2
                         left = firstColumn - 1;
                 }
 
-                // On the column path, the right edge moves only when it falls inside the target
-                // columns, unlike the row path, where the bottom edge moves whenever it is at or
-                // past firstRow.
-                if (right >= firstColumn && right <= lastColumn)
+                // On the column path, as on the row path, the right edge moves whenever it is at
+                // or past firstColumn.
+                if (right >= firstColumn)
                 {
                     right += columnCount;
                     if (right < firstColumn - 1)
