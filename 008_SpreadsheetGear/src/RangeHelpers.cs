@@ -134,6 +134,7 @@ internal class RangeHelpers : ColorIndexes {
 		INames n = col;
 		CharBuffer sb = CharBuffer.Empty;
 		for (int u = 1; ; u++) {
+			sb = CharBuffer.Empty;
 			sb.Append(bIncludeSheet ? "SheetName" : "BookName");
 			sb.Append(u);
 			String name = sb.ToString();
@@ -185,7 +186,7 @@ internal class RangeHelpers : ColorIndexes {
 	/// Test whether the two named ranges overlap
 	/// </summary>
 	static internal bool RegionsOverlap(IRange r1, IRange r2) {
-		return GetRegion(r1).Encloses(GetRegion(r2));
+		return GetRegion(r1).OverlapsRange(GetRegion(r2));
 	}
 
 	static internal IRange GetLowerRightCell(IRange r) {
