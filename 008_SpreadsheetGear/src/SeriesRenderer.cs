@@ -1760,11 +1760,12 @@ internal abstract class SeriesRenderer
 			double yValue = _points.GetValue(index, 1);
 			if (!double.IsNaN(xValue) && !double.IsNaN(yValue))
 			{
+				double rawX = xValue;
 				if (_adjustX)
 					xValue = this.Owner.AdjustValue(xValue);
 				if (_xAxis.IsInRange(xValue) && _yAxis.IsInRange(yValue))
 				{
-					_lastX = xValue;
+					_lastX = rawX;
 					x = _xAxis.ToPixel(xValue);
 					y = _yAxis.ToPixel(yValue);
 					if (_swapAxes)
@@ -1889,12 +1890,12 @@ internal abstract class SeriesRenderer
 								// The label anchors at the line's end point, recomputed with just
 								// two samples. If that end is off the axes, it falls back to the
 								// last x that was in range.
-								double labelEnd = owner.AdjustValue(end);
+								double labelEnd = end;
 								_points = this.Model.ComputePoints(context.RegressionCache, 2, labelStart, labelEnd);
 								int endX, endY;
 								if (!this.TryGetPoint(1, out endX, out endY))
 								{
-									labelEnd = owner.AdjustValue(_lastX);
+									labelEnd = _lastX;
 									_points = this.Model.ComputePoints(context.RegressionCache, 2, labelStart, labelEnd);
 									this.TryGetPoint(1, out endX, out endY);
 								}
