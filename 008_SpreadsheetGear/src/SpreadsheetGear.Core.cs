@@ -1251,7 +1251,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			{
 				return false;
 			}
-			return IsMultiCell();
+			return IsLogical();
 		}
 
 		internal double GetNumber(ref Calculation2.CellCalculation A_0)
