@@ -112,9 +112,9 @@ internal class GradientStopCollection : IGradientStops, IEnumerable<IGradientSto
 
 	internal static bool CanAccessStops(IShapeCollection shapes, bool isLine)
 	{
-		// Takes the first shape's fill gradient without using isLine, then requires every shape to
-		// be a gradient with stops equal to it.
-		FillStopList fillData = shapes.GetShapeAt(0).GetFillGradient();
+		// Takes the first shape's fill or line gradient according to isLine, then requires every
+		// shape to be a gradient with stops equal to it.
+		FillStopList fillData = shapes.GetShapeAt(0).GetGradient(isLine);
 		if (fillData.GetFillType() == FillStopList.FillType.Gradient)
 		{
 			return PropertyBag.Item.TrueForAll(shapes, isLine, fill => fill.GetFillType() == FillStopList.FillType.Gradient && ArrayCopy.AreEqual<FillStopList.FillStopData>(fillData.GetStops(), fill.GetStops()));
