@@ -169,6 +169,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 // The row gets a copy of the run's state in a fresh slot. Neighbours are relinked
                 // without value or format notices.
                 stores[newIndex].CopyFrom(ref stores[index], newIndex, row, row);
+                this.blockIndex = newIndex;
                 stores[index].RemoveRow(index, row);
                 stores = info.GetCellBlocks();
                 this.UpdateNeighbors(stores, newIndex, index, false, false);
@@ -321,9 +322,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     case BondFunctions.OperandKind.Number2:
                         {
                             double number = result.Number;
-                            // A zero result is not stored, so extraFlag and the previous
-                            // NumberValue stay as they were.
-                            if (number != 0.0)
+                            // A zero result is stored like any other number.
                             {
                                 this.extraFlag = 1;
                                 this.NumberValue = number;
@@ -792,8 +791,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     evaluator.PushBoolean(ref state, this.IsMultiCell());
                     return;
                 case Worksheet2.CalcResult.Kind4:
-                    // Here the error code is taken from the operand, not from this cell.
-                    state.SetError(operand.GetError());
+                    // Here the error code is taken from this cell.
+                    state.SetError(this.ErrorCode());
                     if (state.FormulaResult.IsNumericOnly())
                     {
                         state.ReturnZero();
