@@ -1246,11 +1246,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                                 }
                                 else
                                 {
-                                    // With a byte order mark, each character is encoded on its own
-                                    // through the given encoding.
+                                    // With a byte order mark, each character is encoded through
+                                    // the given encoding, a surrogate pair as one unit.
                                     UnicodeToEncode[0] = Data;
+                                    bool pairFollows = char.IsHighSurrogate(Data) && j<DataLen && char.IsLowSurrogate(DataBuf[j+1]);
                                     int DataSaved = csv_encoder.GetBytes(
-                                        UnicodeToEncode, 0, 1, SaveBuf, 0, true);
+                                        UnicodeToEncode, 0, 1, SaveBuf, 0, !pairFollows);
                                     Stream.Write(SaveBuf, 0, DataSaved);
                                 }
                             }
