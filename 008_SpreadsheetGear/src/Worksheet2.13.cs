@@ -600,7 +600,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						breakReader.Max = MaxExtent;
 					}
 					// Only manual, non-pivot breaks within the axis limits are kept.
-					if (breakReader.Manual && !breakReader.Pivot && breakReader.Id >= 0 && breakReader.Id <= this.MaxPosition && breakReader.Min >= 0 && breakReader.Min <= breakReader.Max && breakReader.Max <= MaxExtent) {
+					if (breakReader.Manual && !breakReader.Pivot && breakReader.Id > 0 && breakReader.Id <= this.MaxPosition && breakReader.Min >= 0 && breakReader.Min <= breakReader.Max && breakReader.Max <= MaxExtent) {
 						this.Collection.AddBreak(breakReader.Id, breakReader.Min, breakReader.Max);
 					}
 				}
