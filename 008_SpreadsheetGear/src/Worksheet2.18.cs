@@ -264,7 +264,7 @@ internal partial class Worksheet2
 		{
 			// A range with more than one area must be a MultiAreaRange for this cast.
 			if (AreaCount2() == 1)
-				return new RangeImpl(sheet, this);
+				return new RangeImpl(sheet, area, Mode());
 			else
 				return new MultiAreaRange(sheet, ((MultiAreaRange)this).GetAreas(), Mode());
 		}
