@@ -231,6 +231,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 						}
 						step = CursorMode.Cells3;
 						currentCell = sheet.GetCell(column, row);
+						ApplyPendingBorder();
 						return;
 					}
 					default:
