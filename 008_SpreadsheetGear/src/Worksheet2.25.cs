@@ -627,7 +627,7 @@ partial class Worksheet2
                                 return;
                             case "cellColor":
                                 Owner.colorOperator = Reader.bbo()
-                                    ? AutoFilterOperator.FontColor : AutoFilterOperator.NoFill;
+                                    ? AutoFilterOperator.CellColor : AutoFilterOperator.FontColor;
                                 return;
                             default:
                                 Reader.UnknownAttribute();
