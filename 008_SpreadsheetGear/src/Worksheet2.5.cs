@@ -235,7 +235,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
 	private bool IsRunEdgeVisible(ref FlagArray ptrs, int index, bool forward)
 	{
-		FindRunEdge(ref ptrs, index, forward);
+		index = FindRunEdge(ref ptrs, index, forward);
 		return index == -1 || ((ptrs.ᜈ(index) & CollapsedBit) == 0);
 	}
 
@@ -1003,7 +1003,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			if (c2 < lastRow)
 				lastRow = c2;
 		}
-		CellValues.ᜀ(lastRow, out c1, out c2, out format);
+		CellValues.ᜀ(row, out c1, out c2, out format);
 
 		if (format == null)
 			format = DefaultFormat.ᜇ(col);
@@ -1168,7 +1168,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		if (num1 > start + 1)
 		{
 			Calculation2[] layouts = Columns2;
-			while (++start < layouts.Length)
+			while (++start < layouts.Length && start < num1)
 			{
 				if (layouts[start].ᜉ() != 0)
 					return start;
