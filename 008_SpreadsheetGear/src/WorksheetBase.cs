@@ -819,6 +819,7 @@ internal class WorksheetBase : CellStoreBase
 						columns[column].ᜀ(row, (BondFunctions.NumericResult)operand, false);
 					}
 					writer.ᜊ();
+					column = lastColumn;
 				}
 				else if (column == firstColumn && row >= cells.ᜉ())
 				{
