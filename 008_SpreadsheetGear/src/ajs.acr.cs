@@ -90,13 +90,13 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					case SpreadsheetGear.DynamicFilterCriteria.YearToDate:
 						{
 							// Year to date runs from midnight on the first of January of the
-							// current local year to exactly one day after the current moment, time
-							// of day kept. Entries dated earlier today therefore fall inside the
+							// current local year to midnight at the start of tomorrow. Entries
+							// dated earlier today therefore fall inside the
 							// range.
 							DateTime now = DateTime.Now;
 							int year = now.Year;
 							startValue = ToSerialDate(new DateTime(year, 1, 1));
-							endValue = ToSerialDate(now.AddDays(1.0));
+							endValue = ToSerialDate(now.Date.AddDays(1.0));
 							break;
 						}
 					}
