@@ -167,9 +167,9 @@ internal abstract partial class TransformedFill : FillPaint
 				{
 					float position = blendItems[1].Position;
 					Blend blend;
-					if (position == 100f)
+					if (position == 1f)
 						blend = SolidBlend;
-					else if (position == 50f)
+					else if (position == 0.5f)
 						blend = MidpointBlend;
 					else if (position == 0)
 						blend = LinearBlend;
