@@ -279,9 +279,9 @@ class GdiRenderer : GeometryContext
 		int stringLength = stringValue.GetLength();
 		while (endIndex < stringLength)
 		{
-			// Math.Max makes every chunk run to the end of the string, so the loop runs once and
-			// measures the whole text in the starting style.
-			int nextIndex = Math.Max((currentStyleIndex < styleRuns.Length ? styleRuns[currentStyleIndex].GetStart() : stringLength) - endIndex, stringLength - endIndex);
+			// Each chunk runs up to the start of the next style run, or to the end of the string
+			// once no style runs remain.
+			int nextIndex = Math.Min((currentStyleIndex < styleRuns.Length ? styleRuns[currentStyleIndex].GetStart() : stringLength) - endIndex, stringLength - endIndex);
 			string text = stringValue.Substring(endIndex, nextIndex);
 			// Rotation 255 means stacked vertical text: chunk heights add up and the widest chunk
 			// sets the width. Other rotations add widths and keep the tallest height, and
@@ -303,9 +303,9 @@ class GdiRenderer : GeometryContext
 					estimatedMeasurements.Height = height;
 			}
 			endIndex += nextIndex;
-			// Reads styleRuns at currentStyleIndex with no bounds check, so an empty styleRuns
-			// array throws here after the first chunk.
-			currentStyle = styleRuns[currentStyleIndex].GetStyle();
+			// The style switches to the next run's style while style runs remain.
+			if (currentStyleIndex < styleRuns.Length)
+				currentStyle = styleRuns[currentStyleIndex].GetStyle();
 			currentStyleIndex++;
 		}
 		base.ApplyRotation((double)rotation, ref estimatedMeasurements);
