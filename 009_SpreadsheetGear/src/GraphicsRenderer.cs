@@ -164,6 +164,11 @@ internal partial class GraphicsRenderer : RendererBase
 	internal override void GetPictureSize(SpreadsheetGear.Shapes.IPictureFormat A_0, out float A_1, out float A_2, out float A_3, out float A_4)
 	{
 		Image picture = SpreadsheetGear.Drawing.Image.GetImage(A_0);
+		if (picture == null)
+		{
+			A_1 = A_2 = A_3 = A_4 = 0f;
+			return;
+		}
 		// The image is disposed here, so callers get only the numbers and never the image.
 		using (picture)
 		{
@@ -269,7 +274,7 @@ internal partial class GraphicsRenderer : RendererBase
 		int length = A_2.GetLength();
 		while (num2 < length)
 		{
-			int num3 = Math.Max(((num < A_1.Length) ? A_1[num].GetStart() : length) - num2, length - num2);
+			int num3 = Math.Min(((num < A_1.Length) ? A_1[num].GetStart() : length) - num2, length - num2);
 			string text = A_2.GetText(num2, num3);
 			// Rotation 255 stacks text vertically: runs add their heights and the widest run sets
 			// the width. Other rotations add widths and the tallest run sets the height.
@@ -288,7 +293,8 @@ internal partial class GraphicsRenderer : RendererBase
 					measure.SetHeight(height);
 			}
 			num2 += num3;
-			style = A_1[num].GetTextStyle();
+			if (num < A_1.Length)
+				style = A_1[num].GetTextStyle();
 			num += 1;
 		}
 		// Rotation is applied once to the total, after all runs are measured.
