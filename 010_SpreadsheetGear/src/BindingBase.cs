@@ -622,7 +622,7 @@ internal abstract partial class BindingBase
 				strikethroughDefined = true;
 			}
 
-			if (fontName != this.lastFontName || fontNameDefined != this.lastFontNameDefined || fontSize != this.lastFontSize || fontSizeDefined != this.lastFontSizeDefined ||
+			if (IsCommandFailed() || fontName != this.lastFontName || fontNameDefined != this.lastFontNameDefined || fontSize != this.lastFontSize || fontSizeDefined != this.lastFontSizeDefined ||
 				bold != lastBold || boldDefined != this.lastBoldDefined || italic != this.lastItalic || italicDefined != lastItalicDefined || underline != lastUnderline || underlineDefined != lastUnderlineDefined ||
 				ColorValue.Differs(color, lastColor) || colorDefined != lastColorDefined || strikethrough != lastStrikethrough || strikethroughDefined != lastStrikethroughDefined)
 			{
@@ -653,6 +653,8 @@ internal abstract partial class BindingBase
 				else
 					colorPicker.RefreshPicker();
 				SpreadsheetUiHelpers.ApplyCheckBoxState(strikethroughCheck, strikethrough, strikethroughDefined, true);
+				SpreadsheetUiHelpers.ApplyCheckBoxState(boldCheck, bold, boldDefined, true);
+				SpreadsheetUiHelpers.ApplyCheckBoxState(italicCheck, italic, italicDefined, true);
 			}
 		}
 
@@ -687,6 +689,10 @@ internal abstract partial class BindingBase
 					edit.SetColor(colorPicker.GetColorSpec());
 				else if (control == strikethroughCheck)
 					edit.SetStrikethrough(strikethroughCheck.Checked);
+				else if (control == boldCheck)
+					edit.SetBold(boldCheck.Checked);
+				else if (control == italicCheck)
+					edit.SetItalic(italicCheck.Checked);
 
 				if (!ExecuteCommand(command))
 					RefreshFromModel();
@@ -960,7 +966,7 @@ internal abstract partial class BindingBase
 				formatCodeEditable = true;
 			}
 
-			if (formatCode != this.lastFormatCode || formatCodeDefined != this.lastCodeDefined || formatCodeEditable != this.lastCodeLinked)
+			if (IsCommandFailed() || formatCode != this.lastFormatCode || formatCodeDefined != this.lastCodeDefined || formatCodeEditable != this.lastCodeLinked)
 			{
 				this.lastFormatCode = formatCode;
 				this.lastCodeDefined = formatCodeDefined;
