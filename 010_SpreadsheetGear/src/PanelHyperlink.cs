@@ -268,7 +268,7 @@ internal override bool Validate(object value)
 private void comboBoxLinkTo_SelectedIndexChanged(object sender, EventArgs e)
     {
         this.UpdateLinkPanels();
-        if (this.GetSelectedLinkKind() == LinkKind.None)
+        if ((this.comboBoxLinkTo.SelectedIndex != -1) && (this.GetSelectedLinkKind() == LinkKind.None))
         {
             this.RunOperation(sender);
         }
