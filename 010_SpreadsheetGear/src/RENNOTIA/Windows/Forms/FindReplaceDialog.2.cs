@@ -250,8 +250,7 @@ namespace RENNOTIA.Windows.Forms
 
         /// <summary>
         /// Acts as a toggle. In cancel mode it asks the worker to stop, otherwise it starts a new
-        /// search. The new search runs on this thread under the lock, and the worker only ends it
-        /// through RunWorkerCompleted.
+        /// search. The new search runs on the worker, and RunWorkerCompleted ends it.
         /// </summary>
         private void ToggleFindAll() 
         {
@@ -282,11 +281,9 @@ namespace RENNOTIA.Windows.Forms
                     FindAll findAll = new FindAll(backgroundWorkerFindAll);
                     findAll.Init(searchRanges, FindText, SelectedWithin, SelectedLookIn, SelectedLookAt, SelectedSearchOrder, SelectedCaseSensitive);
 
-                    _findAll = findAll;
-
-                    _findAll.Find();
-
-                    FinishFindAll();
+                    // _findAll stays null until RunWorkerCompleted stores the result.
+                    timerFindAll.Enabled = true;
+                    backgroundWorkerFindAll.RunWorkerAsync(findAll);
                 }
                 finally
                 {
@@ -332,7 +329,7 @@ namespace RENNOTIA.Windows.Forms
             FinishFindAll();
             // Clearing Tag leaves cancel mode, so Escape closes the dialog again.
             buttonFindAll.Tag = null;
-            buttonFindAll.Text = "Find All";
+            buttonFindAll.Text = "F&ind All";
             labelFindAllCount.Text = "";
             labelFindAllCount.Visible = false;
             EnableCommandsFromValidator();
