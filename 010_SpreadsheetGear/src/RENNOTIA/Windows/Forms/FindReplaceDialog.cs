@@ -301,10 +301,10 @@ namespace RENNOTIA.Windows.Forms
 						SelectedCaseSensitive);
 					_findAll = findAll;
 
-					// The search runs on the UI thread while the workbook set is locked; the
-					// background worker handlers expect a FindAll as argument and result.
-					_findAll.Find();
-					FinishFindAll();
+					// The search runs on the background worker; the handlers expect a FindAll
+					// as argument and result, and the timer switches to Stop Find if it runs long.
+					timerFindAll.Enabled = true;
+					backgroundWorkerFindAll.RunWorkerAsync(findAll);
 				}
 				finally
 				{
@@ -332,7 +332,7 @@ namespace RENNOTIA.Windows.Forms
 			_findAll = (FindAll)e.Result;
 			FinishFindAll();
 			buttonFindAll.Tag = null;
-			buttonFindAll.Text = "Find All";
+			buttonFindAll.Text = "F&ind All";
 			labelFindAllCount.Text = "";
 			labelFindAllCount.Visible = false;
 			EnableCommandsFromValidator();
@@ -1396,7 +1396,7 @@ namespace RENNOTIA.Windows.Forms
 					_firstRange = null;
 					_lastTime = DateTime.Now;
 
-					for (int si = 0; si < _searchRanges.Count; si++)
+					for (int si = 0; si < _searchRanges.Count && !_worker.CancellationPending; si++)
 					{
 						IRange searchRange = _searchRanges[si];
 						IRange afterRange = RangeHelper.GetLastCell(searchRange);
@@ -1440,10 +1440,16 @@ namespace RENNOTIA.Windows.Forms
 							foundRange.Worksheet,
 							foundRange.Row,
 							foundRange.Column));							
+						// The count is reported at the dialog's update interval; Stop Find ends the search.
+						if ((DateTime.Now - _lastTime).TotalMilliseconds >= _findAllUpdateInterval)
+						{
+							_lastTime = DateTime.Now;
+							_worker.ReportProgress(_listRanges.Count);
+						}
 						foundRange = FindNext(
 							searchRange,
 							foundRange);
-					} while (!foundRange.Equals(firstFoundRange));
+					} while (!foundRange.Equals(firstFoundRange) && !_worker.CancellationPending);
 				}
 
 				return firstFoundRange;
