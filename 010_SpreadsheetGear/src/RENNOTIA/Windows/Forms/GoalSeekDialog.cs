@@ -346,7 +346,7 @@ namespace RENNOTIA.Windows.Forms
 				{
 					// If the command range is editable and is still the current undo, then
 					// it is still valid.
-					if (!((RangeExtensions)(object)command.GetTargetCell().Worksheet).IsProtected() && 
+					if (!command.GetTargetCell().Worksheet.ProtectContents && 
 						this.GetCommandManager().CurrentUndo == command)
 						return command;
 
