@@ -2101,6 +2101,7 @@ namespace SpreadsheetGear.Windows.Forms
 				case EventInfo.Type.CommandRequest:
 					ValidateWindows();
 					ValidateToolbarCommands();
+					ValidateUndo();
 					// The menus are rebuilt here only while a drop-down is open. Closed menus are
 					// refreshed by MainMenuItem_Opening when they next open.
 					if(_menuOpenedCount > 0)
