@@ -258,9 +258,9 @@ internal class WpfRenderer : TextMetrics
         System.Nullable<int> resolutionY = defaultPrintQueue.DefaultPrintTicket.PageResolution.Y;
         // The resolution is copied only when the two axes differ; when they match, including when
         // both are absent, Dpi keeps its current value. When they differ, the vertical value is
-        // used and must be present, or reading Value throws.
-        if (resolutionX != resolutionY)
-            pageSetup.Dpi = (ushort)defaultPrintQueue.DefaultPrintTicket.PageResolution.Y.Value;
+        // used, and only when it is present.
+        if (resolutionY.HasValue && resolutionX != resolutionY)
+            pageSetup.Dpi = (ushort)resolutionY.Value;
     }
 
     internal override void ApplyWorkbookItem(EvaluationContext drawingContext, bool flag, int index)
