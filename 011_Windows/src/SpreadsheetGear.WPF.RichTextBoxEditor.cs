@@ -491,8 +491,11 @@ private TextRunWriter GetRunFormat() {
 // formatting reports only that run.
 var pointer = this.Selection.Start;
 pointer = this.FindRunPointer(pointer);
-var run = pointer.Parent as System.Windows.Documents.Run;
 var font = new TextRunWriter();
+if (pointer == null) {
+return font;
+}
+var run = pointer.Parent as System.Windows.Documents.Run;
 SpreadsheetWpfConverter.WriteRunText(font, run, this.GetInputHandler().GetTextOffset());
 return font;
 }
@@ -672,7 +675,7 @@ get {
 return this.GetRunFormat().IsStrikethrough();
 }
 set {
-var decorations = SpreadsheetWpfConverter.CreateTextDecorations(value, false);
+var decorations = SpreadsheetWpfConverter.CreateTextDecorations(value, this.GetRunFormat().GetUnderline() == SpreadsheetGear.UnderlineStyle.Single);
 this.Selection.ApplyPropertyValue(System.Windows.Documents.Inline.TextDecorationsProperty, decorations);
 }
 }
@@ -726,7 +729,7 @@ return this.GetRunFormat().GetUnderline();
 set {
 // Only Single maps to an underline. Any other style is applied as no underline.
 var isUnderline = value == SpreadsheetGear.UnderlineStyle.Single;
-var decorations = SpreadsheetWpfConverter.CreateTextDecorations(false, isUnderline);
+var decorations = SpreadsheetWpfConverter.CreateTextDecorations(this.GetRunFormat().IsStrikethrough(), isUnderline);
 this.Selection.ApplyPropertyValue(System.Windows.Documents.Inline.TextDecorationsProperty, decorations);
 }
 }
