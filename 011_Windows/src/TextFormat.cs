@@ -106,9 +106,9 @@ internal class TextFormat
     /// <summary>Gets a cached instance or creates one.</summary>
     internal static TextFormat GetOrCreate(TextFormatter renderContext, string familyName, double sizeInPoints, FontStyleFlags flags)
     {
-        // The constant is 1/72, so this is points times zoom over 72: an 11 pt font at zoom 1.0
-        // gives 11 / 72 ≈ 0.153 before rounding.
-        double targetPixelsPerDip = SpreadsheetWpfConverter.RoundTo2Places(sizeInPoints * renderContext.ZoomFactor * 0.013888888888888888);
+        // The constant is 96/72, so this is points times zoom in device-independent pixels: an
+        // 11 pt font at zoom 1.0 gives 11 * 96 / 72 ≈ 14.67 before rounding.
+        double targetPixelsPerDip = SpreadsheetWpfConverter.RoundTo2Places(sizeInPoints * renderContext.ZoomFactor * 1.3333333333333333);
         // The render context's shared key is filled in and used only for the lookup, so a cache
         // hit allocates nothing.
         TextFormat.FontKey fontKey = renderContext.FontKey;
