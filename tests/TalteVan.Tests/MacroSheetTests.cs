@@ -8,6 +8,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Windows.Forms;
 using TalteVan.Forms;
 using TalteVan.MacroSheet;
+using TalteVan.SwxCommon;
 using Spreadsheet.Tests;
 using Xunit;
 
@@ -220,6 +221,29 @@ namespace TalteVan.Tests
                 }
                 Assert.Equal(0.08, host.Dimension(host.Active, "D1@Sketch1").Value, 10);
                 Assert.Equal("80", Property(host, "DPSMS_VAL_B2"));
+            }
+        }
+
+        [Fact]
+        public void InputCellsWithABadAddressGiveUpTheLockAndEmptySizeCellsGiveTheDefaultSize()
+        {
+            using (new TestHost("Plate.SLDPRT"))
+            {
+                IWorkbook book = Factory.GetWorkbook(CultureInfo.InvariantCulture);
+                while (book.Worksheets.Count < 5)
+                    book.Worksheets.Add();
+                // Empty size cells give the default window size.
+                SwxCustomProperties.WriteParameterTableValuesToModelDoc(book);
+                Assert.Equal(new[] { 900, 600 }, new[] { SwxCustomProperties.X, SwxCustomProperties.Y });
+
+                // Reading and writing the input cells each throw on an entry that is no address,
+                // and another thread can then take the set's lock.
+                book.Worksheets[4].Cells["A2"].Value = "no address";
+                Assert.Throws<ArgumentException>(() => SwxCustomProperties.WriteParameterTableValuesToModelDoc(book));
+                Assert.Throws<ArgumentException>(() => SwxCustomProperties.WriteInputCellPropertiesToSwx(book));
+                var other = new System.Threading.Thread(() => { book.WorkbookSet.GetLock(); book.WorkbookSet.ReleaseLock(); }) { IsBackground = true };
+                other.Start();
+                Assert.True(other.Join(5000));
             }
         }
 

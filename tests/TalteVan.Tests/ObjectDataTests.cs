@@ -125,6 +125,9 @@ namespace TalteVan.Tests
                 // A component's dimension is found by its part's name and the instance number.
                 setter.SetDimensionData(new MacroSheetDataRow(2, "D1@Sketch1@Plate.SLDPRT", "SWSELDIMENSIONS", "120", "MM"));
                 Assert.Equal(0.12, host.Dimension(host.Doc("Plate.SLDPRT"), "D1@Sketch1").Value, 10);
+                // Without the extension the name is split the same way, feature included.
+                setter.SetDimensionData(new MacroSheetDataRow(2, "D1@Sketch1@Plate", "SWSELDIMENSIONS", "130", "MM"));
+                Assert.Equal(0.13, host.Dimension(host.Doc("Plate.SLDPRT"), "D1@Sketch1").Value, 10);
 
                 setter.SetComponentSuppressionData(new MacroSheetDataRow(3, "Bolt-1@Frame", "SWSELCOMPONENTS", "0"));
                 Assert.True(host.Component("Bolt-1").Suppressed);

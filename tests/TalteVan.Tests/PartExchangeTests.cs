@@ -131,6 +131,25 @@ namespace TalteVan.Tests
         }
 
         [Fact]
+        public void ASaveNameThatExistsWithALeadingZeroInItsNumberIsCountedOn()
+        {
+            using (var host = new TestHost("Frame.SLDASM"))
+            {
+                string vault = MakeVault(host);
+                var settings = MacroSheetMain.GetInstance().Settings.GlobalSettings;
+                settings.EpdmVaultName = "EPDM_Tresor";
+                settings.EpdmSerialGenerator = "";
+                host.Doc("Plate.SLDPRT").Properties.Add2("DPSMS_SAVENAME", 30, "Plate (01)");
+                File.WriteAllText(Path.Combine(vault, "Parts", "Plate (01).SLDPRT"), "<part />");
+
+                // Without a serial generator the save name is made free in its folder.
+                EpdmPartExchanger exchanger = RunExchange(dialog => dialog.Close());
+                EpdmExchangeData plate = exchanger.SwxAssembly.ExchangeDataList.Single(d => d.ComponentName == "Plate.SLDPRT");
+                Assert.Equal("Plate (2).SLDPRT", plate.ExchangeComponentName);
+            }
+        }
+
+        [Fact]
         public void WithoutTheVaultNothingIsWalked()
         {
             using (var host = new TestHost("Frame.SLDASM"))
