@@ -124,7 +124,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					if (newFormat == cellFormat)
 						newFormat = null;
 				}
-				this.SetColumnFormatRange(rowBegin, column, rowEnd, newFormat);
+				this.SetColumnFormatRange(rowBegin, column, rowAfter, newFormat);
 			}
 			rowBegin = rowAfter + 1;
 		}
