@@ -9,6 +9,8 @@ internal sealed partial class CalculationEngine : CalcBase {
 		if(((IFormulaReader)reader).ᜃ) this.AttachNames(reader);
 		BondFunctions.Expression[] stack = OperandStack;
 		int top = -1;
+		// Highest slot whose node was stored during this parse.
+		int stored = -1;
 		Context.fnc.ᜀ(reader.eui());
 		try {
 			if(rewind) reader.ᜣ();
@@ -542,6 +544,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					// Tokens that yield no node, such as mem tokens, skip attributes, Exp and
 					// Table, leave the stack untouched.
 					stack[top]=node;
+					stored=top;
 				}
 			}while(tokens.Remaining()>0);
 			// A well-formed formula consumes all of its tokens and leaves exactly one operand on
@@ -554,7 +557,9 @@ internal sealed partial class CalculationEngine : CalcBase {
 			return result;
 		}catch{
 			// On failure, every node still on the shared operand stack is released before the
-			// exception propagates, and the evaluation context is cleared just as on success.
+			// exception propagates, and the evaluation context is cleared just as on success. A
+			// slot above the last one stored holds no node of this parse.
+			if(top>stored) top=stored;
 			while(top>=0){
 				var item=stack[top--];
 				item.eas();
