@@ -36,6 +36,23 @@ namespace Spreadsheet.Tests
             Assert.Equal(SpreadsheetGear.Color.FromArgb(255, 0, 0), back.Fill.ForeColor.RGB);
         }
 
+        // A minimum set above the maximum raises the maximum, and the value follows; a maximum set
+        // below the minimum lowers the minimum.
+        [Fact]
+        public void SpinnerLimitsFollowEachOther()
+        {
+            IShape spinner = Factory.GetWorkbook().Worksheets[0].Shapes.AddFormControl(FormControlType.Spinner, 10, 10, 20, 40);
+            IControlFormat control = spinner.ControlFormat;
+            control.Max = 100;
+            control.Value = 50;
+            control.Min = 150;
+            Assert.Equal(150, control.Max);
+            Assert.Equal(150, control.Value);
+            control.Max = 10;
+            Assert.Equal(10, control.Min);
+            Assert.Equal(10, control.Value);
+        }
+
         // Pixels of a range drawn from A1: each row and column is its points at 96 per inch,
         // rounded.
         private static Rectangle Pixels(IRange cell)

@@ -128,6 +128,23 @@ namespace Spreadsheet.Tests
             Assert.Equal("Note", back[2].TextFrame.Characters.Text);
         }
 
+        // The binary drawing records carry the kind of a bordered callout and the focus of a
+        // gradient filled from a corner.
+        [Fact]
+        public void XlsShapesKeepTheirCalloutKindAndCornerGradient()
+        {
+            IWorkbook book = SampleBook();
+            IShapes shapes = book.Worksheets[0].Shapes;
+            shapes.AddShape(AutoShapeType.LineCallout2, 10, 10, 80, 40);
+            shapes.AddShape(AutoShapeType.Rectangle, 120, 10, 80, 40).Fill.TwoColorGradient(GradientStyle.FromCornerLowerRight);
+            shapes.AddShape(AutoShapeType.Rectangle, 220, 10, 80, 40).Fill.TwoColorGradient(GradientStyle.FromCornerUpperLeft);
+
+            IShapes back = Reopen(book, FileFormat.Excel8).Worksheet.Shapes;
+            Assert.Equal(AutoShapeType.LineCallout2, back[0].AutoShapeType);
+            Assert.Equal(GradientStyle.FromCornerLowerRight, back[1].Fill.GradientStyle);
+            Assert.Equal(GradientStyle.FromCornerUpperLeft, back[2].Fill.GradientStyle);
+        }
+
         [Fact]
         public void XlsColumnsWithoutFormatStayOutOfTheUsedRange()
         {
