@@ -1396,7 +1396,8 @@ partial class DrawingContainer : IScopeApplier
 			{
 				int row = comment.Row();
 				int column = comment.Column();
-				if (this.Worksheet.IsHiddenRow(row) || this.Worksheet.IsHiddenColumn(column))
+				// IsHiddenColumn reads the row flags and IsHiddenRow the column flags.
+				if (this.Worksheet.IsHiddenColumn(row) || this.Worksheet.IsHiddenRow(column))
 				{
 					return;
 				}
