@@ -54,6 +54,8 @@ namespace Spreadsheet.Tests
         [InlineData("=IRR({-1000,300,400,500,200})", 0.153221379, 9)]
         [InlineData("=DATEDIF(DATE(2021,1,31),DATE(2024,3,15),\"MD\")+TYPE(D1)", 17.0, 12)]
         [InlineData("=VDB(2400,300,10,0,1,,TRUE)", 480.0, 9)]
+        [InlineData("=MROUND(11,3)*100+MROUND(10,3)", 1209.0, 12)]
+        [InlineData("=ASINH(-1E9)", -21.416413017506358, 9)]
         public void FunctionGivesTheKnownFigure(string formula, double expected, int precision)
         {
             Assert.Equal(expected, (double)Calculate(formula).Value, precision);

@@ -57,6 +57,8 @@ namespace Spreadsheet.Tests
         public void GammaFunctions()
         {
             Assert.Equal(24.0, LogGamma.Gamma(5.0), 9);
+            // Gamma(-1/2) = -2 sqrt(pi): negative on (-1, 0).
+            Assert.Equal(-2 * Math.Sqrt(Math.PI), LogGamma.Gamma(-0.5), 12);
             Assert.Equal(Math.Log(Math.Sqrt(Math.PI)), LogGamma.LogGamma2(0.5), 12);
             Assert.Equal(Math.Log(3628800.0), LogGamma.LogGamma2(11.0), 12);
             // GAMMADIST(10.00001131, 9, 2, TRUE) = 0.068094 and GAMMAINV back to the same x.
