@@ -209,6 +209,9 @@ namespace Spreadsheet.Tests
         public void AutoFilterSurvivesSavingAndOpening(FileFormat format)
         {
             IWorkbook book = SampleBook();
+            // A font colour filter comes back as one, not as a no-fill filter.
+            book.Worksheets[0].Cells["B3"].Font.Color = SpreadsheetGear.Color.FromArgb(255, 0, 0);
+            book.Worksheets[0].Cells["A1:B3"].AutoFilter(2, SpreadsheetGear.Color.FromArgb(255, 0, 0), AutoFilterOperator.FontColor, null, true);
             book.Worksheets[0].Cells["A1:A3"].AutoFilter(1, ">2", AutoFilterOperator.And, null, true);
 
             IWorksheet sheet = Reopen(book, format).Worksheet;
@@ -216,6 +219,8 @@ namespace Spreadsheet.Tests
             Assert.Equal(book.Worksheets[0].AutoFilter.Range.Address, sheet.AutoFilter.Range.Address);
             Assert.True(sheet.AutoFilter.Filters[0].On);
             Assert.True(sheet.Cells["A2"].EntireRow.Hidden);
+            Assert.Equal(AutoFilterOperator.FontColor, sheet.AutoFilter.Filters[1].Operator);
+            Assert.False(sheet.Cells["A3"].EntireRow.Hidden);
         }
 
         // Data tables of two inputs and of one input are calculated, follow their
@@ -273,6 +278,33 @@ namespace Spreadsheet.Tests
             IWorksheetWindowInfo window = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(archive.ToArray()).Worksheets[0].WindowInfo;
             Assert.Equal("$D$4", window.ActiveCell.Address);
             Assert.Equal(1, window.ActiveCellAreaIndex);
+        }
+
+        [Fact]
+        public void PageBreakBeforeTheFirstRowIsSkippedWhenRead()
+        {
+            // A file may hold a manual break at row 0; the rest of the file still opens.
+            IWorkbook book = SampleBook();
+            book.Worksheets[0].HPageBreaks.Add(book.Worksheets[0].Cells["A5"]);
+            var archive = new MemoryStream();
+            byte[] saved = book.SaveToMemory(FileFormat.OpenXMLWorkbook);
+            archive.Write(saved, 0, saved.Length);
+            using (var zip = new ZipArchive(archive, ZipArchiveMode.Update, true))
+            {
+                ZipArchiveEntry entry = zip.GetEntry("xl/worksheets/sheet1.xml");
+                string xml;
+                using (var reader = new StreamReader(entry.Open()))
+                    xml = reader.ReadToEnd();
+                Assert.Contains("<brk id=\"4\"", xml);
+                entry.Delete();
+                using (var writer = new StreamWriter(zip.CreateEntry("xl/worksheets/sheet1.xml").Open(), new UTF8Encoding(false)))
+                    writer.Write(xml.Replace("<brk id=\"4\"", "<brk id=\"0\" max=\"16383\" man=\"1\"/><brk id=\"4\""));
+            }
+
+            IWorksheet sheet = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(archive.ToArray()).Worksheets[0];
+            Assert.Equal(1, sheet.HPageBreaks.Count);
+            Assert.Equal(4, sheet.HPageBreaks[0].Location.Row);
+            Assert.Equal("Hello", sheet.Cells["B1"].Value);
         }
 
         [Fact]
