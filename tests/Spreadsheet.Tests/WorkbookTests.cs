@@ -28,6 +28,18 @@ namespace Spreadsheet.Tests
             Assert.Equal("=SUM(A1:A3)*2", cells["A4"].Formula);
         }
 
+        [Fact]
+        public void RowsOfACollapsedGroupShowItsDetailHidden()
+        {
+            IRange cells = Factory.GetWorkbook().Worksheets[0].Cells;
+            cells["A2:A4"].EntireRow.Group();
+            cells["A5"].EntireRow.ShowDetail = false;
+            Assert.True(cells["A3"].EntireRow.Hidden);
+            Assert.False(cells["A3"].EntireRow.ShowDetail);
+            Assert.False(cells["A5"].EntireRow.ShowDetail);
+            Assert.True(cells["A1"].EntireRow.ShowDetail);
+        }
+
         [Theory]
         [InlineData("A0", null)]
         [InlineData("XFE1", null)]
