@@ -82,11 +82,11 @@ internal abstract class TransformedFillBase : FillBrush
 			{
 				System.Drawing.Drawing2D.Blend blend;
 				var centerColorPosition = info[1].ᜁ();
-				// 100, 50 and 0 select the precomputed blends; any other value is used directly as
+				// 1, 0.5 and 0 select the precomputed blends; any other value is used directly as
 				// a 0..1 fraction in the loop below.
-				if (centerColorPosition == 100)
+				if (centerColorPosition == 1)
 					blend = CenterAtEndBlend;
-				else if (centerColorPosition == 50)
+				else if (centerColorPosition == 0.5f)
 					blend = CenterAtMiddleBlend;
 				else if (centerColorPosition == 0)
 					blend = CenterAtStartBlend;
