@@ -164,8 +164,12 @@ class GdiRenderer : GeometryContext
 	override internal void GetPictureSize(IPictureFormat picture, out float width, out float height, out float horzRes, out float vertRes)
 	{
 		System.Drawing.Image image = SpreadsheetGear.Drawing.Image.GetImage(picture);
-		// The image is disposed here, so GetImage must hand over a new image each call; a null
-		// image throws at the using block.
+		if (image == null)
+		{
+			width = height = horzRes = vertRes = 0;
+			return;
+		}
+		// The image is disposed here, so GetImage must hand over a new image each call.
 		using (image)
 		{
 			width = image.Width;
