@@ -149,6 +149,56 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void FindAllSearchesWhileTheDialogAnswersAndListsTheMatches()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = "red apple";
+            sheet.Cells["A2"].Value = "green pear";
+            sheet.Cells["B3"].Value = "Red wine";
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            using (Form dialog = Open(view, "FindReplaceDialog"))
+            {
+                form.Show();
+                ((IDialogManagerFind)dialog).FindDialog();
+                Get<ComboBox>(dialog, "comboBoxFind").Text = "red";
+                Button findAll = Get<Button>(dialog, "buttonFindAll");
+                // The search runs on the dialog's worker, so while it waits for the set (held
+                // here as a long calculation would hold it) the dialog offers to stop it, and
+                // stopping it ends the search with nothing found.
+                book.WorkbookSet.GetLock();
+                try
+                {
+                    findAll.PerformClick();
+                    Wait(delegate { return findAll.Text == "Stop Find"; });
+                    Assert.Equal("Stop Find", findAll.Text);
+                    findAll.PerformClick();
+                }
+                finally
+                {
+                    book.WorkbookSet.ReleaseLock();
+                }
+                Wait(delegate { return findAll.Text == "F&ind All"; });
+                Assert.Equal(0, Get<ListView>(dialog, "listViewRanges").VirtualListSize);
+                findAll.PerformClick();
+                Wait(delegate { return findAll.Text == "F&ind All" && Get<ListView>(dialog, "listViewRanges").VirtualListSize > 0; });
+                Assert.Equal("F&ind All", findAll.Text);
+                Assert.Equal(2, Get<ListView>(dialog, "listViewRanges").VirtualListSize);
+                ViewTests.Locked(book, delegate { Assert.Equal("$A$1", view.ActiveCell.Address); });
+            }
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
         public void PasteSpecialPastesValuesOnly()
         {
             IWorkbook book = Factory.GetWorkbook();
