@@ -34,9 +34,9 @@ internal partial class BondFunctions {
                                 if (startMonth == 2 && startDay == BondFunctions.ReadLowTable(startYear, startMonth)) {
                                     if (endDay == 31) {
                                         startDay = 30;
+                                        endDay = 30;
                                         // For example, Feb 28 2015 to Mar 31 2015 gives (0*360 +
-                                        // 1*30 + 31 - 30)/360 = 31/360. This is 30/360 applied on
-                                        // top of the adjusted start day.
+                                        // 1*30 + 30 - 30)/360 = 30/360.
                                         result = ((endYear - startYear) * 360 + (endMonth - startMonth) * 30 + endDay - startDay) / 360.0;
                                         break;
                                     }
