@@ -117,15 +117,17 @@ namespace Spreadsheet.Tests
             shapes.AddLine(100, 60, 10, 10);
             shapes.AddShape(AutoShapeType.Oval, 120, 10, 80, 40).TextFrame.Characters.Text = "Oval";
             shapes.AddTextBox(220, 10, 80, 40).TextFrame.Characters.Text = "Note";
+            shapes.AddShape(AutoShapeType.RoundedRectangularCallout, 320, 10, 80, 40);
 
             IShapes back = Reopen(book, format).Worksheet.Shapes;
-            Assert.Equal(3, back.Count);
+            Assert.Equal(4, back.Count);
             Assert.Equal(ShapeType.Line, back[0].Type);
             Assert.True(back[0].HorizontalFlip && back[0].VerticalFlip);
             Assert.Equal(AutoShapeType.Oval, back[1].AutoShapeType);
             Assert.Equal("Oval", back[1].TextFrame.Characters.Text);
             Assert.Equal(ShapeType.TextBox, back[2].Type);
             Assert.Equal("Note", back[2].TextFrame.Characters.Text);
+            Assert.Equal(AutoShapeType.RoundedRectangularCallout, back[3].AutoShapeType);
         }
 
         // The binary drawing records carry the kind of a bordered callout and the focus of a

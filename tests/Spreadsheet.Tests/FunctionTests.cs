@@ -56,6 +56,7 @@ namespace Spreadsheet.Tests
         [InlineData("=VDB(2400,300,10,0,1,,TRUE)", 480.0, 9)]
         [InlineData("=MROUND(11,3)*100+MROUND(10,3)", 1209.0, 12)]
         [InlineData("=ASINH(-1E9)", -21.416413017506358, 9)]
+        [InlineData("=YEARFRAC(DATE(2015,2,28),DATE(2015,3,31),0)*360", 30.0, 9)]
         public void FunctionGivesTheKnownFigure(string formula, double expected, int precision)
         {
             Assert.Equal(expected, (double)Calculate(formula).Value, precision);
