@@ -2003,6 +2003,7 @@ internal class DrawingObject
 						result = src.text.ToString();
 					else
 					{
+						engine.refBuffer.ᜅ(0);
 						src.FormatTo(ref locale, ref engine.refBuffer);
 						if (!src.IsError())
 							result = engine.refBuffer.ToString();
