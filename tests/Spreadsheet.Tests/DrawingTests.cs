@@ -53,6 +53,16 @@ namespace Spreadsheet.Tests
             Assert.Equal(10, control.Value);
         }
 
+        [Fact]
+        public void ListBoxItemsAreTheTextsOfItsFillRange()
+        {
+            IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
+            sheet.Cells["A1:A3"].Value = new object[,] { { 1.5 }, { 2.0 }, { "x" } };
+            IControlFormat list = sheet.Shapes.AddFormControl(FormControlType.ListBox, 10, 10, 100, 100).ControlFormat;
+            list.ListFillRange = "A1:A3";
+            Assert.Equal(new[] { "1.5", "2", "x" }, list.List);
+        }
+
         // Pixels of a range drawn from A1: each row and column is its points at 96 per inch,
         // rounded.
         private static Rectangle Pixels(IRange cell)
