@@ -31,8 +31,8 @@ namespace ZenmeTia
             // interleave between callers.
             lock (objectLock)
             {
-                if (productCode > 281474976710655)
-                    throw new ArgumentException($"{Properties.Resources.MaxProdId} {281474976710655.ToString()}");
+                if (productCode > 255)
+                    throw new ArgumentException($"{Properties.Resources.MaxProdId} {255.ToString()}");
 
                 // productName is read only when the name is not taken from memory, so it may be
                 // null when productNameFromMemory is true.
@@ -64,8 +64,8 @@ namespace ZenmeTia
                 var productPriceWithSalePriceBits = new BitArray(productPriceBytes);
                 productPriceWithSalePriceBits.CopyTo(productPriceBytes, 0);
 
-                // Only the lowest byte of productCode goes on the wire, so codes that differ only
-                // above the first byte are sent the same. For example, 1 and 257 both send 0x01.
+                // Only the lowest byte of productCode goes on the wire, which is why codes above
+                // 255 are refused above.
                 byte productCodeByte = BitConverter.GetBytes(productCode).Take(1).ToArray()[0];
 
 
@@ -153,8 +153,8 @@ namespace ZenmeTia
         {
             lock (objectLock)
             {
-                if (productCode > 281474976710655)
-                    throw new ArgumentException($"{Properties.Resources.MaxProdId} {281474976710655.ToString()}");
+                if (productCode > 127)
+                    throw new ArgumentException($"{Properties.Resources.MaxProdId} {127.ToString()}");
 
                 if (!productNameFromMemory && productName.Length > 75)
                     throw new ArgumentException(string.Format(Properties.Resources.LengthName, 75));
@@ -610,8 +610,8 @@ namespace ZenmeTia
                 if (product.Code < 1)
                     throw new ArgumentException($"{Properties.Resources.MinProdId} {1.ToString()}");
 
-                if (product.Code > 281474976710655)
-                    throw new ArgumentException($"{Properties.Resources.MaxProdId} {281474976710655.ToString()}");
+                if (product.Code > 255)
+                    throw new ArgumentException($"{Properties.Resources.MaxProdId} {255.ToString()}");
 
                 if (product.Name.Length > 75)
                     throw new ArgumentException(string.Format(Properties.Resources.LengthName, 75));
