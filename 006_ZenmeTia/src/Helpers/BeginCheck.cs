@@ -66,7 +66,7 @@ namespace ZenmeTia.Helpers
             this.SectorCount = buffer[1];
             this.SendDateTime = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Local).AddSeconds(BitConverter.ToInt32(buffer, 2));
             this.ReceiveDateTime = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Local).AddSeconds(BitConverter.ToInt32(buffer, 6));
-            this.ReveiveCountData = BitConverter.ToInt32(buffer, 10);
+            this.ReveiveCountData = BitConverter.ToInt16(buffer, 10);
             this.TypeCheck = bon.TypeCheck(buffer[12]);
             this.CheckDateTime = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Local).AddSeconds(BitConverter.ToInt32(buffer, 13));
             this.RegistrationInfo = new RegistrationInfo(buffer.Skip(17).Take(38).ToArray());
