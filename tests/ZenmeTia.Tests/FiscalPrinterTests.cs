@@ -266,6 +266,7 @@ namespace ZenmeTia.Tests
                 Assert.Contains("addFiscalReceipt", printer.GetPacketXml(1));
                 var packet = printer.GetPacketXDocument(1);
                 Assert.Equal("1", packet.Root.Element("PacketNumber").Value);
+                Assert.Contains(packet.Root.Descendants(), e => e.Name.LocalName == "ProductName" && e.Value == "TEA");
                 Assert.Equal(2, printer.GetWriteAndSendPackages().CountWrite);
             }
         }

@@ -1,4 +1,7 @@
 using System;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 using ZenmeTia.Domain;
 using ZenmeTia.Enums;
@@ -49,6 +52,37 @@ namespace ZenmeTia.Tests
         }
 
         [Fact]
+        public void Exchange_ASecondCallerWaitsForTheOneUnderWay()
+        {
+            using (var session = new PrinterSession())
+            {
+                var printer = session.Printer;
+                printer.Sale(1, TaxRateGroup.A, false, "TEA", 1m, 10m, false);
+                // Holding the driver's lock stands for another caller's exchange under way.
+                var exchange = typeof(FiscalPrinter).GetField("objectLock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(printer);
+                var calls = new Action[]
+                {
+                    () => printer.ReadStatus(), () => printer.ReadPaperStatus(), () => printer.ReadReceiptReport(),
+                    () => printer.ReadDayReportNonTagOnlySaleCount(), () => printer.PrintServicePrintBarcode128("123456"),
+                    () => Assert.Equal(1, printer.Payment(PaymentType.CARD, 10m, false, true).ReceiptNumber),
+                };
+                foreach (var call in calls)
+                {
+                    var frames = session.Device.FramesReceived;
+                    Task waiting;
+                    lock (exchange)
+                    {
+                        waiting = Task.Factory.StartNew(call, TaskCreationOptions.LongRunning);
+                        Thread.Sleep(500);
+                        Assert.Equal(frames, session.Device.FramesReceived);
+                    }
+
+                    waiting.Wait();
+                }
+            }
+        }
+
+        [Fact]
         public void DeviceErrors_BecomePrinterExceptions()
         {
             using (var session = new PrinterSession())
@@ -85,6 +119,9 @@ namespace ZenmeTia.Tests
             Assert.Throws<ArgumentException>(() => printer.ChangeBaudRate(1200));
             Assert.Throws<ArgumentException>(() => printer.WriteCashier(9, 0, "ANNA"));
             Assert.Throws<ArgumentException>(() => printer.ReadProduct(0));
+            // A fuel product code travels in one byte, a fuel sale's sum in three bytes of hundredths.
+            Assert.Throws<ArgumentException>(() => printer.ReadProductFuel(259));
+            Assert.Throws<ArgumentException>(() => printer.SaleFuelBySum(3, TaxRateGroup.A, false, "X", 167772.16m, 2.50m));
             Assert.Throws<ArgumentException>(() => printer.ChangeCustomerDisplayProtocol((CustomerDisplayProtocol)7));
         }
     }
