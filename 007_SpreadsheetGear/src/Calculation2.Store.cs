@@ -437,8 +437,8 @@ internal partial class Calculation2
 
 	/// <summary>
 	/// The number of leading cells of the run at the builder's cursor (count at most) that need
-	/// no calculation. With calculate, dirty cells are calculated on the way, so only a cell that
-	/// is still being calculated (a circular reference) stops the count.
+	/// no calculation and hold a number (callers read them as numbers). With calculate, dirty cells
+	/// are calculated on the way, so a cell still being calculated (a circular reference) stops it.
 	/// </summary>
 	internal int CountCalculated(ref CalculationEngine.EvalState builder, int count, bool calculate)
 	{
@@ -456,6 +456,10 @@ internal partial class Calculation2
 				{
 					return i;
 				}
+			}
+			if (this.cells.values[offset + i].ValueKind() != Worksheet2.CalcResult.Kind1)
+			{
+				return i;
 			}
 		}
 		return count;

@@ -127,5 +127,15 @@ namespace Spreadsheet.Tests
         {
             Assert.Equal(expected, Calculate(formula).Value);
         }
+
+        [Fact]
+        public void SumOfARangeGivesTheErrorOfAFormulaInIt()
+        {
+            IRange result = Calculate("=SUM(A5:A6)");
+            result.Worksheet.Cells["A6"].Formula = "=1/0";
+            Assert.Equal(ValueError.Div0, result.Value);
+            result.Worksheet.Cells["A6"].Value = 1.0;
+            Assert.Equal(51.0, result.Value);
+        }
     }
 }
