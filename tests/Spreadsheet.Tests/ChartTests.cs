@@ -10,7 +10,7 @@ using Color = System.Drawing.Color;
 
 namespace Spreadsheet.Tests
 {
-    // Issue 16: charts on a worksheet, added through the API, saved and opened, moved with their
+    // Charts on a worksheet, added through the API, saved and opened, moved with their
     // cells and drawn.
     public class ChartTests : IClassFixture<LicensedComponent>
     {
@@ -85,7 +85,7 @@ namespace Spreadsheet.Tests
             IChart chart = AddColumnChart(Factory.GetWorkbook());
             using (Bitmap bitmap = new SpreadsheetGear.Drawing.Image(chart).GetBitmap())
             {
-                string path = Path.Combine(Path.GetTempPath(), "issue16-chart.png");
+                string path = Path.Combine(Path.GetTempPath(), "chart.png");
                 bitmap.Save(path);
                 List<int[]> columns = Columns(bitmap, SeriesColor(bitmap));
                 Assert.Equal(3, columns.Count);

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Spreadsheet.Tests
 {
-    // Issue 18: the dialogs, opened from where the view opens them (the workbook set's UI manager,
+    // The dialogs, opened from where the view opens them (the workbook set's UI manager,
     // PanelContext, as the view's keys, menus and the designer do), driven through their controls,
     // with the effect checked on the workbook. The dialogs show their messages through an error
     // provider beside the control at fault; the tests read it there.
@@ -236,7 +236,7 @@ namespace Spreadsheet.Tests
             WorkbookView view;
             using (Form form = Show(book, out view))
             {
-                // Issue 25: the panel formats the selection of now, not D2, which it saw first.
+                // The panel formats the selection of now, not D2, which it saw first.
                 ViewTests.Locked(book, delegate { sheet.Cells["D2"].Select(); });
                 Open(view, "RangeExplorer").Close();
                 ViewTests.Locked(book, delegate { sheet.Cells["B2"].Select(); });
@@ -305,7 +305,7 @@ namespace Spreadsheet.Tests
             {
                 // The filter's drop-down on A1 is drawn as a filter button; a click opens its menu,
                 // whose Greater Than item opens the custom filter dialog (modal: filled once shown).
-                // Issue 25: the filter is made after a dialog has read the sheet; the custom dialog
+                // The filter is made after a dialog has read the sheet; the custom dialog
                 // still finds the filter's range (else its error box waits for an answer).
                 form.Show();
                 Open(view, "DataSeriesDialog").Close();
@@ -377,7 +377,7 @@ namespace Spreadsheet.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                // Issue 25: the dialog acts on the selection of now, not on the one a dialog
+                // The dialog acts on the selection of now, not on the one a dialog
                 // opened before it saw.
                 Open(view, "DataSeriesDialog").Close();
                 ViewTests.Locked(book, delegate { sheet.Cells["A1:A5"].Select(); });

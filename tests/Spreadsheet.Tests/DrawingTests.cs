@@ -12,7 +12,7 @@ using PaperSize = SpreadsheetGear.PaperSize;
 
 namespace Spreadsheet.Tests
 {
-    // Issue 16: shapes added through the API, a range drawn into a bitmap by the component's
+    // Shapes added through the API, a range drawn into a bitmap by the component's
     // Image class, and a sheet printed to a print preview with the pages its page setup gives.
     public class DrawingTests : IClassFixture<LicensedComponent>
     {
@@ -115,7 +115,7 @@ namespace Spreadsheet.Tests
             SpreadsheetGear.Drawing.Image image = new SpreadsheetGear.Drawing.Image(sheet.Cells["A1:D4"]);
             using (Bitmap bitmap = image.GetBitmap())
             {
-                bitmap.Save(Path.Combine(Path.GetTempPath(), "issue16-range.png"));
+                bitmap.Save(Path.Combine(Path.GetTempPath(), "range.png"));
                 IRange all = sheet.Cells["A1:D4"];
                 Assert.Equal(Pixels(all).Width + 1, bitmap.Width);
                 Assert.Equal(Pixels(all).Height + 1, bitmap.Height);
@@ -201,7 +201,7 @@ namespace Spreadsheet.Tests
                 setup.FitToPagesTall = tall;
             }
             PreviewPageInfo[] pages = PrintedPages(sheet);
-            pages[0].Image.Save(Path.Combine(Path.GetTempPath(), "issue16-page.png"));
+            pages[0].Image.Save(Path.Combine(Path.GetTempPath(), "page.png"));
             Assert.Equal(expected, pages.Length);
         }
 

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Spreadsheet.Tests
 {
-    // Issue 13: a workbook saved as xlsx and as xls opens again with the same values and formulas;
+    // A workbook saved as xlsx and as xls opens again with the same values and formulas;
     // a damaged file gives the component's error.
     public class FileTests : IClassFixture<LicensedComponent>
     {
@@ -192,7 +192,7 @@ namespace Spreadsheet.Tests
         [Fact]
         public void XlsKeepsDateFunctionsOfOneArgumentApart()
         {
-            // Issue 24: nodes that differ only in their function (DAY, MONTH, YEAR) are not merged on reading.
+            // Nodes that differ only in their function (DAY, MONTH, YEAR) are not merged on reading.
             IWorkbook book = SampleBook();
             IRange cells = book.Worksheets[0].Cells;
             cells["D1"].Formula = "=DATE(YEAR(C1)+1,MONTH(C1),DAY(C1))";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Spreadsheet.Tests
 {
-    // Issue 14: a formula is parsed, its cells followed and its dependants recalculated when a
+    // A formula is parsed, its cells followed and its dependants recalculated when a
     // cell changes; number formats give the text a cell shows; a syntax error is refused.
     public class FormulaTests : IClassFixture<LicensedComponent>
     {
@@ -133,7 +133,7 @@ namespace Spreadsheet.Tests
             Assert.Null(cells["B3"].Value);
         }
 
-        // Issue 26: the subtraction that ends a formula drops what cancellation leaves (0.3-0.1-0.2
+        // The subtraction that ends a formula drops what cancellation leaves (0.3-0.1-0.2
         // is 0); one inside keeps it; a constant side is folded; an array operand spreads it.
         [Fact]
         public void SubtractionThatEndsAFormulaDropsCancellation()
@@ -152,7 +152,7 @@ namespace Spreadsheet.Tests
             Assert.Equal(95.0, cells["C4"].Value);
         }
 
-        // Issue 26: an operator spreads over every element of an array operand: in SUMPRODUCT, in
+        // An operator spreads over every element of an array operand: in SUMPRODUCT, in
         // a sum, in INDEX and in an array formula entered away from its area; an operator handed to
         // a function of several arguments gives its own value.
         [Fact]
@@ -175,7 +175,7 @@ namespace Spreadsheet.Tests
             Assert.Equal(200.0, cells["G6"].Value);
         }
 
-        // Issue 26: a union of references is calculated, written back with the list separator
+        // A union of references is calculated, written back with the list separator
         // and kept through the file formats; a union may be an operand of another union.
         [Theory]
         [InlineData(FileFormat.OpenXMLWorkbook)]
@@ -195,7 +195,7 @@ namespace Spreadsheet.Tests
             Assert.Equal(new object[,] { { 17.0 }, { 2.0 }, { 7.0 }, { 5.0 } }, reopened["C1:C4"].Value);
         }
 
-        // Issue 26: a reference through several sheets reads the cells of each of them.
+        // A reference through several sheets reads the cells of each of them.
         [Fact]
         public void ReferenceThroughSheetsReadsEverySheet()
         {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Spreadsheet.Tests
 {
-    // Issue 15: worksheet functions of each family against known figures, and the error values
+    // Worksheet functions of each family against known figures, and the error values
     // bad arguments give.
     public class FunctionTests : IClassFixture<LicensedComponent>
     {

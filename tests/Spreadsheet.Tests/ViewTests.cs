@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Spreadsheet.Tests
 {
-    // Issue 17: the Windows Forms view (run under Xvfb). A WorkbookView shows a workbook's cells
+    // The Windows Forms view (run under Xvfb). A WorkbookView shows a workbook's cells
     // and takes typed entries, its FormulaBar shows and edits the active cell, selection changes
     // are reported, edits undo, and the designer opens on a workbook set. Keys go to the focused
     // control as the message loop hands them on (PreProcessMessage, then WndProc).
@@ -146,7 +146,7 @@ namespace Spreadsheet.Tests
             {
                 view.CellEndEdit += delegate(object sender, CellEndEditEventArgs e) { ended.Add(e.Entry); };
                 Type(form, "42");
-                // Issue 25: the in-cell editor shows the typed text on the window's colour (an
+                // The in-cell editor shows the typed text on the window's colour (an
                 // unfilled cell's), not on black.
                 using (Bitmap screen = Screen(view))
                     Assert.Equal(System.Drawing.SystemColors.Window.ToArgb(), screen.GetPixel(80, 27).ToArgb());
@@ -208,7 +208,7 @@ namespace Spreadsheet.Tests
                 names.Text = "C3";
                 Key(form, Keys.Enter);
                 Locked(book, delegate { Assert.Equal("$C$3", view.ActiveCell.Address); });
-                // Issue 25: the screen shows the selection's border at C3, no longer at A1.
+                // The screen shows the selection's border at C3, no longer at A1.
                 using (Bitmap screen = Screen(view))
                 using (Bitmap painted = Picture(view))
                     foreach (Point edge in new[] { new Point(60, 35), new Point(210, 52) })
@@ -279,7 +279,7 @@ namespace Spreadsheet.Tests
         [Fact]
         public void AClickOnACellKeepsTheKeysInTheViewBesideAShapesControl()
         {
-            // Issue 25: the filter's drop-down is a control on the view; a click on a cell leaves
+            // The filter's drop-down is a control on the view; a click on a cell leaves
             // the focus, and the typed keys, with the view.
             IWorkbook book = Factory.GetWorkbook();
             book.Worksheets[0].Cells["A1:A2"].Value = new object[,] { { "Amount" }, { 5.0 } };
@@ -325,7 +325,7 @@ namespace Spreadsheet.Tests
         [Fact]
         public void FormulaBarShowsWhatAnUndoLeavesInTheActiveCell()
         {
-            // Issue 25: a change made through the API (here the command manager's undo) reaches the
+            // A change made through the API (here the command manager's undo) reaches the
             // view and its bar through the set's change notices.
             IWorkbook book = Factory.GetWorkbook();
             WorkbookView view;

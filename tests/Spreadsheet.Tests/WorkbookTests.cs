@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Spreadsheet.Tests
 {
-    // Issue 13: make a workbook, set values and formulas, calculate and read the results.
+    // Make a workbook, set values and formulas, calculate and read the results.
     public class WorkbookTests : IClassFixture<LicensedComponent>
     {
         [Fact]

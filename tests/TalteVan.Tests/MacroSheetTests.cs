@@ -208,7 +208,7 @@ namespace TalteVan.Tests
                     user.Show();
                     Application.DoEvents();
                     var view = (WorkbookView)user.Controls.Find("userWorkbook", true)[0];
-                    // Issue 25: the view hides its headings and scroll bars as the form asks from the
+                    // The view hides its headings and scroll bars as the form asks from the
                     // start, not only after a Refresh (A2 is drawn at the top left, where A1 is drawn with headings).
                     Assert.Equal("$A$2", Locked(view, () => ((IWorkbookWindow)view).PanTracker.GetRangeAt(40, 25).Address));
                     Assert.DoesNotContain(view.Controls.OfType<ScrollBar>(), bar => bar.Visible);
