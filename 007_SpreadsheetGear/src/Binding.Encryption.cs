@@ -213,8 +213,7 @@ internal partial class Binding
 	/// </summary>
 	private static byte[] BlockKey(string hashName, byte[] hash, byte[] block, int keyLength)
 	{
-		byte[] key = Sized(Hash(hashName, Join(hash, block)), keyLength);
-		return key;
+		return Sized(Hash(hashName, Join(hash, block)), keyLength);
 	}
 
 	/// <summary>

@@ -48,8 +48,7 @@ internal class FirstValueBinding : IShapeFillColor {
         get {
             // Index 0 is read without a count check, so the collection must hold at least one
             // shape.
-            var flag = this.useDirectColor ? this.GetFillStopsAt(0).SecondaryColor() : this.GetFillStopsAt(0).PrimaryColor();
-            return flag;
+            return this.useDirectColor ? this.GetFillStopsAt(0).SecondaryColor() : this.GetFillStopsAt(0).PrimaryColor();
         }
         set {
             if (this.useDirectColor) {
@@ -65,8 +64,7 @@ internal class FirstValueBinding : IShapeFillColor {
             var flag = this.BackColor;
             // Compares against the same color slot the getter reads, so the answer matches what
             // BackColor reports.
-            var flag2 = !this.useDirectColor ? this.TestAll(stops => flag.Equals(stops.PrimaryColor())) : this.TestAll(stops => flag.Equals(stops.SecondaryColor()));
-            return flag2;
+            return !this.useDirectColor ? this.TestAll(stops => flag.Equals(stops.PrimaryColor())) : this.TestAll(stops => flag.Equals(stops.SecondaryColor()));
         }
     }
     #endregion
