@@ -229,7 +229,7 @@ internal partial class CellFormat2
 				string width = reader.ᜍ("w");
 				if (width != null)
 				{
-					this.ᜀ(double.Parse(width, System.Globalization.CultureInfo.InvariantCulture) / 12700.0);
+					this.ᜀ(double.Parse(width, System.Globalization.CultureInfo.InvariantCulture) / DrawingContainer.EmuPerPoint);
 				}
 				reader.ReadContent(delegate()
 				{
@@ -337,7 +337,7 @@ internal partial class CellFormat2
 		if (!this.automaticLine)
 		{
 			writer.StartElement("a", "ln");
-			writer.WriteAttribute("w", (int)Math.Round(this.lineWeight * 12700.0));
+			writer.WriteAttribute("w", (int)Math.Round(this.lineWeight * DrawingContainer.EmuPerPoint));
 			if (this.lineVisible)
 			{
 				writer.StartElement("a", "solidFill");
