@@ -169,7 +169,7 @@ internal partial class BondFunctions
 
 		protected override FrameStack.FrameKind Mode()
 		{
-			return (this.FunctionNumber == 361) ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
+			return (this.FunctionNumber == (int)FuncNum.AVERAGEA) ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 		}
 
 		internal override void PushNumberArray(ref CalculationEngine.EvalState state, double[] values, int start, int count)
@@ -241,7 +241,7 @@ internal partial class BondFunctions
 
 		private bool CountsAll()
 		{
-			return this.FunctionNumber == 169;
+			return this.FunctionNumber == (int)FuncNum.COUNTA;
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
@@ -498,21 +498,21 @@ internal partial class BondFunctions
 			{
 				switch (this.FunctionNumber)
 				{
-					case 325:
-					case 326:
+					case (int)FuncNum.LARGE:
+					case (int)FuncNum.SMALL:
 					{
 						double rank = Math.Ceiling(k);
 						if (rank >= 1.0 && rank <= count)
 						{
-							answer = sorted[this.FunctionNumber == 325 ? start + count - (int)rank : start + (int)rank - 1];
+							answer = sorted[this.FunctionNumber == (int)FuncNum.LARGE ? start + count - (int)rank : start + (int)rank - 1];
 							found = true;
 						}
 						break;
 					}
-					case 327:
-					case 328:
+					case (int)FuncNum.QUARTILE:
+					case (int)FuncNum.PERCENTILE:
 					{
-						double p = this.FunctionNumber == 327 ? Math.Truncate(k) / 4.0 : k;
+						double p = this.FunctionNumber == (int)FuncNum.QUARTILE ? Math.Truncate(k) / 4.0 : k;
 						if (p >= 0.0 && p <= 1.0)
 						{
 							double place = p * (count - 1);

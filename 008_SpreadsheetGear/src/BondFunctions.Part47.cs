@@ -172,7 +172,7 @@ internal partial class BondFunctions {
 			if (BeginIteration(ref state, true)) {
 				state.FormulaResult.Value1 = 0d;
 				state.FormulaResult.Count = 0;
-				state.FormulaResult.Mode = FunctionNumber == 362 ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
+				state.FormulaResult.Mode = FunctionNumber == (int)FuncNum.MAXA ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 				state.FormulaResult.Owner = this;
 				IterateChildren(ref state, 1);
 				((NumericResult)state.GetCurrentFrame()).SetNumber(state.FormulaResult.Value1);
@@ -198,7 +198,7 @@ internal partial class BondFunctions {
 			state.FormulaResult.Count = 0;
 			// Function id 362 uses the text-including error mode; every other id uses the normal
 			// mode.
-			state.FormulaResult.Mode = FunctionNumber == 362 ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
+			state.FormulaResult.Mode = FunctionNumber == (int)FuncNum.MAXA ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 			state.FormulaResult.Owner = this;
 			// Only the Evaluate path goes through RunPasses. The other entry points evaluate and
 			// store each argument in order.
