@@ -57,7 +57,7 @@ namespace TalteVan.SwxObjectDataSetters
                     for (int ii = 0; ii < sw.Count; ii++)
                     {
                         object vFeat = (sw[ii] as IFeature).GetSpecificFeature2();
-                        string featureType = (sw[ii] as IFeature).GetTypeName2();
+                        string featureType = sw[ii].GetTypeName2();
                         switch (featureType.ToUpper())
                         {
                             case "REFPLANE":
