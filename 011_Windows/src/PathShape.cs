@@ -135,8 +135,8 @@ class PathShape : GeometryHandle
       geometryGroup.FillRule = FillRule.Nonzero;
     }
     geometryGroup.Children.Add(SpreadsheetWpfConverter.CreatePathGeometry(points, true));
-    this.SetPathData((Geometry)geometryGroup);
-    this.m_geometry = (Geometry)geometryGroup;
+    this.SetPathData(geometryGroup);
+    this.m_geometry = geometryGroup;
   }
 
   /// <summary>

@@ -68,7 +68,7 @@ internal partial class SpreadsheetWpfConverter
 
 	internal static SpreadsheetGear.Color FromWpfColor(System.Windows.Media.Color wpfColor)
 	{
-		return SpreadsheetGear.Color.FromArgb((int)wpfColor.A, (int)wpfColor.R, (int)wpfColor.G, (int)wpfColor.B);
+		return SpreadsheetGear.Color.FromArgb(wpfColor.A, wpfColor.R, wpfColor.G, wpfColor.B);
 	}
 
 	internal static System.Windows.Media.Color KnownColorToWpfColor(SpreadsheetGear.Color.KnownColor knownColor)
@@ -138,12 +138,12 @@ internal partial class SpreadsheetWpfConverter
 		PathGeometry pathGeometry = new PathGeometry();
 		PathFigure pathFigure = new PathFigure();
 		PathSegmentCollection segments = pathFigure.Segments;
-		System.Windows.Point point = new System.Windows.Point((double)pts[pointIndex].X(), (double)pts[pointIndex].Y());
+		System.Windows.Point point = new System.Windows.Point(pts[pointIndex].X(), pts[pointIndex].Y());
 		pathFigure.StartPoint = point;
 		pointIndex++;
 		while (pointIndex <= lastPointIndex)
 		{
-			System.Windows.Point point1 = new System.Windows.Point((double)pts[pointIndex].X(), (double)pts[pointIndex].Y());
+			System.Windows.Point point1 = new System.Windows.Point(pts[pointIndex].X(), pts[pointIndex].Y());
 			System.Windows.Media.LineSegment lineSegment = new System.Windows.Media.LineSegment();
 			lineSegment.Point = point1;
 			segments.Add(lineSegment);
@@ -179,7 +179,7 @@ internal partial class SpreadsheetWpfConverter
 		// dimensions.
 		int width = Math.Max(0, rect.Width());
 		int height = Math.Max(0, rect.Height());
-		return new System.Windows.Rect((double)rect.X(), (double)rect.Y(), (double)width, (double)height);
+		return new System.Windows.Rect(rect.X(), rect.Y(), width, height);
 	}
 
 	internal static System.Windows.Rect ToWpfRectFromFloat(RectFModel rect)
@@ -192,6 +192,6 @@ internal partial class SpreadsheetWpfConverter
 	internal static int ToArgb(System.Windows.Media.Color color)
 	{
 		// Do not allow this to clobber the alpha.
-		return ((int)color.A << 24) | ((int)color.R << 16) | ((int)color.G << 8) | (int)color.B;
+		return (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
 	}
 }
