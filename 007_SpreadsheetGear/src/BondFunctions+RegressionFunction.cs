@@ -8,9 +8,9 @@ internal partial class BondFunctions
 	/// Implements codes 49/51 (fit with optional statistics) and 50/52 (prediction at new x). Codes
 	/// 51/52 use a logarithmic y, so coefficients are exponentiated on output.
 	/// </summary>
-	internal sealed class wu : ExpressionBase
+	internal sealed class LinestFunction : ExpressionBase
 	{
-		internal wu(Criteria.CriteriaOperator function, Expression[] arguments, int code)
+		internal LinestFunction(Criteria.CriteriaOperator function, Expression[] arguments, int code)
 			: base(function, FunctionFlags.ᜏ, arguments, code)
 		{
 		}

@@ -3,11 +3,11 @@ using SpreadsheetGear;
 
 internal partial class BondFunctions
 {
-	internal sealed class vj : ExtendedFormula
+	internal sealed class DateDifFunction : ExtendedFormula
 	{
 		internal static int[] DaysInMonth = new int[] { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
 
-		internal vj(Criteria.CriteriaOperator def, Expression start, Expression end, Expression unit, bool uses1904)
+		internal DateDifFunction(Criteria.CriteriaOperator def, Expression start, Expression end, Expression unit, bool uses1904)
 			: base(def, FunctionFlags.NumericResult | FunctionFlags.Scalar, start, end, unit, uses1904)
 		{
 		}
@@ -204,7 +204,7 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class vk : UnaryFunction
+	internal sealed class DatePartFunction : UnaryFunction
 	{
 		private readonly bool uses1904DateSystem;
 
@@ -223,7 +223,7 @@ internal partial class BondFunctions
 		{
 			if (base.IsEquivalentTo(other))
 			{
-				return this.Uses1904DateSystem() == ((vk)other).Uses1904DateSystem();
+				return this.Uses1904DateSystem() == ((DatePartFunction)other).Uses1904DateSystem();
 			}
 			return false;
 		}
@@ -233,7 +233,7 @@ internal partial class BondFunctions
 			return HashUtil.CombineTwo(base.GetHashCode(), this.Uses1904DateSystem() ? 1 : 3);
 		}
 
-		internal vk(Criteria.CriteriaOperator def, Expression argument, int id, bool uses1904)
+		internal DatePartFunction(Criteria.CriteriaOperator def, Expression argument, int id, bool uses1904)
 			: base(def, FunctionFlags.NumericResult | FunctionFlags.Scalar, argument)
 		{
 			partCode = (short)id;
@@ -299,9 +299,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class vl : UnaryFunction
+	internal sealed class DateValueFunction : UnaryFunction
 	{
-		internal vl(Criteria.CriteriaOperator def, Expression argument)
+		internal DateValueFunction(Criteria.CriteriaOperator def, Expression argument)
 			: base(def, FunctionFlags.NumericResult | FunctionFlags.Scalar, argument)
 		{
 		}

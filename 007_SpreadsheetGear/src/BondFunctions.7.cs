@@ -2,8 +2,8 @@ using System;
 using SpreadsheetGear;
 
 internal partial class BondFunctions {
-	internal sealed class vy : BondFunctions.NullaryFunction {
-		internal vy(BondFunctions.Criteria.CriteriaOperator definition) : base(definition, BondFunctions.FunctionFlags.ᜇ | BondFunctions.FunctionFlags.ᜊ) {
+	internal sealed class FalseFunction : BondFunctions.NullaryFunction {
+		internal FalseFunction(BondFunctions.Criteria.CriteriaOperator definition) : base(definition, BondFunctions.FunctionFlags.ᜇ | BondFunctions.FunctionFlags.ᜊ) {
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -45,10 +45,10 @@ internal partial class BondFunctions {
 		}
 	}
 
-	internal sealed class wa : BondFunctions.ExpressionBase {
+	internal sealed class FindSearchFunction : BondFunctions.ExpressionBase {
 		private bool exactMatchOnly;
 
-		internal wa(BondFunctions.Criteria.CriteriaOperator definition, BondFunctions.Expression[] arguments, int code) : base(definition, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.ᜏ, arguments, code) {
+		internal FindSearchFunction(BondFunctions.Criteria.CriteriaOperator definition, BondFunctions.Expression[] arguments, int code) : base(definition, BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.ᜏ, arguments, code) {
 			// Codes 124 and 205 take the table's own search. All other codes take the search
 			// through context.GetBookContext().
 			exactMatchOnly = code == 124 || code == 205;

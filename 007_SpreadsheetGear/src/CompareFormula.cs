@@ -581,9 +581,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class wn : FixedArgFunction
+	internal sealed class SydFunction : FixedArgFunction
 	{
-		internal wn(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, Expression fourth)
+		internal SydFunction(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, Expression fourth)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third, fourth)
 		{
 		}
@@ -646,9 +646,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class wo : UnaryFunction
+	internal sealed class TFunction : UnaryFunction
 	{
-		internal wo(Criteria.CriteriaOperator definition, Expression operand)
+		internal TFunction(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.TextResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -713,9 +713,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class wp : UnaryFunction
+	internal sealed class TanFunction : UnaryFunction
 	{
-		internal wp(Criteria.CriteriaOperator definition, Expression operand)
+		internal TanFunction(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -751,9 +751,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class wq : UnaryFunction
+	internal sealed class TanhFunction : UnaryFunction
 	{
-		internal wq(Criteria.CriteriaOperator definition, Expression operand)
+		internal TanhFunction(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}
@@ -789,9 +789,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class wr : TernaryFunction
+	internal sealed class TDistLegacyFunction : TernaryFunction
 	{
-		internal wr(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third)
+		internal TDistLegacyFunction(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third)
 		{
 		}
@@ -855,9 +855,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class ws : BinaryFunction
+	internal sealed class TextFunction : BinaryFunction
 	{
-		internal ws(Criteria.CriteriaOperator definition, Expression left, Expression right)
+		internal TextFunction(Criteria.CriteriaOperator definition, Expression left, Expression right)
 			: base(definition, FunctionFlags.CultureDependent | FunctionFlags.TextResult | FunctionFlags.Standard, left, right)
 		{
 		}
@@ -951,9 +951,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class wt : BinaryFunction
+	internal sealed class TInvLegacyFunction : BinaryFunction
 	{
-		internal wt(Criteria.CriteriaOperator definition, Expression left, Expression right)
+		internal TInvLegacyFunction(Criteria.CriteriaOperator definition, Expression left, Expression right)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, left, right)
 		{
 		}

@@ -1002,7 +1002,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(wt.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
+				((BondFunctions.NumericResult)A_1).ᜁ(TInvLegacyFunction.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());
@@ -1071,7 +1071,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				A_2.ᜁ(wt.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, A_0.GetFrames()[A_1]), BondFunctions.EvaluateInt(ref A_0, A_0.GetFrames()[A_1 + 1])));
+				A_2.ᜁ(TInvLegacyFunction.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, A_0.GetFrames()[A_1]), BondFunctions.EvaluateInt(ref A_0, A_0.GetFrames()[A_1 + 1])));
 				return;
 			}
 			A_2.ᜃ(A_0.GetError());
@@ -1081,7 +1081,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				A_1.ᜀ(ref A_0, wt.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
+				A_1.ᜀ(ref A_0, TInvLegacyFunction.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
 				return;
 			}
 			A_0.ᜃ(ref A_1);
@@ -1091,7 +1091,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				return wt.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1]));
+				return TInvLegacyFunction.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1]));
 			}
 			return 0.0;
 		}

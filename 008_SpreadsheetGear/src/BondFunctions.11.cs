@@ -16,7 +16,7 @@ internal partial class BondFunctions {
                 // Folds the probability onto the smaller tail and doubles it: 0.3 gives 0.6 and
                 // 0.8 gives 0.4. The sign is then set from which side of 0.5 the input was on.
                 double factor = 2 * (tail_prob < 0.5 ? tail_prob : 1.0 - tail_prob);
-                double result = wt.InverseT(ref eval, factor, degrees_freedom);
+                double result = TInvLegacyFunction.InverseT(ref eval, factor, degrees_freedom);
                 if (tail_prob < 0.5)
                     result = -result;
                 double abs_result = Math.Abs(result);

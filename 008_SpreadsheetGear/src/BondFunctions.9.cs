@@ -259,7 +259,7 @@ internal partial class BondFunctions
     }
     /// <summary>
     /// Takes exactly 4 arguments: two read as integers, then a double and a bool. All are passed
-    /// with state to BondFunctions.uk.ᜀ.
+    /// with state to BondFunctions.BinomDistLegacyFunction.ᜀ.
     /// </summary>
     internal class BinomDistFunction : BondFunctions.ArgumentEvaluator
     {
@@ -283,7 +283,7 @@ internal partial class BondFunctions
             if (this.CheckCountExact(ref state, 4))
             {
                 // The same integer reads, here through EvaluateCriteriaInt.
-                result.ᜁ(BondFunctions.uk.ᜀ(ref state, BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2]), BondFunctions.EvaluateCriteriaBool(ref state, state.GetFrames()[index + 3])));
+                result.ᜁ(BondFunctions.BinomDistLegacyFunction.ᜀ(ref state, BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2]), BondFunctions.EvaluateCriteriaBool(ref state, state.GetFrames()[index + 3])));
             }
         }
 
@@ -350,7 +350,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 4))
             {
-                sink.ᜀ(ref state, BondFunctions.uk.ᜀ(ref state, BondFunctions.EvaluateInt(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateDouble(ref state, this.epd[2]), BondFunctions.EvaluateBool(ref state, this.epd[3])));
+                sink.ᜀ(ref state, BondFunctions.BinomDistLegacyFunction.ᜀ(ref state, BondFunctions.EvaluateInt(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateDouble(ref state, this.epd[2]), BondFunctions.EvaluateBool(ref state, this.epd[3])));
             }
             else
             {
@@ -362,14 +362,14 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 4))
             {
-                return BondFunctions.uk.ᜀ(ref state, BondFunctions.EvaluateInt(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateDouble(ref state, this.epd[2]), BondFunctions.EvaluateBool(ref state, this.epd[3]));
+                return BondFunctions.BinomDistLegacyFunction.ᜀ(ref state, BondFunctions.EvaluateInt(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateDouble(ref state, this.epd[2]), BondFunctions.EvaluateBool(ref state, this.epd[3]));
             }
             return 0.0;
         }
     }
     /// <summary>
     /// Takes exactly 3 arguments: an integer, then two doubles, passed with state to
-    /// BondFunctions.vg.ᜀ.
+    /// BondFunctions.CritBinomFunction.ᜀ.
     /// </summary>
     internal class BinomInvFunction : BondFunctions.ArgumentEvaluator
     {
@@ -394,7 +394,7 @@ internal partial class BondFunctions
             {
                 // The first argument is read as an integer, so non-integer input goes through
                 // EvaluateCriteriaInt's conversion.
-                result.ᜁ(BondFunctions.vg.ᜀ(ref state, BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2])));
+                result.ᜁ(BondFunctions.CritBinomFunction.ᜀ(ref state, BondFunctions.EvaluateCriteriaInt(ref state, state.GetFrames()[index]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 1]), BondFunctions.EvaluateCriteriaDouble(ref state, state.GetFrames()[index + 2])));
             }
         }
 
@@ -463,7 +463,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 3))
             {
-                sink.ᜀ(ref state, BondFunctions.vg.ᜀ(ref state, BondFunctions.EvaluateInt(ref state, this.epd[0]), BondFunctions.EvaluateDouble(ref state, this.epd[1]), BondFunctions.EvaluateDouble(ref state, this.epd[2])));
+                sink.ᜀ(ref state, BondFunctions.CritBinomFunction.ᜀ(ref state, BondFunctions.EvaluateInt(ref state, this.epd[0]), BondFunctions.EvaluateDouble(ref state, this.epd[1]), BondFunctions.EvaluateDouble(ref state, this.epd[2])));
             }
             else
             {
@@ -475,7 +475,7 @@ internal partial class BondFunctions
         {
             if (this.CheckCountExact(ref state, 3))
             {
-                return BondFunctions.vg.ᜀ(ref state, BondFunctions.EvaluateInt(ref state, this.epd[0]), BondFunctions.EvaluateDouble(ref state, this.epd[1]), BondFunctions.EvaluateDouble(ref state, this.epd[2]));
+                return BondFunctions.CritBinomFunction.ᜀ(ref state, BondFunctions.EvaluateInt(ref state, this.epd[0]), BondFunctions.EvaluateDouble(ref state, this.epd[1]), BondFunctions.EvaluateDouble(ref state, this.epd[2]));
             }
             return 0.0;
         }

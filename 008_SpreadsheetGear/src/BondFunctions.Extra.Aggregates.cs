@@ -160,9 +160,9 @@ internal partial class BondFunctions
 	/// AVERAGE (code 5) and AVERAGEA (code 361): the mean of the values. AVERAGEA also takes text
 	/// and logical values of referenced cells (text as 0). No values at all is #DIV/0!.
 	/// </summary>
-	internal sealed class uh : FoldFunction
+	internal sealed class AverageFunction : FoldFunction
 	{
-		internal uh(Criteria.CriteriaOperator op, Expression[] args, int code)
+		internal AverageFunction(Criteria.CriteriaOperator op, Expression[] args, int code)
 			: base(op, args, code)
 		{
 		}
@@ -227,9 +227,9 @@ internal partial class BondFunctions
 	/// logical value typed as an argument counts, in a reference only numbers do. COUNTA (code
 	/// 169): how many values are not empty, errors included. Errors never stop the count.
 	/// </summary>
-	internal sealed class ve : ExpressionBase
+	internal sealed class CountFunction : ExpressionBase
 	{
-		internal ve(Criteria.CriteriaOperator op, Expression[] args, int code)
+		internal CountFunction(Criteria.CriteriaOperator op, Expression[] args, int code)
 			: base(op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, args, code)
 		{
 		}

@@ -129,9 +129,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>COUNTBLANK(range) (code 347): how many cells of the range are empty or hold empty text.</summary>
-	internal sealed class vf : ExpressionBase
+	internal sealed class CountBlankFunction : ExpressionBase
 	{
-		internal vf(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal CountBlankFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, 347)
 		{
 		}
@@ -192,9 +192,9 @@ internal partial class BondFunctions
 	/// criteria cell takes everything). field is a label or a column number from 1; an unknown
 	/// field is #VALUE!. DGET wants exactly one record (none is #VALUE!, more #NUM!).
 	/// </summary>
-	internal sealed class vn : TernaryFunction
+	internal sealed class DatabaseFunction : TernaryFunction
 	{
-		internal vn(Criteria.CriteriaOperator op, Expression database, Expression field, Expression criteria, int code)
+		internal DatabaseFunction(Criteria.CriteriaOperator op, Expression database, Expression field, Expression criteria, int code)
 			: base(op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, database, field, criteria)
 		{
 			this.code = (short)code;
@@ -230,7 +230,7 @@ internal partial class BondFunctions
 			if (!this.gmv.gld())
 			{
 				frames[index + 1].CopyTo(ref state, value);
-				field = vn.FindField(ref state, database, columns, value, label);
+				field = DatabaseFunction.FindField(ref state, database, columns, value, label);
 				if (field < 0)
 				{
 					result.SetError(ref state, ValueError.Value);
@@ -247,7 +247,7 @@ internal partial class BondFunctions
 			for (int c = 0; c < criteriaColumns; c++)
 			{
 				criteria.CopyElementTo(ref state, 0, c, label);
-				tested[c] = label.IsEmpty() ? -1 : vn.FindField(ref state, database, columns, label, value);
+				tested[c] = label.IsEmpty() ? -1 : DatabaseFunction.FindField(ref state, database, columns, label, value);
 			}
 			CalculationEngine.CriteriaMatcher[] matchers = new CalculationEngine.CriteriaMatcher[Math.Max(criteriaRows - 1, 0) * criteriaColumns];
 			bool[] active = new bool[matchers.Length];
@@ -272,7 +272,7 @@ internal partial class BondFunctions
 			NumericResult found = new NumericResult();
 			for (int record = 1; record < rows; record++)
 			{
-				if (!vn.Matches(ref state, database, record, criteriaRows, criteriaColumns, tested, matchers, active, value))
+				if (!DatabaseFunction.Matches(ref state, database, record, criteriaRows, criteriaColumns, tested, matchers, active, value))
 				{
 					continue;
 				}

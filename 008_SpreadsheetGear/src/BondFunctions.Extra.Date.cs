@@ -24,9 +24,9 @@ internal partial class BondFunctions
 	/// DATE(year, month, day): the serial of the date. Years below 1900 count from 1900, and
 	/// months and days past their ends carry over (DATE(2020, 13, 1) is 1 January 2021).
 	/// </summary>
-	internal sealed class vi : ExtendedFormula
+	internal sealed class DateFunction : ExtendedFormula
 	{
-		internal vi(Criteria.CriteriaOperator op, Expression year, Expression month, Expression day, bool uses1904)
+		internal DateFunction(Criteria.CriteriaOperator op, Expression year, Expression month, Expression day, bool uses1904)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, year, month, day, uses1904)
 		{
 			this.code = 65;

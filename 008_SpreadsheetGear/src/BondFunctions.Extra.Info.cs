@@ -115,9 +115,9 @@ internal partial class BondFunctions
 	/// ERROR.TYPE(value): 1 for #NULL!, 2 for #DIV/0!, 3 for #VALUE!, 4 for #REF!, 5 for #NAME?,
 	/// 6 for #NUM! and 7 for #N/A; a value that is no error is #N/A.
 	/// </summary>
-	internal sealed class vs : UnaryFunction
+	internal sealed class ErrorTypeFunction : UnaryFunction
 	{
-		internal vs(Criteria.CriteriaOperator op, Expression argument)
+		internal ErrorTypeFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, argument)
 		{
 			this.code = 261;
@@ -204,9 +204,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>AREAS(reference): how many areas the reference is made of; no reference is #VALUE!.</summary>
-	internal sealed class ua : UnaryFunction
+	internal sealed class AreasFunction : UnaryFunction
 	{
-		internal ua(Criteria.CriteriaOperator op, Expression argument)
+		internal AreasFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, argument)
 		{
 			this.code = 75;
@@ -264,9 +264,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>COLUMNS(array): how many columns the reference or array spans; a single value is 1.</summary>
-	internal sealed class uu : UnaryFunction
+	internal sealed class ColumnsFunction : UnaryFunction
 	{
-		internal uu(Criteria.CriteriaOperator op, Expression argument)
+		internal ColumnsFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, argument)
 		{
 			this.code = 77;

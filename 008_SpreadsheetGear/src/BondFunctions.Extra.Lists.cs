@@ -232,9 +232,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>AVEDEV(number1, ...) (code 269): the mean of the absolute deviations from the mean; no numbers is #NUM!.</summary>
-	internal sealed class ug : NumberListFunction
+	internal sealed class AveDevFunction : NumberListFunction
 	{
-		internal ug(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal AveDevFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 269)
 		{
 		}
@@ -551,9 +551,9 @@ internal partial class BondFunctions
 	/// samples do not differ: twice the F distribution's tail at the larger variance over the
 	/// smaller. Fewer than two values in either, or a variance of 0, is #DIV/0!.
 	/// </summary>
-	internal sealed class wg : NumberListFunction
+	internal sealed class FTestLegacyFunction : NumberListFunction
 	{
-		internal wg(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal FTestLegacyFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 310)
 		{
 		}
@@ -587,9 +587,9 @@ internal partial class BondFunctions
 	/// up to the lowest bound, above one bound and up to the next, and above the highest (one more
 	/// than the bounds); the counts follow the order the bounds are given in.
 	/// </summary>
-	internal sealed class wf : NumberListFunction
+	internal sealed class FrequencyFunction : NumberListFunction
 	{
-		internal wf(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal FrequencyFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 252)
 		{
 		}

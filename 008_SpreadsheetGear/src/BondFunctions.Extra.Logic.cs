@@ -132,9 +132,9 @@ internal partial class BondFunctions
 	/// an index outside 1..count is #VALUE!. Only the chosen value is evaluated; an array index
 	/// chooses element by element.
 	/// </summary>
-	internal sealed class us : ExpressionBase
+	internal sealed class ChooseIndexFunction : ExpressionBase
 	{
-		internal us(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal ChooseIndexFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.Deferred, arguments, 100)
 		{
 		}
@@ -319,9 +319,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>AND(logical1, ...): TRUE when every truth value is TRUE.</summary>
-	internal sealed class ty : LogicalFoldFunction
+	internal sealed class AndFunction : LogicalFoldFunction
 	{
-		internal ty(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal AndFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 36, true)
 		{
 		}

@@ -362,9 +362,9 @@ internal partial class BondFunctions
 	/// COLUMN([reference]) (code 9): the column number of the reference, from 1 (in an array
 	/// formula, one a column of the reference); without one, the column of the formula's cell.
 	/// </summary>
-	internal sealed class ut : ExpressionBase
+	internal sealed class ColumnFunction : ExpressionBase
 	{
-		internal ut(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal ColumnFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, (FunctionFlags)(16 | (int)((arguments.Length == 0) ? FunctionFlags.ᜈ : FunctionFlags.Dynamic) | 16384), arguments, 9)
 		{
 		}
@@ -405,9 +405,9 @@ internal partial class BondFunctions
 	/// $A$1, 2 A$1, 3 $A1, 4 A1; in R1C1 style a relative part is written in brackets. A row or
 	/// column off the sheet, or another kind, is #VALUE!.
 	/// </summary>
-	internal sealed class tx : ExpressionBase
+	internal sealed class AddressFunction : ExpressionBase
 	{
-		internal tx(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal AddressFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.ReturnsText | FunctionFlags.Deferred, arguments, 219)
 		{
 		}

@@ -116,9 +116,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ABS: the magnitude of a number.</summary>
-	internal sealed class tu : NumericUnaryFunction
+	internal sealed class AbsFunction : NumericUnaryFunction
 	{
-		internal tu(Criteria.CriteriaOperator op, Expression argument)
+		internal AbsFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 24)
 		{
 		}
@@ -144,9 +144,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ACOSH; #NUM! below 1.</summary>
-	internal sealed class tv : NumericUnaryFunction
+	internal sealed class AcoshFunction : NumericUnaryFunction
 	{
-		internal tv(Criteria.CriteriaOperator op, Expression argument)
+		internal AcoshFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 233)
 		{
 		}
@@ -158,9 +158,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ASIN, in radians; #NUM! outside -1..1.</summary>
-	internal sealed class ub : NumericUnaryFunction
+	internal sealed class AsinFunction : NumericUnaryFunction
 	{
-		internal ub(Criteria.CriteriaOperator op, Expression argument)
+		internal AsinFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 98)
 		{
 		}
@@ -172,9 +172,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ASINH.</summary>
-	internal sealed class uc : NumericUnaryFunction
+	internal sealed class AsinhFunction : NumericUnaryFunction
 	{
-		internal uc(Criteria.CriteriaOperator op, Expression argument)
+		internal AsinhFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 232)
 		{
 		}
@@ -186,9 +186,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ATAN, in radians.</summary>
-	internal sealed class ud : NumericUnaryFunction
+	internal sealed class AtanFunction : NumericUnaryFunction
 	{
-		internal ud(Criteria.CriteriaOperator op, Expression argument)
+		internal AtanFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 18)
 		{
 		}
@@ -200,9 +200,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ATAN2(x, y): the angle of the point (x, y); #DIV/0! when both are 0.</summary>
-	internal sealed class ue : NumericBinaryFunction
+	internal sealed class Atan2Function : NumericBinaryFunction
 	{
-		internal ue(Criteria.CriteriaOperator op, Expression x, Expression y)
+		internal Atan2Function(Criteria.CriteriaOperator op, Expression x, Expression y)
 			: base(op, x, y, 97)
 		{
 		}
@@ -214,9 +214,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ATANH; #NUM! unless -1 &lt; x &lt; 1.</summary>
-	internal sealed class uf : NumericUnaryFunction
+	internal sealed class AtanhFunction : NumericUnaryFunction
 	{
-		internal uf(Criteria.CriteriaOperator op, Expression argument)
+		internal AtanhFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 234)
 		{
 		}
@@ -231,9 +231,9 @@ internal partial class BondFunctions
 	/// COS, of an angle in radians. Angles of 2^27 and more in size are #NUM!, as the sine and
 	/// tangent are.
 	/// </summary>
-	internal sealed class vc : NumericUnaryFunction
+	internal sealed class CosFunction : NumericUnaryFunction
 	{
-		internal vc(Criteria.CriteriaOperator op, Expression argument)
+		internal CosFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 16)
 		{
 		}
@@ -250,9 +250,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>COSH; #NUM! when it overflows.</summary>
-	internal sealed class vd : NumericUnaryFunction
+	internal sealed class CoshFunction : NumericUnaryFunction
 	{
-		internal vd(Criteria.CriteriaOperator op, Expression argument)
+		internal CoshFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 230)
 		{
 		}
@@ -264,9 +264,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>DEGREES: radians to degrees.</summary>
-	internal sealed class vq : NumericUnaryFunction
+	internal sealed class DegreesFunction : NumericUnaryFunction
 	{
-		internal vq(Criteria.CriteriaOperator op, Expression argument)
+		internal DegreesFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 343)
 		{
 		}
@@ -281,9 +281,9 @@ internal partial class BondFunctions
 	/// EVEN: away from zero to the next even integer; EVEN(1.5) is 2, EVEN(-1) is -2, EVEN(0) is
 	/// 0.
 	/// </summary>
-	internal sealed class vt : NumericUnaryFunction
+	internal sealed class EvenFunction : NumericUnaryFunction
 	{
-		internal vt(Criteria.CriteriaOperator op, Expression argument)
+		internal EvenFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 279)
 		{
 		}
@@ -319,9 +319,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>EXP: e to the power of the number; #NUM! when it overflows.</summary>
-	internal sealed class vv : NumericUnaryFunction
+	internal sealed class ExpFunction : NumericUnaryFunction
 	{
-		internal vv(Criteria.CriteriaOperator op, Expression argument)
+		internal ExpFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 21)
 		{
 		}
@@ -336,9 +336,9 @@ internal partial class BondFunctions
 	/// FACT of the integer part of the number; #NUM! for negative numbers and past 170!, the
 	/// last that fits in a double.
 	/// </summary>
-	internal sealed class vx : NumericUnaryFunction
+	internal sealed class FactFunction : NumericUnaryFunction
 	{
-		internal vx(Criteria.CriteriaOperator op, Expression argument)
+		internal FactFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 184)
 		{
 		}
@@ -355,9 +355,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>FISHER: 0.5 * ln((1 + x) / (1 - x)); #NUM! unless -1 &lt; x &lt; 1.</summary>
-	internal sealed class wb : NumericUnaryFunction
+	internal sealed class FisherFunction : NumericUnaryFunction
 	{
-		internal wb(Criteria.CriteriaOperator op, Expression argument)
+		internal FisherFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 283)
 		{
 		}
@@ -374,9 +374,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>FISHERINV: the inverse of FISHER, (e^2y - 1) / (e^2y + 1), which is tanh(y).</summary>
-	internal sealed class wc : NumericUnaryFunction
+	internal sealed class FisherInvFunction : NumericUnaryFunction
 	{
-		internal wc(Criteria.CriteriaOperator op, Expression argument)
+		internal FisherInvFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 284)
 		{
 		}
@@ -443,9 +443,9 @@ internal partial class BondFunctions
 	/// CEILING(number, significance): away from zero to a multiple of significance. A positive
 	/// number with a negative significance is #NUM!, a significance of 0 gives 0.
 	/// </summary>
-	internal sealed class um : NumericBinaryFunction
+	internal sealed class CeilingFunction : NumericBinaryFunction
 	{
-		internal um(Criteria.CriteriaOperator op, Expression number, Expression significance)
+		internal CeilingFunction(Criteria.CriteriaOperator op, Expression number, Expression significance)
 			: base(op, number, significance, 288)
 		{
 		}
@@ -469,9 +469,9 @@ internal partial class BondFunctions
 	/// FLOOR(number, significance): toward zero to a multiple of significance. A significance of
 	/// 0 is #DIV/0!, a positive number with a negative significance #NUM!.
 	/// </summary>
-	internal sealed class wd : NumericBinaryFunction
+	internal sealed class FloorFunction : NumericBinaryFunction
 	{
-		internal wd(Criteria.CriteriaOperator op, Expression number, Expression significance)
+		internal FloorFunction(Criteria.CriteriaOperator op, Expression number, Expression significance)
 			: base(op, number, significance, 285)
 		{
 		}
@@ -500,9 +500,9 @@ internal partial class BondFunctions
 	/// COMBIN(n, k): the number of ways to choose k of n, both taken as integers. #NUM! when
 	/// either is negative or k is above n.
 	/// </summary>
-	internal sealed class uv : NumericBinaryFunction
+	internal sealed class CombinFunction : NumericBinaryFunction
 	{
-		internal uv(Criteria.CriteriaOperator op, Expression total, Expression chosen)
+		internal CombinFunction(Criteria.CriteriaOperator op, Expression total, Expression chosen)
 			: base(op, total, chosen, 276)
 		{
 		}

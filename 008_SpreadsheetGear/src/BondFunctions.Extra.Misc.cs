@@ -9,9 +9,9 @@ internal partial class BondFunctions
 	/// 272): its inverse. alpha and beta must be above 0, x within the bounds, the bounds apart
 	/// and the probability in 0..1 (above 0), else #NUM!.
 	/// </summary>
-	internal sealed class uj : NumericArgumentsFunction
+	internal sealed class BetaDistributionFunction : NumericArgumentsFunction
 	{
-		internal uj(Criteria.CriteriaOperator op, Expression[] arguments, int code)
+		internal BetaDistributionFunction(Criteria.CriteriaOperator op, Expression[] arguments, int code)
 			: base(op, arguments, code, new double[] { 0.0, 0.0, 0.0, 0.0, 1.0 })
 		{
 		}
@@ -146,9 +146,9 @@ internal partial class BondFunctions
 	/// the sheet ([Book.xlsx]Sheet1), "protect" 1 when the cell is locked. Another type is
 	/// #VALUE!, as is a reference argument that is no reference.
 	/// </summary>
-	internal sealed class un : ExpressionBase
+	internal sealed class CellFunction : ExpressionBase
 	{
-		internal un(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal CellFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.Volatile | FunctionFlags.Deferred, arguments, 125)
 		{
 		}

@@ -8,9 +8,9 @@ internal partial class BondFunctions
 	/// (312), RSQ (313), STEYX (314) and SLOPE (315). The two ranges need only hold the same
 	/// number of cells; pairs where either value is not a number are left out.
 	/// </summary>
-	internal sealed class vb : BinaryFunction
+	internal sealed class PairedStatisticFunction : BinaryFunction
 	{
-		internal vb(Criteria.CriteriaOperator op, Expression first, Expression second, int code)
+		internal PairedStatisticFunction(Criteria.CriteriaOperator op, Expression first, Expression second, int code)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, first, second)
 		{
 			this.code = (short)code;
@@ -113,9 +113,9 @@ internal partial class BondFunctions
 	/// FORECAST(x, known y, known x): the value at x of the least-squares line through the known
 	/// points. Known y {2,4,6} and x {1,2,3} give slope 2 and intercept 0, so x = 4 gives 8.
 	/// </summary>
-	internal sealed class we : TernaryFunction
+	internal sealed class ForecastFunction : TernaryFunction
 	{
-		internal we(Criteria.CriteriaOperator op, Expression x, Expression knownY, Expression knownX)
+		internal ForecastFunction(Criteria.CriteriaOperator op, Expression x, Expression knownY, Expression knownX)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, x, knownY, knownX)
 		{
 			this.code = 309;

@@ -4,9 +4,9 @@ using SpreadsheetGear;
 internal partial class BondFunctions
 {
 	/// <summary>CRITBINOM(trials, probability, alpha): the smallest k with BINOMDIST(k) &gt;= alpha.</summary>
-	internal sealed class vg : TernaryFunction
+	internal sealed class CritBinomFunction : TernaryFunction
 	{
-		internal vg(Criteria.CriteriaOperator op, Expression trials, Expression probability, Expression alpha)
+		internal CritBinomFunction(Criteria.CriteriaOperator op, Expression trials, Expression probability, Expression alpha)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, trials, probability, alpha)
 		{
 			this.code = 278;
@@ -49,9 +49,9 @@ internal partial class BondFunctions
 	/// BINOMDIST(successes, trials, probability, cumulative): the binomial probability of exactly
 	/// (or at most) successes.
 	/// </summary>
-	internal sealed class uk : FixedArgFunction
+	internal sealed class BinomDistLegacyFunction : FixedArgFunction
 	{
-		internal uk(Criteria.CriteriaOperator op, Expression successes, Expression trials, Expression probability, Expression cumulative)
+		internal BinomDistLegacyFunction(Criteria.CriteriaOperator op, Expression successes, Expression trials, Expression probability, Expression cumulative)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, successes, trials, probability, cumulative, 273)
 		{
 		}
@@ -147,9 +147,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>CHIDIST(x, degrees): the right tail of the chi-squared distribution.</summary>
-	internal sealed class up : NumericBinaryFunction
+	internal sealed class ChiDistFunction : NumericBinaryFunction
 	{
-		internal up(Criteria.CriteriaOperator op, Expression x, Expression degrees)
+		internal ChiDistFunction(Criteria.CriteriaOperator op, Expression x, Expression degrees)
 			: base(op, x, degrees, 274)
 		{
 		}
@@ -173,9 +173,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>CHIINV(probability, degrees): the x whose right tail is the probability.</summary>
-	internal sealed class uq : NumericBinaryFunction
+	internal sealed class ChiInvFunction : NumericBinaryFunction
 	{
-		internal uq(Criteria.CriteriaOperator op, Expression probability, Expression degrees)
+		internal ChiInvFunction(Criteria.CriteriaOperator op, Expression probability, Expression degrees)
 			: base(op, probability, degrees, 275)
 		{
 		}
@@ -298,7 +298,7 @@ internal partial class BondFunctions
 				state.SetError(ValueError.Div0);
 				return 0.0;
 			}
-			return up.RightTail(ref state, Math.Abs(statistic), degrees);
+			return ChiDistFunction.RightTail(ref state, Math.Abs(statistic), degrees);
 		}
 	}
 
@@ -406,9 +406,9 @@ internal partial class BondFunctions
 	/// FDIST(x, d1, d2) (code 281), the right tail of the F distribution, and FINV(p, d1, d2)
 	/// (code 282), its inverse. The degrees of freedom are whole numbers of at least 1.
 	/// </summary>
-	internal sealed class vz : TernaryFunction
+	internal sealed class FDistributionFunction : TernaryFunction
 	{
-		internal vz(Criteria.CriteriaOperator op, Expression first, Expression numeratorDegrees, Expression denominatorDegrees, int code)
+		internal FDistributionFunction(Criteria.CriteriaOperator op, Expression first, Expression numeratorDegrees, Expression denominatorDegrees, int code)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, first, numeratorDegrees, denominatorDegrees)
 		{
 			this.code = (short)code;
@@ -727,7 +727,7 @@ internal partial class BondFunctions
 
 		internal static double RightTail(ref CalculationEngine.EvalState state, double x, double degrees)
 		{
-			return up.RightTail(ref state, x, degrees);
+			return ChiDistFunction.RightTail(ref state, x, degrees);
 		}
 
 		/// <summary>The x whose left tail is probability; a probability outside [0, 1) is #NUM!.</summary>

@@ -77,9 +77,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>TRIM: no spaces at either end, and single spaces between words.</summary>
-	internal sealed class wv : TextUnaryFunction
+	internal sealed class TrimFunction : TextUnaryFunction
 	{
-		internal wv(Criteria.CriteriaOperator op, Expression argument)
+		internal TrimFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 118)
 		{
 		}
@@ -111,9 +111,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>CLEAN: the text without its control characters (codes 0 to 31).</summary>
-	internal sealed class uy : TextUnaryFunction
+	internal sealed class CleanFunction : TextUnaryFunction
 	{
-		internal uy(Criteria.CriteriaOperator op, Expression argument)
+		internal CleanFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 162)
 		{
 		}
@@ -138,9 +138,9 @@ internal partial class BondFunctions
 	/// CHAR(number): the character with that code (1 to 255) in the ANSI code page of the
 	/// workbook's culture; other codes are #VALUE!.
 	/// </summary>
-	internal sealed class ux : UnaryFunction
+	internal sealed class CharFunction : UnaryFunction
 	{
-		internal ux(Criteria.CriteriaOperator op, Expression argument)
+		internal CharFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, argument)
 		{
 			this.code = 111;
@@ -193,9 +193,9 @@ internal partial class BondFunctions
 	/// CODE(text): the code of the first character in the ANSI code page of the workbook's
 	/// culture; an empty text is #VALUE!.
 	/// </summary>
-	internal sealed class uz : UnaryFunction
+	internal sealed class CodeFunction : UnaryFunction
 	{
-		internal uz(Criteria.CriteriaOperator op, Expression argument)
+		internal CodeFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, argument)
 		{
 			this.code = 121;
@@ -251,9 +251,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>EXACT(text1, text2): TRUE when the two texts are the same, case included.</summary>
-	internal sealed class vu : BinaryFunction
+	internal sealed class ExactFunction : BinaryFunction
 	{
-		internal vu(Criteria.CriteriaOperator op, Expression left, Expression right)
+		internal ExactFunction(Criteria.CriteriaOperator op, Expression left, Expression right)
 			: base(op, FunctionFlags.ᜊ | FunctionFlags.Deferred, left, right)
 		{
 			this.code = 117;
@@ -385,12 +385,12 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>CONCATENATE(text1, ...): the texts of all arguments one after the other.</summary>
-	internal sealed class va : ExpressionBase
+	internal sealed class ConcatenateFunction : ExpressionBase
 	{
 		/// <summary>The longest text a cell holds.</summary>
 		private const int MaxLength = 32767;
 
-		internal va(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal ConcatenateFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, arguments, 336)
 		{
 		}

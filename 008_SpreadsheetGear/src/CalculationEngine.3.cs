@@ -18,61 +18,61 @@ internal sealed partial class CalculationEngine : CalcBase {
 		switch (code)
 		{
 		case 24:
-			node = new BondFunctions.tu(op, operands[start]);
+			node = new BondFunctions.AbsFunction(op, operands[start]);
 			break;
 		case 99:
 			node = new BondFunctions.ៜ(op, operands[start]);
 			break;
 		case 233:
-			node = new BondFunctions.tv(op, operands[start]);
+			node = new BondFunctions.AcoshFunction(op, operands[start]);
 			break;
 		case 75:
-			node = new BondFunctions.ua(op, operands[start]);
+			node = new BondFunctions.AreasFunction(op, operands[start]);
 			break;
 		case 98:
-			node = new BondFunctions.ub(op, operands[start]);
+			node = new BondFunctions.AsinFunction(op, operands[start]);
 			break;
 		case 232:
-			node = new BondFunctions.uc(op, operands[start]);
+			node = new BondFunctions.AsinhFunction(op, operands[start]);
 			break;
 		case 18:
-			node = new BondFunctions.ud(op, operands[start]);
+			node = new BondFunctions.AtanFunction(op, operands[start]);
 			break;
 		case 97:
-			node = new BondFunctions.ue(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.Atan2Function(op, operands[start], operands[start + 1]);
 			break;
 		case 234:
-			node = new BondFunctions.uf(op, operands[start]);
+			node = new BondFunctions.AtanhFunction(op, operands[start]);
 			break;
 		case 273:
-			node = new BondFunctions.uk(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
+			node = new BondFunctions.BinomDistLegacyFunction(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
 			break;
 		case 288:
-			node = new BondFunctions.um(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.CeilingFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 111:
-			node = new BondFunctions.ux(op, operands[start]);
+			node = new BondFunctions.CharFunction(op, operands[start]);
 			break;
 		case 274:
-			node = new BondFunctions.up(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.ChiDistFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 275:
-			node = new BondFunctions.uq(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.ChiInvFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 306:
 			node = new BondFunctions.ReferenceOperations(op, operands[start], operands[start + 1]);
 			break;
 		case 162:
-			node = new BondFunctions.uy(op, operands[start]);
+			node = new BondFunctions.CleanFunction(op, operands[start]);
 			break;
 		case 121:
-			node = new BondFunctions.uz(op, operands[start]);
+			node = new BondFunctions.CodeFunction(op, operands[start]);
 			break;
 		case 77:
-			node = new BondFunctions.uu(op, operands[start]);
+			node = new BondFunctions.ColumnsFunction(op, operands[start]);
 			break;
 		case 276:
-			node = new BondFunctions.uv(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.CombinFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 277:
 			node = new BondFunctions.StatisticsOperations(op, operands[start], operands[start + 1], operands[start + 2]);
@@ -86,16 +86,16 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 313:
 		case 314:
 		case 315:
-			node = new BondFunctions.vb(op, operands[start], operands[start + 1], code);
+			node = new BondFunctions.PairedStatisticFunction(op, operands[start], operands[start + 1], code);
 			break;
 		case 16:
-			node = new BondFunctions.vc(op, operands[start]);
+			node = new BondFunctions.CosFunction(op, operands[start]);
 			break;
 		case 230:
-			node = new BondFunctions.vd(op, operands[start]);
+			node = new BondFunctions.CoshFunction(op, operands[start]);
 			break;
 		case 347:
-			node = new BondFunctions.vf(op, new BondFunctions.Expression[]
+			node = new BondFunctions.CountBlankFunction(op, new BondFunctions.Expression[]
 			{
 				operands[start]
 			});
@@ -108,18 +108,18 @@ internal sealed partial class CalculationEngine : CalcBase {
 			}, code);
 			break;
 		case 278:
-			node = new BondFunctions.vg(op, operands[start], operands[start + 1], operands[start + 2]);
+			node = new BondFunctions.CritBinomFunction(op, operands[start], operands[start + 1], operands[start + 2]);
 			break;
 		case 65:
 			// The workbook's date-system flag is passed as a value at build time. Nodes that take
 			// it do not read the context again here.
-			node = new BondFunctions.vi(op, operands[start], operands[start + 1], operands[start + 2], context.Date1904);
+			node = new BondFunctions.DateFunction(op, operands[start], operands[start + 1], operands[start + 2], context.Date1904);
 			break;
 		case 351:
-			node = new BondFunctions.vj(op, operands[start], operands[start + 1], operands[start + 2], context.Date1904);
+			node = new BondFunctions.DateDifFunction(op, operands[start], operands[start + 1], operands[start + 2], context.Date1904);
 			break;
 		case 140:
-			node = new BondFunctions.vl(op, operands[start]);
+			node = new BondFunctions.DateValueFunction(op, operands[start]);
 			break;
 		case 67:
 		case 68:
@@ -127,9 +127,9 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 71:
 		case 72:
 		case 73:
-			node = new BondFunctions.vk(op, operands[start], code, context.Date1904);
+			node = new BondFunctions.DatePartFunction(op, operands[start], code, context.Date1904);
 			break;
-		// The same code list maps to vn in CreateNodeByCode using args[0..2]. Keep the two lists
+		// The same code list maps to DatabaseFunction in CreateNodeByCode using args[0..2]. Keep the two lists
 		// in step when adding or moving a code.
 		case 40:
 		case 41:
@@ -143,57 +143,57 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 196:
 		case 199:
 		case 235:
-			node = new BondFunctions.vn(op, operands[start], operands[start + 1], operands[start + 2], code);
+			node = new BondFunctions.DatabaseFunction(op, operands[start], operands[start + 1], operands[start + 2], code);
 			break;
 		case 343:
-			node = new BondFunctions.vq(op, operands[start]);
+			node = new BondFunctions.DegreesFunction(op, operands[start]);
 			break;
 		case 261:
-			node = new BondFunctions.vs(op, operands[start]);
+			node = new BondFunctions.ErrorTypeFunction(op, operands[start]);
 			break;
 		case 279:
-			node = new BondFunctions.vt(op, operands[start]);
+			node = new BondFunctions.EvenFunction(op, operands[start]);
 			break;
 		case 117:
-			node = new BondFunctions.vu(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.ExactFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 21:
-			node = new BondFunctions.vv(op, operands[start]);
+			node = new BondFunctions.ExpFunction(op, operands[start]);
 			break;
 		case 280:
 			node = new BondFunctions.NumericOperations(op, operands[start], operands[start + 1], operands[start + 2]);
 			break;
 		case 184:
-			node = new BondFunctions.vx(op, operands[start]);
+			node = new BondFunctions.FactFunction(op, operands[start]);
 			break;
 		case 35:
-			node = new BondFunctions.vy(op);
+			node = new BondFunctions.FalseFunction(op);
 			break;
 		case 281:
 		case 282:
-			node = new BondFunctions.vz(op, operands[start], operands[start + 1], operands[start + 2], code);
+			node = new BondFunctions.FDistributionFunction(op, operands[start], operands[start + 1], operands[start + 2], code);
 			break;
 		case 283:
-			node = new BondFunctions.wb(op, operands[start]);
+			node = new BondFunctions.FisherFunction(op, operands[start]);
 			break;
 		case 284:
-			node = new BondFunctions.wc(op, operands[start]);
+			node = new BondFunctions.FisherInvFunction(op, operands[start]);
 			break;
 		case 285:
-			node = new BondFunctions.wd(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.FloorFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 309:
-			node = new BondFunctions.we(op, operands[start], operands[start + 1], operands[start + 2]);
+			node = new BondFunctions.ForecastFunction(op, operands[start], operands[start + 1], operands[start + 2]);
 			break;
 		case 252:
-			node = new BondFunctions.wf(op, new BondFunctions.Expression[]
+			node = new BondFunctions.FrequencyFunction(op, new BondFunctions.Expression[]
 			{
 				operands[start],
 				operands[start + 1]
 			});
 			break;
 		case 310:
-			node = new BondFunctions.wg(op, new BondFunctions.Expression[]
+			node = new BondFunctions.FTestLegacyFunction(op, new BondFunctions.Expression[]
 			{
 				operands[start],
 				operands[start + 1]
@@ -379,19 +379,19 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.ᡸ(op, operands[start], operands[start + 1], code);
 			break;
 		case 143:
-			node = new BondFunctions.wn(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
+			node = new BondFunctions.SydFunction(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
 			break;
 		case 130:
-			node = new BondFunctions.wo(op, operands[start]);
+			node = new BondFunctions.TFunction(op, operands[start]);
 			break;
 		case 17:
-			node = new BondFunctions.wp(op, operands[start]);
+			node = new BondFunctions.TanFunction(op, operands[start]);
 			break;
 		case 231:
-			node = new BondFunctions.wq(op, operands[start]);
+			node = new BondFunctions.TanhFunction(op, operands[start]);
 			break;
 		case 48:
-			node = new BondFunctions.ws(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.TextFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 66:
 			node = new BondFunctions.ᢁ(op, operands[start], operands[start + 1], operands[start + 2], context.Date1904);
@@ -400,10 +400,10 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.ᢂ(op, operands[start]);
 			break;
 		case 301:
-			node = new BondFunctions.wr(op, operands[start], operands[start + 1], operands[start + 2]);
+			node = new BondFunctions.TDistLegacyFunction(op, operands[start], operands[start + 1], operands[start + 2]);
 			break;
 		case 332:
-			node = new BondFunctions.wt(op, operands[start], operands[start + 1]);
+			node = new BondFunctions.TInvLegacyFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 221:
 			node = new BondFunctions.ᢉ(op);
@@ -412,7 +412,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.ᢃ(op, operands[start]);
 			break;
 		case 118:
-			node = new BondFunctions.wv(op, operands[start]);
+			node = new BondFunctions.TrimFunction(op, operands[start]);
 			break;
 		case 34:
 			node = new BondFunctions.ᢈ(op);
@@ -516,12 +516,12 @@ internal sealed partial class CalculationEngine : CalcBase {
 		{
 		case 0:
 		case 169:
-			return new BondFunctions.ve(op, args, code);
+			return new BondFunctions.CountFunction(op, args, code);
 		case 4:
 			return new BondFunctions.ᡴ(op, args);
 		case 5:
 		case 361:
-			return new BondFunctions.uh(op, args, code);
+			return new BondFunctions.AverageFunction(op, args, code);
 		case 6:
 		case 363:
 			return new BondFunctions.MinFunction(op, args, code);
@@ -531,7 +531,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 8:
 			return new BondFunctions.CurrentPositionFunction(op, args);
 		case 9:
-			return new BondFunctions.ut(op, args);
+			return new BondFunctions.ColumnFunction(op, args);
 		case 11:
 			return new BondFunctions.ᡏ(op, args);
 		case 12:
@@ -545,13 +545,13 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 13:
 		case 14:
 		case 204:
-			return new BondFunctions.vr(op, args, code);
+			return new BondFunctions.DollarFixedFunction(op, args, code);
 		case 28:
 			return new BondFunctions.LookupSelectFunction(op, args);
 		case 29:
 			return new BondFunctions.ᠨ(op, args);
 		case 36:
-			return new BondFunctions.ty(op, args);
+			return new BondFunctions.AndFunction(op, args);
 		case 37:
 			return new BondFunctions.ᡓ(op, args);
 		case 40:
@@ -566,16 +566,16 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 196:
 		case 199:
 		case 235:
-			return new BondFunctions.vn(op, args[0], args[1], args[2], code);
+			return new BondFunctions.DatabaseFunction(op, args[0], args[1], args[2], code);
 		case 49:
 		case 50:
 		case 51:
 		case 52:
-			return new BondFunctions.wu(op, args, code);
+			return new BondFunctions.LinestFunction(op, args, code);
 		case 56:
 			return new BondFunctions.RateFunction(op, args);
 		case 57:
-			return new BondFunctions.wh(op, args);
+			return new BondFunctions.FvFunction(op, args);
 		case 58:
 			return new BondFunctions.ᡎ(op, args);
 		case 59:
@@ -597,9 +597,9 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 124:
 		case 205:
 		case 206:
-			return new BondFunctions.wa(op, args, code);
+			return new BondFunctions.FindSearchFunction(op, args, code);
 		case 100:
-			return new BondFunctions.us(op, args);
+			return new BondFunctions.ChooseIndexFunction(op, args);
 		case 101:
 		case 102:
 			return new BondFunctions.ᠤ(op, args, code);
@@ -613,9 +613,9 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 120:
 			return new BondFunctions.ᡱ(op, args);
 		case 125:
-			return new BondFunctions.un(op, args);
+			return new BondFunctions.CellFunction(op, args);
 		case 144:
-			return new BondFunctions.vp(op, args);
+			return new BondFunctions.DdbFunction(op, args);
 		case 148:
 			return new BondFunctions.ᠩ(op, args);
 		case 167:
@@ -628,7 +628,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 216:
 			return new BondFunctions.ArrayFunction(op, args);
 		case 219:
-			return new BondFunctions.tx(op, args);
+			return new BondFunctions.AddressFunction(op, args);
 		case 220:
 			return new BondFunctions.DayCounter(op, args, context.Date1904);
 		case 222:
@@ -638,16 +638,16 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 228:
 			return new BondFunctions.ᡶ(op, args);
 		case 247:
-			return new BondFunctions.vo(op, args);
+			return new BondFunctions.DbFunction(op, args);
 		case 252:
-			return new BondFunctions.wf(op, args);
+			return new BondFunctions.FrequencyFunction(op, args);
 		case 269:
-			return new BondFunctions.ug(op, args);
+			return new BondFunctions.AveDevFunction(op, args);
 		case 270:
 		case 272:
-			return new BondFunctions.uj(op, args, code);
+			return new BondFunctions.BetaDistributionFunction(op, args, code);
 		case 310:
-			return new BondFunctions.wg(op, args);
+			return new BondFunctions.FTestLegacyFunction(op, args);
 		case 316:
 			return new BondFunctions.ᢊ(op, args);
 		case 317:
@@ -674,7 +674,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 330:
 			return new BondFunctions.ModeFunction(op, args);
 		case 336:
-			return new BondFunctions.va(op, args);
+			return new BondFunctions.ConcatenateFunction(op, args);
 		case 344:
 			// Code 344 is the only one given the workbook.
 			return new BondFunctions.RangeVisitor(this.Book, op, args);
@@ -682,7 +682,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 346:
 			return new BondFunctions.ᡳ(op, args, code);
 		case 347:
-			return new BondFunctions.vf(op, args);
+			return new BondFunctions.CountBlankFunction(op, args);
 		case 354:
 			return new BondFunctions.RomanNumeralFunction(op, args);
 		case 359:
