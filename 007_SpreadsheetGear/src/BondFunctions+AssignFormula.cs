@@ -2,7 +2,7 @@ using SpreadsheetGear;
 
 internal partial class BondFunctions
 {
-	internal sealed partial class ᢂ : UnaryFunction
+	internal sealed partial class TimeValueFunction : UnaryFunction
 	{
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand target, NumericResult sink)
 		{

@@ -4,9 +4,9 @@ internal partial class BondFunctions
 	/// Returns the value that builder.GetDate1904Serial supplies. Every evaluation path reads it
 	/// fresh instead of caching it.
 	/// </summary>
-	internal sealed class ᢉ : NullaryFunction
+	internal sealed class TodayFunction : NullaryFunction
 	{
-		internal ᢉ(Criteria.CriteriaOperator function)
+		internal TodayFunction(Criteria.CriteriaOperator function)
 			: base(function, FunctionFlags.ᜆ | FunctionFlags.ᜈ | FunctionFlags.ᜎ | FunctionFlags.ᜏ)
 		{
 		}

@@ -4,9 +4,9 @@ internal partial class BondFunctions
 	/// Takes no arguments and always yields TRUE. EvaluateAsLogical lets callers treat it as a
 	/// fixed value.
 	/// </summary>
-	internal sealed class ᢈ : NullaryFunction
+	internal sealed class TrueFunction : NullaryFunction
 	{
-		internal ᢈ(Criteria.CriteriaOperator function)
+		internal TrueFunction(Criteria.CriteriaOperator function)
 			: base(function, FunctionFlags.ᜇ | FunctionFlags.ᜊ)
 		{
 		}

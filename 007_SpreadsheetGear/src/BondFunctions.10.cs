@@ -2,8 +2,8 @@ using System;
 using SpreadsheetGear;
 
 internal partial class BondFunctions {
-    internal sealed class ᡋ : BondFunctions.NullaryFunction {
-        internal ᡋ(BondFunctions.Criteria.CriteriaOperator fp) : base(fp, BondFunctions.FunctionFlags.ᜇ | BondFunctions.FunctionFlags.ᜋ) {
+    internal sealed class NaFunction : BondFunctions.NullaryFunction {
+        internal NaFunction(BondFunctions.Criteria.CriteriaOperator fp) : base(fp, BondFunctions.FunctionFlags.ᜇ | BondFunctions.FunctionFlags.ᜋ) {
         }
         internal override int Code() => 10;
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target) => ((BondFunctions.NumericResult)target).SetError(ref state, SpreadsheetGear.ValueError.NA);
@@ -23,8 +23,8 @@ internal partial class BondFunctions {
         internal override void ApplyRangeResult(ref CalculationEngine.EvalState state) => state.SetError(SpreadsheetGear.ValueError.NA);
         internal override void Attach(CalculationEngine engine) => this.SetFlags(engine, BondFunctions.FunctionFlags.ᜇ | BondFunctions.FunctionFlags.ᜋ);
     }
-    internal sealed class ᡍ : BondFunctions.NullaryFunction {
-        internal ᡍ(BondFunctions.Criteria.CriteriaOperator fp) : base(fp, BondFunctions.FunctionFlags.ᜆ | BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.ᜎ | BondFunctions.FunctionFlags.ᜏ) {
+    internal sealed class NowFunction : BondFunctions.NullaryFunction {
+        internal NowFunction(BondFunctions.Criteria.CriteriaOperator fp) : base(fp, BondFunctions.FunctionFlags.ᜆ | BondFunctions.FunctionFlags.ᜈ | BondFunctions.FunctionFlags.ᜎ | BondFunctions.FunctionFlags.ᜏ) {
         }
         internal override int Code() => 74;
         /// <summary>

@@ -4,7 +4,7 @@ using SpreadsheetGear;
 
 internal partial class BondFunctions
 {
-	internal sealed partial class ᠭ : AggregateFunctionBase
+	internal sealed partial class IrrFunction : AggregateFunctionBase
 	{
 		internal override void Evaluate(ref CalculationEngine.EvalState A_0, Operand A_1)
 		{
@@ -271,7 +271,7 @@ internal partial class BondFunctions
 			{
 				this.startRate = A_1;
 				this.tolerance = 0.001;
-				double num = ᠭ.SumWeighted(ref A_0, A_1, A_2);
+				double num = IrrFunction.SumWeighted(ref A_0, A_1, A_2);
 				if (!DoubleMath.IsValid(ref num))
 				{
 					this.lowBracket.done = (this.highBracket.done = true);
@@ -422,7 +422,7 @@ internal partial class BondFunctions
 					num = this.tolerance;
 				}
 				A_2.probe = num;
-				double num2 = ᠭ.SumWeighted(ref A_0, num, A_1);
+				double num2 = IrrFunction.SumWeighted(ref A_0, num, A_1);
 				if (!DoubleMath.IsValid(ref num2))
 				{
 					A_2.done = true;

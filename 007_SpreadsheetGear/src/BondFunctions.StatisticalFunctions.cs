@@ -3,9 +3,9 @@ using ReferenceBuilder = CalculationEngine.EvalState;
 
 internal partial class BondFunctions
 {
-	internal sealed class ᢌ : UnaryFunction
+	internal sealed class TypeFunction : UnaryFunction
 	{
-		internal ᢌ(Criteria.CriteriaOperator definition, Expression argument)
+		internal TypeFunction(Criteria.CriteriaOperator definition, Expression argument)
 			: base(definition, FunctionFlags.ReturnsValue | FunctionFlags.Deferred, argument)
 		{
 		}
@@ -87,9 +87,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class ᢐ : ExpressionBase
+	internal sealed class VdbFunction : ExpressionBase
 	{
-		internal ᢐ(Criteria.CriteriaOperator definition, Expression[] arguments)
+		internal VdbFunction(Criteria.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, FunctionFlags.ReturnsValue | FunctionFlags.Deferred, arguments, 222)
 		{
 		}

@@ -8,9 +8,9 @@ internal partial class BondFunctions
 	/// argument are added in the range accumulator, which is saved and restored around the
 	/// argument, so a nested evaluation cannot leave its values behind for the enclosing formula.
 	/// </summary>
-	internal sealed class ᡵ : UnaryFunction
+	internal sealed class SingleSumFunction : UnaryFunction
 	{
-		internal ᡵ(Criteria.CriteriaOperator definition, Expression operand)
+		internal SingleSumFunction(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 			this.code = 4;
@@ -132,9 +132,9 @@ internal partial class BondFunctions
 	/// first. An element that is not a number counts as 0 inside a range; a single argument that
 	/// is not a number, or a shape that differs, gives #VALUE!, and an error element is passed on.
 	/// </summary>
-	internal sealed class ᡶ : ExpressionBase
+	internal sealed class SumProductFunction : ExpressionBase
 	{
-		internal ᡶ(Criteria.CriteriaOperator definition, Expression[] arguments)
+		internal SumProductFunction(Criteria.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, arguments, 228)
 		{
 		}
@@ -281,9 +281,9 @@ internal partial class BondFunctions
 	/// Sum of squares over all arguments. For 3, 4 and a range holding 1 and 2, the total is 9 + 16
 	/// + 1 + 4 = 30.
 	/// </summary>
-	internal sealed class ᡷ : AggregateFunctionBase
+	internal sealed class SumSqFunction : AggregateFunctionBase
 	{
-		internal ᡷ(Criteria.CriteriaOperator definition, Expression[] arguments)
+		internal SumSqFunction(Criteria.CriteriaOperator definition, Expression[] arguments)
 			: base(definition, arguments, 321)
 		{
 		}
@@ -400,11 +400,11 @@ internal partial class BondFunctions
 	/// Paired sums over two ranges, chosen by the variant code. 303 gives the sum of (x-y)^2, 304
 	/// the sum of x^2-y^2, and 305 the sum of x^2+y^2.
 	/// </summary>
-	internal sealed class ᡸ : BinaryFunction
+	internal sealed class SumXYFunction : BinaryFunction
 	{
 		private short variant;
 
-		internal ᡸ(Criteria.CriteriaOperator definition, Expression left, Expression right, int code)
+		internal SumXYFunction(Criteria.CriteriaOperator definition, Expression left, Expression right, int code)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, left, right)
 		{
 			variant = (short)code;
@@ -1004,9 +1004,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed class ᢁ : ExtendedFormula
+	internal sealed class TimeFunction : ExtendedFormula
 	{
-		internal ᢁ(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, bool flag)
+		internal TimeFunction(Criteria.CriteriaOperator definition, Expression first, Expression second, Expression third, bool flag)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, first, second, third, flag)
 		{
 		}
@@ -1065,9 +1065,9 @@ internal partial class BondFunctions
 		}
 	}
 
-	internal sealed partial class ᢂ : UnaryFunction
+	internal sealed partial class TimeValueFunction : UnaryFunction
 	{
-		internal ᢂ(Criteria.CriteriaOperator definition, Expression operand)
+		internal TimeValueFunction(Criteria.CriteriaOperator definition, Expression operand)
 			: base(definition, FunctionFlags.NumericResult | FunctionFlags.Standard, operand)
 		{
 		}

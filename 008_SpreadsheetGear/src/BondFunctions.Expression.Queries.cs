@@ -60,7 +60,7 @@ internal partial class BondFunctions
 		/// <summary>The formula is a HYPERLINK call.</summary>
 		internal bool IsHyperlink()
 		{
-			return this is ᠦ;
+			return this is HyperlinkFunction;
 		}
 
 		/// <summary>

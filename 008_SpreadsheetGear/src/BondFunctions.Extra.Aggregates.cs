@@ -110,9 +110,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>SUM(number1, ...): the total of the numbers; a logical value typed as an argument counts as 1 or 0.</summary>
-	internal sealed class ᡴ : FoldFunction
+	internal sealed class SumArgumentsFunction : FoldFunction
 	{
-		internal ᡴ(Criteria.CriteriaOperator op, Expression[] args)
+		internal SumArgumentsFunction(Criteria.CriteriaOperator op, Expression[] args)
 			: base(op, args, 4)
 		{
 		}

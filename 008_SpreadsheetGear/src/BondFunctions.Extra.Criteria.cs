@@ -43,9 +43,9 @@ internal partial class BondFunctions
 	/// the sum of the numbers (of the cells at the same places of sum range, which takes the size
 	/// of range from its first cell) and the count of the cells of range that meet the criterion.
 	/// </summary>
-	internal sealed class ᡳ : ExpressionBase
+	internal sealed class CountIfSumIfFunction : ExpressionBase
 	{
-		internal ᡳ(Criteria.CriteriaOperator op, Expression[] arguments, int code)
+		internal CountIfSumIfFunction(Criteria.CriteriaOperator op, Expression[] arguments, int code)
 			: base(op, FunctionFlags.ValueOnly | FunctionFlags.Deferred, arguments, code)
 		{
 		}

@@ -82,11 +82,11 @@ internal partial class BondFunctions
 	/// WEEKDAY(serial, [type]): the day of the week, Sunday 1 to Saturday 7 (type 1), Monday 1 to
 	/// Sunday 7 (type 2) or Monday 0 to Sunday 6 (type 3).
 	/// </summary>
-	internal sealed class ᢑ : ExpressionBase
+	internal sealed class WeekdayFunction : ExpressionBase
 	{
 		private readonly bool uses1904DateSystem;
 
-		internal ᢑ(Criteria.CriteriaOperator op, Expression[] arguments, bool uses1904)
+		internal WeekdayFunction(Criteria.CriteriaOperator op, Expression[] arguments, bool uses1904)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, arguments, 70)
 		{
 			this.uses1904DateSystem = uses1904;
@@ -94,7 +94,7 @@ internal partial class BondFunctions
 
 		internal override bool IsEquivalentTo(Expression other)
 		{
-			return base.IsEquivalentTo(other) && this.uses1904DateSystem == ((ᢑ)other).uses1904DateSystem;
+			return base.IsEquivalentTo(other) && this.uses1904DateSystem == ((WeekdayFunction)other).uses1904DateSystem;
 		}
 
 		public override int GetHashCode()

@@ -4,9 +4,9 @@ using SpreadsheetGear;
 internal partial class BondFunctions
 {
 	/// <summary>NOT(logical): the opposite logical value.</summary>
-	internal sealed class ᡌ : UnaryFunction
+	internal sealed class NotFunction : UnaryFunction
 	{
-		internal ᡌ(Criteria.CriteriaOperator op, Expression argument)
+		internal NotFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.ᜊ | FunctionFlags.Deferred, argument)
 		{
 			this.code = 38;
@@ -39,9 +39,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ISREF(value): TRUE when the argument is a reference.</summary>
-	internal sealed class ᠯ : UnaryFunction
+	internal sealed class IsRefFunction : UnaryFunction
 	{
-		internal ᠯ(Criteria.CriteriaOperator op, Expression argument)
+		internal IsRefFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.ᜊ | FunctionFlags.Deferred, argument)
 		{
 			this.code = 105;

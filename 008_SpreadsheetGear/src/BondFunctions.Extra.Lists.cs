@@ -114,9 +114,9 @@ internal partial class BondFunctions
 	/// NPV(rate, value1, ...) (code 11): the values discounted at rate, the first one period
 	/// ahead: the sum of value(i) / (1 + rate)^i. A rate of -1 is #DIV/0!.
 	/// </summary>
-	internal sealed class ᡏ : NumberListFunction
+	internal sealed class NpvFunction : NumberListFunction
 	{
-		internal ᡏ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal NpvFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 11)
 		{
 		}
@@ -159,9 +159,9 @@ internal partial class BondFunctions
 	/// IRR(values, [guess]) (code 62): the values of the list argument are collected in the
 	/// evaluation's value list (see Iterate).
 	/// </summary>
-	internal sealed partial class ᠭ
+	internal sealed partial class IrrFunction
 	{
-		internal ᠭ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal IrrFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 62)
 		{
 		}
@@ -178,11 +178,11 @@ internal partial class BondFunctions
 	/// and truth values of references. The sample forms need two values and the population forms
 	/// one (else #DIV/0!); DEVSQ without values is #NUM!.
 	/// </summary>
-	internal sealed class ᡰ : NumberListFunction
+	internal sealed class VarianceFunction : NumberListFunction
 	{
 		private readonly bool withText;
 
-		internal ᡰ(Criteria.CriteriaOperator op, Expression[] arguments, int code, bool withText)
+		internal VarianceFunction(Criteria.CriteriaOperator op, Expression[] arguments, int code, bool withText)
 			: base(op, arguments, code)
 		{
 			this.withText = withText;
@@ -310,18 +310,18 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>GEOMEAN(number1, ...): the count-th root of the product.</summary>
-	internal sealed class ᠢ : PositiveMeanFunction
+	internal sealed class GeoMeanFunction : PositiveMeanFunction
 	{
-		internal ᠢ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal GeoMeanFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 319)
 		{
 		}
 	}
 
 	/// <summary>HARMEAN(number1, ...): the count over the sum of the reciprocals.</summary>
-	internal sealed class ᠣ : PositiveMeanFunction
+	internal sealed class HarMeanFunction : PositiveMeanFunction
 	{
-		internal ᠣ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal HarMeanFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 320)
 		{
 		}
@@ -332,9 +332,9 @@ internal partial class BondFunctions
 	/// the sample. KURT needs four values, SKEW three, and the deviation must not be 0, else
 	/// #DIV/0!.
 	/// </summary>
-	internal sealed class ᢄ : NumberListFunction
+	internal sealed class KurtSkewFunction : NumberListFunction
 	{
-		internal ᢄ(Criteria.CriteriaOperator op, Expression[] arguments, int code)
+		internal KurtSkewFunction(Criteria.CriteriaOperator op, Expression[] arguments, int code)
 			: base(op, arguments, code)
 		{
 		}
@@ -383,9 +383,9 @@ internal partial class BondFunctions
 	/// the mean of the array, with the given standard deviation or that of the sample. No values
 	/// is #N/A; one value, or no deviation, is #DIV/0!.
 	/// </summary>
-	internal sealed class ᢔ : NumberListFunction
+	internal sealed class ZTestLegacyFunction : NumberListFunction
 	{
-		internal ᢔ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal ZTestLegacyFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 324)
 		{
 		}
@@ -431,9 +431,9 @@ internal partial class BondFunctions
 	/// of unequal variance. tails must be 1 or 2 and type 1 to 3, else #NUM!; too few values or no
 	/// variance is #DIV/0!.
 	/// </summary>
-	internal sealed class ᢊ : NumberListFunction
+	internal sealed class TTestLegacyFunction : NumberListFunction
 	{
-		internal ᢊ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal TTestLegacyFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 316)
 		{
 		}
@@ -458,7 +458,7 @@ internal partial class BondFunctions
 			}
 			if (type == 1)
 			{
-				return ᢊ.Paired(ref state, frames[index], frames[index + 1], tails);
+				return TTestLegacyFunction.Paired(ref state, frames[index], frames[index + 1], tails);
 			}
 			int firstCount = this.Collect(ref state, frames[index]);
 			int secondCount = this.Collect(ref state, frames[index + 1]);

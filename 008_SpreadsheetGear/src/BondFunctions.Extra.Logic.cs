@@ -28,9 +28,9 @@ internal partial class BondFunctions
 	/// false condition gives FALSE. A reference in the picked branch stays a reference (SUM(IF(...,
 	/// A1:A3, B1:B3))); an array condition picks element by element.
 	/// </summary>
-	internal sealed class ᠧ : ExpressionBase
+	internal sealed class IfFunction : ExpressionBase
 	{
-		internal ᠧ(Criteria.CriteriaOperator op, Expression condition, Expression whenTrue, Expression whenFalse)
+		internal IfFunction(Criteria.CriteriaOperator op, Expression condition, Expression whenTrue, Expression whenFalse)
 			: base(op, FunctionFlags.Deferred, (whenFalse == null) ? new Expression[] { condition, whenTrue } : new Expression[] { condition, whenTrue, whenFalse }, 1)
 		{
 		}
@@ -328,9 +328,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>OR(logical1, ...): TRUE when some truth value is TRUE.</summary>
-	internal sealed class ᡓ : LogicalFoldFunction
+	internal sealed class OrFunction : LogicalFoldFunction
 	{
-		internal ᡓ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal OrFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, arguments, 37, false)
 		{
 		}

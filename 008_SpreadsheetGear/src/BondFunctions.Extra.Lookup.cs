@@ -143,9 +143,9 @@ internal partial class BondFunctions
 	/// row; a reference or array of one row takes a single number as the column. Out of range is
 	/// #REF!, a negative number #VALUE!. area picks one of several areas of a reference.
 	/// </summary>
-	internal sealed class ᠨ : ExpressionBase
+	internal sealed class IndexFunction : ExpressionBase
 	{
-		internal ᠨ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal IndexFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.Deferred, arguments, 29)
 		{
 		}
@@ -203,12 +203,12 @@ internal partial class BondFunctions
 	/// left). A value that is no reference, or several areas, is #VALUE!; a size of 0 or an area
 	/// that leaves the sheet is #REF!. It is evaluated again at every calculation.
 	/// </summary>
-	internal sealed class ᡑ : ExpressionBase
+	internal sealed class OffsetFunction : ExpressionBase
 	{
 		private readonly ItemState mode;
 
-		internal ᡑ(Criteria.CriteriaOperator op, Expression[] arguments, ItemState mode)
-			: base(op, ᡑ.GetFlags(mode), arguments, 78)
+		internal OffsetFunction(Criteria.CriteriaOperator op, Expression[] arguments, ItemState mode)
+			: base(op, OffsetFunction.GetFlags(mode), arguments, 78)
 		{
 			this.mode = mode;
 		}
@@ -221,7 +221,7 @@ internal partial class BondFunctions
 
 		internal override void Attach(CalculationEngine engine)
 		{
-			this.RegisterWith(engine, ᡑ.GetFlags(this.mode), this.epd);
+			this.RegisterWith(engine, OffsetFunction.GetFlags(this.mode), this.epd);
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
@@ -288,9 +288,9 @@ internal partial class BondFunctions
 	/// the first equal value, text with wildcards. Not found is #N/A, an index below 1 #VALUE!,
 	/// past the table #REF!.
 	/// </summary>
-	internal sealed class ᠤ : ExpressionBase
+	internal sealed class HVLookupFunction : ExpressionBase
 	{
-		internal ᠤ(Criteria.CriteriaOperator op, Expression[] arguments, int code)
+		internal HVLookupFunction(Criteria.CriteriaOperator op, Expression[] arguments, int code)
 			: base(op, FunctionFlags.Deferred, arguments, code)
 		{
 		}
@@ -503,9 +503,9 @@ internal partial class BondFunctions
 	/// no reference, or names an unknown sheet, is #REF!. It is evaluated again at every
 	/// calculation.
 	/// </summary>
-	internal sealed class ᠩ : ExpressionBase
+	internal sealed class IndirectFunction : ExpressionBase
 	{
-		internal ᠩ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal IndirectFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.Volatile | FunctionFlags.Deferred, arguments, 148)
 		{
 		}
@@ -574,9 +574,9 @@ internal partial class BondFunctions
 	/// TRANSPOSE(array) (code 83): the rows of the array (or of the values of a reference) as
 	/// columns.
 	/// </summary>
-	internal sealed class ᢃ : UnaryFunction
+	internal sealed class TransposeFunction : UnaryFunction
 	{
-		internal ᢃ(Criteria.CriteriaOperator op, Expression argument)
+		internal TransposeFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.Deferred, argument)
 		{
 			this.code = 83;

@@ -130,9 +130,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ACOS, in radians; #NUM! outside -1..1.</summary>
-	internal sealed class ៜ : NumericUnaryFunction
+	internal sealed class AcosFunction : NumericUnaryFunction
 	{
-		internal ៜ(Criteria.CriteriaOperator op, Expression argument)
+		internal AcosFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 99)
 		{
 		}
@@ -300,9 +300,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>ODD: away from zero to the next odd integer; ODD(0) is 1, ODD(-2) is -3.</summary>
-	internal sealed class ᡐ : NumericUnaryFunction
+	internal sealed class OddFunction : NumericUnaryFunction
 	{
-		internal ᡐ(Criteria.CriteriaOperator op, Expression argument)
+		internal OddFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 298)
 		{
 		}
@@ -388,9 +388,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>GAMMALN: ln Γ(x); #NUM! for x &lt;= 0.</summary>
-	internal sealed class ᠡ : NumericUnaryFunction
+	internal sealed class GammaLnFunction : NumericUnaryFunction
 	{
-		internal ᠡ(Criteria.CriteriaOperator op, Expression argument)
+		internal GammaLnFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 271)
 		{
 		}
@@ -407,9 +407,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>INT: down to the next integer, so INT(-1.5) is -2.</summary>
-	internal sealed class ᠫ : NumericUnaryFunction
+	internal sealed class IntFunction : NumericUnaryFunction
 	{
-		internal ᠫ(Criteria.CriteriaOperator op, Expression argument)
+		internal IntFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 25)
 		{
 		}
@@ -421,9 +421,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>SQRT; #NUM! for negative numbers.</summary>
-	internal sealed class ᡮ : NumericUnaryFunction
+	internal sealed class SqrtFunction : NumericUnaryFunction
 	{
-		internal ᡮ(Criteria.CriteriaOperator op, Expression argument)
+		internal SqrtFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 20)
 		{
 		}

@@ -46,9 +46,9 @@ internal partial class BondFunctions
 	/// HYPERLINK(link, [text]) (code 359): the text the cell shows, the link itself when no text
 	/// is given; the cell takes the link from the formula (IsHyperlink).
 	/// </summary>
-	internal sealed class ᠦ : ExpressionBase
+	internal sealed class HyperlinkFunction : ExpressionBase
 	{
-		internal ᠦ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal HyperlinkFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.Deferred, arguments, 359)
 		{
 		}
@@ -75,9 +75,9 @@ internal partial class BondFunctions
 	/// Manual, "release" the version of this library, "system" pcdos. "memavail", "memused",
 	/// "totmem" and "origin" have nothing to report here (#N/A); another type is #VALUE!.
 	/// </summary>
-	internal sealed class ᠪ : UnaryFunction
+	internal sealed class InfoFunction : UnaryFunction
 	{
-		internal ᠪ(Criteria.CriteriaOperator op, Expression argument)
+		internal InfoFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.Volatile | FunctionFlags.Deferred, argument)
 		{
 			this.code = 244;

@@ -98,9 +98,9 @@ internal partial class BondFunctions
 	/// HYPGEOMDIST(sample successes, sample size, population successes, population size): the
 	/// probability of that many successes in the sample.
 	/// </summary>
-	internal sealed class ᠥ : FixedArgFunction
+	internal sealed class HypgeomDistLegacyFunction : FixedArgFunction
 	{
-		internal ᠥ(Criteria.CriteriaOperator op, Expression sampleSuccesses, Expression sampleSize, Expression populationSuccesses, Expression populationSize)
+		internal HypgeomDistLegacyFunction(Criteria.CriteriaOperator op, Expression sampleSuccesses, Expression sampleSize, Expression populationSuccesses, Expression populationSize)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, sampleSuccesses, sampleSize, populationSuccesses, populationSize, 289)
 		{
 		}
@@ -638,9 +638,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>STANDARDIZE(x, mean, standard deviation): (x - mean) / deviation; a deviation of 0 or less is #NUM!.</summary>
-	internal sealed class ᡯ : TernaryFunction
+	internal sealed class StandardizeFunction : TernaryFunction
 	{
-		internal ᡯ(Criteria.CriteriaOperator op, Expression x, Expression mean, Expression standardDeviation)
+		internal StandardizeFunction(Criteria.CriteriaOperator op, Expression x, Expression mean, Expression standardDeviation)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, x, mean, standardDeviation)
 		{
 			this.code = 297;

@@ -59,9 +59,9 @@ internal partial class BondFunctions
 	}
 
 	/// <summary>UPPER: the text in capitals, by the casing rules of the workbook's culture.</summary>
-	internal sealed class ᢎ : TextUnaryFunction
+	internal sealed class UpperFunction : TextUnaryFunction
 	{
-		internal ᢎ(Criteria.CriteriaOperator op, Expression argument)
+		internal UpperFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, argument, 113)
 		{
 		}
@@ -306,9 +306,9 @@ internal partial class BondFunctions
 	/// number. A number stays as it is, an empty cell is 0, a logical value or text that is no
 	/// number is #VALUE!.
 	/// </summary>
-	internal sealed class ᢏ : UnaryFunction
+	internal sealed class TextToNumberFunction : UnaryFunction
 	{
-		internal ᢏ(Criteria.CriteriaOperator op, Expression argument)
+		internal TextToNumberFunction(Criteria.CriteriaOperator op, Expression argument)
 			: base(op, FunctionFlags.ᜈ | FunctionFlags.Deferred, argument)
 		{
 			this.code = 33;
@@ -459,9 +459,9 @@ internal partial class BondFunctions
 	/// SUBSTITUTE(text, old text, new text, [instance]): the text with old text replaced by new
 	/// text, everywhere or only at the given occurrence (1 or more, else #VALUE!).
 	/// </summary>
-	internal sealed class ᡱ : ExpressionBase
+	internal sealed class SubstituteFunction : ExpressionBase
 	{
-		internal ᡱ(Criteria.CriteriaOperator op, Expression[] arguments)
+		internal SubstituteFunction(Criteria.CriteriaOperator op, Expression[] arguments)
 			: base(op, FunctionFlags.ArrayArgs | FunctionFlags.Deferred, arguments, 120)
 		{
 		}

@@ -451,7 +451,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 					}else if( (attributes & BondFunctions.Criteria.AttributeFlags.Sum )!=0) {
 						// Turns the operand on top into a call node in place, so the stack depth
 						// does not change.
-						node= new BondFunctions.ᡵ(BondFunctions.Criteria.CriteriaOperator.FuncVarV,stack[top]);
+						node= new BondFunctions.SingleSumFunction(BondFunctions.Criteria.CriteriaOperator.FuncVarV,stack[top]);
 					}else if( (attributes & BondFunctions.Criteria.AttributeFlags.Space )!=0) {
 						// Spacing attributes are only remembered here. Bit 0x04 in data selects
 						// the closing kind, which waits for a suitable node below, while the other

@@ -21,7 +21,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.AbsFunction(op, operands[start]);
 			break;
 		case 99:
-			node = new BondFunctions.ៜ(op, operands[start]);
+			node = new BondFunctions.AcosFunction(op, operands[start]);
 			break;
 		case 233:
 			node = new BondFunctions.AcoshFunction(op, operands[start]);
@@ -101,7 +101,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 			});
 			break;
 		case 346:
-			node = new BondFunctions.ᡳ(op, new BondFunctions.Expression[]
+			node = new BondFunctions.CountIfSumIfFunction(op, new BondFunctions.Expression[]
 			{
 				operands[start],
 				operands[start + 1]
@@ -206,16 +206,16 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.TernaryMath(op, operands[start], operands[start + 1], operands[start + 2]);
 			break;
 		case 271:
-			node = new BondFunctions.ᠡ(op, operands[start]);
+			node = new BondFunctions.GammaLnFunction(op, operands[start]);
 			break;
 		case 289:
-			node = new BondFunctions.ᠥ(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
+			node = new BondFunctions.HypgeomDistLegacyFunction(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
 			break;
 		case 244:
-			node = new BondFunctions.ᠪ(op, operands[start]);
+			node = new BondFunctions.InfoFunction(op, operands[start]);
 			break;
 		case 25:
-			node = new BondFunctions.ᠫ(op, operands[start]);
+			node = new BondFunctions.IntFunction(op, operands[start]);
 			break;
 		case 2:
 		case 3:
@@ -228,10 +228,10 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.ErrorCriterionFunction(op, operands[start], code);
 			break;
 		case 350:
-			node = new BondFunctions.ᠮ(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
+			node = new BondFunctions.IspmtFunction(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
 			break;
 		case 105:
-			node = new BondFunctions.ᠯ(op, operands[start]);
+			node = new BondFunctions.IsRefFunction(op, operands[start]);
 			break;
 		case 32:
 		case 211:
@@ -280,7 +280,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.ValueOrZeroFunction(op, operands[start]);
 			break;
 		case 10:
-			node = new BondFunctions.ᡋ(op);
+			node = new BondFunctions.NaFunction(op);
 			break;
 		case 292:
 			node = new BondFunctions.BinomialFunction(op, operands[start], operands[start + 1], operands[start + 2]);
@@ -298,13 +298,13 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.DirectTransformFunction(op, operands[start]);
 			break;
 		case 38:
-			node = new BondFunctions.ᡌ(op, operands[start]);
+			node = new BondFunctions.NotFunction(op, operands[start]);
 			break;
 		case 74:
-			node = new BondFunctions.ᡍ(op);
+			node = new BondFunctions.NowFunction(op);
 			break;
 		case 298:
-			node = new BondFunctions.ᡐ(op, operands[start]);
+			node = new BondFunctions.OddFunction(op, operands[start]);
 			break;
 		case 299:
 			node = new BondFunctions.PowerOperatorFunction(op, operands[start], operands[start + 1]);
@@ -368,15 +368,15 @@ internal sealed partial class CalculationEngine : CalcBase {
 			}, code);
 			break;
 		case 20:
-			node = new BondFunctions.ᡮ(op, operands[start]);
+			node = new BondFunctions.SqrtFunction(op, operands[start]);
 			break;
 		case 297:
-			node = new BondFunctions.ᡯ(op, operands[start], operands[start + 1], operands[start + 2]);
+			node = new BondFunctions.StandardizeFunction(op, operands[start], operands[start + 1], operands[start + 2]);
 			break;
 		case 303:
 		case 304:
 		case 305:
-			node = new BondFunctions.ᡸ(op, operands[start], operands[start + 1], code);
+			node = new BondFunctions.SumXYFunction(op, operands[start], operands[start + 1], code);
 			break;
 		case 143:
 			node = new BondFunctions.SydFunction(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
@@ -394,10 +394,10 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.TextFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 66:
-			node = new BondFunctions.ᢁ(op, operands[start], operands[start + 1], operands[start + 2], context.Date1904);
+			node = new BondFunctions.TimeFunction(op, operands[start], operands[start + 1], operands[start + 2], context.Date1904);
 			break;
 		case 141:
-			node = new BondFunctions.ᢂ(op, operands[start]);
+			node = new BondFunctions.TimeValueFunction(op, operands[start]);
 			break;
 		case 301:
 			node = new BondFunctions.TDistLegacyFunction(op, operands[start], operands[start + 1], operands[start + 2]);
@@ -406,19 +406,19 @@ internal sealed partial class CalculationEngine : CalcBase {
 			node = new BondFunctions.TInvLegacyFunction(op, operands[start], operands[start + 1]);
 			break;
 		case 221:
-			node = new BondFunctions.ᢉ(op);
+			node = new BondFunctions.TodayFunction(op);
 			break;
 		case 83:
-			node = new BondFunctions.ᢃ(op, operands[start]);
+			node = new BondFunctions.TransposeFunction(op, operands[start]);
 			break;
 		case 118:
 			node = new BondFunctions.TrimFunction(op, operands[start]);
 			break;
 		case 34:
-			node = new BondFunctions.ᢈ(op);
+			node = new BondFunctions.TrueFunction(op);
 			break;
 		case 316:
-			node = new BondFunctions.ᢊ(op, new BondFunctions.Expression[]
+			node = new BondFunctions.TTestLegacyFunction(op, new BondFunctions.Expression[]
 			{
 				operands[start],
 				operands[start + 1],
@@ -427,13 +427,13 @@ internal sealed partial class CalculationEngine : CalcBase {
 			});
 			break;
 		case 86:
-			node = new BondFunctions.ᢌ(op, operands[start]);
+			node = new BondFunctions.TypeFunction(op, operands[start]);
 			break;
 		case 113:
-			node = new BondFunctions.ᢎ(op, operands[start]);
+			node = new BondFunctions.UpperFunction(op, operands[start]);
 			break;
 		case 33:
-			node = new BondFunctions.ᢏ(op, operands[start]);
+			node = new BondFunctions.TextToNumberFunction(op, operands[start]);
 			break;
 		case 302:
 			node = new BondFunctions.Arithmetic(op, operands[start], operands[start + 1], operands[start + 2], operands[start + 3]);
@@ -463,16 +463,16 @@ internal sealed partial class CalculationEngine : CalcBase {
 		BondFunctions.Expression node;
 		BondFunctions.Expression[] operands = this.OperandStack;
 		// Code 4 with exactly one operand gets its own node type. Any other count for code 4 falls
-		// through to CreateNodeByCode, which builds ᡴ.
+		// through to CreateNodeByCode, which builds SumArgumentsFunction.
 		if (code == 4 && count == 1)
 		{
-			node = new BondFunctions.ᡵ(op, operands[start]);
+			node = new BondFunctions.SingleSumFunction(op, operands[start]);
 		}
 		else if (code == 1)
 		{
 			// Code 1 takes two required operands and an optional third. When count is 2, or
 			// anything other than 3, null is passed for the third, so count must be at least 2.
-			node = new BondFunctions.ᠧ(op, operands[start], operands[start + 1], (count == 3) ? operands[start + 2] : null);
+			node = new BondFunctions.IfFunction(op, operands[start], operands[start + 1], (count == 3) ? operands[start + 2] : null);
 		}
 		else
 		{
@@ -518,7 +518,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 169:
 			return new BondFunctions.CountFunction(op, args, code);
 		case 4:
-			return new BondFunctions.ᡴ(op, args);
+			return new BondFunctions.SumArgumentsFunction(op, args);
 		case 5:
 		case 361:
 			return new BondFunctions.AverageFunction(op, args, code);
@@ -533,15 +533,15 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 9:
 			return new BondFunctions.ColumnFunction(op, args);
 		case 11:
-			return new BondFunctions.ᡏ(op, args);
+			return new BondFunctions.NpvFunction(op, args);
 		case 12:
 		case 46:
 		case 193:
 		case 194:
 		case 318:
-			// Codes 12, 46, 193, 194 and 318 share ᡰ with 364 to 367. Only the last flag differs:
+			// Codes 12, 46, 193, 194 and 318 share VarianceFunction with 364 to 367. Only the last flag differs:
 			// false here and true below.
-			return new BondFunctions.ᡰ(op, args, code, false);
+			return new BondFunctions.VarianceFunction(op, args, code, false);
 		case 13:
 		case 14:
 		case 204:
@@ -549,11 +549,11 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 28:
 			return new BondFunctions.LookupSelectFunction(op, args);
 		case 29:
-			return new BondFunctions.ᠨ(op, args);
+			return new BondFunctions.IndexFunction(op, args);
 		case 36:
 			return new BondFunctions.AndFunction(op, args);
 		case 37:
-			return new BondFunctions.ᡓ(op, args);
+			return new BondFunctions.OrFunction(op, args);
 		case 40:
 		case 41:
 		case 42:
@@ -577,7 +577,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 57:
 			return new BondFunctions.FvFunction(op, args);
 		case 58:
-			return new BondFunctions.ᡎ(op, args);
+			return new BondFunctions.NperFunction(op, args);
 		case 59:
 			return new BondFunctions.PaymentFunction(op, args);
 		case 60:
@@ -585,14 +585,14 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 61:
 			return new BondFunctions.RegressionFunction(op, args);
 		case 62:
-			return new BondFunctions.ᠭ(op, args);
+			return new BondFunctions.IrrFunction(op, args);
 		case 64:
 			return new BondFunctions.ArrayRangeFunction(op, args);
 		case 70:
-			return new BondFunctions.ᢑ(op, args, context.Date1904);
+			return new BondFunctions.WeekdayFunction(op, args, context.Date1904);
 		case 78:
 			// mode is used only by code 78. All other codes ignore it.
-			return new BondFunctions.ᡑ(op, args, mode);
+			return new BondFunctions.OffsetFunction(op, args, mode);
 		case 82:
 		case 124:
 		case 205:
@@ -602,7 +602,7 @@ internal sealed partial class CalculationEngine : CalcBase {
 			return new BondFunctions.ChooseIndexFunction(op, args);
 		case 101:
 		case 102:
-			return new BondFunctions.ᠤ(op, args, code);
+			return new BondFunctions.HVLookupFunction(op, args, code);
 		case 109:
 			return new BondFunctions.OperandSelectFunction(op, args);
 		case 115:
@@ -611,20 +611,20 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 209:
 			return new BondFunctions.ArrayArgumentFunction(op, args, code);
 		case 120:
-			return new BondFunctions.ᡱ(op, args);
+			return new BondFunctions.SubstituteFunction(op, args);
 		case 125:
 			return new BondFunctions.CellFunction(op, args);
 		case 144:
 			return new BondFunctions.DdbFunction(op, args);
 		case 148:
-			return new BondFunctions.ᠩ(op, args);
+			return new BondFunctions.IndirectFunction(op, args);
 		case 167:
 		case 168:
-			return new BondFunctions.ᠬ(op, args, code);
+			return new BondFunctions.InterestPrincipalFunction(op, args, code);
 		case 183:
 			return new BondFunctions.ProductFunction(op, args);
 		case 197:
-			return new BondFunctions.ᢇ(op, args);
+			return new BondFunctions.TruncFunction(op, args);
 		case 216:
 			return new BondFunctions.ArrayFunction(op, args);
 		case 219:
@@ -632,11 +632,11 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 220:
 			return new BondFunctions.DayCounter(op, args, context.Date1904);
 		case 222:
-			return new BondFunctions.ᢐ(op, args);
+			return new BondFunctions.VdbFunction(op, args);
 		case 227:
 			return new BondFunctions.MedianFunction(op, args);
 		case 228:
-			return new BondFunctions.ᡶ(op, args);
+			return new BondFunctions.SumProductFunction(op, args);
 		case 247:
 			return new BondFunctions.DbFunction(op, args);
 		case 252:
@@ -649,20 +649,20 @@ internal sealed partial class CalculationEngine : CalcBase {
 		case 310:
 			return new BondFunctions.FTestLegacyFunction(op, args);
 		case 316:
-			return new BondFunctions.ᢊ(op, args);
+			return new BondFunctions.TTestLegacyFunction(op, args);
 		case 317:
 			return new BondFunctions.ConditionalSumFunction(op, args);
 		case 319:
-			return new BondFunctions.ᠢ(op, args);
+			return new BondFunctions.GeoMeanFunction(op, args);
 		case 320:
-			return new BondFunctions.ᠣ(op, args);
+			return new BondFunctions.HarMeanFunction(op, args);
 		case 321:
-			return new BondFunctions.ᡷ(op, args);
+			return new BondFunctions.SumSqFunction(op, args);
 		case 322:
 		case 323:
-			return new BondFunctions.ᢄ(op, args, code);
+			return new BondFunctions.KurtSkewFunction(op, args, code);
 		case 324:
-			return new BondFunctions.ᢔ(op, args);
+			return new BondFunctions.ZTestLegacyFunction(op, args);
 		case 325:
 		case 326:
 		case 327:
@@ -680,18 +680,18 @@ internal sealed partial class CalculationEngine : CalcBase {
 			return new BondFunctions.RangeVisitor(this.Book, op, args);
 		case 345:
 		case 346:
-			return new BondFunctions.ᡳ(op, args, code);
+			return new BondFunctions.CountIfSumIfFunction(op, args, code);
 		case 347:
 			return new BondFunctions.CountBlankFunction(op, args);
 		case 354:
 			return new BondFunctions.RomanNumeralFunction(op, args);
 		case 359:
-			return new BondFunctions.ᠦ(op, args);
+			return new BondFunctions.HyperlinkFunction(op, args);
 		case 364:
 		case 365:
 		case 366:
 		case 367:
-			return new BondFunctions.ᡰ(op, args, code, true);
+			return new BondFunctions.VarianceFunction(op, args, code, true);
 		default:
 			return new BondFunctions.ᢍ(op, args, code);
 		}
