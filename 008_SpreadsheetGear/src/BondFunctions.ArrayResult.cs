@@ -7,7 +7,7 @@ internal partial class BondFunctions
 	/// An array of formula values, rows x columns: the value of an array constant ({1,2;3,4}), of
 	/// a range read for a calculation, or of an array result. Each element is a NumericResult of
 	/// its own. The first commit's part of the class (its storage, column by column, and the
-	/// element access) is in 007 BondFunctions.15.cs; this part holds what it lacks.
+	/// element access) is in 007 BondFunctions.Operand.Storage.cs; this part holds what it lacks.
 	/// </summary>
 	internal sealed partial class ArrayResult
 	{

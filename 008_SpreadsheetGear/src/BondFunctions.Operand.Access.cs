@@ -6,7 +6,7 @@ internal partial class BondFunctions
 	/// <summary>
 	/// What the workbook, the sort and the form controls read from an evaluated formula: the
 	/// range a reference stands for, its value as an object, one element, the first cell (ToRange
-	/// and TryGetCell are the first commit's, in 007 BondFunctions.15.cs).
+	/// and TryGetCell are the first commit's, in 007 BondFunctions.Operand.Storage.cs).
 	/// </summary>
 	internal partial class Operand
 	{

@@ -8,7 +8,7 @@ internal partial class BondFunctions
 	/// cell or an area of a sheet (or of a sheet not yet resolved), several areas, or an array of
 	/// values or of numbers. The evaluation keeps a stack of these (EvalState frames); functions
 	/// read their arguments from them and write their result into one. The first commit's part of
-	/// the class is in 007 BondFunctions.15.cs; this part declares its fields and holds what it
+	/// the class is in 007 BondFunctions.Operand.Storage.cs; this part declares its fields and holds what it
 	/// lacks.
 	/// </summary>
 	internal partial class Operand : NumericResult

@@ -503,7 +503,7 @@ internal partial class BondFunctions
 	/// <summary>An operator with one operand, read as a number.</summary>
 	/// <summary>
 	/// A leading +: the value read as a number. The first commit's part of the class (its
-	/// constructor) is in 007 BondFunctions.14.cs; this part holds what it lacks.
+	/// constructor) is in 007 BondFunctions.ArrayFormulaAndOperators.cs; this part holds what it lacks.
 	/// </summary>
 	internal sealed partial class UnaryPlusNode
 	{

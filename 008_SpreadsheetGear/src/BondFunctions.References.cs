@@ -871,7 +871,7 @@ internal partial class BondFunctions
 	/// An operator between two references of one sheet: its result is a reference again. The
 	/// node's kind is the operator; the mem-area class the file writes before the operands is kept
 	/// with it. An operand that is no reference, or references of two sheets, give #VALUE!. The
-	/// union (ReferenceNode2) is the first commit's class, in 007 BondFunctions.14.cs.
+	/// union (ReferenceNode2) is the first commit's class, in 007 BondFunctions.ArrayFormulaAndOperators.cs.
 	/// </summary>
 	internal abstract class ReferenceOperatorNode : OperatorNode
 	{
