@@ -7,8 +7,8 @@ internal partial class BondFunctions
 	/// <summary>
 	/// A complex number of the engineering functions (COMPLEX, IMSUM, IMSIN ...): real and
 	/// imaginary part and which suffix the text used, 1 for "i", 2 for "j". The arithmetic in
-	/// complex.cs merges the suffixes of its operands; text written from a value whose operands
-	/// used both is #VALUE!.
+	/// BondFunctions.ComplexNumbers.cs merges the suffixes of its operands; text written from a
+	/// value whose operands used both is #VALUE!.
 	/// </summary>
 	internal partial struct OperandValue
 	{

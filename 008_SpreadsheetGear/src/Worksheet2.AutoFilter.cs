@@ -8,7 +8,8 @@ using SpreadsheetGear;
 /// per column of the range with the criteria set on it, and the drop-down buttons read from a
 /// file. Applying the filter hides the data rows that fail the criteria of any column (the sheet's
 /// column stores test the cells, see Calculation2.ApplyCriteria). The criteria kinds are in
-/// Worksheet2.AutoFilterCriteria.cs and ajs.acr.cs; this part holds the state, the plain criteria and the files.
+/// Worksheet2.AutoFilterCriteria.cs and Worksheet2.DynamicFilterAndSheetParsers.cs; this part
+/// holds the state, the plain criteria and the files.
 /// </summary>
 internal partial class Worksheet2
 {
