@@ -18,12 +18,12 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(builder.GetDate1904Serial());
+			result.SetNumber(builder.GetDate1904Serial());
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(builder.GetDate1904Serial());
+			result.SetNumber(builder.GetDate1904Serial());
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink cell)
@@ -42,7 +42,7 @@ internal partial class BondFunctions
 			// of the other functions.
 			builder.FinishOperation();
 			builder.PushFrame();
-			((NumericResult)builder.GetCurrentFrame()).SetNumber(builder.GetDate1904Serial());
+			builder.GetCurrentFrame().SetNumber(builder.GetDate1904Serial());
 		}
 
 		internal override void ApplyRangeResult(ref CalculationEngine.EvalState builder)

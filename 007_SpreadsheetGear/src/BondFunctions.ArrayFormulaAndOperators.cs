@@ -46,12 +46,12 @@ internal partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState A_0, Operand A_1)
         {
-            ((NumericResult)A_1).SetText(ref this.Text);
+            A_1.SetText(ref this.Text);
         }
 
         internal override void PrepareOperand(ref CalculationEngine.EvalState A_0, Operand A_1)
         {
-            ((NumericResult)A_1).SetText(ref this.Text);
+            A_1.SetText(ref this.Text);
         }
 
         internal override int EvaluateAsInt(ref CalculationEngine.EvalState A_0)
@@ -108,7 +108,7 @@ internal partial class BondFunctions
         {
             context.FinishOperation();
             context.hql();
-            ((NumericResult)context.GetCurrentFrame()).SetText(ref Text);
+            context.GetCurrentFrame().SetText(ref Text);
         }
 
         internal override void ApplyRangeResult(ref CalculationEngine.EvalState context)
@@ -241,7 +241,7 @@ internal partial class BondFunctions
         }
         internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
         {
-            ((NumericResult)target).ᜀ(ref context, this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
+            target.ᜀ(ref context, this.left.EvaluateAsDoubleValue(ref context) - this.right.EvaluateAsDoubleValue(ref context));
         }
         internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState context, Operand left, Operand right, NumericResult sink)
         {
@@ -315,7 +315,7 @@ internal partial class BondFunctions
         internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
         {
             ComputeDifference(ref context, this.left.EvaluateAsDoubleValue(ref context), this.right.EvaluateAsDoubleValue(ref context));
-            ((NumericResult)target).ᜁ(context.Accumulator);
+            target.ᜁ(context.Accumulator);
         }
         internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState context, Operand left, Operand right, NumericResult sink)
         {
@@ -413,7 +413,7 @@ internal partial class BondFunctions
         }
         internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
         {
-            ((NumericResult)target).ᜀ(ref context, this.Constant - this.right.EvaluateAsDoubleValue(ref context));
+            target.ᜀ(ref context, this.Constant - this.right.EvaluateAsDoubleValue(ref context));
         }
         internal override void EvaluateOperandInto(ref CalculationEngine.EvalState context, Operand source, NumericResult sink)
         {
@@ -464,7 +464,7 @@ internal partial class BondFunctions
         }
         internal override void Evaluate(ref CalculationEngine.EvalState context, Operand target)
         {
-            ((NumericResult)target).ᜀ(ref context, this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
+            target.ᜀ(ref context, this.left.EvaluateAsDoubleValue(ref context) - this.Offset);
         }
         internal override void EvaluateOperandInto(ref CalculationEngine.EvalState context, Operand source, NumericResult sink)
         {
@@ -597,7 +597,7 @@ internal partial class BondFunctions
             double value = this.operand.EvaluateAsDoubleValue(ref context);
             if (value != 0.0)
             {
-                ((NumericResult)target).ᜁ(-value);
+                target.ᜁ(-value);
                 return;
             }
             target.SetZero();

@@ -334,7 +334,7 @@ partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            ((NumericResult)target).ᜁ(EvaluateAsDoubleValue(ref builder));
+            target.ᜁ(EvaluateAsDoubleValue(ref builder));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
@@ -406,7 +406,7 @@ partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            ((NumericResult)target).ᜁ(EvaluateAsDoubleValue(ref builder));
+            target.ᜁ(EvaluateAsDoubleValue(ref builder));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
@@ -468,7 +468,7 @@ partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
         {
-            ((NumericResult)target).ᜁ(EvaluateAsDoubleValue(ref builder));
+            target.ᜁ(EvaluateAsDoubleValue(ref builder));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)

@@ -19,7 +19,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
 		{
-			((NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+			target.SetNumber(this.EvaluateAsDoubleValue(ref builder));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)
@@ -247,7 +247,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
 		{
-			((NumericResult)target).SetNumber(this.ComputeDatePart(ref builder, operand.GetDouble(ref builder)));
+			target.SetNumber(this.ComputeDatePart(ref builder, operand.GetDouble(ref builder)));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand source, NumericResult sink)

@@ -55,7 +55,7 @@ internal partial class BondFunctions {
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState context, BondFunctions.Operand target) {
-			((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref context));
+			target.SetNumber(this.EvaluateAsDoubleValue(ref context));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState context, int index, BondFunctions.NumericResult sink) {

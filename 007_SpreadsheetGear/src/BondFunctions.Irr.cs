@@ -11,7 +11,7 @@ internal partial class BondFunctions
 			epd[0].Evaluate(ref A_0, A_1);
 			// With two arguments the second is the guess; otherwise the guess is 0.1.
 			this.Iterate(ref A_0, A_1, (this.ArgumentCount() == 2) ? epd[1].GetDouble(ref A_0) : 0.1);
-			((NumericResult)A_1).SetNumber(A_0.Accumulator);
+			A_1.SetNumber(A_0.Accumulator);
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState A_0, int A_1, NumericResult A_2)

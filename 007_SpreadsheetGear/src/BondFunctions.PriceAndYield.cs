@@ -12,7 +12,7 @@ class PriceFunction : BondFunctions.BondCalculator
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+            target.SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
@@ -118,7 +118,7 @@ class YieldFunction : BondFunctions.BondCalculator
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+            target.SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
@@ -205,7 +205,7 @@ class OddFPriceFunction : BondFunctions.BondCalculator
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+            target.SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
@@ -311,7 +311,7 @@ class OddFYieldFunction : BondFunctions.BondCalculator
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+            target.SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {
@@ -386,7 +386,7 @@ partial class OddLYieldFunction : BondFunctions.BondCalculator
         }
         internal override void Evaluate(ref global::CalculationEngine.EvalState builder, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+            target.SetNumber(this.EvaluateAsDoubleValue(ref builder));
         }
         internal override void EvaluateAt(ref global::CalculationEngine.EvalState builder, int index, BondFunctions.NumericResult sink)
         {

@@ -96,7 +96,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref ReferenceBuilder builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeCumulative(ref builder, Arguments[0].GetDouble(ref builder), Arguments[1].GetDouble(ref builder), Arguments[2].GetDouble(ref builder), Arguments[3].GetDouble(ref builder), Arguments[4].GetDouble(ref builder), (ArgumentCount() <= 5 || Arguments[5].gld()) ? 2.0 : Arguments[5].GetDouble(ref builder), (ArgumentCount() <= 6) ? 0.0 : Arguments[6].GetDouble(ref builder)));
+			result.SetNumber(ComputeCumulative(ref builder, Arguments[0].GetDouble(ref builder), Arguments[1].GetDouble(ref builder), Arguments[2].GetDouble(ref builder), Arguments[3].GetDouble(ref builder), Arguments[4].GetDouble(ref builder), (ArgumentCount() <= 5 || Arguments[5].gld()) ? 2.0 : Arguments[5].GetDouble(ref builder), (ArgumentCount() <= 6) ? 0.0 : Arguments[6].GetDouble(ref builder)));
 		}
 
 		internal override void EvaluateAt(ref ReferenceBuilder builder, int index, NumericResult sink)
@@ -251,12 +251,12 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref ReferenceBuilder builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(constantValue);
+			result.SetNumber(constantValue);
 		}
 
 		internal override void PrepareOperand(ref ReferenceBuilder builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(constantValue);
+			result.SetNumber(constantValue);
 		}
 
 		internal override int EvaluateAsInt(ref ReferenceBuilder builder)

@@ -18,7 +18,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref builder));
 		}
 
 		/// <summary>The argument is summed as a whole, never spread (an array formula's SUM(A1:A3*B1:B3)).</summary>
@@ -91,7 +91,7 @@ internal partial class BondFunctions
 				Operand range = builder.GetCurrentFrame();
 				Expression owner = this.BeginSum(ref builder);
 				range.StoreResult(ref builder);
-				((NumericResult)range).SetNumber(builder.RangeState.GetSum(ref builder));
+				range.SetNumber(builder.RangeState.GetSum(ref builder));
 				builder.RangeState = savedFrame;
 				builder.FormulaResult.Owner = owner;
 			}
@@ -262,7 +262,7 @@ internal partial class BondFunctions
 		{
 			if (!builder.HasNoError())
 			{
-				((NumericResult)result).SetError(builder.GetError());
+				result.SetError(builder.GetError());
 				return;
 			}
 			double sum = 0.0;
@@ -273,7 +273,7 @@ internal partial class BondFunctions
 					sum += products.GetNumber(row, column);
 				}
 			}
-			((NumericResult)result).SetNumber(NumericUnaryFunction.Checked(ref builder, sum));
+			result.SetNumber(NumericUnaryFunction.Checked(ref builder, sum));
 		}
 	}
 
@@ -320,13 +320,13 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			EvaluateWith(ref builder, false);
-			((NumericResult)result).SetNumber(builder.Accumulator);
+			result.SetNumber(builder.Accumulator);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState builder, Operand result)
 		{
 			EvaluateWith(ref builder, true);
-			((NumericResult)result).SetNumber(builder.Accumulator);
+			result.SetNumber(builder.Accumulator);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState builder, ref Worksheet2.ValueSink retval)
@@ -356,7 +356,7 @@ internal partial class BondFunctions
 				this.RunIterations(ref builder, 1);
 				// The total is collected into the current frame before the saved accumulator state
 				// is put back. The order matters, because restoring first would discard the sum.
-				((NumericResult)builder.GetCurrentFrame()).SetNumber(NumericUnaryFunction.Checked(ref builder, builder.FormulaResult.egn));
+				builder.GetCurrentFrame().SetNumber(NumericUnaryFunction.Checked(ref builder, builder.FormulaResult.egn));
 				builder.FormulaResult.egn = savedTotal;
 				builder.FormulaResult.ehc = savedKind;
 				builder.FormulaResult.egz = savedOwner;
@@ -421,7 +421,7 @@ internal partial class BondFunctions
 			builder.PushFrame();
 			Operand right = builder.GetCurrentFrame();
 			Right.Evaluate(ref builder, right);
-			((NumericResult)result).SetNumber(ComputeDifference(ref builder, result, right));
+			result.SetNumber(ComputeDifference(ref builder, result, right));
 			builder.PopFrame();
 		}
 
@@ -431,7 +431,7 @@ internal partial class BondFunctions
 			builder.PushFrame();
 			Operand right = builder.GetCurrentFrame();
 			Right.PrepareOperand(ref builder, right);
-			((NumericResult)result).SetNumber(ComputeDifference(ref builder, result, right));
+			result.SetNumber(ComputeDifference(ref builder, result, right));
 			builder.PopFrame();
 		}
 
@@ -462,7 +462,7 @@ internal partial class BondFunctions
 			{
 				Operand left = builder.GetCurrentFrame();
 				Operand right = builder.GetFrames()[builder.GetFrameIndex() + 1];
-				((NumericResult)left).SetNumber(ComputeDifference(ref builder, left, right));
+				left.SetNumber(ComputeDifference(ref builder, left, right));
 			}
 		}
 
@@ -595,7 +595,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder)));
+			result.SetNumber(ComputeMoment(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder), Fourth.EvaluateAsDoubleValue(ref builder)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
@@ -727,7 +727,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(builder.Tan(Operand.EvaluateAsDoubleValue(ref builder)));
+			result.SetNumber(builder.Tan(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand value, NumericResult result)
@@ -765,7 +765,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder)));
+			result.SetNumber(builder.Tanh(Operand.EvaluateAsDoubleValue(ref builder)));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState builder, Operand value, NumericResult result)
@@ -803,7 +803,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
+			result.SetNumber(ComputeCombinations(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateInteger(ref builder), Third.EvaluateInteger(ref builder)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)
@@ -930,7 +930,7 @@ internal partial class BondFunctions
 						// error.
 						if (!builder.HasError())
 						{
-							((NumericResult)value).SetNumber(number);
+							value.SetNumber(number);
 						}
 						else
 						{
@@ -965,7 +965,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(InverseT(ref builder, epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
+			result.SetNumber(InverseT(ref builder, epk.EvaluateAsDoubleValue(ref builder), epl.EvaluateInteger(ref builder)));
 		}
 
 		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState builder, Operand left, Operand right, NumericResult retval)
@@ -1018,7 +1018,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeFraction(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder)));
+			result.SetNumber(ComputeFraction(ref builder, First.EvaluateAsDoubleValue(ref builder), Second.EvaluateAsDoubleValue(ref builder), Third.EvaluateAsDoubleValue(ref builder)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult retval)

@@ -1225,7 +1225,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         if (changeListener != null)
         {
             Calculation2.CellFormula cell = default(Calculation2.CellFormula);
-            ((WorksheetBase)sheet).TryReadCell(ref cell, row, column);
+            sheet.TryReadCell(ref cell, row, column);
             changeListener.AddFormat(sheet, row, column, ref cell);
         }
     }

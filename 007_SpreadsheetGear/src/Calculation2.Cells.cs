@@ -1473,7 +1473,7 @@ internal partial class Calculation2
 					evaluator.PushNumber(ref state, this.doubles.values[cursor.Offset + i]);
 					break;
 				case BlockKind.Shared:
-					((BondFunctions.NumericResult)operand).SetText(this.TextAt(this.ints.values[cursor.Offset + i]));
+					operand.SetText(this.TextAt(this.ints.values[cursor.Offset + i]));
 					evaluator.PushNumber(ref state, evaluator.ReadNumberValue(ref state, operand));
 					break;
 				case BlockKind.Code:

@@ -820,7 +820,7 @@ internal abstract class CellCommands : global::SpreadsheetGear.Commands.CommandR
         return;
       Worksheet2 sheet = (Worksheet2)activeCell.Worksheet;
       Calculation2.CellValueRef cellInfo = default(Calculation2.CellValueRef);
-      if (!((WorksheetBase)sheet).TryGetCell(activeCell.Row, activeCell.Column, ref cellInfo))
+      if (!sheet.TryGetCell(activeCell.Row, activeCell.Column, ref cellInfo))
         return;
       if (GetRichText() == null || !GetRichText().HasItems())
         return;

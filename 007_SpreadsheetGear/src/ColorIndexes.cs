@@ -630,7 +630,7 @@ internal class ColorIndexes {
 
     internal static void GetCellRuns(Worksheet2 sheet, int row, int column, out CharBuffer.NumberSection[] runs) {
         Calculation2.CellValueRef info = default(Calculation2.CellValueRef);
-        if (((WorksheetBase)sheet).TryGetCell(row, column, ref info)) {
+        if (sheet.TryGetCell(row, column, ref info)) {
             runs = sheet.GetNumberSections(row, column);
             if (runs != null) {
                 int count = runs.Length;

@@ -205,10 +205,10 @@ internal partial class LayoutCell : CenterableCell {
                 other.czs(this.ᝠ(), this.ᝡ(), this.dab(), this.czv());
                 other.ApplyCellFormat(A_0, cell, value);
                 other.RenderContent(A_0, cell);
-                if (((CenterableCell)this).ᜍ.GetFillCount() > 0 && ((CenterableCell)other).ᜍ.GetFillCount() > 0) {
+                if (this.ᜍ.GetFillCount() > 0 && other.ᜍ.GetFillCount() > 0) {
                     result = !string.Equals(this.ᝍ(), other.ᝍ());
                 } else {
-                    result = !((CenterableCell)this).ᜍ.IsSameAs(ref ((CenterableCell)other).ᜍ);
+                    result = !this.ᜍ.IsSameAs(ref other.ᜍ);
                 }
             }
         }
@@ -375,7 +375,7 @@ internal partial class LayoutCell : CenterableCell {
             bool flag2 = this.civ();
             bool flag3 = flag || flag2;
             bool flag4 = this.IsRotated();
-            bool flag5 = ((CenterableCell)this).ᜍ.RenderCell(sheet, this.Row(), this.Column(), A_0.ᜊ(), flag2);
+            bool flag5 = this.ᜍ.RenderCell(sheet, this.Row(), this.Column(), A_0.ᜊ(), flag2);
             if (flag5) {
                 // When the cell runs leave ᜫ() above 1, the cell is sized and rendering ends here.
                 // This skips the fit steps and the "#" fallback.
@@ -383,7 +383,7 @@ internal partial class LayoutCell : CenterableCell {
                     CharBuffer.NumberSection[] array;
                     ColorIndexes.GetCellRuns(sheet, this.Row(), this.Column(), out array);
                     if (array != null && array.Length != 0) {
-                        this.ᜀ(ref ((CenterableCell)this).ᜍ.Output2, array);
+                        this.ᜀ(ref this.ᜍ.Output2, array);
                         if (this.ᜫ() > 1) {
                             this.ApplySize(A_0);
                             return;
@@ -391,8 +391,8 @@ internal partial class LayoutCell : CenterableCell {
                     }
                 }
                 SpreadsheetGear.Color rowColor = this.ᜧ();
-                if (((CenterableCell)this).ᜍ.HasColor()) {
-                    rowColor = ((CenterableCell)this).ᜍ.Color();
+                if (this.ᜍ.HasColor()) {
+                    rowColor = this.ᜍ.Color();
                 }
                 FontStyle fontStyle = this.ᜯ();
                 // Mask 11 (binary 1011) selects the style bits that sheet.ᜀ may change. The result
@@ -412,29 +412,29 @@ internal partial class LayoutCell : CenterableCell {
                 }
                 this.ᜀ(fontStyle);
                 this.ᜀ(rowColor);
-                string text = ((CenterableCell)this).ᜍ.Output().ToString();
+                string text = this.ᜍ.Output().ToString();
                 // Newlines are stripped only from non-text values, and only while ᝅ() is false.
                 bool enforceBreaks = !flag4 && !this.ᝅ() && text.Contains("\n");
                 this.SetDisplayText(text, enforceBreaks);
-                if (((CenterableCell)this).ᜍ.GetFillCount() > 0) {
+                if (this.ᜍ.GetFillCount() > 0) {
                     this.cjo(false);
                 }
                 this.ApplySize(A_0);
                 int num = 0;
                 bool flag7 = this.ᜰ() == SpreadsheetGear.HAlign.Fill;
-                if (((CenterableCell)this).ᜍ.GetFillCount() > 0) {
+                if (this.ᜍ.GetFillCount() > 0) {
                     // If the text already exceeds dab() before any step, it is replaced by a
                     // single "#" and stepping starts from that.
                     if (this.ᜢ() > this.dab()) {
                         this.ᜁ(0.0);
-                        ((CenterableCell)this).ᜍ.Clear();
+                        this.ᜍ.Clear();
                         text = "#";
-                        ((CenterableCell)this).ᜍ.SetOutput(new CharBuffer(text));
-                        ((CenterableCell)this).ᜍ.AddFill(1, ((CenterableCell)this).ᜍ.Output().ᜄ(0));
+                        this.ᜍ.SetOutput(new CharBuffer(text));
+                        this.ᜍ.AddFill(1, this.ᜍ.Output().ᜄ(0));
                         this.SetDisplayText(text, enforceBreaks);
                         this.ApplySize(A_0);
                     }
-                    int digitCount = ((CenterableCell)this).ᜍ.GetFillCount();
+                    int digitCount = this.ᜍ.GetFillCount();
                     int num2 = 0;
                     double num3 = (double)this.dab();
                     // A hidden cell with Fill alignment is measured against A_0.ᜁ for its column
@@ -454,14 +454,14 @@ internal partial class LayoutCell : CenterableCell {
                         } else if (this.ᜢ() > num3) {
                             break;
                         }
-                        ((CenterableCell)this).ᜍ.InsertPadding(ref num2, 1);
+                        this.ᜍ.InsertPadding(ref num2, 1);
                         // Increases are recorded only during the first step and only without
                         // flag3. With flag3, every step is measured.
                         if (num == 0 && !flag3) {
                             array2 = new double[digitCount];
                         }
                         num++;
-                        text = ((CenterableCell)this).ᜍ.Output().ToString();
+                        text = this.ᜍ.Output().ToString();
                         this.SetDisplayText(text, enforceBreaks);
                         this.ApplySize(A_0);
                         // Stepping stops when a step did not widen the text (or, with flag2, did
@@ -507,14 +507,14 @@ internal partial class LayoutCell : CenterableCell {
                                         num14++;
                                         num12--;
                                     }
-                                    ((CenterableCell)this).ᜍ.InsertPadding(ref num2, num14);
+                                    this.ᜍ.InsertPadding(ref num2, num14);
                                     num9 += num14;
                                 }
                                 // Clearing array2 makes the estimate run only once. Every later
                                 // step is measured on its own.
                                 array2 = null;
                                 if (num9 != num) {
-                                    text = ((CenterableCell)this).ᜍ.Output().ToString();
+                                    text = this.ᜍ.Output().ToString();
                                     this.SetDisplayText(text, enforceBreaks);
                                     this.ApplySize(A_0);
                                 }
@@ -527,9 +527,9 @@ internal partial class LayoutCell : CenterableCell {
                     // text fits again or none are left. With flag3 set, this test uses >= while
                     // the loop above breaks on >.
                     while (num != 0 && (flag3 ? (this.ᜡ() >= this.czv()) : (this.ᜢ() > num3))) {
-                        ((CenterableCell)this).ᜍ.RemoveChar(ref num2);
+                        this.ᜍ.RemoveChar(ref num2);
                         num--;
-                        text = ((CenterableCell)this).ᜍ.Output().ToString();
+                        text = this.ᜍ.Output().ToString();
                         this.SetDisplayText(text, enforceBreaks);
                         this.ApplySize(A_0);
                     }
@@ -539,11 +539,11 @@ internal partial class LayoutCell : CenterableCell {
                     // the text fits. A false result ends the loop and leaves flag5 false, which
                     // leads to the "#" fill below.
                     while (flag3 ? (this.ᜡ() > this.czv()) : (this.ᜢ() > (double)this.dab())) {
-                        flag5 = ((CenterableCell)this).ᜍ.RenderNumber(sheet, this.Row(), this.Column(), flag2);
+                        flag5 = this.ᜍ.RenderNumber(sheet, this.Row(), this.Column(), flag2);
                         if (!flag5) {
                             break;
                         }
-                        text = ((CenterableCell)this).ᜍ.Output().ToString();
+                        text = this.ᜍ.Output().ToString();
                         this.SetDisplayText(text, enforceBreaks);
                         this.ApplySize(A_0);
                     }
@@ -551,8 +551,8 @@ internal partial class LayoutCell : CenterableCell {
                 if (flag5 && this.ciu()) {
                     if (flag7) {
                         if (this.ᝌ() != 0) {
-                            ((CenterableCell)this).ᜍ.FlushBreak();
-                            text = ((CenterableCell)this).ᜍ.Output().ToString();
+                            this.ᜍ.FlushBreak();
+                            text = this.ᜍ.Output().ToString();
                             this.SetDisplayText(text, enforceBreaks);
                         }
                         this.FillWithText(A_0, this.ᝍ(), flag3, flag2);
@@ -649,21 +649,21 @@ internal partial class LayoutCell : CenterableCell {
         this.kind = A_0;
     }
     private void FillWithText(LayoutContext A_0, string A_1, bool A_2, bool A_3) {
-        ((CenterableCell)this).ᜍ.Clear();
+        this.ᜍ.Clear();
         double num = 0.0;
         double num2 = 0.0;
         // Copies of A_1 are appended while the text stays within 65535 characters. A copy that
         // overflows the limit is removed again. A copy that adds no extent ends the loop, so text
         // with no width cannot repeat forever. If each copy adds 12 against a limit of 50, four
         // copies (48) remain after the fifth (60) is removed.
-        while (((CenterableCell)this).ᜍ.Output2.ᜆ() + A_1.Length <= 65535) {
-            ((CenterableCell)this).ᜍ.Output2.ᜄ(A_1);
-            this.SetDisplayText(((CenterableCell)this).ᜍ.Output2.ToString(), false);
+        while (this.ᜍ.Output2.ᜆ() + A_1.Length <= 65535) {
+            this.ᜍ.Output2.ᜄ(A_1);
+            this.SetDisplayText(this.ᜍ.Output2.ToString(), false);
             this.ApplySize(A_0);
             if ((A_2 && this.ᜡ() > this.czv()) || (!A_2 && this.ᜢ() > (double)this.dab())) {
-                ref CharBuffer state = ref ((CenterableCell)this).ᜍ.Output2;
+                ref CharBuffer state = ref this.ᜍ.Output2;
                 state.ᜅ(state.ᜆ() - A_1.Length);
-                this.SetDisplayText(((CenterableCell)this).ᜍ.Output2.ToString(), false);
+                this.SetDisplayText(this.ᜍ.Output2.ToString(), false);
                 break;
             }
             if ((A_3 && this.ᝎ() <= num2) || (!A_3 && this.ᝏ() <= num)) {

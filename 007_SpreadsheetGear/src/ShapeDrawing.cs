@@ -214,7 +214,7 @@ internal class ShapeDrawing : ShapeBase
         if (textState != null)
         {
             textState.ᜪ();
-            ((CellExtent)textState).SetRect(ZeroBasedBounds);
+            textState.SetRect(ZeroBasedBounds);
             if (textState.ᝅ())
             {
                 float width;

@@ -905,7 +905,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			return;
 		}
 		bool shown = false;
-		if (showPopup && CanMoveSelection() && Control().IsInteractive && ((IControlHost)Control()).ShowsInputMessages())
+		if (showPopup && CanMoveSelection() && Control().IsInteractive && Control().ShowsInputMessages())
 		{
 			Range2 address = ActiveCellAddress();
 			IRange cell = Worksheet().Cells[address.Row(), address.Column()];

@@ -142,7 +142,7 @@ internal partial class BondFunctions {
         }
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
+            result.SetValue(EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
@@ -321,7 +321,7 @@ internal partial class BondFunctions {
         }
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
+            result.SetValue(EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
@@ -394,7 +394,7 @@ internal partial class BondFunctions {
         }
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
+            result.SetValue(EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
@@ -493,7 +493,7 @@ internal partial class BondFunctions {
         }
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
+            result.SetValue(EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
@@ -546,7 +546,7 @@ internal partial class BondFunctions {
         }
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
+            result.SetValue(EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
@@ -631,7 +631,7 @@ internal partial class BondFunctions {
         }
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
+            result.SetValue(EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
@@ -698,7 +698,7 @@ internal partial class BondFunctions {
         }
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
+            result.SetValue(EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {
@@ -827,7 +827,7 @@ internal partial class BondFunctions {
         }
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-            ((NumericResult)result).SetValue(EvaluateAsDoubleValue(ref state));
+            result.SetValue(EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result) {

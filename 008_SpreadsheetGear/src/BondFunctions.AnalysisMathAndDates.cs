@@ -183,7 +183,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -251,7 +251,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -330,7 +330,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -395,7 +395,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -465,7 +465,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -668,7 +668,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -791,7 +791,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -875,7 +875,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -1051,7 +1051,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
 		{
-			((BondFunctions.NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)

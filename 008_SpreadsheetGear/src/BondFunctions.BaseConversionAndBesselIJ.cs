@@ -556,7 +556,7 @@ internal class BesselIFunction : ArgumentEvaluator
     internal override void Evaluate(ref CalculationEngine.EvalState state,
                                Operand result)
     {
-        ((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref state));
+        result.ᜁ(EvaluateAsDoubleValue(ref state));
     }
 
     internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index,

@@ -95,7 +95,7 @@ internal partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
+            target.ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -275,7 +275,7 @@ internal partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
+            target.ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -385,7 +385,7 @@ internal partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
+            target.ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -508,10 +508,10 @@ internal partial class BondFunctions
                 // The flag in the third argument is evaluated before the first two arguments.
                 if (BondFunctions.EvaluateBool(ref state, this.epd[2]))
                 {
-                    ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.LeftTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                    target.ᜁ(BondFunctions.ChiSquare.LeftTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.Density(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                target.ᜁ(BondFunctions.ChiSquare.Density(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
         }
 
@@ -643,7 +643,7 @@ internal partial class BondFunctions
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
             {
-                ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.RightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                target.ᜁ(BondFunctions.ChiSquare.RightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
         }
 
@@ -757,7 +757,7 @@ internal partial class BondFunctions
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
             {
-                ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.Inverse(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                target.ᜁ(BondFunctions.ChiSquare.Inverse(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
         }
 
@@ -871,7 +871,7 @@ internal partial class BondFunctions
             // On a failed count check, target is left unwritten.
             if (this.CheckCountExact(ref state, 2))
             {
-                ((BondFunctions.NumericResult)target).ᜁ(BondFunctions.ChiSquare.InverseRightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
+                target.ᜁ(BondFunctions.ChiSquare.InverseRightTail(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.ChiSquare.Degrees(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[1]))));
             }
         }
 
@@ -996,7 +996,7 @@ internal partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
         {
-            ((BondFunctions.NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
+            target.ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
 
         internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)

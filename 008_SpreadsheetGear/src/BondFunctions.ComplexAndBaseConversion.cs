@@ -614,7 +614,7 @@ internal partial class BondFunctions
 
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
         {
-            ((BondFunctions.NumericResult)result).ᜁ(this.EvaluateAsDoubleValue(ref state));
+            result.ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
         /// <summary>
         /// Reads from stack position firstIndex. The result is left unset when the count is wrong
@@ -1090,7 +1090,7 @@ internal partial class BondFunctions
         }
         internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
         {
-            ((BondFunctions.NumericResult)result).ᜁ(this.EvaluateAsDoubleValue(ref state));
+            result.ᜁ(this.EvaluateAsDoubleValue(ref state));
         }
         /// <summary>
         /// Works on an operand already on the stack at firstIndex. It is prepared in place with ᜑ

@@ -27,13 +27,13 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
 			this.Compute(ref state, false);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
 		{
 			this.Compute(ref state, true);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink record)
@@ -65,11 +65,11 @@ internal partial class BondFunctions
 				double value = this.Finish(ref state);
 				if (state.HasError())
 				{
-					((NumericResult)state.GetCurrentFrame()).SetError(state.GetError());
+					state.GetCurrentFrame().SetError(state.GetError());
 				}
 				else
 				{
-					((NumericResult)state.GetCurrentFrame()).SetNumber(value);
+					state.GetCurrentFrame().SetNumber(value);
 				}
 				state.FormulaResult.Value1 = total;
 				state.FormulaResult.Count = count;
@@ -246,12 +246,12 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)

@@ -1452,7 +1452,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜁ(this.EvaluateAsDoubleValue(ref state));
+			result.ᜁ(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		/// <summary>Exactly two arguments, x then order, from consecutive frames starting at index.</summary>

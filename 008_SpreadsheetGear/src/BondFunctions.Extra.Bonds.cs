@@ -18,7 +18,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetValue(this.EvaluateAsDoubleValue(ref state));
+			result.SetValue(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -640,7 +640,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState builder, Operand target)
 		{
-			((NumericResult)target).SetNumber(this.EvaluateAsDoubleValue(ref builder));
+			target.SetNumber(this.EvaluateAsDoubleValue(ref builder));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState builder, int index, NumericResult sink)

@@ -34,7 +34,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -104,7 +104,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -180,7 +180,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)

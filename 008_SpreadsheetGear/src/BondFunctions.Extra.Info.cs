@@ -14,7 +14,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetBool(!this.gmn.EvaluateAsLogical(ref state));
+			result.SetBool(!this.gmn.EvaluateAsLogical(ref state));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -58,11 +58,11 @@ internal partial class BondFunctions
 			{
 				this.gmn.PrepareOperand(ref state, result);
 				// An error while the argument is evaluated makes the answer FALSE.
-				((NumericResult)result).SetBool(result.IsReference() && state.HasNoError());
+				result.SetBool(result.IsReference() && state.HasNoError());
 				state.ClearError();
 				return;
 			}
-			((NumericResult)result).SetError(state.GetError());
+			result.SetError(state.GetError());
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
@@ -220,7 +220,7 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
 			this.gmn.PrepareOperand(ref state, result);
-			((NumericResult)result).SetNumber(Count(ref state, result));
+			result.SetNumber(Count(ref state, result));
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)
@@ -280,7 +280,7 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
 			this.gmn.PrepareOperand(ref state, result);
-			((NumericResult)result).SetNumber(Count(ref state, result));
+			result.SetNumber(Count(ref state, result));
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)

@@ -40,7 +40,7 @@ internal partial class BondFunctions
 			bool condition = this.epd[0].EvaluateAsLogical(ref state);
 			if (state.HasError())
 			{
-				((NumericResult)result).SetError(state.GetError());
+				result.SetError(state.GetError());
 				return;
 			}
 			if (condition)
@@ -53,7 +53,7 @@ internal partial class BondFunctions
 			}
 			else
 			{
-				((NumericResult)result).SetBool(false);
+				result.SetBool(false);
 			}
 		}
 
@@ -77,7 +77,7 @@ internal partial class BondFunctions
 			bool condition = result.GetLogical(ref state);
 			if (state.HasError())
 			{
-				((NumericResult)result).SetError(state.GetError());
+				result.SetError(state.GetError());
 				return;
 			}
 			if (condition)
@@ -90,7 +90,7 @@ internal partial class BondFunctions
 			}
 			else
 			{
-				((NumericResult)result).SetBool(false);
+				result.SetBool(false);
 			}
 		}
 
@@ -159,7 +159,7 @@ internal partial class BondFunctions
 			int position = this.Pick(ref state, this.epd[0].GetDouble(ref state));
 			if (position == 0)
 			{
-				((NumericResult)result).SetError(state.GetError());
+				result.SetError(state.GetError());
 				return;
 			}
 			this.epd[position].Evaluate(ref state, result);
@@ -184,7 +184,7 @@ internal partial class BondFunctions
 			int position = this.Pick(ref state, result.ReadNumber(ref state));
 			if (position == 0)
 			{
-				((NumericResult)result).SetError(state.GetError());
+				result.SetError(state.GetError());
 				return;
 			}
 			this.epd[position].PrepareOperand(ref state, result);
@@ -359,7 +359,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetError(ref state, ValueError.Name);
+			result.SetError(ref state, ValueError.Name);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result)

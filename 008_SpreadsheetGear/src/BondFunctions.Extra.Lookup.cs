@@ -378,7 +378,7 @@ internal partial class BondFunctions
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				((NumericResult)result).SetNumber((double)(state.GetCurrentRow() + 1));
+				result.SetNumber((double)(state.GetCurrentRow() + 1));
 				return;
 			}
 			this.Arguments[0].PrepareOperand(ref state, result);
@@ -624,7 +624,7 @@ internal partial class BondFunctions
 			Operand grid = BondFunctions.ReadGrid(ref state, result, out rows, out columns);
 			if (state.HasError())
 			{
-				((NumericResult)result).SetError(state.GetError());
+				result.SetError(state.GetError());
 				return;
 			}
 			ArrayResult transposed = new ArrayResult(columns, rows);

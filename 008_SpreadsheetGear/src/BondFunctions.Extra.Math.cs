@@ -19,7 +19,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.Compute(ref state, this.Argument.GetDouble(ref state)));
+			result.SetNumber(this.Compute(ref state, this.Argument.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -86,7 +86,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.Compute(ref state, this.Left.GetDouble(ref state), this.Right.GetDouble(ref state)));
+			result.SetNumber(this.Compute(ref state, this.Left.GetDouble(ref state), this.Right.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, Operand first, Operand second, NumericResult result)

@@ -29,7 +29,7 @@ internal partial class BondFunctions
 			state.PushFrame();
 			Operand second = state.GetCurrentFrame();
 			this.Right.Evaluate(ref state, second);
-			((NumericResult)result).SetNumber(this.Compute(ref state, result, second));
+			result.SetNumber(this.Compute(ref state, result, second));
 			state.PopFrame();
 		}
 
@@ -39,7 +39,7 @@ internal partial class BondFunctions
 			state.PushFrame();
 			Operand second = state.GetCurrentFrame();
 			this.Right.PrepareOperand(ref state, second);
-			((NumericResult)result).SetNumber(this.Compute(ref state, result, second));
+			result.SetNumber(this.Compute(ref state, result, second));
 			state.PopFrame();
 		}
 
@@ -48,7 +48,7 @@ internal partial class BondFunctions
 			if (this.TryBeginAggregate(ref state, true))
 			{
 				Operand first = state.GetCurrentFrame();
-				((NumericResult)first).SetNumber(this.Compute(ref state, first, state.GetFrames()[state.GetFrameIndex() + 1]));
+				first.SetNumber(this.Compute(ref state, first, state.GetFrames()[state.GetFrameIndex() + 1]));
 			}
 		}
 
@@ -136,7 +136,7 @@ internal partial class BondFunctions
 			state.PushFrame();
 			Operand knownX = state.GetCurrentFrame();
 			this.Third.Evaluate(ref state, knownX);
-			((NumericResult)result).SetNumber(Compute(ref state, result, knownY, knownX));
+			result.SetNumber(Compute(ref state, result, knownY, knownX));
 			state.PopFrames(2);
 		}
 

@@ -14,7 +14,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -58,7 +58,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -107,7 +107,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -215,7 +215,7 @@ internal partial class BondFunctions
 			state.PushFrame();
 			Operand expected = state.GetCurrentFrame();
 			this.Right.Evaluate(ref state, expected);
-			((NumericResult)result).SetNumber(ᜀ(ref state, result, expected));
+			result.SetNumber(ᜀ(ref state, result, expected));
 			state.PopFrame();
 		}
 
@@ -225,7 +225,7 @@ internal partial class BondFunctions
 			state.PushFrame();
 			Operand expected = state.GetCurrentFrame();
 			this.Right.PrepareOperand(ref state, expected);
-			((NumericResult)result).SetNumber(ᜀ(ref state, result, expected));
+			result.SetNumber(ᜀ(ref state, result, expected));
 			state.PopFrame();
 		}
 
@@ -234,7 +234,7 @@ internal partial class BondFunctions
 			if (this.TryBeginAggregate(ref state, true))
 			{
 				Operand actual = state.GetCurrentFrame();
-				((NumericResult)actual).SetNumber(ᜀ(ref state, actual, state.GetFrames()[state.GetFrameIndex() + 1]));
+				actual.SetNumber(ᜀ(ref state, actual, state.GetFrames()[state.GetFrameIndex() + 1]));
 			}
 		}
 
@@ -313,7 +313,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -366,7 +366,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -416,7 +416,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -480,7 +480,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -530,7 +530,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -576,7 +576,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -648,7 +648,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)

@@ -203,7 +203,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(this.EvaluateAsDoubleValue(ref state));
+			result.SetNumber(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -265,7 +265,7 @@ internal partial class BondFunctions
 			state.PushFrame();
 			Operand other = state.GetCurrentFrame();
 			this.epl.EvaluateReference(ref state, ref other.Text);
-			((NumericResult)result).SetBool(result.Text.ᜆ(ref other.Text));
+			result.SetBool(result.Text.ᜆ(ref other.Text));
 			state.PopFrame();
 		}
 

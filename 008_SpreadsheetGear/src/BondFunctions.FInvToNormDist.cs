@@ -71,7 +71,7 @@ internal partial class BondFunctions
     {
       // The caller must pass a NumericResult, because the cast throws for any other operand.
       if (this.CheckCountExact(ref state, 4))
-        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
+        result.SetNumber(BondFunctions.ArithmeticFunctions.GammaDistribution(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         result.SetError(state.GetError());
     }
@@ -200,7 +200,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 3))
-        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2])));
+        result.SetNumber(BondFunctions.TernaryMath.GammaInverse(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2])));
       else
         result.SetError(state.GetError());
     }
@@ -303,7 +303,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 1))
-        ((BondFunctions.NumericResult) result).SetNumber(state.LogGamma(BondFunctions.EvaluateDouble(ref state, this.Arguments[0])));
+        result.SetNumber(state.LogGamma(BondFunctions.EvaluateDouble(ref state, this.Arguments[0])));
       else
         result.SetError(state.GetError());
     }
@@ -403,7 +403,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 5))
-        ((BondFunctions.NumericResult) result).SetNumber(HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateInt(ref state, this.Arguments[2]), BondFunctions.EvaluateInt(ref state, this.Arguments[3]), BondFunctions.EvaluateBool(ref state, this.Arguments[4])));
+        result.SetNumber(HypgeomDistFunction.HypergeomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateInt(ref state, this.Arguments[2]), BondFunctions.EvaluateInt(ref state, this.Arguments[3]), BondFunctions.EvaluateBool(ref state, this.Arguments[4])));
       else
         result.SetError(state.GetError());
     }
@@ -531,7 +531,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 4))
-        ((BondFunctions.NumericResult) result).SetNumber(LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
+        result.SetNumber(LognormDistFunction.LogNormDist(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         result.SetError(state.GetError());
     }
@@ -652,7 +652,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 3))
-        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2])));
+        result.SetNumber(BondFunctions.ExponentialFunction.ComputeExponential(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2])));
       else
         result.SetError(state.GetError());
     }
@@ -751,7 +751,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 4))
-        ((BondFunctions.NumericResult) result).SetNumber(NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
+        result.SetNumber(NegBinomDistFunction.NegBinomDist(ref state, BondFunctions.EvaluateInt(ref state, this.Arguments[0]), BondFunctions.EvaluateInt(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         result.SetError(state.GetError());
     }
@@ -878,7 +878,7 @@ internal partial class BondFunctions
     internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
     {
       if (this.CheckCountExact(ref state, 4))
-        ((BondFunctions.NumericResult) result).SetNumber(BondFunctions.CumulativeDistributionFunction.ComputeCumulative(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
+        result.SetNumber(BondFunctions.CumulativeDistributionFunction.ComputeCumulative(ref state, BondFunctions.EvaluateDouble(ref state, this.Arguments[0]), BondFunctions.EvaluateDouble(ref state, this.Arguments[1]), BondFunctions.EvaluateDouble(ref state, this.Arguments[2]), BondFunctions.EvaluateBool(ref state, this.Arguments[3])));
       else
         result.SetError(state.GetError());
     }

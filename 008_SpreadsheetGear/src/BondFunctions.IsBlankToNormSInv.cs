@@ -267,7 +267,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(state.SafeLn(gmn.GetDouble(ref state)));
+			result.SetNumber(state.SafeLn(gmn.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -303,7 +303,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ᜍ() == 1 ? state.SafeLog10(gmk[0].GetDouble(ref state)) : state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state)));
+			result.SetNumber(ᜍ() == 1 ? state.SafeLog10(gmk[0].GetDouble(ref state)) : state.SafeLog(gmk[0].GetDouble(ref state), gmk[1].GetDouble(ref state)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -349,7 +349,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(state.SafeLog10(Operand.GetDouble(ref state)));
+			result.SetNumber(state.SafeLog10(Operand.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -386,7 +386,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), Third.GetDouble(ref state)));
+			result.SetNumber(ComputeExponential(ref state, gmu.GetDouble(ref state), gmv.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -454,7 +454,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state)));
+			result.SetNumber(ComputeLogarithmic(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -748,7 +748,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state)));
+			result.SetNumber(ComputeBinomial(ref state, First.GetIntResult(ref state), Second.GetIntResult(ref state), Third.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -843,7 +843,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state)));
+			result.SetNumber(ComputeCumulative(ref state, First.GetDouble(ref state), Second.GetDouble(ref state), Third.GetDouble(ref state), Fourth.EvaluateAsLogical(ref state)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -906,7 +906,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetNumber(ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state)));
+			result.SetNumber(ComputeInverse(ref state, first.GetDouble(ref state), second.GetDouble(ref state), third.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -961,7 +961,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
+			result.SetCheckedNumber(ref state, BondFunctions.StandardNormalCdf(argument.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
@@ -1001,7 +1001,7 @@ internal partial class BondFunctions
 		/// </summary>
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
+			result.SetCheckedNumber(ref state, BondFunctions.StandardNormalInverse(Argument.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)

@@ -13,7 +13,7 @@ internal partial class BondFunctions {
 			Operand lookupArray = state.GetCurrentFrame();
 			// With only two arguments, the match type defaults to 1.
 			Arguments[1].Evaluate(ref state, lookupArray);
-			((NumericResult)result).SetNumber(ComputeRank(ref state, result, lookupArray, ArgumentCount() == 3 ? Arguments[2].GetDouble(ref state) : 1d));
+			result.SetNumber(ComputeRank(ref state, result, lookupArray, ArgumentCount() == 3 ? Arguments[2].GetDouble(ref state) : 1d));
 			state.PopFrame();
 		}
 
@@ -590,7 +590,7 @@ internal partial class BondFunctions {
 						// No cursor is passed, since only the sign and the decomposed matrix feed
 						// Determinant.
 						matrix.ᜀ(null, out sign);
-						((NumericResult)value).SetCheckedNumber(ref state, matrix.ᜅ(sign));
+						value.SetCheckedNumber(ref state, matrix.ᜅ(sign));
 						return;
 					}
 					((NumericResult)value).SetError(ref state, SpreadsheetGear.ValueError.Value);
@@ -947,7 +947,7 @@ internal partial class BondFunctions {
 		}
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
-			((NumericResult)result).SetNumber(state.SafeMod(Left.GetDouble(ref state), Right.GetDouble(ref state)));
+			result.SetNumber(state.SafeMod(Left.GetDouble(ref state), Right.GetDouble(ref state)));
 		}
 
 		internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, Operand first, Operand second, NumericResult result) {

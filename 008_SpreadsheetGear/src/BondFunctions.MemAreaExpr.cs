@@ -153,7 +153,7 @@ internal partial class BondFunctions
 			state.SetLastIndex(lastIndex);
 			if (state.HasError())
 			{
-				((NumericResult)result).SetError(state.GetError());
+				result.SetError(state.GetError());
 				return;
 			}
 			if (result.IsScalar())

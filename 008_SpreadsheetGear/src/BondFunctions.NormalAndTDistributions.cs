@@ -1002,7 +1002,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(TInvLegacyFunction.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
+				A_1.ᜁ(TInvLegacyFunction.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());

@@ -336,7 +336,7 @@ internal partial class BondFunctions
 					}
 					else if (!(row >= this.erw && row <= this.erx && column >= this.ers && column <= this.ert))
 					{
-						((NumericResult)this).SetError(ref state, ValueError.Value);
+						this.SetError(ref state, ValueError.Value);
 						return;
 					}
 					this.SetBounds(row, column, row, column);
@@ -348,7 +348,7 @@ internal partial class BondFunctions
 				case RangeState.UnresolvedArea:
 					if (this.Source == null)
 					{
-						((NumericResult)this).SetError(ref state, ValueError.Ref);
+						this.SetError(ref state, ValueError.Ref);
 						return;
 					}
 					this.PrepareRange(ref state);
@@ -356,7 +356,7 @@ internal partial class BondFunctions
 					return;
 				case RangeState.MultiArea:
 				case RangeState.AreaList:
-					((NumericResult)this).SetError(ref state, ValueError.Value);
+					this.SetError(ref state, ValueError.Value);
 					return;
 				case RangeState.References:
 				case RangeState.Ranges:
@@ -432,7 +432,7 @@ internal partial class BondFunctions
 						this.ValueArray().GetItem(row, column).CopyValueTo(this);
 						return;
 					}
-					((NumericResult)this).SetError(ref state, ValueError.NA);
+					this.SetError(ref state, ValueError.NA);
 					return;
 				case RangeState.Cells:
 				case RangeState.Grid:
@@ -441,7 +441,7 @@ internal partial class BondFunctions
 						this.ᜁ(this.GetNumberArray().GetNumber(row, column));
 						return;
 					}
-					((NumericResult)this).SetError(ref state, ValueError.NA);
+					this.SetError(ref state, ValueError.NA);
 					return;
 			}
 		}
@@ -525,7 +525,7 @@ internal partial class BondFunctions
 					return;
 				}
 				default:
-					((NumericResult)this).SetError(ref state, ValueError.Value);
+					this.SetError(ref state, ValueError.Value);
 					return;
 			}
 		}
@@ -549,12 +549,12 @@ internal partial class BondFunctions
 					NumericResult item = array.GetItem(r, c);
 					if (item.IsError())
 					{
-						((NumericResult)this).SetError(ref state, item.GetError());
+						this.SetError(ref state, item.GetError());
 						return;
 					}
 					if (!item.IsNumber())
 					{
-						((NumericResult)this).SetError(ref state, ValueError.Value);
+						this.SetError(ref state, ValueError.Value);
 						return;
 					}
 					shape.SetNumber(r, c, item.els);
@@ -663,7 +663,7 @@ internal partial class BondFunctions
 					return;
 				case RangeState.MultiArea:
 				case RangeState.AreaList:
-					((NumericResult)this).SetError(ref state, ValueError.Value);
+					this.SetError(ref state, ValueError.Value);
 					return;
 			}
 		}

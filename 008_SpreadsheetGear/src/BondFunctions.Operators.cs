@@ -519,7 +519,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜀ(ref state, this.operand.EvaluateAsDoubleValue(ref state));
+			result.ᜀ(ref state, this.operand.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand source, NumericResult sink)
@@ -558,7 +558,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
-			((NumericResult)result).ᜀ(ref state, this.EvaluateAsDoubleValue(ref state));
+			result.ᜀ(ref state, this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand source, NumericResult sink)

@@ -192,7 +192,7 @@ return 299;
 /// </summary>
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.ᜈ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
+target.ᜁ(state.ᜈ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
 
 internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand left, BondFunctions.Operand right, BondFunctions.NumericResult result)
@@ -276,7 +276,7 @@ internal PaymentFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctio
 /// </summary>
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
+target.ᜁ(BondFunctions.PaymentFunction.ComputeAnnuity(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
 internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -359,7 +359,7 @@ return 300;
 
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.First.GetIntResult(ref state), this.Second.GetDouble(ref state), this.Third.EvaluateAsLogical(ref state)));
+target.ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref state, this.First.GetIntResult(ref state), this.Second.GetDouble(ref state), this.Third.EvaluateAsLogical(ref state)));
 }
 
 internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -420,7 +420,7 @@ return 337;
 /// </summary>
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.ᜉ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
+target.ᜁ(state.ᜉ(this.epk.GetDouble(ref state), this.epl.GetDouble(ref state)));
 }
 
 internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand left, BondFunctions.Operand right, BondFunctions.NumericResult result)
@@ -460,7 +460,7 @@ state.ᝀ();
 BondFunctions.Operand probabilities = state.GetCurrentFrame();
 this.epd[1].Evaluate(ref state, probabilities);
 double lower = this.epd[2].GetDouble(ref state);
-((BondFunctions.NumericResult)target).ᜁ(this.SumMatchingRange(ref state, target, probabilities, lower, (this.ᜍ() == 4) ? this.epd[3].GetDouble(ref state) : lower));
+target.ᜁ(this.SumMatchingRange(ref state, target, probabilities, lower, (this.ᜍ() == 4) ? this.epd[3].GetDouble(ref state) : lower));
 state.frn();
 }
 
@@ -776,7 +776,7 @@ internal RateFunction(BondFunctions.Criteria.CriteriaOperator op, BondFunctions.
 
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
+target.ᜁ(BondFunctions.RateFunction.ComputeRate(ref state, this.epd[0].GetDouble(ref state), this.epd[1].GetDouble(ref state), this.epd[2].GetDouble(ref state), (this.ᜍ() > 3) ? this.epd[3].GetDouble(ref state) : 0d, (this.ᜍ() > 4) ? this.epd[4].GetDouble(ref state) : 0d));
 }
 
 internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
@@ -850,7 +850,7 @@ return 342;
 /// </summary>
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.fqy(this.gmn.GetDouble(ref state)));
+target.ᜁ(state.fqy(this.gmn.GetDouble(ref state)));
 }
 
 internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)

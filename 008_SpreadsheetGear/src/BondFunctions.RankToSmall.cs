@@ -88,7 +88,7 @@ internal partial class BondFunctions
                                 }
                                 else
                                 {
-                                    ((BondFunctions.NumericResult)result).SetNumber((double)(state.FormulaResult.GetValueCount() - middle));
+                                    result.SetNumber((double)(state.FormulaResult.GetValueCount() - middle));
                                     break;
                                 }
                             }
@@ -115,7 +115,7 @@ internal partial class BondFunctions
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumberChecked(ref state, BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].GetDouble(ref state), this.Arguments[1].GetDouble(ref state), this.Arguments[2].GetDouble(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].GetDouble(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].GetDouble(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].GetDouble(ref state)));
+                result.SetNumberChecked(ref state, BondFunctions.InverseBetaFunction.SolveInverseBeta(ref state, this.Arguments[0].GetDouble(ref state), this.Arguments[1].GetDouble(ref state), this.Arguments[2].GetDouble(ref state), (this.ArgumentCount() <= 3) ? 0.0 : this.Arguments[3].GetDouble(ref state), (this.ArgumentCount() <= 4) ? 0.0 : this.Arguments[4].GetDouble(ref state), (this.ArgumentCount() <= 5) ? 0.1 : this.Arguments[5].GetDouble(ref state)));
             }
             internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
             {
@@ -471,7 +471,7 @@ internal partial class BondFunctions
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state)));
+                result.SetNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state)));
             }
             internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand left, BondFunctions.Operand right, BondFunctions.NumericResult result)
             {
@@ -521,7 +521,7 @@ internal partial class BondFunctions
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state), this.roundingMode));
+                result.SetNumber(state.Round(this.Left.GetDouble(ref state), this.Right.GetDouble(ref state), this.roundingMode));
             }
             internal override void EvaluateOperandPairInto(ref CalculationEngine.EvalState state, BondFunctions.Operand left, BondFunctions.Operand right, BondFunctions.NumericResult result)
             {
@@ -716,7 +716,7 @@ internal partial class BondFunctions
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.Sign(this.Argument.GetDouble(ref state)));
+                result.SetNumber(state.Sign(this.Argument.GetDouble(ref state)));
             }
             internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
             {
@@ -747,7 +747,7 @@ internal partial class BondFunctions
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.Sine(this.Argument.GetDouble(ref state)));
+                result.SetNumber(state.Sine(this.Argument.GetDouble(ref state)));
             }
             internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
             {
@@ -778,7 +778,7 @@ internal partial class BondFunctions
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(state.HyperbolicSine(this.Argument.GetDouble(ref state)));
+                result.SetNumber(state.HyperbolicSine(this.Argument.GetDouble(ref state)));
             }
             internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, BondFunctions.Operand operand, BondFunctions.NumericResult result)
             {
@@ -809,7 +809,7 @@ internal partial class BondFunctions
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
-                ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.GetDouble(ref state), this.Second.GetDouble(ref state), this.Third.GetDouble(ref state)));
+                result.SetNumber(BondFunctions.DifferenceQuotientFunction.Quotient(ref state, this.First.GetDouble(ref state), this.Second.GetDouble(ref state), this.Third.GetDouble(ref state)));
             }
             internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
             {

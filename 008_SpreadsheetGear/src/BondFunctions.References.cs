@@ -740,7 +740,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).SetError(ref state, ValueError.Ref);
+			operand.SetError(ref state, ValueError.Ref);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -804,7 +804,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).SetError(ref state, ValueError.Ref);
+			operand.SetError(ref state, ValueError.Ref);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -1359,7 +1359,7 @@ internal partial class BondFunctions
 		{
 			if (this.name == null)
 			{
-				((NumericResult)operand).SetError(ref state, ValueError.Ref);
+				operand.SetError(ref state, ValueError.Ref);
 				return;
 			}
 			BondFunctions.EvaluateName(ref state, this.name, operand);
@@ -1451,7 +1451,7 @@ internal partial class BondFunctions
 		Expression formula = name.GetExpression();
 		if (formula == null)
 		{
-			((NumericResult)operand).SetError(ref state, ValueError.Name);
+			operand.SetError(ref state, ValueError.Name);
 			return;
 		}
 		if (!state.TryAddVisited(name))

@@ -534,7 +534,7 @@ internal partial class BondFunctions
 				if (sheet == null)
 				{
 					state.SetError(SpreadsheetGear.ValueError.Ref);
-					((NumericResult)operand).SetError(SpreadsheetGear.ValueError.Ref);
+					operand.SetError(SpreadsheetGear.ValueError.Ref);
 					return;
 				}
 				sheet.Calculate(ref state, operand);

@@ -75,7 +75,7 @@ internal partial class BondFunctions
 		internal RelativeReturnFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
@@ -155,7 +155,7 @@ internal partial class BondFunctions
 		internal PriceDiscFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
@@ -224,7 +224,7 @@ internal partial class BondFunctions
 		internal GrowthRatioFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
@@ -293,7 +293,7 @@ internal partial class BondFunctions
 		internal IntRateFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
@@ -362,7 +362,7 @@ internal partial class BondFunctions
 		internal DecayRatioFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
@@ -432,7 +432,7 @@ internal partial class BondFunctions
 		internal DiscountFactorFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
@@ -501,7 +501,7 @@ internal partial class BondFunctions
 		internal DurationFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
@@ -618,7 +618,7 @@ internal partial class BondFunctions
 		internal MDurationFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{
@@ -690,7 +690,7 @@ internal partial class BondFunctions
 		internal AmorDegrcFunction(CalculationEngine engine, Criteria.CriteriaOperator operatorKind, Expression[] arguments, Expression expression, bool flag) : base(engine, operatorKind, FunctionFlags.ᜈ | FunctionFlags.ᜏ, arguments, expression, flag) { }
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).ᜁ(EvaluateAsDoubleValue(ref state));
+			operand.ᜁ(EvaluateAsDoubleValue(ref state));
 		}
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
 		{

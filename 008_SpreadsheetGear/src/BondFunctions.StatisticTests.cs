@@ -126,7 +126,7 @@ internal partial class BondFunctions {
         internal StatisticBase(CalculationEngine engine, Criteria.CriteriaOperator op, FunctionFlags input_props, Expression[] args, Expression firstArg) : base(engine, op, input_props, args, firstArg) {
         }
         internal override void Evaluate(ref CalculationEngine.EvalState eval, Operand result) {
-            ((NumericResult)result).ᜁ(EvaluateAsDoubleValue(ref eval));
+            result.ᜁ(EvaluateAsDoubleValue(ref eval));
         }
         internal override void EvaluateAsRecord(ref CalculationEngine.EvalState eval, ref Worksheet2.ValueSink result) {
             result.ᜀ(ref eval, EvaluateAsDoubleValue(ref eval));

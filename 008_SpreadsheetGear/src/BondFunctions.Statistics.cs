@@ -63,7 +63,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target)
 		{
-			((NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
+			target.ᜁ(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)
@@ -177,7 +177,7 @@ internal partial class BondFunctions
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target)
 		{
-			((NumericResult)target).ᜁ(this.EvaluateAsDoubleValue(ref state));
+			target.ᜁ(this.EvaluateAsDoubleValue(ref state));
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, NumericResult result)

@@ -1104,7 +1104,7 @@ internal sealed partial class CalculationEngine : CalcBase
             if (this.isNumericCriteria)
             {
                 this.matchedReference = BondFunctions.TryAdvanceCriteria(state.GetBookContext(), ref criteria.Buffer, ref Operator);
-                ((BondFunctions.NumericResult)criteria).Convert(ref state, BondFunctions.NumericResult.CoercionMode.Criteria);
+                criteria.Convert(ref state, BondFunctions.NumericResult.CoercionMode.Criteria);
                 // Convert may have turned the text into another kind, and only criteria still text
                 // afterwards get the empty-match and PrepareCriteria handling.
                 if (criteria.IsText())
@@ -1242,7 +1242,7 @@ internal sealed partial class CalculationEngine : CalcBase
                     // Conversion and comparison may set an error on state. The saved error is
                     // restored so matching does not change the formula's error.
                     SpreadsheetGear.ValueError error = state.GetError();
-                    ((BondFunctions.NumericResult)this.ScratchCell).Convert(ref state, BondFunctions.NumericResult.CoercionMode.Value);
+                    this.ScratchCell.Convert(ref state, BondFunctions.NumericResult.CoercionMode.Value);
                     int comparison = this.ScratchCell.CompareTo(ref state, Criteria);
                     state.RestoreError(error);
                     return comparison == 0 && !this.matchedEmpty;
@@ -1309,7 +1309,7 @@ internal sealed partial class CalculationEngine : CalcBase
                     this.ScratchCell.Buffer = value;
                     this.ScratchCell.Reclassify();
                     SpreadsheetGear.ValueError error = state.GetError();
-                    ((BondFunctions.NumericResult)this.ScratchCell).Convert(ref state, BondFunctions.NumericResult.CoercionMode.Value);
+                    this.ScratchCell.Convert(ref state, BondFunctions.NumericResult.CoercionMode.Value);
                     int comparison = this.ScratchCell.CompareTo(ref state, Criteria);
                     state.RestoreError(error);
                     if (comparison != 0 || this.matchedEmpty)

@@ -141,7 +141,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	{
 		CellBounds bounds = A_0.GetBounds();
 		this.ClampToPlot(ref bounds);
-		((CellExtent)A_0).SetBounds(bounds);
+		A_0.SetBounds(bounds);
 	}
 	internal void ClampToPlot(ref CellBounds A_0)
 	{
@@ -410,7 +410,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 					titleBounds.SetHeight((float)titleHeight);
 				}
 				this.ClampFloatToPlot(ref titleBounds);
-				((CellExtent)this.GetTitleRenderer()).SetBounds(titleBounds);
+				this.GetTitleRenderer().SetBounds(titleBounds);
 				if (titleReservesSpace)
 				{
 					plotTop = titleBottom + spacing;

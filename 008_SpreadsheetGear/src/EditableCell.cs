@@ -878,7 +878,7 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         int lineHeight = (int)this.ᜎ().ᝎ();
                         double lineMeasure = this.ᜎ().ᝐ();
                         this.ᜎ().ᜪ();
-                        ((CenterableCell)this.ᜎ()).ᜁ((double)textWidth);
+                        this.ᜎ().ᜁ((double)textWidth);
                         this.ᜎ().cch(true);
                         metrics.ApplyLineStyle(this.ᜎ());
                         int textExtent = (int)this.ᜎ().ᝏ();
@@ -1030,8 +1030,8 @@ internal abstract class EditableCell : CellBase, InlineEditor.ISelectionTarget
                         textHeight = Math.Max(0, textHeight);
                         this.ᜎ().cru(left, top, width, height);
                         this.ᜎ().ᜀ(new CellBounds(offsetX, offsetY, textWidth, textHeight));
-                        ((CenterableCell)this.ᜎ()).ᜀ(hAlign);
-                        ((CenterableCell)this.ᜎ()).ᜀ(vAlign);
+                        this.ᜎ().ᜀ(hAlign);
+                        this.ᜎ().ᜀ(vAlign);
                     }
                 }
                 finally

@@ -609,7 +609,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase, IPrintArea
                         item.SetVerticalAlignment(verticalAlign);
                         item.SetText(builder.ToString());
                         item.SetFont(fontName, fontSize, fontStyle, Colors.Black);
-                        ((CellExtent)item).SetBounds(this.GetBounds());
+                        item.SetBounds(this.GetBounds());
                         item.Measure(graphics);
                         item.ProcessCommand(graphics);
                     }

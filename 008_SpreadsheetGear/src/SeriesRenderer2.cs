@@ -89,7 +89,7 @@ internal abstract class SeriesRenderer2
                 CenterableCell fsp = new CenterableCell();
                 fsp.SetFontNoException("Calibri", 10f, FontStyle.Regular, SpreadsheetGear.SystemColors.WindowText);
                 fsp.SetText(error_msg);
-                ((CellExtent)fsp).SetBounds(bounds);
+                fsp.SetBounds(bounds);
                 fsp.Measure(graphics);
                 fsp.Render(graphics);
             }

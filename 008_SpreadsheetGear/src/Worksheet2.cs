@@ -1264,7 +1264,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		PrintHeaderFooter = new SpanIndex(this, true);
 		CellGrid = new RangeCache(this);
 		WebExtension = ColorValue.Automatic;
-		((CalcBase)this).Schedule(CellChain.Initial, 0);
+		this.Schedule(CellChain.Initial, 0);
 		PivotTables = new CellBand.FormatStore(this);
 		hasChanges = true;
 	}

@@ -507,7 +507,7 @@ internal class GraphicsContext : ShapeRenderer
 		{
 			SheetStrip.StripHandle button = drawable as SheetStrip.StripHandle;
 			CellBounds bounds = button.GetRect();
-			bool active = ((UIElement)button).IsPressed() || ((UIElement)button).IsHovered();
+			bool active = button.IsPressed() || button.IsHovered();
 			bool hasBar = button.IsStartHandle();
 			ChartItem background;
 			ChartItem arrowFill;

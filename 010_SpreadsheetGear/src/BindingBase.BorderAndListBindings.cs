@@ -238,7 +238,7 @@ internal abstract partial class BindingBase
 					// Line Style.
 					// -----------
 
-					BorderLineStyle border_ls = BorderLineStyles.FromBorder(((IBorder)A_1).LineStyle, ((IBorder)A_1).Weight);
+					BorderLineStyle border_ls = BorderLineStyles.FromBorder(A_1.LineStyle, A_1.Weight);
 
 					// Look for a line weight that is undefined.
 					lineStyleDefined = (((IBorder)A_1).LineStyleDefined && ((IBorder)A_1).WeightDefined);
