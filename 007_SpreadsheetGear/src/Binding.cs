@@ -463,7 +463,7 @@ internal partial class Binding : IDisposable
 	{
 		FontSpec defaultFont = Workbook.FontTable().Default();
 		string name = defaultFont.FontName();
-		int height = (int)defaultFont.FontSizeTwips();
+		int height = defaultFont.FontSizeTwips();
 		reader.ReadChildren(delegate
 		{
 			string val = reader.GetXmlReader().GetAttribute("val");

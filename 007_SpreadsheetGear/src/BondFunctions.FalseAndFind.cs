@@ -68,7 +68,7 @@ internal partial class BondFunctions {
 			if (this.ArgumentCount() == 3) {
 				start = context.GetFrames()[index + 2].ToIntInRange(ref context, 1, table.Text.Length() + 1);
 			}
-			sink.SetNumber((double)this.FindPosition(ref context, ref lookup.Text, ref table.Text, start));
+			sink.SetNumber(this.FindPosition(ref context, ref lookup.Text, ref table.Text, start));
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState context, ref Worksheet2.ValueSink result) {

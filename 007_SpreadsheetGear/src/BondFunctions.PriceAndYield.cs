@@ -56,7 +56,7 @@ class PriceFunction : BondFunctions.BondCalculator
                 // Settlement must precede maturity. The rate must be zero or above, the redemption
                 // positive, the frequency 1, 2 or 4, and the basis from 0 to 4. Anything else
                 // gives #NUM!.
-                if (!global::DateValue.IsInDateRange((double)settlement, use1904) || !global::DateValue.IsInDateRange((double)maturity, use1904) || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+                if (!global::DateValue.IsInDateRange(settlement, use1904) || !global::DateValue.IsInDateRange(maturity, use1904) || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
                 {
                     builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
@@ -160,7 +160,7 @@ class YieldFunction : BondFunctions.BondCalculator
                 bool use1904 = this.FlagValue();
                 // Same rules as the price function, plus a price above zero, because the yield
                 // formulas divide by it.
-                if (!global::DateValue.IsInDateRange((double)settlement, use1904) || !global::DateValue.IsInDateRange((double)maturity, use1904) || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+                if (!global::DateValue.IsInDateRange(settlement, use1904) || !global::DateValue.IsInDateRange(maturity, use1904) || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
                 {
                     builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
@@ -248,7 +248,7 @@ class OddFPriceFunction : BondFunctions.BondCalculator
                 bool use1904 = this.FlagValue();
                 // The dates must run issue < settlement < first coupon < maturity. Otherwise the
                 // odd first period cannot be laid out.
-                if (!global::DateValue.IsInDateRange((double)settlement, use1904) || !global::DateValue.IsInDateRange((double)maturity, use1904) || !global::DateValue.IsInDateRange((double)issue, use1904) || !global::DateValue.IsInDateRange((double)firstCoupon, use1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+                if (!global::DateValue.IsInDateRange(settlement, use1904) || !global::DateValue.IsInDateRange(maturity, use1904) || !global::DateValue.IsInDateRange(issue, use1904) || !global::DateValue.IsInDateRange(firstCoupon, use1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
                 {
                     builder.SetError(SpreadsheetGear.ValueError.Num);
                 }
@@ -351,7 +351,7 @@ class OddFYieldFunction : BondFunctions.BondCalculator
             if (!builder.HasError())
             {
                 bool use1904 = this.FlagValue();
-                if (!global::DateValue.IsInDateRange((double)settlement, use1904) || !global::DateValue.IsInDateRange((double)maturity, use1904) || !global::DateValue.IsInDateRange((double)issue, use1904) || !global::DateValue.IsInDateRange((double)firstCoupon, use1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+                if (!global::DateValue.IsInDateRange(settlement, use1904) || !global::DateValue.IsInDateRange(maturity, use1904) || !global::DateValue.IsInDateRange(issue, use1904) || !global::DateValue.IsInDateRange(firstCoupon, use1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
                 {
                     builder.SetError(SpreadsheetGear.ValueError.Num);
                 }

@@ -70,7 +70,7 @@ internal abstract class ChartElement : CenterableCell, IChartElement
 	internal void SetText(ShapeRenderer canvas, IFont font, string text, int orientation, int maxWidth, int maxHeight, TextPass pass)
 	{
 		this.ᜀ(font, text, orientation, pass);
-		this.ᜀ(canvas, (double)maxWidth, (double)maxHeight);
+		this.ᜀ(canvas, maxWidth, maxHeight);
 	}
 
 	internal void SetText(ShapeRenderer canvas, ITextFrame frame, int orientation, int maxWidth, int maxHeight, TextPass pass)

@@ -269,8 +269,8 @@ internal class ChartTypePicker2 : DrawableGroup<PickerItem>
 		// The width covers every column and the height every row, plus the margin on both sides.
 		// For example, 3 columns by 2 rows is 3 buttons plus 2 margins wide and 2 buttons plus 2
 		// margins high.
-		this.fSize = new Size ((SpreadsheetUiHelpers.ChartTypePickerButtonSize * (Int32) this.ColumnsPerRow) + (SpreadsheetUiHelpers.DefaultPickerMargin * 2),
-								(SpreadsheetUiHelpers.ChartTypePickerButtonSize * (Int32) this.RowCount) + (SpreadsheetUiHelpers.DefaultPickerMargin * 2));
+		this.fSize = new Size ((SpreadsheetUiHelpers.ChartTypePickerButtonSize * this.ColumnsPerRow) + (SpreadsheetUiHelpers.DefaultPickerMargin * 2),
+								(SpreadsheetUiHelpers.ChartTypePickerButtonSize * this.RowCount) + (SpreadsheetUiHelpers.DefaultPickerMargin * 2));
 	}
 
 	#endregion

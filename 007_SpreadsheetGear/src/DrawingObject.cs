@@ -1107,7 +1107,7 @@ internal class DrawingObject
 		writer.WriteUInt16(0x12);
 		writer.WriteUInt16((int)this.objectType);
 		writer.WriteUInt16(this.shapeId);
-		writer.WriteUInt16((int)(ushort)this.options);
+		writer.WriteUInt16((ushort)this.options);
 		writer.WriteZeros(12);
 
 
@@ -1534,7 +1534,7 @@ internal class DrawingObject
 
 				internal void Write(RecordWriter writer)
 				{
-					writer.WriteUInt16((int)this.PaddedLength());
+					writer.WriteUInt16(this.PaddedLength());
 					if (this.PaddedLength() != 0)
 					{
 						this.slot.Write(writer);
@@ -2088,7 +2088,7 @@ internal class DrawingObject
 						if (this.selectedFlags != null && this.selectedFlags.Length == this.itemCount)
 						{
 							for (var i = 0; i < this.itemCount; i++)
-								writer.WriteByte((int)this.selectedFlags[i]);
+								writer.WriteByte(this.selectedFlags[i]);
 						}
 						else
 						{
@@ -2125,7 +2125,7 @@ internal class DrawingObject
 					int flags = 0;
 					flags |= 0x0001;
 					writer.WriteByte(flags);
-					writer.WriteByte((int)(byte)this.valueKind);
+					writer.WriteByte((byte)this.valueKind);
 					writer.WriteUInt16(0);
 					writer.WriteUInt16(item_count);
 					writer.WriteUInt16(8);

@@ -897,7 +897,7 @@ internal static class WorkbookFile
     private static void WriteFont(RecordWriter writer, FontSpec font, EvaluationContext workbook)
     {
         writer.BeginRecord(RecordWriterMode.Font);
-        writer.WriteUInt16((int)font.FontSizeTwips());
+        writer.WriteUInt16(font.FontSizeTwips());
         writer.WriteUInt16((font.ᜑ() ? 2 : 0) | (font.hsj() ? 8 : 0));
         ColorValue color = font.hsh();
         writer.WriteUInt16(color.IsEmpty() || color.IsAutomatic() ? 0x7FFF : DifferentialFormat.PaletteEntry(color, workbook, true));
@@ -1337,7 +1337,7 @@ internal static class WorkbookFile
     {
         FontSpec defaultFont = workbook.FontTable().Default();
         string name = defaultFont.FontName();
-        int height = (int)defaultFont.FontSizeTwips();
+        int height = defaultFont.FontSizeTwips();
         FontSpec.FontFlags flags = FontSpec.FontFlags.None;
         SpreadsheetGear.UnderlineStyle underline = SpreadsheetGear.UnderlineStyle.None;
         int charSet = defaultFont.ᜎ();

@@ -46,10 +46,10 @@ internal class ZipArchiveWriter : ZipContainer
 		byte[] array = new byte[76];
 		ArrayHelper.WriteInt64(array, 0, 101075792L);
 		ArrayHelper.WriteInt64(array, 4, 44L);
-		ArrayHelper.WriteInt16(array, 12, (short)45);
-		ArrayHelper.WriteInt16(array, 14, (short)45);
-		ArrayHelper.WriteInt64(array, 24, (long)this.Entries.Count);
-		ArrayHelper.WriteInt64(array, 32, (long)this.Entries.Count);
+		ArrayHelper.WriteInt16(array, 12, 45);
+		ArrayHelper.WriteInt16(array, 14, 45);
+		ArrayHelper.WriteInt64(array, 24, this.Entries.Count);
+		ArrayHelper.WriteInt64(array, 32, this.Entries.Count);
 		ArrayHelper.WriteInt64(array, 40, end - start);
 		ArrayHelper.WriteInt64(array, 48, start);
 		ArrayHelper.WriteInt64(array, 56, 117853008L);

@@ -115,7 +115,7 @@ internal static class Angles
         [System.Runtime.CompilerServices.SpecialName]
         internal Offset ToPointF()
         {
-            return new Offset((float)(Math.Cos((double)this.angle) * (double)this.radius),
+            return new Offset((float)(Math.Cos(this.angle) * (double)this.radius),
 						 (float)(Math.Sin((double)this.angle) * (double)this.radius));
         }
 
@@ -131,7 +131,7 @@ internal static class Angles
         {
 			// Adding 0.5 and truncating rounds half up only for non-negative results. Example:
 			// -2.3 gives -1.
-			return new IntPoint((int)(Math.Cos((double)this.angle) * (double)this.radius + 0.5),
+			return new IntPoint((int)(Math.Cos(this.angle) * (double)this.radius + 0.5),
 						 (int)(Math.Sin((double)this.angle) * (double)this.radius + 0.5));
         }
 

@@ -20,11 +20,11 @@ internal partial class BondFunctions {
                             {
                                 /* 30/360 */
                                 DateValue date = default(DateValue);
-                                date.AssignDays((double)startDate, use1904);
+                                date.AssignDays(startDate, use1904);
                                 int startMonth = date.Month;
                                 int startDay = date.DayOfMonth;
                                 int startYear = date.Year;
-                                date.AssignDays((double)endDate, use1904);
+                                date.AssignDays(endDate, use1904);
                                 int endMonth = date.Month;
                                 int endDay = date.DayOfMonth;
                                 int endYear = date.Year;

@@ -378,7 +378,7 @@ internal partial class BondFunctions
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				result.SetNumber((double)(state.GetCurrentRow() + 1));
+				result.SetNumber(state.GetCurrentRow() + 1);
 				return;
 			}
 			this.Arguments[0].PrepareOperand(ref state, result);
@@ -391,7 +391,7 @@ internal partial class BondFunctions
 			{
 				return base.EvaluateAsDoubleValue(ref state);
 			}
-			return (double)(state.GetCurrentRow() + 1);
+			return state.GetCurrentRow() + 1;
 		}
 
 		internal override void Attach(CalculationEngine engine)

@@ -88,7 +88,7 @@ internal partial class BondFunctions
                                 }
                                 else
                                 {
-                                    result.SetNumber((double)(state.FormulaResult.GetValueCount() - middle));
+                                    result.SetNumber(state.FormulaResult.GetValueCount() - middle);
                                     break;
                                 }
                             }

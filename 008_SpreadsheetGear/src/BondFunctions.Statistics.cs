@@ -280,7 +280,7 @@ internal partial class BondFunctions
 				// Uses size - 1 degrees of freedom and scales by the standard error. For a
 				// deviation of 2 and a size of 4 this is the two-tailed t quantile times 2 / 2, with 3
 				// degrees of freedom.
-				double interval = TInvLegacyFunction.InverseT(ref state, alpha, size - 1) * standardDeviation / Math.Sqrt((double)size);
+				double interval = TInvLegacyFunction.InverseT(ref state, alpha, size - 1) * standardDeviation / Math.Sqrt(size);
 				double magnitude = Math.Abs(interval);
 				if (magnitude <= 1.7976931348623157E+308)
 				{

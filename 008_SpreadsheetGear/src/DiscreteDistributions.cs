@@ -597,6 +597,6 @@ internal class DiscreteDistributions
     {
         // Log of the point probability from log-gamma of each factorial, used when the direct
         // value underflows.
-        return LogGamma.LogGamma2((double)(populationSuccesses + 1)) - LogGamma.LogGamma2((double)(sampleSuccesses + 1)) - LogGamma.LogGamma2((double)(populationSuccesses - sampleSuccesses + 1)) + LogGamma.LogGamma2((double)(populationSize - populationSuccesses + 1)) - LogGamma.LogGamma2((double)(sampleSize - sampleSuccesses + 1)) - LogGamma.LogGamma2((double)(populationSize - populationSuccesses - (sampleSize - sampleSuccesses) + 1)) - LogGamma.LogGamma2((double)(populationSize + 1)) + LogGamma.LogGamma2((double)(sampleSize + 1)) + LogGamma.LogGamma2((double)(populationSize - sampleSize + 1));
+        return LogGamma.LogGamma2(populationSuccesses + 1) - LogGamma.LogGamma2(sampleSuccesses + 1) - LogGamma.LogGamma2(populationSuccesses - sampleSuccesses + 1) + LogGamma.LogGamma2(populationSize - populationSuccesses + 1) - LogGamma.LogGamma2(sampleSize - sampleSuccesses + 1) - LogGamma.LogGamma2(populationSize - populationSuccesses - (sampleSize - sampleSuccesses) + 1) - LogGamma.LogGamma2(populationSize + 1) + LogGamma.LogGamma2(sampleSize + 1) + LogGamma.LogGamma2(populationSize - sampleSize + 1);
     }
 }

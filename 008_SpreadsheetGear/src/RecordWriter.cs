@@ -53,7 +53,7 @@ internal class RecordWriterBase
 			double number;
 			if ((rk & 2u) != 0)
 			{
-				number = (double)((int)rk >> 2);
+				number = (int)rk >> 2;
 			}
 			else
 			{

@@ -56,7 +56,7 @@ internal partial class Worksheet2
 
 		internal void StoreError(ValueError error)
 		{
-			this.NumberValue = (double)(int)error;
+			this.NumberValue = (int)error;
 		}
 
 		internal bool ReadLogical()

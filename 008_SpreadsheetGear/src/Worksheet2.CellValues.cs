@@ -966,7 +966,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		{
 			// Compact and wide storage are hashed by different routines. This fits Matches and
 			// SameAs, which also require the same storage width.
-			int num = (isCompact ? HashUtil.HashBytesRangeAligned(A_0.Bytes(), offset, (int)length) : HashUtil.HashUInt16Units(A_0.Bytes(), offset, (int)length));
+			int num = (isCompact ? HashUtil.HashBytesRangeAligned(A_0.Bytes(), offset, length) : HashUtil.HashUInt16Units(A_0.Bytes(), offset, length));
 			if (hasDependents)
 			{
 				num = HashUtil.CombineTwo(num, CharBuffer.NumberSection.SectionComparer.GetHash(A_0.GetSections(A_1)));

@@ -969,7 +969,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				blocks += (validations[i].GetRangeCount() + BlockSize - 1) / BlockSize;
 			writer.BeginRecord(RecordWriterMode.DataValidations);
 			// Only the low 16 bits of flags are stored.
-			writer.WriteShort((int)(ushort)flags);
+			writer.WriteShort((ushort)flags);
 			writer.WriteInt32(windowX);
 			writer.WriteInt32(windowY);
 			writer.WriteInt32(objectId);

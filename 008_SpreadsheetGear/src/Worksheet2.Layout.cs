@@ -221,7 +221,7 @@ internal partial class Worksheet2 : ISheetLayout
 	#region visible runs and outline
 	internal bool IsColumnVisible(int column)
 	{
-		return ((int)flags.ᜈ(column) & HiddenBit) == 0;
+		return (flags.ᜈ(column) & HiddenBit) == 0;
 	}
 
 	/// <summary>The visible run of rows at or after row, up to limit.</summary>
