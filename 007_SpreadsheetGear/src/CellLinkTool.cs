@@ -75,7 +75,7 @@ internal abstract class CellLinkTool : SheetToolBase {
                     A_0.ᜁ() == 2 && 
         this.HasActiveSelection() && this.GetSession().AllowWorkbookExplorer) {
             this.GetSession().PanelContext.ShowWorkbookExplorer(this.GetSession(), 
-        (object)link.GetSheet(), 
+        link.GetSheet(), 
         (string)null, 
         false, 
         true);

@@ -73,7 +73,7 @@ internal partial class ChartAxesPanel : OptionsPanelBase
     void UpdateAxis(int axisIndex, AxisType axisType, TableLayoutPanel tableLayoutPanel, LineLabel lineLabel, CheckBox checkBoxShow, CheckBox checkBoxMajorGridlines, CheckBox checkBoxMinorGridlines, bool showDisabled)
     {
         AxisAdapter axis = (AxisAdapter)(object)SpreadsheetUiHelpers.FindChartAxis(Chart, axisIndex, axisType);
-        string title = SpreadsheetUiHelpers.BuildAxisName((IAxis)axis, axisIndex, axisType);
+        string title = SpreadsheetUiHelpers.BuildAxisName(axis, axisIndex, axisType);
         // A missing axis leaves the show box and both gridline boxes unchecked rather than
         // failing.
         bool showAxis = axis != null;

@@ -525,7 +525,7 @@ internal partial class AxisSettings
 					ReadPoints(reader, literal, element == "numLit");
 				}
 			});
-			object source = formula != null ? (object)formula : (literal.Count > 0 ? (object)literal.ToArray() : null);
+			object source = formula != null ? formula : (literal.Count > 0 ? (object)literal.ToArray() : null);
 			if (source == null)
 			{
 				return;

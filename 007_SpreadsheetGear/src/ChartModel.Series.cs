@@ -687,7 +687,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 	private object Data(object source)
 	{
 		object[] items = source as object[];
-		return items != null ? (object)items.Clone() : source;
+		return items != null ? items.Clone() : source;
 	}
 
 	public void Delete()

@@ -423,7 +423,7 @@ public class DialogFormBase : Form, IDialogForm
 	private void OnComboDropDown(object sender, EventArgs e)
 	{
 		// Widens the combo drop-down to fit its items, capped at 320 pixels.
-		SpreadsheetUiHelpers.FitComboDropDownWidth(sender as ComboBox, (List<string>)null, 320);
+		SpreadsheetUiHelpers.FitComboDropDownWidth(sender as ComboBox, null, 320);
 	}
 
 	private void SelectAllOnFocus(object sender, EventArgs e)

@@ -636,7 +636,7 @@ internal partial class DrawingContainer : IScopeApplier
                             case BiffRecords.RecordId.CodeF0E1:
                             case BiffRecords.RecordId.CodeF0E2:
                                 {
-                                    GradientStopHelpers.PropertyTable.PropertyWriter.ᜀ(reader.ipo._properties, reader, (IScopeApplier)reader.ipo, false);
+                                    GradientStopHelpers.PropertyTable.PropertyWriter.ᜀ(reader.ipo._properties, reader, reader.ipo, false);
                                     break;
                                 }
                             case BiffRecords.RecordId.CodeF00E:

@@ -135,7 +135,7 @@ internal partial class EvaluationContext
     internal void SaveRange(Worksheet2 sheet, Worksheet2.RangeImpl range, Stream stream, FileFormat format)
     {
         workbookSet.RequireLock();
-        IRange source = range != null ? (IRange)range : ((IWorksheet)sheet).UsedRange;
+        IRange source = range != null ? range : ((IWorksheet)sheet).UsedRange;
         if (format == FileFormat.CSV || format == FileFormat.UnicodeText)
         {
             SheetText.Write(source, stream, format);

@@ -438,7 +438,7 @@ internal class OptionsPanelBase : System.Windows.Forms.UserControl {
     }
     internal virtual void OnComboDropDown(object sender, System.EventArgs e) {
         // The drop-down is widened using a fixed width of 320 and no explicit item list.
-        SpreadsheetUiHelpers.FitComboDropDownWidth( sender as System.Windows.Forms.ComboBox, (System.Collections.Generic.List<string>)null, 320 );
+        SpreadsheetUiHelpers.FitComboDropDownWidth( sender as System.Windows.Forms.ComboBox, null, 320 );
         }
     internal virtual void RefreshEnabled() {
         // The panel is disabled for as long as a cell of the active window is being edited.

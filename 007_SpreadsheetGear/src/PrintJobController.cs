@@ -77,12 +77,12 @@ internal class PrintJobController
 			{
 				if (each.Visible == SheetVisibility.Visible)
 				{
-					this.AddPrintable(each as IPrintable);
+					this.AddPrintable(each);
 				}
 			}
 			break;
 		default:
-			this.AddPrintable(sheet as IPrintable);
+			this.AddPrintable(sheet);
 			break;
 		}
 		if (this.layouts.Count == 0)

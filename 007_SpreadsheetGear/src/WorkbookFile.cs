@@ -70,7 +70,7 @@ internal static class WorkbookFile
     {
         if (format == FileFormat.CSV || format == FileFormat.UnicodeText)
         {
-            SheetText.Write(range != null ? (IRange)range : ((IWorksheet)sheet).UsedRange, stream, format);
+            SheetText.Write(range != null ? range : ((IWorksheet)sheet).UsedRange, stream, format);
             return;
         }
         IWorkbook book = ((IWorksheet)sheet).WorkbookSet.Workbooks.Add();
@@ -382,7 +382,7 @@ internal static class WorkbookFile
         CalcEngine info = reader.GetBuildInfo();
         CalculationEngine engine = info.calcEngine;
         reader.SetBaseCell(0, 0);
-        BondFunctions.Expression formula = engine.ReadFormula(formulaLength, reader, (BondFunctions.DefinedName)null, true, false, ItemState.Option1, sheet, false, false, false, false);
+        BondFunctions.Expression formula = engine.ReadFormula(formulaLength, reader, null, true, false, ItemState.Option1, sheet, false, false, false, false);
         info.formulaBuffer.SetLength(0);
         engine.FormatRangeReference(ref engine.Context.Current, sheet, 0, 0, formula, ReferenceStyle.A1, ref info.formulaBuffer);
         entry.Formula = info.formulaBuffer.ToString();
@@ -1673,7 +1673,7 @@ internal static class WorkbookFile
         {
             format = CalcStates.Xlsx;
         }
-        package.ᜀ((IPackagePart)null, "/xl/workbook.xml", format.ContentType, Binding.OfficeDocumentType, "rId1", new Action<PartWriter>(delegate(PartWriter writer)
+        package.ᜀ(null, "/xl/workbook.xml", format.ContentType, Binding.OfficeDocumentType, "rId1", new Action<PartWriter>(delegate(PartWriter writer)
         {
             WriteWorkbookPart(workbook, writer);
         }));

@@ -1830,9 +1830,9 @@ internal abstract class ChartCommand : Command
 			// first. A format that is neither type gets no change at all.
 			if (Options.IsNoFill())
 			{
-                if ((object)chartFormat is CellFormat2.ChartFormatWrapper)
+                if (chartFormat is CellFormat2.ChartFormatWrapper)
                     ((CellFormat2.ChartFormatWrapper)chartFormat).SetAutomaticFill(true);
-                else if ((object)chartFormat is CellFormat2)
+                else if (chartFormat is CellFormat2)
                     ((CellFormat2)chartFormat).SetAutomaticFill(true);
 			}
 			else
@@ -1929,9 +1929,9 @@ internal abstract class ChartCommand : Command
             // another type is left unchanged.
             if (Options.IsDefault())
             {
-                if ((object)chartFormat is CellFormat2.ChartFormatWrapper)
+                if (chartFormat is CellFormat2.ChartFormatWrapper)
                     ((CellFormat2.ChartFormatWrapper)chartFormat).SetAutomaticLine(true);
-                else if ((object)chartFormat is CellFormat2)
+                else if (chartFormat is CellFormat2)
                     ((CellFormat2)chartFormat).SetAutomaticLine(true);
             }
 			else

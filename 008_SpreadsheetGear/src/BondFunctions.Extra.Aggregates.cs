@@ -293,7 +293,7 @@ internal partial class BondFunctions
 				{
 					count += this.Count(ref state, frames[first + i]);
 				}
-				((NumericResult)frames[first]).SetNumber(count);
+				frames[first].SetNumber(count);
 			}
 		}
 

@@ -54,7 +54,7 @@ internal partial class BondFunctions
 
 		internal override void Release()
 		{
-			this.ᜀ((Expression)null, false);
+			this.ᜀ(null, false);
 		}
 
 		internal override void Dispose()
@@ -420,7 +420,7 @@ internal partial class BondFunctions
 		void IName.Delete()
 		{
 			this.undefined = true;
-			this.ᜀ((Expression)null, false);
+			this.ᜀ(null, false);
 			this.GetBook().dcg().MarkFormulasDirty();
 		}
 

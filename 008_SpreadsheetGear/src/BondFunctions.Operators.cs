@@ -198,7 +198,7 @@ internal partial class BondFunctions
 			{
 				operand.Dereference(ref state);
 				second.Dereference(ref state);
-				this.EvaluateOperandPairInto(ref state, operand, second, (NumericResult)operand);
+				this.EvaluateOperandPairInto(ref state, operand, second, operand);
 			}
 			state.PopFrame();
 		}

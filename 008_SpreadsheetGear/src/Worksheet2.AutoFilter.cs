@@ -947,7 +947,7 @@ internal partial class Worksheet2
 					string s = text.ToString();
 					double number;
 					CodeMap map = book.GetLocale();
-					IFormatProvider format = local ? (IFormatProvider)CultureInfo.CurrentCulture : CultureInfo.InvariantCulture;
+					IFormatProvider format = local ? CultureInfo.CurrentCulture : CultureInfo.InvariantCulture;
 					if (s.Length != 0 && double.TryParse(s, NumberStyles.Float, format, out number))
 						value.Value.SetNumber(number);
 					else if (string.Equals(s, map.BooleanText(true), StringComparison.OrdinalIgnoreCase))

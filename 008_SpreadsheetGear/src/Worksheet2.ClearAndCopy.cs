@@ -281,7 +281,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                         // 65279 keeps every bit except 256. The flag is cleared before the event
                         // is raised. If the cell needs no measuring, the flag stays set.
                         CellFlags.SetFlags(row, (ushort)rowFlags & 65279);
-                        events.ActivateCell((SpreadsheetGear.IWorksheet)this, row, row);
+                        events.ActivateCell(this, row, row);
                         return;
                     }
                 }
@@ -335,7 +335,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             {
                 // One event covers the span from the lowest to the highest cleared row, rather
                 // than one event per run.
-                events.ActivateCell((SpreadsheetGear.IWorksheet)this, minRow, maxRow);
+                events.ActivateCell(this, minRow, maxRow);
             }
         }
     }
@@ -663,7 +663,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
         else if ((int)sequence.GetLevel() > (int)state.PendingNode.GetLevel())
         {
-            state.PendingNode = sequence.Combine(state.PendingNode, (Calculation2)null);
+            state.PendingNode = sequence.Combine(state.PendingNode, null);
             state.SaveDepth = 0;
             return true;
         }
@@ -677,7 +677,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         // past Counter, a successful promotion returns before any column is evaluated.
         if (state.GetCurrentRow() < state.Counter || state.GetCurrentRow() > lastColumn || state.GetSheet() != this || lastColumn > state.Counter)
         {
-            if (UpdatePendingNode(ref state, (Calculation2)null))
+            if (UpdatePendingNode(ref state, null))
             {
                 return true;
             }

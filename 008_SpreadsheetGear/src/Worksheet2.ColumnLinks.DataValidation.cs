@@ -28,7 +28,7 @@ internal partial class Worksheet2
                     // Expression object.
                     if (visitor != null)
                     {
-                        this.formula1.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, (Worksheet2)null, false));
+                        this.formula1.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, null, false));
                         visitor.Engine().EndSession();
                     }
                     else
@@ -41,7 +41,7 @@ internal partial class Worksheet2
                 {
                     if (visitor != null)
                     {
-                        this.formula2.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, (Worksheet2)null, false));
+                        this.formula2.SetExpression(engine, visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, null, false));
                         visitor.Engine().EndSession();
                     }
                     else
@@ -420,12 +420,12 @@ internal partial class Worksheet2
                 // A zero length leaves the formula already held unchanged rather than clearing it.
                 if (firstLength != 0)
                 {
-                    this.formula1.SetExpression(engine, engine.ParseRecordFormula(firstLength, reader, (BondFunctions.DefinedName)null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
+                    this.formula1.SetExpression(engine, engine.ParseRecordFormula(firstLength, reader, null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
                 }
                 reader.Skip(4);
                 if (secondLength != 0)
                 {
-                    this.formula2.SetExpression(engine, engine.ParseRecordFormula(secondLength, reader, (BondFunctions.DefinedName)null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
+                    this.formula2.SetExpression(engine, engine.ParseRecordFormula(secondLength, reader, null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
                 }
                 // Each range is stored as a row pair, then a column pair, while Ranges.Add takes
                 // columns first.

@@ -146,7 +146,7 @@ internal partial class Worksheet2
 			{
 				if (expression == null || visitor == null)
 					return expression;
-				expression = visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, (Worksheet2)null, false);
+				expression = visitor.Rebase(expression, 0, 0, 0, 0, ItemState.Option1, null, false);
 				visitor.GetSourceSheet().EndSession();
 				return expression;
 			}
@@ -418,9 +418,9 @@ internal partial class Worksheet2
 				((IFormulaReader)reader).SetBaseCell(row, column);
 				CalculationEngine engine = Owner.Ranges();
 				if (firstLength != 0)
-					formula1.SetExpression(engine, engine.ReadFormula(firstLength, reader, (BondFunctions.DefinedName)null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
+					formula1.SetExpression(engine, engine.ReadFormula(firstLength, reader, null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
 				if (secondLength != 0)
-					formula2.SetExpression(engine, engine.ReadFormula(secondLength, reader, (BondFunctions.DefinedName)null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
+					formula2.SetExpression(engine, engine.ReadFormula(secondLength, reader, null, false, false, ItemState.Option1, reader.GetReferenceSheet(), false, true, false, false));
 			}
 
 			internal void Write(RecordWriter writer)

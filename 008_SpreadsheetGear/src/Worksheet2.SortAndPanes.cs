@@ -332,7 +332,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 									target.Columns2[sourceColumn].ᜅ(firstRow, this.bounds.LastRow());
 								}
 								Calculation2 context = target.GetColumns(targetColumn)[targetColumn];
-								if (context.CopyCells(target.dix(sourceColumn), firstRow, firstRow, rowCount, rowCount, false, true, (BondFunctions.RangeShiftVisitor)null, false, false, true))
+								if (context.CopyCells(target.dix(sourceColumn), firstRow, firstRow, rowCount, rowCount, false, true, null, false, false, true))
 								{
 									changed = true;
 									context.ᜄ(firstRow, this.bounds.LastRow());

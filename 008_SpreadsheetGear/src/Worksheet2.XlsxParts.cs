@@ -907,14 +907,14 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     /// <param name="path">The path of the file to write.</param>
     /// <param name="fileFormat">The file format to write.</param>
     public void SaveAs(string path, SpreadsheetGear.FileFormat fileFormat) {
-        WorkbookFile.SaveSheet(this, (RangeImpl)null, path, fileFormat);
+        WorkbookFile.SaveSheet(this, null, path, fileFormat);
     }
 
     /// <summary>Saves this sheet to a byte array in the specified format.</summary>
     /// <param name="fileFormat">The file format to write.</param>
     /// <returns>The saved file contents.</returns>
     public byte[] SaveToMemory(SpreadsheetGear.FileFormat fileFormat) {
-        return WorkbookFile.SaveSheet(this, (RangeImpl)null, fileFormat);
+        return WorkbookFile.SaveSheet(this, null, fileFormat);
     }
 
     /// <summary>
@@ -923,7 +923,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
     /// <param name="stream">Stream object in which the output is written.</param>
     /// <param name="fileFormat">The file format to write.</param>
     public void SaveToStream(System.IO.Stream stream, SpreadsheetGear.FileFormat fileFormat) {
-        WorkbookFile.SaveSheet(this, (RangeImpl)null, stream, fileFormat);
+        WorkbookFile.SaveSheet(this, null, stream, fileFormat);
     }
     #endregion IWorksheet Method Implementations (partial)
     #endregion

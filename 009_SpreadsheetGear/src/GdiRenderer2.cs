@@ -499,7 +499,7 @@ internal class GraphicsContext : ShapeRenderer
 			this.DrawArc(pen, x0, y0, x1, y1);
 			this.DrawArc(pen, x1, y1, x2, y2);
 			this.DrawArc(pen, x2, y2, x3, y3);
-			this.GetShapeRenderer().PaintCell((CenterableCell)tab, null, null);
+			this.GetShapeRenderer().PaintCell(tab, null, null);
 			break;
 		}
 		case ElementKind.TabScrollButton:

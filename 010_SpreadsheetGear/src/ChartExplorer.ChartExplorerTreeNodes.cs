@@ -1327,7 +1327,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			((PageSetupFooterPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
+			((PageSetupFooterPanel)panel).SetPrintable(this.ActiveChart());
 		}
 
 
@@ -1378,7 +1378,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			((PageSetupChartPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
+			((PageSetupChartPanel)panel).SetPrintable(this.ActiveChart());
 		}
 
 		internal void InitializeNode()

@@ -66,7 +66,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 		/// </summary>
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(NumberFormatPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(NumberFormatPanel));
 			if (val == null)
 			{
 				val = new NumberFormatPanel(GetWorkbook());
@@ -107,7 +107,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(AlignmentPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(AlignmentPanel));
 			if (val == null)
 			{
 				val = new AlignmentPanel(GetWorkbook());
@@ -153,7 +153,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(FontOptionsPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(FontOptionsPanel));
 			if (val == null)
 			{
 				val = new FontOptionsPanel(GetWorkbook());
@@ -253,7 +253,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(BorderPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(BorderPanel));
 			if (val == null)
 			{
 				val = new BorderPanel(GetWorkbook());
@@ -337,7 +337,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(BorderPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(BorderPanel));
 			if (val == null)
 			{
 				val = new BorderPanel(GetWorkbook());
@@ -383,7 +383,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(PatternOptionsPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(PatternOptionsPanel));
 			if (val == null)
 			{
 				val = new PatternOptionsPanel(GetWorkbook());
@@ -427,7 +427,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(ProtectionPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(ProtectionPanel));
 			if (val == null)
 			{
 				val = new ProtectionPanel(GetWorkbook());
@@ -460,7 +460,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(HyperlinkPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(HyperlinkPanel));
 			if (val == null)
 			{
 				val = new HyperlinkPanel(GetWorkbook());
@@ -493,7 +493,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(ValidationPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(ValidationPanel));
 			if (val == null)
 			{
 				val = new ValidationPanel(GetWorkbook());
@@ -608,7 +608,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(RangeFormatPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(RangeFormatPanel));
 			if (val == null)
 			{
 				val = new RangeFormatPanel(GetWorkbook(), GetRangeExplorer().CategoryFlags);
@@ -719,7 +719,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(ConditionalFormatsHelpPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(ConditionalFormatsHelpPanel));
 			if (val == null)
 			{
 				val = new ConditionalFormatsHelpPanel(GetWorkbook());
@@ -861,7 +861,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		internal override OptionsPanelBase CreateDragData(PanelRegistry children)
 		{
-			OptionsPanelBase val = children.FindByType(typeof(ConditionalFormatPanel)) as OptionsPanelBase;
+			OptionsPanelBase val = children.FindByType(typeof(ConditionalFormatPanel));
 			if (val == null)
 			{
 				val = new ConditionalFormatPanel(GetWorkbook());

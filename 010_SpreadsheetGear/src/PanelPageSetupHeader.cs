@@ -20,7 +20,7 @@ internal class PanelPageSetupHeader : OptionsPanelBase
   private System.Windows.Forms.TextBox MiddleTextBox;
   private System.Windows.Forms.TextBox RightTextBox;
 
-  public PanelPageSetupHeader() : this((PanelContext)null)
+  public PanelPageSetupHeader() : this(null)
   {
   }
 

@@ -209,7 +209,7 @@ internal abstract partial class ExplorerNode : TreeNode
 		{
 			// The tag is cleared once the request is handed to the explorer, so a second call does
 			// nothing until a new tag is set.
-			Owner().SetPendingState(EditCommandFactory.CreateNode(Tag, (string)null, first, second, true, false));
+			Owner().SetPendingState(EditCommandFactory.CreateNode(Tag, null, first, second, true, false));
 			Tag = null;
 		}
 	}

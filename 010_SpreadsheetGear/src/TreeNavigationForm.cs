@@ -22,7 +22,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, IDialogForm
 	{
 		allowLabelEdit = true;
 		workbookContext = PanelContext.GetUIManager(A_1);
-		GetDialogManager().RegisterDialog((IDialogForm)this);
+		GetDialogManager().RegisterDialog(this);
 		nodeProvider = new PanelRegistry(workbookContext);
 	}
 
@@ -239,7 +239,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, IDialogForm
 	internal void RaiseNodeSelected
 		(ExplorerNode A_1)
 	{
-		GetHost().ShowItem((object)this, A_1.GetTagValue());
+		GetHost().ShowItem(this, A_1.GetTagValue());
 	}
 
 	// UpdateDetailPanel()
@@ -556,7 +556,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, IDialogForm
 		if(savedViewState != null && PendingState() == null)
 			SetPendingState(EditCommandFactory.CreateNode(null, null, false, false, false, false));
 		// If both the pending state and the saved view state are null here, this call throws.
-		PendingState().SetViewState((object)savedViewState);
+		PendingState().SetViewState(savedViewState);
 	}
 
 	// ActivateDialog()
@@ -754,7 +754,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, IDialogForm
 			{
 				savedViewState = BeforeLoadTreeViewState(savedViewState);
 				SetPendingState(EditCommandFactory.CreateNode(null, null, false, false, false, false));
-				PendingState().SetViewState((object)savedViewState);
+				PendingState().SetViewState(savedViewState);
 				ApplyPendingState(true);
 			}
 			viewStatePending = false;

@@ -88,7 +88,7 @@ namespace SpreadsheetGear
             CheckFramework();
             // Every call builds its own workbook set, so workbooks from separate calls never share
             // one.
-            return ((IWorkbookSet)new CalcEngine()).Workbooks.Add();
+            return new CalcEngine().Workbooks.Add();
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace SpreadsheetGear
         public static IWorkbook GetWorkbook(CultureInfo cultureInfo)
         {
             CheckFramework();
-            return ((IWorkbookSet)new CalcEngine(cultureInfo)).Workbooks.Add();
+            return new CalcEngine(cultureInfo).Workbooks.Add();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace SpreadsheetGear
             CheckFramework();
             // Open runs only after the framework check has passed, so an outdated runtime fails
             // here before any file is read.
-            return ((IWorkbookSet)new CalcEngine()).Workbooks.Open(filename);
+            return new CalcEngine().Workbooks.Open(filename);
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace SpreadsheetGear
 		public static IWorkbook GetWorkbook(string filename, CultureInfo cultureInfo)
         {
             CheckFramework();
-            return ((IWorkbookSet)new CalcEngine(cultureInfo)).Workbooks.Open(filename);
+            return new CalcEngine(cultureInfo).Workbooks.Open(filename);
         }
 
         /// <summary>

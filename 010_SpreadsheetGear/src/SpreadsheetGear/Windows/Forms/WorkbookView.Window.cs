@@ -402,8 +402,8 @@ namespace SpreadsheetGear.Windows.Forms
 		private ScrollBar GetScrollBar(bool leading, bool vertical)
 		{
 			if (vertical)
-				return leading ? (ScrollBar)vScrollBarLeading : vScrollBarTrailing;
-			return leading ? (ScrollBar)hScrollBarLeading : hScrollBarTrailing;
+				return leading ? vScrollBarLeading : vScrollBarTrailing;
+			return leading ? hScrollBarLeading : hScrollBarTrailing;
 		}
 
 		/// <summary>
