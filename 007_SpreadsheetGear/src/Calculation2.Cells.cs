@@ -1245,7 +1245,7 @@ internal partial class Calculation2
 		{
 			return;
 		}
-		this.ClearRange(1048576 - shift, 1048575);
+		this.ClearRange(1048576 - shift, RangeUtil.LastRow);
 		int index = this.FindSegment(first);
 		Segment run = this.segments.items[index];
 		if (run.FirstRow < first && first <= run.LastRow())

@@ -77,7 +77,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
             if (row + 1 < rowCount)
                 y += rows.ItemAt(row).Size();
             else
-                y += sheet.RowHeight(metrics, sheet.NextVisibleColumn(rows.ItemAt(row - 1).Index(), 1048575));
+                y += sheet.RowHeight(metrics, sheet.NextVisibleColumn(rows.ItemAt(row - 1).Index(), RangeUtil.LastRow));
             // Rows below the clip keep their edges; the loop leaves once the running bottom passes
             // the clip.
             if (y >= clip.Bottom())

@@ -378,7 +378,7 @@ internal class CellLayout
 		}
 		int last = rows.IsEmpty() ? topRow : rows.Last().Index();
 		int end = rows.IsEmpty() ? top : rows.Last().End();
-		while (last < 1048575 && end <= y)
+		while (last < RangeUtil.LastRow && end <= y)
 		{
 			last++;
 			end += sheet.GetRowHeightPixels(textMetrics, last);
@@ -408,7 +408,7 @@ internal class CellLayout
 		}
 		int last = columns.IsEmpty() ? leftColumn : columns.Last().Index();
 		int end = columns.IsEmpty() ? left : columns.Last().End();
-		while (last < 16383 && end <= x)
+		while (last < RangeUtil.LastColumn && end <= x)
 		{
 			last++;
 			end += sheet.GetColumnWidthPixels(textMetrics, last);
@@ -427,7 +427,7 @@ internal class CellLayout
 		{
 			return item;
 		}
-		if (row < 0 || row > 1048575)
+		if (row < 0 || row > RangeUtil.LastRow)
 		{
 			return null;
 		}
@@ -441,7 +441,7 @@ internal class CellLayout
 		{
 			return item;
 		}
-		if (column < 0 || column > 16383)
+		if (column < 0 || column > RangeUtil.LastColumn)
 		{
 			return null;
 		}
@@ -582,7 +582,7 @@ internal class CellLayout
 	{
 		if (this.ContainsRows(firstRow, Math.Max(lastRow, this.LastRow())))
 		{
-			layer.Add(Math.Max(firstRow, topRow), 0, Math.Max(this.LastRow(), lastRow), 16383);
+			layer.Add(Math.Max(firstRow, topRow), 0, Math.Max(this.LastRow(), lastRow), RangeUtil.LastColumn);
 		}
 	}
 

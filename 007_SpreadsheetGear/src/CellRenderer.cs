@@ -13,7 +13,7 @@ internal class CellRenderer : UIElement.RendererBase
 		this.cache = new RenderCache(this);
 		// The grid spans columns 0..16383 and rows 0..1048575, so every selectable range fits in
 		// the area set.
-		this.regions = new AreaSet2(16383, 1048575);
+		this.regions = new AreaSet2(RangeUtil.LastColumn, RangeUtil.LastRow);
 	}
 
 	internal RenderCache GetCache()

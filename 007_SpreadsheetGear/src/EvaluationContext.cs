@@ -76,7 +76,7 @@ internal partial class EvaluationContext : CalcBase, IWorkbook, IWorksheets, ISh
         this.name = Path.GetFileName(name);
         recorder = new ValueRecorder(workbookSet);
         InitializeFormats();
-        RowFormats.Initialize(formats, null, 1048575);
+        RowFormats.Initialize(formats, null, RangeUtil.LastRow);
         InitializeNames();
         if (addSheets)
         {
@@ -351,7 +351,7 @@ internal partial class EvaluationContext : CalcBase, IWorkbook, IWorksheets, ISh
                 {
                     Calculation2[] columns = GetSheet(i).Columns2;
                     for (int column = 0; column < columns.Length; column++)
-                        columns[column].ApplyFormat(0, 1048575);
+                        columns[column].ApplyFormat(0, RangeUtil.LastRow);
                 }
             }
             MarkDirty();

@@ -125,7 +125,7 @@ internal class LayoutContext
 
 	internal int GetColumnWidth(int column)
 	{
-		return column < 0 || column > 16383 ? 0 : sheet.GetColumnWidthPixels(metrics, column);
+		return column < 0 || column > RangeUtil.LastColumn ? 0 : sheet.GetColumnWidthPixels(metrics, column);
 	}
 
 	internal int ᜁ(int column)
@@ -210,7 +210,7 @@ internal class LayoutContext
 		for (int step = 0; step < OverflowSearchLimit; step++)
 		{
 			int candidate = next + direction;
-			if (candidate < 0 || candidate > 16383)
+			if (candidate < 0 || candidate > RangeUtil.LastColumn)
 			{
 				return column;
 			}

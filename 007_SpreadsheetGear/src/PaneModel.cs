@@ -87,7 +87,7 @@ internal class PaneModel : IShapeHost
 	internal CellSpanList AllCells()
 	{
 		CellSpanList all = new CellSpanList(1);
-		all.Add(0, 0, 1048575, 16383);
+		all.Add(0, 0, RangeUtil.LastRow, RangeUtil.LastColumn);
 		return all;
 	}
 

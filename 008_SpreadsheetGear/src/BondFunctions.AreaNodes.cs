@@ -109,8 +109,8 @@ internal partial class BondFunctions
 			state.FnNesting = ColEnd;
 			// FixAddress checks rows against 65535/1048575 and columns against 255/16383. If
 			// either call fails, a #REF! token is written in place of the area.
-			if (!FixAddress(ref state.EvalDepth, ref state.RecursionLevel, 65535, 1048575, state.PreviousToken.Tag, IsRowStartRelative(), IsRowEndRelative(), state.GetFirstIndex(), state.UseRelativeTokens)
-				|| !FixAddress(ref state.Counter, ref state.FnNesting, 255, 16383, state.PreviousToken.Code, IsColStartRelative(), IsColEndRelative(), state.GetLastIndex(), state.UseRelativeTokens))
+			if (!FixAddress(ref state.EvalDepth, ref state.RecursionLevel, 65535, RangeUtil.LastRow, state.PreviousToken.Tag, IsRowStartRelative(), IsRowEndRelative(), state.GetFirstIndex(), state.UseRelativeTokens)
+				|| !FixAddress(ref state.Counter, ref state.FnNesting, 255, RangeUtil.LastColumn, state.PreviousToken.Code, IsColStartRelative(), IsColEndRelative(), state.GetLastIndex(), state.UseRelativeTokens))
 			{
 				state.WriteRefError();
 				return;
@@ -653,8 +653,8 @@ internal partial class BondFunctions
 			state.RecursionLevel = RowEnd;
 			state.Counter = ColStart;
 			state.FnNesting = ColEnd;
-			if (!TryAdjustBounds(ref state.EvalDepth, ref state.RecursionLevel, 65535, 1048575, state.PreviousToken.Tag, IsRowStartRelative(), IsRowEndRelative(), state.GetFirstIndex(), false)
-				|| !TryAdjustBounds(ref state.Counter, ref state.FnNesting, 255, 16383, state.PreviousToken.Code, IsColStartRelative(), IsColEndRelative(), state.GetLastIndex(), false))
+			if (!TryAdjustBounds(ref state.EvalDepth, ref state.RecursionLevel, 65535, RangeUtil.LastRow, state.PreviousToken.Tag, IsRowStartRelative(), IsRowEndRelative(), state.GetFirstIndex(), false)
+				|| !TryAdjustBounds(ref state.Counter, ref state.FnNesting, 255, RangeUtil.LastColumn, state.PreviousToken.Code, IsColStartRelative(), IsColEndRelative(), state.GetLastIndex(), false))
 			{
 				state.WriteAreaError(area);
 				return;

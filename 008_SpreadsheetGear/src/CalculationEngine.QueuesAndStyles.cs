@@ -135,8 +135,8 @@ internal sealed partial class CalculationEngine : CalcBase
 		Context.fnc.PreviousToken.Reset(primaryFlag);
 		if (!legacyLimits)
 		{
-			Context.fnc.PreviousToken.MaxRow = 1048575;
-			Context.fnc.PreviousToken.MaxColumn = 16383;
+			Context.fnc.PreviousToken.MaxRow = RangeUtil.LastRow;
+			Context.fnc.PreviousToken.MaxColumn = RangeUtil.LastColumn;
 		}
 		else
 		{

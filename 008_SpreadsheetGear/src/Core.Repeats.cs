@@ -10,7 +10,7 @@ internal class GridlineRenderer : UIElement.PrintElement
       {
             this.pane = pane;
             this.drawer = new PaneState(this);
-            this.selectedAreas = new RangeSet(16383, 1048575);
+            this.selectedAreas = new RangeSet(RangeUtil.LastColumn, RangeUtil.LastRow);
       }
       internal PaneState Drawer()
       {

@@ -1287,13 +1287,13 @@ internal struct FormatCursor
 			int afterFirst = position;
 			if (TryConsume(map.gay) && ReadCell(row, column, style, out lastRow, out lastRowRelative, out lastColumn, out lastColumnRelative, false, true) && EndsReference())
 			{
-				range = MakeRange(0, firstColumn, 1048575, lastColumn, false, firstColumnRelative, false, lastColumnRelative);
+				range = MakeRange(0, firstColumn, RangeUtil.LastRow, lastColumn, false, firstColumnRelative, false, lastColumnRelative);
 				return true;
 			}
 			position = afterFirst;
 			if (style == ReferenceStyle.R1C1 && EndsReference())
 			{
-				range = MakeRange(0, firstColumn, 1048575, firstColumn, false, firstColumnRelative, false, firstColumnRelative);
+				range = MakeRange(0, firstColumn, RangeUtil.LastRow, firstColumn, false, firstColumnRelative, false, firstColumnRelative);
 				return true;
 			}
 		}
@@ -1303,13 +1303,13 @@ internal struct FormatCursor
 			int afterFirst = position;
 			if (TryConsume(map.gay) && ReadCell(row, column, style, out lastRow, out lastRowRelative, out lastColumn, out lastColumnRelative, true, false) && EndsReference())
 			{
-				range = MakeRange(firstRow, 0, lastRow, 16383, firstRowRelative, false, lastRowRelative, false);
+				range = MakeRange(firstRow, 0, lastRow, RangeUtil.LastColumn, firstRowRelative, false, lastRowRelative, false);
 				return true;
 			}
 			position = afterFirst;
 			if (style == ReferenceStyle.R1C1 && EndsReference())
 			{
-				range = MakeRange(firstRow, 0, firstRow, 16383, firstRowRelative, false, firstRowRelative, false);
+				range = MakeRange(firstRow, 0, firstRow, RangeUtil.LastColumn, firstRowRelative, false, firstRowRelative, false);
 				return true;
 			}
 		}

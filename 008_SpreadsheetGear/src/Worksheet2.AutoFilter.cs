@@ -191,7 +191,7 @@ internal partial class Worksheet2
 						columns.Insert(firstColumn - oldLeft, new FilterColumn(this, 0));
 				}
 			}
-			dxu = new Range2(top, left, Math.Min(1048575, bottom), Math.Min(16383, right));
+			dxu = new Range2(top, left, Math.Min(RangeUtil.LastRow, bottom), Math.Min(RangeUtil.LastColumn, right));
 			while (columns.Count > dxu.ColumnCount())
 				columns.RemoveAt(columns.Count - 1);
 			for (int i = 0; i < columns.Count; i++)

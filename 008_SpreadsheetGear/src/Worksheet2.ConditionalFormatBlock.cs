@@ -462,7 +462,7 @@ internal partial class Worksheet2
 				internal ChartSeriesRef(Worksheet2 owner)
 				{
 					this.owner = owner;
-					cellArea = new AreaSet2(16383, 1048575);
+					cellArea = new AreaSet2(RangeUtil.LastColumn, RangeUtil.LastRow);
 				}
 
 				internal int RuleCount()
@@ -614,7 +614,7 @@ internal partial class Worksheet2
 				{
 					if (!cellArea.Contains(range))
 						return false;
-					AreaSet2 rest = new AreaSet2(16383, 1048575);
+					AreaSet2 rest = new AreaSet2(RangeUtil.LastColumn, RangeUtil.LastRow);
 					rest.AddAll(cellArea);
 					rest.Remove(range);
 					return rest.IsEmpty();

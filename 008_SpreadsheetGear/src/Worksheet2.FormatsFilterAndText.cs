@@ -506,7 +506,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             0x4000)];
         ArrayCopy.Copy(columns, NewArray, columns.Length);
         for(int i=columns.Length; i<NewArray.Length; i++)
-            NewArray[i].Initialize(WorkbookContext2.GetFormatTable(), null, 1048575);
+            NewArray[i].Initialize(WorkbookContext2.GetFormatTable(), null, RangeUtil.LastRow);
         columns = NewArray;
     }
 

@@ -292,7 +292,7 @@ internal partial class Worksheet2
 	private void OnRowsChanged()
 	{
 		InvalidateVersion(false);
-		NotifyShapeRows(0, 1048575);
+		NotifyShapeRows(0, RangeUtil.LastRow);
 	}
 
 	/// <summary>
@@ -366,7 +366,7 @@ internal partial class Worksheet2
 	/// </summary>
 	private void ᜆ()
 	{
-		CellFlags.SetBits(0, 1048575, 256, false);
+		CellFlags.SetBits(0, RangeUtil.LastRow, 256, false);
 	}
 
 	private void ᝆ()
@@ -379,7 +379,7 @@ internal partial class Worksheet2
 	/// </summary>
 	private void ᜌ(int firstRow, int lastRow)
 	{
-		CellFlags.SetBits(firstRow, 1048575, 256, false);
+		CellFlags.SetBits(firstRow, RangeUtil.LastRow, 256, false);
 		NotifyLinesChanged(firstRow, lastRow, true);
 	}
 

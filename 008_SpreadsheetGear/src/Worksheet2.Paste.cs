@@ -777,7 +777,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				for (; column < columns.Length; column++)
 				{
 					columns[column] = default(ColumnStore);
-					columns[column].Initialize(WorkbookContext2.GetFormatTable(), null, 1048575);
+					columns[column].Initialize(WorkbookContext2.GetFormatTable(), null, RangeUtil.LastRow);
 				}
 			}
 			else
@@ -815,7 +815,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							// A partial-row delete moves formats cell by cell, each cell taking
 							// the format of the cell columnCount to its right. Only differences
 							// are stored.
-							CellRecord shifted = column <= 16383 ? GetCell(row, column + columnCount) : DefaultFormat.DefaultRecord();
+							CellRecord shifted = column <= RangeUtil.LastColumn ? GetCell(row, column + columnCount) : DefaultFormat.DefaultRecord();
 							if ((object)GetCell(row, column) != (object)shifted)
 							{
 								EnsureColumn(column);

@@ -535,14 +535,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     if (!MetricsProvider.SpansAllRows(r0, r1))
                     {
                         single = false;
-                        sheet.CheckRangeEdit(true, false, true, false, r0, c0, r1, 16383);
+                        sheet.CheckRangeEdit(true, false, true, false, r0, c0, r1, RangeUtil.LastColumn);
                     }
                     break;
                 case DeleteShiftDirection.Up:
                     if (!MetricsProvider.SpansAllColumns(c0, c1))
                     {
                         single = false;
-                        sheet.CheckRangeEdit(true, false, true, false, r0, c0, 1048575, c1);
+                        sheet.CheckRangeEdit(true, false, true, false, r0, c0, RangeUtil.LastRow, c1);
                     }
                     break;
                 default:

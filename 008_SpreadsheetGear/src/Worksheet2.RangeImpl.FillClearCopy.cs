@@ -858,7 +858,7 @@ internal partial class Worksheet2
     internal AreaSet2 BuildCellSet()
     {
       // The set is sized to the sheet's largest column and row indexes.
-      AreaSet2 range = new AreaSet2(16383, 1048575);
+      AreaSet2 range = new AreaSet2(RangeUtil.LastColumn, RangeUtil.LastRow);
       range.Add(this);
       return range;
     }

@@ -232,7 +232,7 @@ internal partial class Worksheet2
 				if (!original.Area().Intersects(sourceFirstColumn, sourceFirstRow, sourceLastColumn, sourceLastRow))
 					continue;
 				ConditionalFormatBlock.ChartSeriesRef copy = original.CopyTo(owner, visitor);
-				copy.Area().CopyMoved(original.Area(), sourceFirstColumn, sourceFirstRow, sourceLastColumn, sourceLastRow, targetFirstColumn, targetFirstRow, targetLastColumn, targetLastRow, 16383, 1048575);
+				copy.Area().CopyMoved(original.Area(), sourceFirstColumn, sourceFirstRow, sourceLastColumn, sourceLastRow, targetFirstColumn, targetFirstRow, targetLastColumn, targetLastRow, RangeUtil.LastColumn, RangeUtil.LastRow);
 				copies.Add(copy);
 			}
 			foreach (ConditionalFormatBlock.ChartSeriesRef copy in copies)
@@ -257,7 +257,7 @@ internal partial class Worksheet2
 			Clear();
 			if (source.sets.Count == 0)
 				return;
-			Range2 range = new Range2(0, 0, 1048575, 16383);
+			Range2 range = new Range2(0, 0, RangeUtil.LastRow, RangeUtil.LastColumn);
 			BondFunctions.RangeShiftVisitor visitor = new BondFunctions.RangeShiftVisitor(source.owner, owner, false, range, range, true, false);
 			foreach (ConditionalFormatBlock.ChartSeriesRef set in source.sets)
 			{

@@ -148,7 +148,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										if (last < this.bounds.LastRow() || !target.CellValues.ᜅ(firstRow + k, this.bounds.LastRow()))
 										{
 											ColumnStore store = default(ColumnStore);
-											store.ᜀ(target.dir.GetStyleCache(), target.columns[column].ᜆ(), 1048575);
+											store.ᜀ(target.dir.GetStyleCache(), target.columns[column].ᜆ(), RangeUtil.LastRow);
 											for (int row = firstRow + k; row <= this.bounds.LastRow(); row++)
 											{
 												format = target.GetCell(firstRow + order[row - firstRow].Index2, column);

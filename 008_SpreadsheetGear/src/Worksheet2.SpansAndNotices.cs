@@ -101,9 +101,9 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             while (row <= 1048575)
                             {
                                 int runEnd;
-                                CellRecord current = this.GetFormatForSpan(row, 1048575, k, out runEnd);
+                                CellRecord current = this.GetFormatForSpan(row, RangeUtil.LastRow, k, out runEnd);
                                 int nextRunEnd;
-                                CellRecord next = this.GetFormatForSpan(row, 1048575, lastColumn + 1, out nextRunEnd);
+                                CellRecord next = this.GetFormatForSpan(row, RangeUtil.LastRow, lastColumn + 1, out nextRunEnd);
                                 runEnd = Math.Min(runEnd, nextRunEnd);
                                 CellRecord merged = current.ᜃ(next);
                                 if (merged != current)
@@ -116,7 +116,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     }
                     else
                     {
-                        this.columns[k].ᜀ(dir.GetStyleCache(), null, 1048575);
+                        this.columns[k].ᜀ(dir.GetStyleCache(), null, RangeUtil.LastRow);
                     }
                 }
             }
@@ -215,8 +215,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             // columnShift. Then the cells of the inserted block take copies of the comments and
             // hyperlinks from the column just left of it.
             this.Comments.ᜁ(firstRow, firstColumn, lastRow, 16383, rowShift, columnShift);
-            this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, lastRow, 16383, rowShift, columnShift);
-            new BondFunctions.ReferenceShifter(this, firstRow, firstColumn, lastRow, 16383, rowShift, columnShift).ApplySpan();
+            this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, lastRow, RangeUtil.LastColumn, rowShift, columnShift);
+            new BondFunctions.ReferenceShifter(this, firstRow, firstColumn, lastRow, RangeUtil.LastColumn, rowShift, columnShift).ApplySpan();
             if (firstColumn > 0)
             {
                 this.Comments.ᜀ(firstRow, firstColumn, lastRow, lastColumn);
@@ -230,7 +230,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         }
         else
         {
-            this.ApplyDrawingLayout(firstRow, firstColumn, 1048575, lastColumn, true, false, true);
+            this.ApplyDrawingLayout(firstRow, firstColumn, RangeUtil.LastRow, lastColumn, true, false, true);
             rowShift = rowCount;
             // A block spanning all 16384 columns is a whole-row insert, so the per-row stores
             // shift and the new rows take the first row's format or a fallback.
@@ -311,8 +311,8 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 }
             }
             this.Comments.ᜁ(firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift);
-            this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift);
-            new BondFunctions.ReferenceShifter(this, firstRow, firstColumn, 1048575, lastColumn, rowShift, columnShift).ApplySpan();
+            this.Hyperlinks.ApplyCellShift(firstRow, firstColumn, RangeUtil.LastRow, lastColumn, rowShift, columnShift);
+            new BondFunctions.ReferenceShifter(this, firstRow, firstColumn, RangeUtil.LastRow, lastColumn, rowShift, columnShift).ApplySpan();
             if (firstRow > 0)
             {
                 this.Comments.ᜀ(firstRow, firstColumn, lastRow, lastColumn);

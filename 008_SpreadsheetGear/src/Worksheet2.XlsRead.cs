@@ -7,7 +7,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		isDrawingUpdating = true;
 		// Column and margin defaults are set before the loop so that ColInfo and margin records in
 		// this stream override them.
-		DefaultFormat.Initialize(WorkbookContext2.GetFormatTable(), WorkbookContext2.GetNormalFormat(), 16383);
+		DefaultFormat.Initialize(WorkbookContext2.GetFormatTable(), WorkbookContext2.GetNormalFormat(), RangeUtil.LastColumn);
 		this.GetPageSetup().ResetMargins();
 		CalcEngine.CalculationSettings settings = null;
 		// Calculation records change settings only when the workbook still had default settings or

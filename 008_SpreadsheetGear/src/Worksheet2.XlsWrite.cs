@@ -231,7 +231,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         int rowFirstColumn = 1;
         int rowLastColumn = 0;
         CellCursor blanks = default(CellCursor);
-        blanks.Initialize(false, 16383);
+        blanks.Initialize(false, RangeUtil.LastColumn);
         // 65536 is the row limit of this format. Rows beyond it are never written.
         for (; row < 65536; row++)
         {
