@@ -1899,7 +1899,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         }
         catch (Exception ex)
         {
-            Log2.ᜁ("Got exception trying to get WaitCallBack\r\n\t" + ex.ToString());
+            Log2.Error("Got exception trying to get WaitCallBack\r\n\t" + ex.ToString());
         }
         evaluationRegistryPath = ToAsciiString(new byte[] { 83, 111, 102, 116, 119, 97, 114, 101, 92, 83, 112, 114, 101, 97, 100, 115, 104, 101, 101, 116, 71, 101, 97, 114, 92, 83, 112, 114, 101, 97, 100, 115, 104, 101, 101, 116, 71, 101, 97, 114, 32, 102, 111, 114, 32, 46, 78, 69, 84, 92, 69, 118, 97, 108 });
         ReadLicenseInfo();

@@ -21,7 +21,7 @@ internal static class Log2
     /// <summary>
     /// An unexpected failure the library recovered from, with the exception text in the message.
     /// </summary>
-    internal static void ᜁ(string message)
+    internal static void Error(string message)
     {
         Trace.TraceError(Category + ": " + message);
     }
