@@ -450,7 +450,7 @@ internal abstract partial class AxisAdapter
 		writer.WriteUInt16((int)this.type);
 		writer.WriteZeros(16);
 		writer.ᜊ();
-		writer.ᜋ();
+		writer.WriteChartBegin();
 		if (this.type == AxisType.Value || this.IsValueAxis())
 		{
 			writer.ᜀ((RecordWriterMode)0x101F);
@@ -502,7 +502,7 @@ internal abstract partial class AxisAdapter
 			writer.ᜊ();
 			this.minorGridlines.Formatting.ᜆ(writer);
 		}
-		writer.ᜌ();
+		writer.WriteChartEnd();
 	}
 
 	/// <summary>

@@ -530,7 +530,7 @@ internal class Series2 : IChartGroup
 		writer.WriteUInt16(this.varyByCategories ? 1 : 0);
 		writer.WriteUInt16(order);
 		writer.ᜊ();
-		writer.ᜋ();
+		writer.WriteChartBegin();
 		int stacking = (this.IsStacked ? 1 : 0) | (this.Is100 ? 2 : 0);
 		switch (this.GetGroupKind())
 		{

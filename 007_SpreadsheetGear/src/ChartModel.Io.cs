@@ -851,7 +851,7 @@ internal partial class AxisSettings
 		writer.WriteInt32((int)(bounds.ᜏ() * 65536.0));
 		writer.WriteInt32((int)(bounds.ᜎ() * 65536.0));
 		writer.ᜊ();
-		writer.ᜋ();
+		writer.WriteChartBegin();
 		Record(writer, RecordPlotGrowth);
 		writer.WriteInt32(0x10000);
 		writer.WriteInt32(0x10000);
@@ -879,7 +879,7 @@ internal partial class AxisSettings
 			writer.WriteUInt16(g);
 			writer.WriteZeros(16);
 			writer.ᜊ();
-			writer.ᜋ();
+			writer.WriteChartBegin();
 			Record(writer, RecordPos);
 			writer.WriteUInt16(2);
 			writer.WriteUInt16(2);
@@ -905,15 +905,15 @@ internal partial class AxisSettings
 					this.WriteLegend(writer);
 				}
 				legendWritten = true;
-				writer.ᜌ();
+				writer.WriteChartEnd();
 			}
-			writer.ᜌ();
+			writer.WriteChartEnd();
 		}
 		if (this.hasTitle)
 		{
 			WriteLabel(writer, this.title.Text, 1, this.title.Orientation);
 		}
-		writer.ᜌ();
+		writer.WriteChartEnd();
 		writer.ᜀ(RecordWriterMode.Eof);
 		writer.ᜊ();
 	}
@@ -929,9 +929,9 @@ internal partial class AxisSettings
 		writer.WriteUInt16(0);
 		writer.WriteUInt16(3);
 		writer.ᜊ();
-		writer.ᜋ();
+		writer.WriteChartBegin();
 		format.ᜇ(writer);
-		writer.ᜌ();
+		writer.WriteChartEnd();
 	}
 
 	private void WriteLegend(RecordWriter writer)
@@ -961,9 +961,9 @@ internal partial class AxisSettings
 		writer.WriteByte(1);
 		writer.WriteUInt16(this.legend.IsVertical() ? 0x1F : 0x0F);
 		writer.ᜊ();
-		writer.ᜋ();
+		writer.WriteChartBegin();
 		WriteFrame(writer, this.legend.Frame.Formatting);
-		writer.ᜌ();
+		writer.WriteChartEnd();
 	}
 
 	/// <summary>
@@ -982,7 +982,7 @@ internal partial class AxisSettings
 		writer.WriteUInt16(0);
 		writer.WriteUInt16(orientation < 0 ? 90 - orientation : orientation);
 		writer.ᜊ();
-		writer.ᜋ();
+		writer.WriteChartBegin();
 		Record(writer, RecordBrai);
 		writer.WriteByte(0);
 		writer.WriteByte(1);
@@ -996,7 +996,7 @@ internal partial class AxisSettings
 		writer.WriteUInt16(0);
 		writer.WriteUInt16(0);
 		writer.ᜊ();
-		writer.ᜌ();
+		writer.WriteChartEnd();
 	}
 
 	internal static void WriteSeriesText(RecordWriter writer, string text)

@@ -818,7 +818,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		writer.WriteUInt16(1);
 		writer.WriteUInt16(this.Evaluate(this.bubbleSizes).Length);
 		writer.ᜊ();
-		writer.ᜋ();
+		writer.WriteChartBegin();
 		bool nameIsFormula = this.name != null && this.name.Length > 1 && this.name[0] == '=';
 		WriteFormula(writer, sheet, 0, nameIsFormula ? this.name : null, this.name != null && !nameIsFormula);
 		if (this.name != null && !nameIsFormula)
@@ -832,7 +832,7 @@ internal class ChartSeriesView : ISeries, ChartSeriesFormat.ISeriesHost
 		writer.ᜀ((RecordWriterMode)0x1045);
 		writer.WriteUInt16(this.GroupIndex);
 		writer.ᜊ();
-		writer.ᜌ();
+		writer.WriteChartEnd();
 	}
 
 	/// <summary>

@@ -262,7 +262,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
         writer.WriteUInt16(seriesIndex);
         writer.WriteUInt16(formatIndex);
         writer.ᜊ();
-        writer.ᜋ();
+        writer.WriteChartBegin();
         // With useDefaultShape, Box is written but the stored shape is kept.
         barShape.WriteTo(writer, useDefaultShape);
         fill.ᜆ(writer);
@@ -275,7 +275,7 @@ internal class ChartSeriesFormat : CellFormat2.IObserver {
             fill.ᜅ(writer);
         }
         marker.WriteTo(writer);
-        writer.ᜌ();
+        writer.WriteChartEnd();
     }
     private ushort ColorIndex {
         get {

@@ -284,9 +284,9 @@ class ShapeFormat : CellFormat2.IObserver
             writer.WriteUInt16((int)this.visibility);
             writer.WriteUInt16((int)this.access);
             writer.ᜊ();
-            writer.ᜋ();
+            writer.WriteChartBegin();
             this.formatting.ᜇ(stream);
-            writer.ᜌ();
+            writer.WriteChartEnd();
         }
     }
     /// <summary>

@@ -981,13 +981,13 @@ internal class RecordWriter : RecordWriterBase
 	/// <summary>
 	/// The chart BEGIN and END records that bracket the records of a chart element.
 	/// </summary>
-	internal void ᜋ()
+	internal void WriteChartBegin()
 	{
 		BeginRecord((RecordWriterMode)0x1033);
 		EndRecord();
 	}
 
-	internal void ᜌ()
+	internal void WriteChartEnd()
 	{
 		BeginRecord((RecordWriterMode)0x1034);
 		EndRecord();
