@@ -24,7 +24,7 @@ internal partial class DrawingContainer : IScopeApplier
                 // drawing. Assigning _id directly would risk a duplicate id.
                 shape._id = this.AllocateShapeId();
                 shape._flags = (DrawingContainer.ShapeFlags.HaveAnchor | DrawingContainer.ShapeFlags.HaveShapeType);
-                this.SheetContext().fkw();
+                this.SheetContext().Geometry();
                 shape._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(DrawingContainer.ShapeImpl.AnchorKind.TwoCell, shape, top, left, width, height);
                 shape._obj = new DrawingObject(shape, objType, this.SheetContext().ᜪ(), options);
                 shape._shapeID = this.SheetContext().ᜬ();
@@ -229,7 +229,7 @@ internal partial class DrawingContainer : IScopeApplier
                 shape._type = DrawingContainer.ShapeKind.PictureFrame;
                 shape._id = this.AllocateShapeId();
                 shape._flags = (DrawingContainer.ShapeFlags.HaveAnchor | DrawingContainer.ShapeFlags.HaveShapeType);
-                this.SheetContext().fkw();
+                this.SheetContext().Geometry();
                 // Pictures use a one-cell anchor. AddShape2 uses a two-cell anchor for other
                 // shapes.
                 shape._clientAnchor = new DrawingContainer.ShapeImpl.ClientAnchor(DrawingContainer.ShapeImpl.AnchorKind.OneCell, shape, top, left, width, height);

@@ -282,7 +282,7 @@ internal abstract class TextMetrics
             if (orientation != 255) flags |= NumberFormat2.aks.ᜁ;
             else flags |= NumberFormat2.aks.ᜂ;
 
-            state.ᜃ().ᜀ(book, sink, ref rnd.iki, flags, 10, rend.fkw().DisplayZeros);
+            state.ᜃ().ᜀ(book, sink, ref rnd.iki, flags, 10, rend.Geometry().DisplayZeros);
 
             if (sink.ᜮ())
             {

@@ -26,11 +26,6 @@ internal partial class Worksheet2 : ISheetLayout
 		return Workbook.calcEngine;
 	}
 
-	internal RangeCache fkw()
-	{
-		return CellGrid;
-	}
-
 	internal RangeCache Geometry()
 	{
 		return CellGrid;
