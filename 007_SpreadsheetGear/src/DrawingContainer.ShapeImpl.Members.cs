@@ -1396,8 +1396,7 @@ partial class DrawingContainer : IScopeApplier
 			{
 				int row = comment.Row();
 				int column = comment.Column();
-				// IsHiddenColumn reads the row flags and IsHiddenRow the column flags.
-				if (this.Worksheet.IsHiddenColumn(row) || this.Worksheet.IsHiddenRow(column))
+				if (this.Worksheet.IsHiddenRow(row) || this.Worksheet.IsHiddenColumn(column))
 				{
 					return;
 				}

@@ -1027,7 +1027,7 @@ internal partial class DrawingShapes : IHandlerRegistry
                 int row = commentImpl.GetRow();
                 int column = commentImpl.GetColumn();
                 // A comment is skipped when its cell's row or column is hidden.
-                if (Worksheet.IsHiddenColumn(row) || Worksheet.IsHiddenRow(column))
+                if (Worksheet.IsHiddenRow(row) || Worksheet.IsHiddenColumn(column))
                     return;
                 noteRange = new Range2(row, column);
                 Worksheet.ExpandToMerged(ref noteRange);

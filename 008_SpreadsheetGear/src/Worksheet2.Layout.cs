@@ -5,8 +5,8 @@ using SpreadsheetGear;
 /// Row and column geometry, drawing ids and the sheet's other answers to the renderers, the shape
 /// code and the print layout, under the names those callers use. In the renderers' short names
 /// the ᜀ family measures columns and the ᜂ/ᜄ family rows. Row data lives in CellFlags/CellLevels
-/// (twips) and column data in flags/ProtectionOptions; note that the scan and hidden tests of this
-/// class name them the other way round (TryScanColumns*, IsHiddenColumn read the rows).
+/// (twips) and column data in flags/ProtectionOptions; note that the scan methods of this
+/// class name them the other way round (TryScanColumns* read the rows).
 /// </summary>
 internal partial class Worksheet2 : ISheetLayout
 {

@@ -667,7 +667,7 @@ internal partial class Worksheet2
             Calculation2.CellPosition step = default(Calculation2.CellPosition);
             for (int row = ra.FirstRow(); row <= num4; ++row)
             {
-              if (!sheet.IsHiddenColumn(row))
+              if (!sheet.IsHiddenRow(row))
               {
                 CellRecord format = sheet.GetCellRecord(row, columnFirst);
                 if (!hasSpan || !sheet.IsSpanLocked(row, columnFirst))

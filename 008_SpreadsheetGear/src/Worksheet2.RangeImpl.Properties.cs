@@ -982,11 +982,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				MergeCells2();
 				if ((Mode() & EntireFlags.Primary) != 0)
 				{
-					return sheet.IsHiddenRow(area.FirstColumn());
+					return sheet.IsHiddenColumn(area.FirstColumn());
 				}
 				else if ((Mode() & EntireFlags.Secondary) != 0)
 				{
-					return sheet.IsHiddenColumn(area.FirstRow());
+					return sheet.IsHiddenRow(area.FirstRow());
 				}
 				else
 				{

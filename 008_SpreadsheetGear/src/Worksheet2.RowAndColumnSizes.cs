@@ -206,7 +206,7 @@ internal partial class Worksheet2
     internal int GetColumnWidthPixels(TextMetrics metrics, int column)
     {
         // 16384 is one past the last column index and gives a width of 0.
-        if (column != 16384 && !IsHiddenRow(column))
+        if (column != 16384 && !IsHiddenColumn(column))
             return metrics.ToPixels(ProtectionOptions.GetValue(column));
         return 0;
     }
@@ -241,7 +241,7 @@ internal partial class Worksheet2
 
     internal double GetColumnWidthExact(TextMetrics metrics, int column)
     {
-        if (column != 16384 && !IsHiddenRow(column))
+        if (column != 16384 && !IsHiddenColumn(column))
             return metrics.ScaleToPoints(ProtectionOptions.GetValue(column));
         return 0d;
     }
@@ -536,7 +536,7 @@ internal partial class Worksheet2
         // EnsureRowHeights must run before CellLevels is read, so stale or unfitted heights are
         // not returned.
         RefreshRows(row, row);
-        if (!IsHiddenColumn(row))
+        if (!IsHiddenRow(row))
             return CellLevels.GetValue(row);
         return 0;
     }
@@ -547,7 +547,7 @@ internal partial class Worksheet2
         if (row != 1048576)
         {
             RefreshRows(row, row);
-            if (!IsHiddenColumn(row))
+            if (!IsHiddenRow(row))
                 return metrics.ToEmuOffset(CellLevels.GetValue(row));
         }
         return 0;
@@ -584,7 +584,7 @@ internal partial class Worksheet2
         if (row != 1048576)
         {
             RefreshRows(row, row);
-            if (!IsHiddenColumn(row))
+            if (!IsHiddenRow(row))
                 return CellLevels.GetValue(row) / 20d;
         }
         return 0d;
@@ -862,7 +862,7 @@ internal partial class Worksheet2
     internal int GetVisibleRowHeightTwips(int row)
     {
         RefreshRows(row, row);
-        if (!IsHiddenColumn(row))
+        if (!IsHiddenRow(row))
             return CellLevels.GetValue(row);
         return 0;
     }
@@ -1004,20 +1004,20 @@ internal partial class Worksheet2
                                         // covered columns are not visited again in this loop.
                                         if (isMergeAnchor)
                                         {
-                                            if (IsHiddenRow(column))
+                                            if (IsHiddenColumn(column))
                                                 columnWidth = 0;
                                             int mergeLastRow, mergeLastColumn;
                                             GetMergeEnd(row, column, out mergeLastRow, out mergeLastColumn);
                                             while (column < mergeLastColumn)
                                             {
                                                 column++;
-                                                if (!IsHiddenRow(column))
+                                                if (!IsHiddenColumn(column))
                                                     columnWidth += metrics.ToPixels(ProtectionOptions.GetValue(column));
                                             }
                                         }
                                         else if (record.HorizontalAlignment() == HAlign.CenterAcrossSelection)
                                         {
-                                            if (IsHiddenRow(column))
+                                            if (IsHiddenColumn(column))
                                                 columnWidth = 0;
                                             // Center-across-selection adds each following column
                                             // that has no value and the same alignment. As with
@@ -1026,7 +1026,7 @@ internal partial class Worksheet2
                                                 && GetCellRecord(row, column + 1).HorizontalAlignment() == HAlign.CenterAcrossSelection)
                                             {
                                                 column++;
-                                                if (!IsHiddenRow(column))
+                                                if (!IsHiddenColumn(column))
                                                     columnWidth += metrics.ToPixels(ProtectionOptions.GetValue(column));
                                             }
                                         }

@@ -49,7 +49,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					// compact prefix of length count.
 					SortUtility.ᜀ<Worksheet2.SortIndex>(order, 0, count, this, true);
 					// Spreads the sorted prefix back out from the end. Positions for which
-					// IsHiddenColumn is true keep their own index. Example: 5 rows with positions
+					// IsHiddenRow is true keep their own index. Example: 5 rows with positions
 					// 1 and 3 kept and a,b,c sorted: 4←c, 3 kept, 2←b, 1 kept, 0←a. Walking
 					// backwards never overwrites a prefix entry before it is read. This relies on
 					// count matching the number of positions that are not kept.
@@ -57,7 +57,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					while (position != 0)
 					{
 						position--;
-						if (this.sheet.IsHiddenColumn(this.bounds.FirstRow() + position))
+						if (this.sheet.IsHiddenRow(this.bounds.FirstRow() + position))
 						{
 							this.items[position].index = position;
 						}

@@ -371,7 +371,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         return this.IsRowVisible(row) && this.IsVisibleColumn(column);
     }
 
-    internal bool IsHiddenRow(int index)
+    internal bool IsHiddenColumn(int index)
     {
         return ((int)this.flags.ᜈ(index) & 8) != 0;
     }
@@ -481,7 +481,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         return false;
     }
 
-    internal bool IsHiddenColumn(int index)
+    internal bool IsHiddenRow(int index)
     {
         return ((int)this.CellFlags.ᜈ(index) & 8) != 0;
     }
