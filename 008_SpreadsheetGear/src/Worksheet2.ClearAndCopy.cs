@@ -895,9 +895,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 {
                     // When the forward scan fails, scanning restarts at firstRow, so the source
                     // rows repeat until the target is filled.
-                    if (!source.TryScanColumnsForward(runEnd + 1, lastRow, ref runStart, ref runEnd))
+                    if (!source.TryScanRowsForward(runEnd + 1, lastRow, ref runStart, ref runEnd))
                     {
-                        source.TryScanColumnsForward(firstRow, lastRow, ref runStart, ref runEnd);
+                        source.TryScanRowsForward(firstRow, lastRow, ref runStart, ref runEnd);
                     }
                     int end = targetFirstColumn + (runEnd - runStart);
                     // The last tile is shortened so it ends exactly at the target edge, and runEnd
@@ -915,9 +915,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
             {
                 while (targetFirstRow <= targetLastRow)
                 {
-                    if (!source.TryScanColumnsForward(runEnd + 1, lastRow, ref runStart, ref runEnd))
+                    if (!source.TryScanRowsForward(runEnd + 1, lastRow, ref runStart, ref runEnd))
                     {
-                        source.TryScanColumnsForward(firstRow, lastRow, ref runStart, ref runEnd);
+                        source.TryScanRowsForward(firstRow, lastRow, ref runStart, ref runEnd);
                     }
                     int end = targetFirstRow + (runEnd - runStart);
                     if (end > targetLastRow)

@@ -5,8 +5,7 @@ using SpreadsheetGear;
 /// Row and column geometry, drawing ids and the sheet's other answers to the renderers, the shape
 /// code and the print layout, under the names those callers use. In the renderers' short names
 /// the ᜀ family measures columns and the ᜂ/ᜄ family rows. Row data lives in CellFlags/CellLevels
-/// (twips) and column data in flags/ProtectionOptions; note that the scan methods of this
-/// class name them the other way round (TryScanColumns* read the rows).
+/// (twips) and column data in flags/ProtectionOptions.
 /// </summary>
 internal partial class Worksheet2 : ISheetLayout
 {
@@ -222,25 +221,25 @@ internal partial class Worksheet2 : ISheetLayout
 	/// <summary>The visible run of rows at or after row, up to limit.</summary>
 	internal bool ᜃ(int row, int limit, ref int first, ref int last)
 	{
-		return TryScanColumnsForward(row, limit, ref first, ref last);
+		return TryScanRowsForward(row, limit, ref first, ref last);
 	}
 
 	/// <summary>The visible run of rows at or before row, down to limit.</summary>
 	internal bool ᜁ(int row, int limit, ref int first, ref int last)
 	{
-		return TryScanColumnsBackward(row, limit, ref first, ref last);
+		return TryScanRowsBackward(row, limit, ref first, ref last);
 	}
 
 	/// <summary>The visible run of columns at or after column, up to limit.</summary>
 	internal bool ᜄ(int column, int limit, ref int first, ref int last)
 	{
-		return TryScanRowsForward(column, limit, ref first, ref last);
+		return TryScanColumnsForward(column, limit, ref first, ref last);
 	}
 
 	/// <summary>The visible run of columns at or before column, down to limit.</summary>
 	internal bool ᜂ(int column, int limit, ref int first, ref int last)
 	{
-		return TryScanRowsBackward(column, limit, ref first, ref last);
+		return TryScanColumnsBackward(column, limit, ref first, ref last);
 	}
 
 	internal int ᝄ()

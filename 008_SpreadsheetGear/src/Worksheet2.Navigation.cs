@@ -59,12 +59,12 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		return FindNextLevelChange(ref ptrs, index, limit, level, matchLevel);
 	}
 
-	internal bool TryScanColumnsBackward(int row, int col, ref int rTop, ref int rBottom)
+	internal bool TryScanRowsBackward(int row, int col, ref int rTop, ref int rBottom)
 	{
 		return ScanBackward(ref CellFlags, row, col, ref rTop, ref rBottom);
 	}
 
-	internal bool TryScanRowsBackward(int row, int col, ref int rTop, ref int rBottom)
+	internal bool TryScanColumnsBackward(int row, int col, ref int rTop, ref int rBottom)
 	{
 		return ScanBackward(ref flags, row, col, ref rTop, ref rBottom);
 	}
@@ -95,7 +95,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	internal int NextVisibleColumn(int row, int col)
 	{
 		int result = 0;
-		if (!TryScanColumnsForward(row + 1, col, ref row, ref result))
+		if (!TryScanRowsForward(row + 1, col, ref row, ref result))
 			return Int32.MaxValue;
 		return row;
 	}
@@ -103,7 +103,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	internal int PreviousVisibleColumn(int row, int col)
 	{
 		int result = 0;
-		if (!TryScanColumnsBackward(row - 1, col, ref result, ref row))
+		if (!TryScanRowsBackward(row - 1, col, ref result, ref row))
 			return Int32.MinValue;
 		return row;
 	}
@@ -111,7 +111,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	internal int NextVisibleRow(int index, int limit)
 	{
 		int num1 = 0;
-		if (!TryScanRowsForward(index + 1, limit, ref index, ref num1))
+		if (!TryScanColumnsForward(index + 1, limit, ref index, ref num1))
 			return int.MaxValue;
 		else
 			return index;
@@ -120,18 +120,18 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	internal int PreviousVisibleRow(int index, int limit)
 	{
 		int num1 = 0;
-		if (!TryScanRowsBackward(index - 1, limit, ref num1, ref index))
+		if (!TryScanColumnsBackward(index - 1, limit, ref num1, ref index))
 			return int.MinValue;
 		else
 			return index;
 	}
 
-	internal bool TryScanColumnsForward(int row, int col, ref int rTop, ref int rBottom)
+	internal bool TryScanRowsForward(int row, int col, ref int rTop, ref int rBottom)
 	{
 		return ScanForward(ref CellFlags, row, col, ref rTop, ref rBottom);
 	}
 
-	internal bool TryScanRowsForward(int row, int col, ref int rTop, ref int rBottom)
+	internal bool TryScanColumnsForward(int row, int col, ref int rTop, ref int rBottom)
 	{
 		return ScanForward(ref flags, row, col, ref rTop, ref rBottom);
 	}

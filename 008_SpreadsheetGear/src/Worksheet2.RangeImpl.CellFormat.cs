@@ -444,7 +444,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 			private bool ScanForward(int from, int to, ref int start, ref int end)
 			{
-				return range.sheet.TryScanColumnsForward(from, to, ref start, ref end);
+				return range.sheet.TryScanRowsForward(from, to, ref start, ref end);
 			}
 
 			internal bool TryGetNext(out Range2 result)
@@ -503,7 +503,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
 			private bool ScanBackward(int from, int to, ref int start, ref int end)
 			{
-				return range.sheet.TryScanColumnsBackward(from, to, ref start, ref end);
+				return range.sheet.TryScanRowsBackward(from, to, ref start, ref end);
 			}
 
 			internal bool TryGetPrevious(out Range2 result)

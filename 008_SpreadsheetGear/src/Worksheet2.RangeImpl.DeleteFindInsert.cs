@@ -167,7 +167,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                 else
                 {
                     // While hasHyperlinks is set, the destination is copied in the row runs found
-                    // by TryScanColumnsForward rather than in one block. The flag is cleared
+                    // by TryScanRowsForward rather than in one block. The flag is cleared
                     // during the copy and restored in the finally block, even if a copy throws.
                     sheet.hasHyperlinks = false;
                     try
@@ -181,7 +181,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         int last = dstFirstRow - 1;
                         while (last < dstLastRow)
                         {
-                            if (!sheet.TryScanColumnsForward(last + 1, dstLastRow, ref first, ref last))
+                            if (!sheet.TryScanRowsForward(last + 1, dstLastRow, ref first, ref last))
                                 break;
                             // Without keepSource each run copies from the same rows it writes to.
                             // With keepSource every run copies the whole original source block.

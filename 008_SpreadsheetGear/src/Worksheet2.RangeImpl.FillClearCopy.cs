@@ -107,7 +107,7 @@ internal partial class Worksheet2
                 int runEnd = firstRow - 1;
                 while (runEnd < lastRow)
                 {
-                  if (!sheet.TryScanColumnsForward(runEnd + 1, lastRow, ref runStart, ref runEnd))
+                  if (!sheet.TryScanRowsForward(runEnd + 1, lastRow, ref runStart, ref runEnd))
                     break;
                   sheet.CopyCells(sheet, row, column, row, column, runStart, target.FirstColumn(), runEnd, target.LastColumn(), false, isFormula, false, true, true, false, false, PasteOperation.None, false, ref action, false, false, false, false, false);
                 }

@@ -38,7 +38,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					int count = 0;
 					int start = 0;
 					int end = this.bounds.FirstRow() - 1;
-					while (this.sheet.TryScanColumnsForward(end + 1, this.bounds.LastRow(), ref start, ref end))
+					while (this.sheet.TryScanRowsForward(end + 1, this.bounds.LastRow(), ref start, ref end))
 					{
 						while (start <= end)
 						{
