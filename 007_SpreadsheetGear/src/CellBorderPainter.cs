@@ -77,7 +77,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
             if (row + 1 < rowCount)
                 y += rows.ItemAt(row).Size();
             else
-                y += sheet.RowHeight(metrics, sheet.NextVisibleColumn(rows.ItemAt(row - 1).Index(), RangeUtil.LastRow));
+                y += sheet.RowHeight(metrics, sheet.NextVisibleRow(rows.ItemAt(row - 1).Index(), RangeUtil.LastRow));
             // Rows below the clip keep their edges; the loop leaves once the running bottom passes
             // the clip.
             if (y >= clip.Bottom())
@@ -167,7 +167,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
             int next = 0;
             // The extra last column is the next visible column past the layout; if it lies outside
             // the range, 16384 (one past the sheet's last column index) marks it as off-sheet.
-            int lastColumn = sheet.NextVisibleRow(columns.ItemAt(columnCount - 2).Index(), maxColumn + 1);
+            int lastColumn = sheet.NextVisibleColumn(columns.ItemAt(columnCount - 2).Index(), maxColumn + 1);
             if (lastColumn > maxColumn)
                 lastColumn = 16384;
 
@@ -181,7 +181,7 @@ internal class CellBorderPainter : UIElement.RendererBase.LayeredRenderer
                 else
                 {
                     // Same for the extra last row; 1048576 is one past the last row index.
-                    row = sheet.NextVisibleColumn(rows.ItemAt(r - 1).Index(), maxRow + 1);
+                    row = sheet.NextVisibleRow(rows.ItemAt(r - 1).Index(), maxRow + 1);
                     if (row > maxRow)
                         row = 1048576;
                 }

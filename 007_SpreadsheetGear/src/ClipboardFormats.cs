@@ -294,7 +294,7 @@ internal class ClipboardFormats {
         if (sourceTarget.GetWorksheet().FilterMode) {
             int rowCount = sourceTarget.GetWorksheet().CountVisibleColumns(firstRow, lastRow);
             if (rowCount != 0) {
-                firstRow = sourceTarget.GetWorksheet().NextVisibleColumn(firstRow - 1, lastRow);
+                firstRow = sourceTarget.GetWorksheet().NextVisibleRow(firstRow - 1, lastRow);
                 lastRow = firstRow + rowCount - 1;
             }
         }

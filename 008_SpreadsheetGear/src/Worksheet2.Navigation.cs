@@ -92,7 +92,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	/// row doubles as the out parameter that receives the run start, so the result is the first
 	/// visible index after row, up to col. Int32.MaxValue means none.
 	/// </summary>
-	internal int NextVisibleColumn(int row, int col)
+	internal int NextVisibleRow(int row, int col)
 	{
 		int result = 0;
 		if (!TryScanRowsForward(row + 1, col, ref row, ref result))
@@ -100,7 +100,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		return row;
 	}
 
-	internal int PreviousVisibleColumn(int row, int col)
+	internal int PreviousVisibleRow(int row, int col)
 	{
 		int result = 0;
 		if (!TryScanRowsBackward(row - 1, col, ref result, ref row))
@@ -108,7 +108,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		return row;
 	}
 
-	internal int NextVisibleRow(int index, int limit)
+	internal int NextVisibleColumn(int index, int limit)
 	{
 		int num1 = 0;
 		if (!TryScanColumnsForward(index + 1, limit, ref index, ref num1))
@@ -117,7 +117,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			return index;
 	}
 
-	internal int PreviousVisibleRow(int index, int limit)
+	internal int PreviousVisibleColumn(int index, int limit)
 	{
 		int num1 = 0;
 		if (!TryScanColumnsBackward(index - 1, limit, ref num1, ref index))
