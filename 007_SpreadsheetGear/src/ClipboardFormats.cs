@@ -292,7 +292,7 @@ internal class ClipboardFormats {
         int lastColumn = firstColumn + source.ColumnCount - 1;
         // On a filtering sheet the row span is narrowed to its visible rows, from the first visible one.
         if (sourceTarget.GetWorksheet().FilterMode) {
-            int rowCount = sourceTarget.GetWorksheet().CountVisibleColumns(firstRow, lastRow);
+            int rowCount = sourceTarget.GetWorksheet().CountVisibleRows(firstRow, lastRow);
             if (rowCount != 0) {
                 firstRow = sourceTarget.GetWorksheet().NextVisibleRow(firstRow - 1, lastRow);
                 lastRow = firstRow + rowCount - 1;

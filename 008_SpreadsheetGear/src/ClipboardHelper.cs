@@ -351,7 +351,7 @@ internal class ClipboardHelper
 		{
 			// On a filtering sheet, the cache starts at the first visible row and spans the
 			// returned count of rows.
-			int hiddenRows = intRange.GetWorksheet().CountVisibleColumns(row, lastRow);
+			int hiddenRows = intRange.GetWorksheet().CountVisibleRows(row, lastRow);
 			if (hiddenRows != 0)
 			{
 				row = intRange.GetWorksheet().FindNextVisibleRow(row, lastRow);

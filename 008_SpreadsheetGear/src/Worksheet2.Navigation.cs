@@ -154,7 +154,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		return false;
 	}
 
-	internal int CountVisibleColumns(int first, int last)
+	internal int CountVisibleRows(int first, int last)
 	{
 		return CountVisibleRange(ref CellFlags, first, last);
 	}

@@ -1058,13 +1058,13 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                         break;
                     case InsertShiftDirection.Down:
                         // While hasHyperlinks is set only full-row inserts are allowed, and the
-                        // inserted height is cut to the CountVisibleColumns result when that is
+                        // inserted height is cut to the CountVisibleRows result when that is
                         // positive.
                         if (sheet.hasHyperlinks)
                         {
                             if (!area.IsFullRow())
                                 ThrowIfFiltered();
-                            int visible = sheet.CountVisibleColumns(area.FirstRow(), area.LastRow());
+                            int visible = sheet.CountVisibleRows(area.FirstRow(), area.LastRow());
                             if (visible > 0)
                                 area.LastRow(area.FirstRow() + visible - 1);
                         }
