@@ -16,10 +16,7 @@ internal class CheckableTreeNode : TreeNode, IMenuItem {
 		set { if (Checked != value) Checked = value; }
 	}
 
-	/// <summary>
-	/// Depth reports the number of direct child nodes, not the nesting level.
-	/// </summary>
-	int IMenuItem.Depth { get { return Nodes.Count; } }
+	int IMenuItem.ChildCount { get { return Nodes.Count; } }
 
 	IMenuItem IMenuItem.Parent { get { return Parent as IMenuItem; } }
 

@@ -589,13 +589,13 @@ Value3,
 }
 
 /// <summary>
-/// A node in a menu tree. Parent and Depth describe its position, and children are reached by index
+/// A node in a menu tree. Parent describes its position, and its ChildCount children are reached by index
 /// through GetChildAt.
 /// </summary>
 internal interface IMenuItem
 {
 bool IsEnabled { get; set; }
-int Depth { get; }
+int ChildCount { get; }
 IMenuItem Parent { get; }
 object Tag { get; set; }
 string Text { get; set; }

@@ -523,13 +523,13 @@ internal class WorkbookHelpers
 	}
 
 	/// <summary>
-	/// Uses IsEnabled as the checked state and Depth as the child count. It pushes the item's state
+	/// Uses IsEnabled as the checked state. It pushes the item's state
 	/// down to all descendants, recursing depth-first.
 	/// </summary>
 	internal static void PropagateChecked(IMenuItem item)
 	{
 		bool flag = item.IsEnabled;
-		int num = item.Depth;
+		int num = item.ChildCount;
 		for (int i = 0; i < num; i++)
 		{
 			IMenuItem child = item.GetChildAt(i);
@@ -545,11 +545,11 @@ internal class WorkbookHelpers
 	internal static void RefreshChildStates(IMenuItem item)
 	{
 		bool flag = false;
-		int num = item.Depth;
+		int num = item.ChildCount;
 		for (int i = 0; i < num; i++)
 		{
 			IMenuItem child = item.GetChildAt(i);
-			if (child.Depth > 0)
+			if (child.ChildCount > 0)
 			{
 				flag = true;
 				WorkbookHelpers.RefreshChildStates(child);
@@ -563,7 +563,7 @@ internal class WorkbookHelpers
 		for (int j = 0; j < num; j++)
 		{
 			IMenuItem child = item.GetChildAt(j);
-			if (child.Depth > 0)
+			if (child.ChildCount > 0)
 			{
 				WorkbookHelpers.UpdateParentChecked(child);
 			}
@@ -576,7 +576,7 @@ internal class WorkbookHelpers
 	internal static void UpdateParentChecked(IMenuItem item)
 	{
 		bool flag = true;
-		int num = item.Depth;
+		int num = item.ChildCount;
 		for (int i = 0; i < num; i++)
 		{
 			if (!item.GetChildAt(i).IsEnabled)

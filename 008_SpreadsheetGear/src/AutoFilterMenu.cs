@@ -1423,7 +1423,7 @@ internal class AutoFilterData
 	{
 		// Try to find an existing child with the same text.
 		IMenuItem node = null;
-		int childCount = parent.Depth;
+		int childCount = parent.ChildCount;
 		if (childCount > 0)
 		{
 			IMenuItem last = parent.GetChildAt(childCount - 1);
@@ -1475,7 +1475,7 @@ internal class AutoFilterData
 
 	private void ExpandLevels(IMenuItem node, bool expandYears, bool expandMonths, bool expandDays, bool expandHours, bool expandMinutes, bool expandSeconds)
 	{
-		int childCount = node.Depth;
+		int childCount = node.ChildCount;
 		if (childCount > 0)
 		{
 			// Only the first child's tag decides which level flag applies. String-tagged children,
@@ -1568,7 +1568,7 @@ internal class AutoFilterData
 
 	private void CollectSelectedDateGroups(IMenuItem parent, List<SpreadsheetGear.AutoFilterDateTimeGroupItem> result)
 	{
-		int n = parent.Depth;
+		int n = parent.ChildCount;
 		for (int i = 0; i < n; i++)
 		{
 			IMenuItem node = parent.GetChildAt(i);
