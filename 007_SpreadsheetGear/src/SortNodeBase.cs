@@ -199,9 +199,9 @@ internal abstract class SortNodeBase : ExplorerNode
 
         private void LoadDefinition()
         {
-            // The store is used only for a locked range with a single area. A multi-area or
-            // unlocked range always gets a fresh definition that is never looked up.
-            if( this.IsReadOnlyRange() && this.GetDataRange().AreaCount == 1 )
+            // The store is used only for a selected range with a single area. A multi-area
+            // selection or none always gets a fresh definition that is never looked up.
+            if( this.HasRange() && this.GetDataRange().AreaCount == 1 )
             {
                 // The store is keyed by the string built from the range. A miss gives a new
                 // definition with one key, loaded from the range.

@@ -702,9 +702,9 @@ internal abstract class ExplorerNode2 : ExplorerNode
 		[SpecialName]
 		private IFormatConditions GetFormatConditions()
 		{
-			// When IsReadOnlyRange is false this returns null, and callers then count zero
+			// When HasRange is false this returns null, and callers then count zero
 			// conditions.
-			if (!IsReadOnlyRange())
+			if (!HasRange())
 			{
 				return null;
 			}

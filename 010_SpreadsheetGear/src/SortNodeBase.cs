@@ -245,7 +245,7 @@ abstract class SortNodeBase : ExplorerNode
         {
             // A saved spec is looked up by address only for a single-area range; otherwise a
             // fresh, empty descriptor is used.
-            if (this.IsReadOnlyRange() && this.GetDataRange().AreaCount == 1)
+            if (this.HasRange() && this.GetDataRange().AreaCount == 1)
             {
                 string address = RangeHelper.GetAddress(this.GetDataRange());
 

@@ -290,7 +290,7 @@ internal abstract partial class ExplorerNode : TreeNode
 		return GetValidator().CanFormatCells;
 	}
 
-	internal bool IsReadOnlyRange()
+	internal bool HasRange()
 	{
 		return GetValidator().HasRange;
 	}
