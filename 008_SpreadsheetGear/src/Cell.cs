@@ -142,10 +142,7 @@ internal struct Cell
         this.column = (short)column;
     }
 
-    /// <summary>
-    /// Despite its name, this clears the Locked and Hidden bits and leaves the Dirty bit as it is.
-    /// </summary>
-    internal void ClearDirty()
+    internal void ClearRelativeMarkers()
     {
         Flags(Flags() & ~(CellFlags.Locked | CellFlags.Hidden));
     }

@@ -597,13 +597,12 @@ internal struct Range2
     }
 
     /// <summary>
-    /// Calls Cell.ClearDirty on both corners, which clears the Locked and Hidden bits, not the
-    /// Dirty bit.
+    /// Calls Cell.ClearRelativeMarkers on both corners.
     /// </summary>
     internal void ClearDirtyFlags()
     {
-        start.ClearDirty();
-        end.ClearDirty();
+        start.ClearRelativeMarkers();
+        end.ClearRelativeMarkers();
     }
 
     internal void ExpandToInclude(Range2 other)
