@@ -256,7 +256,7 @@ internal struct ParsedReference
             // When info.suppressEvents is set, the corner flags (relative row and column) are
             // cleared before IsModified is tested: the reference is read as absolute.
             if (info.suppressEvents)
-                this.range.ClearDirtyFlags();
+                this.range.ClearRelativeMarkers();
             if (this.range.IsModified())
                 return this.IsResolved ? BondFunctions.Criteria.CriteriaOperator.ᜰ : BondFunctions.Criteria.CriteriaOperator.ᜣ;
             else

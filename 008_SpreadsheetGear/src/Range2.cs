@@ -596,10 +596,7 @@ internal struct Range2
         return true;
     }
 
-    /// <summary>
-    /// Calls Cell.ClearRelativeMarkers on both corners.
-    /// </summary>
-    internal void ClearDirtyFlags()
+    internal void ClearRelativeMarkers()
     {
         start.ClearRelativeMarkers();
         end.ClearRelativeMarkers();
