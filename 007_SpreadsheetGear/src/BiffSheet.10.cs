@@ -1059,7 +1059,7 @@ internal partial class BiffSheet : CellRef, SpreadsheetGear.IWorksheet, Spreadsh
             int total = 0;
             int height;
             TextMetrics metrics = this.GetMetrics();
-            int target = metrics.ToEmuOffset(Math.Max(this.Split.Rows - this.ComputeLeftColumnOffset(), 20));
+            int target = metrics.TwipsToPixelsY(Math.Max(this.Split.Rows - this.ComputeLeftColumnOffset(), 20));
             while (row < 0xfffff)
             {
                 total += height = this.owner.GetRowPixels(metrics, row);

@@ -23,7 +23,7 @@ internal abstract class ChartBuilder : IChartHost
         using (ShapeRenderer renderer = this.BeginScope(metrics))
         {
             int width = metrics.ToPixelSpacing(size.GetWidth());
-            int height = metrics.ToEmuOffset(size.GetHeight());
+            int height = metrics.TwipsToPixelsY(size.GetHeight());
             view.SetPlotSize(width, height);
             view.RenderFrame(renderer);
         }

@@ -153,7 +153,7 @@ internal abstract class TextMetrics
             // Stored in 1/256 digit units: the eight-digit width plus one and a half points,
             // converted to pixels.
             leftInset = ScaleToDigits(eightDigits + this.pointsToPixelsX * 1.5);
-            labelWidth = ToEmuOffset(this.GetTextWidth(ElementKind.Title, fmtr));
+            labelWidth = TwipsToPixelsY(this.GetTextWidth(ElementKind.Title, fmtr));
         }
         else
         {
@@ -602,7 +602,7 @@ internal abstract class TextMetrics
         return (int)Math.Round((double)value * 0.050 * this.pointsToPixelsX);
     }
 
-    internal int ToEmuOffset(int value)
+    internal int TwipsToPixelsY(int value)
     {
         return (int)Math.Round((double)value * this.twipsToPixelsY);
     }
@@ -656,7 +656,7 @@ internal abstract class TextMetrics
 
     internal int ToEmuOffsetFromValue(double value)
     {
-        return this.ToEmuOffset(this.ToTwipsFromHeight(value));
+        return this.TwipsToPixelsY(this.ToTwipsFromHeight(value));
     }
 
     /// <summary>

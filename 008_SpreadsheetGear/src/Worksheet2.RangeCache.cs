@@ -525,7 +525,7 @@ internal partial class Worksheet2
 			int twips = 0;
 			int height;
 			TextMetrics wa = GetPaneMetrics();
-			int req = wa.ToEmuOffset(Math.Max(Split.YSplit - ComputeFrozenColumnOffset(), 20));
+			int req = wa.TwipsToPixelsY(Math.Max(Split.YSplit - ComputeFrozenColumnOffset(), 20));
 			while (index < 1048575)
 			{
 				twips += height = sheet.GetRowHeightPixels(wa, index);

@@ -681,7 +681,7 @@ internal partial class Worksheet2
                     {
                       int angle = format.Rotation();
                       bool flag = Math.Abs(angle) == 90;
-                      int rightMargin = flag ? cellMeasurements.ToEmuOffset(sheet.CellLevels.GetIndex(row)) : 0;
+                      int rightMargin = flag ? cellMeasurements.TwipsToPixelsY(sheet.CellLevels.GetIndex(row)) : 0;
                       double left;
                       double top;
                       cellMeasurements.MeasureCellContent(columnKind, ref step, format, fontPi, rightMargin, out left, out top, true);

@@ -194,7 +194,7 @@ internal partial class Worksheet2
         int size = Math.Min(ignoreColumnWidth ? rowHeight : GetColumnWidthPixels(metrics, column), rowHeight);
         FontSpec format = DefaultFormat.DefaultRecord().GetFormat();
         int textHeight = metrics.GetTextWidth(ElementKind.CellText, format);
-        int limit = metrics.ToEmuOffset(textHeight);
+        int limit = metrics.TwipsToPixelsY(textHeight);
         return Math.Max(Math.Min(size, limit), 0);
     }
 
@@ -548,7 +548,7 @@ internal partial class Worksheet2
         {
             RefreshRows(row, row);
             if (!IsHiddenRow(row))
-                return metrics.ToEmuOffset(CellLevels.GetValue(row));
+                return metrics.TwipsToPixelsY(CellLevels.GetValue(row));
         }
         return 0;
     }
@@ -572,7 +572,7 @@ internal partial class Worksheet2
             if (end + 1 < next)
                 next = end + 1;
             if ((rowFlags & 8) == 0)
-                total += metrics.ToEmuOffset(height) * (next - firstRow);
+                total += metrics.TwipsToPixelsY(height) * (next - firstRow);
             current = next;
             firstRow = current;
         } while (current <= lastRow);
@@ -740,7 +740,7 @@ internal partial class Worksheet2
                 {
                     lastVisibleEnd = next;
                     int count = next - row;
-                    double rowHeight = metrics.ToEmuOffset(height);
+                    double rowHeight = metrics.TwipsToPixelsY(height);
                     double total = rowHeight * count;
                     offset -= total;
                     if (offset <= 0d)
