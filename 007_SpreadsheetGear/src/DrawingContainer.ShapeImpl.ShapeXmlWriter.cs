@@ -505,7 +505,7 @@ internal partial class DrawingContainer : IScopeApplier
             EnsureWidthComputed();
             clippedWidth = cx = metrics.ToPixelSpacingFromValue(width);
             EnsureHeightComputed(true);
-            clippedHeight = cy = metrics.ToEmuOffsetFromValue(height);
+            clippedHeight = cy = metrics.PointsToPixelsY(height);
           }
         }
         else
@@ -540,7 +540,7 @@ internal partial class DrawingContainer : IScopeApplier
           pixels = -sheet.RowRangePixels(metrics, index, origin - 1);
 
         span = pixels;
-        return pixels + metrics.ToEmuOffsetFromValue(offset);
+        return pixels + metrics.PointsToPixelsY(offset);
       }
 
       internal void ReadPosition(IAnchorValue reader)

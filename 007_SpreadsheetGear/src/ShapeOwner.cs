@@ -662,7 +662,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 					FrozenRowSplit = splitVertical > 0d;
 					if (FrozenRowSplit)
 					{
-						frozenHeight = metrics.ToEmuOffsetFromValue(splitVertical);
+						frozenHeight = metrics.PointsToPixelsY(splitVertical);
 					}
 				}
 				rowHeaderWidth = showRowHeaders ? metrics.GetNumberWidth(headerRow) : 0;

@@ -654,7 +654,7 @@ internal abstract class TextMetrics
         return this.ToPixelSpacing(this.ToTwipsWidth(value));
     }
 
-    internal int ToEmuOffsetFromValue(double value)
+    internal int PointsToPixelsY(double value)
     {
         return this.TwipsToPixelsY(this.ToTwipsFromHeight(value));
     }
@@ -664,6 +664,6 @@ internal abstract class TextMetrics
     /// </summary>
     internal int ToPixels(double points)
     {
-        return this.ToEmuOffsetFromValue(points);
+        return this.PointsToPixelsY(points);
     }
 }

@@ -723,7 +723,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase, IPrintArea
             var heightPoints = chartArea.ᜎ();
 
             var width = metrics.ToPixelSpacingFromValue(widthPoints);
-            var height = metrics.ToEmuOffsetFromValue(heightPoints);
+            var height = metrics.PointsToPixelsY(heightPoints);
 
             var chartBounds = new CellBounds(0, 0, width, height);
 
