@@ -1022,7 +1022,7 @@ internal partial class BiffSheet : CellRef, SpreadsheetGear.IWorksheet, Spreadsh
             int total = 0;
             int width;
             TextMetrics metrics = this.GetMetrics();
-            int target = metrics.ToPixelSpacing(Math.Max(this.Split.Columns - this.ComputeTopRowOffset(), 20));
+            int target = metrics.TwipsToPixelsX(Math.Max(this.Split.Columns - this.ComputeTopRowOffset(), 20));
             // If the target is never reached before 0x3fff, the loop ends there and firstColumn
             // and lastColumn stay at the left column.
             while (column < 0x3fff)

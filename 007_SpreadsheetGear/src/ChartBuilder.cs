@@ -22,7 +22,7 @@ internal abstract class ChartBuilder : IChartHost
         view.GetChangeTracker().MarkDirty(ViewOptions.AllOptions);
         using (ShapeRenderer renderer = this.BeginScope(metrics))
         {
-            int width = metrics.ToPixelSpacing(size.GetWidth());
+            int width = metrics.TwipsToPixelsX(size.GetWidth());
             int height = metrics.TwipsToPixelsY(size.GetHeight());
             view.SetPlotSize(width, height);
             view.RenderFrame(renderer);

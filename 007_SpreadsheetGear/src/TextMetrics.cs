@@ -596,7 +596,7 @@ internal abstract class TextMetrics
         return (float)(points * this.pointsToPixelsX);
     }
 
-    internal int ToPixelSpacing(int value)
+    internal int TwipsToPixelsX(int value)
     {
         // Twips to pixels: 0.05 is 1/20, the points per twip.
         return (int)Math.Round((double)value * 0.050 * this.pointsToPixelsX);
@@ -651,7 +651,7 @@ internal abstract class TextMetrics
 
     internal int ToPixelSpacingFromValue(double value)
     {
-        return this.ToPixelSpacing(this.ToTwipsWidth(value));
+        return this.TwipsToPixelsX(this.ToTwipsWidth(value));
     }
 
     internal int PointsToPixelsY(double value)

@@ -700,7 +700,7 @@ internal abstract class SeriesRenderer
 								else
 									settings = defaultSettings;
 								int markerSize = settings.Size;
-								size = metrics.ToPixelSpacing(markerSize);
+								size = metrics.TwipsToPixelsX(markerSize);
 								style = settings.Style;
 								visible = xAxis.Contains(xValue, true, true) && yAxis.Contains(yValue, true, true);
 								lastX = x;
@@ -1030,7 +1030,7 @@ internal abstract class SeriesRenderer
 								else
 									settings = defaultSettings;
 								int markerSize = settings.Size;
-								size = metrics.ToPixelSpacing(markerSize);
+								size = metrics.TwipsToPixelsX(markerSize);
 								style = settings.Style;
 								if (mapper.Contains(yValue, false, true))
 									this.PlaceLabel(context, value, labelX, labelY);

@@ -488,7 +488,7 @@ internal partial class Worksheet2
 			int twips = 0;
 			int width;
 			TextMetrics wa = GetPaneMetrics();
-			int req = wa.ToPixelSpacing(Math.Max(Split.XSplit - ComputeFrozenRowOffset(), 20));
+			int req = wa.TwipsToPixelsX(Math.Max(Split.XSplit - ComputeFrozenRowOffset(), 20));
 			while (index < 16383)
 			{
 				twips += width = sheet.GetColumnWidthPixels(wa, index);
