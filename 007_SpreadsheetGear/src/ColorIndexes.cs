@@ -614,11 +614,11 @@ internal class ColorIndexes {
     }
 
     internal static int GetSpacingTen(TextMetrics metrics) {
-        return metrics.ToPixelSpacingFromValue(10d);
+        return metrics.PointsToPixelsX(10d);
     }
 
     internal static int GetSpacingOne(TextMetrics metrics) {
-        int spacing = metrics.ToPixelSpacingFromValue(1d);
+        int spacing = metrics.PointsToPixelsX(1d);
         // The spacing is never less than 2 pixels.
         spacing = System.Math.Max(2, spacing);
         return spacing;

@@ -1426,11 +1426,11 @@ partial class DrawingContainer : IScopeApplier
 						{
 							return;
 						}
-						actualLeft = metrics.GetHorizontalOffset(this.Worksheet, currentAreaMap.FirstColumn(), noteRange.LastColumn() + 1) + metrics.ToPixelSpacingFromValue(9.0);
+						actualLeft = metrics.GetHorizontalOffset(this.Worksheet, currentAreaMap.FirstColumn(), noteRange.LastColumn() + 1) + metrics.PointsToPixelsX(9.0);
 						actualTop = metrics.GetVerticalOffset(this.Worksheet, currentAreaMap.FirstRow(), comment.Row()) + metrics.PointsToPixelsY(-5.0);
 					}
 					double lineWeight = this._properties.GetLineWeight();
-					int strokeWidth = metrics.ToPixelSpacingFromValue(lineWeight) + 1;
+					int strokeWidth = metrics.PointsToPixelsX(lineWeight) + 1;
 					int strokeHeight = metrics.PointsToPixelsY(lineWeight) + 1;
 					pageWidth += strokeWidth;
 					pageHeight += strokeHeight;

@@ -503,7 +503,7 @@ internal partial class DrawingContainer : IScopeApplier
           else
           {
             EnsureWidthComputed();
-            clippedWidth = cx = metrics.ToPixelSpacingFromValue(width);
+            clippedWidth = cx = metrics.PointsToPixelsX(width);
             EnsureHeightComputed(true);
             clippedHeight = cy = metrics.PointsToPixelsY(height);
           }
@@ -527,7 +527,7 @@ internal partial class DrawingContainer : IScopeApplier
           pixels = -sheet.ColumnRangePixels(metrics, index, origin - 1);
 
         span = pixels;
-        return pixels + metrics.ToPixelSpacingFromValue(offset);
+        return pixels + metrics.PointsToPixelsX(offset);
       }
 
       internal static int ComputeToOffset(TextMetrics metrics, Worksheet2 sheet, int origin, int index, double offset, out int span)

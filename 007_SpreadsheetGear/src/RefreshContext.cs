@@ -361,7 +361,7 @@ internal class RefreshContext
 
 	private int Points(double points)
 	{
-		return this.metrics != null ? this.metrics.ToPixelSpacingFromValue(points) : (int)Math.Round(points * 96.0 / 72.0);
+		return this.metrics != null ? this.metrics.PointsToPixelsX(points) : (int)Math.Round(points * 96.0 / 72.0);
 	}
 
 	// ---- distances (in points, as pixels of this pass) -------------------------------------

@@ -359,7 +359,7 @@ internal class ShapeDrawing : ShapeBase
                 }
                 Color color = AutoShapeGeometry.GetLineColor(Shape.Line, true);
                 LineFormat pen = renderer.CreatePenWidth(color, 1f);
-                int arrowSize = renderer.GetOwner().ToPixelSpacingFromValue(3.0);
+                int arrowSize = renderer.GetOwner().PointsToPixelsX(3.0);
                 // Passing the negated left and top sets the offset for the line; the arrow size is
                 // 3 units turned into pixels.
                 leaderLine.ᜀ(anchorX, anchorY, endX, endY, -left, -top, arrowSize);

@@ -657,7 +657,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 					FrozenColumnSplit = splitHorizontal > 0d;
 					if (FrozenColumnSplit)
 					{
-						frozenWidth = metrics.ToPixelSpacingFromValue(splitHorizontal);
+						frozenWidth = metrics.PointsToPixelsX(splitHorizontal);
 					}
 					FrozenRowSplit = splitVertical > 0d;
 					if (FrozenRowSplit)

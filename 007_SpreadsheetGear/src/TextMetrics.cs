@@ -649,7 +649,7 @@ internal abstract class TextMetrics
         return length;
     }
 
-    internal int ToPixelSpacingFromValue(double value)
+    internal int PointsToPixelsX(double value)
     {
         return this.TwipsToPixelsX(this.ToTwipsWidth(value));
     }

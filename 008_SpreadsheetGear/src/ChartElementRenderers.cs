@@ -519,7 +519,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 				{
 					// Fixed 20-point symbol. Otherwise it is 75% of the widest text, so 200 gives
 					// 150.
-					symbolWidth = metrics.ToPixelSpacingFromValue(20.0);
+					symbolWidth = metrics.PointsToPixelsX(20.0);
 				}
 				else
 				{

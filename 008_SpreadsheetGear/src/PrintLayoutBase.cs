@@ -722,7 +722,7 @@ internal abstract class PrintLayoutBase : UIElement.RendererBase, IPrintArea
             var widthPoints = chartArea.ᜏ();
             var heightPoints = chartArea.ᜎ();
 
-            var width = metrics.ToPixelSpacingFromValue(widthPoints);
+            var width = metrics.PointsToPixelsX(widthPoints);
             var height = metrics.PointsToPixelsY(heightPoints);
 
             var chartBounds = new CellBounds(0, 0, width, height);
