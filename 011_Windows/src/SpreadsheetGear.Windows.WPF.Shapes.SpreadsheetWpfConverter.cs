@@ -707,12 +707,12 @@ internal partial class SpreadsheetWpfConverter : ColorIndexes
 		return Math.Round(size, 2);
 	}
 
-	internal static void FormatRichTextDocument(DocumentSource documentSource, System.Windows.Controls.RichTextBox wpfRichTextBox, int dpiY)
+	internal static void FormatRichTextDocument(DocumentSource documentSource, System.Windows.Controls.RichTextBox wpfRichTextBox, int zoom)
 	{
-		FormatRichTextBlocks(documentSource.Paragraphs, wpfRichTextBox, dpiY);
+		FormatRichTextBlocks(documentSource.Paragraphs, wpfRichTextBox, zoom);
 	}
 
-	internal static void FormatRichTextBlocks(TextRunWriter.ParagraphList paragraphs, System.Windows.Controls.RichTextBox wpfRichTextBox, int dpiY)
+	internal static void FormatRichTextBlocks(TextRunWriter.ParagraphList paragraphs, System.Windows.Controls.RichTextBox wpfRichTextBox, int zoom)
 	{
 		var blockCollection = wpfRichTextBox.Document.Blocks;
 		// Paragraphs and runs are read by enumerator, so both are reset before walking the WPF
@@ -730,7 +730,7 @@ internal partial class SpreadsheetWpfConverter : ColorIndexes
 					var nextParagraph = paragraphs.GetNextParagraph();
 					nextParagraph.ResetRunsEnumerator();
 				}
-				FormatInlines(paragraphs, paragraph.Inlines, dpiY);
+				FormatInlines(paragraphs, paragraph.Inlines, zoom);
 			}
 		}
 		// Always create one paragraph...
@@ -738,7 +738,7 @@ internal partial class SpreadsheetWpfConverter : ColorIndexes
 			paragraphs.AddNewParagraph(1);
 	}
 
-	internal static void FormatInlines(TextRunWriter.ParagraphList paragraphs, System.Windows.Documents.InlineCollection inlines, int dpiY)
+	internal static void FormatInlines(TextRunWriter.ParagraphList paragraphs, System.Windows.Documents.InlineCollection inlines, int zoom)
 	{
 		foreach (var inline in inlines)
 		{
@@ -746,16 +746,14 @@ internal partial class SpreadsheetWpfConverter : ColorIndexes
 			// Only plain Run inlines carry text back; other inline kinds are skipped and consume
 			// no run.
 			if (run != null)
-				WriteRunText(paragraphs.GetNextRun(), run, dpiY);
+				WriteRunText(paragraphs.GetNextRun(), run, zoom);
 		}
 	}
 
-	internal static void WriteRunText(TextRunWriter runWriter, System.Windows.Documents.Run wpfRun, int dpiY)
+	internal static void WriteRunText(TextRunWriter runWriter, System.Windows.Documents.Run wpfRun, int zoom)
 	{
 		string fontName = SpreadsheetWpfConverter.GetFontFamilyName(wpfRun.FontFamily);
-		// The dpiY argument is passed in as the zoom percentage, so the size is divided by dpiY /
-		// 100; at dpiY 96 a 16 unit size gives 12.5 points, not 12.
-		double fontSize = SpreadsheetWpfConverter.ComputeFontPointSize(wpfRun.FontSize, dpiY);
+		double fontSize = SpreadsheetWpfConverter.ComputeFontPointSize(wpfRun.FontSize, zoom);
 		var styleFlags = GetFontStyleFlags(wpfRun.FontStyle, wpfRun.FontWeight, wpfRun.TextDecorations);
 		string text = wpfRun.Text;
 		var foreColor = SpreadsheetWpfConverter.ToSpreadsheetColor(wpfRun.Foreground);
@@ -766,12 +764,11 @@ internal partial class SpreadsheetWpfConverter : ColorIndexes
 		runWriter.ForeColor = foreColor;
 	}
 
-	internal static void WriteTextBoxText(TextRunWriter runWriter, System.Windows.Controls.TextBox wpfTextBox, int dpiY)
+	internal static void WriteTextBoxText(TextRunWriter runWriter, System.Windows.Controls.TextBox wpfTextBox, int zoom)
 	{
 		var decorations = wpfTextBox.TextDecorations;
 		string fontName = SpreadsheetWpfConverter.GetFontFamilyName(wpfTextBox.FontFamily);
-		// As in WriteRunText, dpiY stands in the zoom slot, so the result is scaled by 100 / dpiY.
-		double fontSize = SpreadsheetWpfConverter.ComputeFontPointSize(wpfTextBox.FontSize, dpiY);
+		double fontSize = SpreadsheetWpfConverter.ComputeFontPointSize(wpfTextBox.FontSize, zoom);
 		var styleFlags = GetFontStyleFlags(wpfTextBox.FontStyle, wpfTextBox.FontWeight, decorations);
 		string text = wpfTextBox.Text;
 		var foreColor = SpreadsheetWpfConverter.ToSpreadsheetColor(wpfTextBox.Foreground);
