@@ -43,7 +43,7 @@ internal abstract class PaneBase : UIElement.PrintElement, IGridView
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool CanScrollRows() { return (!HasFrozenRowsOnly() || IsSplitBottom()); }
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool HasFrozenRows() { return Window().HasFrozenRows(); }
+	internal bool IsFrozen() { return Window().IsFrozen(); }
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFrozenColumns() { return Window().HasFrozenColumns(); }
 	[System.Runtime.CompilerServices.SpecialName]
@@ -283,7 +283,7 @@ internal abstract class PaneBase : UIElement.PrintElement, IGridView
 	{
 		if (IsPaneAt(PaneLocation.Selection))
 			return true;
-		return HasFrozenRows();
+		return IsFrozen();
 	}
 	internal bool IsPositionVisible(int row, int column)
 	{
@@ -392,7 +392,7 @@ internal abstract class PaneBase : UIElement.PrintElement, IGridView
 		// change and Entry20 then Entry30 after it. Nothing is sent when the value is unchanged.
 		if (UpdateLockProvider().IsUpdating())
 			return;
-		if (!HasFrozenRows() || IsSplitRows()) {
+		if (!IsFrozen() || IsSplitRows()) {
 			if (value >= FirstVisibleColumn() && ScrollPane().ScrollColumn != value) {
 				UpdateLockProvider().Notify(EntryKind.Entry21);
 				ScrollPane().ScrollColumn = value;
@@ -419,7 +419,7 @@ internal abstract class PaneBase : UIElement.PrintElement, IGridView
 	{
 		if (UpdateLockProvider().IsUpdating())
 			return;
-		if (!HasFrozenRows() || IsSplitBottom()) {
+		if (!IsFrozen() || IsSplitBottom()) {
 			if (value >= FirstVisibleRow() && ScrollPane().ScrollRow != value) {
 				UpdateLockProvider().Notify(EntryKind.Entry21);
 				ScrollPane().ScrollRow = value;
@@ -596,8 +596,8 @@ internal abstract class PaneBase : UIElement.PrintElement, IGridView
 		{
 			bool vertSplit = true;
 			if (Count > 1) {
-				bool frozenRows = chart.HasFrozenRows();
-				PaneBase pane = GetPane(frozenRows ? PaneLocation.Active : PaneLocation.Selection);
+				bool frozen = chart.IsFrozen();
+				PaneBase pane = GetPane(frozen ? PaneLocation.Active : PaneLocation.Selection);
 				vertSplit = (rows ? pane.IsScrollingRows() : pane.IsScrollingColumns());
 			}
 			CollectPanes(panes, vertSplit, rows);
