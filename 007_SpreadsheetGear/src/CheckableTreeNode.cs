@@ -8,9 +8,9 @@ using System.Windows.Forms;
 
 internal class CheckableTreeNode : TreeNode, IMenuItem {
 	/// <summary>
-	/// Enabled state maps onto the node's check box; the setter writes only on change.
+	/// The setter writes only on change.
 	/// </summary>
-	bool IMenuItem.IsEnabled
+	bool IMenuItem.IsChecked
 	{
 		get { return Checked; }
 		set { if (Checked != value) Checked = value; }

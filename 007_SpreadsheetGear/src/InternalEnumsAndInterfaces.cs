@@ -594,7 +594,7 @@ Value3,
 /// </summary>
 internal interface IMenuItem
 {
-bool IsEnabled { get; set; }
+bool IsChecked { get; set; }
 int ChildCount { get; }
 IMenuItem Parent { get; }
 object Tag { get; set; }

@@ -523,17 +523,16 @@ internal class WorkbookHelpers
 	}
 
 	/// <summary>
-	/// Uses IsEnabled as the checked state. It pushes the item's state
-	/// down to all descendants, recursing depth-first.
+	/// Pushes the item's checked state down to all descendants, recursing depth-first.
 	/// </summary>
 	internal static void PropagateChecked(IMenuItem item)
 	{
-		bool flag = item.IsEnabled;
+		bool flag = item.IsChecked;
 		int num = item.ChildCount;
 		for (int i = 0; i < num; i++)
 		{
 			IMenuItem child = item.GetChildAt(i);
-			child.IsEnabled = flag;
+			child.IsChecked = flag;
 			WorkbookHelpers.PropagateChecked(child);
 		}
 	}
@@ -579,13 +578,13 @@ internal class WorkbookHelpers
 		int num = item.ChildCount;
 		for (int i = 0; i < num; i++)
 		{
-			if (!item.GetChildAt(i).IsEnabled)
+			if (!item.GetChildAt(i).IsChecked)
 			{
 				flag = false;
 				break;
 			}
 		}
-		item.IsEnabled = flag;
+		item.IsChecked = flag;
 	}
 
 	/// <summary>

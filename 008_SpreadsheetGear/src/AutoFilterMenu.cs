@@ -392,9 +392,9 @@ internal class AutoFilterData
 			string name = named.Name;
 			if (name == "buttonOK")
 			{
-				// When the root reports IsExpanded, the column filter is cleared rather than sent
+				// When the root reports IsChecked, the column filter is cleared rather than sent
 				// as a value list.
-				if (this.rootNode.IsEnabled)
+				if (this.rootNode.IsChecked)
 				{
 					this.ClearFilter();
 					return;
@@ -402,7 +402,7 @@ internal class AutoFilterData
 				object criteria1 = null;
 				object criteria2 = null;
 				List<string> values = this.CollectSelectedValues();
-				if (this.ShowBlanks() && this.blanksNode.IsEnabled)
+				if (this.ShowBlanks() && this.blanksNode.IsChecked)
 				{
 					// A "=" entry in the value list stands for the blanks node. It is added only
 					// when blanks are shown.
@@ -1439,9 +1439,9 @@ internal class AutoFilterData
 			SpreadsheetGear.AutoFilterDateTimeGroupItem groupItem = new SpreadsheetGear.AutoFilterDateTimeGroupItem(grouping, date);
 			if (!isChecked)
 			{
-				// A new date node inherits the parent's IsExpanded state, or is checked when its
+				// A new date node inherits the parent's IsChecked state, or is checked when its
 				// group was among the selected date groups.
-				isChecked = parent.IsEnabled || this.IsSelectedDateGroup(groupItem);
+				isChecked = parent.IsChecked || this.IsSelectedDateGroup(groupItem);
 			}
 			node = this.CreateNode(groupItem, text, isChecked);
 			parent.AddChild(node);
@@ -1537,7 +1537,7 @@ internal class AutoFilterData
 		for (int i = 0; i < n; i++)
 		{
 			IMenuItem node = this.valueNodes[i];
-			if (node.IsEnabled)
+			if (node.IsChecked)
 			{
 				string va = (string)node.Tag;
 				if (va.Length > 0)
@@ -1580,9 +1580,9 @@ internal class AutoFilterData
 			{
 				break;
 			}
-			// A node reporting IsExpanded contributes its own group, and its children are not
+			// A node reporting IsChecked contributes its own group, and its children are not
 			// visited. A fully selected year yields one Year item rather than one item per day.
-			if (node.IsEnabled)
+			if (node.IsChecked)
 			{
 				result.Add(item);
 			}
