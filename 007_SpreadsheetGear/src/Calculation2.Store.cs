@@ -715,7 +715,7 @@ internal partial class Calculation2
 					case Worksheet2.CalcResult.Kind3:
 						if (withText)
 						{
-							owner.PushNumber(ref state, cell.IsMultiCell() ? 1.0 : 0.0);
+							owner.PushNumber(ref state, cell.IsTrue() ? 1.0 : 0.0);
 						}
 						break;
 					case Worksheet2.CalcResult.Kind2:

@@ -281,7 +281,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool IsMultiCell()
+        internal bool IsTrue()
         {
             return this.GetBoolean();
         }
@@ -424,7 +424,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind5:
                     return 0;
                 case Worksheet2.CalcResult.Kind3:
-                    return BondFunctions.Operand.KeyOf(this.IsMultiCell());
+                    return BondFunctions.Operand.KeyOf(this.IsTrue());
                 // The error is recorded in state and its key is still returned, so callers get
                 // both.
                 case Worksheet2.CalcResult.Kind4:
@@ -564,7 +564,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind5:
                     return -expression.EvaluateAsValue(ref state, CharBuffer.EmptyText);
                 case Worksheet2.CalcResult.Kind3:
-                    return -expression.EvaluateAsBoolean(ref state, this.IsMultiCell());
+                    return -expression.EvaluateAsBoolean(ref state, this.IsTrue());
                 case Worksheet2.CalcResult.Kind4:
                     state.SetError(this.ErrorCode());
                     return -1;
@@ -587,7 +587,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind5:
                     return -operand.CompareText(ref state, CharBuffer.EmptyText);
                 case Worksheet2.CalcResult.Kind3:
-                    return -operand.CompareBoolean(ref state, this.IsMultiCell());
+                    return -operand.CompareBoolean(ref state, this.IsTrue());
                 case Worksheet2.CalcResult.Kind4:
                     state.SetError(this.ErrorCode());
                     return -operand.CompareError(ref state, this.ErrorCode());
@@ -610,7 +610,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind5:
                     return -operand.CompareText(ref state, CharBuffer.EmptyText);
                 case Worksheet2.CalcResult.Kind3:
-                    return -operand.CompareBoolean(ref state, this.IsMultiCell());
+                    return -operand.CompareBoolean(ref state, this.IsTrue());
                 case Worksheet2.CalcResult.Kind4:
                     state.SetError(this.ErrorCode());
                     return -operand.CompareError(ref state, this.ErrorCode());
@@ -634,7 +634,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind5:
                     return -operand.CompareText(ref state, CharBuffer.EmptyText);
                 case Worksheet2.CalcResult.Kind3:
-                    return -operand.CompareBoolean(ref state, this.IsMultiCell());
+                    return -operand.CompareBoolean(ref state, this.IsTrue());
                 case Worksheet2.CalcResult.Kind4:
                     state.SetError(this.ErrorCode());
                     return -operand.CompareError(ref state, this.ErrorCode());
@@ -658,7 +658,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind5:
                     return -operand.CompareText(ref state, CharBuffer.EmptyText);
                 case Worksheet2.CalcResult.Kind3:
-                    return -operand.CompareBoolean(ref state, this.IsMultiCell());
+                    return -operand.CompareBoolean(ref state, this.IsTrue());
                 case Worksheet2.CalcResult.Kind4:
                     state.SetError(this.ErrorCode());
                     return -operand.CompareError(ref state, this.ErrorCode());
@@ -732,7 +732,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     // In a numeric-only result a Kind3 cell becomes 1.0 or 0 instead of a boolean.
                     if (state.FormulaResult.IsNumericOnly())
                     {
-                        if (this.IsMultiCell())
+                        if (this.IsTrue())
                         {
                             state.ReturnNumber(1.0);
                             return;
@@ -742,7 +742,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     }
                     else
                     {
-                        state.ReturnBoolean(this.IsMultiCell());
+                        state.ReturnBoolean(this.IsTrue());
                         return;
                     }
                 case Worksheet2.CalcResult.Kind4:
@@ -788,7 +788,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     evaluator.PushNumber(ref state, evaluator.ReadNumberValue(ref state, operand));
                     return;
                 case Worksheet2.CalcResult.Kind3:
-                    evaluator.PushBoolean(ref state, this.IsMultiCell());
+                    evaluator.PushBoolean(ref state, this.IsTrue());
                     return;
                 case Worksheet2.CalcResult.Kind4:
                     // Here the error code is taken from this cell.
@@ -818,7 +818,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind3:
                     if (state.FormulaResult.IsNumericOnly())
                     {
-                        if (this.IsMultiCell())
+                        if (this.IsTrue())
                         {
                             state.ReturnNumber(1.0);
                             return;
@@ -828,7 +828,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     }
                     else
                     {
-                        state.ReturnBoolean(this.IsMultiCell());
+                        state.ReturnBoolean(this.IsTrue());
                         return;
                     }
                 case Worksheet2.CalcResult.Kind4:
@@ -903,7 +903,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind5:
                     return criteria.MatchesCellValue(row, column, CharBuffer.EmptyText);
                 case Worksheet2.CalcResult.Kind3:
-                    return criteria.MatchesBoolean(row, column, this.IsMultiCell());
+                    return criteria.MatchesBoolean(row, column, this.IsTrue());
                 case Worksheet2.CalcResult.Kind4:
                     return criteria.MatchesError(row, column, this.ErrorCode());
                 default:
@@ -928,7 +928,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     state.SetError(SpreadsheetGear.ValueError.Value);
                     return false;
                 case Worksheet2.CalcResult.Kind3:
-                    return this.IsMultiCell();
+                    return this.IsTrue();
                 case Worksheet2.CalcResult.Kind4:
                     state.SetError(this.ErrorCode());
                     return false;
@@ -954,7 +954,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     state.SetError(SpreadsheetGear.ValueError.Value);
                     return 0.0;
                 case Worksheet2.CalcResult.Kind3:
-                    if (!this.IsMultiCell())
+                    if (!this.IsTrue())
                     {
                         return 0.0;
                     }
@@ -982,7 +982,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     text.AssignChar('0');
                     return;
                 case Worksheet2.CalcResult.Kind3:
-                    text.Assign(state.GetBookContext().BooleanText(this.IsMultiCell()));
+                    text.Assign(state.GetBookContext().BooleanText(this.IsTrue()));
                     return;
                 case Worksheet2.CalcResult.Kind2:
                     text.Assign(ref this.GetTexts(state.Book)[this.TextSlot()]);
@@ -1017,7 +1017,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     result.SetEmptyText();
                     return;
                 case Worksheet2.CalcResult.Kind3:
-                    result.SetBoolean(this.IsMultiCell());
+                    result.SetBoolean(this.IsTrue());
                     return;
                 case Worksheet2.CalcResult.Kind4:
                     result.SetError(ref state, this.ErrorCode());
@@ -1045,7 +1045,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     result.SetEmptyText();
                     return;
                 case Worksheet2.CalcResult.Kind3:
-                    result.SetBoolean(this.IsMultiCell());
+                    result.SetBoolean(this.IsTrue());
                     return;
                 case Worksheet2.CalcResult.Kind4:
                     result.SetError(ref state, this.ErrorCode());
@@ -1073,7 +1073,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     result.SetEmptyText();
                     return;
                 case Worksheet2.CalcResult.Kind3:
-                    result.SetBoolean(this.IsMultiCell());
+                    result.SetBoolean(this.IsTrue());
                     return;
                 case Worksheet2.CalcResult.Kind4:
                     result.SetError(ref state, this.ErrorCode());
@@ -1111,7 +1111,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                     result.SetEmptyText();
                     break;
                 case Worksheet2.CalcResult.Kind3:
-                    result.SetBoolean(this.IsMultiCell());
+                    result.SetBoolean(this.IsTrue());
                     break;
                 case Worksheet2.CalcResult.Kind4:
                     result.SetError(ref state, this.ErrorCode());
@@ -1205,7 +1205,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 
         internal bool IsBooleanTrue()
         {
-            return this.ContentKindAccessor() == Worksheet2.CalcResult.Kind3 && this.IsMultiCell();
+            return this.ContentKindAccessor() == Worksheet2.CalcResult.Kind3 && this.IsTrue();
         }
 
         internal double GetNumber()
