@@ -142,7 +142,7 @@ internal partial class BondFunctions
 					}
 					for (int c = 0; c < columns; c++)
 					{
-						if (visibleOnly && target != null && target.IsHiddenRow(area.FirstColumn() + c))
+						if (visibleOnly && target != null && target.IsHiddenColumn(area.FirstColumn() + c))
 						{
 							continue;
 						}
