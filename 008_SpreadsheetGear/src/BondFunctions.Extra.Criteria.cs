@@ -121,6 +121,11 @@ internal partial class BondFunctions
 						{
 							sum += addend.GetNumber();
 						}
+						else if (addend.IsError())
+						{
+							result.SetError(ref state, addend.GetError());
+							return;
+						}
 					}
 				}
 			}

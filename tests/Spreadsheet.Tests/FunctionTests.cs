@@ -136,6 +136,11 @@ namespace Spreadsheet.Tests
             Assert.Equal(ValueError.Div0, result.Value);
             result.Worksheet.Cells["A6"].Value = 1.0;
             Assert.Equal(51.0, result.Value);
+            result.Worksheet.Cells["F2"].Formula = "=1/0";
+            result.Formula = "=SUMIF(E1:E3,\"<3\",F1:F3)";
+            Assert.Equal(ValueError.Div0, result.Value);
+            result.Formula = "=SUMIF(E1:E3,\"<>2.5\",F1:F3)";
+            Assert.Equal(0.0, result.Value);
         }
     }
 }
