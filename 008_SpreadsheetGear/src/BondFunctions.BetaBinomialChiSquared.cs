@@ -65,6 +65,11 @@ internal partial class BondFunctions
                         sum += value.GetNumber();
                         count++;
                     }
+                    else if (value.IsError())
+                    {
+                        result.SetError(ref state, value.GetError());
+                        return;
+                    }
                 }
             }
             if (count > 0.0)

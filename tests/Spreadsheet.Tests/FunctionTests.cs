@@ -141,6 +141,9 @@ namespace Spreadsheet.Tests
             Assert.Equal(ValueError.Div0, result.Value);
             result.Formula = "=SUMIF(E1:E3,\"<>2.5\",F1:F3)";
             Assert.Equal(0.0, result.Value);
+            result.Worksheet.Cells["F1"].Value = 4.0;
+            result.Formula = "=AVERAGEIF(E1:E3,\"<3\",F1:F3)";
+            Assert.Equal(ValueError.Div0, result.Value);
         }
     }
 }
