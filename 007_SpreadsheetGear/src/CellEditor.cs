@@ -328,9 +328,7 @@ class CellEditor : CellEditorBase
 				right = Math.Min(right, textBoxMaxRight);
 				bottom = Math.Min(bottom, textBoxMaxBottom);
 
-				// Despite its name, this is the horizontal centre of the cell. For example, left
-				// 100 and right 180 give 140.
-				int objWidth = (left + right) / 2;
+				int centerX = (left + right) / 2;
 
 				int textLeft;
 				int textWidth;
@@ -446,8 +444,8 @@ class CellEditor : CellEditorBase
 							// a symmetric span around the cell centre, within the expansion
 							// limits.
 							int halfWidth = preferredWidth / 2;
-							int textLeftInView = objWidth - halfWidth;
-							int textRightInView = objWidth + halfWidth;
+							int textLeftInView = centerX - halfWidth;
+							int textRightInView = centerX + halfWidth;
 							if (left > textLeftInView || right < textRightInView)
 							{
 								Cell leftKey = maxRect.HitTest(textLeftInView, top);
@@ -457,9 +455,9 @@ class CellEditor : CellEditorBase
 								CellBounds newBounds = maxRect.Intersect(rectInterior, true);
 								int newLeft = Math.Max(newBounds.Left(), textBoxMinLeft);
 								int newRight = Math.Min(newBounds.Right(), textBoxMaxRight);
-								int halfSpan = Math.Min(objWidth - newLeft, newRight - objWidth);
-								left = objWidth - halfSpan;
-								right = objWidth + halfSpan;
+								int halfSpan = Math.Min(centerX - newLeft, newRight - centerX);
+								left = centerX - halfSpan;
+								right = centerX + halfSpan;
 								textLeft = textBoxMinLeft - left;
 							}
 							break;
