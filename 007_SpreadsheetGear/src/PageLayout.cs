@@ -43,7 +43,7 @@ internal class PageLayout : UIElement.RendererBase
         // The layout supplies two of the four values; this strip's top and height supply the rest.
         CellBounds bounds = CellBounds.kba;
         bounds.ᜀ(GetCellLayout().ᜂ());
-        bounds.ᜁ(FirstColumnIndex());
+        bounds.ᜁ(GetTop());
         bounds.ᜂ(GetCellLayout().ᜄ());
         bounds.ᜃ(SpanLength());
         return bounds;
@@ -59,9 +59,8 @@ internal class PageLayout : UIElement.RendererBase
         return headerHeight > 0;
     }
 
-    internal int FirstColumnIndex()
+    internal int GetTop()
     {
-        // Despite the name, this returns the pixel top stored by SetBounds.
         return top;
     }
 

@@ -1580,7 +1580,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				{
 					throw new InvalidOperationException("Column header must be visible.");
 				}
-				y = headers.FirstColumnIndex();
+				y = headers.GetTop();
 			}
 			else if (rowInOutline)
 			{
