@@ -72,7 +72,7 @@ internal class PageLayout : UIElement.RendererBase
     internal CellBounds ComputeTrailingBounds()
     {
         CellBounds bounds = CellBounds.kba;
-        bounds.ᜀ(FirstRowIndex());
+        bounds.ᜀ(GetLeft());
         bounds.ᜁ(GetCellLayout().ᜃ());
         bounds.ᜂ(TrailingSize());
         bounds.ᜃ(GetCellLayout().ᜅ());
@@ -94,7 +94,7 @@ internal class PageLayout : UIElement.RendererBase
         return headerWidth;
     }
 
-    internal int FirstRowIndex()
+    internal int GetLeft()
     {
         return left;
     }

@@ -1601,7 +1601,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 				{
 					throw new InvalidOperationException("Row header must be visible.");
 				}
-				x = headers.FirstRowIndex();
+				x = headers.GetLeft();
 				return;
 			}
 			if (columnInOutline)
