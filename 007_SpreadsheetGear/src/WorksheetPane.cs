@@ -417,10 +417,9 @@ abstract class WorksheetPane : UIElement.RendererBase, IPaneHost {
         }
 
         /// <summary>
-        /// Despite its name, this returns the greatest visible last row across panes, capped at
-        /// each pane's header count.
+        /// The greatest visible last row across panes, each capped at RangeHeaderColumns().
         /// </summary>
-        internal int MaxColumnEdge() {
+        internal int GetMaxBottomRow() {
             var result = 0; var index = 0;
             for (; index < Count; index ++) {
                 var pane = this[index];
