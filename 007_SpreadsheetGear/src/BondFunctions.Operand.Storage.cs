@@ -56,7 +56,7 @@ internal partial class BondFunctions {
                     }
                     // This replaces the multi-area state with the single chosen area, so the next
                     // pass takes the Area branch.
-                    this.SetAreaCount(areaIndex);
+                    this.SelectArea(areaIndex);
                     areaIndex = 0;
                     continue;
                 }
@@ -619,9 +619,9 @@ internal partial class BondFunctions {
         }
 
         /// <summary>
-        /// Despite the name, this narrows the range to the one area at the given index.
+        /// Narrows the range to the one area at the given index.
         /// </summary>
-        internal void SetAreaCount(int index) {
+        internal void SelectArea(int index) {
             Range2 area;
             this.GetArea(out area, index);
             this.SetSheetArea(Sheet, ref area);
