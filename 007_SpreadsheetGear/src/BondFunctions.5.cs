@@ -153,12 +153,12 @@ internal partial class BondFunctions
 			return result;
 		}
 
-		internal double ComputeSettlementYield(ref FormulaDecoder.ReferenceBuilder builder, int settlement, int maturity, int lastInterest, double rate, double yield, double redemption, int frequency, int basis)
+		internal double ComputeSettlementYield(ref FormulaDecoder.ReferenceBuilder builder, int settlement, int maturity, int lastInterest, double rate, double price, double redemption, int frequency, int basis)
 		{
 			if (!builder.HasError())
 			{
 				bool use1904 = this.Use1904();
-				// This check mirrors ComputeSettlementPrice, except the fifth value (yield) has no
+				// This check mirrors ComputeSettlementPrice, except the fifth value (price) has no
 				// sign check; only the rate, redemption, frequency and basis are range-checked.
 				if (!DateConverter.IsValidSerial((double)settlement, use1904) || !DateConverter.IsValidSerial((double)maturity, use1904) || !DateConverter.IsValidSerial((double)lastInterest, use1904) || lastInterest >= settlement || settlement >= maturity || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
 				{
@@ -170,9 +170,8 @@ internal partial class BondFunctions
 					if (this.BuildCouponSchedule(ref builder, settlement, maturity, lastInterest, frequency, basis, ref schedule))
 					{
 						double value = 0.0;
-						// Despite the parameter name, the fifth argument goes into YieldFromPrice;
-						// the inverse direction goes through the PriceFromYield override below.
-						value = this.YieldFromPrice(ref builder, rate, yield, redemption, ref schedule);
+						// The inverse direction goes through the PriceFromYield override below.
+						value = this.YieldFromPrice(ref builder, rate, price, redemption, ref schedule);
 						return builder.CheckResult(value);
 					}
 					builder.SetError(ValueError.Num);
