@@ -212,11 +212,11 @@ class GdiRenderer : GeometryContext
 	}
 
 	/// <summary>
-	/// Despite the name this returns the widest single character times 1.5, e.g. a widest glyph of
-	/// 8 gives 12. The first count characters are measured one by one without wrapping, so count
+	/// Returns the widest single character times 1.5, e.g. a widest glyph of 8 gives 12. The
+	/// first count characters are measured one by one without wrapping, so count
 	/// must not exceed the string length.
 	/// </summary>
-	internal double MeasureMaxLineHeight(string stringValue, int count, Font font)
+	internal double MeasureMaxCharWidth(string stringValue, int count, Font font)
 	{
 		double maxTop = 0;
 		for (int i = 0; i < count; i++)
@@ -328,7 +328,7 @@ class GdiRenderer : GeometryContext
 	{
 		int length = stringValue.Length;
 		Font font = GetFont(style);
-		width = MeasureMaxLineHeight(stringValue, length, font);
+		width = MeasureMaxCharWidth(stringValue, length, font);
 		height = font.GetHeight(Graphics) * length;
 	}
 

@@ -80,7 +80,7 @@ internal class ShapeRenderer2 {
 				// spacing.
 				lineCount = Math.Max(lineCount, minLines);
 				charCount = lineCount;
-				size.SetWidth(textRenderer.MeasureMaxLineHeight(text, lineCount, font));
+				size.SetWidth(textRenderer.MeasureMaxCharWidth(text, lineCount, font));
 				size.SetHeight(lineSpacing * lineCount);
 			}
 			else {
@@ -119,7 +119,7 @@ internal class ShapeRenderer2 {
 		}
 		else if (verticalText) {
 			lineCount = charCount = text.Length;
-			size.SetWidth(textRenderer.MeasureMaxLineHeight(text, lineCount, font));
+			size.SetWidth(textRenderer.MeasureMaxCharWidth(text, lineCount, font));
 			size.SetHeight(lineSpacing * lineCount);
 		}
 		else {
