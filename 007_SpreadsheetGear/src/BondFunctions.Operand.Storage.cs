@@ -272,7 +272,7 @@ internal partial class BondFunctions {
                     for (int j = 0; j < secondCount; j++) {
                         first.GetArea(out firstArea, i);
                         second.GetArea(out secondArea, j);
-                        if (firstArea.UnionWith(secondArea)) {
+                        if (firstArea.IntersectWith(secondArea)) {
                             // The first hit is kept in a local, so a single overlap needs no array
                             // at all. The array is only built once a second hit appears.
                             if (found++ == 0) {

@@ -408,10 +408,10 @@ internal struct Range2
     }
 
     /// <summary>
-    /// Despite its name, this narrows the range to its intersection with other. It returns false
-    /// when the two do not overlap, leaving inverted bounds in place.
+    /// Narrows the range to its intersection with other. It returns false when the two do not
+    /// overlap, leaving inverted bounds in place.
     /// </summary>
-    internal bool UnionWith(Range2 other)
+    internal bool IntersectWith(Range2 other)
     {
         if (other.FirstRow() > FirstRow())
             FirstRow(other.FirstRow());

@@ -335,7 +335,7 @@ internal partial class Worksheet2
             }
 
             /// <summary>
-            /// Returns false as soon as an area for which UnionWith(range) is true fails CanVisit.
+            /// Returns false as soon as an area for which IntersectWith(range) is true fails CanVisit.
             /// With no areas, or none failing, it returns true.
             /// </summary>
             internal bool ContainsRange(Range2 range)
@@ -345,7 +345,7 @@ internal partial class Worksheet2
                 {
                     Range2 area;
                     enumerator.GetCurrent(out area);
-                    if (area.UnionWith(range) && !((WorksheetBase)this.Owner).CanVisit(area, this))
+                    if (area.IntersectWith(range) && !((WorksheetBase)this.Owner).CanVisit(area, this))
                     {
                         return false;
                     }

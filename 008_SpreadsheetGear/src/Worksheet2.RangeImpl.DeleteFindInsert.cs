@@ -552,14 +552,14 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
         }
 
         /// <summary>
-        /// srcRef is the range that changes: it becomes the union of both when they overlap,
+        /// srcRef is the range that changes: it becomes the overlap of both when they overlap,
         /// otherwise it shrinks to its start cell. dstRef is only read.
         /// </summary>
         private void ExtendArea(ref Range2 dstRef, ref Range2 srcRef)
         {
             if (srcRef.OverlapsRange(dstRef))
             {
-                srcRef.UnionWith(dstRef);
+                srcRef.IntersectWith(dstRef);
                 return;
             }
             srcRef.end = srcRef.start;

@@ -15,7 +15,7 @@ internal partial class Worksheet2
 				if (AreaCount2() + o2.AreaCount2() == 2)
 				{
 					Range2 rect = area;
-					if (rect.UnionWith(o2.area))
+					if (rect.IntersectWith(o2.area))
 					{
 						rect.ClearIfPoint();
 						return new RangeImpl(sheet, rect);
