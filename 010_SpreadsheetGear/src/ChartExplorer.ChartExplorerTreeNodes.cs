@@ -1822,7 +1822,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		#endregion
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override bool IsChartReadOnly()
+		internal override bool SupportsAddSeries()
 		{
 			return true;
 		}

@@ -13,7 +13,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 	{
 	}
 
-	internal virtual bool IsChartReadOnly()
+	internal virtual bool SupportsAddSeries()
 	{
 		return false;
 	}

@@ -328,7 +328,7 @@ namespace SpreadsheetGear.Windows.Forms
 				expandAllMenuItem.Enabled = chartExplorerNode.HasChildNodes();
 				collapseAllMenuItem.Enabled = chartExplorerNode.IsNodeExpanded();
 
-				addSeriesMenuItem.Visible = chartExplorerNode.IsChartReadOnly();
+				addSeriesMenuItem.Visible = chartExplorerNode.SupportsAddSeries();
 				addSeriesMenuItem.Enabled = chartExplorerNode.AllowsDrag();
 
 				addTrendlineMenuItem.Visible = chartExplorerNode.AllowsDrop();
