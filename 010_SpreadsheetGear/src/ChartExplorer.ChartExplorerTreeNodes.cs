@@ -1828,7 +1828,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override bool AllowsDrag()
+		internal override bool CanAddSeries()
 		{
 			return this.IsChartActive() && this.GetSeriesCount() < 255;
 		}

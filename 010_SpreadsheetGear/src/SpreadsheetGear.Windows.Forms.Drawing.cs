@@ -18,7 +18,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		return false;
 	}
 
-	internal virtual bool AllowsDrag()
+	internal virtual bool CanAddSeries()
 	{
 		return false;
 	}

@@ -329,7 +329,7 @@ namespace SpreadsheetGear.Windows.Forms
 				collapseAllMenuItem.Enabled = chartExplorerNode.IsNodeExpanded();
 
 				addSeriesMenuItem.Visible = chartExplorerNode.SupportsAddSeries();
-				addSeriesMenuItem.Enabled = chartExplorerNode.AllowsDrag();
+				addSeriesMenuItem.Enabled = chartExplorerNode.CanAddSeries();
 
 				addTrendlineMenuItem.Visible = chartExplorerNode.AllowsDrop();
 				addTrendlineMenuItem.Enabled = chartExplorerNode.AllowsRename();
