@@ -2078,7 +2078,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override bool AllowsDrop()
+		internal override bool SupportsAddTrendline()
 		{
 			return true;
 		}

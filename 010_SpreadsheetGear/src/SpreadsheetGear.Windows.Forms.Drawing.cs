@@ -23,7 +23,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		return false;
 	}
 
-	internal virtual bool AllowsDrop()
+	internal virtual bool SupportsAddTrendline()
 	{
 		return false;
 	}

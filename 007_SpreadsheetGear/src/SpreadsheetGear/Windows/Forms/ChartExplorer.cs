@@ -331,7 +331,7 @@ namespace SpreadsheetGear.Windows.Forms
 				addSeriesMenuItem.Visible = chartExplorerNode.SupportsAddSeries();
 				addSeriesMenuItem.Enabled = chartExplorerNode.CanAddSeries();
 
-				addTrendlineMenuItem.Visible = chartExplorerNode.AllowsDrop();
+				addTrendlineMenuItem.Visible = chartExplorerNode.SupportsAddTrendline();
 				addTrendlineMenuItem.Enabled = chartExplorerNode.AllowsRename();
 
 				deleteMenuItem.Visible = chartExplorerNode.CanPaste();
