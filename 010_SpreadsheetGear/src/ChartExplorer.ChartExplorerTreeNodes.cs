@@ -2084,7 +2084,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override bool AllowsRename()
+		internal override bool CanAddTrendline()
 		{
 			return GetTrendlineCount()<255;
 		}

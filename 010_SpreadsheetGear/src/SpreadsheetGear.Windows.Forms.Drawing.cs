@@ -28,7 +28,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		return false;
 	}
 
-	internal virtual bool AllowsRename()
+	internal virtual bool CanAddTrendline()
 	{
 		return false;
 	}

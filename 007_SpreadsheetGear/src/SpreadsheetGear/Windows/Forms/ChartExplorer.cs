@@ -332,7 +332,7 @@ namespace SpreadsheetGear.Windows.Forms
 				addSeriesMenuItem.Enabled = chartExplorerNode.CanAddSeries();
 
 				addTrendlineMenuItem.Visible = chartExplorerNode.SupportsAddTrendline();
-				addTrendlineMenuItem.Enabled = chartExplorerNode.AllowsRename();
+				addTrendlineMenuItem.Enabled = chartExplorerNode.CanAddTrendline();
 
 				deleteMenuItem.Visible = chartExplorerNode.CanPaste();
 				deleteMenuItem.Enabled = chartExplorerNode.CanDelete();
