@@ -1842,7 +1842,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override void OnActivate()
+		internal override void AddSeries()
 		{
 			this.Tag = "AddSeries";
 			ChartCommand.AddSeriesCommand command = new ChartCommand.AddSeriesCommand(this.ActiveChart());

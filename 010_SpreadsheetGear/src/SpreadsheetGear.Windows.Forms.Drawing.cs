@@ -64,7 +64,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		return this.ActiveChart().PageSetup;
 	}
 
-	internal virtual void OnActivate()
+	internal virtual void AddSeries()
 	{
 	}
 

@@ -297,7 +297,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void AddSeries_Click(object sender, EventArgs e) 
 		{
-			SelectedChartExplorerNode.OnActivate();
+			SelectedChartExplorerNode.AddSeries();
 		}
 
 		private void AddTrendline_Click(object sender, EventArgs e) 
