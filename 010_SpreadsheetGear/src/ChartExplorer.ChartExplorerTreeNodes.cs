@@ -2099,7 +2099,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 
 		#endregion
 
-		internal override void OnDeactivate()
+		internal override void AddTrendline()
 		{
 			this.Tag = "AddTrendline";
 			ChartCommand.AddTrendlineCommand command = new ChartCommand.AddTrendlineCommand(this.ActiveChart(),series);

@@ -68,7 +68,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 	{
 	}
 
-	internal virtual void OnDeactivate()
+	internal virtual void AddTrendline()
 	{
 	}
 

@@ -302,7 +302,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 		private void AddTrendline_Click(object sender, EventArgs e) 
 		{
-			SelectedChartExplorerNode.OnDeactivate();
+			SelectedChartExplorerNode.AddTrendline();
 		}
 
 		private void Delete_Click(object sender, EventArgs e) 
