@@ -267,7 +267,7 @@ internal class ContextMenuItems
     }
 
     // ==============================================================================
-    internal bool HasRangeOrShape()
+    internal bool HasRange()
     {
         return Validator.HasRange;
     }
@@ -277,8 +277,8 @@ internal class ContextMenuItems
     {
         get
         {
-            // True when a range or shape is selected, or when the validator reports shapes.
-            return HasRangeOrShape() || HasShapes;
+            // True when a range is selected or the validator reports shapes.
+            return HasRange() || HasShapes;
         }
     }
 
@@ -536,7 +536,7 @@ internal class ContextMenuItems
             // shape selection rather than the active range.
             if (HasShapes)
                 return SelectedShapes.Sheet.Workbook;
-            if (HasRangeOrShape())
+            if (HasRange())
                 return ActiveRange.Worksheet.Workbook;
             // Callers must handle null when there is neither a shape nor a range selection.
             return null;
