@@ -69,7 +69,7 @@ internal class ContextMenuItems
         {
             // True only when the host is not read-only and there is either a range/shape selection
             // or shapes are present.
-            return (!IsLocked && IsProtectedView);
+            return (!IsLocked && HasRangeOrShapes);
         }
     }
 
@@ -273,7 +273,7 @@ internal class ContextMenuItems
     }
 
     // ==============================================================================
-    internal bool IsProtectedView
+    internal bool HasRangeOrShapes
     {
         get
         {
@@ -355,7 +355,7 @@ internal class ContextMenuItems
         {
             // Any locked shape disables deletion even when the rest of the selection could be
             // removed.
-            return (!IsLocked && IsProtectedView && !Validator.HasLockedShapes && IsDeletable);
+            return (!IsLocked && HasRangeOrShapes && !Validator.HasLockedShapes && IsDeletable);
         }
     }
 
