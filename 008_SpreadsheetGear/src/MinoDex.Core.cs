@@ -27,7 +27,7 @@ internal abstract class TextMetricsBase {
     private double columnDigitWidth;
     private double dpiX;
     private double dpiY;
-    private int decimals;
+    private int zoom;
     private const string EightZeros = "00000000";
     private const string SevenZeros = "0000000";
     internal abstract void ApplyHorizontalAlignment(DrawingShapes.AlignmentKind alignment);
@@ -43,7 +43,7 @@ internal abstract class TextMetricsBase {
     internal abstract void GetPictureCrop(SpreadsheetGear.Shapes.IPictureFormat pictureFormat, out float left, out float top, out float right, out float bottom);
     internal abstract byte[] ConvertImageBytes(byte[] data);
     internal abstract void ApplyPageSetup(SpreadsheetGear.IPageSetup pageSetup);
-    internal abstract void ApplyCellFormat(EvaluationContext context, bool doubled, int decimals);
+    internal abstract void ApplyCellFormat(EvaluationContext context, bool doubled, int zoom);
     internal abstract void ApplyChart(SpreadsheetGear.Charts.IChart chart);
     internal abstract void MeasureLabelSize(ElementKind2 kind, string text, CellFormat format, out double width, out double height);
     internal abstract void MeasureTextBox(ElementKind2 kind, string text, CellFormat format, double maxWidth, out double width, out double height);
@@ -107,30 +107,30 @@ internal abstract class TextMetricsBase {
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal int Decimals() {
-        return this.decimals;
+        return this.zoom;
     }
     /// <summary>
-    /// Derives every unit factor from the zoom in decimals (percent) and the two DPI values, then
-    /// measures digit metrics from the context's default cell format. decimals must be nonzero:
-    /// zero makes percentScale and the other factors infinite. With decimals 100 and 96 DPI,
+    /// Derives every unit factor from the zoom (percent) and the two DPI values, then
+    /// measures digit metrics from the context's default cell format. zoom must be nonzero:
+    /// zero makes percentScale and the other factors infinite. With zoom 100 and 96 DPI,
     /// pointsPerPixelY is 0.75, pixelsPerPointX is about 1.333, pixelsPerTwipY is about 0.0667 and
     /// unitScale is 0.05.
     /// </summary>
-    internal void Configure(EvaluationContext context, bool doubled, int decimals, double dpiX, double dpiY) {
+    internal void Configure(EvaluationContext context, bool doubled, int zoom, double dpiX, double dpiY) {
         if (context != null) {
             buildInfo = context.czp;
         }
         doubledDigits = doubled;
-        this.decimals = decimals;
+        this.zoom = zoom;
         this.dpiX = dpiX;
         this.dpiY = dpiY;
-        percentScale = 100d / decimals;
-        pointsPerPixelY = 72d / dpiY * 100d / decimals;
-        pixelsPerPointY = dpiY / 72d * decimals / 100d;
-        pixelsPerTwipY = dpiY / 1440d * decimals / 100d;
-        unitScale = decimals / 2000d;
-        pointsPerPixelX = 72d / dpiX * 100d / decimals;
-        pixelsPerPointX = dpiX / 72d * decimals / 100d;
+        percentScale = 100d / zoom;
+        pointsPerPixelY = 72d / dpiY * 100d / zoom;
+        pixelsPerPointY = dpiY / 72d * zoom / 100d;
+        pixelsPerTwipY = dpiY / 1440d * zoom / 100d;
+        unitScale = zoom / 2000d;
+        pointsPerPixelX = 72d / dpiX * 100d / zoom;
+        pixelsPerPointX = dpiX / 72d * zoom / 100d;
         CellFormat format = context != null ? context.ᜑ() : null;
         if (format != null) {
             fontBold = format.ᜍ();
@@ -174,8 +174,8 @@ internal abstract class TextMetricsBase {
         fontName = "Calibri";
         fontStrikethrough = false;
     }
-    internal void ConfigureFromView(Worksheet2 sheet, bool doubled, int decimals) {
-        this.ApplyCellFormat(sheet.dhy(), doubled, decimals);
+    internal void ConfigureFromView(Worksheet2 sheet, bool doubled, int zoom) {
+        this.ApplyCellFormat(sheet.dhy(), doubled, zoom);
         sheet.ᜀ(this);
     }
     internal virtual void ReleaseLineCache() {
@@ -188,8 +188,8 @@ internal abstract class TextMetricsBase {
     /// This is true only when the zoom, the doubled flag and all six font attributes equal the ones
     /// captured by Configure, so the cached metrics can be reused. format must not be null.
     /// </summary>
-    internal bool MatchesSettings(bool doubled, int decimals, CellFormat format) {
-        return doubledDigits == doubled && this.decimals == decimals && fontSize == format.ᜐ() && fontName.Equals(format.ftc()) && fontBold == format.ᜍ() && fontUnderline == format.ᜎ() && fontItalic == format.ᜑ() && fontStrikethrough == format.ftg();
+    internal bool MatchesSettings(bool doubled, int zoom, CellFormat format) {
+        return doubledDigits == doubled && this.zoom == zoom && fontSize == format.ᜐ() && fontName.Equals(format.ftc()) && fontBold == format.ᜍ() && fontUnderline == format.ᜎ() && fontItalic == format.ᜑ() && fontStrikethrough == format.ftg();
     }
     /// <summary>
     /// The rotation is applied only for nonzero angles within -90..90 and when the extent does not
@@ -690,12 +690,12 @@ internal abstract class TextMetricsBase {
         internal override void ApplyPageSetup(SpreadsheetGear.IPageSetup pageSetup) {
             this.ThrowGraphicsUnavailable();
         }
-        internal override void ApplyCellFormat(EvaluationContext context, bool doubled, int decimals) {
+        internal override void ApplyCellFormat(EvaluationContext context, bool doubled, int zoom) {
             // The flag lets Configure's measurement calls get canned metrics instead of throwing.
             // It must be cleared afterwards, so that real measurement requests still report
             // missing graphics. The DPI is fixed at 96.
             this.SetMeasuringDefaults(true);
-            this.Configure(context, doubled, decimals, 96d, 96d);
+            this.Configure(context, doubled, zoom, 96d, 96d);
             this.SetMeasuringDefaults(false);
         }
         internal override void ApplyChart(SpreadsheetGear.Charts.IChart chart) {
