@@ -116,7 +116,7 @@ namespace SOLROTIA.FrameWork.Common
 			//
 			lblDescription.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			lblDescription.BackColor = Color.Transparent;
-			lblDescription.Font = new Font("Franklin Gothic Book", 20.25f, FontStyle.Regular, GraphicsUnit.Point, (byte)0);
+			lblDescription.Font = new Font("Franklin Gothic Book", 20.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			lblDescription.Location = new Point(3, 146);
 			lblDescription.Name = "lblDescription";
 			lblDescription.Size = new Size(666, 82);
@@ -128,7 +128,7 @@ namespace SOLROTIA.FrameWork.Common
 			//
 			lblVersion.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			lblVersion.BackColor = Color.Transparent;
-			lblVersion.Font = new Font("Franklin Gothic Book", 18f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			lblVersion.Font = new Font("Franklin Gothic Book", 18f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			lblVersion.Location = new Point(4, 228);
 			lblVersion.Name = "lblVersion";
 			lblVersion.Size = new Size(665, 41);
@@ -177,7 +177,7 @@ namespace SOLROTIA.FrameWork.Common
 			//lblWWW
 			//
 			lblWWW.AutoSize = true;
-			lblWWW.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			lblWWW.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			lblWWW.LinkColor = Color.FromArgb(39, 72, 151);
 			lblWWW.Location = new Point(161, 54);
 			lblWWW.Name = "lblWWW";
@@ -190,7 +190,7 @@ namespace SOLROTIA.FrameWork.Common
 			//lblMail
 			//
 			lblMail.AutoSize = true;
-			lblMail.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			lblMail.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			lblMail.LinkColor = Color.FromArgb(39, 72, 151);
 			lblMail.Location = new Point(5, 54);
 			lblMail.Name = "lblMail";
@@ -203,7 +203,7 @@ namespace SOLROTIA.FrameWork.Common
 			//Label7
 			//
 			Label7.AutoSize = true;
-			Label7.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			Label7.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			Label7.ForeColor = Color.FromArgb(39, 72, 151);
 			Label7.Location = new Point(353, 54);
 			Label7.Name = "Label7";
@@ -214,7 +214,7 @@ namespace SOLROTIA.FrameWork.Common
 			//Label6
 			//
 			Label6.AutoSize = true;
-			Label6.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			Label6.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			Label6.ForeColor = Color.Gray;
 			Label6.Location = new Point(342, 54);
 			Label6.Name = "Label6";
@@ -225,7 +225,7 @@ namespace SOLROTIA.FrameWork.Common
 			//Label5
 			//
 			Label5.AutoSize = true;
-			Label5.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			Label5.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			Label5.ForeColor = Color.Gray;
 			Label5.Location = new Point(150, 54);
 			Label5.Name = "Label5";
@@ -236,7 +236,7 @@ namespace SOLROTIA.FrameWork.Common
 			//Label3
 			//
 			Label3.AutoSize = true;
-			Label3.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			Label3.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			Label3.ForeColor = Color.Gray;
 			Label3.Location = new Point(5, 36);
 			Label3.Name = "Label3";
@@ -247,7 +247,7 @@ namespace SOLROTIA.FrameWork.Common
 			//Label2
 			//
 			Label2.AutoSize = true;
-			Label2.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			Label2.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			Label2.ForeColor = Color.Gray;
 			Label2.Location = new Point(5, 18);
 			Label2.Name = "Label2";
@@ -258,7 +258,7 @@ namespace SOLROTIA.FrameWork.Common
 			//Label1
 			//
 			Label1.AutoSize = true;
-			Label1.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			Label1.Font = new Font("Arial", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			Label1.ForeColor = Color.FromArgb(39, 72, 151);
 			Label1.Location = new Point(5, 0);
 			Label1.Name = "Label1";
@@ -557,7 +557,7 @@ namespace SOLROTIA.FrameWork.Common
 			format.FormatFlags = StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap;
 			using (Graphics g = Graphics.FromImage(new Bitmap(1, 1))) {
 				{
-					mywidth = (int)g.MeasureString(textTitle, f1, new PointF(0, 0), format).ToSize().Width;
+					mywidth = g.MeasureString(textTitle, f1, new PointF(0, 0), format).ToSize().Width;
 					// Only 67% of the measured line height is kept, so a measured 400 pixels
 					// becomes 268. The lower part of the line box is cut off.
 					myheight = (int)Math.Round((double)g.MeasureString(textTitle, f1, new PointF(0, 0), format).ToSize().Height * 0.67);
