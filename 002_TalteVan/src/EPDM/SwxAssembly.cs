@@ -50,7 +50,7 @@ namespace TalteVan.EPDM
         internal SwxAssembly(bool debugMode)
         {
             _epdmFilenames = new EpdmFilenames();
-            _serialGenerator = (IEdmSerNoGen6)EpdmPartExchanger.EpdmVault;
+            _serialGenerator = EpdmPartExchanger.EpdmVault;
             _exchangeDataList = new BindingList<EpdmExchangeData>();
             _debugMode = debugMode;
         }

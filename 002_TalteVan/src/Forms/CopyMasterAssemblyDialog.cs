@@ -37,7 +37,7 @@ namespace TalteVan.Forms
             // The active document is cast to IModelDoc2 with no null check. FilterIndex is 1-based
             // and must match the order of the entries in the model file filter. Other document
             // types keep the dialog defaults.
-            switch (((IModelDoc2)MacroSheetMain.GetInstance().GetActiveModelDoc()).GetType())
+            switch (MacroSheetMain.GetInstance().GetActiveModelDoc().GetType())
             {
                 case (int)swDocumentTypes_e.swDocASSEMBLY:
                     returnSaveFileDialog.DefaultExt = "sldasm";
@@ -50,7 +50,7 @@ namespace TalteVan.Forms
             }
             // Proposes the current model's name without extension; AddExtension then appends the
             // DefaultExt chosen above.
-            returnSaveFileDialog.FileName = System.IO.Path.GetFileNameWithoutExtension(((IModelDoc2)MacroSheetMain.GetInstance().GetActiveModelDoc()).GetPathName());
+            returnSaveFileDialog.FileName = System.IO.Path.GetFileNameWithoutExtension(MacroSheetMain.GetInstance().GetActiveModelDoc().GetPathName());
             return returnSaveFileDialog;
         }
             

@@ -239,7 +239,7 @@ namespace TalteVan.Forms
             // 
             // StatusStrip1
             // 
-            this.StatusStrip1.Font = new System.Drawing.Font("Segoe UI", 7.8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.StatusStrip1.Font = new System.Drawing.Font("Segoe UI", 7.8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.StatusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.statusLabel,
             this.infoLabel,
@@ -361,7 +361,7 @@ namespace TalteVan.Forms
             // rtbLog
             // 
             this.rtbLog.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.rtbLog.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.2F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.rtbLog.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.2F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.rtbLog.Location = new System.Drawing.Point(0, 0);
             this.rtbLog.Margin = new System.Windows.Forms.Padding(2);
             this.rtbLog.Name = "rtbLog";
@@ -485,7 +485,7 @@ namespace TalteVan.Forms
             // 
             this.miTestToLine.Image = global::TalteVan.My.Resources.Resources.StepOver;
             this.miTestToLine.Name = "miTestToLine";
-            this.miTestToLine.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.F11 | System.Windows.Forms.Keys.Shift)));
+            this.miTestToLine.ShortcutKeys = (System.Windows.Forms.Keys.F11 | System.Windows.Forms.Keys.Shift);
             this.miTestToLine.Size = new System.Drawing.Size(307, 22);
             this.miTestToLine.Text = "Testen bis aktuelle Zeile";
             // 

@@ -81,7 +81,7 @@ public class ExternalAccess
           // Any failure is swallowed and turned into a null return, which both public methods
           // treat as "do nothing".
           ProjectData.SetProjectError(ex);
-          myUi1 = (ExcelAdmin) null;
+          myUi1 = null;
           ProjectData.ClearProjectError();
         }
         return myUi1;

@@ -205,7 +205,7 @@ namespace TalteVan.Selection
             if (modelDoc == null)
                 throw new ArgumentNullException("modelDoc");
 
-            return GetSelectionInfos((SelectionMgr)modelDoc.SelectionManager, flags);
+            return GetSelectionInfos(modelDoc.SelectionManager, flags);
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace TalteVan.Selection
                 return;
             }
 
-            switch ((swSelectType_e)selectionList[0].TypeOfSelectedObject)
+            switch (selectionList[0].TypeOfSelectedObject)
             {
                 case swSelectType_e.swSelSKETCHES:
                     swxAssemblyObjectDataSheetRow = swxDocumentObjectDataGetter.GetSketchData(selectionList[0].SelectedObject);

@@ -64,7 +64,7 @@ namespace TalteVan.SwxCommon
             string docName;
             // The root component represents the open document itself, and its Name2 is compared
             // with the stored name.
-            var swTopLevelComp = (Component2)MacroSheetMain.GetInstance().GetActiveModelDoc().ConfigurationManager.ActiveConfiguration.GetRootComponent3(true);
+            var swTopLevelComp = MacroSheetMain.GetInstance().GetActiveModelDoc().ConfigurationManager.ActiveConfiguration.GetRootComponent3(true);
             configName = "";
             changedName = "";
             docName = swTopLevelComp.Name2;

@@ -290,7 +290,7 @@ namespace TalteVan.SwxCommon
             Component2 swSubComp;
             ModelDoc2 swSubCompModel;
             string sSubCompName;
-            object childComponents = (object)rootComponent.GetChildren();
+            object childComponents = rootComponent.GetChildren();
             string componentName;
 
             if (childComponents == null)
@@ -303,7 +303,7 @@ namespace TalteVan.SwxCommon
             int i = lowerBound;
             while (i <= upperBound)
             {
-                swSubComp = (Component2)NewLateBinding.LateIndexGet(childComponents, new object[1] { i }, (string[])null);
+                swSubComp = (Component2)NewLateBinding.LateIndexGet(childComponents, new object[1] { i }, null);
                 componentName = Language.NameNotAvailable;
 
                 if (swSubComp != null)

@@ -27,7 +27,7 @@ internal sealed class MacroSheetSaver
     {
         string dpsmsCompName = SwxCustomProperties.GetMacroSheetProperty(MacroSheetConstants.PropertySolrotiaMsCompname);
 
-        var topComp = ((SW.ModelDoc2)MacroSheetMain.GetInstance().GetActiveModelDoc()).ConfigurationManager.ActiveConfiguration.
+        var topComp = MacroSheetMain.GetInstance().GetActiveModelDoc().ConfigurationManager.ActiveConfiguration.
             GetRootComponent3(true);
 
         // If DPSMS_COMPNAME is empty then there must be a new Macro Sheet be set to active
