@@ -338,7 +338,7 @@ namespace ZenmeTia
                         parametersList.Add(123);
                         parametersList.Add(65);
                         // The tail digit is sent as an ASCII character, for example 7 becomes 55.
-                        parametersList.Add((byte)((int)(48) + remBarcodeC128EncEndLength));
+                        parametersList.Add((byte)(48 + remBarcodeC128EncEndLength));
                     }
                 }
 

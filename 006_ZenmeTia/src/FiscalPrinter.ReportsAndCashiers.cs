@@ -537,7 +537,7 @@ namespace ZenmeTia
 			var paramList = new List<byte>();
 			paramList.AddRange(passwordBytes);
 			paramList.AddRange(osBytes);
-			paramList.Add((byte)46);
+			paramList.Add(46);
 
 			var packet = new Packet { No = OperationNo, Code = 53, Parameters = paramList.ToArray() };
 

@@ -126,7 +126,7 @@ namespace ZenmeTia.Helpers
                             TypePayment = Convert.ToByte(item2.Element("type").Value),
                             AmountInCoins = amount,
                             SurrenderInCoins = amount - countOfTovars,
-                            NameTypePayment = Enums.ConvertTypeToPaymentType.ConvertFromDecimal((decimal)Convert.ToInt32(item2.Element("type").Value)).ToString()
+                            NameTypePayment = Enums.ConvertTypeToPaymentType.ConvertFromDecimal(Convert.ToInt32(item2.Element("type").Value)).ToString()
                         });
                     }
                 }
@@ -144,7 +144,7 @@ namespace ZenmeTia.Helpers
                             TypePayment = Convert.ToByte(item2.Element("type").Value),
                             AmountInCoins = amount,
                             SurrenderInCoins = amount - countOfTovars,
-                            NameTypePayment = Enums.ConvertTypeToPaymentType.ConvertFromDecimal((decimal)Convert.ToInt32(item2.Element("type").Value)).ToString()
+                            NameTypePayment = Enums.ConvertTypeToPaymentType.ConvertFromDecimal(Convert.ToInt32(item2.Element("type").Value)).ToString()
                         });
                     }
                 }
