@@ -341,25 +341,25 @@ internal class ArrayHelper
 
 	internal static ushort ReadUInt16(byte[] buffer, int offset)
 	{
-		return (ushort)((int)buffer[offset] | (int)buffer[offset + 1] << 8);
+		return (ushort)(buffer[offset] | (int)buffer[offset + 1] << 8);
 	}
 
 	internal static int ReadInt32(byte[] buffer, int offset)
 	{
-		return (int)buffer[offset] | (int)buffer[offset + 1] << 8 | (int)buffer[offset + 2] << 16 | (int)buffer[offset + 3] << 24;
+		return buffer[offset] | (int)buffer[offset + 1] << 8 | (int)buffer[offset + 2] << 16 | (int)buffer[offset + 3] << 24;
 	}
 
 	internal static long ReadInt64(byte[] buffer, int offset)
 	{
-		int low = (int)buffer[offset] | (int)buffer[offset + 1] << 8 | (int)buffer[offset + 2] << 16 | (int)buffer[offset + 3] << 24;
-		uint high = (uint)buffer[offset + 4] | (uint)buffer[offset + 5] << 8 | (uint)buffer[offset + 6] << 16 | (uint)buffer[offset + 7] << 24;
+		int low = buffer[offset] | (int)buffer[offset + 1] << 8 | (int)buffer[offset + 2] << 16 | (int)buffer[offset + 3] << 24;
+		uint high = buffer[offset + 4] | (uint)buffer[offset + 5] << 8 | (uint)buffer[offset + 6] << 16 | (uint)buffer[offset + 7] << 24;
 		// low is widened through uint so its top bit does not sign-extend into the high half.
 		return (long)((uint)low | (ulong)high << 32);
 	}
 
 	internal static uint ReadUInt32(byte[] buffer, int offset)
 	{
-		return (uint)buffer[offset] | (uint)buffer[offset + 1] << 8 | (uint)buffer[offset + 2] << 16 | (uint)buffer[offset + 3] << 24;
+		return buffer[offset] | (uint)buffer[offset + 1] << 8 | (uint)buffer[offset + 2] << 16 | (uint)buffer[offset + 3] << 24;
 	}
 
 	/// <summary>

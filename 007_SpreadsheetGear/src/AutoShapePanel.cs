@@ -12,7 +12,7 @@ internal class AutoShapePanel : OptionsPanelBase {
 	private Ch.Label labelArrows;
 	private AutoShapePicker autoShapePickerArrows;
 
-	public AutoShapePanel() : this((PanelContext)null) {
+	public AutoShapePanel() : this(null) {
 	}
 
 	/// <summary>

@@ -84,7 +84,7 @@ internal class AxisTitlePanel : OptionsPanelBase
 	}
 
 	public AxisTitlePanel()
-		: this((PanelContext)null)
+		: this(null)
 	{
 	}
 

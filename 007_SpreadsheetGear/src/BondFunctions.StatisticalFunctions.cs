@@ -70,7 +70,7 @@ internal partial class BondFunctions
 					break;
 				}
 			}
-			sink.SetNumber((double)value);
+			sink.SetNumber(value);
 			// The argument's error is cleared because the error is turned into the code 16 rather
 			// than propagated.
 			builder.ClearError();

@@ -1257,7 +1257,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
         workbooks[workbookCount++] = workbook;
 
         CalculationEngine manager = calcEngine;
-        manager.SetChildren((LayoutNode[])workbooks, workbookCount);
+        manager.SetChildren(workbooks, workbookCount);
         manager.MarkRefreshPending();
         manager.ᜋ();
     }
@@ -1454,7 +1454,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
             column -= tens * 26;
         }
         else if (wroteFirst)
-            text.ᜃ((char)('A'));
+            text.ᜃ('A');
         text.ᜃ((char)(column + 'A'));
     }
     internal TextMetrics FindOrCreateSelection(TextMetrics current, EvaluationContext workbook, bool flag, int option)
@@ -1518,7 +1518,7 @@ internal partial class CalcEngine : IWorkbookSet, IDisposable, IWorkbookSetHost,
             workbooks[i] = workbooks[i + 1];
         workbooks[--workbookCount] = null;
 
-        calcEngine.SetChildren((LayoutNode[])workbooks, workbookCount);
+        calcEngine.SetChildren(workbooks, workbookCount);
 
         if (workbookCount == 0)
         {

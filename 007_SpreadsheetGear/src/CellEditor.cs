@@ -24,7 +24,7 @@ class CellEditor : CellEditorBase
 		editorControl = new CellEditorControl(this);
 	}
 
-	internal WorkbookView Workbook { get { return (WorkbookView)(object)base.WorkbookView; } }
+	internal WorkbookView Workbook { get { return (WorkbookView)base.WorkbookView; } }
 
 	internal override ITextEditor TextEditor
 	{
@@ -40,7 +40,7 @@ class CellEditor : CellEditorBase
 		}
 	}
 
-	internal WorkbookView ParentView { get { return (WorkbookView)(object)ParentControl; } }
+	internal WorkbookView ParentView { get { return (WorkbookView)ParentControl; } }
 
 	ITextEditor LocalTextEditor { get { return editorControl.TextBox; } }
 
@@ -163,7 +163,7 @@ class CellEditor : CellEditorBase
 			{
 				// The same rule applies to the linked editor: it is notified unless this element
 				// owns the sender and the state came through unchanged.
-				if (!((ElementBase)this).OwnsSender(sender) || !object.ReferenceEquals(ourState, state))
+				if (!this.OwnsSender(sender) || !object.ReferenceEquals(ourState, state))
 				{
 					LinkedEditor.OnTextEditorOperationCompleted(ourState);
 				}

@@ -76,7 +76,7 @@ internal abstract class CellLinkTool : SheetToolBase {
         this.HasActiveSelection() && this.GetSession().AllowWorkbookExplorer) {
             this.GetSession().PanelContext.ShowWorkbookExplorer(this.GetSession(), 
         link.GetSheet(), 
-        (string)null, 
+        null, 
         false, 
         true);
         }

@@ -209,7 +209,7 @@ class CellTextRenderer
             // Wrapped text also records its rotated size rounded up to whole pixels, so 12.1
             // becomes 13.
             cell.ᜈ(((int)(Math.Ceiling(rotatedWidth))));
-            ((CellExtent)cell).ᜇ(((int)(Math.Ceiling(rotatedHeight))));
+            cell.ᜇ(((int)(Math.Ceiling(rotatedHeight))));
         }
 
         // A zero line height means no usable font, so the counts are cleared rather than stored.
@@ -316,7 +316,7 @@ class CellTextRenderer
         }
         else
         {
-            cell.ᜀ((ShapeRenderer)this.GetContext());
+            cell.ᜀ(this.GetContext());
             float textWidth = (float)cell.ᜢ();
             float textHeight = (float)cell.ᜡ();
             switch (cell.ᜰ())
@@ -389,7 +389,7 @@ class CellTextRenderer
 
         if (rotated)
         {
-            cell.ᜀ((ShapeRenderer)this.GetContext());
+            cell.ᜀ(this.GetContext());
 
             ShapeData layout = this.GetContext().CreateLayoutFor(orientation, bounds);
             this.GetContext().ApplyTransform(layout);

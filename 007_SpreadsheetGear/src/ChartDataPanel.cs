@@ -39,7 +39,7 @@ internal class ChartDataPanel : OptionsPanelBase
 
 	#region Constructors
 
-	public ChartDataPanel() : this((PanelContext)null)
+	public ChartDataPanel() : this(null)
 	{
 	}
 

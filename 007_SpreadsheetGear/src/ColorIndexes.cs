@@ -338,7 +338,7 @@ internal class ColorIndexes {
                 maxY = point.ᜁ();
             }
         }
-        return new RectFModel((float)minX, (float)minY, (float)(maxX - minX), (float)(maxY - minY));
+        return new RectFModel(minX, minY, (float)(maxX - minX), (float)(maxY - minY));
     }
 
     internal static Offset CenterOf(RectFModel rect) {

@@ -118,7 +118,7 @@ internal class DateAxisOptionsPanel : OptionsPanelBase
 	private DateTimePicker dateTimeCrosses;
 
 	public DateAxisOptionsPanel()
-		: this((PanelContext)null)
+		: this(null)
 	{
 	}
 

@@ -61,7 +61,7 @@ internal class DeflateEncoder
    do
    {
     this.NextRun(lengths, ref position, count);
-    encoder.WriteBits((uint)codes[this.symbol], (int)codeLengths[this.symbol]);
+    encoder.WriteBits((uint)codes[this.symbol], codeLengths[this.symbol]);
     if (this.repeatBits != 0)
     {
      encoder.WriteBits((uint)this.repeatValue, this.repeatBits);
@@ -142,37 +142,37 @@ internal class DeflateEncoder
   [System.Runtime.CompilerServices.SpecialName]
   internal int LengthCode()
   {
-   return (int)this.lengthCode;
+   return this.lengthCode;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
   internal int LengthExtraBits()
   {
-   return (int)this.lengthExtraBits;
+   return this.lengthExtraBits;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
   internal int LengthExtraValue()
   {
-   return (int)this.lengthExtraValue;
+   return this.lengthExtraValue;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
   internal int DistanceCode()
   {
-   return (int)this.distanceCode;
+   return this.distanceCode;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
   internal int DistanceExtraBits()
   {
-   return (int)this.distanceExtraBits;
+   return this.distanceExtraBits;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
   internal int DistanceExtraValue()
   {
-   return (int)this.distanceExtraValue;
+   return this.distanceExtraValue;
   }
 
   internal MatchRecord(int lengthCode, int lengthExtraBits, int lengthExtraValue, int distanceCode, int distanceExtraBits, int distanceExtraValue)
@@ -199,25 +199,25 @@ internal class DeflateEncoder
   [System.Runtime.CompilerServices.SpecialName]
   internal int Code()
   {
-   return (int)this.code;
+   return this.code;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
   internal int ExtraBits()
   {
-   return (int)this.extraBits;
+   return this.extraBits;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
   internal int MinValue()
   {
-   return (int)this.minValue;
+   return this.minValue;
   }
 
   [System.Runtime.CompilerServices.SpecialName]
   internal int MaxValue()
   {
-   return (int)this.maxValue;
+   return this.maxValue;
   }
 
   internal CodeRange(int code, int extraBits, int minValue, int maxValue)
@@ -441,7 +441,7 @@ internal class DeflateEncoder
    ArrayHelper.ZeroFill(counts);
    for (int i = 0; i < lengths.Length; i++)
    {
-    counts[(int)lengths[i]]++;
+    counts[lengths[i]]++;
    }
    int code = 0;
    for (int j = 1; j < 16; j++)
@@ -454,7 +454,7 @@ internal class DeflateEncoder
    // is stored bit-reversed. For example, length 3 with value 0b110 is stored as 0b011.
    for (int k = 0; k < lengths.Length; k++)
    {
-    int length = (int)lengths[k];
+    int length = lengths[k];
     int value = next[length]++;
     codes[k] = 0;
     for (int l = 0; l < length; l++)
@@ -706,7 +706,7 @@ internal class DeflateEncoder
 
  internal void AddLiteral(byte value)
  {
-  this.literalFrequencies[(int)value]++;
+  this.literalFrequencies[value]++;
   // Literal bytes 0 and 1 would be read back as the Literal and Match markers, so they are stored
   // as marker 0 followed by the byte. Bytes 2 and above are stored alone, and WriteSymbols treats
   // any value other than 0 or 1 as a literal.
@@ -737,9 +737,9 @@ internal class DeflateEncoder
  {
   // For example, length 20 maps to code 269 with 2 extra bits of value 1. Distance 100 maps to
   // code 13 with 5 extra bits of value 3.
-  DeflateEncoder.CodeRange lengthRange = DeflateEncoder.lengthCodes[(int)DeflateEncoder.lengthCodeIndex[length]];
+  DeflateEncoder.CodeRange lengthRange = DeflateEncoder.lengthCodes[DeflateEncoder.lengthCodeIndex[length]];
   this.literalFrequencies[lengthRange.Code()]++;
-  DeflateEncoder.CodeRange distanceRange = DeflateEncoder.distanceCodes[(int)DeflateEncoder.distanceCodeIndex[distance]];
+  DeflateEncoder.CodeRange distanceRange = DeflateEncoder.distanceCodes[DeflateEncoder.distanceCodeIndex[distance]];
   this.distanceFrequencies[distanceRange.Code()]++;
   this.symbols[this.symbolCount++] = 1;
   this.matches[this.matchCount++] = new DeflateEncoder.MatchRecord(lengthRange.Code(), lengthRange.ExtraBits(), length - lengthRange.MinValue(), distanceRange.Code(), distanceRange.ExtraBits(), distance - distanceRange.MinValue());
@@ -764,7 +764,7 @@ internal class DeflateEncoder
   int codeLengthCount = 19;
   // The header lists code-length lengths in codeLengthOrder. Only trailing zeros in that order can
   // be dropped, down to the minimum of 4.
-  while (codeLengthCount > 4 && tree.CodeLengthTable.Lengths()[(int)DeflateEncoder.codeLengthOrder[codeLengthCount - 1]] == 0)
+  while (codeLengthCount > 4 && tree.CodeLengthTable.Lengths()[DeflateEncoder.codeLengthOrder[codeLengthCount - 1]] == 0)
   {
    codeLengthCount--;
   }
@@ -795,12 +795,12 @@ internal class DeflateEncoder
    this.WriteBits((uint)(codeLengthCount - 4), 4);
    for (int j = 0; j < codeLengthCount; j++)
    {
-    this.WriteBits((uint)tree.CodeLengthTable.Lengths()[(int)DeflateEncoder.codeLengthOrder[j]], 3);
+    this.WriteBits(tree.CodeLengthTable.Lengths()[DeflateEncoder.codeLengthOrder[j]], 3);
    }
    lengthEncoder.Write(this, literalCount, distanceCount);
   }
   this.WriteSymbols(selected);
-  this.WriteBits((uint)selected.LiteralTable.Codes()[256], (int)selected.LiteralTable.Lengths()[256]);
+  this.WriteBits((uint)selected.LiteralTable.Codes()[256], selected.LiteralTable.Lengths()[256]);
   // All counts are cleared so the next block's codes reflect only its own symbols.
   this.symbolCount = (this.matchCount = 0);
   ArrayHelper.ZeroFill(this.literalFrequencies);
@@ -841,15 +841,15 @@ internal class DeflateEncoder
    else if (kind == DeflateEncoder.SymbolKind.Match)
    {
     DeflateEncoder.MatchRecord match = this.matches[matchIndex++];
-    int bits = (int)literalLengths[match.LengthCode()];
+    int bits = literalLengths[match.LengthCode()];
     // The extra bits go directly above the code bits in one write. Both are LSB-first, so this
     // matches writing them one after the other.
     this.WriteBits((uint)(literalCodes[match.LengthCode()] | match.LengthExtraValue() << bits), bits + match.LengthExtraBits());
-    bits = (int)distanceLengths[match.DistanceCode()];
+    bits = distanceLengths[match.DistanceCode()];
     this.WriteBits((uint)(distanceCodeValues[match.DistanceCode()] | match.DistanceExtraValue() << bits), bits + match.DistanceExtraBits());
     continue;
    }
-   this.WriteBits((uint)literalCodes[(int)b], (int)literalLengths[(int)b]);
+   this.WriteBits((uint)literalCodes[b], literalLengths[b]);
   }
  }
 

@@ -370,7 +370,7 @@ internal partial class DrawingContainer : IScopeApplier {
 		}
 	}
 	static void Register(int shapeIndex, ShapeType shapeType) {
-		Register(shapeIndex, shapeType, (string)null);
+		Register(shapeIndex, shapeType, null);
 	}
 	static void Register(int shapeIndex, ShapeType shapeType, string name) {
 		Register(shapeIndex, shapeType, name, true);
@@ -394,7 +394,7 @@ internal partial class DrawingContainer : IScopeApplier {
 	}
 
 	static void Register(int shapeIndex, AutoShapeType autoShapeType) {
-		Register(shapeIndex, autoShapeType, (string)null);
+		Register(shapeIndex, autoShapeType, null);
 	}
 	static void Register(int shapeIndex, AutoShapeType autoShapeType, string name) {
 		ShapeTypes[shapeIndex] = ShapeType.AutoShape;
@@ -406,7 +406,7 @@ internal partial class DrawingContainer : IScopeApplier {
 			AutoShapeToId[autoShapeTypeIndex] = (ShapeKind)shapeIndex;
 	}
 	static void Register(int shapeIndex, ShapeType shapeType, AutoShapeType autoShapeType) {
-		Register(shapeIndex, shapeType, autoShapeType, (string)null);
+		Register(shapeIndex, shapeType, autoShapeType, null);
 	}
 	static void Register(int shapeIndex, ShapeType shapeType, AutoShapeType autoShapeType, string name) {
 		Register(shapeIndex, shapeType, autoShapeType, name, true);

@@ -1278,7 +1278,7 @@ internal class DrawingObject
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double Value()
 		{
-			return (double)this.ReadWord(0);
+			return this.ReadWord(0);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -1299,7 +1299,7 @@ internal class DrawingObject
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double CurrentValue()
 		{
-			return (double)this.ReadWord(4);
+			return this.ReadWord(4);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -1315,7 +1315,7 @@ internal class DrawingObject
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double MinValue()
 		{
-			return (double)this.ReadWord(6);
+			return this.ReadWord(6);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -1331,7 +1331,7 @@ internal class DrawingObject
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double MaxValue()
 		{
-			return (double)this.ReadWord(8);
+			return this.ReadWord(8);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -1347,7 +1347,7 @@ internal class DrawingObject
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double PageStep()
 		{
-			return (double)this.ReadWord(12);
+			return this.ReadWord(12);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -1359,7 +1359,7 @@ internal class DrawingObject
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double SmallStep()
 		{
-			return (double)this.ReadWord(10);
+			return this.ReadWord(10);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -1863,7 +1863,7 @@ internal class DrawingObject
 					return -1;
 				// selectedItem is 1-based and 0 means nothing is selected. For example,
 				// selectedItem 3 with itemCount 2 gives index 1, and selectedItem 0 gives -1.
-				return System.Math.Min(this.itemCount, (int)this.selectedItem) - 1;
+				return System.Math.Min(this.itemCount, this.selectedItem) - 1;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -1946,7 +1946,7 @@ internal class DrawingObject
 
 			internal override DrawingObject.ControlRecord CloneFor(BondFunctions.RangeShiftVisitor context, Worksheet2 sheet)
 			{
-				return new DrawingObject.ControlRecord.ListRecord(sheet, this.itemsFormula.Clone(context, sheet), (int)this.dropLines, this.itemCount, (int)this.selectedItem, this.items, this.selectionMode, this.selectedFlags, this.valueKind);
+				return new DrawingObject.ControlRecord.ListRecord(sheet, this.itemsFormula.Clone(context, sheet), this.dropLines, this.itemCount, this.selectedItem, this.items, this.selectionMode, this.selectedFlags, this.valueKind);
 			}
 
 			internal override void Rebind(BondFunctions.NodeVisitor binder)
@@ -2062,7 +2062,7 @@ internal class DrawingObject
 					bitter.ᜀ(this.displayFlag);
 					bitter.ᜀ((uint)this.selectionMode, 2);
 					bitter.ᜇ(2);
-					bitter.ᜀ((uint)0x0, 8);
+					bitter.ᜀ(0x0, 8);
 
 					writer.WriteUInt16((int)BitFlags.ᜁ(bitter));
 					writer.WriteUInt16(0);// Unused

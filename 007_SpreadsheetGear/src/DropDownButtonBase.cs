@@ -415,7 +415,7 @@ internal abstract class DropDownButtonBase : Control
 			internal void SetItems(string[] items)
 			{
 				ObjectCollection o = this.Items;
-				if (!WorkbookHelpers.SequenceEquals(items, (IList)o))
+				if (!WorkbookHelpers.SequenceEquals(items, o))
 				{
 					this.BeginUpdate();
 					o.Clear();

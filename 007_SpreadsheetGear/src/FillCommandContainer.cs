@@ -89,7 +89,7 @@ internal abstract class FillCommandContainer
       internal override void CreateCommand(out Command command, out FillCommandContainer.CommandTarget target)
       {
         ChartCommand.FillFormatCommand chartCommand = new ChartCommand.FillFormatCommand(this.GetChart(), this.GetChartFormat());
-        command = (Command)chartCommand;
+        command = chartCommand;
         target = chartCommand.Options;
       }
 
@@ -168,13 +168,13 @@ internal abstract class FillCommandContainer
       internal override void CreateCommand(out Command command, out FillCommandContainer.CommandTarget target)
       {
         ShapeTextCommands.ShapeRangeFillCommand fillCommand = new ShapeTextCommands.ShapeRangeFillCommand(this.GetShapeRange());
-        command = (Command)fillCommand;
+        command = fillCommand;
         target = fillCommand.GetTarget();
       }
 
       internal override void GetFillFormat(out IFillFormat fill, out bool isAutomatic, out bool isDefined)
       {
-        fill = (IFillFormat)this.GetShapeRange().Fill;
+        fill = this.GetShapeRange().Fill;
         // Shape fills are never reported as automatic; only chart fills can be.
         isAutomatic = false;
         isDefined = fill.TypeDefined && fill.VisibleDefined;

@@ -1282,7 +1282,7 @@ internal partial class FillTypes
 
         internal void WriteLinear(PartWriter writer)
         {
-            writer.WriteAngle("ang", (double)angle);
+            writer.WriteAngle("ang", angle);
             writer.WriteAttribute("scaled", scaled);
         }
 
@@ -1550,7 +1550,7 @@ internal partial class FillTypes
         internal void WriteStop(PartWriter writer)
         {
             writer.WriteStart("a", "gs");
-            writer.WritePercent("pos", (double)position);
+            writer.WritePercent("pos", position);
             ThemeColor2.ColorXmlWriter.WriteColor(color, writer);
             writer.WriteEnd();
         }

@@ -129,9 +129,9 @@ internal class FilterButton : DropDownButtonBase, AutoFilterData.IFilterMenuHost
 	/// BuildItems appends the tree and the OK/Cancel panel after the supplied items, so those
 	/// controls always come last.
 	/// </summary>
-	void AutoFilterData.IFilterMenuHost.AddItems(CheckableItem[] items) { WorkbookHelpers.AddItems((IList)DropDown.Items, items); DropDown.BuildItems(); }
+	void AutoFilterData.IFilterMenuHost.AddItems(CheckableItem[] items) { WorkbookHelpers.AddItems(DropDown.Items, items); DropDown.BuildItems(); }
 
-	void AutoFilterData.IFilterMenuHost.AddNodes(IMenuItem[] nodes) { WorkbookHelpers.ReplaceItems((IList)DropDown.Tree.Nodes, nodes); }
+	void AutoFilterData.IFilterMenuHost.AddNodes(IMenuItem[] nodes) { WorkbookHelpers.ReplaceItems(DropDown.Tree.Nodes, nodes); }
 
 	void AutoFilterData.IFilterMenuHost.BuildSubmenu(CheckableItem item, int itemCount, out int maxItems, out INodeCollection info) { DropDown.BuildSubmenu(item, itemCount, out maxItems, out info); }
 

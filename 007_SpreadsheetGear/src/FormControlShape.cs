@@ -602,7 +602,7 @@ internal abstract class FormControlShape : ShapeBase2
                     state = 0;
                     break;
             }
-            this.SetValue((double)state);
+            this.SetValue(state);
             if (this.lastState != state)
             {
                 this.lastState = state;

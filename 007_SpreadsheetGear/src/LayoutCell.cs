@@ -436,11 +436,11 @@ internal partial class LayoutCell : CenterableCell {
                     }
                     int digitCount = this.ᜍ.GetFillCount();
                     int num2 = 0;
-                    double num3 = (double)this.dab();
+                    double num3 = this.dab();
                     // A hidden cell with Fill alignment is measured against A_0.ᜁ for its column
                     // instead of dab().
                     if ((this.IsHidden() & flag7)) {
-                        num3 = (double)A_0.ᜁ(this.Column());
+                        num3 = A_0.ᜁ(this.Column());
                     }
                     double num4 = this.ᝏ();
                     double num5 = this.ᝎ();
@@ -580,16 +580,16 @@ internal partial class LayoutCell : CenterableCell {
                 double num2;
                 if (this.cir()) {
                     if (this.cis()) {
-                        num = (double)this.czv();
-                        num2 = (double)this.dab();
+                        num = this.czv();
+                        num2 = this.dab();
                     } else {
                         // Without cis(), the extent is a square on the shorter side; for example,
                         // 30 by 12 becomes 12 by 12.
-                        num = (num2 = (double)Math.Min(this.dab(), this.czv()));
+                        num = (num2 = Math.Min(this.dab(), this.czv()));
                     }
                 } else {
-                    num = (double)this.dab();
-                    num2 = (double)this.czv();
+                    num = this.dab();
+                    num2 = this.czv();
                 }
                 this.ᜁ(num);
                 this.ᜀ(num2);

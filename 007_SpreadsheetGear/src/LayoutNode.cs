@@ -42,7 +42,7 @@ internal class LayoutNode : ObjectBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetCount()
 	{
-		return (int)this.count;
+		return this.count;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

@@ -105,10 +105,10 @@ internal class Md5Hasher
 
 		// These are the standard MD5 starting values of the four state words; changing them
 		// changes every digest.
-		uint stateA = (uint)0x67452301, 
-			stateB = (uint)0xefcdab89;
-		uint stateC = (uint)0x98badcfe,
-			stateD = (uint)0x10325476;
+		uint stateA = 0x67452301, 
+			stateB = 0xefcdab89;
+		uint stateC = 0x98badcfe,
+			stateD = 0x10325476;
 
 		for (int offset = 0; offset < bufferLength; )
 		{

@@ -475,8 +475,8 @@ internal class PageLayout : UIElement.RendererBase
                         workbookSet,
                         columnIndex));
                 cell.ᜀ(fontName);
-                ((CenterableCell) cell).ᜀ(fontSize);
-                ((CenterableCell) cell).ᜀ(fontColor);
+                cell.ᜀ(fontSize);
+                cell.ᜀ(fontColor);
                 cell.ᜐ(false);
                 cell.cjn(false);
                 x += width;
@@ -530,12 +530,12 @@ internal class PageLayout : UIElement.RendererBase
                 cell.ᜁ(
                     FormatRowNumber(rowIndex));
                 cell.ᜀ(fontName);
-                ((CenterableCell) cell).ᜀ(fontSize);
-                ((CenterableCell) cell).ᜀ(fontColor);
+                cell.ᜀ(fontSize);
+                cell.ᜀ(fontColor);
                 // Only row headers also get bottom vertical alignment, set just below.
                 cell.ᜐ(false);
                 cell.cjn(false);
-                ((CenterableCell) cell).ᜀ(SpreadsheetGear.VAlign.Bottom);
+                cell.ᜀ(SpreadsheetGear.VAlign.Bottom);
                 y += height;
             }
             rowHeaders.RemoveUIElements(

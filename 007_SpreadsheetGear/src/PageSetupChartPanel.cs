@@ -37,7 +37,7 @@ internal class PageSetupChartPanel : OptionsPanelBase
     }
 
     public PageSetupChartPanel()
-        : this((PanelContext)null)
+        : this(null)
     {
     }
 

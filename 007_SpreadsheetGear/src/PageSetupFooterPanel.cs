@@ -42,7 +42,7 @@ internal class PageSetupFooterPanel : OptionsPanelBase
 	}
 
 	public PageSetupFooterPanel()
-		: this((PanelContext)null)
+		: this(null)
 	{
 	}
 
@@ -52,9 +52,9 @@ internal class PageSetupFooterPanel : OptionsPanelBase
 		this.InitializeComponent();
 		// Bindings must be created after InitializeComponent, since the text boxes are null before
 		// it runs.
-		this.leftBinding = this.CreateControlBinding((Control)this.textBoxLeft, false);
-		this.centerBinding = this.CreateControlBinding((Control)this.textBoxCenter, false);
-		this.rightBinding = this.CreateControlBinding((Control)this.textBoxRight, false);
+		this.leftBinding = this.CreateControlBinding(this.textBoxLeft, false);
+		this.centerBinding = this.CreateControlBinding(this.textBoxCenter, false);
+		this.rightBinding = this.CreateControlBinding(this.textBoxRight, false);
 	}
 
 	internal override void RefreshEnabled()

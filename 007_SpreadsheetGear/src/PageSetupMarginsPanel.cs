@@ -371,7 +371,7 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 		// 
 		// labelTop
 		// 
-		this.labelTop.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left)));
+		this.labelTop.Anchor = System.Windows.Forms.AnchorStyles.Left;
 		this.labelTop.AutoSize = true;
 		this.labelTop.Location = new System.Drawing.Point(3, 6);
 		this.labelTop.Name = "labelTop";
@@ -381,7 +381,7 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 		// 
 		// labelLeft
 		// 
-		this.labelLeft.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left)));
+		this.labelLeft.Anchor = System.Windows.Forms.AnchorStyles.Left;
 		this.labelLeft.AutoSize = true;
 		this.labelLeft.Location = new System.Drawing.Point(3, 32);
 		this.labelLeft.Name = "labelLeft";
@@ -391,7 +391,7 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 		// 
 		// labelRight
 		// 
-		this.labelRight.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left)));
+		this.labelRight.Anchor = System.Windows.Forms.AnchorStyles.Left;
 		this.labelRight.AutoSize = true;
 		this.labelRight.Location = new System.Drawing.Point(135, 32);
 		this.labelRight.Name = "labelRight";
@@ -401,7 +401,7 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 		// 
 		// labelFooter
 		// 
-		this.labelFooter.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left)));
+		this.labelFooter.Anchor = System.Windows.Forms.AnchorStyles.Left;
 		this.labelFooter.AutoSize = true;
 		this.labelFooter.Location = new System.Drawing.Point(135, 58);
 		this.labelFooter.Name = "labelFooter";
@@ -463,7 +463,7 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 		// 
 		// labelHeader
 		// 
-		this.labelHeader.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left)));
+		this.labelHeader.Anchor = System.Windows.Forms.AnchorStyles.Left;
 		this.labelHeader.AutoSize = true;
 		this.labelHeader.Location = new System.Drawing.Point(135, 6);
 		this.labelHeader.Name = "labelHeader";
@@ -486,7 +486,7 @@ internal class PageSetupMarginsPanel : OptionsPanelBase
 		// 
 		// labelBottom
 		// 
-		this.labelBottom.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left)));
+		this.labelBottom.Anchor = System.Windows.Forms.AnchorStyles.Left;
 		this.labelBottom.AutoSize = true;
 		this.labelBottom.Location = new System.Drawing.Point(3, 58);
 		this.labelBottom.Name = "labelBottom";

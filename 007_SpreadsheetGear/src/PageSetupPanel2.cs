@@ -11,7 +11,7 @@ using System.ComponentModel;
 /// </summary>
 class PageSetupPanel2 : OptionsPanelBase
 {
-	public PageSetupPanel2() : this((PanelContext)null)
+	public PageSetupPanel2() : this(null)
 	{}
 
 	internal PageSetupPanel2(PanelContext context) : base(context)

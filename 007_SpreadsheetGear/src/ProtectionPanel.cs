@@ -10,7 +10,7 @@ using SpreadsheetGear;
 /// </summary>
 class ProtectionPanel : OptionsPanelBase
 {
-	public ProtectionPanel() : this((PanelContext)null)
+	public ProtectionPanel() : this(null)
 	{}
 
 	internal ProtectionPanel(PanelContext context) : base(context)

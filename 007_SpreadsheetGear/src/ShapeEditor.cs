@@ -19,11 +19,11 @@ class ShapeEditor : ShapeEditorBase
 		editorControl = new ShapeEditorControl(this);
 	}
 
-	internal WorkbookView Workbook { get { return (WorkbookView)(object)base.WorkbookView; } }
+	internal WorkbookView Workbook { get { return (WorkbookView)base.WorkbookView; } }
 
 	internal override ITextEditor TextEditor { get { return editorControl.TextBox; } }
 
-	internal WorkbookView ParentView { get { return (WorkbookView)(object)ParentControl; } }
+	internal WorkbookView ParentView { get { return (WorkbookView)ParentControl; } }
 
 	#endregion
 

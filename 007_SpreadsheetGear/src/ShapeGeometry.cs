@@ -140,7 +140,7 @@ internal class ShapeGeometry : ColorIndexes {
                 y2 = asPoint2.Y;
         }
 
-        return new RectangleF((float) x1, (float) y1, (float)(x2 - x1), (float)(y2 - y1));
+        return new RectangleF(x1, y1, (float)(x2 - x1), (float)(y2 - y1));
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ internal partial class DrawingContainer : IScopeApplier
 					anchorKind = AnchorKind.Bit0;
 				}
 				writer.ᜄ((int)(ushort)anchorKind);
-				writer.ᜄ((int)fromCol);
+				writer.ᜄ(fromCol);
 				TextMetrics metrics = GetWorksheet().ᜦ();
 				// Column offsets are written on a 1024 scale and row offsets on a 256 scale,
 				// relative to the width or height of the anchoring cell, so the same stored offset
@@ -27,7 +27,7 @@ internal partial class DrawingContainer : IScopeApplier
 				writer.ᜄ(ConvertToUnits(fromColOffset, GetWorksheet().ᜂ(metrics, (int)fromCol), 1024));
 				writer.ᜄ(fromRow);
 				writer.ᜄ(ConvertToUnits(fromRowOffset, GetWorksheet().RowSize(fromRow), 256));
-				writer.ᜄ((int)toCol);
+				writer.ᜄ(toCol);
 				writer.ᜄ(ConvertToUnits(toColOffset, GetWorksheet().ᜂ(metrics, (int)toCol), 1024));
 				writer.ᜄ(toRow);
 				writer.ᜄ(ConvertToUnits(toRowOffset, GetWorksheet().RowSize(toRow), 256));

@@ -120,7 +120,7 @@ internal class ShapeLayer : UIElement.RendererBase
             internal override void Paint(ShapeRenderer g)
             {
                 ChartItem brush = g.CreateSolidBrush(SpreadsheetGear.Colors.Red);
-                base.Paint(g, brush, (LineFormat)null);
+                base.Paint(g, brush, null);
             }
         }
     }

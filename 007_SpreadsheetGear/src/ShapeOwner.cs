@@ -1126,7 +1126,7 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 		else if (notify && this.HasShapeSelection())
 		{
 			Control().PerformAction(ActionKind.Value21);
-			WindowInfo().SetSelection((IShapeRange)null, true);
+			WindowInfo().SetSelection(null, true);
 			Control().PerformAction(ActionKind.Value20);
 			Control().PerformAction(ActionKind.Value31);
 		}
@@ -2148,9 +2148,9 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			int lastColumn = column + cells.ColumnCount - 1;
 			int topRow = layout.TopRow();
 			int leftColumn = layout.LeftColumn();
-			double left = metrics.GetVerticalOffset(sheet, leftColumn, (double)column) + layout.Left();
+			double left = metrics.GetVerticalOffset(sheet, leftColumn, column) + layout.Left();
 			double right = left + sheet.GetColumnsWidthPixels(metrics, column, lastColumn);
-			double top = metrics.GetHorizontalOffset(sheet, topRow, (double)row) + layout.Top();
+			double top = metrics.GetHorizontalOffset(sheet, topRow, row) + layout.Top();
 			double bottom = top + sheet.GetRowHeightPixels(metrics, row);
 			return new CellBounds((int)left, (int)top, (int)(right - left), (int)(bottom - top));
 		}

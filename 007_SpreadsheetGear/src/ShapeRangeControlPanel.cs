@@ -5,7 +5,7 @@ internal partial class ShapeRangeControlPanel : OptionsPanelBase {
     /// </summary>
     private ShapeRangeController controller;
 
-    public ShapeRangeControlPanel() : this((PanelContext)null) {
+    public ShapeRangeControlPanel() : this(null) {
     }
 
     internal ShapeRangeControlPanel(PanelContext context) : base(context) {

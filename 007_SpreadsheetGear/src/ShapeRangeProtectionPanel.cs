@@ -4,7 +4,7 @@ internal partial class ShapeRangeProtectionPanel : OptionsPanelBase {
     /// </summary>
     private ShapeProtectionController controller;
 
-    public ShapeRangeProtectionPanel() : this((PanelContext)null) {
+    public ShapeRangeProtectionPanel() : this(null) {
     }
 
     internal ShapeRangeProtectionPanel(PanelContext context) : base(context) {

@@ -1,7 +1,7 @@
 internal partial class ShapesDebugPanel : OptionsPanelBase {
     private SpreadsheetGear.Shapes.IShapes shapes;
 
-    public ShapesDebugPanel() : this((PanelContext)null) {
+    public ShapesDebugPanel() : this(null) {
     }
 
     internal ShapesDebugPanel(PanelContext context) : base(context) {

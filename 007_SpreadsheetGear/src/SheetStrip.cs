@@ -1111,7 +1111,7 @@ internal abstract class SheetStrip : UIElement.RendererBase
 		{
 			for (int index = 0; index < this.GetHandleCount(); index++)
 			{
-				((CellExtent)this.handles[index]).Draw(renderer);
+				this.handles[index].Draw(renderer);
 			}
 		}
 

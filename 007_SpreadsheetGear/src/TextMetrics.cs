@@ -302,8 +302,8 @@ internal abstract class TextMetrics
                 wh = this.MeasureSize(ElementKind.CellText, text, fmtr);
             else
             {
-                wh = this.MeasureSizeAtWidth(ElementKind.CellText, text, fmtr, (double)width);
-                this.ApplyRotation((double)orientation, ref wh);
+                wh = this.MeasureSizeAtWidth(ElementKind.CellText, text, fmtr, width);
+                this.ApplyRotation(orientation, ref wh);
             }
         }
         measuredWidth = wh.ᜀ();
@@ -645,7 +645,7 @@ internal abstract class TextMetrics
 
     internal double GetBottomEdgeFromPixels(int value)
     {
-        double length = this.GetOverflowLength(this.ScaleToDigits((double)value));
+        double length = this.GetOverflowLength(this.ScaleToDigits(value));
         return length;
     }
 

@@ -129,7 +129,7 @@ internal class ThemeColor2
     if (obj == null || this.GetType() != obj.GetType())
       return false;
     ThemeColor2 other = (ThemeColor2) obj;
-    return this.HasSameValue(other) && ArrayHelper.ListsEqual<ColorTransform>((IList<ColorTransform>) this.transforms, (IList<ColorTransform>) other.transforms);
+    return this.HasSameValue(other) && ArrayHelper.ListsEqual<ColorTransform>(this.transforms, other.transforms);
   }
 
   /// <summary>
@@ -153,7 +153,7 @@ internal class ThemeColor2
       case ColorKind.Preset:
       case ColorKind.Scheme:
       case ColorKind.System:
-        this.hashCode += (short) this.id;
+        this.hashCode += this.id;
         break;
       }
       if (this.transforms != null)
@@ -164,7 +164,7 @@ internal class ThemeColor2
       // Setting the low bit guarantees the cached value is never 0, the sentinel tested above.
       this.hashCode |= 1;
     }
-    return (int) this.hashCode;
+    return this.hashCode;
   }
 
   #endregion Public Methods
@@ -398,12 +398,12 @@ internal class ThemeColor2
     if (color.A == (byte) 255)
       return color;
     else
-      return Color.FromArgb((int) color.R, (int) color.G, (int) color.B);
+      return Color.FromArgb(color.R, color.G, color.B);
   }
 
   internal Color ToColor(IColorScheme resolver)
   {
-    return this.ResolveColor(resolver, (ThemeColor2) null);
+    return this.ResolveColor(resolver, null);
   }
 
   internal Color ResolveColor(IColorScheme resolver, ThemeColor2 placeholder)
@@ -440,7 +440,7 @@ internal class ThemeColor2
       {
         if (placeholder == null)
           return Colors.Empty;
-        schemeColor = placeholder.ResolveColor(resolver, (ThemeColor2) null);
+        schemeColor = placeholder.ResolveColor(resolver, null);
       }
       else
         schemeColor = resolver[this.RawSchemeIndex()].RGB;
@@ -773,9 +773,9 @@ internal class ThemeColor2
   private static List<ColorTransform> CopyTransforms(List<ColorTransform> transformList)
   {
     if (transformList == null)
-      return (List<ColorTransform>) null;
+      return null;
     List<ColorTransform> copy = new List<ColorTransform>(transformList.Count);
-    copy.AddRange((IEnumerable<ColorTransform>) transformList);
+    copy.AddRange(transformList);
     return copy;
   }
   #endregion Private Methods
@@ -1013,7 +1013,7 @@ internal class ThemeColor2
     }
     internal void AddTransforms(List<ColorTransform> transformList)
     {
-      this.GetOrCreateTransforms().AddRange((IEnumerable<ColorTransform>) transformList);
+      this.GetOrCreateTransforms().AddRange(transformList);
     }
 
     #endregion Internal Methods
@@ -1040,12 +1040,12 @@ internal class ThemeColor2
     }
     internal void SetColor(Color color)
     {
-      this.SetRgbComponents((int) color.R, (int) color.G, (int) color.B);
+      this.SetRgbComponents(color.R, color.G, color.B);
     }
 
     internal void SetArgb(int argb)
     {
-      this.SetRgbComponents(argb >> 16 & (int) byte.MaxValue, argb >> 8 & (int) byte.MaxValue, argb & (int) byte.MaxValue);
+      this.SetRgbComponents(argb >> 16 & byte.MaxValue, argb >> 8 & byte.MaxValue, argb & byte.MaxValue);
     }
     /// <summary>
     /// Switches the builder to Srgb, scales 0..255 to 0..1 (factor 1/255, so 255 becomes 1.0), and
@@ -1752,7 +1752,7 @@ internal class ThemeColor2
     /// </summary>
     internal static string PresetName(PresetColorId presetId)
     {
-      return ThemeColor2.presetNames[(int) ((byte) presetId)];
+      return ThemeColor2.presetNames[(byte) presetId];
     }
 
     internal static void WritePreset(ThemeColor2 value, PartWriter writer)
@@ -1839,19 +1839,19 @@ internal class ThemeColor2
       switch (this.kind)
       {
       case TransformKind.Alpha:
-        adjuster.SetAlpha((double) this.amount);
+        adjuster.SetAlpha(this.amount);
         break;
       case TransformKind.AlphaMod:
-        adjuster.MultiplyAlpha((double) this.amount);
+        adjuster.MultiplyAlpha(this.amount);
         break;
       case TransformKind.AlphaOff:
-        adjuster.OffsetAlpha((double) this.amount);
+        adjuster.OffsetAlpha(this.amount);
         break;
       case TransformKind.Blue:
-        adjuster.SetBlue((double) this.amount);
+        adjuster.SetBlue(this.amount);
         break;
       case TransformKind.BlueMod:
-        adjuster.MultiplyBlue((double) this.amount);
+        adjuster.MultiplyBlue(this.amount);
         break;
       case TransformKind.BlueOff:
         adjuster.OffsetBlue(this.amount);
@@ -1893,34 +1893,34 @@ internal class ThemeColor2
         adjuster.SetLightness(this.amount);
         break;
       case TransformKind.LumMod:
-        adjuster.MultiplyLightness((double) this.amount);
+        adjuster.MultiplyLightness(this.amount);
         break;
       case TransformKind.LumOff:
-        adjuster.OffsetLightness((double) this.amount);
+        adjuster.OffsetLightness(this.amount);
         break;
       case TransformKind.Red:
-        adjuster.SetRed((double) this.amount);
+        adjuster.SetRed(this.amount);
         break;
       case TransformKind.RedMod:
-        adjuster.MultiplyRed((double) this.amount);
+        adjuster.MultiplyRed(this.amount);
         break;
       case TransformKind.RedOff:
-        adjuster.OffsetRed((double) this.amount);
+        adjuster.OffsetRed(this.amount);
         break;
       case TransformKind.Sat:
-        adjuster.SetSaturation((double) this.amount);
+        adjuster.SetSaturation(this.amount);
         break;
       case TransformKind.SatMod:
-        adjuster.MultiplySaturation((double) this.amount);
+        adjuster.MultiplySaturation(this.amount);
         break;
       case TransformKind.SatOff:
-        adjuster.OffsetSaturation((double) this.amount);
+        adjuster.OffsetSaturation(this.amount);
         break;
       case TransformKind.Shade:
-        adjuster.ApplyShade((double) this.amount);
+        adjuster.ApplyShade(this.amount);
         break;
       default:
-        adjuster.ApplyTint((double) this.amount);
+        adjuster.ApplyTint(this.amount);
         break;
       }
     }
@@ -1936,7 +1936,7 @@ internal class ThemeColor2
       internal static void WriteNamedTransform(ColorTransform transform, PartWriter writer, string name)
       {
         writer.StartElement2("a", name);
-        writer.WriteAttribute("val", (double) transform.amount);
+        writer.WriteAttribute("val", transform.amount);
         writer.EndElement();
       }
       /// <summary>

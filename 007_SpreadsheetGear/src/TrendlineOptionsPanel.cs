@@ -128,7 +128,7 @@ class TrendlineOptionsPanel : OptionsPanelBase
         // Limits are requested per control and depend on the current model: the period maximum
         // comes from GetMaxPeriod and the backward maximum from GetMaxBackward.
         if (sender == numericUpDownPeriod)
-            e.SetMaximum((double)Model.GetMaxPeriod());
+            e.SetMaximum(Model.GetMaxPeriod());
         else if (sender == textBoxBackward)
             e.SetMaximum(Model.GetMaxBackward());
     }

@@ -56,7 +56,7 @@ internal class ValidationPanel : OptionsPanelBase
 	/// <summary>
 	/// Constructor...
 	/// </summary>
-	public ValidationPanel() : this((PanelContext)null) {}
+	public ValidationPanel() : this(null) {}
 	
 	internal ValidationPanel(PanelContext site) : base(site)
 	{

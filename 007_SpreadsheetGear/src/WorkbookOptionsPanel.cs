@@ -187,7 +187,7 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
     {
         // With no workbook, string.Format writes an empty name into the title.
         string str = _workbook != null ? _workbook.Name : null;
-        return string.Format("Select workbook options, or right click {0} for available actions", (object)str);
+        return string.Format("Select workbook options, or right click {0} for available actions", str);
     }
 
     private void OnControlValueChanged(object sender, System.EventArgs e)
@@ -291,9 +291,9 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
         this._tableLayoutPanelWindowInfo.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this._tableLayoutPanelWindowInfo.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this._tableLayoutPanelWindowInfo.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-        this._tableLayoutPanelWindowInfo.Controls.Add((System.Windows.Forms.Control)this._checkBoxSheetTabs, 0, 0);
-        this._tableLayoutPanelWindowInfo.Controls.Add((System.Windows.Forms.Control)this._checkBoxHScrollBar, 1, 0);
-        this._tableLayoutPanelWindowInfo.Controls.Add((System.Windows.Forms.Control)this._checkBoxVScrollBar, 2, 0);
+        this._tableLayoutPanelWindowInfo.Controls.Add(this._checkBoxSheetTabs, 0, 0);
+        this._tableLayoutPanelWindowInfo.Controls.Add(this._checkBoxHScrollBar, 1, 0);
+        this._tableLayoutPanelWindowInfo.Controls.Add(this._checkBoxVScrollBar, 2, 0);
         this._tableLayoutPanelWindowInfo.Location = new System.Drawing.Point(11, 89);
         this._tableLayoutPanelWindowInfo.Name = "tableLayoutPanelWindowInfo";
         this._tableLayoutPanelWindowInfo.RowCount = 1;
@@ -307,8 +307,8 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
         this._tableLayoutPanelCalculation.ColumnCount = 2;
         this._tableLayoutPanelCalculation.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this._tableLayoutPanelCalculation.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-        this._tableLayoutPanelCalculation.Controls.Add((System.Windows.Forms.Control)this._checkBoxPrecisionAsDisplayed, 0, 0);
-        this._tableLayoutPanelCalculation.Controls.Add((System.Windows.Forms.Control)this._checkBoxSaveLinkValues, 1, 0);
+        this._tableLayoutPanelCalculation.Controls.Add(this._checkBoxPrecisionAsDisplayed, 0, 0);
+        this._tableLayoutPanelCalculation.Controls.Add(this._checkBoxSaveLinkValues, 1, 0);
         this._tableLayoutPanelCalculation.Location = new System.Drawing.Point(11, 29);
         this._tableLayoutPanelCalculation.Name = "tableLayoutPanelCalculation";
         this._tableLayoutPanelCalculation.RowCount = 1;
@@ -338,9 +338,9 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
         this._tableLayoutPanelObjects.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this._tableLayoutPanelObjects.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this._tableLayoutPanelObjects.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-        this._tableLayoutPanelObjects.Controls.Add((System.Windows.Forms.Control)this._radioButtonDisplayShapes, 0, 0);
-        this._tableLayoutPanelObjects.Controls.Add((System.Windows.Forms.Control)this._radioButtonHideShapes, 1, 0);
-        this._tableLayoutPanelObjects.Controls.Add((System.Windows.Forms.Control)this._radioButtonDisplayPlaceholders, 2, 0);
+        this._tableLayoutPanelObjects.Controls.Add(this._radioButtonDisplayShapes, 0, 0);
+        this._tableLayoutPanelObjects.Controls.Add(this._radioButtonHideShapes, 1, 0);
+        this._tableLayoutPanelObjects.Controls.Add(this._radioButtonDisplayPlaceholders, 2, 0);
         this._tableLayoutPanelObjects.Location = new System.Drawing.Point(11, 209);
         this._tableLayoutPanelObjects.Name = "tableLayoutPanelObjects";
         this._tableLayoutPanelObjects.RowCount = 1;
@@ -380,8 +380,8 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
         this._tableLayoutPanelProtection.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this._tableLayoutPanelProtection.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
         this._tableLayoutPanelProtection.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 20f));
-        this._tableLayoutPanelProtection.Controls.Add((System.Windows.Forms.Control)this._checkBoxFilePassword, 1, 0);
-        this._tableLayoutPanelProtection.Controls.Add((System.Windows.Forms.Control)this._checkBoxProtectStructure, 0, 0);
+        this._tableLayoutPanelProtection.Controls.Add(this._checkBoxFilePassword, 1, 0);
+        this._tableLayoutPanelProtection.Controls.Add(this._checkBoxProtectStructure, 0, 0);
         this._tableLayoutPanelProtection.Location = new System.Drawing.Point(11, 149);
         this._tableLayoutPanelProtection.Name = "tableLayoutPanelProtection";
         this._tableLayoutPanelProtection.RowCount = 1;
@@ -406,14 +406,14 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
         this._checkBoxProtectStructure.CheckedChanged += new System.EventHandler(this.OnControlValueChanged);
         this._tableLayoutPanelMain.ColumnCount = 1;
         this._tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100f));
-        this._tableLayoutPanelMain.Controls.Add((System.Windows.Forms.Control)this._tableLayoutPanelObjects, 0, 10);
-        this._tableLayoutPanelMain.Controls.Add((System.Windows.Forms.Control)this._tableLayoutPanelProtection, 0, 7);
-        this._tableLayoutPanelMain.Controls.Add((System.Windows.Forms.Control)this._tableLayoutPanelCalculation, 0, 1);
-        this._tableLayoutPanelMain.Controls.Add((System.Windows.Forms.Control)this._lineLabelCalculation, 0, 0);
-        this._tableLayoutPanelMain.Controls.Add((System.Windows.Forms.Control)this._lineLabelProtection, 0, 6);
-        this._tableLayoutPanelMain.Controls.Add((System.Windows.Forms.Control)this._lineLabelShapes, 0, 9);
-        this._tableLayoutPanelMain.Controls.Add((System.Windows.Forms.Control)this._tableLayoutPanelWindowInfo, 0, 4);
-        this._tableLayoutPanelMain.Controls.Add((System.Windows.Forms.Control)this._lineLabelWindowOptions, 0, 3);
+        this._tableLayoutPanelMain.Controls.Add(this._tableLayoutPanelObjects, 0, 10);
+        this._tableLayoutPanelMain.Controls.Add(this._tableLayoutPanelProtection, 0, 7);
+        this._tableLayoutPanelMain.Controls.Add(this._tableLayoutPanelCalculation, 0, 1);
+        this._tableLayoutPanelMain.Controls.Add(this._lineLabelCalculation, 0, 0);
+        this._tableLayoutPanelMain.Controls.Add(this._lineLabelProtection, 0, 6);
+        this._tableLayoutPanelMain.Controls.Add(this._lineLabelShapes, 0, 9);
+        this._tableLayoutPanelMain.Controls.Add(this._tableLayoutPanelWindowInfo, 0, 4);
+        this._tableLayoutPanelMain.Controls.Add(this._lineLabelWindowOptions, 0, 3);
         this._tableLayoutPanelMain.Dock = System.Windows.Forms.DockStyle.Fill;
         this._tableLayoutPanelMain.Location = new System.Drawing.Point(0, 0);
         this._tableLayoutPanelMain.Margin = new System.Windows.Forms.Padding(0);
@@ -463,7 +463,7 @@ internal class WorkbookOptionsPanel : OptionsPanelBase
         this._lineLabelWindowOptions.Text = "Window options";
         this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-        this.Controls.Add((System.Windows.Forms.Control)this._tableLayoutPanelMain);
+        this.Controls.Add(this._tableLayoutPanelMain);
         this.Name = "PanelWorkbook";
         this.Size = new System.Drawing.Size(480, 480);
         this._tableLayoutPanelWindowInfo.ResumeLayout(false);

@@ -259,7 +259,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 	{
 		// Returns null when no window shows the sheet, or when that window shares the worksheet's
 		// own info, so callers never write the same object twice.
-		SheetWindowMap window = this.GetHost().ᜭ().ᜀ((SpreadsheetGear.ISheet)_worksheet);
+		SheetWindowMap window = this.GetHost().ᜭ().ᜀ(_worksheet);
 		if (window != null)
 		{
 			SpreadsheetGear.IWorksheetWindowInfo _windowInfo = window.WindowInfo();
@@ -637,7 +637,7 @@ internal class WorksheetOptionsPanel : OptionsPanelBase
 			this._gridlineColor.Name = "colorPickerDropDownGridlines";
 			this._gridlineColor.Size = new System.Drawing.Size(142, 21);
 			this._gridlineColor.TabIndex = 1;
-			((DropDownPicker<ColorItem>)this._gridlineColor).Selected += new System.EventHandler(this.OnPickerSelected);
+			this._gridlineColor.Selected += new System.EventHandler(this.OnPickerSelected);
 			// 
 			// _labelGridlineColor
 			// 

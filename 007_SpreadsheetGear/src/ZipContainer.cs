@@ -348,19 +348,19 @@ internal class ZipContainer : IDisposable
 				{
 					if (uncompressedSize == uint.MaxValue)
 					{
-						uncompressedSize = (long)ZipContainer.ReadInt64(stream);
+						uncompressedSize = ZipContainer.ReadInt64(stream);
 						remaining -= 8;
 						size -= 8;
 					}
 					if (compressedSize == uint.MaxValue)
 					{
-						compressedSize = (long)ZipContainer.ReadInt64(stream);
+						compressedSize = ZipContainer.ReadInt64(stream);
 						remaining -= 8;
 						size -= 8;
 					}
 					if (localHeaderOffset == uint.MaxValue)
 					{
-						localHeaderOffset = (long)ZipContainer.ReadInt64(stream);
+						localHeaderOffset = ZipContainer.ReadInt64(stream);
 						remaining -= 8;
 						size -= 8;
 					}
@@ -743,7 +743,7 @@ internal class ZipContainer : IDisposable
 			position += nameLength;
 			if (zip64)
 			{
-				ArrayHelper.WriteUInt16(buffer, position, (ushort)1);
+				ArrayHelper.WriteUInt16(buffer, position, 1);
 				ArrayHelper.WriteUInt16(buffer, position + 2, (ushort)extraSize);
 				position += 4;
 				if (ForceZip64 || (ulong)uncompressedSize >= 4294967295uL)

@@ -218,7 +218,7 @@ namespace SpreadsheetGear.ComponentModel
 		private static void WriteChar(Stream stream, char ch)
 		{
 			stream.WriteByte((byte)(ch & 0xff));
-			stream.WriteByte((byte)((int)(ch >> 8) & 0xff));
+			stream.WriteByte((byte)((ch >> 8) & 0xff));
 		}
 
 		private static void WriteInt32(Stream stream, int i)
