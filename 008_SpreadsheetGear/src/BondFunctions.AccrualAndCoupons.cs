@@ -4,7 +4,7 @@ internal partial class BondFunctions {
     internal partial class YearFracFunction : FunctionBase {
         internal static double CalculateYearFraction(ref CalculationEngine.EvalState state, int startDate, int endDate, int basis, bool use1904) {
             if (!state.HasError()) {
-                if (!DateValue.IsInDateRange((double)startDate, use1904) || !DateValue.IsInDateRange((double)endDate, use1904) || basis < 0 || basis > 4) {
+                if (!DateValue.IsInDateRange(startDate, use1904) || !DateValue.IsInDateRange(endDate, use1904) || basis < 0 || basis > 4) {
                     state.SetError(SpreadsheetGear.ValueError.Num);
                 } else {
                     // Dates are swapped so the result is never negative, whatever order the
@@ -69,10 +69,10 @@ internal partial class BondFunctions {
                                 double divisor = 365;
                                 int commonDays = endDate - startDate;
                                 DateValue dateSerial1 = new DateValue();
-                                dateSerial1.AssignDays((double)startDate, use1904);
+                                dateSerial1.AssignDays(startDate, use1904);
                                 int startingYear = dateSerial1.Year;
                                 DateValue dateSerial2 = new DateValue();
-                                dateSerial2.AssignDays((double)endDate, use1904);
+                                dateSerial2.AssignDays(endDate, use1904);
                                 int endingYear = dateSerial2.Year;
                                 // Actual/actual: within one calendar year the divisor is that
                                 // year's length.
@@ -198,7 +198,7 @@ internal partial class BondFunctions {
                 bool u1904 = FlagValue();
                 // The serials arrive already truncated to int, so these casts change nothing; zero
                 // is rejected explicitly because it passes the date-range check.
-                int settlement = (int)settlementSerial, maturity = (int)maturitySerial, issue = (int)issueSerial;
+                int settlement = settlementSerial, maturity = maturitySerial, issue = issueSerial;
                 if (!DateValue.IsInDateRange(settlementSerial, u1904) ||
                     !DateValue.IsInDateRange(maturitySerial, u1904) ||
                     !DateValue.IsInDateRange(issueSerial, u1904) ||
@@ -232,7 +232,7 @@ internal partial class BondFunctions {
                         state.SetError(SpreadsheetGear.ValueError.Num);
                         return 0;
                     }
-                    issueDate.AssignDays((double)ster, u1904);
+                    issueDate.AssignDays(ster, u1904);
                     // If maturity's month/day already fell before issue's month/day in the issue
                     // year, the anchor moves one year on so it lands after issue.
                     if (issueDate.Month < maturityDate.Month ||
@@ -242,7 +242,7 @@ internal partial class BondFunctions {
                             state.SetError(SpreadsheetGear.ValueError.Num);
                             return 0;
                         }
-                        issueDate.AssignDays((double)ster, u1904);
+                        issueDate.AssignDays(ster, u1904);
                     }
                     // A Feb 29 maturity taken from a leap year is walked forward until it reaches
                     // a leap year again, so the rebuilt date keeps the 29th.
@@ -257,7 +257,7 @@ internal partial class BondFunctions {
                                 state.SetError(SpreadsheetGear.ValueError.Num);
                                 return 0;
                             }
-                            issueDate.AssignDays((double)ster, u1904);
+                            issueDate.AssignDays(ster, u1904);
                         }
                     }
                     maturity = DateValue.ToDayCount(issueDate.Year, issueDate.Month, issueDate.DayOfMonth, u1904);
@@ -365,7 +365,7 @@ internal partial class BondFunctions {
         private double ComputeAccruedInterest(ref CalculationEngine.EvalState state, int startSerial, int endSerial, double rate, double par, int basis) {
             if (!state.HasError()) {
                 bool u1905 = FlagValue();
-                int settlement = (int)startSerial, maturity = (int)endSerial;
+                int settlement = startSerial, maturity = endSerial;
                 // Start must be strictly before maturity, and zero serials are rejected even when
                 // the date-range check accepts them.
                 if (!DateValue.IsInDateRange(startSerial, u1905) ||
@@ -590,7 +590,7 @@ internal partial class BondFunctions {
             if (!state.HasError()) {
                 // Frequency must be 1, 2 or 4 and basis 0 to 4. Settlement must be strictly before
                 // maturity, otherwise no coupon period exists to measure.
-                if (!DateValue.IsInDateRange((double)settlementSerial, use1904) || !DateValue.IsInDateRange((double)maturitySerial, use1904) || settlementSerial >= maturitySerial || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4) {
+                if (!DateValue.IsInDateRange(settlementSerial, use1904) || !DateValue.IsInDateRange(maturitySerial, use1904) || settlementSerial >= maturitySerial || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4) {
                     state.SetError(SpreadsheetGear.ValueError.Num);
                 } else {
                     int settlement = (int)CouponPcdFunction.ComputePreviousCouponDate(ref state, settlementSerial, maturitySerial, frequency, basis, use1904);
@@ -600,10 +600,10 @@ internal partial class BondFunctions {
                     if (basis == 0 || basis == 4) {
                         //30/360
                         DateValue serialDate1 = new DateValue();
-                        serialDate1.AssignDays((double)settlementSerial, use1904);
+                        serialDate1.AssignDays(settlementSerial, use1904);
                         result = (int)DayCounter.Days360(ref state, (double)settlement, (double)settlementSerial, basis == 4, use1904);
                         DateValue serialDate2 = new DateValue();
-                        serialDate2.AssignDays((double)maturitySerial, use1904);
+                        serialDate2.AssignDays(maturitySerial, use1904);
                         // With annual coupons on basis 0, a maturity at the end of February and a
                         // settlement on the 31st add one day, because Days360 has turned that 31st
                         // into 30.
@@ -673,7 +673,7 @@ internal partial class BondFunctions {
 
         internal static double ComputeCouponDays(ref CalculationEngine.EvalState state, int settlementSerial, int maturitySerial, int frequency, int basis, bool use1904) {
             if (!state.HasError()) {
-                if (!DateValue.IsInDateRange((double)settlementSerial, use1904) || !DateValue.IsInDateRange((double)maturitySerial, use1904) || settlementSerial >= maturitySerial || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4) {
+                if (!DateValue.IsInDateRange(settlementSerial, use1904) || !DateValue.IsInDateRange(maturitySerial, use1904) || settlementSerial >= maturitySerial || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4) {
                     state.SetError(SpreadsheetGear.ValueError.Num);
                 } else {
                     // Period length by basis: 360/frequency by default (0, 2 and 4), the actual
@@ -740,7 +740,7 @@ internal partial class BondFunctions {
 
         internal static double ComputeCouponDaysNext(ref CalculationEngine.EvalState state, int settlementSerial, int maturitySerial, int frequency, int basis, bool use1904) {
             if (!state.HasError()) {
-                if (!DateValue.IsInDateRange((double)settlementSerial, use1904) || !DateValue.IsInDateRange((double)maturitySerial, use1904) || settlementSerial >= maturitySerial || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4) {
+                if (!DateValue.IsInDateRange(settlementSerial, use1904) || !DateValue.IsInDateRange(maturitySerial, use1904) || settlementSerial >= maturitySerial || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4) {
                     state.SetError(SpreadsheetGear.ValueError.Num);
                 } else {
                     double days = 0;
@@ -749,8 +749,8 @@ internal partial class BondFunctions {
                         DateValue nextCouponDate = new DateValue();
                         int nextCoupon = (int)CouponNcdFunction.ComputeNextCouponDate(ref state, settlementSerial, maturitySerial, frequency, basis, use1904);
                         int previousCoupon = (int)CouponPcdFunction.ComputePreviousCouponDate(ref state, settlementSerial, maturitySerial, frequency, basis, use1904);
-                        settlementDate.AssignDays((double)settlementSerial, use1904);
-                        nextCouponDate.AssignDays((double)nextCoupon, use1904);
+                        settlementDate.AssignDays(settlementSerial, use1904);
+                        nextCouponDate.AssignDays(nextCoupon, use1904);
                         int startDay = settlementDate.DayOfMonth;
                         int startMonth = settlementDate.Month;
                         int startYear = settlementDate.Year;

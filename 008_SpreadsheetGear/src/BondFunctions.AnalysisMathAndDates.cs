@@ -164,12 +164,12 @@ internal partial class BondFunctions
 		{
 			// Never computes a value; only reports the argument-count error against the allowed
 			// range of the referenced function entry.
-			this.CheckCountRange(ref state, (int)((BondFunctions.FunctionEntry)this.referenceSource).MinArgs, (int)((BondFunctions.FunctionEntry)this.referenceSource).MaxArgs);
+			this.CheckCountRange(ref state, (this.referenceSource).MinArgs, (this.referenceSource).MaxArgs);
 		}
 
 		internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index, BondFunctions.NumericResult result)
 		{
-			this.CheckCountRange(ref state, (int)((BondFunctions.FunctionEntry)this.referenceSource).MinArgs, (int)((BondFunctions.FunctionEntry)this.referenceSource).MaxArgs);
+			this.CheckCountRange(ref state, (this.referenceSource).MinArgs, (this.referenceSource).MaxArgs);
 		}
 
 		private BondFunctions.ExtendedFunction referenceSource;
@@ -933,7 +933,7 @@ internal partial class BondFunctions
 			// The assignment inside the condition only runs after the range checks pass, so
 			// WeekStartTable is never indexed outside 1..21; a table entry of -1 marks an
 			// unsupported return type.
-			if (!DateValue.IsInDateRange(serial, flagValue) || returnType < 1 || returnType > 21 || (weekStart = (int)WeekStartTable[returnType]) == -1)
+			if (!DateValue.IsInDateRange(serial, flagValue) || returnType < 1 || returnType > 21 || (weekStart = WeekStartTable[returnType]) == -1)
 			{
 				state.SetError(ValueError.Num);
 			}
@@ -950,7 +950,7 @@ internal partial class BondFunctions
 				int dayOfWeek = date.DayOfWeek;
 				int yearStart = DateValue.ToDayCount(year, 1, 1, flagValue);
 				int dayOfYear = (int)serial - yearStart;
-				date.AssignDays((double)yearStart, flagValue);
+				date.AssignDays(yearStart, flagValue);
 				int firstDayOfWeek = date.DayOfWeek;
 				if (simpleMode)
 				{
@@ -1032,7 +1032,7 @@ internal partial class BondFunctions
 						}
 					}
 				}
-				return state.CheckNumber((double)week);
+				return state.CheckNumber(week);
 			}
 			return 0.0;
 		}

@@ -285,7 +285,7 @@ internal partial class BondFunctions
 		}
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			GetCellOnCurrentSheet(ref state).PushValue(ref state, (NumericResult)operand);
+			GetCellOnCurrentSheet(ref state).PushValue(ref state, operand);
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
@@ -295,7 +295,7 @@ internal partial class BondFunctions
 				base.PrepareOperand(ref state, operand);
 				return;
 			}
-			GetCellOnCurrentSheet(ref state).PushValue(ref state, (NumericResult)operand);
+			GetCellOnCurrentSheet(ref state).PushValue(ref state, operand);
 		}
 	}
 
@@ -437,7 +437,7 @@ internal partial class BondFunctions
 		}
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
+			GetCellOnSheet(ref state).PushValue(ref state, operand);
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
@@ -447,7 +447,7 @@ internal partial class BondFunctions
 				base.PrepareOperand(ref state, operand);
 				return;
 			}
-			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
+			GetCellOnSheet(ref state).PushValue(ref state, operand);
 		}
 	}
 
@@ -709,7 +709,7 @@ internal partial class BondFunctions
 		}
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
+			GetCellOnSheet(ref state).PushValue(ref state, operand);
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
@@ -719,7 +719,7 @@ internal partial class BondFunctions
 				base.PrepareOperand(ref state, operand);
 				return;
 			}
-			GetCellOnSheet(ref state).PushValue(ref state, (NumericResult)operand);
+			GetCellOnSheet(ref state).PushValue(ref state, operand);
 		}
 	}
 }

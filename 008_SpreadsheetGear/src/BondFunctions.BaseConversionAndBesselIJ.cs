@@ -1133,7 +1133,7 @@ internal partial class BesselJFunction : ArgumentEvaluator
     internal override void Evaluate(ref CalculationEngine.EvalState state,
                                Operand result)
     {
-        ((NumericResult)result).ᜁ(eaz(ref state));
+        result.ᜁ(eaz(ref state));
     }
 
     internal override void EvaluateAt(ref CalculationEngine.EvalState state, int index,

@@ -710,14 +710,14 @@ internal partial class BondFunctions
 						}
 						upper = secondOperand.ᜎ(ref state);
 					}
-					((NumericResult)result).ᜁ(ComputeDistribution(ref state, lower, upper));
+					result.ᜁ(ComputeDistribution(ref state, lower, upper));
 					// Unwinds whatever was pushed while evaluating the arguments.
 					state.ᜆ(state.ᜫ() - savedDepth);
 					state.RestoreArrayMode(savedFlag);
 				}
 				else
 				{
-					((NumericResult)result).ᜁ(ref state, state.fqu());
+					result.ᜁ(ref state, state.fqu());
 				}
 			}
 			else
@@ -899,7 +899,7 @@ internal partial class BondFunctions
 						argument.Evaluate(ref state, operand);
 					}
 					double value = operand.ᜎ(ref state);
-					((NumericResult)result).ᜁ(ComputeErfc(ref state, value));
+					result.ᜁ(ComputeErfc(ref state, value));
 					// Restores the evaluation state pushed above before putting back the saved
 					// flag.
 					state.frn();
@@ -907,7 +907,7 @@ internal partial class BondFunctions
 				}
 				else
 				{
-					((NumericResult)result).ᜁ(ref state, state.fqu());
+					result.ᜁ(ref state, state.fqu());
 				}
 			}
 			else

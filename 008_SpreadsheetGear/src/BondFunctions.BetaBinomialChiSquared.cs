@@ -177,7 +177,7 @@ internal partial class BondFunctions
                     state.RestoreArrayMode(savedFlag);
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
+                target.ᜁ(ref state, state.GetError());
             }
             else
             {
@@ -343,7 +343,7 @@ internal partial class BondFunctions
                     state.RestoreArrayMode(savedFlag);
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
+                target.ᜁ(ref state, state.GetError());
             }
             else
             {
@@ -451,7 +451,7 @@ internal partial class BondFunctions
                     state.RestoreArrayMode(savedFlag);
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
+                target.ᜁ(ref state, state.GetError());
             }
             else
             {
@@ -568,7 +568,7 @@ internal partial class BondFunctions
                     state.RestoreArrayMode(savedFlag);
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
+                target.ᜁ(ref state, state.GetError());
             }
             else
             {
@@ -700,7 +700,7 @@ internal partial class BondFunctions
                     state.RestoreArrayMode(savedFlag);
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
+                target.ᜁ(ref state, state.GetError());
             }
             else
             {
@@ -814,7 +814,7 @@ internal partial class BondFunctions
                     state.RestoreArrayMode(savedFlag);
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
+                target.ᜁ(ref state, state.GetError());
             }
             else
             {
@@ -928,7 +928,7 @@ internal partial class BondFunctions
                     state.RestoreArrayMode(savedFlag);
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
+                target.ᜁ(ref state, state.GetError());
             }
             else
             {
@@ -1062,7 +1062,7 @@ internal partial class BondFunctions
                     state.RestoreArrayMode(savedFlag);
                     return;
                 }
-                ((BondFunctions.NumericResult)target).ᜁ(ref state, state.GetError());
+                target.ᜁ(ref state, state.GetError());
             }
             else
             {

@@ -45,7 +45,7 @@ internal partial class BondFunctions {
       // MinArgs and MaxArgs are both inclusive. The count check runs before the switch, so no
       // constructor below ever sees an out-of-range argument count. For example, with MinArgs 2
       // and MaxArgs 3, a call with 1 or 4 arguments gets the error node.
-      if (args.Length < ((FunctionEntry) function).MinArgs || args.Length > ((FunctionEntry) function).MaxArgs)
+      if (args.Length < function.MinArgs || args.Length > (function).MaxArgs)
         return new ArgumentCountError(engine, criteriaOperator, args, expression, function);
       switch (function.FuncId)
       {

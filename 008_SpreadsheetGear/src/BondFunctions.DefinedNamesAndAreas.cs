@@ -480,8 +480,8 @@ internal partial class BondFunctions {
 						area.ᜈ(index++);
 						writer.euq(area.GetRange().ede());
 						area.GetBounds(out ushort first, out ushort last);
-						writer.euq((int)first);
-						writer.euq((int)last);
+						writer.euq(first);
+						writer.euq(last);
 					}));
 					writer.ᜊ();
 				}
@@ -685,12 +685,12 @@ internal partial class BondFunctions {
 					GetFirstCell().ᜀ(ref state, operand);
 				}
 				else {
-					((BondFunctions.NumericResult)operand).ᜁ(ref state, SpreadsheetGear.ValueError.Value);
+					operand.ᜁ(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 			else {
 				state.SetError(SpreadsheetGear.ValueError.Ref);
-				((BondFunctions.NumericResult)operand).ᜁ(ref state, SpreadsheetGear.ValueError.Ref);
+				operand.ᜁ(ref state, SpreadsheetGear.ValueError.Ref);
 			}
 		}
 

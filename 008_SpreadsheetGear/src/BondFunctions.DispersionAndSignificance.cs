@@ -42,7 +42,7 @@ internal partial class BondFunctions {
         }
         internal override void Evaluate(ref CalculationEngine.EvalState eval, Operand result) {
             if (this.CheckCountExact(ref eval, 4))
-                ((NumericResult)result).ᜁ(Arithmetic.ᜀ(ref eval, BondFunctions.EvaluateDouble(ref eval, this.epd[0]), BondFunctions.EvaluateDouble(ref eval, this.epd[1]), BondFunctions.EvaluateDouble(ref eval, this.epd[2]), BondFunctions.EvaluateBool(ref eval, this.epd[3])));
+                result.ᜁ(Arithmetic.ᜀ(ref eval, BondFunctions.EvaluateDouble(ref eval, this.epd[0]), BondFunctions.EvaluateDouble(ref eval, this.epd[1]), BondFunctions.EvaluateDouble(ref eval, this.epd[2]), BondFunctions.EvaluateBool(ref eval, this.epd[3])));
             else
                 result.ᜃ(eval.GetError());
         }
@@ -87,7 +87,7 @@ internal partial class BondFunctions {
                     eval.RestoreArrayMode(save_arg_context);
                 }
                 else
-                    ((NumericResult)result).ᜁ(ref eval, eval.GetError());
+                    result.ᜁ(ref eval, eval.GetError());
             }
             else {
                 Evaluate(ref eval, result);
@@ -208,7 +208,7 @@ internal partial class BondFunctions {
             // result.
             if (this.CheckCountRange(ref eval, 1, 254)) {
                 RunIsolated(ref eval, false);
-                ((NumericResult)result).ᜁ(eval.Accumulator);
+                result.ᜁ(eval.Accumulator);
             }
             else
                 result.ᜃ(eval.GetError());
@@ -216,7 +216,7 @@ internal partial class BondFunctions {
         internal override void PrepareOperand(ref CalculationEngine.EvalState eval, Operand result) {
             if (this.CheckCountRange(ref eval, 1, 254)) {
                 RunIsolated(ref eval, true);
-                ((NumericResult)result).ᜁ(eval.Accumulator);
+                result.ᜁ(eval.Accumulator);
             }
             else
                 result.ᜃ(eval.GetError());
@@ -253,7 +253,7 @@ internal partial class BondFunctions {
                 // Compute the value.
                 this.RunIterations(ref eval, 2);
                 ComputeResult(ref eval);
-                ((NumericResult)eval.GetCurrentFrame()).ᜁ(eval.Accumulator);
+                eval.GetCurrentFrame().ᜁ(eval.Accumulator);
                 // Restore sum and sum2.
                 eval.FormulaResult.egn = stashed_sum;
                 eval.FormulaResult.ego = stashed_sum2;
@@ -470,7 +470,7 @@ internal partial class BondFunctions {
                     // VarX = 8 from 5 values and VarY = 2 from 4 values give ratio 4 with 4 and 3
                     // degrees of freedom.
                     if (VarX > 0 && VarY > 0) {
-                        ((NumericResult)result).ᜀ(ref eval, (VarX > VarY ? BetaDistributionMath.ᜁ(VarX / VarY, count1 - 1, count2 - 1) : BetaDistributionMath.ᜁ(VarY / VarX, count2 - 1, count1 - 1)) * 2);
+                        result.ᜀ(ref eval, (VarX > VarY ? BetaDistributionMath.ᜁ(VarX / VarY, count1 - 1, count2 - 1) : BetaDistributionMath.ᜁ(VarY / VarX, count2 - 1, count1 - 1)) * 2);
                         done = true;
                     }
                 }
@@ -602,7 +602,7 @@ internal partial class BondFunctions {
                     eval.RestoreArrayMode(save_arg_context);
                 }
                 else
-                    ((NumericResult)result).ᜁ(ref eval, eval.GetError());
+                    result.ᜁ(ref eval, eval.GetError());
             }
             else {
                 Evaluate(ref eval, result);
@@ -645,9 +645,9 @@ internal partial class BondFunctions {
                 double sumx = 0, sumy = 0, sumxy = 0;
                 for (int last_col = 0; last_col < first_cols; last_col++)
                     for (int last_row = 0; last_row < first_rows; last_row++) {
-                        first_ref.ᜀ(ref eval, last_row, last_col, (NumericResult)first_result);
+                        first_ref.ᜀ(ref eval, last_row, last_col, first_result);
                         if (same_dims)
-                            second_ref.ᜀ(ref eval, last_row, last_col, (NumericResult)second_result);
+                            second_ref.ᜀ(ref eval, last_row, last_col, second_result);
                         else {
                             // When the shapes differ but hold the same number of cells, the second
                             // range is walked by the row-major position of the first range's cell.
@@ -655,7 +655,7 @@ internal partial class BondFunctions {
                             // pairs with second cell (2,1). The loop runs column-first, but idx is
                             // always row-major.
                             int idx = last_row * first_cols + last_col;
-                            second_ref.ᜀ(ref eval, idx / second_cols, idx % second_cols, (NumericResult)second_result);
+                            second_ref.ᜀ(ref eval, idx / second_cols, idx % second_cols, second_result);
                         }
                         // A pair is skipped and not counted in nvalues when either side fails ᜪ().
                         if (first_result.ᜪ() && second_result.ᜪ()) {

@@ -16,11 +16,11 @@ internal partial class BondFunctions
 		}
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).SetError(ref state, ValueError.Ref);
+			operand.SetError(ref state, ValueError.Ref);
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).SetError(ref state, ValueError.Ref);
+			operand.SetError(ref state, ValueError.Ref);
 		}
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
@@ -121,11 +121,11 @@ internal partial class BondFunctions
 		}
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).SetError(ref state, ValueError.Ref);
+			operand.SetError(ref state, ValueError.Ref);
 		}
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand operand)
 		{
-			((NumericResult)operand).SetError(ref state, ValueError.Ref);
+			operand.SetError(ref state, ValueError.Ref);
 		}
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
 		{
@@ -226,10 +226,10 @@ internal partial class BondFunctions
 			NumericResult result = state.FindArrayResult(array);
 			if (result != null)
 			{
-				result.CopyTo(ref state, (NumericResult)operand);
+				result.CopyTo(ref state, operand);
 				return;
 			}
-			((NumericResult)operand).SetError(ref state, ValueError.NA);
+			operand.SetError(ref state, ValueError.NA);
 		}
 		/// <summary>
 		/// Every kind passes the whole array, so an operator or a function spreads over it

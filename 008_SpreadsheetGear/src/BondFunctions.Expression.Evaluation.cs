@@ -401,7 +401,7 @@ internal partial class BondFunctions
 		}
 		internal virtual void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand operand)
 		{
-			((BondFunctions.NumericResult)operand).SetError(ref state, ValueError.NA);
+			operand.SetError(ref state, ValueError.NA);
 		}
 		internal void ApplySingleArgument(ref CalculationEngine.EvalState state, BondFunctions.Operand result, BondFunctions.Expression argument)
 		{

@@ -137,7 +137,7 @@ internal partial class BondFunctions
           state.SetArrayMode(arrayMode);
         }
         else
-          ((BondFunctions.NumericResult) result).SetErrorResult(ref state, state.GetError());
+          result.SetErrorResult(ref state, state.GetError());
       }
     }
 
@@ -248,7 +248,7 @@ internal partial class BondFunctions
           state.SetArrayMode(arrayMode);
         }
         else
-          ((BondFunctions.NumericResult) result).SetErrorResult(ref state, state.GetError());
+          result.SetErrorResult(ref state, state.GetError());
       }
     }
 
@@ -351,7 +351,7 @@ internal partial class BondFunctions
           state.SetArrayMode(arrayMode);
         }
         else
-          ((BondFunctions.NumericResult) result).SetErrorResult(ref state, state.GetError());
+          result.SetErrorResult(ref state, state.GetError());
       }
     }
 
@@ -450,7 +450,7 @@ internal partial class BondFunctions
           state.SetArrayMode(arrayMode);
         }
         else
-          ((BondFunctions.NumericResult) result).SetErrorResult(ref state, state.GetError());
+          result.SetErrorResult(ref state, state.GetError());
       }
     }
 
@@ -578,7 +578,7 @@ internal partial class BondFunctions
           state.SetArrayMode(arrayMode);
         }
         else
-          ((BondFunctions.NumericResult) result).SetErrorResult(ref state, state.GetError());
+          result.SetErrorResult(ref state, state.GetError());
       }
     }
 
@@ -699,7 +699,7 @@ internal partial class BondFunctions
           state.SetArrayMode(arrayMode);
         }
         else
-          ((BondFunctions.NumericResult) result).SetErrorResult(ref state, state.GetError());
+          result.SetErrorResult(ref state, state.GetError());
       }
     }
 
@@ -798,7 +798,7 @@ internal partial class BondFunctions
           state.SetArrayMode(arrayMode);
         }
         else
-          ((BondFunctions.NumericResult) result).SetErrorResult(ref state, state.GetError());
+          result.SetErrorResult(ref state, state.GetError());
       }
     }
 
@@ -845,7 +845,7 @@ internal partial class BondFunctions
         // The chance of at most f failures before the r-th success equals the regularized beta
         // I_p(r, f + 1). For example, f = 0 and r = 1 give I_p(1, 1) = p, the chance that the
         // first trial succeeds.
-        double d = BetaDistributionMath.RegularizedBeta(probability, (double) successes, (double) (failures + 1));
+        double d = BetaDistributionMath.RegularizedBeta(probability, successes, (double) (failures + 1));
         double x = Math.Abs(d);
         // Same magnitude rule as the F inverse. Results below the smallest normal double become
         // 0.0.
@@ -925,7 +925,7 @@ internal partial class BondFunctions
           state.SetArrayMode(arrayMode);
         }
         else
-          ((BondFunctions.NumericResult) result).SetErrorResult(ref state, state.GetError());
+          result.SetErrorResult(ref state, state.GetError());
       }
     }
 

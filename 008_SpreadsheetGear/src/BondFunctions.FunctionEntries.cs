@@ -599,17 +599,17 @@ internal partial class BondFunctions
         case RangeState.Number2:
           return operand.els;
         case RangeState.ᜂ:
-          ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
+          operand.ᜀ(ref state, NumericResult.WriteMode.ᜄ);
           if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
         case RangeState.Empty2:
           return 0.0;
         case RangeState.ᜄ:
-          ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
+          operand.ᜁ(ref state, operand.ᜦ());
           return 0.0;
       }
-      ((NumericResult) operand).ᜁ(ref state, SpreadsheetGear.ValueError.Value);
+      operand.ᜁ(ref state, SpreadsheetGear.ValueError.Value);
       return 0.0;
     }
 
@@ -624,20 +624,20 @@ internal partial class BondFunctions
         case RangeState.Number2:
           return operand.els;
         case RangeState.ᜂ:
-          ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
+          operand.ᜀ(ref state, NumericResult.WriteMode.ᜄ);
           if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
         case RangeState.Empty2:
           return 0.0;
         case RangeState.ᜄ:
-          ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
+          operand.ᜁ(ref state, operand.ᜦ());
           return 0.0;
         case RangeState.BooleanArray:
-          ((NumericResult) operand).ᜁ(operand.ᜯ() ? 1.0 : 0.0);
+          operand.ᜁ(operand.ᜯ() ? 1.0 : 0.0);
           return operand.ᜰ();
       }
-      ((NumericResult) operand).ᜁ(ref state, SpreadsheetGear.ValueError.Value);
+      operand.ᜁ(ref state, SpreadsheetGear.ValueError.Value);
       return 0.0;
     }
 
@@ -649,7 +649,7 @@ internal partial class BondFunctions
         case RangeState.Number2:
           return operand.els;
         case RangeState.ᜂ:
-          ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
+          operand.ᜀ(ref state, NumericResult.WriteMode.ᜄ);
           if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
@@ -657,10 +657,10 @@ internal partial class BondFunctions
           // Empty takes the caller's default instead of 0.
           return defaultValue;
         case RangeState.ᜄ:
-          ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
+          operand.ᜁ(ref state, operand.ᜦ());
           return 0.0;
       }
-      ((NumericResult) operand).ᜁ(ref state, SpreadsheetGear.ValueError.Value);
+      operand.ᜁ(ref state, SpreadsheetGear.ValueError.Value);
       return 0.0;
     }
 
@@ -672,20 +672,20 @@ internal partial class BondFunctions
         case RangeState.Number2:
           return operand.els;
         case RangeState.ᜂ:
-          ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
+          operand.ᜀ(ref state, NumericResult.WriteMode.ᜄ);
           if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
         case RangeState.Empty2:
           return defaultValue;
         case RangeState.ᜄ:
-          ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
+          operand.ᜁ(ref state, operand.ᜦ());
           return 0.0;
         case RangeState.BooleanArray:
-          ((NumericResult) operand).ᜁ(operand.ᜯ() ? 1.0 : 0.0);
+          operand.ᜁ(operand.ᜯ() ? 1.0 : 0.0);
           return operand.ᜰ();
       }
-      ((NumericResult) operand).ᜁ(ref state, SpreadsheetGear.ValueError.Value);
+      operand.ᜁ(ref state, SpreadsheetGear.ValueError.Value);
       return 0.0;
     }
 
@@ -704,10 +704,10 @@ internal partial class BondFunctions
         case RangeState.Empty2:
           return false;
         case RangeState.ᜄ:
-          ((NumericResult) operand).ᜁ(ref state, operand.ᜦ());
+          operand.ᜁ(ref state, operand.ᜦ());
           return false;
         default:
-          ((NumericResult) operand).ᜁ(ref state, SpreadsheetGear.ValueError.Value);
+          operand.ᜁ(ref state, SpreadsheetGear.ValueError.Value);
           return false;
       }
     }
@@ -748,15 +748,15 @@ internal partial class BondFunctions
         case RangeState.Number2:
           return operand.els;
         case RangeState.ᜂ:
-          ((NumericResult) operand).ᜀ(ref state, NumericResult.WriteMode.ᜄ);
+          operand.ᜀ(ref state, NumericResult.WriteMode.ᜄ);
           if (operand.elw() == RangeState.Number2)
             return operand.els;
           break;
         default:
-          ((NumericResult) operand).ᜁ(ref state, SpreadsheetGear.ValueError.Value);
+          operand.ᜁ(ref state, SpreadsheetGear.ValueError.Value);
           return 0.0;
       }
-      ((NumericResult) operand).ᜁ(ref state, SpreadsheetGear.ValueError.Value);
+      operand.ᜁ(ref state, SpreadsheetGear.ValueError.Value);
       return 0.0;
     }
 

@@ -222,13 +222,13 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
 			gmn.EvaluateReference(ref state, ref result.Text);
-			((NumericResult)result).SetNumber((double)result.Text.Length());
+			result.SetNumber(result.Text.Length());
 		}
 
 		internal override void EvaluateOperandInto(ref CalculationEngine.EvalState state, Operand operand, NumericResult result)
 		{
 			operand.Resolve(ref state);
-			result.SetNumber((double)operand.Text.Length());
+			result.SetNumber(operand.Text.Length());
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -684,7 +684,7 @@ internal partial class BondFunctions
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result)
 		{
 			Argument.PushOperand(ref state, result);
-			result.CopyElementTo(ref state, 0, 0, (NumericResult)result);
+			result.CopyElementTo(ref state, 0, 0, result);
 
 			if (!result.IsError())
 			{
@@ -694,7 +694,7 @@ internal partial class BondFunctions
 					return;
 				}
 
-				((NumericResult)result).SetNumber(result.ReadNumber(ref state));
+				result.SetNumber(result.ReadNumber(ref state));
 			}
 		}
 
@@ -716,7 +716,7 @@ internal partial class BondFunctions
 				return;
 			}
 
-			result.CopyElementTo(ref state, 0, 0, (NumericResult)result);
+			result.CopyElementTo(ref state, 0, 0, result);
 			if (!result.IsError())
 			{
 				if (result.IsText())
@@ -725,7 +725,7 @@ internal partial class BondFunctions
 					return;
 				}
 
-				((NumericResult)result).SetNumber(result.ReadNumber(ref state));
+				result.SetNumber(result.ReadNumber(ref state));
 			}
 		}
 
@@ -780,9 +780,9 @@ internal partial class BondFunctions
 		{
 			if (failures >= 0 && successes > 0 && probability >= 0d && probability < 1d)
 			{
-				double successTerm = DoubleMath.Power(probability, (double)successes);
+				double successTerm = DoubleMath.Power(probability, successes);
 				double failureProbability = 1d - probability;
-				double product = DoubleMath.Power(failureProbability, (double)failures) * successTerm;
+				double product = DoubleMath.Power(failureProbability, failures) * successTerm;
 
 				// An underflowed product returns 0 here, so neither branch below multiplies by 0
 				// or risks infinity times 0.

@@ -141,12 +141,12 @@ internal partial class BondFunctions {
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMaximum(ref state, false);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMaximum(ref state, true);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink record) {
@@ -175,7 +175,7 @@ internal partial class BondFunctions {
 				state.FormulaResult.Mode = FunctionNumber == (int)FuncNum.MAXA ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 				state.FormulaResult.Owner = this;
 				IterateChildren(ref state, 1);
-				((NumericResult)state.GetCurrentFrame()).SetNumber(state.FormulaResult.Value1);
+				state.GetCurrentFrame().SetNumber(state.FormulaResult.Value1);
 				state.FormulaResult.Value1 = maximum;
 				state.FormulaResult.Count = count;
 				state.FormulaResult.Mode = mode;
@@ -249,12 +249,12 @@ internal partial class BondFunctions {
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			EvaluateMedian(ref state, false);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
 			EvaluateMedian(ref state, true);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink record) {
@@ -280,7 +280,7 @@ internal partial class BondFunctions {
 				state.FormulaResult.Mode = FrameStack.FrameKind.Default;
 				state.FormulaResult.Owner = this;
 				IterateChildren(ref state, 1);
-				((NumericResult)state.GetCurrentFrame()).SetNumber(ComputeMedian(ref state, start));
+				state.GetCurrentFrame().SetNumber(ComputeMedian(ref state, start));
 				state.FormulaResult.SetValueCount(start);
 				state.FormulaResult.Mode = mode;
 				state.FormulaResult.Owner = owner;
@@ -485,12 +485,12 @@ internal partial class BondFunctions {
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMinimum(ref state, false);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMinimum(ref state, true);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink record) {
@@ -514,7 +514,7 @@ internal partial class BondFunctions {
 				state.FormulaResult.Mode = functionId == 363 ? FrameStack.FrameKind.IncludeText : FrameStack.FrameKind.Default;
 				state.FormulaResult.Owner = this;
 				IterateChildren(ref state, 1);
-				((NumericResult)state.GetCurrentFrame()).SetNumber(state.FormulaResult.Value1);
+				state.GetCurrentFrame().SetNumber(state.FormulaResult.Value1);
 				state.FormulaResult.Value1 = minimum;
 				state.FormulaResult.Count = count;
 				state.FormulaResult.Mode = mode;
@@ -593,7 +593,7 @@ internal partial class BondFunctions {
 						value.SetCheckedNumber(ref state, matrix.ᜅ(sign));
 						return;
 					}
-					((NumericResult)value).SetError(ref state, SpreadsheetGear.ValueError.Value);
+					value.SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 		}
@@ -651,7 +651,7 @@ internal partial class BondFunctions {
 						state.ResultBuffer.Release(cursor);
 						return;
 					}
-					((NumericResult)value).SetError(ref state, SpreadsheetGear.ValueError.Value);
+					value.SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 		}
@@ -738,7 +738,7 @@ internal partial class BondFunctions {
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeRegression(ref state);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		/// <summary>
@@ -814,7 +814,7 @@ internal partial class BondFunctions {
 					Operand element = state.GetCurrentFrame();
 					for (int row = 0; row < rows; row++) {
 						for (int column = 0; column < columns; column++) {
-							values.GetElement(ref state, row, column, (NumericResult)element);
+							values.GetElement(ref state, row, column, element);
 							if (element.IsNumber()) {
 								this.PushNumber(ref state, element.Number);
 							}
@@ -926,7 +926,7 @@ internal partial class BondFunctions {
 							state.ResultBuffer.Release(product);
 							return;
 						}
-						((NumericResult)first).SetError(ref state, SpreadsheetGear.ValueError.Value);
+						first.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					}
 				}
 			}
@@ -1006,12 +1006,12 @@ internal partial class BondFunctions {
 
 		internal override void Evaluate(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMode(ref state, false);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand result) {
 			ComputeMode(ref state, true);
-			((NumericResult)result).SetNumber(state.Accumulator);
+			result.SetNumber(state.Accumulator);
 		}
 
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink record) {

@@ -90,7 +90,7 @@ internal partial class BondFunctions {
    int count = state.FormulaResult.Count;
    // One value cannot give a sample deviation, so it yields #DIV/0!. No values at all yields #N/A.
    if (count >= 2) {
-    state.FormulaResult.Mean /= (double)count;
+    state.FormulaResult.Mean /= count;
     double x = hypothesized.ToNumber(ref state);
     if (sigma == null) {
      // Pass 1 runs over the data again, now that Mean holds the average, to accumulate squared
@@ -102,12 +102,12 @@ internal partial class BondFunctions {
      if (state.FormulaResult.SumOfSquares >= 2.2250738585072014E-308 && state.FormulaResult.SumOfSquares <= 1.7976931348623157E+308) {
       // With n = 4, mean 3, x = 5 and a deviation of 2, this is sqrt(4)*(5-3)/2 = 2, passed to the
       // standard normal CDF.
-      result.SetNumberChecked(ref state, BondFunctions.StandardNormalCdf(Math.Sqrt((double)count) * (x - state.FormulaResult.Mean) / Math.Sqrt(state.FormulaResult.SumOfSquares / (double)(count - 1))));
+      result.SetNumberChecked(ref state, BondFunctions.StandardNormalCdf(Math.Sqrt(count) * (x - state.FormulaResult.Mean) / Math.Sqrt(state.FormulaResult.SumOfSquares / (double)(count - 1))));
      } else {
       state.SetError(ValueError.Div0);
      }
     } else {
-     result.SetNumberChecked(ref state, BondFunctions.StandardNormalCdf(Math.Sqrt((double)count) * (x - state.FormulaResult.Mean) / sigma.ToNumber(ref state)));
+     result.SetNumberChecked(ref state, BondFunctions.StandardNormalCdf(Math.Sqrt(count) * (x - state.FormulaResult.Mean) / sigma.ToNumber(ref state)));
     }
    } else {
     state.SetError((count == 0) ? ValueError.NA : ValueError.Div0);
@@ -157,7 +157,7 @@ internal partial class BondFunctions {
   internal override void Evaluate(ref CalculationEngine.EvalState state, Operand target) {
    if (this.CheckCountRange(ref state, 1, 254)) {
     this.EvaluateCore(ref state, false);
-    ((NumericResult)target).SetNumber(state.Accumulator);
+    target.SetNumber(state.Accumulator);
     return;
    }
    target.SetError(state.GetError());
@@ -165,7 +165,7 @@ internal partial class BondFunctions {
   internal override void PrepareOperand(ref CalculationEngine.EvalState state, Operand target) {
    if (this.CheckCountRange(ref state, 1, 254)) {
     this.EvaluateCore(ref state, true);
-    ((NumericResult)target).SetNumber(state.Accumulator);
+    target.SetNumber(state.Accumulator);
     return;
    }
    target.SetError(state.GetError());
@@ -186,7 +186,7 @@ internal partial class BondFunctions {
    return 0.0;
   }
   internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
-   if (((Expression)this).TryBeginAggregate(ref state, true)) {
+   if (this.TryBeginAggregate(ref state, true)) {
     if (this.CheckCountRange(ref state, 1, 254)) {
      state.FormulaResult.PrepareCounts();
      Expression savedFunction = state.FormulaResult.CurrentFunction;
@@ -199,7 +199,7 @@ internal partial class BondFunctions {
      state.FormulaResult.Count = 0;
      // Fills the same value and count tables as EvaluateCore before the mode is read from them.
      this.RunIterations(ref state, 1);
-     ((NumericResult)state.GetCurrentFrame()).SetNumber(this.FindModeValue(ref state, valueStart));
+     state.GetCurrentFrame().SetNumber(this.FindModeValue(ref state, valueStart));
      state.FormulaResult.Count = savedCount;
      state.FormulaResult.SetCountLength(countLength);
      state.FormulaResult.SetValueCount(valueStart);
@@ -303,7 +303,7 @@ internal partial class BondFunctions {
    target.SetError(state.GetError());
   }
   internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
-   if (((Expression)this).TryBeginAggregate(ref state, true)) {
+   if (this.TryBeginAggregate(ref state, true)) {
     if (this.CheckCountRange(ref state, 1, 254)) {
      state.FormulaResult.PrepareCounts();
      Expression savedFunction = state.FormulaResult.CurrentFunction;
@@ -476,7 +476,7 @@ internal partial class BondFunctions {
    target.SetError(state.GetError());
   }
   internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
-   if (((Expression)this).TryBeginAggregate(ref state, true) && this.CheckCountExact(ref state, 2)) {
+   if (this.TryBeginAggregate(ref state, true) && this.CheckCountExact(ref state, 2)) {
     Operand target = state.GetCurrentFrame();
     // The percent argument is read from the frame directly above the current one, which also holds
     // the data and receives the result.
@@ -647,8 +647,8 @@ internal partial class BondFunctions {
    result.SetError(state.GetError());
   }
   internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
-   if (((Expression)this).TryBeginAggregate(ref state, true) && this.CheckCountRange(ref state, 2, 3)) {
-    this.ComputeRank(ref state, (NumericResult)state.GetCurrentFrame(), state.GetCurrentFrame(), state.GetFrames()[state.GetFrameIndex() + 1], (this.ArgumentCount() == 3) ? state.GetFrames()[state.GetFrameIndex() + 2] : null);
+   if (this.TryBeginAggregate(ref state, true) && this.CheckCountRange(ref state, 2, 3)) {
+    this.ComputeRank(ref state, state.GetCurrentFrame(), state.GetCurrentFrame(), state.GetFrames()[state.GetFrameIndex() + 1], (this.ArgumentCount() == 3) ? state.GetFrames()[state.GetFrameIndex() + 2] : null);
    }
   }
   internal override bool IsArgumentLazy(int index) {
@@ -669,7 +669,7 @@ internal partial class BondFunctions {
     significance = state.GetCurrentFrame();
     this.Arguments[2].PushOperand(ref state, significance);
    }
-   this.ComputeRank(ref state, (NumericResult)target, target, x, significance);
+   this.ComputeRank(ref state, target, target, x, significance);
    state.PopFrames(this.ArgumentCount() - 1);
   }
   /// <summary>
@@ -848,8 +848,8 @@ internal partial class BondFunctions {
    result.SetError(state.GetError());
   }
   internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state) {
-   if (((Expression)this).TryBeginAggregate(ref state, true)) {
-    this.ComputeRank(ref state, (NumericResult)state.GetCurrentFrame(), state.GetCurrentFrame(), state.GetFrames()[state.GetFrameIndex() + 1], (this.ArgumentCount() == 3) ? state.GetFrames()[state.GetFrameIndex() + 2] : null);
+   if (this.TryBeginAggregate(ref state, true)) {
+    this.ComputeRank(ref state, state.GetCurrentFrame(), state.GetCurrentFrame(), state.GetFrames()[state.GetFrameIndex() + 1], (this.ArgumentCount() == 3) ? state.GetFrames()[state.GetFrameIndex() + 2] : null);
    }
   }
   internal override bool IsArgumentLazy(int index) {
@@ -870,7 +870,7 @@ internal partial class BondFunctions {
     order = state.GetCurrentFrame();
     this.Arguments[2].PushOperand(ref state, order);
    }
-   this.ComputeRank(ref state, (NumericResult)target, target, reference, order);
+   this.ComputeRank(ref state, target, target, reference, order);
    state.PopFrames(this.ArgumentCount() - 1);
   }
  }

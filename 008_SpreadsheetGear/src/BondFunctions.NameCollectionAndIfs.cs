@@ -186,7 +186,7 @@ internal partial class BondFunctions {
 					return;
 				}
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		
@@ -237,7 +237,7 @@ internal partial class BondFunctions {
 					state.PopFrame();
 				}
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		
@@ -330,11 +330,11 @@ internal partial class BondFunctions {
 		}
 		
 		internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
-			((BondFunctions.NumericResult)result).SetErrorValue(ref state, this.error);
+			result.SetErrorValue(ref state, this.error);
 		}
 		
 		internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result) {
-			((BondFunctions.NumericResult)result).SetErrorValue(ref state, this.error);
+			result.SetErrorValue(ref state, this.error);
 		}
 		
 		internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink) {
@@ -365,7 +365,7 @@ internal partial class BondFunctions {
 			if (!visitor.IsRewriting()) {
 				return this;
 			}
-			return visitor.RewriteNode((BondFunctions.Expression)visitor.GetFactory().CreateErrorNode(this.error));
+			return visitor.RewriteNode(visitor.GetFactory().CreateErrorNode(this.error));
 		}
 		
 		internal override void Attach(CalculationEngine engine) {
@@ -395,7 +395,7 @@ internal partial class BondFunctions {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateArguments(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Sum);
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		
@@ -434,7 +434,7 @@ internal partial class BondFunctions {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateLazy(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Sum);
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		
@@ -529,7 +529,7 @@ internal partial class BondFunctions {
 						result.CopyFrom(ref state, state.GetFrames()[frameIndex + 1], false);
 						return;
 					}
-					this.AggregateCells(ref state, frameIndex + 1, (BondFunctions.NumericResult)result, kind, rowCount, columnCount);
+					this.AggregateCells(ref state, frameIndex + 1, result, kind, rowCount, columnCount);
 				}
 			} finally {
 				// Runs on every exit, including early returns. It moves any pending error into the
@@ -710,7 +710,7 @@ internal partial class BondFunctions {
 			if (this.CheckCountRange(ref state, 2, 255)) {
 				base.AggregateArguments(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Count);
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		
@@ -748,7 +748,7 @@ internal partial class BondFunctions {
 			if (this.CheckCountRange(ref state, 2, 255)) {
 				base.AggregateLazy(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Count);
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		
@@ -766,7 +766,7 @@ internal partial class BondFunctions {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateArguments(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Average);
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		
@@ -804,7 +804,7 @@ internal partial class BondFunctions {
 			if (this.CheckCountRange(ref state, 3, 255)) {
 				base.AggregateLazy(ref state, result, BondFunctions.AggregateOperator.AggregateKind.Average);
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		
@@ -852,7 +852,7 @@ internal partial class BondFunctions {
 					return;
 				}
 			} else {
-				((BondFunctions.NumericResult)result).SetErrorValue(ref state, state.GetError());
+				result.SetErrorValue(ref state, state.GetError());
 			}
 		}
 		

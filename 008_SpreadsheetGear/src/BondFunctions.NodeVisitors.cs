@@ -599,7 +599,7 @@ internal partial class BondFunctions
                     }
                 }
             }
-            ((NodeCollection<NameReference, NameReference.DefinedNameCollection>)name).ᜀ(result);
+            name.ᜀ(result);
             if (result != name)
             {
                 // A new name's formula is rewritten with IsInsideReference set. The result is

@@ -36,7 +36,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(BondFunctions.InverseDistributionFunction.ComputeInverse(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateDouble(ref A_0, this.epd[1]), BondFunctions.EvaluateDouble(ref A_0, this.epd[2])));
+				A_1.ᜁ(BondFunctions.InverseDistributionFunction.ComputeInverse(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateDouble(ref A_0, this.epd[1]), BondFunctions.EvaluateDouble(ref A_0, this.epd[2])));
 				return;
 			}
 			// On a count mismatch, the operand receives the error currently held in the evaluation
@@ -118,7 +118,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		/// <summary>
@@ -190,7 +190,7 @@ internal partial class BondFunctions {
 				bool cumulative = BondFunctions.EvaluateBool(ref A_0, this.epd[1]);
 				if (A_0.HasNoError())
 				{
-					((BondFunctions.NumericResult)A_1).ᜀ(ref A_0, cumulative ? BondFunctions.StandardNormalCdf(BondFunctions.EvaluateDouble(ref A_0, this.epd[0])) : BondFunctions.StandardNormalPdf(BondFunctions.EvaluateDouble(ref A_0, this.epd[0])));
+					A_1.ᜀ(ref A_0, cumulative ? BondFunctions.StandardNormalCdf(BondFunctions.EvaluateDouble(ref A_0, this.epd[0])) : BondFunctions.StandardNormalPdf(BondFunctions.EvaluateDouble(ref A_0, this.epd[0])));
 					return;
 				}
 				A_1.ᜃ(A_0.GetError());
@@ -255,7 +255,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		internal override bool IsArgumentLazy(int A_0)
@@ -341,7 +341,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 1))
 			{
-				((BondFunctions.NumericResult)A_1).ᜀ(ref A_0, BondFunctions.StandardNormalInverse(BondFunctions.EvaluateDouble(ref A_0, this.epd[0])));
+				A_1.ᜀ(ref A_0, BondFunctions.StandardNormalInverse(BondFunctions.EvaluateDouble(ref A_0, this.epd[0])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());
@@ -398,7 +398,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		internal override bool IsArgumentLazy(int A_0)
@@ -455,7 +455,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref A_0, BondFunctions.EvaluateInt(ref A_0, this.epd[0]), BondFunctions.EvaluateDouble(ref A_0, this.epd[1]), BondFunctions.EvaluateBool(ref A_0, this.epd[2])));
+				A_1.ᜁ(BondFunctions.DistributionFunction.ComputeDistribution(ref A_0, BondFunctions.EvaluateInt(ref A_0, this.epd[0]), BondFunctions.EvaluateDouble(ref A_0, this.epd[1]), BondFunctions.EvaluateBool(ref A_0, this.epd[2])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());
@@ -512,7 +512,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		internal override bool IsArgumentLazy(int A_0)
@@ -569,7 +569,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 3))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(BondFunctions.TDistFunction.ComputeDistribution(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1]), BondFunctions.EvaluateBool(ref A_0, this.epd[2])));
+				A_1.ᜁ(BondFunctions.TDistFunction.ComputeDistribution(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1]), BondFunctions.EvaluateBool(ref A_0, this.epd[2])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());
@@ -626,7 +626,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		internal override bool IsArgumentLazy(int A_0)
@@ -675,7 +675,7 @@ internal partial class BondFunctions {
 			if (A_2 > 0)
 			{
 				double absValue = Math.Abs(A_1);
-				double probability = A_3 ? BetaDistributionMath.ᜁ(absValue, (double)A_2) : BetaDistributionMath.ᜀ(absValue, (double)A_2);
+				double probability = A_3 ? BetaDistributionMath.ᜁ(absValue, A_2) : BetaDistributionMath.ᜀ(absValue, A_2);
 				// Only the cumulative result is mirrored for a negative x, as 1 - p. For example,
 				// 0.9 computed at |x| becomes 0.1. A non-cumulative result is the value at |x|,
 				// unchanged.
@@ -722,7 +722,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(BondFunctions.TDist2TFunction.ComputeSeriesSum(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
+				A_1.ᜁ(BondFunctions.TDist2TFunction.ComputeSeriesSum(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());
@@ -779,7 +779,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		internal override bool IsArgumentLazy(int A_0)
@@ -824,7 +824,7 @@ internal partial class BondFunctions {
 			{
 				// The last argument is 2 here and 1 in ComputeProbabilityTail. Changing either one
 				// changes what the function returns.
-				double probability = BetaDistributionMath.ᜀ(A_1, (double)A_2, 2);
+				double probability = BetaDistributionMath.ᜀ(A_1, A_2, 2);
 				double magnitude = Math.Abs(probability);
 				// The same finite and underflow rules apply as in
 				// TDistFunction.ComputeDistribution: NaN and infinity give Num, and subnormal
@@ -862,7 +862,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(BondFunctions.TDistRtFunction.ComputeProbabilityTail(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
+				A_1.ᜁ(BondFunctions.TDistRtFunction.ComputeProbabilityTail(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());
@@ -919,7 +919,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		internal override bool IsArgumentLazy(int A_0)
@@ -962,7 +962,7 @@ internal partial class BondFunctions {
 			// negative one, is accepted.
 			if (A_2 > 0)
 			{
-				double probability = BetaDistributionMath.ᜀ(Math.Abs(A_1), (double)A_2, 1);
+				double probability = BetaDistributionMath.ᜀ(Math.Abs(A_1), A_2, 1);
 				// Mirrored for every negative x, with no flag involved. For example, 0.3 computed
 				// at |x| becomes 0.7.
 				if (A_1 < 0.0)
@@ -1059,7 +1059,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		internal override bool IsArgumentLazy(int A_0)
@@ -1116,7 +1116,7 @@ internal partial class BondFunctions {
 		{
 			if (this.CheckCountExact(ref A_0, 2))
 			{
-				((BondFunctions.NumericResult)A_1).ᜁ(BondFunctions.TInvFunction.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
+				A_1.ᜁ(BondFunctions.TInvFunction.InverseT(ref A_0, BondFunctions.EvaluateDouble(ref A_0, this.epd[0]), BondFunctions.EvaluateInt(ref A_0, this.epd[1])));
 				return;
 			}
 			A_1.ᜃ(A_0.GetError());
@@ -1173,7 +1173,7 @@ internal partial class BondFunctions {
 				A_0.RestoreArrayMode(savedFlag);
 				return;
 			}
-			((BondFunctions.NumericResult)A_1).ᜁ(ref A_0, A_0.GetError());
+			A_1.ᜁ(ref A_0, A_0.GetError());
 		}
 
 		internal override bool IsArgumentLazy(int A_0)

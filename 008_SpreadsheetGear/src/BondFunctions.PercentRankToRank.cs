@@ -161,7 +161,7 @@ if (state.HasNoError() && count != 0 && digits > 0) {
 		rank = System.Math.Floor(rank);
 		global::DoubleMath.bdc(ref rank, -digits);
 	}
-	((BondFunctions.NumericResult)values).ᜁ(rank);
+	values.ᜁ(rank);
 }
 else {
 	state.SetError(SpreadsheetGear.ValueError.NA);
@@ -235,12 +235,12 @@ return 19;
 /// </summary>
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(3.141592653589793d);
+target.ᜁ(3.141592653589793d);
 }
 
 internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(3.141592653589793d);
+target.ᜁ(3.141592653589793d);
 }
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -494,15 +494,15 @@ if ((valueRows * valueColumns) == (probabilityRows * probabilityColumns)) {
 	double sum = 0d;
 	for (int column = 0; column < valueColumns; column++) {
 		for (int row = 0; row < valueRows; row++) {
-			values.ᜀ(ref state, row, column, (BondFunctions.NumericResult)valueCell);
+			values.ᜀ(ref state, row, column, valueCell);
 			if (sameShape)
-				probabilities.ᜀ(ref state, row, column, (BondFunctions.NumericResult)probabilityCell);
+				probabilities.ᜀ(ref state, row, column, probabilityCell);
 			else {
 				// When the shapes differ, the probability is read at the same row-major position.
 				// For example, cell (1,2) of a 2x3 range is offset 5, which is (0,5) in a 1x6
 				// range.
 				int offset = row * valueColumns + column;
-				probabilities.ᜀ(ref state, offset / probabilityColumns, offset % probabilityColumns, (BondFunctions.NumericResult)probabilityCell);
+				probabilities.ᜀ(ref state, offset / probabilityColumns, offset % probabilityColumns, probabilityCell);
 			}
 			// A non-numeric cell in either range sets Num and ends both loops; setting column
 			// stops the outer loop after the break.
@@ -534,7 +534,7 @@ if ((valueRows * valueColumns) == (probabilityRows * probabilityColumns)) {
 	state.SetError(SpreadsheetGear.ValueError.Num);
 	return 0d;
 }
-((BondFunctions.NumericResult)values).ᜁ(ref state, SpreadsheetGear.ValueError.NA);
+values.ᜁ(ref state, SpreadsheetGear.ValueError.NA);
 return 0d;
 }
 }
@@ -622,13 +622,13 @@ internal override void EvaluateToBlank(ref CalculationEngine.EvalState state)
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 this.ComputeProduct(ref state, false);
-((BondFunctions.NumericResult)target).ᜁ(state.Accumulator);
+target.ᜁ(state.Accumulator);
 }
 
 internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
 this.ComputeProduct(ref state, true);
-((BondFunctions.NumericResult)target).ᜁ(state.Accumulator);
+target.ᜁ(state.Accumulator);
 }
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
@@ -660,10 +660,10 @@ if (this.ᜂ(ref state, true)) {
 	// Same range rule as ComputeProduct, but an overflow is written as a Num value into the
 	// current frame.
 	if (magnitude <= double.MaxValue) {
-		((BondFunctions.NumericResult)state.GetCurrentFrame()).ᜁ((magnitude >= 2.2250738585072014E-308)?(state.FormulaResult.egn):(0d));
+		state.GetCurrentFrame().ᜁ((magnitude >= 2.2250738585072014E-308)?(state.FormulaResult.egn):(0d));
 	}
 	else {
-		((BondFunctions.NumericResult)state.GetCurrentFrame()).ᜁ(ref state, SpreadsheetGear.ValueError.Num);
+		state.GetCurrentFrame().ᜁ(ref state, SpreadsheetGear.ValueError.Num);
 	}
 	state.FormulaResult.egn = savedProduct;
 	state.FormulaResult.ehb = savedStarted;
@@ -892,12 +892,12 @@ return 63;
 /// </summary>
 internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.ᝂ());
+target.ᜁ(state.ᝂ());
 }
 
 internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand target)
 {
-((BondFunctions.NumericResult)target).ᜁ(state.ᝂ());
+target.ᜁ(state.ᝂ());
 }
 
 internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)

@@ -48,7 +48,7 @@ internal partial class BondFunctions
                             // before any element is read, and the result is #N/A.
                             if (low > high)
                             {
-                                ((BondFunctions.NumericResult)result).SetError(ref state, ValueError.NA);
+                                result.SetError(ref state, ValueError.NA);
                                 break;
                             }
                             // Both comparisons assume the collected values are sorted ascending.
@@ -73,7 +73,7 @@ internal partial class BondFunctions
                                 }
                                 else
                                 {
-                                    ((BondFunctions.NumericResult)result).SetNumber((double)(middle - start + 1));
+                                    result.SetNumber((double)(middle - start + 1));
                                     break;
                                 }
                             }
@@ -270,7 +270,7 @@ internal partial class BondFunctions
             [SpecialName]
             internal override int Code()
             {
-                return (int)this.argumentLimit;
+                return this.argumentLimit;
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
@@ -517,7 +517,7 @@ internal partial class BondFunctions
             [SpecialName]
             internal override int Code()
             {
-                return (int)this.functionCode;
+                return this.functionCode;
             }
             internal override void Evaluate(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
@@ -582,7 +582,7 @@ internal partial class BondFunctions
                         }
                         return;
                     }
-                    ((BondFunctions.NumericResult)result).SetNumber((double)(state.GetBaseIndex() + 1));
+                    result.SetNumber((double)(state.GetBaseIndex() + 1));
                     return;
                 }
                 else
@@ -597,7 +597,7 @@ internal partial class BondFunctions
                 if (this.ArgumentCount() == 0)
                 {
                     state.PushFrame();
-                    ((BondFunctions.NumericResult)state.GetCurrentFrame()).SetNumber((double)(state.GetBaseIndex() + 1));
+                    state.GetCurrentFrame().SetNumber((double)(state.GetBaseIndex() + 1));
                     return;
                 }
                 state.GetCurrentFrame().ConvertToPositions(ref state, true, this.IsBooleanResult());
@@ -639,7 +639,7 @@ internal partial class BondFunctions
             internal override void PrepareOperand(ref CalculationEngine.EvalState state, BondFunctions.Operand result)
             {
                 this.Argument.PrepareOperand(ref state, result);
-                ((BondFunctions.NumericResult)result).SetNumber(BondFunctions.ValueCountFunction.CountOperand(ref state, result));
+                result.SetNumber(BondFunctions.ValueCountFunction.CountOperand(ref state, result));
             }
             internal override void EvaluateAsRecord(ref CalculationEngine.EvalState state, ref Worksheet2.ValueSink sink)
             {
@@ -657,7 +657,7 @@ internal partial class BondFunctions
             {
                 state.PrepareFrame();
                 BondFunctions.Operand frame = state.GetCurrentFrame();
-                ((BondFunctions.NumericResult)frame).SetNumber(BondFunctions.ValueCountFunction.CountOperand(ref state, frame));
+                frame.SetNumber(BondFunctions.ValueCountFunction.CountOperand(ref state, frame));
             }
             internal override void ApplyRangeResult(ref CalculationEngine.EvalState state)
             {
@@ -686,7 +686,7 @@ internal partial class BondFunctions
                         int rows = 1;
                         int columns = 1;
                         operand.GetDimensions(ref rows, ref columns);
-                        return (double)rows;
+                        return rows;
                     case BondFunctions.OperandKind.Error2:
                         // An error operand propagates its own error value instead of a generic
                         // one.

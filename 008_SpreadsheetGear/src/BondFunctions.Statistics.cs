@@ -15,7 +15,7 @@ internal partial class BondFunctions
 				state.ᝀ();
 				Operand expected = state.ᜍ();
 				this.epd[1].Evaluate(ref state, expected);
-				((NumericResult)target).ᜁ(ReferenceOperations.ᜀ(ref state, target, expected));
+				target.ᜁ(ReferenceOperations.ᜀ(ref state, target, expected));
 				state.frn();
 			}
 		}
@@ -28,21 +28,21 @@ internal partial class BondFunctions
 				state.ᝀ();
 				Operand expected = state.ᜍ();
 				this.epd[1].PrepareOperand(ref state, expected);
-				((NumericResult)target).ᜁ(ReferenceOperations.ᜀ(ref state, target, expected));
+				target.ᜁ(ReferenceOperations.ᜀ(ref state, target, expected));
 				state.frn();
 			}
 		}
 
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state)
 		{
-			if (((Expression)this).ᜂ(ref state, false))
+			if (this.ᜂ(ref state, false))
 			{
 				if (this.CheckCountExact(ref state, 2))
 				{
 					// During reduction the two arguments are the top two operands, and the result
 					// replaces the lower one.
 					Operand actual = state.ᜨ()[state.ᜫ() - 1];
-					((NumericResult)actual).ᜁ(ReferenceOperations.ᜀ(ref state, actual, state.ᜨ()[state.ᜫ()]));
+					actual.ᜁ(ReferenceOperations.ᜀ(ref state, actual, state.ᜨ()[state.ᜫ()]));
 				}
 				// Pops all but one operand, so the result is left on the stack.
 				state.ᜆ(this.ᜍ() - 1);
@@ -130,7 +130,7 @@ internal partial class BondFunctions
 					state.RestoreArrayMode(savedMode);
 					return;
 				}
-				((NumericResult)target).ᜁ(ref state, state.fqu());
+				target.ᜁ(ref state, state.fqu());
 				return;
 			}
 			else
@@ -235,7 +235,7 @@ internal partial class BondFunctions
 					state.RestoreArrayMode(savedMode);
 					return;
 				}
-				((NumericResult)target).ᜁ(ref state, state.fqu());
+				target.ᜁ(ref state, state.fqu());
 				return;
 			}
 			else
@@ -318,7 +318,7 @@ internal partial class BondFunctions
 				state.ᝀ();
 				Operand second = state.ᜍ();
 				this.epd[1].Evaluate(ref state, second);
-				((NumericResult)target).ᜁ(this.ComputeCovariance(ref state, target, second));
+				target.ᜁ(this.ComputeCovariance(ref state, target, second));
 				state.frn();
 				return;
 			}
@@ -333,7 +333,7 @@ internal partial class BondFunctions
 				state.ᝀ();
 				Operand second = state.ᜍ();
 				this.epd[1].PrepareOperand(ref state, second);
-				((NumericResult)target).ᜁ(this.ComputeCovariance(ref state, target, second));
+				target.ᜁ(this.ComputeCovariance(ref state, target, second));
 				state.frn();
 				return;
 			}
@@ -342,12 +342,12 @@ internal partial class BondFunctions
 
 		internal override void ApplyOperatorResult(ref CalculationEngine.EvalState state)
 		{
-			if (((Expression)this).ᜂ(ref state, false))
+			if (this.ᜂ(ref state, false))
 			{
 				if (this.CheckCountExact(ref state, 2))
 				{
 					Operand first = state.ᜨ()[state.ᜫ() - 1];
-					((NumericResult)first).ᜁ(this.ComputeCovariance(ref state, first, state.ᜨ()[state.ᜫ()]));
+					first.ᜁ(this.ComputeCovariance(ref state, first, state.ᜨ()[state.ᜫ()]));
 				}
 				state.ᜆ(this.ᜍ() - 1);
 			}
@@ -382,10 +382,10 @@ internal partial class BondFunctions
 				{
 					for (int row = 0; row < firstRows; row++)
 					{
-						first.ᜀ(ref state, row, column, (NumericResult)x);
+						first.ᜀ(ref state, row, column, x);
 						if (sameShape)
 						{
-							second.ᜀ(ref state, row, column, (NumericResult)y);
+							second.ᜀ(ref state, row, column, y);
 						}
 						else
 						{
@@ -395,7 +395,7 @@ internal partial class BondFunctions
 							// first and 3x2 second, (1, 0) is position 3, which is (1, 1) of the
 							// second.
 							int position = row * firstColumns + column;
-							second.ᜀ(ref state, position / secondColumns, position % secondColumns, (NumericResult)y);
+							second.ᜀ(ref state, position / secondColumns, position % secondColumns, y);
 						}
 						// A pair counts only when both sides are numbers, so a blank or text cell
 						// on either side drops the whole pair from the sums and the count.
@@ -418,15 +418,15 @@ internal partial class BondFunctions
 				{
 					for (int row = 0; row < firstRows; row++)
 					{
-						first.ᜀ(ref state, row, column, (NumericResult)x);
+						first.ᜀ(ref state, row, column, x);
 						if (sameShape)
 						{
-							second.ᜀ(ref state, row, column, (NumericResult)y);
+							second.ᜀ(ref state, row, column, y);
 						}
 						else
 						{
 							int position = row * firstColumns + column;
-							second.ᜀ(ref state, position / secondColumns, position % secondColumns, (NumericResult)y);
+							second.ᜀ(ref state, position / secondColumns, position % secondColumns, y);
 						}
 						if (x.ᜪ() && y.ᜪ())
 						{
@@ -470,16 +470,16 @@ internal partial class BondFunctions
 					}
 					else
 					{
-						((NumericResult)first).ᜁ(ref state, ValueError.Num);
+						first.ᜁ(ref state, ValueError.Num);
 					}
 				}
 				else
 				{
-					((NumericResult)first).ᜁ(ref state, ValueError.Div0);
+					first.ᜁ(ref state, ValueError.Div0);
 				}
 				return 0.0;
 			}
-			((NumericResult)first).ᜁ(ref state, ValueError.NA);
+			first.ᜁ(ref state, ValueError.NA);
 			return 0.0;
 		}
 	}
@@ -499,7 +499,7 @@ internal partial class BondFunctions
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
-				((NumericResult)target).ᜁ(NumericOperations.ᜀ(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateDouble(ref state, this.epd[1]), BondFunctions.EvaluateBool(ref state, this.epd[2])));
+				target.ᜁ(NumericOperations.ᜀ(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateDouble(ref state, this.epd[1]), BondFunctions.EvaluateBool(ref state, this.epd[2])));
 				return;
 			}
 			target.ᜃ(state.fqu());
@@ -552,7 +552,7 @@ internal partial class BondFunctions
 					state.RestoreArrayMode(savedMode);
 					return;
 				}
-				((NumericResult)target).ᜁ(ref state, state.fqu());
+				target.ᜁ(ref state, state.fqu());
 				return;
 			}
 			else
@@ -613,7 +613,7 @@ internal partial class BondFunctions
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
-				((NumericResult)target).ᜁ(this.ComputeValue(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateInt(ref state, this.epd[2])));
+				target.ᜁ(this.ComputeValue(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateInt(ref state, this.epd[2])));
 				return;
 			}
 			target.ᜃ(state.fqu());
@@ -666,7 +666,7 @@ internal partial class BondFunctions
 					state.RestoreArrayMode(savedMode);
 					return;
 				}
-				((NumericResult)target).ᜁ(ref state, state.fqu());
+				target.ᜁ(ref state, state.fqu());
 				return;
 			}
 			else
@@ -747,7 +747,7 @@ internal partial class BondFunctions
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
-				((NumericResult)target).ᜁ(this.ComputeValue(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateInt(ref state, this.epd[2])));
+				target.ᜁ(this.ComputeValue(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateInt(ref state, this.epd[2])));
 				return;
 			}
 			target.ᜃ(state.fqu());
@@ -800,7 +800,7 @@ internal partial class BondFunctions
 					state.RestoreArrayMode(savedMode);
 					return;
 				}
-				((NumericResult)target).ᜁ(ref state, state.fqu());
+				target.ᜁ(ref state, state.fqu());
 				return;
 			}
 			else
@@ -892,7 +892,7 @@ internal partial class BondFunctions
 		{
 			if (this.CheckCountExact(ref state, 4))
 			{
-				((NumericResult)target).ᜁ(this.ComputeValue(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateInt(ref state, this.epd[2]), BondFunctions.EvaluateBool(ref state, this.epd[3])));
+				target.ᜁ(this.ComputeValue(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateInt(ref state, this.epd[2]), BondFunctions.EvaluateBool(ref state, this.epd[3])));
 				return;
 			}
 			target.ᜃ(state.fqu());
@@ -945,7 +945,7 @@ internal partial class BondFunctions
 					state.RestoreArrayMode(savedMode);
 					return;
 				}
-				((NumericResult)target).ᜁ(ref state, state.fqu());
+				target.ᜁ(ref state, state.fqu());
 				return;
 			}
 			else
@@ -1015,7 +1015,7 @@ internal partial class BondFunctions
 				}
 				else
 				{
-					double density = BetaDistributionMath.ᜀ(x, (double)numeratorDegrees, (double)denominatorDegrees);
+					double density = BetaDistributionMath.ᜀ(x, numeratorDegrees, (double)denominatorDegrees);
 					double densityMagnitude = Math.Abs(density);
 					if (densityMagnitude <= 1.7976931348623157E+308)
 					{
@@ -1042,7 +1042,7 @@ internal partial class BondFunctions
 		{
 			if (this.CheckCountExact(ref state, 3))
 			{
-				((NumericResult)target).ᜁ(this.ᜀ(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateInt(ref state, this.epd[2])));
+				target.ᜁ(this.ᜀ(ref state, BondFunctions.EvaluateDouble(ref state, this.epd[0]), BondFunctions.EvaluateInt(ref state, this.epd[1]), BondFunctions.EvaluateInt(ref state, this.epd[2])));
 				return;
 			}
 			target.ᜃ(state.fqu());
@@ -1095,7 +1095,7 @@ internal partial class BondFunctions
 					state.RestoreArrayMode(savedMode);
 					return;
 				}
-				((NumericResult)target).ᜁ(ref state, state.fqu());
+				target.ᜁ(ref state, state.fqu());
 				return;
 			}
 			else
