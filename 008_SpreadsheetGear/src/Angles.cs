@@ -85,7 +85,7 @@ internal static class Angles
         internal PolarVector(IntPoint point)
         {
             this.radius = (float)Math.Sqrt((double)(point.Horizontal() * point.Horizontal() + point.Vertical() * point.Vertical()));
-            this.angle = (float)Math.Atan2((double)point.Vertical(), (double)point.Horizontal());
+            this.angle = (float)Math.Atan2(point.Vertical(), point.Horizontal());
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -116,7 +116,7 @@ internal static class Angles
         internal Offset ToPointF()
         {
             return new Offset((float)(Math.Cos(this.angle) * (double)this.radius),
-						 (float)(Math.Sin((double)this.angle) * (double)this.radius));
+						 (float)(Math.Sin(this.angle) * (double)this.radius));
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -132,7 +132,7 @@ internal static class Angles
 			// Adding 0.5 and truncating rounds half up only for non-negative results. Example:
 			// -2.3 gives -1.
 			return new IntPoint((int)(Math.Cos(this.angle) * (double)this.radius + 0.5),
-						 (int)(Math.Sin((double)this.angle) * (double)this.radius + 0.5));
+						 (int)(Math.Sin(this.angle) * (double)this.radius + 0.5));
         }
 
 		[System.Runtime.CompilerServices.SpecialName]

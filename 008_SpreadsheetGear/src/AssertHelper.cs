@@ -30,7 +30,7 @@ internal class AssertHelper
 	{
 		if (!condition)
 		{
-			Fail((string)null);
+			Fail(null);
 		}
 	}
 
@@ -41,7 +41,7 @@ internal class AssertHelper
 	{
 		if (!condition)
 		{
-			Fail((string)null);
+			Fail(null);
 		}
 	}
 

@@ -561,7 +561,7 @@ internal class LegendRenderer : UIElement.RendererBase.ChartObjectBase, IChartEl
 				for (int i = 0; i < count; i++)
 				{
 					BodyRenderer label = this.entries[i].label;
-					label.ᜀ(shapeStyle, (double)maxWidth, (double)maxHeight);
+					label.ᜀ(shapeStyle, maxWidth, maxHeight);
 					int textHeight = label.crx();
 					int lineCount = label.ᝇ();
 					// Average line height of a label; the guard keeps a label with no lines from
@@ -1131,8 +1131,8 @@ internal struct Marker
 				}
 				context.ᜥ();
 				IChartFormat defaultView = seriesFormat.Marker.FillLineFormat;
-				IFillFormat defaultFill = ((IChartFormat)defaultView).Fill;
-				ILineFormat defaultLine = ((IChartFormat)defaultView).Line;
+				IFillFormat defaultFill = defaultView.Fill;
+				ILineFormat defaultLine = defaultView.Line;
 				for (int k = 0; k < count; k++)
 				{
 					Marker marker = this.markers[k];
@@ -1144,8 +1144,8 @@ internal struct Marker
 						if (pointView != null)
 						{
 							IChartFormat view = pointView.FillLineFormat;
-							fillFormat = ((IChartFormat)view).Fill;
-							lineFormat = ((IChartFormat)view).Line;
+							fillFormat = view.Fill;
+							lineFormat = view.Line;
 						}
 						else
 						{

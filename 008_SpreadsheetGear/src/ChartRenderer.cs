@@ -184,7 +184,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		if (width > this.GetPlotWidth())
 		{
 			A_0.SetX(0f);
-			A_0.SetWidth((float)this.GetPlotWidth());
+			A_0.SetWidth(this.GetPlotWidth());
 		}
 		else
 		{
@@ -194,7 +194,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 			}
 			if (left < this.GetPlotLeft())
 			{
-				A_0.SetX((float)this.GetPlotLeft());
+				A_0.SetX(this.GetPlotLeft());
 			}
 		}
 		// Same rule for height: an oversized rectangle is moved to y = 0 and shortened to the plot
@@ -202,7 +202,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		if (height > this.GetPlotHeight())
 		{
 			A_0.SetY(0f);
-			A_0.SetHeight((float)this.GetPlotHeight());
+			A_0.SetHeight(this.GetPlotHeight());
 		}
 		else
 		{
@@ -212,7 +212,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 			}
 			if (top < this.GetPlotTop())
 			{
-				A_0.SetY((float)this.GetPlotTop());
+				A_0.SetY(this.GetPlotTop());
 			}
 		}
 	}
@@ -398,7 +398,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 				RectF titleBounds;
 				if (titleShape.IsAutoPositioned())
 				{
-					titleBounds = RectF.FromLTRB((float)titleLeft, (float)titleTop, (float)titleRight, (float)titleBottom);
+					titleBounds = RectF.FromLTRB(titleLeft, titleTop, titleRight, titleBottom);
 					this.SetShapeBounds(titleShape, titleBounds);
 				}
 				else
@@ -406,8 +406,8 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 					// A manually positioned title keeps its stored fractional position, but its
 					// size always comes from the measured title text.
 					titleBounds = this.GetShapeBounds(titleShape);
-					titleBounds.SetWidth((float)titleWidth);
-					titleBounds.SetHeight((float)titleHeight);
+					titleBounds.SetWidth(titleWidth);
+					titleBounds.SetHeight(titleHeight);
 				}
 				this.ClampFloatToPlot(ref titleBounds);
 				this.GetTitleRenderer().SetBounds(titleBounds);
@@ -494,15 +494,15 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 				RectF legendBounds;
 				if (key.IsAutoPositioned())
 				{
-					legendBounds = RectF.FromLTRB((float)legendLeft, (float)legendTop, (float)legendRight, (float)legendBottom);
+					legendBounds = RectF.FromLTRB(legendLeft, legendTop, legendRight, legendBottom);
 				}
 				else
 				{
 					legendBounds = this.GetShapeBounds(key);
 					if (key.IsAutoSized())
 					{
-						legendBounds.SetWidth((float)legendWidth);
-						legendBounds.SetHeight((float)legendHeight);
+						legendBounds.SetWidth(legendWidth);
+						legendBounds.SetHeight(legendHeight);
 					}
 				}
 				// The legend fractions are written back before clamping, so the stored position
@@ -513,7 +513,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 				this.GetLegendRenderer().SetPlotBounds(legendBounds);
 				this.GetLegendRenderer().ApplyLayout(A_0, ChartPass.Arrange);
 			}
-			plotBounds = RectF.FromLTRB((float)plotLeft, (float)plotTop, (float)plotRight, (float)plotBottom);
+			plotBounds = RectF.FromLTRB(plotLeft, plotTop, plotRight, plotBottom);
 			A_0.SetInnerBounds(plotBounds);
 			plotShape = this.GetPlotAreaWrapper().GetShape();
 			plotShape.Refresh();
@@ -554,8 +554,8 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	internal RectF GetShapeBounds(ShapeWrapper A_0)
 	{
 		A_0.Refresh();
-		double width = (double)this.GetPlotWidth();
-		double height = (double)this.GetPlotHeight();
+		double width = this.GetPlotWidth();
+		double height = this.GetPlotHeight();
 		float x = (float)((double)A_0.LeftFraction() * width);
 		float y = (float)((double)A_0.TopFraction() * height);
 		float shapeWidth = (float)((double)A_0.WidthFraction() * width);
@@ -565,8 +565,8 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 	}
 	internal void SetShapeBounds(ShapeWrapper A_0, RectF A_1)
 	{
-		double width = (double)this.GetPlotWidth();
-		double height = (double)this.GetPlotHeight();
+		double width = this.GetPlotWidth();
+		double height = this.GetPlotHeight();
 		// Skipped when the plot has zero size, which avoids dividing by zero. In that case the
 		// shape keeps its previous fractions.
 		if (width > 0 && height > 0)
@@ -653,7 +653,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 		{
 			// When not rendering, for example during an interaction or hit-test pass, the chart
 			// registers itself so the context can report it.
-			A_0.Register((IChartElement)this);
+			A_0.Register(this);
 		}
 		// The plot content is passed to the context on both paths, like the title and legend,
 		// once a plot renderer exists.
@@ -710,7 +710,7 @@ internal class ChartRenderer : UIElement.RendererBase.ChartObjectBase, IChartEle
 			int resolutionX = A_0.ResolutionX();
 			int resolutionY = A_0.ResolutionY();
 			SpreadsheetGear.Shapes.ITextFrame textFrame = title.GetTextFrame();
-			this.DrawText(style, textFrame, orientation, (double)resolutionX, (double)resolutionY, TextPass.Title);
+			this.DrawText(style, textFrame, orientation, resolutionX, resolutionY, TextPass.Title);
 		}
 		protected override SpreadsheetGear.Charts.IChartFormat GetChartFormat()
 		{

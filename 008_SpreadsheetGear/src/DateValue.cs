@@ -99,7 +99,7 @@ internal struct DateValue
 	internal static int GetDaysInMonth (int month, int year)
 	{
 		// Month is 0-based here, so 1 is February.
-		if (month == 1 && IsLegacyLeapYear((int) year))
+		if (month == 1 && IsLegacyLeapYear(year))
 		{
 			return (29);
 		}
@@ -436,7 +436,7 @@ internal struct DateValue
 			{
 				// MonthIn is now 0-based; for March onward add days through the previous month
 				// plus one in a leap year.
-				DayIn += (int)CumulativeDays[MonthIn - 1];
+				DayIn += CumulativeDays[MonthIn - 1];
 				if (IsLegacyLeapYear(YearIn))
 				{
 					DayIn++;
@@ -486,7 +486,7 @@ internal struct DateValue
 		// Fix day.
 		if (month > 1)
 		{
-			day += (int)CumulativeDays [month - 1];
+			day += CumulativeDays [month - 1];
 			if (IsLegacyLeapYear(year))
 			{
 				day ++;
@@ -585,11 +585,11 @@ internal struct DateValue
 
 			if ((flags & ComputedFlags.DateComputed) != 0)
 			{
-				days = DayCountFromYear((int)this.year) + (int)CumulativeDays [monthIndex] + (int)this.dayIndex;
+				days = DayCountFromYear(this.year) + (int)CumulativeDays [monthIndex] + (int)this.dayIndex;
 
 				// monthIndex is 0-based, so > 2 means April onward; March is covered when
 				// CumulativeDays[monthIndex] is read from the previous month.
-				if (IsLegacyLeapYear((int)this.year) && monthIndex > 2)
+				if (IsLegacyLeapYear(this.year) && monthIndex > 2)
 				{
 					days++;
 				}
@@ -642,7 +642,7 @@ internal struct DateValue
 			bool isLeapDay = false;
 			// Day 59 is 29 February in a legacy leap year; later days step back one to reuse the
 			// non-leap table.
-			if (day_of_the_year >= 59 && IsLegacyLeapYear((int)this.year))
+			if (day_of_the_year >= 59 && IsLegacyLeapYear(this.year))
 			{
 				if (day_of_the_year == 59)
 				{

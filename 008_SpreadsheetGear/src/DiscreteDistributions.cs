@@ -195,7 +195,7 @@ internal class DiscreteDistributions
         if (successes >= 0 && trials >= successes && probability >= 0.0 && probability <= 1.0)
         {
             double failure = 1.0 - probability;
-            double term = DoubleMath.ᜁ(failure, (double)(trials - successes)) * DoubleMath.ᜁ(probability, (double)successes);
+            double term = DoubleMath.ᜁ(failure, (double)(trials - successes)) * DoubleMath.ᜁ(probability, successes);
             // A zero or NaN power product is returned as is, before any coefficient is computed.
             if (!(term > 0.0))
             {

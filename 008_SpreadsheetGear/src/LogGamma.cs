@@ -756,7 +756,7 @@ internal class LogGamma
                 return Math.Exp(-lambda);
             }
 
-            double probability = Math.Exp(-lambda) * DoubleMath.ᜁ(lambda, (double)k) / DoubleMath.bdc(k);
+            double probability = Math.Exp(-lambda) * DoubleMath.ᜁ(lambda, k) / DoubleMath.bdc(k);
             // If the direct product overflows or gives NaN, the saddle-point form is used instead.
             // It is built from the Stirling correction and the deviance.
             if (Math.Abs(probability) <= double.MaxValue)
@@ -765,7 +765,7 @@ internal class LogGamma
             }
         }
 
-        return Math.Exp(-StirlingCorrection((double)k) - PoissonDeviance((double)k, lambda)) / Math.Sqrt(6.283185307179586 * k);
+        return Math.Exp(-StirlingCorrection(k) - PoissonDeviance(k, lambda)) / Math.Sqrt(6.283185307179586 * k);
     }
 
     /// <summary>

@@ -395,7 +395,7 @@ internal partial class NumberFormat2 : IRefreshable
 	{
 		if (table.Environment.gmz())
 		{
-			table.Environment.ᜀ((IRefreshable)this);
+			table.Environment.ᜀ(this);
 			interned = format;
 		}
 	}
@@ -893,7 +893,7 @@ internal partial class NumberFormat2 : IRefreshable
 			if (size > formats.Length)
 			{
 				NumberFormat2[] grown = new NumberFormat2[Math.Max(formats.Length * 3 / 2, size)];
-				ArrayCopy.ᜀ((Array)formats, (Array)grown, formats.Length);
+				ArrayCopy.ᜀ(formats, grown, formats.Length);
 				formats = grown;
 			}
 		}

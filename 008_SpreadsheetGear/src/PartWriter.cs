@@ -92,9 +92,9 @@ internal class PartWriter : IDisposable
 
     internal static string FormatHex(int value)
     {
-        return string.Format((IFormatProvider) null, "{0:X}", new object[1]
+        return string.Format(null, "{0:X}", new object[1]
         {
-            ((object) value)
+            value
         });
     }
 
@@ -198,7 +198,7 @@ internal class PartWriter : IDisposable
         // digits and negative values print as eight hex digits.
         WriteStringAttribute(name, string.Format("{0:X6}", new object[1]
         {
-            ((object) value)
+            value
         }));
     }
 
@@ -350,7 +350,7 @@ internal class PartWriter : IDisposable
     {
         string str = string.Format("{0:X6}", new object[1]
         {
-            ((object) (color.ToArgb() & 16777215))
+            (color.ToArgb() & 16777215)
         });
         // Only WindowText and Window become sysClr, with the RGB value kept in lastClr. Other
         // system colors fall through to srgbClr.
@@ -666,11 +666,11 @@ internal class PartWriter : IDisposable
         if (writer != null)
         {
             ((IDisposable)writer).Dispose();
-            writer = (XmlWriter)null;
+            writer = null;
         }
         if (stream == null)
             return;
         stream.Close();
-        stream = (Stream)null;
+        stream = null;
     }
 }

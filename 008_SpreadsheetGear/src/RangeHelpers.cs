@@ -24,7 +24,7 @@ internal class RangeHelpers : ColorIndexes {
 	/// workbook, worksheet qualified etc
 	/// </summary>
 	internal static IRange ResolveRangeFromSheet(IRange r, string address) {
-		return ResolveRange((ISheet)r.Worksheet, address);
+		return ResolveRange(r.Worksheet, address);
 	}
 
 	static internal IRange ResolveRange(ISheet sheet, string address) {

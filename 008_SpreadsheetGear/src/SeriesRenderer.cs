@@ -1392,7 +1392,7 @@ internal abstract class SeriesRenderer
 
 			internal DataLabel CreateLabel(RefreshContext context, PlotValue value)
 			{
-				int pointIndex = (int)value.Index;
+				int pointIndex = value.Index;
 				DataLabel label = null;
 				PointCollection points = this.Owner.SeriesOptions;
 				DataLabelsView view = points.GetDataLabels(pointIndex);

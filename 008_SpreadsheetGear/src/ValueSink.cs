@@ -784,7 +784,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
                 case Worksheet2.CalcResult.Kind5:
                     // Text is written into the operand first and then read back as a number, so
                     // the evaluator always gets a number for text cells.
-                    this.DispatchTo(ref state, (BondFunctions.NumericResult)operand);
+                    this.DispatchTo(ref state, operand);
                     evaluator.PushNumber(ref state, evaluator.ReadNumberValue(ref state, operand));
                     return;
                 case Worksheet2.CalcResult.Kind3:

@@ -221,7 +221,7 @@ partial class Worksheet2
                     {
                         var vals = firstCriterion.ᜃ();
                         if(vals != null)
-                            return new DateGroupWrapper(dyd, false, vals, (List<AutoFilterDateTimeGroupItem>)null);
+                            return new DateGroupWrapper(dyd, false, vals, null);
                     }
                     return this;
                 }

@@ -861,7 +861,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		internal string GetString(ValueRecorder A_0)
 		{
 			byte[] array = A_0.Bytes();
-			A_0.GetWorkbook().addressBuffer.SetLength((int)length);
+			A_0.GetWorkbook().addressBuffer.SetLength(length);
 			char[] array2 = A_0.GetWorkbook().addressBuffer.Chars();
 			if (isCompact)
 			{
@@ -908,7 +908,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		/// </summary>
 		internal void LoadInto(ValueRecorder A_0, ref CharBuffer A_1)
 		{
-			A_1.SetLength((int)length);
+			A_1.SetLength(length);
 			char[] array = A_1.Chars();
 			byte[] array2 = A_0.Bytes();
 			if (isCompact)

@@ -345,7 +345,7 @@ internal partial class Worksheet2
                 {
                     Range2 area;
                     enumerator.GetCurrent(out area);
-                    if (area.IntersectWith(range) && !((WorksheetBase)this.Owner).CanVisit(area, this))
+                    if (area.IntersectWith(range) && !this.Owner.CanVisit(area, this))
                     {
                         return false;
                     }
@@ -865,7 +865,7 @@ internal partial class Worksheet2
                         this.ListItems = new string[0];
                     }
                 }
-                else if ((object)expression is BondFunctions.ArrayFormula)
+                else if (expression is BondFunctions.ArrayFormula)
                 {
                     this.ListHasBlankItems = false;
                     this.ListItemSources = null;
@@ -1145,7 +1145,7 @@ internal partial class Worksheet2
                         finally
                         {
                             // The sheet is reset even if a conversion throws.
-                            engine.Context.Current.SetSheet((Worksheet2)null);
+                            engine.Context.Current.SetSheet(null);
                         }
                         break;
                 }
@@ -1196,8 +1196,8 @@ internal partial class Worksheet2
             {
                 this.NotifyChanged();
                 CalculationEngine engine = this.Owner.Ranges();
-                this.formula1.SetExpression(engine, (BondFunctions.Expression)null);
-                this.formula2.SetExpression(engine, (BondFunctions.Expression)null);
+                this.formula1.SetExpression(engine, null);
+                this.formula2.SetExpression(engine, null);
             }
 
             internal int GetRangeCount()

@@ -74,7 +74,7 @@ a.parent = this;
 a.min = -1;
 a.max = -1;
 a.width = -1;
-a.flags = (Worksheet2.ColumnFlags)0;
+a.flags = 0;
 a.style = 0;
 reader.ReadAttributes(new ActionHandler(a.ReadAttribute));
 RangeUtil.ᜆ(a.min, a.max);
@@ -200,25 +200,25 @@ internal enum ColumnFlags : ushort
 /// <summary>
 /// Bits 0 to 2 hold the outline level.
 /// </summary>
-OutlineMask = (ushort)(1 + 2 + 4),
-Hidden3 = (ushort)(8),
-Collapsed = (ushort)(16),
-CustomWidth = (ushort)(32),
-BestFit = (ushort)(64),
-Phonetic = (ushort)(128),
-AllBits = (ushort)(255),
+OutlineMask = 1 + 2 + 4,
+Hidden3 = 8,
+Collapsed = 16,
+CustomWidth = 32,
+BestFit = 64,
+Phonetic = 128,
+AllBits = 255,
 }
 [System.Flags]
 internal enum RowFlags : ushort
 {
-OutlineMask = (ushort)(1 + 2 + 4),
-ZeroHeight = (ushort)(8),
-Collapsed = (ushort)(16),
-CustomHeight = (ushort)(32),
-ThickTop = (ushort)(64),
-ThickBottom = (ushort)(128),
-SpecialFlag = (ushort)(256),
-AllBits = (ushort)(511),
+OutlineMask = 1 + 2 + 4,
+ZeroHeight = 8,
+Collapsed = 16,
+CustomHeight = 32,
+ThickTop = 64,
+ThickBottom = 128,
+SpecialFlag = 256,
+AllBits = 511,
 }
 internal enum CopyFlags : int
 {

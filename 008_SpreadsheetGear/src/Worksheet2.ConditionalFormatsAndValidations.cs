@@ -951,7 +951,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								return false;
 							continue;
 						}
-						if (((WorksheetBase)owner).CanVisit(area, validation))
+						if (owner.CanVisit(area, validation))
 							break;
 						return false;
 					}

@@ -70,20 +70,20 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                     switch (mode)
                     {
                         case Calculation2.BlockKind.ᜀ:
-                            ((WorksheetBase)sheet).SetNumber(row, column, pendingValue, false);
+                            sheet.SetNumber(row, column, pendingValue, false);
                             break;
                         case Calculation2.BlockKind.ᜁ:
                             sheet.SetFormula(row, column, pendingReference);
                             break;
                         case Calculation2.BlockKind.ᜂ:
-                            ((WorksheetBase)sheet).SetStyle(row, column, Column3);
+                            sheet.SetStyle(row, column, Column3);
                             sheet.Recorder.ᜀ(Column3, sheet.dix(column), row);
                             break;
                         case Calculation2.BlockKind.ᜃ:
                             sheet.SetLevel(row, column, Row3);
                             break;
                         default:
-                            ((WorksheetBase)sheet).SetFormat(row, column, 1, true);
+                            sheet.SetFormat(row, column, 1, true);
                             break;
                     }
                     // Release runs only after the value has been written, because the reference

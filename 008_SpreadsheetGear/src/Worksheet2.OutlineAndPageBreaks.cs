@@ -392,10 +392,10 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		internal void Write(RecordWriter writer)
 		{
 			 this.FlushLevels();
-			writer.WriteShort((int) rowLevels);
-			writer.WriteShort((int) columnLevels);
-			writer.WriteShort((int) rowExtent);
-			writer.WriteShort((int) this.columnExtent);
+			writer.WriteShort(rowLevels);
+			writer.WriteShort(columnLevels);
+			writer.WriteShort(rowExtent);
+			writer.WriteShort(this.columnExtent);
 		}
 		/// <summary>
 		/// Scans the low three bits of each entry for the deepest outline level, from 0 to 7. A
@@ -741,7 +741,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 		}
 		private void RemoveBreakAt(int index)
 		{
-			ArrayCopy.Copy((System.Array) breaks, index + 1, (System.Array) breaks, index, breakCount - (index + 1));
+			ArrayCopy.Copy(breaks, index + 1, breaks, index, breakCount - (index + 1));
 			breaks[(breakCount --) - 1] = null;
 		}
 		/// <summary>
@@ -758,7 +758,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			if (breakCount == breaks.Length) {
 				// Grows to (count + 1) * 5 / 3 slots, so capacities go 1, 3, 6, 11.
 				Worksheet2.SpanIndex.PageBreak2[] grown = new Worksheet2.SpanIndex.PageBreak2[(breakCount + 1) * 5 / 3];
-				ArrayCopy.Copy((System.Array) breaks, (System.Array) grown, breakCount);
+				ArrayCopy.Copy(breaks, grown, breakCount);
 				breaks = grown;
 			}
 			previous = -1;
@@ -774,7 +774,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 				current = breaks[index];
 				if (position > previous && position < current.GetPosition()) {
 					Worksheet2.SpanIndex.PageBreak2 inserted = new Worksheet2.SpanIndex.PageBreak2(this, position, minSpan, maxSpan);
-					ArrayCopy.Copy((System.Array) breaks, index, (System.Array) breaks, index + 1, breakCount - index);
+					ArrayCopy.Copy(breaks, index, breaks, index + 1, breakCount - index);
 					breaks[index] = inserted;
 					breakCount ++;
 					return inserted;

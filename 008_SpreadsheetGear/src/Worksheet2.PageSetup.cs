@@ -986,11 +986,11 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				{
 					if (this.FitToWidth != 1)
 					{
-						A_0.WriteIntAttribute("fitToWidth", (int)this.FitToWidth);
+						A_0.WriteIntAttribute("fitToWidth", this.FitToWidth);
 					}
 					if (this.FitToHeight != 1)
 					{
-						A_0.WriteIntAttribute("fitToHeight", (int)this.FitToHeight);
+						A_0.WriteIntAttribute("fitToHeight", this.FitToHeight);
 					}
 					if (this.GetOrder() != Order.DownThenOver)
 					{
@@ -1042,15 +1042,15 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 					// 0 and 600 are both treated as the default DPI and are not written.
 					if (this.HorizontalDpiValue != 0 && this.HorizontalDpiValue != 600)
 					{
-						A_0.WriteIntAttribute("horizontalDpi", (int)this.HorizontalDpiValue);
+						A_0.WriteIntAttribute("horizontalDpi", this.HorizontalDpiValue);
 					}
 					if (this.VerticalDpiValue != 0 && this.VerticalDpiValue != 600)
 					{
-						A_0.WriteIntAttribute("verticalDpi", (int)this.VerticalDpiValue);
+						A_0.WriteIntAttribute("verticalDpi", this.VerticalDpiValue);
 					}
 					if (this.Copies > 1)
 					{
-						A_0.WriteIntAttribute("copies", (int)this.Copies);
+						A_0.WriteIntAttribute("copies", this.Copies);
 					}
 				}
 				A_0.EndElement();

@@ -1151,7 +1151,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 										// The new array never needs more slots than the old one,
 										// and runCount tells StoreText how many slots are used.
 										CharBuffer.NumberSection[] shifted = new CharBuffer.NumberSection[runs.Length];
-										ArrayCopy.Copy((Array)runs, (Array)shifted, runIndex);
+										ArrayCopy.Copy(runs, shifted, runIndex);
 										int shiftedCount = runIndex;
 										do
 										{

@@ -285,7 +285,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 							// back.
 							for (int y = 0; y < rowCount; y++)
 							{
-								((WorksheetBase)target).TryReadCell(ref formulas[y], firstRow + y, column);
+								target.TryReadCell(ref formulas[y], firstRow + y, column);
 								CellRecord record = target.GetCell(firstRow + y, column);
 								record.ᝧ();
 								formats[y] = record;
@@ -627,7 +627,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 			// A zoom of 0 or 100 is left out.
 			if (this.ZoomPercent != 100 && this.ZoomPercent != 0)
 			{
-				writer.WriteIntAttribute("zoomScale", (int)this.ZoomPercent);
+				writer.WriteIntAttribute("zoomScale", this.ZoomPercent);
 			}
 			writer.WriteIntAttribute("workbookViewId", 0);
 			if (worksheet.sheetType == SheetType.Chart)

@@ -373,12 +373,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
     internal bool IsHiddenColumn(int index)
     {
-        return ((int)this.flags.ᜈ(index) & 8) != 0;
+        return (this.flags.ᜈ(index) & 8) != 0;
     }
 
     internal bool IsVisibleColumn(int index)
     {
-        return ((int)this.flags.ᜈ(index) & 8) == 0 && this.ProtectionOptions.ᜈ(index) != 0;
+        return (this.flags.ᜈ(index) & 8) == 0 && this.ProtectionOptions.ᜈ(index) != 0;
     }
 
     internal bool HasSpanAt(int row, int column)
@@ -483,12 +483,12 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 
     internal bool IsHiddenRow(int index)
     {
-        return ((int)this.CellFlags.ᜈ(index) & 8) != 0;
+        return (this.CellFlags.ᜈ(index) & 8) != 0;
     }
 
     internal bool IsRowVisible(int index)
     {
-        return ((int)this.CellFlags.ᜈ(index) & 8) == 0;
+        return (this.CellFlags.ᜈ(index) & 8) == 0;
     }
 
     internal void OnChartChanged(SpreadsheetGear.Charts.IChart chart, CommandKind kind)

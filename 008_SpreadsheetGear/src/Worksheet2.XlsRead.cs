@@ -127,7 +127,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					{
 						continue;
 					}
-					settings.SetMaxIterations((int)iterationCount);
+					settings.SetMaxIterations(iterationCount);
 					continue;
 				case 15:
 					if (reader.RecordType() != RecordWriterMode.RefMode)
@@ -700,7 +700,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								formulaResult.Set(reader.ReadIntAt(8) != 0);
 								break;
 							case 2:
-								formulaResult.Set(ToValueError((ByteOffsets)(int)reader.ReadIntAt(8)));
+								formulaResult.Set(ToValueError((ByteOffsets)reader.ReadIntAt(8)));
 								break;
 							default:
 								reader.ThrowCorrupt();
@@ -748,8 +748,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 								reader.RequireLength(6);
 								formulaRange.FirstRow(reader.ReadUInt16At(0));
 								formulaRange.LastRow(reader.ReadUInt16At(2));
-								formulaRange.FirstColumn((int)reader.ReadByteAt(4));
-								formulaRange.LastColumn((int)reader.ReadByteAt(5));
+								formulaRange.FirstColumn(reader.ReadByteAt(4));
+								formulaRange.LastColumn(reader.ReadByteAt(5));
 								reader.SetOffset(6);
 							}
 							if (!formulaRange.IsValid())
@@ -867,9 +867,9 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					RangeCache.PaneFlags viewOptions = (RangeCache.PaneFlags)reader.ReadUInt16();
 					// Bits 512 and 1024 of the stored options are not kept.
 					view.ViewFlags = viewOptions & (RangeCache.PaneFlags)63999;
-					view.SetTopRow((int)reader.ReadUInt16());
-					view.SetLeftColumn((int)reader.ReadUInt16());
-					view.SetHeaderWidth((int)reader.ReadInt16());
+					view.SetTopRow(reader.ReadUInt16());
+					view.SetLeftColumn(reader.ReadUInt16());
+					view.SetHeaderWidth(reader.ReadInt16());
 					// The two bytes between the header width and the tab colour index are not
 					// used.
 					reader.Skip(2);
@@ -906,7 +906,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					}
 					else
 					{
-						Range2[] selectionAreas = new Range2[(int)areaCount];
+						Range2[] selectionAreas = new Range2[areaCount];
 						int areaIndex = 0;
 						for (; ; )
 						{
@@ -948,7 +948,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						}
 						activeCell = new RangeImpl(this, activeRow, activeColumn);
 					}
-					selectionView.PaneFor(selectionPane).SetSelectionRange(activeCell, (int)activeAreaIndex, selection, false);
+					selectionView.PaneFor(selectionPane).SetSelectionRange(activeCell, activeAreaIndex, selection, false);
 					continue;
 				case 236:
 					if (reader.RecordType() != RecordWriterMode.MsoDrawing)
@@ -1133,7 +1133,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					ushort standardWidth = reader.ReadUInt16();
 					if (standardWidth != 0)
 					{
-						ProtectionOptions.SetDefault((int)standardWidth);
+						ProtectionOptions.SetDefault(standardWidth);
 						HasProtectionRecord = true;
 						continue;
 					}
@@ -1149,8 +1149,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 					}
 					CellGrid.Split.XSplit = reader.ReadUInt16();
 					CellGrid.Split.YSplit = reader.ReadUInt16();
-					CellGrid.Split.SetTopLeftRow((int)reader.ReadUInt16());
-					CellGrid.Split.SetTopLeftColumn((int)reader.ReadByte());
+					CellGrid.Split.SetTopLeftRow(reader.ReadUInt16());
+					CellGrid.Split.SetTopLeftColumn(reader.ReadByte());
 					reader.Skip(1);
 					RangeCache.ChartFlagKind activePane = (RangeCache.ChartFlagKind)reader.ReadUInt16();
 					if (!RangeCache.IsValidPane(activePane))

@@ -74,7 +74,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         WriteDimension(tw);
         WriteSheetViews(tw);
         WriteSheetFormatPr(tw);
-        WriteColumns(tw, (RecordWriter)null);
+        WriteColumns(tw, null);
         WriteSheetData(tw);
         WriteSheetProtection(tw);
         WriteAutoFilter(tw);
@@ -199,7 +199,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
         if (HasAutoFilter) {
             tw.StartElement("sheetProtection");
             if (ScaleFactor != 0)
-                tw.WriteStringAttribute("password", PartWriter.FormatHex((int)ScaleFactor));
+                tw.WriteStringAttribute("password", PartWriter.FormatHex(ScaleFactor));
 
             // NOTE: contents and objects are always present.
             bool chartSheet = sheetType == SpreadsheetGear.SheetType.Chart;
