@@ -222,7 +222,7 @@ internal abstract partial class BindingBase
 					// Color.
 
 					ColorValue border_color = A_1.Color3();
-					colorDefined = ((IBorder)A_1).ColorDefined;
+					colorDefined = A_1.ColorDefined;
 					// A value stays defined only while every edge agrees with the first one; one
 					// mismatch makes it undefined, for example a red top edge and a blue left
 					// edge.
@@ -241,7 +241,7 @@ internal abstract partial class BindingBase
 					BorderLineStyle border_ls = BorderLineStyles.FromBorder(A_1.LineStyle, A_1.Weight);
 
 					// Look for a line weight that is undefined.
-					lineStyleDefined = (((IBorder)A_1).LineStyleDefined && ((IBorder)A_1).WeightDefined);
+					lineStyleDefined = (A_1.LineStyleDefined && A_1.WeightDefined);
 					if(!isFirst && lineStyleDefined)
 						lineStyleDefined = (lineStyle == border_ls);
 					lineStyle = border_ls;

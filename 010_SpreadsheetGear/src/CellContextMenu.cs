@@ -53,15 +53,15 @@ internal class CellContextMenu : ContextMenuBase
         switch (A_1)
         {
         case "cutMenuItem":
-            by.Image = (global::System.Drawing.Image)global::SpreadsheetGear.Windows.Forms.Properties.Resources.editCut_Image;
+            by.Image = global::SpreadsheetGear.Windows.Forms.Properties.Resources.editCut_Image;
             by.ImageTransparentColor = global::System.Drawing.Color.Black;
             break;
         case "copyMenuItem":
-            by.Image = (global::System.Drawing.Image)global::SpreadsheetGear.Windows.Forms.Properties.Resources.editCopy_Image;
+            by.Image = global::SpreadsheetGear.Windows.Forms.Properties.Resources.editCopy_Image;
             by.ImageTransparentColor = global::System.Drawing.Color.Black;
             break;
         case "pasteMenuItem":
-            by.Image = (global::System.Drawing.Image)global::SpreadsheetGear.Windows.Forms.Properties.Resources.editPaste_Image;
+            by.Image = global::SpreadsheetGear.Windows.Forms.Properties.Resources.editPaste_Image;
             by.ImageTransparentColor = global::System.Drawing.Color.Black;
             break;
         }

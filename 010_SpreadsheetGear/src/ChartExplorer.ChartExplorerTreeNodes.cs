@@ -1172,7 +1172,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			((PageSetupPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
+			((PageSetupPanel)panel).SetPrintable(this.ActiveChart());
 		}
 
 		internal void BuildChildren()
@@ -1227,7 +1227,7 @@ internal abstract partial class ChartElementNode : ExplorerNode
 		
 		internal override void PopulateMenu(OptionsPanelBase panel)
 		{
-			((PageSetupMarginsPanel)panel).SetPrintable((IPrintable)this.ActiveChart());
+			((PageSetupMarginsPanel)panel).SetPrintable(this.ActiveChart());
 		}
 
 		internal void InitializeNode()

@@ -1006,7 +1006,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
             case ScrollEventType.EndScroll: 
             default: scrollType = ScrollAction.EndScroll; break;
         }
-        return new ScrollState(scrollType, (double)args.NewValue);
+        return new ScrollState(scrollType, args.NewValue);
     }
 
     /// <summary>
@@ -1840,7 +1840,7 @@ internal class SpreadsheetUiHelpers : GeneratedLookupBase
     /// </summary>
     internal static DialogChoice ShowReportableException(LookupName sgex)
     {
-        DialogChoice result = ShowMessageBoxFull(null, ((Exception)sgex).Message, sgex.GetCaption(), sgex.GetButtons(), sgex.GetIcon(), sgex.GetDefaultButton());
+        DialogChoice result = ShowMessageBoxFull(null, sgex.Message, sgex.GetCaption(), sgex.GetButtons(), sgex.GetIcon(), sgex.GetDefaultButton());
         sgex.SetResult(result);
         return result;
     }

@@ -411,7 +411,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, IDialogForm
 		// Keeps the prior selection so BeforeLabelEdit can tell a click that just selected a node
 		// from a click on a node that was already selected.
 		previousNode = SelectedNode();
-		TreeView.SelectedNode = (TreeNode)node;
+		TreeView.SelectedNode = node;
 	}
 
 	// SelectedValue()

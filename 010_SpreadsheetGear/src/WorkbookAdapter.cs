@@ -152,9 +152,9 @@ internal class WorkbookAdapter : IDialogManagerDelegate
 		get
 		{
 			if (this.IsWorkbookView)
-				return this.RuntimeInternal.GetWindowsFormsOwner((object)this.WorkbookView);
+				return this.RuntimeInternal.GetWindowsFormsOwner(this.WorkbookView);
 			else
-				return this.RuntimeInternal.GetWindowsFormsOwner((object)this.WorkbookDesigner);
+				return this.RuntimeInternal.GetWindowsFormsOwner(this.WorkbookDesigner);
 		}
 	}
 

@@ -22,7 +22,7 @@ internal class WorkbookViewControl : ControlRendererBase
     /// </summary>
     protected override void Render(PaintArgs first, PaintArgs second)
     {
-        EventHelpers.ᜀ((System.Windows.Forms.Control)this.GetWorkbookView(), first, second);
+        EventHelpers.ᜀ(this.GetWorkbookView(), first, second);
     }
     #endregion Protected Methods
 

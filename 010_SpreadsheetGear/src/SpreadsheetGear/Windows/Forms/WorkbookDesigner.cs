@@ -28,7 +28,7 @@ namespace SpreadsheetGear.Windows.Forms
 		/// Creates and opens a WorkbookDesigner window.
 		/// </summary>
 		public WorkbookDesigner()
-			: this((IWorkbookSet)null, null)
+			: this(null, null)
 		{
 		}
 
@@ -416,7 +416,7 @@ namespace SpreadsheetGear.Windows.Forms
 
 				InvalidateUndo();
 
-				UIManager.Init((IIWB)this);
+				UIManager.Init(this);
 				// The menu-open counter is reset here, at the end of initialisation.
 				_menuOpenedCount = 0;
 			}
@@ -1400,7 +1400,7 @@ namespace SpreadsheetGear.Windows.Forms
 		/// </summary>
 		private void Form_Closed(object sender, FormClosedEventArgs e)
 		{
-			UIManager.Init((IIWB)null);
+			UIManager.Init(null);
 			SaveSettings();
 			SpreadsheetGear.Windows.Forms.Util.DisposePrinters(this);
 		}
