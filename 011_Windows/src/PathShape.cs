@@ -70,32 +70,32 @@ class PathShape : GeometryHandle
       ellipseGeometry.Center = new Point(x_1, y_1);
       ellipseGeometry.RadiusX = num_2;
       ellipseGeometry.RadiusY = num_2;
-      this.m_geometry = (Geometry)ellipseGeometry;
-      this.SetPathData((Geometry)ellipseGeometry);
+      this.m_geometry = ellipseGeometry;
+      this.SetPathData(ellipseGeometry);
     }
     else
     {
-      PathSegmentCollection segmentCollection = ((PathFigure)pathFigure).Segments;
+      PathSegmentCollection segmentCollection = pathFigure.Segments;
       Point startPoint = new Point(x_1, y_1);
-      ((PathFigure)pathFigure).StartPoint = startPoint;
+      pathFigure.StartPoint = startPoint;
       System.Windows.Media.LineSegment lineSegment = new System.Windows.Media.LineSegment();
       lineSegment.Point = this.GetArcPoint(x_1, y_1, (double)startAngle, num_2);
-      ((PathSegmentCollection)segmentCollection).Add((PathSegment)lineSegment);
+      segmentCollection.Add(lineSegment);
       ArcSegment arcSegment = new ArcSegment();
       // Sweeps of 180 degrees or more need the large arc flag, or WPF picks the short way between
       // the two end points.
       arcSegment.IsLargeArc = (double)sweepAngle >= 180.0;
-      ((ArcSegment)arcSegment).Point = this.GetArcPoint(x_1, y_1, num_1, num_2);
-      ((ArcSegment)arcSegment).Size = new System.Windows.Size(num_2, num_2);
-      ((ArcSegment)arcSegment).SweepDirection = SweepDirection.Clockwise;
-      ((PathSegmentCollection)segmentCollection).Add((PathSegment)arcSegment);
+      arcSegment.Point = this.GetArcPoint(x_1, y_1, num_1, num_2);
+      arcSegment.Size = new System.Windows.Size(num_2, num_2);
+      arcSegment.SweepDirection = SweepDirection.Clockwise;
+      segmentCollection.Add(arcSegment);
       // A closing line back to the centre makes the wedge's outline complete.
       lineSegment = new System.Windows.Media.LineSegment();
       lineSegment.Point = startPoint;
-      ((PathSegmentCollection)segmentCollection).Add((PathSegment)lineSegment);
-      ((PathGeometry)pathGeometry).Figures.Add(pathFigure);
-      this.SetPathData((Geometry)pathGeometry);
-      this.m_geometry = (Geometry)pathGeometry;
+      segmentCollection.Add(lineSegment);
+      pathGeometry.Figures.Add(pathFigure);
+      this.SetPathData(pathGeometry);
+      this.m_geometry = pathGeometry;
     }
   }
 
@@ -118,9 +118,9 @@ class PathShape : GeometryHandle
     }
     RectangleGeometry rectangleGeometry = new RectangleGeometry();
     rectangleGeometry.Rect = SpreadsheetWpfConverter.ToWpfRectFromInt(rectangle);
-    geometryGroup.Children.Add((Geometry)rectangleGeometry);
-    this.SetPathData((Geometry)geometryGroup);
-    this.m_geometry = (Geometry)geometryGroup;
+    geometryGroup.Children.Add(rectangleGeometry);
+    this.SetPathData(geometryGroup);
+    this.m_geometry = geometryGroup;
   }
 
   /// <summary>
@@ -146,8 +146,8 @@ class PathShape : GeometryHandle
   {
     RectangleGeometry rectangleGeometry = new RectangleGeometry();
     rectangleGeometry.Rect = SpreadsheetWpfConverter.ToWpfRectFromFloat(rect);
-    this.SetPathData((Geometry)rectangleGeometry);
-    this.m_geometry = (Geometry)rectangleGeometry;
+    this.SetPathData(rectangleGeometry);
+    this.m_geometry = rectangleGeometry;
   }
 
   internal override void DisposePath()
@@ -166,22 +166,22 @@ class PathShape : GeometryHandle
 
   internal override bool IsPointVisible(int x, int y)
   {
-    return this.GetGeometry().FillContains(new Point((double)x, (double)y));
+    return this.GetGeometry().FillContains(new Point(x, y));
   }
 
   internal override bool IsOutlineVisible2(int x, int y, int width)
   {
     // The stroke is centred on the outline, so a point hits within width/2 on either side. The
     // brush colour does not affect the test.
-    Pen pen = new Pen((Brush)Brushes.Black, (double)width);
-    Point point = new Point((double)x, (double)y);
+    Pen pen = new Pen(Brushes.Black, width);
+    Point point = new Point(x, y);
     return this.GetGeometry().StrokeContains(pen, point);
   }
 
   internal override void ResetFill()
   {
     // Clears both the cached geometry and the path, keeping them in step.
-    this.m_geometry = (Geometry)null;
-    this.SetPathData((Geometry)null);
+    this.m_geometry = null;
+    this.SetPathData(null);
   }
 }
