@@ -115,7 +115,7 @@ namespace TalteVan.SwxObjectDataGetters
                 string selectType;
                 // The selection type returned alongside the name is not used; the row type comes
                 // from the folder select type set just above, or from the option below.
-                data.ObjectName = (folderFeature as IFeature).GetNameForSelection(out selectType);
+                data.ObjectName = folderFeature.GetNameForSelection(out selectType);
                 switch(featureFolderOptions)
                 {
                     case FeatureFolderOptionsEnum.None:

@@ -38,7 +38,7 @@ namespace TalteVan.SwxObjectDataSetters
             if (isSelected)
             {
                 Feature swFeat = MacroSheetMain.GetInstance().GetActiveSelectionMan().GetSelectedObject6(1, -1) as Feature;
-                IFeatureFolder swFeatFld = (swFeat as IFeature).GetSpecificFeature2() as IFeatureFolder;
+                IFeatureFolder swFeatFld = swFeat.GetSpecificFeature2() as IFeatureFolder;
 
                 if (swFeatFld != null)
                 {
@@ -56,7 +56,7 @@ namespace TalteVan.SwxObjectDataSetters
                     int selInt = -1;
                     for (int ii = 0; ii < sw.Count; ii++)
                     {
-                        object vFeat = (sw[ii] as IFeature).GetSpecificFeature2();
+                        object vFeat = sw[ii].GetSpecificFeature2();
                         string featureType = sw[ii].GetTypeName2();
                         switch (featureType.ToUpper())
                         {
@@ -64,7 +64,7 @@ namespace TalteVan.SwxObjectDataSetters
                                 // Each reference gets the next mark, 0, 1, 2 and so on, in the
                                 // sorted order.
                                 selInt++;
-                                bool selected = (sw[ii] as IFeature).Select2(true, selInt);
+                                bool selected = sw[ii].Select2(true, selInt);
                                 break;
                             case "PROFILEFEATURE":
                                 Sketch swSketch = vFeat as Sketch;
@@ -76,12 +76,12 @@ namespace TalteVan.SwxObjectDataSetters
                                 if (sketchSegments.Count > 0)
                                 {
                                     selInt++;
-                                    bool selected2 = (sketchSegments[0] as ISketchSegment).Select2(true, selInt);
+                                    bool selected2 = sketchSegments[0].Select2(true, selInt);
                                 }
                                 else if (sketchPoints.Count > 0)
                                 {
                                     selInt++;
-                                    bool selected2 = (sketchPoints[0] as ISketchPoint).Select2(true, selInt);
+                                    bool selected2 = sketchPoints[0].Select2(true, selInt);
                                 }
                                 break;
                         }
