@@ -45,19 +45,18 @@ namespace ZenmeTia
                 if (productQuantity > 16777.215m)
                     throw new ArgumentException($"{Properties.Resources.MaxProdQty} {16777.215m.ToString()}");
 
-                if (productPrice < -21474836.47m)
-                    throw new ArgumentException($"{Properties.Resources.MinProdPrice} {(-21474836.47m).ToString()}");
+                if (productPrice < -327.68m)
+                    throw new ArgumentException($"{Properties.Resources.MinProdPrice} {(-327.68m).ToString()}");
 
-                if (productPrice > 21474836.47m)
-                    throw new ArgumentException($"{Properties.Resources.MaxProdPrice} {21474836.47m.ToString()}");
+                if (productPrice > 327.67m)
+                    throw new ArgumentException($"{Properties.Resources.MaxProdPrice} {327.67m.ToString()}");
 
                 // Only the low three bytes of the quantity in hundredths are sent, e.g. 12.5
                 // becomes 1250, which is 0xE2 0x04 0x00. The 16777.215 limit matches 0xFFFFFF, and
                 // three bytes read as thousandths give that value.
                 byte[] productQuantityBytes = BitConverter.GetBytes((int)(productQuantity * 100)).Take(3).ToArray();
-                // The price in hundredths is cast to a 16-bit short. Prices that pass the
-                // ±21474836.47 checks can still fall outside its range, because that range is far
-                // wider than a short holds.
+                // The price in hundredths is sent as a 16-bit short; the checks above keep it
+                // within -327.68 to 327.67.
                 byte[] productPriceBytes = BitConverter.GetBytes((short)(productPrice * 100));
                 // Building a BitArray from the bytes and copying it straight back leaves
                 // productPriceBytes unchanged, since no bit is set in between.
@@ -167,11 +166,11 @@ namespace ZenmeTia
                 if (sum > 167772.15m)
                     throw new ArgumentException($"{Properties.Resources.MaxAmount} {167772.15m.ToString()}");
 
-                if (productPrice < -21474836.47m)
-                    throw new ArgumentException($"{Properties.Resources.MinProdPrice} {(-21474836.47m).ToString()}");
+                if (productPrice < -327.68m)
+                    throw new ArgumentException($"{Properties.Resources.MinProdPrice} {(-327.68m).ToString()}");
 
-                if (productPrice > 21474836.47m)
-                    throw new ArgumentException($"{Properties.Resources.MaxProdPrice} {21474836.47m.ToString()}");
+                if (productPrice > 327.67m)
+                    throw new ArgumentException($"{Properties.Resources.MaxProdPrice} {327.67m.ToString()}");
 
                 // The sum is packed the same way as the SaleFuel quantity, as the low three bytes
                 // of the value in hundredths. Anything at or above 167772.16 is rejected above,

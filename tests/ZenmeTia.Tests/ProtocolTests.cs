@@ -122,6 +122,9 @@ namespace ZenmeTia.Tests
             // A fuel product code travels in one byte, a fuel sale's sum in three bytes of hundredths.
             Assert.Throws<ArgumentException>(() => printer.ReadProductFuel(259));
             Assert.Throws<ArgumentException>(() => printer.SaleFuelBySum(3, TaxRateGroup.A, false, "X", 167772.16m, 2.50m));
+            // A fuel sale's price travels in a 16-bit field of hundredths.
+            Assert.Throws<ArgumentException>(() => printer.SaleFuel(3, TaxRateGroup.A, false, "X", 1m, 327.68m));
+            Assert.Throws<ArgumentException>(() => printer.SaleFuelBySum(3, TaxRateGroup.A, false, "X", 5m, 327.68m));
             Assert.Throws<ArgumentException>(() => printer.ChangeCustomerDisplayProtocol((CustomerDisplayProtocol)7));
         }
     }
