@@ -31,8 +31,8 @@ namespace ZenmeTia
             // interleave between callers.
             lock (objectLock)
             {
-                if (productCode > 255)
-                    throw new ArgumentException($"{Properties.Resources.MaxProdId} {255.ToString()}");
+                if (productCode > 127)
+                    throw new ArgumentException($"{Properties.Resources.MaxProdId} {127.ToString()}");
 
                 // productName is read only when the name is not taken from memory, so it may be
                 // null when productNameFromMemory is true.
@@ -63,8 +63,8 @@ namespace ZenmeTia
                 var productPriceWithSalePriceBits = new BitArray(productPriceBytes);
                 productPriceWithSalePriceBits.CopyTo(productPriceBytes, 0);
 
-                // Only the lowest byte of productCode goes on the wire, which is why codes above
-                // 255 are refused above.
+                // Only the lowest byte of productCode goes on the wire, and its bit 7 marks a sale
+                // by sum (SaleFuelBySum), which is why codes above 127 are refused above.
                 byte productCodeByte = BitConverter.GetBytes(productCode).Take(1).ToArray()[0];
 
 

@@ -121,6 +121,8 @@ namespace ZenmeTia.Tests
             Assert.Throws<ArgumentException>(() => printer.ReadProduct(0));
             // A fuel product code travels in one byte, a fuel sale's sum in three bytes of hundredths.
             Assert.Throws<ArgumentException>(() => printer.ReadProductFuel(259));
+            // In a fuel sale the code's bit 7 marks a sale by sum.
+            Assert.Throws<ArgumentException>(() => printer.SaleFuel(200, TaxRateGroup.A, false, "X", 1m, 2.50m));
             Assert.Throws<ArgumentException>(() => printer.SaleFuelBySum(3, TaxRateGroup.A, false, "X", 167772.16m, 2.50m));
             // A fuel sale's price travels in a 16-bit field of hundredths.
             Assert.Throws<ArgumentException>(() => printer.SaleFuel(3, TaxRateGroup.A, false, "X", 1m, 327.68m));
