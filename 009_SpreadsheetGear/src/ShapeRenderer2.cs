@@ -16,7 +16,7 @@ internal class ShapeRenderer2 {
 		int top = ((IShapeBounds) cell).Top();
 		int width = ((IShapeBounds) cell).Width();
 		int height = ((IShapeBounds) cell).Height();
-		Renderer().FillEllipseAt(fill, left, top, width, height);
+		Renderer().FillRectAt(fill, left, top, width, height);
 		if (cell.HasText()) {
 			bool clip = cell.ClipsText();
 			if (clip) {
