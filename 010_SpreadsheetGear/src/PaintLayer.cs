@@ -77,7 +77,8 @@ internal class PaintLayer : CellLayer
 			}
 		}
 
-		// When A_2 is false, g stays null, so any image draw in this loop needs A_2 set.
+		// When A_2 is false, g stays null and the cached picture is kept, so the image copy in this
+		// loop is made only into a rebuilt bitmap.
 		try
 		{
 			for (int i = 0; i < A_1.Count; i++)
@@ -142,7 +143,8 @@ internal class PaintLayer : CellLayer
 						imageRect.Y -= base.ᜇ().ᜈ();
 						imageSourceRect.X -= base.ᜇ().ᜇ();
 						imageSourceRect.Y -= base.ᜇ().ᜈ();
-						g.DrawImage(imageOriginal, imageRect, imageSourceRect, System.Drawing.GraphicsUnit.Pixel);
+						if (g != null)
+							g.DrawImage(imageOriginal, imageRect, imageSourceRect, System.Drawing.GraphicsUnit.Pixel);
 					}
 				}
 			}
