@@ -920,7 +920,7 @@
 				if (reader.GetRemaining() != 0)
 				{
 					reader.ReadString(ref reader.textBuffer);
-					this.ReadFooter(ref reader.textBuffer);
+					this.ReadHeader(ref reader.textBuffer);
 				}
 			}
 
@@ -929,7 +929,7 @@
 				if (reader.GetRemaining() != 0)
 				{
 					reader.ReadString(ref reader.textBuffer);
-					this.ReadHeader(ref reader.textBuffer);
+					this.ReadFooter(ref reader.textBuffer);
 				}
 			}
 
