@@ -701,12 +701,12 @@ internal partial class DrawingContainer : IScopeApplier
 					writer.WriteBoolAttribute("flipV", true);
 				}
 				writer.StartElement("a", "off");
-				writer.WriteIntAttribute("x", anchor != null ? (int)(anchor.Left() * EmuPerPoint) : 0);
-				writer.WriteIntAttribute("y", anchor != null ? (int)(anchor.Top() * EmuPerPoint) : 0);
+				writer.WriteIntAttribute("x", anchor != null ? (long)(anchor.Left() * EmuPerPoint) : 0);
+				writer.WriteIntAttribute("y", anchor != null ? (long)(anchor.Top() * EmuPerPoint) : 0);
 				writer.EndElement();
 				writer.StartElement("a", "ext");
-				writer.WriteIntAttribute("cx", anchor != null ? (int)(anchor.Width() * EmuPerPoint) : 0);
-				writer.WriteIntAttribute("cy", anchor != null ? (int)(anchor.Height() * EmuPerPoint) : 0);
+				writer.WriteIntAttribute("cx", anchor != null ? (long)(anchor.Width() * EmuPerPoint) : 0);
+				writer.WriteIntAttribute("cy", anchor != null ? (long)(anchor.Height() * EmuPerPoint) : 0);
 				writer.EndElement();
 				writer.EndElement();
 			}

@@ -599,13 +599,13 @@ internal partial class DrawingContainer : IScopeApplier
       {
         writer.StartElement("xdr", "pos");
         // Points go out as whole EMU: 72 points is 914400.
-        writer.WriteIntAttribute("x", (int)Math.Round(Left() * EmuPerPoint));
-        writer.WriteIntAttribute("y", (int)Math.Round(Top() * EmuPerPoint));
+        writer.WriteIntAttribute("x", (long)Math.Round(Left() * EmuPerPoint));
+        writer.WriteIntAttribute("y", (long)Math.Round(Top() * EmuPerPoint));
         writer.EndElement();
 
         writer.StartElement("xdr", "ext");
-        writer.WriteIntAttribute("cx", (int)Math.Round(Width() * EmuPerPoint));
-        writer.WriteIntAttribute("cy", (int)Math.Round(Height() * EmuPerPoint));
+        writer.WriteIntAttribute("cx", (long)Math.Round(Width() * EmuPerPoint));
+        writer.WriteIntAttribute("cy", (long)Math.Round(Height() * EmuPerPoint));
         writer.EndElement();
       }
 

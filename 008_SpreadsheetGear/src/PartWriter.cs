@@ -185,7 +185,7 @@ internal class PartWriter : IDisposable
         WriteStringAttribute(name, value);
     }
 
-    internal void WriteIntAttribute(string name, int value)
+    internal void WriteIntAttribute(string name, long value)
     {
         writer.WriteStartAttribute(name);
         writer.WriteValue(value);

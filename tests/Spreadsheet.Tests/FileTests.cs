@@ -130,6 +130,19 @@ namespace Spreadsheet.Tests
             Assert.Equal(AutoShapeType.RoundedRectangularCallout, back[3].AutoShapeType);
         }
 
+        // A shape far down the sheet is placed in EMU beyond a 32-bit value: 200000 points is
+        // 2540000000 EMU.
+        [Fact]
+        public void XlsxShapeFarDownKeepsItsPlaceInEmu()
+        {
+            IWorkbook book = SampleBook();
+            book.Worksheets[0].Shapes.AddShape(AutoShapeType.Rectangle, 10, 200000, 80, 40);
+            byte[] saved = book.SaveToMemory(FileFormat.OpenXMLWorkbook);
+            using (var archive = new ZipArchive(new MemoryStream(saved)))
+            using (var reader = new StreamReader(archive.GetEntry("xl/drawings/drawing1.xml").Open()))
+                Assert.Contains("<a:off x=\"127000\" y=\"2540000000\" />", reader.ReadToEnd());
+        }
+
         // The binary drawing records carry the kind of a bordered callout and the focus of a
         // gradient filled from a corner.
         [Fact]
