@@ -64,7 +64,7 @@ internal class ZipArchiveWriter : ZipContainer
 	{
 		// ZIP64 records must come before the classic end record, which readers locate by scanning
 		// back from the end of the stream.
-		if (start >= 4294967295L || ZipContainer.ZipEntry.ForceZip64)
+		if (start >= 4294967295L || this.Entries.Count > 65535 || ZipContainer.ZipEntry.ForceZip64)
 		{
 			this.WriteZip64EndOfCentralDirectory(start, end);
 		}
@@ -84,8 +84,8 @@ internal class ZipArchiveWriter : ZipContainer
 		record[pos++] = 0;
 
 		// entry counts
-		int count = this.Entries.Count;
-		// Only the low 16 bits of the count are stored, so 70000 entries is written as 4464.
+		// A count above 65535 is stored as 65535, and the ZIP64 record above holds it.
+		int count = Math.Min(this.Entries.Count, 65535);
 		record[pos++] = (byte)(count & 255);
 		record[pos++] = (byte)((count & 65280) >> 8);
 		record[pos++] = (byte)(count & 255);

@@ -57,6 +57,22 @@ namespace Spreadsheet.Tests
             Assert.Equal(data, ReadAll(read.GetReadStream()));
         }
 
+        // More entries than the end record's 16-bit count holds: the count goes in the ZIP64
+        // record, and another reader finds every entry.
+        [Fact]
+        public void ArchiveOfMoreThan65535EntriesKeepsItsCount()
+        {
+            var archive = new MemoryStream();
+            var writer = new ZipArchiveWriter(archive);
+            for (int i = 0; i < 65537; i++)
+                writer.CreateEntry("e" + i).FinishEntry();
+            writer.Dispose();
+
+            archive.Position = 0;
+            using (var read = new ZipArchive(archive, ZipArchiveMode.Read))
+                Assert.Equal(65537, read.Entries.Count);
+        }
+
         [Fact]
         public void CrcMatchesTheZipCheckValue()
         {
