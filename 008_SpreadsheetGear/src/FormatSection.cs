@@ -2468,7 +2468,7 @@ internal partial class NumberFormat2
 					output.ᜄ("mm");
 					continue;
 				case FormatToken.MonthLetter:
-					output.ᜄ("");
+					output.ᜄ("mmmmm");
 					continue;
 				case FormatToken.MonthName:
 					output.ᜄ("mmmm");

@@ -100,6 +100,17 @@ namespace Spreadsheet.Tests
             Assert.Equal("<abc>", cell.Text);
         }
 
+        // The month's first letter ("mmmmm") is kept when the format is written back.
+        [Fact]
+        public void MonthLetterFormatReadsBackAsWritten()
+        {
+            IRange cell = NewCells()["A1"];
+            cell.Value = 45366.0;
+            cell.NumberFormat = "mmmmm yyyy";
+            Assert.Equal("mmmmm yyyy", cell.NumberFormat);
+            Assert.Equal("M 2024", cell.Text);
+        }
+
         [Fact]
         public void ArrayFormulaGivesEachCellItsValueAndReadsBackAsWritten()
         {
