@@ -69,7 +69,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 						int listCount = list.Count;
 
 						writer.BeginRecord(RecordWriterMode.ConditionalFormatting);
-						writer.WriteShort(childBlocks.Length);
+						writer.WriteShort(cfCount);
 						writer.WriteShort(this.HasActiveRule() ? 1 : 0);
 
 						writer.WriteShort(bounds.FirstRow());

@@ -170,6 +170,29 @@ namespace Spreadsheet.Tests
             Assert.Equal("0.00", cells["B:B"].NumberFormat);
         }
 
+        // A CF record without a first formula is read, and left out when written; the CONDFMT
+        // record before the rules counts only the rules written.
+        [Fact]
+        public void XlsConditionalFormatCountsOnlyTheRulesWritten()
+        {
+            IWorkbook book = SampleBook();
+            IRange range = book.Worksheets[0].Cells["A1:A3"];
+            range.FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "5", null);
+            range.FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Less, "1", null);
+            byte[] saved = book.SaveToMemory(FileFormat.Excel8);
+            // The first CF record (0x01B1, cell value greater than) gets a first formula length of 0.
+            int at = 0;
+            while (!(saved[at] == 0xB1 && saved[at + 1] == 0x01 && saved[at + 4] == 1 && saved[at + 5] == 5))
+                at++;
+            saved[at + 6] = 0;
+            book = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(saved);
+            Assert.Equal(2, book.Worksheets[0].Cells["A1:A3"].FormatConditions.Count);
+
+            IFormatConditions back = Reopen(book, FileFormat.Excel8)["A1:A3"].FormatConditions;
+            Assert.Equal(1, back.Count);
+            Assert.Equal("=1", back[0].Formula1);
+        }
+
         [Theory]
         [InlineData(FileFormat.OpenXMLWorkbook)]
         [InlineData(FileFormat.Excel8)]
