@@ -180,7 +180,7 @@ internal class ClipboardFormats {
 
                     if (target != null) {
                         bool changed;
-                        sheet.ParseAndSetText(row, column, text.Substring(cellStart, position - cellStart), SpreadsheetGear.ReferenceStyle.R1C1, out changed, false);
+                        sheet.ParseAndSetText(row, column, text.Substring(cellStart, position - cellStart), SpreadsheetGear.ReferenceStyle.A1, out changed, false);
                     }
                 }
                 else if (current != 0 && row > lastRow) {

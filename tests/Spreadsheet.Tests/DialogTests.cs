@@ -227,6 +227,28 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void PasteTakesTextWithAnA1FormulaFromAnotherProgram()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = 3.0;
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            {
+                // Plain text, as another program puts it on the clipboard, pasted at B1.
+                Clipboard.SetText("=A1*2\t5");
+                ViewTests.Locked(book, delegate { sheet.Cells["B1"].Select(); });
+                view.Paste();
+                ViewTests.Locked(book, delegate
+                {
+                    Assert.Equal("=A1*2", sheet.Cells["B1"].Formula);
+                    Assert.Equal(6.0, sheet.Cells["B1"].Value);
+                    Assert.Equal(5.0, sheet.Cells["C1"].Value);
+                });
+            }
+        }
+
+        [Fact]
         public void FormatCellsAppliesANumberFormatAndABorder()
         {
             IWorkbook book = Factory.GetWorkbook();
