@@ -451,7 +451,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
             List<Range2> refList = SplitIntoAreas(ref flags);
             InsertShiftDirection repasteShiftDirection;
             if (shift)
-                repasteShiftDirection = shiftDirection == DeleteShiftDirection.Left ? InsertShiftDirection.Down : InsertShiftDirection.Right;
+                repasteShiftDirection = shiftDirection == DeleteShiftDirection.Up ? InsertShiftDirection.Down : InsertShiftDirection.Right;
             else if (area.IsFullRow())
                 repasteShiftDirection = InsertShiftDirection.Down;
             else

@@ -41,6 +41,32 @@ namespace Spreadsheet.Tests
         }
 
         [Theory]
+        [InlineData(DeleteShiftDirection.Up)]
+        [InlineData(DeleteShiftDirection.Left)]
+        public void UndoOfADeleteWhileAFilterHidesRowsPutsTheCellsBack(DeleteShiftDirection direction)
+        {
+            // With rows hidden by the filter, a delete below the filter range takes whole rows;
+            // its undo puts them back in the way the delete moved them, so D11:D12 keep s and t.
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1:A4"].Value = new object[,] { { "N" }, { 1.0 }, { 3.0 }, { 4.0 } };
+            sheet.Cells["D8:D12"].Value = new object[,] { { "p" }, { "q" }, { "r" }, { "s" }, { "t" } };
+            sheet.Cells["A1:A4"].AutoFilter(1, ">2", AutoFilterOperator.And, null, true);
+            SpreadsheetGear.Commands.CommandManager manager = SpreadsheetGear.Commands.CommandManager.CreateCommandManager(book.WorkbookSet);
+            book.WorkbookSet.GetLock();
+            try
+            {
+                Assert.True(manager.Execute(new SpreadsheetGear.Commands.CommandRange.Delete(sheet.Cells["D9:D10"], direction)));
+                Assert.True(manager.Undo());
+                Assert.Equal(new object[,] { { "p" }, { "q" }, { "r" }, { "s" }, { "t" }, { null } }, (object[,])sheet.Cells["D8:D13"].Value);
+            }
+            finally
+            {
+                book.WorkbookSet.ReleaseLock();
+            }
+        }
+
+        [Theory]
         [InlineData("A0", null)]
         [InlineData("XFE1", null)]
         [InlineData("A1:", null)]
