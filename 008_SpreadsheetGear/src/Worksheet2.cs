@@ -1223,7 +1223,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 	{
 		hash = ScaleFactor;
 		HasAutoFilter = false;
-		hash = 0;
+		ScaleFactor = 0;
 	}
 	internal void SetProtection(bool enabled, int hash)
 	{

@@ -66,6 +66,23 @@ namespace Spreadsheet.Tests
             }
         }
 
+        [Fact]
+        public void TakingASheetsProtectionHandsOverItsHashAndLeavesItUnprotected()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            Worksheet2 sheet = (Worksheet2)book.Worksheets[0];
+            sheet.Protect("secret");
+            int hash = 0;
+            sheet.TakeProtection(ref hash);
+            Assert.Equal(EvaluationContext.HashPassword("secret"), hash);
+            Assert.False(sheet.ProtectContents);
+            sheet.Unprotect(null);
+            sheet.SetProtection(true, hash);
+            Assert.True(sheet.ProtectContents);
+            sheet.Unprotect("secret");
+            Assert.False(sheet.ProtectContents);
+        }
+
         [Theory]
         [InlineData("A0", null)]
         [InlineData("XFE1", null)]
