@@ -689,7 +689,7 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 			for (int i = 0; i < count; i++)
 			{
 				DataValidation validation = validations[i];
-				if (validation.ContainsCell(range) && !validation.Intersects(range))
+				if (validation.ContainsCell(range) && !validation.Area().Contains(range))
 					coversAll = false;
 			}
 			return coversAll;

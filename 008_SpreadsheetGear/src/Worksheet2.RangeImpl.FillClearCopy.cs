@@ -63,8 +63,9 @@ internal partial class Worksheet2
       get
       {
         CheckValid();
-        // Checks the sheet's Hyperlinks collection.
-        return sheet.Hyperlinks.ContainsAll(this);
+        // The sheet's Hyperlinks collection holds its data validations; true when each rule
+        // that touches the range covers all of it.
+        return sheet.Hyperlinks.CoversAllCells(this);
       }
     }
 

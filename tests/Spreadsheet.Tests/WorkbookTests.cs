@@ -29,6 +29,23 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void ValidationIsDefinedWhereTheCellsShareOneRule()
+        {
+            // Defined means one rule (or none) for every cell, whatever the cells hold; a
+            // hyperlink plays no part.
+            IRange cells = Factory.GetWorkbook().Worksheets[0].Cells;
+            cells["A1"].Hyperlinks.Add(cells["A1"], "http://example.com", null, null, "link");
+            cells["B1"].Validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "5");
+            cells["C1:C2"].Validation.Add(ValidationType.TextLength, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "5");
+            cells["C1"].Value = "too long";
+            Assert.True(cells["A1:A2"].ValidationDefined);
+            Assert.False(cells["B1:B2"].ValidationDefined);
+            Assert.True(cells["C1:C2"].ValidationDefined);
+            Assert.False(cells["C1:C2"].Validation.Value);
+            Assert.False(cells["B1:C1"].ValidationDefined);
+        }
+
+        [Fact]
         public void RowsOfACollapsedGroupShowItsDetailHidden()
         {
             IRange cells = Factory.GetWorkbook().Worksheets[0].Cells;
