@@ -46,6 +46,7 @@ partial class BondFunctions
 			}
 			// In element mode the arguments already sit at index onward, so nothing is pushed
 			// here.
+			sink.gkk();
 			this.StoreProduct(ref builder, index, ref sink.gkc);
 		}
 		internal override void CalculateInto(ref global::FormulaDecoder.ReferenceBuilder builder, ref BiffSheet.CellResult result)
