@@ -615,7 +615,7 @@ internal class ChartElementLayout
 	{
 		if (HasAnyLayoutCache())
 		{
-			LayoutRecordCache cache = ownCache;
+			LayoutRecordCache cache = HasOwnLayoutCache() ? ownCache : altCache;
 			if (host.IsSilent())
 			{
 				double chartWidth = SafeChartWidth();

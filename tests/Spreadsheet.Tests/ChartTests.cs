@@ -77,6 +77,26 @@ namespace Spreadsheet.Tests
             AssertSeries(chart);
         }
 
+        // A title whose layout came only as the compact record (no own position record), read
+        // while the title is not shown: the compact record places it, as 960 of 4000 across.
+        [Fact]
+        public void TitleLayoutReadOnlyAsTheCompactRecordPlacesTheTitle()
+        {
+            IChart chart = AddColumnChart(Factory.GetWorkbook());
+            chart.HasTitle = false;
+            byte[] record = new byte[20];
+            record[2] = 16;
+            BitConverter.GetBytes(960).CopyTo(record, 4);
+            BitConverter.GetBytes(400).CopyTo(record, 8);
+            BitConverter.GetBytes(2080).CopyTo(record, 12);
+            BitConverter.GetBytes(800).CopyTo(record, 16);
+            RecordWriter reader = new RecordWriter(null, record);
+            reader.ReadRecord();
+            ChartTitleView title = (ChartTitleView)chart.ChartTitle;
+            title.Layout.ReadAltRecord(reader);
+            Assert.Equal(ChartElementPosition.Custom, title.Position);
+        }
+
         // The columns of the values 1, 2 and 4 stand on one base line, left to right, their
         // heights in the ratio of the values.
         [Fact]
