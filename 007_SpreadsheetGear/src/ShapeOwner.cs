@@ -838,7 +838,8 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 	}
 
 	/// <summary>
-	/// The lock is held only when a layout pass is due.
+	/// The lock is held only when a layout pass is due. Otherwise the row-header width follows the
+	/// rows in view, as in LayoutPanes (a scroll lays nothing out).
 	/// </summary>
 	internal WorksheetPane.PaneList GetLayoutPanes()
 	{
@@ -853,6 +854,10 @@ internal abstract class ShapeOwner : PanTracker, IWindowOwner.IWorksheetSink, Sh
 			{
 				this.ReleaseLock();
 			}
+		}
+		else
+		{
+			this.UpdateHeaderWidth();
 		}
 		return panes;
 	}

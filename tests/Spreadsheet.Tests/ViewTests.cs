@@ -444,6 +444,33 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void ARowHeaderScrolledToLongerNumbersWidensAsOneOpenedThereDoes()
+        {
+            // Scrolled to row 99971 while the view shows, the five-digit numbers need a wider row
+            // header: it must paint as a view opened there does (not keep the three-digit width).
+            IWorkbook before = Factory.GetWorkbook();
+            before.Worksheets[0].WindowInfo.ScrollRow = 99970;
+            IWorkbook after = Factory.GetWorkbook();
+            WorkbookView view;
+            FormulaBar bar;
+            using (Form form = Show(before, out view, out bar))
+            using (Bitmap expected = Picture(view))
+            using (Form form2 = Show(after, out view, out bar))
+            {
+                Locked(after, delegate { after.Worksheets[0].WindowInfo.ScrollRow = 99970; });
+                using (Bitmap shown = Picture(view))
+                {
+                    int differ = 0;
+                    for (int y = 0; y < shown.Height; y++)
+                        for (int x = 0; x < shown.Width; x++)
+                            if (shown.GetPixel(x, y) != expected.GetPixel(x, y))
+                                differ++;
+                    Assert.Equal(0, differ);
+                }
+            }
+        }
+
+        [Fact]
         public void DesignerOpensOnAWorkbookSet()
         {
             IWorkbookSet set = Factory.GetWorkbookSet();
