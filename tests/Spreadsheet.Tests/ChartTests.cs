@@ -78,7 +78,8 @@ namespace Spreadsheet.Tests
         }
 
         // A title whose layout came only as the compact record (no own position record), read
-        // while the title is not shown: the compact record places it, as 960 of 4000 across.
+        // while the title is not shown: the compact record places it, 960 of 4000 across and
+        // 2080 of 4000 wide (less the margins).
         [Fact]
         public void TitleLayoutReadOnlyAsTheCompactRecordPlacesTheTitle()
         {
@@ -94,7 +95,9 @@ namespace Spreadsheet.Tests
             reader.ReadRecord();
             ChartTitleView title = (ChartTitleView)chart.ChartTitle;
             title.Layout.ReadAltRecord(reader);
-            Assert.Equal(ChartElementPosition.Custom, title.Position);
+            title.Layout.Refresh();
+            Assert.InRange(title.Layout.LeftFraction(), 0.24, 0.27);
+            Assert.InRange(title.Layout.WidthFraction(), 0.46, 0.52);
         }
 
         // The columns of the values 1, 2 and 4 stand on one base line, left to right, their
