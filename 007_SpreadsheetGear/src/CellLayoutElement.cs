@@ -94,8 +94,8 @@ internal class CellLayoutElement : UIElement.RendererBase.SurfaceElement
 			{
 				CellLayoutElement element = this[i];
 				int row = element.RowIndex();
-				// Passes the row index to ContainsColumn, so a row is refreshed only when that
-				// index falls in a dirty span's columns and its overflow boundary moved.
+				// ContainsColumn tests the spans' rows (see Range2.ContainsColumn), so a row is
+				// refreshed only when it lies in a dirty span and its overflow boundary moved.
 				if (spans.ContainsColumn(row) && element.BoundaryChanged(context) && layout.Invalidate(layer, row, 0, row, 16383, false))
 				{
 					result = true;
