@@ -416,13 +416,11 @@ namespace Spreadsheet.Tests
             sheet.Cells["B1"].EntireColumn.Hidden = true;
         }
 
-        [Fact]
-        public void HeadersNumberTheRowsAndColumnsTheyShowAfterSomeAreHidden()
+        // A change made while the view shows must paint as a view opened on the changed sheet does.
+        private static void PaintsAsAViewOpenedOnTheChange(Action<IWorksheet> change)
         {
-            // Rows 2 and 5 and column B hidden while the view shows must paint as a view opened on
-            // them hidden does: headers 1, 3, 4, 6 and A, C, D (not the numbers of the last paint).
             IWorkbook before = Factory.GetWorkbook();
-            Hide(before.Worksheets[0]);
+            change(before.Worksheets[0]);
             IWorkbook after = Factory.GetWorkbook();
             WorkbookView view;
             FormulaBar bar;
@@ -430,7 +428,7 @@ namespace Spreadsheet.Tests
             using (Bitmap expected = Picture(view))
             using (Form form2 = Show(after, out view, out bar))
             {
-                Locked(after, delegate { Hide(after.Worksheets[0]); });
+                Locked(after, delegate { change(after.Worksheets[0]); });
                 using (Bitmap shown = Picture(view))
                 {
                     int differ = 0;
@@ -444,30 +442,19 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void HeadersNumberTheRowsAndColumnsTheyShowAfterSomeAreHidden()
+        {
+            // Rows 2 and 5 and column B hidden while the view shows: headers 1, 3, 4, 6 and A, C, D
+            // (not the numbers of the last paint).
+            PaintsAsAViewOpenedOnTheChange(Hide);
+        }
+
+        [Fact]
         public void ARowHeaderScrolledToLongerNumbersWidensAsOneOpenedThereDoes()
         {
             // Scrolled to row 99971 while the view shows, the five-digit numbers need a wider row
-            // header: it must paint as a view opened there does (not keep the three-digit width).
-            IWorkbook before = Factory.GetWorkbook();
-            before.Worksheets[0].WindowInfo.ScrollRow = 99970;
-            IWorkbook after = Factory.GetWorkbook();
-            WorkbookView view;
-            FormulaBar bar;
-            using (Form form = Show(before, out view, out bar))
-            using (Bitmap expected = Picture(view))
-            using (Form form2 = Show(after, out view, out bar))
-            {
-                Locked(after, delegate { after.Worksheets[0].WindowInfo.ScrollRow = 99970; });
-                using (Bitmap shown = Picture(view))
-                {
-                    int differ = 0;
-                    for (int y = 0; y < shown.Height; y++)
-                        for (int x = 0; x < shown.Width; x++)
-                            if (shown.GetPixel(x, y) != expected.GetPixel(x, y))
-                                differ++;
-                    Assert.Equal(0, differ);
-                }
-            }
+            // header (not the three-digit width of the last paint).
+            PaintsAsAViewOpenedOnTheChange(delegate(IWorksheet sheet) { sheet.WindowInfo.ScrollRow = 99970; });
         }
 
         [Fact]
