@@ -150,6 +150,25 @@ namespace TalteVan.Tests
         }
 
         [Fact]
+        public void ASaveNameThatExistsWithTextInItsParenthesesGetsANumberAppended()
+        {
+            using (var host = new TestHost("Frame.SLDASM"))
+            {
+                string vault = MakeVault(host);
+                var settings = MacroSheetMain.GetInstance().Settings.GlobalSettings;
+                settings.EpdmVaultName = "EPDM_Tresor";
+                settings.EpdmSerialGenerator = "";
+                host.Doc("Plate.SLDPRT").Properties.Add2("DPSMS_SAVENAME", 30, "Plate (left)");
+                File.WriteAllText(Path.Combine(vault, "Parts", "Plate (left).SLDPRT"), "<part />");
+
+                // Text in the parentheses is no number to count on, so a number is appended.
+                EpdmPartExchanger exchanger = RunExchange(dialog => dialog.Close());
+                EpdmExchangeData plate = exchanger.SwxAssembly.ExchangeDataList.Single(d => d.ComponentName == "Plate.SLDPRT");
+                Assert.Equal("Plate (left) (0).SLDPRT", plate.ExchangeComponentName);
+            }
+        }
+
+        [Fact]
         public void WithoutTheVaultNothingIsWalked()
         {
             using (var host = new TestHost("Frame.SLDASM"))

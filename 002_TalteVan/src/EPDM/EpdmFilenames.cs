@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using TalteVan.MacroSheet;
 using SolidWorks.Interop.sldworks;
 using TalteVan.SwxCommon;
@@ -151,9 +152,9 @@ namespace TalteVan.EPDM
 
 			while ((searchResult != null))
 			{
-				// Only the first parentheses are used, and their content must be a number from 0
-				// to 65535; otherwise Convert or the checked cast throws.
-				if (filename.Contains("(") & filename.Contains(")"))
+				// Only the first parentheses are counted on, and only when they hold a number (above
+				// 65535 Convert throws); any other name gets " (0)", " (1)", ... appended.
+				if (Regex.IsMatch(filename, @"^[^()]*\([0-9]+\)"))
 				{
 					ushort startIndex = checked((ushort)(namePart.IndexOf("(", StringComparison.InvariantCulture) + 1));
 					ushort stopIndex = checked((ushort)namePart.IndexOf(")", StringComparison.InvariantCulture));
