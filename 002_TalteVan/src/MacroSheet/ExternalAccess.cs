@@ -16,8 +16,7 @@ public class ExternalAccess
     /// <param name="cellsAndValues">dictionary of all values and the target cells</param>
     public void WriteValuesToSheet(Dictionary<string, string> cellsAndValues)
     {
-        // A null form means construction or showing failed; the call then does nothing and reports
-        // no error.
+        // A failure to construct or show the form reaches the caller from GetAdminUi.
         ExcelAdmin myUi1 = this.GetAdminUi;
         if (myUi1 != null)
         {
@@ -78,11 +77,9 @@ public class ExternalAccess
         }
         catch (Exception ex)
         {
-          // Any failure is swallowed and turned into a null return, which both public methods
-          // treat as "do nothing".
+          // A failure is passed on, so the caller does not take the values as written.
           ProjectData.SetProjectError(ex);
-          myUi1 = null;
-          ProjectData.ClearProjectError();
+          throw;
         }
         return myUi1;
       }
