@@ -558,7 +558,7 @@ namespace ZenmeTia
 			var packageModemLogs = new PackageModemLogs();
 			Buffer.BlockCopy(data, 0, packageModemLogs.Bit_Status, 0, 4);
 			packageModemLogs.Bit_Status_lock72 = data[5];
-			Buffer.BlockCopy(data, 6, packageModemLogs.ZN, 0, 10);
+			Buffer.BlockCopy(data, 6, packageModemLogs.ZN, 0, 5);
 			Buffer.BlockCopy(data, 11, packageModemLogs.SD_Part_High, 0, 4);
 			Buffer.BlockCopy(data, 16, packageModemLogs.SD_Part_Low, 0, 4);
 			Buffer.BlockCopy(data, 21, packageModemLogs.Time_Elapsed, 0, 4);

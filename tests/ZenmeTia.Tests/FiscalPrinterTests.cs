@@ -3,9 +3,12 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using FiscalPrinterStandIn;
 using ZenmeTia.Domain;
 using ZenmeTia.Enums;
+using ZenmeTia.Packets;
 using Xunit;
 
 namespace ZenmeTia.Tests
@@ -245,6 +248,9 @@ namespace ZenmeTia.Tests
                 Assert.Equal("CONNECTED", printer.ReadModemStatusText(0));
                 Assert.Equal("Firmware 2.1.0", printer.GetInfoVersionFirmware(0));
                 Assert.Equal(0, printer.GetWriteAndSendPackages().CountWrite);
+                // The log block keeps the fiscal number in its own slot.
+                var logs = (PackageModemLogs)typeof(FiscalPrinter).GetMethod("ReadModemLogs", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(printer, new object[] { (ushort)0 });
+                Assert.Equal("ZT001", Encoding.ASCII.GetString(logs.ZN));
             }
         }
 

@@ -14,7 +14,7 @@ namespace ZenmeTia.Packets
 
         public byte Bit_Status_lock72 { get; set; }
 
-        public byte[] ZN { get; } = new byte[10];
+        public byte[] ZN { get; } = new byte[5];
 
         public byte[] SD_Part_High { get; } = new byte[4];
 
