@@ -563,7 +563,7 @@ namespace ZenmeTia
 			Buffer.BlockCopy(data, 16, packageModemLogs.SD_Part_Low, 0, 4);
 			Buffer.BlockCopy(data, 21, packageModemLogs.Time_Elapsed, 0, 4);
 			Buffer.BlockCopy(data, 26, packageModemLogs.Host_byte, 0, 60);
-			Buffer.BlockCopy(data, 87, packageModemLogs.Host_byte, 0, 50);
+			Buffer.BlockCopy(data, 87, packageModemLogs.Host_byte, 60, 50);
 			// Everything from byte 137 onward is the event log. Data shorter than 137 bytes makes
 			// the array size negative, so this line throws.
 			packageModemLogs.Events = new byte[data.Length - 137];

@@ -817,6 +817,8 @@ namespace FiscalPrinterStandIn
             BitConverter.GetBytes(FiscalMemory.Count).CopyTo(block, 16);
             var lastWrite = FiscalMemory.Count == 0 ? started : lastPacketTime;
             BitConverter.GetBytes((int)(DateTime.Now - lastWrite).TotalSeconds).CopyTo(block, 21);
+            Encoding.ASCII.GetBytes("primary.host").CopyTo(block, 26);
+            Encoding.ASCII.GetBytes("second.host").CopyTo(block, 87);
             return block.Concat(Encoding.ASCII.GetBytes("Modem started\0Firmware 2.1.0\0")).ToArray();
         }
 

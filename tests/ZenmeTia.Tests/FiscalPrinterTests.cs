@@ -248,9 +248,11 @@ namespace ZenmeTia.Tests
                 Assert.Equal("CONNECTED", printer.ReadModemStatusText(0));
                 Assert.Equal("Firmware 2.1.0", printer.GetInfoVersionFirmware(0));
                 Assert.Equal(0, printer.GetWriteAndSendPackages().CountWrite);
-                // The log block keeps the fiscal number in its own slot.
+                // The log block keeps the fiscal number and both host blocks in their own slots.
                 var logs = (PackageModemLogs)typeof(FiscalPrinter).GetMethod("ReadModemLogs", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(printer, new object[] { (ushort)0 });
                 Assert.Equal("ZT001", Encoding.ASCII.GetString(logs.ZN));
+                Assert.Equal("primary.host", Encoding.ASCII.GetString(logs.Host_byte, 0, 60).TrimEnd('\0'));
+                Assert.Equal("second.host", Encoding.ASCII.GetString(logs.Host_byte, 60, 50).TrimEnd('\0'));
             }
         }
 

@@ -22,7 +22,10 @@ namespace ZenmeTia.Packets
 
         public byte[] Time_Elapsed { get; } = new byte[4];
 
-        public byte[] Host_byte { get; } = new byte[60];
+        /// <summary>
+        /// The two host blocks of the log, 60 and 50 bytes, one after the other.
+        /// </summary>
+        public byte[] Host_byte { get; } = new byte[110];
 
         public byte[] Events { get; set; } = new byte[0];
 
