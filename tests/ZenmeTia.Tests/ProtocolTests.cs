@@ -1,10 +1,12 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 using ZenmeTia.Domain;
 using ZenmeTia.Enums;
+using ZenmeTia.Helpers;
 
 namespace ZenmeTia.Tests
 {
@@ -128,6 +130,22 @@ namespace ZenmeTia.Tests
             Assert.Throws<ArgumentException>(() => printer.SaleFuel(3, TaxRateGroup.A, false, "X", 1m, 327.68m));
             Assert.Throws<ArgumentException>(() => printer.SaleFuelBySum(3, TaxRateGroup.A, false, "X", 5m, 327.68m));
             Assert.Throws<ArgumentException>(() => printer.ChangeCustomerDisplayProtocol((CustomerDisplayProtocol)7));
+        }
+
+        [Fact]
+        public void Records_ZReportReadsTenPaymentForms()
+        {
+            // Ten sale totals from 272 and ten issued totals from 312 come before the service
+            // totals at 352.
+            var buffer = new byte[474];
+            BitConverter.GetBytes(1500).CopyTo(buffer, 272 + 4 * 9);
+            BitConverter.GetBytes(700).CopyTo(buffer, 312 + 4 * 9);
+
+            var report = new ReportZ(buffer, Enumerable.Range(1, 10).Select(i => "FORM " + i).ToList());
+
+            Assert.Equal("FORM 10", report.SaleOnFormsPaymentInCoins[9].Name);
+            Assert.Equal(1500, report.SaleOnFormsPaymentInCoins[9].Value);
+            Assert.Equal(700, report.IssuedOnFormsPaymentInCoins[9]);
         }
     }
 }

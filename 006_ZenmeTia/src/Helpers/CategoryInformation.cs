@@ -406,15 +406,15 @@ namespace ZenmeTia.Helpers
 
             SaleOnFormsPaymentInCoins = new SaleOnFormsPayment[10];
 
-            // Nine 4-byte sale totals are read from offsets 272 to 307. PaymentNames must hold at
-            // least nine names, in device order.
-            for (int i = 0; i < 9; i++)
+            // Ten 4-byte sale totals are read from offsets 272 to 311. PaymentNames must hold at
+            // least ten names, in device order.
+            for (int i = 0; i < 10; i++)
             {
                 SaleOnFormsPaymentInCoins[i] = new SaleOnFormsPayment() { Name = PaymentNames[i], Value = BitConverter.ToInt32(buffer, 272 + 4 * i) };
             }
             IssuedOnFormsPaymentInCoins = new int[10];
-            // Nine issued totals are read from offset 312, so the last one ends at 347.
-            for (int i = 0; i < 9; i++)
+            // Ten issued totals are read from offset 312, so the last one ends at 351.
+            for (int i = 0; i < 10; i++)
             {
                 IssuedOnFormsPaymentInCoins[i] = BitConverter.ToInt32(buffer, 312 + 4 * i);
             }
