@@ -147,5 +147,20 @@ namespace ZenmeTia.Tests
             Assert.Equal(1500, report.SaleOnFormsPaymentInCoins[9].Value);
             Assert.Equal(700, report.IssuedOnFormsPaymentInCoins[9]);
         }
+
+        [Fact]
+        public void Records_SaleFlagsFollowTheFourBytePrice()
+        {
+            var record = new byte[122];
+            BitConverter.GetBytes(1250).CopyTo(record, 116);
+            record[120] = 3;
+            record[121] = 1;
+
+            var sale = new SalesOrReturn(record);
+
+            Assert.Equal(1250, sale.PriceInCoins);
+            Assert.Equal(3, sale.RealQuantityOfDecimalSeparator);
+            Assert.Equal(1, sale.UseRealQuantityOfDecimalSeparator);
+        }
     }
 }

@@ -51,7 +51,7 @@ namespace ZenmeTia.Helpers
 
         /// <summary>
         /// Decodes one binary sale or return record: byte 0 operation type, byte 1 tax group, then
-        /// fixed offsets up to byte 118, so the buffer needs at least 119 bytes.
+        /// fixed offsets up to byte 121, so the buffer needs at least 122 bytes.
         /// </summary>
         public SalesOrReturn(byte[] buff)
         {
@@ -86,9 +86,8 @@ namespace ZenmeTia.Helpers
             AmountInCoins = BitConverter.ToInt32(buff, 108);
             Qunatity = BitConverter.ToInt32(buff, 112);
             PriceInCoins = BitConverter.ToInt32(buff, 116);
-            // Byte 117 is also the top byte of the Int32 read at 116, so these two values overlap.
-            RealQuantityOfDecimalSeparator = buff[117];
-            UseRealQuantityOfDecimalSeparator = buff[118];
+            RealQuantityOfDecimalSeparator = buff[120];
+            UseRealQuantityOfDecimalSeparator = buff[121];
         }
 
         /// <summary>
