@@ -388,7 +388,7 @@ internal class ChartElementLayout
 	}
 
 	/// <summary>
-	/// In the automatic and outer branches the inner layout is dereferenced, so it must exist
+	/// In the automatic and inner branches the inner layout is dereferenced, so it must exist
 	/// there. A zero position or size means both coordinates are exactly 0.
 	/// </summary>
 	[SpecialName]
@@ -401,11 +401,11 @@ internal class ChartElementLayout
 		}
 		else if (IsInnerTarget())
 		{
-			flag |= IsZeroPosition();
+			flag |= inner.IsZeroPosition();
 		}
 		else
 		{
-			flag |= inner.IsZeroPosition();
+			flag |= IsZeroPosition();
 		}
 		if (AutoSize())
 		{
@@ -413,11 +413,11 @@ internal class ChartElementLayout
 		}
 		else if (IsInnerTarget())
 		{
-			flag |= IsZeroSize();
+			flag |= inner.IsZeroSize();
 		}
 		else
 		{
-			flag |= inner.IsZeroSize();
+			flag |= IsZeroSize();
 		}
 		return flag;
 	}

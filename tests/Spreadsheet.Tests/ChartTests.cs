@@ -100,6 +100,19 @@ namespace Spreadsheet.Tests
             Assert.InRange(title.Layout.WidthFraction(), 0.46, 0.52);
         }
 
+        // A plot area placed by hand, with the default (outer) target and no inner layout: its
+        // own place and size are not zero.
+        [Fact]
+        public void ManualPlotAreaLayoutHasNoZeroExtent()
+        {
+            IChart chart = AddColumnChart(Factory.GetWorkbook());
+            chart.PlotArea.Left = 100;
+            chart.PlotArea.Top = 50;
+            chart.PlotArea.Width = 200;
+            chart.PlotArea.Height = 150;
+            Assert.False(((PlotAreaWrapper)chart.PlotArea).Layout.HasZeroExtent());
+        }
+
         // The columns of the values 1, 2 and 4 stand on one base line, left to right, their
         // heights in the ratio of the values.
         [Fact]
