@@ -817,9 +817,9 @@ internal class ChartElementLayout
 		// A part that is skipped while automatic keeps its zero values.
 		bool writePosition = !skipAutoPosition || !AutoPosition();
 		bool writeSize = !skipAutoSize || !AutoSize();
-		// With checkHost, values are computed only when host.IsEmpty() is true. Otherwise four
+		// With checkHost, values are computed only when host.IsEmpty() is false. Otherwise four
 		// zeros are still written.
-		if ((writePosition || writeSize) && (!checkHost || host.IsEmpty()))
+		if ((writePosition || writeSize) && (!checkHost || !host.IsEmpty()))
 		{
 			double chartWidth = SafeChartWidth();
 			double chartHeight = SafeChartHeight();

@@ -100,6 +100,31 @@ namespace Spreadsheet.Tests
             Assert.InRange(title.Layout.WidthFraction(), 0.46, 0.52);
         }
 
+        // The plot area placed by hand writes its place and size into its position record: read
+        // back into the title (not shown, so the record is applied), they come out the same.
+        [Fact]
+        public void ManualPlotAreaLayoutWritesItsPlaceAndSize()
+        {
+            IChart chart = AddColumnChart(Factory.GetWorkbook());
+            chart.HasTitle = false;
+            chart.PlotArea.Left = 100;
+            chart.PlotArea.Top = 50;
+            chart.PlotArea.Width = 200;
+            chart.PlotArea.Height = 150;
+            ChartElementLayout plot = ((PlotAreaWrapper)chart.PlotArea).Layout;
+            RecordWriter writer = new RecordWriter(null);
+            plot.WriteManualLayoutRecord(writer, false);
+            RecordWriter reader = new RecordWriter(null, writer.GetBytes());
+            reader.ReadRecord();
+            ChartTitleView title = (ChartTitleView)chart.ChartTitle;
+            title.Layout.ReadOwnRecord(reader);
+            title.Layout.Refresh();
+            Assert.InRange(title.Layout.LeftFraction(), plot.LeftFraction() - 0.01, plot.LeftFraction() + 0.01);
+            Assert.InRange(title.Layout.TopFraction(), plot.TopFraction() - 0.01, plot.TopFraction() + 0.01);
+            Assert.InRange(title.Layout.WidthFraction(), plot.WidthFraction() - 0.01, plot.WidthFraction() + 0.01);
+            Assert.InRange(title.Layout.HeightFraction(), plot.HeightFraction() - 0.01, plot.HeightFraction() + 0.01);
+        }
+
         // A plot area placed by hand, with the default (outer) target and no inner layout: its
         // own place and size are not zero.
         [Fact]
