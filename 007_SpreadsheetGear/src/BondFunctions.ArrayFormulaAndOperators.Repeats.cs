@@ -418,11 +418,20 @@ internal partial class BondFunctions
                     context.hny.ᜀ(context.hmi);
                     return;
                 }
-                // The other path publishes the result while holding the decoder's lock.
+                // The other path calculates the same bound cells and publishes the result while
+                // holding the decoder's lock.
                 object syncRoot = context.hny.ᜇ();
                 Monitor.Enter(syncRoot);
                 try
                 {
+                    column = context.ᜋ();
+                    row = context.ᜇ();
+                    this.CalculateAddress(ref context, this.StartBound(column, row));
+                    if (this.IsAbsoluteSpan())
+                    {
+                        this.CalculateAddress(ref context, this.EndBound(column, row));
+                    }
+                    this.CalculateAddress(ref context, this.SpanBound(column, row));
                     context.hny.ᜀ(context.hmi);
                 }
                 finally
