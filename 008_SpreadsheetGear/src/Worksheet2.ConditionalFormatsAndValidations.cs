@@ -300,9 +300,8 @@ internal partial class Worksheet2 : WorksheetBase, SpreadsheetGear.IWorksheet, S
 							reader.IgnoreAttribute();
 							break;
 						case "stopIfTrue":
-							// A false stopIfTrue also turns off formula reading for this rule.
-							if (!reader.AttributeBool())
-								inFormula = false;
+							// Rules here stop at the first that holds, so stopIfTrue is not kept.
+							reader.IgnoreAttribute();
 							break;
 						case "aboveAverage":
 							inFormula = false;

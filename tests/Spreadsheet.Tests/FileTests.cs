@@ -193,6 +193,32 @@ namespace Spreadsheet.Tests
             Assert.Equal("=1", back[0].Formula1);
         }
 
+        [Fact]
+        public void XlsxConditionalFormatRuleWithStopIfTrueOffIsRead()
+        {
+            // Other writers spell out stopIfTrue="0" on an ordinary rule; its formula is read.
+            IWorkbook book = SampleBook();
+            book.Worksheets[0].Cells["A1:A3"].FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "2", null);
+            var archive = new MemoryStream();
+            byte[] saved = book.SaveToMemory(FileFormat.OpenXMLWorkbook);
+            archive.Write(saved, 0, saved.Length);
+            using (var zip = new ZipArchive(archive, ZipArchiveMode.Update, true))
+            {
+                ZipArchiveEntry entry = zip.GetEntry("xl/worksheets/sheet1.xml");
+                string xml;
+                using (var reader = new StreamReader(entry.Open()))
+                    xml = reader.ReadToEnd();
+                Assert.Contains("<cfRule type=\"cellIs\"", xml);
+                entry.Delete();
+                using (var writer = new StreamWriter(zip.CreateEntry("xl/worksheets/sheet1.xml").Open(), new UTF8Encoding(false)))
+                    writer.Write(xml.Replace("<cfRule type=\"cellIs\"", "<cfRule type=\"cellIs\" stopIfTrue=\"0\""));
+            }
+
+            IFormatConditions back = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(archive.ToArray()).Worksheets[0].Cells["A1:A3"].FormatConditions;
+            Assert.Equal(1, back.Count);
+            Assert.Equal("=2", back[0].Formula1);
+        }
+
         [Theory]
         [InlineData(FileFormat.OpenXMLWorkbook)]
         [InlineData(FileFormat.Excel8)]
