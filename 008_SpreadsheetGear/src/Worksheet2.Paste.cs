@@ -851,10 +851,10 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
 				lastUsedColumn = lastColumn;
 			for (int column = firstColumn; column <= lastUsedColumn; column++)
 			{
-				// With no row entries below firstRow, the column is rebuilt in extent runs. Where
+				// With row entries below firstRow, the column is rebuilt in extent runs. Where
 				// the shifted format equals the row or column default, null is stored so that the
 				// default shows through.
-				if (columnCount == 16384 || CellValues.HasEntries(firstRow, 1048575))
+				if (columnCount == 16384 || !CellValues.HasEntries(firstRow, 1048575))
 				{
 					if (column < columns.Length)
 						columns[column].Delete(firstRow, rowCount);

@@ -84,6 +84,19 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void DeleteWithShiftUpKeepsTheFormatsOfRowsBelow()
+        {
+            // A5 shows its row's format; moved up to A3 it keeps it, and A5 takes A7's.
+            IRange cells = Factory.GetWorkbook().Worksheets[0].Cells;
+            cells["A5"].EntireRow.NumberFormat = "0.00";
+            cells["A1:A7"].Value = 1.0;
+            cells["A1:A2"].Delete(DeleteShiftDirection.Up);
+            Assert.Equal("0.00", cells["A3"].NumberFormat);
+            Assert.Equal("General", cells["A5"].NumberFormat);
+            Assert.Equal("0.00", cells["B5"].NumberFormat);
+        }
+
+        [Fact]
         public void TakingASheetsProtectionHandsOverItsHashAndLeavesItUnprotected()
         {
             IWorkbook book = Factory.GetWorkbook();
