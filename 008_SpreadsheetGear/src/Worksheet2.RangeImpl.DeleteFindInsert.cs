@@ -297,7 +297,7 @@ internal partial class Worksheet2 : WorksheetBase, IWorksheet, ISheet, IPrintabl
                             // Already set.
                             break;
                         case 0:
-                            dstSheet.DeleteCells(rowMin, colMin, rowMax0, colMax0, DeleteShiftDirection.Up);
+                            dstSheet.DeleteCells(rowMin, colMin, rowMin + 1, colMax0, DeleteShiftDirection.Up);
                             break;
                         // Deleting the first template row moves the second one up to rowMin, where
                         // the single data row is written.

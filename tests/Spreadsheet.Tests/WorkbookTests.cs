@@ -97,6 +97,19 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void EmptyDataTableWithInsertCellsRemovesTheTemplateRows()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("X");
+            table.Columns.Add("Y");
+            IRange cells = Factory.GetWorkbook().Worksheets[0].Cells;
+            cells["A2:B3"].Value = "template";
+            cells["A4"].Value = "below";
+            cells["A1:B3"].CopyFromDataTable(table, SpreadsheetGear.Data.SetDataFlags.InsertCells);
+            Assert.Equal(new object[,] { { "X", "Y" }, { "below", null } }, (object[,])cells["A1:B2"].Value);
+        }
+
+        [Fact]
         public void TakingASheetsProtectionHandsOverItsHashAndLeavesItUnprotected()
         {
             IWorkbook book = Factory.GetWorkbook();
