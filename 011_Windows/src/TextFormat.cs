@@ -290,6 +290,12 @@ internal class TextFormat
         double totalAdvanceWidth = 0;
         ushort[] charToMeasureUshorts = _charToMeasureUshort;
         double[] charToMeasureDoubles = _charToMeasureDouble;
+        // Without a glyph typeface there are no caches; like TryMeasure, report infinite width.
+        if (charToMeasureUshorts == null)
+        {
+            width = double.PositiveInfinity;
+            return false;
+        }
         for (int i = 0; i < text.Length; ++i)
         {
             char ch = text[i];
