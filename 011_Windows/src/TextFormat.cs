@@ -142,7 +142,7 @@ internal class TextFormat
         _fontFamily = SpreadsheetWpfConverter.CreateFontFamily(fontKey.FontName);
         _fontWeight = SpreadsheetWpfConverter.ToFontWeight(bold);
         _fontStyle = SpreadsheetWpfConverter.ToFontStyle(italic);
-        _textDecorationCollection = SpreadsheetWpfConverter.CreateTextDecorations(underline, strikethrough);
+        _textDecorationCollection = SpreadsheetWpfConverter.CreateTextDecorations(strikethrough, underline);
         _typeface = new Typeface(_fontFamily, _fontStyle, _fontWeight, FontStretches.Normal);
         GlyphTypeface glyphTypeface;
         // The per-character caches are created only when a glyph typeface exists. Without one,
