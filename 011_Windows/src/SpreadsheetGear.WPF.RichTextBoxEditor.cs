@@ -451,12 +451,27 @@ internal void SelectRange(System.Int32 startIndex, System.Int32 length) {
 // selection is left as it is.
 var start = this.FindRunPointer(this.ContentStartPointer());
 if (start != null) {
-// GetPositionAtOffset counts symbols, and element start and end tags are symbols too. Offsets that
-// cross runs or paragraphs are therefore not plain character counts.
-var selectionStart = start.GetPositionAtOffset(startIndex, System.Windows.Documents.LogicalDirection.Forward);
-var selectionEnd = selectionStart.GetPositionAtOffset(length, System.Windows.Documents.LogicalDirection.Forward);
+// The offsets are character counts, as a TextBox gives them, so the tags between runs are not
+// counted.
+var selectionStart = this.GetPositionAtCharOffset(start, startIndex);
+var selectionEnd = this.GetPositionAtCharOffset(selectionStart, length);
 this.Selection.Select(selectionStart, selectionEnd);
 }
+}
+private TextPointer GetPositionAtCharOffset(TextPointer pointer, System.Int32 offset) {
+// GetPositionAtOffset counts symbols, and element start and end tags are symbols too, so only the
+// text between them is counted here and the tags are stepped over.
+while (offset > 0 && pointer != null) {
+if (pointer.GetPointerContext(System.Windows.Documents.LogicalDirection.Forward) == System.Windows.Documents.TextPointerContext.Text) {
+var count = System.Math.Min(offset, pointer.GetTextRunLength(System.Windows.Documents.LogicalDirection.Forward));
+pointer = pointer.GetPositionAtOffset(count, System.Windows.Documents.LogicalDirection.Forward);
+offset -= count;
+}
+else {
+pointer = pointer.GetNextContextPosition(System.Windows.Documents.LogicalDirection.Forward);
+}
+}
+return pointer;
 }
 private TextPointer ContentEndPointer() {
 return this.Document.ContentEnd;
@@ -469,7 +484,7 @@ return this.Selection.Text.Length;
 }
 private System.Int32 SelectionStartOffset() {
 // The offset is the number of insertion positions before the selection start, so the document
-// start gives 0. This is not the same unit as the symbol offsets used by SelectRange.
+// start gives 0. This is not always the same unit as the character offsets used by SelectRange.
 var index = 0;
 var caret = this.Selection.Start;
 while ((caret = caret.GetNextInsertionPosition(System.Windows.Documents.LogicalDirection.Backward)) != null) {
