@@ -23,9 +23,8 @@ internal class PaintLayer : CellLayer
 			newImage = new System.Drawing.Bitmap(imageOriginal.Width, imageOriginal.Height);
 			g = System.Drawing.Graphics.FromImage(newImage);
 
-			System.Drawing.Rectangle unchangedDisplayRect = System.Drawing.Rectangle.Empty;
-			// Cells absent from A_1 are unchanged; their areas are merged into one rectangle and
-			// copied in a single draw.
+			// Cells absent from A_1 are unchanged; each one's area is copied on its own, as a
+			// rectangle around several would also take in the changed cells between them.
 			for (int i = 0; i < A_0.Count; i++)
 			{
 				Cell shape = (Cell)A_0[i];
@@ -33,7 +32,9 @@ internal class PaintLayer : CellLayer
 				if (!A_1.Contains(shape))
 				{
 					System.Drawing.Rectangle displayRect = DrawingHelpers.ᜀ(shape.ᜄ());
-					unchangedDisplayRect = unchangedDisplayRect.IsEmpty ? displayRect : System.Drawing.Rectangle.Union(unchangedDisplayRect, displayRect);
+					displayRect.X -= base.ᜇ().ᜇ();
+					displayRect.Y -= base.ᜇ().ᜈ();
+					g.DrawImage(imageOriginal, displayRect, displayRect, System.Drawing.GraphicsUnit.Pixel);
 				}
 				else
 				{
@@ -68,12 +69,6 @@ internal class PaintLayer : CellLayer
 						}
 					}
 				}
-			}
-			if (!unchangedDisplayRect.IsEmpty)
-			{
-				unchangedDisplayRect.X -= base.ᜇ().ᜇ();
-				unchangedDisplayRect.Y -= base.ᜇ().ᜈ();
-				g.DrawImage(imageOriginal, unchangedDisplayRect, unchangedDisplayRect, System.Drawing.GraphicsUnit.Pixel);
 			}
 		}
 
