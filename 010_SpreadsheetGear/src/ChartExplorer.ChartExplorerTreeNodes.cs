@@ -1570,10 +1570,6 @@ internal abstract partial class ChartElementNode : ExplorerNode
 			bool hasFill = true;
 			bool hasLine = true;
 
-			GroupKind chartKind = this.chartKind;
-			if(chartKind == GroupKind.Pie || chartKind == GroupKind.Doughnut)
-				hasFill = false;
-
 			bool hasDropLines		= (this.displayFlags & SeriesDisplayFlags.DropLines			)!=0;
 			bool hasHiLoLines		= (this.displayFlags & SeriesDisplayFlags.HighLowLines		)!=0;
 			bool hasUpDownBars		= (this.displayFlags & SeriesDisplayFlags.UpDownBars		)!=0;

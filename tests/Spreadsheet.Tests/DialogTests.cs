@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Windows.Forms;
 using Xunit;
 
@@ -311,6 +313,28 @@ namespace Spreadsheet.Tests
             tree.SelectedNode = tree.Nodes.Find(node, true)[0];
             Application.DoEvents();
             return Get<SplitContainer>(explorer, "splitContainerMain").Panel2.Controls[0];
+        }
+
+        [Fact]
+        public void TheChartExplorerOffersTheFillOfAPieSeries()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1:B4"].Value = new object[,] { { null, "Sales" }, { "Q1", 1.0 }, { "Q2", 2.0 }, { "Q3", 4.0 } };
+            IShape shape = sheet.Shapes.AddChart(10, 10, 400, 300);
+            shape.Chart.SetSourceData(sheet.Cells["A1:B4"], RowCol.Columns);
+            shape.Chart.ChartType = ChartType.Pie;
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            {
+                ViewTests.Locked(book, delegate { shape.Select(true); });
+                using (Form explorer = Open(view, "ChartExplorer"))
+                {
+                    // A pie's slices are drawn with the series' fill, so the series offers it.
+                    TreeNode series = Get<TreeView>(explorer, "treeViewMain").Nodes.Find("Series", true)[0];
+                    Assert.Single(series.Nodes.Find("Fill", false));
+                }
+            }
         }
 
         [Fact]
