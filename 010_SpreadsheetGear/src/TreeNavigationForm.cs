@@ -260,7 +260,7 @@ public partial class TreeNavigationForm : Form, ITreeNodeSource, IDialogForm
 
 			ExplorerNode selNode = SelectedNode();
 			OptionsPanelBase oldPanel = CurrentDetail();
-			OptionsPanelBase newPanel = selNode.CreateDragData(nodeProvider);
+			OptionsPanelBase newPanel = selNode != null ? selNode.CreateDragData(nodeProvider) : null;
 			if(oldPanel != newPanel)
 			{
 				MainPanel.Controls.Clear();

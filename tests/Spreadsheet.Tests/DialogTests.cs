@@ -306,6 +306,31 @@ namespace Spreadsheet.Tests
             }
         }
 
+        [Fact]
+        public void DeletingTheConditionSelectedInTheRangeExplorerDropsItsNode()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["B2"].Value = 5.0;
+            sheet.Cells["B2"].FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "3", null);
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            {
+                ViewTests.Locked(book, delegate { sheet.Cells["B2"].Select(); });
+                using (Form explorer = Open(view, "RangeExplorer"))
+                {
+                    // The condition's node is the tree's last, so the tree keeps no selected node
+                    // when it goes.
+                    TreeNode formats = Get<TreeView>(explorer, "treeViewMain").Nodes.Find("ConditionalFormats", true)[0];
+                    Get<TreeView>(explorer, "treeViewMain").SelectedNode = formats.Nodes[0];
+                    Application.DoEvents();
+                    ViewTests.Locked(book, delegate { sheet.Cells["B2"].FormatConditions.Delete(); });
+                    Assert.Equal(0, formats.Nodes.Count);
+                    ViewTests.Locked(book, delegate { Assert.Equal(0, sheet.Cells["B2"].FormatConditions.Count); });
+                }
+            }
+        }
+
         // Selects the explorer's node of that name, which shows its panel.
         private static Control Page(Form explorer, string node)
         {
