@@ -303,7 +303,7 @@ internal class ChartText : ITickLabels
 /// The font of a chart text: reading gives the font the text shows in, and setting a property
 /// gives the text a font of its own with that property changed.
 /// </summary>
-internal class ChartFont : IFont
+internal class ChartFont : IFontWithColor
 {
 	private readonly ChartText owner;
 
@@ -490,6 +490,16 @@ internal class ChartFont : IFont
 	public IWorkbookSet WorkbookSet
 	{
 		get { return this.Book.WorkbookSet; }
+	}
+
+	public ColorValue Color5()
+	{
+		return this.Current.hsh();
+	}
+
+	public void Color4(ColorValue value)
+	{
+		this.owner.SetFont(this.Current.WithColor(value));
 	}
 }
 

@@ -712,7 +712,7 @@ internal sealed class TextCharacters : SpreadsheetGear.ICharacters
 	/// The font of a text range: it reads the first character's font and sets a property on every
 	/// run of the range, splitting runs at the range's ends.
 	/// </summary>
-	private sealed class TextFont : SpreadsheetGear.IFont
+	private sealed class TextFont : IFontWithColor
 	{
 		private readonly ITextBody body;
 		private readonly int start;
@@ -931,6 +931,16 @@ internal sealed class TextCharacters : SpreadsheetGear.ICharacters
 		{
 			get { return this.First().hsh().GetTintAndShade(); }
 			set { this.Change(delegate(FontSpec font) { return font.WithColor(ColorValue.FromTheme(font.hsh().GetThemeColor(false), value)); }); }
+		}
+
+		public ColorValue Color5()
+		{
+			return this.First().hsh();
+		}
+
+		public void Color4(ColorValue value)
+		{
+			this.Change(delegate(FontSpec font) { return font.WithColor(value); });
 		}
 	}
 }

@@ -363,6 +363,46 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void TheChartExplorerShowsTheFontOfTheLegend()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1:B4"].Value = new object[,] { { null, "Sales" }, { "Q1", 1.0 }, { "Q2", 2.0 }, { "Q3", 4.0 } };
+            IShape shape = sheet.Shapes.AddChart(10, 10, 400, 300);
+            shape.Chart.SetSourceData(sheet.Cells["A1:B4"], RowCol.Columns);
+            shape.Chart.HasLegend = true;
+            shape.Chart.Legend.Font.Size = 14;
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            {
+                ViewTests.Locked(book, delegate { shape.Select(true); });
+                using (Form explorer = Open(view, "ChartExplorer"))
+                {
+                    // A failure to read the font shows an error box, which waits for an answer.
+                    string box = null;
+                    EventHandler close = delegate
+                    {
+                        foreach (Form open in Application.OpenForms)
+                            if (open.GetType().Name == "MessageBoxForm")
+                            {
+                                box = open.Text;
+                                open.Close();
+                                return;
+                            }
+                    };
+                    Application.Idle += close;
+                    TreeNode legend = Get<TreeView>(explorer, "treeViewMain").Nodes.Find("Legend", true)[0];
+                    Get<TreeView>(explorer, "treeViewMain").SelectedNode = legend.Nodes.Find("Font", false)[0];
+                    Application.DoEvents();
+                    Application.Idle -= close;
+                    Assert.Null(box);
+                    Control panel = Get<SplitContainer>(explorer, "splitContainerMain").Panel2.Controls[0];
+                    Assert.Equal("14", Get<ListBox>(panel, "listBoxFontSize").Text);
+                }
+            }
+        }
+
+        [Fact]
         public void CustomAutoFilterHidesTheRowsThatDoNotMatch()
         {
             IWorkbook book = Factory.GetWorkbook();
