@@ -403,6 +403,25 @@ namespace Spreadsheet.Tests
         }
 
         [Fact]
+        public void TheWorkbookExplorerOpensOnTheWorkbookSet()
+        {
+            IWorkbook book = Factory.GetWorkbook();
+            // A first open: no tree state is kept from an earlier one.
+            SpreadsheetGear.Windows.Forms.Properties.Settings.Default.WorkbookExplorerTreeViewState = "";
+            WorkbookView view;
+            using (Form form = Show(book, out view))
+            using (Form explorer = Open(view, "WorkbookExplorer"))
+            {
+                // Opened as the designer's menu opens it, with no node asked for: the set's node is
+                // selected, with the workbook under it.
+                TreeView tree = Get<TreeView>(explorer, "treeViewMain");
+                Assert.True(explorer.Visible);
+                Assert.Equal("WorkbookSet", tree.SelectedNode.Name);
+                Assert.Equal("Workbook", tree.SelectedNode.Nodes[0].Name);
+            }
+        }
+
+        [Fact]
         public void CustomAutoFilterHidesTheRowsThatDoNotMatch()
         {
             IWorkbook book = Factory.GetWorkbook();

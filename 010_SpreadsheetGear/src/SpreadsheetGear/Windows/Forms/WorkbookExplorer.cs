@@ -29,9 +29,9 @@ namespace SpreadsheetGear.Windows.Forms
     {
       InitializeComponent();
 
-      // Updates stay suspended while the root node is built and the first command runs. The resume
-      // sits in the finally block so a failure here cannot leave the window suspended.
-      SetUpdating(true);
+      // The workbook set's lock is held while the root node is built and the first request is set.
+      // The release sits in the finally block so a failure here cannot leave the set locked.
+      BeginWait();
       try
       {
         // This sets only the backing field. _allowWorkbookDesignerPropertySet stays false, so the
@@ -44,7 +44,7 @@ namespace SpreadsheetGear.Windows.Forms
       }
       finally
       {
-        EndUpdating();
+        EndWait();
       }
     }
 
